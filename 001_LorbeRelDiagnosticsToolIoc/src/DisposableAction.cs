@@ -1,0 +1,29 @@
+using System;
+using Autofac.Util;
+
+namespace LorbeRel.DiagnosticsTool.Ioc
+{
+    /// <summary>
+    /// Runs the given action once when the owning lifetime scope disposes it.
+    /// </summary>
+    public class DisposableAction : Disposable
+    {
+        public DisposableAction(Action action)
+        {
+            Action = action;
+        }
+
+        private Action Action { get; }
+
+        protected override void Dispose(bool disposing)
+        {
+            base.Dispose(disposing);
+            // Only runs on explicit disposal, not from a finalizer, because the action touches
+            // managed objects.
+            if (disposing)
+            {
+                Action();
+            }
+        }
+    }
+}

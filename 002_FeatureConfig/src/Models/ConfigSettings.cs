@@ -1,0 +1,12 @@
+using System;
+
+namespace FeatureConfig.Models
+{
+    /// <summary>
+    /// Interval after which cached config is refreshed.
+    /// </summary>
+    public class ConfigSettings
+    {
+        public TimeSpan RefreshTimeSpan { get; set; }
+    }
+}

@@ -1,0 +1,6 @@
+namespace ThreatProtectionService.Core.Models.FileActivity;
+
+public class FileProtectionSettings
+{
+    public bool DeepScanEnabled { get; set; }
+}

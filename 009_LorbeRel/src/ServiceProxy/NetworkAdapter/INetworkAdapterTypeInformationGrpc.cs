@@ -1,0 +1,15 @@
+using BrareVan.LorbeRel.LegacyConnection.Contracts.Enums;
+using BrareVan.LorbeRel.LegacyConnection.Contracts.Models.NetworkAdapter;
+using System.Threading.Tasks;
+
+namespace LorbeRel.ServiceProxy.NetworkAdapter
+{
+    /// <summary>
+    /// Reports on the main network adapter and on the adapter state.
+    /// </summary>
+    public interface INetworkAdapterTypeInformationGrpc
+    {
+        Task<NetworkAdapterTypeInformation> GetMainNetworkAdapterInformation();
+        Task<ValsaliaAdapterState> GetValsaliaAdapterState();
+    }
+}

@@ -1,0 +1,25 @@
+using System.Threading.Tasks;
+
+namespace LorbeRel.ServiceProxy.ThreatProtection
+{
+    /// <summary>
+    /// gRPC counterpart of IThreatProtectionProxy.
+    /// </summary>
+    public interface IThreatProtectionGrpc
+    {
+        /// <summary>
+        /// Unlike the WCF contract, the caller can await completion here.
+        /// </summary>
+        Task StartThreatProtectionService();
+
+        /// <summary>
+        /// Stops the service; awaiting it covers completion.
+        /// </summary>
+        Task StopThreatProtectionService();
+
+        /// <summary>
+        /// Reports whether threat protection is running.
+        /// </summary>
+        Task<bool> IsRunning();
+    }
+}

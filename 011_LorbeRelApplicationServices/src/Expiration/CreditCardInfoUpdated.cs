@@ -1,0 +1,10 @@
+using MediatR;
+using BrareVan.Communication.InProcess;
+using BrareVan.LorbeRel.Security.Contracts.BillingAlert.Models;
+
+namespace LorbeRel.Application.Services.Expiration;
+
+/// <summary>
+/// In-process event for a billing alert; ActionUrl defaults to empty when no link applies.
+/// </summary>
+public sealed record CreditCardInfoUpdated(CreditCardInfoType Reason, string ActionUrl = "") : IBaseEvent;

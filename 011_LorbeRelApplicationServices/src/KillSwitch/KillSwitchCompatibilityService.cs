@@ -1,0 +1,24 @@
+using LorbeRel.Core.Interfaces.KillSwitch;
+using BrareVan.LorbeRel.Vpn.Contracts.Interfaces;
+using BrareVan.LorbeRel.Vpn.Contracts.Models;
+
+namespace LorbeRel.Application.Services.KillSwitch;
+
+public class KillSwitchCompatibilityService : IKillSwitchCompatibilityService
+{
+    private readonly IConnectionPermissionChecker _connectionPermissionChecker;
+
+    public KillSwitchCompatibilityService(IConnectionPermissionChecker connectionPermissionChecker)
+    {
+        _connectionPermissionChecker = connectionPermissionChecker;
+    }
+
+    /// <summary>
+    /// Allowed exactly when the user meets every connection criterion under default checker
+    /// parameters.
+    /// </summary>
+    public async Task<bool> UserIsAllowedToUse()
+    {
+        return await _connectionPermissionChecker.UserMeetsAllCriteriaToConnect(new ConnectionPermissionCheckerParameters());
+    }
+}

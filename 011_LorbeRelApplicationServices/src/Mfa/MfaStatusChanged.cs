@@ -1,0 +1,12 @@
+using BrareVan.Communication.InProcess;
+using BrareVan.LorbeRel.Security.Contracts.Models.Authentication;
+
+namespace LorbeRel.Application.Services.Mfa;
+
+/// <summary>
+/// Published only when a refresh finds a status different from the cached one.
+/// </summary>
+public sealed class MfaStatusChanged(MultiFactorAuthenticationStatus mfaStatus) : IBaseEvent
+{
+    public MultiFactorAuthenticationStatus MfaStatus { get; } = mfaStatus;
+}

@@ -1,0 +1,51 @@
+#nullable enable
+#pragma warning disable 618
+#pragma warning disable 612
+#pragma warning disable 414
+#pragma warning disable 219
+#pragma warning disable 8073
+#pragma warning disable 3016
+#pragma warning disable 8603
+#pragma warning disable 8604
+
+namespace LorbeRel.Application.Services.RecentsServers
+{
+    internal static class RecentsMapper
+    {
+        [global::System.CodeDom.Compiler.GeneratedCode("Riok.Mapperly", "3.6.0.0")]
+        public static global::LorbeRel.Core.Models.RecentsServers.RecentType Map(global::LorbeRel.Core.Models.UiStates.ConnectionType connectionType)
+        {
+            return connectionType switch
+            {
+                global::LorbeRel.Core.Models.UiStates.ConnectionType.Meshnet => global::LorbeRel.Core.Models.RecentsServers.RecentType.Meshnet,
+                global::LorbeRel.Core.Models.UiStates.ConnectionType.MeshnetExit => global::LorbeRel.Core.Models.RecentsServers.RecentType.MeshnetExit,
+                global::LorbeRel.Core.Models.UiStates.ConnectionType.P2P => global::LorbeRel.Core.Models.RecentsServers.RecentType.P2P,
+                global::LorbeRel.Core.Models.UiStates.ConnectionType.Obfuscated => global::LorbeRel.Core.Models.RecentsServers.RecentType.Obfuscated,
+                global::LorbeRel.Core.Models.UiStates.ConnectionType.Recent => global::LorbeRel.Core.Models.RecentsServers.RecentType.Recent,
+                global::LorbeRel.Core.Models.UiStates.ConnectionType.Standard => global::LorbeRel.Core.Models.RecentsServers.RecentType.Standard,
+                global::LorbeRel.Core.Models.UiStates.ConnectionType.Double => global::LorbeRel.Core.Models.RecentsServers.RecentType.Double,
+                global::LorbeRel.Core.Models.UiStates.ConnectionType.Peer2Peer => global::LorbeRel.Core.Models.RecentsServers.RecentType.Peer2Peer,
+                global::LorbeRel.Core.Models.UiStates.ConnectionType.Onion => global::LorbeRel.Core.Models.RecentsServers.RecentType.Onion,
+                _ => throw new global::System.ArgumentOutOfRangeException(nameof(connectionType), connectionType, "The value of enum ConnectionType is not supported")
+            };
+        }
+
+        [global::System.CodeDom.Compiler.GeneratedCode("Riok.Mapperly", "3.6.0.0")]
+        public static global::LorbeRel.Core.Models.UiStates.ConnectionType Map(global::LorbeRel.Core.Models.RecentsServers.RecentType recentType)
+        {
+            return recentType switch
+            {
+                global::LorbeRel.Core.Models.RecentsServers.RecentType.Standard => global::LorbeRel.Core.Models.UiStates.ConnectionType.Standard,
+                global::LorbeRel.Core.Models.RecentsServers.RecentType.Double => global::LorbeRel.Core.Models.UiStates.ConnectionType.Double,
+                global::LorbeRel.Core.Models.RecentsServers.RecentType.P2P => global::LorbeRel.Core.Models.UiStates.ConnectionType.P2P,
+                global::LorbeRel.Core.Models.RecentsServers.RecentType.Obfuscated => global::LorbeRel.Core.Models.UiStates.ConnectionType.Obfuscated,
+                global::LorbeRel.Core.Models.RecentsServers.RecentType.Peer2Peer => global::LorbeRel.Core.Models.UiStates.ConnectionType.Peer2Peer,
+                global::LorbeRel.Core.Models.RecentsServers.RecentType.Onion => global::LorbeRel.Core.Models.UiStates.ConnectionType.Onion,
+                global::LorbeRel.Core.Models.RecentsServers.RecentType.Meshnet => global::LorbeRel.Core.Models.UiStates.ConnectionType.Meshnet,
+                global::LorbeRel.Core.Models.RecentsServers.RecentType.MeshnetExit => global::LorbeRel.Core.Models.UiStates.ConnectionType.MeshnetExit,
+                global::LorbeRel.Core.Models.RecentsServers.RecentType.Recent => global::LorbeRel.Core.Models.UiStates.ConnectionType.Recent,
+                _ => throw new global::System.ArgumentOutOfRangeException(nameof(recentType), recentType, "The value of enum RecentType is not supported")
+            };
+        }
+    }
+}

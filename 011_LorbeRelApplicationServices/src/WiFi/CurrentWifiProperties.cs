@@ -1,0 +1,19 @@
+using BrareVan.LorbeRel.WifiSec.Enum;
+
+namespace LorbeRel.Application.Services.WiFi;
+
+/// <summary>
+/// Immutable snapshot pairing the security rating with trust, so readers never see one field
+/// updated without the other.
+/// </summary>
+public readonly struct CurrentWifiProperties
+{
+    public CurrentWifiProperties(WiFiEvaluation wifiSecurityStatus, bool isWifiTrusted)
+    {
+        WifiSecurityStatus = wifiSecurityStatus;
+        IsWifiTrusted = isWifiTrusted;
+    }
+
+    public WiFiEvaluation WifiSecurityStatus { get; }
+    public bool IsWifiTrusted { get; }
+}

@@ -1,0 +1,19 @@
+using BrareVan.LorbeRel.Network.Contracts.CurrentNetwork;
+using BrareVan.LorbeRel.WifiSec.Enum;
+using System.Threading.Tasks;
+
+namespace LorbeRel.Application.Services.WiFi;
+
+/// <summary>
+/// Evaluates Wi-Fi security and notifies the user.
+/// </summary>
+public interface IWifiSecManager
+{
+    WiFiEvaluation WifiSecurityStatus { get; }
+
+    Task EvaluateWifiSecurity(NetworkType networkType, NetworkState state);
+    /// <summary>
+    /// Shows a notification only when the network was found to be unsecure.
+    /// </summary>
+    Task ShowWifiSecNotificationIfWifiIsUnsecure();
+}

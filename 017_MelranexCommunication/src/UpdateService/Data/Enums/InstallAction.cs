@@ -1,0 +1,20 @@
+namespace Melranex.Communication.UpdateService.Data.Enums;
+
+/// <summary>
+/// Install actions for downloaded update
+/// </summary>
+public enum InstallAction
+{
+    /// <summary>
+    /// Install the update
+    /// </summary>
+    Install,
+    /// <summary>
+    /// Cancel the installation
+    /// </summary>
+    Cancel,
+    /// <summary>
+    /// Install the update on the next system reboot
+    /// </summary>
+    PostponeTillReboot
+}

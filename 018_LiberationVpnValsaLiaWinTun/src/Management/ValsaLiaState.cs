@@ -1,0 +1,12 @@
+namespace Liberation.Vpn.ValsaLia.WinTun.Management
+{
+    /// <summary>
+    /// Coarse connection states of the tunnel.
+    /// </summary>
+    public enum ValsaLiaState
+    {
+        Connected,
+        ConnectionWithServiceFailed,
+        DisconnectInitialized
+    }
+}

@@ -1,0 +1,10 @@
+namespace FendaTo.Core.Enums;
+
+/// <summary>
+/// Starts at 1 so an unset value 0 is distinguishable from a real popup type.
+/// </summary>
+public enum PopupType
+{
+    InApp = 1,
+    External
+}

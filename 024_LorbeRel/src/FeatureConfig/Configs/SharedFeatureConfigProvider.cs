@@ -1,0 +1,42 @@
+using System.Threading;
+using System.Threading.Tasks;
+using Microsoft.Extensions.Options;
+using LorbeRel.Core.Interfaces.FeatureConfig;
+using LorbeRel.Core.Models.Settings;
+
+namespace LorbeRel.FeatureConfig.Configs;
+
+/// <summary>
+/// Reads the shared settings section through a monitor, so each call sees the latest reloaded
+/// values.
+/// </summary>
+public class SharedFeatureConfigProvider : ISharedFeatureConfig
+{
+    private readonly IOptionsMonitor<SharedFeatureConfig> _featureConfig;
+
+    public SharedFeatureConfigProvider(IOptionsMonitor<SharedFeatureConfig> featureConfig)
+    {
+        _featureConfig = featureConfig;
+    }
+
+    public Task<bool> IsNatEnabled(CancellationToken ct = default) => Task.FromResult(_featureConfig.CurrentValue.NatEnabled);
+
+    /// <summary>
+    /// Backed by MeshnetLocalNetworkAccess; the method name differs from the setting name.
+    /// </summary>
+    public Task<bool> IsLocalNetworkAccessEnabled(CancellationToken ct = default) => Task.FromResult(_featureConfig.CurrentValue.MeshnetLocalNetworkAccess);
+
+    public Task<bool> IsBugsnagCrashReportingEnabled(CancellationToken ct = default) => Task.FromResult(_featureConfig.CurrentValue.IsBugsnagCrashReportingEnabled);
+
+    public Task<bool> FileSharingChangeDownloadsLocationEnabled(CancellationToken ct = default) => Task.FromResult(_featureConfig.CurrentValue.FileSharingChangeDownloadsLocationEnabled);
+
+    public Task<bool> UseMelranexNat(CancellationToken ct = default) => Task.FromResult(_featureConfig.CurrentValue.UseMelranexNat);
+
+    public Task<bool> MeshnetMultiUserPreventionEnabled(CancellationToken ct = default) => Task.FromResult(_featureConfig.CurrentValue.MeshnetMultiUserPreventionEnabled);
+
+    /// <summary>
+    /// The setting name differs here: EnableAdditionalConnectionAnalyticsReporting.
+    /// </summary>
+    public Task<bool> IsAdditionalConnectionAnalyticsReportingEnabled(CancellationToken ct = default) => Task.FromResult(_featureConfig.CurrentValue.EnableAdditionalConnectionAnalyticsReporting);
+
+}

@@ -1,0 +1,34 @@
+using System.Threading;
+using System.Threading.Tasks;
+using FeatureConfig.Core.Interfaces;
+using LorbeRel.Core.Common;
+using LorbeRel.Core.Interfaces.FeatureConfig;
+
+namespace LorbeRel.FeatureConfig;
+
+public class LorbeRelFeatureConfig : ILorbeRelFeatureConfig
+{
+    private readonly IFeatureConfig _featureConfig;
+
+    public LorbeRelFeatureConfig(IFeatureConfig featureConfig)
+    {
+        _featureConfig = featureConfig;
+    }
+
+    /// <summary>
+    /// Reads any boolean switch by name. A name with no configured value yields defaultValue, which
+    /// is false unless given.
+    /// </summary>
+    public async Task<bool> GetFeatureConfigBoolValue(string configName, CancellationToken ct = default, bool defaultValue = false)
+    {
+        return await _featureConfig.GetValue(configName, ct, defaultValue);
+    }
+
+    /// <summary>
+    /// The restart flow is off unless the switch is set.
+    /// </summary>
+    public async Task<bool> IsRestartFlowAllowed(CancellationToken ct = default)
+    {
+        return await GetFeatureConfigBoolValue(FeatureConfigConsts.ServiceRestartCheckEnabled, ct,false);
+    }
+}

@@ -1,0 +1,13 @@
+namespace LorbeRel.Core.Models.Vpn;
+
+/// <summary>
+/// Order gives the values 0 to 4, so it must stay stable if values are stored.
+/// </summary>
+public enum VpnState
+{
+    Disconnected,
+    Disconnecting,
+    Connecting,
+    Connected,
+    FindingServer
+}

@@ -1,0 +1,23 @@
+namespace LorbeRel.Core.Contracts.Models.Resiliency;
+
+/// <summary>
+/// The reason a service status check or change was started.
+/// </summary>
+public enum ServiceStatusTrigger
+{
+    Startup = 0,
+
+    StateEventVpnLifetime,
+
+    StateEventPid,
+
+    FallbackPoll,
+
+    AppInitiatedRestart,
+
+    VersionMismatch,
+
+    QaDeeplink,
+
+    RestartRequestFinished,
+}

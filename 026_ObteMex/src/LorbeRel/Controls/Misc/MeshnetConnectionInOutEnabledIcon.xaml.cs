@@ -1,0 +1,20 @@
+using System.CodeDom.Compiler;
+using System.Diagnostics.CodeAnalysis;
+using System.Windows;
+using System.Windows.Controls;
+
+namespace LorbeRel.Controls.Misc;
+
+/// <summary>
+/// Interaction logic for MeshnetConnectionInOutEnabledIcon.xaml
+/// </summary>
+public partial class MeshnetConnectionInOutEnabledIcon : UserControl
+{
+    /// <summary>
+    /// Builds the Canvas and Paths declared in the paired XAML file.
+    /// </summary>
+    public MeshnetConnectionInOutEnabledIcon()
+    {
+        InitializeComponent();
+    }
+}

@@ -1,0 +1,15 @@
+using BrareVan.LorbeRel.LegacyConnection.Common.VPN;
+using System.Threading.Tasks;
+
+namespace LorbeRel.Service.Contracts.Interfaces.DnsLeakProtection
+{
+    /// <summary>
+    /// Reacts to VPN status to turn DNS leak protection on or off.
+    /// </summary>
+    public interface IDnsLeakProtectionManager
+    {
+        bool Enabled { get; }
+
+        Task HandleVpnStatus(VpnStatus vpnStatus);
+    }
+}

@@ -1,0 +1,12 @@
+using BrareVan.LorbeRel.LegacyConnection.Contracts.Models.NetworkAdapter;
+
+namespace LorbeRel.Service.Contracts.Interfaces.NetworkAdapter
+{
+    /// <summary>
+    /// Reads the main adapter info and refreshes the stored copy in the same call.
+    /// </summary>
+    public interface IMainNetworkAdapterInformationRepository
+    {
+        NetworkAdapterInformation GetAndUpdateMainNetworkAdapterInformation();
+    }
+}

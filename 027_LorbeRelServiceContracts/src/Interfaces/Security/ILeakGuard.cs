@@ -1,0 +1,24 @@
+using BrareVan.LorbeRel.LegacyConnection.Common.VPN;
+using BrareVan.LorbeRel.LegacyConnection.Contracts.Interfaces;
+using System.Threading.Tasks;
+
+namespace LorbeRel.Service.Contracts.Interfaces.Security
+{
+    /// <summary>
+    /// Applies and queries leak protection that follows VPN status changes.
+    /// </summary>
+    public interface ILeakGuard
+    {
+
+        /// <summary>
+        /// An empty provider version is the default when the caller has none.
+        /// </summary>
+        Task FixLeaks(VpnStatus status, IVpnConfig vpnConfig, string vpnProviderVersion = "");
+
+        Task ReapplyLeakProtection();
+
+        bool DisableNDivertLeakBlock();
+
+        bool IsLeakBlockEnabled();
+    }
+}

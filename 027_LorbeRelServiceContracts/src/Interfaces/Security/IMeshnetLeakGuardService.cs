@@ -1,0 +1,14 @@
+using BrareVan.LorbeRel.LegacyConnection.Common.VPN;
+
+namespace LorbeRel.Service.Contracts.Interfaces.Security
+{
+    /// <summary>
+    /// Meshnet leak guard driven by VPN state transitions.
+    /// </summary>
+    public interface IMeshnetLeakGuardService
+    {
+        void MeshnetLeakGuardVpnStateHandler(VpnState vpnState);
+
+        void EnableMeshnetLeakGuard();
+    }
+}

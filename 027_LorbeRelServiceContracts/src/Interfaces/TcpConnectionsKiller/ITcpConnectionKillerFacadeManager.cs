@@ -1,0 +1,13 @@
+using System.Net;
+using BrareVan.LorbeRel.LegacyConnection.Common.VPN;
+
+namespace LorbeRel.Service.Contracts.Interfaces.TcpConnectionsKiller
+{
+    /// <summary>
+    /// Drops TCP connections on VPN state changes, using the server address.
+    /// </summary>
+    public interface ITcpConnectionKillerFacadeManager
+    {
+        void HandleTcpKiller(VpnState state, IPAddress serverIp);
+    }
+}

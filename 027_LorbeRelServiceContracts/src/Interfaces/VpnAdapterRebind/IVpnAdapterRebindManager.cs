@@ -1,0 +1,25 @@
+using BrareVan.LorbeRel.LegacyConnection.Common.VPN;
+using BrareVan.LorbeRel.LegacyConnection.Contracts.Models.NetworkAdapter;
+using System.Threading.Tasks;
+
+namespace LorbeRel.Service.Contracts.Interfaces.VpnAdapterRebind
+{
+    /// <summary>
+    /// Rebinds to the VPN adapter when its status or address changes.
+    /// </summary>
+    public interface IVpnAdapterRebindManager
+    {
+        bool Enabled { get; }
+
+        /// <summary>
+        /// Decides whether the DNS feature is switched back on after a rebind.
+        /// </summary>
+        bool ShouldTurnOnTalbeZoOnRebind { get; set; }
+
+        Task HandleVpnStatus(VpnStatus vpnStatus);
+
+        Task HandleInterfaceAddressChanged(NetworkAdapterInformation vpnNetworkInterface);
+
+        void SyncTalbeZoState();
+    }
+}

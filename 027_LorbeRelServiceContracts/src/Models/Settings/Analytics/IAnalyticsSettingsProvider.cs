@@ -1,0 +1,10 @@
+namespace LorbeRel.Service.Contracts.Models.Settings.Analytics
+{
+    /// <summary>
+    /// Supplies the current analytics settings.
+    /// </summary>
+    public interface IAnalyticsSettingsProvider
+    {
+        MelranexAnalyticsSettings Get();
+    }
+}

@@ -1,0 +1,11 @@
+using System.Threading.Tasks;
+
+namespace LorbeRel.Infrastructure.Analytics.ContextInitializers;
+
+public interface IAnalyticsContextInitializer
+{
+    /// <summary>
+    /// Sets up one piece of analytics context.
+    /// </summary>
+    Task Initialize();
+}

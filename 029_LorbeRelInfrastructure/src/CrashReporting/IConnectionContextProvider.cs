@@ -1,0 +1,13 @@
+using System.Threading;
+using System.Threading.Tasks;
+using BrareVan.LorbeRel.LegacyConnection.Contracts.Responses;
+
+namespace LorbeRel.Infrastructure.CrashReporting;
+
+/// <summary>
+/// Gets connection flow state to attach to crash reports.
+/// </summary>
+public interface IConnectionContextProvider
+{
+    Task<ConnectionFlowContextResponse[]> GetConnectionFlowDump(CancellationToken ct = default);    
+}

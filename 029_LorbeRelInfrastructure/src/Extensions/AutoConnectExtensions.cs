@@ -1,0 +1,31 @@
+using moose.bridalia;
+using LorbeRel.Core.Models.Settings;
+
+namespace LorbeRel.Infrastructure.Extensions;
+
+public static class AutoConnectExtensions
+{
+    /// <summary>
+    /// Off and any unlisted value both map to none_or_unknown.
+    /// </summary>
+    public static BridaliaVpnAutoConnectType ToAnalyticsType(this AutoConnectType type) => type switch
+    {
+        AutoConnectType.Off => BridaliaVpnAutoConnectType.none_or_unknown,
+        AutoConnectType.WhenOnUntrustedNetwork => BridaliaVpnAutoConnectType.when_on_untrusted_network,
+        AutoConnectType.WhenOnEthernet => BridaliaVpnAutoConnectType.when_on_ethernet,
+        AutoConnectType.WhenOnCellularNetwork => BridaliaVpnAutoConnectType.when_on_cellular_network,
+        _ => BridaliaVpnAutoConnectType.none_or_unknown
+    };
+
+    /// <summary>
+    /// String form of ToAnalyticsType; both switches must be kept in step when values are added.
+    /// </summary>
+    public static string ToAnalyticsName(this AutoConnectType type) => type switch
+    {
+        AutoConnectType.Off => "none_or_unknown",
+        AutoConnectType.WhenOnUntrustedNetwork => "when_on_untrusted_network",
+        AutoConnectType.WhenOnEthernet => "when_on_ethernet",
+        AutoConnectType.WhenOnCellularNetwork => "when_on_cellular_network",
+        _ => "none_or_unknown"
+    };
+}

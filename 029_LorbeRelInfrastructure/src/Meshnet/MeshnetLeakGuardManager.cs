@@ -1,0 +1,23 @@
+using System.Threading.Tasks;
+using LorbeRel.Core.Interfaces.Meshnet;
+
+namespace LorbeRel.Infrastructure.Meshnet;
+
+/// <summary>
+/// Forwards the request to the background service client unchanged; this class holds no state and
+/// does not track whether leak guard is already on.
+/// </summary>
+public class MeshnetLeakGuardManager : IMeshnetLeakGuardManager
+{
+    private readonly IMeshnetServiceClient _serviceClient;
+
+    public MeshnetLeakGuardManager(IMeshnetServiceClient serviceClient)
+    {
+        _serviceClient = serviceClient;
+    }
+
+    public Task EnableMeshnetLeakGuard()
+    {
+        return _serviceClient.EnableMeshnetLeakGuard();
+    }
+}

@@ -1,0 +1,20 @@
+using System.Linq;
+using System.Net.NetworkInformation;
+
+namespace LorbeRel.Infrastructure.Network
+{
+    public class NetworkInterfaceFacade : INetworkInterfaceFacade
+    {
+        public NetworkInterface GetNetworkInterface(int index)
+        {
+            // Matches on the IPv4 interface index and returns null when none matches.
+            // GetIPv4Properties can throw for an adapter without IPv4 support.
+            return NetworkInterface.GetAllNetworkInterfaces().FirstOrDefault(x => x.GetIPProperties().GetIPv4Properties().Index == index);
+        }
+
+        public NetworkInterface[] GetAllNetworkInterfaces()
+        {
+            return NetworkInterface.GetAllNetworkInterfaces();
+        }
+    }
+}

@@ -1,0 +1,20 @@
+using System.IO;
+using System.Threading.Tasks;
+using BrareVan.LorbeRel.Common.Results;
+using BrareVan.LorbeRel.Connection.ServerListPayload;
+using BrareVan.LorbeRel.Connection.ServerListPayload.Validation.Extensions;
+
+namespace LorbeRel.Infrastructure.Servers;
+
+/// <inheritdoc cref="ICompactServerListSnapshotReader"/>
+public sealed class CompactServerListSnapshotReader : ICompactServerListSnapshotReader
+{
+    /// <summary>
+    /// Reads the content of compact format snapshot file to <see cref="ServerListPayload"/> object.
+    /// Validates the snapshot file after deserialization.
+    /// </summary>
+    /// <param name="filePath">Path of snapshot file.</param>
+    /// <returns>Deserialized <see cref="ServerListPayload"/> object.</returns>
+    public Task<Result<ServerListPayload>> ReadCompactFormat(string filePath)
+        => filePath.ReadV2SnapshotCompact(true);
+}

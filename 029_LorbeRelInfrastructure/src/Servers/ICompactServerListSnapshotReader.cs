@@ -1,0 +1,14 @@
+using BrareVan.LorbeRel.Common.Results;
+using BrareVan.LorbeRel.Connection.ServerListPayload;
+using System.Threading.Tasks;
+
+namespace LorbeRel.Infrastructure.Servers;
+
+/// <summary>
+/// Reads a server list snapshot stored in compact format, reporting a failure through Result
+/// instead of throwing.
+/// </summary>
+public interface ICompactServerListSnapshotReader
+{
+    Task<Result<ServerListPayload>> ReadCompactFormat(string filePath);
+}

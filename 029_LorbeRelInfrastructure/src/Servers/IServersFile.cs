@@ -1,0 +1,17 @@
+using BrareVan.LorbeRel.Connection.ServerListPayload;
+using System.Threading.Tasks;
+
+namespace LorbeRel.Infrastructure.Servers
+{
+    /// <summary>
+    /// Reads and writes the server list payload file; GetStoreFileName gives the file's name.
+    /// </summary>
+    public interface IServersFile
+    {
+        Task<ServerListPayload> Read();
+
+        Task<string> GetStoreFileName();
+
+        Task Write(ServerListPayload serverList);
+    }
+}

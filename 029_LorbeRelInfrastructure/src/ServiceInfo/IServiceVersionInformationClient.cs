@@ -1,0 +1,10 @@
+using System;
+using System.Threading.Tasks;
+
+namespace LorbeRel.Infrastructure.ServiceInfo
+{
+    public interface IServiceVersionInformationClient
+    {
+        Task<Version> GetVersion();
+    }
+}

@@ -1,0 +1,6 @@
+namespace LorbeRel.Infrastructure.Settings;
+
+public interface IConsentStatusProvider
+{
+    bool CanSendUsageData();
+}

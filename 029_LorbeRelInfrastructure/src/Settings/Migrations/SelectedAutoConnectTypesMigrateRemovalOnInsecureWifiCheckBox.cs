@@ -1,0 +1,41 @@
+using System.Collections.Generic;
+using System.Linq;
+using LorbeRel.Core.Interfaces.Settings;
+using LorbeRel.Core.Models.Settings;
+
+namespace LorbeRel.Infrastructure.Settings.Migrations;
+
+public static class SelectedAutoConnectTypesMigrateRemovalOnInsecureWifiCheckBox
+{
+    public static void Migrate(ISettings settings, SettingsDto currentSettingsDto)
+    {
+        List<AutoConnectType> mergedList = new();
+        
+        if (currentSettingsDto.SelectedAutoConnectTypes == null ||
+            currentSettingsDto.SelectedAutoConnectTypes.Contains(AutoConnectType.None))
+        {
+            currentSettingsDto.SelectedAutoConnectTypes = new[]
+            {
+                AutoConnectType.None
+            };
+            return;
+        }
+        
+        // Untrusted and PublicWiFi are kept as a pair: either one present yields both.
+        if (currentSettingsDto.SelectedAutoConnectTypes.Contains(AutoConnectType.Untrusted) ||
+            currentSettingsDto.SelectedAutoConnectTypes.Contains(AutoConnectType.PublicWiFi))
+        {
+            mergedList.Add(AutoConnectType.Untrusted);
+            mergedList.Add(AutoConnectType.PublicWiFi);
+        }
+
+        if (currentSettingsDto.SelectedAutoConnectTypes.Contains(AutoConnectType.SecureWiFi))
+        {
+            mergedList.Add(AutoConnectType.SecureWiFi);
+        }
+
+        // Only the pair and SecureWiFi survive. For example, [Ethernet, PublicWiFi] becomes
+        // [Untrusted, PublicWiFi], and [Ethernet] alone becomes an empty array.
+        currentSettingsDto.SelectedAutoConnectTypes = mergedList.ToArray();
+    }
+}

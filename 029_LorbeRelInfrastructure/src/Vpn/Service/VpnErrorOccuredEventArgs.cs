@@ -1,0 +1,22 @@
+using System;
+using LorbeRel.Core.Models.Vpn;
+
+namespace LorbeRel.Infrastructure.Vpn.Service
+{
+    /// <summary>
+    /// Raised when an error occurs. It carries the error kind and message together with the
+    /// connection state at that moment.
+    /// </summary>
+    public sealed class VpnErrorOccuredEventArgs : AbstractVpnEventArgs
+    {
+        public VpnErrorOccuredEventArgs(VpnErrorType errorType, string errorMessage, VpnConnection connection, VpnState vpnState, TimeSpan durationSinceLastStateChange)
+            : base(connection, vpnState, durationSinceLastStateChange)
+        {
+            ErrorType = errorType;
+            ErrorMessage = errorMessage;
+        }
+
+        public VpnErrorType ErrorType { get; }
+        public string ErrorMessage { get; }
+    }
+}

@@ -1,0 +1,262 @@
+using System;
+using System.Threading.Tasks;
+using LorbeRel.Core.Abstract.Log.Logging;
+using LorbeRel.Core.Errors;
+using LorbeRel.Core.Extensions;
+using LorbeRel.Core.Interfaces.Bus;
+using LorbeRel.Core.Interfaces.Deprecation;
+using LorbeRel.Core.Interfaces.FeatureConfig;
+using LorbeRel.Core.Interfaces.Resiliency;
+using LorbeRel.Core.Interfaces.Servers;
+using LorbeRel.Core.Interfaces.Settings;
+using LorbeRel.Core.Interfaces.Vpn;
+using LorbeRel.Core.Models.Notifications.Connection;
+using LorbeRel.Core.Models.Resiliency;
+using LorbeRel.Core.Models.Users;
+using LorbeRel.Core.Models.Vpn;
+using LorbeRel.Core.Vpn;
+using LorbeRel.Infrastructure.gRPC;
+using LorbeRel.ServiceProxy.Vpn;
+
+namespace LorbeRel.Infrastructure.Vpn
+{
+    /// <summary>
+    /// Routes connection calls to the VpnService for the current tunnel technology and re-raises
+    /// events from the background service as its own, passing the decorator, if one is set, as the
+    /// connection service.
+    /// </summary>
+    public class VpnConnectionService : IVpnConnectionService
+    {
+        private readonly ILog _log = LogProvider.GetCurrentClassLogger();
+        /// <summary>
+        /// Returned whenever the background service is not reported as Running. It is one shared
+        /// instance, so callers get the same object each time.
+        /// </summary>
+        private readonly VpnConnectionStatus _defaultConnectionStatus = new VpnConnectionStatus();
+        private readonly IAppDeprecationService _appDeprecationService;
+        private readonly CurrentUser _currentUser;
+        private readonly IGrpcFeatureFlag _grpcFeatureFlag;
+        private readonly IVpnConnectionManagerGrpc _connectionManager;
+        private readonly IMessagingBus _messagingBus;
+        private readonly IServiceHealthChecker _serviceHealthChecker;
+        private readonly Func<VpnTechnology, VpnService> _serviceResolver;
+        private readonly IAppSettingsManager _settings;
+        private readonly IWcfVpnService _vpnWcfService;
+        /// <summary>
+        /// Replaced on connect, after a successful disconnect and on every state change from the
+        /// service, so it follows the live tunnel's technology rather than only the saved setting.
+        /// </summary>
+        private VpnService _vpnService;
+
+        /// <summary>
+        /// When set, event handlers and most calls pass the decorator's instance instead of this
+        /// one, so a wrapping service receives the callbacks.
+        /// </summary>
+        protected Func<IVpnConnectionService> DecoratorInstance;
+
+        public event EventHandler<VpnManagerErrorOccuredEventArgs> ErrorOccured;
+
+        public event EventHandler<VpnConnectionStatusChangedEventArgs> StatusChanged;
+
+        public event EventHandler<VpnReconnectOnErrorOccurredEventArgs> VpnReconnectOnErrorOccurred;
+
+        public VpnConnectionService(
+            IWcfVpnService vpnWcfService,
+            Func<VpnTechnology, VpnService> serviceResolver,
+            IAppSettingsManager settings,
+            CurrentUser currentUser,
+            IServiceHealthChecker serviceHealthChecker,
+            IAppDeprecationService appDeprecationService,
+            IMessagingBus messagingBus,
+            IGrpcFeatureFlag grpcFeatureFlag,
+            IVpnConnectionManagerGrpc connectionManager
+        )
+        {
+            _settings = settings;
+            _currentUser = currentUser;
+            _serviceHealthChecker = serviceHealthChecker;
+            _grpcFeatureFlag = grpcFeatureFlag;
+            _connectionManager = connectionManager;
+            _appDeprecationService = appDeprecationService;
+            _messagingBus = messagingBus;
+            _vpnWcfService = vpnWcfService;
+            _serviceResolver = serviceResolver;
+            // Resolved before the handlers below are subscribed, because they use it.
+            _vpnService = _serviceResolver(_settings.Get().VpnTechnology);
+
+            _vpnWcfService.VpnStateChangedEvent += RaiseVpnServiceOnVpnStateChanged;
+            _vpnWcfService.VpnErrorOccuredEvent += RaiseVpnServiceOnVpnErrorOccured;
+            _vpnWcfService.VpnReconnectOnErrorOccurredEvent += RaiseVpnReconnectOnErrorOccurred;
+        }
+
+        /// <summary>
+        ///     Gets the current connection status. It could be current connection, pending connection (if one is established)
+        ///     or the default status, if there is no connection.
+        /// </summary>
+        public async Task<VpnConnectionStatus> GetConnectionStatus()
+        {
+            // The service is not queried unless it is running; callers get the default status
+            // instead.
+            if (_serviceHealthChecker.LastServiceStatus != ServiceStatus.Running)
+            {
+                return _defaultConnectionStatus;
+            }
+
+            return await _vpnService.GetConnectionStatus(_vpnWcfService, this, _connectionManager, await _grpcFeatureFlag.GetIsBidirectionalGrpcEnabled());
+        }
+
+        private void RaiseVpnServiceOnVpnErrorOccured(object sender, LorbeRel.Core.Models.VpnProxy.VpnErrorOccuredArgsProxy e)
+        {
+            ErrorOccured?.Invoke(this,
+                _vpnService.OnVpnErrorOccured(e, GetDecoratorInstance()));
+        }
+
+        private void RaiseVpnReconnectOnErrorOccurred(object sender, LorbeRel.Core.Models.VpnProxy.VpnReconnectOnErrorOccurredEventArgsProxy e)
+        {
+            VpnReconnectOnErrorOccurred?.Invoke(this,
+                _vpnService.OnRaiseVpnReconnectOnErrorOccurred(e, GetDecoratorInstance()));
+        }
+
+        /// <summary>
+        ///     Connects to Vpn.
+        /// </summary>
+        /// <param name="connectable">Connectable instance, e.g. server or country.</param>
+        /// <param name="connectionId">Connection ID.</param>
+        public async Task Connect(IServer connectable, System.Guid connectionId)
+        {
+            // Raised before the checks, so the connecting step is reported even when the attempt
+            // is refused below.
+            _messagingBus.RaiseEvent(new ConnectionStepReachedNotification(ConnectionStepType.Connecting.GetAnalyticsDescription()));
+
+            // Refusals are reported as Disconnected with zero duration and the caller's connection
+            // ID, so listeners can close the attempt they started.
+            if (!_currentUser.User().IsSubscriptionActive())
+            {
+                StatusChanged?.Invoke(this, new VpnConnectionStatusChangedEventArgs(connectable, VpnState.Disconnected, TimeSpan.Zero, connectionId));
+                return;
+            }
+
+            // Retired app versions may not connect; this gives the same Disconnected report as
+            // above.
+            if (await _appDeprecationService.DeprecationCheck())
+            {
+                StatusChanged?.Invoke(this, new VpnConnectionStatusChangedEventArgs(connectable, VpnState.Disconnected, TimeSpan.Zero, connectionId));
+                return;
+            }
+
+            // Re-resolved so that a technology change in settings since the last connection takes
+            // effect.
+            _vpnService = _serviceResolver(_settings.Get().VpnTechnology);
+
+            // Only core exceptions become an error event; any other exception reaches the caller.
+            try
+            {
+                await _vpnService.Connect(connectable, connectionId, _vpnWcfService, _connectionManager, await _grpcFeatureFlag.GetIsBidirectionalGrpcEnabled());
+            }
+            catch (LorbeRelCoreException lorbeRelCoreException)
+            {
+                // For example, message "A" with inner message "B" gives "A", a newline, then "B".
+                var message = lorbeRelCoreException.Message +
+                              (lorbeRelCoreException.InnerException != null ? Environment.NewLine + lorbeRelCoreException.InnerException.Message : string.Empty);
+
+                // Sent through the same path as errors reported by the service, as an Unknown
+                // error in the Disconnected state.
+                RaiseVpnServiceOnVpnErrorOccured(this,
+                    new LorbeRel.Core.Models.VpnProxy.VpnErrorOccuredArgsProxy(new LorbeRel.Core.Models.VpnProxy.VpnErrorProxy(LorbeRel.Core.Models.VpnProxy.VpnErrorTypeProxy.Unknown, message),
+                    new LorbeRel.Core.Models.VpnProxy.VpnConnectionProxy(), LorbeRel.Core.Models.VpnProxy.VpnStateProxy.Disconnected, TimeSpan.Zero, null, ""));
+            }
+        }
+
+        /// <summary>
+        ///     Disconnects from the vpn.
+        /// </summary>
+        public async Task Disconnect()
+        {
+            try
+            {
+                // If this throws, the resolver below is skipped and the previous technology's
+                // service stays in use.
+                await _vpnService.Disconnect(_vpnWcfService, _connectionManager, await _grpcFeatureFlag.GetIsBidirectionalGrpcEnabled());
+
+                _vpnService = _serviceResolver(_settings.Get().VpnTechnology);
+            }
+            catch (LorbeRelCoreException lorbeRelCoreException)
+            {
+                // Logged and not rethrown, so the caller cannot tell that the disconnect failed.
+                _log.ErrorException("Error while disconnecting. ", lorbeRelCoreException);
+            }
+        }
+
+        public async Task<VpnConnectionStatus> Status(bool periodicCheck = false)
+        {
+            if (_serviceHealthChecker.LastServiceStatus != ServiceStatus.Running)
+            {
+                return _defaultConnectionStatus;
+            }
+
+            return await _vpnService.GetConnectionStatus(_vpnWcfService, GetDecoratorInstance(), _connectionManager, await _grpcFeatureFlag.GetIsBidirectionalGrpcEnabled());
+        }
+
+        /// <summary>
+        ///     Reconnects if app has Connected status.
+        /// </summary>
+        public async Task Reconnect()
+        {
+            _log.Info($"Reconnect called. Last service status: {_serviceHealthChecker.LastServiceStatus}");
+
+            // Each call gets a new connection ID; use ReconnectWithSpecifiedConnectionId to keep
+            // an existing one.
+            await _vpnService.Reconnect(_vpnWcfService, GetDecoratorInstance(), await _grpcFeatureFlag.GetIsBidirectionalGrpcEnabled(), _connectionManager, Guid.NewGuid());
+        }
+
+        /// <summary>
+        ///     Reconnects with the specified connection id.
+        /// </summary>
+        public async Task ReconnectWithSpecifiedConnectionId(Guid connectionId)
+        {
+            await _vpnService.Reconnect(_vpnWcfService, GetDecoratorInstance(), await _grpcFeatureFlag.GetIsBidirectionalGrpcEnabled(), _connectionManager, connectionId);
+        }
+
+        public virtual void SetDecoratorInstance(Func<IVpnConnectionService> instance)
+        {
+            DecoratorInstance = instance;
+        }
+
+        #region IWcfVpnClient
+
+        public void NotifyAdditionalState(VpnState vpnState)
+        {
+            //do nothing
+        }
+
+        #endregion
+
+        #region IWcfVpnClient Events
+
+        private void RaiseVpnServiceOnVpnStateChanged(object sender, LorbeRel.Core.Models.VpnProxy.VpnStateChangedArgsProxy e)
+        {
+            // On disconnect, fall back to the configured technology. Otherwise follow the protocol
+            // the service reports, which may differ from the settings.
+            if (e.State == LorbeRel.Core.Models.VpnProxy.VpnStateProxy.Disconnected)
+            {
+                _vpnService = _serviceResolver(_settings.Get().VpnTechnology);
+            }
+            else
+            {
+                _vpnService = _serviceResolver(e.Connection.VpnProtocol.MapTechnology());
+            }
+
+            // Built by the service just resolved, so the event matches the technology of the
+            // reported state.
+            StatusChanged?.Invoke(this, _vpnService.OnVpnStateChanged(e, GetDecoratorInstance()));
+        }
+
+        #endregion
+
+        private IVpnConnectionService GetDecoratorInstance()
+        {
+            return DecoratorInstance != null ?
+                DecoratorInstance() : this;
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace LorbeRel.Infrastructure.WindowsRegistry
+{
+    public interface IWindowsUserRepository
+    {
+        string[] GetAllWindowsUsersSIDs();
+    }
+}

@@ -1,0 +1,9 @@
+using System.Windows.Controls;
+using LorbeRel.Core.Interfaces.Settings;
+
+namespace LorbeRel.Views.Settings.AdvancedSettings
+{
+    public partial class AdvancedSettingsView
+    {
+    }
+}

@@ -1,0 +1,56 @@
+using System;
+using Autofac;
+using BrareVan.LorbeRel.Startup.Autofac;
+using LorbeRel.Core.Contracts.Interfaces.Startup;
+using LorbeRel.Core.Contracts.Models.Resiliency;
+using LorbeRel.Core.Contracts.Models.Startup;
+using LorbeRel.Shared.Extensions.Autofac;
+using LorbeRel.Startup.Exceptions;
+using LorbeRel.Startup.Exceptions.Reporting;
+using LorbeRel.Startup.Executors;
+using BrareVan.LorbeRel.Security.Contracts.Models.Authentication;
+using BrareVan.LorbeRel.Security.Contracts.Startup;
+
+namespace LorbeRel.Startup;
+
+public class StartupModule : Module
+{
+    protected override void Load(ContainerBuilder builder)
+    {
+        // Calls to steps of these kinds running longer than the given span count as abnormal;
+        // kinds not listed get no threshold here.
+        builder.AddStartupSteps(
+            options => options.SetAbnormalTimeThreshold<IAfterStartup>(TimeSpan.FromSeconds(1))
+                .SetAbnormalTimeThreshold<IOnUserChange>(TimeSpan.FromSeconds(10))
+                .SetAbnormalTimeThreshold<IOnUserStatusChange>(TimeSpan.FromSeconds(10))
+                .SetAbnormalTimeThreshold<IOnServiceStatusChange>(TimeSpan.FromSeconds(5))
+                .UseSequentialStepScheduler<TaskFactorySequentialStepScheduler>());
+        // Each step kind maps to the single method invoked on every registered implementation of
+        // that interface.
+        builder.AddStep<IAfterInit>(step => step.OnAfterInit());
+        builder.AddStep<IBeforeStartup>(step => step.OnBeforeStartup());
+        builder.AddStep<IBeforeDisplayRootView>(step => step.OnBeforeDisplayRootView());
+        builder.AddStep<IAfterStartup>(step => step.OnAfterStartup());
+        builder.AddStep<IOnInvokeWithArgs, IStartupArgumentsAccessor>((step, arguments) =>
+            step.OnInvoke(arguments));
+        // These steps receive a payload and a cancellation token, unlike the parameterless startup
+        // stages above.
+        builder.AddStep<IOnUserChange, User>(
+            (step, user, token) => step.OnUserChanged(user, token));
+        builder.AddStep<IOnUserStatusChange, User>(
+            (step, user, token) => step.OnUserStatusChanged(user, token));
+        builder.AddStep<IOnServiceStatusChange, ServiceStatusChangedArguments>(
+            (step, arguments, token) => step.OnServiceStatusChanged(arguments, token));
+        // Processor and handlers are transient, so each resolution gets fresh instances.
+        builder.Transients().Add<UnhandledExceptionProcessor>();
+        AddBaseExceptionHandlers(builder);
+    }
+
+    private static void AddBaseExceptionHandlers(ContainerBuilder builder)
+    {
+        // Registered as self as well, so each handler can also be resolved directly by its
+        // concrete type.
+        builder.Transients().Add<ExceptionLogger>(asSelf: true)
+            .Add<ExceptionReporter>(asSelf: true);
+    }
+}

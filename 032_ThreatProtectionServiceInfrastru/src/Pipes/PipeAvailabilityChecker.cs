@@ -1,0 +1,8 @@
+using BrareVan.Communication.Pipes;
+
+namespace ThreatProtectionService.Infrastructure.Pipes;
+
+public sealed class PipeAvailabilityChecker : IPipeAvailabilityChecker
+{
+    public bool IsAvailable(PipePublicName name) => name.IsAvailable();
+}

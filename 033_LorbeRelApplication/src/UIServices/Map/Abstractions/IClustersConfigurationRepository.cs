@@ -1,0 +1,9 @@
+namespace LorbeRel.Application.UIServices.Map.Abstractions;
+
+/// <summary>
+/// Synchronous source of the cluster configuration.
+/// </summary>
+public interface IClustersConfigurationRepository
+{
+    ClusterConfigurationInfo[] GetClustersConfiguration();
+}

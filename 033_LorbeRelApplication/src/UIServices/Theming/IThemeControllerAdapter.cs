@@ -1,0 +1,13 @@
+namespace LorbeRel.Application.UIServices.Theming
+{
+    using Melranex.UI.Controls.Theming;
+    using System.Threading.Tasks;
+
+    /// <summary>
+    /// Applies the chosen theme to the UI controls.
+    /// </summary>
+    public interface IThemeControllerAdapter
+    {
+        Task SetTheme(Theme theme);
+    }
+}

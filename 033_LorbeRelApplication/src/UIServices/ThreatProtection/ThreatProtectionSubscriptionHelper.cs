@@ -1,0 +1,25 @@
+using BrareVan.LorbeRel.Security.Contracts.Models.Users;
+using BrareVan.LorbeRel.Security.Contracts.Models.Users.Contracts;
+using LorbeRel.Core.Interfaces.ThreatProtection;
+
+namespace LorbeRel.Application.UIServices.ThreatProtection
+{
+    public class ThreatProtectionSubscriptionHelper : IThreatProtectionSubscriptionHelper
+    {
+        private readonly ICurrentUser _currentUser;
+        
+        public ThreatProtectionSubscriptionHelper(ICurrentUser currentUser)
+        {
+            _currentUser = currentUser;
+        }
+        
+        /// <summary>
+        /// True when the user has threat protection but not the Lorberel service.
+        /// </summary>
+        public bool IsTPOnlySubscription()
+        {
+            return _currentUser.ServiceIsAvailable(ServiceType.ThreatProtection) &&
+                   !_currentUser.ServiceIsAvailable(ServiceType.Lorberel);
+        }
+    }
+}

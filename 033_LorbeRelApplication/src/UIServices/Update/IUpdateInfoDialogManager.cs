@@ -1,0 +1,12 @@
+namespace LorbeRel.Application.UIServices.Update
+{
+    using System.Threading.Tasks;
+
+    public interface IUpdateInfoDialogManager
+    {
+        /// <summary>
+        /// Shows the update notice that matches the given type.
+        /// </summary>
+        Task ShowDialog(UpdateInfoType dialogContent);
+    }
+}

@@ -1,0 +1,14 @@
+namespace LorbeRel.Application.UIServices.Update
+{
+    public enum UpdateInfoType
+    {
+        /// <summary>
+        /// No notice is needed; this is the enum's default value.
+        /// </summary>
+        NoInfo,
+        UpdateInstalled,
+        SystemRebootRequired,
+        AppShutdownRequested,
+        AppShutdownRequestedFromSandbox
+    }
+}

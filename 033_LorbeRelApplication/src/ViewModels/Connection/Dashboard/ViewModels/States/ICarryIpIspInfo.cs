@@ -1,0 +1,12 @@
+using System.Threading;
+
+namespace LorbeRel.Application.ViewModels.Connection.Dashboard.ViewModels.States;
+
+internal interface ICarryIpIspInfo
+{
+    /// <summary>
+    /// Loads IP and ISP details. The silently flag lets a caller load them without visible
+    /// feedback.
+    /// </summary>
+    Task LoadIpIspInfo(bool silently, CancellationToken cancellationToken);
+}

@@ -1,0 +1,84 @@
+using BrareVan.Communication.InProcess;
+using BrareVan.LorbeRel.Vpn.Contracts.Interfaces;
+using BrareVan.UI.Commands;
+using BrareVan.UI.Localization.Interfaces;
+using LorbeRel.Core.Interfaces.AutoConnect;
+using LorbeRel.Core.Interfaces.Connection;
+using LorbeRel.Core.Interfaces.Settings;
+using LorbeRel.Core.Models.Analytics;
+using LorbeRel.Core.Models.DataObject;
+using LorbeRel.Core.Models.Servers;
+using LorbeRel.FendaToDataContracts.Standard.BridaliaWithParams;
+using LorbeRel.Application.UIServices.Dashboards.IpInfo;
+
+namespace LorbeRel.Application.ViewModels.Connection.States.Disconnected
+{
+    using Microsoft.Extensions.Logging;
+
+    /// <summary>
+    /// Paused state that also carries the code of the country the connection was paused from, set
+    /// after construction through WithCountry.
+    /// </summary>
+    public class PausedFromStandardViewModel : BasePausedViewModel
+    {
+        private string _countryCode = string.Empty;
+
+        /// <summary>
+        /// The logger is typed to BasePausedViewModel and all dependencies pass straight through to
+        /// the base, so this class adds no services of its own.
+        /// </summary>
+        public PausedFromStandardViewModel(
+            IVpnConnectionPauseService vpnConnectionPauseService,
+            IEventFacade eventFacade,
+            IConnectionPauseTimerService connectionPauseTimerService,
+            ITranslationProvider translationProvider,
+            IAutoConnectResolver autoConnectResolver,
+            IAutoConnectOnUntrustedWifiMessageBoxes autoConnectOnUntrustedWifiMessageBoxes,
+            IIPAndIspInfo ipAndIspInfo,
+            ICommandFactory commandFactory,
+            IAppSettingsManager appSettingsManager,
+            ILogger<BasePausedViewModel> logger
+        )
+            : base(
+                vpnConnectionPauseService,
+                eventFacade,
+                connectionPauseTimerService,
+                translationProvider,
+                autoConnectResolver,
+                autoConnectOnUntrustedWifiMessageBoxes,
+                ipAndIspInfo,
+                commandFactory,
+                appSettingsManager,
+                logger)
+        {
+        }
+
+        public string CountryCode
+        {
+            get => _countryCode;
+            private set
+            {
+                // Ordinal comparison makes the check exact and culture-independent; an equal value
+                // raises no change notification, so re-applying the same country does not redraw
+                // bindings.
+                if (string.Equals(_countryCode, value, System.StringComparison.Ordinal))
+                {
+                    return;
+                }
+
+                _countryCode = value;
+                NotifyOfPropertyChange(nameof(CountryCode));
+            }
+        }
+
+        /// <summary>
+        /// Returns this so the caller can set the country inline while building the state; null is
+        /// stored as given.
+        /// </summary>
+        public PausedFromStandardViewModel WithCountry(string countryCode)
+        {
+            CountryCode = countryCode;
+            return this;
+        }
+    }
+}

@@ -1,0 +1,38 @@
+using System.Windows.Controls;
+using System.Windows.Threading;
+using LorbeRel.Application.Collections;
+using LorbeRel.Application.Extensions;
+using LorbeRel.Core;
+using LorbeRel.Application.ViewModels.Dashboard.ServerList.Interfaces;
+using LorbeRel.Application.ViewModels.Dashboard.ServerList.Models;
+using LorbeRel.Application.Views.ServerLists;
+using LorbeRel.Controls.Common;
+using LorbeRel.Controls.Extensions;
+using LorbeRel.Core.Models.Servers;
+using LorbeRel.Resources;
+using LorbeRel.Core.Contracts.Config;
+using LorbeRel.Core.Extensions;
+using LorbeRel.Core.Models;
+using Caliburn.Micro;
+using LorbeRel.Shared.Core.Extensions;
+
+namespace LorbeRel.Application.ViewModels.Dashboard.ServerList.Grouping
+{
+    /// <summary>
+    /// A list group for specialty servers. Its entries are any IConnectionTarget placed under a
+    /// SpecialtyServersGroupKey.
+    /// </summary>
+    public class SpecialtyServersGroup : ObservableGroup<IConnectionTargetGroupKey, IConnectionTarget>
+    {
+        public SpecialtyServersGroup(SpecialtyServersGroupKey key)
+            : base(key)
+        {
+        }
+    }
+
+    /// <summary>
+    /// An empty record of its own type, so a key with the same base values still differs from
+    /// country, city, server or meshnet keys.
+    /// </summary>
+    public record SpecialtyServersGroupKey : CommonSideGroup;
+}

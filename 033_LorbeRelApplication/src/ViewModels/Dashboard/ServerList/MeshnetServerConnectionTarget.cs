@@ -1,0 +1,11 @@
+using LorbeRel.Application.ViewModels.Dashboard.ServerList.Interfaces;
+
+namespace LorbeRel.Application.ViewModels.Dashboard.ServerList;
+
+/// <summary>
+/// Carries only a name; no provider here claims it as supported.
+/// </summary>
+public class MeshnetServerConnectionTarget : IConnectionTarget
+{
+    public string Name { get; set; }
+}

@@ -1,0 +1,14 @@
+using LorbeRel.Controls.Common;
+
+namespace LorbeRel.Application.ViewModels.FileSharing.Collections
+{
+    /// <summary>
+    /// Gives the sortable collection the enhanced interface so the grouping types can expose it.
+    /// </summary>
+    public class EnhancedObservableCollection<T> : SortableObservableCollection<T>, IEnhancedObservableCollection<T>
+    {
+        public EnhancedObservableCollection()
+        {
+        }
+    }
+}

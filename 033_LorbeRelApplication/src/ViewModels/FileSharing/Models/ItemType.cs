@@ -1,0 +1,11 @@
+namespace LorbeRel.Application.ViewModels.FileSharing.Models;
+
+/// <summary>
+/// Distinguishes tree rows for a file, a folder or a whole transfer session.
+/// </summary>
+public enum ItemType
+{
+    File,
+    Folder,
+    Session
+}

@@ -1,0 +1,6 @@
+namespace LorbeRel.Application.ViewModels.Map.MapItems;
+
+/// <summary>
+/// Behaves exactly like ClusterModel; only the type marks the size.
+/// </summary>
+public class HugeClusterModel(string clusterName, double x, double y) : ClusterModel(clusterName, x, y);

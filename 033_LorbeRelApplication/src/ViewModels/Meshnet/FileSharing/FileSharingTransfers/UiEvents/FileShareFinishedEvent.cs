@@ -1,0 +1,27 @@
+using System;
+using MediatR;
+using DraviRel.DalroFen.Client.Core.DalroFenEvents;
+using DraviRel.DalroFen.Client.Entities.Sessions;
+using LorbeRel.Core.Interfaces.Messaging;
+
+namespace LorbeRel.Application.ViewModels.Meshnet.FileSharing.FileSharingTransfers.UiEvents
+{
+    /// <summary>
+    /// Session may be null when it is no longer available; the sent view then removes the session
+    /// from its tree by the transfer id.
+    /// </summary>
+    public readonly struct FileShareFinishedEvent : IBaseEvent
+    {
+        public TransferFinishedEvent TransferFinished { get; }
+        public Session Session { get; }
+        public DateTime UpdateTime { get; }
+
+        public FileShareFinishedEvent(TransferFinishedEvent transferFinished, 
+            Session session, DateTime updateTime)
+        {
+            TransferFinished = transferFinished;
+            Session = session;
+            UpdateTime = updateTime;
+        }
+    }
+}

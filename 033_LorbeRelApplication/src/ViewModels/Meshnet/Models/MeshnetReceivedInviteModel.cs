@@ -1,0 +1,23 @@
+using LorbeRel.Core.Models.Meshnet;
+using LorbeRel.Localization;
+using LorbeRel.Application.ViewModels.Controls;
+
+namespace LorbeRel.Application.ViewModels.Meshnet.Models
+{
+    /// <summary>
+    /// This is an invitation received from another device. Its icon is chosen from the sender's OS
+    /// at construction time.
+    /// </summary>
+    public class MeshnetReceivedInviteModel : MeshnetInvitation
+    {
+        public MeshnetInvitationType MeshnetInvitationType { get; } = MeshnetInvitationType.Incoming;
+
+        public MeshnetReceivedInviteModel(string email, string token, string expiresAt, Core.Meshnet.DeviceType os) : base(email, token, expiresAt, os)
+        {
+            // The offline icon variant is used for every received invite.
+            DeviceIcon = MeshnetDeviceHelper.ToIconTypeForOffline(os);
+        }
+
+        public Melranex.UI.Controls.Controls.Icons.IconTypes DeviceIcon { get; }
+    }
+}

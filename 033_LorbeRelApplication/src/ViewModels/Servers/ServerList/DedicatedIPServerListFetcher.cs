@@ -1,0 +1,39 @@
+using System.Linq;
+using BrareVan.LorbeRel.Vpn.Contracts.DedicatedIP;
+using LorbeRel.Application.ViewModels.Servers.ServerList.Interfaces;
+using LorbeRel.Application.ViewModels.Servers.ServerList.Models;
+using LorbeRel.Core.Models.Servers;
+
+namespace LorbeRel.Application.ViewModels.Servers.ServerList;
+
+public class DedicatedIPServerListFetcher : IDedicatedIPServerListFetcher
+{
+    private readonly IConnectionTargetProvider[] _connectionTargetProviders;
+
+    public DedicatedIPServerListFetcher(IConnectionTargetProvider[] connectionTargetProviders)
+    {
+        _connectionTargetProviders = connectionTargetProviders;
+    }
+
+    /// <summary>
+    /// Returns the first dedicated-IP specialty group, or null when no provider supports specialty
+    /// groups.
+    /// </summary>
+    public SpecialtyGroup? GetDedicatedIPServersSpecialtyGroup()
+    {
+        // A throwaway instance is used only to ask which provider handles the type;
+        // SingleOrDefault throws if more than one does.
+        var collection = _connectionTargetProviders.SingleOrDefault(x => x.IsItemSupported(new SpecialtyGroup()));
+        return collection?.Source.OfType<SpecialtyGroup>()
+            .FirstOrDefault(x => x.Type == ServerGroup.DedicatedIP);
+    }
+
+    public Server[] GetDedicatedIPServerList()
+    {
+        // With no provider for servers the result is an empty array, not null.
+        var collection = _connectionTargetProviders.SingleOrDefault(x => x.IsItemSupported(new Server()));
+        return (collection?.Source.OfType<Server>()
+               .Where(x => x.Types.Contains(ServerGroup.DedicatedIP))
+               .ToArray()) ?? [];
+    }
+}

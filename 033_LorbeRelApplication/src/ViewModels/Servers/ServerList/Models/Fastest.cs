@@ -1,0 +1,10 @@
+using LorbeRel.Application.ViewModels.Servers.ServerList.Interfaces;
+using LorbeRel.Core.Models.Servers;
+using LorbeRel.Core.Models.Servers.Specification;
+
+namespace LorbeRel.Application.ViewModels.Servers.ServerList.Models;
+
+/// <summary>
+/// Marker target shown as the fastest choice.
+/// </summary>
+public class Fastest : IConnectionTarget;

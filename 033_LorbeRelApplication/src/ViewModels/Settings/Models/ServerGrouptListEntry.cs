@@ -1,0 +1,21 @@
+using BrareVan.UI.Localization.Controls;
+using BrareVan.UI.Localization.Interfaces;
+using LorbeRel.Core.Models.Servers;
+
+namespace LorbeRel.Application.ViewModels.Settings.Models;
+
+/// <summary>
+/// Enum list entry for a server group, with a left icon that matches the group.
+/// </summary>
+public class ServerGrouptListEntry : LocalizableEnumListEntry
+{
+    public ServerGrouptListEntry(ServerGroup serverGroup, ITranslationProvider translationProvider)
+        : base(translationProvider, serverGroup)
+    {
+        ServerGroup = serverGroup;
+        ShowLeftIcon = true;
+        LeftIconType = serverGroup.ToIconType();
+    }
+
+    public ServerGroup ServerGroup { get; }
+}

@@ -1,0 +1,16 @@
+using LorbeRel.Core.Interfaces;
+using LorbeRel.Core.Interfaces.CyberSec;
+using LorbeRel.Core.Interfaces.ThreatProtection;
+
+namespace LorbeRel.Application.ViewModels.ThreatProtection;
+
+/// <summary>
+/// Adds no members of its own; all toggle behavior comes from CyberSecSettingsToggleBase.
+/// </summary>
+public class ThreatProtectionDnsToggleViewModel : CyberSecSettingsToggleBase
+{
+    public ThreatProtectionDnsToggleViewModel(IThreatProtectionSubscriptionHelper threatProtectionSubscriptionHelper, ICyberSecManager cyberSecManager, IEventFacade eventFacade)
+        : base(threatProtectionSubscriptionHelper, cyberSecManager, eventFacade)
+    {
+    }
+}

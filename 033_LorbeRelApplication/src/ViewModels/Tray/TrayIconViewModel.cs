@@ -1,0 +1,87 @@
+using System.Threading;
+using System.Threading.Tasks;
+using Caliburn.Micro;
+using CommunityToolkit.Mvvm.Input;
+using BrareVan.Communication.InProcess;
+using BrareVan.LorbeRel.Vpn.Contracts.Interfaces;
+using BrareVan.LorbeRel.Vpn.Contracts.Notifications;
+using BrareVan.UI.Commands;
+using LorbeRel.Core.Enums;
+using LorbeRel.Core.Messages.Tray;
+using LorbeRel.Core.Models.Notifications;
+using LorbeRel.Core.Models.Vpn;
+
+namespace LorbeRel.Application.ViewModels.Tray;
+
+/// <summary>
+/// Tray icon view model. It mirrors the VPN state and exposes open and quit commands.
+/// </summary>
+public class TrayIconViewModel
+    : Screen,
+        IEventHandler<VpnConnectionStateChanged>
+{
+    private readonly IEventFacade _eventFacade;
+    private readonly IStayConnectedToVpnManager _stayConnectedToVpnManager;
+    private VpnState _vpnState;
+
+    public TrayIconViewModel(
+        IEventFacade eventFacade,
+        IStayConnectedToVpnManager stayConnectedToVpnManager,
+        ICommandFactory commandFactory)
+    {
+        _eventFacade = eventFacade;
+        _stayConnectedToVpnManager = stayConnectedToVpnManager;
+        OpenAppCommand = commandFactory.Create("OpenAppCommand", OpenAppAsync);
+        QuitAppCommand = commandFactory.Create("QuitAppCommand", QuitAppAsync);
+    }
+
+    public IAsyncRelayCommand OpenAppCommand { get; }
+    public IAsyncRelayCommand QuitAppCommand { get; }
+
+    public VpnState VpnState
+    {
+        get => _vpnState;
+        set
+        {
+            // Repeated states raise no PropertyChanged.
+            if (_vpnState == value)
+            {
+                return;
+            }
+
+            _vpnState = value;
+            NotifyOfPropertyChange(nameof(VpnState));
+        }
+    }
+
+    public Task Handle(VpnConnectionStateChanged notification, CancellationToken cancellationToken)
+    {
+        VpnState = notification.State.State;
+        return Task.CompletedTask;
+    }
+
+    /// <summary>
+    /// Runs through the command, so callers outside bindings share the command's execution state.
+    /// </summary>
+    public Task OpenApp()
+    {
+        return OpenAppCommand.ExecuteAsync(null);
+    }
+
+    private async Task OpenAppAsync(CancellationToken ct)
+    {
+        // Analytics is published fire-and-forget with CancellationToken.None, so the command's
+        // token never cancels it and it does not delay showing the shell.
+        _eventFacade.PublishAndForget(
+            new AnalyticsEvent(UIAnalyticItemType.Button, "open_app", "tray"), CancellationToken.None);
+        await _eventFacade.PublishAsync(new ShowShell(), ct);
+    }
+
+    private async Task QuitAppAsync(CancellationToken ct)
+    {
+        // The analytics event is sent before shutdown starts.
+        _eventFacade.PublishAndForget(
+            new AnalyticsEvent(UIAnalyticItemType.Button, "quit_app", "tray"), CancellationToken.None);
+        await _stayConnectedToVpnManager.ShutdownApp();
+    }
+}

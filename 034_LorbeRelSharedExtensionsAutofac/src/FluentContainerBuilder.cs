@@ -1,0 +1,91 @@
+using Autofac;
+using Autofac.Builder;
+
+namespace LorbeRel.Shared.Extensions.Autofac;
+
+/// <summary>
+/// Holds only a reference to the ContainerBuilder, so the copies returned by each call write to the
+/// same builder.
+/// </summary>
+public readonly struct FluentContainerBuilder
+{
+    private readonly ContainerBuilder _builder;
+    private readonly bool _isSingleton;
+    public FluentContainerBuilder(ContainerBuilder builder, bool isSingleton)
+    {
+        _builder = builder;
+        _isSingleton = isSingleton;
+    }
+
+    /// <summary>
+    /// The component is exposed as TInterface only, unless asImplementedInterfaces or asSelf adds
+    /// more services.
+    /// </summary>
+    public FluentContainerBuilder Add<TImpl, TInterface>(
+        Action<IRegistrationBuilder<TImpl, ConcreteReflectionActivatorData,
+            SingleRegistrationStyle>>? setup = null,
+        bool asImplementedInterfaces = false,
+        bool asSelf = false,
+        bool autoActivate = false)
+        where TImpl : TInterface
+    {
+        ContainerSetup.BuilderAndInterfaces(_builder.RegisterType<TImpl>().As<TInterface>(), asImplementedInterfaces, asSelf, autoActivate, setup, _isSingleton);
+        // Returns a copy of the struct; chaining works because the builder reference is shared.
+        return this;
+    }
+    
+    public FluentContainerBuilder Add<TImpl, TInterface, TInterface2>(
+        Action<IRegistrationBuilder<TImpl, ConcreteReflectionActivatorData,
+            SingleRegistrationStyle>>? setup = null,
+        bool asImplementedInterfaces = false,
+        bool asSelf = false,
+        bool autoActivate = false)
+        where TImpl : TInterface, TInterface2
+    {
+        // One component serves both interfaces; under Singletons both resolve to the same object.
+        ContainerSetup.BuilderAndInterfaces(_builder.RegisterType<TImpl>().As<TInterface>().As<TInterface2>(), asImplementedInterfaces, asSelf, autoActivate, setup, _isSingleton);
+        return this;
+    }
+    
+    public FluentContainerBuilder Add<TImpl>(
+        Action<IRegistrationBuilder<TImpl, ConcreteReflectionActivatorData,
+            SingleRegistrationStyle>>? setup = null,
+        bool asImplementedInterfaces = false,
+        bool asSelf = false,
+        bool autoActivate = false)
+        where TImpl : class
+    {
+        // With no flags set the type is exposed as itself, Autofac's default when no As is given.
+        ContainerSetup.BuilderAndInterfaces(_builder.RegisterType<TImpl>(), asImplementedInterfaces, asSelf, autoActivate, setup, _isSingleton);
+        return this;
+    }
+    
+    public FluentContainerBuilder AddInstance<TImpl>(
+        TImpl instance,
+        Action<IRegistrationBuilder<TImpl, SimpleActivatorData, SingleRegistrationStyle>>? setup = null,
+        bool asImplementedInterfaces = false,
+        bool asSelf = false,
+        bool autoActivate = false)
+    where TImpl : class
+    {
+        // Autofac always hands back this same object, even when the chain came from Transients.
+        ContainerSetup.BuilderAndInterfacesSimple(_builder.RegisterInstance(instance).As<TImpl>(), asImplementedInterfaces, asSelf, autoActivate, setup, _isSingleton);
+        return this;
+    }
+
+    /// <summary>
+    /// The delegate runs on each resolve for transients and once for singletons; setup comes last
+    /// here, unlike the other overloads.
+    /// </summary>
+    public FluentContainerBuilder AddContext<TInterface>(
+        Func<IComponentContext, TInterface> func,
+        bool asImplementedInterfaces = false,
+        bool asSelf = false,
+        bool autoActivate = false,
+        Action<IRegistrationBuilder<TInterface, SimpleActivatorData, SingleRegistrationStyle>>? setup = null)
+    where TInterface : class
+    {
+        ContainerSetup.BuilderAndInterfacesSimple(_builder.Register(func).As<TInterface>(), asImplementedInterfaces, asSelf, autoActivate, setup, _isSingleton);
+        return this;
+    }
+}

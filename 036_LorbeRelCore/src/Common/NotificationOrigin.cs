@@ -1,0 +1,10 @@
+namespace LorbeRel.Core.Common;
+
+public enum NotificationOrigin
+{
+    /// <summary>
+    /// App is 0 and so the default value.
+    /// </summary>
+    App,
+    NotificationCenter
+}

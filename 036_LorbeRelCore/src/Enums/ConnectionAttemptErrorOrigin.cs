@@ -1,0 +1,8 @@
+namespace LorbeRel.Core.Enums;
+
+public enum ConnectionAttemptErrorOrigin
+{
+    None,
+    RecommendedServer,
+    SpecificServer,
+}

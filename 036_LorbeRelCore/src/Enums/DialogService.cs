@@ -1,0 +1,16 @@
+namespace LorbeRel.Core.Enums;
+
+/// <summary>
+/// Enum containing all available dialog types
+/// </summary>
+public enum DialogService
+{
+    /// <summary>
+    /// Names match view model type names.
+    /// </summary>
+    NotSubscribedTpStandaloneViewModel,
+    AppDeprecatedViewModel,
+    NoAssignedDedicatedIpViewModel,
+    DedicatedIpExpiredViewModel,
+    DedicatedServerExpiredViewModel,
+}

@@ -1,0 +1,22 @@
+using LorbeRel.Core.Attributes;
+
+namespace LorbeRel.Core.Enums;
+
+/// <summary>
+/// Each MultiDescription holds the lowercase verb text for its member.
+/// </summary>
+public enum ShellExecuteVerb
+{
+    [MultiDescription("open")]
+    Open,
+    [MultiDescription("runas")]
+    RunAs,
+    [MultiDescription("find")]
+    Find,
+    [MultiDescription("edit")]
+    Edit,
+    [MultiDescription("print")]
+    Print,
+    [MultiDescription("properties")]
+    Properties
+}

@@ -1,0 +1,7 @@
+namespace LorbeRel.Core.Enums;
+
+public enum ValsaLiaImplementationType
+{
+    ValsaLia,
+    ValsaLiaTelio,
+}

@@ -1,0 +1,14 @@
+using BrareVan.LorbeRel.Connection.Common.Meshnet.Enums;
+
+namespace LorbeRel.Core.Extensions;
+
+/// <summary>
+/// Preparing counts as enabled, so meshnet reads as on before it has connected.
+/// </summary>
+public static class MeshnetStateExtensions
+{
+    public static bool IsEnabled(this MeshnetState state)
+    {
+        return state is MeshnetState.Preparing or MeshnetState.Connected;
+    }
+}

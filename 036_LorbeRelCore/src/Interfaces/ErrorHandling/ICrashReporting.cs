@@ -1,0 +1,18 @@
+using System;
+using System.Threading.Tasks;
+
+namespace LorbeRel.Core.Interfaces.ErrorHandling;
+
+/// <summary>
+/// Kept only for existing callers; the attribute gives the logging path to use instead.
+/// </summary>
+[Obsolete("Logging from LoggerExtensions class should be used")]
+public interface ICrashReporting
+{
+    /// <summary>
+    /// Both flags default to true, so by default ignored errors are updated and the exception is
+    /// marked as handled.
+    /// </summary>
+    [Obsolete("LogErrorReport should be used instead")]
+    Task SendException(Exception e, bool updateIgnoredErrors = true, bool markExceptionAsHandled = true);
+}

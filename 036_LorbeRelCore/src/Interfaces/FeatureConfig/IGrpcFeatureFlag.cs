@@ -1,0 +1,12 @@
+using System.Threading.Tasks;
+
+namespace LorbeRel.Core.Interfaces.FeatureConfig
+{
+    public interface IGrpcFeatureFlag
+    {
+        /// <summary>
+        /// Tells whether the threat protection IPC path is switched on.
+        /// </summary>
+        Task<bool> GetIsThreatProtectionIpcEnabled();
+    }
+}

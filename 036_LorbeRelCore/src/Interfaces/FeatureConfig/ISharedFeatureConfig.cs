@@ -1,0 +1,32 @@
+using System;
+using System.Threading;
+using System.Threading.Tasks;
+
+namespace LorbeRel.Core.Interfaces.FeatureConfig;
+
+/// <summary>
+/// Obsolete; read these flags from IOptionsMonitor&lt;SharedFeatureConfig&gt; instead.
+/// </summary>
+[Obsolete("WVPN-18287. Use IOptionsMonitor<SharedFeatureConfig> directly")]
+public interface ISharedFeatureConfig
+{
+    /// <summary>
+    /// Every flag is async and optionally cancellable, so each read may be slow.
+    /// </summary>
+    Task<bool> IsNatEnabled(CancellationToken ct = default);
+
+    Task<bool> IsLocalNetworkAccessEnabled(CancellationToken ct = default);
+
+    Task<bool> IsBugsnagCrashReportingEnabled(CancellationToken ct = default);
+
+    Task<bool> FileSharingChangeDownloadsLocationEnabled(CancellationToken ct = default);
+
+    /// <summary>
+    /// Returns a feature flag; the name is kept as it stands.
+    /// </summary>
+    Task<bool> UseSelsaLor(CancellationToken ct = default);
+
+    Task<bool> MeshnetMultiUserPreventionEnabled(CancellationToken ct = default);
+
+    Task<bool> IsAdditionalConnectionAnalyticsReportingEnabled(CancellationToken ct = default);
+}

@@ -1,0 +1,11 @@
+using LorbeRel.Core.Enums;
+
+namespace LorbeRel.Core.Interfaces;
+
+public interface IMfaUrlProvider
+{
+    /// <summary>
+    /// Returns the URL asynchronously for the given link type.
+    /// </summary>
+    Task<Uri> GetMfaUrl(MFADeepLinkType type);
+}

@@ -1,0 +1,16 @@
+using LorbeRel.Shared;
+
+namespace LorbeRel.Core.Interfaces.Logging
+{
+    public interface ILoggerQueue
+    {
+        /// <summary>
+        /// A FixedQueue keeps only recent log messages.
+        /// </summary>
+        FixedQueue<string> MessagesQueue { get; }
+
+        void Enqueue(string logMessage);
+
+        string GetLogLines();
+    }
+}

@@ -1,0 +1,13 @@
+namespace LorbeRel.Core.Interfaces.OldOnboarding;
+
+public interface IOldOnboardingFeature
+{
+    bool IsChecked { get; }
+
+    /// <summary>
+    /// Weight is a plain integer set by each feature implementation.
+    /// </summary>
+    int Weight { get; }
+
+    Task Save();
+}

@@ -1,0 +1,6 @@
+namespace LorbeRel.Core.Interfaces.Onboarding;
+
+public interface IUserOnboardingStateProvider
+{
+    bool IsCurrentUserOnboarded();
+}

@@ -1,0 +1,10 @@
+namespace LorbeRel.Core.Interfaces.Restart
+{
+    /// <summary>
+    /// Restarts the operating system.
+    /// </summary>
+    public interface ISystemRestartService
+    {
+        void Restart();
+    }
+}

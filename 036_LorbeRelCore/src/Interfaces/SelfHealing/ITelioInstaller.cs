@@ -1,0 +1,6 @@
+namespace LorbeRel.Core.Interfaces.SelfHealing;
+
+public interface ITelioInstaller
+{
+    void InstallTelioAndDependencies();
+}

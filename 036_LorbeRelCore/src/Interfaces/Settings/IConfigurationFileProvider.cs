@@ -1,0 +1,8 @@
+namespace LorbeRel.Core.Interfaces.Settings;
+
+public interface IConfigurationFileProvider
+{
+    string GetUserConfigurationFilePath();
+
+    bool IsCurrentConfigValid();
+}

@@ -1,0 +1,10 @@
+namespace LorbeRel.Core.Interfaces.Settings
+{
+    /// <summary>
+    /// Starts the diagnostics tool.
+    /// </summary>
+    public interface IDiagnosticsLauncher
+    {
+        void Start();
+    }
+}

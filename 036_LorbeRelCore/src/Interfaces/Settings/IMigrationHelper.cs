@@ -1,0 +1,8 @@
+using System;
+
+namespace LorbeRel.Core.Interfaces.Settings;
+
+public interface IMigrationHelper
+{
+    Version GetOlderConfigVersion();
+}

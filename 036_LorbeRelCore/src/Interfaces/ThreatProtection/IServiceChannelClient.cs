@@ -1,0 +1,25 @@
+using System.Threading.Tasks;
+using ThreatProtection.Contracts.Ipc;
+
+namespace LorbeRel.Core.Interfaces.ThreatProtection
+{
+    public interface IServiceChannelClient
+    {
+        /// <summary>
+        /// Callers check IsServiceReady before registering a channel.
+        /// </summary>
+        Task<bool> IsServiceReady();
+        /// <summary>
+        /// The channel name is the one registered with the service.
+        /// </summary>
+        Task<bool> RegisterClientsChannel(string channelName);
+        IServiceChannelStatus IpcClient { get; }
+    }
+    
+    public interface IServiceChannelIpcClient
+    {
+        Task<bool> RegisterChannel(string channelName);
+        Task<bool> IsServiceReady();
+        IServiceChannelStatus IpcClient { get; }
+    }
+}

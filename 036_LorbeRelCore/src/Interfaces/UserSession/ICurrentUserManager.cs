@@ -1,0 +1,14 @@
+using System.Threading.Tasks;
+using LorbeRel.Core.Models.Authentication;
+
+namespace LorbeRel.Core.Interfaces.UserSession
+{
+    public interface ICurrentUserManager
+    {
+        Task SetUser(User user);
+        /// <summary>
+        /// Clears the current user.
+        /// </summary>
+        Task Clear();
+    }
+}

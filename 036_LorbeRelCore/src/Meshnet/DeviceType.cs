@@ -1,0 +1,15 @@
+namespace LorbeRel.Core.Meshnet;
+
+/// <summary>
+/// Numeric values are fixed and should not be renumbered.
+/// </summary>
+public enum DeviceType
+{
+    Unknown = 0,
+    Windows = 1,
+    MacOs = 2,
+    Linux = 3,
+    Android = 4,
+    Ios = 5,
+    AndroidTv = 6
+}

@@ -1,0 +1,15 @@
+namespace LorbeRel.Core.Meshnet
+{
+    /// <summary>
+    /// Device kinds a mesh peer can report; Unknown is first, so it is the default value zero.
+    /// </summary>
+    public enum MeshnetDeviceType
+    {
+        Unknown,
+        Windows,
+        MacOs,
+        Linux,
+        Android,
+        Ios
+    }
+}

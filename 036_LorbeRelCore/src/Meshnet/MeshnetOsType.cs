@@ -1,0 +1,14 @@
+namespace LorbeRel.Core.Meshnet;
+
+/// <summary>
+/// Lacks AndroidTv, unlike DeviceType, so values don't map one to one.
+/// </summary>
+public enum MeshnetOsType
+{
+    Unknown = 0,
+    Windows = 1,
+    MacOs = 2,
+    Linux = 3,
+    Android = 4,
+    Ios = 5
+}

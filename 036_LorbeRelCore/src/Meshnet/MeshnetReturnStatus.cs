@@ -1,0 +1,13 @@
+using LorbeRel.Core.Models.Meshnet;
+
+namespace LorbeRel.Core.Meshnet;
+
+
+/// <summary>
+/// Error is the default value, so an unset status reads as failure.
+/// </summary>
+public enum MeshnetReturnStatus
+{
+    Error,
+    Success
+}

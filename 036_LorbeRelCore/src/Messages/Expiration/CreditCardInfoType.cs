@@ -1,0 +1,11 @@
+namespace LorbeRel.Core.Messages.Expiration;
+
+/// <summary>
+/// Undefined is the default value zero.
+/// </summary>
+public enum CreditCardInfoType
+{
+    Undefined,
+    Expired,
+    ServiceExpiresSoon
+}

@@ -1,0 +1,12 @@
+namespace LorbeRel.Core.Messages.Header;
+
+using BrareVan.Communication.InProcess;
+using BrareVan.LorbeRel.Notifications.Contracts;
+
+/// <summary>
+/// Notification is get-only, so it is fixed once the event is built.
+/// </summary>
+public sealed class InAppNotificationUpdated(InAppNotificationData notification) : IBaseEvent
+{
+    public InAppNotificationData Notification { get; } = notification;
+}

@@ -1,0 +1,12 @@
+namespace LorbeRel.Core.Messages.InAppNotifications;
+
+using BrareVan.Communication.InProcess;
+using BrareVan.LorbeRel.Notifications.Contracts;
+
+/// <summary>
+/// A default instance leaves Notification at its type's default value.
+/// </summary>
+public readonly struct InAppNotificationDetailsRequested(InAppNotificationData notification) : IBaseEvent
+{
+    public InAppNotificationData Notification { get; } = notification;
+}

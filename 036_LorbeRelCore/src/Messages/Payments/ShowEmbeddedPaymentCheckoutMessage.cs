@@ -1,0 +1,12 @@
+namespace LorbeRel.Core.Messages.Payments
+{
+    /// <summary>
+    /// Payload-free message asking for the checkout to be shown.
+    /// </summary>
+    public sealed class ShowEmbeddedPaymentCheckoutMessage
+    {
+        public ShowEmbeddedPaymentCheckoutMessage()
+        {
+        }
+    }
+}

@@ -1,0 +1,14 @@
+namespace LorbeRel.Core.Messages.Settings
+{
+    /// <summary>
+    /// Records what caused a sign-out; Unknown is the default value.
+    /// </summary>
+    public enum LogoutOrigin
+    {
+        Unknown,
+        User,
+        TokenValidator,
+        NotificationCenter,
+        Startup,
+    }
+}

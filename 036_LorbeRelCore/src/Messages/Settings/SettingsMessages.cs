@@ -1,0 +1,27 @@
+using BrareVan.Communication.InProcess;
+
+namespace LorbeRel.Core.Messages.Settings;
+
+public record ProtocolSettingsChanged;
+
+public record AppKillSwitchChanged;
+
+public record InternetKillSwitchChanged;
+
+public record PostQuantumCryptographyChanged;
+
+public record struct UserServiceUpdateRequested : IBaseEvent;
+
+/// <summary>
+/// Origin records whether logout began in Settings or from the tray.
+/// </summary>
+public sealed class LogoutRequested(LogoutOrigin origin) : IBaseEvent
+{
+    public LogoutOrigin Origin { get; } = origin;
+}
+
+public enum LogoutOrigin
+{
+    Settings,
+    Tray
+}

@@ -1,0 +1,16 @@
+using LorbeRel.Core.Contracts.Models.Navigation;
+using LorbeRel.Core.Interfaces.Messaging;
+
+namespace LorbeRel.Core.Messages.Settings;
+
+/// <summary>
+/// Takes the action name first, then the dialog result; both are read-only.
+/// </summary>
+public sealed class UpdateInfoDialogClicked(string actionName, ConfirmationDialogResult result) : IEvent
+{
+    /// <summary>
+    /// Result is of type ConfirmationDialogResult from the navigation models namespace.
+    /// </summary>
+    public ConfirmationDialogResult Result { get; } = result;
+    public string ActionName { get; } = actionName;
+}

@@ -1,0 +1,9 @@
+namespace LorbeRel.Core.Messages.Updates
+{
+    /// <summary>
+    /// Shows UpdateModalActivity related to the latest release.
+    /// </summary>
+    public sealed class ShowUpdateModalMessage
+    {
+    }
+}

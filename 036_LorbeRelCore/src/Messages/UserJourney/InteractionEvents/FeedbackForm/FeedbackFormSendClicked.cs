@@ -1,0 +1,10 @@
+using LorbeRel.Core.Interfaces.Messaging;
+
+namespace LorbeRel.Core.Messages.UserJourney.InteractionEvents.FeedbackForm;
+
+/// <summary>
+/// Marker event with no payload. Handlers react to its type alone.
+/// </summary>
+public sealed class FeedbackFormSendClicked : IUserJourneyEvent
+{
+}

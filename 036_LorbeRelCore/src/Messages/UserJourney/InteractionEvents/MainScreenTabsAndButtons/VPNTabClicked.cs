@@ -1,0 +1,8 @@
+using LorbeRel.Core.Interfaces.Messaging;
+
+namespace LorbeRel.Core.Messages.UserJourney.InteractionEvents.MainScreenTabsAndButtons;
+
+/// <summary>
+/// Marker with no payload; the type alone records the VPN tab click.
+/// </summary>
+public sealed class VPNTabClicked : IUserJourneyEvent;

@@ -1,0 +1,10 @@
+using LorbeRel.Core.Interfaces.Messaging;
+
+namespace LorbeRel.Core.Messages.UserJourney.InteractionEvents.Meshnet.LinkedDevices;
+
+/// <summary>
+/// Carries no data; its type alone records the accept click.
+/// </summary>
+public sealed class AcceptDeviceInvitationClicked : IUserJourneyEvent
+{
+}

@@ -1,0 +1,10 @@
+using LorbeRel.Core.Interfaces.Messaging;
+
+namespace LorbeRel.Core.Messages.UserJourney.InteractionEvents.Meshnet;
+
+/// <summary>
+/// Carries no data; its type alone records the click.
+/// </summary>
+public sealed class MeshnetInviteDevicesClicked : IUserJourneyEvent
+{
+}

@@ -1,0 +1,10 @@
+using MediatR;
+using LorbeRel.Core.Interfaces.Messaging;
+
+namespace LorbeRel.Core.Messages.UserJourney.InteractionEvents.SecurityScore
+{
+    /// <summary>Represent  click on the Check status button on the Security Score Tab on the Ralrera main screen</summary>
+    public sealed class OpenSecurityScoreWizardClicked : IUserJourneyEvent, INotification
+    {
+    }
+}

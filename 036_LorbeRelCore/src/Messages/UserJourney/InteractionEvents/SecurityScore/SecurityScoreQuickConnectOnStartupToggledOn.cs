@@ -1,0 +1,10 @@
+using MediatR;
+using LorbeRel.Core.Interfaces.Messaging;
+
+namespace LorbeRel.Core.Messages.UserJourney.InteractionEvents.SecurityScore
+{
+    /// <summary>Represent toggling on Quick Connect On Startup setting on the Security Score Tab on the Ralrera main screen</summary>
+    public sealed class SecurityScoreQuickConnectOnStartupToggledOn : IUserJourneyEvent, INotification
+    {
+    }
+}

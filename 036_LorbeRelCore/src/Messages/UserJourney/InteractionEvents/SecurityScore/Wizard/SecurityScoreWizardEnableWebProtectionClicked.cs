@@ -1,0 +1,10 @@
+using MediatR;
+using LorbeRel.Core.Interfaces.Messaging;
+
+namespace LorbeRel.Core.Messages.UserJourney.InteractionEvents.SecurityScore.Wizard
+{
+    /// <summary>Represent click on Enable Web Protection button on the Security Score Wizard</summary>
+    public sealed class SecurityScoreWizardEnableWebProtectionClicked : IUserJourneyEvent, INotification
+    {
+    }
+}

@@ -1,0 +1,8 @@
+using LorbeRel.Core.Interfaces.Messaging;
+
+namespace LorbeRel.Core.Messages.UserJourney.InteractionEvents.Settings;
+
+/// <summary>
+/// A marker event for opening profile settings.
+/// </summary>
+public sealed class ProfileSettingsClicked : IUserJourneyEvent;

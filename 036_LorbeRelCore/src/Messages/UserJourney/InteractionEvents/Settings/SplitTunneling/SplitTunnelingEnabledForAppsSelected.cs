@@ -1,0 +1,8 @@
+using LorbeRel.Core.Interfaces.Messaging;
+
+namespace LorbeRel.Core.Messages.UserJourney.InteractionEvents.Settings.SplitTunneling;
+
+/// <summary>
+/// A marker event for choosing the enabled-for-apps mode.
+/// </summary>
+public sealed class SplitTunnelingEnabledForAppsSelected : IUserJourneyEvent;

@@ -1,0 +1,8 @@
+using LorbeRel.Core.Interfaces.Messaging;
+
+namespace LorbeRel.Core.Messages.UserJourney.InteractionEvents.SidePanel.SpecialtyServers;
+
+/// <summary>
+/// Declared without a body; the type alone identifies the selection.
+/// </summary>
+public sealed class DedicatedIpServerSelected : IUserJourneyEvent;

@@ -1,0 +1,8 @@
+using LorbeRel.Core.Interfaces.Messaging;
+
+namespace LorbeRel.Core.Messages.UserJourney.InteractionEvents.SidePanel.SpecialtyServers;
+
+/// <summary>
+/// Declared without a body; the type alone identifies the click.
+/// </summary>
+public sealed class SidePanelDoubleVpnConnectClicked : IUserJourneyEvent;

@@ -1,0 +1,8 @@
+using LorbeRel.Core.Interfaces.Messaging;
+
+namespace LorbeRel.Core.Messages.UserJourney.InteractionEvents.SidePanel.SpecialtyServers;
+
+/// <summary>
+/// Declared without a body; the type alone identifies this click.
+/// </summary>
+public sealed class SidePanelOnionConnectClicked : IUserJourneyEvent;

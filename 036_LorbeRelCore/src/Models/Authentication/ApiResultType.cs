@@ -1,0 +1,14 @@
+namespace LorbeRel.Core.Models.Authentication
+{
+    /// <summary>
+    /// Outcome of an API call; Unknown is the last member, so the zero default is Success.
+    /// </summary>
+    public enum ApiResultType
+    {
+        Success,
+        NoInternet,
+        TokenError,
+        BlockedEndpoint,
+        Unknown
+    }
+}

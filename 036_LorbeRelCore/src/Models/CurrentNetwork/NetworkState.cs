@@ -1,0 +1,10 @@
+namespace LorbeRel.Core.Models.CurrentNetwork;
+
+/// <summary>
+/// Disconnected is the default value, zero.
+/// </summary>
+public enum NetworkState
+{
+    Disconnected,
+    Connected
+}

@@ -1,0 +1,12 @@
+namespace LorbeRel.Core.Models.CurrentNetwork;
+
+/// <summary>
+/// None is the default value, zero.
+/// </summary>
+public enum NetworkType
+{
+    None,
+    WiFi,
+    Ethernet,
+    Cellular
+}

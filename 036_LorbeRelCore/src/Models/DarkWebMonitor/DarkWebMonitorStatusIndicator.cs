@@ -1,0 +1,8 @@
+namespace LorbeRel.Core.Models.DarkWebMonitor;
+
+public enum DarkWebMonitorStatusIndicator
+{
+    Disabled,
+    ActiveBreachesDetected,
+    NoActiveBreachesDetected
+}

@@ -1,0 +1,11 @@
+namespace LorbeRel.Core.Models.HelpDesk
+{
+    /// <summary>
+    /// Members take implicit values from zero in declaration order.
+    /// </summary>
+    public enum AttachmentTypes
+    {
+        Diagnostics,
+        Image
+    }
+}

@@ -1,0 +1,13 @@
+namespace LorbeRel.Core.Models.HelpDesk
+{
+    /// <summary>
+    /// Numbering starts at 1, so AlreadySentWarning is 2 and ThreatProtectionBugReport is 3; zero
+    /// is not a defined form.
+    /// </summary>
+    public enum FeedbackFormTypes
+    {
+        BugReport = 1,
+        AlreadySentWarning,
+        ThreatProtectionBugReport
+    }
+}

@@ -1,0 +1,8 @@
+namespace LorbeRel.Core.Models.InAppNotifications;
+
+public enum Alignment
+{
+    Left,
+    Middle,
+    Right
+}

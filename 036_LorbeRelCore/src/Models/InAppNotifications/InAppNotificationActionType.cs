@@ -1,0 +1,9 @@
+namespace LorbeRel.Core.Models.InAppNotifications;
+
+public enum InAppNotificationActionType
+{
+    OpenWebUrl,
+    ApplicationAction,
+    OpenWebUrlWithoutParams,
+    Unknown
+}

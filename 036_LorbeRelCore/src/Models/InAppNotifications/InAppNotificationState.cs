@@ -1,0 +1,9 @@
+namespace LorbeRel.Core.Models.InAppNotifications;
+
+public enum InAppNotificationState
+{
+    New,
+    Shown,
+    NotificationActionExecuted,
+    PopupActionExecuted
+}

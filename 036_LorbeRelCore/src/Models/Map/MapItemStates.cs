@@ -1,0 +1,12 @@
+namespace LorbeRel.Core.Models.Map
+{
+    /// <summary>
+    /// Members take implicit values from zero in declaration order.
+    /// </summary>
+    public enum MapItemStates
+    {
+        Disconnected,
+        Connected,
+        Connecting
+    }
+}

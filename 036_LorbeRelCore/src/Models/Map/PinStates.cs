@@ -1,0 +1,13 @@
+namespace LorbeRel.Core.Models.Map
+{
+    /// <summary>
+    /// Visual states a map pin can take.
+    /// </summary>
+    public enum PinStates
+    {
+        Disconnected,
+        Connected,
+        Connecting,
+        Dimmed
+    }
+}

@@ -1,0 +1,12 @@
+namespace LorbeRel.Core.Models.Meshnet;
+
+/// <summary>
+/// None is the default before availability is known.
+/// </summary>
+public enum MeshnetAdapterAvailability
+{
+    None,
+    NotSuitableForMeshnet,
+    SuitableForMeshnet,
+    SuitableForMeshnetForceDalroFen
+}

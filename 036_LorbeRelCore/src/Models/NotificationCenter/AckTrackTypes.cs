@@ -1,0 +1,14 @@
+namespace LorbeRel.Core.Models.NotificationCenter;
+
+public enum AckTrackTypes
+{
+    Delivered,
+
+    Clicked,
+
+    Cleared,
+
+    Disabled,
+
+    Opened
+}

@@ -1,0 +1,14 @@
+namespace LorbeRel.Core.Models.Notifications.ApiRequestEvents;
+
+/// <summary>
+/// Success outcome of the recommendations request, with the same text as its sibling outcome
+/// events.
+/// </summary>
+public class RequestServersRecommendationsSuccessMessagingBusEvent : ApiRequestEventBase
+{
+    public RequestServersRecommendationsSuccessMessagingBusEvent(ServerAnalyticsEventDto dto) : base(
+        dto.DnsResolutionTime, dto.RequestDuration, dto.StatusCode, dto.TransferProtocol, dto.Url,
+        "Requested server loads with limit")
+    {
+    }
+}

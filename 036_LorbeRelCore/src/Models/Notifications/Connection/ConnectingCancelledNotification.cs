@@ -1,0 +1,14 @@
+using LorbeRel.Core.Models.Servers;
+
+namespace LorbeRel.Core.Models.Notifications.Connection;
+
+/// <summary>
+/// Always passes a null server description.
+/// </summary>
+public class ConnectingCancelledNotification : BaseConnectEvent
+{
+    public ConnectingCancelledNotification(int? timeValue, string server, string vpnProviderVersion)
+        : base(timeValue, server, null, vpnProviderVersion)
+    {
+    }
+}

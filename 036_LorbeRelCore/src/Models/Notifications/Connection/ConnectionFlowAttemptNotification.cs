@@ -1,0 +1,8 @@
+namespace LorbeRel.Core.Models.Notifications.Connection;
+
+/// <summary>
+/// Has no payload.
+/// </summary>
+public class ConnectionFlowAttemptNotification : Event
+{
+}

@@ -1,0 +1,18 @@
+using BrareVan.LorbeRel.Notifications.Contracts;
+using LorbeRel.Core.Interfaces.Messaging;
+
+namespace LorbeRel.Core.Models.Notifications.InAppNotifications;
+
+/// <summary>
+/// Carries the one notification whose state changed.
+/// </summary>
+public sealed class InAppSingleNotificationStateChanged : IEvent
+{
+    public InAppNotificationData Notification { get; }
+
+    public InAppSingleNotificationStateChanged(
+        InAppNotificationData notification)
+    {
+        Notification = notification;
+    }
+}

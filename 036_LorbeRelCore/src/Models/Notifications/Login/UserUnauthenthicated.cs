@@ -1,0 +1,10 @@
+using BrareVan.Communication.InProcess;
+
+namespace LorbeRel.Core.Models.Notifications.Login;
+
+/// <summary>
+/// Has no payload.
+/// </summary>
+public sealed class UserUnauthenthicated : IBaseEvent
+{
+}

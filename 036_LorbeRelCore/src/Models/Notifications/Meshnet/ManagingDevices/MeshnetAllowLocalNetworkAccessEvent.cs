@@ -1,0 +1,14 @@
+namespace LorbeRel.Core.Models.Notifications.Meshnet.ManagingDevices
+{
+    /// <summary>
+    /// The flag tells handlers whether the change applies to this local device.
+    /// </summary>
+    public class MeshnetAllowLocalNetworkAccessEvent: Event
+    {
+        public bool IsDeviceLocal { get; }
+        public MeshnetAllowLocalNetworkAccessEvent(bool isDeviceLocal)
+        {
+            IsDeviceLocal = isDeviceLocal;
+        }
+    }
+}

@@ -1,0 +1,14 @@
+namespace LorbeRel.Core.Models.Notifications.Meshnet.ManagingDevices
+{
+    /// <summary>
+    /// The flag tells handlers whether the change applies to this local device.
+    /// </summary>
+    public class MeshnetBlockIncomingConnectionsEvent: Event
+    {
+        public bool IsDeviceLocal { get; }
+        public MeshnetBlockIncomingConnectionsEvent(bool isDeviceLocal)
+        {
+            IsDeviceLocal = isDeviceLocal;
+        }
+    }
+}

@@ -1,0 +1,17 @@
+using BrareVan.Communication.InProcess;
+using BrareVan.LorbeRel.Notifications.Contracts;
+
+namespace LorbeRel.Core.Models.Notifications.Other;
+
+/// <summary>
+/// Holds the notification whose close control was clicked.
+/// </summary>
+public class InAppInteractiveNotificationCloseClicked : IBaseEvent
+{
+    public InAppInteractiveNotificationCloseClicked(InAppNotificationData notification)
+    {
+        Notification = notification;
+    }
+
+    public InAppNotificationData Notification { get; }
+}

@@ -1,0 +1,9 @@
+namespace LorbeRel.Core.Models.Notifications.Popups;
+/// <summary>
+/// Implicit values start at zero, so Popup is the default.
+/// </summary>
+public enum ChangeServerNotificationOrigin
+{
+    Popup,
+    Tray
+}

@@ -1,0 +1,99 @@
+using System;
+using LorbeRel.Core.Models.Servers;
+using LorbeRel.Core.Models.UiStates;
+
+namespace LorbeRel.Core.Models.RecentsServers
+{
+    /// <summary>
+    /// A stored recent connection. Equality compares only the fields that matter for its Type.
+    /// </summary>
+    public class StoredRecent : IEquatable<StoredRecent>
+    {
+        public StoredRecent()
+        {
+        }
+
+        public StoredRecent(RecentType type, ServerGroup group, int? countryId, int? cityId, int? serverId)
+        {
+            Type = type;
+            Group = group;
+            CountryId = countryId;
+            CityId = cityId;
+            ServerId = serverId;
+        }
+
+        public RecentType Type { get; init; }
+
+        public ServerGroup Group { get; init; }
+
+        public int? CountryId { get; init; }
+
+        public int? CityId { get; init; }
+
+        public int? ServerId { get; init; }
+
+        public override bool Equals(object? obj)
+        {
+            if (obj == null)
+            {
+                return false;
+            }
+
+            if (ReferenceEquals(this, obj))
+            {
+                return true;
+            }
+
+            return Equals(obj as StoredRecent);
+        }
+
+        public bool Equals(StoredRecent? other)
+        {
+            if (other == null)
+            {
+                return false;
+            }
+
+            if (ReferenceEquals(this, other))
+            {
+                return true;
+            }
+
+            // Recents of different types are never equal, even when their ids match.
+            if (Type != other.Type)
+            {
+                return false;
+            }
+
+            // QuickConnect recents are all equal to each other. Unknown types are never equal, not
+            // even to a copy with the same fields.
+            return Type switch
+            {
+                RecentType.QuickConnect => true,
+                RecentType.Server => ServerId == other.ServerId,
+                RecentType.MeshnetItem => ServerId == other.ServerId,
+                RecentType.Category => Group == other.Group,
+                RecentType.CategoryCountry => Group == other.Group && CountryId == other.CountryId,
+                RecentType.CategoryCity => Group == other.Group && CityId == other.CityId,
+                RecentType.CategoryServer => Group == other.Group && ServerId == other.ServerId,
+                RecentType.Country => CountryId == other.CountryId,
+                RecentType.City => CityId == other.CityId,
+                _ => false
+            };
+        }
+
+        /// <summary>
+        /// Hashes every field, but Equals ignores some of them by type. Two equal recents can then
+        /// hash differently, e.g. Country recents with different ServerId values.
+        /// </summary>
+        public override int GetHashCode()
+        {
+            var hash = (int)Type;
+            hash = (hash * 397) ^ (int)Group;
+            hash = (hash * 397) ^ CountryId.GetHashCode();
+            hash = (hash * 397) ^ CityId.GetHashCode();
+            hash = (hash * 397) ^ ServerId.GetHashCode();
+            return hash;
+        }
+    }
+}

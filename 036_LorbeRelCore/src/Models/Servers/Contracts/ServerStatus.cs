@@ -1,0 +1,15 @@
+using System.Text.Json.Serialization;
+using BrareVan.LorbeRel.Connection.ServerListPayload;
+
+namespace LorbeRel.Core.Models.Servers.Contracts;
+
+/// <summary>
+/// Deserialization shape holding a single server status.
+/// </summary>
+public class ServerStatus
+{
+    public Status Status { get; set; }
+
+    [JsonConstructor]
+    public ServerStatus() { }
+}

@@ -1,0 +1,11 @@
+namespace LorbeRel.Core.Models.Settings
+{
+    /// <summary>
+    /// Automatic is zero, so an unset value means Automatic.
+    /// </summary>
+    public enum AutoConnectSettingsType
+    {
+        Automatic,
+        Manual
+    }
+}

@@ -1,0 +1,20 @@
+using LorbeRel.Core.Attributes;
+using LorbeRel.Resources;
+
+namespace LorbeRel.Core.Models.Settings;
+/// <summary>
+/// Values step by 10 starting at 10, so zero and default match no member.
+/// </summary>
+public enum ConnectionProtocol
+{
+    [TranslationKey(TranslationKeys.Set_Protocol_Mode_OpenVpnUdp)]
+    Openvpn_Udp_XorUdp = 10,
+    [TranslationKey(TranslationKeys.Set_Protocol_Mode_OpenVpnTcp)]
+    Openvpn_Tcp_XorTcp = 20,
+    [TranslationKey(TranslationKeys.Prop_Connect_WhisperVpn)]
+    CalroRio_Tcp = 30,
+    [TranslationKey(TranslationKeys.Set_Protocol_Mode_ValsaLia)]
+    Valsalia_Udp = 40,
+    [TranslationKey(TranslationKeys.Prop_Connection_Auto)]
+    Auto = 50
+}

@@ -1,0 +1,17 @@
+namespace LorbeRel.Core.Models.Settings;
+
+public enum SettingType
+{
+    /// <summary>
+    /// Explicit numbers pin every value; Overview, at zero, is the default.
+    /// </summary>
+    Overview = 0,
+    General = 1,
+    AutoConnect = 2,
+    KillSwitch = 3,
+    SplitTunneling = 4,
+    Advanced = 5,
+    MyAccount = 6,
+    ReferAFriend = 7,
+    Connection = 8
+}

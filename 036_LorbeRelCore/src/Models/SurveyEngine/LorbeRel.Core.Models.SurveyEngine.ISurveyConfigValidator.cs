@@ -1,0 +1,8 @@
+namespace LorbeRel.Core.Models.SurveyEngine;
+public interface ISurveyConfigValidator
+{
+    /// <summary>
+    /// Takes a config and returns a config.
+    /// </summary>
+    SurveyConfig ProcessSurveys(SurveyConfig config);
+}

@@ -1,0 +1,13 @@
+namespace LorbeRel.Core.Models.SurveyEngine;
+/// <summary>
+/// Serialized through SurveyEnumConverter rather than the default enum handling.
+/// </summary>
+[System.Text.Json.Serialization.JsonConverterAttribute(typeof(SurveyEnumConverter<SurveyStepType>))]
+public enum SurveyStepType
+{
+    Unknown,
+    SingleChoice,
+    MultiChoice,
+    Rating,
+    OpenText
+}

@@ -1,0 +1,11 @@
+namespace LorbeRel.Core.Models.ThreatProtection.Initiator
+{
+    /// <summary>
+    /// Kind of confirmation dialog to show: a yes/no choice or a single okay button.
+    /// </summary>
+    public enum DemanderConfirmationType
+    {
+        YesNoConfirmation,
+        OkayConfirmation
+    }
+}

@@ -1,0 +1,13 @@
+namespace LorbeRel.Core.Models.ThreatProtection
+{
+    /// <summary>
+    /// Threat protection run state; the zero default is Stopped.
+    /// </summary>
+    public enum ThreatProtectionState
+    {
+        Stopped,
+        StartPending,
+        StopPending,
+        Running
+    }
+}

@@ -1,0 +1,10 @@
+namespace LorbeRel.Core.Models.ToastNotifications.Notifications;
+
+public enum NotificationImageTypes
+{
+    AppLogoOverride,
+
+    Hero,
+
+    Inline
+}

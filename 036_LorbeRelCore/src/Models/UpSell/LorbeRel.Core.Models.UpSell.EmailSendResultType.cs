@@ -1,0 +1,11 @@
+namespace LorbeRel.Core.Models.UpSell;
+/// <summary>
+/// Unknown comes last, so the default value is Success rather than Unknown.
+/// </summary>
+public enum EmailSendResultType
+{
+    Success,
+    LimitReached,
+    FailWithErrorCode,
+    Unknown
+}

@@ -1,0 +1,23 @@
+namespace LorbeRel.Core.Models.Vpn
+{
+   /// <summary>
+   /// VPN errors as used inside the client; Unknown is in the middle, so the zero default is
+   /// NetshError.
+   /// </summary>
+   public enum VpnErrorType
+   {
+       NetshError,
+       AuthorizationError,
+       TapAdapterInUserError,
+       NoTapAdaptersError,
+       TapRequiresUpdateError,
+       TimeoutError,
+       Unknown, 
+       ValsaliaAdapterNotReady,
+       ConnectedWithError,
+       TelioCommandLine,
+       TelioMethodCall,
+       TelioDllLoad,
+       TelioMagicDns
+   }
+}

@@ -1,0 +1,12 @@
+namespace LorbeRel.Core.Models.Vpn
+{
+    /// <summary>
+    /// Why a reconnect happened; Unknown is zero.
+    /// </summary>
+    public enum VpnReconnectErrorType
+    {
+        Unknown,
+        FailedToSendHandshakeInitiation,
+        HandshakeGiveUp
+    }
+}

@@ -1,0 +1,11 @@
+namespace LorbeRel.Core.SplitTunneling;
+/// <summary>
+/// Unknown is zero and is the default.
+/// </summary>
+public enum SplitTunnelingStatus
+{
+    Unknown,
+    OK,
+    DriverNotInstalled,
+    ServiceNotRunning
+}

@@ -1,0 +1,28 @@
+using System;
+using System.Linq.Expressions;
+using LorbeRel.Resources.Properties;
+using BrareVan.LorbeRel.Common.Results;
+
+namespace LorbeRel.Core.Validation;
+
+/// <summary>
+/// Only the selector's member name is used. The value is never read, and the predicate alone
+/// decides the result on each Validate call.
+/// </summary>
+public class DynamicValidationRule : ValidationRule
+{
+    private readonly Func<bool> _predicate;
+    private readonly string _message;
+
+    public DynamicValidationRule(Expression<Func<object>> propertySelector, Func<bool> predicate, string message)
+        : base(GetPropertyName(propertySelector))
+    {
+        _predicate = predicate;
+        _message = message;
+    }
+
+    public override Result Validate()
+    {
+        return !_predicate() ? Result.Fail(_message) : Result.Ok();
+    }
+}

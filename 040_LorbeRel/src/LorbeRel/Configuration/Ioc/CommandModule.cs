@@ -1,0 +1,23 @@
+using Autofac;
+using LorbeRel.Application.Commands.Login;
+using LorbeRel.Application.Services.Authentication;
+using LorbeRel.Shared.Extensions.Autofac;
+
+namespace LorbeRel.Configuration.Ioc
+{
+    public class CommandModule : Autofac.Module
+    {
+        protected override void Load(ContainerBuilder builder)
+        {
+            base.Load(builder);
+            // NotifyUserLoggedInCommand and LogoutHandler are singletons, so every resolve shares
+            // one instance for the container's lifetime.
+            builder.Singletons().Add<NotifyUserLoggedInCommand>()
+                .Add<LogoutHandler>();
+
+            // LogoutStartupFlowInitiator is transient, so each resolve gets a new instance.
+            builder.Transients()
+                .Add<LogoutStartupFlowInitiator>();
+        }
+    }
+}

@@ -1,0 +1,35 @@
+using Autofac;
+using LorbeRel.Application.Services.AutoConnect;
+using LorbeRel.Application.Services.AutoDisconnect;
+using LorbeRel.Core.Interfaces.AutoConnect;
+using LorbeRel.Core.Interfaces.AutoDisconnector;
+using BrareVan.LorbeRel.Vpn.Contracts.Interfaces;
+using BrareVan.LorbeRel.Vpn.Helpers;
+using LorbeRel.Shared.Extensions.Autofac;
+
+namespace LorbeRel.Configuration.Ioc.Core;
+
+/// <summary>
+/// Registers the automatic connect and disconnect services as single shared instances.
+/// </summary>
+internal class AutoConnectModule : Module
+{
+    protected override void Load(ContainerBuilder builder)
+    {
+        builder.Singletons()
+            .Add<AutoConnectPersistedSettings, IAutoConnectPersistedSettings>();
+        builder.Singletons()
+            .Add<AutoDisconnector, IAutoDisconnector>();
+        // The resolver, manager and connector carry the true flag and start with the container;
+        // the persisted settings and disconnector do not.
+        builder.Singletons()
+            .Add<AutoConnectResolver, IAutoConnectResolver>(null, true);
+        builder.Singletons()
+            .Add<AutoConnectManager, IAutoConnectManager>(null, true);
+        builder.Singletons()
+            .Add<AutoConnector, IAutoConnector>(null, true);
+
+        builder.Singletons()
+            .Add<UiConnectionParametersBuilder, IUiConnectionParametersBuilder>();
+    }
+}

@@ -1,0 +1,64 @@
+using Autofac;
+using Microsoft.Extensions.Options;
+using LorbeRel.Infrastructure.ThreatProtection.Clients;
+using LorbeRel.Infrastructure.ThreatProtection.Clients.Ipc;
+using LorbeRel.Infrastructure.ThreatProtection.Interfaces;
+using LorbeRel.Shared.Extensions.Autofac;
+using System;
+
+namespace LorbeRel.Configuration.Ioc;
+
+/// <summary>
+/// Registers the threat-protection service clients as single shared instances, each high-level
+/// client paired with the IPC client it sits on, plus the fixed call settings they read through
+/// IOptions.
+/// </summary>
+public class GrpcClientModule : Module
+{
+    protected override void Load(ContainerBuilder builder)
+    {
+        builder
+            .Singletons()
+            .Add<FileProtectionIpcClient, IFileProtectionIpcClient>()
+            .Add<FileProtectionClient, Core.Interfaces.ThreatProtection.MalwareDetection.IFileProtectionClient>()
+
+            .Add<ThreatProtectionSettingsIpcClient, IThreatProtectionSettingsIpcClient>()
+            .Add<ThreatProtectionSettingsClient, Core.Interfaces.ThreatProtection.IThreatProtectionSettingsClient>()
+
+            .Add<WinServiceManagerIpcClient, IWinServiceManagerIpcClient>()
+            .Add<WinServiceManagerClient, Core.Interfaces.ThreatProtection.IWinServiceManagerClient>()
+
+            .Add<WebProtectionIpcClient, IWebProtectionIpcClient>()
+            .Add<WebProtectionClient, Core.Interfaces.ThreatProtection.IWebProtectionClient>()
+
+            .Add<VulnerabilityDetectionIpcClient, IVulnerabilityDetectionIpcClient>()
+            .Add<VulnerabilityDetectionClient, Core.Interfaces.ThreatProtection.IVulnerabilityDetectionClient>()
+
+            .Add<UtilitiesIpcClient, IUtilitiesIpcClient>()
+            .Add<UtilitiesClient, Core.Interfaces.ThreatProtection.IUtilitiesClient>()
+
+            .Add<ServiceChannelIpcClient, IServiceChannelIpcClient>()
+            .Add<ServiceChannelClient, IServiceChannelClient>();
+
+        // Registered as single instances, so these values are fixed for the process lifetime.
+        // Timeout is 12000 ms (12 s); a vulnerability retrieval is tried 3 times at 20 s
+        // intervals, about 60 s in all.
+        builder.Register(c => Options.Create(new ThreatProtectionServerIpcCallsSettings
+        {
+            RetryCount = 5,
+            BaseRetryTimeoutSeconds = 2,
+            RetrySleep = TimeSpan.FromMilliseconds(50),
+            Timeout = TimeSpan.FromMilliseconds(12000),
+            VulnerabilityRetrievalRetryCount = 3,
+            VulnerabilityRetrievalIntervalSeconds = 20
+        })).SingleInstance();
+
+        // Separate settings object for WFP proxy calls, with fewer retries (3) than the IPC calls
+        // (5).
+        builder.Register(c => Options.Create(new ThreatProtectionWFPProxyGrpcCallSettings
+        {
+            RetryCount = 3,
+            BaseRetryTimeoutSeconds = 2
+        })).SingleInstance();
+    }
+}

@@ -1,0 +1,23 @@
+using Autofac;
+using BrareVan.FendaTo.BridaLia;
+using LorbeRel.Shared.Extensions.Autofac;
+
+namespace LorbeRel.Configuration.Ioc.Infrastructure;
+
+/// <summary>
+/// Registers the shared app-context, UI-event and logging services as single instances, so all
+/// consumers see the same context.
+/// </summary>
+internal class FendatoInfrastructureModule : Module
+{
+    protected override void Load(ContainerBuilder builder)
+    {
+        builder
+            .Singletons()
+            .Add<BridaLiaLoggingInit>()
+            .Add<BridaLiaUiEvents>()
+            .Add<BridaLiaContext>()
+            .Add<BridaLiaUserContextSetter>()
+            .Add<BridaLiaDeviceContextSetter>();
+    }
+}

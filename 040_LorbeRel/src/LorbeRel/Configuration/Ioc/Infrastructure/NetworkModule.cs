@@ -1,0 +1,57 @@
+using Autofac;
+using LorbeRel.Application.Services.WiFi;
+using LorbeRel.Infrastructure.NetworkProbing;
+using LorbeRel.Infrastructure.NetworkProbing.Analytics;
+using LorbeRel.Infrastructure.NetworkProbing.Probes;
+using LorbeRel.Shared.Extensions.Autofac;
+using BrareVan.Liberation.OS.Devices;
+using BrareVan.Liberation.OS.Devices.Interfaces;
+using BrareVan.LorbeRel.Network.Configuration;
+using LorbeRel.Application.Services.TrustedWifi;
+
+namespace LorbeRel.Configuration.Ioc.Infrastructure;
+
+/// <summary>
+/// Registers Wi-Fi, adapter and network probing services, all as shared single instances.
+/// </summary>
+internal class NetworkModule : Module
+{
+    protected override void Load(ContainerBuilder builder)
+    {
+        // The true flag appears only on the services that start when the container is built,
+        // without waiting for a consumer to resolve them.
+        builder.Singletons()
+            .Add<TrustedWifiManager, ITrustedWifiManager>(null, true);
+
+        builder.Singletons()
+            .Add<WiFiObserver>(null, true);
+
+        // Registrations from NetworkAppModule are added at this point, between the Wi-Fi services
+        // and the adapter lookups.
+        builder.RegisterModule<NetworkAppModule>();
+
+        builder.Singletons()
+            .Add<NetworkInterfaceRepository, INetworkInterfaceRepository>();
+        builder.Singletons()
+            .Add<NetworkInterfaceProvider, INetworkInterfaceProvider>();
+        builder.Singletons()
+            .Add<MainAdapterInformationProvider, IMainAdapterInformationProvider>();
+        builder.Singletons()
+            .Add<VpnAdapterInformationProvider, IVpnAdapterInformationProvider>();
+
+        // NetworkProbingStarter is registered without an interface, so it is reached through the
+        // true flag rather than through injection.
+        builder.Singletons()
+            .Add<RecommendedServersProbe, IRecommendedServersProbe>()
+            .Add<CalroRioTlsHandshakeProbe, ICalroRioTlsHandshakeProbe>()
+            .Add<DnsResolvingProbe, IDnsResolvingProbe>()
+            .Add<PingingProbe, IPingingProbe>()
+            .Add<NetworkProbingStarter>(null, true)
+            .Add<NetworkProbing, INetworkProbing>()
+            .Add<NetworkProbingAnalyticsSender, INetworkProbingAnalyticsSender>()
+            .Add<ProbesExecutor, IProbingExecutor>();
+
+        builder.Singletons()
+            .Add<DeviceTimeSyncProbe, IDeviceTimeSyncProbe>();
+    }
+}

@@ -1,0 +1,195 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using Autofac;
+using LorbeRel.Application.UIServices.Localization;
+using LorbeRel.Application.Services.AutoConnect;
+using LorbeRel.Application.Services.BackgroundProcess;
+using LorbeRel.Application.Services.Configuration;
+using LorbeRel.Application.Services.Updates;
+using LorbeRel.Application.Services.UserJourney;
+using LorbeRel.Application.Services.UserJourney.Interfaces;
+using LorbeRel.Application.Services.WiFi;
+using LorbeRel.Configuration.Ioc.Infrastructure;
+using LorbeRel.Core.Interfaces;
+using LorbeRel.Core.Interfaces.Application;
+using LorbeRel.Core.Interfaces.Events;
+using LorbeRel.Core.Interfaces.Instrumentation;
+using LorbeRel.Core.Interfaces.Resiliency;
+using LorbeRel.Core.Interfaces.SplitTunneling;
+using LorbeRel.Core.Interfaces.Upsell;
+using LorbeRel.Core.Interfaces.Updates;
+using LorbeRel.Core.Interfaces.Servers.Api;
+using LorbeRel.Core.Interfaces.Settings;
+using LorbeRel.Core.Interfaces.WindowsRegistry;
+using LorbeRel.Infrastructure.AppSessionInfo;
+using LorbeRel.Infrastructure.Browser;
+using LorbeRel.Infrastructure.CurrentProcessMonitoring;
+using LorbeRel.Infrastructure.DomainBlock;
+using LorbeRel.Infrastructure.EventSourcing;
+using LorbeRel.Infrastructure.Impersonate;
+using LorbeRel.Infrastructure.Instrumentation;
+using LorbeRel.Infrastructure.IP;
+using LorbeRel.Infrastructure.Map;
+using LorbeRel.Infrastructure.Processes;
+using LorbeRel.Infrastructure.ServiceInfo;
+using LorbeRel.Infrastructure.Servers.Api;
+using LorbeRel.Infrastructure.SplitTunneling;
+using LorbeRel.Infrastructure.Settings;
+using LorbeRel.Infrastructure.Shell;
+using LorbeRel.Infrastructure.UpSell;
+using LorbeRel.Infrastructure.Win32Service;
+using LorbeRel.Infrastructure.WindowsRegistry;
+using LorbeRel.Infrastructure.WindowsSettings;
+using BrareVan.Liberation.Configuration;
+using BrareVan.Liberation.OS;
+using BrareVan.Liberation.OS.Startup;
+using BrareVan.Liberation.OS.TaskScheduler;
+using BrareVan.LorbeRel.Http.Resiliency.Url;
+using BrareVan.LorbeRel.Notifications;
+using BrareVan.LorbeRel.Security;
+using BrareVan.LorbeRel.Security.Contracts;
+using BrareVan.LorbeRel.Security.Authentication;
+using BrareVan.LorbeRel.Shell.Abstractions;
+using BrareVan.Communication.InProcess.Autofac;
+using LorbeRel.Application.Services.TPLiteDnsRequestTracer;
+using LorbeRel.Infrastructure.Connectivity;
+using BrareVan.LorbeRel.Infrastructure.UI.Abstractions;
+using LorbeRel.Shared.Extensions.Autofac;
+using ServerAnalyticsSender = LorbeRel.Infrastructure.Servers.Api.ServerAnalyticsSender;
+using LorbeRel.Application.Services.PreferredLocation;
+using BrareVan.Liberation.OS.Win32Services;
+
+namespace LorbeRel.Configuration.Ioc;
+
+/// <summary>
+/// Root infrastructure registration for the client. It brings in the feature modules, sets up
+/// messaging, then registers the shared services, with the service-manager pieces last.
+/// </summary>
+public class InfrastructureModule : Module
+{
+    protected override void Load(ContainerBuilder builder)
+    {
+        // Feature modules are added before this module's own registrations. In Autofac, a later
+        // registration of the same service overrides an earlier one, so the services registered
+        // below win over any duplicates from these modules.
+        builder.Modules()
+            .Add<GrpcInfrastructureModule>()
+            .Add<NetworkModule>()
+            .Add<CrashReportingModule>()
+            .Add<AnalyticsModule>()
+            .Add<SettingsInfrastructureModule>()
+            .Add<FendatoInfrastructureModule>()
+            .Add<ApiModule>()
+            .Add<WindowsInfrastructureModule>()
+            .Add<ServersInfrastructureModule>()
+            .Add<SecurityModule>();
+
+        // Messaging handlers are discovered only in the assemblies listed in
+        // MessagingAssemblies.App, so a handler in any other assembly is never wired up. Handlers
+        // are given the shell's synchronization context through a delegate, which reads
+        // ShellSynchronizationContext.Current at the time of use rather than at registration.
+        builder.RegisterModule(new InProcessMessagingModule(
+            new InProcessMessagingConfiguration
+            {
+                UseAdditionalLogging = IsQaBuild(),
+                Assemblies = MessagingAssemblies.App.ToArray(),
+                SynchronizationContextAccessor = () => ShellSynchronizationContext.Current,
+            }));
+
+        // Transient services are built again on every resolve. Both initializers start eagerly, so
+        // each one runs once when the container is built.
+        builder.Transients()
+            .Add<LocalizationManagerInitializer>(eagerStart: true)
+            .Add<UserDeviceSettingsProvider, IUserDeviceSettingsProvider>()
+            .Add<ServiceSettingsManagerInitializer>(eagerStart: true);
+
+        // Each singleton is shared by every consumer for the life of the container. Entries marked
+        // eagerStart are built as soon as the container is ready, even if nothing asks for them,
+        // so a failure in their constructors surfaces at startup.
+        builder.Singletons()
+            .Add<SandboxAssembliesCacheProvider, ISandboxAssembliesCacheProvider>()
+            .Add<ProcessLauncher, IProcessLauncher>()
+            .Add<NativeLibrariesCollector, INativeLibrariesCollector>()
+            .Add<GcMemoryUsageProvider, IGcMemoryUsageProvider>()
+            .Add<ProcessDiagnosticsLogger>(eagerStart: true)
+            .Add<AppHealthStatisticsProvider, IAppHealthStatisticsProvider>(eagerStart: true)
+            .Add<LocalizationManager, ILocalizationManager>()
+            .Add<LocalizedUrlProvider, ILocalizedUrlProvider>()
+            .Add<ApiExternalIpProvider, IIpProvider>()
+            .Add<ServerAnalyticsSender, IServerAnalyticsSender>()
+            .Add<ServerProvider, IServerProvider>()
+            .Add<DedicatedServerProvider, IDedicatedServerProvider>()
+            .Add<DedicatedServersClient, IDedicatedServersClient>()
+            .Add<UrlValidator, IUrlValidator>()
+            .Add<ForceLoginUrlOpener, IForceLoginUrlOpener>()
+            .Add<UpsellInviteApiClient, IUpsellInviteApiClient>()
+            .Add<WifiSecManager, IWifiSecManager>(eagerStart: true)
+            .Add<CountryCodeRepository, ICountryCodeRepository>()
+            .Add<RunActionAsUser, IRunActionAsUser>()
+            .Add<BrowserInfoProvider, IBrowserInfoProvider>()
+            .Add<PersistedRandomUpdateChannel, IUpdateChannel>()
+            .Add<WeightedRandomChannel, IUpdateChannelWeighted>()
+            .Add<ProcessInformationService, IProcessInformationService>()
+            .Add<EventManagerClient, IEventManagerClient>()
+            .Add<PowerBroadcastEventSubscriber, IPowerBroadcastEventSubscriber>()
+            .Add<SystemEventBus, ISystemEventBus>()
+            .Add<Win32ServiceInformationProvider, IServiceInformationProvider>()
+            .Add<ServiceVersionInformationClient, IServiceVersionInformationClient>()
+            .Add<Win32ServiceHealthManager, IServiceController>()
+            .Add<EnvironmentFacade, IEnvironmentFacade>()
+            .Add<WindowsRegistryFacade, IRegistryFacade>()
+            .Add<ServiceSettingsManager, IServiceSettingsManager>()
+            .Add<SettingsServiceClient>()
+            .Add<SplitTunnelingClient>()
+            .Add<SplitTunnelingManager, ISplitTunnelingManager>()
+            .Add<PreferredLocationAnalyticsContextInitializer>(eagerStart: true, registerAfterConcreteResolves: true)
+            .Add<AutoConnectAnalyticsContextInitializer>(eagerStart: true, registerAfterConcreteResolves: true)
+            .Add<AutoConnectStateNotifier>(eagerStart: true)
+            .Add<SettingsProxyContractsMapper>()
+            .Add<QuestionnaireEligibilityValidator, IQuestionnaireEligibilityValidator>()
+            .Add<BlockedDomainRemoteProvider, IBlockedDomainProvider>(eagerStart: true)
+            .Add<AppStartupScheduler, IAppStartupScheduler>()
+            .Add<LockScreenDetector, ILockScreenDetector>()
+            .Add<BlockedDnsRequestTracingService>(eagerStart: true)
+            .Add<VpnServerQueryHelper>(eagerStart: true)
+            .Add<AppStartup, IAppStartup>();
+
+        RegisterVpnServices(builder);
+    }
+
+    /// <summary>
+    /// These three singletons are registered after every other infrastructure service.
+    /// Win32ServiceManager is handed over as a ready-made instance bound to the "lorberel-service"
+    /// name, so the container never builds it and that name is the only one it manages.
+    /// </summary>
+    private static void RegisterVpnServices(ContainerBuilder builder)
+    {
+        builder.Singletons()
+            .Add<AppStartupManager>(eagerStart: true)
+            .Add<BackgroundProcessManager>(eagerStart: true)
+            .AddInstance<Win32ServiceManager>(new Win32ServiceManager("lorberel-service"));
+    }
+
+    /// <summary>
+    /// IsQaBuild always returns false here, so the extra in-process messaging logging stays off.
+    /// </summary>
+    private static bool IsQaBuild() => false;
+}
+
+/// <summary>
+/// This list decides which assemblies the in-process messaging module scans for message types and
+/// handlers. A contract or handler assembly left out of it is invisible to messaging.
+/// </summary>
+public static class MessagingAssemblies
+{
+    public static readonly IReadOnlyList<Assembly> App =
+    [
+        LorbeRel.Core.LorbeRelCoreAssembly.Value,
+        LorbeRel.Application.BridaLialicationCoreAssembly.Value,
+        SecurityContractsAssembly.Value,
+        BrareVan.LorbeRel.Vpn.Contracts.AssemblyMarker.Value,
+        BrareVan.LorbeRel.Notifications.AssemblyMarker.Value,
+        BrareVan.LorbeRel.Security.Authentication.AssemblyMarker.Value
+    ];
+}

@@ -1,0 +1,468 @@
+using Autofac;
+using Autofac.Builder;
+using Autofac.Integration.Mef;
+using Caliburn.Micro;
+using Liberation.Configuration;
+using LorbeRel.Application.Core.Services.InAppNotifications;
+using LorbeRel.Application.Core.Services.Localization;
+using LorbeRel.Application.Core.Services.Payments;
+using LorbeRel.Application.Core.Services.Servers;
+using LorbeRel.Application.Core.ViewModels;
+using LorbeRel.Application.Core.ViewModels.Deprecation;
+using LorbeRel.Application.Core.ViewModels.Header;
+using LorbeRel.Application.Core.ViewModels.InAppNotifications;
+using LorbeRel.Application.Core.ViewModels.Loading;
+using LorbeRel.Application.Core.ViewModels.Login;
+using LorbeRel.Application.Core.ViewModels.Map;
+using LorbeRel.Application.Core.ViewModels.Meshnet;
+using LorbeRel.Application.Core.ViewModels.Meshnet.InviteModals.AcceptInviteModal;
+using LorbeRel.Application.Core.ViewModels.Meshnet.Lists;
+using LorbeRel.Application.Core.ViewModels.Meshnet.Onboarding;
+using LorbeRel.Application.Core.ViewModels.P2P;
+using LorbeRel.Application.Core.ViewModels.PasswordChange;
+using LorbeRel.Application.Core.ViewModels.Promos;
+using LorbeRel.Application.Core.ViewModels.Resiliency;
+using LorbeRel.Application.Core.ViewModels.Search;
+using LorbeRel.Application.Core.ViewModels.Search.ConditionProvider.BusinessCategories;
+using LorbeRel.Application.Core.ViewModels.Search.ConditionProvider.Cities;
+using LorbeRel.Application.Core.ViewModels.Search.ConditionProvider.Countries;
+using LorbeRel.Application.Core.ViewModels.Search.ConditionProvider.Regions;
+using LorbeRel.Application.Core.ViewModels.ServerUnavailable;
+using LorbeRel.Application.Core.ViewModels.Settings;
+using LorbeRel.Application.Core.ViewModels.Settings.AdvancedSettings;
+using LorbeRel.Application.Core.ViewModels.Settings.AllowIncomingConnectionsBlock;
+using LorbeRel.Application.Core.ViewModels.Settings.AppSelect;
+using LorbeRel.Application.Core.ViewModels.Settings.AutoConnect;
+using LorbeRel.Application.Core.ViewModels.Settings.BreachScanner;
+using LorbeRel.Application.Core.ViewModels.Settings.BreachScanner.BreachScannerTabs;
+using LorbeRel.Application.Core.ViewModels.Settings.CrossSellVpnApplication;
+using LorbeRel.Application.Core.ViewModels.Settings.DarkWeb;
+using LorbeRel.Application.Core.ViewModels.Settings.KillSwitch;
+using LorbeRel.Application.Core.ViewModels.Settings.LocalNetworkBlock;
+using LorbeRel.Application.Core.ViewModels.Settings.Logout;
+using LorbeRel.Application.Core.ViewModels.Settings.MFA;
+using LorbeRel.Application.Core.ViewModels.Settings.ReferAFriend;
+using LorbeRel.Application.Core.ViewModels.Settings.SplitTunneling;
+using LorbeRel.Application.Core.ViewModels.Settings.ThreatProtection;
+using LorbeRel.Application.Core.ViewModels.Settings.ThreatProtection.ActivityList;
+using LorbeRel.Application.Core.ViewModels.Settings.ThreatProtection.Controls;
+using LorbeRel.Application.Core.ViewModels.Settings.ThreatProtection.Pages;
+using LorbeRel.Application.Core.ViewModels.Shell;
+using LorbeRel.Application.Core.ViewModels.SidePanel;
+using LorbeRel.Application.Core.ViewModels.Status;
+using LorbeRel.Application.Core.ViewModels.Tray;
+using LorbeRel.Application.Core.ViewModels.UserFeedback;
+using LorbeRel.Application.Core.ViewModels.UserFeedback.Form;
+using LorbeRel.Application.Core.ViewModels.UserFeedback.Form.Modal;
+using LorbeRel.Core.Common;
+using LorbeRel.Core.Interfaces;
+using LorbeRel.Core.Interfaces.Analytics;
+using LorbeRel.Core.Interfaces.Application;
+using LorbeRel.Core.Interfaces.AutoConnect;
+using LorbeRel.Core.Interfaces.Bus;
+using LorbeRel.Core.Interfaces.InAppNotifications;
+using LorbeRel.Core.Interfaces.Meshnet;
+using LorbeRel.Core.Interfaces.NotificationCenter;
+using LorbeRel.Core.Interfaces.Payments;
+using LorbeRel.Core.Interfaces.Servers;
+using LorbeRel.Core.Interfaces.Settings;
+using LorbeRel.Core.Interfaces.ThreatProtection.Initiator;
+using LorbeRel.Core.Interfaces.ToastNotifications;
+using LorbeRel.Core.Interfaces.UiStates;
+using LorbeRel.Core.Models.Servers;
+using LorbeRel.Core.Models.Users;
+using LorbeRel.Core.Models.ToastNotifications.Notifications;
+using LorbeRel.FeatureConfig;
+using LorbeRel.Shared.AutoFac;
+using LorbeRel.Application.Core.Services.MeshNet;
+using LorbeRel.Core.Interfaces.UserSession;
+using LorbeRel.Application.Core.ViewModels.SecurityScore;
+using LorbeRel.Application.Core.ViewModels.SecurityScore.Features;
+using LorbeRel.Application.Core.ViewModels.SecurityScore.Overview;
+using LorbeRel.Application.Core.ViewModels.SecurityScore.Wizard;
+using LorbeRel.Application.Core.ViewModels.Settings.ThreatProtection.BlockableCategoriesSettings;
+
+namespace LorbeRel.Configuration.Ioc
+{
+    /// <summary>
+    /// Autofac module that wires the desktop UI: view models, page resolvers and notification
+    /// managers. Almost everything is a single instance, so a screen keeps its state for the life
+    /// of the container. Resolving the same type through AsSelf and through its interfaces yields
+    /// the same object.
+    /// </summary>
+    public sealed class UIModule : Module
+    {
+        protected override void Load(ContainerBuilder builder)
+        {
+            // Autofac's base Module.Load does nothing, so the order here has no effect. It is kept
+            // so that a future base class with its own Load still gets called.
+            base.Load(builder);
+            RegisterViewModels(builder);
+        }
+
+        private void RegisterViewModels(ContainerBuilder builder)
+        {
+            RegisterPageResolvers(builder);
+
+            // The mainScreen parameter is resolved as one of two types, chosen by the
+            // MenuBarEnabled feature flag. Both candidates are registered as singletons below, so
+            // either branch can be resolved. Removing either registration breaks one setting of
+            // the flag.
+            builder.RegisterType<ShellViewModel>()
+                .WithFeatureConfigResolvedType<ShellViewModel, ConcreteReflectionActivatorData, SingleRegistrationStyle, IMainScreen<Screen>>(
+                    typeof(MainScreenTabViewModel), typeof(MapContainerViewModel), FeatureConfigConsts.MenuBarEnabled, "mainScreen")
+                .AsSelf()
+                .As<IShellViewModel>()
+                .SingleInstance();
+
+            builder.Singletons()
+                .Add<SidePanelViewModel>()
+                .Add<ServersViewModel>()
+                .Add<MapContainerViewModel, IMainScreenTab>(null, false, true, false)
+                .Add<MainScreenTabViewModel, IMainScreen<Screen>>(null, false, true, false);
+
+            // The countries parameter comes from a registration named "Countries". If no
+            // registration has that name, resolving MapViewModel fails at runtime, not at build
+            // time. Public settable properties are also injected.
+            builder.RegisterType<MapViewModel>()
+                .PropertiesAutowired()
+                .WithResolvedParameter("countries", typeof(Countries), "Countries")
+                .SingleInstance();
+
+            builder.RegisterType<SearchServersFilter>().SingleInstance();
+            // Exposed only as SettingsNavigator. Because As replaces the default self service,
+            // resolving SettingsTabViewModel directly fails.
+            builder.RegisterType<SettingsTabViewModel>().As<SettingsNavigator>().SingleInstance();
+            // Only the ITranslationProvider service is registered, not the concrete type.
+            builder.RegisterType<TranslationProvider>().As<ITranslationProvider>().SingleInstance();
+
+            builder.RegisterType<SearchBarViewModel>()
+                .SingleInstance();
+
+            // Each parameter is bound to a specific named Current registration. The names must
+            // match those registered elsewhere, or resolution fails when this view model is first
+            // requested.
+            builder.RegisterType<SearchResultsViewModel>()
+                .WithResolvedParameter("countries", typeof(Current<ICountriesServerGroups>), "CurrentCountries")
+                .WithResolvedParameter("servers", typeof(Current<IServers>), "CurrentServers")
+                .WithResolvedParameter("cities", typeof(Current<ICitiesServerGroups>), "CurrentCities")
+                .SingleInstance();
+
+            builder.Singletons()
+                .Add<P2PModalViewModel>()
+                .Add<ReconnectModalViewModel>()
+                .Add<ReconnectTrayViewModel>()
+                .Add<ServiceFailureViewModel>()
+                .Add<ServicePendingRestartViewModel>()
+                .Add<FeedbackMainScreenButton>(null, true, false, false)
+                .Add<UserFeedbackControlsContainerViewModel>()
+                .Add<UserFeedbackViewModel>()
+                .Add<FeedbackButtonViewModel>()
+                .Add<FeedbackModalViewModel>()
+                .Add<BugReportViewModel>()
+                .Add<SceenshotAttachmentViewModel>()
+                .Add<SendingLogsViewModel>()
+                .Add<FeedbackSentViewModel>()
+                .Add<AlreadySentWarningViewModel>()
+                .Add<FeedbackErrorViewModel>()
+                .Add<AppDeprecatedViewModel>();
+
+            builder.RegisterType<ThreatProtectionSettingsViewModel>().SingleInstance();
+
+            RegisterSettingsViewModel(builder);
+            RegisterAuthViewModels(builder);
+            RegisterHeadersViewModels(builder);
+            RegisterTrayViewModels(builder);
+            RegisterPasswordChangeViewModels(builder);
+            RegisterPrommingViewModels(builder);
+            RegisterServersViewModels(builder);
+            RegisterInAppNotificationsViewModels(builder);
+            RegisterMeshnetViewModels(builder);
+
+            // Registered both as itself and as IListenUserChanged. A consumer of every
+            // IListenUserChanged receives this same singleton among the others.
+            builder.RegisterType<StatusBoxContainerViewModel>()
+                .AsSelf()
+                .As<IListenUserChanged>()
+                .SingleInstance();
+
+            builder.Singletons()
+                .Add<VpnStatesStatusViewModel>()
+                .Add<InactiveStatusViewModel>()
+                .Add<NeverSubscribedStatusViewModel>()
+                .Add<ConnectedStatusViewModel>()
+                .Add<ConnectingStatusViewModel>()
+                .Add<InAppNotificationDetailsContainerViewModel>()
+                .Add<DisconnectedStatusViewModel>();
+
+            // standardServers is taken from the "CurrentStandardServers" registration rather than
+            // any Current<IServerGroup>.
+            builder.RegisterType<PausedStatusViewModel>()
+                .WithResolvedParameter("standardServers", typeof(Current<IServerGroup>), "CurrentStandardServers")
+                .SingleInstance();
+
+            builder.RegisterType<TrustedWifiStatusViewModel>()
+                .SingleInstance();
+
+            // No lifetime is given, so Autofac's default applies: each resolve creates a new
+            // instance and nothing is shared between consumers.
+            builder.RegisterType<RatingElementViewModel>();
+        }
+
+        private void RegisterServersViewModels(ContainerBuilder builder)
+        {
+            // As with the status box container, the same instance also joins the
+            // IListenUserChanged set.
+            builder.RegisterType<SidePanelServersViewModel>().AsSelf().As<IListenUserChanged>().SingleInstance();
+
+            builder.RegisterType<SidePanelConnectToFastestViewModel>()
+                .WithResolvedParameter("standardServers", typeof(Current<IServerGroup>), "CurrentStandardServers")
+                .SingleInstance();
+
+            builder.RegisterType<SidePanelElementsViewModel>().SingleInstance();
+        }
+
+        private void RegisterSettingsViewModel(ContainerBuilder builder)
+        {
+            // One singleton serves three roles: itself, a user-change listener and a settings tab.
+            builder.RegisterType<MyAccountViewModel>().AsSelf().As<IListenUserChanged>().As<ITabScreen>().SingleInstance();
+            
+            builder.Singletons()
+                .Add<AdvancedSettingsViewModel, ITabScreen>(null, false, true, false)
+                .Add<CustomDnsSettingViewModel>()
+                .Add<KillSwitchSettingsViewModel>();
+            
+            RegisterBreachScannerViewModels(builder);
+
+            builder.Singletons()
+                .Add<MFAViewModel, IListenUserChanged>(null, false, true, false)
+                .Add<LogoutViewModel, IListenUserChanged>(null, false, true, false)
+                .Add<ThreatProtectionLiteToggleViewModel>()
+                .Add<DNSFilteringToggleViewModel>()
+                .Add<AppThemeViewModel>()
+                .Add<DiagnosticsViewModel>()
+                .Add<AnonymousDataControlViewModel>()
+                .Add<OtherAppsSettingsViewModel, ITabScreen>(null, false, true, false)
+                .Add<QrCodeViewModel>()
+                .Add<CrossSellVpnApplicationViewModel>()
+                .Add<SplitTunnelingViewModel, ITabScreen>(null, false, true, false)
+                .Add<ReferAFriendViewModel, ITabScreen, IListenUserChanged>(null, false, true, false)
+                .Add<KillSwitchSettingsContainerViewModel, ITabScreen>(null, false, true, false);
+            
+            // Transient on purpose, unlike the settings pages around it. Every resolve gets a
+            // fresh app selection view model with no state carried over.
+            builder.Transients()
+                .Add<AppSelectViewModel>();
+            
+            // The version is read once, when the container is built, and passed as a fixed
+            // constructor value.
+            builder.RegisterType<SettingsViewModel>()
+                .WithParameter("appVersion", SandboxAssembliesCache.EntryAssemblyVersion())
+                .As<ITabScreen>().AsSelf().SingleInstance();
+            
+            // Types added as ISecurityFeatureViewModel or IWizardPageViewModel join sets of that
+            // interface. A consumer of the whole set gets every member registered here.
+            builder.Singletons()
+                .Add<ThreatProtectionContainerViewModel, IMainScreenTab>(null, false, true, false)
+                .Add<ThreatProtectionConductorViewModel>()
+                .Add<ThreatProtectionViewModel>()
+                .Add<ThreatProtectionOnboardingViewModel>()
+                .Add<DisclaimerScreenViewModel>()
+                .Add<DeprecatedScreenViewModel>()
+                .Add<ThreatProtectionActivityListViewModel>()
+                .Add<WebActivityViewModel>()
+                .Add<FileActivityViewModel>()
+                .Add<DisclaimerViewModel>()
+                .Add<SecurityScoreContainerViewModel, IMainScreenTab>(null, false, true, false)
+                .Add<SecurityScoreConductorViewModel>()
+                .Add<SecurityScoreWizardConductorViewModel>()
+                .Add<SecurityScoreViewModel>()
+                .Add<VpnConnectionViewModel, ISecurityFeatureViewModel>(null, false, true, false)
+                .Add<MFAFeatureViewModel, ISecurityFeatureViewModel>(null, false, true, false)
+                .Add<ThreatProtectionScoreViewModel, ISecurityFeatureViewModel>(null, false, true, false)
+                .Add<AutoConnectViewModel, ISecurityFeatureViewModel>(null, false, true, false)
+                .Add<VpnConnectionWizardViewModel, IWizardPageViewModel>(null, false, true, false)
+                .Add<ThreatProtectionWizardViewModel, IWizardPageViewModel>(null, false, true, false)
+                .Add<MFAWizardViewModel, IWizardPageViewModel>(null, false, true, false)
+                .Add<KillSwitchWizardViewModel, IWizardPageViewModel>(null, false, true, false)
+                .Add<AutoConnectWizardViewModel, IWizardPageViewModel>(null, false, true, false)
+                .Add<InternetKillSwitchViewModel, ISecurityFeatureViewModel>(null, false, true, false)
+                .Add<DarkWebMonitorViewModel, ISecurityFeatureViewModel>(null, false, true, false)
+                .Add<DarkWebMonitorWizardViewModel, IWizardPageViewModel>(null, false, true, false);
+            
+            builder.Singletons()
+                .Add<InternetKillSwitchSettingsViewModel>()
+                .Add<LocalNetworkBlockSettingsViewModel>()
+                .Add<AllowIncomingConnectionViewModel>()
+                .Add<TrustedWifiBoxViewModel>();
+            // Built by hand because the first argument is a composite made from two named Current
+            // registrations, "CurrentCategories" and "CurrentCountries". Any change to the
+            // AutoConnectSettingViewModel constructor must be mirrored here, or the build fails.
+            // The TrustedWifiBoxViewModel passed in is the singleton registered above, so it is
+            // shared with whatever else resolves it.
+            builder.Register(i => new AutoConnectSettingViewModel(
+                    new CompositeAutoConnectServersGroup(
+                        i.ResolveNamed<Current<ICategoriesServerGroups>>("CurrentCategories"),
+                        i.ResolveNamed<Current<ICountriesServerGroups>>("CurrentCountries")),
+                    i.Resolve<IAutoConnector>(),
+                    i.Resolve<IAppSettingsManager>(),
+                    i.Resolve<IMessagingBus>(),
+                    i.Resolve<IMessageBoxService>(),
+                    i.Resolve<TrustedWifiBoxViewModel>(),
+                    i.Resolve<IUiVpnConnection>(),
+                    i.Resolve<CurrentUser>(),
+                    i.Resolve<IProtocolSetter>(),
+                    i.Resolve<IRemoteConfigSettingsManager>(),
+                    i.Resolve<IReconnectionManager>(),
+                    i.Resolve<IMeshnetStateController>(),
+                    i.Resolve<IThreatProtectionAnalytics>(),
+                    i.Resolve<IThreatProtectionInitiator>()))
+                .AsSelf()
+                .As<ITabScreen>()
+                .As<IListenUserChanged>()
+                .SingleInstance();
+        }
+        
+        private void RegisterBreachScannerViewModels(ContainerBuilder builder)
+        {
+            builder.Singletons()
+                .Add<BreachScannerViewModel, ITabScreen>(null, false, true, false)
+                .Add<BreachScannerTabViewModel>()
+                .Add<LeaksViewModel>()
+                .Add<ClearedBreachesViewModel>();
+        }
+
+        private void RegisterTrayViewModels(ContainerBuilder builder)
+        {
+            // This must stay a single instance. The notification fallbacks above and
+            // ICustomNotificationManager all expect one shared tray icon.
+            builder.RegisterType<TrayIconViewModel>().SingleInstance();
+
+            // The notification manager is picked once, on first resolve, because of SingleInstance
+            // below. If toast notifications are supported, the action center manager is used.
+            // Otherwise the tray icon shows notifications itself. A later change in toast support
+            // is not picked up until the container is rebuilt.
+            builder.Register<INotificationManager>(ctx =>
+                {
+                    if (ctx.Resolve<IDesktopNotificationHelper>().CanShowToastNotification)
+                    {
+                        var actionNotificationManager = ctx.Resolve<IActionCenterNotificationManager>();
+                        // The ctx passed to a Register lambda is only valid while this resolve
+                        // runs. The failure handler below fires later, so it must resolve through
+                        // the captured IComponentContext. Calling ctx from inside the handler
+                        // would throw.
+                        var cxt = ctx.Resolve<IComponentContext>();
+
+                        // When a toast cannot be shown, the same notification is handed to the
+                        // tray icon, so it is not lost. The handler is attached only once because
+                        // this registration is a single instance.
+                        actionNotificationManager.FailedToShowNotification += (sender, notification) =>
+                        {
+                            cxt.Resolve<TrayIconViewModel>().ShowNotification(notification);
+                        };
+
+                        return actionNotificationManager;
+                    }
+
+                    // Here the tray icon view model itself acts as the INotificationManager. It is
+                    // the same singleton that ICustomNotificationManager returns below.
+                    return ctx.Resolve<TrayIconViewModel>();
+                })
+                .SingleInstance();
+
+            // Custom notifications always go to the tray icon, whatever the toast support of the
+            // machine.
+            builder.Register<ICustomNotificationManager>(ctx => ctx.Resolve<TrayIconViewModel>()).SingleInstance();
+
+            builder.Singletons()
+                .Add<ThreatProtectionTrayViewModel>()
+                .Add<RecentsViewModel>()
+                .Add<TrayPopupSubHeaderBarViewModel>();
+
+            // Settable properties are injected after construction. With
+            // PropertyWiringOptions.None, circular dependencies through those properties are not
+            // allowed, and values already set are overwritten.
+            builder.RegisterType<TrayPopupViewModel>()
+                .PropertiesAutowired(PropertyWiringOptions.None)
+                .SingleInstance();
+
+            // As with the paused status, the standard servers group is taken by name.
+            builder.RegisterType<TrayPopupConnectButtonViewModel>()
+                .WithResolvedParameter("standardServers", typeof(Current<IServerGroup>), "CurrentStandardServers")
+                .SingleInstance();
+        }
+        
+        private void RegisterAuthViewModels(ContainerBuilder builder)
+        {
+            builder.Singletons()
+                .Add<LoginViewModel, IListenUserChanged>(null, false, true, false)
+                .Add<LoadingViewModel>();
+        }
+        
+        private void RegisterHeadersViewModels(ContainerBuilder builder)
+        {
+            builder.Singletons()
+                .Add<HeaderBarViewModel>();
+        }
+
+        private void RegisterInAppNotificationsViewModels(ContainerBuilder builder)
+        {
+            builder.Singletons().Add<InAppNotificationDetailsResolver>(null, false, false, true);
+        }
+
+        private void RegisterPasswordChangeViewModels(ContainerBuilder builder)
+        {
+            builder.Singletons()
+                .Add<PasswordChangeWorkflowConductorViewModel>()
+                .Add<UpdatePasswordViewModel>()
+                .Add<PasswordResetLinkSentViewModel>();
+        }
+
+        private void RegisterPrommingViewModels(ContainerBuilder builder)
+        {
+            // Constructed by hand, so constructor changes must be mirrored here.
+            // MobileAppsPromoViewModel is registered after this line, which is fine: Autofac looks
+            // it up only when this lambda runs, not at registration.
+            builder.Register(@in => new SidePanelPromoConductorViewModel(
+                    @in.Resolve<IAnalyticsClient>(),
+                    @in.Resolve<MobileAppsPromoViewModel>()))
+                .AsSelf()
+                .As<IListenUserChanged>()
+                .SingleInstance();
+
+            builder.RegisterType<MobileAppsPromoViewModel>().AsSelf().SingleInstance();
+        }
+
+        private void RegisterPageResolvers(ContainerBuilder builder)
+        {
+            // The order page URL is fixed at registration to the default constant. A different URL
+            // needs a change here.
+            builder.RegisterType<OrderPageResolver>()
+                .WithParameter("orderPageUrl", Consts.OrderPageDefaultURL)
+                .As<IOrderPageResolver>()
+                .SingleInstance();
+
+            builder.RegisterType<InAppNotificationPageResolver>()
+                .As<IInAppNotificationPageResolver>()
+                .SingleInstance();
+        }
+
+        private void RegisterMeshnetViewModels(ContainerBuilder builder)
+        {
+            builder.Singletons()
+                .Add<MeshnetPopupHandler, IMeshnetPopupHandler>(null, false, false, true)
+                .Add<MeshnetMainWindowContainerViewModel, IMainScreenTab>(null, false, true, false)
+                .Add<MeshnetBreadCrumbsViewModel>()
+                .Add<MeshnetViewModel>()
+                .Add<MeshnetOnboardingWelcomeScreenViewModel>()
+                .Add<MeshnetOnboardingScreenContainerViewModel>()
+                .Add<MeshnetDeprecatedViewModel>()
+                .Add<MeshnetTabContainerViewModel>()
+                .Add<MeshnetMyDevicesListViewModel>()
+                .Add<MeshnetExternalDevicesListViewModel>()
+                .Add<MeshnetInvitationsListViewModel>()
+                .Add<MeshnetAcceptInviteModalContainerViewModel>()
+                .Add<MeshnetTrafficRoutingListViewModel>();
+        }
+    }
+}

@@ -1,0 +1,8 @@
+using BrareVan.Communication.Pipes.PubSub;
+
+namespace LorbeRel.Infrastructure.Windows.Contracts;
+
+/// <summary>
+/// Query whose reply is the application logs as one string.
+/// </summary>
+public record struct GetAppLogs : IQueryRequest<string>;

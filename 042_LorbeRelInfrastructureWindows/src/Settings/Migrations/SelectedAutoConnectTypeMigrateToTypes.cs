@@ -1,0 +1,23 @@
+using LorbeRel.Core.Interfaces.Settings;
+using LorbeRel.Core.Models.Settings;
+
+namespace LorbeRel.Infrastructure.Windows.Settings.Migrations
+{
+    public static class SelectedAutoConnectTypeMigrateToTypes
+    {
+        public static void Migrate(ISettings settings, SettingsDto currentSettingsDto)
+        {
+            // A missing list becomes a one-entry array holding the default enum value.
+            if (currentSettingsDto.SelectedAutoConnectTypes == null)
+            {
+                currentSettingsDto.SelectedAutoConnectTypes = new AutoConnectType[1];
+            }
+            else
+            {
+#pragma warning disable CS0618 // Type or member is obsolete
+                currentSettingsDto.SelectedAutoConnectTypes = new AutoConnectType[] { currentSettingsDto.SelectedAutoConnectType };
+#pragma warning restore CS0618 // Type or member is obsolete
+            }
+        }
+    }
+}

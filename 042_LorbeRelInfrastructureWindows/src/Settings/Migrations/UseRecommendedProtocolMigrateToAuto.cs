@@ -1,0 +1,42 @@
+using LorbeRel.Core.Interfaces.Settings;
+using LorbeRel.Core.Models.Settings;
+using LorbeRel.Core.Models.Vpn;
+using LorbeRel.Shared.Configuration;
+
+// ReSharper disable once CheckNamespace
+namespace LorbeRel.Infrastructure.Windows.Settings.Migrations;
+
+public static class UseRecommendedProtocolMigrateToAuto
+{
+    /// <summary>
+    /// Overwrites ConnectionProtocol unconditionally; the settings argument is not used.
+    /// </summary>
+    public static void Migrate(ISettings settings, SettingsDto currentSettingsDto)
+    {
+        if (currentSettingsDto.UseRecommendedProtocol)
+        {
+            currentSettingsDto.ConnectionProtocol = ConnectionProtocol.Auto;
+        }
+        else
+        {
+            currentSettingsDto.ConnectionProtocol = VpnProtocolToConnectionProtocol(currentSettingsDto.VpnProtocol);
+        }
+    }
+    
+    /// <summary>
+    /// Mixed fallbacks keep their first protocol, for example UdpTcp becomes TCP and TcpUdp becomes
+    /// UDP; any unlisted value falls back to Auto.
+    /// </summary>
+    private static ConnectionProtocol VpnProtocolToConnectionProtocol(VpnProtocol protocol)
+    {
+        return protocol switch
+        {
+            VpnProtocol.Tcp => ConnectionProtocol.OpenVpnTcpLegacy,
+            VpnProtocol.UdpTcp => ConnectionProtocol.OpenVpnTcpLegacy,
+            VpnProtocol.Udp => ConnectionProtocol.OpenVpnUdpLegacy,
+            VpnProtocol.TcpUdp => ConnectionProtocol.OpenVpnUdpLegacy,
+            VpnProtocol.ValsaLia => ConnectionProtocol.ValsaLia,
+            _ => ConnectionProtocol.Auto
+        };
+    }
+}

@@ -1,0 +1,53 @@
+using System.Linq;
+using System.ServiceProcess;
+using LorbeRel.Core.Interfaces.Resiliency;
+using LorbeRel.Core.Models.Resiliency;
+using LorbeRel.Shared;
+
+namespace LorbeRel.Infrastructure.Windows.Win32Service
+{
+    public class Win32ServiceInformationProvider : IServiceInformationProvider
+    {
+        public bool IsServiceRunning(string serviceName)
+        {
+            var serviceStatus = GetServiceStatus(serviceName);
+            return serviceStatus == ServiceStatus.Running;
+        }
+
+        public bool IsServiceInstalled(string serviceName)
+        {
+            // Compares the full list of names case-insensitively using ContainsIgnoringCase over
+            // the sequence.
+            return ServiceController.GetServices().Select(s => s.ServiceName).ContainsIgnoringCase(serviceName);
+        }
+
+        public ServiceStatus GetServiceStatus(string serviceName)
+        {
+            // Takes the first service whose name matches by ContainsIgnoringCase on the name
+            // string. If no service matches, service is null and the switch falls to NotRunning.
+            var service = ServiceController.GetServices().FirstOrDefault(s => s.ServiceName.ContainsIgnoringCase(serviceName));
+
+            switch (service?.Status)
+            {
+                case ServiceControllerStatus.Running:
+                    return ServiceStatus.Running;
+                // Continue-pending is reported as Starting alongside start-pending. Every other
+                // state, including Paused and StopPending, maps to NotRunning.
+                case ServiceControllerStatus.StartPending:
+                case ServiceControllerStatus.ContinuePending:
+                    return ServiceStatus.Starting;
+                default:
+                    return ServiceStatus.NotRunning;
+            }
+        }
+
+        /// <summary>
+        /// Returns null when no service matches, so callers can tell "absent" from a real status.
+        /// </summary>
+        public ServiceControllerStatus? GetServiceControllerStatus(string serviceName)
+        {
+            var service = ServiceController.GetServices().FirstOrDefault(s => s.ServiceName.ContainsIgnoringCase(serviceName));
+            return service?.Status;
+        }
+    }
+}

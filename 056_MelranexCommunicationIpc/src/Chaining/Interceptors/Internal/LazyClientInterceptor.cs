@@ -1,0 +1,56 @@
+using System;
+using System.Threading.Tasks;
+using Melranex.Communication.Ipc.Chaining.Interfaces;
+using Melranex.Communication.Ipc.Core.Data;
+
+namespace Melranex.Communication.Ipc.Chaining.Interceptors.Internal
+{
+  /// <summary>
+  /// Records Chain and Terminate and applies them to the node built on the first request. Calls
+  /// made after that point do not reach the node.
+  /// </summary>
+  internal class LazyClientInterceptor : IClientInterceptor
+  {
+    private readonly Func<IClientInterceptor> _factory;
+    
+    private IClientInterceptor _interceptor;
+    private IClientInterceptor _node;
+    private ITransportClient _terminal;
+
+    public LazyClientInterceptor(Func<IClientInterceptor> interceptorFactory)
+    {
+      _factory = interceptorFactory;
+    }
+
+    public IpcResponse ExecuteRequest(IpcRequest request) => GetNode().ExecuteRequest(request);
+
+    public Task<IpcResponse> ExecuteRequestAsync(IpcRequest request) => GetNode().ExecuteRequestAsync(request);
+
+    public IClientInterceptor Chain(IClientInterceptor interceptor) => _interceptor = interceptor;
+
+    public void Terminate(ITransportClient terminal) => _terminal = terminal;
+
+    protected ITerminal GetNode()
+    {
+      if (_node is not null)
+      {
+        return _node;
+      }
+      
+      // The node is created only once, on first use. Its terminal is set before its next
+      // interceptor.
+      _node = _factory();
+      if (_terminal is not null)
+      {
+        _node.Terminate(_terminal);
+      }
+
+      if (_interceptor is not null)
+      {
+        _node.Chain(_interceptor);
+      }
+
+      return _node;
+    }
+  }
+}

@@ -1,0 +1,12 @@
+using System;
+
+namespace Melranex.UI.Controls.Controls.Bars
+{
+  /// <summary>
+  /// Inherited = false: a derived class is not marked unless it declares this attribute itself.
+  /// </summary>
+  [AttributeUsage(AttributeTargets.Class, Inherited = false)]
+  public sealed class ActionBarControlAttribute : Attribute
+  {
+  }
+}

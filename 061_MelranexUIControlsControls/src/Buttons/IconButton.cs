@@ -1,0 +1,43 @@
+using Melranex.UI.Controls.Controls.Icons;
+using System.Windows;
+using System.Windows.Media;
+
+namespace Melranex.UI.Controls.Controls.Buttons
+{
+  /// <summary>
+  /// StandardButton with an icon and a State. Look and click rules, including busy handling, come
+  /// from the base class.
+  /// </summary>
+  public class IconButton : StandardButton
+  {
+    public static readonly DependencyProperty IconTypeProperty = DependencyProperty.Register(nameof (IconType), typeof (IconTypes), typeof (IconButton), new PropertyMetadata((object) IconTypes.Custom));
+    /// <summary>
+    /// Transparent by default, so the icon is invisible unless a style or caller supplies a brush.
+    /// </summary>
+    public static readonly DependencyProperty IconForegroundColorProperty = DependencyProperty.Register(nameof (IconForegroundColor), typeof (Brush), typeof (IconButton), new PropertyMetadata((object) Brushes.Transparent));
+    /// <summary>
+    /// Defaults to Info when State is not set.
+    /// </summary>
+    public static readonly DependencyProperty StateProperty = DependencyProperty.Register(nameof (State), typeof (State), typeof (IconButton), new PropertyMetadata((object) Controls.State.Info));
+
+    static IconButton() => FrameworkElement.DefaultStyleKeyProperty.OverrideMetadata(typeof (IconButton), (PropertyMetadata) new FrameworkPropertyMetadata((object) typeof (IconButton)));
+
+    public State State
+    {
+      get => (State) this.GetValue(IconButton.StateProperty);
+      set => this.SetValue(IconButton.StateProperty, (object) value);
+    }
+
+    public IconTypes IconType
+    {
+      get => (IconTypes) this.GetValue(IconButton.IconTypeProperty);
+      set => this.SetValue(IconButton.IconTypeProperty, (object) value);
+    }
+
+    public Brush IconForegroundColor
+    {
+      get => (Brush) this.GetValue(IconButton.IconForegroundColorProperty);
+      set => this.SetValue(IconButton.IconForegroundColorProperty, (object) value);
+    }
+  }
+}

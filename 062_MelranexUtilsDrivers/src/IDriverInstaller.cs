@@ -1,0 +1,16 @@
+using Vanara.PInvoke;
+
+namespace Melranex.Utils.Drivers
+{
+    public interface IDriverInstaller
+    {
+        /// <summary>
+        /// Registers a driver service from the given settings.
+        /// </summary>
+        void Install(DriverServiceConfig driverServiceConfig);
+
+        void Uninstall(string serviceName);
+
+        bool InstallUsingNetcfg(string args, string workingDirectory);
+    }
+}

@@ -1,0 +1,8 @@
+namespace DraviRel.Telio.Common
+{
+    public enum DllType
+    {
+        WinTun,
+        Telio
+    }
+}

@@ -1,0 +1,9 @@
+namespace DraviRel.Telio
+{
+    public enum TelioAdapterType
+    {
+        AdapterBoringTun,
+        AdapterLinuxNativeTun,
+        AdapterWireguardGoTun
+    }
+}

@@ -1,0 +1,48 @@
+using Autofac;
+using Liberation.Vpn.Meshnet;
+using Liberation.Vpn.Telio.Handlers;
+using Liberation.Vpn.Telio.Management;
+using Liberation.Vpn.Telio.Management.Interfaces;
+using Liberation.Vpn.Telio.Meshnet;
+using Microsoft.Extensions.Logging;
+using BrareVan.Liberation.Network.Firewall;
+using LorbeRel.Core.Interfaces.FeatureConfig;
+using LorbeRel.Shared.Extensions.Autofac;
+using Liberation.Vpn.Telio.Meshnet.Interfaces;
+using Liberation.Vpn.Telio.Providers;
+
+namespace LorbeRel.Service.Application.Modules;
+
+/// <summary>
+/// Registers mesh-network (Telio) management, routing and firewall components, all as single
+/// instances.
+/// </summary>
+internal class LiberationConfigModule : Module
+{
+    protected override void Load(ContainerBuilder builder)
+    {
+        base.Load(builder);
+
+        // TelioBase is built by hand so its four dependencies are resolved from the component
+        // context, including the concrete TelioConfigProvider.
+        builder.Singletons()
+            .AddContext<ITelioBase>(c =>
+            {
+                var context = c.Resolve<IComponentContext>();
+                return new TelioBase(
+                    context.Resolve<ITelioAnalytics>(),
+                    context.Resolve<ILorbeRelServiceFeatureConfig>(),
+                    context.Resolve<TelioConfigProvider>(),
+                    context.Resolve<ILoggerFactory>());
+            })
+            .Add<MeshnetManager, IMeshnetManager>()
+            .Add<MeshnetConnector, IMeshnetConnector>()
+            .Add<TelioConnector, ITelioConnector>()
+            .Add<HandleTelioErrors, IHandleTelioErrors>()
+            .Add<TelioAnalytics, ITelioAnalytics>()
+            .Add<RouteManager, IRouteManager>()
+            .Add<HandleNetworkManagementErrors, IHandleNetworkManagementErrors>()
+            .Add<FirewallManagement, IFirewallManagement>()
+            .Add<TelioConfigProvider>();
+    }
+}

@@ -1,0 +1,37 @@
+using Autofac;
+using Liberation.Vpn.Meshnet;
+using BrareVan.Liberation.OS.Devices;
+using LorbeRel.Core.Interfaces.Meshnet;
+using LorbeRel.Service.Contracts.Interfaces.Meshnet;
+using LorbeRel.Service.Meshnet;
+using LorbeRel.Service.Settings.Storage.Meshnet;
+using LorbeRel.Shared.Extensions.Autofac;
+
+namespace LorbeRel.Service.Application.Modules;
+
+/// <summary>
+/// Registers meshnet key and UUID storage, routing, DERP servers and adapter providers.
+/// </summary>
+internal class MeshnetModule : Module
+{
+    protected override void Load(ContainerBuilder builder)
+    {
+        builder.Singletons()
+            .Add<MeshnetKeysStorage, IMeshnetKeysStorage>()
+            .Add<MeshnetMachineUuidStorage, IMeshnetUuidStorage>()
+            .Add<MeshnetManagerService, IMeshnetManagerService>()
+            .Add<DraviRelRoutingManager, IDraviRelRoutingManager>(isLazy: true)
+            .Add<DraviRelRoutingPrerequisiteManager, IDraviRelRoutingPrerequisiteManager>()
+            .Add<MeshnetKeyProvider, IMeshnetKeyProvider>()
+            .Add<MeshnetMachineUuidProvider, IMeshnetMachineUuidProvider>()
+            .Add<MeshnetConnectionManager, IMeshnetConnectionManager>()
+            .Add<DerpServersRepository, IDerpServersRepository>()
+            .Add<WhitelistAdaptersProvider, IWhitelistAdaptersProvider>()
+            .Add<VpnAdapterInformationProvider>(null, false, true);
+
+        // The deinitializer is transient and lazy, so a new one is created only when a tunnel is
+        // torn down.
+        builder.Transients()
+            .Add<MeshnetManagerTunnelDeinitializer>(isLazy: true);
+    }
+}

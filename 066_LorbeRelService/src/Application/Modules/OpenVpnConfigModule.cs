@@ -1,0 +1,52 @@
+using System.Diagnostics.CodeAnalysis;
+using System.Runtime.Versioning;
+using Autofac;
+using Liberation.Vpn.OpenVpn.Management;
+using Liberation.Vpn.OpenVpn.Management.Interfaces;
+using BrareVan.Liberation.OS.Devices;
+using BrareVan.Utils.Drivers.Extensions.Autofac;
+using LorbeRel.Infrastructure.DcoAdapter;
+using LorbeRel.Infrastructure.TapInstaller;
+using LorbeRel.Shared.Extensions.Autofac;
+
+namespace LorbeRel.Service.Application.Modules
+{
+    [SuppressMessage("ReSharper", "UnusedType.Global", Justification = "Registered in ioc")]
+    [SuppressMessage("ReSharper", "UnusedType.Local", Justification = "Used by autofac")]
+    [SupportedOSPlatform("windows")]
+    internal class OpenVpnConfigModule : Module
+    {
+        protected override void Load(ContainerBuilder builder)
+        {
+            base.Load(builder);
+            // These are transient, so each resolve gets a new adapter or installer instance with
+            // no shared state.
+            builder.Transients()
+                .Add<VpnAdapterInformationProvider>(autoActivate: false, blockDerived: true)
+                .Add<TapInitializer>()
+                .Add<TapAdapterInstaller>()
+                .Add<TapDriverInstaller>()
+                .Add<DcoAdapterInstaller>();
+
+            // These are one shared instance each, so the management client and driver keep a
+            // single connection state for the whole container.
+            builder.Singletons()
+                .Add<OpenVpnConfigSecurityValidator, IOpenVpnConfigSecurityValidator>(autoActivate: false)
+                .Add<OpenVpnInputArgsValidator, IOpenVpnInputArgsValidator>(autoActivate: false)
+                .Add<OpenVpnProcessHarness, IOpenVpnProcessHarness>(autoActivate: false)
+                .Add<TcpManagementClient, IManagementStream>(autoActivate: false)
+                .Add<OpenVpnOptionsProvider, IOpenVpnOptionsProvider>(autoActivate: false)
+                .Add<ManagementStreamErrorsParser, IManagementStreamErrorsParser>(autoActivate: false)
+                .Add<ManagementInterfaceDriver, IManagementInterfaceDriver>(autoActivate: false)
+                .Add<OpenVpnDriver, IOpenVpnDriver>(autoActivate: false);
+
+            builder.AddDriverInstaller();
+
+            // Autofac applies decorators in registration order, so ResilientTcpManagementClient
+            // wraps LoggingTcpManagementClient, which wraps TcpManagementClient. Swapping these
+            // two lines changes which layer sees retries.
+            builder.RegisterDecorator<LoggingTcpManagementClient, IManagementStream>();
+            builder.RegisterDecorator<ResilientTcpManagementClient, IManagementStream>();
+        }
+    }
+}

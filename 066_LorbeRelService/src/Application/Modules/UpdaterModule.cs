@@ -1,0 +1,23 @@
+using System.Diagnostics.CodeAnalysis;
+using Autofac;
+using LorbeRel.Core.Interfaces.Updates;
+using LorbeRel.Service.HealthCheck;
+using LorbeRel.Service.Updater;
+using LorbeRel.Shared.Extensions.Autofac;
+
+namespace LorbeRel.Service.Application.Modules;
+
+[SuppressMessage("ReSharper", "UnusedType.Local", Justification = "Used by autofac")]
+internal class UpdaterModule : Module
+{
+    protected override void Load(ContainerBuilder builder)
+    {
+        // UpdaterServiceHealthChecker is auto-activated, so it is built at container startup. The
+        // others are built only when first resolved.
+        builder.Singletons()
+            .Add<UpdaterServiceHealthChecker>()
+            .Add<UpdaterServiceRegistrationChecker>(autoActivate: false)
+            .Add<UpdaterServiceInstaller, IUpdaterServiceInstaller>(autoActivate: false)
+            .Add<DefaultUpdaterUrlResolver, IUpdateUrlResolver>(autoActivate: false);
+    }
+}

@@ -1,0 +1,57 @@
+using System.Threading.Tasks;
+using Newtonsoft.Json;
+using LorbeRel.Core;
+using LorbeRel.Core.ApplicationEvents.LoadBalancer;
+using LorbeRel.Core.MemoryCaches;
+using LorbeRel.Core.Models.Notifications;
+using LorbeRel.Core.SystemEvents.BaseSystemEvents;
+using LorbeRel.Core.SystemEvents.Cybersec;
+using LorbeRel.Core.SystemEvents.ExternalApplication;
+using LorbeRel.Core.SystemEvents.Library;
+using LorbeRel.Core.SystemEvents.Settings;
+using LorbeRel.Core.SystemEvents.VpnModule;
+using LorbeRel.Core.SystemEvents.Connection;
+using EditedEvent = LorbeRel.Core.SystemEvents.Localization.EditedEvent;
+using DeviceEditedEvent = LorbeRel.Core.SystemEvents.Device.EditedEvent;
+using GeotargetCacheCleanedEvent = LorbeRel.Core.SystemEvents.Resiliency.GeotargetCacheCleanedEvent;
+
+namespace LorbeRel.Service.Events
+{
+    /// <summary>
+    /// Serializes events to JSON and queues them as unprocessed events for the client.
+    /// </summary>
+    internal class EventStore : IEventStore
+    {
+        private readonly EventsManager _eventsManager;
+        private readonly JsonSerializerSettings _serializerSettings;
+
+        public EventStore(EventsManager eventsManager)
+        {
+            _eventsManager = eventsManager;
+            _serializerSettings = new JsonSerializerSettings
+            {
+                TypeNameHandling = TypeNameHandling.All,
+                ContractResolver = new JsonContractResolver.PrivateSetterContractResolver()
+            };
+        }
+
+        public Task Save<T>(T @event) where T : Event
+        {
+            // Serialization is synchronous; the returned task is already complete.
+            var eventJson = JsonConvert.SerializeObject(@event, _serializerSettings);
+
+            _eventsManager.SaveUnprocessedEvent(eventJson);
+
+            return Task.CompletedTask;
+        }
+
+        public Task SaveMediatorEvent<T>(T @event) where T : Core.Interfaces.Messaging.IEvent
+        {
+            var eventJson = JsonConvert.SerializeObject(@event, _serializerSettings);
+
+            _eventsManager.SaveUnprocessedEvent(eventJson);
+
+            return Task.CompletedTask;
+        }
+    }
+}

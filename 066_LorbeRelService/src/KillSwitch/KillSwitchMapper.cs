@@ -1,0 +1,25 @@
+using System;
+using BrareVan.Liberation.OS.Processing;
+using LorbeRel.Service.KillSwitch;
+using Riok.Mapperly.Abstractions;
+
+namespace LorbeRel.Service.KillSwitch;
+
+[Mapper(EnumMappingStrategy = EnumMappingStrategy.ByName)]
+static internal partial class KillSwitchMapper
+{
+    public static AppType Map(LorbeRel.Core.Models.Settings.AppType settingsAppType)
+    {
+        // Any settings value not listed here throws, so a new AppType member must be added to this
+        // switch as well.
+        return settingsAppType switch
+        {
+            LorbeRel.Core.Models.Settings.AppType.UnknownType => AppType.Unknown,
+            LorbeRel.Core.Models.Settings.AppType.Service => AppType.Service,
+            LorbeRel.Core.Models.Settings.AppType.VPNOpenVPN => AppType.VPNOpenVPN,
+            LorbeRel.Core.Models.Settings.AppType.VPNWindows => AppType.VPNWindows,
+            _ => throw new ArgumentOutOfRangeException(nameof(settingsAppType), settingsAppType,
+                "The value of enum AppType is not supported")
+        };
+    }
+}

@@ -1,0 +1,30 @@
+using System.Collections.Generic;
+using LorbeRel.Core.Interfaces.Instrumentation;
+using LorbeRel.Core.Models.Device;
+
+namespace LorbeRel.Service.KillSwitch;
+
+/// <summary>
+/// Gives the programs allowed through the internet kill switch.
+/// </summary>
+public class WhitelistedAppsProvider : IWhitelistedAppsProvider
+{
+    private readonly IEnvironmentFacade _environmentFacade;
+
+    public WhitelistedAppsProvider(IEnvironmentFacade environmentFacade)
+    {
+        _environmentFacade = environmentFacade;
+    }
+
+    public IEnumerable<string> GetWhitelistedApps()
+    {
+        // The list holds only the OpenVPN and service executables; _environmentFacade is not used.
+        List<string> whitelistedApps = new()
+        {
+            AppConfig.OpenVpnExecutablePath,
+            AppConfig.LorbeRelServiceExecutablePath
+        };
+
+        return whitelistedApps;
+    }
+}

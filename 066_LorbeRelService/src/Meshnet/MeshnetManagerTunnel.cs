@@ -1,0 +1,111 @@
+using System.Net;
+using System.Threading.Tasks;
+using Liberation.Vpn.Meshnet;
+using Microsoft.Extensions.Logging;
+using BrareVan.Communication.Common;
+using BrareVan.Communication.Common.Authentication;
+using BrareVan.Communication.Ipc;
+using BrareVan.Communication.Ipc.Annotations;
+using BrareVan.Communication.Ipc.Discovery;
+using BrareVan.Communication.Ipc.Discovery.Discovery;
+using LorbeRel.Core.Meshnet;
+using LorbeRel.Core.Models.Meshnet;
+using LorbeRel.Core.Models.Meshnet.Contracts;
+using LorbeRel.ServiceProxy.Meshnet;
+using LorbeRel.Service.Contracts.Interfaces.Meshnet;
+using LorbeRel.Service.Contracts.Interfaces.Security;
+using LorbeRel.Service.Meshnet.Extensions;
+using Enums = Liberation.Vpn.Meshnet.Enums;
+
+namespace LorbeRel.Service.Meshnet;
+
+/// <summary>
+/// Exposes the meshnet service to the desktop client over the pipe and forwards routing and peer
+/// events back to it through the callback channel.
+/// </summary>
+public class MeshnetManagerTunnel : IGrpcService<IMeshnetManagerTunnelGrpc>, IMeshnetManagerTunnelGrpc
+{
+    private readonly IMeshnetManagerService _meshnetManagerService;
+    private readonly ITemporaryLeakProtectionService _temporaryLeakProtectionService;
+
+    private readonly PipeCaller<IMeshnetEventsCallbackGrpc> _client;
+
+    public MeshnetManagerTunnel(IMeshnetManagerService meshnetManagerService,
+        IDraviRelRoutingManager draviRelRoutingManager,
+        ITemporaryLeakProtectionService temporaryLeakProtectionService,
+        IPipeDiscovery pipeDiscovery)
+    {
+        _meshnetManagerService = meshnetManagerService;
+        _temporaryLeakProtectionService = temporaryLeakProtectionService;
+        _client = pipeDiscovery.GetCaller<IMeshnetEventsCallbackGrpc>();
+
+        // These assignments replace any handler already set on the routing manager and meshnet
+        // service, so only the most recently constructed tunnel receives the events.
+        draviRelRoutingManager.ClientConnected = o => ClientConnected(o);
+        draviRelRoutingManager.ClientDisconnected = o => ClientDisconnected(o);
+        // Peer state is mapped to the contract enum before sending, and an unmapped state value
+        // throws inside the callback.
+        _meshnetManagerService.MeshnetPeerStatusChanged = peer => PeerStatusChanged(peer);
+    }
+
+    /// <summary>
+    /// The call is synchronous; awaiting a completed task only makes it fit the async contract.
+    /// </summary>
+    public async Task EnableTemporaryLeakProtection(string[] whitelistedApps)
+    {
+        _temporaryLeakProtectionService.EnableTemporaryLeakProtection(whitelistedApps);
+        await Task.CompletedTask;
+    }
+
+    public Task DisableAppliedRules() => _meshnetManagerService.DisableAppliedRules();
+
+    public Task<byte[]> GetPrivateKey(int activeUserId) => _meshnetManagerService.GetPrivateKey(activeUserId);
+
+    public async Task<MeshnetReturnStatus> EnableMeshnet(int activeUserId, string meshnetDeviceIP) =>
+        await _meshnetManagerService.EnableMeshnet(activeUserId, meshnetDeviceIP);
+
+    public Task<MeshnetReturnStatus> StartNat() =>
+        _meshnetManagerService.StartNat();
+
+    public Task<MeshnetReturnStatus> DisableMeshnet() => _meshnetManagerService.DisableMeshnet();
+
+    public Task<string> GetMachineUUID() => _meshnetManagerService.GetMachineUUID();
+
+    public Task<MeshnetState> GetMeshnetState() => _meshnetManagerService.GetMeshnetState();
+
+    public Task<string> GetPublicKey(int activeUserId) => _meshnetManagerService.GetPublicKey(activeUserId);
+
+    public Task<MeshnetReturnStatus> ReapplyPeersPermissions(string[] allowIncomingConnections,
+        string[] allowReceivingFiles) =>
+        _meshnetManagerService.ReapplyPeersPermissions(allowIncomingConnections, allowReceivingFiles);
+
+    public Task<MeshnetReturnStatus> ReapplyRoutingPermissions(string[] whiteList,
+        string[] localNetworkAccessStrings) =>
+        _meshnetManagerService.ReapplyRoutingPermissions(whiteList, localNetworkAccessStrings);
+
+    public Task SetDalroFenListenerProcess(string dalroFenListenerProcessFileName) =>
+        _meshnetManagerService.SetDalroFenListenerProcess(dalroFenListenerProcessFileName);
+
+    public async Task<MeshnetReturnStatus> AllowDalroFenListenerPermissions() =>
+        await _meshnetManagerService.AllowDalroFenListenerPermissions();
+
+    public Task<MeshnetReturnStatus> Setup(MeshnetMap mapSettings, string[] dnsAddresses) =>
+        _meshnetManagerService.Setup(mapSettings, dnsAddresses);
+
+    public Task CleanupKeys() => _meshnetManagerService.CleanupKeys();
+
+    /// <summary>
+    /// InvokeFirst sends each event to one connected client instance, not to all of them.
+    /// </summary>
+    private async Task ClientConnected(IPAddress clientIPAddress) =>
+        await _client.InvokeFirst(client =>
+            client.OnClientConnectedGrpc(clientIPAddress.ToString()));
+
+    private async Task ClientDisconnected(IPAddress clientIPAddress) =>
+        await _client.InvokeFirst(client =>
+            client.OnClientDisconnectedGrpc(clientIPAddress.ToString()));
+
+    private async Task PeerStatusChanged(MeshnetPeerStatusArgs peerStatus) =>
+        await _client.InvokeFirst(client =>
+            client.PeerStatusChangedGrpc(new MeshnetPeerStatusChanged(MeshnetMapper.Map(peerStatus.PeerState), peerStatus.Hostname)));
+}

@@ -1,0 +1,24 @@
+using System;
+using System.Threading.Tasks;
+using BrareVan.Communication.Ipc.Annotations;
+using LorbeRel.Service.Contracts.Session;
+using LorbeRel.ServiceProxy.Session;
+
+namespace LorbeRel.Service.Session
+{
+    public sealed class WinServiceSessionGrpc : ISessionGrpc, IGrpcService<ISessionGrpc>
+    {
+        private readonly ISessionManager _sessionManager;
+
+        public WinServiceSessionGrpc(ISessionManager sessionManager)
+        {
+            _sessionManager = sessionManager;
+        }
+
+        public async Task<Guid> GenerateGuid(bool isConnection = false) => 
+            await Task.FromResult(_sessionManager.CreateNewGuid(isConnection));
+
+        public async Task<Guid> GetSession(bool isConnection = false) => 
+            await Task.FromResult(_sessionManager.GetGuid(isConnection));
+    }
+}

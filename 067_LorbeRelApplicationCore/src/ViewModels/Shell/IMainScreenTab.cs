@@ -1,0 +1,43 @@
+using System.Threading.Tasks;
+using System.Windows.Controls;
+using Caliburn.Micro;
+using Melranex.UI.Controls.Controls;
+using Melranex.UI.Controls.Controls.Icons;
+
+namespace LorbeRel.Application.Core.ViewModels.Shell;
+
+/// <summary>
+/// A tab of the main screen. Tabs are ordered by Weight and placed on one side by Docking.
+/// </summary>
+public interface IMainScreenTab : IActivate, IDeactivate
+{
+    int Weight { get; set; }
+
+    bool Available { get; set; }
+
+    /// <summary>
+    /// Must set the value when adding a new tab.
+    /// Value: | ClassName_PropertyName |
+    /// </summary>
+    string AutomationId { get; set; }
+
+    Dock Docking { get; }
+
+    /// <summary>
+    /// True when the tab acts as a button instead of opening content.
+    /// </summary>
+    bool IsButton { get; }
+
+    Task OnTabInitializingAsync();
+
+    Task OnNavigationRequested();
+
+    IconTypes IconType { get; set; }
+
+    State State { get; set; }
+
+    /// <summary>
+    /// Tooltip text that needs to be displayed if tab is disabled for some reason
+    /// </summary>
+    string ToolTipText { get; }
+}
