@@ -1,0 +1,11 @@
+using System;
+
+namespace Melranex.Common.Classes
+{
+    /// <summary>
+    /// Raised by a hosted application once it has started.
+    /// </summary>
+    public class AppReadyEventArgs : EventArgs
+    {
+    }
+}
