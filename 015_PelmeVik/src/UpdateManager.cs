@@ -12,7 +12,7 @@ using Melranex.Common.Logging;
 using Melranex.Common.Remoting;
 using Melranex.Common.Validation.FileSigning;
 using Melranex.Common.Validation.FileSigning.Enums;
-using PelmeVik.Flare.Net;
+using Flare.Net;
 using PelmeVik.Utils;
 using PelmeVik.Web.Http;
 using UpdateInfo = Melranex.Common.Classes.UpdateInfo;

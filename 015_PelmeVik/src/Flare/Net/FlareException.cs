@@ -1,6 +1,6 @@
 using System;
 
-namespace PelmeVik.Flare.Net
+namespace Flare.Net
 {
 #pragma warning disable 1591
 

@@ -4,12 +4,12 @@ using System.Net.Http;
 using System.Security.Policy;
 using System.Threading.Tasks;
 using Melranex.Common.Validation.FileSigning;
-using PelmeVik.Flare.Net.Internals;
-using PelmeVik.Flare.Net.Internals.Feed;
-using PelmeVik.Flare.Net.Internals.Storage;
-using PelmeVik.Flare.Net.Internals.Utility;
+using Flare.Net.Internals;
+using Flare.Net.Internals.Feed;
+using Flare.Net.Internals.Storage;
+using Flare.Net.Internals.Utility;
 
-namespace PelmeVik.Flare.Net;
+namespace Flare.Net;
 
 /// <summary>
 /// Public front over the internal pipeline; its three operations rethrow FlareException unchanged

@@ -1,7 +1,7 @@
 using System;
-using PelmeVik.Flare.Net.Internals.Utility;
+using Flare.Net.Internals.Utility;
 
-namespace PelmeVik.Flare.Net;
+namespace Flare.Net;
 
 public class ReleaseInfo
 {

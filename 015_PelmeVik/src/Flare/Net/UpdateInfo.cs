@@ -1,6 +1,6 @@
 using System;
 
-namespace PelmeVik.Flare.Net;
+namespace Flare.Net;
 
 /// <summary>
 /// Result of a check or a download. Version and FilePath are set after construction, so they may be

@@ -1,10 +1,10 @@
 using System;
 using System.Threading.Tasks;
 using Melranex.Common.Validation.FileSigning;
-using PelmeVik.Flare.Net.Internals.Feed.Models;
-using PelmeVik.Flare.Net.Internals.Utility;
+using Flare.Net.Internals.Feed.Models;
+using Flare.Net.Internals.Utility;
 
-namespace PelmeVik.Flare.Net.Internals
+namespace Flare.Net.Internals
 {
     /// <summary>
     /// An empty Option means no update or no setup file; callers should not expect null.

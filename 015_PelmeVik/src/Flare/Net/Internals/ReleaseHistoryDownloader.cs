@@ -1,11 +1,11 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using PelmeVik.Flare.Net.Internals.Feed;
-using PelmeVik.Flare.Net.Internals.Feed.Models;
-using PelmeVik.Flare.Net.Internals.Utility;
+using Flare.Net.Internals.Feed;
+using Flare.Net.Internals.Feed.Models;
+using Flare.Net.Internals.Utility;
 
-namespace PelmeVik.Flare.Net.Internals
+namespace Flare.Net.Internals
 {
     class ReleaseHistoryDownloader
     {

@@ -3,9 +3,9 @@ using System.IO;
 using System.Net.Http;
 using System.Threading.Tasks;
 using Melranex.Common.Validation.FileSigning;
-using PelmeVik.Flare.Net.Internals.Utility;
+using Flare.Net.Internals.Utility;
 
-namespace PelmeVik.Flare.Net.Internals;
+namespace Flare.Net.Internals;
 
 internal sealed class SetupDownloader
 {

@@ -1,8 +1,8 @@
 using System;
 using System.IO;
-using PelmeVik.Flare.Net.Internals.Utility;
+using Flare.Net.Internals.Utility;
 
-namespace PelmeVik.Flare.Net.Internals;
+namespace Flare.Net.Internals;
 
 internal class SetupFilePathBuilder
 {

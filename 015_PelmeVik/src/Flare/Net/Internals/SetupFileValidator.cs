@@ -4,7 +4,7 @@ using System.Security.Cryptography;
 using Melranex.Common.Validation.FileSigning;
 using Melranex.Common.Validation.FileSigning.Enums;
 
-namespace PelmeVik.Flare.Net.Internals;
+namespace Flare.Net.Internals;
 
 class SetupFileValidator
 {

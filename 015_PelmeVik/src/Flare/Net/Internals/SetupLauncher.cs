@@ -2,7 +2,7 @@ using System;
 using System.Diagnostics;
 using System.IO;
 
-namespace PelmeVik.Flare.Net.Internals;
+namespace Flare.Net.Internals;
 
 internal class SetupLauncher
 {

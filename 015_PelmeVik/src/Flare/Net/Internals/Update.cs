@@ -1,18 +1,18 @@
 using System;
-using PelmeVik.Flare.Net.Internals.Feed.Models;
-using PelmeVik.Flare.Net.Internals.Utility;
+using Flare.Net.Internals.Feed.Models;
+using Flare.Net.Internals.Utility;
 #nullable enable
-namespace PelmeVik.Flare.Net.Internals
+namespace Flare.Net.Internals
 {
 	/// <summary>
 	/// Read-only view of a feed release paired with its UpdateType. Every value except Type is read
 	/// through from the release at access time.
 	/// </summary>
-	internal sealed class Update
+	internal sealed class UpdateContainer
 	{
 		private readonly Release _release;
 
-		public Update(UpdateType type, Release release)
+		public UpdateContainer(UpdateType type, Release release)
 		{
 			Guard.NotNull(release, "release");
 			Type = type;

@@ -1,9 +1,9 @@
 using System.Threading.Tasks;
 using Melranex.Common.Validation.FileSigning;
-using PelmeVik.Flare.Net.Internals.Feed;
-using PelmeVik.Flare.Net.Internals.Utility;
+using Flare.Net.Internals.Feed;
+using Flare.Net.Internals.Utility;
 #nullable enable
-namespace PelmeVik.Flare.Net.Internals
+namespace Flare.Net.Internals
 {
 	/// <summary>
 	/// Network-backed IUpdateFacade. Each GetUpdate call downloads and parses the whole feed again;
@@ -30,20 +30,20 @@ namespace PelmeVik.Flare.Net.Internals
 			_setupFileValidator = setupFileValidator;
 		}
 
-		public async Task<Option<Update>> GetUpdate(string updateChannel, System.Version userVersion)
+		public async Task<Option<UpdateContainer>> GetUpdate(string updateChannel, System.Version userVersion)
 		{
 			var feed = await _feedDownloader.DownloadAsync();
 			// Minimum OS versions are checked against the OS of the machine running this code.
 			return _updateFinder.Find(feed, updateChannel, userVersion, System.Environment.OSVersion.Version);
 		}
 
-		public async Task<Option<string>> GetSetupFile(string updateChannel, System.Version userVersion, Update update, CertificateInfo certificateInfo)
+		public async Task<Option<string>> GetSetupFile(string updateChannel, System.Version userVersion, UpdateContainer update, CertificateInfo certificateInfo)
 		{
 			string setupFilePath = _setupFilePathBuilder.Build(updateChannel, userVersion);
 			await _setupDownloader.DownloadAsync(update.SetupUrl, setupFilePath);
 			// Length, hash and signature checks are all forced on. A failed check yields None
 			// rather than an exception, so the path is only handed out after it passes.
-			if (!_setupFileValidator.IsValid(setupFilePath, update.SetupFileLenght, update.SetupFileHash, certificateInfo, performFileLengthAndHashValidation: true, performSignatureValidation: true))
+			if (!_setupFileValidator.IsValid(setupFilePath, update.SetupFileLenght, update.SetupFileHash, certificateInfo, validateCertificateChain: true, validateCert: true))
 			{
 			    return Option<string>.None;
 			}

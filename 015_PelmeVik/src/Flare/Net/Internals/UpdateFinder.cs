@@ -1,23 +1,23 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using PelmeVik.Flare.Net.Internals.Feed.Models;
-using PelmeVik.Flare.Net.Internals.Utility;
+using Flare.Net.Internals.Feed.Models;
+using Flare.Net.Internals.Utility;
 #nullable enable
-namespace PelmeVik.Flare.Net.Internals
+namespace Flare.Net.Internals
 {
 	internal sealed class UpdateFinder
 	{
-		public Option<Update> Find(IList<Channel> channels, string userChannel, Version userReleaseVersion, Version userOsVersion)
+		public Option<UpdateContainer> Find(IList<Channel> channels, string userChannel, Version userReleaseVersion, Version userOsVersion)
 		{
 			Guard.NotNull(userReleaseVersion, "userReleaseVersion");
 			Guard.NotNull(userOsVersion, "userOsVersion");
 			// FindUpdate may return null. Some(null) still has HasValue false, because Option
 			// treats null as empty.
-			return Option<Update>.Some(FindUpdate(channels, userChannel, userReleaseVersion, userOsVersion));
+			return Option<UpdateContainer>.Some(FindUpdate(channels, userChannel, userReleaseVersion, userOsVersion));
 		}
 
-		private static Update? FindUpdate(IList<Channel> channels, string userChannel, Version userReleaseVersion, Version userOsVersion)
+		private static UpdateContainer? FindUpdate(IList<Channel> channels, string userChannel, Version userReleaseVersion, Version userOsVersion)
 		{
 			// An unknown channel falls back to "default", the same name the parser gives a channel
 			// with no name.
@@ -40,9 +40,9 @@ namespace PelmeVik.Flare.Net.Internals
 			// minimum 0.0 it is never Required.
 			if (channel.MinimumReleaseVersion > userReleaseVersion)
 			{
-				return new Update(UpdateType.Required, release);
+				return new UpdateContainer(UpdateType.Required, release);
 			}
-			return new Update(UpdateType.Normal, release);
+			return new UpdateContainer(UpdateType.Normal, release);
 		}
 	}
 }

@@ -1,10 +1,10 @@
 using System;
 using System.Threading.Tasks;
 using Melranex.Common.Validation.FileSigning;
-using PelmeVik.Flare.Net.Internals.Storage;
-using PelmeVik.Flare.Net.Internals.Utility;
+using Flare.Net.Internals.Storage;
+using Flare.Net.Internals.Utility;
 #nullable enable
-namespace PelmeVik.Flare.Net.Internals
+namespace Flare.Net.Internals
 {
 	internal class UpdateManager
 	{
@@ -28,7 +28,7 @@ namespace PelmeVik.Flare.Net.Internals
 		public StoredUpdate? GetStoredUpdate(string updateChannel, CertificateInfo certificateInfo)
 		{
 			StoredUpdate storedUpdate = _updateRepository.Load(updateChannel);
-			if (!_setupFileValidator.IsValid(storedUpdate.SetupPath, 0, string.Empty, certificateInfo, performFileLengthAndHashValidation: true, performSignatureValidation: true))
+			if (!_setupFileValidator.IsValid(storedUpdate.SetupPath, 0, string.Empty, certificateInfo, validateCertificateChain: true, validateCert: true))
 			{
 				return null;
 			}
@@ -41,12 +41,12 @@ namespace PelmeVik.Flare.Net.Internals
 		/// </summary>
 		public async Task<UpdateInfo> DownloadNewestUpdate(CertificateInfo certificateInfo, string updateChannel, Version userVersion)
 		{
-			Option<Update> updateOption = await _updateFacade.GetUpdate(updateChannel, userVersion);
+			Option<UpdateContainer> updateOption = await _updateFacade.GetUpdate(updateChannel, userVersion);
 			if (!updateOption.HasValue)
 			{
 				throw new FlareException("Update is not found");
 			}
-			Update value = updateOption.Value;
+			UpdateContainer value = updateOption.Value;
 			Option<string> setupFileOption = await _updateFacade.GetSetupFile(updateChannel, userVersion, value, certificateInfo);
 			if (!setupFileOption.HasValue)
 			{
@@ -67,13 +67,13 @@ namespace PelmeVik.Flare.Net.Internals
 		/// </summary>
 		public async Task<UpdateInfo> FindNewestUpdate(string updateChannel, Version userVersion)
 		{
-			Option<Update> updateOption = await _updateFacade.GetUpdate(updateChannel, userVersion);
+			Option<UpdateContainer> updateOption = await _updateFacade.GetUpdate(updateChannel, userVersion);
 			if (!updateOption.HasValue)
 			{
 				return UpdateInfo.CreateUnavailableUpdate();
 			}
 			UpdateInfo updateInfo;
-			Update value = updateOption.Value;
+			UpdateContainer value = updateOption.Value;
 			StoredUpdate persistedUpdate = _updateRepository.Load(updateChannel);
 			// A stored file is reused only if its version equals the feed version exactly and the
 			// file still exists. Only existence is checked here, not the signature.
@@ -93,7 +93,7 @@ namespace PelmeVik.Flare.Net.Internals
 			return updateInfo;
 		}
 
-		private void SaveUpdateDetails(string updateChannel, Update update, string setupFile)
+		private void SaveUpdateDetails(string updateChannel, UpdateContainer update, string setupFile)
 		{
 			_updateRepository.Save(new StoredUpdate(update.Version, updateChannel, setupFile)
 			{

@@ -1,4 +1,4 @@
-namespace PelmeVik.Flare.Net.Internals.WinTrust
+namespace Flare.Net.Internals.WinTrust
 {
     /// <summary>
     /// These enums are passed to WinTrust as raw numbers, so each member must keep its exact value.

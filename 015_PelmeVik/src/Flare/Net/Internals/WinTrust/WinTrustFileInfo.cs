@@ -1,7 +1,7 @@
 using System;
 using System.Runtime.InteropServices;
 
-namespace PelmeVik.Flare.Net.Internals.WinTrust
+namespace Flare.Net.Internals.WinTrust
 {
     /// <summary>
     /// Fields marshal in declared order, so reordering or adding fields changes the structure
