@@ -1,6 +1,6 @@
 using System;
 
-namespace FeatureConfig.Models
+namespace FeatureConfig.Core.Model
 {
     /// <summary>
     /// Interval after which cached config is refreshed.

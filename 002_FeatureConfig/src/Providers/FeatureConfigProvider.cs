@@ -1,3 +1,5 @@
+using FeatureConfig.Abstractions;
+using FeatureConfig.Core.Model;
 using FeatureConfig.Interfaces;
 using FeatureConfig.Models;
 using NLog;
@@ -16,11 +18,11 @@ namespace FeatureConfig.Providers
 
         /// <param name="jsonId">This ID is used for caching json in repo</param>
         public FeatureConfigProvider(IJsonProvider jsonProvider, IJsonRepository repo, ILogger logger, AppEnvironment appEnv, ConfigSettings settings,
-            string jsonId)
+            string jsonId, Core.Interfaces.ICustomValidator customValidator = null, IFeatureConfigLifetimeEventsReporter lifetimeEventsReporter = null)
         {
             _appEnvironment = appEnv;
             _logger = logger;
-            _featureConfigCacheProvider = new FeatureConfigCacheProvider(jsonProvider, repo, _logger, settings, jsonId);
+            _featureConfigCacheProvider = new FeatureConfigCacheProvider(jsonProvider, repo, _logger, settings, jsonId, customValidator, lifetimeEventsReporter);
         }
 
         /// <summary>
@@ -110,13 +112,13 @@ namespace FeatureConfig.Providers
             // count as -1.
             switch (appVersion.ComparisonOperator)
             {
-                case Core.Enums.Comparator.Eq: return _appEnvironment.AppVersion == appVersion.AppVersion;
-                case Core.Enums.Comparator.Gt: return _appEnvironment.AppVersion > appVersion.AppVersion;
-                case Core.Enums.Comparator.Lt: return _appEnvironment.AppVersion < appVersion.AppVersion;
-                case Core.Enums.Comparator.Gte: return _appEnvironment.AppVersion >= appVersion.AppVersion;
-                case Core.Enums.Comparator.Lte: return _appEnvironment.AppVersion <= appVersion.AppVersion;
-                // None means no version limit. Unknown operators never match.
-                case Core.Enums.Comparator.None: return true;
+                case Core.Enums.Comparator.Equal: return _appEnvironment.AppVersion == appVersion.AppVersion;
+                case Core.Enums.Comparator.GreaterThan: return _appEnvironment.AppVersion > appVersion.AppVersion;
+                case Core.Enums.Comparator.LessThan: return _appEnvironment.AppVersion < appVersion.AppVersion;
+                case Core.Enums.Comparator.GreaterThanOrEqual: return _appEnvironment.AppVersion >= appVersion.AppVersion;
+                case Core.Enums.Comparator.LessThanOrEqual: return _appEnvironment.AppVersion <= appVersion.AppVersion;
+                // NotComparable means no version limit. Unknown operators never match.
+                case Core.Enums.Comparator.NotComparable: return true;
                 default: return false;
             }
         }

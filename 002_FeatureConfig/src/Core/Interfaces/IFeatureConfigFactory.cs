@@ -1,4 +1,4 @@
-namespace FeatureConfig.Core.Interfaces
+namespace FeatureConfig.Abstractions
 {
     public interface IFeatureConfigFactory
     {

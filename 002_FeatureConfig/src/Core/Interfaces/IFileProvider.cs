@@ -1,13 +1,14 @@
 using System.Threading;
 using System.Threading.Tasks;
+using FeatureConfig.Abstractions.Contracts;
 
-namespace FeatureConfig.Core.Interfaces
+namespace FeatureConfig.Abstractions
 {
     public interface IFileProvider
     {
         /// <summary>
         /// Loads a configuration file by name and yields its contents as text.
         /// </summary>
-        Task<string> GetAsync(string fileName, CancellationToken ct);
+        Task<FileDownloadResult> GetAsync(string fileName, CancellationToken ct);
     }
 }

@@ -7,7 +7,7 @@ using Flare.Net.Internals.Utility;
 
 namespace Flare.Net.Internals;
 
-internal sealed class SetupDownloader
+public sealed class SetupDownloader : ISetupDownloader
 {
     private readonly HttpClient _httpClient;
 
