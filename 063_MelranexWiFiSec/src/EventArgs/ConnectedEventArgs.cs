@@ -1,0 +1,6 @@
+namespace Melranex.WiFiSec.EventArgs
+{
+    public class ConnectedEventArgs : System.EventArgs
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Melranex.WiFiSec.EventArgs
+{
+    public class DisconnectedEventArgs : System.EventArgs
+    {
+    }
+}
