@@ -22,12 +22,12 @@ namespace Melranex.Logging
         /// </summary>
         public LogConfigBuilder()
         {
-            ConfigurationItemFactory.Default.LayoutRenderers
-                .RegisterDefinition("traceId", typeof(TraceIdLayoutRenderer));
-            ConfigurationItemFactory.Default.LayoutRenderers
-                .RegisterDefinition("sanitized-exception", typeof(SanitizedExceptionRenderer));
-            ConfigurationItemFactory.Default.LayoutRenderers
-                .RegisterDefinition("sanitized-message", typeof(SanitizedMessageRenderer));
+            LogManager.Setup().SetupExtensions(s => s
+                .RegisterLayoutRenderer("traceId", typeof(TraceIdLayoutRenderer)));
+            LogManager.Setup().SetupExtensions(s => s
+                .RegisterLayoutRenderer("sanitized-exception", typeof(SanitizedExceptionRenderer)));
+            LogManager.Setup().SetupExtensions(s => s
+                .RegisterLayoutRenderer("sanitized-message", typeof(SanitizedMessageRenderer)));
         }
 
         public LogConfigBuilder AddFileLogRule(FileLogRule logRule)
@@ -102,7 +102,7 @@ namespace Melranex.Logging
             var target = new FileTarget
             {
                 FileName = logFilePath,
-                ArchiveNumbering = ArchiveNumberingMode.Sequence,
+                ArchiveNumbering = "Sequence", // NLog 6: the mode is given by name
                 ArchiveAboveSize = 10 * 1024 * 1024, // 10 MB
                 Layout = isQa ? LoggerConstants.LogTargetlayoutQa : LoggerConstants.LogTargetlayout,
                 MaxArchiveFiles = 14
