@@ -83,7 +83,7 @@ namespace LorbeRel.Logging.NLog
             global::NLog.Targets.FileTarget fileTarget = new global::NLog.Targets.FileTarget()
             {
                 FileName = logFilePath,
-                ArchiveNumbering = global::NLog.Targets.ArchiveNumberingMode.Sequence,
+                ArchiveNumbering = "Sequence", // NLog 6: the mode is given by name
                 ArchiveAboveSize = maxFileSize,
             };
 
