@@ -49,7 +49,7 @@ namespace LorbeRel.Logging
         public void Error(string message, Exception exception, params object[] args) => _logger.Error(exception, message, args);
         public void Error(Exception exception) => _logger.Error(exception);
         public void ErrorFormat(string format, params object[] args) => _logger.Error(format, args);
-        public void ErrorException(string message, Exception exception) => _logger.Error(exception, message);
+        public void ErrorException(string message, Exception exception, params object[] args) => _logger.Error(exception, message, args);
         public void Fatal(string message) => _logger.Fatal(message);
     }
 }

@@ -10,7 +10,7 @@ namespace LorbeRel.Core.Abstract.Log.Logging
         void Fatal(string message);
         void InfoFormat(string format, params object[] args);
         void ErrorFormat(string format, params object[] args);
-        void ErrorException(string message, Exception exception);
+        void ErrorException(string message, Exception exception, params object[] args);
         void WarnException(string message, Exception exception);
     }
 }
