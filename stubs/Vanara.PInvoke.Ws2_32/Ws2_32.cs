@@ -1,0 +1,24 @@
+// Stand-in for the Vanara.PInvoke.Ws2_32 package, which NuGet does not serve here.
+// Only the members the parts call, laid out as Winsock declares them.
+using System.Runtime.InteropServices;
+
+namespace Vanara.PInvoke
+{
+    public static partial class Ws2_32
+    {
+        /// <summary>An IPv4 address in network byte order (the Winsock in_addr).</summary>
+        [StructLayout(LayoutKind.Sequential)]
+        public struct IN_ADDR
+        {
+            public uint S_addr;
+
+            /// <summary>Takes the four address bytes in network order, as IPAddress.GetAddressBytes gives them.</summary>
+            public IN_ADDR(byte[] v4addr)
+            {
+                if (v4addr == null || v4addr.Length != 4)
+                    throw new System.ArgumentException("An IPv4 address has four bytes.", nameof(v4addr));
+                S_addr = (uint)(v4addr[0] | v4addr[1] << 8 | v4addr[2] << 16 | v4addr[3] << 24);
+            }
+        }
+    }
+}
