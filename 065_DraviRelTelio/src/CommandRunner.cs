@@ -1,8 +1,9 @@
 using System.Threading.Tasks;
-using DraviRel.Network.Common.Common;
+using DraviRel.Telio.Entities.Commands;
 
-using DraviRel.Network.Common.Results;
+using DraviRel.Telio.Results;
 using DraviRel.Telio.Common;
+using DraviRel.Telio.Utilities;
 
 namespace DraviRel.Telio
 {
@@ -23,7 +24,7 @@ namespace DraviRel.Telio
             // success for the caller to inspect.
             if (cmdRes.IsDefinitelyError)
             {
-                return await Task.FromResult(Result<CommandRunnerResult>.ErrorObject(new CommandRunnerError(cmdRes)));
+                return await Task.FromResult(Result<CommandRunnerResult>.ErrorObject(new CommandRunnerError(cmdRes), ErrorCode.CommandExecutionError));
             }
 
             return cmdRes.OkResult();

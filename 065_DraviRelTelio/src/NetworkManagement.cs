@@ -1,9 +1,9 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using DraviRel.Network.Common.Common;
+using DraviRel.Telio.Entities.Commands;
 
-using DraviRel.Network.Common.Results;
+using DraviRel.Telio.Results;
 using DraviRel.Telio.Common;
 using DraviRel.Telio.Utilities;
 using Microsoft.Win32;
@@ -58,7 +58,7 @@ namespace DraviRel.Telio
             dnsAddresses = dnsAddresses.Select((dnsIp) => dnsIp.Trim()).ToArray();
 
             var setDnsResult = await SetDns(deviceIndex, dnsAddresses);
-            if (setDnsResult.ErrorCode is ErrorCode.Success)
+            if (setDnsResult.ErrorCode is ErrorCode.None)
             {
                 return new ErrorMessage[0];
             }

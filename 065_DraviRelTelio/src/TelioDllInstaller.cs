@@ -1,4 +1,4 @@
-using DraviRel.Network.Common.Utilities;
+using DraviRel.Telio.Utilities;
 using DraviRel.Telio.Common;
 using System;
 using System.IO;
@@ -14,7 +14,7 @@ namespace DraviRel.Telio
         /// First item is true when the file exists, second only when its bytes also equal the
         /// embedded resource. Any exception yields (false, false).
         /// </summary>
-        public (bool isDllInstalled, bool isDllPresent) IsDllInstalled(string directoryName, DllType dllType)
+        public (bool isInstalled, bool isVersionUpToDate) IsDllInstalled(string directoryName, DllType dllType)
         {
             try
             {
@@ -47,7 +47,7 @@ namespace DraviRel.Telio
             return directoryName + @"\" + dllName;
         }
 
-        public Network.Common.Results.Result<bool> InstallDll(string dirName, DllType dllType)
+        public Results.Result<bool> InstallDll(string dirName, DllType dllType)
         {
             try
             {
@@ -60,12 +60,12 @@ namespace DraviRel.Telio
                 // Overwrites any existing file. Any I/O failure becomes a WriteError result
                 // carrying the exception message.
                 File.WriteAllBytes(filePath, fileBytes);
-                return Network.Common.Results.ResultExtensions.OkResult<bool>(true);
+                return Results.ResultExtensions.OkResult<bool>(true);
             }
             catch (Exception e)
             {
-                return Network.Common.Results.Result<bool>.Error(e.Message,
-                    Network.Common.Results.ErrorCode.WriteError);
+                return Results.Result<bool>.Error(e.Message,
+                    Results.ErrorCode.WriteError);
             }
         }
 
@@ -73,7 +73,7 @@ namespace DraviRel.Telio
         {
             switch (dllType)
             {
-                case DllType.Wintun:
+                case DllType.WinTun:
                     return @"wintun.dll";
                 case DllType.Telio:
                     return @"telio.dll";

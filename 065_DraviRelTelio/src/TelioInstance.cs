@@ -1,4 +1,4 @@
-using DraviRel.Network.Common.Results;
+using DraviRel.Telio.Results;
 using DraviRel.Telio.Common;
 using DraviRel.Telio.Entities;
 using DraviRel.Telio.Entities.TelioFeatures;

@@ -4,7 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.NetworkInformation;
-using DraviRel.Network.Common.Results;
+using DraviRel.Telio.Results;
 using DraviRel.Telio.Common;
 
 namespace DraviRel.Telio

@@ -1,7 +1,7 @@
 using System;
 using System.Threading.Tasks;
-using DraviRel.Network.Common.Common;
-using DraviRel.Network.Common.Results;
+using DraviRel.Telio.Entities.Commands;
+using DraviRel.Telio.Results;
 
 namespace DraviRel.Telio.Common
 {

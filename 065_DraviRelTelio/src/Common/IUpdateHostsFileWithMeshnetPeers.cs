@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using DraviRel.Network.Common.Results;
+using DraviRel.Telio.Results;
 
 namespace DraviRel.Telio.Common
 {

@@ -1,4 +1,4 @@
-using DraviRel.Network.Common.Results;
+using DraviRel.Telio.Results;
 
 namespace DraviRel.Telio.Common
 {

@@ -1,5 +1,5 @@
 using Newtonsoft.Json;
-using DraviRel.Network.Common.Results;
+using DraviRel.Telio.Results;
 
 namespace DraviRel.Telio.Entities
 {

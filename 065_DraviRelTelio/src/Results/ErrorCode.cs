@@ -14,6 +14,12 @@ namespace DraviRel.Telio.Results
         WmiCall,
         RegistryFallback,
         DnsSetupError,
-        IpSetupError
+        IpSetupError,
+        CommandExecutionError,
+        TelioMethodError,
+        WriteError,
+        MeshnetPeerIpFormat,
+        SettingAdapterIpFailed,
+        SetAdapterDnsFailed
     }
 }

@@ -27,7 +27,7 @@ namespace DraviRel.Telio.Results
         /// <summary>
         /// Throws if arguments or any element is null.
         /// </summary>
-        public static string[] ObjectsToStrings(object[] arguments) => arguments.Select(a => a.ToString()).ToArray();
+        public static string[] ObjectsToStrings(this object[] arguments) => arguments.Select(a => a.ToString()).ToArray();
 
         /// <summary>
         /// Helper method to filter call results.

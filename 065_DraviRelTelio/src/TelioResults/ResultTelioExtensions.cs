@@ -1,8 +1,8 @@
 using System.Threading.Tasks;
-using DraviRel.Network.Common.Results;
-using DraviRel.Telio.Errors;
+using DraviRel.Telio.Results;
+using DraviRel.Telio.Entities.Errors;
 
-using static DraviRel.Network.Common.Results.ResultExtensions;
+using static DraviRel.Telio.Results.ResultExtensions;
 
 namespace DraviRel.Telio.TelioResults
 {

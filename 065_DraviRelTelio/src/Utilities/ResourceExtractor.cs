@@ -20,12 +20,11 @@ namespace DraviRel.Telio.Utilities
             }
         }
 
-        public static byte[] GetDllBytes(string dllName)
+        public static byte[] GetDllBytes(System.Reflection.Assembly assembly, string dllName, string resourceNameInAssembly)
         {
-            var assembly = typeof(TelioDllInstaller).Assembly;
             // The resource name is "DraviRel.Telio.x64." plus dllName, e.g.
             // "DraviRel.Telio.x64.a.dll"; an unknown name yields a null stream.
-            using (var stream = assembly.GetManifestResourceStream("DraviRel.Telio.x64." + dllName))
+            using (var stream = assembly.GetManifestResourceStream(resourceNameInAssembly + "." + dllName))
             {
                 return ReadFully(stream);
             }

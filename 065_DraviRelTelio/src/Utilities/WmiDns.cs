@@ -3,9 +3,9 @@ using System.Linq;
 using System.Management;
 using System.Threading.Tasks;
 using Microsoft.Win32;
-using DraviRel.Network.Common.Results;
+using DraviRel.Telio.Results;
 
-using static DraviRel.Network.Common.Results.ResultExtensions;
+using static DraviRel.Telio.Results.ResultExtensions;
 
 namespace DraviRel.Telio.Utilities
 {

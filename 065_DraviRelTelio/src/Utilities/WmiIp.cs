@@ -1,7 +1,7 @@
 using System.Management;
-using DraviRel.Network.Common.Results;
+using DraviRel.Telio.Results;
 
-using static DraviRel.Network.Common.Results.ResultExtensions;
+using static DraviRel.Telio.Results.ResultExtensions;
 
 namespace DraviRel.Telio.Utilities
 {
