@@ -103,7 +103,7 @@ namespace Liberation.Vpn.ValsaLia.WinTun.Management
                 }
 
                 Marshal.FreeHGlobal(keys);
-                publicKeys.ForEach(x => { _loggerValsaLia.Info($"Endpoints: {x}"); });
+                Array.ForEach(publicKeys, x => { _loggerValsaLia.Info($"Endpoints: {x}"); });
 
                 EndpointChanged?.Invoke(this, publicKeys);
 

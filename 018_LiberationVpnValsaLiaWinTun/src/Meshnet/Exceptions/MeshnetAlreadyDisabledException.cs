@@ -7,7 +7,7 @@ namespace Liberation.Vpn.ValsaLia.WinTun.Meshnet.Exceptions
     /// </summary>
     public class MeshnetAlreadyDisabledException : MeshnetException
     {
-        public MeshnetAlreadyDisabledException(string message, Exception innerException) : base(message, innerException)
+        public MeshnetAlreadyDisabledException(string message, Exception innerException = null) : base(message, innerException)
         {
         }
     }

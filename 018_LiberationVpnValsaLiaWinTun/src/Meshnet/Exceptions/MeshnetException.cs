@@ -7,7 +7,7 @@ namespace Liberation.Vpn.ValsaLia.WinTun.Meshnet.Exceptions
     /// </summary>
     public class MeshnetException : Exception
     {
-        public MeshnetException(string message, Exception innerException) : base(message, innerException)
+        public MeshnetException(string message, Exception innerException = null) : base(message, innerException)
         {
         }
     }

@@ -1,0 +1,8 @@
+namespace Liberation.Vpn.Meshnet.Enums
+{
+    public enum MeshnetReturnStatus
+    {
+        Error,
+        Success
+    }
+}

@@ -1,0 +1,7 @@
+namespace Liberation.Vpn.VPN
+{
+    public enum LiberationVpnAnalyticsEventType
+    {
+        ConnectInvoked
+    }
+}

@@ -1,0 +1,11 @@
+namespace Liberation.Vpn.VPN
+{
+    public enum VpnState
+    {
+        Disconnected,
+        Connecting,
+        Connected,
+        Reconnecting,
+        Disconnecting
+    }
+}
