@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.Runtime.InteropServices;
 using System.ServiceProcess;
+using Liberation.PacketDivert.Wrapper;
 
 namespace Liberation.SplitTunneling.Wrapper
 {
