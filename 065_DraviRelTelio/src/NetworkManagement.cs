@@ -161,6 +161,23 @@ namespace DraviRel.Telio
             return await _commandRunner.RunCommand("route", arguments);
         }
 
+        /// <summary>
+        /// netsh names the route by prefix, so the mask is turned into its bit count
+        /// (255.255.255.0 gives /24). The interface name is quoted and may hold spaces.
+        /// </summary>
+        public async Task<Result<CommandRunnerResult>> DeleteRoutesFromInterface(string destinationIp, string netMask, string interfaceName)
+        {
+            if (!IsSafeArgument(destinationIp, netMask) || !System.Net.IPAddress.TryParse(netMask, out var mask)
+                || string.IsNullOrEmpty(interfaceName) || interfaceName.Contains('"'))
+            {
+                return InvalidArgumentResult();
+            }
+
+            var prefixLength = mask.GetAddressBytes().Sum(b => System.Numerics.BitOperations.PopCount(b));
+            string arguments = $"interface ipv4 delete route {destinationIp}/{prefixLength} \"{interfaceName}\"";
+            return await _commandRunner.RunCommand("netsh", arguments);
+        }
+
         public async Task<Result<CommandRunnerResult>> ClearClientsRoutes(string[] clientIps, string gatewayIp, string netMask)
         {
             foreach (var clientIp in clientIps)

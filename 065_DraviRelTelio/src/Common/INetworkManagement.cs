@@ -98,5 +98,13 @@ namespace DraviRel.Telio.Common
         /// <param name="netMask">Net mask</param>
         /// <returns> Result indicating success or failure on clearing routes from interface routing table </returns>
         Task<Result<CommandRunnerResult>> ClearClientsRoutes(string[] clientIps, string gatewayIp, string netMask);
+
+        /// <summary>
+        ///     Deletes the routes to a destination network that go through the named interface
+        /// </summary>
+        /// <param name="destinationIp">Destination network address</param>
+        /// <param name="netMask">Net mask of the destination</param>
+        /// <param name="interfaceName">Name of the interface the routes use</param>
+        Task<Result<CommandRunnerResult>> DeleteRoutesFromInterface(string destinationIp, string netMask, string interfaceName);
     }
 }

@@ -1,6 +1,6 @@
 using Liberation.Vpn.Telio.Management.Interfaces;
-using DraviRel.Network.Common.Common;
-using DraviRel.Network.Common.Results;
+using DraviRel.Telio.Entities.Commands;
+using DraviRel.Telio.Results;
 using DraviRel.Telio.Common;
 using System.Collections.Generic;
 using System.Linq;
