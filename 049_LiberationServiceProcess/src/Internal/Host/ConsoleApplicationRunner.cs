@@ -57,7 +57,9 @@ namespace Liberation.ServiceProcess.Internal.Host
 
 			var stdHandle = new Microsoft.Win32.SafeHandles.SafeFileHandle(GetStdHandle(STD_OUTPUT_HANDLE), true);
 			var fileStream = new System.IO.FileStream(stdHandle, System.IO.FileAccess.Write);
-			// Console output is written with this code page.
+			// Console output is written with this code page. .NET serves code page 437 only through
+			// the code pages provider, so it is registered first.
+			System.Text.Encoding.RegisterProvider(System.Text.CodePagesEncodingProvider.Instance);
 			var encoding = System.Text.Encoding.GetEncoding(MY_CODE_PAGE);
 
 			// Console.Out is rebound to the allocated console's handle. AutoFlush makes the prompt
