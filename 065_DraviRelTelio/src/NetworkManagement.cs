@@ -1,9 +1,9 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using DraviRel.Network.Common.Common;
+using DraviRel.Telio.Entities.Commands;
 
-using DraviRel.Network.Common.Results;
+using DraviRel.Telio.Results;
 using DraviRel.Telio.Common;
 using DraviRel.Telio.Utilities;
 using Microsoft.Win32;
@@ -58,7 +58,7 @@ namespace DraviRel.Telio
             dnsAddresses = dnsAddresses.Select((dnsIp) => dnsIp.Trim()).ToArray();
 
             var setDnsResult = await SetDns(deviceIndex, dnsAddresses);
-            if (setDnsResult.ErrorCode is ErrorCode.Success)
+            if (setDnsResult.ErrorCode is ErrorCode.None)
             {
                 return new ErrorMessage[0];
             }
@@ -159,6 +159,23 @@ namespace DraviRel.Telio
 
             string arguments = $"DELETE {destinationIp}";
             return await _commandRunner.RunCommand("route", arguments);
+        }
+
+        /// <summary>
+        /// netsh names the route by prefix, so the mask is turned into its bit count
+        /// (255.255.255.0 gives /24). The interface name is quoted and may hold spaces.
+        /// </summary>
+        public async Task<Result<CommandRunnerResult>> DeleteRoutesFromInterface(string destinationIp, string netMask, string interfaceName)
+        {
+            if (!IsSafeArgument(destinationIp, netMask) || !System.Net.IPAddress.TryParse(netMask, out var mask)
+                || string.IsNullOrEmpty(interfaceName) || interfaceName.Contains('"'))
+            {
+                return InvalidArgumentResult();
+            }
+
+            var prefixLength = mask.GetAddressBytes().Sum(b => System.Numerics.BitOperations.PopCount(b));
+            string arguments = $"interface ipv4 delete route {destinationIp}/{prefixLength} \"{interfaceName}\"";
+            return await _commandRunner.RunCommand("netsh", arguments);
         }
 
         public async Task<Result<CommandRunnerResult>> ClearClientsRoutes(string[] clientIps, string gatewayIp, string netMask)
