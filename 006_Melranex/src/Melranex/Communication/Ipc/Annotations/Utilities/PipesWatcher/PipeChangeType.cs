@@ -1,0 +1,8 @@
+namespace Melranex.Communication.Ipc.Annotations.Utilities.PipesWatcher
+{
+    public enum PipeChangeType
+    {
+        Added,
+        Removed
+    }
+}
