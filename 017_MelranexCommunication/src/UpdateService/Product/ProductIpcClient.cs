@@ -3,7 +3,7 @@ using System.IO.Pipes;
 using System.Threading;
 using System.Threading.Tasks;
 using Grpc.Core;
-using Melranex.Communication.Grpc.ProductCommunicationService;
+using static Melranex.Communication.Grpc.ProductCommunicationService;
 using Melranex.Communication.Ipc.Annotations;
 using Melranex.Communication.Ipc.Core;
 using Melranex.Communication.Ipc.Core.Data;

@@ -2,7 +2,7 @@ using System;
 using System.Threading;
 using System.Threading.Tasks;
 using Grpc.Core;
-using Melranex.Communication.Grpc.UpdaterService;
+using static Melranex.Communication.Grpc.UpdaterService;
 using Melranex.Communication.Ipc.Annotations;
 using Melranex.Communication.Ipc.Core;
 using Melranex.Communication.Ipc.Core.Data;
