@@ -1,5 +1,6 @@
 using Melranex.Communication.Ipc.Common;
 using System;
+using Melranex.Communication.Ipc.Core;
 
 namespace Melranex.Communication.Ipc.Data
 {

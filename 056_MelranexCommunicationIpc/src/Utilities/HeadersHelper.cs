@@ -11,7 +11,7 @@ namespace Melranex.Communication.Ipc.Utilities
         private const char HEADER_FIELD_SEPARATOR_CHAR = '=';
         private const int HEADER_FIELD_PART_COUNT = 2;
 
-        public static string AssembleHeader(KeyValuePair<string, string> header)
+        public static string AssembleHeader(this KeyValuePair<string, string> header)
         {
             return $"{header.Key}{HEADER_FIELD_SEPARATOR_CHAR}{header.Value}";
         }

@@ -13,7 +13,7 @@ namespace Melranex.Communication.Ipc.Chaining.Encryption
     /// Head of the client chain that holds one session and runs the key exchange over the rest of
     /// the chain when none exists.
     /// </summary>
-    public class ClientChainableSessionManager : IClientSessionManager
+    public class ClientChainableSessionManager : IClientSessionManager, IClientChainable
     {
         /// <summary>
         /// Sends the local public key down the chain and reads the server's key from the reply body
