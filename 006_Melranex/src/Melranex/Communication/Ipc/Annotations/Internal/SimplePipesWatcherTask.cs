@@ -28,7 +28,7 @@ namespace Melranex.Communication.Ipc.Annotations.Internal
         {
             var filter = new GlobFormatMatcher(IpcOptions.Instance.PipesPattern);
             var found = System.Linq.Enumerable.ToArray(PipesIterator.GetAllPipesReduced(@"\\.\pipe\", filter));
-            var changed = !ChannelsDifference.Compute(_pipes, found).IsEmpty;
+            var changed = !PipesWatcher.ChannelsDifference.Compute(_pipes, found).IsEmpty;
             _pipes = found;
             return changed;
         }
