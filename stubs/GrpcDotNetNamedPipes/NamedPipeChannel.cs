@@ -52,14 +52,14 @@ namespace GrpcDotNetNamedPipes
             try
             {
                 await pipe.ConnectAsync(_options.ConnectionTimeout ?? Timeout.Infinite, ct);
-                var requestBytes = method.RequestMarshaller.Serializer(request);
+                var requestBytes = PipeMarshalling.Serialize(method.RequestMarshaller, request);
                 await NamedPipeFraming.WriteAsync(pipe, 0, method.FullName, requestBytes, ct);
                 var (code, detail, payload) = await NamedPipeFraming.ReadAsync(pipe, ct);
                 if (code != (int)StatusCode.OK)
                 {
                     throw new RpcException(new Status((StatusCode)code, detail));
                 }
-                return method.ResponseMarshaller.Deserializer(payload);
+                return PipeMarshalling.Deserialize(method.ResponseMarshaller, payload);
             }
             catch (OperationCanceledException) when (ct.IsCancellationRequested)
             {

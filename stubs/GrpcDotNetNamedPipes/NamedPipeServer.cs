@@ -120,7 +120,7 @@ namespace GrpcDotNetNamedPipes
             public override void AddMethod<TRequest, TResponse>(Method<TRequest, TResponse> method, UnaryServerMethod<TRequest, TResponse> handler)
             {
                 Handlers[method.FullName] = async (bytes, context) =>
-                    method.ResponseMarshaller.Serializer(await handler(method.RequestMarshaller.Deserializer(bytes), context));
+                    PipeMarshalling.Serialize(method.ResponseMarshaller, await handler(PipeMarshalling.Deserialize(method.RequestMarshaller, bytes), context));
             }
         }
 
