@@ -1,0 +1,10 @@
+using Melranex.Communication.Ipc.Core.Abstract;
+
+namespace Melranex.Communication.UpdateService.BrareVanCenter.Data.Json;
+
+/// <summary>
+/// The center asks the update service to install a product.
+/// </summary>
+public class InstallProductMessage : SessionMessage
+{
+}
