@@ -1006,15 +1006,15 @@ namespace Liberation.PacketDivert.Wrapper
                 // bundled .sys as its binary, under the same name and display name that
                 // GetNDivertServiceController looks up.
                 var serviceConfig = new DriverServiceConfig(
-                    serviceName: "NDivert",
+                    name: "NDivert",
                     displayName: "LorbeRel Divert Driver",
-                    desiredAccess: (uint)Vanara.PInvoke.AdvApi32.ServiceAccessTypes.SERVICE_ALL_ACCESS,
-                    serviceType: Vanara.PInvoke.AdvApi32.ServiceTypes.SERVICE_KERNEL_DRIVER,
+                    access: (uint)Vanara.PInvoke.AdvApi32.ServiceAccessTypes.SERVICE_ALL_ACCESS,
+                    type: Vanara.PInvoke.AdvApi32.ServiceTypes.SERVICE_KERNEL_DRIVER,
                     startType: Vanara.PInvoke.AdvApi32.ServiceStartType.SERVICE_AUTO_START,
-                    errorControl: Vanara.PInvoke.AdvApi32.ServiceErrorControlType.SERVICE_ERROR_NORMAL,
-                    commandLine: _driverSysPath,
+                    errorControlType: Vanara.PInvoke.AdvApi32.ServiceErrorControlType.SERVICE_ERROR_NORMAL,
+                    sysPath: _driverSysPath,
                     loadOrderGroup: "NDIS",
-                    driverDependencies: Consts.DriverDependencies);
+                    dependencies: Consts.DriverDependencies);
                 // Any exception from the installer counts toward the heal failure limit.
                 _driverInstaller.Install(serviceConfig);
                 // Reset failure counter on success
