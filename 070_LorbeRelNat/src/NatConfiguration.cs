@@ -137,7 +137,7 @@ namespace LorbeRel.Nat
             // route maps.
             Gil.RunLocked(() => {
                 var parsedPacket = MelranexDivert.WinDivert.WinDivertHelperParsePacket(newPacket, readLen);
-                if (parsedPacket.IPv4Header == IntPtr.Zero)
+                if (parsedPacket.IPv4Header == null)
                 {
                     return;
                 }

@@ -1,0 +1,11 @@
+using System;
+
+namespace LorbeRel.Nat.Exceptions
+{
+    public class CommandRunnerException : Exception
+    {
+        public CommandRunnerException(string message) : base(message)
+        {
+        }
+    }
+}
