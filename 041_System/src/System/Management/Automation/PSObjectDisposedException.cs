@@ -4,7 +4,7 @@ namespace System.Management.Automation
     /// Exception raised when a disposed object is used; it carries an error record.
     /// </summary>
     [Serializable]
-    public class PSObjectDisposedException : ObjectDisposedException, IContainsErrorRecord
+    public partial class PSObjectDisposedException : ObjectDisposedException, IContainsErrorRecord
     {
         /// <summary>
         /// Serializes the exception data.

@@ -3,7 +3,7 @@ namespace System.Management.Automation
     /// <summary>
     /// Describes a property of a PSObject for component data binding.
     /// </summary>
-    public class PSObjectPropertyDescriptor : System.ComponentModel.PropertyDescriptor
+    public partial class PSObjectPropertyDescriptor : System.ComponentModel.PropertyDescriptor
     {
         /// <summary>
         /// Not used.

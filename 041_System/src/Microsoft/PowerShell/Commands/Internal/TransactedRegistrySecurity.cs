@@ -12,7 +12,7 @@ namespace Microsoft.PowerShell.Commands.Internal
     /// <summary>
     /// Provides a secured, transacted NativeObjectSecurity for use by the GetAccessControl/SetAccessControl methods on the TransactedRegistryKey class.
     /// </summary>
-    public sealed class TransactedRegistrySecurity : System.Security.AccessControl.NativeObjectSecurity
+    public sealed partial class TransactedRegistrySecurity : System.Security.AccessControl.NativeObjectSecurity
     {
         #region - Public methods -
 
