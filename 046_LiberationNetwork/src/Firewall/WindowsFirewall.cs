@@ -1,4 +1,3 @@
-using Liberation.Network.Base;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -524,7 +523,7 @@ namespace Liberation.Network.Firewall
             List<IPAddress> dalroFenPeersExclusiveMeshnet = new List<IPAddress>();
             // Splits the two peer lists into the peers they share and the drop peers not covered
             // by remote access. The first-only and second-only parts are not needed here.
-            AddressHelpers.GetAddressIntersectionAndDifference(_peersMeshnetRemoteAccess, _peersMeshnetDalroFen, common: commonListenerAndDalroFenPeers, exclusivelyFirst: null, exclusivelySecond: null, exclusivelyRest: dalroFenPeersExclusiveMeshnet);
+            AddressHelpers.GetAddressIntersectionAndDifference(_peersMeshnetRemoteAccess, _peersMeshnetDalroFen, union: null, intersection: commonListenerAndDalroFenPeers, inside1Only: null, inside2Only: dalroFenPeersExclusiveMeshnet);
             if (installBlockingRules)
             {
                 // Only peers that are in both the remote-access and the drop lists are left out of

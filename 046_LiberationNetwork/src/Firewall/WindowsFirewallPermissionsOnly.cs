@@ -10,12 +10,12 @@ namespace Liberation.Network.Firewall
     public class WindowsFirewallPermissionsOnly : WindowsFirewall
     {
         /// <summary>
-        /// Forwards every argument unchanged and fixes only dryRun to false and blockOnly to true,
-        /// so the pass rule name and peers still reach the base overload.
+        /// Forwards every argument unchanged and installs only the permissive rules, never the
+        /// blocking ones, so the pass rule name and peers still reach the base overload.
         /// </summary>
         public override void AllowMeshnetRemoteAccess(string blockMeshnetRuleName, string passRemoteAccessRuleName, string groupName, IEnumerable<IPAddress> remoteAccessPeers)
         {
-            AllowMeshnetRemoteAccess(blockMeshnetRuleName, passRemoteAccessRuleName, groupName, remoteAccessPeers, dryRun: false, blockOnly: true);
+            AllowMeshnetRemoteAccess(blockMeshnetRuleName, passRemoteAccessRuleName, groupName, remoteAccessPeers, installBlockingRules: false, installPermissiveRules: true);
         }
 
         public override void CloseMeshnetRemoteAccess()
@@ -24,11 +24,11 @@ namespace Liberation.Network.Firewall
         }
 
         /// <summary>
-        /// Same forwarding as remote access: only the two flags are fixed.
+        /// Same forwarding as remote access: only the permissive rules are installed.
         /// </summary>
         public override void AllowMeshnetDalroFen(string blockMeshnetRuleName, string passDalroFenPeersRuleName, string groupName, IEnumerable<IPAddress> dalroFenPeers)
         {
-            AllowMeshnetDalroFen(blockMeshnetRuleName, passDalroFenPeersRuleName, groupName, dalroFenPeers, dryRun: false, blockOnly: true);
+            AllowMeshnetDalroFen(blockMeshnetRuleName, passDalroFenPeersRuleName, groupName, dalroFenPeers, installBlockingRules: false, installPermissiveRules: true);
         }
 
         public override void CloseMeshnetDalroFen()

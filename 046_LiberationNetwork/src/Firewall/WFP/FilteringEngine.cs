@@ -462,10 +462,10 @@ namespace Liberation.Network.Firewall.WFP
         /// <param name="localRules">Rules to inspect local port number parameters.</param>
         /// <param name="remoteRules">Rules to inspect remote port number and remote subnet parameters.</param>
         /// <param name="processExecutables">Full path to the executable files for rules to apply to.</param>
-        public void AddFilterInV4(IWFPRuleIdentifier ruleId, bool permit, IPPROTO[] protocols=null, string[] localRules=null, 
-            string[] remoteRules=null, string[] processExecutables=null)
+        public void AddFilterInV4(IWFPRuleIdentifier ruleId, bool permit, IPPROTO[] protocol=null, string[] localRules=null, 
+            string[] remoteAddresses=null, string[] applicationPaths=null)
         {
-            AddFilter(ruleId, permit, false, false, protocols, localRules, remoteRules, processExecutables);
+            AddFilter(ruleId, permit, false, false, protocol, localRules, remoteAddresses, applicationPaths);
         }
 
 
@@ -478,10 +478,10 @@ namespace Liberation.Network.Firewall.WFP
         /// <param name="localRules">Rules to inspect local port number parameters.</param>
         /// <param name="remoteRules">Rules to inspect remote port number and remote subnet parameters.</param>
         /// <param name="processExecutables">Full path to the executable files for rules to apply to.</param>
-        public void AddFilterInV6(IWFPRuleIdentifier ruleId, bool permit, IPPROTO[] protocols = null, string[] localRules = null,
-            string[] remoteRules = null, string[] processExecutables = null)
+        public void AddFilterInV6(IWFPRuleIdentifier ruleId, bool permit, IPPROTO[] protocol = null, string[] localRules = null,
+            string[] remoteAddresses = null, string[] applicationPaths = null)
         {
-            AddFilter(ruleId, permit, false, true, protocols, localRules, remoteRules, processExecutables);
+            AddFilter(ruleId, permit, false, true, protocol, localRules, remoteAddresses, applicationPaths);
         }
 
         /// <summary>
@@ -493,10 +493,10 @@ namespace Liberation.Network.Firewall.WFP
         /// <param name="localRules">Rules to inspect local port number parameters.</param>
         /// <param name="remoteRules">Rules to inspect remote port number and remote subnet parameters.</param>
         /// <param name="processExecutables">Full path to the executable files for rules to apply to.</param>
-        public void AddFilterOutV4(IWFPRuleIdentifier ruleId, bool permit, IPPROTO[] protocols = null, string[] localRules = null,
-            string[] remoteRules = null, string[] processExecutables = null)
+        public void AddFilterOutV4(IWFPRuleIdentifier ruleId, bool permit, IPPROTO[] protocol = null, string[] localRules = null,
+            string[] remoteAddresses = null, string[] applicationPaths = null)
         {
-            AddFilter(ruleId, permit, true, false, protocols, localRules, remoteRules, processExecutables);
+            AddFilter(ruleId, permit, true, false, protocol, localRules, remoteAddresses, applicationPaths);
         }
 
         /// <summary>
@@ -509,10 +509,10 @@ namespace Liberation.Network.Firewall.WFP
         /// <param name="remoteRules">Rules to inspect remote port number and remote subnet parameters.</param>
         /// <param name="processExecutables">Full path to the executable files for rules to apply to.</param>
 
-        public void AddFilterOutV6(IWFPRuleIdentifier ruleId, bool permit, IPPROTO[] protocols = null, string[] localRules = null,
-            string[] remoteRules = null, string[] processExecutables = null)
+        public void AddFilterOutV6(IWFPRuleIdentifier ruleId, bool permit, IPPROTO[] protocol = null, string[] localRules = null,
+            string[] remoteAddresses = null, string[] applicationPaths = null)
         {
-            AddFilter(ruleId, permit, true, true, protocols, localRules, remoteRules, processExecutables);
+            AddFilter(ruleId, permit, true, true, protocol, localRules, remoteAddresses, applicationPaths);
         }
 
         /// <summary>
