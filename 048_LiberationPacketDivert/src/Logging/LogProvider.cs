@@ -1,5 +1,6 @@
 using System;
 using System.Diagnostics;
+using System.Runtime.CompilerServices;
 
 namespace Liberation.PacketDivert.Logging
 {
@@ -16,6 +17,7 @@ namespace Liberation.PacketDivert.Logging
         /// <summary>
         /// Names the logger after the class that calls this method.
         /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
         public static ILog GetCurrentClassLogger()
         {
             var declaringType = new StackFrame(1, false).GetMethod()?.DeclaringType;
