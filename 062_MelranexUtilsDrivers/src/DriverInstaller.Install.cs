@@ -33,5 +33,17 @@ namespace Melranex.Utils.Drivers
 
             Win32Error.ThrowLastError();
         }
+
+        /// <summary>
+        /// True when the service control manager knows a service of that name.
+        /// </summary>
+        public bool IsInstalled(string serviceName)
+        {
+            using (var scm = GetServiceManager())
+            using (var service = AdvApi32.OpenService(scm, serviceName, AdvApi32.ServiceAccessTypes.SERVICE_ALL_ACCESS))
+            {
+                return !service.IsInvalid;
+            }
+        }
     }
 }

@@ -11,6 +11,8 @@ namespace Melranex.Utils.Drivers
 
         void Uninstall(string serviceName);
 
+        bool IsInstalled(string serviceName);
+
         bool InstallUsingNetcfg(string args, string workingDirectory);
     }
 }
