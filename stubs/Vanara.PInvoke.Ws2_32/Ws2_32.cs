@@ -6,6 +6,16 @@ namespace Vanara.PInvoke
 {
     public static partial class Ws2_32
     {
+        /// <summary>IP protocol numbers.</summary>
+        public enum IPPROTO
+        {
+            IPPROTO_IP = 0,
+            IPPROTO_ICMP = 1,
+            IPPROTO_TCP = 6,
+            IPPROTO_UDP = 17,
+            IPPROTO_ICMPV6 = 58,
+        }
+
         /// <summary>An IPv4 address in network byte order (the Winsock in_addr).</summary>
         [StructLayout(LayoutKind.Sequential)]
         public struct IN_ADDR
