@@ -10,6 +10,10 @@ namespace System.Configuration.Install
     /// <summary>Holds the parameters an install runs with (e.g. "assemblypath").</summary>
     public class InstallContext
     {
+        public InstallContext() : this(null, null)
+        {
+        }
+
         public InstallContext(string logFilePath, string[] commandLine)
         {
             Parameters = new StringDictionary();
@@ -37,7 +41,7 @@ namespace System.Configuration.Install
     /// Runs its child installers in order with its own context; a derived installer adds its own
     /// step by overriding Install/Uninstall.
     /// </summary>
-    public class Installer
+    public class Installer : System.ComponentModel.Component
     {
         public Installer() => Installers = new InstallerCollection(this);
 
