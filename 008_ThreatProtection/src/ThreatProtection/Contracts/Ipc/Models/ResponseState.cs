@@ -1,0 +1,8 @@
+namespace ThreatProtection.Contracts.Ipc.Models
+{
+    public enum ResponseState
+    {
+        Success,
+        Error
+    }
+}
