@@ -1,0 +1,9 @@
+namespace ThreatProtectionService.Core.Enums;
+
+public enum BatteryChargingState
+{
+    Unknown,
+    BatteryPower,
+    OnlineCharging,
+    OfflineCharging
+}

@@ -1,0 +1,8 @@
+namespace ThreatProtectionService.Core.Interfaces;
+
+public interface IHealthStatisticsProvider
+{
+    int ProcessUptimeInMinutes();
+
+    int OsUptimeInMinutes(int environmentTickCount);
+}

@@ -1,0 +1,13 @@
+using ThreatProtection.Contracts.WebProtection;
+
+namespace ThreatProtection.Contracts.WebMonitor;
+
+public class DetectedUrl
+{
+    public int Id { get; set; }
+    public string Url { get; set; }
+    public bool IsAllowlisted { get; set; }
+    public BlockableCategory ThreatCategory { get; set; }
+    public int ReferrerId { get; set; }
+    public DateTimeOffset TimeStamp { get; set; }
+}
