@@ -1,0 +1,8 @@
+namespace FendaTo.ThreatProtectionApp.Enums
+{
+    public enum FileCleanState
+    {
+        Clean,
+        Infected
+    }
+}
