@@ -6,5 +6,5 @@ namespace FendaTo.Core.Enums;
 public enum PopupType
 {
     InApp = 1,
-    External
+    Push
 }

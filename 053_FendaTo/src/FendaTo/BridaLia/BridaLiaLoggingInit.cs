@@ -31,6 +31,11 @@ namespace FendaTo.BridaLia
 
         public event EventHandler<LorbeRelAnalyticsInitErrorArg> EventSentError;
 
+        /// <summary>
+        /// Loads the native telemetry library from this assembly's folder before its first call.
+        /// </summary>
+        public static void LoadDlls() => FendaTo.Core.DllLoader.Init(typeof(BridaLiaLoggingInit).Assembly, "moosebridalia.dll");
+
         public BridaLiaLoggingInit()
         {
             _initDelegate = OnInit;
