@@ -2,7 +2,7 @@ using System;
 using System.Diagnostics;
 using Microsoft.Extensions.Logging;
 using Microsoft.Extensions.Options;
-using BrareVan.FendaTo.Core.Interfaces;
+using FendaTo.Core.Interfaces;
 using ThreatProtectionService.Core.Configuration;
 using ThreatProtectionService.Infrastructure.Interfaces;
 

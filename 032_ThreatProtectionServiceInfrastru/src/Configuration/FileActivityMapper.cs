@@ -9,7 +9,7 @@ namespace ThreatProtectionService.Infrastructure.Configuration
     /// There is no need for Mapperly to use <see cref="System.Text.Json"/> configuration as serializing
     /// of objects is not used.
     /// </summary>
-    [Mapper(UseDeepCloning = true, EnabledConversions = MappingConversionType.None)]
+    [Mapper(UseDeepCloning = true, EnabledConversions = MappingConversionType.Enumerable)]
     public static partial class FileActivityMapper
     {
         /// <summary>

@@ -1,6 +1,6 @@
 using Microsoft.Extensions.Logging;
 using Microsoft.Extensions.Options;
-using BrareVan.FendaTo.Core.Enums;
+using FendaTo.Core.Enums;
 using BrareVan.FendaTo.BridaLiaLight.Interfaces;
 using ThreatProtection.Contracts;
 using ThreatProtectionService.Core.Interfaces.Analytics;

@@ -1,4 +1,4 @@
-using BrareVan.FendaTo.Core.Interfaces;
+using FendaTo.Core.Interfaces;
 
 namespace ThreatProtectionService.Infrastructure.Extensions;
 

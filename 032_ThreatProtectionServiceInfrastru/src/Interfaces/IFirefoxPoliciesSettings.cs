@@ -1,4 +1,3 @@
-using BrareVan.Liberation.Configuration;
 
 namespace ThreatProtectionService.Infrastructure.Interfaces
 {

@@ -1,5 +1,5 @@
 using ThreatProtectionService.Core.Interfaces.Settings;
-using ThreatProtectionService.Core.Models.Certificate;
+using ThreatProtectionService.Core.Models.Settings;
 using ThreatProtectionService.Infrastructure.Interfaces.Wrapper;
 
 namespace ThreatProtectionService.Infrastructure.Settings

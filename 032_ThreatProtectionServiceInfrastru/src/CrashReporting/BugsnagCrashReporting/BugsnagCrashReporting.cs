@@ -1,6 +1,6 @@
 using Bugsnag;
 using Bugsnag.Payload;
-using BrareVan.FendaTo.Core;
+using FendaTo.Core;
 using System;
 using System.Collections.Generic;
 using ThreatProtectionService.Core.Resources;

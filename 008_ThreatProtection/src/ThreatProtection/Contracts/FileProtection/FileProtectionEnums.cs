@@ -1,7 +1,7 @@
 namespace ThreatProtection.Contracts.FileProtection
 {
     /// <summary>
-    /// Same values as the gRPC enums of the same names.
+    /// Unknown, not None, is 0, so an unset value stays apart from "no threat found".
     /// </summary>
     public enum ThreatType
     {
@@ -10,27 +10,32 @@ namespace ThreatProtection.Contracts.FileProtection
         Malware
     }
 
+    /// <summary>
+    /// Skipped: the file was not scanned at all; such records are dropped from the history.
+    /// </summary>
     public enum ScanOutcome
     {
         UnableToScan,
         Scanned,
-        Cancelled
+        Cancelled,
+        Skipped
     }
 
     public enum FileAction
     {
         Kept,
         Deleted,
-        FailedToDelete
+        FailedToDelete,
+        Quarantined
     }
 
+    /// <summary>
+    /// Result of one scanner on one file; only Success and Threat results are kept in the history.
+    /// </summary>
     public enum ScanStatus
     {
-        Clean,
-        QuickScanned,
-        MalwareInfected,
-        ScanCancelled,
-        Error,
-        NotSupported
+        Success,
+        Threat,
+        Skipped
     }
 }

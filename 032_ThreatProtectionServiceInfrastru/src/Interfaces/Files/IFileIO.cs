@@ -1,0 +1,7 @@
+namespace ThreatProtectionService.Infrastructure.Interfaces.Files
+{
+    public interface IFileIO
+    {
+        void Delete(string path);
+    }
+}
