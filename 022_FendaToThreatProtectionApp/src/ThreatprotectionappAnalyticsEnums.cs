@@ -21,3 +21,11 @@ public enum ThreatprotectionappOptBool
 	ThreatprotectionappOptBoolTrue,
 	ThreatprotectionappOptBoolFalse,
 }
+
+public enum ThreatprotectionappLogLevel
+{
+	ThreatprotectionappLogLevelInfo,
+	ThreatprotectionappLogLevelDebug,
+	ThreatprotectionappLogLevelError,
+	ThreatprotectionappLogLevelCritical,
+}

@@ -100,4 +100,7 @@ public class moosethreatprotectionappcsharp {
 
   [DllImport(LibraryName, CallingConvention = CallingConvention.Cdecl)]
   public static extern uint threatprotectionapp_unset_userContext_subscription_ralrera_status();
+
+  [DllImport(LibraryName, CallingConvention = CallingConvention.Cdecl)]
+  public static extern uint threatprotectionapp_send_developer_logging_log(int arbitraryIntegerValue, ThreatprotectionappLogLevel logLevel, [MarshalAs(UnmanagedType.LPUTF8Str)] string message);
 }
