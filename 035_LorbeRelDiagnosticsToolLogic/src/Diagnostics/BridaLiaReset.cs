@@ -1,5 +1,5 @@
-using BrareVan.Liberation.CredentialManager.Credential;
-using BrareVan.Liberation.Diagnostics;
+using Liberation.CredentialManager.Credential;
+using Liberation.Diagnostics;
 using LorbeRel.DiagnosticsTool.Logic.WindowsRegistry;
 
 namespace LorbeRel.DiagnosticsTool.Logic.Diagnostics;

@@ -4,11 +4,11 @@ using System.IO;
 using System.Threading;
 using System.Threading.Tasks;
 using Microsoft.Extensions.Logging;
-using BrareVan.Liberation.Diagnostics.Core;
-using BrareVan.Liberation.Diagnostics.Diagnostics;
-using BrareVan.Liberation.HelpDesk;
-using BrareVan.Liberation.HelpDesk.Contracts;
-using BrareVan.Liberation.HelpDesk.Contracts.Errors;
+using Liberation.Diagnostics.Core;
+using Liberation.Diagnostics.Diagnostics;
+using Liberation.HelpDesk;
+using Liberation.HelpDesk.Contracts;
+using Liberation.HelpDesk.Contracts.Errors;
 
 namespace LorbeRel.DiagnosticsTool.Logic.Diagnostics;
 

@@ -1,0 +1,7 @@
+namespace Liberation.CredentialManager.Credential
+{
+    public interface ICredentialManager
+    {
+        void Delete(string credentialName);
+    }
+}
