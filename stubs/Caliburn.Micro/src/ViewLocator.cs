@@ -1,0 +1,94 @@
+// Stand-in for Caliburn.Micro's WPF part (not served on NuGet): only the members the tree calls.
+using System.Reflection;
+using System.Windows;
+using System.Windows.Controls;
+
+namespace Caliburn.Micro
+{
+    /// <summary>
+    /// Finds the view of a view model by name: X.ViewModels.YViewModel -> X.Views.YView, the
+    /// configured namespaces mapped the same way, or YView beside YViewModel.
+    /// </summary>
+    public static class ViewLocator
+    {
+        private static TypeMappingConfiguration _config = new();
+
+        public static void ConfigureTypeMappings(TypeMappingConfiguration config) => _config = config;
+
+        public static Type? LocateTypeForModelType(Type modelType)
+        {
+            var name = modelType.Name;
+            var viewName = name.EndsWith("ViewModel", StringComparison.Ordinal) ? name[..^"Model".Length] : name + "View";
+            foreach (var ns in TypeNames.MapNamespace(modelType.Namespace ?? string.Empty, _config.DefaultSubNamespaceForViewModels, _config.DefaultSubNamespaceForViews, ".ViewModels", ".Views"))
+            {
+                var type = TypeNames.Find(string.IsNullOrEmpty(ns) ? viewName : ns + "." + viewName, modelType.Assembly);
+                if (type != null)
+                {
+                    return type;
+                }
+            }
+
+            return null;
+        }
+
+        /// <summary>
+        /// Reuses a view the model already holds (except windows, which are made anew), else creates
+        /// the located view; a model without a view gets a TextBlock saying so.
+        /// </summary>
+        public static UIElement LocateForModel(object model, DependencyObject? displayLocation, object? context)
+        {
+            if (model is IViewAware viewAware && viewAware.GetView(context) is UIElement existing && existing is not Window)
+            {
+                return existing;
+            }
+
+            var viewType = LocateTypeForModelType(model.GetType());
+            if (viewType == null)
+            {
+                return new TextBlock { Text = $"Cannot find view for {model.GetType()}." };
+            }
+
+            return (UIElement)Activator.CreateInstance(viewType)!;
+        }
+    }
+
+    internal static class TypeNames
+    {
+        public static readonly List<Assembly> Assemblies = new();
+
+        /// <summary>
+        /// The namespaces to try, in order: the configured root swapped, the conventional
+        /// sub-namespace swapped, and the namespace itself.
+        /// </summary>
+        public static IEnumerable<string> MapNamespace(string ns, string fromRoot, string toRoot, string fromPart, string toPart)
+        {
+            if (!string.IsNullOrEmpty(fromRoot) && (ns == fromRoot || ns.StartsWith(fromRoot + ".", StringComparison.Ordinal)))
+            {
+                yield return toRoot + ns[fromRoot.Length..];
+            }
+
+            var dotted = "." + ns;
+            var index = (dotted + ".").LastIndexOf(fromPart + ".", StringComparison.Ordinal);
+            if (index >= 0)
+            {
+                yield return (dotted[..index] + toPart + dotted[(index + fromPart.Length)..]).TrimStart('.');
+            }
+
+            yield return ns;
+        }
+
+        public static Type? Find(string fullName, Assembly first)
+        {
+            foreach (var assembly in new[] { first }.Concat(Assemblies).Concat(AppDomain.CurrentDomain.GetAssemblies()).Distinct())
+            {
+                var type = assembly.GetType(fullName, false);
+                if (type != null)
+                {
+                    return type;
+                }
+            }
+
+            return null;
+        }
+    }
+}
