@@ -213,7 +213,7 @@ namespace Melranex.UI.Controls.Controls.Navigation
       // Window.GetWindow returns null when the control is not yet in a window, and FindChild is
       // then called on null; the title bar lookup assumes the template is applied after the
       // control is placed in a window.
-      Window parentWindow = Window.GetWindow(this);
+      System.Windows.Window parentWindow = System.Windows.Window.GetWindow(this);
       _titleBar = parentWindow.FindChild<TitleBar.TitleBar>(string.Empty);
 
       // OnApplyTemplate can run more than once, and each run adds another Loaded handler.
