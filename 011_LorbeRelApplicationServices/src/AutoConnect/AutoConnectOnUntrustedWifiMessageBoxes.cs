@@ -2,7 +2,7 @@ using LorbeRel.Core.Interfaces.AutoConnect;
 using LorbeRel.Core.Interfaces.MessageBoxes;
 using LorbeRel.Core.Models.Analytics;
 using LorbeRel.Resources;
-using BrareVan.UI.Localization.Extensions;
+using LorbeRel.Application.Localization.Extensions;
 using System.Threading.Tasks;
 
 namespace LorbeRel.Application.Services.AutoConnect;

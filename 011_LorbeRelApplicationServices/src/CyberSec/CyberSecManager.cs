@@ -12,7 +12,7 @@ using BrareVan.LorbeRel.Security.Contracts.Models.Users;
 using BrareVan.LorbeRel.Security.Contracts.UserSession.Context;
 using BrareVan.LorbeRel.Shell.Abstractions.Settings;
 using BrareVan.LorbeRel.ThreatProtection.Abstractions.Models.CyberSec;
-using BrareVan.UI.Localization.Extensions;
+using LorbeRel.Application.Localization.Extensions;
 using BrareVan.LorbeRel.ThreatProtection.Abstractions.TPLite;
 using BrareVan.LorbeRel.Vpn.Contracts.Interfaces;
 using BrareVan.LorbeRel.Vpn.Contracts.Notifications;

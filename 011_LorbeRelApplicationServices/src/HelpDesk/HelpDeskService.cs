@@ -7,7 +7,7 @@ using Microsoft.Extensions.Logging;
 using BrareVan.Liberation.Configuration;
 using BrareVan.LorbeRel.Diagnostics;
 using BrareVan.LorbeRel.Security.Contracts.Models.Users;
-using BrareVan.UI.Localization.Extensions;
+using LorbeRel.Application.Localization.Extensions;
 using LorbeRel.Application.ViewModels.BugReport;
 using LorbeRel.Application.ViewModels.BugReport.BugDetails;
 using LorbeRel.Core.Common;

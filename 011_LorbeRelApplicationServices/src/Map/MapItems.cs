@@ -1,5 +1,5 @@
 using System;
-using BrareVan.UI.Localization.Extensions;
+using LorbeRel.Application.Localization.Extensions;
 using LorbeRel.Core.Interfaces.Servers;
 using LorbeRel.Core.Models.Geo;
 using LorbeRel.Core.Models.Vpn;

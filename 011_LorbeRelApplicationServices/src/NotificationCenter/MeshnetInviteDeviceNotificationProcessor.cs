@@ -3,7 +3,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Web;
 using BrareVan.LorbeRel.Common.Constants;
-using BrareVan.UI.Localization.Extensions;
+using LorbeRel.Application.Localization.Extensions;
 using LorbeRel.Core;
 using LorbeRel.Core.Extensions;
 using LorbeRel.Core.Interfaces.Meshnet;

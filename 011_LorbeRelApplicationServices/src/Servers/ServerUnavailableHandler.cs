@@ -10,7 +10,7 @@ using LorbeRel.Core.Models.Vpn.Parameters;
 using BrareVan.LorbeRel.Notifications.Contracts.ToastNotifications;
 using BrareVan.LorbeRel.Vpn.Contracts.Requests;
 using LorbeRel.Resources;
-using BrareVan.UI.Localization.Extensions;
+using LorbeRel.Application.Localization.Extensions;
 using LorbeRel.Core.Contracts.Models;
 using Microsoft.Extensions.Logging;
 

@@ -9,7 +9,7 @@ using LorbeRel.Core.Messages.Settings;
 using LorbeRel.Core.Models.Servers;
 using LorbeRel.Core.Models.Settings;
 using LorbeRel.Resources;
-using BrareVan.UI.Localization.Extensions;
+using LorbeRel.Application.Localization.Extensions;
 using System;
 using System.Linq;
 using System.Threading.Tasks;

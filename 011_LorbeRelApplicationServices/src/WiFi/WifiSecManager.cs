@@ -10,7 +10,7 @@ using LorbeRel.Resources;
 using BrareVan.LorbeRel.Security.Contracts.Models.Users;
 using BrareVan.LorbeRel.WifiSec;
 using BrareVan.LorbeRel.WifiSec.Enum;
-using BrareVan.UI.Localization.Extensions;
+using LorbeRel.Application.Localization.Extensions;
 using Consts = LorbeRel.Core.Common.Consts;
 using LorbeRel.Core.Common;
 using LorbeRel.Core.Errors;

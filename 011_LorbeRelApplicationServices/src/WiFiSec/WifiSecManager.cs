@@ -8,7 +8,7 @@ using MediatR;
 using BrareVan.Communication.InProcess;
 using BrareVan.LorbeRel.Notifications.Contracts.ToastNotifications;
 using BrareVan.LorbeRel.Security.Contracts.Models.Users;
-using BrareVan.UI.Localization.Extensions;
+using LorbeRel.Application.Localization.Extensions;
 using LorbeRel.Core.Common;
 using LorbeRel.Core.Enums;
 using LorbeRel.Core.Errors;

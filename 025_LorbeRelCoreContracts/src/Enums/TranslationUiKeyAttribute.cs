@@ -1,4 +1,4 @@
-using BrareVan.UI.Localization.Contracts;
+using LorbeRel.Application.Localization.Contracts;
 
 namespace LorbeRel.Core.Contracts.Enums;
 

@@ -4,7 +4,7 @@ using System.IO;
 using Microsoft.Extensions.Logging;
 using BrareVan.Infrastructure.Logging.Extensions;
 using BrareVan.LorbeRel.Shell.Abstractions;
-using BrareVan.UI.Localization.Extensions;
+using LorbeRel.Application.Localization.Extensions;
 
 namespace LorbeRel.Infrastructure.Shell;
 

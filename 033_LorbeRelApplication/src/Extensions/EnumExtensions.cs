@@ -1,6 +1,6 @@
 using System;
 using System.Reflection;
-using BrareVan.UI.Localization.Extensions;
+using LorbeRel.Application.Localization.Extensions;
 using LorbeRel.Core.Attributes;
 
 namespace LorbeRel.Application.Extensions;

@@ -1,5 +1,5 @@
 using System;
-using BrareVan.UI.Localization.Extensions;
+using LorbeRel.Application.Localization.Extensions;
 using LorbeRel.Resources;
 
 namespace LorbeRel.Application.Extensions;

@@ -7,7 +7,7 @@ using BrareVan.LorbeRel.Notifications.Contracts.ToastNotifications;
 using BrareVan.LorbeRel.Shell.Abstractions.Notifications.Services;
 using BrareVan.LorbeRel.Vpn.Contracts.Notifications;
 using BrareVan.LorbeRel.Extensions;
-using BrareVan.UI.Localization;
+using LorbeRel.Application.Localization;
 using BrareVan.LorbeRel.Common.Extensions;
 using LorbeRel.Core.Interfaces.Localization;
 using LorbeRel.Core.Interfaces.Settings;

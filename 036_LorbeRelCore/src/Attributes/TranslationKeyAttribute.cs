@@ -1,4 +1,4 @@
-using BrareVan.UI.Localization.Contracts;
+using LorbeRel.Application.Localization.Contracts;
 using LorbeRel.Resources;
 
 namespace LorbeRel.Core.Attributes;

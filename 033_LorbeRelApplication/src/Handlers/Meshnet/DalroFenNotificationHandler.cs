@@ -12,7 +12,7 @@ using BrareVan.DalroFen.Core;
 using BrareVan.DalroFen.Entities.Sessions;
 using BrareVan.LorbeRel.Notifications.Contracts;
 using BrareVan.LorbeRel.Notifications.Contracts.ToastNotifications;
-using BrareVan.UI.Localization.Extensions;
+using LorbeRel.Application.Localization.Extensions;
 using LorbeRel.Application.UIServices.DalroFen;
 using LorbeRel.Application.ViewModels.FileSharing.Events;
 using LorbeRel.Application.ViewModels.FileSharing.Models;

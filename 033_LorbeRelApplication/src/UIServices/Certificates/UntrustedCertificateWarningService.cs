@@ -8,7 +8,7 @@ using BrareVan.Communication.Pipes.PubSub;
 using BrareVan.LorbeRel.Infrastructure.UI.Abstractions.Interfaces;
 using BrareVan.LorbeRel.Security.Contracts.Certificates;
 using BrareVan.LorbeRel.Security.Contracts.Tokens.Events;
-using BrareVan.UI.Localization.Extensions;
+using LorbeRel.Application.Localization.Extensions;
 using LorbeRel.Application.Extensions;
 using LorbeRel.Application.UIServices.Navigation.Dialog;
 using LorbeRel.Application.ViewModels.MessageBoxes.Dialogs;

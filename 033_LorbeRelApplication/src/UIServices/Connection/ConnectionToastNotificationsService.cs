@@ -4,7 +4,7 @@ using LorbeRel.Core.Interfaces.Connection;
 using LorbeRel.Core.Interfaces.ToastNotifications;
 using LorbeRel.Resources;
 using BrareVan.LorbeRel.Notifications.Contracts.ToastNotifications;
-using BrareVan.UI.Localization.Extensions;
+using LorbeRel.Application.Localization.Extensions;
 
 namespace LorbeRel.Application.UIServices.Connection;
 

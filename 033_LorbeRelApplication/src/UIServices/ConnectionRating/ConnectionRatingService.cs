@@ -7,7 +7,7 @@ using BrareVan.LorbeRel.Security.Contracts.DataConsent;
 using BrareVan.LorbeRel.Security.UI.DataConsent.State;
 using BrareVan.LorbeRel.Shell.Abstractions;
 using BrareVan.UI.Aurora.Controls.Notifications;
-using BrareVan.UI.Commands;
+using LorbeRel.Application.Commands;
 using LorbeRel.Application.ViewModels.Connection.Notifications.ConnectionRating;
 using LorbeRel.Core.Interfaces.Analytics;
 using LorbeRel.Core.Interfaces.Settings;

@@ -17,7 +17,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using LorbeRel.Core.Enums;
 using LorbeRel.Resources;
-using BrareVan.UI.Localization.Extensions;
+using LorbeRel.Application.Localization.Extensions;
 
 namespace LorbeRel.Application.UIServices.DedicatedIp;
 

@@ -4,7 +4,7 @@ using BrareVan.Infrastructure.Logging.Extensions;
 using BrareVan.LorbeRel.AbTesting;
 using BrareVan.LorbeRel.AbTesting.Models;
 using BrareVan.LorbeRel.Infrastructure.UI.Abstractions.Interfaces;
-using BrareVan.UI.Commands;
+using LorbeRel.Application.Commands;
 using LorbeRel.Application.UIServices.Navigation.Dialog;
 using LorbeRel.Application.ViewModels.MessageBoxes.Dialogs;
 using LorbeRel.Core.Interfaces.Analytics;

@@ -5,8 +5,8 @@ using System.Resources;
 using System.Threading;
 using Microsoft.Extensions.Logging;
 using BrareVan.Infrastructure.Logging.Extensions;
-using BrareVan.UI.Localization;
-using BrareVan.UI.Localization.Extensions;
+using LorbeRel.Application.Localization;
+using LorbeRel.Application.Localization.Extensions;
 using LorbeRel.Core.Localization;
 using LorbeRel.Resources.Properties;
 

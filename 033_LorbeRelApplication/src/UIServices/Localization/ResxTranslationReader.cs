@@ -1,7 +1,7 @@
 using System.Reflection;
 using System.Resources;
-using BrareVan.UI.Localization;
-using BrareVan.UI.Localization.Interfaces;
+using LorbeRel.Application.Localization;
+using LorbeRel.Application.Localization.Interfaces;
 
 namespace LorbeRel.Application.UIServices.Localization;
 

@@ -1,7 +1,7 @@
 using System;
 using System.Linq;
 using Microsoft.Extensions.Options;
-using BrareVan.UI.Localization.Extensions;
+using LorbeRel.Application.Localization.Extensions;
 using LorbeRel.Core.Interfaces.Localization;
 using LorbeRel.Core.Models.Servers;
 using LorbeRel.Resources;

@@ -4,8 +4,8 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Windows;
-using BrareVan.UI.Localization;
-using BrareVan.UI.Localization.Interfaces;
+using LorbeRel.Application.Localization;
+using LorbeRel.Application.Localization.Interfaces;
 using LorbeRel.Shared;
 
 namespace LorbeRel.Application.UIServices.Localization;

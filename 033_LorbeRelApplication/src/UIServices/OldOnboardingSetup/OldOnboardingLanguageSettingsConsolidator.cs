@@ -8,7 +8,7 @@ using LorbeRel.Core.Contracts.Interfaces.Startup;
 using LorbeRel.Core.Localization;
 using LorbeRel.Core.Models.Settings;
 using LorbeRel.Infrastructure.WindowsSettings;
-using BrareVan.UI.Localization.Extensions;
+using LorbeRel.Application.Localization.Extensions;
 
 namespace LorbeRel.Application.UIServices.OldOnboardingSetup;
 

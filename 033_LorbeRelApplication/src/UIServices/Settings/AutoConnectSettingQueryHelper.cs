@@ -9,7 +9,7 @@ using LorbeRel.Core.Interfaces.Servers;
 using LorbeRel.Core.Models.Servers;
 using LorbeRel.Core.Models.Settings;
 using LorbeRel.Shared;
-using BrareVan.UI.Localization.Interfaces;
+using LorbeRel.Application.Localization.Interfaces;
 
 namespace LorbeRel.Application.UIServices.Settings;
 

@@ -8,7 +8,7 @@ using BrareVan.Infrastructure.Settings.Configuration;
 using BrareVan.LorbeRel.Vpn.Contracts.Interfaces;
 using BrareVan.LorbeRel.Vpn.Contracts.Notifications;
 using BrareVan.LorbeRel.Vpn.Contracts.Requests;
-using BrareVan.UI.Localization.Extensions;
+using LorbeRel.Application.Localization.Extensions;
 using LorbeRel.Core.Interfaces.MessageBoxes;
 using LorbeRel.Core.Interfaces.Settings;
 using LorbeRel.Core.Models.Vpn;

@@ -23,7 +23,7 @@ namespace LorbeRel.Application.UIServices.Settings;
 /// </summary>
 public class PreferredLocationQueryHelper : IPreferredLocationQueryHelper
 {
-    private readonly BrareVan.UI.Localization.Interfaces.ITranslationProvider _translationProvider;
+    private readonly LorbeRel.Application.Localization.Interfaces.ITranslationProvider _translationProvider;
     private readonly IServerStore _serverStore;
     private readonly IPreferredLocationPersistedSettings _preferredLocationPersistedSettings;
     private readonly ILocationNameTranslator _locationNameTranslator;
@@ -33,7 +33,7 @@ public class PreferredLocationQueryHelper : IPreferredLocationQueryHelper
 
     public PreferredLocationQueryHelper(
         IServerStore serverStore,
-        BrareVan.UI.Localization.Interfaces.ITranslationProvider translationProvider,
+        LorbeRel.Application.Localization.Interfaces.ITranslationProvider translationProvider,
         IPreferredLocationPersistedSettings preferredLocationPersistedSettings,
         ILocationNameTranslator locationNameTranslator,
         LocationNamesResource locationNamesResource,

@@ -7,7 +7,7 @@ using LorbeRel.Core.Messages.Settings;
 using LorbeRel.Core.Models.Handlers;
 using LorbeRel.Core.Models.Settings;
 using LorbeRel.Core.Models.Vpn;
-using BrareVan.UI.Localization.Extensions;
+using LorbeRel.Application.Localization.Extensions;
 
 namespace LorbeRel.Application.UIServices.Settings;
 

@@ -4,7 +4,7 @@ using System.Linq;
 using System.Text.Json;
 using System.Threading.Tasks;
 using BrareVan.Infrastructure.Settings.Options.Localized;
-using BrareVan.UI.Localization.Extensions;
+using LorbeRel.Application.Localization.Extensions;
 using LorbeRel.Core.Common;
 using LorbeRel.Core.Errors;
 using LorbeRel.Core.Interfaces.Settings;

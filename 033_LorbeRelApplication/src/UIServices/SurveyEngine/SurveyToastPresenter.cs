@@ -1,7 +1,7 @@
 using LorbeRel.Application.ViewModels.Connection.Notifications.SurveyEngine;
 using LorbeRel.Core.Models.SurveyEngine;
 using BrareVan.UI.Aurora.Controls.Notifications;
-using BrareVan.UI.Commands;
+using LorbeRel.Application.Commands;
 
 namespace LorbeRel.Application.UIServices.SurveyEngine;
 

@@ -6,7 +6,7 @@ using BrareVan.LorbeRel.Common.Extensions;
 using BrareVan.LorbeRel.Infrastructure.UI.Abstractions;
 using BrareVan.LorbeRel.Infrastructure.UI.Abstractions.Interfaces;
 using BrareVan.Infrastructure.Logging.Extensions;
-using BrareVan.UI.Localization.Extensions;
+using LorbeRel.Application.Localization.Extensions;
 using LorbeRel.Application.UIServices.Navigation.Dialog;
 using LorbeRel.Application.Services.Notifications;
 using LorbeRel.Application.ViewModels.MessageBoxes.Dialogs;

@@ -1,6 +1,6 @@
 using System.Threading.Tasks;
 using BrareVan.Communication.InProcess;
-using BrareVan.UI.Localization.Extensions;
+using LorbeRel.Application.Localization.Extensions;
 using BrareVan.LorbeRel.Infrastructure.UI.Abstractions.Dialog.Common;
 using LorbeRel.Application.UIServices.Navigation.Dialog;
 using LorbeRel.Application.ViewModels.BugReport;

@@ -5,7 +5,7 @@ using System.Threading.Tasks;
 using Microsoft.Extensions.Logging;
 using BrareVan.Communication.InProcess;
 using BrareVan.LorbeRel.Notifications.Contracts;
-using BrareVan.UI.Localization.Extensions;
+using LorbeRel.Application.Localization.Extensions;
 using LorbeRel.Core.Interfaces.Settings;
 using LorbeRel.Core.Messages.UserJourney;
 using LorbeRel.Core.Models.InAppNotifications;

@@ -6,7 +6,7 @@ using BrareVan.Communication.InProcess;
 using BrareVan.LorbeRel.DarkWebMonitor.ViewModels.Dashboard;
 using BrareVan.LorbeRel.Shell.Abstractions.Main;
 using BrareVan.LorbeRel.Shell.Abstractions.Main.IconState;
-using BrareVan.UI.Localization.Extensions;
+using LorbeRel.Application.Localization.Extensions;
 using LorbeRel.Application.UIServices.Expiration;
 using LorbeRel.Application.UIServices.Shell;
 using LorbeRel.Application.ViewModels.Connection;

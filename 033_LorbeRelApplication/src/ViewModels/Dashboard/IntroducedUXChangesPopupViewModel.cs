@@ -1,5 +1,5 @@
 using CommunityToolkit.Mvvm.Input;
-using BrareVan.UI.Commands;
+using LorbeRel.Application.Commands;
 
 namespace LorbeRel.Application.ViewModels.Dashboard;
 

@@ -9,7 +9,7 @@ using Microsoft.Extensions.Options;
 using Melranex.UI.Controls.Controls;
 using Melranex.UI.Controls.Controls.Icons;
 using BrareVan.LorbeRel.Infrastructure.UI.Abstractions;
-using BrareVan.UI.Localization.Extensions;
+using LorbeRel.Application.Localization.Extensions;
 using LorbeRel.Application.ViewModels.Connection.Charts;
 using LorbeRel.Application.ViewModels.FileSharing;
 using LorbeRel.Application.ViewModels.Shell.ModularZones;

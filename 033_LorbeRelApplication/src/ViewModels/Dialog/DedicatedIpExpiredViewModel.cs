@@ -4,7 +4,7 @@ using Caliburn.Micro;
 using CommunityToolkit.Mvvm.Input;
 using BrareVan.Communication.InProcess;
 using BrareVan.LorbeRel.Vpn.Contracts.Messages.DedicatedIp;
-using BrareVan.UI.Commands;
+using LorbeRel.Application.Commands;
 using LorbeRel.Core.Enums;
 using LorbeRel.Core.Models.Notifications;
 using LorbeRel.Core.Models.Notifications.Connection;

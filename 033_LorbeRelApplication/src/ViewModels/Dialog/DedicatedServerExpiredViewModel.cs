@@ -6,7 +6,7 @@ using Microsoft.Extensions.Options;
 using BrareVan.Communication.InProcess;
 using BrareVan.LorbeRel.Security.Contracts.TrustPass;
 using BrareVan.LorbeRel.Shell.Abstractions;
-using BrareVan.UI.Commands;
+using LorbeRel.Application.Commands;
 using LorbeRel.Application.UIServices.Localization;
 using LorbeRel.Application.ViewModels.Servers.ServerList.Search;
 using LorbeRel.Core.Enums;

@@ -1,7 +1,7 @@
 using System.Threading.Tasks;
 using Caliburn.Micro;
 using BrareVan.Communication.InProcess;
-using BrareVan.UI.Localization.Extensions;
+using LorbeRel.Application.Localization.Extensions;
 using LorbeRel.Core.Messages.Membership;
 using LorbeRel.Resources;
 namespace LorbeRel.Application.ViewModels.Dialog;

@@ -11,8 +11,8 @@ using BrareVan.LorbeRel.Common.Extensions;
 using BrareVan.LorbeRel.Infrastructure.UI.Abstractions.FeatureDisclaimer;
 using BrareVan.LorbeRel.Shell.Abstractions;
 using BrareVan.LorbeRel.Shell.Abstractions.Extensions;
-using BrareVan.UI.Commands;
-using BrareVan.UI.Localization.Interfaces;
+using LorbeRel.Application.Commands;
+using LorbeRel.Application.Localization.Interfaces;
 using LorbeRel.Shared;
 
 namespace LorbeRel.Application.ViewModels.FeatureDisclaimer;

@@ -8,7 +8,7 @@ using LorbeRel.Core.Interfaces.Analytics;
 using LorbeRel.Core.Interfaces.Settings;
 using LorbeRel.Core.Models.Settings;
 using LorbeRel.Resources;
-using BrareVan.UI.Localization.Extensions;
+using LorbeRel.Application.Localization.Extensions;
 
 namespace LorbeRel.Application.ViewModels.FeatureDisclaimer
 {

@@ -1,6 +1,6 @@
 using Microsoft.Extensions.Options;
 using BrareVan.LorbeRel.Infrastructure.UI.Abstractions.FeatureDisclaimer;
-using BrareVan.UI.Localization.Extensions;
+using LorbeRel.Application.Localization.Extensions;
 using LorbeRel.Core.Interfaces.Analytics;
 using LorbeRel.Core.Interfaces.Settings;
 using LorbeRel.Core.Models.Settings;

@@ -5,7 +5,7 @@ using System.Threading.Tasks;
 using CommunityToolkit.Mvvm.Input;
 using BrareVan.Communication.InProcess;
 using BrareVan.LorbeRel.Infrastructure.UI.Abstractions;
-using BrareVan.UI.Commands;
+using LorbeRel.Application.Commands;
 using LorbeRel.Application.UIServices.DalroFen;
 using LorbeRel.Application.ViewModels.FileSharing.Events;
 using LorbeRel.Application.ViewModels.FileSharing.Messages;
@@ -20,7 +20,7 @@ using LorbeRel.Core.Messages.UserJourney.InteractionEvents.Dashboards.Meshnet;
 using LorbeRel.Core.Models.Meshnet;
 using LorbeRel.Core.Models.Notifications;
 using LorbeRel.Resources;
-using BrareVan.UI.Localization.Extensions;
+using LorbeRel.Application.Localization.Extensions;
 using LorbeRel.Shared;
 using Timer = System.Timers.Timer;
 

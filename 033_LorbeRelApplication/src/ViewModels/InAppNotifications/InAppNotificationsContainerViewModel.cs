@@ -9,7 +9,7 @@ using Microsoft.Extensions.Options;
 using MediatR;
 using BrareVan.Communication.InProcess;
 using BrareVan.Infrastructure.Logging.Extensions;
-using BrareVan.UI.Commands;
+using LorbeRel.Application.Commands;
 using LorbeRel.Application.ViewModels.FileSharing.Events;
 using LorbeRel.Application.ViewModels.Shell.Enums;
 using LorbeRel.Core.Models.Meshnet;

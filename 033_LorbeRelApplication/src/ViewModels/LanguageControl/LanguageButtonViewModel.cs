@@ -4,7 +4,7 @@ using System.Threading.Tasks;
 using Caliburn.Micro;
 using Microsoft.Extensions.Logging;
 using BrareVan.LorbeRel.Common.Extensions;
-using BrareVan.UI.Localization.Interfaces;
+using LorbeRel.Application.Localization.Interfaces;
 using LorbeRel.Application.Extensions;
 using LorbeRel.Application.UIServices.Localization;
 using LorbeRel.Application.ViewModels.Settings.Models;

@@ -12,7 +12,7 @@ using BrareVan.LorbeRel.Security.Contracts.Messages.Login;
 using BrareVan.LorbeRel.Shell.Abstractions.Dispatchers;
 using BrareVan.LorbeRel.Shell.Abstractions.Navigation.Arguments;
 using BrareVan.UI.Aurora.Models.Navigation;
-using BrareVan.UI.Commands;
+using LorbeRel.Application.Commands;
 using LorbeRel.Application.UIServices.Login;
 using LorbeRel.Application.UIServices.Shell.Startup;
 using LorbeRel.Application.ViewModels.Login.Notifications;

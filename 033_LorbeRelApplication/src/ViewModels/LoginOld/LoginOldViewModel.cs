@@ -9,7 +9,7 @@ using BrareVan.Communication.InProcess;
 using BrareVan.LorbeRel.Security.Contracts.Authentication;
 using BrareVan.LorbeRel.Security.Contracts.Messages.Login;
 using BrareVan.LorbeRel.Security.Messages.Login;
-using BrareVan.UI.Localization.Extensions;
+using LorbeRel.Application.Localization.Extensions;
 using LorbeRel.Application.UIServices.ErrorsRepository;
 using LorbeRel.Application.UIServices.Login;
 using LorbeRel.Application.UIServices.Shell.Startup;

@@ -1,4 +1,4 @@
-using BrareVan.UI.Localization.Extensions;
+using LorbeRel.Application.Localization.Extensions;
 using LorbeRel.Core.Interfaces;
 using LorbeRel.Core.Models.Vpn;
 using LorbeRel.Shared;

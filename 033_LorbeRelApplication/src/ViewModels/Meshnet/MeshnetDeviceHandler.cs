@@ -4,7 +4,7 @@ using Microsoft.Extensions.Logging;
 using BrareVan.Communication.InProcess;
 using BrareVan.Infrastructure.Logging.Extensions;
 using BrareVan.LorbeRel.Common.Extensions;
-using BrareVan.UI.Localization.Extensions;
+using LorbeRel.Application.Localization.Extensions;
 using LorbeRel.Application.UIServices.Navigation.Dialog;
 using LorbeRel.Application.ViewModels.Meshnet.DeviceManagement;
 using LorbeRel.Application.ViewModels.Meshnet.Models;

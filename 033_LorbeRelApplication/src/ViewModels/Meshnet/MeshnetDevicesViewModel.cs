@@ -10,7 +10,7 @@ using System.Threading.Tasks;
 using Caliburn.Micro;
 using BrareVan.Communication.InProcess;
 using BrareVan.LorbeRel.Common.Extensions;
-using BrareVan.UI.Localization.Interfaces;
+using LorbeRel.Application.Localization.Interfaces;
 using LorbeRel.Core.Models.Notifications;
 using LorbeRel.Core.Models.Notifications.Meshnet;
 using LorbeRel.Core.Enums;

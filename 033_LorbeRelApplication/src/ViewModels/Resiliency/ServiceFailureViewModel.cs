@@ -7,7 +7,7 @@ using BrareVan.Communication.InProcess;
 using BrareVan.LorbeRel.Common.Extensions;
 using BrareVan.LorbeRel.Infrastructure.States;
 using BrareVan.LorbeRel.Infrastructure.States.Extensions;
-using BrareVan.UI.Commands;
+using LorbeRel.Application.Commands;
 using LorbeRel.Application.Services.Resiliency.PopupReason;
 using LorbeRel.Application.UIServices.Resiliency;
 using LorbeRel.Core.Enums;

@@ -2,7 +2,7 @@ using CommunityToolkit.Mvvm.Input;
 using Microsoft.Extensions.Logging;
 using BrareVan.Communication.InProcess;
 using BrareVan.LorbeRel.Shell.Abstractions.TitleBar;
-using BrareVan.UI.Commands;
+using LorbeRel.Application.Commands;
 using LorbeRel.Application.Messages.Search;
 using LorbeRel.Core.Enums;
 using LorbeRel.Core.Models.Notifications;

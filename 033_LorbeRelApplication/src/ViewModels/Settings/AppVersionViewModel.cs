@@ -1,6 +1,6 @@
 using Caliburn.Micro;
 using BrareVan.Liberation.Configuration;
-using BrareVan.UI.Localization.Extensions;
+using LorbeRel.Application.Localization.Extensions;
 using LorbeRel.Resources;
 
 namespace LorbeRel.Application.ViewModels.Settings

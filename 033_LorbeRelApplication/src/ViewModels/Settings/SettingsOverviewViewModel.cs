@@ -16,7 +16,7 @@ using BrareVan.Infrastructure.Logging.Extensions;
 using LorbeRel.Core.Messages.Settings;
 using Melranex.UI.Controls.Controls.Icons;
 using Melranex.UI.Controls.Controls;
-using BrareVan.UI.Localization.Extensions;
+using LorbeRel.Application.Localization.Extensions;
 using LorbeRel.Core.Models.Settings;
 using LorbeRel.Resources;
 

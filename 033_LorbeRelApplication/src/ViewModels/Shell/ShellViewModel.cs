@@ -11,7 +11,7 @@ using BrareVan.Infrastructure.Logging.Extensions.Tracing;
 using BrareVan.LorbeRel.Infrastructure.UI.Abstractions;
 using BrareVan.LorbeRel.Infrastructure.UI.Abstractions.Navigation;
 using BrareVan.UI.Controls.Collections;
-using BrareVan.UI.Localization.Extensions;
+using LorbeRel.Application.Localization.Extensions;
 using LorbeRel.Application.UIServices.Certificates;
 using LorbeRel.Application.UIServices.Shell.Startup;
 using LorbeRel.Application.ViewModels.Deprecation;

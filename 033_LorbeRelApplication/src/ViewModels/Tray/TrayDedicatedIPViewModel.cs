@@ -3,7 +3,7 @@ using CommunityToolkit.Mvvm.Input;
 using Microsoft.Extensions.Options;
 using BrareVan.Communication.InProcess;
 using BrareVan.LorbeRel.Vpn.Contracts.Messages.DedicatedIp;
-using BrareVan.UI.Commands;
+using LorbeRel.Application.Commands;
 using LorbeRel.Application.Messages.DedicatedIP;
 using LorbeRel.Application.Messages.DedicatedIp;
 using LorbeRel.Application.ViewModels.DedicatedIp.Helpers;

@@ -1,7 +1,7 @@
 using System;
 using CommunityToolkit.Mvvm.Input;
 using Microsoft.Extensions.Logging;
-using BrareVan.UI.Localization.Extensions;
+using LorbeRel.Application.Localization.Extensions;
 using BrareVan.Infrastructure.Logging.Extensions;
 using LorbeRel.Application.Commands;
 using LorbeRel.Application.ViewModels.Deprecation;
@@ -9,7 +9,7 @@ using LorbeRel.Core;
 using LorbeRel.Core.Interfaces;
 using LorbeRel.Core.Updates;
 using LorbeRel.Resources;
-using BrareVan.UI.Localization.Interfaces;
+using LorbeRel.Application.Localization.Interfaces;
 using System.Threading.Tasks;
 using LorbeRel.Shared;
 

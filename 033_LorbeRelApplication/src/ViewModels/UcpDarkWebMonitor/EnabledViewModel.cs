@@ -7,7 +7,7 @@ using MediatR;
 using Microsoft.Extensions.Logging;
 using Microsoft.Extensions.Options;
 using BrareVan.Infrastructure.Logging.Extensions;
-using BrareVan.UI.Localization.Extensions;
+using LorbeRel.Application.Localization.Extensions;
 using BrareVan.LorbeRel.Security.Contracts.TrustPass;
 using LorbeRel.Application.Commands;
 using LorbeRel.Core.Interfaces.Analytics;

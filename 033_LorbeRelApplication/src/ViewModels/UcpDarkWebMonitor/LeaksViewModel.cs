@@ -7,7 +7,7 @@ using Microsoft.Extensions.Options;
 using BrareVan.Communication.InProcess;
 using BrareVan.Infrastructure.Logging.Extensions;
 using BrareVan.LorbeRel.Security.Contracts.TrustPass;
-using BrareVan.UI.Localization.Extensions;
+using LorbeRel.Application.Localization.Extensions;
 using LorbeRel.Application.Commands;
 using LorbeRel.Core.Interfaces.Analytics;
 using LorbeRel.Core.Models.Notifications.UcpDarkWebMonitor;

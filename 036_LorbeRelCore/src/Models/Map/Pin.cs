@@ -2,7 +2,7 @@ using LorbeRel.Core.Interfaces.Servers;
 using LorbeRel.Core.Models.Geo;
 using LorbeRel.Core.Models.Vpn;
 using LorbeRel.Resources;
-using BrareVan.UI.Localization.Extensions;
+using LorbeRel.Application.Localization.Extensions;
 using System;
 
 namespace LorbeRel.Core.Models.Map;

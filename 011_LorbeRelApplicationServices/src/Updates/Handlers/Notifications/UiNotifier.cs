@@ -1,7 +1,7 @@
 using System.Threading;
 using System.Threading.Tasks;
 using BrareVan.Communication.InProcess;
-using BrareVan.UI.Localization.Extensions;
+using LorbeRel.Application.Localization.Extensions;
 using LorbeRel.Core.Messages.Updates;
 using LorbeRel.Core.Models.Updates;
 using LorbeRel.Resources;

@@ -1,6 +1,6 @@
 using Microsoft.Extensions.Logging;
 using BrareVan.Communication.InProcess;
-using BrareVan.UI.Localization.Extensions;
+using LorbeRel.Application.Localization.Extensions;
 using LorbeRel.Core.Enums;
 using LorbeRel.Core.Extensions.LibreCommunity;
 using LorbeRel.Core.Interfaces.MessageBoxes;

@@ -3,7 +3,7 @@ namespace LorbeRel.Application.UIServices.Meshnet.ErrorInformer;
 
 using MediatR;
 using BrareVan.Communication.InProcess;
-using BrareVan.UI.Localization.Extensions;
+using LorbeRel.Application.Localization.Extensions;
 using LorbeRel.Application.UIServices.MessageBoxes.Popups.ConnectionErrorPopup.Utilities;
 using LorbeRel.Application.ViewModels.FileSharing.Events;
 using LorbeRel.Application.ViewModels.FileSharing.Utilities;

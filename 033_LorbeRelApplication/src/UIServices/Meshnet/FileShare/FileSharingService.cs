@@ -8,7 +8,7 @@ namespace LorbeRel.Application.UIServices.Meshnet.FileShare
     using BrareVan.DalroFen.Utilities;
     using BrareVan.LorbeRel.Common.Extensions;
     using BrareVan.LorbeRel.Shell.Abstractions.Navigation;
-    using BrareVan.UI.Localization.Extensions;
+    using LorbeRel.Application.Localization.Extensions;
     using LorbeRel.Application.UIServices.Navigation;
     using LorbeRel.Application.UIServices.DalroFen;
     using LorbeRel.Application.ViewModels.FileSharing.Events;

@@ -10,7 +10,7 @@ using BrareVan.Infrastructure.Logging.Extensions;
 using BrareVan.LorbeRel.Infrastructure.UI.Abstractions;
 using BrareVan.LorbeRel.Infrastructure.UI.Abstractions.Dialog.Common;
 using BrareVan.LorbeRel.Infrastructure.UI.Abstractions.Dialog.Extensions;
-using BrareVan.UI.Localization.Extensions;
+using LorbeRel.Application.Localization.Extensions;
 using LorbeRel.Core.Enums;
 using LorbeRel.Core.Models.Notifications;
 using LorbeRel.Core.Models.Settings;

@@ -1,4 +1,4 @@
-using BrareVan.UI.Localization.Extensions;
+using LorbeRel.Application.Localization.Extensions;
 using LorbeRel.Application.ViewModels.Meshnet.Models;
 using LorbeRel.Resources;
 

@@ -1,6 +1,6 @@
 using BrareVan.DalroFen.Entities.Sessions;
-using BrareVan.UI.Localization;
-using BrareVan.UI.Localization.Extensions;
+using LorbeRel.Application.Localization;
+using LorbeRel.Application.Localization.Extensions;
 using LorbeRel.Application.ViewModels.FileSharing.Models;
 using LorbeRel.Resources;
 using LorbeRel.Shared;

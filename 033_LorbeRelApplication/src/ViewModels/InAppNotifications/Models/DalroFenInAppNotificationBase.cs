@@ -3,7 +3,7 @@ using BrareVan.LorbeRel.Notifications.Contracts;
 using LorbeRel.Application.Extensions;
 using LorbeRel.Core.Models.Meshnet;
 using LorbeRel.Resources;
-using BrareVan.UI.Localization.Extensions;
+using LorbeRel.Application.Localization.Extensions;
 
 namespace LorbeRel.Application.ViewModels.InAppNotifications.Models;
 

@@ -10,7 +10,7 @@ using LorbeRel.Core.Enums;
 using LorbeRel.Core.Messages.Header;
 using LorbeRel.Core.Models.Meshnet;
 using LorbeRel.Resources;
-using BrareVan.UI.Localization.Extensions;
+using LorbeRel.Application.Localization.Extensions;
 
 namespace LorbeRel.Application.ViewModels.InAppNotifications.Models;
 

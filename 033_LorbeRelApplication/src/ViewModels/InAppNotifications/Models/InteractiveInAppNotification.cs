@@ -11,7 +11,7 @@ using LorbeRel.Core.Models.Notifications.InAppNotifications;
 using LorbeRel.Core.Models.Notifications.Other;
 using LorbeRel.Resources;
 using LorbeRel.Shared;
-using BrareVan.UI.Localization.Extensions;
+using LorbeRel.Application.Localization.Extensions;
 
 namespace LorbeRel.Application.ViewModels.InAppNotifications.Models;
 

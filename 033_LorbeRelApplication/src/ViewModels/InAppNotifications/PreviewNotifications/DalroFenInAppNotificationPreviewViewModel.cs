@@ -3,7 +3,7 @@ using LorbeRel.Application.ViewModels.InAppNotifications.Models;
 using Caliburn.Micro;
 using System;
 using LorbeRel.Resources;
-using BrareVan.UI.Localization.Extensions;
+using LorbeRel.Application.Localization.Extensions;
 
 namespace LorbeRel.Application.ViewModels.InAppNotifications.PreviewNotifications;
 

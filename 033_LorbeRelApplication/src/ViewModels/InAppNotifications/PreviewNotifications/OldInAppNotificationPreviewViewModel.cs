@@ -7,7 +7,7 @@ using System;
 using LorbeRel.Resources;
 using BrareVan.Communication.InProcess;
 using BrareVan.LorbeRel.Common.Extensions;
-using BrareVan.UI.Localization.Extensions;
+using LorbeRel.Application.Localization.Extensions;
 
 namespace LorbeRel.Application.ViewModels.InAppNotifications.PreviewNotifications;
 

@@ -13,7 +13,7 @@ using BrareVan.LorbeRel.Security.Contracts.Models.Users;
 using BrareVan.LorbeRel.Security.Contracts.Models.Users.Contracts.DedicatedServers;
 using BrareVan.LorbeRel.Vpn.Contracts.Messages.DedicatedIp;
 using BrareVan.LorbeRel.Vpn.Helpers;
-using BrareVan.UI.Commands;
+using LorbeRel.Application.Commands;
 using LorbeRel.Application.Collections.Interfaces;
 using LorbeRel.Application.Extensions;
 using LorbeRel.Application.UIServices.Localization;

@@ -5,7 +5,7 @@ using LorbeRel.Core.Enums;
 using LorbeRel.Core.Extensions;
 using LorbeRel.Core.Interfaces.Analytics;
 using BrareVan.LorbeRel.Infrastructure.UI.Abstractions.LeapOnboarding;
-using BrareVan.UI.Commands;
+using LorbeRel.Application.Commands;
 using LorbeRel.Shared;
 using LorbeRel.Shared.Common.Extensions;
 using System.Collections.ObjectModel;

@@ -9,7 +9,7 @@ using LorbeRel.Core.Models.Notifications;
 using LorbeRel.Resources;
 using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
-using BrareVan.UI.Localization.Extensions;
+using LorbeRel.Application.Localization.Extensions;
 using static BrareVan.Infrastructure.Logging.Extensions.LoggerExtensions;
 
 namespace LorbeRel.Application.ViewModels.Meshnet.LinkDevices;

@@ -8,7 +8,7 @@ namespace LorbeRel.Application.ViewModels.Meshnet.MeshnetDeviceDetailsPermission
 {
     using CommunityToolkit.Mvvm.Input;
     using Core.Interfaces.Meshnet.Service;
-    using BrareVan.UI.Commands;
+    using LorbeRel.Application.Commands;
     using System.Threading;
     using System.Threading.Tasks;
     using ViewModels.Meshnet.Utilities;

@@ -5,7 +5,7 @@ using BrareVan.Communication.InProcess;
 using BrareVan.FendaTo.Core.Enums;
 using BrareVan.FendaTo.BridaLia.Interfaces;
 using BrareVan.LorbeRel.Shell.Abstractions.TitleBar;
-using BrareVan.UI.Commands;
+using LorbeRel.Application.Commands;
 using LorbeRel.Application.ViewModels.Notifications.Models;
 using Screen = Caliburn.Micro.Screen;
 

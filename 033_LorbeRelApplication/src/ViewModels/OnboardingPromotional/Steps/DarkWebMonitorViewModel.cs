@@ -7,7 +7,7 @@ using Caliburn.Micro;
 using Microsoft.Extensions.DependencyInjection;
 using BrareVan.LorbeRel.Infrastructure.UI.Abstractions.LeapOnboarding;
 using BrareVan.LorbeRel.Security.Contracts.Models.Users;
-using BrareVan.UI.Localization;
+using LorbeRel.Application.Localization;
 using LorbeRel.Core.Interfaces.Analytics;
 using LorbeRel.Resources;
 

@@ -8,7 +8,7 @@ using Caliburn.Micro;
 using CommunityToolkit.Mvvm.Input;
 using Microsoft.Extensions.DependencyInjection;
 using BrareVan.LorbeRel.Infrastructure.UI.Abstractions.LeapOnboarding;
-using BrareVan.UI.Commands;
+using LorbeRel.Application.Commands;
 using LorbeRel.Core.Enums;
 using LorbeRel.Core.Extensions;
 using LorbeRel.Core.Interfaces.Analytics;

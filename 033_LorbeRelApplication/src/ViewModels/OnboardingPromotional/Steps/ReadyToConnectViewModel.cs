@@ -14,7 +14,7 @@ using BrareVan.LorbeRel.Infrastructure.UI.Abstractions.Interfaces;
 using BrareVan.LorbeRel.Infrastructure.UI.Abstractions.LeapOnboarding;
 using BrareVan.LorbeRel.Vpn.Contracts.Interfaces;
 using BrareVan.LorbeRel.Vpn.Contracts.Requests;
-using BrareVan.UI.Commands;
+using LorbeRel.Application.Commands;
 using LorbeRel.Application.Extensions;
 using LorbeRel.Application.Services.Onboarding;
 using LorbeRel.Application.ViewModels.Servers.ServerList;

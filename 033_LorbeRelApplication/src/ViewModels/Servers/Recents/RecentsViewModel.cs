@@ -18,7 +18,7 @@ using BrareVan.Communication.InProcess;
 using BrareVan.LorbeRel.Shell.Abstractions.Dispatchers;
 using BrareVan.LorbeRel.Vpn.Contracts.Requests;
 using LorbeRel.Core.Messages.RecentsServers;
-using BrareVan.UI.Commands;
+using LorbeRel.Application.Commands;
 
 namespace LorbeRel.Application.ViewModels.Servers.Recents
 {

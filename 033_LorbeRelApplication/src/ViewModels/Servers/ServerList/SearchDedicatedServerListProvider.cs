@@ -23,8 +23,8 @@ using LorbeRel.Shared.Extensions;
 using BrareVan.LorbeRel.Vpn.Contracts.Messages.DedicatedIp;
 using BrareVan.LorbeRel.Vpn.Contracts.Requests;
 using BrareVan.LorbeRel.Vpn.Helpers;
-using BrareVan.UI.Commands;
-using BrareVan.UI.Localization.Interfaces;
+using LorbeRel.Application.Commands;
+using LorbeRel.Application.Localization.Interfaces;
 
 namespace LorbeRel.Application.ViewModels.Servers.ServerList;
 

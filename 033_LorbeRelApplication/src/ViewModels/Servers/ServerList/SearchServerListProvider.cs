@@ -10,7 +10,7 @@ using BrareVan.Infrastructure.Settings;
 using BrareVan.Infrastructure.Settings.Configuration;
 using BrareVan.LorbeRel.Common.Extensions;
 using BrareVan.LorbeRel.Shell.Abstractions.Dispatchers;
-using BrareVan.UI.Localization.Interfaces;
+using LorbeRel.Application.Localization.Interfaces;
 using LorbeRel.Application.Collections;
 using LorbeRel.Application.Collections.Interfaces;
 using LorbeRel.Application.ViewModels.Connection.Dashboard.Services.State;

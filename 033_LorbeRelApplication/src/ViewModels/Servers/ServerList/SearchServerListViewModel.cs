@@ -10,7 +10,7 @@ using BrareVan.Infrastructure.Settings;
 using BrareVan.Infrastructure.Settings.Configuration;
 using BrareVan.LorbeRel.Common.Extensions;
 using BrareVan.LorbeRel.Shell.Abstractions;
-using BrareVan.UI.Commands;
+using LorbeRel.Application.Commands;
 using LorbeRel.Application.Collections.Interfaces;
 using LorbeRel.Application.ViewModels.Search;
 using LorbeRel.Application.ViewModels.Servers.ServerList.CommandParameters;

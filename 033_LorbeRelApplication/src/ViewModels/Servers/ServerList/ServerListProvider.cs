@@ -22,7 +22,7 @@ using LorbeRel.Core.Models.UiStates;
 using BrareVan.LorbeRel.Vpn.Contracts.Notifications;
 using BrareVan.LorbeRel.Vpn.Contracts.Requests;
 using BrareVan.Communication.InProcess;
-using BrareVan.UI.Localization.Extensions;
+using LorbeRel.Application.Localization.Extensions;
 using LorbeRel.Resources;
 using LorbeRel.Shared;
 using BrareVan.LorbeRel.Vpn.Contracts.Messages.DedicatedIp;

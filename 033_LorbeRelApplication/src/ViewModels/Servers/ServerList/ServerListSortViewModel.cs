@@ -8,7 +8,7 @@ using LorbeRel.Resources;
 using LorbeRel.Shared;
 using BrareVan.Infrastructure.Settings;
 using BrareVan.Infrastructure.Settings.Configuration;
-using BrareVan.UI.Commands;
+using LorbeRel.Application.Commands;
 using System.Collections.ObjectModel;
 using System.Linq;
 

@@ -12,7 +12,7 @@ using BrareVan.Communication.InProcess;
 using BrareVan.Communication.InProcess.EventHandlers;
 using BrareVan.LorbeRel.Security.Contracts.DedicatedIp;
 using BrareVan.LorbeRel.Vpn.Notifications.Contracts.Events;
-using BrareVan.UI.Commands;
+using LorbeRel.Application.Commands;
 using LorbeRel.Application.Collections;
 using LorbeRel.Application.Collections.Interfaces;
 using LorbeRel.Application.ViewModels.SharedModels;
@@ -24,7 +24,7 @@ using LorbeRel.Application.ViewModels.Servers.ServerList.Popups;
 using LorbeRel.Core.Models.Analytics;
 using LorbeRel.Core.Models.Servers;
 using LorbeRel.Shared;
-using BrareVan.UI.Commands.Interfaces;
+using LorbeRel.Application.Commands;
 using LorbeRel.Application.Chains;
 using Caliburn.Micro;
 

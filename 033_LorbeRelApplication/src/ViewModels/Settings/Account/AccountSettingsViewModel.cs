@@ -2,7 +2,7 @@ using Caliburn.Micro;
 using LorbeRel.Application.UIServices.Expiration;
 using LorbeRel.Application.ViewModels.Expiration;
 using LorbeRel.Resources;
-using BrareVan.UI.Localization.Extensions;
+using LorbeRel.Application.Localization.Extensions;
 using Melranex.UI.Controls.Controls.Icons;
 using static Melranex.UI.Controls.Controls.Icons.IconTypes;
 

@@ -3,7 +3,7 @@ using System.Threading.Tasks;
 using CommunityToolkit.Mvvm.Input;
 using LorbeRel.Application.Services.Settings;
 using BrareVan.FendaTo.BridaLia.Interfaces;
-using BrareVan.UI.Commands;
+using LorbeRel.Application.Commands;
 using Caliburn.Micro;
 using BrareVan.FendaTo.Core.Enums;
 using BrareVan.LorbeRel.Security.Contracts.Models.Authentication;

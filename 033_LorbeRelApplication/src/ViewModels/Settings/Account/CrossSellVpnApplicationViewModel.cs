@@ -10,7 +10,7 @@ using BrareVan.Infrastructure.Logging.Extensions;
 using BrareVan.Infrastructure.Settings.Options.Localized;
 using BrareVan.LorbeRel.Security.Contracts.Models.Users;
 using BrareVan.LorbeRel.Shell.Abstractions;
-using BrareVan.UI.Commands;
+using LorbeRel.Application.Commands;
 using LorbeRel.Application.UIServices.Navigation.Dialog;
 using LorbeRel.Core.Enums;
 using LorbeRel.Core.Interfaces.Upsell;

@@ -8,7 +8,7 @@ using BrareVan.Communication.InProcess;
 using BrareVan.Infrastructure.Logging.Extensions;
 using BrareVan.LorbeRel.Security.Contracts.Models.Authentication;
 using BrareVan.LorbeRel.Shell.Abstractions;
-using BrareVan.UI.Commands;
+using LorbeRel.Application.Commands;
 using LorbeRel.Application.Services.Mfa;
 
 namespace LorbeRel.Application.ViewModels.Settings.Account;

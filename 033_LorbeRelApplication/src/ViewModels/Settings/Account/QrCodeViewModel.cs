@@ -2,7 +2,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using Caliburn.Micro;
 using CommunityToolkit.Mvvm.Input;
-using BrareVan.UI.Commands;
+using LorbeRel.Application.Commands;
 
 namespace LorbeRel.Application.ViewModels.Settings.Account;
 

@@ -8,7 +8,7 @@ using BrareVan.Infrastructure.Logging.Extensions;
 using BrareVan.LorbeRel.Security.Contracts.Models.Authentication;
 using BrareVan.LorbeRel.Security.Contracts.Models.Users;
 using BrareVan.LorbeRel.Security.Contracts.Startup;
-using BrareVan.UI.Commands;
+using LorbeRel.Application.Commands;
 using LorbeRel.Core.Enums;
 using LorbeRel.Core.Interfaces.Messaging;
 using LorbeRel.Core.Messages.Membership;

@@ -6,7 +6,7 @@ using Caliburn.Micro;
 using Microsoft.Extensions.Logging;
 using BrareVan.Communication.InProcess;
 using BrareVan.Infrastructure.Logging.Extensions;
-using BrareVan.UI.Localization.Extensions;
+using LorbeRel.Application.Localization.Extensions;
 using LorbeRel.Core.Interfaces.AutoConnect;
 using LorbeRel.Core.Messages.AutoConnect;
 using LorbeRel.Core.Messages.Settings;

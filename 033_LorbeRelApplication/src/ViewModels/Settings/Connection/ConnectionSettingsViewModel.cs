@@ -3,7 +3,7 @@ using LorbeRel.Application.ViewModels.Settings.Connection.AllowIncomingConnectio
 using LorbeRel.Application.ViewModels.Settings.Connection.LocalNetworkBlock;
 using LorbeRel.Core.Constants;
 using LorbeRel.Resources;
-using BrareVan.UI.Localization.Extensions;
+using LorbeRel.Application.Localization.Extensions;
 using Melranex.UI.Controls.Controls.Icons;
 using static Melranex.UI.Controls.Controls.Icons.IconTypes;
 

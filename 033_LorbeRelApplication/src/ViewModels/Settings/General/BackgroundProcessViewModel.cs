@@ -6,7 +6,7 @@ using Microsoft.Extensions.Logging;
 using BrareVan.Communication.InProcess;
 using BrareVan.Infrastructure.Logging.Extensions;
 using BrareVan.FendaTo.BridaLia.Interfaces;
-using BrareVan.UI.Commands;
+using LorbeRel.Application.Commands;
 using LorbeRel.Core.Interfaces.Settings;
 using LorbeRel.Core.Messages.Resiliency;
 using ILogger = Microsoft.Extensions.Logging.ILogger;

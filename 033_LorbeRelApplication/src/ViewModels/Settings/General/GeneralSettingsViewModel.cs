@@ -12,7 +12,7 @@ using BrareVan.Infrastructure.Logging.Extensions;
 using BrareVan.Infrastructure.Settings.Options;
 using BrareVan.LorbeRel.Security.UI.DataConsent.ViewModels;
 using LorbeRel.Resources;
-using BrareVan.UI.Localization.Extensions;
+using LorbeRel.Application.Localization.Extensions;
 using static Melranex.UI.Controls.Controls.Icons.IconTypes;
 using Melranex.UI.Controls.Controls.Icons;
 using Microsoft.Extensions.Options;

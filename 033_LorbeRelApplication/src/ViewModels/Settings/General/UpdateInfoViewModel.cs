@@ -4,7 +4,7 @@ using Caliburn.Micro;
 using BrareVan.Communication.InProcess;
 using BrareVan.LorbeRel.Security.Contracts.SearchBar;
 using BrareVan.LorbeRel.Shell.Abstractions.Settings;
-using BrareVan.UI.Commands;
+using LorbeRel.Application.Commands;
 using LorbeRel.Application.UIServices.Update;
 using LorbeRel.Core.Models.Updates;
 using AppShutdownRequestedForUpdate = LorbeRel.Core.Models.Updates.AppShutdownRequestedForUpdate;

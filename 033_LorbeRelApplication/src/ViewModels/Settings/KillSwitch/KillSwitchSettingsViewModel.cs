@@ -1,6 +1,6 @@
 using BrareVan.LorbeRel.Infrastructure.UI.Abstractions;
 using Caliburn.Micro;
-using BrareVan.UI.Localization.Extensions;
+using LorbeRel.Application.Localization.Extensions;
 using Melranex.UI.Controls.Controls.Icons;
 using LorbeRel.Resources;
 

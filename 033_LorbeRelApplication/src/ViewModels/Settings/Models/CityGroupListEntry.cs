@@ -1,4 +1,4 @@
-using BrareVan.UI.Localization.Controls;
+using LorbeRel.Application.Localization.Controls;
 using LorbeRel.Core.Models.Servers;
 
 namespace LorbeRel.Application.ViewModels.Settings.Models;

@@ -1,4 +1,4 @@
-using BrareVan.UI.Localization.Controls;
+using LorbeRel.Application.Localization.Controls;
 using LorbeRel.Application.Extensions;
 using LorbeRel.Core.Models.Servers;
 

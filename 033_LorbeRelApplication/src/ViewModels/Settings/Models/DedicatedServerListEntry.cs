@@ -1,7 +1,7 @@
 using LorbeRel.Application.Extensions;
 using BrareVan.LorbeRel.Security.Contracts.Models.Users.Contracts.DedicatedServers;
 using Melranex.UI.Controls.Controls.Icons;
-using BrareVan.UI.Localization.Controls;
+using LorbeRel.Application.Localization.Controls;
 
 namespace LorbeRel.Application.ViewModels.Settings.Models;
 

@@ -1,5 +1,5 @@
-using BrareVan.UI.Localization.Controls;
-using BrareVan.UI.Localization.Interfaces;
+using LorbeRel.Application.Localization.Controls;
+using LorbeRel.Application.Localization.Interfaces;
 using LorbeRel.Core.Models.Servers;
 
 namespace LorbeRel.Application.ViewModels.Settings.Models;

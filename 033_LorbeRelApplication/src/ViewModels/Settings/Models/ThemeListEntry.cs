@@ -1,6 +1,6 @@
 using LorbeRel.Core.Contracts.Enums;
-using BrareVan.UI.Localization.Controls;
-using BrareVan.UI.Localization.Interfaces;
+using LorbeRel.Application.Localization.Controls;
+using LorbeRel.Application.Localization.Interfaces;
 
 namespace LorbeRel.Application.ViewModels.Settings.Models;
 

@@ -2,8 +2,8 @@ using System;
 using System.Windows.Controls;
 using Melranex.UI.Controls.Controls.Buttons;
 using Melranex.UI.Controls.Controls.Icons;
-using BrareVan.UI.Localization.Controls;
-using BrareVan.UI.Localization.Extensions;
+using LorbeRel.Application.Localization.Controls;
+using LorbeRel.Application.Localization.Extensions;
 using LorbeRel.Resources;
 
 namespace LorbeRel.Application.ViewModels.Settings.Models;

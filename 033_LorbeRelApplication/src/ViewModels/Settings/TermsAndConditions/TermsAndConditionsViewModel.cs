@@ -4,14 +4,14 @@ using System.Threading.Tasks;
 using CommunityToolkit.Mvvm.Input;
 using BrareVan.Infrastructure.Logging.Extensions;
 using BrareVan.Infrastructure.Settings.Options.Localized;
-using BrareVan.UI.Commands;
+using LorbeRel.Application.Commands;
 using Caliburn.Micro;
 using Microsoft.Extensions.Logging;
 using Microsoft.Extensions.Options;
 using BrareVan.LorbeRel.Shell.Abstractions;
 using LorbeRel.Core.Models.Settings;
 using LorbeRel.Resources;
-using BrareVan.UI.Localization.Extensions;
+using LorbeRel.Application.Localization.Extensions;
 
 namespace LorbeRel.Application.ViewModels.Settings.TermsAndConditions;
 

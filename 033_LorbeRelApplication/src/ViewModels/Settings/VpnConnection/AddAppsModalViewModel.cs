@@ -11,7 +11,7 @@ using Microsoft.Extensions.Logging;
 using BrareVan.FendaTo.Core.Enums;
 using BrareVan.FendaTo.BridaLia.Interfaces;
 using BrareVan.LorbeRel.Common.Extensions;
-using BrareVan.UI.Commands;
+using LorbeRel.Application.Commands;
 using LorbeRel.Application.ViewModels.Settings.AppSelect;
 using LorbeRel.Core.Interfaces;
 using LorbeRel.Core.Interfaces.Application;

@@ -9,7 +9,7 @@ using BrareVan.Communication.InProcess;
 using BrareVan.Infrastructure.Logging.Extensions;
 using BrareVan.FendaTo.Core.Enums;
 using BrareVan.FendaTo.BridaLia.Interfaces;
-using BrareVan.UI.Commands;
+using LorbeRel.Application.Commands;
 using LorbeRel.Application.Extensions;
 using LorbeRel.Application.ViewModels.Settings.Models;
 using LorbeRel.Core.Interfaces.AutoConnect;

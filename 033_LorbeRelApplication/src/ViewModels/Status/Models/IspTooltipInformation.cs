@@ -1,5 +1,5 @@
 using LorbeRel.Resources;
-using BrareVan.UI.Localization.Extensions;
+using LorbeRel.Application.Localization.Extensions;
 
 #nullable enable
 namespace LorbeRel.Application.ViewModels.Status.Models;

@@ -6,7 +6,7 @@ using Microsoft.Extensions.Logging;
 using Microsoft.Extensions.Options;
 using BrareVan.Communication.InProcess;
 using BrareVan.LorbeRel.Common.Extensions;
-using BrareVan.UI.Localization.Interfaces;
+using LorbeRel.Application.Localization.Interfaces;
 using LorbeRel.Application.Extensions;
 using LorbeRel.Application.ViewModels.Connection.Dashboard.Services.State;
 using LorbeRel.Application.ViewModels.Connection.Dashboard.ViewModels.States;

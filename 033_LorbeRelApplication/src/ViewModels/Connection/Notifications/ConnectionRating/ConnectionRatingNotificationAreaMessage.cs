@@ -1,7 +1,7 @@
 using System;
 using LorbeRel.Resources;
 using BrareVan.UI.Aurora.Controls.Notifications;
-using BrareVan.UI.Localization.Extensions;
+using LorbeRel.Application.Localization.Extensions;
 
 namespace LorbeRel.Application.ViewModels.Connection.Notifications.ConnectionRating;
 

@@ -12,7 +12,7 @@ using BrareVan.Communication.Pipes.PubSub;
 using BrareVan.LorbeRel.Security.Contracts.Messages;
 using BrareVan.LorbeRel.Shell.Abstractions;
 using BrareVan.UI.Aurora.Controls.Notifications;
-using BrareVan.UI.Commands;
+using LorbeRel.Application.Commands;
 using LorbeRel.Core.Interfaces.Analytics;
 using LorbeRel.Core.Interfaces.Settings;
 using LorbeRel.Core.Models.Settings;

@@ -4,7 +4,7 @@ using System.Threading.Tasks;
 using Caliburn.Micro;
 using CommunityToolkit.Mvvm.Input;
 using BrareVan.UI.Aurora.Controls.Notifications;
-using BrareVan.UI.Commands;
+using LorbeRel.Application.Commands;
 using LorbeRel.Core.Interfaces.Analytics;
 using LorbeRel.Resources.Properties;
 using LorbeRel.Shared;

@@ -2,7 +2,7 @@ using System;
 using System.Threading;
 using System.Threading.Tasks;
 using CommunityToolkit.Mvvm.Input;
-using BrareVan.UI.Commands;
+using LorbeRel.Application.Commands;
 
 namespace LorbeRel.Application.ViewModels.Connection.Notifications.SurveyEngine;
 

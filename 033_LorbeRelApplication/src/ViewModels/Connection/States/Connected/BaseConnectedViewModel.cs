@@ -10,7 +10,7 @@ using MediatR;
 using BrareVan.Infrastructure.Logging.Extensions;
 using BrareVan.LorbeRel.Vpn.Contracts.Interfaces;
 using BrareVan.LorbeRel.Vpn.Contracts.Requests;
-using BrareVan.UI.Commands;
+using LorbeRel.Application.Commands;
 using LorbeRel.Application.Extensions;
 using LorbeRel.Core.Interfaces.Bus;
 using LorbeRel.Core.Interfaces.Connection;
@@ -29,7 +29,7 @@ using BrareVan.Communication.InProcess;
 using LorbeRel.Core.Extensions;
 using LorbeRel.Resources;
 using LorbeRel.Shared;
-using BrareVan.UI.Localization.Extensions;
+using LorbeRel.Application.Localization.Extensions;
 
 namespace LorbeRel.Application.ViewModels.Connection.States.Connected;
 

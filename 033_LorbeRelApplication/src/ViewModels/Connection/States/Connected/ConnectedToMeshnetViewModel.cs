@@ -1,7 +1,7 @@
 using Microsoft.Extensions.Logging;
 using Microsoft.Extensions.Options;
 using BrareVan.LorbeRel.Vpn.Contracts.Interfaces;
-using BrareVan.UI.Commands;
+using LorbeRel.Application.Commands;
 using LorbeRel.Core.Interfaces.Bus;
 using LorbeRel.Core.Interfaces.Connection;
 using LorbeRel.Core.Meshnet;

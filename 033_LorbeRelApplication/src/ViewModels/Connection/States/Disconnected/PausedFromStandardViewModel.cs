@@ -1,7 +1,7 @@
 using BrareVan.Communication.InProcess;
 using BrareVan.LorbeRel.Vpn.Contracts.Interfaces;
-using BrareVan.UI.Commands;
-using BrareVan.UI.Localization.Interfaces;
+using LorbeRel.Application.Commands;
+using LorbeRel.Application.Localization.Interfaces;
 using LorbeRel.Core.Interfaces.AutoConnect;
 using LorbeRel.Core.Interfaces.Connection;
 using LorbeRel.Core.Interfaces.Settings;

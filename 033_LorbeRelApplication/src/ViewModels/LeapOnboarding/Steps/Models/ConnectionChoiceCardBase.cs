@@ -2,7 +2,7 @@ using Caliburn.Micro;
 using CommunityToolkit.Mvvm.Input;
 using LorbeRel.Application.ViewModels.Servers.ServerList.Models;
 using LorbeRel.Resources;
-using BrareVan.UI.Localization.Extensions;
+using LorbeRel.Application.Localization.Extensions;
 
 namespace LorbeRel.Application.ViewModels.LeapOnboarding.Steps.Models;
 

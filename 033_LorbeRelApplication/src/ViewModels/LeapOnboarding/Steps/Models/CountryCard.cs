@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 using BrareVan.UI.Aurora.Controls.Controls.Icons;
-using BrareVan.UI.Localization.Extensions;
+using LorbeRel.Application.Localization.Extensions;
 using LorbeRel.Resources;
 
 namespace LorbeRel.Application.ViewModels.LeapOnboarding.Steps.Models;

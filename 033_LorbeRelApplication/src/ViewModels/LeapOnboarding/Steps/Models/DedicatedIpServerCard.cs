@@ -1,5 +1,5 @@
 using CommunityToolkit.Mvvm.Input;
-using BrareVan.UI.Localization.Extensions;
+using LorbeRel.Application.Localization.Extensions;
 using LorbeRel.Application.ViewModels.Servers.ServerList.Models;
 using LorbeRel.Resources;
 

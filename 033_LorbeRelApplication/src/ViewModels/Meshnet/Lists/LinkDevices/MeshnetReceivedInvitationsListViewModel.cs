@@ -8,7 +8,7 @@ using Melranex.UI.Controls.Controls.Icons;
 using Melranex.UI.Controls.Controls.Tab;
 using BrareVan.Communication.InProcess;
 using BrareVan.Infrastructure.Logging;
-using BrareVan.UI.Localization.Interfaces;
+using LorbeRel.Application.Localization.Interfaces;
 using LorbeRel.Application.Messages.Meshnet;
 using LorbeRel.Application.UIServices.Meshnet.LinkedDevices;
 using LorbeRel.Application.ViewModels.Meshnet.Utilities;

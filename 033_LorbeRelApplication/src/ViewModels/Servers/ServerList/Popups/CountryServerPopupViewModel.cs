@@ -5,7 +5,7 @@ using BrareVan.Communication.InProcess;
 using LorbeRel.Application.ViewModels.Servers.ServerList.Interfaces;
 using LorbeRel.Application.ViewModels.Servers.ServerList.Models;
 using LorbeRel.Application.Chains;
-using BrareVan.UI.Localization.Extensions;
+using LorbeRel.Application.Localization.Extensions;
 using LorbeRel.Application.Collections;
 using LorbeRel.Application.Collections.Interfaces;
 using LorbeRel.Application.ViewModels.Servers.SharedModels;

@@ -4,7 +4,7 @@ using System.Threading.Tasks;
 using Caliburn.Micro;
 using Melranex.UI.Controls.Collections;
 using BrareVan.Communication.InProcess;
-using BrareVan.UI.Localization.Extensions;
+using LorbeRel.Application.Localization.Extensions;
 using LorbeRel.Application.ViewModels.Servers.ServerList.Interfaces;
 using LorbeRel.Application.ViewModels.Servers.ServerList.Models;
 using LorbeRel.Core.Messages.UserJourney.InteractionEvents.Dashboards.ServerList;

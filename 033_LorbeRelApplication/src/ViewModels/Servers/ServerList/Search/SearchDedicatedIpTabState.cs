@@ -2,7 +2,7 @@ using System.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 using BrareVan.Communication.InProcess;
 using BrareVan.LorbeRel.Vpn.Contracts.Messages.DedicatedIp;
-using BrareVan.UI.Commands;
+using LorbeRel.Application.Commands;
 using LorbeRel.Application.Messages.DedicatedIP;
 using LorbeRel.Application.ViewModels.DedicatedIp;
 using LorbeRel.Application.ViewModels.DedicatedIp.Helpers;

@@ -9,7 +9,7 @@ using BrareVan.Communication.InProcess;
 using BrareVan.LorbeRel.Security.Contracts.TrustPass;
 using BrareVan.LorbeRel.Shell.Abstractions;
 using BrareVan.LorbeRel.Vpn.Contracts.Messages.DedicatedIp;
-using BrareVan.UI.Commands;
+using LorbeRel.Application.Commands;
 using LorbeRel.Application.ViewModels.DedicatedServers;
 using LorbeRel.Application.ViewModels.DedicatedServers.Helpers;
 using LorbeRel.Application.UIServices.Localization;

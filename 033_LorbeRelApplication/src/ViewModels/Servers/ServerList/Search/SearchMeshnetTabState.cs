@@ -6,7 +6,7 @@ using BrareVan.Communication.InProcess;
 using BrareVan.LorbeRel.Meshnet.Contracts.Interfaces;
 using BrareVan.LorbeRel.Meshnet.Contracts.Messages;
 using BrareVan.LorbeRel.Meshnet.Contracts.Models;
-using BrareVan.UI.Commands;
+using LorbeRel.Application.Commands;
 using LorbeRel.Application.Messages.Search;
 using LorbeRel.Application.ViewModels.Meshnet.Enums;
 using LorbeRel.Core.Enums;

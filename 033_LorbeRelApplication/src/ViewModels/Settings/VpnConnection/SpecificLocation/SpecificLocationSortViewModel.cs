@@ -6,7 +6,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using Caliburn.Micro;
 using CommunityToolkit.Mvvm.Input;
-using BrareVan.UI.Commands;
+using LorbeRel.Application.Commands;
 using LorbeRel.Application.ViewModels.Servers.ServerList;
 using LorbeRel.Resources;
 

@@ -7,7 +7,7 @@ using BrareVan.LorbeRel.Infrastructure.UI.Abstractions.Dialog;
 using BrareVan.LorbeRel.Infrastructure.UI.Abstractions.Extensions;
 using BrareVan.LorbeRel.Infrastructure.UI.Abstractions.Interfaces;
 using BrareVan.LorbeRel.Shell.Abstractions.Dispatchers;
-using BrareVan.UI.Commands;
+using LorbeRel.Application.Commands;
 using LorbeRel.Application.UIServices.Navigation.Dialog;
 
 namespace LorbeRel.Application.ViewModels.Shell.ModularZones.Dialog

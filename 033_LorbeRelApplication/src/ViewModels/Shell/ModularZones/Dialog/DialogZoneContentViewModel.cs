@@ -4,7 +4,7 @@ using System.Threading.Tasks;
 using System.Windows.Input;
 using BrareVan.LorbeRel.Infrastructure.UI.Abstractions.Dialog;
 using BrareVan.LorbeRel.Shell.Abstractions.Dispatchers;
-using BrareVan.UI.Commands;
+using LorbeRel.Application.Commands;
 
 namespace LorbeRel.Application.ViewModels.Shell.ModularZones.Dialog
 {

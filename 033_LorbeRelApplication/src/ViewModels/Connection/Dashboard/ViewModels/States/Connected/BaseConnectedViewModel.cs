@@ -16,7 +16,7 @@ using BrareVan.LorbeRel.Shell.Abstractions.Navigation.Extensions;
 using BrareVan.LorbeRel.Shell.Abstractions.Navigation.Uri;
 using BrareVan.LorbeRel.Vpn.Contracts.Interfaces;
 using BrareVan.LorbeRel.Vpn.Contracts.Requests;
-using BrareVan.UI.Commands;
+using LorbeRel.Application.Commands;
 using LorbeRel.Application.Messages.Search;
 using LorbeRel.Application.UIServices.ConnectionRating;
 using LorbeRel.Application.UIServices.EducationalMessage;

@@ -4,7 +4,7 @@ using BrareVan.FendaTo.BridaLia.Interfaces;
 using BrareVan.LorbeRel.Meshnet.Contracts.Models;
 using BrareVan.LorbeRel.Shell.Abstractions.Navigation;
 using BrareVan.LorbeRel.Vpn.Contracts.Interfaces;
-using BrareVan.UI.Commands;
+using LorbeRel.Application.Commands;
 using LorbeRel.Application.UIServices.ConnectionRating;
 using LorbeRel.Application.UIServices.EducationalMessage;
 using LorbeRel.Core.Interfaces.AutoConnect;

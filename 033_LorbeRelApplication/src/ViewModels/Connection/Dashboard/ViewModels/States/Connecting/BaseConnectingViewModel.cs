@@ -10,7 +10,7 @@ using BrareVan.LorbeRel.Application.Contracts.Repository;
 using BrareVan.LorbeRel.Common.Extensions;
 using BrareVan.LorbeRel.Infrastructure.States.Core;
 using BrareVan.LorbeRel.Vpn.Contracts.Requests;
-using BrareVan.UI.Commands;
+using LorbeRel.Application.Commands;
 using LorbeRel.Core.Interfaces.AutoConnect;
 using LorbeRel.Core.Interfaces.UiStates;
 using LorbeRel.Core.Messages.Status;

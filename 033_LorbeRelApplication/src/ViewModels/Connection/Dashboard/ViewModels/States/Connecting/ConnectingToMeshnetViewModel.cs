@@ -3,7 +3,7 @@ using Microsoft.Extensions.Logging;
 using BrareVan.Communication.InProcess;
 using BrareVan.LorbeRel.Application.Contracts.Repository;
 using BrareVan.LorbeRel.Meshnet.Contracts.Models;
-using BrareVan.UI.Commands;
+using LorbeRel.Application.Commands;
 using LorbeRel.Core.Interfaces.AutoConnect;
 using LorbeRel.Core.Interfaces.UiStates;
 

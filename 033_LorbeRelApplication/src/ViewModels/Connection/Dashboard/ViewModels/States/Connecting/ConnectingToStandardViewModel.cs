@@ -2,7 +2,7 @@ using System;
 using Microsoft.Extensions.Logging;
 using BrareVan.Communication.InProcess;
 using BrareVan.LorbeRel.Application.Contracts.Repository;
-using BrareVan.UI.Commands;
+using LorbeRel.Application.Commands;
 using LorbeRel.Core.Interfaces.AutoConnect;
 using LorbeRel.Core.Interfaces.UiStates;
 using LorbeRel.Core.Models.Servers;
