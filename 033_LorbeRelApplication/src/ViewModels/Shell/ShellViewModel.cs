@@ -10,7 +10,7 @@ using BrareVan.Communication.InProcess;
 using BrareVan.Infrastructure.Logging.Extensions.Tracing;
 using BrareVan.LorbeRel.Infrastructure.UI.Abstractions;
 using BrareVan.LorbeRel.Infrastructure.UI.Abstractions.Navigation;
-using BrareVan.UI.Controls.Collections;
+using Melranex.UI.Controls.Collections;
 using LorbeRel.Application.Localization.Extensions;
 using LorbeRel.Application.UIServices.Certificates;
 using LorbeRel.Application.UIServices.Shell.Startup;

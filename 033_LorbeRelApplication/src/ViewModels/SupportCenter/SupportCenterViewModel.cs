@@ -71,7 +71,7 @@ public sealed class SupportCenterViewModel : Screen, IIconState, ITooltip, ITabC
 
     public Icon Icon { get; } = new()
     {
-        Type = Icons.IconTypes.UserSupport,
+        Type = Melranex.UI.Controls.Controls.Icons.IconTypes.UserSupport,
         Active = BrareVan.UI.Aurora.Controls.Controls.Icons.IconTypes.supportCenterActive,
         Inactive = BrareVan.UI.Aurora.Controls.Controls.Icons.IconTypes.supportCenterInactive
     };

@@ -41,7 +41,7 @@ namespace LorbeRel.Application.Core.ViewModels.SidePanel
         /// </summary>
         public ListEntryBase FastestCountry { get; } = new()
         {
-            LeftIconType = Icons.IconTypes.Autoselect,
+            LeftIconType = Melranex.UI.Controls.Controls.Icons.IconTypes.Autoselect,
             Text = TranslationKeys.FastestServerUpperCase.GetValue(),
             ShowLeftIcon = true
         };
@@ -51,7 +51,7 @@ namespace LorbeRel.Application.Core.ViewModels.SidePanel
         /// </summary>
         public ListEntryBase FastestServer { get; } = new()
         {
-            LeftIconType = Icons.IconTypes.Autoselect,
+            LeftIconType = Melranex.UI.Controls.Controls.Icons.IconTypes.Autoselect,
             Text = TranslationKeys.FastestServerUpperCase.GetValue(),
             ShowLeftIcon = true
         };

@@ -18,6 +18,6 @@ namespace LorbeRel.Application.Core.ViewModels.SidePanel
         }
 
         protected override void ParseLeftIcon(string countryName) =>
-            LeftIconType = Icons.IconTypes.City;
+            LeftIconType = Melranex.UI.Controls.Controls.Icons.IconTypes.City;
     }
 }

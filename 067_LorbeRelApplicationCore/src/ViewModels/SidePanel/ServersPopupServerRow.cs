@@ -34,6 +34,6 @@ namespace LorbeRel.Application.Core.ViewModels.SidePanel
         }
 
         protected override void ParseLeftIcon(string countryName) =>
-            LeftIconType = Icons.IconTypes.Server;
+            LeftIconType = Melranex.UI.Controls.Controls.Icons.IconTypes.Server;
     }
 }

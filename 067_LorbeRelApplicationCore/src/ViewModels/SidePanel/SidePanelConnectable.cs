@@ -35,7 +35,7 @@ namespace LorbeRel.Application.Core.ViewModels.SidePanel
                 return;
             }
 
-            LeftIconType = Icons.IconTypes.None;
+            LeftIconType = Melranex.UI.Controls.Controls.Icons.IconTypes.None;
         }
     }
 }

@@ -1,5 +1,4 @@
 using System;
-using Melranex.Localization.Containers;
 using Melranex.UI.Controls.Controls.Navigation;
 using LorbeRel.Application.Localization.Interfaces;
 using LorbeRel.Application.ViewModels.Deprecation;

@@ -4,7 +4,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using Caliburn.Micro;
 using Microsoft.Extensions.Logging;
-using Melranex.Localization.Containers;
 using LorbeRel.Application.Extensions;
 using LorbeRel.Application.Localization.Interfaces;
 using LorbeRel.Localization;

@@ -1,12 +1,10 @@
 using LorbeRel.Application.Core.ViewModels.Common;
 using LorbeRel.Core.Extensions;
 using LorbeRel.Core.Localization;
-using Melranex.UI.Controls.Controls.MenuControl;
 
 namespace LorbeRel.Application.Core.ViewModels.Settings.Models
 {
     using Melranex.UI.Controls.Controls.Icons;
-    using ValueExtractors;
 
     /// <summary>
     /// List entry for one UI language; the text shown is the translated description of that
