@@ -14,8 +14,8 @@ using BrareVan.LorbeRel.Shell.Abstractions;
 using BrareVan.LorbeRel.Shell.Abstractions.Main;
 using BrareVan.LorbeRel.Shell.Abstractions.Main.IconState;
 using BrareVan.UI.Aurora.Controls;
-using BrareVan.UI.Commands;
-using BrareVan.UI.Localization.Extensions;
+using LorbeRel.Application.Commands;
+using LorbeRel.Application.Localization.Extensions;
 using LorbeRel.Core.Interfaces.Settings;
 using LorbeRel.Core.Models.Settings;
 using LorbeRel.Infrastructure.CurrentProcessMonitoring;
@@ -71,7 +71,7 @@ public sealed class SupportCenterViewModel : Screen, IIconState, ITooltip, ITabC
 
     public Icon Icon { get; } = new()
     {
-        Type = Icons.IconTypes.UserSupport,
+        Type = Melranex.UI.Controls.Controls.Icons.IconTypes.UserSupport,
         Active = BrareVan.UI.Aurora.Controls.Controls.Icons.IconTypes.supportCenterActive,
         Inactive = BrareVan.UI.Aurora.Controls.Controls.Icons.IconTypes.supportCenterInactive
     };
