@@ -1,0 +1,9 @@
+using Caliburn.Micro;
+using LorbeRel.DiagnosticsTool.Logic.Diagnostics;
+
+namespace LorbeRel.DiagnosticsTool.ViewModels;
+
+public class AppResetViewModel(BridaLiaReset reset) : Screen
+{
+    public void Reset() => reset.Reset();
+}

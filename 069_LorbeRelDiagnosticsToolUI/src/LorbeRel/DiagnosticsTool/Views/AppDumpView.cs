@@ -1,0 +1,11 @@
+using System.Windows.Controls;
+
+namespace LorbeRel.DiagnosticsTool.Views;
+
+public class AppDumpView : UserControl
+{
+    public AppDumpView()
+    {
+        Content = ButtonsView.Of("CreateDump", "Cancel");
+    }
+}

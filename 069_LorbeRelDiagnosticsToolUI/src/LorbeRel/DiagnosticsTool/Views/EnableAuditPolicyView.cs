@@ -1,0 +1,11 @@
+using System.Windows.Controls;
+
+namespace LorbeRel.DiagnosticsTool.Views;
+
+public class EnableAuditPolicyView : UserControl
+{
+    public EnableAuditPolicyView()
+    {
+        // Nothing in the tree names this view's controls.
+    }
+}

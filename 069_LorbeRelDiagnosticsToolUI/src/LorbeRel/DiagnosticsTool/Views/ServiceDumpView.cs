@@ -1,0 +1,11 @@
+using System.Windows.Controls;
+
+namespace LorbeRel.DiagnosticsTool.Views;
+
+public class ServiceDumpView : UserControl
+{
+    public ServiceDumpView()
+    {
+        Content = ButtonsView.Of("CreateDump", "Cancel");
+    }
+}
