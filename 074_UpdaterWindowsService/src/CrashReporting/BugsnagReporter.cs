@@ -25,7 +25,7 @@ namespace UpdaterWindowsService.CrashReporting
         }
 
         /// <summary>
-        /// Must run before SendException; if setup fails, the error is only logged and the client
+        /// Must run before ReportException; if setup fails, the error is only logged and the client
         /// stays null.
         /// </summary>
         public void RegisterReporter()
@@ -53,12 +53,12 @@ namespace UpdaterWindowsService.CrashReporting
             }            
         }
 
-        public void SendException(Exception exceptionToSend)
+        public void ReportException(Exception exceptionToSend)
         {
             _client.Notify(exceptionToSend);
         }
 
-        public void SendException(Exception exceptionToSend, string product)
+        public void ReportException(Exception exceptionToSend, string product)
         {
             _client.Notify(exceptionToSend, report =>
             {
@@ -71,13 +71,13 @@ namespace UpdaterWindowsService.CrashReporting
 
         private void HandleUnobservedException(object sender, UnobservedTaskExceptionEventArgs args)
         {
-            SendException(args.Exception);
+            ReportException(args.Exception);
         }
 
         private void HandleUnhandledException(object sender, UnhandledExceptionEventArgs args)
         {
             // ExceptionObject may be a non-Exception, in which case null is passed on.
-            SendException(args.ExceptionObject as Exception);
+            ReportException(args.ExceptionObject as Exception);
         }
     }
 }

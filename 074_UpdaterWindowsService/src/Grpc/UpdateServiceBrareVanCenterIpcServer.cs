@@ -7,12 +7,12 @@ using Melranex.Communication.Grpc;
 using Melranex.Communication.Ipc.Grpc;
 using Melranex.Logging;
 using Melranex.Logging.Abstractions;
-using BrareVan.Communication.Ipc.Annotations;
-using BrareVan.Communication.Ipc.Core;
-using BrareVan.Communication.UpdateService;
-using BrareVan.Communication.UpdateService.Data.Json;
-using BrareVan.Communication.UpdateService.BrareVanCenter.Data.Json;
-using BrareVan.Communication.UpdateService.Utils;
+using Melranex.Communication.Ipc.Annotations;
+using Melranex.Communication.Ipc.Core;
+using Melranex.Communication.UpdateService;
+using Melranex.Communication.UpdateService.Data.Json;
+using Melranex.Communication.UpdateService.BrareVanCenter.Data.Json;
+using Melranex.Communication.UpdateService.Utils;
 using UpdaterWindowsService.Interfaces;
 using UpdaterWindowsService.Internals;
 

@@ -1,3 +1,4 @@
+using Melranex.Logging;
 using Melranex.Logging.Abstractions;
 using Melranex.Common.Validation.FileSigning;
 using Melranex.Common.Validation.FileSigning.Enums;

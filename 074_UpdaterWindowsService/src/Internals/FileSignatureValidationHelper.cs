@@ -1,4 +1,5 @@
 using Melranex.Common.Validation.FileSigning;
+using Melranex.Logging;
 using Melranex.Logging.Abstractions;
 
 namespace UpdaterWindowsService.Internals;

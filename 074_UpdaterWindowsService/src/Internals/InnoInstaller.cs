@@ -1,3 +1,4 @@
+using Melranex.Logging;
 using Melranex.Logging.Abstractions;
 using System;
 using System.Collections.Generic;

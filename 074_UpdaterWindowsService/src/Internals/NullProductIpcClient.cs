@@ -1,8 +1,8 @@
-using BrareVan.Communication.Ipc.Annotations;
-using BrareVan.Communication.Ipc.Core;
-using BrareVan.Communication.UpdateService.Data.Json;
-using BrareVan.Communication.UpdateService.Interfaces;
-using BrareVan.Communication.UpdateService.Utils;
+using Melranex.Communication.Ipc.Annotations;
+using Melranex.Communication.Ipc.Core;
+using Melranex.Communication.UpdateService.Data.Json;
+using Melranex.Communication.UpdateService.Interfaces;
+using Melranex.Communication.UpdateService.Utils;
 using System;
 using System.Threading;
 using System.Threading.Tasks;

@@ -1,6 +1,7 @@
-using BrareVan.Communication.UpdateService.Data.Json;
-using BrareVan.Communication.UpdateService.Data.Enums;
-using BrareVan.Communication.UpdateService.Interfaces;
+using Melranex.Communication.UpdateService.Data.Json;
+using Melranex.Communication.UpdateService.Data.Enums;
+using Melranex.Communication.UpdateService.Interfaces;
+using Melranex.Logging;
 using Melranex.Logging.Abstractions;
 using System;
 using System.Threading.Tasks;

@@ -1,5 +1,6 @@
 using System;
 using System.Threading.Tasks;
+using Melranex.Logging;
 using Melranex.Logging.Abstractions;
 using UpdaterWindowsService.Data;
 using UpdaterWindowsService.Interfaces.Internals;

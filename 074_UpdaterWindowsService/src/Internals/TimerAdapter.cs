@@ -1,6 +1,8 @@
 using System;
 using System.Timers;
 using UpdaterWindowsService.Interfaces.Internals;
+using ITimer = UpdaterWindowsService.Interfaces.Internals.ITimer;
+using Timer = System.Timers.Timer;
 
 namespace UpdaterWindowsService.Internals;
 

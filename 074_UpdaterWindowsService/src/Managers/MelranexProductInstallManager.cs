@@ -4,6 +4,7 @@ using System.Threading.Tasks;
 using System.Timers;
 using UpdaterWindowsService.Data;
 using UpdaterWindowsService.Interfaces.Internals;
+using ITimer = UpdaterWindowsService.Interfaces.Internals.ITimer;
 using NLog;
 
 namespace UpdaterWindowsService.Managers

@@ -2,7 +2,7 @@ using System;
 using System.Threading;
 using System.Threading.Tasks;
 using Flare.Net;
-using BrareVan.Communication.UpdateService.Data.Json;
+using Melranex.Communication.UpdateService.Data.Json;
 using UpdaterWindowsService.Data;
 using UpdaterWindowsService.Interfaces;
 using UpdaterWindowsService.Interfaces.CrashReporting;
@@ -13,7 +13,7 @@ using UpdaterWindowsService.Managers.Models;
 
 namespace UpdaterWindowsService.Managers
 {
-    using BrareVan.Communication.UpdateService.Interfaces;
+    using Melranex.Communication.UpdateService.Interfaces;
     using Melranex.Logging.Abstractions;
     using Melranex.Logging;
 
@@ -78,10 +78,10 @@ namespace UpdaterWindowsService.Managers
             {
                 var client = GetProductClient();
                 using var cts = new CancellationTokenSource(Constants.IpcTimeout);
-                // The exit code is fixed at 200 and rebootRequired at false. This tells the
+                // The exit code is fixed at 200 and success at false. This tells the
                 // product that only the app has to shut down, not the whole system.
                 var result = await client.AppShutdownRequired(
-                        MessageFactory.GetUpdateInstalledMessage(updateInfo, rebootRequired: false, 200, _sessionManager),
+                        MessageFactory.GetUpdateInstalledMessage(updateInfo, success: false, 200, _sessionManager),
                         cts.Token)
                     .ConfigureAwait(false);
                 if (!result.IsSuccess)

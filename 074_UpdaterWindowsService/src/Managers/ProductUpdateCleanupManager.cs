@@ -4,7 +4,7 @@ namespace UpdaterWindowsService.Managers
     using System.Collections.Generic;
     using System.IO;
 
-    using BrareVan.Communication.UpdateService.Interfaces;
+    using Melranex.Communication.UpdateService.Interfaces;
     using Melranex.Logging.Abstractions;
     using Melranex.Logging;
 

@@ -1,4 +1,4 @@
-using BrareVan.Communication.Ipc.Core;
+using Melranex.Communication.Ipc.Core;
 using Melranex.Logging.Abstractions;
 using UpdaterWindowsService.Interfaces;
 

@@ -1,9 +1,9 @@
 using System.Threading;
 using System.Threading.Tasks;
-using BrareVan.Communication.Ipc.Core;
-using BrareVan.Communication.UpdateService.Data.Json;
-using BrareVan.Communication.UpdateService.Interfaces;
-using BrareVan.Communication.UpdateService.BrareVanCenter.Interfaces;
+using Melranex.Communication.Ipc.Core;
+using Melranex.Communication.UpdateService.Data.Json;
+using Melranex.Communication.UpdateService.Interfaces;
+using Melranex.Communication.UpdateService.BrareVanCenter.Interfaces;
 using UpdaterWindowsService.Internals.Message;
 
 namespace UpdaterWindowsService.Internals.Ipc

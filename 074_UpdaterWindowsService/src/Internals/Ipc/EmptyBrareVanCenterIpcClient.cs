@@ -1,9 +1,9 @@
-using BrareVan.Communication.Ipc.Core;
-using BrareVan.Communication.UpdateService.BrareVanCenter.Data.Json;
-using BrareVan.Communication.UpdateService.BrareVanCenter.Interfaces;
+using Melranex.Communication.Ipc.Core;
+using Melranex.Communication.UpdateService.BrareVanCenter.Data.Json;
+using Melranex.Communication.UpdateService.BrareVanCenter.Interfaces;
 using Melranex.Logging;
 using Melranex.Logging.Abstractions;
-using BrareVan.Communication.UpdateService.Utils;
+using Melranex.Communication.UpdateService.Utils;
 using System;
 using System.Threading;
 using System.Threading.Tasks;

@@ -1,11 +1,11 @@
 using Melranex.Logging;
 using Melranex.Logging.Abstractions;
-using BrareVan.Communication.Ipc.Core;
-using BrareVan.Communication.UpdateService.Interfaces;
-using BrareVan.Communication.UpdateService.BrareVanCenter.Interfaces;
-using BrareVan.Communication.UpdateService.BrareVanCenter.Product;
-using BrareVan.Communication.UpdateService.Product;
-using BrareVan.Communication.UpdateService.Utils;
+using Melranex.Communication.Ipc.Core;
+using Melranex.Communication.UpdateService.Interfaces;
+using Melranex.Communication.UpdateService.BrareVanCenter.Interfaces;
+using Melranex.Communication.UpdateService.BrareVanCenter.Product;
+using Melranex.Communication.UpdateService.Product;
+using Melranex.Communication.UpdateService.Utils;
 using System;
 using UpdaterWindowsService.Managers.Models;
 

@@ -1,8 +1,8 @@
 using Flare.Net;
 using System;
-using BrareVan.Communication.UpdateService.Data.Json;
+using Melranex.Communication.UpdateService.Data.Json;
 using UpdaterWindowsService.Interfaces;
-using BrareVan.Communication.UpdateService.Data.Enums;
+using Melranex.Communication.UpdateService.Data.Enums;
 
 namespace UpdaterWindowsService.Internals.Message
 {

@@ -1,6 +1,6 @@
-using BrareVan.Communication.UpdateService.Data.Json;
-using BrareVan.Communication.UpdateService.BrareVanCenter.Data.Json;
-using BrareVan.Communication.UpdateService.BrareVanCenter.Interfaces;
+using Melranex.Communication.UpdateService.Data.Json;
+using Melranex.Communication.UpdateService.BrareVanCenter.Data.Json;
+using Melranex.Communication.UpdateService.BrareVanCenter.Interfaces;
 
 namespace UpdaterWindowsService.Internals.Message
 {

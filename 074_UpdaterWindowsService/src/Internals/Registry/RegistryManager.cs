@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using UpdaterWindowsService.Interfaces.CrashReporting;
 using UpdaterWindowsService.Interfaces.Registry;
+using Melranex.Logging;
 using Melranex.Logging.Abstractions;
 
 namespace UpdaterWindowsService.Internals.Registry

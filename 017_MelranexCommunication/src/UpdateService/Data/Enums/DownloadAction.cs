@@ -16,5 +16,9 @@ public enum DownloadAction
     /// <summary>
     /// Download the update and install it on the next system reboot
     /// </summary>
-    PostponeTillReboot
+    PostponeTillReboot,
+    /// <summary>
+    /// Ask the user before downloading (the update service's newer value)
+    /// </summary>
+    AskConfirmation
 }

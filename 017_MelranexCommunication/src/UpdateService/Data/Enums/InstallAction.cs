@@ -16,5 +16,9 @@ public enum InstallAction
     /// <summary>
     /// Install the update on the next system reboot
     /// </summary>
-    PostponeTillReboot
+    PostponeTillReboot,
+    /// <summary>
+    /// Wait for the user to start the install (the update service's newer value)
+    /// </summary>
+    WaitUser
 }

@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
+using System.Threading;
 using Google.Protobuf;
 using Grpc.Core;
 using GrpcDotNetNamedPipes;
@@ -18,6 +20,7 @@ namespace Melranex.Communication.Ipc.Core
     public abstract class IpcServerBase : IDisposable
     {
         private SecureNamedPipeServer _server;
+        private Timer _sessionExpiryTimer;
 
         public string Channel { get; }
 
@@ -25,6 +28,12 @@ namespace Melranex.Communication.Ipc.Core
 
         /// <summary>Sessions by token; take a lock on it when changing it from a handler.</summary>
         protected Dictionary<Guid, RpcSession> Sessions { get; } = new Dictionary<Guid, RpcSession>();
+
+        /// <summary>
+        /// A session not refreshed (RefreshRpcSession) for this long expires: it is dropped and
+        /// OnSessionExpired is called. Longer than the products' ten-minute heartbeat.
+        /// </summary>
+        protected TimeSpan SessionLifetime { get; set; } = TimeSpan.FromMinutes(30);
 
         protected IpcServerBase(string channel)
         {
@@ -51,12 +60,27 @@ namespace Melranex.Communication.Ipc.Core
             _server.ClientConnected += (_, e) => e.AllowConnection = VerifyNewClientConnection(e.Pid, e.ClientPath);
             BindService(_server.ServiceBinder);
             _server.Start();
+            var period = TimeSpan.FromTicks(Math.Min(SessionLifetime.Ticks / 4, TimeSpan.FromMinutes(1).Ticks));
+            _sessionExpiryTimer = new Timer(_ => DropExpiredSessions(), null, period, period);
         }
 
         public void StopServer()
         {
+            _sessionExpiryTimer?.Dispose();
+            _sessionExpiryTimer = null;
             _server?.Kill();
             _server = null;
+        }
+
+        private void DropExpiredSessions()
+        {
+            List<RpcSession> expired;
+            lock (Sessions)
+            {
+                expired = Sessions.Values.Where(s => DateTime.UtcNow - s.LastActivity > SessionLifetime).ToList();
+                expired.ForEach(s => Sessions.Remove(s.Token));
+            }
+            expired.ForEach(s => OnSessionExpired(s.Token, s));
         }
 
         public void Dispose() => StopServer();
