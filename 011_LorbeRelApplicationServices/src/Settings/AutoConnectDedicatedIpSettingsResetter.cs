@@ -12,7 +12,7 @@ using BrareVan.LorbeRel.Vpn.Contracts.Messages.DedicatedIp;
 using Core.Messages.Settings;
 using Core.Models.Settings;
 using Resources;
-using static BrareVan.UI.Localization.Extensions.TranslationExtensions;
+using static LorbeRel.Application.Localization.Extensions.TranslationExtensions;
 
 /// <summary>
 /// Repairs an auto-connect choice that points at a dedicated IP the user can no longer use.

@@ -1,4 +1,5 @@
-using LorbeRel.Controls.Common;
+using Melranex.UI.Controls.Collections;
+using LorbeRel.Application.Collections.Interfaces;
 
 namespace LorbeRel.Application.ViewModels.FileSharing.Collections
 {

@@ -1,3 +1,5 @@
+using LorbeRel.Application.Collections.Interfaces;
+
 namespace LorbeRel.Application.ViewModels.FileSharing.Collections
 {
     /// <summary>

@@ -3,7 +3,8 @@ using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.ComponentModel;
 using System.Linq;
-using LorbeRel.Controls.Common;
+using Melranex.UI.Controls.Collections;
+using LorbeRel.Application.Collections.Interfaces;
 
 namespace LorbeRel.Application.ViewModels.FileSharing.Collections;
 

@@ -21,7 +21,6 @@ using LorbeRel.Core.Contracts.Interfaces.Misc;
 using LorbeRel.Core.Contracts.Interfaces.Startup;
 using LorbeRel.Core.Interfaces.Analytics;
 using LorbeRel.Shared;
-using IDispatcher = BrareVan.UI.Commands.IDispatcher;
 
 namespace LorbeRel.Application.ViewModels.Servers.ServerList
 {

@@ -34,7 +34,7 @@ using LorbeRel.Service.Contracts.Models.Settings;
 using LorbeRel.Shared;
 using LorbeRel.Shared.Core;
 using MelranexUiIcons = Melranex.UI.Controls.Controls.Icons.IconTypes;
-using UiLocalizationExtensions = BrareVan.UI.Localization.Extensions.TranslationExtensions;
+using UiLocalizationExtensions = LorbeRel.Application.Localization.Extensions.TranslationExtensions;
 
 namespace LorbeRel.Application.ViewModels.Settings.Connection;
 

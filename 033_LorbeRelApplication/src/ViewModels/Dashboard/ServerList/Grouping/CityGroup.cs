@@ -5,7 +5,7 @@ using LorbeRel.Application.Extensions;
 using LorbeRel.Application.ViewModels.Dashboard.ServerList.Interfaces;
 using LorbeRel.Application.ViewModels.Dashboard.ServerList.Models;
 using LorbeRel.Application.Views.ServerLists;
-using LorbeRel.Controls.Common;
+using Melranex.UI.Controls.Collections;
 using LorbeRel.Controls.Extensions;
 using LorbeRel.Resources;
 using LorbeRel.Shared.Core.Extensions;

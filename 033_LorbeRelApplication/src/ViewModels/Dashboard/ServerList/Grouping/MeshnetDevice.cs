@@ -3,7 +3,7 @@ using LorbeRel.Application.Collections;
 using LorbeRel.Application.ViewModels.Dashboard.ServerList.Interfaces;
 using LorbeRel.Application.ViewModels.Dashboard.ServerList.Models;
 using LorbeRel.Application.ViewModels.Meshnet.Models;
-using LorbeRel.Controls.Common;
+using Melranex.UI.Controls.Collections;
 using LorbeRel.Controls.Extensions;
 using LorbeRel.Resources;
 

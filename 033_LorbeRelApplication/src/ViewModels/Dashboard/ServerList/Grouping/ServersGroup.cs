@@ -2,7 +2,7 @@ using Caliburn.Micro;
 using LorbeRel.Application.Collections;
 using LorbeRel.Application.ViewModels.Dashboard.ServerList.Interfaces;
 using LorbeRel.Application.ViewModels.Dashboard.ServerList.Models;
-using LorbeRel.Controls.Common;
+using Melranex.UI.Controls.Collections;
 using LorbeRel.Controls.Extensions;
 using LorbeRel.Core.Models.Servers;
 

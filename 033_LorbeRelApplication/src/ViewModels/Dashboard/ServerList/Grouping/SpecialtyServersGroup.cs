@@ -6,7 +6,7 @@ using LorbeRel.Core;
 using LorbeRel.Application.ViewModels.Dashboard.ServerList.Interfaces;
 using LorbeRel.Application.ViewModels.Dashboard.ServerList.Models;
 using LorbeRel.Application.Views.ServerLists;
-using LorbeRel.Controls.Common;
+using Melranex.UI.Controls.Collections;
 using LorbeRel.Controls.Extensions;
 using LorbeRel.Core.Models.Servers;
 using LorbeRel.Resources;

@@ -9,7 +9,7 @@ using LorbeRel.Core.Models.Servers;
 using LorbeRel.Resources;
 using Caliburn.Micro;
 using System.Collections.Generic;
-using LorbeRel.Controls.Common;
+using Melranex.UI.Controls.Collections;
 
 namespace LorbeRel.Application.ViewModels.Dashboard.ServerList.Models
 {

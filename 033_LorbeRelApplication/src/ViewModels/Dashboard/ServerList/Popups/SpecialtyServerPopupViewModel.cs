@@ -7,7 +7,7 @@ using Microsoft.Extensions.Logging;
 using BrareVan.Communication.InProcess;
 using LorbeRel.Application.ViewModels.Dashboard.ServerList.Interfaces;
 using LorbeRel.Application.ViewModels.Dashboard.ServerList.Models;
-using LorbeRel.Controls.Common;
+using Melranex.UI.Controls.Collections;
 using LorbeRel.Core.Messages.UserJourney.InteractionEvents.Dashboards.ServerList;
 using LorbeRel.Core.Models.Servers;
 using LorbeRel.Shared;

@@ -16,7 +16,7 @@ using LorbeRel.Core.Messages.Meshnet;
 using LorbeRel.Core.Models.Meshnet;
 using LorbeRel.Shared;
 using static LorbeRel.Resources.TranslationKeys;
-using EnumExtensions = BrareVan.UI.Localization.Extensions.TranslationExtensions;
+using EnumExtensions = LorbeRel.Application.Localization.Extensions.TranslationExtensions;
 
 namespace LorbeRel.Application.ViewModels.Meshnet.Lists.LinkDevices;
 

@@ -10,7 +10,7 @@ using Melranex.UI.Controls.Controls.Tab;
 using BrareVan.Communication.InProcess;
 using BrareVan.Infrastructure.Logging;
 using LorbeRel.Application.Commands;
-using static BrareVan.UI.Localization.Extensions.TranslationExtensions;
+using static LorbeRel.Application.Localization.Extensions.TranslationExtensions;
 using LorbeRel.Application.Localization.Interfaces;
 using LorbeRel.Application.Messages.Meshnet;
 using LorbeRel.Core.Enums;

@@ -1,4 +1,6 @@
-namespace Melranex.UI.Controls.Collections;
+using Melranex.UI.Controls.Collections;
+
+namespace LorbeRel.Application.Collections.Interfaces;
 
 /// <summary>
 /// The writable, sortable source collection behind a group of the grouped collections.
