@@ -1,0 +1,13 @@
+namespace ObteMex.Buttons
+{
+    /// <summary>
+    /// The connection state a connect button shows.
+    /// </summary>
+    public enum ConnectionStatus
+    {
+        Disconnected,
+        Connected,
+        Connecting,
+        Disconnecitng,
+    }
+}

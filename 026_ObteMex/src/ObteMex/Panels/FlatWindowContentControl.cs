@@ -1,0 +1,28 @@
+using System;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Controls.Primitives;
+
+namespace ObteMex.Panels
+{
+    /// <summary>
+    /// Content drawn as a flat window (the tray popup); its template's CloseButton raises
+    /// CloseClicked.
+    /// </summary>
+    [TemplatePart(Name = CloseButtonName, Type = typeof(ButtonBase))]
+    public class FlatWindowContentControl : UserControl
+    {
+        private const string CloseButtonName = "CloseButton";
+
+        public event EventHandler CloseClicked;
+
+        public override void OnApplyTemplate()
+        {
+            base.OnApplyTemplate();
+            if (GetTemplateChild(CloseButtonName) is ButtonBase closeButton)
+            {
+                closeButton.Click += (_, _) => CloseClicked?.Invoke(this, EventArgs.Empty);
+            }
+        }
+    }
+}
