@@ -11,7 +11,6 @@ using BrareVan.LorbeRel.Security.Contracts.Enums.Login;
 using BrareVan.LorbeRel.Security.Contracts.Messages.Login;
 using BrareVan.LorbeRel.Shell.Abstractions.Dispatchers;
 using BrareVan.LorbeRel.Shell.Abstractions.Navigation.Arguments;
-using BrareVan.UI.Aurora.Models.Navigation;
 using LorbeRel.Application.Commands;
 using LorbeRel.Application.UIServices.Login;
 using LorbeRel.Application.UIServices.Shell.Startup;

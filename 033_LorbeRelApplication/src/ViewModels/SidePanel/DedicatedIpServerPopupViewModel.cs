@@ -14,7 +14,6 @@ using LorbeRel.Application.ViewModels.Common;
 using LorbeRel.Application.ViewModels.Connection;
 using LorbeRel.Application.ViewModels.GatewayCountryRestriction;
 using LorbeRel.Application.ViewModels.SidePanel.Connection;
-using LorbeRel.Controls.Controls.SearchBox;
 using LorbeRel.Core.Extensions;
 using LorbeRel.Core.Interfaces;
 using LorbeRel.Core.Interfaces.Connection;

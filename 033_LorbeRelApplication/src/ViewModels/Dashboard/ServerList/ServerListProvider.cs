@@ -28,7 +28,6 @@ using LorbeRel.Application.ViewModels.Dashboard.ServerList.Grouping;
 using LorbeRel.Application.ViewModels.Dashboard.ServerList.Models;
 using LorbeRel.Application.ViewModels.Dashboard.ServerList.Controllers.Interfaces;
 using LorbeRel.Application.ViewModels.Dashboard.ServerList.Interfaces;
-using LorbeRel.Controls.Backlight;
 using Melranex.UI.Controls.Collections;
 using LorbeRel.Core.Builders;
 using LorbeRel.Core.Constants;

@@ -2,7 +2,6 @@ using System;
 using System.Threading.Tasks;
 using LorbeRel.Application.Localization.Extensions;
 using LorbeRel.Application.Localization.Interfaces;
-using LorbeRel.Application.Localization.Models;
 using LorbeRel.Core.Extensions;
 using LorbeRel.Core.Interfaces;
 using LorbeRel.Core.Interfaces.AutoConnect;

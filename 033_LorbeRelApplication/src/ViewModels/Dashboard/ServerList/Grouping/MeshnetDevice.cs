@@ -4,7 +4,7 @@ using LorbeRel.Application.ViewModels.Dashboard.ServerList.Interfaces;
 using LorbeRel.Application.ViewModels.Dashboard.ServerList.Models;
 using LorbeRel.Application.ViewModels.Meshnet.Models;
 using Melranex.UI.Controls.Collections;
-using LorbeRel.Controls.Extensions;
+using Melranex.UI.Controls.Extensions;
 using LorbeRel.Resources;
 
 namespace LorbeRel.Application.ViewModels.Dashboard.ServerList.Grouping

@@ -3,7 +3,7 @@ using LorbeRel.Application.Collections;
 using LorbeRel.Application.ViewModels.Dashboard.ServerList.Interfaces;
 using LorbeRel.Application.ViewModels.Dashboard.ServerList.Models;
 using Melranex.UI.Controls.Collections;
-using LorbeRel.Controls.Extensions;
+using Melranex.UI.Controls.Extensions;
 using LorbeRel.Core.Models.Servers;
 
 namespace LorbeRel.Application.ViewModels.Dashboard.ServerList.Grouping

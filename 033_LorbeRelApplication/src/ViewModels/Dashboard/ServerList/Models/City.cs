@@ -4,7 +4,7 @@ using System.Linq;
 using Caliburn.Micro;
 using LorbeRel.Application.ViewModels.Dashboard.ServerList.Interfaces;
 using Melranex.UI.Controls.Collections;
-using LorbeRel.Controls.Extensions;
+using Melranex.UI.Controls.Extensions;
 using LorbeRel.Core.Models.Servers;
 
 namespace LorbeRel.Application.ViewModels.Dashboard.ServerList.Models;

@@ -3,7 +3,7 @@ using System.ComponentModel;
 using System.Linq;
 using LorbeRel.Application.ViewModels.Dashboard.ServerList.Interfaces;
 using LorbeRel.Application.ViewModels.Meshnet.Models;
-using LorbeRel.Controls.Extensions;
+using Melranex.UI.Controls.Extensions;
 using LorbeRel.Core.Extensions;
 using LorbeRel.Core.Models.Servers;
 using LorbeRel.Resources;
