@@ -14,7 +14,9 @@ namespace LorbeRel.Views.Shell
     {
         public event EventHandler<WindowShownEventArgs> WindowShown;
 
-        public async Task ShowAsync<TViewModel>(TViewModel viewModel)
+        public Task<bool?> ShowDialogAsync<TViewModel>(TViewModel viewModel) => base.ShowDialogAsync(viewModel, null, null);
+
+        public async Task ShowAsync<TViewModel>(TViewModel viewModel, bool shouldShowOverlay = true)
         {
             var stateChangedTcs = new TaskCompletionSource();
             var closeTcs = new TaskCompletionSource();
@@ -55,7 +57,7 @@ namespace LorbeRel.Views.Shell
             }
 
             dialogWindow.Show();
-            OnWindowShown(true);
+            OnWindowShown(shouldShowOverlay);
             // The task completes only when the dialog closes.
             await closeTcs.Task;
 
@@ -74,8 +76,8 @@ namespace LorbeRel.Views.Shell
 
             void OnWindowShown(bool show)
             {
-                // Raised with true when the dialog shows and false when it closes, tagged with the
-                // view model's type.
+                // Raised with shouldShowOverlay when the dialog shows and false when it closes,
+                // tagged with the view model's type.
                 WindowShown?.Invoke(this, new WindowShownEventArgs(show, viewModel.GetType()));
             }
         }
