@@ -2,8 +2,8 @@ using Caliburn.Micro;
 using LorbeRel.Application.Collections;
 using LorbeRel.Application.ViewModels.Dashboard.ServerList.Interfaces;
 using LorbeRel.Application.ViewModels.Dashboard.ServerList.Models;
-using LorbeRel.Controls.Common;
-using LorbeRel.Controls.Extensions;
+using Melranex.UI.Controls.Collections;
+using Melranex.UI.Controls.Extensions;
 using LorbeRel.Core.Models.Servers;
 
 namespace LorbeRel.Application.ViewModels.Dashboard.ServerList.Grouping

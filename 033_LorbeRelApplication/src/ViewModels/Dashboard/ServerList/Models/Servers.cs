@@ -3,13 +3,13 @@ using System.ComponentModel;
 using System.Linq;
 using LorbeRel.Application.ViewModels.Dashboard.ServerList.Interfaces;
 using LorbeRel.Application.ViewModels.Meshnet.Models;
-using LorbeRel.Controls.Extensions;
+using Melranex.UI.Controls.Extensions;
 using LorbeRel.Core.Extensions;
 using LorbeRel.Core.Models.Servers;
 using LorbeRel.Resources;
 using Caliburn.Micro;
 using System.Collections.Generic;
-using LorbeRel.Controls.Common;
+using Melranex.UI.Controls.Collections;
 
 namespace LorbeRel.Application.ViewModels.Dashboard.ServerList.Models
 {
