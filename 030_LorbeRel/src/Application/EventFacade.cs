@@ -1,9 +1,12 @@
 using System;
+using System.Threading;
 using System.Threading.Tasks;
+using BrareVan.Communication.InProcess;
 using Caliburn.Micro;
 using LorbeRel.Application.Core.Errors;
 using LorbeRel.Core.Errors;
 using LorbeRel.Core.Interfaces;
+using LorbeRel.Core.Interfaces.Messaging;
 using LorbeRel.Resources.Properties;
 using Task = System.Threading.Tasks.Task;
 
@@ -11,11 +14,13 @@ namespace LorbeRel.Application
 {
     /// <summary>
     /// Wraps the Caliburn.Micro event aggregator; the parameterless constructor gives an instance a
-    /// private aggregator that no other instance shares.
+    /// private aggregator that no other instance shares. Typed events go to the in-process bus and
+    /// then to the aggregator, so handlers of both kinds receive them.
     /// </summary>
-    public class EventFacade : IEventFacade
+    public class EventFacade : global::LorbeRel.Core.Interfaces.IEventFacade
     {
         private readonly IEventAggregator _eventAggregator;
+        private readonly BrareVan.Communication.InProcess.IEventFacade _bus;
 
         public EventFacade()
             : this(new EventAggregator())
@@ -23,13 +28,105 @@ namespace LorbeRel.Application
         }
 
         public EventFacade(IEventAggregator eventAggregator)
+            : this(eventAggregator, new InProcessEventFacade())
+        {
+        }
+
+        public EventFacade(BrareVan.Communication.InProcess.IEventFacade bus)
+            : this(new EventAggregator(), bus)
+        {
+        }
+
+        public EventFacade(IEventAggregator eventAggregator, BrareVan.Communication.InProcess.IEventFacade bus)
         {
             _eventAggregator = eventAggregator;
+            _bus = bus;
+        }
+
+        public Task Publish<T>(T @event, CancellationToken token = default) where T : IEvent =>
+            PublishToBoth(@event, token);
+
+        Task BrareVan.Communication.InProcess.IEventFacade.Publish<T>(T @event, CancellationToken token) =>
+            PublishToBoth(@event, token);
+
+        public Task PublishAsync<T>(T @event, CancellationToken token = default) where T : global::LorbeRel.Core.Interfaces.Messaging.IBaseEvent =>
+            PublishToBoth(@event, token);
+
+        Task BrareVan.Communication.InProcess.IEventFacade.PublishAsync<T>(T @event, CancellationToken token) =>
+            PublishToBoth(@event, token);
+
+        public async Task PublishOnUIThreadAsync<T>(T message, CancellationToken token = default) where T : IUiEvent
+        {
+            var dispatcher = System.Windows.Application.Current?.Dispatcher;
+            if (dispatcher == null || dispatcher.CheckAccess())
+            {
+                await PublishToBoth(message, token);
+                return;
+            }
+
+            await await dispatcher.InvokeAsync(() => PublishToBoth(message, token));
+        }
+
+        public void PublishAndForget<T>(T @event, CancellationToken token = default)
+            where T : BrareVan.Communication.InProcess.IBaseEvent
+        {
+            _bus.PublishAndForget(@event, token);
+            _ = _eventAggregator.PublishOnUIThreadAsync(@event, token);
+        }
+
+        public Task PublishAfter<T, C>(Func<T, bool> condition, C continuation = default)
+            where T : global::LorbeRel.Core.Interfaces.Messaging.IBaseEvent
+            where C : global::LorbeRel.Core.Interfaces.Messaging.IBaseEvent =>
+            _bus.PublishAfter(condition, continuation);
+
+        Task BrareVan.Communication.InProcess.IEventFacade.PublishAfter<T, C>(Func<T, bool> condition, C continuation) =>
+            _bus.PublishAfter(condition, continuation);
+
+        public void Subscribe<T>(Func<T, CancellationToken, Task> handler, SynchronizationContext synchronizationContext = null)
+            where T : BrareVan.Communication.InProcess.IBaseEvent =>
+            _bus.Subscribe(handler, synchronizationContext);
+
+        public void Subscribe<TNotification>(Func<TNotification, CancellationToken, Task> handler)
+            where TNotification : class, global::LorbeRel.Core.Interfaces.Messaging.IBaseEvent =>
+            _bus.Subscribe(handler);
+
+        public void Unsubscribe<TNotification>(Func<TNotification, CancellationToken, Task> handler)
+            where TNotification : class, global::LorbeRel.Core.Interfaces.Messaging.IBaseEvent =>
+            _bus.Unsubscribe(handler);
+
+        void BrareVan.Communication.InProcess.IEventFacade.Unsubscribe<T>(Func<T, CancellationToken, Task> handler) =>
+            _bus.Unsubscribe(handler);
+
+        public void Subscribe(object subscriber)
+        {
+            _eventAggregator.SubscribeOnPublishedThread(subscriber);
+        }
+
+        public void Unsubscribe(object subscriber)
+        {
+            _eventAggregator.Unsubscribe(subscriber);
+        }
+
+        public async Task PublishOnBackgroundThreadAsync(object message)
+        {
+            if (message is BrareVan.Communication.InProcess.IBaseEvent @event)
+            {
+                await Task.Run(() => _bus.PublishAsync(@event));
+            }
+
+            await _eventAggregator.PublishOnBackgroundThreadAsync(message);
+        }
+
+        private async Task PublishToBoth<T>(T @event, CancellationToken token)
+            where T : BrareVan.Communication.InProcess.IBaseEvent
+        {
+            await _bus.PublishAsync(@event, token);
+            await _eventAggregator.PublishOnUIThreadAsync(@event, token);
         }
 
         public virtual void Publish(object message)
         {
-            _eventAggregator.PublishOnUIThread(message);
+            _eventAggregator.PublishOnUIThreadAsync(message);
         }
 
         /// <summary>
@@ -71,7 +168,7 @@ namespace LorbeRel.Application
             }
             catch (Exception e) when (e is LorbeRelCoreException || e is OperationCanceledException)
             {
-                _eventAggregator.PublishOnUIThread(message(e));
+                await _eventAggregator.PublishOnUIThreadAsync(message(e));
             }
         }
 

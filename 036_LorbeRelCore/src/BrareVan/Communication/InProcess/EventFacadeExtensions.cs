@@ -1,0 +1,12 @@
+namespace BrareVan.Communication.InProcess;
+
+public static class EventFacadeExtensions
+{
+    /// <summary>
+    /// Publishes a new T without waiting for its handlers.
+    /// </summary>
+    public static void PublishAndForget<T>(this IEventFacade eventFacade) where T : IBaseEvent, new()
+    {
+        eventFacade.PublishAndForget(new T());
+    }
+}

@@ -1,0 +1,8 @@
+namespace LorbeRel.Core.Interfaces.Messaging;
+
+/// <summary>
+/// An event any thread may handle.
+/// </summary>
+public interface IEvent : IBaseEvent
+{
+}
