@@ -10,7 +10,7 @@ namespace LorbeRel.Application.Services.UserJourney;
 /// name as the event name.
 /// </summary>
 [Obsolete("Use ILogger.LogUserJourneyEvent(string name) instead")]
-public class UserJourneyEventHandler<TNotification> : IEventHandler<TNotification>
+public class UserJourneyEventHandler<TNotification> : BrareVan.Communication.InProcess.IEventHandler<TNotification>
 where TNotification : IUserJourneyEvent
 {
     private readonly ILogger _logger;

@@ -5,6 +5,7 @@ using LorbeRel.Core.Interfaces;
 using System.Threading;
 using System.Threading.Tasks;
 using LorbeRel.Core.Contracts.Interfaces.Startup;
+using LorbeRel.Core.Interfaces.Startup;
 
 namespace LorbeRel.Application.Services.UserSession;
 

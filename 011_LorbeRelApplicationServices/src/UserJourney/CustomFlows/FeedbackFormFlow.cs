@@ -7,6 +7,7 @@ using LorbeRel.Core.Interfaces.FeatureConfig;
 using LorbeRel.Core.Messages.UserJourney;
 using LorbeRel.Core.Models.UserJourney;
 using BrareVan.Communication.InProcess;
+using IEventFacade = LorbeRel.Core.Interfaces.IEventFacade;
 
 namespace LorbeRel.Application.Services.UserJourney.CustomFlows;
 

@@ -13,6 +13,7 @@ using LorbeRel.Core.Contracts.Interfaces.Startup;
 using LorbeRel.Core.Messages.AutoConnect;
 using LorbeRel.Core.Models.UiStates;
 using LorbeRel.Shared;
+using LorbeRel.Core.Interfaces.Startup;
 
 namespace LorbeRel.Application.ViewModels.Connection;
 

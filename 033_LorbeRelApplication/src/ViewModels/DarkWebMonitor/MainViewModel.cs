@@ -25,8 +25,8 @@ namespace LorbeRel.Application.ViewModels.DarkWebMonitor
     /// it.
     /// </summary>
     public class MainViewModel : DarkWebMonitorBaseViewModel,
-        IUiEventHandler<DarkWebMonitorUserChanged>,
-        IUiEventHandler<OnboardingDarkWebMonitorToggled>
+        LorbeRel.Core.Interfaces.Messaging.IUiEventHandler<DarkWebMonitorUserChanged>,
+        LorbeRel.Core.Interfaces.Messaging.IUiEventHandler<OnboardingDarkWebMonitorToggled>
     {
         private readonly DisabledViewModel _disabledViewModel;
         private readonly EnabledViewModel _enabledViewModel;

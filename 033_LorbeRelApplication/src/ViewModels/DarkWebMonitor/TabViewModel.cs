@@ -25,7 +25,7 @@ namespace LorbeRel.Application.ViewModels.DarkWebMonitor
     /// </summary>
     public class TabViewModel
         : Conductor<Screen>.Collection.OneActive,
-            IUiEventHandler<ActiveBreachCountChanged>,
+            LorbeRel.Core.Interfaces.Messaging.IUiEventHandler<ActiveBreachCountChanged>,
             IBreadcrumb
     {
         private LeaksViewModel _leaksViewModel;

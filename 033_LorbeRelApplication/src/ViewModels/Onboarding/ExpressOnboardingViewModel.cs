@@ -18,6 +18,7 @@ using LorbeRel.Core.Interfaces.Onboarding;
 using LorbeRel.Core.Messages.Onboarding;
 using LorbeRel.Core.Messages.UserJourney.InteractionEvents.Onboarding;
 using LorbeRel.Core.Models.Notifications;
+using IEventFacade = LorbeRel.Core.Interfaces.IEventFacade;
 
 namespace LorbeRel.Application.ViewModels.Onboarding;
 

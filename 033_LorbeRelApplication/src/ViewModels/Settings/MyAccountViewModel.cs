@@ -30,6 +30,7 @@ using LorbeRel.Core.Models.Settings;
 using LorbeRel.Core.Strings;
 using LorbeRel.Resources;
 using LorbeRel.Shared;
+using LorbeRel.Core.Interfaces.Startup;
 
 namespace LorbeRel.Application.ViewModels.Settings;
 

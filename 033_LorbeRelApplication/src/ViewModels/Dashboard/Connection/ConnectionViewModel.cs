@@ -14,6 +14,7 @@ using LorbeRel.Core.Interfaces;
 using LorbeRel.Core.Messages.AutoConnect;
 using LorbeRel.Core.Models.UiStates;
 using LorbeRel.Shared;
+using LorbeRel.Core.Interfaces.Startup;
 using UiConnectionType = LorbeRel.Core.Models.UiStates.ConnectionType;
 
 namespace LorbeRel.Application.ViewModels.Dashboard.Connection

@@ -25,7 +25,7 @@ namespace LorbeRel.Application.ViewModels.DashboardOld.VPN;
 /// </summary>
 public class ChartViewModel :
     Screen,
-    IUiEventHandler<ViewModelStateChanged>
+    LorbeRel.Core.Interfaces.Messaging.IUiEventHandler<ViewModelStateChanged>
 {
     private readonly IPublisher _publisher;
     private readonly ILogger _logger;

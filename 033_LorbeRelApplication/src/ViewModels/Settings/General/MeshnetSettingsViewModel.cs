@@ -23,6 +23,7 @@ using LorbeRel.Core.Messages.FileSharing;
 using LorbeRel.Core.Models.Analytics;
 using LorbeRel.Core.Models.Notifications;
 using LorbeRel.Core.Models.Settings;
+using IEventFacade = LorbeRel.Core.Interfaces.IEventFacade;
 using static LorbeRel.Resources.TranslationKeys;
 
 namespace LorbeRel.Application.ViewModels.Settings.General;

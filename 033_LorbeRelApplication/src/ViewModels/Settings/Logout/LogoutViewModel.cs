@@ -27,6 +27,7 @@ using BrareVan.LorbeRel.Security.Contracts.Startup;
 using BrareVan.LorbeRel.Vpn.Contracts.Interfaces;
 using LorbeRel.Shared;
 using Microsoft.Extensions.Logging;
+using LorbeRel.Core.Interfaces.Startup;
 
 namespace LorbeRel.Application.ViewModels.Settings.Logout;
 

@@ -16,6 +16,7 @@ using LorbeRel.Core.Interfaces.Messaging;
 using LorbeRel.Core.Messages.MFA;
 using LorbeRel.Core.Messages.UserJourney.InteractionEvents.Settings.Profile;
 using LorbeRel.Shared;
+using LorbeRel.Core.Interfaces.Startup;
 
 namespace LorbeRel.Application.ViewModels.Settings.MFA
 {

@@ -21,6 +21,7 @@ using LorbeRel.Core.Messages.FileSharing;
 using LorbeRel.Core.Models.Notifications;
 using LorbeRel.Core.Models.Settings;
 using LorbeRel.Resources;
+using IEventFacade = LorbeRel.Core.Interfaces.IEventFacade;
 using Screen = Caliburn.Micro.Screen;
 
 namespace LorbeRel.Application.ViewModels.Settings.Meshnet;

@@ -14,6 +14,7 @@ using System.Threading.Tasks;
 using LorbeRel.Core.Models.Notifications.Connection;
 using LorbeRel.Core.Models.Notifications.Ip;
 using BrareVan.LorbeRel.Vpn.Contracts.Interfaces;
+using IEventFacade = LorbeRel.Core.Interfaces.IEventFacade;
 
 namespace LorbeRel.Application.ViewModels.Dashboard.Connection.States
 {

@@ -9,6 +9,7 @@ using LorbeRel.Core.Models.UiStates;
 using LorbeRel.Shared;
 using LorbeRel.Core.Models.Notifications.Ip;
 using BrareVan.LorbeRel.Vpn.Contracts.Interfaces;
+using IEventFacade = LorbeRel.Core.Interfaces.IEventFacade;
 using MessageStatus = LorbeRel.Core.Messages.Status;
 
 namespace LorbeRel.Application.ViewModels.Dashboard.Connection.States

@@ -25,6 +25,7 @@ using LorbeRel.Core.Models.Notifications;
 using LorbeRel.Application.UIServices.Meshnet.LinkedDevices;
 using LorbeRel.Application.ViewModels.Meshnet.Utilities;
 using LorbeRel.Shared;
+using IEventFacade = LorbeRel.Core.Interfaces.IEventFacade;
 using static LorbeRel.Resources.TranslationKeys;
 
 namespace LorbeRel.Application.ViewModels.Meshnet.Lists.LinkDevices;
