@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using BrareVan.Infrastructure.Settings;
 using BrareVan.Infrastructure.Settings.Configuration;
 using LorbeRel.Core.Interfaces.Settings;
+using ISettings = BrareVan.Infrastructure.Settings.ISettings;
 
 namespace LorbeRel.Application.UIServices.Settings;
 

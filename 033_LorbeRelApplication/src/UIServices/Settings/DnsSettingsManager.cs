@@ -14,6 +14,7 @@ using LorbeRel.Core.Interfaces.Settings;
 using LorbeRel.Core.Models.Vpn;
 using LorbeRel.Resources;
 using LorbeRel.Shared;
+using ISettings = BrareVan.Infrastructure.Settings.ISettings;
 
 namespace LorbeRel.Application.UIServices.Settings;
 
