@@ -96,4 +96,44 @@ public class FeatureConfigFacade : IFeatureConfigFacade
     public Task<bool> DedicatedIPUpsellBannerEnabled(CancellationToken ct = default) => Task.FromResult(_config.CurrentValue.DedicatedIPUpsellBannerEnabled);
 
     public Task<bool> DeeplinkOriginValidationEnabled(CancellationToken ct = default) => Task.FromResult(_config.CurrentValue.DeeplinkOriginValidationEnabled);
+
+    public Task<bool> IsIpInfoIconEnabled(CancellationToken ct = default) => Task.FromResult(_config.CurrentValue.IpInfoIconEnabled);
+
+    public Task<bool> IsBreachScannerEnabled(CancellationToken ct = default) => Task.FromResult(_config.CurrentValue.BreachScannerEnabled);
+
+    public Task<bool> IsUpdaterServiceEnabled(CancellationToken ct = default) => Task.FromResult(_config.CurrentValue.UpdaterServiceEnabled);
+
+    public Task<bool> IsSecurityScoreEnabled(CancellationToken ct = default) => Task.FromResult(_config.CurrentValue.SecurityScoreEnabled);
+
+    public Task<bool> IsNewDarkWebMonitorEnabled(CancellationToken ct = default) => Task.FromResult(_config.CurrentValue.NewDarkWebMonitorEnabled);
+
+    public Task<bool> IsManageSubButtonShowedForActiveUser(CancellationToken ct = default) => Task.FromResult(_config.CurrentValue.ManageSubButtonShowedForActiveUser);
+
+    public Task<bool> IsDarkWebMonitorEnabled(CancellationToken ct = default) => Task.FromResult(_config.CurrentValue.DarkWebMonitorEnabled);
+
+    public Task<bool> IsConnectionFlowForSidepanelEnabled(CancellationToken ct = default) => Task.FromResult(_config.CurrentValue.ConnectionFlowForSidepanelEnabled);
+
+    public Task<bool> ShouldShowUpdateRestartNotifications(CancellationToken ct = default) => Task.FromResult(_config.CurrentValue.ShowUpdateRestartNotifications);
+
+    public Task<bool> ShouldShowPatchUpdateRestartNotifications(CancellationToken ct = default) => Task.FromResult(_config.CurrentValue.ShowPatchUpdateRestartNotifications);
+
+    public Task<bool> IsUcpDarkWebMonitorEnabled(CancellationToken ct = default) => Task.FromResult(_config.CurrentValue.UcpDarkWebMonitorEnabled);
+
+    public Task<bool> IsSailyBannerEnabled(CancellationToken ct = default) => Task.FromResult(_config.CurrentValue.SailyBannerEnabled);
+
+    public Task<bool> IsOnboardingEnabled(CancellationToken ct = default) => Task.FromResult(_config.CurrentValue.OnboardingEnabled);
+
+    public Task<bool> IsNewAuthFlowEnabled(CancellationToken ct = default) => Task.FromResult(_config.CurrentValue.NewAuthFlowEnabled);
+
+    public Task<bool> IsIndiaDiscontinuationNotificationEnabled(CancellationToken ct = default) => Task.FromResult(_config.CurrentValue.IndiaDiscontinuationNotificationEnabled);
+
+    public Task<bool> IsGrpcUnidirectionalEnabled(CancellationToken ct = default) => Task.FromResult(_config.CurrentValue.GrpcUnidirectionalCommunicationEnabled);
+
+    public Task<bool> IsGrpcBidirectionalEnabled(CancellationToken ct = default) => Task.FromResult(_config.CurrentValue.GrpcBidirectionalCommunicationEnabled);
+
+    public Task<bool> IsEvriLixTabEnabled(CancellationToken ct = default) => Task.FromResult(_config.CurrentValue.EvriLixTabEnabled);
+
+    public Task<bool> IsEvriLixEnabledForPaidUsersOnly(CancellationToken ct = default) => Task.FromResult(_config.CurrentValue.EvriLixEnabledForPaidUsersOnly);
+
+    public Task<bool> IsBackgroundUpdateEnabled(CancellationToken ct = default) => Task.FromResult(_config.CurrentValue.BackgroundUpdateEnabled);
 }
