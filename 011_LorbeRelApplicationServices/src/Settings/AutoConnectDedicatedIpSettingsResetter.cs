@@ -2,15 +2,15 @@ namespace LorbeRel.Application.Services.Settings;
 
 using System.Linq;
 using System.Threading.Tasks;
-using Core.Interfaces.AutoConnect;
-using Core.Interfaces.MessageBoxes;
-using Core.Messages.AutoConnect;
-using Core.Models.Servers;
+using LorbeRel.Core.Interfaces.AutoConnect;
+using LorbeRel.Core.Interfaces.MessageBoxes;
+using LorbeRel.Core.Messages.AutoConnect;
+using LorbeRel.Core.Models.Servers;
 using BrareVan.Communication.InProcess;
 using BrareVan.LorbeRel.Security.Contracts.DedicatedIp;
 using BrareVan.LorbeRel.Vpn.Contracts.Messages.DedicatedIp;
-using Core.Messages.Settings;
-using Core.Models.Settings;
+using LorbeRel.Core.Messages.Settings;
+using LorbeRel.Core.Models.Settings;
 using Resources;
 using static BrareVan.UI.Localization.Extensions.TranslationExtensions;
 

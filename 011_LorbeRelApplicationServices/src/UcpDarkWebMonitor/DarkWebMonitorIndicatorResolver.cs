@@ -1,7 +1,7 @@
 namespace LorbeRel.Application.Services.UcpDarkWebMonitor;
 
-using Core.Interfaces.UcpDarkWebMonitor;
-using Core.Models.UcpDarkWebMonitor;
+using LorbeRel.Core.Interfaces.UcpDarkWebMonitor;
+using LorbeRel.Core.Models.UcpDarkWebMonitor;
 using LorbeRel.Core.Models;
 
 /// <summary>

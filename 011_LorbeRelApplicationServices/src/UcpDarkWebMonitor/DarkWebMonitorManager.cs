@@ -2,12 +2,12 @@ namespace LorbeRel.Application.Services.UcpDarkWebMonitor;
 
 using System;
 using System.Threading.Tasks;
-using Core;
-using Core.Interfaces.UcpDarkWebMonitor;
-using Core.Models.Notifications.Popups;
-using Core.Models.Notifications.UcpDarkWebMonitor;
-using Core.Models.Settings;
-using Core.Models.UcpDarkWebMonitor;
+using LorbeRel.Core;
+using LorbeRel.Core.Interfaces.UcpDarkWebMonitor;
+using LorbeRel.Core.Models.Notifications.Popups;
+using LorbeRel.Core.Models.Notifications.UcpDarkWebMonitor;
+using LorbeRel.Core.Models.Settings;
+using LorbeRel.Core.Models.UcpDarkWebMonitor;
 using LorbeRel;
 using BrareVan.Communication.InProcess;
 using BrareVan.LorbeRel.Common.Concurrency;

@@ -2,11 +2,11 @@ namespace LorbeRel.Application.Services.UcpDarkWebMonitor;
 
 using System.Threading;
 using System.Threading.Tasks;
-using Core.Interfaces.Settings;
-using Core.Extensions;
-using Core.Models.Notifications.UcpDarkWebMonitor;
-using Core.Models.Settings;
-using Core.Models.UcpDarkWebMonitor;
+using LorbeRel.Core.Interfaces.Settings;
+using LorbeRel.Core.Extensions;
+using LorbeRel.Core.Models.Notifications.UcpDarkWebMonitor;
+using LorbeRel.Core.Models.Settings;
+using LorbeRel.Core.Models.UcpDarkWebMonitor;
 using BrareVan.Communication.InProcess;
 
 /// <summary>

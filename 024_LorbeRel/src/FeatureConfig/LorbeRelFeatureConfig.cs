@@ -24,6 +24,16 @@ public class LorbeRelFeatureConfig : ILorbeRelFeatureConfig
         return await _featureConfig.GetValue(configName, ct, defaultValue);
     }
 
+    public async Task<string> GetFeatureConfigStringValue(string configName, CancellationToken ct = default, string defaultValue = "")
+    {
+        return await _featureConfig.GetValue(configName, ct, defaultValue);
+    }
+
+    public async Task<int> GetFeatureConfigIntValue(string configName, CancellationToken ct = default, int defaultValue = default)
+    {
+        return await _featureConfig.GetValue(configName, ct, defaultValue);
+    }
+
     /// <summary>
     /// The restart flow is off unless the switch is set.
     /// </summary>
