@@ -2,6 +2,7 @@ using Microsoft.Extensions.Logging;
 using LorbeRel.Core.Interfaces.DateTimeProvider;
 using LorbeRel.Core.Interfaces.NotificationCenter;
 using LorbeRel.Core.Models.NotificationCenter.Contracts;
+using System.Linq;
 using System.Threading.Tasks;
 
 namespace LorbeRel.Application.Services.NotificationCenter;
@@ -27,6 +28,22 @@ public class PromotionalInAppNotificationProcessor : INotificationProcessor
         InAppNotificationEventType.DeepLink,
         InAppNotificationEventType.DeepLinkWithCustomData,
     };
+
+    public PromotionalInAppNotificationProcessor(
+        IInAppNotificationPresenter inAppNotificationPresenter,
+        IDateTimeProvider dateTime,
+        ILogger<PromotionalInAppNotificationProcessor> logger)
+    {
+        _inAppNotificationPresenter = inAppNotificationPresenter;
+        _dateTime = dateTime;
+        _logger = logger;
+    }
+
+    /// <summary>
+    /// Accepts the in-app event types listed above; expiry is checked by the presenter.
+    /// </summary>
+    public bool CanProcess(NotificationCenterPayload payload) =>
+        payload?.Message?.Data?.Event?.Type is { } eventType && _notificationEventTypes.Contains(eventType);
 
     public async Task Process(NotificationCenterPayload payload)
     {
