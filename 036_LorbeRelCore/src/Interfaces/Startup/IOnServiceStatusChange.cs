@@ -1,6 +1,6 @@
 using System.Threading;
 using System.Threading.Tasks;
-using LorbeRel.Core.Models.Resiliency;
+using LorbeRel.Core.Contracts.Models.Resiliency;
 
 namespace LorbeRel.Core.Interfaces.Startup
 {
