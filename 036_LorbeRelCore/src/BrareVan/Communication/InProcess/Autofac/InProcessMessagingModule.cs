@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using Autofac;
 using Autofac.Core;
+using Autofac.Core.Registration;
 using Autofac.Core.Resolving.Pipeline;
 using BrareVan.Communication.InProcess.EventHandlers;
 
@@ -35,10 +36,17 @@ public class InProcessMessagingModule : Module
             .AsSelf()
             .WithMetadata(HandlerTypes.ScannedMetadataKey, true)
             .PreserveExistingDefaults();
+    }
 
-        builder.ComponentRegistryBuilder.Registered += (_, e) =>
-            e.ComponentRegistration.PipelineBuilding += (_, pipeline) =>
-                pipeline.Use(new SubscribedHandlerMiddleware());
+    /// <summary>
+    /// Called for every registration of the container, so every component's instances pass the
+    /// subscribing middleware.
+    /// </summary>
+    protected override void AttachToComponentRegistration(
+        IComponentRegistryBuilder componentRegistry,
+        IComponentRegistration registration)
+    {
+        registration.PipelineBuilding += (_, pipeline) => pipeline.Use(new SubscribedHandlerMiddleware());
     }
 
     /// <summary>
