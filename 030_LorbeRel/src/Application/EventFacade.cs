@@ -126,6 +126,11 @@ namespace LorbeRel.Application
 
         public virtual void Publish(object message)
         {
+            if (message is BrareVan.Communication.InProcess.IBaseEvent @event)
+            {
+                _bus.PublishAndForget(@event);
+            }
+
             _eventAggregator.PublishOnUIThreadAsync(message);
         }
 

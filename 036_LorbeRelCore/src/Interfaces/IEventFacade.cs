@@ -32,6 +32,12 @@ public interface IEventFacade : BrareVan.Communication.InProcess.IEventFacade
         where TNotification : class, IBaseEvent;
 
     /// <summary>
+    /// Publishes any message on the UI thread without waiting: Caliburn.Micro subscribers receive
+    /// it, and the in-process handlers too when it is an in-process event.
+    /// </summary>
+    void Publish(object message);
+
+    /// <summary>
     /// Subscribes an object's Caliburn.Micro IHandle&lt;T&gt; implementations.
     /// </summary>
     void Subscribe(object subscriber);

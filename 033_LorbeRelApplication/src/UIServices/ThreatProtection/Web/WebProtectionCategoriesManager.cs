@@ -2,15 +2,15 @@ namespace LorbeRel.Application.UIServices.ThreatProtection.Web
 {
     using System.Linq;
     using System.Threading.Tasks;
-    using Core.Enums;
-    using Core.Interfaces;
-    using Core.Interfaces.Analytics;
-    using Core.Interfaces.FeatureConfig;
-    using Core.Interfaces.Settings;
-    using Core.Interfaces.ThreatProtection;
-    using Core.Messages.ThreatProtection;
-    using Core.Models.Notifications;
-    using Core.Models.ThreatProtection;
+    using LorbeRel.Core.Enums;
+    using LorbeRel.Core.Interfaces;
+    using LorbeRel.Core.Interfaces.Analytics;
+    using LorbeRel.Core.Interfaces.FeatureConfig;
+    using LorbeRel.Core.Interfaces.Settings;
+    using LorbeRel.Core.Interfaces.ThreatProtection;
+    using LorbeRel.Core.Messages.ThreatProtection;
+    using LorbeRel.Core.Models.Notifications;
+    using LorbeRel.Core.Models.ThreatProtection;
     using LorbeRel.Shared;
 
     public class WebProtectionCategoriesManager : IWebProtectionCategoriesManager
