@@ -6,7 +6,7 @@ namespace LorbeRel.Core.Interfaces.Analytics;
 /// </summary>
 public interface IThreatProtectionAnalytics
 {
-    void ButtonClicked(string screen, string button);
+    void ButtonClicked(string screen, string button, string value = null);
 
     void TabOrScreenShowed(string tab, string screen);
 
