@@ -1,0 +1,17 @@
+using System.Collections.Generic;
+using LorbeRel.Core.Models.Process;
+
+namespace LorbeRel.Core.Interfaces;
+
+/// <summary>
+/// Looks up the processes running on the machine.
+/// </summary>
+public interface IProcessInformationService
+{
+    IEnumerable<ActiveProcess> FindProcesses(bool showAllProcesses = false);
+
+    /// <summary>
+    /// Null when no process of that name runs.
+    /// </summary>
+    int? GetProcessIdFromProcessName(string processName);
+}
