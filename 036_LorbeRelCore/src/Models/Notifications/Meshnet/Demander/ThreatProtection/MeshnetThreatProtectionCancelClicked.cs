@@ -1,0 +1,10 @@
+using LorbeRel.Core.Interfaces.Messaging;
+
+namespace LorbeRel.Core.Models.Notifications.Meshnet.Demander.ThreatProtection;
+
+/// <summary>
+/// A marker event with no data: the user cancelled the Meshnet demand dialog.
+/// </summary>
+public sealed class MeshnetThreatProtectionCancelClicked : IEvent
+{
+}
