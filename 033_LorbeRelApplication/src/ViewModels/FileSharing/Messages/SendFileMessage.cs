@@ -1,4 +1,5 @@
 using LorbeRel.Core.Models.Notifications;
+using BrareVan.Communication.InProcess;
 
 namespace LorbeRel.Application.ViewModels.FileSharing.Messages;
 

@@ -1,3 +1,5 @@
+using BrareVan.Communication.InProcess;
+
 namespace LorbeRel.Application.ViewModels.FileSharing.Messages;
 
 /// <param name="deviceIp">Device IP address.</param>
