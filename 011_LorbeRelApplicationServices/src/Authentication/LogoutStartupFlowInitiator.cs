@@ -3,6 +3,7 @@ using Microsoft.Extensions.Logging;
 using BrareVan.Communication.InProcess;
 using BrareVan.LorbeRel.Shell.Abstractions.Startup;
 using LorbeRel.Core.Models.Notifications.Login;
+using LorbeRel.Application.UIServices.Shell.Startup;
 
 namespace LorbeRel.Application.Services.Authentication;
 

@@ -12,6 +12,7 @@ using LorbeRel.Core.Messages.Feedback;
 using LorbeRel.Core.Models.HelpDesk;
 using LorbeRel.Shared;
 using BrareVan.LorbeRel.Shell.Abstractions;
+using LorbeRel.Core.Interfaces.Application;
 using CancellationToken = System.Threading.CancellationToken;
 
 namespace LorbeRel.Application.Services.BugReport

@@ -4,6 +4,7 @@ using LorbeRel.Core.Interfaces.DarkWebMonitor;
 using LorbeRel.Core.Interfaces.Settings;
 using LorbeRel.Core.Interfaces.WindowsRegistry;
 using BrareVan.LorbeRel.Shell.Abstractions;
+using LorbeRel.Core.Interfaces.Application;
 
 namespace LorbeRel.Application.Services.DarkWebMonitor;
 

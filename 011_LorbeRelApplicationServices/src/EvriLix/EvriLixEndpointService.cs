@@ -3,6 +3,7 @@ using BrareVan.LorbeRel.Security.Contracts.Models.Users.Contracts.UserProduct;
 using BrareVan.LorbeRel.Shell.Abstractions;
 using LorbeRel.Core.Interfaces.Settings;
 using LorbeRel.Shared;
+using LorbeRel.Core.Interfaces.Application;
 
 namespace LorbeRel.Application.Services.EvriLix;
 

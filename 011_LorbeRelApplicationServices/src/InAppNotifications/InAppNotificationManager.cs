@@ -20,6 +20,8 @@ using LorbeRel.Core.Models.Notifications.InAppNotifications;
 using LorbeRel.Core.Models.Notifications.Other;
 using LorbeRel.Core.Models.Notifications.Popups;
 using BrareVan.Communication.Pipes.PubSub;
+using LorbeRel.Core.Interfaces.Application;
+using LorbeRel.Core.Interfaces.InAppNotifications;
 
 namespace LorbeRel.Application.Services.InAppNotifications;
 

@@ -11,6 +11,7 @@ using LorbeRel.Core.Models.InAppNotifications.DynamicContent;
 using LorbeRel.Core.Models.NotificationCenter.Contracts;
 using BrareVan.LorbeRel.Notifications.Contracts;
 using LorbeRel.Shared;
+using LorbeRel.Core.Interfaces.InAppNotifications;
 
 namespace LorbeRel.Application.Services.InAppNotifications;
 

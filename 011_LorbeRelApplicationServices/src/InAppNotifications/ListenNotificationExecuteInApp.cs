@@ -12,6 +12,8 @@ using BrareVan.LorbeRel.Notifications.Contracts;
 using BrareVan.LorbeRel.Notifications.Contracts.ToastNotifications;
 using BrareVan.LorbeRel.Security.Contracts.Models.Users;
 using BrareVan.LorbeRel.Security.Contracts.UserSession;
+using LorbeRel.Core.Interfaces.InAppNotifications;
+using LorbeRel.Core.Models.ToastNotifications.Notifications;
 
 namespace LorbeRel.Application.Services.InAppNotifications;
 

@@ -12,6 +12,7 @@ using Microsoft.Extensions.Logging;
 using Microsoft.Extensions.Options;
 using BrareVan.LorbeRel.Notifications.Contracts.ToastNotifications;
 using BrareVan.LorbeRel.PeriodicTasks.Interfaces;
+using LorbeRel.Core.Models.ToastNotifications.Notifications;
 using Action = LorbeRel.Core.Models.NotificationCenter.Contracts.Action;
 
 namespace LorbeRel.Application.Services.NotificationCenter

@@ -4,6 +4,7 @@ using BrareVan.LorbeRel.Security.Contracts.BillingAlert.Models;
 using BrareVan.LorbeRel.Security.Contracts.TrustPass;
 using BrareVan.LorbeRel.Shell.Abstractions;
 using LorbeRel.Resources;
+using LorbeRel.Core.Interfaces.Application;
 
 namespace LorbeRel.Application.Services.Settings;
 

@@ -10,6 +10,7 @@ using LorbeRel.Core.Interfaces.Updates.Models;
 using LorbeRel.Core.Messages.Updates;
 using LorbeRel.Core;
 using BrareVan.LorbeRel.Shell.Abstractions;
+using LorbeRel.Core.Interfaces.Shell;
 
 namespace LorbeRel.Application.Services.Updates;
 

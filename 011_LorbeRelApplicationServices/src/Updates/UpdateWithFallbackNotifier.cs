@@ -7,6 +7,7 @@ using LorbeRel.Core.Interfaces.Settings;
 using LorbeRel.Core.Interfaces.Updates;
 using LorbeRel.Core.Interfaces.Updates.Models;
 using LorbeRel.Core.Messages.Updates;
+using LorbeRel.Core.Interfaces.InAppNotifications;
 
 namespace LorbeRel.Application.Services.Updates;
 

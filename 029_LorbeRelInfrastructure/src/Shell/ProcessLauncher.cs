@@ -5,6 +5,8 @@ using Microsoft.Extensions.Logging;
 using BrareVan.Infrastructure.Logging.Extensions;
 using BrareVan.LorbeRel.Shell.Abstractions;
 using BrareVan.UI.Localization.Extensions;
+using LorbeRel.Core.Enums;
+using LorbeRel.Core.Interfaces.Shell;
 
 namespace LorbeRel.Infrastructure.Shell;
 

@@ -9,6 +9,8 @@ using LorbeRel.Core.Interfaces.UcpDarkWebMonitor;
 using LorbeRel.Core.Models.NotificationCenter.Contracts;
 using LorbeRel.Core.Models.Notifications;
 using Microsoft.Extensions.Logging;
+using LorbeRel.Core.Interfaces.InAppNotifications;
+using LorbeRel.Core.Models.InAppNotifications;
 using InAppNotificationEventType = LorbeRel.Core.Models.NotificationCenter.Contracts.InAppNotificationEventType;
 
 namespace LorbeRel.Application.Services.NotificationCenter.UcpDarkWebMonitor;

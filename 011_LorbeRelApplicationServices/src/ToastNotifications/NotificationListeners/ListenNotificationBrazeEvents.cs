@@ -2,6 +2,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using BrareVan.BrazeWrapper.Sdk;
 using BrareVan.LorbeRel.Notifications.Contracts.ToastNotifications;
+using LorbeRel.Core.Models.ToastNotifications.Notifications;
 
 namespace LorbeRel.Application.Services.ToastNotifications.NotificationListeners;
 

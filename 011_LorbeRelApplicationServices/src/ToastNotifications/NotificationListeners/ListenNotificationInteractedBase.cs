@@ -1,6 +1,7 @@
 using System.Threading.Tasks;
 using BrareVan.LorbeRel.Notifications.Contracts.ToastNotifications;
 using LorbeRel.Core.Interfaces.ToastNotifications;
+using LorbeRel.Core.Models.ToastNotifications.Notifications;
 
 namespace LorbeRel.Application.Services.ToastNotifications.NotificationListeners;
 

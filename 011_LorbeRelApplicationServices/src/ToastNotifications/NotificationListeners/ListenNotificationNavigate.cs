@@ -6,6 +6,7 @@ using BrareVan.LorbeRel.Notifications.Contracts.Extensions;
 using BrareVan.LorbeRel.Shell.Abstractions.Dispatchers;
 using BrareVan.LorbeRel.Shell.Abstractions.Navigation;
 using BrareVan.LorbeRel.Shell.Abstractions.Navigation.Uri;
+using LorbeRel.Core.Models.ToastNotifications.Notifications;
 
 namespace LorbeRel.Application.Services.ToastNotifications.NotificationListeners;
 

@@ -4,6 +4,7 @@ using BrareVan.Communication.InProcess;
 using BrareVan.LorbeRel.Notifications.Contracts.ToastNotifications;
 using LorbeRel.Core.Common;
 using LorbeRel.Core.Messages.DeepLink;
+using LorbeRel.Core.Models.ToastNotifications.Notifications;
 
 namespace LorbeRel.Application.Services.ToastNotifications.NotificationListeners;
 

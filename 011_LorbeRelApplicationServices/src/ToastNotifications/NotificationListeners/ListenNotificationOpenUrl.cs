@@ -5,6 +5,7 @@ using BrareVan.LorbeRel.Notifications.Contracts.ToastNotifications;
 using LorbeRel.Core.Common;
 using LorbeRel.Core.Interfaces.Application;
 using BrareVan.LorbeRel.Security.Contracts.TrustPass;
+using LorbeRel.Core.Models.ToastNotifications.Notifications;
 
 namespace LorbeRel.Application.Services.ToastNotifications.NotificationListeners;
 

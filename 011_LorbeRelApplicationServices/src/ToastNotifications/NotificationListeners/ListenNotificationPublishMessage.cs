@@ -5,6 +5,7 @@ using BrareVan.Communication.InProcess;
 using BrareVan.LorbeRel.Notifications.Contracts.ToastNotifications;
 using LorbeRel.Core.Common;
 using LorbeRel.Core.Interfaces.ToastNotifications;
+using LorbeRel.Core.Models.ToastNotifications.Notifications;
 
 namespace LorbeRel.Application.Services.ToastNotifications.NotificationListeners;
 

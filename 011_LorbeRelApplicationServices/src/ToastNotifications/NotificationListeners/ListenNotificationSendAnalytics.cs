@@ -6,6 +6,7 @@ using LorbeRel.Core.Common;
 using LorbeRel.Core.Enums;
 using LorbeRel.Core.Models.Notifications;
 using LorbeRel.Core.Models.Notifications.Popups;
+using LorbeRel.Core.Models.ToastNotifications.Notifications;
 using UIItemType = LorbeRel.Core.Enums.UIAnalyticItemType;
 using ItemType = BrareVan.LorbeRel.Notifications.Contracts.ToastNotifications.ItemType;
 using NotificationAnalyticsData = BrareVan.LorbeRel.Notifications.Contracts.ToastNotifications.NotificationAnalyticsData;

@@ -10,6 +10,7 @@ using System.Threading.Tasks;
 using LorbeRel.Application.Services.Onboarding;
 using LorbeRel.Core.Interfaces.LeapOnboarding;
 using LorbeRel.Core.Interfaces.Settings;
+using LorbeRel.Application.UIServices.Shell.Startup;
 
 namespace LorbeRel.Application.UIServices.LeapOnboarding;
 

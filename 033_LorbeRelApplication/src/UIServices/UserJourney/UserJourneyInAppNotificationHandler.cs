@@ -12,6 +12,7 @@ using LorbeRel.Core.Models.InAppNotifications;
 using LorbeRel.Core.Models.Settings;
 using LorbeRel.Core.Models.UserJourney;
 using LorbeRel.Resources;
+using LorbeRel.Core.Interfaces.InAppNotifications;
 
 namespace LorbeRel.Application.UIServices.UserJourney;
 

@@ -20,6 +20,7 @@ using System.ComponentModel;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Controls;
+using LorbeRel.Application.Core.ViewModels.Shell;
 using DarkWebMonitorSubscription = LorbeRel.Core.Models.DarkWebMonitor.DarkWebMonitorSubscription;
 using UIAnalyticItemType = LorbeRel.Core.Enums.UIAnalyticItemType;
 using static LorbeRel.Core.Extensions.TranslationKeysExtensions;

@@ -25,6 +25,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Threading;
 using System.Threading.Tasks;
+using LorbeRel.Application.ViewModels.UcpDarkWebMonitor.Dashboard;
 using static Melranex.UI.Controls.Controls.Icons.IconTypes;
 
 namespace LorbeRel.Application.ViewModels.Dashboard;

@@ -17,6 +17,7 @@ using LorbeRel.Application.ViewModels.Shell.ModularZones.Dashboard;
 using LorbeRel.Core.Models.Settings;
 using LorbeRel.Resources;
 using LorbeRel.Shared;
+using LorbeRel.Application.Core.ViewModels.Shell;
 namespace LorbeRel.Application.ViewModels.Dashboard;
 /// <summary>
 /// Dashboard tab that hosts the server panel, file sharing summary, activity chart and zone

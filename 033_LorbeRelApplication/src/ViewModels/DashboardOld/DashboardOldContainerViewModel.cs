@@ -13,6 +13,7 @@ using LorbeRel.Core.Models.Notifications;
 using LorbeRel.Core.Enums;
 using LorbeRel.Resources;
 using LorbeRel.Shared;
+using LorbeRel.Application.Core.ViewModels.Shell;
 
 namespace LorbeRel.Application.ViewModels.DashboardOld;
 

@@ -24,6 +24,7 @@ using LorbeRel.Core.Models.Events;
 using LorbeRel.Core.Models.Settings;
 using LorbeRel.Resources;
 using LorbeRel.Shared.Core;
+using LorbeRel.Core.Interfaces.Application;
 
 namespace LorbeRel.Application.ViewModels.DedicatedIp;
 

@@ -17,6 +17,7 @@ using BrareVan.LorbeRel.Shell.Abstractions;
 using LorbeRel.Resources;
 using LorbeRel.Core.Models.Settings;
 using LorbeRel.Service.Contracts.Models.Settings;
+using LorbeRel.Core.Interfaces.Application;
 
 namespace LorbeRel.Application.ViewModels.DedicatedServers;
 

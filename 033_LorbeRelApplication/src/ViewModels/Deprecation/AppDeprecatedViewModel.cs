@@ -14,6 +14,7 @@ using LorbeRel.Core.Messages.Updates;
 using LorbeRel.Core.Models.Notifications;
 using LorbeRel.Core.Models.Notifications.Deprecation;
 using LorbeRel.Core.Models.Updates;
+using LorbeRel.Core.Interfaces.Application;
 
 namespace LorbeRel.Application.ViewModels.Deprecation;
 

@@ -9,6 +9,7 @@ using LorbeRel.Core.Interfaces.Settings;
 using LorbeRel.Core.Models.Settings;
 using LorbeRel.Resources;
 using BrareVan.UI.Localization.Extensions;
+using LorbeRel.Core.Interfaces.Application;
 
 namespace LorbeRel.Application.ViewModels.FeatureDisclaimer
 {

@@ -8,6 +8,7 @@ using LorbeRel.Core.Messages.InAppNotifications;
 using BrareVan.LorbeRel.Notifications.Contracts;
 using System.Threading;
 using System.Threading.Tasks;
+using LorbeRel.Core.Models.InAppNotifications;
 using IEventFacade = LorbeRel.Core.Interfaces.IEventFacade;
 
 namespace LorbeRel.Application.ViewModels.InAppNotifications;

@@ -2,6 +2,8 @@ using LorbeRel.Application.UIServices.Resources;
 using LorbeRel.Core.Common;
 using LorbeRel.Core.Models.InAppNotifications;
 using BrareVan.LorbeRel.Notifications.Contracts;
+using LorbeRel.Application.Core.Services.Resources;
+using LorbeRel.Application.Core.ViewModels.InAppNotifications;
 
 namespace LorbeRel.Application.ViewModels.InAppNotifications;
 

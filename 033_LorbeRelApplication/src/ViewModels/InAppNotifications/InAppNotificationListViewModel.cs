@@ -17,6 +17,8 @@ using System;
 using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;
+using LorbeRel.Application.Core.ViewModels.InAppNotifications;
+using LorbeRel.Core.Interfaces.InAppNotifications;
 
 namespace LorbeRel.Application.ViewModels.InAppNotifications
 {

@@ -22,6 +22,7 @@ using BrareVan.LorbeRel.Notifications.Contracts;
 using LorbeRel.Shared;
 using LorbeRel.Core.Messages.Header;
 using LorbeRel.Core.Messages.Meshnet;
+using LorbeRel.Core.Interfaces.InAppNotifications;
 
 namespace LorbeRel.Application.ViewModels.InAppNotifications
 {

@@ -12,6 +12,7 @@ using LorbeRel.Core.Messages.Meshnet;
 using LorbeRel.Core.Models.NotificationCenter.Contracts;
 using LorbeRel.Core.Models.Notifications.Meshnet;
 using System.Linq;
+using LorbeRel.Core.Interfaces.InAppNotifications;
 
 namespace LorbeRel.Application.ViewModels.Meshnet
 {

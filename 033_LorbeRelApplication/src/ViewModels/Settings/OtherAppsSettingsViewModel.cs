@@ -12,6 +12,7 @@ using LorbeRel.Core.Models.Settings;
 using LorbeRel.Resources;
 using BrareVan.Communication.InProcess;
 using BrareVan.LorbeRel.Shell.Abstractions;
+using LorbeRel.Core.Interfaces.Application;
 
 namespace LorbeRel.Application.ViewModels.Settings;
 

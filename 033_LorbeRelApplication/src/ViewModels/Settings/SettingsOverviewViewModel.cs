@@ -19,6 +19,7 @@ using Melranex.UI.Controls.Controls;
 using BrareVan.UI.Localization.Extensions;
 using LorbeRel.Core.Models.Settings;
 using LorbeRel.Resources;
+using LorbeRel.Application.Core.ViewModels.Shell;
 
 namespace LorbeRel.Application.ViewModels.Settings;
 

@@ -32,6 +32,7 @@ using LorbeRel.Core.Messages.Meshnet;
 using LorbeRel.Core.Messages.EvriLix;
 using LorbeRel.Core.Messages.Settings;
 using LorbeRel.Core.Models.Settings;
+using LorbeRel.Application.Core.ViewModels.Shell;
 using Screen = Caliburn.Micro.Screen;
 
 namespace LorbeRel.Application.ViewModels.Shell

@@ -30,6 +30,7 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows;
+using LorbeRel.Application.Core.ViewModels.Shell;
 using Task = System.Threading.Tasks.Task;
 
 namespace LorbeRel.Application.ViewModels.Shell;

@@ -21,6 +21,7 @@ using LorbeRel.Core.Models.Settings;
 using LorbeRel.Infrastructure.CurrentProcessMonitoring;
 using LorbeRel.Resources;
 using Melranex.UI.Controls.Controls;
+using LorbeRel.Core.Interfaces.Application;
 
 namespace LorbeRel.Application.ViewModels.SupportCenter;
 

@@ -21,6 +21,7 @@ using LorbeRel.Core.Models.Notifications.UcpDarkWebMonitor;
 using LorbeRel.Core.Models.Settings;
 using LorbeRel.Core.Models.UcpDarkWebMonitor;
 using LorbeRel.Resources;
+using LorbeRel.Application.Core.ViewModels.Shell;
 
 namespace LorbeRel.Application.ViewModels.UcpDarkWebMonitor
 {

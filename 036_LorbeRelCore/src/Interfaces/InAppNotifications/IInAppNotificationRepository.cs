@@ -1,6 +1,7 @@
 using System;
 using BrareVan.LorbeRel.Notifications.Contracts;
 using BrareVan.LorbeRel.Notifications.Contracts.InAppNotifications;
+using LorbeRel.Core.Models.InAppNotifications;
 
 namespace LorbeRel.Core.Interfaces.InAppNotifications;
 

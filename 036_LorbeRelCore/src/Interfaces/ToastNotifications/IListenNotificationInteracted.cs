@@ -1,5 +1,6 @@
 using System.Threading.Tasks;
 using BrareVan.LorbeRel.Notifications.Contracts.ToastNotifications;
+using LorbeRel.Core.Models.ToastNotifications.Notifications;
 
 namespace LorbeRel.Core.Interfaces.ToastNotifications;
 

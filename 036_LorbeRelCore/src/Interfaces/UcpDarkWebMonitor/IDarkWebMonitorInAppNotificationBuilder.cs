@@ -1,5 +1,6 @@
 using BrareVan.LorbeRel.Notifications.Contracts;
 using LorbeRel.Core.Models.NotificationCenter.Contracts;
+using LorbeRel.Core.Models.InAppNotifications;
 
 namespace LorbeRel.Core.Interfaces.UcpDarkWebMonitor;
 

@@ -9,6 +9,7 @@ using BrareVan.FendaTo.Core.Interfaces;
 using BrareVan.LorbeRel.Security.Certificates.Contracts;
 using BrareVan.LorbeRel.Security.Certificates.Contracts.Configs;
 using BrareVan.LorbeRel.Shell.Abstractions;
+using LorbeRel.Core.Interfaces.Shell;
 
 namespace LorbeRel.Application.Services.Updates.Handlers.Notifications;
 

@@ -18,6 +18,7 @@ using LorbeRel.Core.Models.Meshnet;
 using LorbeRel.Core.Models.Notifications.Other;
 using LorbeRel.Core.Models.NotificationCenter.Contracts;
 using LorbeRel.Shared;
+using LorbeRel.Core.Interfaces.InAppNotifications;
 
 namespace LorbeRel.Application.UIServices.Meshnet.Service;
 

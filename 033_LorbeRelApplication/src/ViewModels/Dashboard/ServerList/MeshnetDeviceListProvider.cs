@@ -11,6 +11,7 @@ using LorbeRel.Application.ViewModels.Dashboard.ServerList.Interfaces;
 using LorbeRel.Application.ViewModels.Dashboard.ServerList.Models;
 using LorbeRel.Application.ViewModels.Meshnet.Lists;
 using LorbeRel.Controls.Common;
+using Melranex.UI.Controls.Collections;
 using LorbeRel.Resources;
 using LorbeRel.Shared;
 

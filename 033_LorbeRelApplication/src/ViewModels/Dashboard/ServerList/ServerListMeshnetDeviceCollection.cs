@@ -6,6 +6,7 @@ using LorbeRel.Application.ViewModels.FileSharing.Extensions;
 using LorbeRel.Application.ViewModels.Meshnet.Lists;
 using LorbeRel.Application.ViewModels.Meshnet.Models;
 using LorbeRel.Controls.Common;
+using Melranex.UI.Controls.Collections;
 
 namespace LorbeRel.Application.ViewModels.Dashboard.ServerList;
 

@@ -30,6 +30,7 @@ using LorbeRel.Application.ViewModels.Dashboard.ServerList.Controllers.Interface
 using LorbeRel.Application.ViewModels.Dashboard.ServerList.Interfaces;
 using LorbeRel.Controls.Backlight;
 using LorbeRel.Controls.Common;
+using Melranex.UI.Controls.Collections;
 using LorbeRel.Core.Builders;
 using LorbeRel.Core.Constants;
 using LorbeRel.Core.Enums;

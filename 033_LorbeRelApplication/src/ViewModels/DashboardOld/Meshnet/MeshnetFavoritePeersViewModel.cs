@@ -16,6 +16,7 @@ using LorbeRel.Application.ViewModels.DashboardOld.Messages;
 using LorbeRel.Application.ViewModels.FileSharing.Messages;
 using LorbeRel.Application.ViewModels.Meshnet.Models;
 using LorbeRel.Controls.Common;
+using Melranex.UI.Controls.Collections;
 using LorbeRel.Core.Enums;
 using LorbeRel.Core.Interfaces.IpcServices.IpcRequests.Enums;
 using LorbeRel.Core.Messages.FileSharing;

@@ -6,6 +6,7 @@ using BrareVan.Communication.InProcess;
 using BrareVan.LorbeRel.Common.Extensions;
 using BrareVan.LorbeRel.Notifications.Contracts;
 using LorbeRel.Core.Models.Braze;
+using LorbeRel.Core.Models.InAppNotifications;
 
 namespace LorbeRel.Application.ViewModels.InAppNotifications.Models;
 

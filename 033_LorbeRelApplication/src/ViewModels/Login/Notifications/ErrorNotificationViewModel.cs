@@ -7,6 +7,7 @@ using BrareVan.UI.Commands;
 using static LorbeRel.Resources.TranslationKeys;
 using BrareVan.UI.Localization.Extensions;
 using LorbeRel.Resources;
+using LorbeRel.Core.Interfaces.Application;
 
 namespace LorbeRel.Application.ViewModels.Login.Notifications;
 

@@ -16,6 +16,7 @@ using LorbeRel.Application.ViewModels.Meshnet.Lists;
 using LorbeRel.Application.ViewModels.Meshnet.Messages.FileSharing;
 using LorbeRel.Application.ViewModels.Meshnet.Models;
 using LorbeRel.Controls.Common;
+using Melranex.UI.Controls.Collections;
 using LorbeRel.Controls.Controls.DragAndDrop;
 using LorbeRel.Core.Extensions;
 using LorbeRel.Core.Interfaces;

@@ -2,6 +2,7 @@ using System.Threading.Tasks;
 using Microsoft.Extensions.Options;
 using LorbeRel.Core.Meshnet;
 using BrareVan.LorbeRel.Shell.Abstractions;
+using LorbeRel.Core.Interfaces.Application;
 
 namespace LorbeRel.Application.ViewModels.Meshnet.Utilities;
 

@@ -18,6 +18,7 @@ using LorbeRel.Core.Models.Notifications;
 using LorbeRel.Core.Models.Settings;
 using LorbeRel.Core.Models.UpSell;
 using LorbeRel.Shared;
+using LorbeRel.Core.Interfaces.Application;
 
 #nullable enable
 namespace LorbeRel.Application.ViewModels.Settings.Account

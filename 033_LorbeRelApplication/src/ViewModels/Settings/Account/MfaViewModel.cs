@@ -10,6 +10,7 @@ using BrareVan.LorbeRel.Security.Contracts.Models.Authentication;
 using BrareVan.LorbeRel.Shell.Abstractions;
 using BrareVan.UI.Commands;
 using LorbeRel.Application.Services.Mfa;
+using LorbeRel.Core.Interfaces.Application;
 
 namespace LorbeRel.Application.ViewModels.Settings.Account;
 

@@ -13,6 +13,7 @@ using BrareVan.LorbeRel.Security.Contracts.TrustPass;
 using BrareVan.LorbeRel.Shell.Abstractions;
 using BrareVan.UI.Commands;
 using LorbeRel.Core.Models.Settings;
+using LorbeRel.Core.Interfaces.Application;
 
 #nullable enable
 namespace LorbeRel.Application.ViewModels.Settings.Account

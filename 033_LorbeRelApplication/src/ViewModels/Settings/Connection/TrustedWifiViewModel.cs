@@ -18,6 +18,7 @@ using LorbeRel.Core.Interfaces.MessageBoxes;
 using LorbeRel.Core.Messages.TrustedWifi;
 using LorbeRel.Core.Models.Notifications;
 using LorbeRel.Core.Models.Notifications.Connection;
+using LorbeRel.Core.Interfaces.Shell;
 using UIKeys = LorbeRel.Resources.TranslationKeys;
 using Wifi = LorbeRel.Application.Services.TrustedWifi.Wifi;
 

@@ -18,6 +18,7 @@ using LorbeRel.Core.Models.UpSell;
 using LorbeRel.Core.Validation;
 using LorbeRel.Resources;
 using LorbeRel.Shared;
+using LorbeRel.Core.Interfaces.Application;
 
 namespace LorbeRel.Application.ViewModels.Settings.CrossSellVpnApplication
 {

@@ -27,6 +27,7 @@ using LorbeRel.Core.Models.Settings;
 using LorbeRel.Core.Models.SocialMedia;
 using LorbeRel.Resources;
 using BrareVan.UI.Localization.Extensions;
+using LorbeRel.Core.Interfaces.Application;
 
 namespace LorbeRel.Application.ViewModels.Settings.ReferAFriend;
 

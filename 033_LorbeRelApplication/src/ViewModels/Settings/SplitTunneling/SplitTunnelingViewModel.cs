@@ -26,6 +26,7 @@ using LorbeRel.Core.Models.Settings;
 using LorbeRel.Core.Models.SplitTunneling;
 using LorbeRel.Core.SplitTunneling;
 using LorbeRel.Resources;
+using LorbeRel.Core.Interfaces.Application;
 
 namespace LorbeRel.Application.ViewModels.Settings.SplitTunneling;
 

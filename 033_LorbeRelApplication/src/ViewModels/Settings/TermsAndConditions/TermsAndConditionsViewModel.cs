@@ -12,6 +12,7 @@ using BrareVan.LorbeRel.Shell.Abstractions;
 using LorbeRel.Core.Models.Settings;
 using LorbeRel.Resources;
 using BrareVan.UI.Localization.Extensions;
+using LorbeRel.Core.Interfaces.Application;
 
 namespace LorbeRel.Application.ViewModels.Settings.TermsAndConditions;
 

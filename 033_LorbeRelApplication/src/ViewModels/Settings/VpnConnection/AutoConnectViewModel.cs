@@ -13,6 +13,7 @@ using BrareVan.LorbeRel.Shell.Abstractions.Navigation.Extensions;
 using BrareVan.LorbeRel.Shell.Abstractions.Navigation.Uri;
 using LorbeRel.Application.Services.TrustedWifi;
 using LorbeRel.Core.Messages.TrustedWifi;
+using LorbeRel.Core.Interfaces.Shell;
 
 namespace LorbeRel.Application.ViewModels.Settings.VpnConnection;
 

@@ -1,6 +1,7 @@
 using System;
 using BrareVan.LorbeRel.Notifications.Contracts;
 using LorbeRel.Core.Interfaces.Messaging;
+using LorbeRel.Core.Models.InAppNotifications;
 
 namespace LorbeRel.Core.Models.Notifications.InAppNotifications;
 

@@ -1,5 +1,6 @@
 using BrareVan.LorbeRel.Notifications.Contracts;
 using LorbeRel.Core.Interfaces.Messaging;
+using LorbeRel.Core.Models.InAppNotifications;
 
 namespace LorbeRel.Core.Models.Notifications.InAppNotifications;
 

@@ -1,5 +1,6 @@
 using BrareVan.Communication.InProcess;
 using BrareVan.LorbeRel.Notifications.Contracts;
+using LorbeRel.Core.Models.InAppNotifications;
 
 namespace LorbeRel.Core.Models.Notifications.Other;
 

@@ -2,6 +2,7 @@ using BrareVan.Communication.InProcess;
 using BrareVan.LorbeRel.Notifications.Contracts;
 using LorbeRel.Core.Interfaces.Messaging;
 using LorbeRel.Core.Models.Meshnet;
+using LorbeRel.Core.Models.InAppNotifications;
 
 namespace LorbeRel.Core.Models.Notifications.Other;
 

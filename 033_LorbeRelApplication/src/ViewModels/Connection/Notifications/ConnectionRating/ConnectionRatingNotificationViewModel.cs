@@ -18,6 +18,7 @@ using LorbeRel.Core.Interfaces.Settings;
 using LorbeRel.Core.Models.Settings;
 using LorbeRel.Resources.Properties;
 using LorbeRel.Shared;
+using LorbeRel.Core.Interfaces.Application;
 
 #nullable enable
 namespace LorbeRel.Application.ViewModels.Connection.Notifications.ConnectionRating;

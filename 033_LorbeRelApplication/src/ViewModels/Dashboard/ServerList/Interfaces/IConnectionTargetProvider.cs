@@ -1,6 +1,7 @@
 using System.Threading.Tasks;
 using LorbeRel.Application.Collections;
 using LorbeRel.Controls.Common;
+using Melranex.UI.Controls.Collections;
 
 namespace LorbeRel.Application.ViewModels.Dashboard.ServerList.Interfaces
 {

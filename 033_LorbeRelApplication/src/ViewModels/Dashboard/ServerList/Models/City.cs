@@ -4,6 +4,7 @@ using System.Linq;
 using Caliburn.Micro;
 using LorbeRel.Application.ViewModels.Dashboard.ServerList.Interfaces;
 using LorbeRel.Controls.Common;
+using Melranex.UI.Controls.Collections;
 using LorbeRel.Controls.Extensions;
 using LorbeRel.Core.Models.Servers;
 

@@ -10,6 +10,7 @@ using LorbeRel.Resources;
 using Caliburn.Micro;
 using System.Collections.Generic;
 using LorbeRel.Controls.Common;
+using Melranex.UI.Controls.Collections;
 
 namespace LorbeRel.Application.ViewModels.Dashboard.ServerList.Models
 {

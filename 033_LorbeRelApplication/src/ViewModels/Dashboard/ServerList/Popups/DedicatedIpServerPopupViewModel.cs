@@ -9,6 +9,7 @@ using BrareVan.LorbeRel.Security.Contracts.DedicatedIp;
 using LorbeRel.Application.ViewModels.Dashboard.ServerList.Interfaces;
 using LorbeRel.Application.ViewModels.Dashboard.ServerList.Models;
 using LorbeRel.Controls.Common;
+using Melranex.UI.Controls.Collections;
 using LorbeRel.Core.Messages.UserJourney.InteractionEvents.Dashboards.ServerList;
 using LorbeRel.Core.Models.Servers;
 using LorbeRel.Shared;

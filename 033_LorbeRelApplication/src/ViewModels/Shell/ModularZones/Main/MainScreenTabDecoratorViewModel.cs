@@ -9,6 +9,7 @@ using BrareVan.LorbeRel.Infrastructure.UI.Abstractions.Main;
 using BrareVan.LorbeRel.Infrastructure.UI.Abstractions.Navigation;
 using BrareVan.LorbeRel.Shell.Abstractions.Dispatchers;
 using Melranex.UI.Controls.Controls.Icons;
+using LorbeRel.Application.Core.ViewModels.Shell;
 using State = Melranex.UI.Controls.Controls.State;
 
 /// <summary>

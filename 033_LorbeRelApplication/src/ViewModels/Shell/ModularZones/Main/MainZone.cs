@@ -7,6 +7,7 @@ using BrareVan.LorbeRel.Infrastructure.UI.Abstractions;
 using BrareVan.LorbeRel.Infrastructure.UI.Abstractions.Main;
 using BrareVan.LorbeRel.Infrastructure.UI.Abstractions.Navigation;
 using BrareVan.LorbeRel.Shell.Abstractions.Dispatchers;
+using LorbeRel.Application.Core.ViewModels.Shell;
 
 internal class MainZone : IMainZone
 {

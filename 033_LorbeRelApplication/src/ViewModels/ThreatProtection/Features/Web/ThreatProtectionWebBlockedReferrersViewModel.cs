@@ -7,6 +7,7 @@ using Melranex.UI.Controls.Controls.Icons;
 using Melranex.UI.Controls.Controls.Tab;
 using LorbeRel.Application.Localization.Interfaces;
 using LorbeRel.Controls.Common;
+using Melranex.UI.Controls.Collections;
 using LorbeRel.Core.Extensions;
 using LorbeRel.Core.Interfaces;
 using LorbeRel.Core.Interfaces.Messaging;

@@ -1,0 +1,6 @@
+namespace BrareVan.LorbeRel.Infrastructure.UI.Abstractions.Dialog.Common;
+
+public enum BugReportDialogType
+{
+    Default,
+}

@@ -1,0 +1,5 @@
+namespace BrareVan.LorbeRel.Infrastructure.UI.Abstractions.Dialog.Common;
+
+public interface ICommonDialogOptions
+{
+}

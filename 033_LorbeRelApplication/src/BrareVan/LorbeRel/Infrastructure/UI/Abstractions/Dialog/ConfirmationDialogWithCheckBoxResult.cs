@@ -1,0 +1,5 @@
+using BrareVan.LorbeRel.Infrastructure.UI.Abstractions.Interfaces;
+
+namespace BrareVan.LorbeRel.Infrastructure.UI.Abstractions.Dialog;
+
+public record ConfirmationDialogWithCheckBoxResult(ConfirmationDialogResult Result, bool IsChecked);

@@ -1,0 +1,3 @@
+namespace BrareVan.LorbeRel.Infrastructure.UI.Abstractions.Dialog;
+
+public record DialogArgs(ButtonIndex ClickedButton);

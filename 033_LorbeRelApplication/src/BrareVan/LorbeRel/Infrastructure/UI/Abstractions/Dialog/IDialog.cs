@@ -1,0 +1,6 @@
+namespace BrareVan.LorbeRel.Infrastructure.UI.Abstractions.Dialog;
+
+public interface IDialog<out TResult>
+{
+    TResult Result { get; }
+}

@@ -1,0 +1,6 @@
+namespace BrareVan.LorbeRel.Infrastructure.UI.Abstractions.FeatureDisclaimer;
+
+public class FeatureDisclaimerButton
+{
+    public string Text { get; init; } = string.Empty;
+}

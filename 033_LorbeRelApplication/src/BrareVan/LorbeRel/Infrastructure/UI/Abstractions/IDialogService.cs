@@ -1,0 +1,18 @@
+using System.Threading.Tasks;
+using Caliburn.Micro;
+
+namespace BrareVan.LorbeRel.Infrastructure.UI.Abstractions;
+
+/// <summary>
+/// Shows view models as modal dialogs, windows and popups.
+/// </summary>
+public interface IDialogService
+{
+    Task ShowModal(Screen viewModel);
+
+    Task<bool?> ShowDialog(Screen viewModel);
+
+    Task ShowPopup(Screen viewModel);
+
+    Task CloseAllPopups();
+}

@@ -1,0 +1,6 @@
+namespace BrareVan.LorbeRel.Infrastructure.UI.Abstractions.OldOnboarding;
+
+public interface IOldOnboardingZone : IZone
+{
+    void AddView(OldOnboardingZoneViewDecorator view);
+}

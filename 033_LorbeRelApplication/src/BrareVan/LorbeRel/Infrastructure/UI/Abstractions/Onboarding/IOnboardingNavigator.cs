@@ -1,0 +1,6 @@
+namespace BrareVan.LorbeRel.Infrastructure.UI.Abstractions.Onboarding;
+
+public interface IOnboardingNavigator
+{
+    void UpdateAccessibilityLabelAndNavigateToNext();
+}

@@ -1,0 +1,6 @@
+namespace BrareVan.LorbeRel.Shell.Abstractions.Main;
+
+public interface IAvailabilityState
+{
+    bool IsAvailable { get; }
+}

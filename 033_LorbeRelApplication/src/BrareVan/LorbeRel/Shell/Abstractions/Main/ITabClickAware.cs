@@ -1,0 +1,9 @@
+using System.Threading;
+using System.Threading.Tasks;
+
+namespace BrareVan.LorbeRel.Shell.Abstractions.Main;
+
+public interface ITabClickAware
+{
+    Task OnTabClicked(CancellationToken ct);
+}

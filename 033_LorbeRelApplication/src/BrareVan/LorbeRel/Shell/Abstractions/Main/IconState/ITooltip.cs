@@ -1,0 +1,6 @@
+namespace BrareVan.LorbeRel.Shell.Abstractions.Main.IconState;
+
+public interface ITooltip
+{
+    string TooltipText { get; }
+}

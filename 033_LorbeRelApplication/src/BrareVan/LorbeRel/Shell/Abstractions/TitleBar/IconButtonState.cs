@@ -1,0 +1,8 @@
+namespace BrareVan.LorbeRel.Shell.Abstractions.TitleBar;
+
+public enum IconButtonState
+{
+    None,
+    Dot,
+    Count,
+}
