@@ -76,7 +76,7 @@ public class DalroFenNotificationHandler :
         try
         {
             var devices = (await _deviceRepository.GetDevices(false)).ToArray();
-            var sessions = _transfers.GetPendingSessionsByDirection(InOut.OUTGOING);
+            var sessions = _transfers.GetPendingSessionsByDirection(InOut.Outgoing);
 
             var notifications = new List<DalroFenNotification>();
 
@@ -176,7 +176,7 @@ public class DalroFenNotificationHandler :
         // Only outgoing sessions to known devices that have reached Finished, InProgress,
         // Incomplete or PendingOutRejectSend are listed. Pending states and canceled or rejected
         // roots are excluded.
-        return session.Direction == InOut.OUTGOING &&
+        return session.Direction == InOut.Outgoing &&
            devicesIps.Contains(session.Peer) &&
            currentAge <= AgeOfNotificationsToRemove &&
            session.Root.State is SessionNodeStatus.Finished or SessionNodeStatus.InProgress or
@@ -396,7 +396,7 @@ public class DalroFenNotificationHandler :
             session.Root.State is not (SessionNodeStatus.Canceled or SessionNodeStatus.Rejected) &&
             reason is TransferFinishedEventReason.Success or TransferFinishedEventReason.Rejected or TransferFinishedEventReason.ByPeer or TransferFinishedEventReason.ByPeerLegacy;
 
-        return notificationStatus && session.Direction == InOut.OUTGOING;
+        return notificationStatus && session.Direction == InOut.Outgoing;
     }
 
     private DalroFenInAppNotificationState GetNotificationState(Session[] sessions)
@@ -462,7 +462,7 @@ public class DalroFenNotificationHandler :
             // is still in PendingOutInProgress, so one combined preview is published once the last
             // transfer to that device ends instead of one per transfer.
             if (_transfers.GetAllWhere(session => session is { Root.State: SessionNodeStatus.PendingOutInProgress
-            , Direction: InOut.OUTGOING} && session.Peer == deviceIp).Length > 0)
+            , Direction: InOut.Outgoing} && session.Peer == deviceIp).Length > 0)
             {
                 return;
             }

@@ -1,5 +1,5 @@
-using DraviRel.DalroFen.Client.Common;
-using DraviRel.DalroFen.Client.Entities.Sessions;
+using BrareVan.DalroFen.Common;
+using BrareVan.DalroFen.Entities.Sessions;
 using LorbeRel.Application.ViewModels.Meshnet.FileSharing.FileSharingTransfers.UiEvents;
 using LorbeRel.Application.ViewModels.Meshnet.Lists.FileSharing;
 using LorbeRel.Core.Interfaces.Meshnet;
@@ -62,12 +62,12 @@ public class FileSharingTabBadgeHandler
 
     public Task Handle(FileShareErrorEvent message, CancellationToken ct)
     {
-        return RemoveSession(message.TransferWithErrorState.TransferID);
+        return RemoveSession(message.TransferWithErrorState.TransferId);
     }
 
     public Task Handle(FileShareFinishedEvent message, CancellationToken ct)
     {
-        return RemoveSession(message.TransferFinished.TransferID);
+        return RemoveSession(message.TransferFinished.TransferId);
     }
 
     public Task Handle(DeclineAllPendingDownloadsEvent message, CancellationToken ct)

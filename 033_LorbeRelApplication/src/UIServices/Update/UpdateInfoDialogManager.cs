@@ -15,6 +15,7 @@ using LorbeRel.Core.Enums;
 using LorbeRel.Core.Messages.Updates;
 using LorbeRel.Core.Models.Notifications;
 using LorbeRel.Resources;
+using IDialogService = LorbeRel.Application.UIServices.Navigation.Dialog.IDialogService;
 
 namespace LorbeRel.Application.UIServices.Update;
 

@@ -279,7 +279,7 @@ namespace LorbeRel.Application.ViewModels.FileSharing
         {
             var allPendingSessions = _transferEntities.GetAllPendingSessions();
 
-            var hasPendingIncomingSessions = allPendingSessions.Any(x => x.Direction == InOut.INCOMING);
+            var hasPendingIncomingSessions = allPendingSessions.Any(x => x.Direction == InOut.Incoming);
             // The inner assignment in the true branch writes the same value the outer assignment
             // then sets.
             Icon.Type = hasPendingIncomingSessions

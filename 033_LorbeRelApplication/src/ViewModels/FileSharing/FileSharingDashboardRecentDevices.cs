@@ -60,7 +60,7 @@ public class FileSharingDashboardRecentDevices
     {
         // Sorting newest first before grouping makes First() in each group that peer's latest
         // outgoing transfer.
-        var latestTransfers = _transfers.GetAllWhere(tr => tr.Direction == BrareVan.DalroFen.Entities.Sessions.InOut.Out)
+        var latestTransfers = _transfers.GetAllWhere(tr => tr.Direction == BrareVan.DalroFen.Entities.Sessions.InOut.Outgoing)
             .OrderByDescending(tr => tr.CreatedTime)
             .GroupBy(tr => tr.Peer)
             .ToDictionary(tr => tr.Key, tr => tr.First().CreatedTime);

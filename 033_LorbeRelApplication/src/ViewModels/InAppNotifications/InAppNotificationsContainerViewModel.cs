@@ -381,7 +381,7 @@ namespace LorbeRel.Application.ViewModels.InAppNotifications
             // so a pending download shows the "new" state even while another transfer is running.
             // Direction is checked only here; an active transfer in either direction counts below.
             if (allSessions.Any(
-                    session => session.Direction == InOut.In
+                    session => session.Direction == InOut.Incoming
                         && session.Root.State
                         is SessionNodeStatus.RequestQueued
                         or SessionNodeStatus.RequestRejected))

@@ -1,7 +1,7 @@
 using System.Threading;
 using System.Threading.Tasks;
-using DraviRel.DalroFen.Client.Common;
-using DraviRel.DalroFen.Client.Entities.Sessions;
+using BrareVan.DalroFen.Common;
+using BrareVan.DalroFen.Entities.Sessions;
 using LorbeRel.Application.ViewModels.Meshnet.FileSharing;
 using LorbeRel.Application.ViewModels.Meshnet.FileSharing.FileSharingTransfers.UiEvents;
 using LorbeRel.Core.Extensions;

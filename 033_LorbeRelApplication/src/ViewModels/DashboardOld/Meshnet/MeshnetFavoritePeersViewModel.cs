@@ -5,7 +5,7 @@ using System.Threading.Tasks;
 using Caliburn.Micro;
 using CommunityToolkit.Mvvm.Input;
 using Microsoft.Win32;
-using DraviRel.DalroFen.Client.Entities.Sessions;
+using BrareVan.DalroFen.Entities.Sessions;
 using BrareVan.Communication.InProcess;
 using LorbeRel.Application.Commands;
 using LorbeRel.Application.UIServices.Dashboards;

@@ -1,5 +1,5 @@
-using DraviRel.DalroFen.Client.Entities.Sessions;
-using DraviRel.DalroFen.Client.Utilities;
+using BrareVan.DalroFen.Entities.Sessions;
+using BrareVan.DalroFen.Utilities;
 using LorbeRel.Application.ViewModels.Meshnet.FileSharing.Models;
 using LorbeRel.Application.ViewModels.Meshnet.Lists;
 using LorbeRel.Application.ViewModels.Meshnet.Models;
@@ -74,7 +74,7 @@ namespace LorbeRel.Application.ViewModels.FileSharing.Helpers
                 email,
                 melranexName)
             {
-                IsOpenFileLocationOnFailEnabled = session.Direction is InOut.Out,
+                IsOpenFileLocationOnFailEnabled = session.Direction is InOut.Outgoing,
                 CreatedAt = session.CreatedTime,
                 Peer = session.Peer,
                 FilesCount = filesCount,

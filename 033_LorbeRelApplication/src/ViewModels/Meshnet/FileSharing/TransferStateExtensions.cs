@@ -1,5 +1,5 @@
 using System.Linq;
-using DraviRel.DalroFen.Client.Entities.Sessions;
+using BrareVan.DalroFen.Entities.Sessions;
 using LorbeRel.Application.ViewModels.Meshnet.FileSharing.Models;
 
 namespace LorbeRel.Application.ViewModels.Meshnet.FileSharing;

@@ -1,7 +1,7 @@
 using System.Threading;
 using System.Threading.Tasks;
 using MediatR;
-using DraviRel.DalroFen.Client.Common;
+using BrareVan.DalroFen.Common;
 using LorbeRel.Application.Messages.Meshnet;
 using LorbeRel.Application.ViewModels.Meshnet.FileSharing;
 using LorbeRel.Application.ViewModels.Meshnet.FileSharing.FileSharingTransfers.UiEvents;
@@ -201,8 +201,8 @@ namespace LorbeRel.Application.ViewModels.Meshnet.Lists
                 var deviceSessions = _transfersEntities.GetPeerSessions(device.DeviceIp);
                 device.AnyTransfers = deviceSessions.Length != 0;
                 device.AnyPendingTransfers = deviceSessions.Length != 0 &&
-                    deviceSessions.Any(s => s.Root.State == DraviRel.DalroFen.Client.Entities.Sessions.SessionNodeStatus.Pending &&
-                        s.Direction == DraviRel.DalroFen.Client.Entities.Sessions.InOut.Incoming);
+                    deviceSessions.Any(s => s.Root.State == BrareVan.DalroFen.Entities.Sessions.SessionNodeStatus.Pending &&
+                        s.Direction == BrareVan.DalroFen.Entities.Sessions.InOut.Incoming);
             }
         }
 
@@ -220,14 +220,14 @@ namespace LorbeRel.Application.ViewModels.Meshnet.Lists
                 // Only active or finalized downloads count toward progress, so pending or failed
                 // sessions do not move the bar.
                 var downloadSessions = _transfersEntities.GetDownloadsSessions(device.DeviceIp)
-                    .Where(s => s.Root.State is DraviRel.DalroFen.Client.Entities.Sessions.SessionNodeStatus.Active or
-                    DraviRel.DalroFen.Client.Entities.Sessions.SessionNodeStatus.Finalized).ToArray();
+                    .Where(s => s.Root.State is BrareVan.DalroFen.Entities.Sessions.SessionNodeStatus.Active or
+                    BrareVan.DalroFen.Entities.Sessions.SessionNodeStatus.Finalized).ToArray();
 
                 // Sent sessions only set the overall flag. They never affect a device's progress
                 // bar.
                 if (_transfersEntities.GetSentSessions(device.DeviceIp).Any
-                    (s => s.Root.State is DraviRel.DalroFen.Client.Entities.Sessions.SessionNodeStatus.Active or
-                    DraviRel.DalroFen.Client.Entities.Sessions.SessionNodeStatus.Finalized))
+                    (s => s.Root.State is BrareVan.DalroFen.Entities.Sessions.SessionNodeStatus.Active or
+                    BrareVan.DalroFen.Entities.Sessions.SessionNodeStatus.Finalized))
                 {
                     isBundle = true;
                 }

@@ -6,8 +6,8 @@ using System.Collections.Specialized;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
-using DraviRel.DalroFen.Client.Common;
-using DraviRel.DalroFen.Client.Entities.Sessions;
+using BrareVan.DalroFen.Common;
+using BrareVan.DalroFen.Entities.Sessions;
 using LorbeRel.Application.Localization;
 using LorbeRel.Application.ViewModels.Meshnet.FileSharing.FileSharingTransfers.UiEvents;
 using LorbeRel.Application.ViewModels.Meshnet.FileSharing.Models;
@@ -99,7 +99,7 @@ namespace LorbeRel.Application.ViewModels.Meshnet.FileSharing.FileSharingTransfe
             // The click event is published without waiting; SafeIgnore lets the cancel go ahead
             // even if publishing it fails.
             _eventFacade.Publish(new CancelAllDownloadsClicked()).SafeIgnore();
-            await _eventFacade.Publish(new CancelAllTransfersEvent(InOut.Download, DeviceIp));
+            await _eventFacade.Publish(new CancelAllTransfersEvent(InOut.Incoming, DeviceIp));
             // The tree is rebuilt from stored sessions after the cancel request has been awaited,
             // so it shows the state after cancelling.
             FillTree();
@@ -108,7 +108,7 @@ namespace LorbeRel.Application.ViewModels.Meshnet.FileSharing.FileSharingTransfe
         public async Task ClearCompletedDownloads()
         {
             _eventFacade.Publish(new ClearCompletedDownloadsClicked()).SafeIgnore();
-            await _transfersEntities.ClearTransferHistoryAsync(DeviceIp, InOut.Download);
+            await _transfersEntities.ClearTransferHistoryAsync(DeviceIp, InOut.Incoming);
             // History is cleared before the notice is sent on the UI thread, and the tree is
             // rebuilt only after both.
             await _eventFacade.PublishOnUIThreadAsync(new FileShareHistoryCleared());
@@ -117,9 +117,9 @@ namespace LorbeRel.Application.ViewModels.Meshnet.FileSharing.FileSharingTransfe
 
         public async Task Handle(FileShareStartedEvent e, CancellationToken cancellationToken)
         {
-            var session = _transfersEntities.GetSession(e.TransferStarted.TransferID);
+            var session = _transfersEntities.GetSession(e.TransferStarted.TransferId);
             // Uploads arrive through the same event; only downloads belong on this tab.
-            if (session.Direction != InOut.Download)
+            if (session.Direction != InOut.Incoming)
             {
                 return;
             }
@@ -140,7 +140,7 @@ namespace LorbeRel.Application.ViewModels.Meshnet.FileSharing.FileSharingTransfe
             // removed rather than refreshed.
             if (e.Session is null)
             {
-                TransferableItemModelUtilities.RemoveFirstWhere<TransferableItemModel>(Items, (i) => i.SessionId == e.TransferFinished.TransferID);
+                TransferableItemModelUtilities.RemoveFirstWhere<TransferableItemModel>(Items, (i) => i.SessionId == e.TransferFinished.TransferId);
             }
 
             else

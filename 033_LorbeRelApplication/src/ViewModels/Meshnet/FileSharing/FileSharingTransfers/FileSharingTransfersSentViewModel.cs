@@ -3,9 +3,9 @@ using System.Collections.Specialized;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
-using DraviRel.DalroFen.Client.Common;
-using DraviRel.DalroFen.Client.Core.DalroFenEvents;
-using DraviRel.DalroFen.Client.Entities.Sessions;
+using BrareVan.DalroFen.Common;
+using BrareVan.DalroFen.Core.DalroFenEvents;
+using BrareVan.DalroFen.Entities.Sessions;
 using LorbeRel.Application.UIServices.DalroFen;
 using LorbeRel.Application.ViewModels.Meshnet.FileSharing.FileSharingTransfers.UiEvents;
 using LorbeRel.Application.ViewModels.Meshnet.FileSharing.Models;
@@ -170,7 +170,7 @@ namespace LorbeRel.Application.ViewModels.Meshnet.FileSharing.FileSharingTransfe
             {
                 // Removes only the top-level session item whose id matches; nothing is removed
                 // when none matches.
-                Items.RemoveFirstWhere<TransferableItemModel>(i => i.SessionId == e.TransferFinished.TransferID);
+                Items.RemoveFirstWhere<TransferableItemModel>(i => i.SessionId == e.TransferFinished.TransferId);
             }
             else
             {

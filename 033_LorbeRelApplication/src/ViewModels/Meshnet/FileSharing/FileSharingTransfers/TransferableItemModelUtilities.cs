@@ -1,7 +1,7 @@
 using System;
 using System.Linq;
 using Caliburn.Micro;
-using DraviRel.DalroFen.Client.Entities.Sessions;
+using BrareVan.DalroFen.Entities.Sessions;
 using LorbeRel.Application.ViewModels.Meshnet.FileSharing.Models;
 using LorbeRel.Application.ViewModels.Meshnet.Lists;
 using LorbeRel.Core.Interfaces;

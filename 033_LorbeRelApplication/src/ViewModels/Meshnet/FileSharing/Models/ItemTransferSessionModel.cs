@@ -1,5 +1,5 @@
 using System;
-using DraviRel.DalroFen.Client.Entities.Sessions;
+using BrareVan.DalroFen.Entities.Sessions;
 using LorbeRel.Core.Interfaces;
 
 namespace LorbeRel.Application.ViewModels.Meshnet.FileSharing.Models;

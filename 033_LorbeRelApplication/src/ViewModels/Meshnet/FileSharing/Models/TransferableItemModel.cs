@@ -1,6 +1,6 @@
 using System;
 using Caliburn.Micro;
-using DraviRel.DalroFen.Client.Entities.Sessions;
+using BrareVan.DalroFen.Entities.Sessions;
 using LorbeRel.Application.UIServices.Extensions;
 using LorbeRel.Application.ViewModels.Meshnet.FileSharing.FileSharingTransfers.UiEvents;
 using LorbeRel.Application.ViewModels.Meshnet.Models;

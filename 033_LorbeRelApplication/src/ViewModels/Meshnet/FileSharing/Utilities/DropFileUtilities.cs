@@ -1,6 +1,6 @@
 using System.IO;
 using System.Linq;
-using DraviRel.DalroFen.Client.Utilities;
+using BrareVan.DalroFen.Utilities;
 
 namespace LorbeRel.Application.ViewModels.Meshnet.FileSharing.Utilities;
 

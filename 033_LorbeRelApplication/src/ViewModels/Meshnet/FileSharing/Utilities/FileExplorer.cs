@@ -1,8 +1,8 @@
 using System;
 using System.IO;
-using DraviRel.DalroFen.Client.Common;
-using DraviRel.DalroFen.Client.Entities.Sessions;
-using DraviRel.DalroFen.Client.Utilities;
+using BrareVan.DalroFen.Common;
+using BrareVan.DalroFen.Entities.Sessions;
+using BrareVan.DalroFen.Utilities;
 using LorbeRel.Application.ViewModels.Meshnet.FileSharing.Models;
 
 namespace LorbeRel.Application.ViewModels.Meshnet.FileSharing.Utilities;
@@ -76,7 +76,7 @@ public class FileExplorer : IFileExplorer
 
         // Only finished incoming files have a recorded path; everything else is rebuilt from the
         // session's destination and the node's relative path.
-        if (session.Direction == InOut.IN
+        if (session.Direction == InOut.Incoming
             && currentSessionNode.State == SessionNodeStatus.Finished)
         {
             var transferablePath = _transfersEntities.GetPath(transferItem.SessionId, transferItem.FileId);
@@ -92,7 +92,7 @@ public class FileExplorer : IFileExplorer
         }
         // Outgoing sessions are checked against the combined path but opened through the
         // navigator's own out-session handling.
-        if (session.Direction == InOut.OUT)
+        if (session.Direction == InOut.Outgoing)
         {
             var filePath = _pathDiscovery.ResolvedCombine(session.DestinationDir, currentSessionNode.FullPath);
             if (!_pathNavigator.ExistsLocation(filePath))

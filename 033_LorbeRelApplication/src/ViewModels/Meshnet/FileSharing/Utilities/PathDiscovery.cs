@@ -1,7 +1,7 @@
 using System;
 using System.IO;
-using DraviRel.DalroFen.Client.Entities.Sessions;
-using DraviRel.DalroFen.Client.Utilities;
+using BrareVan.DalroFen.Entities.Sessions;
+using BrareVan.DalroFen.Utilities;
 
 namespace LorbeRel.Application.ViewModels.Meshnet.FileSharing.Utilities;
 

@@ -1,7 +1,7 @@
 using System.Diagnostics;
 using System.IO;
-using DraviRel.DalroFen.Client.Entities.Sessions;
-using DraviRel.DalroFen.Client.Utilities;
+using BrareVan.DalroFen.Entities.Sessions;
+using BrareVan.DalroFen.Utilities;
 using LorbeRel.Application.UIServices.DalroFen;
 using LorbeRel.Application.ViewModels.Meshnet.FileSharing.Models;
 

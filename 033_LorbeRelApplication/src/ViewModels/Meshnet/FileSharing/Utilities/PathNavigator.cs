@@ -1,7 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
-using DraviRel.DalroFen.Client.Utilities;
+using BrareVan.DalroFen.Utilities;
 
 namespace LorbeRel.Application.ViewModels.Meshnet.FileSharing.Utilities;
 

@@ -1,5 +1,5 @@
 using MediatR;
-using DraviRel.DalroFen.Client.Entities.Sessions;
+using BrareVan.DalroFen.Entities.Sessions;
 using LorbeRel.Core.Interfaces.Messaging;
 using LorbeRel.Core.Models.Notifications;
 

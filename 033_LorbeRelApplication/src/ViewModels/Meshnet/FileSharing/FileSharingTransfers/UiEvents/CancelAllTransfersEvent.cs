@@ -1,4 +1,4 @@
-using DraviRel.DalroFen.Client.Entities.Sessions;
+using BrareVan.DalroFen.Entities.Sessions;
 using LorbeRel.Core.Interfaces.Messaging;
 
 namespace LorbeRel.Application.ViewModels.Meshnet.FileSharing.FileSharingTransfers.UiEvents

@@ -5,7 +5,7 @@ using LorbeRel.Core.Interfaces.Messaging;
 namespace LorbeRel.Application.ViewModels.Meshnet.FileSharing.FileSharingTransfers.UiEvents
 {
     /// <summary>
-    /// This event declines all pending downloads (with status <see cref="DraviRel.DalroFen.Client.Entities.Sessions.SessionNodeStatus.Pending"/>)
+    /// This event declines all pending downloads (with status <see cref="BrareVan.DalroFen.Entities.Sessions.SessionNodeStatus.Pending"/>)
     /// from a selected session
     /// </summary>
     public readonly struct DeclineAllPendingDownloadsEvent : IUiEvent

@@ -1,9 +1,9 @@
 using LorbeRel.Core.Interfaces.Messaging;
 using System;
-using DraviRel.DalroFen.Client.Core.DalroFenEvents;
-using DraviRel.DalroFen.Client.Entities.Sessions;
+using BrareVan.DalroFen.Core.DalroFenEvents;
+using BrareVan.DalroFen.Entities.Sessions;
 using LorbeRel.Core.Models.Meshnet;
-using Session = DraviRel.DalroFen.Client.Entities.Sessions.Session;
+using Session = BrareVan.DalroFen.Entities.Sessions.Session;
 
 namespace LorbeRel.Application.ViewModels.Meshnet.FileSharing.FileSharingTransfers.UiEvents
 {

@@ -1,7 +1,7 @@
 using System;
 using MediatR;
-using DraviRel.DalroFen.Client.Core.DalroFenEvents;
-using DraviRel.DalroFen.Client.Entities.Sessions;
+using BrareVan.DalroFen.Core.DalroFenEvents;
+using BrareVan.DalroFen.Entities.Sessions;
 using LorbeRel.Core.Interfaces.Messaging;
 
 namespace LorbeRel.Application.ViewModels.Meshnet.FileSharing.FileSharingTransfers.UiEvents

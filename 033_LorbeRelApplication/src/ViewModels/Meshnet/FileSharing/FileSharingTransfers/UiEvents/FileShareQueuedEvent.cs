@@ -1,5 +1,5 @@
-using DraviRel.DalroFen.Client.Core.DalroFenEvents;
-using DraviRel.DalroFen.Client.Entities.Sessions;
+using BrareVan.DalroFen.Core.DalroFenEvents;
+using BrareVan.DalroFen.Entities.Sessions;
 using LorbeRel.Core.Interfaces.Messaging;
 
 namespace LorbeRel.Application.ViewModels.Meshnet.FileSharing.FileSharingTransfers.UiEvents

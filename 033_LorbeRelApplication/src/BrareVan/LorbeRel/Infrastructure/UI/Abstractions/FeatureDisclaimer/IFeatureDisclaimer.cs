@@ -18,5 +18,8 @@ public interface IFeatureDisclaimer
 
     Task CloseButtonClick(CancellationToken ct);
 
-    Task Dismiss(CancellationToken ct);
+    /// <summary>
+    /// Marks the disclaimer as seen without showing it.
+    /// </summary>
+    Task Dismiss(CancellationToken ct) => Task.CompletedTask;
 }

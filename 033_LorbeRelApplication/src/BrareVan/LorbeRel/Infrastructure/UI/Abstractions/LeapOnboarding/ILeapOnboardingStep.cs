@@ -5,25 +5,28 @@ using System.Threading.Tasks;
 
 namespace BrareVan.LorbeRel.Infrastructure.UI.Abstractions.LeapOnboarding;
 
+/// <summary>
+/// A step of the onboarding flow; steps override only what differs from the defaults.
+/// </summary>
 public interface ILeapOnboardingStep : INotifyPropertyChanged
 {
-    bool IsProgressible { get; }
+    bool IsProgressible => true;
 
-    LeapOnboardingGenericComponentsVisibility VisibleGenericItems { get; }
+    LeapOnboardingGenericComponentsVisibility VisibleGenericItems => LeapOnboardingGenericComponentsVisibility.All;
 
     int Position { get; }
 
     string AnalyticsScreenName { get; }
 
-    string BackgroundLightImageSource { get; }
+    string BackgroundLightImageSource => string.Empty;
 
-    string BackgroundDarkImageSource { get; }
+    string BackgroundDarkImageSource => string.Empty;
 
-    Task<bool> EvaluateIsAvailable();
+    Task<bool> EvaluateIsAvailable() => Task.FromResult(true);
 
-    Task<bool> BeforeExit(CancellationToken ct);
+    Task<bool> BeforeExit(CancellationToken ct) => Task.FromResult(true);
 
-    Task AfterAllStepsCompleted(CancellationToken ct);
+    Task AfterAllStepsCompleted(CancellationToken ct) => Task.CompletedTask;
 
     event EventHandler? NavigateNextRequested;
 }

@@ -1,0 +1,9 @@
+using System;
+using System.Collections.Generic;
+
+namespace BrareVan.DalroFen;
+
+/// <summary>
+/// A transfer to accept and the files of it to download.
+/// </summary>
+public record AcceptTransferInfo(Guid TransferId, IReadOnlyList<string> FileIds);

@@ -1,0 +1,13 @@
+using System;
+using BrareVan.DalroFen.Entities.Sessions;
+
+namespace BrareVan.DalroFen.Core.DalroFenEvents;
+
+public class TransferFinishedEvent
+{
+    public Guid TransferId { get; set; }
+
+    public TransferFinishedEventReason Reason { get; set; }
+
+    public TransferEventData AdditionalEventData { get; set; } = new();
+}

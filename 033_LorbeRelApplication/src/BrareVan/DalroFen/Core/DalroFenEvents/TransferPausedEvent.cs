@@ -1,0 +1,10 @@
+using System;
+
+namespace BrareVan.DalroFen.Core.DalroFenEvents;
+
+public class TransferPausedEvent
+{
+    public Guid TransferId { get; set; }
+
+    public string? FileId { get; set; }
+}

@@ -1,0 +1,12 @@
+using System;
+
+namespace BrareVan.DalroFen.Core.DalroFenEvents;
+
+public class TransferProgressEvent
+{
+    public Guid TransferId { get; set; }
+
+    public string? FileId { get; set; }
+
+    public long Transferred { get; set; }
+}

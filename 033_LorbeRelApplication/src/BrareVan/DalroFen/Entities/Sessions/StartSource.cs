@@ -1,0 +1,9 @@
+namespace BrareVan.DalroFen.Entities.Sessions;
+
+/// <summary>
+/// Where the user started a transfer from.
+/// </summary>
+public enum StartSource
+{
+    Dashboard,
+}

@@ -1,0 +1,8 @@
+namespace BrareVan.DalroFen.Entities.Sessions;
+
+public enum TransferFinishStatus
+{
+    Success,
+    Canceled,
+    Failed,
+}
