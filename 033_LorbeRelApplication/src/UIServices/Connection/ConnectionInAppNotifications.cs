@@ -12,7 +12,6 @@ using LorbeRel.Core.Models.InAppNotifications;
 using LorbeRel.Core.Models.Notifications.Other;
 using LorbeRel.Resources;
 using BrareVan.UI.Localization.Extensions;
-using LorbeRel.Application.Core.Services.Theming;
 using LorbeRel.Core.Interfaces.InAppNotifications;
 
 namespace LorbeRel.Application.UIServices.Connection;

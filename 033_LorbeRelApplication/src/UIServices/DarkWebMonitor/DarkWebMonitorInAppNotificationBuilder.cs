@@ -6,7 +6,6 @@ using LorbeRel.Core.Models.InAppNotifications;
 using LorbeRel.Resources;
 using BrareVan.LorbeRel.Infrastructure.UI.Abstractions.Themes;
 using System;
-using LorbeRel.Application.Core.Services.Theming;
 
 namespace LorbeRel.Application.UIServices.DarkWebMonitor;
 

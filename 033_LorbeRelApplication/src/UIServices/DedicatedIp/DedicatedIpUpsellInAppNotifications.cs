@@ -18,7 +18,6 @@ using System.Threading.Tasks;
 using LorbeRel.Core.Enums;
 using LorbeRel.Resources;
 using BrareVan.UI.Localization.Extensions;
-using LorbeRel.Application.Core.Services.Theming;
 using LorbeRel.Core.Interfaces.InAppNotifications;
 
 namespace LorbeRel.Application.UIServices.DedicatedIp;

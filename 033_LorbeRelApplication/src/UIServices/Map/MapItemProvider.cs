@@ -1,3 +1,4 @@
+using BrareVan.LorbeRel.Infrastructure.UI.Abstractions;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -11,7 +11,6 @@ using LorbeRel.Core.Extensions;
 using LorbeRel.Core.Interfaces.InAppNotifications;
 using LorbeRel.Core.Models.InAppNotifications;
 using LorbeRel.Resources;
-using LorbeRel.Application.Core.Services.Theming;
 
 namespace LorbeRel.Application.UIServices.OnboardingSetup;
 

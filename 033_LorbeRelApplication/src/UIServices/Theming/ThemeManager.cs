@@ -11,7 +11,6 @@ using LorbeRel.Core.Executors;
 using LorbeRel.Core.Contracts.Enums;
 using LorbeRel.Core.Models.Settings;
 using Melranex.UI.Controls.Theming;
-using LorbeRel.Application.Core.Services.Theming;
 
 namespace LorbeRel.Application.UIServices.Theming;
 

@@ -8,7 +8,6 @@ using LorbeRel.Core.Common;
 using LorbeRel.Core.Interfaces.UcpDarkWebMonitor;
 using LorbeRel.Core.Models.InAppNotifications;
 using LorbeRel.Core.Models.NotificationCenter.Contracts;
-using LorbeRel.Application.Core.Services.Theming;
 using static Melranex.UI.Controls.Theming.Theme;
 
 namespace LorbeRel.Application.UIServices.UcpDarkWebMonitor;

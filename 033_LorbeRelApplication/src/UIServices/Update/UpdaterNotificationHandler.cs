@@ -11,7 +11,6 @@ using LorbeRel.Core.Models.InAppNotifications;
 using LorbeRel.Core.Models.Updates;
 using Melranex.UI.Controls.Theming;
 using LorbeRel.Resources;
-using LorbeRel.Application.Core.Services.Theming;
 using LorbeRel.Core.Interfaces.InAppNotifications;
 
 namespace LorbeRel.Application.UIServices.Update;

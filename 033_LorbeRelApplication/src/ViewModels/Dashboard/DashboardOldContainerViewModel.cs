@@ -1,3 +1,4 @@
+using BrareVan.LorbeRel.Infrastructure.UI.Abstractions.Zones;
 using Caliburn.Micro;
 using MediatR;
 using Microsoft.Extensions.Logging;

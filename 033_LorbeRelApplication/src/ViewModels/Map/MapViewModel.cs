@@ -13,6 +13,7 @@ using Microsoft.Extensions.Options;
 using Melranex.UI.Controls.Theming;
 using BrareVan.Infrastructure.Settings.Options;
 using BrareVan.LorbeRel.Infrastructure.UI.Abstractions.Themes;
+using LorbeRel.Application.UIServices.Theming;
 using LorbeRel.Application.Services.Map;
 using LorbeRel.Application.SystemHelpers;
 using LorbeRel.Application.UIServices.Map;

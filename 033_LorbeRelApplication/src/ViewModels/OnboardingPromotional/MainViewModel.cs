@@ -20,7 +20,6 @@ using LorbeRel.Core.Interfaces.Settings;
 using LorbeRel.Core.Messages.PreferredLocation;
 using LorbeRel.Core.Messages.Shell;
 using LorbeRel.Core.Models.Notifications.LeapOnboarding;
-using LorbeRel.Application.Core.Services.Theming;
 
 namespace LorbeRel.Application.ViewModels.OnboardingPromotional
 {

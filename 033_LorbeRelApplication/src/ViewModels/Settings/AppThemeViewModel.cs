@@ -15,7 +15,6 @@ using LorbeRel.Application.ViewModels.Settings.Models;
 using LorbeRel.Core.Contracts.Enums;
 using LorbeRel.Core.Messages.UserJourney.InteractionEvents.Settings.General;
 using LorbeRel.Core.Strings;
-using LorbeRel.Application.Core.Services.Theming;
 
 namespace LorbeRel.Application.ViewModels.Settings;
 

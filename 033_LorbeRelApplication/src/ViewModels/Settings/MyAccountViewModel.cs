@@ -48,7 +48,7 @@ public class MyAccountViewModel : Screen, IOnUserChange, IAppEvent, IOnUserStatu
     private readonly ICurrentUser _currentUser;
     private readonly ITrustPassUrlProvider _trustPassUrlProvider;
     private readonly ITranslationProvider _translationProvider;
-    private readonly BrareVan.LorbeRel.Shell.Abstractions.IBrowser _browser;
+    private readonly LorbeRel.Core.Interfaces.Application.IBrowser _browser;
 
     private BillingAlertMessage? _billingAlertMessage;
     private string? _expirationTroubleshooterButtonUrl;
@@ -86,7 +86,7 @@ public class MyAccountViewModel : Screen, IOnUserChange, IAppEvent, IOnUserStatu
         IFeatureConfigFacade featureConfig,
         ICurrentUser currentUser,
         ITranslationProvider translationProvider,
-        BrareVan.LorbeRel.Shell.Abstractions.IBrowser browser,
+        LorbeRel.Core.Interfaces.Application.IBrowser browser,
         ILogger<MyAccountViewModel> log)
     {
         _eventFacade = eventFacade;

@@ -11,15 +11,15 @@ namespace LorbeRel.Application.Core.ViewModels.Shell;
 /// </summary>
 public interface IMainScreenTab : IActivate, IDeactivate
 {
-    int Weight { get; set; }
+    int Weight { get; }
 
-    bool Available { get; set; }
+    bool Available { get; }
 
     /// <summary>
     /// Must set the value when adding a new tab.
     /// Value: | ClassName_PropertyName |
     /// </summary>
-    string AutomationId { get; set; }
+    string AutomationId { get; }
 
     Dock Docking { get; }
 
@@ -32,9 +32,9 @@ public interface IMainScreenTab : IActivate, IDeactivate
 
     Task OnNavigationRequested();
 
-    IconTypes IconType { get; set; }
+    IconTypes IconType { get; }
 
-    State State { get; set; }
+    State State { get; }
 
     /// <summary>
     /// Tooltip text that needs to be displayed if tab is disabled for some reason

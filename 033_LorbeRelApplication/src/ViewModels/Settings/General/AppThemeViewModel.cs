@@ -14,7 +14,6 @@ using LorbeRel.Application.Extensions;
 using LorbeRel.Application.SystemHelpers;
 using LorbeRel.Application.ViewModels.Settings.Models;
 using LorbeRel.Core.Contracts.Enums;
-using LorbeRel.Application.Core.Services.Theming;
 
 namespace LorbeRel.Application.ViewModels.Settings.General;
 

@@ -1,3 +1,4 @@
+using BrareVan.LorbeRel.Infrastructure.UI.Abstractions.Zones;
 using System.Threading;
 using System.Threading.Tasks;
 using Caliburn.Micro;

@@ -1,0 +1,11 @@
+namespace BrareVan.LorbeRel.Infrastructure.UI.Abstractions.Onboarding;
+
+/// <summary>
+/// A page of the feature onboarding; the user switches the page's feature on or off.
+/// </summary>
+public interface IOnboardingPage
+{
+    string Title { get; }
+
+    bool IsEnabled { get; set; }
+}

@@ -1,6 +1,0 @@
-namespace BrareVan.LorbeRel.Shell.Abstractions.Main;
-
-public interface IAvailabilityState
-{
-    bool IsAvailable { get; }
-}

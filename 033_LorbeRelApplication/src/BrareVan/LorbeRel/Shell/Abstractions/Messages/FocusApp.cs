@@ -1,0 +1,5 @@
+namespace BrareVan.LorbeRel.Shell.Abstractions.Messages;
+
+public sealed class FocusApp : IShellEvent
+{
+}
