@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;
 using BrareVan.LorbeRel.ThreatProtection.Abstractions.Models.CyberSec;
+using ICyberSecHostsProvider = LorbeRel.Core.Interfaces.CyberSec.ICyberSecHostsProvider;
 using LorbeRel.Core.Errors;
 using LorbeRel.Core.Interfaces.Settings;
 using LorbeRel.Resources.Properties;

@@ -4,7 +4,7 @@ using MediatR;
 using Microsoft.Extensions.Logging;
 using Microsoft.Extensions.Options;
 using BrareVan.Communication.InProcess;
-using BrareVan.LorbeRel.DarkWebMonitor.ViewModels.Dashboard;
+using LorbeRel.Application.ViewModels.UcpDarkWebMonitor.Dashboard;
 using BrareVan.LorbeRel.Shell.Abstractions.Main;
 using BrareVan.LorbeRel.Shell.Abstractions.Main.IconState;
 using BrareVan.UI.Localization.Extensions;
@@ -26,7 +26,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Threading;
 using System.Threading.Tasks;
-using LorbeRel.Application.ViewModels.UcpDarkWebMonitor.Dashboard;
 using static Melranex.UI.Controls.Controls.Icons.IconTypes;
 
 namespace LorbeRel.Application.ViewModels.Dashboard;

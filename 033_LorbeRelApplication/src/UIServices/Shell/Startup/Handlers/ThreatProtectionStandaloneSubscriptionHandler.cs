@@ -4,7 +4,7 @@ using Microsoft.Extensions.Logging;
 using BrareVan.Communication.InProcess;
 using BrareVan.LorbeRel.ThreatProtection.Abstractions;
 using BrareVan.LorbeRel.ThreatProtection.Abstractions.Models;
-using BrareVan.LorbeRel.ThreatProtection.UI.Models.Initiator;
+using BrareVan.LorbeRel.ThreatProtection.Abstractions.Models.Initiator;
 using BrareVan.LorbeRel.ThreatProtection.UI.Services.Initiator;
 using BrareVan.LorbeRel.ThreatProtection.UI.Services.StateMachine;
 using BrareVan.LorbeRel.ThreatProtection.UI.Services.StateMachine.Actions;

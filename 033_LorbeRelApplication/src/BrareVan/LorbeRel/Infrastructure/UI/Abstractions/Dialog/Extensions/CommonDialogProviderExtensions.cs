@@ -1,6 +1,7 @@
 using System.Threading.Tasks;
+using BrareVan.LorbeRel.Infrastructure.UI.Abstractions.Dialog.Common;
 
-namespace BrareVan.LorbeRel.Infrastructure.UI.Abstractions.Dialog.Common;
+namespace BrareVan.LorbeRel.Infrastructure.UI.Abstractions.Dialog.Extensions;
 
 public static class CommonDialogProviderExtensions
 {

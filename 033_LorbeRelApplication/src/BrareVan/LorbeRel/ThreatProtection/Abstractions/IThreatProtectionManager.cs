@@ -1,0 +1,12 @@
+using System.Threading.Tasks;
+using BrareVan.LorbeRel.ThreatProtection.Abstractions.Models;
+
+namespace BrareVan.LorbeRel.ThreatProtection.Abstractions;
+
+public interface IThreatProtectionManager
+{
+    /// <summary>
+    /// False when a feature could not be started.
+    /// </summary>
+    Task<bool> StartAllFeatures(bool demandsRequired, ThreatProtectionFeatureCallerOrigin caller, bool skipWebProtection = false);
+}

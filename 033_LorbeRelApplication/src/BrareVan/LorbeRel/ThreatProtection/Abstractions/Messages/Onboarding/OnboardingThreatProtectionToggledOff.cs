@@ -1,0 +1,7 @@
+using LorbeRel.Core.Interfaces.Messaging;
+
+namespace BrareVan.LorbeRel.ThreatProtection.Abstractions.Messages.Onboarding;
+
+public sealed class OnboardingThreatProtectionToggledOff : IEvent
+{
+}

@@ -1,0 +1,6 @@
+namespace BrareVan.LorbeRel.ThreatProtection.Abstractions.Models;
+
+public enum ThreatProtectionFeatureCallerOrigin
+{
+    StartAllFromOnboarding,
+}

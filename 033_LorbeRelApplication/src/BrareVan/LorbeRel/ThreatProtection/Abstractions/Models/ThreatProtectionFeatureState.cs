@@ -1,0 +1,7 @@
+namespace BrareVan.LorbeRel.ThreatProtection.Abstractions.Models;
+
+public enum ThreatProtectionFeatureState
+{
+    Disabled,
+    Enabled,
+}

@@ -1,0 +1,5 @@
+namespace BrareVan.LorbeRel.ThreatProtection.UI.Services.StateMachine.Actions;
+
+public sealed class ThreatProtectionFeatureAction : IThreatProtectionStateAction
+{
+}
