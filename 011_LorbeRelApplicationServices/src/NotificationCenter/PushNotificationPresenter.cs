@@ -102,7 +102,7 @@ namespace LorbeRel.Application.Services.NotificationCenter
 					pushNotificationInfo.Title,
 					pushNotificationInfo.Body,
 					groupPolicy,
-					new BrareVan.LorbeRel.Notifications.Contracts.ToastNotifications.NotificationAnalyticsData(pushNotificationInfo.AnalyticsLabel, null, Origin)
+					new LorbeRel.Core.Models.ToastNotifications.Notifications.NotificationAnalyticsData(pushNotificationInfo.AnalyticsLabel, null, Origin)
 					{
 						ShowAnalytics = pushNotificationInfo.ShowAnalytics,
 						InteractionAnalytics = pushNotificationInfo.InteractionAnalytics
@@ -242,7 +242,7 @@ namespace LorbeRel.Application.Services.NotificationCenter
 				["MessageId"] = pushNotificationInfo.MessageId,
 			};
 
-			BrareVan.LorbeRel.Notifications.Contracts.ToastNotifications.NotificationAnalyticsData analyticsData;
+			LorbeRel.Core.Models.ToastNotifications.Notifications.NotificationAnalyticsData analyticsData;
 			// Custom-scheme links are passed on as deeplinks; other URLs are opened as trusted or
 			// plain URLs depending on the payload.
 			if (action.Url.StartsWithIgnoringCase("lorberel://"))
@@ -259,7 +259,7 @@ namespace LorbeRel.Application.Services.NotificationCenter
 
 			// The analytics label keeps only letters of the action name, e.g. "Buy now!" gives
 			// "proceed_Buynow".
-			analyticsData = new BrareVan.LorbeRel.Notifications.Contracts.ToastNotifications.NotificationAnalyticsData(pushNotificationInfo.AnalyticsLabel, "proceed_" + action.Name.LeaveOnlyLetters(), NotificationOrigin.Push)
+			analyticsData = new LorbeRel.Core.Models.ToastNotifications.Notifications.NotificationAnalyticsData(pushNotificationInfo.AnalyticsLabel, "proceed_" + action.Name.LeaveOnlyLetters(), NotificationOrigin.Push)
 			{
 				ShowAnalytics = pushNotificationInfo.ShowAnalytics,
 				InteractionAnalytics = pushNotificationInfo.InteractionAnalytics
@@ -322,11 +322,11 @@ namespace LorbeRel.Application.Services.NotificationCenter
 				if (!activeNotificationsIds.Contains(messageId))
 				{
 					NotificationCenterPayload? pushPayload = System.Text.Json.JsonSerializer.Deserialize<NotificationCenterPayload>(notification.NotificationCenterPayload);
-					_notificationInteractedEventsSink.NotifyAllNotificationClosed(new BrareVan.LorbeRel.Notifications.Contracts.ToastNotifications.Notification
+					_notificationInteractedEventsSink.NotifyAllNotificationClosed(new LorbeRel.Core.Models.ToastNotifications.Notifications.Notification
 					{
 						MessageId = messageId,
 						Group = Consts.LorbeRelNotificationCenter,
-						NotificationAnalyticsData = new BrareVan.LorbeRel.Notifications.Contracts.ToastNotifications.NotificationAnalyticsData(
+						NotificationAnalyticsData = new LorbeRel.Core.Models.ToastNotifications.Notifications.NotificationAnalyticsData(
 							(pushPayload?.Message?.UserNotification?.Title ?? messageId).LeaveOnlyLetters(), null, NotificationOrigin.Push)
 					});
 				}

@@ -9,7 +9,7 @@ using LorbeRel.Core.Models.Notifications.Popups;
 using LorbeRel.Core.Models.ToastNotifications.Notifications;
 using UIItemType = LorbeRel.Core.Enums.UIAnalyticItemType;
 using ItemType = BrareVan.LorbeRel.Notifications.Contracts.ToastNotifications.ItemType;
-using NotificationAnalyticsData = BrareVan.LorbeRel.Notifications.Contracts.ToastNotifications.NotificationAnalyticsData;
+using NotificationAnalyticsData = LorbeRel.Core.Models.ToastNotifications.Notifications.NotificationAnalyticsData;
 
 namespace LorbeRel.Application.Services.ToastNotifications.NotificationListeners;
 

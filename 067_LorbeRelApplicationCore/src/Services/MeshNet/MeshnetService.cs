@@ -24,6 +24,7 @@ using LorbeRel.Core.Models.Vpn;
 using LorbeRel.Logging;
 using LorbeRel.Logging.Abstractions;
 using LorbeRel.Shared;
+using ILog = LorbeRel.Logging.Abstractions.ILog;
 
 namespace LorbeRel.Application.Core.Services.MeshNet
 {

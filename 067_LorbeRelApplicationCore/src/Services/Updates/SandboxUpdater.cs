@@ -15,6 +15,7 @@ using LorbeRel.Core.Interfaces.Updates.Models;
 using LorbeRel.Core.Messages.Updates;
 using LorbeRel.Logging;
 using LorbeRel.Logging.Abstractions;
+using ILog = LorbeRel.Logging.Abstractions.ILog;
 
 namespace LorbeRel.Application.Core.Services.Updates
 {

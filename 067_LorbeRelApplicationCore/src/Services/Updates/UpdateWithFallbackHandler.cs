@@ -11,6 +11,7 @@ using LorbeRel.Infrastructure.Windows.Updater;
 using LorbeRel.Logging;
 using LorbeRel.Logging.Abstractions;
 using LorbeRel.Shared;
+using ILog = LorbeRel.Logging.Abstractions.ILog;
 
 namespace LorbeRel.Application.Core.Services.Updates
 {

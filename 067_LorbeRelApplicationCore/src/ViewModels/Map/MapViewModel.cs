@@ -26,6 +26,7 @@ using LorbeRel.Core.Settings;
 using LorbeRel.Logging;
 using LorbeRel.Logging.Abstractions;
 using LorbeRel.Shared;
+using ILog = LorbeRel.Logging.Abstractions.ILog;
 
 namespace LorbeRel.Application.Core.ViewModels.Map
 {

@@ -11,6 +11,7 @@ using LorbeRel.Core.Models.Resiliency;
 using LorbeRel.Logging;
 using LorbeRel.Logging.Abstractions;
 using LorbeRel.Shared;
+using ILog = LorbeRel.Logging.Abstractions.ILog;
 using CancellationToken = System.Threading.CancellationToken;
 
 namespace LorbeRel.Application.Core.ViewModels.Resiliency

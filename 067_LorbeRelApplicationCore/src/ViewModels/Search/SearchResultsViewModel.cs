@@ -18,6 +18,7 @@ using LorbeRel.Core.Models.Vpn;
 using LorbeRel.Logging;
 using LorbeRel.Logging.Abstractions;
 using LorbeRel.Shared;
+using ILog = LorbeRel.Logging.Abstractions.ILog;
 using IServerGroup = LorbeRel.Core.Interfaces.Servers.IServerGroup;
 
 namespace LorbeRel.Application.Core.ViewModels.Search

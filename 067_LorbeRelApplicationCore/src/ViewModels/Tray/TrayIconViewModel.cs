@@ -28,6 +28,7 @@ using LorbeRel.Core.Models.Notifications.Popups;
 using LorbeRel.Core.Models.ToastNotifications.Notifications;
 using LorbeRel.Core.Models.NotificationCenter.Contracts;
 using LorbeRel.Core.Tools;
+using ILog = LorbeRel.Logging.Abstractions.ILog;
 
 namespace LorbeRel.Application.Core.ViewModels.Tray
 {

@@ -21,6 +21,7 @@ using LorbeRel.Resources;
 using Melranex.Logging;
 using Melranex.Logging.Abstractions;
 using LorbeRel.Shared;
+using ILog = Melranex.Logging.Abstractions.ILog;
 
 namespace LorbeRel.Application.ViewModels.SecurityScore.Wizard
 {

@@ -7,6 +7,7 @@ namespace LorbeRel.Application.Core.ViewModels.Settings.AllowIncomingConnections
     using System;
     using System.Threading;
     using System.Threading.Tasks;
+    using ILog = LorbeRel.Logging.Abstractions.ILog;
 
     /// <summary>
     /// The viewmodel of AllowIncomingConnectionViewModel.

@@ -24,6 +24,7 @@ using LorbeRel.Logging;
 using LorbeRel.Logging.Abstractions;
 using LorbeRel.Shared;
 using Melranex.UI.Controls.Controls.Navigation;
+using ILog = LorbeRel.Logging.Abstractions.ILog;
 using Keys = LorbeRel.Resources.TranslationKeys;
 
 namespace LorbeRel.Application.Core.ViewModels.Settings.ReferAFriend

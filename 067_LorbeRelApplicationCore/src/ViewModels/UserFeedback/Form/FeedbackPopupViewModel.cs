@@ -6,6 +6,7 @@ using LorbeRel.Core.Messages.Feedback;
 using LorbeRel.Core.Models.HelpDesk;
 using LorbeRel.Logging;
 using LorbeRel.Logging.Abstractions;
+using ILog = LorbeRel.Logging.Abstractions.ILog;
 
 namespace LorbeRel.Application.Core.ViewModels.UserFeedback.Form
 {

@@ -7,6 +7,7 @@ using Melranex.Logging.Abstractions;
 using LorbeRel.Core.Messages.IspInformation;
 using LorbeRel.Core.Interfaces.Messaging;
 using MediatR;
+using ILog = Melranex.Logging.Abstractions.ILog;
 
 namespace LorbeRel.Application.ViewModels.Dashboard.VPN.IPInfoStates
 {

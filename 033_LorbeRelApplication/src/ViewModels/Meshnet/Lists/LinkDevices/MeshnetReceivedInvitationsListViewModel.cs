@@ -7,7 +7,7 @@ using MediatR;
 using Melranex.UI.Controls.Controls.Icons;
 using Melranex.UI.Controls.Controls.Tab;
 using BrareVan.Communication.InProcess;
-using BrareVan.Infrastructure.Logging;
+using BrareVan.Infrastructure.Logging.Extensions;
 using BrareVan.UI.Localization.Interfaces;
 using LorbeRel.Application.Messages.Meshnet;
 using LorbeRel.Application.UIServices.Meshnet.LinkedDevices;

@@ -8,7 +8,7 @@ using MediatR;
 using Melranex.UI.Controls.Controls.Icons;
 using Melranex.UI.Controls.Controls.Tab;
 using BrareVan.Communication.InProcess;
-using BrareVan.Infrastructure.Logging;
+using BrareVan.Infrastructure.Logging.Extensions;
 using BrareVan.UI.Commands;
 using static BrareVan.UI.Localization.Extensions.TranslationExtensions;
 using BrareVan.UI.Localization.Interfaces;

@@ -16,6 +16,7 @@ using LorbeRel.Infrastructure.Windows.Certificates;
 using LorbeRel.Logging;
 using LorbeRel.Logging.Abstractions;
 using LorbeRel.Shared;
+using ILog = LorbeRel.Logging.Abstractions.ILog;
 
 namespace LorbeRel.Application.Core.Services.Updates.Handlers.Notifications
 {

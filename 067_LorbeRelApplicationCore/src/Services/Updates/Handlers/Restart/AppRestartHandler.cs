@@ -6,6 +6,7 @@ using LorbeRel.Core.Interfaces.Restart;
 using LorbeRel.Core.Messages.Updates;
 using LorbeRel.Logging;
 using LorbeRel.Logging.Abstractions;
+using ILog = LorbeRel.Logging.Abstractions.ILog;
 
 namespace LorbeRel.Application.Core.Services.Updates.Handlers.Restart
 {

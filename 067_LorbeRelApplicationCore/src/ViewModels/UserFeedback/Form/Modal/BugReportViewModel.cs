@@ -12,6 +12,7 @@ using LorbeRel.Core.Models.HelpDesk;
 using LorbeRel.Logging;
 using LorbeRel.Logging.Abstractions;
 using LorbeRel.Shared;
+using ILog = LorbeRel.Logging.Abstractions.ILog;
 using TranslationKeys = LorbeRel.Resources.TranslationKeys;
 
 namespace LorbeRel.Application.Core.ViewModels.UserFeedback.Form.Modal

@@ -11,6 +11,7 @@ using LorbeRel.Logging;
 using LorbeRel.Logging.Abstractions;
 using LorbeRel.Resources;
 using LorbeRel.Shared;
+using ILog = LorbeRel.Logging.Abstractions.ILog;
 
 namespace LorbeRel.Application.Core.ViewModels.UserFeedback.Form.Modal
 {
