@@ -15,7 +15,7 @@ public class NotificationCenterInteraction : ListenNotificationInteractedBase
         _ncClient = ncClient;
     }
 
-    public override async Task OnInteractionAsync(BrareVan.LorbeRel.Notifications.Contracts.ToastNotifications.NotificationActionArgs args)
+    public override async Task OnInteractionAsync(LorbeRel.Core.Models.ToastNotifications.Notifications.NotificationActionArgs args)
     {
         // Only messages in the notification center group are acknowledged; other toasts are
         // ignored.
@@ -29,7 +29,7 @@ public class NotificationCenterInteraction : ListenNotificationInteractedBase
         await Task.CompletedTask;
     }
 
-    public override void OnNotificationClosed(BrareVan.LorbeRel.Notifications.Contracts.ToastNotifications.Notification notification)
+    public override void OnNotificationClosed(LorbeRel.Core.Models.ToastNotifications.Notifications.Notification notification)
     {
         // Closing a notification center toast is acknowledged as a dismissal, separate from a
         // click.

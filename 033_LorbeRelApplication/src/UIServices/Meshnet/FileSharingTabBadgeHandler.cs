@@ -12,6 +12,7 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using LorbeRel.Core.Models.Meshnet;
+using LorbeRel.Core.Messages.FileSharing;
 
 namespace LorbeRel.Application.UIServices.Meshnet;
 

@@ -3,7 +3,7 @@ using System.Windows.Controls;
 using Caliburn.Micro;
 using Microsoft.Extensions.Logging;
 using BrareVan.LorbeRel.Infrastructure.UI.Abstractions;
-using BrareVan.LorbeRel.ThreatProtection.UI.ViewModels.DashboardOld;
+using LorbeRel.Application.ViewModels.DashboardOld.ThreatProtection;
 using LorbeRel.Application.ViewModels.DashboardOld.Meshnet;
 using LorbeRel.Core.Extensions;
 using LorbeRel.Core.Interfaces;
