@@ -10,7 +10,6 @@ using LorbeRel.Core.Models.Notifications.InAppNotifications;
 using LorbeRel.Core.Models.Notifications.Other;
 using LorbeRel.Core.Models.Settings;
 using BrareVan.LorbeRel.Notifications.Contracts;
-using BrareVan.LorbeRel.Notifications.Contracts.InAppNotifications;
 using LorbeRel.Shared;
 using BrareVan.LorbeRel.Security.Contracts.Models.Users;
 

@@ -6,7 +6,6 @@ using BrareVan.LorbeRel.Common.Extensions;
 using BrareVan.LorbeRel.Security.Contracts.Models.Authentication;
 using BrareVan.LorbeRel.Security.Contracts.Models.Users;
 using BrareVan.LorbeRel.Security.Contracts.Startup;
-using BrareVan.LorbeRel.Shell.Abstractions.Models;
 using System;
 using System.Net;
 using System.Threading;

@@ -4,7 +4,6 @@ using System.Threading.Tasks;
 using Microsoft.Win32;
 using BrareVan.Communication.InProcess;
 using BrareVan.LorbeRel.Notifications.Contracts.ToastNotifications;
-using BrareVan.LorbeRel.Shell.Abstractions.Notifications.Services;
 using BrareVan.LorbeRel.Vpn.Contracts.Notifications;
 using BrareVan.LorbeRel.Extensions;
 using BrareVan.UI.Localization;

@@ -2,7 +2,6 @@ using CommunityToolkit.Mvvm.Input;
 using Microsoft.Extensions.Logging;
 using BrareVan.Communication.InProcess;
 using BrareVan.LorbeRel.Common.Extensions;
-using BrareVan.LorbeRel.Infrastructure.UI.Abstractions.ViewModels;
 using LorbeRel.Application.Services.Resiliency.PopupReason;
 using LorbeRel.Application.UIServices.Resiliency;
 using LorbeRel.Core.Enums;

@@ -6,7 +6,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using Caliburn.Micro;
 using Microsoft.Extensions.Logging;
-using BrareVan.LorbeRel.Infrastructure.UI.Abstractions.Attributes;
 using BrareVan.LorbeRel.Security.Contracts.Extensions.UserDedicatedIp;
 using LorbeRel.Application.Extensions;
 using LorbeRel.Application.Services.Servers;

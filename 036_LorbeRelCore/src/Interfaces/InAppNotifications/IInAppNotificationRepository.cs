@@ -1,6 +1,5 @@
 using System;
 using BrareVan.LorbeRel.Notifications.Contracts;
-using BrareVan.LorbeRel.Notifications.Contracts.InAppNotifications;
 using LorbeRel.Core.Models.InAppNotifications;
 
 namespace LorbeRel.Core.Interfaces.InAppNotifications;

@@ -3,7 +3,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using BrareVan.DalroFen.DataInterfaces.Sessions;
 using BrareVan.DalroFen.Entities.Sessions;
 using BrareVan.DalroFen.Utilities;
 using LorbeRel.Application.ViewModels.FileSharing.Models;

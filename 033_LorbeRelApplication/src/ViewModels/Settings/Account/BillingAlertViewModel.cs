@@ -11,6 +11,7 @@ using BrareVan.LorbeRel.Security.Contracts.Models.Authentication;
 using BrareVan.LorbeRel.Security.Contracts.Models.Users;
 using BrareVan.LorbeRel.Security.Contracts.SearchBar;
 using BrareVan.LorbeRel.Security.Contracts.Startup;
+using BrareVan.LorbeRel.Shell.Abstractions;
 using BrareVan.LorbeRel.Shell.Abstractions.Settings;
 
 namespace LorbeRel.Application.ViewModels.Settings.Account;
