@@ -14,6 +14,7 @@ using LorbeRel.Resources;
 using System;
 using System.Threading.Tasks;
 using LorbeRel.Shared.Localization.Abstractions;
+using BrareVan.LorbeRel.Infrastructure.UI.Abstractions.Themes;
 
 namespace LorbeRel.Application.UIServices.NotificationCenter;
 

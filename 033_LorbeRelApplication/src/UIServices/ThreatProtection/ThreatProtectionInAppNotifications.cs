@@ -12,6 +12,7 @@ using LorbeRel.Core.Models.InAppNotifications;
 using LorbeRel.Core.Models.Settings;
 using LorbeRel.Resources;
 using LorbeRel.Application.UIServices.Theming;
+using BrareVan.LorbeRel.Infrastructure.UI.Abstractions.Themes;
 
 namespace LorbeRel.Application.UIServices.ThreatProtection;
 

@@ -11,7 +11,7 @@ using LorbeRel.Core.Interfaces.Settings;
 using LorbeRel.Core.Interfaces.ViewModels;
 using LorbeRel.Core.Messages.Dialog;
 using LorbeRel.Core.Messages.DedicatedIp;
-using BrareVan.LorbeRel.ThreatProtection.UI.Commands;
+using LorbeRel.Application.Commands;
 using System.Threading;
 using LorbeRel.Core.Enums;
 using LorbeRel.Core.Models.Connection;

@@ -8,6 +8,7 @@ using LorbeRel.Core.Interfaces.ThreatProtection;
 using LorbeRel.Core.Interfaces.ThreatProtection.Initiator;
 using LorbeRel.Core.Models.ThreatProtection;
 using LorbeRel.Core.Models.ThreatProtection.Initiator;
+using BrareVan.LorbeRel.Infrastructure.UI.Abstractions.Onboarding;
 
 namespace LorbeRel.Application.ViewModels.OnboardingV2.Pages
 {
