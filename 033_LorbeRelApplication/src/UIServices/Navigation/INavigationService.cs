@@ -1,4 +1,6 @@
 using System.Threading.Tasks;
+using BrareVan.LorbeRel.Infrastructure.UI.Abstractions.Main;
+using BrareVan.LorbeRel.Infrastructure.UI.Abstractions.Navigation;
 using LorbeRel.Application.ViewModels.Shell;
 
 namespace LorbeRel.Application.UIServices.Navigation;
@@ -22,4 +24,9 @@ public interface INavigationService
     /// Performs navigation to the view using a view model instance instead of a name.
     /// </summary>
     Task NavigateTo(object viewModelInstance);
+
+    /// <summary>
+    /// Makes a module's main screen tab reachable through its navigation URI.
+    /// </summary>
+    void RegisterForNavigation(IMainZone zone, NavigationOptions navigationOptions);
 }

@@ -8,6 +8,7 @@ using BrareVan.LorbeRel.Infrastructure.UI.Abstractions.Main;
 using BrareVan.LorbeRel.Infrastructure.UI.Abstractions.Navigation;
 using BrareVan.LorbeRel.Shell.Abstractions.Dispatchers;
 using LorbeRel.Application.Core.ViewModels.Shell;
+using LorbeRel.Application.UIServices.Navigation;
 
 internal class MainZone : IMainZone
 {
