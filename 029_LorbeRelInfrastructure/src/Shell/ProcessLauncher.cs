@@ -5,6 +5,8 @@ using Microsoft.Extensions.Logging;
 using BrareVan.Infrastructure.Logging.Extensions;
 using BrareVan.LorbeRel.Shell.Abstractions;
 using LorbeRel.Application.Localization.Extensions;
+using LorbeRel.Core.Enums;
+using LorbeRel.Core.Interfaces.Shell;
 
 namespace LorbeRel.Infrastructure.Shell;
 

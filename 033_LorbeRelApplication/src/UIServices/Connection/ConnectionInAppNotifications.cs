@@ -12,6 +12,7 @@ using LorbeRel.Core.Models.InAppNotifications;
 using LorbeRel.Core.Models.Notifications.Other;
 using LorbeRel.Resources;
 using LorbeRel.Application.Localization.Extensions;
+using LorbeRel.Core.Interfaces.InAppNotifications;
 
 namespace LorbeRel.Application.UIServices.Connection;
 

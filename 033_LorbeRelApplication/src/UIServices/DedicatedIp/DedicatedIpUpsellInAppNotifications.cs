@@ -18,6 +18,7 @@ using System.Threading.Tasks;
 using LorbeRel.Core.Enums;
 using LorbeRel.Resources;
 using LorbeRel.Application.Localization.Extensions;
+using LorbeRel.Core.Interfaces.InAppNotifications;
 
 namespace LorbeRel.Application.UIServices.DedicatedIp;
 

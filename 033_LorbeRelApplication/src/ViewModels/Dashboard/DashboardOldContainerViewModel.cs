@@ -1,9 +1,10 @@
+using BrareVan.LorbeRel.Infrastructure.UI.Abstractions.Zones;
 using Caliburn.Micro;
 using MediatR;
 using Microsoft.Extensions.Logging;
 using Microsoft.Extensions.Options;
 using BrareVan.Communication.InProcess;
-using BrareVan.LorbeRel.DarkWebMonitor.ViewModels.Dashboard;
+using LorbeRel.Application.ViewModels.UcpDarkWebMonitor.Dashboard;
 using BrareVan.LorbeRel.Shell.Abstractions.Main;
 using BrareVan.LorbeRel.Shell.Abstractions.Main.IconState;
 using LorbeRel.Application.Localization.Extensions;

@@ -1,3 +1,4 @@
+using BrareVan.LorbeRel.Infrastructure.UI.Abstractions.Zones;
 using Caliburn.Micro;
 using CommunityToolkit.Mvvm.Input;
 using MediatR;
@@ -279,7 +280,7 @@ namespace LorbeRel.Application.ViewModels.FileSharing
         {
             var allPendingSessions = _transferEntities.GetAllPendingSessions();
 
-            var hasPendingIncomingSessions = allPendingSessions.Any(x => x.Direction == InOut.INCOMING);
+            var hasPendingIncomingSessions = allPendingSessions.Any(x => x.Direction == InOut.Incoming);
             // The inner assignment in the true branch writes the same value the outer assignment
             // then sets.
             Icon.Type = hasPendingIncomingSessions

@@ -7,6 +7,7 @@ using LorbeRel.Application.Commands;
 using static LorbeRel.Resources.TranslationKeys;
 using LorbeRel.Application.Localization.Extensions;
 using LorbeRel.Resources;
+using LorbeRel.Core.Interfaces.Application;
 
 namespace LorbeRel.Application.ViewModels.Login.Notifications;
 

@@ -9,6 +9,7 @@ using Melranex.UI.Controls.Controls.Tab;
 using BrareVan.Communication.InProcess;
 using BrareVan.Infrastructure.Logging;
 using LorbeRel.Application.Localization.Interfaces;
+using BrareVan.Infrastructure.Logging.Extensions;
 using LorbeRel.Application.Messages.Meshnet;
 using LorbeRel.Application.UIServices.Meshnet.LinkedDevices;
 using LorbeRel.Application.ViewModels.Meshnet.Utilities;

@@ -12,6 +12,8 @@ using BrareVan.Infrastructure.Logging;
 using LorbeRel.Application.Commands;
 using static LorbeRel.Application.Localization.Extensions.TranslationExtensions;
 using LorbeRel.Application.Localization.Interfaces;
+using BrareVan.Infrastructure.Logging.Extensions;
+using static BrareVan.UI.Localization.Extensions.TranslationExtensions;
 using LorbeRel.Application.Messages.Meshnet;
 using LorbeRel.Core.Enums;
 using LorbeRel.Core.Interfaces;
