@@ -96,6 +96,58 @@ public class ObservableRangeCollection<T> : SynchronizedObservableCollection<T>,
         RaiseReset();
     }
 
+    private readonly List<(string PropertyName, PropertyChangedEventHandler Handler)> _itemSubscriptions = new();
+    private readonly HashSet<INotifyPropertyChanged> _subscribedItems = new();
+
+    /// <summary>
+    /// Forwards the named property's changes of every item, present and later added, to the
+    /// handler with the item as sender.
+    /// </summary>
+    public void SubscribeToPropertyChangedEvents(string propertyName, PropertyChangedEventHandler handler)
+    {
+        _itemSubscriptions.Add((propertyName, handler));
+        SyncItemSubscriptions();
+    }
+
+    protected override void OnCollectionChanged(NotifyCollectionChangedEventArgs e)
+    {
+        if (_itemSubscriptions.Count > 0)
+        {
+            SyncItemSubscriptions();
+        }
+
+        base.OnCollectionChanged(e);
+    }
+
+    private void SyncItemSubscriptions()
+    {
+        lock (SyncRoot)
+        {
+            var current = Items.OfType<INotifyPropertyChanged>().ToHashSet();
+            foreach (var gone in _subscribedItems.Where(item => !current.Contains(item)).ToList())
+            {
+                gone.PropertyChanged -= OnItemPropertyChanged;
+                _subscribedItems.Remove(gone);
+            }
+
+            foreach (var item in current.Where(_subscribedItems.Add))
+            {
+                item.PropertyChanged += OnItemPropertyChanged;
+            }
+        }
+    }
+
+    private void OnItemPropertyChanged(object? sender, PropertyChangedEventArgs e)
+    {
+        foreach (var (propertyName, handler) in _itemSubscriptions)
+        {
+            if (string.IsNullOrEmpty(e.PropertyName) || e.PropertyName == propertyName)
+            {
+                handler(sender, e);
+            }
+        }
+    }
+
     private void RaiseReset()
     {
         OnPropertyChanged(new PropertyChangedEventArgs(nameof(Count)));
