@@ -1,6 +1,7 @@
 using BrareVan.Liberation.Configuration;
 using BrareVan.LorbeRel.Infrastructure.Http;
 using LorbeRel.Core.Interfaces.Settings;
+using Liberation.Configuration;
 
 namespace LorbeRel.Application;
 

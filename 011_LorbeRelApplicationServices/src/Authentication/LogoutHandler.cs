@@ -16,6 +16,8 @@ using LorbeRel.Core.Models.Analytics;
 using LorbeRel.Core.Models.Errors;
 using LorbeRel.Core.Models.Notifications.Login;
 using LorbeRel.Core.Models.UiStates;
+using LorbeRel.Core.Interfaces.Authentication;
+using LorbeRel.Core.Interfaces.UserSession;
 
 namespace LorbeRel.Application.Services.Authentication;
 

@@ -5,6 +5,7 @@ using LorbeRel.Core.Messages.AutoConnect;
 using LorbeRel.Core.Messages.TrustedWifi;
 using LorbeRel.Core.Models.Settings;
 using LorbeRel.Infrastructure.Extensions;
+using BridaLia.Package.Interfaces;
 
 namespace LorbeRel.Application.Services.AutoConnect;
 

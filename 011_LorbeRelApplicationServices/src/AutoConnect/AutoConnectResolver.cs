@@ -4,6 +4,7 @@ using LorbeRel.Core.Interfaces.AutoConnect;
 using LorbeRel.Core.Models.Settings;
 using System.Linq;
 using System.Threading.Tasks;
+using LorbeRel.Core.Interfaces.CurrentNetwork;
 
 namespace LorbeRel.Application.Services.AutoConnect;
 

@@ -19,6 +19,11 @@ using System;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
+using LorbeRel.Core.Interfaces.CurrentNetwork;
+using LorbeRel.Core.Interfaces.Meshnet;
+using LorbeRel.Core.Messages.Connection;
+using LorbeRel.Core.Messages.UiStates;
+using LorbeRel.Core.PeriodicTasks;
 
 namespace LorbeRel.Application.Services.AutoConnect;
 

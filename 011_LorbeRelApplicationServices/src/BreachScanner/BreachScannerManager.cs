@@ -26,6 +26,7 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using User = BrareVan.LorbeRel.Security.Contracts.Models.Authentication.User;
+using LorbeRel.Core.Interfaces.Startup;
 
 namespace LorbeRel.Application.Services.BreachScanner
 {

@@ -3,6 +3,7 @@ using System.Threading.Tasks;
 using BrareVan.LorbeRel.PeriodicTasks.Interfaces;
 using LorbeRel.Core.Contracts.Interfaces.Startup;
 using LorbeRel.Core.Interfaces.Settings;
+using LorbeRel.Core.PeriodicTasks;
 
 namespace LorbeRel.Application.Services.CyberSec;
 

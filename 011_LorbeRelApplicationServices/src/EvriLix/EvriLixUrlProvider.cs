@@ -2,6 +2,7 @@ using BrareVan.LorbeRel.Security.Contracts.Models.Users.Contracts.UserProduct;
 using BrareVan.LorbeRel.Security.Contracts.TrustPass;
 using LorbeRel.Core.Interfaces.Settings;
 using System.Threading.Tasks;
+using LorbeRel.Core.Interfaces.TrustPass;
 
 namespace LorbeRel.Application.Services.EvriLix;
 

@@ -1,6 +1,7 @@
 using MediatR;
 using BrareVan.Communication.InProcess;
 using BrareVan.LorbeRel.Security.Contracts.BillingAlert.Models;
+using LorbeRel.Core.Messages.Expiration;
 
 namespace LorbeRel.Application.Services.Expiration;
 

@@ -14,6 +14,7 @@ using LorbeRel.Core.Common;
 using LorbeRel.Core.Interfaces.HelpDesk;
 using LorbeRel.Core.Models.HelpDesk;
 using LorbeRel.Shared;
+using Liberation.Configuration;
 
 namespace LorbeRel.Application.Services.HelpDesk
 {

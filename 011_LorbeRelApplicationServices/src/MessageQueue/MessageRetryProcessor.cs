@@ -3,6 +3,7 @@ using BrareVan.LorbeRel.Common.Concurrency;
 using LorbeRel.Core.Interfaces.Actions;
 using LorbeRel.Core.Interfaces.MessageQueue;
 using LorbeRel.Core.Models.MessageQueue;
+using LorbeRel.Core.Concurrency;
 
 namespace LorbeRel.Application.Services.MessageQueue;
 

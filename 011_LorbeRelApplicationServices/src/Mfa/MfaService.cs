@@ -9,6 +9,12 @@ using BrareVan.LorbeRel.Security.Contracts.Startup;
 using LorbeRel.Application.Services.Common;
 using LorbeRel.Core.Interfaces.FeatureConfig;
 using LorbeRel.Core.Messages.MFA;
+using BridaLia.Package.Interfaces;
+using LorbeRel.Core.Concurrency;
+using LorbeRel.Core.Interfaces;
+using LorbeRel.Core.Interfaces.Authentication;
+using LorbeRel.Core.Interfaces.Startup;
+using LorbeRel.Core.Models.Users.Contracts;
 
 namespace LorbeRel.Application.Services.Mfa;
 

@@ -6,6 +6,7 @@ using LorbeRel.Core.Interfaces.DedicatedServer;
 using LorbeRel.Core.Interfaces.Servers;
 using LorbeRel.Core.Models.Geo;
 using LorbeRel.Core.Models.Servers;
+using LorbeRel.Core.Concurrency;
 
 namespace LorbeRel.Application.Services.Onboarding;
 

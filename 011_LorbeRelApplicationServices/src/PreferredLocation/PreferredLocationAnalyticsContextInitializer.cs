@@ -7,6 +7,7 @@ using LorbeRel.Core.Models.PreferredLocation;
 using LorbeRel.Core.Models.Servers;
 using LorbeRel.Infrastructure.Analytics.ContextInitializers.Helpers;
 using LorbeRel.Resources;
+using BridaLia.Package.Interfaces;
 
 namespace LorbeRel.Application.Services.PreferredLocation
 {

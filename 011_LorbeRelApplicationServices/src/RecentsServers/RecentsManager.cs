@@ -26,6 +26,8 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
+using LorbeRel.Core.Concurrency;
+using LorbeRel.Core.Messages.Meshnet;
 
 namespace LorbeRel.Application.Services.RecentsServers
 {

@@ -12,6 +12,10 @@ using LorbeRel.Core.Models.Vpn;
 using LorbeRel.Core.Interfaces.Resiliency;
 using LorbeRel.Core.Contracts.Models;
 using LorbeRel.Core.Contracts.Models.Resiliency;
+using LorbeRel.Core.Interfaces.Network;
+using LorbeRel.Core.Interfaces.Vpn;
+using LorbeRel.Core.Models.CurrentNetwork;
+using LorbeRel.Core.Models.Users.Contracts;
 
 namespace LorbeRel.Application.Services.Resiliency
 {

@@ -9,6 +9,10 @@ using LorbeRel.Application.Services.Meshnet;
 using LorbeRel.Core.Contracts.Interfaces.Startup;
 using LorbeRel.Core.Contracts.Models.Resiliency;
 using LorbeRel.Core.Interfaces.Resiliency;
+using LorbeRel.Core.Concurrency;
+using LorbeRel.Core.Interfaces.Startup;
+using LorbeRel.Core.Interfaces.Vpn;
+using LorbeRel.Core.Models.Users.Contracts;
 
 namespace LorbeRel.Application.Services.Resiliency;
 

@@ -15,6 +15,7 @@ using LorbeRel.Core.Messages.Status;
 using LorbeRel.Core.Models.Settings;
 using Polly;
 using Polly.Retry;
+using LorbeRel.FeatureConfig;
 
 namespace LorbeRel.Application.Services.Resiliency;
 

@@ -7,6 +7,7 @@ using BrareVan.LorbeRel.Meshnet.Contracts.Models;
 using BrareVan.LorbeRel.Meshnet.Contracts.Interfaces;
 using BrareVan.LorbeRel.Vpn.Contracts.Interfaces;
 using System.Threading.Tasks;
+using LorbeRel.Core.Interfaces.Meshnet;
 
 namespace LorbeRel.Application.Services.Resiliency;
 

@@ -17,6 +17,8 @@ using LorbeRel.Core.Models.Vpn;
 using System;
 using System.Threading;
 using System.Threading.Tasks;
+using LorbeRel.Core.Interfaces.Meshnet;
+using LorbeRel.Core.Messages.Connection;
 
 namespace LorbeRel.Application.Services.Resiliency;
 

@@ -9,6 +9,8 @@ using LorbeRel.Core.Interfaces.Application;
 using LorbeRel.Core.Interfaces.FeatureConfig;
 using LorbeRel.Core.Interfaces.SecurityScore;
 using LorbeRel.Core.Messages.SecurityScore;
+using LorbeRel.Core.Interfaces.Authentication;
+using LorbeRel.Core.Models.Authentication;
 
 namespace LorbeRel.Application.Services.SecurityScore
 {

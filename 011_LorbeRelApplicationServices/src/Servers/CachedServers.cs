@@ -2,6 +2,7 @@ using BrareVan.LorbeRel.Common.Concurrency;
 using LorbeRel.Core.Interfaces.Servers;
 using LorbeRel.Core.Models.Servers;
 using LorbeRel.Shared;
+using LorbeRel.Core.Concurrency;
 
 namespace LorbeRel.Application.Services.Servers;
 

@@ -3,6 +3,7 @@ using System.Threading.Tasks;
 using BrareVan.LorbeRel.Common.Concurrency;
 using LorbeRel.Core.Interfaces.Servers;
 using LorbeRel.Core.Models.Servers;
+using LorbeRel.Core.Concurrency;
 
 namespace LorbeRel.Application.Services.Servers;
 

@@ -13,6 +13,7 @@ using Core.Messages.Settings;
 using Core.Models.Settings;
 using Resources;
 using static BrareVan.UI.Localization.Extensions.TranslationExtensions;
+using LorbeRel.Core.Interfaces.AutoConnect;
 
 /// <summary>
 /// Repairs an auto-connect choice that points at a dedicated IP the user can no longer use.

@@ -19,6 +19,12 @@ using LorbeRel.Core.Messages.AutoConnect;
 using LorbeRel.Core.Messages.TrustedWifi;
 using LorbeRel.Core.Models.Settings;
 using LorbeRel.Shared;
+using LorbeRel.Core.Concurrency;
+using LorbeRel.Core.Interfaces.CurrentNetwork;
+using LorbeRel.Core.Interfaces.Network;
+using LorbeRel.Core.Models.CurrentNetwork;
+using LorbeRel.Infrastructure.AppCapabilities;
+using LorbeRel.Infrastructure.WifiScanner;
 
 namespace LorbeRel.Application.Services.TrustedWifi
 {

@@ -13,6 +13,8 @@ using BrareVan.Communication.InProcess;
 using BrareVan.LorbeRel.Common.Concurrency;
 using BrareVan.LorbeRel.Security.Contracts.Models.Users;
 using Microsoft.Extensions.Options;
+using LorbeRel.Core.Concurrency;
+using LorbeRel.FeatureConfig;
 
 /// <summary>
 /// Holds the single cached breach-monitor state and publishes events only when a refresh actually

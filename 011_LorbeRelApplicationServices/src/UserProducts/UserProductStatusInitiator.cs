@@ -6,6 +6,9 @@ using LorbeRel.Core.Interfaces.Messaging;
 using System;
 using System.Threading;
 using System.Threading.Tasks;
+using LorbeRel.Core.Interfaces.Startup;
+using LorbeRel.Core.Models.Users.Contracts;
+using LorbeRel.Core.PeriodicTasks;
 
 namespace LorbeRel.Application.Services.UserProducts;
 

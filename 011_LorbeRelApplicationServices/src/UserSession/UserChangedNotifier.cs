@@ -5,6 +5,8 @@ using LorbeRel.Core.Interfaces;
 using System.Threading;
 using System.Threading.Tasks;
 using LorbeRel.Core.Contracts.Interfaces.Startup;
+using LorbeRel.Core.Interfaces.Startup;
+using LorbeRel.Core.Models.Users.Contracts;
 
 namespace LorbeRel.Application.Services.UserSession;
 

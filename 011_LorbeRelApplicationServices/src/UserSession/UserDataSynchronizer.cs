@@ -12,6 +12,11 @@ using BrareVan.LorbeRel.Security.Contracts.Models.Users;
 using BrareVan.LorbeRel.Security.Contracts.Startup;
 using BrareVan.LorbeRel.Security.Contracts.UserSession;
 using LorbeRel.Core.Interfaces.Deprecation;
+using LorbeRel.Core.Interfaces.Authentication;
+using LorbeRel.Core.Interfaces.Startup;
+using LorbeRel.Core.Interfaces.UserSession;
+using LorbeRel.Core.Models.Users.Contracts;
+using LorbeRel.Core.PeriodicTasks;
 
 namespace LorbeRel.Application.Services.UserSession;
 

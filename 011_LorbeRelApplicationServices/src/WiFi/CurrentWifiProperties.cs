@@ -1,4 +1,5 @@
 using BrareVan.LorbeRel.WifiSec.Enum;
+using LorbeRel.Core.Enums;
 
 namespace LorbeRel.Application.Services.WiFi;
 

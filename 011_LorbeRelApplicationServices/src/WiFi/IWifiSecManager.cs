@@ -1,6 +1,8 @@
 using BrareVan.LorbeRel.Network.Contracts.CurrentNetwork;
 using BrareVan.LorbeRel.WifiSec.Enum;
 using System.Threading.Tasks;
+using LorbeRel.Core.Enums;
+using LorbeRel.Core.Models.CurrentNetwork;
 
 namespace LorbeRel.Application.Services.WiFi;
 

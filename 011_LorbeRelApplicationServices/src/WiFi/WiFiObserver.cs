@@ -5,6 +5,9 @@ using BrareVan.Communication.InProcess;
 using BrareVan.LorbeRel.Network.Contracts.AppCapabilities;
 using BrareVan.LorbeRel.Network.Contracts.CurrentNetwork;
 using LorbeRel.Core.Messages.AutoConnect;
+using LorbeRel.Core.Interfaces.CurrentNetwork;
+using LorbeRel.Core.Interfaces.Network;
+using LorbeRel.Infrastructure.AppCapabilities;
 
 namespace LorbeRel.Application.Services.WiFi;
 

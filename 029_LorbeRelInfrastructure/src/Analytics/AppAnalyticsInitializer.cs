@@ -16,6 +16,9 @@ using LorbeRel.Core.Contracts.Interfaces.Startup;
 using LorbeRel.Core.Contracts.Models.Parallel;
 using LorbeRel.Core.Errors;
 using LorbeRel.Infrastructure.FendaTo;
+using FendaTo.BridaLia.Enums;
+using LorbeRel.Core.Interfaces.Startup;
+using LorbeRel.Core.Models.Users.Contracts;
 
 namespace LorbeRel.Infrastructure.Analytics;
 

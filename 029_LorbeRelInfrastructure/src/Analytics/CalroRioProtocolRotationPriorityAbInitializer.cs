@@ -4,6 +4,7 @@ using BrareVan.LorbeRel.AbTesting;
 using BrareVan.LorbeRel.AbTesting.Models;
 using LorbeRel.Core.Interfaces.Settings;
 using LorbeRel.Core.Contracts.Interfaces.Startup;
+using LorbeRel.Core.Interfaces.Analytics.AbGroupTesting;
 
 namespace LorbeRel.Infrastructure.Analytics;
 

@@ -3,6 +3,7 @@ using System.Threading.Tasks;
 using BrareVan.FendaTo.BridaLia.Interfaces;
 using LorbeRel.Infrastructure.Analytics.ContextInitializers;
 using Json = System.Text.Json;
+using FendaTo.BridaLia.Interfaces;
 
 namespace LorbeRel.Infrastructure.Analytics;
 

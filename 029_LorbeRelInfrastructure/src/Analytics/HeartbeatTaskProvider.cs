@@ -1,5 +1,6 @@
 using BrareVan.LorbeRel.PeriodicTasks.Interfaces;
 using System;
+using LorbeRel.Core.PeriodicTasks;
 
 namespace LorbeRel.Infrastructure.Analytics
 {

@@ -10,6 +10,8 @@ using BrareVan.LorbeRel.Security.Contracts.Startup;
 using BrareVan.LorbeRel.Security.Contracts.UserData;
 using LorbeRel.Core.Contracts.Interfaces.Parallel;
 using LorbeRel.Core.Contracts.Models.Parallel;
+using LorbeRel.Core.Interfaces.Startup;
+using LorbeRel.Core.Models.Users.Contracts;
 
 namespace LorbeRel.Infrastructure.Analytics;
 

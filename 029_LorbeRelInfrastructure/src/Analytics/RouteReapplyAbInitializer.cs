@@ -3,6 +3,7 @@ using Microsoft.Extensions.Options;
 using BrareVan.LorbeRel.AbTesting;
 using BrareVan.LorbeRel.AbTesting.Models;
 using LorbeRel.Core.Contracts.Interfaces.Startup;
+using LorbeRel.Core.Interfaces.Analytics.AbGroupTesting;
 
 namespace LorbeRel.Infrastructure.Analytics;
 

@@ -11,6 +11,9 @@ using BrareVan.FendaTo.BridaLia.Enums.ExceptionCodes;
 using BrareVan.FendaTo.BridaLia.Models;
 using BrareVan.FendaTo.Core.Enums;
 using moose.bridalia;
+using FendaTo.BridaLia.Enums;
+using FendaTo.BridaLia.Models;
+using FendaTo.Core.Enums;
 
 namespace LorbeRel.Infrastructure.Analytics
 {

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using BrareVan.LorbeRel.Common.Concurrency;
+using LorbeRel.Core.Concurrency;
 
 namespace LorbeRel.Infrastructure.Common;
 

@@ -7,6 +7,7 @@ using BrareVan.FendaTo.Core.Interfaces;
 using BrareVan.LorbeRel.MelranexTls.Audit;
 using BrareVan.LorbeRel.PeriodicTasks.Interfaces;
 using LorbeRel.Core.Contracts.Interfaces.Startup;
+using LorbeRel.Core.PeriodicTasks;
 
 namespace LorbeRel.Infrastructure.EncryptedDns;
 

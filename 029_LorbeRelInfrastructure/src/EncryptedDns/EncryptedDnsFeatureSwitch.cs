@@ -1,6 +1,7 @@
 using Microsoft.Extensions.Options;
 using BrareVan.LorbeRel.MelranexTls.Configuration;
 using LorbeRel.Core.Models.Settings;
+using LorbeRel.FeatureConfig;
 
 namespace LorbeRel.Infrastructure.EncryptedDns;
 

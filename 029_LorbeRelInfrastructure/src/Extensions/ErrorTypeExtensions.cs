@@ -1,5 +1,6 @@
 using BrareVan.LorbeRel.Infrastructure.Http.Models.Result;
 using BrareVan.LorbeRel.Security.Contracts.Models.Authentication;
+using LorbeRel.Core.Models.Authentication;
 
 namespace LorbeRel.Infrastructure.Extensions;
 

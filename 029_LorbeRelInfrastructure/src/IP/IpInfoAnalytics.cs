@@ -1,6 +1,7 @@
 using BrareVan.FendaTo.BridaLia.Interfaces;
 using LorbeRel.Core.Models.IP;
 using LorbeRel.Infrastructure.IP;
+using BridaLia.Package.Interfaces;
 
 namespace LorbeRel.Infrastructure.IP;
 

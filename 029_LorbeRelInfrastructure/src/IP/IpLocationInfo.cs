@@ -1,5 +1,6 @@
 using BrareVan.LorbeRel.LegacyConnection.Common.VPN;
 using LorbeRel.Core.Models.IP;
+using LorbeRel.Core.Models.Vpn;
 
 namespace LorbeRel.Infrastructure.IP;
 

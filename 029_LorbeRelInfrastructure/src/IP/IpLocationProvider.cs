@@ -13,6 +13,8 @@ using BrareVan.LorbeRel.Vpn.Contracts.Notifications;
 using LorbeRel.Core.Contracts.Interfaces.Startup;
 using LorbeRel.Core.Models.IP;
 using LorbeRel.Core.Models.Vpn;
+using LorbeRel.Core.Interfaces.Vpn;
+using LorbeRel.Core.PeriodicTasks;
 
 namespace LorbeRel.Infrastructure.IP;
 

@@ -4,6 +4,8 @@ using LorbeRel.Core.Models.Servers;
 using LorbeRel.Core.Models.Vpn;
 using System.Collections.Generic;
 using System.Threading.Tasks;
+using LorbeRel.Core.Interfaces.Vpn;
+using LorbeRel.Core.Meshnet;
 
 namespace LorbeRel.Infrastructure.Meshnet;
 

@@ -1,6 +1,7 @@
 using BrareVan.Liberation.OS.Devices;
 using BrareVan.LorbeRel.LegacyConnection.Contracts.Enums;
 using System.Net.NetworkInformation;
+using LorbeRel.Core.Models.Vpn;
 
 namespace LorbeRel.Infrastructure.Network;
 

@@ -5,6 +5,7 @@ using System.Net.NetworkInformation;
 using System.Runtime.InteropServices;
 using BrareVan.LorbeRel.LegacyConnection.Contracts.Models.NetworkAdapter;
 using LorbeRel.Core.Interfaces.Network;
+using LorbeRel.Core.Models.NetworkAdapter;
 
 namespace LorbeRel.Infrastructure.Network
 {

@@ -3,6 +3,7 @@ using System.Net.NetworkInformation;
 using BrareVan.Liberation.OS.Devices;
 using BrareVan.Liberation.OS.Devices.Interfaces;
 using BrareVan.LorbeRel.LegacyConnection.Contracts.Enums;
+using LorbeRel.Core.Models.Vpn;
 
 namespace LorbeRel.Infrastructure.Network
 {

@@ -7,6 +7,8 @@ using LorbeRel.Core.Contracts.Interfaces.Infrastructure;
 using LorbeRel.Core.Models.Settings;
 using BrareVan.LorbeRel.Infrastructure.Dns;
 using BrareVan.LorbeRel.Infrastructure.Http.Client.Extensions;
+using LorbeRel.Core.Interfaces;
+using LorbeRel.FeatureConfig;
 
 namespace LorbeRel.Infrastructure.Network;
 

@@ -9,6 +9,8 @@ using LorbeRel.Core.Interfaces.Settings;
 using LorbeRel.Core.Models.Settings;
 using LorbeRel.Core.Models.Vpn;
 using LorbeRel.Infrastructure.NetworkProbing.Analytics;
+using LorbeRel.FeatureConfig;
+using LorbeRel.Infrastructure.Network;
 
 namespace LorbeRel.Infrastructure.NetworkProbing;
 

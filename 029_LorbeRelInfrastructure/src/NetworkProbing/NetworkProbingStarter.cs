@@ -9,6 +9,7 @@ using BrareVan.LorbeRel.Vpn.Contracts.Notifications;
 using LorbeRel.Core.Contracts.Interfaces.Startup;
 using LorbeRel.Core.Models.Vpn;
 using LorbeRel.Infrastructure.NetworkProbing.Analytics;
+using LorbeRel.Core.Interfaces.Network;
 
 namespace LorbeRel.Infrastructure.NetworkProbing;
 

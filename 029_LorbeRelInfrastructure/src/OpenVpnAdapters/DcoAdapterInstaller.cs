@@ -16,6 +16,7 @@ using BrareVan.Utils.Drivers.TapDriver;
 using LorbeRel.Core.Contracts.Interfaces.Startup;
 using LorbeRel.Core.Errors;
 using LorbeRel.Service.Contracts.Models.Settings;
+using Liberation.Configuration;
 
 namespace LorbeRel.Infrastructure.OpenVpnAdapters;
 

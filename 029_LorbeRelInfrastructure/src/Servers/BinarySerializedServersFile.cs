@@ -12,6 +12,9 @@ using BrareVan.LorbeRel.Connection.ServerListPayload;
 using BrareVan.LorbeRel.Connection.ServerListPayload.Validation.Extensions;
 using BrareVan.LorbeRel.Infrastructure.Serialization;
 using BrareVan.LorbeRel.Infrastructure.Servers;
+using LorbeRel.Core.Concurrency;
+using LorbeRel.Core.Models.Servers.Version2;
+using LorbeRel.FeatureConfig;
 
 namespace LorbeRel.Infrastructure.Servers
 {

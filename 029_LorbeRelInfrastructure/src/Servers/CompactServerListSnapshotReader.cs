@@ -3,6 +3,8 @@ using System.Threading.Tasks;
 using BrareVan.LorbeRel.Common.Results;
 using BrareVan.LorbeRel.Connection.ServerListPayload;
 using BrareVan.LorbeRel.Connection.ServerListPayload.Validation.Extensions;
+using LorbeRel.Core.Models.Functional;
+using LorbeRel.Core.Models.Servers.Version2;
 
 namespace LorbeRel.Infrastructure.Servers;
 

@@ -1,5 +1,6 @@
 using BrareVan.LorbeRel.Connection.ServerListPayload;
 using System.Threading.Tasks;
+using LorbeRel.Core.Models.Servers.Version2;
 
 namespace LorbeRel.Infrastructure.Servers
 {

@@ -3,6 +3,7 @@ using LorbeRel.Core.Models.WinDivert;
 using BrareVan.LorbeRel.ThreatProtection.Runner.Contracts;
 using LorbeRel.Infrastructure.ThreatProtection.Interfaces;
 using LorbeRel.WinDivert.Utils.Model;
+using LorbeRel.ServiceProxy.ThreatProtection;
 
 namespace LorbeRel.Infrastructure.ThreatProtection
 {

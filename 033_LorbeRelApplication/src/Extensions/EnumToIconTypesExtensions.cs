@@ -1,5 +1,6 @@
 using BrareVan.LorbeRel.Meshnet.Contracts.Models;
 using BrareVan.UI.Aurora.Controls.Controls.Icons;
+using LorbeRel.Core.Meshnet;
 
 namespace LorbeRel.Application.Extensions;
 

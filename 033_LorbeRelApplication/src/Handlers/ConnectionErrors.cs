@@ -6,6 +6,7 @@ using BrareVan.Communication.InProcess;
 using BrareVan.LorbeRel.Vpn.Contracts.Interfaces;
 using BrareVan.LorbeRel.Vpn.Contracts.Notifications;
 using LorbeRel.Core.Models.Settings;
+using LorbeRel.Core.Messages.Connection;
 
 namespace LorbeRel.Application.Handlers;
 

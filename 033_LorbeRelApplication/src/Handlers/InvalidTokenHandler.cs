@@ -20,6 +20,8 @@ using LorbeRel.Resources;
 using LorbeRel.Shared;
 using System;
 using System.Threading.Tasks;
+using LorbeRel.Core.Interfaces.Authentication;
+using LorbeRel.Core.Interfaces.UserSession;
 
 namespace LorbeRel.Application.Handlers
 {

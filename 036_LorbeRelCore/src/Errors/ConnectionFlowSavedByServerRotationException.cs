@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using BrareVan.FendaTo.BridaLia.Enums;
 using LorbeRel.Core.Interfaces.Errors;
 using LorbeRel.Core.Models.Servers;
+using FendaTo.BridaLia.Enums;
 
 namespace LorbeRel.Core.Errors;
 

@@ -1,4 +1,5 @@
 using BrareVan.LorbeRel.Connection.Common.Meshnet.Enums;
+using LorbeRel.Core.Models.Meshnet;
 
 namespace LorbeRel.Core.Extensions;
 

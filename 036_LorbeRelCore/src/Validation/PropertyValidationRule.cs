@@ -1,6 +1,7 @@
 using System;
 using System.Linq.Expressions;
 using BrareVan.LorbeRel.Common.Results;
+using LorbeRel.Core.Models.Functional;
 
 namespace LorbeRel.Core.Validation;
 

@@ -6,6 +6,7 @@ using LorbeRel.Core.Interfaces.Settings;
 using LorbeRel.Core.Interfaces.Settings.Analytics;
 using LorbeRel.Service.Analytics;
 using LorbeRel.ServiceProxy.FendaTo;
+using FendaTo.Worker;
 
 namespace LorbeRel.Service.FendaToWorker;
 

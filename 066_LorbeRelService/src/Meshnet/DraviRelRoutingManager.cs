@@ -17,6 +17,7 @@ using LorbeRel.Nat.Entities;
 using LorbeRel.Nat.Interfaces;
 using LorbeRel.Nat.Mapping;
 using IPAddress = System.Net.IPAddress;
+using LorbeRel.Service.VpnService.Notifications;
 
 namespace LorbeRel.Service.Meshnet;
 

@@ -23,6 +23,8 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Net;
 using System.Threading.Tasks;
+using Liberation.Network.Firewall;
+using LorbeRel.Core.Models.Vpn;
 
 namespace LorbeRel.Service.Meshnet
 {

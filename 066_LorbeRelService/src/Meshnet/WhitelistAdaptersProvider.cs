@@ -5,6 +5,7 @@ using LorbeRel.Core.Common;
 using LorbeRel.Core.Models.Meshnet;
 using LorbeRel.Service.Contracts.Interfaces.Meshnet;
 using LorbeRel.Core.Interfaces.FeatureConfig;
+using LorbeRel.Core.Interfaces.Vpn;
 
 namespace LorbeRel.Service.Meshnet;
 

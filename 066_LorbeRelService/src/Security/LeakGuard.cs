@@ -32,6 +32,11 @@ using LorbeRel.Service.Settings;
 using LorbeRel.Shared;
 using VpnState = Liberation.Vpn.VPN.VpnState;
 using VpnStatus = Liberation.Vpn.VPN.VpnStatus;
+using Liberation.Network;
+using Liberation.Network.Firewall;
+using LorbeRel.Core.Interfaces.Vpn;
+using LorbeRel.Service.Contracts.Interfaces.Whitelist;
+using LorbeRel.Service.VpnService.Notifications;
 
 namespace LorbeRel.Service.Security
 {

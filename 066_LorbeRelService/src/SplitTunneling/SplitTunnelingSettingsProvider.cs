@@ -13,6 +13,7 @@ using System.IO;
 using System.Linq;
 using System.Runtime.InteropServices;
 using LorbeRel.Service.SplitTunneling.AdvAPI32;
+using Liberation.Configuration;
 
 namespace LorbeRel.Service.SplitTunneling;
 

@@ -2,6 +2,8 @@ using BrareVan.LorbeRel.Meshnet.Contracts.Messages;
 using BrareVan.LorbeRel.Meshnet.Contracts.Models;
 using LorbeRel.Core.Meshnet;
 using System.Threading.Tasks;
+using LorbeRel.Core.Messages.Meshnet;
+using LorbeRel.Core.Models.Meshnet;
 
 namespace LorbeRel.ServiceProxy.Meshnet
 {

@@ -1,5 +1,7 @@
 using BrareVan.LorbeRel.Meshnet.Contracts.Models;
 using System.Threading.Tasks;
+using LorbeRel.Core.Meshnet;
+using LorbeRel.Core.Models.Meshnet;
 
 namespace LorbeRel.ServiceProxy.Meshnet
 {

@@ -1,6 +1,8 @@
 using BrareVan.LorbeRel.LegacyConnection.Contracts.Enums;
 using BrareVan.LorbeRel.LegacyConnection.Contracts.Models.NetworkAdapter;
 using System.Threading.Tasks;
+using LorbeRel.Core.Enums;
+using LorbeRel.Core.Models.NetworkAdapter;
 
 namespace LorbeRel.ServiceProxy.NetworkAdapter
 {

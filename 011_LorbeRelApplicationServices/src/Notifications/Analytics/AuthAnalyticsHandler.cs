@@ -8,6 +8,7 @@ using BrareVan.LorbeRel.Security.Messages.Login;
 using LorbeRel.Core.Interfaces.Analytics;
 using LorbeRel.Core.Models.Notifications.Login;
 using LorbeRel.Shared;
+using FendaTo.BridaLia.Enums;
 
 namespace LorbeRel.Application.Services.Notifications.Analytics;
 

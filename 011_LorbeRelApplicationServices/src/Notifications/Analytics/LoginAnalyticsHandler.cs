@@ -11,6 +11,8 @@ using BrareVan.LorbeRel.Security.Contracts.Tokens.Events;
 using LorbeRel.Core.Interfaces.Analytics;
 using LorbeRel.Core.Models.Notifications.Login;
 using LorbeRel.Shared;
+using BridaLia.Package.Interfaces;
+using FendaTo.BridaLia.Enums;
 
 namespace LorbeRel.Application.Services.Notifications.Analytics;
 

@@ -8,6 +8,7 @@ using BrareVan.LorbeRel.LegacyConnection.Contracts.Notifications;
 using BrareVan.FendaTo.BridaLia.Interfaces;
 using LorbeRel.Core.Interfaces.MessageQueue;
 using LorbeRel.Core.Models.Notifications.Connection;
+using BridaLia.Package.Interfaces;
 
 namespace LorbeRel.Application.Services.Notifications.Analytics;
 

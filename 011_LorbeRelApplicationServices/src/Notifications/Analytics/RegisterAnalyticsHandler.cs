@@ -9,6 +9,7 @@ using LorbeRel.Core.Interfaces.Analytics;
 using LorbeRel.Core.Interfaces.Messaging;
 using LorbeRel.Core.Models.Notifications.Login;
 using LorbeRel.Shared;
+using FendaTo.BridaLia.Enums;
 
 namespace LorbeRel.Application.Services.Notifications.Analytics;
 

@@ -8,6 +8,7 @@ using LorbeRel.Core.Interfaces.Analytics;
 using Microsoft.Extensions.Logging;
 using LorbeRel.Core.Models.Notifications.Login;
 using LorbeRel.Shared;
+using FendaTo.BridaLia.Enums;
 
 namespace LorbeRel.Application.Services.Notifications.Analytics;
 

@@ -10,6 +10,8 @@ using BrareVan.LorbeRel.Security.Contracts.Messages.Login;
 using LorbeRel.Core.Contracts.Interfaces.Startup;
 using LorbeRel.Core.Models.Notifications.Other;
 using LorbeRel.Infrastructure.AppSessionInfo;
+using FendaTo.BridaLia.Enums;
+using FendaTo.BridaLia.Interfaces;
 
 namespace LorbeRel.Application.Services.Notifications.Analytics;
 

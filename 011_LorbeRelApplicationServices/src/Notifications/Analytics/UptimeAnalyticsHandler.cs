@@ -10,6 +10,7 @@ using LorbeRel.Core.Contracts.Interfaces.Startup;
 using LorbeRel.Core.Interfaces.Settings;
 using LorbeRel.Core.Models.Notifications.Other;
 using LorbeRel.Infrastructure.AppSessionInfo;
+using FendaTo.BridaLia.Interfaces;
 
 namespace LorbeRel.Application.Services.Notifications.Analytics;
 

@@ -12,6 +12,8 @@ using Microsoft.Extensions.Options;
 using System;
 using System.Diagnostics;
 using System.ServiceProcess;
+using Liberation.Configuration;
+using LorbeRel.FeatureConfig;
 
 namespace LorbeRel.Application.Services.Resiliency.PopupReason;
 

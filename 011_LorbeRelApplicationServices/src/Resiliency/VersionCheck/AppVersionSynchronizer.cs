@@ -12,6 +12,7 @@ using LorbeRel.Core.Contracts.Models.Resiliency;
 using LorbeRel.Core.Errors;
 using LorbeRel.Core.Interfaces.Application;
 using LorbeRel.Core.Interfaces.Resiliency;
+using Liberation.Configuration;
 
 namespace LorbeRel.Application.Services.Resiliency.VersionCheck;
 

@@ -11,6 +11,9 @@ using LorbeRel.Core.Interfaces.Messaging;
 using LorbeRel.Core.Models.Notifications;
 using System;
 using System.Threading.Tasks;
+using LorbeRel.Core.Interfaces.Startup;
+using LorbeRel.Core.Models.Users.Contracts;
+using LorbeRel.Core.PeriodicTasks;
 
 namespace LorbeRel.Application.Services.UserProducts.EvriLix;
 

@@ -5,6 +5,7 @@ using BrareVan.LorbeRel.LegacyConnection.Contracts.FeatureConfig;
 using LorbeRel.Core.Models.FeatureConfig;
 using LorbeRel.Core.Models.UserJourney;
 using LorbeRel.FeatureConfig.AdditionalData.Interfaces;
+using LorbeRel.Core.Interfaces.FeatureConfig.AdditionalData;
 
 namespace LorbeRel.FeatureConfig.AdditionalData;
 

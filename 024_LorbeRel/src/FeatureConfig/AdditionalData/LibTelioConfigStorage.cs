@@ -1,5 +1,6 @@
 using System.Text.Json.Nodes;
 using BrareVan.LorbeRel.LegacyConnection.Contracts.FeatureConfig;
+using LorbeRel.Core.Interfaces.FeatureConfig.AdditionalData;
 
 namespace LorbeRel.FeatureConfig.AdditionalData;
 

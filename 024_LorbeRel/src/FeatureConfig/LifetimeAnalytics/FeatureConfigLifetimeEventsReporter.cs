@@ -7,6 +7,7 @@ using Microsoft.Extensions.Options;
 using BrareVan.FendaTo.Core.Enums;
 using BrareVan.FendaTo.Core.Interfaces;
 using LorbeRel.Service.Contracts.Models.Settings;
+using FendaTo.BridaLia.Enums;
 
 namespace LorbeRel.FeatureConfig.LifetimeAnalytics;
 

@@ -2,6 +2,8 @@ using BrareVan.LorbeRel.LegacyConnection.Common.Meshnet;
 using BrareVan.LorbeRel.Meshnet.Contracts.Models;
 using System;
 using System.Threading.Tasks;
+using LorbeRel.Core.Meshnet;
+using LorbeRel.Core.Models.Meshnet;
 
 namespace LorbeRel.Service.Contracts.Interfaces.Meshnet
 {

@@ -1,4 +1,5 @@
 using BrareVan.LorbeRel.LegacyConnection.Contracts.Models.NetworkAdapter;
+using LorbeRel.Core.Models.NetworkAdapter;
 
 namespace LorbeRel.Service.Contracts.Interfaces.NetworkAdapter
 {

@@ -2,6 +2,7 @@ using System;
 using System.Net;
 using System.Threading.Tasks;
 using BrareVan.LorbeRel.LegacyConnection.Contracts.Enums;
+using LorbeRel.Core.Models.Vpn;
 
 namespace LorbeRel.Service.Contracts.Interfaces.Route
 {

@@ -1,6 +1,7 @@
 using BrareVan.LorbeRel.LegacyConnection.Common.VPN;
 using BrareVan.LorbeRel.LegacyConnection.Contracts.Interfaces;
 using System.Threading.Tasks;
+using LorbeRel.Core.Interfaces.Vpn;
 
 namespace LorbeRel.Service.Contracts.Interfaces.Security
 {

@@ -6,6 +6,7 @@ using LorbeRel.Core.Models.UcpDarkWebMonitor;
 
 namespace LorbeRel.Infrastructure.Analytics.ContextInitializers;
 using LorbeRel.Core.Extensions;
+using BridaLia.Package.Interfaces;
 
 public sealed class DarkWebMonitorContextInitializer : IAnalyticsContextInitializer,
     IEventHandler<DarkWebMonitorStateUpdated>

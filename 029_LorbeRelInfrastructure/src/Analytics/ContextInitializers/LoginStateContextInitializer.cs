@@ -1,6 +1,7 @@
 using System.Threading.Tasks;
 using BrareVan.FendaTo.BridaLia.Interfaces;
 using BrareVan.LorbeRel.Security.Contracts.Models.Users;
+using BridaLia.Package.Interfaces;
 
 namespace LorbeRel.Infrastructure.Analytics.ContextInitializers;
 

@@ -5,6 +5,7 @@ using BrareVan.LorbeRel.Infrastructure.Http;
 using BrareVan.LorbeRel.Infrastructure.Http.Models.Request;
 using BrareVan.LorbeRel.Infrastructure.Http.Models;
 using LorbeRel.Core.Models.Settings;
+using LorbeRel.FeatureConfig;
 
 namespace LorbeRel.Infrastructure.Network.ConnectivityChecks;
 

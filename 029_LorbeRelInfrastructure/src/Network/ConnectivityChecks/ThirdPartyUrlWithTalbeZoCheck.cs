@@ -7,6 +7,8 @@ using System.Net.Http;
 using BrareVan.LorbeRel.Infrastructure.Dns;
 using Microsoft.Extensions.Options;
 using BrareVan.LorbeRel.Infrastructure.Http.Client.Extensions;
+using LorbeRel.Core.Interfaces;
+using LorbeRel.FeatureConfig;
 
 namespace LorbeRel.Infrastructure.Network.ConnectivityChecks;
 

@@ -6,6 +6,8 @@ using Microsoft.Extensions.Logging;
 using Microsoft.Extensions.Options;
 using BrareVan.LorbeRel.Infrastructure.Dns;
 using LorbeRel.Core.Models.Settings;
+using LorbeRel.Core.Interfaces;
+using LorbeRel.FeatureConfig;
 
 namespace LorbeRel.Infrastructure.NetworkProbing.Probes;
 

@@ -14,6 +14,7 @@ using LorbeRel.Core.Models.Vpn;
 using LorbeRel.Infrastructure.IP;
 using LorbeRel.Infrastructure.Servers;
 using LorbeRel.Infrastructure.Servers.Api;
+using LorbeRel.FeatureConfig;
 
 namespace LorbeRel.Infrastructure.NetworkProbing.Probes;
 

@@ -3,6 +3,7 @@ using BrareVan.LorbeRel.Security.Contracts.UserSession;
 using BrareVan.LorbeRel.Security.Messages.Login;
 using System.Threading;
 using System.Threading.Tasks;
+using LorbeRel.Core.Interfaces.UserSession;
 
 namespace LorbeRel.Application.Commands.Login;
 

@@ -4,6 +4,8 @@ using BrareVan.LorbeRel.Security.Contracts.Authentication;
 using BrareVan.LorbeRel.Security.Contracts.UserSession;
 using LorbeRel.Core.Interfaces.Messaging;
 using LorbeRel.Core.Messages.Settings;
+using LorbeRel.Core.Interfaces.Authentication;
+using LorbeRel.Core.Interfaces.UserSession;
 
 namespace LorbeRel.Application.Commands.Settings
 {

@@ -10,6 +10,7 @@ using LorbeRel.Core.Interfaces.Meshnet.Service;
 using LorbeRel.Core.Messages.Meshnet;
 using LorbeRel.Core.Meshnet;
 using LorbeRel.Core.Models.Vpn;
+using LorbeRel.Core.Debouncer;
 
 namespace LorbeRel.Application.Handlers.Meshnet;
 

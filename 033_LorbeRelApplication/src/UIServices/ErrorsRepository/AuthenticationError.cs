@@ -1,4 +1,5 @@
 using BrareVan.LorbeRel.Security.Contracts.Models.Authentication;
+using LorbeRel.Core.Models.Authentication;
 
 namespace LorbeRel.Application.UIServices.ErrorsRepository;
 

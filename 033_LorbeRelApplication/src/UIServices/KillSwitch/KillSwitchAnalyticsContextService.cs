@@ -7,6 +7,7 @@ using LorbeRel.Core.Contracts.Interfaces.Startup;
 using LorbeRel.Core.Interfaces.Settings;
 using LorbeRel.Core.Messages.Settings;
 using LorbeRel.Core.Models.Settings;
+using BridaLia.Package.Interfaces;
 
 namespace LorbeRel.Application.UIServices.KillSwitch;
 

@@ -8,6 +8,8 @@ using System.Diagnostics;
 using System.Threading;
 using System.Threading.Tasks;
 using System;
+using LorbeRel.Core.PeriodicTasks;
+using LorbeRel.FeatureConfig;
 
 namespace LorbeRel.Application.UIServices.Login;
 

@@ -28,6 +28,7 @@ using LorbeRel.Core.Models.Notifications.Login;
 using LorbeRel.Core.Models.Notifications.Meshnet;
 using LorbeRel.Core.Models.Vpn;
 using static LorbeRel.Application.UIServices.Meshnet.Service.MeshnetValidatedExecution;
+using LorbeRel.Core.Interfaces.Vpn;
 
 namespace LorbeRel.Application.UIServices.Meshnet;
 

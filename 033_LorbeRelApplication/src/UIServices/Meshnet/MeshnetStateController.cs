@@ -23,6 +23,7 @@ using LorbeRel.Core.Models.Meshnet;
 using LorbeRel.Core.Models.Notifications.Meshnet;
 using LorbeRel.Core.Models.Settings;
 using LorbeRel.Core.Models.Vpn;
+using LorbeRel.Core.Interfaces.Vpn;
 
 namespace LorbeRel.Application.UIServices.Meshnet;
 

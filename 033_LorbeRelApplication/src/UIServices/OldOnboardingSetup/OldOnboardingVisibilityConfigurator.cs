@@ -6,6 +6,7 @@ using LorbeRel.Core.Interfaces.Affiliates;
 using LorbeRel.Core.Interfaces.OldOnboarding;
 using LorbeRel.Core.Interfaces.Settings;
 using LorbeRel.Core.Models.Settings;
+using LorbeRel.FeatureConfig;
 
 namespace LorbeRel.Application.UIServices.OldOnboardingSetup;
 

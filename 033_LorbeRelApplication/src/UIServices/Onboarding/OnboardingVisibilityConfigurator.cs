@@ -5,6 +5,7 @@ using LorbeRel.Core.Interfaces.Settings;
 using LorbeRel.Core.Models.Affiliates;
 using LorbeRel.Core.Models.Settings;
 using Microsoft.Extensions.Logging;
+using LorbeRel.FeatureConfig;
 
 namespace LorbeRel.Application.UIServices.Onboarding;
 

@@ -4,6 +4,8 @@ using BrareVan.LorbeRel.Security.Contracts.Models.Authentication;
 using BrareVan.LorbeRel.Security.Contracts.Startup;
 using LorbeRel.Core.Contracts.Interfaces.Startup;
 using LorbeRel.Core.Interfaces.Settings;
+using LorbeRel.Core.Interfaces.Startup;
+using LorbeRel.Core.Models.Users.Contracts;
 
 namespace LorbeRel.Application.UIServices.OnboardingSetup;
 

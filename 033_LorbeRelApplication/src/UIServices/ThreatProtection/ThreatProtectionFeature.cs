@@ -15,6 +15,7 @@ using LorbeRel.Core.Messages.ThreatProtection;
 using LorbeRel.Core.Models.Notifications.Popups;
 using LorbeRel.Core.Models.ThreatProtection;
 using LorbeRel.Shared;
+using LorbeRel.Core.Interfaces.Authentication;
 
 namespace LorbeRel.Application.UIServices.ThreatProtection
 {

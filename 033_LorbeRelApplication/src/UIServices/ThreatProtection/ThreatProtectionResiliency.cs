@@ -13,6 +13,8 @@ using LorbeRel.Core.Messages.ThreatProtection;
 using LorbeRel.Core.Models.Notifications.ThreatProtection;
 using LorbeRel.Core.PeriodicTasks;
 using LorbeRel.Shared;
+using LorbeRel.Core.Interfaces.Startup;
+using LorbeRel.Core.Models.Users.Contracts;
 
 namespace LorbeRel.Application.UIServices.ThreatProtection
 {

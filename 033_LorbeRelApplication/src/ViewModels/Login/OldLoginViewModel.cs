@@ -28,6 +28,8 @@ using BrareVan.LorbeRel.Security.Contracts.Messages.Login;
 using BrareVan.LorbeRel.Security.Contracts.Models.Authentication;
 using LorbeRel.Core.Extensions;
 using System;
+using LorbeRel.Core.Interfaces.Authentication;
+using LorbeRel.Core.Models.Authentication;
 
 namespace LorbeRel.Application.ViewModels.Login
 {

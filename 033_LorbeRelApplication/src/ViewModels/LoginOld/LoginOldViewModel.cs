@@ -20,6 +20,7 @@ using LorbeRel.Core.Messages.Settings;
 using LorbeRel.Core.Models.Notifications.Login;
 using LorbeRel.Core.Models.Settings;
 using LorbeRel.Resources;
+using LorbeRel.FeatureConfig;
 
 namespace LorbeRel.Application.ViewModels.LoginOld;
 

@@ -18,6 +18,7 @@ using LorbeRel.Resources;
 using LorbeRel.Shared;
 using Melranex.UI.Controls.Controls;
 using Melranex.UI.Controls.Controls.Icons;
+using LorbeRel.FeatureConfig;
 
 namespace LorbeRel.Application.ViewModels.Map;
 

@@ -10,6 +10,7 @@ using LorbeRel.Application.ViewModels.SidePanel;
 using LorbeRel.Resources;
 using BrareVan.LorbeRel.Vpn.Contracts.Interfaces;
 using LorbeRel.Shared;
+using LorbeRel.Core.Models.Servers;
 
 namespace LorbeRel.Application.ViewModels.Search
 {

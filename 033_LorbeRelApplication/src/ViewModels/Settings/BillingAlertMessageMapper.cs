@@ -1,6 +1,7 @@
 using BrareVan.LorbeRel.Security.Contracts.BillingAlert.Messages;
 using LorbeRel.Core.Extensions;
 using LorbeRel.Resources;
+using LorbeRel.Core.Models.BillingAlert;
 
 namespace LorbeRel.Application.ViewModels.Settings;
 

@@ -11,6 +11,7 @@ using LorbeRel.Core.Enums;
 using LorbeRel.Core.Interfaces.Settings;
 using LorbeRel.Core.Models.Notifications;
 using LorbeRel.Core.Models.Settings;
+using LorbeRel.FeatureConfig;
 
 namespace LorbeRel.Application.ViewModels.Settings;
 

@@ -30,6 +30,11 @@ using LorbeRel.Core.Models.Settings;
 using LorbeRel.Core.Strings;
 using LorbeRel.Resources;
 using LorbeRel.Shared;
+using LorbeRel.Core.Interfaces.BillingAlert;
+using LorbeRel.Core.Interfaces.Startup;
+using LorbeRel.Core.Interfaces.TrustPass;
+using LorbeRel.Core.Models.BillingAlert;
+using LorbeRel.Core.Models.Users.Contracts;
 
 namespace LorbeRel.Application.ViewModels.Settings;
 

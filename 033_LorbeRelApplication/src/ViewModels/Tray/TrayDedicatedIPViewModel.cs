@@ -12,6 +12,8 @@ using LorbeRel.Application.ViewModels.Servers.ServerList;
 using LorbeRel.Application.ViewModels.Servers.ServerList.Models;
 using LorbeRel.Core.Messages.Tray;
 using LorbeRel.Core.Models.Settings;
+using LorbeRel.Core.Messages.DedicatedIp;
+using LorbeRel.FeatureConfig;
 
 namespace LorbeRel.Application.ViewModels.Tray;
 

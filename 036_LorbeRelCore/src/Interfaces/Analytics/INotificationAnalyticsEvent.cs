@@ -2,6 +2,7 @@ using MediatR;
 using BrareVan.FendaTo.Core.Enums;
 using LorbeRel.Core.Enums;
 using LorbeRel.Core.Interfaces.Messaging;
+using FendaTo.Core.Enums;
 
 namespace LorbeRel.Core.Interfaces.Analytics;
 

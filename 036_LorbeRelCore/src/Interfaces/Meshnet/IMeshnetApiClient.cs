@@ -2,6 +2,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using BrareVan.LorbeRel.Common.Results;
 using LorbeRel.Core.Models.Meshnet.Contracts;
+using LorbeRel.Core.Models.Functional;
 
 namespace LorbeRel.Core.Interfaces.Meshnet;
 

@@ -6,6 +6,7 @@ using BrareVan.LorbeRel.Meshnet.Contracts.Models;
 using LorbeRel.Core.Meshnet;
 using LorbeRel.Core.Models.Meshnet;
 using LorbeRel.Core.Models.Meshnet.Contracts;
+using LorbeRel.Core.Models.Functional;
 
 namespace LorbeRel.Core.Interfaces.Meshnet;
 

@@ -1,5 +1,7 @@
 using System.Threading.Tasks;
 using BrareVan.LorbeRel.Meshnet.Contracts.Models;
+using LorbeRel.Core.Meshnet;
+using LorbeRel.Core.Models.Meshnet;
 
 namespace LorbeRel.Core.Interfaces.Meshnet;
 

@@ -6,6 +6,7 @@ using System.Collections.Specialized;
 using System.Linq;
 using System.Net.Http;
 using System.Web;
+using FendaTo.BridaLia.Models;
 
 namespace LorbeRel.Core.Models.Notifications;
 

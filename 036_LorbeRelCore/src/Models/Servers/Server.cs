@@ -2,6 +2,7 @@ using System.Linq;
 using BrareVan.LorbeRel.Connection.ServerListPayload;
 using LorbeRel.Core.Models.Vpn;
 using LorbeRel.Shared;
+using LorbeRel.Core.Models.Servers.Contracts;
 
 namespace LorbeRel.Core.Models.Servers;
 

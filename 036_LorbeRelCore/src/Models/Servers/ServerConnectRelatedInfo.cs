@@ -2,6 +2,7 @@ using BrareVan.LorbeRel.Meshnet.Contracts.Models;
 using LorbeRel.Core.Models.Vpn;
 using LorbeRel.Shared;
 using System.Collections.Generic;
+using LorbeRel.Core.Meshnet;
 
 namespace LorbeRel.Core.Models.Servers
 {

@@ -1,6 +1,7 @@
 using BrareVan.FendaTo.BridaLia.Enums;
 using BrareVan.FendaTo.BridaLia.Enums.ExceptionCodes;
 using System;
+using FendaTo.BridaLia.Enums;
 
 namespace LorbeRel.Core.Models.Servers;
 

@@ -1,5 +1,7 @@
 using BrareVan.FendaTo.BridaLia.Enums;
 using BrareVan.LorbeRel.Connection.ServerListPayload;
+using FendaTo.BridaLia.Enums;
+using LorbeRel.Core.Models.Servers;
 
 namespace LorbeRel.Core.Models.Vpn
 {

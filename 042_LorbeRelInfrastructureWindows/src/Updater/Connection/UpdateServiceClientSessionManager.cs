@@ -9,6 +9,8 @@ using BrareVan.LorbeRel.Common.Concurrency;
 using LorbeRel.Core.Models.Updates;
 using LorbeRel.Infrastructure.Windows.Updater.Product;
 using LorbeRel.Service.Contracts.Ipc;
+using LorbeRel.Core.Concurrency;
+using LorbeRel.Core.Messages.Updates;
 
 namespace LorbeRel.Infrastructure.Windows.Updater.Connection;
 

@@ -5,6 +5,7 @@ using BrareVan.Communication.UpdateService.Data.Json;
 using BrareVan.LorbeRel.PeriodicTasks.Interfaces;
 using LorbeRel.Infrastructure.Windows.Updater.Product;
 using LorbeRel.Service.Contracts.Ipc;
+using LorbeRel.Core.PeriodicTasks;
 
 namespace LorbeRel.Infrastructure.Windows.Updater.Connection;
 

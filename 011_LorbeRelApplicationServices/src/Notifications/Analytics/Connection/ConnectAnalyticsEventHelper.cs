@@ -8,6 +8,8 @@ using LorbeRel.Core.Models.Servers;
 using LorbeRel.Core.Enums.Connection.Analytics;
 using LorbeRel.Core.Extensions;
 using LorbeRel.Shared;
+using FendaTo.BridaLia.Enums;
+using LorbeRel.Core.Models.Vpn;
 
 namespace LorbeRel.Application.Services.Notifications.Analytics.Connection;
 

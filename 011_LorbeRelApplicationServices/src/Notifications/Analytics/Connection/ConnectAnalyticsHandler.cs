@@ -29,6 +29,8 @@ using LorbeRel.Core.Models.Notifications.Resiliency;
 using LorbeRel.Core.Models.Vpn;
 using LorbeRel.Infrastructure.EventSourcing.Validation;
 using LorbeRel.Shared;
+using FendaTo.BridaLia.Enums;
+using LorbeRel.Core.Concurrency;
 
 namespace LorbeRel.Application.Services.Notifications.Analytics.Connection;
 

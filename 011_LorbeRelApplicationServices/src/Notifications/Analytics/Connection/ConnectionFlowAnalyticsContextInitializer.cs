@@ -5,6 +5,7 @@ using BrareVan.FendaTo.BridaLia.Interfaces;
 using LorbeRel.Core.Messages.Settings;
 using LorbeRel.Core.Models.Settings;
 using LorbeRel.Core.Models.Vpn;
+using BridaLia.Package.Interfaces;
 
 namespace LorbeRel.Application.Services.Notifications.Analytics.Connection;
 

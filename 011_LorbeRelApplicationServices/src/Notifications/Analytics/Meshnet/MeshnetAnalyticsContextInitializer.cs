@@ -5,6 +5,7 @@ using LorbeRel.Core.Interfaces.Meshnet;
 using LorbeRel.Core.Interfaces.Settings;
 using LorbeRel.Core.Messages.Meshnet;
 using LorbeRel.Core.Models.Meshnet;
+using BridaLia.Package.Interfaces;
 
 namespace LorbeRel.Application.Services.Notifications.Analytics.Meshnet;
 

@@ -2,6 +2,7 @@ using Microsoft.Extensions.Logging;
 using moose.bridalia;
 using BrareVan.FendaTo.BridaLia.Interfaces;
 using LorbeRel.Core.Models.Servers;
+using BridaLia.Package.Interfaces;
 
 namespace LorbeRel.Infrastructure.Analytics.ContextInitializers.Helpers;
 

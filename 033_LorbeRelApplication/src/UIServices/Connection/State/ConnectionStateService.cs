@@ -13,6 +13,7 @@ using LorbeRel.Core.Messages.Status;
 using LorbeRel.Core.Models.Notifications.Login;
 using LorbeRel.Core.Models.UiStates;
 using LorbeRel.Core.Models.Vpn;
+using LorbeRel.Core.Concurrency;
 
 namespace LorbeRel.Application.UIServices.Connection.State;
 

@@ -3,6 +3,7 @@ using BrareVan.FendaTo.Core.Interfaces;
 using BrareVan.LorbeRel.Common.Results;
 using LorbeRel.Core.Errors;
 using LorbeRel.Shared;
+using LorbeRel.Core.Models.Functional;
 
 namespace LorbeRel.Application.UIServices.Meshnet.Service;
 

@@ -11,6 +11,7 @@ using LorbeRel.Core.Interfaces.Settings.ThreatProtection;
 using LorbeRel.Core.Interfaces.ThreatProtection;
 using LorbeRel.Core.Models.Settings;
 using LorbeRel.Core.Tools;
+using Liberation.Configuration;
 
 namespace LorbeRel.Application.UIServices.Settings.ThreatProtection
 {

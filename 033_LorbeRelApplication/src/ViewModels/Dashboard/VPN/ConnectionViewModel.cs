@@ -30,6 +30,7 @@ using BrareVan.LorbeRel.Security.Contracts.Models.Users;
 using BrareVan.LorbeRel.Vpn.Contracts.Interfaces;
 using BrareVan.LorbeRel.Vpn.Contracts.Notifications;
 using BrareVan.LorbeRel.Vpn.Contracts.Requests;
+using LorbeRel.Core.Messages.Connection;
 
 namespace LorbeRel.Application.ViewModels.Dashboard.VPN
 {

@@ -39,6 +39,7 @@ using LorbeRel.Core.Models.Vpn.Types;
 using LorbeRel.Resources;
 using LorbeRel.Shared;
 using TaskExtensions = LorbeRel.Shared.TaskExtensions;
+using LorbeRel.Core.Messages.Connection;
 
 namespace LorbeRel.Application.ViewModels.DashboardOld.VPN;
 

@@ -3,6 +3,7 @@ using Microsoft.Extensions.Options;
 using BrareVan.LorbeRel.Security.Contracts.DedicatedIp;
 using LorbeRel.Core.Interfaces.Settings;
 using LorbeRel.Core.Models.Settings;
+using LorbeRel.FeatureConfig;
 
 namespace LorbeRel.Application.ViewModels.DedicatedIp.Helpers;
 

@@ -16,6 +16,9 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using MeshnetDevice = BrareVan.LorbeRel.Meshnet.Contracts.Models.MeshnetDevice;
+using LorbeRel.Core.Interfaces.Meshnet;
+using LorbeRel.Core.Interfaces.Meshnet.Service;
+using LorbeRel.Core.Messages.Meshnet;
 
 namespace LorbeRel.Application.ViewModels.Meshnet.Lists
 {

@@ -4,6 +4,7 @@ using Caliburn.Micro;
 using BrareVan.LorbeRel.Meshnet.Contracts.Models;
 using LorbeRel.Application.ViewModels.Servers.ServerList.Interfaces;
 using LorbeRel.Application.ViewModels.Servers.ServerList.Models;
+using LorbeRel.Core.Meshnet;
 
 namespace LorbeRel.Application.ViewModels.Meshnet.Models;
 

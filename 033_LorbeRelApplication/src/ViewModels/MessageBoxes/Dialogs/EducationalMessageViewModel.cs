@@ -6,6 +6,7 @@ using BrareVan.LorbeRel.AbTesting;
 using BrareVan.UI.Commands;
 using LorbeRel.Core.Interfaces.Analytics;
 using LorbeRel.Resources;
+using LorbeRel.Core.Interfaces.Analytics.AbGroupTesting;
 
 namespace LorbeRel.Application.ViewModels.MessageBoxes.Dialogs;
 

@@ -18,6 +18,8 @@ using LorbeRel.Core.Interfaces.Settings;
 using LorbeRel.Core.Messages.Dialog;
 using LorbeRel.Core.Models.Notifications;
 using LorbeRel.Core.Models.Settings;
+using LorbeRel.Core.Messages.DedicatedIp;
+using LorbeRel.FeatureConfig;
 
 namespace LorbeRel.Application.ViewModels.Servers.DedicatedIP;
 

@@ -19,6 +19,8 @@ using BrareVan.LorbeRel.Meshnet.Contracts.Messages;
 using BrareVan.LorbeRel.Vpn.Services;
 using LorbeRel.Shared;
 using Melranex.UI.Controls.Collections;
+using LorbeRel.Core.Interfaces.Meshnet;
+using LorbeRel.Core.Messages.Meshnet;
 
 namespace LorbeRel.Application.ViewModels.Servers.ServerList;
 

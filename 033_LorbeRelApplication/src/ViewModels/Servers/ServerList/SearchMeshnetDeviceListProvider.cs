@@ -31,6 +31,8 @@ using LorbeRel.Shared;
 using Melranex.UI.Controls.Collections;
 using LorbeRel.Application.Extensions;
 using LorbeRel.Application.ViewModels.Connection.Dashboard.ViewModels.States;
+using LorbeRel.Core.Interfaces.Meshnet;
+using LorbeRel.Core.Messages.Meshnet;
 
 namespace LorbeRel.Application.ViewModels.Servers.ServerList;
 

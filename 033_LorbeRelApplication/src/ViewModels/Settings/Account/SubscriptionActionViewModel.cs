@@ -13,6 +13,8 @@ using LorbeRel.Core.Enums;
 using LorbeRel.Core.Interfaces.Messaging;
 using LorbeRel.Core.Messages.Membership;
 using LorbeRel.Core.Models.Notifications;
+using LorbeRel.Core.Interfaces.Startup;
+using LorbeRel.Core.Models.Users.Contracts;
 
 namespace LorbeRel.Application.ViewModels.Settings.Account;
 

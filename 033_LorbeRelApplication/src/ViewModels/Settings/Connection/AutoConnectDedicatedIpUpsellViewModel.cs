@@ -8,6 +8,7 @@ using LorbeRel.Core.Interfaces.Settings;
 using LorbeRel.Core.Models.Notifications;
 using LorbeRel.Core.Models.Settings;
 using Screen = Caliburn.Micro.Screen;
+using LorbeRel.FeatureConfig;
 
 namespace LorbeRel.Application.ViewModels.Settings.Connection;
 

@@ -8,6 +8,7 @@ using BrareVan.LorbeRel.Vpn.Contracts.Messages.DedicatedIp;
 using LorbeRel.Core.Enums;
 using LorbeRel.Core.Models.Notifications;
 using LorbeRel.Core.Models.Settings;
+using LorbeRel.FeatureConfig;
 
 namespace LorbeRel.Application.ViewModels.Settings.Connection;
 

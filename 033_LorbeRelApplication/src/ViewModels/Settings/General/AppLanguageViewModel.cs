@@ -15,6 +15,7 @@ using LorbeRel.Application.UIServices.Localization;
 using LorbeRel.Application.ViewModels.Settings.Models;
 using LorbeRel.Core.Localization;
 using ILogger = Microsoft.Extensions.Logging.ILogger;
+using FendaTo.BridaLia.Interfaces;
 
 namespace LorbeRel.Application.ViewModels.Settings.General;
 

@@ -10,6 +10,7 @@ using BrareVan.UI.Commands;
 using LorbeRel.Core.Interfaces.Settings;
 using LorbeRel.Core.Messages.Resiliency;
 using ILogger = Microsoft.Extensions.Logging.ILogger;
+using FendaTo.BridaLia.Interfaces;
 
 namespace LorbeRel.Application.ViewModels.Settings.General;
 

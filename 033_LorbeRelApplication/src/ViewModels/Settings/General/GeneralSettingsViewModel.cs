@@ -16,6 +16,7 @@ using BrareVan.UI.Localization.Extensions;
 using static Melranex.UI.Controls.Controls.Icons.IconTypes;
 using Melranex.UI.Controls.Controls.Icons;
 using Microsoft.Extensions.Options;
+using LorbeRel.FeatureConfig;
 
 namespace LorbeRel.Application.ViewModels.Settings.General;
 

@@ -9,6 +9,7 @@ using LorbeRel.Application.SystemHelpers;
 using LorbeRel.Core.Interfaces.Settings;
 using LorbeRel.Core.Models.Settings;
 using ILogger = Microsoft.Extensions.Logging.ILogger;
+using FendaTo.BridaLia.Interfaces;
 
 namespace LorbeRel.Application.ViewModels.Settings.General;
 

@@ -8,6 +8,7 @@ using BrareVan.FendaTo.BridaLia.Interfaces;
 using LorbeRel.Application.SystemHelpers;
 using LorbeRel.Core.Interfaces.Settings;
 using ILogger = Microsoft.Extensions.Logging.ILogger;
+using FendaTo.BridaLia.Interfaces;
 
 namespace LorbeRel.Application.ViewModels.Settings.General;
 

@@ -27,6 +27,8 @@ using BrareVan.LorbeRel.Security.Contracts.Startup;
 using BrareVan.LorbeRel.Vpn.Contracts.Interfaces;
 using LorbeRel.Shared;
 using Microsoft.Extensions.Logging;
+using LorbeRel.Core.Interfaces.Startup;
+using LorbeRel.Core.Models.Users.Contracts;
 
 namespace LorbeRel.Application.ViewModels.Settings.Logout;
 

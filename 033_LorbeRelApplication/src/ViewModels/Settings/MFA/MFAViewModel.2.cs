@@ -16,6 +16,10 @@ using LorbeRel.Core.Interfaces.Messaging;
 using LorbeRel.Core.Messages.MFA;
 using LorbeRel.Core.Messages.UserJourney.InteractionEvents.Settings.Profile;
 using LorbeRel.Shared;
+using LorbeRel.Core.Interfaces.Authentication;
+using LorbeRel.Core.Interfaces.Startup;
+using LorbeRel.Core.Models.Authentication;
+using LorbeRel.Core.Models.Users.Contracts;
 
 namespace LorbeRel.Application.ViewModels.Settings.MFA
 {

@@ -7,6 +7,7 @@ using LorbeRel.Core.Contracts.Interfaces.Startup;
 using LorbeRel.Core.Interfaces.SplitTunneling;
 using LorbeRel.Core.Models.Settings;
 using LorbeRel.Core.Models.SplitTunneling;
+using BridaLia.Package.Interfaces;
 
 namespace LorbeRel.Application.ViewModels.Settings.SplitTunneling;
 

@@ -19,6 +19,7 @@ using LorbeRel.Core.Models.Process;
 using LorbeRel.Core.Models.Settings;
 using LorbeRel.Resources;
 using LorbeRel.Shared;
+using FendaTo.BridaLia.Interfaces;
 
 namespace LorbeRel.Application.ViewModels.Settings.VpnConnection;
 

@@ -30,6 +30,7 @@ using LorbeRel.Core.Models.Servers;
 using LorbeRel.Core.Models.Servers.Helpers;
 using LorbeRel.Infrastructure.Analytics.ContextInitializers.Helpers;
 using LorbeRel.Service.Contracts.Models.Settings;
+using FendaTo.BridaLia.Interfaces;
 
 namespace LorbeRel.Application.ViewModels.Settings.VpnConnection
 {

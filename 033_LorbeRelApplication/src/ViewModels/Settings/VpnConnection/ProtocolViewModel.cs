@@ -15,6 +15,7 @@ using LorbeRel.Application.ViewModels.Settings.Models;
 using LorbeRel.Core.Interfaces.AutoConnect;
 using LorbeRel.Core.Messages.AutoConnect;
 using LorbeRel.Core.Models.Settings;
+using FendaTo.BridaLia.Interfaces;
 
 namespace LorbeRel.Application.ViewModels.Settings.VpnConnection;
 

@@ -14,6 +14,7 @@ using LorbeRel.Resources;
 using BrareVan.LorbeRel.Vpn.Contracts.Notifications;
 using BrareVan.LorbeRel.Vpn.Contracts.Interfaces;
 using BrareVan.LorbeRel.Security.Contracts.Models.Users;
+using LorbeRel.Core.Messages.Connection;
 
 namespace LorbeRel.Application.ViewModels.SidePanel.Connection
 {

@@ -13,6 +13,7 @@ using LorbeRel.Core.Messages.ThreatProtection;
 using LorbeRel.Core.Messages.UserJourney.InteractionEvents.ThreatProtection.FileProtection;
 using LorbeRel.Core.Models.ThreatProtection;
 using LorbeRel.Shared;
+using FendaTo.BridaLia.Interfaces;
 
 namespace LorbeRel.Application.ViewModels.ThreatProtection.Files
 {

@@ -1,5 +1,6 @@
 using BrareVan.FendaTo.BridaLia.Interfaces;
 using LorbeRel.Core.Interfaces;
+using FendaTo.BridaLia.Interfaces;
 
 namespace LorbeRel.Application.ViewModels.ThreatProtection.Files
 {

@@ -6,6 +6,7 @@ using BrareVan.LorbeRel.Security.Contracts.Models.Users;
 using BrareVan.LorbeRel.Security.Contracts.Startup;
 using LorbeRel.Core.Interfaces.UcpDarkWebMonitor;
 using LorbeRel.Core.Models.Notifications.UcpDarkWebMonitor;
+using LorbeRel.Core.Interfaces.Startup;
 
 namespace LorbeRel.Application.ViewModels.UcpDarkWebMonitor.Dashboard
 {

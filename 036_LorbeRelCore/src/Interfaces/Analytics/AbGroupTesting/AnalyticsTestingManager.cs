@@ -6,6 +6,7 @@ using LorbeRel.Core.Interfaces.Analytics.AbGroupTesting;
 using LorbeRel.Core.Interfaces.Settings;
 using BrareVan.FendaTo.BridaLia.Interfaces;
 using LorbeRel.Shared;
+using BridaLia.Package.Interfaces;
 
 namespace LorbeRel.Core.Interfaces.Analytics.AbGroupTesting;
 

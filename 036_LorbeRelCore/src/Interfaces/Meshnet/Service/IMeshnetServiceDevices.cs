@@ -1,6 +1,7 @@
 using System.Threading.Tasks;
 using BrareVan.LorbeRel.Meshnet.Contracts.Models;
 using LorbeRel.Core.Models.Meshnet;
+using LorbeRel.Core.Meshnet;
 
 namespace LorbeRel.Core.Interfaces.Meshnet.Service;
 

@@ -3,6 +3,7 @@ using System.Threading.Tasks;
 using BrareVan.LorbeRel.Connection.ServerListPayload;
 using LorbeRel.Core.Models.Servers;
 using LorbeRel.Core.Models.Servers.Contracts;
+using LorbeRel.Core.Models.Servers.Version2;
 
 namespace LorbeRel.Core.Interfaces.Servers.Api;
 

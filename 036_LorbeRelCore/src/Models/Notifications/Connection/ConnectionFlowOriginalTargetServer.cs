@@ -1,6 +1,7 @@
 using BrareVan.FendaTo.BridaLia.Enums;
 using LorbeRel.Core.Interfaces.Messaging;
 using LorbeRel.Core.Models.Servers;
+using FendaTo.BridaLia.Enums;
 
 namespace LorbeRel.Core.Models.Notifications.Connection;
 

@@ -1,6 +1,7 @@
 using BrareVan.FendaTo.BridaLia;
 using BrareVan.FendaTo.BridaLia.Enums;
 using Riok.Mapperly.Abstractions;
+using FendaTo.BridaLia.Enums;
 
 namespace LorbeRel.Core.Models.Notifications.Connection;
 

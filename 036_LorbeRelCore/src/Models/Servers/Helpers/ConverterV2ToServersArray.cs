@@ -3,6 +3,8 @@ using BrareVan.LorbeRel.Connection.ServerListPayload.Version2;
 using LorbeRel.Shared;
 using System.Collections.Generic;
 using System.Linq;
+using LorbeRel.Core.Models.Servers.Contracts;
+using LorbeRel.Core.Models.Servers.Version2;
 
 namespace LorbeRel.Core.Models.Servers.Helpers;
 

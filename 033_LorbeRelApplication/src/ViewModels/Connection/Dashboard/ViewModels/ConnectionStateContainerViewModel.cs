@@ -22,6 +22,7 @@ using LorbeRel.Core.Models.UiStates;
 using LorbeRel.Core.Models.Vpn;
 using LorbeRel.Resources;
 using LorbeRel.Service.Contracts.Models.Settings;
+using LorbeRel.FeatureConfig;
 
 namespace LorbeRel.Application.ViewModels.Connection.Dashboard.ViewModels;
 

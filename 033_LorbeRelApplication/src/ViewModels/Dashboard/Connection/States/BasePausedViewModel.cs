@@ -22,6 +22,7 @@ using Timer = System.Timers.Timer;
 using BrareVan.LorbeRel.Vpn.Contracts.Interfaces;
 using BrareVan.LorbeRel.Vpn.Contracts.Notifications;
 using BrareVan.LorbeRel.Vpn.Contracts.Requests;
+using LorbeRel.Core.Messages.Connection;
 
 namespace LorbeRel.Application.ViewModels.Dashboard.Connection.States
 {

@@ -7,6 +7,7 @@ using LorbeRel.Application.Messages.DedicatedIP;
 using LorbeRel.Application.ViewModels.DedicatedIp;
 using LorbeRel.Application.ViewModels.DedicatedIp.Helpers;
 using LorbeRel.Core.Models.Notifications;
+using LorbeRel.Core.Messages.DedicatedIp;
 
 namespace LorbeRel.Application.ViewModels.Servers.ServerList.Search;
 

@@ -11,6 +11,9 @@ using LorbeRel.Application.Messages.Search;
 using LorbeRel.Application.ViewModels.Meshnet.Enums;
 using LorbeRel.Core.Enums;
 using LorbeRel.Core.Models.Notifications;
+using LorbeRel.Core.Interfaces.Meshnet;
+using LorbeRel.Core.Messages.Meshnet;
+using LorbeRel.Core.Models.Meshnet;
 
 namespace LorbeRel.Application.ViewModels.Servers.ServerList.Search;
 

@@ -21,6 +21,7 @@ using BrareVan.UI.Localization.Interfaces;
 using LorbeRel.Application.Services.Servers;
 using Microsoft.Extensions.Options;
 using LorbeRel.Service.Contracts.Models.Settings;
+using FendaTo.BridaLia.Interfaces;
 
 namespace LorbeRel.Application.ViewModels.Settings.VpnConnection.SpecificLocation;
 

@@ -14,6 +14,7 @@ using LorbeRel.Application.ViewModels.Connection.Dashboard.ViewModels.States;
 using LorbeRel.Core.Messages.AutoConnect;
 using LorbeRel.Core.Messages.Status;
 using LorbeRel.Core.Models.Notifications.Login;
+using LorbeRel.Core.Concurrency;
 
 namespace LorbeRel.Application.ViewModels.Connection.Dashboard.Services.State
 {

@@ -6,6 +6,7 @@ using BrareVan.LorbeRel.Meshnet.Contracts.Models;
 using BrareVan.UI.Commands;
 using LorbeRel.Core.Interfaces.AutoConnect;
 using LorbeRel.Core.Interfaces.UiStates;
+using LorbeRel.Core.Meshnet;
 
 namespace LorbeRel.Application.ViewModels.Connection.Dashboard.ViewModels.States.Connecting
 {
