@@ -2,7 +2,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using LorbeRel.Core.Contracts.Models.Resiliency;
 using BrareVan.LorbeRel.Security.Contracts.Models.Authentication;
-using LorbeRel.Core.Models.Users.Contracts;
 
 namespace LorbeRel.Application.Services.AutoConnect;
 

@@ -11,7 +11,6 @@ using LorbeRel.Core.Interfaces.Meshnet;
 using LorbeRel.Core.Interfaces.Resiliency;
 using LorbeRel.Core.Messages.Meshnet;
 using BrareVan.Communication.InProcess;
-using LorbeRel.Core.Models.Users.Contracts;
 using LorbeRel.Core.PeriodicTasks;
 
 namespace LorbeRel.Application.Services.Meshnet

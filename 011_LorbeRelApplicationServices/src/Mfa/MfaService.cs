@@ -14,7 +14,6 @@ using LorbeRel.Core.Concurrency;
 using LorbeRel.Core.Interfaces;
 using LorbeRel.Core.Interfaces.Authentication;
 using LorbeRel.Core.Interfaces.Startup;
-using LorbeRel.Core.Models.Users.Contracts;
 
 namespace LorbeRel.Application.Services.Mfa;
 

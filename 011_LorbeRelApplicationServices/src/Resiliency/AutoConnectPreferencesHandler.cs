@@ -15,7 +15,6 @@ using LorbeRel.Core.Contracts.Models.Resiliency;
 using LorbeRel.Core.Interfaces.Network;
 using LorbeRel.Core.Interfaces.Vpn;
 using LorbeRel.Core.Models.CurrentNetwork;
-using LorbeRel.Core.Models.Users.Contracts;
 
 namespace LorbeRel.Application.Services.Resiliency
 {

@@ -12,7 +12,6 @@ using LorbeRel.Core.Interfaces.Resiliency;
 using LorbeRel.Core.Concurrency;
 using LorbeRel.Core.Interfaces.Startup;
 using LorbeRel.Core.Interfaces.Vpn;
-using LorbeRel.Core.Models.Users.Contracts;
 
 namespace LorbeRel.Application.Services.Resiliency;
 

@@ -3,7 +3,6 @@ using BrareVan.LorbeRel.Security.Contracts.Models.Authentication;
 using BrareVan.LorbeRel.Security.Contracts.Startup;
 using LorbeRel.Core.Interfaces.Settings;
 using LorbeRel.Core.Interfaces.Startup;
-using LorbeRel.Core.Models.Users.Contracts;
 
 namespace LorbeRel.Application.Services.Resiliency;
 

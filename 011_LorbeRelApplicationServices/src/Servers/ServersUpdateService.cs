@@ -18,7 +18,6 @@ using LorbeRel.Core.Models.Servers;
 using LorbeRel.Core.Validation;
 using LorbeRel.Infrastructure.Servers;
 using LorbeRel.Core.Interfaces.Startup;
-using LorbeRel.Core.Models.Users.Contracts;
 using LorbeRel.Core.PeriodicTasks;
 
 namespace LorbeRel.Application.Services.Servers;

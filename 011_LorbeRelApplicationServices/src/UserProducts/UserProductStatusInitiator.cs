@@ -7,7 +7,6 @@ using System;
 using System.Threading;
 using System.Threading.Tasks;
 using LorbeRel.Core.Interfaces.Startup;
-using LorbeRel.Core.Models.Users.Contracts;
 using LorbeRel.Core.PeriodicTasks;
 
 namespace LorbeRel.Application.Services.UserProducts;

@@ -12,7 +12,6 @@ using BrareVan.LorbeRel.Security.Contracts.UserSession.Context;
 using LorbeRel.Application.Services.Notifications;
 using LorbeRel.Core.Interfaces.Startup;
 using LorbeRel.Core.Interfaces.UserSession;
-using LorbeRel.Core.Models.Users.Contracts;
 
 namespace LorbeRel.Application.Services.UserSession;
 

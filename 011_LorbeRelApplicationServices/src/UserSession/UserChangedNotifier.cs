@@ -6,7 +6,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using LorbeRel.Core.Contracts.Interfaces.Startup;
 using LorbeRel.Core.Interfaces.Startup;
-using LorbeRel.Core.Models.Users.Contracts;
 
 namespace LorbeRel.Application.Services.UserSession;
 

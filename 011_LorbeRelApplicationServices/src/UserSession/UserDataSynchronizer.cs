@@ -15,7 +15,6 @@ using LorbeRel.Core.Interfaces.Deprecation;
 using LorbeRel.Core.Interfaces.Authentication;
 using LorbeRel.Core.Interfaces.Startup;
 using LorbeRel.Core.Interfaces.UserSession;
-using LorbeRel.Core.Models.Users.Contracts;
 using LorbeRel.Core.PeriodicTasks;
 
 namespace LorbeRel.Application.Services.UserSession;

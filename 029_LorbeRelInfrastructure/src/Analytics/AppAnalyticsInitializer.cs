@@ -18,7 +18,6 @@ using LorbeRel.Core.Errors;
 using LorbeRel.Infrastructure.FendaTo;
 using FendaTo.BridaLia.Enums;
 using LorbeRel.Core.Interfaces.Startup;
-using LorbeRel.Core.Models.Users.Contracts;
 
 namespace LorbeRel.Infrastructure.Analytics;
 

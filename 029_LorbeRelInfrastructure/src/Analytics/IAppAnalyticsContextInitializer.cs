@@ -1,6 +1,5 @@
 using System.Threading.Tasks;
 using BrareVan.LorbeRel.Security.Contracts.Models.Authentication;
-using LorbeRel.Core.Models.Users.Contracts;
 
 namespace LorbeRel.Infrastructure.Analytics;
 

@@ -11,7 +11,6 @@ using BrareVan.LorbeRel.Security.Contracts.UserData;
 using LorbeRel.Core.Contracts.Interfaces.Parallel;
 using LorbeRel.Core.Contracts.Models.Parallel;
 using LorbeRel.Core.Interfaces.Startup;
-using LorbeRel.Core.Models.Users.Contracts;
 
 namespace LorbeRel.Infrastructure.Analytics;
 

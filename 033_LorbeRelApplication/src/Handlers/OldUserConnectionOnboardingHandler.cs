@@ -13,7 +13,6 @@ using BrareVan.LorbeRel.Vpn.Contracts.Notifications;
 using LorbeRel.Core.Models.UiStates;
 using VpnState = LorbeRel.Core.Models.Vpn.VpnState;
 using LorbeRel.Core.Interfaces.Startup;
-using LorbeRel.Core.Models.Users.Contracts;
 
 namespace LorbeRel.Application.Handlers;
 

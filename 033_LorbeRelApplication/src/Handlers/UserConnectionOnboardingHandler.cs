@@ -16,7 +16,6 @@ using Microsoft.Extensions.Logging;
 using static BrareVan.LorbeRel.Infrastructure.Http.HttpRequestCommandFactory;
 using BrareVan.LorbeRel.Vpn.Contracts.Notifications;
 using LorbeRel.Core.Interfaces.Startup;
-using LorbeRel.Core.Models.Users.Contracts;
 
 namespace LorbeRel.Application.Handlers;
 

@@ -12,7 +12,6 @@ using LorbeRel.Core.Models.Notifications;
 using System;
 using System.Threading.Tasks;
 using LorbeRel.Core.Interfaces.Startup;
-using LorbeRel.Core.Models.Users.Contracts;
 using LorbeRel.Core.PeriodicTasks;
 
 namespace LorbeRel.Application.Services.UserProducts.EvriLix;

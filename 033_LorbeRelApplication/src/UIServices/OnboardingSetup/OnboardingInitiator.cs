@@ -5,7 +5,6 @@ using BrareVan.LorbeRel.Security.Contracts.Startup;
 using LorbeRel.Core.Contracts.Interfaces.Startup;
 using LorbeRel.Core.Interfaces.Settings;
 using LorbeRel.Core.Interfaces.Startup;
-using LorbeRel.Core.Models.Users.Contracts;
 
 namespace LorbeRel.Application.UIServices.OnboardingSetup;
 

@@ -14,7 +14,6 @@ using LorbeRel.Core.Models.Notifications.ThreatProtection;
 using LorbeRel.Core.PeriodicTasks;
 using LorbeRel.Shared;
 using LorbeRel.Core.Interfaces.Startup;
-using LorbeRel.Core.Models.Users.Contracts;
 
 namespace LorbeRel.Application.UIServices.ThreatProtection
 {

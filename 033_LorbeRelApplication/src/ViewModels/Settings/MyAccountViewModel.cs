@@ -34,7 +34,6 @@ using LorbeRel.Core.Interfaces.BillingAlert;
 using LorbeRel.Core.Interfaces.Startup;
 using LorbeRel.Core.Interfaces.TrustPass;
 using LorbeRel.Core.Models.BillingAlert;
-using LorbeRel.Core.Models.Users.Contracts;
 
 namespace LorbeRel.Application.ViewModels.Settings;
 

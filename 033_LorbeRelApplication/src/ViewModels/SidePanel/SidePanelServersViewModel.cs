@@ -45,7 +45,6 @@ using LorbeRel.Shared;
 using ILogger = Microsoft.Extensions.Logging.ILogger;
 using LorbeRel.Core.Debouncer;
 using LorbeRel.Core.Interfaces.Startup;
-using LorbeRel.Core.Models.Users.Contracts;
 
 namespace LorbeRel.Application.ViewModels.SidePanel
 {

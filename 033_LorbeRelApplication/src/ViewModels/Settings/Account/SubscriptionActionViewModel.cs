@@ -14,7 +14,6 @@ using LorbeRel.Core.Interfaces.Messaging;
 using LorbeRel.Core.Messages.Membership;
 using LorbeRel.Core.Models.Notifications;
 using LorbeRel.Core.Interfaces.Startup;
-using LorbeRel.Core.Models.Users.Contracts;
 
 namespace LorbeRel.Application.ViewModels.Settings.Account;
 

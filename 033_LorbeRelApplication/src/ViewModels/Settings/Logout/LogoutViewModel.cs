@@ -28,7 +28,6 @@ using BrareVan.LorbeRel.Vpn.Contracts.Interfaces;
 using LorbeRel.Shared;
 using Microsoft.Extensions.Logging;
 using LorbeRel.Core.Interfaces.Startup;
-using LorbeRel.Core.Models.Users.Contracts;
 
 namespace LorbeRel.Application.ViewModels.Settings.Logout;
 

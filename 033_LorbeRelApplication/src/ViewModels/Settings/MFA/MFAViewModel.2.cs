@@ -19,7 +19,6 @@ using LorbeRel.Shared;
 using LorbeRel.Core.Interfaces.Authentication;
 using LorbeRel.Core.Interfaces.Startup;
 using LorbeRel.Core.Models.Authentication;
-using LorbeRel.Core.Models.Users.Contracts;
 
 namespace LorbeRel.Application.ViewModels.Settings.MFA
 {

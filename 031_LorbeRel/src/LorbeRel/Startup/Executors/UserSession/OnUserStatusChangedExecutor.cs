@@ -1,7 +1,6 @@
 using Microsoft.Extensions.Logging;
 using BrareVan.LorbeRel.Security.Contracts.Models.Authentication;
 using BrareVan.LorbeRel.Security.Contracts.Startup;
-using LorbeRel.Core.Models.Users.Contracts;
 
 namespace LorbeRel.Startup.Executors.UserSession
 {
