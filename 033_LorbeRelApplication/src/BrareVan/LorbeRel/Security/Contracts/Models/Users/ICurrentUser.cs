@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using BrareVan.LorbeRel.Security.Contracts.Models.Authentication;
 using BrareVan.LorbeRel.Security.Contracts.Models.Users.Contracts.DedicatedIP;
 using BrareVan.LorbeRel.Security.Contracts.Models.Users.Contracts.DedicatedServers;
-using LorbeRel.Core.Models.Users.Contracts;
+using ServiceType = LorbeRel.Core.Models.Users.Contracts.ServiceType;
 
 namespace BrareVan.LorbeRel.Security.Contracts.Models.Users;
 

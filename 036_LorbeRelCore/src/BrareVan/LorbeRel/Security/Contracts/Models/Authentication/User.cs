@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using LorbeRel.Core.Models.Authentication;
-using LorbeRel.Core.Models.Users.Contracts;
+using ServiceType = LorbeRel.Core.Models.Users.Contracts.ServiceType;
 
 namespace BrareVan.LorbeRel.Security.Contracts.Models.Authentication;
 

@@ -1,0 +1,50 @@
+using System;
+using System.Net.Http;
+
+namespace BrareVan.LorbeRel.Infrastructure.Http.Models.Commands;
+
+/// <summary>
+/// One API request: path, method, optional body, whether it carries the user's token.
+/// </summary>
+public sealed class HttpRequestCommand
+{
+    public HttpRequestCommand(string path, HttpMethod method, bool authorized)
+    {
+        Path = path;
+        Method = method;
+        Authorized = authorized;
+    }
+
+    public string Path { get; }
+
+    public HttpMethod Method { get; }
+
+    public bool Authorized { get; }
+
+    public object? Body { get; private set; }
+
+    public TimeSpan? Timeout { get; private set; }
+
+    /// <summary>
+    /// The error body of a failed response is read into <c>HttpRequestResult.ErrorResponse</c>.
+    /// </summary>
+    public bool ReadsErrorResponse { get; private set; }
+
+    public HttpRequestCommand WithObjectBody(object body)
+    {
+        Body = body;
+        return this;
+    }
+
+    public HttpRequestCommand WithTimeout(TimeSpan timeout)
+    {
+        Timeout = timeout;
+        return this;
+    }
+
+    public HttpRequestCommand WithErrorResponse()
+    {
+        ReadsErrorResponse = true;
+        return this;
+    }
+}

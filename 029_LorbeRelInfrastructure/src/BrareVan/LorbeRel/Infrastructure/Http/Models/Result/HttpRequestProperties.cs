@@ -1,0 +1,17 @@
+using System;
+
+namespace BrareVan.LorbeRel.Infrastructure.Http.Models.Result;
+
+/// <summary>
+/// How a request went on the wire.
+/// </summary>
+public sealed class HttpRequestProperties
+{
+    public DnsResolveData DnsResolveData { get; init; } = new();
+
+    public TimeSpan HttpRequestDuration { get; init; }
+
+    public string TransferProtocol { get; init; } = string.Empty;
+
+    public string UsedUrl { get; init; } = string.Empty;
+}
