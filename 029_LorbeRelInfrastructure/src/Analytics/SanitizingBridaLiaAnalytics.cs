@@ -6,6 +6,7 @@ using LorbeRel.Core.Models.Servers;
 using LorbeRel.Core.Models.Settings;
 using LorbeRel.Shared;
 using BrareVan.FendaTo.BridaLia;
+using FendaTo.BridaLia;
 using BrareVan.FendaTo.BridaLia.Enums;
 using BrareVan.FendaTo.BridaLia.Enums.ExceptionCodes;
 using BrareVan.FendaTo.BridaLia.Models;
@@ -472,5 +473,54 @@ namespace LorbeRel.Infrastructure.Analytics
         {
             _inner.RequestServersRecommendationsAttempt(apiHostName, dnsResolutionTime, eventDuration, apiRequestParameters);
         }
+
+        // Members callers use besides the events above. Server data is sanitized as above; the
+        // rest is forwarded unchanged.
+        public void ConnectToVpnAttempt(int eventDuration, EventTrigger trigger, ServerInfo serverInfo)
+        {
+            SanitizeIdentifiableData(serverInfo);
+            _inner.ConnectToVpnAttempt(eventDuration, trigger, serverInfo);
+        }
+
+        public void ConnectToVpnSuccess(int eventDuration, EventTrigger trigger, ServerInfo serverInfo)
+        {
+            SanitizeIdentifiableData(serverInfo);
+            _inner.ConnectToVpnSuccess(eventDuration, trigger, serverInfo);
+        }
+
+        public void ConnectToVpnUserInterrupt(int eventDuration, EventTrigger trigger, ServerInfo serverInfo)
+        {
+            SanitizeIdentifiableData(serverInfo);
+            _inner.ConnectToVpnUserInterrupt(eventDuration, trigger, serverInfo);
+        }
+
+        public void ConnectToVpnRunTimeException(int eventDuration, EventTrigger trigger, ServerInfo serverInfo)
+        {
+            SanitizeIdentifiableData(serverInfo);
+            _inner.ConnectToVpnRunTimeException(eventDuration, trigger, serverInfo);
+        }
+
+        public Task SetCurrentStatus(bool keyIsDaita, string implementation, ServerDescription? serverDescription)
+        {
+            SanitizeIdentifiableData(serverDescription);
+            return _inner.SetCurrentStatus(keyIsDaita, implementation, serverDescription);
+        }
+
+        public void SetMeshnetCurrentState(bool isEnabled) => _inner.SetMeshnetCurrentState(isEnabled);
+        public void NotificationShowed(PopupType popupType, bool isSystemNotification, string itemName) => _inner.NotificationShowed(popupType, isSystemNotification, itemName);
+        public void NotificationClosed(PopupType popupType, bool isSystemNotification, string itemName) => _inner.NotificationClosed(popupType, isSystemNotification, itemName);
+        public void NotificationClicked(string itemName, PopupType popupType) => _inner.NotificationClicked(itemName, popupType);
+        public void Notification(string state, PopupType popupType, string itemName, string itemValue, bool isSystemNotification) => _inner.Notification(state, popupType, itemName, itemValue, isSystemNotification);
+        public void RequestServers(string apiHostName, int dnsResolutionTime, int eventDuration, ApiRequestParameters apiRequestParameters) => _inner.RequestServers(apiHostName, dnsResolutionTime, eventDuration, apiRequestParameters);
+        public void RequestServersRecommendations(string apiHostName, int dnsResolutionTime, int eventDuration, ApiRequestParameters apiRequestParameters) => _inner.RequestServersRecommendations(apiHostName, dnsResolutionTime, eventDuration, apiRequestParameters);
+        public void RequestCurrentUser(string apiHostName, int dnsResolutionTime, int eventDuration, ApiRequestParameters apiRequestParameters) => _inner.RequestCurrentUser(apiHostName, dnsResolutionTime, eventDuration, apiRequestParameters);
+        public void RequestServiceCredentials(string apiHostName, int dnsResolutionTime, int eventDuration, ApiRequestParameters apiRequestParameters) => _inner.RequestServiceCredentials(apiHostName, dnsResolutionTime, eventDuration, apiRequestParameters);
+        public void RequestTokenCreation(string apiHostName, int dnsResolutionTime, int eventDuration, ApiRequestParameters apiRequestParameters) => _inner.RequestTokenCreation(apiHostName, dnsResolutionTime, eventDuration, apiRequestParameters);
+        public void RequestTokenRenew(string apiHostName, int dnsResolutionTime, int eventDuration, ApiRequestParameters apiRequestParameters) => _inner.RequestTokenRenew(apiHostName, dnsResolutionTime, eventDuration, apiRequestParameters);
+        public void RequestUserServices(string apiHostName, int dnsResolutionTime, int eventDuration, ApiRequestParameters apiRequestParameters) => _inner.RequestUserServices(apiHostName, dnsResolutionTime, eventDuration, apiRequestParameters);
+        public void CatchException(string message, string name, int code = 0, string developerNote = "", int arbitraryIntegerValue = 0) => _inner.CatchException(message, name, code, developerNote, arbitraryIntegerValue);
+        public void Log(string message, FendaTo.BridaLia.Enums.LogLevel level) => _inner.Log(message, level);
+        public void LogInfo(string message, int errorCode = 0) => _inner.LogInfo(message, errorCode);
+        public void LogError(string message, int errorCode = 0) => _inner.LogError(message, errorCode);
     }
 }

@@ -37,14 +37,14 @@ namespace LorbeRel.Core.Models.Vpn
                 _ => Protocol.Auto
             };
 
-        public static moose.bridalia.BridaliaVpnConnectionProtocol AsMooseBridaliaVpnConnectionProtocol(this VpnProtocol vpnProtocol)
+        public static BridaliaVpnConnectionProtocol AsMooseBridaliaVpnConnectionProtocol(this VpnProtocol vpnProtocol)
             => vpnProtocol switch
             {
-                VpnProtocol.Udp or VpnProtocol.ObfuscatedUdp or VpnProtocol.ValsaLia => moose.bridalia.BridaliaVpnConnectionProtocol.Udp,
-                VpnProtocol.Tcp or VpnProtocol.ObfuscatedTcp => moose.bridalia.BridaliaVpnConnectionProtocol.Tcp,
-                VpnProtocol.XrayTcp => moose.bridalia.BridaliaVpnConnectionProtocol.XraytcpVpn,
-                VpnProtocol.XrayUdp => moose.bridalia.BridaliaVpnConnectionProtocol.XrayudpVpn,
-                _ => moose.bridalia.BridaliaVpnConnectionProtocol.Recommended
+                VpnProtocol.Udp or VpnProtocol.ObfuscatedUdp or VpnProtocol.ValsaLia => BridaliaVpnConnectionProtocol.Udp,
+                VpnProtocol.Tcp or VpnProtocol.ObfuscatedTcp => BridaliaVpnConnectionProtocol.Tcp,
+                VpnProtocol.XrayTcp => BridaliaVpnConnectionProtocol.XraytcpVpn,
+                VpnProtocol.XrayUdp => BridaliaVpnConnectionProtocol.XrayudpVpn,
+                _ => BridaliaVpnConnectionProtocol.Recommended
             };
 
         /// <summary>

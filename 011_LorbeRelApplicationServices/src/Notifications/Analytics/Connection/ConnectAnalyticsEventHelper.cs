@@ -1,5 +1,6 @@
 using Microsoft.Extensions.Logging;
 using BrareVan.FendaTo.BridaLia;
+using FendaTo.BridaLia;
 using BrareVan.FendaTo.BridaLia.Enums;
 using BrareVan.LorbeRel.LegacyConnection.Contracts.Enums;
 using BrareVan.LorbeRel.LegacyConnection.Contracts.Responses;

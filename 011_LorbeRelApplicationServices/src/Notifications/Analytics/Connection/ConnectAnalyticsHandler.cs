@@ -8,6 +8,7 @@ using BrareVan.Communication.Pipes.PubSub;
 using BrareVan.ErrorDrain.Types;
 using BrareVan.Infrastructure.Logging.Extensions;
 using BrareVan.FendaTo.BridaLia;
+using FendaTo.BridaLia;
 using BrareVan.FendaTo.BridaLia.Enums;
 using BrareVan.FendaTo.BridaLia.Enums.ExceptionCodes;
 using BrareVan.LorbeRel.Common.Concurrency;

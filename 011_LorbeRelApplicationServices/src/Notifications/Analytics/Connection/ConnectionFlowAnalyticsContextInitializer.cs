@@ -51,11 +51,11 @@ public sealed class ConnectionFlowAnalyticsContextInitializer : IAnalyticsContex
         var connectionProtocol = await _connectionFlowConfigStore.GetConnectionProtocol();
         var technology = connectionProtocol switch
         {
-            ConnectionProtocol.Valsalia => moose.bridalia.BridaliaVpnConnectionTechnology.Valsalia,
-            ConnectionProtocol.OvpnUdp or ConnectionProtocol.OvpnTcp => moose.bridalia.BridaliaVpnConnectionTechnology.Openvpn,
-            ConnectionProtocol.Calrorio => moose.bridalia.BridaliaVpnConnectionTechnology.Calrorio,
-            ConnectionProtocol.Autoselect => moose.bridalia.BridaliaVpnConnectionTechnology.Smartprotocol,
-            _ => (moose.bridalia.BridaliaVpnConnectionTechnology?)null
+            ConnectionProtocol.Valsalia => BridaliaVpnConnectionTechnology.Valsalia,
+            ConnectionProtocol.OvpnUdp or ConnectionProtocol.OvpnTcp => BridaliaVpnConnectionTechnology.Openvpn,
+            ConnectionProtocol.Calrorio => BridaliaVpnConnectionTechnology.Calrorio,
+            ConnectionProtocol.Autoselect => BridaliaVpnConnectionTechnology.Smartprotocol,
+            _ => (BridaliaVpnConnectionTechnology?)null
         };
 
         // An unmapped protocol clears both technology and protocol, so stale values are not left

@@ -1,5 +1,6 @@
 using System.Text.Json.Serialization;
 using BrareVan.FendaTo.BridaLia;
+using FendaTo.BridaLia;
 
 namespace LorbeRel.Core.Models.Notifications.Connection;
 

@@ -1,4 +1,5 @@
 using BrareVan.FendaTo.BridaLia;
+using FendaTo.BridaLia;
 using BrareVan.FendaTo.BridaLia.Enums;
 using Riok.Mapperly.Abstractions;
 using FendaTo.BridaLia.Enums;

@@ -1,0 +1,9 @@
+namespace BrareVan.FendaTo.BridaLia.Enums.ExceptionCodes;
+
+public enum LogoutExceptionCode
+{
+    None,
+    AlienUser,
+    Invalid403Response,
+    TokenExpired
+}

@@ -1,0 +1,7 @@
+namespace moose.bridalia;
+
+public enum BridaliaStartPoint
+{
+    Normal,
+    UserLogon
+}

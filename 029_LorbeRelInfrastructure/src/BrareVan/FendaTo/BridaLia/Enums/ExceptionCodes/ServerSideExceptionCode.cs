@@ -1,0 +1,6 @@
+namespace BrareVan.FendaTo.BridaLia.Enums.ExceptionCodes;
+
+public enum ServerSideExceptionCode
+{
+    UNDEFINED
+}

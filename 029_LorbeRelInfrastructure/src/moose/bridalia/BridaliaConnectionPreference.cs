@@ -1,0 +1,7 @@
+namespace moose.bridalia;
+
+public enum BridaliaConnectionPreference
+{
+    Auto,
+    Manual
+}

@@ -1,0 +1,6 @@
+namespace moose.bridalia;
+
+public enum BridaliaNoNetDetectionMethod
+{
+    Undefined
+}

@@ -1,0 +1,103 @@
+using System;
+using System.Threading.Tasks;
+using BrareVan.FendaTo.BridaLia.Enums.ExceptionCodes;
+using FendaTo.BridaLia;
+using FendaTo.BridaLia.Enums;
+using FendaTo.BridaLia.Models;
+using FendaTo.Core.Enums;
+using LorbeRel.Core.Models.Servers;
+using moose.bridalia;
+using LogLevel = FendaTo.BridaLia.Enums.LogLevel;
+
+namespace LorbeRel.Core.Interfaces.Analytics;
+
+/// <summary>
+/// The app's analytics reporter: user-interface events, service-quality events (connect, login,
+/// API calls) and the analytics context.
+/// </summary>
+public interface IBridaLiaAnalytics
+{
+    void ConnectToVpnAttempt(string funnel, int eventDuration, EventTrigger trigger, ServerInfo serverInfo, ServerPickerExceptionCode exceptionCode, Guid recommendationUuid);
+    void ConnectToVpnAttempt(int eventDuration, EventTrigger trigger, ServerInfo serverInfo);
+    void ConnectToVpnSuccess(string funnel, int eventDuration, EventTrigger trigger, ServerInfo serverInfo, Guid recommendationUuid);
+    void ConnectToVpnSuccess(int eventDuration, EventTrigger trigger, ServerInfo serverInfo);
+    void ConnectToVpnUserInterrupt(string funnel, int eventDuration, EventTrigger trigger, ServerInfo serverInfo, Guid recommendationUuid);
+    void ConnectToVpnUserInterrupt(int eventDuration, EventTrigger trigger, ServerInfo serverInfo);
+    void ConnectToVpnRuntimeException(string funnel, int eventDuration, EventTrigger trigger, ServerInfo serverInfo, ServerSideExceptionCode exceptionCode, Guid recommendationUuid);
+    void ConnectToVpnRuntimeException(string funnel, int eventDuration, EventTrigger trigger, ServerInfo serverInfo, OpenVpnExceptionCode exceptionCode, Guid recommendationUuid);
+    void ConnectToVpnRuntimeException(string funnel, int eventDuration, EventTrigger trigger, ServerInfo serverInfo, TelioExceptionCode exceptionCode, Guid recommendationUuid);
+    void ConnectToVpnRunTimeException(int eventDuration, EventTrigger trigger, ServerInfo serverInfo);
+    void DisconnectToVpnAttempt(int eventDuration, EventTrigger trigger, ServerInfo? serverInfo, Guid recommendationUuid = default);
+    void DisconnectToVpnSuccess(int eventDuration, int connectionDuration, EventTrigger trigger, ServerInfo serverInfo, string connectionFunnel = "", Guid recommendationUuid = default);
+    void DisconnectToVpnUserInterrupt(int eventDuration, EventTrigger trigger, ServerInfo serverInfo);
+    void DisconnectToVpnRunTimeException(int eventDuration, EventTrigger trigger, ServerInfo serverInfo);
+    void PauseToVpnUserInterrupt(int eventDuration, ServerInfo serverInfo, EventTrigger trigger, int connectionDuration, string connectionFunnel);
+    Task SetCurrentStatus(bool isVpnOn, ServerDescription? serverDescription = null);
+    Task SetCurrentStatus(bool keyIsDaita, string implementation, ServerDescription? serverDescription);
+    void ClearCurrentServerContext();
+    void SetSettings(SettingsDto? settings = null);
+    void SetProtocolRetryMeta(bool isRetry, int protocolServerCount = 1);
+    void SetMeshnetCurrentState(bool isEnabled);
+    void UserPreferencesColorTheme(BridaliaColorTheme colorTheme);
+    void ButtonClicked(string fromReference, string itemName, object? value = null);
+    void HyperlinkClicked(string fromReference, string itemName, object? value = null);
+    void SwitchClicked(string fromReference, string itemName, object? value = null);
+    void SliderClicked(string fromReference, string itemName, object? value = null);
+    void TabOrScreenClicked(string fromReference, string itemName, object? value = null);
+    void DropdownClicked(string fromReference, string itemName, object? value = null);
+    void TextBoxClicked(string fromReference, string itemName, object? value = null);
+    void TabOrScreenShown(string fromReference, string itemName, object? value = null);
+    void NotificationShowed(PopupType popupType, string itemName);
+    void NotificationShowed(PopupType popupType, bool isSystemNotification, string itemName);
+    void NotificationOpened(PopupType popupType, string itemName);
+    void NotificationClosed(PopupType popupType, string itemName);
+    void NotificationClosed(PopupType popupType, bool isSystemNotification, string itemName);
+    void NotificationClicked(string itemName, PopupType popupType);
+    void Notification(string state, PopupType popupType, string itemName, string itemValue, bool isSystemNotification);
+    void SetDeveloperEventContextBool(string path, bool value);
+    void SetDeveloperEventContextFloat(string path, float value);
+    void SetDeveloperEventContextInt(string path, int value);
+    void SetDeveloperEventContextLong(string path, long value);
+    void SetDeveloperEventContextString(string path, string value);
+    void LoginAttempt(int eventDuration, EventTrigger trigger);
+    void LoginSuccess(int eventDuration, EventTrigger trigger, bool loginFlowAltered = false);
+    void LoginUserInterrupt(int eventDuration, EventTrigger trigger, LoginAndRegisterExceptionCode exceptionCode);
+    void LoginRunTimeException(int eventDuration, EventTrigger trigger, LoginAndRegisterExceptionCode errorCode = default, bool loginFlowAltered = false);
+    void LogoutAttempt(int eventDuration, EventTrigger trigger);
+    void LogoutSuccess(int eventDuration, EventTrigger trigger, LogoutExceptionCode exceptionCode = LogoutExceptionCode.None);
+    void LogoutUserInterrupt(int eventDuration, EventTrigger trigger);
+    void LogoutRunTimeException(int eventDuration, EventTrigger trigger);
+    void RegisterAttempt(int eventDuration, EventTrigger trigger = EventTrigger.User);
+    void RegisterSuccess(int eventDuration, EventTrigger trigger = EventTrigger.User, bool registerFlowAltered = false);
+    void RegisterUserInterrupt(int eventDuration, EventTrigger trigger, LoginAndRegisterExceptionCode exceptionCode);
+    void RegisterRunTimeException(int eventDuration, EventTrigger trigger = EventTrigger.User, LoginAndRegisterExceptionCode errorCode = default, bool registerFlowAltered = false);
+    Task? SetCurrentRetryServerStatus(int count);
+    void SendStatusNoNet(BridaliaNoNetDetectionMethod detectionMethod, BridaliaNoNetDetectionType detectionType, BridaliaNoNetStatus status);
+    void ConnectToMeshnetDeviceAttempt(int eventDuration, EventTrigger trigger);
+    void ConnectToMeshnetDeviceSuccess(int eventDuration, EventTrigger trigger);
+    void ConnectToMeshnetDeviceUserInterrupt(int eventDuration, EventTrigger trigger);
+    void ConnectToMeshnetDeviceRunTimeException(int eventDuration, EventTrigger trigger);
+    void DisconnectToMeshnetDeviceAttempt(int eventDuration, EventTrigger trigger);
+    void DisconnectToMeshnetDeviceSuccess(int connectionDuration, int eventDuration, EventTrigger trigger);
+    void DisconnectToMeshnetDeviceUserInterrupt(int eventDuration, EventTrigger trigger);
+    void DisconnectToMeshnetDeviceRunTimeException(int eventDuration, EventTrigger trigger);
+    void RequestServersSuccess(string apiHostName, int dnsResolutionTime, int eventDuration, ApiRequestParameters apiRequestParameters);
+    void RequestServersRuntimeException(string apiHostName, int dnsResolutionTime, int eventDuration, ApiRequestParameters apiRequestParameters);
+    void RequestServersUserInterrupt(string apiHostName, int dnsResolutionTime, int eventDuration, ApiRequestParameters apiRequestParameters);
+    void RequestServersAttempt(string apiHostName, int dnsResolutionTime, int eventDuration, ApiRequestParameters apiRequestParameters);
+    void RequestServersRecommendationsSuccess(string apiHostName, int dnsResolutionTime, int eventDuration, ApiRequestParameters apiRequestParameters);
+    void RequestServersRecommendationsRuntimeException(string apiHostName, int dnsResolutionTime, int eventDuration, ApiRequestParameters apiRequestParameters);
+    void RequestServersRecommendationsUserInterrupt(string apiHostName, int dnsResolutionTime, int eventDuration, ApiRequestParameters apiRequestParameters);
+    void RequestServersRecommendationsAttempt(string apiHostName, int dnsResolutionTime, int eventDuration, ApiRequestParameters apiRequestParameters);
+    void RequestServers(string apiHostName, int dnsResolutionTime, int eventDuration, ApiRequestParameters apiRequestParameters);
+    void RequestServersRecommendations(string apiHostName, int dnsResolutionTime, int eventDuration, ApiRequestParameters apiRequestParameters);
+    void RequestCurrentUser(string apiHostName, int dnsResolutionTime, int eventDuration, ApiRequestParameters apiRequestParameters);
+    void RequestServiceCredentials(string apiHostName, int dnsResolutionTime, int eventDuration, ApiRequestParameters apiRequestParameters);
+    void RequestTokenCreation(string apiHostName, int dnsResolutionTime, int eventDuration, ApiRequestParameters apiRequestParameters);
+    void RequestTokenRenew(string apiHostName, int dnsResolutionTime, int eventDuration, ApiRequestParameters apiRequestParameters);
+    void RequestUserServices(string apiHostName, int dnsResolutionTime, int eventDuration, ApiRequestParameters apiRequestParameters);
+    void CatchException(string message, string name, int code = 0, string developerNote = "", int arbitraryIntegerValue = 0);
+    void Log(string message, LogLevel level);
+    void LogInfo(string message, int errorCode = 0);
+    void LogError(string message, int errorCode = 0);
+}

@@ -1,0 +1,9 @@
+namespace moose.bridalia;
+
+public enum BridaliaVpnConnectionProtocolCurrent
+{
+    Udp,
+    Tcp,
+    XrayudpVpn,
+    XraytcpVpn
+}
