@@ -10,6 +10,8 @@ using LorbeRel.Core.Contracts.Interfaces.Startup;
 using LorbeRel.Core.Interfaces.AutoConnect;
 using LorbeRel.Core.Interfaces.AutoDisconnector;
 using LorbeRel.Core.Messages.AutoConnect;
+using LorbeRel.Core.Interfaces.CurrentNetwork;
+using LorbeRel.Core.Interfaces.Startup;
 
 namespace LorbeRel.Application.Services.AutoConnect;
 

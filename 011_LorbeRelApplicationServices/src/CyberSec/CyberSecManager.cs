@@ -20,6 +20,7 @@ using BrareVan.LorbeRel.Vpn.Contracts.Requests;
 using LorbeRel.Core.Interfaces.MessageBoxes;
 using LorbeRel.Core.Models.Settings;
 using LorbeRel.Resources;
+using BridaLia.Package.Interfaces;
 
 #nullable enable
 namespace LorbeRel.Application.Services.CyberSec;

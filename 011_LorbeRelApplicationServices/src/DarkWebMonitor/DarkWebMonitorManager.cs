@@ -24,6 +24,7 @@ using BrareVan.LorbeRel.Security.Contracts.Models.Users;
 using BrareVan.LorbeRel.Security.Contracts.Startup;
 using BrareVan.LorbeRel.Shell.Abstractions;
 using TechDebtAttributes;
+using LorbeRel.Core.Interfaces.Startup;
 
 namespace LorbeRel.Application.Services.DarkWebMonitor;
 

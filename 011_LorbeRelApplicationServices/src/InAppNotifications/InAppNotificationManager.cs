@@ -20,6 +20,7 @@ using LorbeRel.Core.Models.Notifications.InAppNotifications;
 using LorbeRel.Core.Models.Notifications.Other;
 using LorbeRel.Core.Models.Notifications.Popups;
 using BrareVan.Communication.Pipes.PubSub;
+using LorbeRel.Core.Interfaces.TrustPass;
 
 namespace LorbeRel.Application.Services.InAppNotifications;
 

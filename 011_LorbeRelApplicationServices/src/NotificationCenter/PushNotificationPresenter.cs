@@ -13,6 +13,7 @@ using Microsoft.Extensions.Options;
 using BrareVan.LorbeRel.Notifications.Contracts.ToastNotifications;
 using BrareVan.LorbeRel.PeriodicTasks.Interfaces;
 using Action = LorbeRel.Core.Models.NotificationCenter.Contracts.Action;
+using LorbeRel.Core.PeriodicTasks;
 
 namespace LorbeRel.Application.Services.NotificationCenter
 {

@@ -4,6 +4,9 @@ using BrareVan.LorbeRel.Security.Contracts.BillingAlert.Models;
 using BrareVan.LorbeRel.Security.Contracts.TrustPass;
 using BrareVan.LorbeRel.Shell.Abstractions;
 using LorbeRel.Resources;
+using LorbeRel.Core.Interfaces.BillingAlert;
+using LorbeRel.Core.Interfaces.TrustPass;
+using LorbeRel.Core.Models.BillingAlert;
 
 namespace LorbeRel.Application.Services.Settings;
 

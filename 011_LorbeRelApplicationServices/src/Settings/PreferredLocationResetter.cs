@@ -28,6 +28,7 @@ using LorbeRel.Core.Models.Vpn;
 using LorbeRel.Infrastructure.Connectivity;
 using LorbeRel.Resources;
 using LorbeRel.Service.Contracts.Models.Settings;
+using LorbeRel.Core.Interfaces.Startup;
 
 namespace LorbeRel.Application.Services.Settings
 {

@@ -17,6 +17,7 @@ using LorbeRel.Core.Models.Settings;
 using LorbeRel.Core.Models.Vpn;
 using LorbeRel.Service.Contracts.TPLiteDnsRequestTracer;
 using LorbeRel.Service.Contracts.TPLiteDnsRequestTracer.TpLiteBlockedDnsRequestTracing;
+using LorbeRel.FeatureConfig;
 
 namespace LorbeRel.Application.Services.TPLiteDnsRequestTracer;
 

@@ -21,6 +21,9 @@ using LorbeRel.Core.Messages.Settings;
 using LorbeRel.Core.Models.Notifications;
 using LorbeRel.Core.Models.Settings;
 using LorbeRel.Core.Enums;
+using LorbeRel.Core.Interfaces.CurrentNetwork;
+using LorbeRel.Core.Models.CurrentNetwork;
+using LorbeRel.Infrastructure.WifiScanner;
 
 namespace LorbeRel.Application.Services.WiFi;
 

@@ -519,7 +519,7 @@ namespace LorbeRel.Infrastructure.Analytics
         public void RequestTokenRenew(string apiHostName, int dnsResolutionTime, int eventDuration, ApiRequestParameters apiRequestParameters) => _inner.RequestTokenRenew(apiHostName, dnsResolutionTime, eventDuration, apiRequestParameters);
         public void RequestUserServices(string apiHostName, int dnsResolutionTime, int eventDuration, ApiRequestParameters apiRequestParameters) => _inner.RequestUserServices(apiHostName, dnsResolutionTime, eventDuration, apiRequestParameters);
         public void CatchException(string message, string name, int code = 0, string developerNote = "", int arbitraryIntegerValue = 0) => _inner.CatchException(message, name, code, developerNote, arbitraryIntegerValue);
-        public void Log(string message, FendaTo.BridaLia.Enums.LogLevel level) => _inner.Log(message, level);
+        public void Log(string message, global::FendaTo.BridaLia.Enums.LogLevel level) => _inner.Log(message, level);
         public void LogInfo(string message, int errorCode = 0) => _inner.LogInfo(message, errorCode);
         public void LogError(string message, int errorCode = 0) => _inner.LogError(message, errorCode);
     }

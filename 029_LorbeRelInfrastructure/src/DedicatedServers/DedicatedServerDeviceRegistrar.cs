@@ -29,6 +29,8 @@ using LorbeRel.Infrastructure.Servers.Api.DedicatedServers.Responses;
 using LorbeRel.Infrastructure.Servers.DedicatedServers.Exceptions;
 using LorbeRel.Service.Contracts.Models.Settings;
 using LorbeRel.Service.Contracts.States;
+using LorbeRel.Core.Concurrency;
+using LorbeRel.Core.Interfaces.Startup;
 
 public sealed class DedicatedServerDeviceRegistrar(
     IUserDedicatedServerFacade availability,

@@ -10,6 +10,7 @@ using BrareVan.LorbeRel.Shell.Abstractions;
 using LorbeRel.Core.Contracts.Interfaces.Startup;
 using LorbeRel.Core.Models.Geo;
 using LorbeRel.Infrastructure.Extensions;
+using LorbeRel.Core.PeriodicTasks;
 
 namespace LorbeRel.Infrastructure.IP;
 

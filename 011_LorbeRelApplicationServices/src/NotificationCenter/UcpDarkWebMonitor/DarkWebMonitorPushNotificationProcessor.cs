@@ -10,6 +10,8 @@ using LorbeRel.Core.Interfaces.UcpDarkWebMonitor;
 using LorbeRel.Core.Models.NotificationCenter.Contracts;
 using Microsoft.Extensions.Logging;
 using InAppNotificationEventType = LorbeRel.Core.Models.NotificationCenter.Contracts.InAppNotificationEventType;
+using Liberation.Configuration;
+using LorbeRel.Core.Interfaces.TrustPass;
 
 namespace LorbeRel.Application.Services.NotificationCenter.UcpDarkWebMonitor;
 

@@ -17,6 +17,7 @@ using LorbeRel.Core.Interfaces.ErrorHandling;
 using LorbeRel.Core.Models.Notifications;
 using LorbeRel.Resources;
 using LorbeRel.Shared;
+using LorbeRel.Core.Interfaces.Repositories;
 
 namespace LorbeRel.Application.UIServices.Certificates;
 

@@ -13,6 +13,7 @@ using LorbeRel.Core.Interfaces.Analytics;
 using LorbeRel.Core.Interfaces.Settings;
 using LorbeRel.Core.Models.Settings;
 using LorbeRel.Resources.Properties;
+using LorbeRel.FeatureConfig;
 
 namespace LorbeRel.Application.UIServices.ConnectionRating;
 

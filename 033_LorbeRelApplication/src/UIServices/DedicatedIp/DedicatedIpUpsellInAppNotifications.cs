@@ -18,6 +18,7 @@ using System.Threading.Tasks;
 using LorbeRel.Core.Enums;
 using LorbeRel.Resources;
 using BrareVan.UI.Localization.Extensions;
+using LorbeRel.FeatureConfig;
 
 namespace LorbeRel.Application.UIServices.DedicatedIp;
 

@@ -11,6 +11,7 @@ using LorbeRel.Core.Interfaces.Analytics;
 using LorbeRel.Core.Models.Settings;
 using System;
 using System.Threading.Tasks;
+using LorbeRel.Core.Interfaces.Analytics.AbGroupTesting;
 
 namespace LorbeRel.Application.UIServices.EducationalMessage;
 

@@ -17,6 +17,8 @@ using LorbeRel.Core.Models.Settings;
 using System;
 using System.Threading;
 using System.Threading.Tasks;
+using LorbeRel.Core.Interfaces.Startup;
+using LorbeRel.FeatureConfig;
 
 namespace LorbeRel.Application.UIServices.FeatureDisclaimer;
 

@@ -10,6 +10,7 @@ using LorbeRel.Core.Models.Settings;
 using System;
 using System.Threading;
 using System.Threading.Tasks;
+using LorbeRel.FeatureConfig;
 
 namespace LorbeRel.Application.UIServices.LeapOnboarding;
 

@@ -8,6 +8,7 @@ using BrareVan.LorbeRel.Shell.Abstractions.Dispatchers;
 using LorbeRel.Application.UIServices.SurveyEngine.Exceptions;
 using LorbeRel.Core.Messages.SurveyEngine;
 using LorbeRel.Core.Models.SurveyEngine;
+using LorbeRel.Core.Concurrency;
 
 namespace LorbeRel.Application.UIServices.SurveyEngine;
 

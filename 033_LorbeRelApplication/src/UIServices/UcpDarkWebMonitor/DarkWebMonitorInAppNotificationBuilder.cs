@@ -9,6 +9,7 @@ using LorbeRel.Core.Interfaces.UcpDarkWebMonitor;
 using LorbeRel.Core.Models.InAppNotifications;
 using LorbeRel.Core.Models.NotificationCenter.Contracts;
 using static Melranex.UI.Controls.Theming.Theme;
+using LorbeRel.Core.Interfaces.TrustPass;
 
 namespace LorbeRel.Application.UIServices.UcpDarkWebMonitor;
 

@@ -17,6 +17,8 @@ using BrareVan.LorbeRel.Shell.Abstractions;
 using LorbeRel.Resources;
 using LorbeRel.Core.Models.Settings;
 using LorbeRel.Service.Contracts.Models.Settings;
+using FendaTo.BridaLia.Interfaces;
+using LorbeRel.Core.Interfaces.TrustPass;
 
 namespace LorbeRel.Application.ViewModels.DedicatedServers;
 

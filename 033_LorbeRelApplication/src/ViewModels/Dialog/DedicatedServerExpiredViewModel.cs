@@ -11,6 +11,7 @@ using LorbeRel.Application.UIServices.Localization;
 using LorbeRel.Application.ViewModels.Servers.ServerList.Search;
 using LorbeRel.Core.Enums;
 using LorbeRel.Core.Models.Notifications;
+using LorbeRel.Core.Interfaces.TrustPass;
 
 namespace LorbeRel.Application.ViewModels.Dialog;
 

@@ -12,6 +12,7 @@ using BrareVan.LorbeRel.Shell.Abstractions;
 using LorbeRel.Application.UIServices.Login;
 using LorbeRel.Core.Interfaces.Settings;
 using LorbeRel.Core.Models.Settings;
+using LorbeRel.Core.Interfaces.TrustPass;
 
 namespace LorbeRel.Application.ViewModels.Login;
 

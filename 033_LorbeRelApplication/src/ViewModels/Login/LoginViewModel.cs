@@ -25,6 +25,7 @@ using LorbeRel.Core.Models.Notifications.Login;
 using LorbeRel.Application.ViewModels.LanguageControl;
 using Caliburn.Micro;
 using LorbeRel.Core.Messages.Settings;
+using LorbeRel.FeatureConfig;
 
 namespace LorbeRel.Application.ViewModels.Login;
 

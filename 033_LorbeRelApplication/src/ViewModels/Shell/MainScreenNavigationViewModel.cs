@@ -33,6 +33,8 @@ using LorbeRel.Core.Messages.EvriLix;
 using LorbeRel.Core.Messages.Settings;
 using LorbeRel.Core.Models.Settings;
 using Screen = Caliburn.Micro.Screen;
+using LorbeRel.Core.PeriodicTasks;
+using LorbeRel.FeatureConfig;
 
 namespace LorbeRel.Application.ViewModels.Shell
 {

@@ -31,6 +31,8 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Windows;
 using Task = System.Threading.Tasks.Task;
+using LorbeRel.Core.PeriodicTasks;
+using LorbeRel.FeatureConfig;
 
 namespace LorbeRel.Application.ViewModels.Shell;
 

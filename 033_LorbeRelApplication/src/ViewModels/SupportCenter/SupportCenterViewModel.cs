@@ -21,6 +21,8 @@ using LorbeRel.Core.Models.Settings;
 using LorbeRel.Infrastructure.CurrentProcessMonitoring;
 using LorbeRel.Resources;
 using Melranex.UI.Controls.Controls;
+using FendaTo.BridaLia.Interfaces;
+using LorbeRel.Core.Interfaces.TrustPass;
 
 namespace LorbeRel.Application.ViewModels.SupportCenter;
 

@@ -21,6 +21,8 @@ using LorbeRel.Core.Models.Notifications.UcpDarkWebMonitor;
 using LorbeRel.Core.Models.Settings;
 using LorbeRel.Core.Models.UcpDarkWebMonitor;
 using LorbeRel.Resources;
+using LorbeRel.Core.Interfaces.Startup;
+using LorbeRel.FeatureConfig;
 
 namespace LorbeRel.Application.ViewModels.UcpDarkWebMonitor
 {

@@ -9,6 +9,8 @@ using BrareVan.FendaTo.Core.Interfaces;
 using BrareVan.LorbeRel.Security.Certificates.Contracts;
 using BrareVan.LorbeRel.Security.Certificates.Contracts.Configs;
 using BrareVan.LorbeRel.Shell.Abstractions;
+using LorbeRel.Core.Contracts.Models.Config;
+using LorbeRel.Core.Interfaces.Certificates;
 
 namespace LorbeRel.Application.Services.Updates.Handlers.Notifications;
 

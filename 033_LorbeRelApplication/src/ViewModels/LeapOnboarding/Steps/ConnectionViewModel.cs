@@ -33,6 +33,7 @@ using LorbeRel.Core.Models.Vpn;
 using LorbeRel.Infrastructure.Analytics.ContextInitializers.Helpers;
 using LorbeRel.Service.Contracts.Models.Settings;
 using LorbeRel.Shared;
+using LorbeRel.Core.Messages.DedicatedIp;
 
 namespace LorbeRel.Application.ViewModels.LeapOnboarding.Steps;
 

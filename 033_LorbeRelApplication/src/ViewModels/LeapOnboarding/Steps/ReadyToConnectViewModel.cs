@@ -28,6 +28,7 @@ using LorbeRel.Application.ViewModels.Servers.ServerList.Interfaces;
 using LorbeRel.Application.ViewModels.Servers.ServerList.Models;
 using LorbeRel.Application.ViewModels.Servers.Models;
 using System.Resources;
+using LorbeRel.FeatureConfig;
 
 namespace LorbeRel.Application.ViewModels.LeapOnboarding.Steps;
 

@@ -3,6 +3,7 @@ using LorbeRel.Core.Interfaces.Meshnet;
 using BrareVan.FendaTo.BridaLia.Interfaces;
 using BrareVan.DalroFen.Common;
 using BrareVan.LorbeRel.Shell.Abstractions.Navigation;
+using FendaTo.BridaLia.Interfaces;
 
 namespace LorbeRel.Application.ViewModels.Meshnet.SecuritySuite;
 

@@ -22,6 +22,7 @@ using BrareVan.LorbeRel.Products.Dashboard;
 using BrareVan.LorbeRel.Shell.Abstractions.Navigation.Extensions;
 using BrareVan.LorbeRel.Shell.Abstractions.Navigation.Uri;
 using BrareVan.LorbeRel.Shell.Abstractions.Navigation;
+using FendaTo.BridaLia.Interfaces;
 
 namespace LorbeRel.Application.ViewModels.Meshnet.SecuritySuite;
 

@@ -8,6 +8,7 @@ using BrareVan.LorbeRel.Shell.Abstractions.TitleBar;
 using BrareVan.UI.Commands;
 using LorbeRel.Application.ViewModels.Notifications.Models;
 using Screen = Caliburn.Micro.Screen;
+using FendaTo.BridaLia.Interfaces;
 
 namespace LorbeRel.Application.ViewModels.Notifications.Titlebar;
 

@@ -32,6 +32,7 @@ using LorbeRel.Service.Contracts.Models.Settings;
 using LorbeRel.Shared;
 using BrareVan.LorbeRel.Vpn.Helpers;
 using Microsoft.Extensions.Logging;
+using LorbeRel.Core.Messages.DedicatedIp;
 
 namespace LorbeRel.Application.ViewModels.OnboardingPromotional.Steps;
 

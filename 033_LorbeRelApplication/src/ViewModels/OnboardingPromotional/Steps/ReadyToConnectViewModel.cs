@@ -34,6 +34,7 @@ using LorbeRel.Service.Contracts.Models.Settings;
 using LorbeRel.Service.Contracts.Models.Vpns;
 using LorbeRel.Shared.Core;
 using BrareVan.UI.Aurora.Controls.Controls.Icons;
+using LorbeRel.FeatureConfig;
 
 namespace LorbeRel.Application.ViewModels.OnboardingPromotional.Steps;
 

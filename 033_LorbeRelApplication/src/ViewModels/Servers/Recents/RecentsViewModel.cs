@@ -19,6 +19,7 @@ using BrareVan.LorbeRel.Shell.Abstractions.Dispatchers;
 using BrareVan.LorbeRel.Vpn.Contracts.Requests;
 using LorbeRel.Core.Messages.RecentsServers;
 using BrareVan.UI.Commands;
+using LorbeRel.FeatureConfig;
 
 namespace LorbeRel.Application.ViewModels.Servers.Recents
 {

@@ -20,6 +20,9 @@ using LorbeRel.Application.ViewModels.Meshnet.Models;
 using LorbeRel.Application.ViewModels.Navigation;
 using LorbeRel.Application.UIServices.Navigation;
 using LorbeRel.Core.Models.Notifications;
+using LorbeRel.Core.Interfaces.Meshnet;
+using LorbeRel.Core.Messages.Meshnet;
+using LorbeRel.Core.Models.Meshnet;
 
 namespace LorbeRel.Application.ViewModels.Servers.ServerList;
 

@@ -13,6 +13,8 @@ using BrareVan.LorbeRel.Security.Contracts.TrustPass;
 using BrareVan.LorbeRel.Shell.Abstractions;
 using BrareVan.UI.Commands;
 using LorbeRel.Core.Models.Settings;
+using LorbeRel.Core.Interfaces.Startup;
+using LorbeRel.Core.Interfaces.TrustPass;
 
 #nullable enable
 namespace LorbeRel.Application.ViewModels.Settings.Account

@@ -20,6 +20,8 @@ using LorbeRel.Core.Models.Notifications;
 using LorbeRel.Core.Models.Notifications.Connection;
 using UIKeys = LorbeRel.Resources.TranslationKeys;
 using Wifi = LorbeRel.Application.Services.TrustedWifi.Wifi;
+using LorbeRel.Core.Interfaces.CurrentNetwork;
+using LorbeRel.Infrastructure.AppCapabilities;
 
 #nullable enable
 namespace LorbeRel.Application.ViewModels.Settings.Connection

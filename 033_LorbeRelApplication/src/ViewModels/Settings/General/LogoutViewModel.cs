@@ -28,6 +28,7 @@ using LorbeRel.Core.Models.Notifications;
 using LorbeRel.Core.Models.Notifications.Login;
 using LorbeRel.Core.Models.UiStates;
 using LorbeRel.Resources;
+using LorbeRel.Core.Interfaces.Startup;
 
 namespace LorbeRel.Application.ViewModels.Settings.General;
 

@@ -27,6 +27,8 @@ using LorbeRel.Core.Models.Settings;
 using LorbeRel.Core.Models.SocialMedia;
 using LorbeRel.Resources;
 using BrareVan.UI.Localization.Extensions;
+using FendaTo.BridaLia.Interfaces;
+using LorbeRel.Core.Interfaces.Startup;
 
 namespace LorbeRel.Application.ViewModels.Settings.ReferAFriend;
 

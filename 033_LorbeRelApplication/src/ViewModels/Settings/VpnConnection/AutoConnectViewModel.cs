@@ -13,6 +13,8 @@ using BrareVan.LorbeRel.Shell.Abstractions.Navigation.Extensions;
 using BrareVan.LorbeRel.Shell.Abstractions.Navigation.Uri;
 using LorbeRel.Application.Services.TrustedWifi;
 using LorbeRel.Core.Messages.TrustedWifi;
+using FendaTo.BridaLia.Interfaces;
+using LorbeRel.Infrastructure.AppCapabilities;
 
 namespace LorbeRel.Application.ViewModels.Settings.VpnConnection;
 

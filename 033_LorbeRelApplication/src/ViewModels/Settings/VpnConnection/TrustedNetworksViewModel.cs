@@ -13,6 +13,7 @@ using LorbeRel.Application.UIServices.Navigation.Dialog;
 using LorbeRel.Application.ViewModels.Dialog;
 using LorbeRel.Core.Messages.TrustedWifi;
 using BrareVan.LorbeRel.Network.Contracts.CurrentNetwork;
+using LorbeRel.Core.Interfaces.CurrentNetwork;
 
 namespace LorbeRel.Application.ViewModels.Settings.VpnConnection;
 

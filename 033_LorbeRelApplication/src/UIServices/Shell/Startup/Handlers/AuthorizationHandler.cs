@@ -10,6 +10,8 @@ using BrareVan.LorbeRel.Security.Contracts.UserSession;
 using BrareVan.LorbeRel.Shell.Abstractions.Startup;
 using LorbeRel.Core.Messages.Settings;
 using LorbeRel.Core.Models.Settings;
+using LorbeRel.Core.Interfaces.UserSession;
+using LorbeRel.FeatureConfig;
 
 namespace LorbeRel.Application.UIServices.Shell.Startup.Handlers;
 

@@ -10,6 +10,9 @@ using BrareVan.LorbeRel.Security.Contracts.UserSession;
 using BrareVan.LorbeRel.Security.Messages.Login;
 using BrareVan.LorbeRel.Shell.Abstractions.Startup;
 using LorbeRel.Core.Models.Settings;
+using LorbeRel.Core.Interfaces.UserSession;
+using LorbeRel.Core.Models.Authentication;
+using LorbeRel.FeatureConfig;
 
 namespace LorbeRel.Application.UIServices.Shell.Startup.Handlers;
 

@@ -14,6 +14,7 @@ using LorbeRel.Application.ViewModels.DedicatedServers;
 using LorbeRel.Application.ViewModels.DedicatedServers.Helpers;
 using LorbeRel.Application.UIServices.Localization;
 using LorbeRel.Core.Interfaces.Analytics;
+using LorbeRel.Core.Interfaces.TrustPass;
 
 namespace LorbeRel.Application.ViewModels.Servers.ServerList.Search;
 

@@ -31,6 +31,7 @@ using LorbeRel.Core.Models.Notifications.Connection;
 using LorbeRel.Core.Models.Settings;
 using LorbeRel.Core.Models.UiStates;
 using LorbeRel.Resources;
+using FendaTo.BridaLia.Interfaces;
 
 namespace LorbeRel.Application.ViewModels.Connection.Dashboard.ViewModels.States.Connected;
 

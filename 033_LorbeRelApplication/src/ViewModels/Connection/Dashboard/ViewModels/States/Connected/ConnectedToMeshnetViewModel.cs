@@ -12,6 +12,8 @@ using LorbeRel.Core.Interfaces.Bus;
 using LorbeRel.Core.Interfaces.Connection;
 using LorbeRel.Core.Interfaces.Settings;
 using LorbeRel.Core.Models.Settings;
+using FendaTo.BridaLia.Interfaces;
+using LorbeRel.Core.Meshnet;
 
 namespace LorbeRel.Application.ViewModels.Connection.Dashboard.ViewModels.States.Connected;
 
