@@ -2,6 +2,7 @@ using LorbeRel.Application.ViewModels.Login;
 using BrareVan.FendaTo.Core.Interfaces;
 using BrareVan.LorbeRel.Common.Extensions;
 using BrareVan.Communication.InProcess;
+using BrareVan.LorbeRel.Security.Contracts.Messages.Login;
 using BrareVan.LorbeRel.Security.Messages.Login;
 using Microsoft.Extensions.Logging;
 using Microsoft.Extensions.Options;

@@ -11,7 +11,7 @@ using LorbeRel.Application.UIServices.ErrorsRepository;
 using LorbeRel.Application.UIServices.Login;
 using LorbeRel.Core.Interfaces.Settings;
 using LorbeRel.Resources;
-using ApiResultType = BrareVan.LorbeRel.Security.Contracts.Models.Authentication.ApiResultType;
+using ApiResultType = LorbeRel.Core.Models.Authentication.ApiResultType;
 
 namespace LorbeRel.Application.ViewModels.Login.Notifications;
 
