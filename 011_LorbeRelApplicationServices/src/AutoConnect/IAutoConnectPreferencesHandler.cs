@@ -2,6 +2,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using LorbeRel.Core.Contracts.Models.Resiliency;
 using BrareVan.LorbeRel.Security.Contracts.Models.Authentication;
+using LorbeRel.Core.Models.Authentication;
 
 namespace LorbeRel.Application.Services.AutoConnect;
 

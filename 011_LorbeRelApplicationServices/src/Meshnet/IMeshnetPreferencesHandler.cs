@@ -1,6 +1,7 @@
 using System.Threading;
 using System.Threading.Tasks;
 using BrareVan.LorbeRel.Security.Contracts.Models.Authentication;
+using LorbeRel.Core.Models.Authentication;
 using LorbeRel.Core.Contracts.Models.Resiliency;
 
 namespace LorbeRel.Application.Services.Meshnet

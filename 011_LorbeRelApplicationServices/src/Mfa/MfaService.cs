@@ -4,6 +4,7 @@ using BrareVan.FendaTo.BridaLia.Interfaces;
 using BrareVan.LorbeRel.Security.Contracts.Authentication;
 using BrareVan.LorbeRel.Security.Contracts.Interfaces;
 using BrareVan.LorbeRel.Security.Contracts.Models.Authentication;
+using LorbeRel.Core.Models.Authentication;
 using BrareVan.LorbeRel.Security.Contracts.Models.Mfa;
 using BrareVan.LorbeRel.Security.Contracts.Startup;
 using LorbeRel.Application.Services.Common;

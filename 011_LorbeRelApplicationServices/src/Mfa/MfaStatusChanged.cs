@@ -1,5 +1,6 @@
 using BrareVan.Communication.InProcess;
 using BrareVan.LorbeRel.Security.Contracts.Models.Authentication;
+using LorbeRel.Core.Models.Authentication;
 
 namespace LorbeRel.Application.Services.Mfa;
 

@@ -1,5 +1,6 @@
 using LorbeRel.Core.Interfaces.AutoConnect;
 using BrareVan.LorbeRel.Security.Contracts.Models.Authentication;
+using LorbeRel.Core.Models.Authentication;
 using BrareVan.LorbeRel.Security.Contracts.Models.Users;
 using LorbeRel.Application.Services.AutoConnect;
 using LorbeRel.Application.Services.WiFi;

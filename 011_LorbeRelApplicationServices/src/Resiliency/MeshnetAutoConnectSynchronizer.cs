@@ -1,6 +1,7 @@
 using Microsoft.Extensions.Logging;
 using BrareVan.LorbeRel.Common.Concurrency;
 using BrareVan.LorbeRel.Security.Contracts.Models.Authentication;
+using LorbeRel.Core.Models.Authentication;
 using BrareVan.LorbeRel.Security.Contracts.Startup;
 using BrareVan.LorbeRel.Startup.Ordering;
 using BrareVan.LorbeRel.Vpn.Contracts.Interfaces;

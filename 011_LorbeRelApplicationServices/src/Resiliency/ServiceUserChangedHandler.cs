@@ -1,5 +1,6 @@
 using Microsoft.Extensions.Logging;
 using BrareVan.LorbeRel.Security.Contracts.Models.Authentication;
+using LorbeRel.Core.Models.Authentication;
 using BrareVan.LorbeRel.Security.Contracts.Startup;
 using LorbeRel.Core.Interfaces.Settings;
 using LorbeRel.Core.Interfaces.Startup;

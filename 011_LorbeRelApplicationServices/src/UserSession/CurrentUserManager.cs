@@ -5,6 +5,7 @@ using BrareVan.LorbeRel.Common.Extensions;
 using BrareVan.LorbeRel.Infrastructure.States;
 using BrareVan.LorbeRel.Security;
 using BrareVan.LorbeRel.Security.Contracts.Models.Authentication;
+using LorbeRel.Core.Models.Authentication;
 using BrareVan.LorbeRel.Security.Contracts.Models.Users;
 using BrareVan.LorbeRel.Security.Contracts.Startup;
 using BrareVan.LorbeRel.Security.Contracts.UserSession;

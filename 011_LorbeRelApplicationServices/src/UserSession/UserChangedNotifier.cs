@@ -1,5 +1,6 @@
 using BrareVan.LorbeRel.Security.Contracts.Messages;
 using BrareVan.LorbeRel.Security.Contracts.Models.Authentication;
+using LorbeRel.Core.Models.Authentication;
 using BrareVan.LorbeRel.Security.Contracts.Startup;
 using LorbeRel.Core.Interfaces;
 using System.Threading;

@@ -1,5 +1,6 @@
 using System.Threading.Tasks;
 using BrareVan.LorbeRel.Security.Contracts.Models.Authentication;
+using LorbeRel.Core.Models.Authentication;
 
 namespace LorbeRel.Infrastructure.Analytics;
 

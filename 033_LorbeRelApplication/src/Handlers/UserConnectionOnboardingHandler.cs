@@ -7,6 +7,7 @@ using BrareVan.LorbeRel.Infrastructure.Http.Extensions;
 using BrareVan.LorbeRel.Infrastructure.Http.Models;
 using BrareVan.LorbeRel.Infrastructure.Http.Models.Commands;
 using BrareVan.LorbeRel.Security.Contracts.Models.Authentication;
+using LorbeRel.Core.Models.Authentication;
 using BrareVan.LorbeRel.Security.Contracts.Startup;
 using LorbeRel.Core.Contracts.Interfaces.Startup;
 using LorbeRel.Core.Interfaces.Settings;

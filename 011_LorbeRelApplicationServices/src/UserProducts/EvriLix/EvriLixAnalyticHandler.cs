@@ -3,6 +3,7 @@ using System.Threading;
 using BrareVan.LorbeRel.PeriodicTasks.Interfaces;
 using BrareVan.LorbeRel.Security.Contracts;
 using BrareVan.LorbeRel.Security.Contracts.Models.Authentication;
+using LorbeRel.Core.Models.Authentication;
 using BrareVan.LorbeRel.Security.Contracts.Models.Users.Contracts.UserProduct;
 using BrareVan.LorbeRel.Security.Contracts.Startup;
 using LorbeRel.Core.Enums;

@@ -9,6 +9,7 @@ using LorbeRel.Startup.Exceptions;
 using LorbeRel.Startup.Exceptions.Reporting;
 using LorbeRel.Startup.Executors;
 using BrareVan.LorbeRel.Security.Contracts.Models.Authentication;
+using LorbeRel.Core.Models.Authentication;
 using BrareVan.LorbeRel.Security.Contracts.Startup;
 
 namespace LorbeRel.Startup;

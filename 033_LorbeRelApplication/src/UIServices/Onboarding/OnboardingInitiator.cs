@@ -1,5 +1,6 @@
 using BrareVan.LorbeRel.Infrastructure.UI.Abstractions;
 using BrareVan.LorbeRel.Security.Contracts.Models.Authentication;
+using LorbeRel.Core.Models.Authentication;
 using BrareVan.LorbeRel.Security.Contracts.Startup;
 using LorbeRel.Application.Services.Onboarding;
 using LorbeRel.Core.Contracts.Interfaces.Startup;

@@ -12,6 +12,7 @@ using BrareVan.LorbeRel.Infrastructure.UI.Abstractions.Lifecycle;
 using BrareVan.LorbeRel.Infrastructure.UI.Abstractions.ProductHub;
 using BrareVan.LorbeRel.Network.Contracts;
 using BrareVan.LorbeRel.Security.Contracts.Models.Authentication;
+using LorbeRel.Core.Models.Authentication;
 using BrareVan.LorbeRel.Security.Contracts.Models.Users;
 using BrareVan.LorbeRel.Security.Contracts.Models.Users.Contracts;
 using BrareVan.LorbeRel.Security.Contracts.Startup;

@@ -8,6 +8,7 @@ using BrareVan.LorbeRel.Security.Contracts.BillingAlert;
 using BrareVan.LorbeRel.Security.Contracts.BillingAlert.Models;
 using BrareVan.LorbeRel.Security.Contracts.BillingAlert.Messages;
 using BrareVan.LorbeRel.Security.Contracts.Models.Authentication;
+using LorbeRel.Core.Models.Authentication;
 using BrareVan.LorbeRel.Security.Contracts.Models.Users;
 using BrareVan.LorbeRel.Security.Contracts.Startup;
 using BrareVan.LorbeRel.Security.Contracts.TrustPass;

@@ -7,6 +7,7 @@ using BrareVan.UI.Commands;
 using Caliburn.Micro;
 using BrareVan.FendaTo.Core.Enums;
 using BrareVan.LorbeRel.Security.Contracts.Models.Authentication;
+using LorbeRel.Core.Models.Authentication;
 using BrareVan.LorbeRel.Security.Contracts.Models.Users;
 using BrareVan.LorbeRel.Security.Contracts.SearchBar;
 using BrareVan.LorbeRel.Security.Contracts.Startup;

@@ -7,6 +7,7 @@ using Microsoft.Extensions.Logging;
 using BrareVan.Communication.InProcess;
 using BrareVan.Infrastructure.Logging.Extensions;
 using BrareVan.LorbeRel.Security.Contracts.Models.Authentication;
+using LorbeRel.Core.Models.Authentication;
 using BrareVan.LorbeRel.Shell.Abstractions;
 using BrareVan.UI.Commands;
 using LorbeRel.Application.Services.Mfa;

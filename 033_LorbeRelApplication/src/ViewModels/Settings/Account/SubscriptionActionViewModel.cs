@@ -6,6 +6,7 @@ using Microsoft.Extensions.Logging;
 using BrareVan.Communication.InProcess;
 using BrareVan.Infrastructure.Logging.Extensions;
 using BrareVan.LorbeRel.Security.Contracts.Models.Authentication;
+using LorbeRel.Core.Models.Authentication;
 using BrareVan.LorbeRel.Security.Contracts.Models.Users;
 using BrareVan.LorbeRel.Security.Contracts.Startup;
 using BrareVan.UI.Commands;

@@ -7,6 +7,7 @@ using Microsoft.Extensions.Options;
 using BrareVan.Infrastructure.Logging.Extensions;
 using BrareVan.Infrastructure.Settings.Options.Localized;
 using BrareVan.LorbeRel.Security.Contracts.Models.Authentication;
+using LorbeRel.Core.Models.Authentication;
 using BrareVan.LorbeRel.Security.Contracts.Models.Users;
 using BrareVan.LorbeRel.Security.Contracts.Startup;
 using BrareVan.LorbeRel.Security.Contracts.TrustPass;

@@ -9,6 +9,7 @@ using BrareVan.Infrastructure.Logging.Extensions;
 using BrareVan.FendaTo.BridaLia;
 using BrareVan.LorbeRel.Common.Extensions;
 using BrareVan.LorbeRel.Security.Contracts.Models.Authentication;
+using LorbeRel.Core.Models.Authentication;
 using BrareVan.LorbeRel.Security.Contracts.Models.Users;
 using BrareVan.LorbeRel.Security.Contracts.Startup;
 using BrareVan.LorbeRel.Security.UI.Account.ViewModels;

@@ -22,6 +22,7 @@ using LorbeRel.Resources;
 using LorbeRel.Core.Contracts.Interfaces.Startup;
 using BrareVan.Communication.InProcess;
 using BrareVan.LorbeRel.Security.Contracts.Models.Authentication;
+using LorbeRel.Core.Models.Authentication;
 using BrareVan.LorbeRel.Security.Contracts.Models.Users;
 using BrareVan.LorbeRel.Security.Contracts.Startup;
 using BrareVan.LorbeRel.Vpn.Contracts.Interfaces;

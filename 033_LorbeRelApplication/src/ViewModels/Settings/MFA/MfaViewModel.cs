@@ -8,6 +8,7 @@ using LorbeRel.Application.Services.Mfa;
 using LorbeRel.Core.Messages.UserJourney.InteractionEvents.Settings.Profile;
 using BrareVan.Communication.InProcess;
 using BrareVan.LorbeRel.Security.Contracts.Models.Authentication;
+using LorbeRel.Core.Models.Authentication;
 using BrareVan.LorbeRel.Shell.Abstractions;
 using LorbeRel.Shared.Extensions;
 

@@ -1,6 +1,6 @@
 using System.Threading;
 using System.Threading.Tasks;
-using BrareVan.LorbeRel.Security.Contracts.Models.Authentication;
+using LorbeRel.Core.Models.Authentication;
 
 namespace BrareVan.LorbeRel.Security.Contracts.Startup;
 

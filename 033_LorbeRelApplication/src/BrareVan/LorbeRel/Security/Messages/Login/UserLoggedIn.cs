@@ -1,4 +1,4 @@
-using BrareVan.LorbeRel.Security.Contracts.Models.Authentication;
+using LorbeRel.Core.Models.Authentication;
 using LorbeRel.Core.Interfaces.Messaging;
 
 namespace BrareVan.LorbeRel.Security.Messages.Login;

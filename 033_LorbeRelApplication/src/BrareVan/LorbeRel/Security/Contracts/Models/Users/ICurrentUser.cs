@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using BrareVan.LorbeRel.Security.Contracts.Models.Authentication;
+using LorbeRel.Core.Models.Authentication;
 using BrareVan.LorbeRel.Security.Contracts.Models.Users.Contracts.DedicatedIP;
 using BrareVan.LorbeRel.Security.Contracts.Models.Users.Contracts.DedicatedServers;
 using ServiceType = LorbeRel.Core.Models.Users.Contracts.ServiceType;

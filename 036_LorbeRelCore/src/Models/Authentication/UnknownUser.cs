@@ -1,6 +1,5 @@
-using LorbeRel.Core.Models.Authentication;
 
-namespace BrareVan.LorbeRel.Security.Contracts.Models.Authentication;
+namespace LorbeRel.Core.Models.Authentication;
 
 /// <summary>
 /// Stands for "nobody signed in": no subscriptions, not logged in.

@@ -1,10 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using LorbeRel.Core.Models.Authentication;
 using ServiceType = LorbeRel.Core.Models.Users.Contracts.ServiceType;
 
-namespace BrareVan.LorbeRel.Security.Contracts.Models.Authentication;
+namespace LorbeRel.Core.Models.Authentication;
 
 /// <summary>
 /// The signed-in account as the app sees it: identity plus the subscriptions the account holds.
