@@ -22,7 +22,12 @@ public enum AbGroup
     A,
     B,
     Control,
-    None
+    None,
+
+    /// <summary>
+    /// No group assigned (the A/B test config names none).
+    /// </summary>
+    Undefined
 }
 
 /// <summary>
