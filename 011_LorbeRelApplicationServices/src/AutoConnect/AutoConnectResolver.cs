@@ -1,4 +1,4 @@
-using BrareVan.LorbeRel.Network.Contracts.CurrentNetwork;
+using LorbeRel.Core.Models.CurrentNetwork;
 using LorbeRel.Application.Services.WiFi;
 using LorbeRel.Core.Interfaces.AutoConnect;
 using LorbeRel.Core.Models.Settings;

@@ -1,6 +1,5 @@
 using System;
 using System.Threading.Tasks;
-using BrareVan.LorbeRel.PeriodicTasks.Interfaces;
 using LorbeRel.Core.Contracts.Interfaces.Startup;
 using LorbeRel.Core.Interfaces.Settings;
 using LorbeRel.Core.PeriodicTasks;

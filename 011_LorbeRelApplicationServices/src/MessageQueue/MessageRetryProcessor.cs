@@ -1,5 +1,4 @@
 using Microsoft.Extensions.Logging;
-using BrareVan.LorbeRel.Common.Concurrency;
 using LorbeRel.Core.Interfaces.Actions;
 using LorbeRel.Core.Interfaces.MessageQueue;
 using LorbeRel.Core.Models.MessageQueue;

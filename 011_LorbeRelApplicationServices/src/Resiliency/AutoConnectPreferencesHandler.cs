@@ -8,7 +8,7 @@ using BrareVan.LorbeRel.Vpn.Contracts.Interfaces;
 using Microsoft.Extensions.Logging;
 using BrareVan.LorbeRel.Common.Extensions;
 using BrareVan.LorbeRel.Network.Contracts;
-using BrareVan.LorbeRel.Network.Contracts.CurrentNetwork;
+using LorbeRel.Core.Interfaces.CurrentNetwork;
 using LorbeRel.Core.Models.Vpn;
 using LorbeRel.Core.Interfaces.Resiliency;
 using LorbeRel.Core.Contracts.Models;

@@ -1,4 +1,3 @@
-using BrareVan.LorbeRel.Common.Concurrency;
 using LorbeRel.Core.Interfaces.Servers;
 using LorbeRel.Core.Models.Servers;
 using LorbeRel.Shared;

@@ -1,6 +1,5 @@
 using System.Linq;
 using System.Threading.Tasks;
-using BrareVan.LorbeRel.Common.Concurrency;
 using LorbeRel.Core.Interfaces.Servers;
 using LorbeRel.Core.Models.Servers;
 using LorbeRel.Core.Concurrency;

@@ -10,7 +10,6 @@ using Core.Models.Settings;
 using Core.Models.UcpDarkWebMonitor;
 using LorbeRel;
 using BrareVan.Communication.InProcess;
-using BrareVan.LorbeRel.Common.Concurrency;
 using BrareVan.LorbeRel.Security.Contracts.Models.Users;
 using Microsoft.Extensions.Options;
 using LorbeRel.Core.Concurrency;

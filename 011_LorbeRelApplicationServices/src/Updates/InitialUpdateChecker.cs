@@ -1,7 +1,6 @@
 using LorbeRel.Core.Contracts.Interfaces.Startup;
 using LorbeRel.Core.Messages.Updates;
 using BrareVan.Communication.InProcess;
-using BrareVan.LorbeRel.PeriodicTasks.Interfaces;
 using LorbeRel.Core.PeriodicTasks;
 namespace LorbeRel.Application.Services.Updates;
 

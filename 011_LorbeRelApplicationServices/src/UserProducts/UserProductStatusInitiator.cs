@@ -1,5 +1,4 @@
 using Microsoft.Extensions.Logging;
-using BrareVan.LorbeRel.PeriodicTasks.Interfaces;
 using BrareVan.LorbeRel.Security.Contracts.Models.Authentication;
 using LorbeRel.Core.Models.Authentication;
 using BrareVan.LorbeRel.Security.Contracts.Startup;

@@ -4,7 +4,6 @@ using System.Threading.Tasks;
 using MediatR;
 using BrareVan.Communication.InProcess;
 using LorbeRel.Core.Messages.Settings;
-using BrareVan.LorbeRel.PeriodicTasks.Interfaces;
 using BrareVan.LorbeRel.Security;
 using BrareVan.LorbeRel.Security.Contracts.Authentication;
 using BrareVan.LorbeRel.Security.Contracts.Models.Authentication;

@@ -1,4 +1,4 @@
-using BrareVan.LorbeRel.Network.Contracts.CurrentNetwork;
+using LorbeRel.Core.Interfaces.CurrentNetwork;
 using BrareVan.LorbeRel.WifiSec.Enum;
 using System.Threading.Tasks;
 using LorbeRel.Core.Enums;

@@ -3,7 +3,6 @@ using Microsoft.Extensions.Logging;
 using BrareVan.Communication.InProcess;
 using BrareVan.Infrastructure.Logging.Extensions;
 using BrareVan.LorbeRel.Common.Extensions;
-using BrareVan.LorbeRel.Network.Contracts.CurrentNetwork;
 using BrareVan.LorbeRel.Network.Contracts.WifiScanner;
 using BrareVan.LorbeRel.Notifications.Contracts.ToastNotifications;
 using LorbeRel.Resources;

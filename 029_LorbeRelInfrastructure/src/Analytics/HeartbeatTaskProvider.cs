@@ -1,4 +1,3 @@
-using BrareVan.LorbeRel.PeriodicTasks.Interfaces;
 using System;
 using LorbeRel.Core.PeriodicTasks;
 

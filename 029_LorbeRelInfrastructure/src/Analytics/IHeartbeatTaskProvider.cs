@@ -1,5 +1,4 @@
 using System;
-using BrareVan.LorbeRel.PeriodicTasks.Interfaces;
 using LorbeRel.Core.PeriodicTasks;
 
 namespace LorbeRel.Infrastructure.Analytics;

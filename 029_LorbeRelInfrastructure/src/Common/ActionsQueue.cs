@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using BrareVan.LorbeRel.Common.Concurrency;
 using LorbeRel.Core.Concurrency;
 
 namespace LorbeRel.Infrastructure.Common;

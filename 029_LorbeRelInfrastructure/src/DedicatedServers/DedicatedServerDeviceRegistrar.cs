@@ -1,7 +1,6 @@
 #nullable enable
 namespace LorbeRel.Infrastructure.DedicatedServers;
 using BrareVan.Communication.InProcess;
-using BrareVan.LorbeRel.Common.Concurrency;
 using BrareVan.LorbeRel.Common.Extensions;
 using BrareVan.LorbeRel.Security.Contracts.Models.Authentication;
 using LorbeRel.Core.Models.Authentication;

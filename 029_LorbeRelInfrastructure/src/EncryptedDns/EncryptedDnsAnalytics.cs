@@ -5,7 +5,6 @@ using System.Threading.Tasks;
 using Microsoft.Extensions.Logging;
 using BrareVan.FendaTo.Core.Interfaces;
 using BrareVan.LorbeRel.MelranexTls.Audit;
-using BrareVan.LorbeRel.PeriodicTasks.Interfaces;
 using LorbeRel.Core.Contracts.Interfaces.Startup;
 using LorbeRel.Core.PeriodicTasks;
 

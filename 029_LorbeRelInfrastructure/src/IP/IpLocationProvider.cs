@@ -6,8 +6,6 @@ using MediatR;
 using Microsoft.Extensions.Logging;
 using BrareVan.Communication.InProcess;
 using BrareVan.Communication.Pipes.PubSub;
-using BrareVan.LorbeRel.PeriodicTasks;
-using BrareVan.LorbeRel.PeriodicTasks.Interfaces;
 using BrareVan.LorbeRel.Vpn.Contracts.Interfaces;
 using BrareVan.LorbeRel.Vpn.Contracts.Notifications;
 using LorbeRel.Core.Contracts.Interfaces.Startup;

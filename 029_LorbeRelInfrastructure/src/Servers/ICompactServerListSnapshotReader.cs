@@ -1,5 +1,4 @@
 using BrareVan.LorbeRel.Common.Results;
-using BrareVan.LorbeRel.Connection.ServerListPayload;
 using System.Threading.Tasks;
 using LorbeRel.Core.Models.Functional;
 using LorbeRel.Core.Models.Servers.Version2;

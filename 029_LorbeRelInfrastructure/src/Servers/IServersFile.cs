@@ -1,4 +1,3 @@
-using BrareVan.LorbeRel.Connection.ServerListPayload;
 using System.Threading.Tasks;
 using LorbeRel.Core.Models.Servers.Version2;
 

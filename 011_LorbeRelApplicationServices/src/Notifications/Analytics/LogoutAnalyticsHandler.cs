@@ -1,7 +1,6 @@
 using MediatR;
 using BrareVan.Communication.InProcess;
 using BrareVan.FendaTo.BridaLia.Enums;
-using BrareVan.LorbeRel.Common.Concurrency;
 using LorbeRel.Application.Services.Authentication;
 using LorbeRel.Core.Interfaces.Analytics;
 using LorbeRel.Core.Interfaces.DateTimeProvider;

@@ -1,6 +1,5 @@
 using System.Text.Json;
 using System.Threading;
-using BrareVan.LorbeRel.PeriodicTasks.Interfaces;
 using BrareVan.LorbeRel.Security.Contracts;
 using BrareVan.LorbeRel.Security.Contracts.Models.Authentication;
 using LorbeRel.Core.Models.Authentication;

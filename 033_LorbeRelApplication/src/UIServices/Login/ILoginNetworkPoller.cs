@@ -1,4 +1,4 @@
-using BrareVan.LorbeRel.Common.Concurrency;
+using LorbeRel.Core.Concurrency;
 using LorbeRel.Application.UIServices.Shell.Startup;
 
 namespace LorbeRel.Application.UIServices.Login

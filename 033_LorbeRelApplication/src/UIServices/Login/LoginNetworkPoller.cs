@@ -1,5 +1,4 @@
 using BrareVan.Communication.InProcess;
-using BrareVan.LorbeRel.PeriodicTasks.Interfaces;
 using LorbeRel.Core.Interfaces.CurrentNetwork;
 using LorbeRel.Core.Models.Settings;
 using Microsoft.Extensions.Logging;

@@ -2,7 +2,6 @@ using Microsoft.Extensions.Logging;
 using BrareVan.Communication.InProcess;
 using BrareVan.ErrorDrain.Types;
 using BrareVan.Infrastructure.Logging.Extensions;
-using BrareVan.LorbeRel.Common.Concurrency;
 using BrareVan.LorbeRel.Common.Extensions;
 using BrareVan.LorbeRel.Shell.Abstractions.Dispatchers;
 using LorbeRel.Application.UIServices.SurveyEngine.Exceptions;

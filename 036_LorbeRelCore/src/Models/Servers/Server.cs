@@ -1,5 +1,5 @@
 using System.Linq;
-using BrareVan.LorbeRel.Connection.ServerListPayload;
+using LorbeRel.Core.Models.Servers.Version2;
 using LorbeRel.Core.Models.Vpn;
 using LorbeRel.Shared;
 using LorbeRel.Core.Models.Servers.Contracts;

@@ -1,5 +1,5 @@
 using BrareVan.FendaTo.BridaLia.Enums;
-using BrareVan.LorbeRel.Connection.ServerListPayload;
+using LorbeRel.Core.Models.Servers.Version2;
 using FendaTo.BridaLia.Enums;
 using LorbeRel.Core.Models.Servers;
 

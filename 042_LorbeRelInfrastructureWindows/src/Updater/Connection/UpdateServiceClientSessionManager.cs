@@ -5,7 +5,6 @@ using BrareVan.Communication.InProcess;
 using BrareVan.Communication.Ipc.Core;
 using BrareVan.Communication.UpdateService.Data.Json;
 using BrareVan.Communication.UpdateService.Interfaces;
-using BrareVan.LorbeRel.Common.Concurrency;
 using LorbeRel.Core.Models.Updates;
 using LorbeRel.Infrastructure.Windows.Updater.Product;
 using LorbeRel.Service.Contracts.Ipc;

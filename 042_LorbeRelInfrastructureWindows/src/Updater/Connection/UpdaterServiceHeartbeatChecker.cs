@@ -2,7 +2,6 @@ using System;
 using System.Threading.Tasks;
 using Microsoft.Extensions.Logging;
 using BrareVan.Communication.UpdateService.Data.Json;
-using BrareVan.LorbeRel.PeriodicTasks.Interfaces;
 using LorbeRel.Infrastructure.Windows.Updater.Product;
 using LorbeRel.Service.Contracts.Ipc;
 using LorbeRel.Core.PeriodicTasks;

@@ -11,7 +11,6 @@ using BrareVan.FendaTo.BridaLia;
 using FendaTo.BridaLia;
 using BrareVan.FendaTo.BridaLia.Enums;
 using BrareVan.FendaTo.BridaLia.Enums.ExceptionCodes;
-using BrareVan.LorbeRel.Common.Concurrency;
 using BrareVan.LorbeRel.Common.Extensions;
 using BrareVan.LorbeRel.LegacyConnection.Contracts.Enums;
 using BrareVan.LorbeRel.LegacyConnection.Contracts.Requests;

@@ -1,6 +1,5 @@
 using Caliburn.Micro;
 using Microsoft.Extensions.Logging;
-using BrareVan.LorbeRel.Common.Concurrency;
 using BrareVan.Communication.InProcess;
 using BrareVan.LorbeRel.Security.Contracts.Models.Users;
 using BrareVan.LorbeRel.Vpn.Contracts.Interfaces;

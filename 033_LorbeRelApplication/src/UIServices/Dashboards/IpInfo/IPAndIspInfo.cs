@@ -12,7 +12,6 @@ using LorbeRel.Core.Models.IP;
 using LorbeRel.Core.Models.Settings;
 using LorbeRel.Infrastructure.IP;
 using System.Threading;
-using BrareVan.LorbeRel.Common.Concurrency;
 using LorbeRel.Core.Concurrency;
 
 namespace LorbeRel.Application.UIServices.Dashboards.IpInfo

@@ -12,7 +12,7 @@ using LorbeRel.Application.Services.TrustedWifi;
 using LorbeRel.Application.UIServices.Navigation.Dialog;
 using LorbeRel.Application.ViewModels.Dialog;
 using LorbeRel.Core.Messages.TrustedWifi;
-using BrareVan.LorbeRel.Network.Contracts.CurrentNetwork;
+using LorbeRel.Core.Models.CurrentNetwork;
 using LorbeRel.Core.Interfaces.CurrentNetwork;
 
 namespace LorbeRel.Application.ViewModels.Settings.VpnConnection;

@@ -1,6 +1,5 @@
 using System.Threading;
 using System.Threading.Tasks;
-using BrareVan.LorbeRel.Connection.ServerListPayload;
 using LorbeRel.Core.Models.Servers;
 using LorbeRel.Core.Models.Servers.Contracts;
 using LorbeRel.Core.Models.Servers.Version2;

@@ -1,5 +1,5 @@
 using System.Text.Json.Serialization;
-using BrareVan.LorbeRel.Connection.ServerListPayload;
+using LorbeRel.Core.Models.Servers.Version2;
 
 namespace LorbeRel.Core.Models.Servers.Contracts;
 

@@ -1,5 +1,3 @@
-using BrareVan.LorbeRel.Connection.ServerListPayload;
-using BrareVan.LorbeRel.Connection.ServerListPayload.Version2;
 using LorbeRel.Shared;
 using System.Collections.Generic;
 using System.Linq;

@@ -5,7 +5,6 @@ using Caliburn.Micro;
 using Microsoft.Extensions.Logging;
 using MediatR;
 using BrareVan.Communication.InProcess;
-using BrareVan.LorbeRel.Common.Concurrency;
 using BrareVan.LorbeRel.Security.Contracts;
 using BrareVan.LorbeRel.Security.Contracts.Models.Users;
 using BrareVan.LorbeRel.Vpn.Contracts.Interfaces;
