@@ -26,6 +26,11 @@ public sealed class HttpRequestCommand
     public TimeSpan? Timeout { get; private set; }
 
     /// <summary>
+    /// Sends the request to this subdomain of the API host instead of the API host itself.
+    /// </summary>
+    public string? Subdomain { get; private set; }
+
+    /// <summary>
     /// The error body of a failed response is read into <c>HttpRequestResult.ErrorResponse</c>.
     /// </summary>
     public bool ReadsErrorResponse { get; private set; }
@@ -39,6 +44,12 @@ public sealed class HttpRequestCommand
     public HttpRequestCommand WithTimeout(TimeSpan timeout)
     {
         Timeout = timeout;
+        return this;
+    }
+
+    public HttpRequestCommand WithSubdomain(string subdomain)
+    {
+        Subdomain = subdomain;
         return this;
     }
 
