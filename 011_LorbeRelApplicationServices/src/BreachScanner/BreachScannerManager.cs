@@ -25,7 +25,7 @@ using System;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
-using User = BrareVan.LorbeRel.Security.Contracts.Models.Authentication.User;
+using User = LorbeRel.Core.Models.Authentication.User;
 using LorbeRel.Core.Interfaces.Startup;
 
 namespace LorbeRel.Application.Services.BreachScanner

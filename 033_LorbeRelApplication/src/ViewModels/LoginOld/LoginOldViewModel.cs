@@ -329,9 +329,9 @@ public class LoginOldViewModel : Screen,
     /// <summary>
     /// Every non-network login failure is shown as a cancelled request.
     /// </summary>
-    private void SetLoginApiError(BrareVan.LorbeRel.Security.Contracts.Models.Authentication.ApiResultType resultType)
+    private void SetLoginApiError(global::LorbeRel.Core.Models.Authentication.ApiResultType resultType)
     {
-        if (resultType == BrareVan.LorbeRel.Security.Contracts.Models.Authentication.ApiResultType.NetworkError)
+        if (resultType == global::LorbeRel.Core.Models.Authentication.ApiResultType.NetworkError)
         {
             Error = TranslationKeys.PleaseCheckConnecionAndRetry.GetEnumValue();
             ErrorHeader = TranslationKeys.ErrorGeneric.GetEnumValue();
@@ -342,9 +342,9 @@ public class LoginOldViewModel : Screen,
         ErrorHeader = TranslationKeys.ErrorGeneric.GetEnumValue();
     }
 
-    private void SetRegisterApiError(BrareVan.LorbeRel.Security.Contracts.Models.Authentication.ApiResultType resultType)
+    private void SetRegisterApiError(global::LorbeRel.Core.Models.Authentication.ApiResultType resultType)
     {
-        if (resultType == BrareVan.LorbeRel.Security.Contracts.Models.Authentication.ApiResultType.NetworkError)
+        if (resultType == global::LorbeRel.Core.Models.Authentication.ApiResultType.NetworkError)
         {
             Error = TranslationKeys.PleaseCheckConnecionAndRetry.GetEnumValue();
             ErrorHeader = TranslationKeys.SignUpHasFailed.GetEnumValue();

@@ -200,14 +200,14 @@ namespace LorbeRel.Application.ViewModels.UcpDarkWebMonitor
             }
         }
 
-        public async Task OnUserChanged(BrareVan.LorbeRel.Security.Contracts.Models.Authentication.User user, CancellationToken cancellationToken)
+        public async Task OnUserChanged(global::LorbeRel.Core.Models.Authentication.User user, CancellationToken cancellationToken)
         {
             // A user switch is handled like a status change: logged in re-picks the view, logged
             // out resets the manager.
             await OnUserStatusChanged(user, cancellationToken);
         }
 
-        public async Task OnUserStatusChanged(BrareVan.LorbeRel.Security.Contracts.Models.Authentication.User user, CancellationToken cancellationToken)
+        public async Task OnUserStatusChanged(global::LorbeRel.Core.Models.Authentication.User user, CancellationToken cancellationToken)
         {
             if (user.IsLoggedIn())
             {

@@ -38,12 +38,12 @@ namespace LorbeRel.Application.ViewModels.UcpDarkWebMonitor.Dashboard
             await ActivateCurrentStateView(cancellationToken);
         }
 
-        public async Task OnUserChanged(BrareVan.LorbeRel.Security.Contracts.Models.Authentication.User user, CancellationToken cancellationToken)
+        public async Task OnUserChanged(global::LorbeRel.Core.Models.Authentication.User user, CancellationToken cancellationToken)
         {
             await OnUserStatusChanged(user, cancellationToken);
         }
 
-        public async Task OnUserStatusChanged(BrareVan.LorbeRel.Security.Contracts.Models.Authentication.User user, CancellationToken cancellationToken)
+        public async Task OnUserStatusChanged(global::LorbeRel.Core.Models.Authentication.User user, CancellationToken cancellationToken)
         {
             if (user.IsLoggedIn())
             {
