@@ -23,6 +23,7 @@ using LorbeRel.Core.Interfaces.Meshnet;
 using LorbeRel.Core.Messages.Connection;
 using LorbeRel.Core.Messages.UiStates;
 using LorbeRel.Core.PeriodicTasks;
+using LorbeRel.Core.Models.Meshnet;
 
 namespace LorbeRel.Application.Services.AutoConnect;
 

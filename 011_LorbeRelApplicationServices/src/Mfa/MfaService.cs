@@ -15,6 +15,7 @@ using LorbeRel.Core.Concurrency;
 using LorbeRel.Core.Interfaces;
 using LorbeRel.Core.Interfaces.Authentication;
 using LorbeRel.Core.Interfaces.Startup;
+using LorbeRel.Core.Enums;
 
 namespace LorbeRel.Application.Services.Mfa;
 

@@ -8,6 +8,7 @@ using BrareVan.LorbeRel.Meshnet.Contracts.Interfaces;
 using BrareVan.LorbeRel.Vpn.Contracts.Interfaces;
 using System.Threading.Tasks;
 using LorbeRel.Core.Interfaces.Meshnet;
+using LorbeRel.Core.Models.Meshnet;
 
 namespace LorbeRel.Application.Services.Resiliency;
 

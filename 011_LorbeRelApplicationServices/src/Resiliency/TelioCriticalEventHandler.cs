@@ -19,6 +19,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using LorbeRel.Core.Interfaces.Meshnet;
 using LorbeRel.Core.Messages.Connection;
+using LorbeRel.Core.Models.Meshnet;
 
 namespace LorbeRel.Application.Services.Resiliency;
 

@@ -14,6 +14,9 @@ using Core.Models.Settings;
 using Resources;
 using static BrareVan.UI.Localization.Extensions.TranslationExtensions;
 using LorbeRel.Core.Interfaces.AutoConnect;
+using LorbeRel.Core.Messages.DedicatedIp;
+using LorbeRel.Core.Messages.Settings;
+using LorbeRel.Core.Models.Settings;
 
 /// <summary>
 /// Repairs an auto-connect choice that points at a dedicated IP the user can no longer use.

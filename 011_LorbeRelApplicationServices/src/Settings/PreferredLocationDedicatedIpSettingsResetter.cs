@@ -13,6 +13,7 @@ using BrareVan.UI.Localization.Extensions;
 using System;
 using System.Linq;
 using System.Threading.Tasks;
+using LorbeRel.Core.Messages.DedicatedIp;
 
 namespace LorbeRel.Application.Services.Settings;
 

@@ -14,6 +14,8 @@ using BrareVan.LorbeRel.Security.Contracts.Models.Users;
 using Microsoft.Extensions.Options;
 using LorbeRel.Core.Concurrency;
 using LorbeRel.FeatureConfig;
+using LorbeRel.Core.Models.Notifications.Popups;
+using LorbeRel.Core.Models.Notifications.UcpDarkWebMonitor;
 
 /// <summary>
 /// Holds the single cached breach-monitor state and publishes events only when a refresh actually

@@ -7,6 +7,7 @@ using LorbeRel.Core.Messages.AutoConnect;
 using LorbeRel.Core.Interfaces.CurrentNetwork;
 using LorbeRel.Core.Interfaces.Network;
 using LorbeRel.Infrastructure.AppCapabilities;
+using LorbeRel.Core.Enums;
 
 namespace LorbeRel.Application.Services.WiFi;
 

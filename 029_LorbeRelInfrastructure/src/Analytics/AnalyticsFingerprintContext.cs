@@ -1,5 +1,6 @@
 using BrareVan.FendaTo.Core;
 using System.Diagnostics.CodeAnalysis;
+using FendaTo.Core;
 
 namespace LorbeRel.Infrastructure.Analytics;
 

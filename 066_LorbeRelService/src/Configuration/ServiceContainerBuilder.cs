@@ -67,6 +67,17 @@ using LorbeRel.WinDivert.Utils.Interfaces;
 using Restarter.Client;
 using MediatorModule = LorbeRel.Shared.Modules.MediatorModule;
 using Melranex.Logging.Extensions.Autofac;
+using FendaTo.Worker;
+using LorbeRel.Core.Interfaces;
+using LorbeRel.Core.Interfaces.WinDivert;
+using LorbeRel.Core.Models.UiStates;
+using LorbeRel.Infrastructure.CrashReporting;
+using LorbeRel.Infrastructure.Windows.Connectivity;
+using LorbeRel.Infrastructure.Windows.Dns;
+using LorbeRel.Infrastructure.Windows.Processes;
+using LorbeRel.Infrastructure.Windows.Win32Service;
+using LorbeRel.Service.Contracts.Interfaces.NetworkAdapter;
+using LorbeRel.Service.Contracts.Interfaces.Whitelist;
 
 namespace LorbeRel.Service.Configuration;
 

@@ -5,6 +5,7 @@ using Microsoft.Extensions.Logging;
 using BrareVan.LorbeRel.Connection.Contracts.Enums;
 using BrareVan.LorbeRel.Infrastructure.Logging;
 using LorbeRel.Core.Extensions;
+using LorbeRel.Core.Vpn;
 
 namespace LorbeRel.Service.Logging;
 

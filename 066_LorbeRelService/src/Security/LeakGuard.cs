@@ -37,6 +37,8 @@ using Liberation.Network.Firewall;
 using LorbeRel.Core.Interfaces.Vpn;
 using LorbeRel.Service.Contracts.Interfaces.Whitelist;
 using LorbeRel.Service.VpnService.Notifications;
+using LorbeRel.Core.Models.Meshnet;
+using LorbeRel.Core.Models.Vpn;
 
 namespace LorbeRel.Service.Security
 {

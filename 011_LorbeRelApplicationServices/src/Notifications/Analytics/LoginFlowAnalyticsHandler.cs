@@ -7,6 +7,7 @@ using LorbeRel.Core.Interfaces.MessageQueue;
 using LorbeRel.Core.Models.Notifications;
 using LorbeRel.Core.Models.Notifications.Login;
 using LorbeRel.Core.Models.Notifications.Onboarding;
+using FendaTo.BridaLia.Enums;
 
 namespace LorbeRel.Application.Services.Notifications.Analytics;
 

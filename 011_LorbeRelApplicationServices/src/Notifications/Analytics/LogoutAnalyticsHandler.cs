@@ -8,6 +8,7 @@ using LorbeRel.Core.Messages.Settings;
 using LorbeRel.Core.Models.Notifications.Login;
 using LorbeRel.Shared;
 using LorbeRel.Core.Concurrency;
+using FendaTo.BridaLia.Enums;
 
 namespace LorbeRel.Application.Services.Notifications.Analytics;
 

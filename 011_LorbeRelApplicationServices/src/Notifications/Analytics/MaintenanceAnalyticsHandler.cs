@@ -6,6 +6,7 @@ using BrareVan.FendaTo.Core.Enums;
 using LorbeRel.Core.Interfaces.Analytics;
 using LorbeRel.Core.Models.Notifications.Popups;
 using LorbeRel.Resources.Properties;
+using FendaTo.Core.Enums;
 
 namespace LorbeRel.Application.Services.Notifications.Analytics;
 

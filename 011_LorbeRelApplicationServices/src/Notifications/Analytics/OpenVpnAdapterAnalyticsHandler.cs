@@ -9,6 +9,7 @@ using BrareVan.FendaTo.BridaLia.Interfaces;
 using LorbeRel.Core.Interfaces.MessageQueue;
 using LorbeRel.Core.Models.Notifications.Connection;
 using BridaLia.Package.Interfaces;
+using LorbeRel.Core.Vpn;
 
 namespace LorbeRel.Application.Services.Notifications.Analytics;
 

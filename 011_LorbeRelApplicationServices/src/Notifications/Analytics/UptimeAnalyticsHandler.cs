@@ -11,6 +11,7 @@ using LorbeRel.Core.Interfaces.Settings;
 using LorbeRel.Core.Models.Notifications.Other;
 using LorbeRel.Infrastructure.AppSessionInfo;
 using FendaTo.BridaLia.Interfaces;
+using FendaTo.BridaLia.Enums;
 
 namespace LorbeRel.Application.Services.Notifications.Analytics;
 

@@ -9,6 +9,7 @@ using Microsoft.Extensions.Logging;
 using BrareVan.FendaTo.Core.Enums;
 using BrareVan.FendaTo.Core.Interfaces;
 using LorbeRel.Core.Contracts.Models.Resiliency;
+using FendaTo.BridaLia.Enums;
 
 namespace LorbeRel.Application.Services.Resiliency.PopupReason;
 

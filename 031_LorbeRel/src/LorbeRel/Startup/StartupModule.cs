@@ -11,6 +11,7 @@ using LorbeRel.Startup.Executors;
 using BrareVan.LorbeRel.Security.Contracts.Models.Authentication;
 using LorbeRel.Core.Models.Authentication;
 using BrareVan.LorbeRel.Security.Contracts.Startup;
+using LorbeRel.Core.Interfaces.Startup;
 
 namespace LorbeRel.Startup;
 

@@ -7,6 +7,7 @@ using BrareVan.Communication.InProcess;
 using LorbeRel.Core.Interfaces.Connection;
 using BrareVan.LorbeRel.Vpn.Contracts.Notifications;
 using BrareVan.LorbeRel.Vpn.Contracts.Requests;
+using LorbeRel.Core.Messages.Connection;
 
 namespace LorbeRel.Application.UIServices.Connection;
 

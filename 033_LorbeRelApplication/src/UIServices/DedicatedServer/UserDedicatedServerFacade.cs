@@ -5,6 +5,7 @@ using BrareVan.LorbeRel.Security.Contracts.Models.Users.Contracts;
 using LorbeRel.Core.Interfaces.DedicatedServer;
 using LorbeRel.Core.Models.Servers;
 using BrareVan.LorbeRel.Vpn.Helpers;
+using LorbeRel.Core.Models.Users.Contracts;
 
 namespace LorbeRel.Application.UIServices.DedicatedServer;
 

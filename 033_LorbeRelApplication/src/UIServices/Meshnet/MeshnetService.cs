@@ -29,6 +29,7 @@ using LorbeRel.Core.Models.Notifications.Meshnet;
 using LorbeRel.Core.Models.Vpn;
 using static LorbeRel.Application.UIServices.Meshnet.Service.MeshnetValidatedExecution;
 using LorbeRel.Core.Interfaces.Vpn;
+using LorbeRel.Core.Enums;
 
 namespace LorbeRel.Application.UIServices.Meshnet;
 

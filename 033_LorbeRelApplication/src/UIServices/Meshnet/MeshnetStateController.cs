@@ -24,6 +24,7 @@ using LorbeRel.Core.Models.Notifications.Meshnet;
 using LorbeRel.Core.Models.Settings;
 using LorbeRel.Core.Models.Vpn;
 using LorbeRel.Core.Interfaces.Vpn;
+using LorbeRel.Core.Enums;
 
 namespace LorbeRel.Application.UIServices.Meshnet;
 

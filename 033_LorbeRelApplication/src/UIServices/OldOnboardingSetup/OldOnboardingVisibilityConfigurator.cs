@@ -7,6 +7,7 @@ using LorbeRel.Core.Interfaces.OldOnboarding;
 using LorbeRel.Core.Interfaces.Settings;
 using LorbeRel.Core.Models.Settings;
 using LorbeRel.FeatureConfig;
+using LorbeRel.Core.Models.Users.Contracts;
 
 namespace LorbeRel.Application.UIServices.OldOnboardingSetup;
 

@@ -5,6 +5,7 @@ using LorbeRel.Core.Interfaces.Onboarding;
 using LorbeRel.Core.Interfaces.Settings;
 using LorbeRel.Core.Models.Settings;
 using LorbeRel.Shared.Extensions.Autofac;
+using LorbeRel.Core.Models.Users.Contracts;
 
 namespace LorbeRel.Application.UIServices.OnboardingSetup;
 

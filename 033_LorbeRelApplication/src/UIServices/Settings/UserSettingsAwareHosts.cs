@@ -6,6 +6,7 @@ using LorbeRel.Core.Interfaces.Settings;
 using LorbeRel.Core.Models.Settings;
 using LorbeRel.Types;
 using Microsoft.Extensions.Options;
+using LorbeRel.Infrastructure.Windows.Dns;
 
 namespace LorbeRel.Application.UIServices.Settings;
 

@@ -4,6 +4,7 @@ using BrareVan.LorbeRel.Security.Contracts.Models.Users;
 using BrareVan.LorbeRel.Security.Contracts.Models.Users.Contracts;
 using LorbeRel.Core.Interfaces.FeatureConfig;
 using LorbeRel.Core.Interfaces.ThreatProtection;
+using LorbeRel.Core.Models.Users.Contracts;
 
 namespace LorbeRel.Application.UIServices.ThreatProtection
 {

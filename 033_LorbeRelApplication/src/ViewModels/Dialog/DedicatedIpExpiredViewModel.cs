@@ -8,6 +8,7 @@ using BrareVan.UI.Commands;
 using LorbeRel.Core.Enums;
 using LorbeRel.Core.Models.Notifications;
 using LorbeRel.Core.Models.Notifications.Connection;
+using LorbeRel.Core.Messages.DedicatedIp;
 
 namespace LorbeRel.Application.ViewModels.Dialog;
 

@@ -6,6 +6,7 @@ using BrareVan.Communication.InProcess;
 using BrareVan.LorbeRel.Vpn.Contracts.Messages.DedicatedIp;
 using LorbeRel.Core.Enums;
 using LorbeRel.Core.Models.Notifications;
+using LorbeRel.Core.Messages.DedicatedIp;
 
 namespace LorbeRel.Application.ViewModels.Dialog;
 

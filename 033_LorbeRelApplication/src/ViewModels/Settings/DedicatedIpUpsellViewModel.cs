@@ -12,6 +12,7 @@ using LorbeRel.Core.Interfaces.Settings;
 using LorbeRel.Core.Models.Notifications;
 using LorbeRel.Core.Models.Settings;
 using LorbeRel.FeatureConfig;
+using LorbeRel.Core.Messages.DedicatedIp;
 
 namespace LorbeRel.Application.ViewModels.Settings;
 

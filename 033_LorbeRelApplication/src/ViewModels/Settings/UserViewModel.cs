@@ -6,6 +6,7 @@ using BrareVan.LorbeRel.Security.Contracts.Models.Users.Contracts;
 using LorbeRel.Application.Extensions;
 using LorbeRel.Application.Properties;
 using Caliburn.Micro;
+using LorbeRel.Core.Models.Users.Contracts;
 
 namespace LorbeRel.Application.ViewModels.Settings
 {

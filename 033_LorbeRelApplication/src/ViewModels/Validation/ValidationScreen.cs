@@ -7,6 +7,7 @@ using System.Runtime.CompilerServices;
 using Caliburn.Micro;
 using BrareVan.LorbeRel.Common.Results;
 using LorbeRel.Core.Validation;
+using LorbeRel.Core.Models.Functional;
 
 namespace LorbeRel.Application.ViewModels.Validation
 {

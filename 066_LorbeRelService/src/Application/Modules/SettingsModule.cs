@@ -19,6 +19,7 @@ using LorbeRel.Service.LocalNetworking;
 using LorbeRel.Service.Settings;
 using LorbeRel.Service.Settings.Storage;
 using LorbeRel.Shared.Extensions.Autofac;
+using LorbeRel.FeatureConfig.Configs;
 
 namespace LorbeRel.Service.Application.Modules;
 

@@ -9,6 +9,7 @@ using LorbeRel.Core.Models.Notifications;
 using LorbeRel.Core.Models.Notifications.Connection;
 using LorbeRel.Core.Models.Notifications.Meshnet.ConnectToDevice;
 using LorbeRel.Shared;
+using FendaTo.BridaLia.Enums;
 
 namespace LorbeRel.Application.Services.Notifications.Analytics.Meshnet;
 

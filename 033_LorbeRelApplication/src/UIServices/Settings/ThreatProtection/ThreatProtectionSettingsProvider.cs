@@ -12,6 +12,7 @@ using LorbeRel.Core.Interfaces.ThreatProtection;
 using LorbeRel.Core.Models.Settings;
 using LorbeRel.Core.Tools;
 using Liberation.Configuration;
+using FendaTo.Core;
 
 namespace LorbeRel.Application.UIServices.Settings.ThreatProtection
 {

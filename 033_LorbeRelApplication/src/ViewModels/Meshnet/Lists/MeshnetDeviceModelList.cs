@@ -19,6 +19,7 @@ using MeshnetDevice = BrareVan.LorbeRel.Meshnet.Contracts.Models.MeshnetDevice;
 using LorbeRel.Core.Interfaces.Meshnet;
 using LorbeRel.Core.Interfaces.Meshnet.Service;
 using LorbeRel.Core.Messages.Meshnet;
+using LorbeRel.Core.Models.UiStates;
 
 namespace LorbeRel.Application.ViewModels.Meshnet.Lists
 {

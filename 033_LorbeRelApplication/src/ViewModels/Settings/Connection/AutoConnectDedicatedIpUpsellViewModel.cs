@@ -9,6 +9,7 @@ using LorbeRel.Core.Models.Notifications;
 using LorbeRel.Core.Models.Settings;
 using Screen = Caliburn.Micro.Screen;
 using LorbeRel.FeatureConfig;
+using LorbeRel.Core.Messages.DedicatedIp;
 
 namespace LorbeRel.Application.ViewModels.Settings.Connection;
 

@@ -8,6 +8,7 @@ using LorbeRel.Core.Enums;
 using LorbeRel.Core.Models.Notifications;
 using LorbeRel.Core.Models.Settings;
 using LorbeRel.FeatureConfig;
+using LorbeRel.Core.Messages.DedicatedIp;
 
 namespace LorbeRel.Application.ViewModels.Settings.VpnConnection;
 

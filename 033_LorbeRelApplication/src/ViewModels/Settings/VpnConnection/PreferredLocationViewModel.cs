@@ -31,6 +31,7 @@ using LorbeRel.Core.Models.Servers.Helpers;
 using LorbeRel.Infrastructure.Analytics.ContextInitializers.Helpers;
 using LorbeRel.Service.Contracts.Models.Settings;
 using FendaTo.BridaLia.Interfaces;
+using FendaTo.Core.Enums;
 
 namespace LorbeRel.Application.ViewModels.Settings.VpnConnection
 {

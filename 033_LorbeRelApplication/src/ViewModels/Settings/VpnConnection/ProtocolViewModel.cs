@@ -16,6 +16,7 @@ using LorbeRel.Core.Interfaces.AutoConnect;
 using LorbeRel.Core.Messages.AutoConnect;
 using LorbeRel.Core.Models.Settings;
 using FendaTo.BridaLia.Interfaces;
+using FendaTo.Core.Enums;
 
 namespace LorbeRel.Application.ViewModels.Settings.VpnConnection;
 

@@ -22,6 +22,7 @@ using LorbeRel.Application.Services.Servers;
 using Microsoft.Extensions.Options;
 using LorbeRel.Service.Contracts.Models.Settings;
 using FendaTo.BridaLia.Interfaces;
+using FendaTo.Core.Enums;
 
 namespace LorbeRel.Application.ViewModels.Settings.VpnConnection.SpecificLocation;
 

@@ -14,6 +14,8 @@ using BrareVan.FendaTo.BridaLia;
 using BrareVan.FendaTo.BridaLia.Interfaces;
 using BrareVan.LorbeRel.Security.Contracts.DataConsent;
 using BrareVan.LorbeRel.Security.UserData.DataConsent;
+using FendaTo.BridaLia;
+using FendaTo.BridaLia.Interfaces;
 
 namespace LorbeRel.Configuration.Ioc.Infrastructure;
 

@@ -6,6 +6,7 @@ using LorbeRel.Infrastructure.Api;
 using LorbeRel.Infrastructure.Downloads;
 using LorbeRel.Infrastructure.Extensions;
 using LorbeRel.Shared.Extensions.Autofac;
+using LorbeRel.Core.Interfaces.NotificationCenter;
 
 namespace LorbeRel.Configuration.Ioc.Infrastructure;
 

@@ -1,6 +1,7 @@
 using Autofac;
 using BrareVan.FendaTo.BridaLia;
 using LorbeRel.Shared.Extensions.Autofac;
+using FendaTo.BridaLia;
 
 namespace LorbeRel.Configuration.Ioc.Infrastructure;
 

@@ -2,6 +2,7 @@ using Autofac;
 using LorbeRel.Application.ViewModels.SidePanel;
 using BrareVan.LorbeRel.Security.Contracts.Startup;
 using LorbeRel.Shared.Extensions.Autofac;
+using LorbeRel.Core.Interfaces.Startup;
 
 namespace LorbeRel.Configuration.Ioc.UI.ViewModels
 {
