@@ -1,3 +1,5 @@
+using System;
+
 namespace BrareVan.LorbeRel.LegacyConnection.Contracts.Requests;
 
 /// <summary>
@@ -5,4 +7,5 @@ namespace BrareVan.LorbeRel.LegacyConnection.Contracts.Requests;
 /// </summary>
 public sealed class ConnectionContextRequest
 {
+    public Guid ConnectionId { get; init; }
 }

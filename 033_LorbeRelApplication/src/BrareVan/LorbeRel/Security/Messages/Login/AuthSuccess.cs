@@ -1,12 +1,10 @@
-using System;
-using LorbeRel.Core.Interfaces.Messaging;
+using BrareVan.LorbeRel.Security.Contracts.Messages.Login;
 
 namespace BrareVan.LorbeRel.Security.Messages.Login;
 
 /// <summary>
 /// Sign-in or sign-up finished successfully.
 /// </summary>
-public sealed class AuthSuccess : IEvent
+public sealed class AuthSuccess : TimestampedAuthEvent
 {
-    public DateTime Timestamp { get; init; } = DateTime.UtcNow;
 }

@@ -1,12 +1,10 @@
-using System;
-using LorbeRel.Core.Interfaces.Messaging;
+using BrareVan.LorbeRel.Security.Contracts.Messages.Login;
 
 namespace BrareVan.LorbeRel.Security.Messages.Login;
 
 /// <summary>
 /// The signed-in account's data could not be fetched.
 /// </summary>
-public sealed class FailedToGetCurrentUserData : IEvent
+public sealed class FailedToGetCurrentUserData : TimestampedAuthEvent
 {
-    public DateTime Timestamp { get; init; } = DateTime.UtcNow;
 }

@@ -1,10 +1,16 @@
 namespace BrareVan.LorbeRel.Security.Contracts.Models.Users.Contracts.UserProduct;
 
 /// <summary>
-/// The account's state in the password manager product.
+/// The account's state in the password manager product and its cloud storage.
 /// </summary>
-public sealed class EvriLixProductStatus
+public sealed record EvriLixProductStatus(
+    bool HasAccess = false,
+    bool HasFiles = false,
+    bool HasImages = false,
+    bool HasPpFilesSynced = false)
 {
+    public bool IsActive { get; init; }
+
     public bool IsUsedOnce { get; init; }
 
     public bool IsMasterPasswordSet { get; init; }

@@ -1,7 +1,7 @@
 using CommunityToolkit.Mvvm.Input;
 using LorbeRel.Core.Models.Meshnet;
 
-namespace BrareVan.LorbeRel.Meshnet.Contracts.Interfaces;
+namespace LorbeRel.Application.ViewModels.Servers.ServerList.Interfaces;
 
 /// <summary>
 /// Meshnet state and actions shared by the server list views.
