@@ -8,6 +8,8 @@ namespace BrareVan.LorbeRel.Vpn.Contracts.Interfaces;
 /// </summary>
 public interface IStayConnectedToVpnManager
 {
+    ConnectionBehaviorOnAppExit CurrentConnectionBehaviorOnAppExit { get; }
+
     Task Save(ConnectionBehaviorOnAppExit behavior);
 
     /// <summary>

@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Net;
 using System.Net.Http;
 
 namespace BrareVan.LorbeRel.Infrastructure.Http.Models.Commands;
@@ -35,6 +37,11 @@ public sealed class HttpRequestCommand
     /// </summary>
     public bool ReadsErrorResponse { get; private set; }
 
+    /// <summary>
+    /// Failed responses with these status codes still have their body read into the result data.
+    /// </summary>
+    public ISet<HttpStatusCode> ParseOnErrorStatusCodes { get; } = new HashSet<HttpStatusCode>();
+
     public HttpRequestCommand WithObjectBody(object body)
     {
         Body = body;
@@ -50,6 +57,12 @@ public sealed class HttpRequestCommand
     public HttpRequestCommand WithSubdomain(string subdomain)
     {
         Subdomain = subdomain;
+        return this;
+    }
+
+    public HttpRequestCommand WithParseOnError(HttpStatusCode statusCode)
+    {
+        ParseOnErrorStatusCodes.Add(statusCode);
         return this;
     }
 

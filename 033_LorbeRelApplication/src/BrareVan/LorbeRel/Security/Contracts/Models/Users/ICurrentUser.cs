@@ -13,7 +13,7 @@ public interface ICurrentUser
 {
     User User { get; }
 
-    IReadOnlyList<UserDedicatedServer> DedicatedServers { get; }
+    IReadOnlyList<DedicatedServer> DedicatedServers { get; }
 
     DedicatedIPServer[] DedicatedIpServers { get; }
 
