@@ -5,7 +5,6 @@ using System.Text;
 using System.Threading.Tasks;
 using Microsoft.Extensions.Logging;
 using BrareVan.Liberation.Configuration;
-using BrareVan.LorbeRel.Diagnostics;
 using BrareVan.LorbeRel.Security.Contracts.Models.Users;
 using BrareVan.UI.Localization.Extensions;
 using LorbeRel.Application.ViewModels.BugReport;

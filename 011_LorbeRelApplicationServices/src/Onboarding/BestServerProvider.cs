@@ -1,6 +1,5 @@
 using System.Text.Json;
 using Microsoft.Extensions.Logging;
-using BrareVan.LorbeRel.Common.Helpers;
 using LorbeRel.Core.Interfaces.DedicatedServer;
 using LorbeRel.Core.Interfaces.Servers;
 using LorbeRel.Core.Models.Geo;

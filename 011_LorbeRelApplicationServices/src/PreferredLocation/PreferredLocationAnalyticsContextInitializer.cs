@@ -1,4 +1,3 @@
-using BrareVan.FendaTo.BridaLia.Extensions;
 using BrareVan.FendaTo.BridaLia.Interfaces;
 using LorbeRel.Core;
 using LorbeRel.Core.Interfaces.Servers;

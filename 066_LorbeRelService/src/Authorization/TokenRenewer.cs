@@ -1,6 +1,5 @@
 using BrareVan.LorbeRel.Infrastructure.Http;
 using BrareVan.LorbeRel.Infrastructure.Http.Authorization;
-using BrareVan.LorbeRel.Infrastructure.Http.Authorization.Models;
 using System;
 using System.Threading;
 using System.Threading.Tasks;

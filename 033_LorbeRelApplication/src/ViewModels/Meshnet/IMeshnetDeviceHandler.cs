@@ -1,5 +1,4 @@
 using System.Threading.Tasks;
-using BrareVan.LorbeRel.Infrastructure.Utilities.Meshnet;
 using LorbeRel.Application.ViewModels.Meshnet.Models;
 
 namespace LorbeRel.Application.ViewModels.Meshnet;

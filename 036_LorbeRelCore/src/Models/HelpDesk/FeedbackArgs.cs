@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using BrareVan.LorbeRel.Diagnostics;
 using Liberation.Diagnostics.Core;
 
 namespace LorbeRel.Core.Models.HelpDesk;

@@ -1,4 +1,3 @@
-using BrareVan.LorbeRel.Infrastructure.Utilities.Meshnet;
 using System.Threading.Tasks;
 
 namespace LorbeRel.Application.ViewModels.Meshnet.DeviceManagement;

@@ -1,5 +1,4 @@
 using System.Linq;
-using BrareVan.LorbeRel.Vpn.Contracts.DedicatedIP;
 using LorbeRel.Application.ViewModels.Servers.ServerList.Interfaces;
 using LorbeRel.Application.ViewModels.Servers.ServerList.Models;
 using LorbeRel.Core.Models.Servers;
