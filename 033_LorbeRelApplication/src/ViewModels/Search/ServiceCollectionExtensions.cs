@@ -41,7 +41,7 @@ public static class ServiceCollectionExtensions
         // shared instance.
         return services
             .AddSingleton<SearchDedicatedIpTabState>()
-            .AddSingleton<IEventHandler<BrareVan.LorbeRel.Vpn.Contracts.Messages.DedicatedIp.DedicatedIpUiUpdateRequested>>(x => x.GetRequiredService<SearchDedicatedIpTabState>())
+            .AddSingleton<IEventHandler<global::LorbeRel.Core.Messages.DedicatedIp.DedicatedIpUiUpdateRequested>>(x => x.GetRequiredService<SearchDedicatedIpTabState>())
             .AddSingleton<IEventHandler<Application.Messages.DedicatedIP.FcDedicatedIPUpsellBannerEnabledChanged>>(x => x.GetRequiredService<SearchDedicatedIpTabState>())
             .AddSingleton<IEventHandler<ServerListUpdated>>(x => x.GetRequiredService<SearchDedicatedIpTabState>());
     }
@@ -57,7 +57,7 @@ public static class ServiceCollectionExtensions
     {
         return services
             .AddSingleton<SearchMeshnetTabState>()
-            .AddSingleton<IEventHandler<BrareVan.LorbeRel.Meshnet.Contracts.Messages.MeshnetStateEvent>>(x => x.GetRequiredService<SearchMeshnetTabState>())
-            .AddSingleton<IEventHandler<BrareVan.LorbeRel.Meshnet.Contracts.Messages.MeshnetPeersUpdated>>(x => x.GetRequiredService<SearchMeshnetTabState>());
+            .AddSingleton<IEventHandler<global::LorbeRel.Core.Messages.Meshnet.MeshnetStateEvent>>(x => x.GetRequiredService<SearchMeshnetTabState>())
+            .AddSingleton<IEventHandler<global::LorbeRel.Core.Messages.Meshnet.MeshnetPeersUpdated>>(x => x.GetRequiredService<SearchMeshnetTabState>());
     }
 }
