@@ -1,7 +1,7 @@
 using Microsoft.Extensions.Logging;
 using BrareVan.Communication.InProcess;
-using BrareVan.LorbeRel.Meshnet.Contracts.Interfaces;
-using BrareVan.LorbeRel.Meshnet.Contracts.Models;
+using LorbeRel.Core.Meshnet;
+using LorbeRel.Core.Models.Meshnet.Contracts;
 using LorbeRel.Core.Models.CurrentNetwork;
 using BrareVan.LorbeRel.Vpn.Contracts.Interfaces;
 using BrareVan.LorbeRel.Vpn.Contracts.Notifications;

@@ -1,4 +1,5 @@
-using BrareVan.LorbeRel.Meshnet.Contracts.Models;
+using LorbeRel.Core.Models.Meshnet;
+using LorbeRel.Core.Models.Meshnet.Contracts;
 using BrareVan.LorbeRel.Vpn.Contracts.Interfaces;
 using LorbeRel.Core.Models.Servers;
 using LorbeRel.Core.Models.Vpn;

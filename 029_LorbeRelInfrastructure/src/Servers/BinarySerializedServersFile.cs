@@ -6,7 +6,7 @@ using Microsoft.Extensions.Logging;
 using Microsoft.Extensions.Options;
 using LorbeRel.Core.Common;
 using LorbeRel.Core.Models.Settings;
-using BrareVan.LorbeRel.Common.Results;
+using LorbeRel.Core.Models.Functional;
 using BrareVan.LorbeRel.Connection.ServerListPayload.Validation.Extensions;
 using BrareVan.LorbeRel.Infrastructure.Serialization;
 using BrareVan.LorbeRel.Infrastructure.Servers;

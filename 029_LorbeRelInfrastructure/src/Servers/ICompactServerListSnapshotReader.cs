@@ -1,4 +1,3 @@
-using BrareVan.LorbeRel.Common.Results;
 using System.Threading.Tasks;
 using LorbeRel.Core.Models.Functional;
 using LorbeRel.Core.Models.Servers.Version2;

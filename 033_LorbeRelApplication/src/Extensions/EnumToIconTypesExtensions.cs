@@ -1,4 +1,5 @@
-using BrareVan.LorbeRel.Meshnet.Contracts.Models;
+using LorbeRel.Core.Models.Meshnet;
+using LorbeRel.Core.Models.Meshnet.Contracts;
 using BrareVan.UI.Aurora.Controls.Controls.Icons;
 using LorbeRel.Core.Meshnet;
 

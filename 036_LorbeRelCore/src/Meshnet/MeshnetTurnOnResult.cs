@@ -1,4 +1,6 @@
-using BrareVan.LorbeRel.Meshnet.Contracts.Models;
+using LorbeRel.Core.Models.Meshnet;
+using LorbeRel.Core.Meshnet;
+using LorbeRel.Core.Models.Meshnet.Contracts;
 
 namespace LorbeRel.Core.Meshnet;
 

@@ -1,7 +1,6 @@
 using System;
 using System.Linq.Expressions;
 using LorbeRel.Resources.Properties;
-using BrareVan.LorbeRel.Common.Results;
 using LorbeRel.Core.Models.Functional;
 
 namespace LorbeRel.Core.Validation;

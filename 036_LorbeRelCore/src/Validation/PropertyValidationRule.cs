@@ -1,6 +1,5 @@
 using System;
 using System.Linq.Expressions;
-using BrareVan.LorbeRel.Common.Results;
 using LorbeRel.Core.Models.Functional;
 
 namespace LorbeRel.Core.Validation;

@@ -1,5 +1,5 @@
 using BrareVan.LorbeRel.Meshnet.Contracts.Messages;
-using BrareVan.LorbeRel.Meshnet.Contracts.Models;
+using LorbeRel.Core.Models.Meshnet.Contracts;
 using LorbeRel.Core.Meshnet;
 using System.Threading.Tasks;
 using LorbeRel.Core.Messages.Meshnet;

@@ -1,4 +1,4 @@
-using BrareVan.LorbeRel.Meshnet.Contracts.Models;
+using LorbeRel.Core.Models.Meshnet.Contracts;
 using System.Threading.Tasks;
 using LorbeRel.Core.Meshnet;
 using LorbeRel.Core.Models.Meshnet;

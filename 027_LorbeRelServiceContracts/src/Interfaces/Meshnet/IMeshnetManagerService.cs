@@ -1,5 +1,5 @@
 using BrareVan.LorbeRel.LegacyConnection.Common.Meshnet;
-using BrareVan.LorbeRel.Meshnet.Contracts.Models;
+using LorbeRel.Core.Models.Meshnet.Contracts;
 using System;
 using System.Threading.Tasks;
 using LorbeRel.Core.Meshnet;

@@ -9,7 +9,7 @@ using BrareVan.ErrorDrain.Types;
 using BrareVan.Infrastructure.Logging.Extensions;
 using BrareVan.FendaTo.Core.Interfaces;
 using BrareVan.LorbeRel.Common.Extensions;
-using BrareVan.LorbeRel.Common.Results;
+using LorbeRel.Core.Models.Functional;
 using BrareVan.LorbeRel.LegacyConnection.Contracts.Enums;
 using BrareVan.LorbeRel.Security.Contracts.Models.Users;
 using BrareVan.LorbeRel.Vpn.Contracts.Interfaces;

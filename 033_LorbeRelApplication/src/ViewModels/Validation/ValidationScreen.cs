@@ -5,7 +5,6 @@ using System.ComponentModel;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using Caliburn.Micro;
-using BrareVan.LorbeRel.Common.Results;
 using LorbeRel.Core.Validation;
 using LorbeRel.Core.Models.Functional;
 

@@ -1,6 +1,5 @@
 using System.Threading;
 using System.Threading.Tasks;
-using BrareVan.LorbeRel.Common.Results;
 using LorbeRel.Core.Models.Meshnet.Contracts;
 using LorbeRel.Core.Models.Functional;
 

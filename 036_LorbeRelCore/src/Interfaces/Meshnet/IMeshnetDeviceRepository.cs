@@ -1,8 +1,6 @@
 using System.Net;
 using System.Threading.Tasks;
-using BrareVan.LorbeRel.Common.Results;
 using BrareVan.LorbeRel.Meshnet.Contracts;
-using BrareVan.LorbeRel.Meshnet.Contracts.Models;
 using LorbeRel.Core.Meshnet;
 using LorbeRel.Core.Models.Meshnet;
 using LorbeRel.Core.Models.Meshnet.Contracts;

@@ -1,7 +1,7 @@
 using System.Threading.Tasks;
 using LorbeRel.Core.Meshnet;
 using LorbeRel.Core.Models.Meshnet;
-using BrareVan.LorbeRel.Meshnet.Contracts.Models;
+using LorbeRel.Core.Models.Meshnet.Contracts;
 
 namespace LorbeRel.Core.Interfaces.Meshnet;
 

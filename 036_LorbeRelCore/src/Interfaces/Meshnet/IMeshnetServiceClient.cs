@@ -1,6 +1,6 @@
 using System.Threading.Tasks;
 using BrareVan.LorbeRel.Meshnet.Contracts;
-using BrareVan.LorbeRel.Meshnet.Contracts.Models;
+using LorbeRel.Core.Models.Meshnet.Contracts;
 using LorbeRel.Core.Meshnet;
 using LorbeRel.Core.Models.Meshnet;
 

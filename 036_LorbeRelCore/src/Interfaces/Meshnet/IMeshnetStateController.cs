@@ -1,5 +1,6 @@
 using System.Threading.Tasks;
-using BrareVan.LorbeRel.Meshnet.Contracts.Models;
+using LorbeRel.Core.Meshnet;
+using LorbeRel.Core.Models.Meshnet.Contracts;
 using LorbeRel.Core.Models.Meshnet;
 
 namespace LorbeRel.Core.Interfaces.Meshnet;

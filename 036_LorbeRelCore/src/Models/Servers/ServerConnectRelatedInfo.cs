@@ -1,4 +1,5 @@
-using BrareVan.LorbeRel.Meshnet.Contracts.Models;
+using LorbeRel.Core.Models.Meshnet;
+using LorbeRel.Core.Models.Meshnet.Contracts;
 using LorbeRel.Core.Models.Vpn;
 using LorbeRel.Shared;
 using System.Collections.Generic;

@@ -1,4 +1,6 @@
-using BrareVan.LorbeRel.Meshnet.Contracts.Models;
+using LorbeRel.Core.Models.Meshnet;
+using LorbeRel.Core.Meshnet;
+using LorbeRel.Core.Models.Meshnet.Contracts;
 using LorbeRel.Core.Common;
 using LorbeRel.Core.Interfaces.Connect.Uid;
 using LorbeRel.Core.Interfaces.Servers;

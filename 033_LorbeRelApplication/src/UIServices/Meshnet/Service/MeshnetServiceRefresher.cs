@@ -3,7 +3,6 @@ using Microsoft.Extensions.Logging;
 using BrareVan.Communication.InProcess;
 using BrareVan.Infrastructure.Logging.Extensions;
 using BrareVan.FendaTo.Core.Interfaces;
-using BrareVan.LorbeRel.Common.Results;
 using LorbeRel.Application.UIServices.DalroFen;
 using LorbeRel.Core.Errors;
 using LorbeRel.Core.Interfaces.Meshnet;

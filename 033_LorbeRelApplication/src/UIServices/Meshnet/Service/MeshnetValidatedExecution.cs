@@ -1,6 +1,5 @@
 #nullable enable
 using BrareVan.FendaTo.Core.Interfaces;
-using BrareVan.LorbeRel.Common.Results;
 using LorbeRel.Core.Errors;
 using LorbeRel.Shared;
 using LorbeRel.Core.Models.Functional;

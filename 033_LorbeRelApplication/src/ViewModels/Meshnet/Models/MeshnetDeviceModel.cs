@@ -1,7 +1,8 @@
 using System;
 using System.Collections.Generic;
 using Caliburn.Micro;
-using BrareVan.LorbeRel.Meshnet.Contracts.Models;
+using LorbeRel.Core.Models.Meshnet;
+using LorbeRel.Core.Models.Meshnet.Contracts;
 using LorbeRel.Application.ViewModels.Servers.ServerList.Interfaces;
 using LorbeRel.Application.ViewModels.Servers.ServerList.Models;
 using LorbeRel.Core.Meshnet;

@@ -14,7 +14,6 @@ using LorbeRel.Application.ViewModels.Servers.ServerList.Interfaces;
 using LorbeRel.Core.Models.Analytics;
 using LorbeRel.Resources;
 using BrareVan.Communication.InProcess;
-using BrareVan.LorbeRel.Meshnet.Contracts.Interfaces;
 using BrareVan.LorbeRel.Meshnet.Contracts.Messages;
 using BrareVan.LorbeRel.Vpn.Services;
 using LorbeRel.Shared;

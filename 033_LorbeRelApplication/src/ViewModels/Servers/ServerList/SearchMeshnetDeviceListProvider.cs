@@ -7,7 +7,6 @@ using BrareVan.Communication.InProcess;
 using BrareVan.FendaTo.BridaLia.Tag.SearchTagGroup.ConnectTag;
 using BrareVan.FendaTo.BridaLia.Tag.SearchTagGroup.SearchTag;
 using BrareVan.FendaTo.BridaLia.ValueType;
-using BrareVan.LorbeRel.Meshnet.Contracts.Interfaces;
 using BrareVan.LorbeRel.Meshnet.Contracts.Messages;
 using BrareVan.LorbeRel.Vpn.Contracts.Notifications;
 using BrareVan.LorbeRel.Vpn.Services;

@@ -1,5 +1,5 @@
 using System.Threading.Tasks;
-using BrareVan.LorbeRel.Meshnet.Contracts.Models;
+using LorbeRel.Core.Models.Meshnet.Contracts;
 using LorbeRel.Core.Models.Meshnet;
 using LorbeRel.Core.Meshnet;
 

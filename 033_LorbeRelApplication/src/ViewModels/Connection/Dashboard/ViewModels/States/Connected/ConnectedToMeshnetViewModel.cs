@@ -1,7 +1,8 @@
 using Microsoft.Extensions.Logging;
 using BrareVan.Communication.InProcess;
 using BrareVan.FendaTo.BridaLia.Interfaces;
-using BrareVan.LorbeRel.Meshnet.Contracts.Models;
+using LorbeRel.Core.Models.Meshnet;
+using LorbeRel.Core.Models.Meshnet.Contracts;
 using BrareVan.LorbeRel.Shell.Abstractions.Navigation;
 using BrareVan.LorbeRel.Vpn.Contracts.Interfaces;
 using BrareVan.UI.Commands;
