@@ -3,6 +3,7 @@ using LorbeRel.Infrastructure.Servers.Api.DedicatedServers.Responses;
 using BrareVan.LorbeRel.Infrastructure.Http.Models.Result;
 using BrareVan.LorbeRel.Security.Contracts.Models.Users.Contracts.DedicatedServers;
 using BrareVan.LorbeRel.Vpn.Notifications.Contracts;
+using ServerStatus = BrareVan.LorbeRel.Security.Contracts.Models.Users.Contracts.DedicatedServers.ServerStatus;
 
 namespace LorbeRel.Infrastructure.DedicatedServers;
 

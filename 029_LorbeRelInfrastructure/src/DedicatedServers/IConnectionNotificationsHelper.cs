@@ -1,6 +1,7 @@
 using BrareVan.LorbeRel.Infrastructure.Http.Models.Result;
 using BrareVan.LorbeRel.Security.Contracts.Models.Users.Contracts.DedicatedServers;
 using LorbeRel.Infrastructure.Servers.Api.DedicatedServers.Responses;
+using ServerStatus = BrareVan.LorbeRel.Security.Contracts.Models.Users.Contracts.DedicatedServers.ServerStatus;
 
 namespace LorbeRel.Infrastructure.DedicatedServers;
 

@@ -9,6 +9,7 @@ using LorbeRel.Core.Interfaces.Analytics;
 using LorbeRel.Core.Models.Notifications.Login;
 using LorbeRel.Shared;
 using FendaTo.BridaLia.Enums;
+using LogLevel = Microsoft.Extensions.Logging.LogLevel;
 
 namespace LorbeRel.Application.Services.Notifications.Analytics;
 

@@ -11,6 +11,7 @@ using LorbeRel.Core.Extensions;
 using LorbeRel.Shared;
 using FendaTo.BridaLia.Enums;
 using LorbeRel.Core.Models.Vpn;
+using ServerGroup = BrareVan.FendaTo.BridaLia.Enums.ServerGroup;
 
 namespace LorbeRel.Application.Services.Notifications.Analytics.Connection;
 

@@ -6,6 +6,7 @@ namespace BrareVan.FendaTo.BridaLia.Enums;
 public enum ServerGroup
 {
     Undefined,
+    Unknown,
     Standard,
     DoubleVPN,
     Onion,
