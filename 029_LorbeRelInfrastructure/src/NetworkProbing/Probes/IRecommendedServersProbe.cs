@@ -1,0 +1,8 @@
+namespace LorbeRel.Infrastructure.NetworkProbing.Probes;
+
+/// <summary>
+/// Fetches recommended servers and records the outcome.
+/// </summary>
+public interface IRecommendedServersProbe : IProbe
+{
+}
