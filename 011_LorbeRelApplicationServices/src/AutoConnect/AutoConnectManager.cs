@@ -1,7 +1,8 @@
 using Microsoft.Extensions.Logging;
 using BrareVan.Communication.InProcess;
-using BrareVan.LorbeRel.Network.Contracts.CurrentNetwork;
+using LorbeRel.Core.Models.CurrentNetwork;
 using BrareVan.LorbeRel.Security.Contracts.Models.Authentication;
+using LorbeRel.Core.Models.Authentication;
 using BrareVan.LorbeRel.Security.Contracts.Startup;
 using BrareVan.LorbeRel.Shell.Abstractions.Dispatchers;
 using LorbeRel.Application.Services.TrustedWifi;
@@ -10,6 +11,8 @@ using LorbeRel.Core.Contracts.Interfaces.Startup;
 using LorbeRel.Core.Interfaces.AutoConnect;
 using LorbeRel.Core.Interfaces.AutoDisconnector;
 using LorbeRel.Core.Messages.AutoConnect;
+using LorbeRel.Core.Interfaces.CurrentNetwork;
+using LorbeRel.Core.Interfaces.Startup;
 
 namespace LorbeRel.Application.Services.AutoConnect;
 

@@ -5,7 +5,6 @@ using System.Text;
 using System.Threading.Tasks;
 using Microsoft.Extensions.Logging;
 using BrareVan.Liberation.Configuration;
-using BrareVan.LorbeRel.Diagnostics;
 using BrareVan.LorbeRel.Security.Contracts.Models.Users;
 using LorbeRel.Application.Localization.Extensions;
 using LorbeRel.Application.ViewModels.BugReport;
@@ -14,6 +13,7 @@ using LorbeRel.Core.Common;
 using LorbeRel.Core.Interfaces.HelpDesk;
 using LorbeRel.Core.Models.HelpDesk;
 using LorbeRel.Shared;
+using Liberation.Configuration;
 
 namespace LorbeRel.Application.Services.HelpDesk
 {

@@ -22,6 +22,7 @@ using LorbeRel.Core.Models.Notifications.Popups;
 using BrareVan.Communication.Pipes.PubSub;
 using LorbeRel.Core.Interfaces.Application;
 using LorbeRel.Core.Interfaces.InAppNotifications;
+using LorbeRel.Core.Interfaces.TrustPass;
 
 namespace LorbeRel.Application.Services.InAppNotifications;
 

@@ -2,8 +2,8 @@ using System;
 using System.Threading;
 using System.Threading.Tasks;
 using Microsoft.Extensions.Logging;
-using BrareVan.LorbeRel.PeriodicTasks.Interfaces;
 using BrareVan.LorbeRel.Security.Contracts.Models.Authentication;
+using LorbeRel.Core.Models.Authentication;
 using BrareVan.LorbeRel.Security.Contracts.Models.Users;
 using LorbeRel.Core.Contracts.Interfaces.Startup;
 using LorbeRel.Core.Contracts.Models.Resiliency;
@@ -11,6 +11,7 @@ using LorbeRel.Core.Interfaces.Meshnet;
 using LorbeRel.Core.Interfaces.Resiliency;
 using LorbeRel.Core.Messages.Meshnet;
 using BrareVan.Communication.InProcess;
+using LorbeRel.Core.PeriodicTasks;
 
 namespace LorbeRel.Application.Services.Meshnet
 {

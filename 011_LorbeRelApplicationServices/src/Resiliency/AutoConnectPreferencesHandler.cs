@@ -1,5 +1,6 @@
 using LorbeRel.Core.Interfaces.AutoConnect;
 using BrareVan.LorbeRel.Security.Contracts.Models.Authentication;
+using LorbeRel.Core.Models.Authentication;
 using BrareVan.LorbeRel.Security.Contracts.Models.Users;
 using LorbeRel.Application.Services.AutoConnect;
 using LorbeRel.Application.Services.WiFi;
@@ -7,11 +8,14 @@ using BrareVan.LorbeRel.Vpn.Contracts.Interfaces;
 using Microsoft.Extensions.Logging;
 using BrareVan.LorbeRel.Common.Extensions;
 using BrareVan.LorbeRel.Network.Contracts;
-using BrareVan.LorbeRel.Network.Contracts.CurrentNetwork;
+using LorbeRel.Core.Interfaces.CurrentNetwork;
 using LorbeRel.Core.Models.Vpn;
 using LorbeRel.Core.Interfaces.Resiliency;
 using LorbeRel.Core.Contracts.Models;
 using LorbeRel.Core.Contracts.Models.Resiliency;
+using LorbeRel.Core.Interfaces.Network;
+using LorbeRel.Core.Interfaces.Vpn;
+using LorbeRel.Core.Models.CurrentNetwork;
 
 namespace LorbeRel.Application.Services.Resiliency
 {

@@ -1,7 +1,9 @@
 using Microsoft.Extensions.Logging;
 using BrareVan.LorbeRel.Security.Contracts.Models.Authentication;
+using LorbeRel.Core.Models.Authentication;
 using BrareVan.LorbeRel.Security.Contracts.Startup;
 using LorbeRel.Core.Interfaces.Settings;
+using LorbeRel.Core.Interfaces.Startup;
 
 namespace LorbeRel.Application.Services.Resiliency;
 

@@ -4,8 +4,8 @@ using BrareVan.Communication.InProcess;
 using BrareVan.Communication.Pipes.PubSub;
 using BrareVan.FendaTo.Core.Interfaces;
 using BrareVan.LorbeRel.LegacyConnection.Contracts.Messages.Network;
-using BrareVan.LorbeRel.Meshnet.Contracts.Interfaces;
-using BrareVan.LorbeRel.Meshnet.Contracts.Models;
+using LorbeRel.Core.Meshnet;
+using LorbeRel.Core.Models.Meshnet.Contracts;
 using BrareVan.LorbeRel.Security.Contracts.Models.Users;
 using BrareVan.LorbeRel.Vpn.Contracts.Interfaces;
 using BrareVan.LorbeRel.Vpn.Contracts.Notifications;
@@ -17,6 +17,9 @@ using LorbeRel.Core.Models.Vpn;
 using System;
 using System.Threading;
 using System.Threading.Tasks;
+using LorbeRel.Core.Interfaces.Meshnet;
+using LorbeRel.Core.Messages.Connection;
+using LorbeRel.Core.Models.Meshnet;
 
 namespace LorbeRel.Application.Services.Resiliency;
 

@@ -1,8 +1,8 @@
 using System.Linq;
 using System.Threading.Tasks;
-using BrareVan.LorbeRel.Common.Concurrency;
 using LorbeRel.Core.Interfaces.Servers;
 using LorbeRel.Core.Models.Servers;
+using LorbeRel.Core.Concurrency;
 
 namespace LorbeRel.Application.Services.Servers;
 

@@ -10,9 +10,12 @@ using LorbeRel.Core.Models.Settings;
 using LorbeRel.Core.Models.UcpDarkWebMonitor;
 using LorbeRel;
 using BrareVan.Communication.InProcess;
-using BrareVan.LorbeRel.Common.Concurrency;
 using BrareVan.LorbeRel.Security.Contracts.Models.Users;
 using Microsoft.Extensions.Options;
+using LorbeRel.Core.Concurrency;
+using LorbeRel.FeatureConfig;
+using LorbeRel.Core.Models.Notifications.Popups;
+using LorbeRel.Core.Models.Notifications.UcpDarkWebMonitor;
 
 /// <summary>
 /// Holds the single cached breach-monitor state and publishes events only when a refresh actually

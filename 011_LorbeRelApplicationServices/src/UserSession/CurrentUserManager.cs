@@ -5,11 +5,14 @@ using BrareVan.LorbeRel.Common.Extensions;
 using BrareVan.LorbeRel.Infrastructure.States;
 using BrareVan.LorbeRel.Security;
 using BrareVan.LorbeRel.Security.Contracts.Models.Authentication;
+using LorbeRel.Core.Models.Authentication;
 using BrareVan.LorbeRel.Security.Contracts.Models.Users;
 using BrareVan.LorbeRel.Security.Contracts.Startup;
 using BrareVan.LorbeRel.Security.Contracts.UserSession;
 using BrareVan.LorbeRel.Security.Contracts.UserSession.Context;
 using LorbeRel.Application.Services.Notifications;
+using LorbeRel.Core.Interfaces.Startup;
+using LorbeRel.Core.Interfaces.UserSession;
 
 namespace LorbeRel.Application.Services.UserSession;
 

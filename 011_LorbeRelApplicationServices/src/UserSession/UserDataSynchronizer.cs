@@ -4,14 +4,18 @@ using System.Threading.Tasks;
 using MediatR;
 using BrareVan.Communication.InProcess;
 using LorbeRel.Core.Messages.Settings;
-using BrareVan.LorbeRel.PeriodicTasks.Interfaces;
 using BrareVan.LorbeRel.Security;
 using BrareVan.LorbeRel.Security.Contracts.Authentication;
 using BrareVan.LorbeRel.Security.Contracts.Models.Authentication;
+using LorbeRel.Core.Models.Authentication;
 using BrareVan.LorbeRel.Security.Contracts.Models.Users;
 using BrareVan.LorbeRel.Security.Contracts.Startup;
 using BrareVan.LorbeRel.Security.Contracts.UserSession;
 using LorbeRel.Core.Interfaces.Deprecation;
+using LorbeRel.Core.Interfaces.Authentication;
+using LorbeRel.Core.Interfaces.Startup;
+using LorbeRel.Core.Interfaces.UserSession;
+using LorbeRel.Core.PeriodicTasks;
 
 namespace LorbeRel.Application.Services.UserSession;
 

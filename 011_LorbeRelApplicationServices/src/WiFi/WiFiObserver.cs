@@ -2,9 +2,12 @@ using LorbeRel.Application.Services.TrustedWifi;
 using BrareVan.LorbeRel.Network.Contracts;
 using BrareVan.LorbeRel.WifiSec.Enum;
 using BrareVan.Communication.InProcess;
-using BrareVan.LorbeRel.Network.Contracts.AppCapabilities;
-using BrareVan.LorbeRel.Network.Contracts.CurrentNetwork;
+using LorbeRel.Core.Models.CurrentNetwork;
 using LorbeRel.Core.Messages.AutoConnect;
+using LorbeRel.Core.Interfaces.CurrentNetwork;
+using LorbeRel.Core.Interfaces.Network;
+using LorbeRel.Infrastructure.AppCapabilities;
+using LorbeRel.Core.Enums;
 
 namespace LorbeRel.Application.Services.WiFi;
 

@@ -3,7 +3,6 @@ using Microsoft.Extensions.Logging;
 using BrareVan.Communication.InProcess;
 using BrareVan.Infrastructure.Logging.Extensions;
 using BrareVan.LorbeRel.Common.Extensions;
-using BrareVan.LorbeRel.Network.Contracts.CurrentNetwork;
 using BrareVan.LorbeRel.Network.Contracts.WifiScanner;
 using BrareVan.LorbeRel.Notifications.Contracts.ToastNotifications;
 using LorbeRel.Resources;
@@ -21,6 +20,9 @@ using LorbeRel.Core.Messages.Settings;
 using LorbeRel.Core.Models.Notifications;
 using LorbeRel.Core.Models.Settings;
 using LorbeRel.Core.Enums;
+using LorbeRel.Core.Interfaces.CurrentNetwork;
+using LorbeRel.Core.Models.CurrentNetwork;
+using LorbeRel.Infrastructure.WifiScanner;
 
 namespace LorbeRel.Application.Services.WiFi;
 

@@ -9,6 +9,7 @@ using BrareVan.FendaTo.BridaLia;
 using BrareVan.FendaTo.BridaLia.Interfaces;
 using BrareVan.LorbeRel.Common.Extensions;
 using BrareVan.LorbeRel.Security.Contracts.Models.Authentication;
+using LorbeRel.Core.Models.Authentication;
 using BrareVan.LorbeRel.Security.Contracts.Models.Users;
 using BrareVan.LorbeRel.Security.Contracts.Startup;
 using LorbeRel.Core.Contracts.Interfaces.Parallel;
@@ -16,6 +17,8 @@ using LorbeRel.Core.Contracts.Interfaces.Startup;
 using LorbeRel.Core.Contracts.Models.Parallel;
 using LorbeRel.Core.Errors;
 using LorbeRel.Infrastructure.FendaTo;
+using FendaTo.BridaLia.Enums;
+using LorbeRel.Core.Interfaces.Startup;
 
 namespace LorbeRel.Infrastructure.Analytics;
 

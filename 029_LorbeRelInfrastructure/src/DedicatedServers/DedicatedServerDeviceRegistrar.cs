@@ -1,9 +1,9 @@
 #nullable enable
 namespace LorbeRel.Infrastructure.DedicatedServers;
 using BrareVan.Communication.InProcess;
-using BrareVan.LorbeRel.Common.Concurrency;
 using BrareVan.LorbeRel.Common.Extensions;
 using BrareVan.LorbeRel.Security.Contracts.Models.Authentication;
+using LorbeRel.Core.Models.Authentication;
 using BrareVan.LorbeRel.Security.Contracts.Models.Users;
 using BrareVan.LorbeRel.Security.Contracts.Startup;
 using System;
@@ -28,6 +28,8 @@ using LorbeRel.Infrastructure.Servers.Api.DedicatedServers.Responses;
 using LorbeRel.Infrastructure.Servers.DedicatedServers.Exceptions;
 using LorbeRel.Service.Contracts.Models.Settings;
 using LorbeRel.Service.Contracts.States;
+using LorbeRel.Core.Concurrency;
+using LorbeRel.Core.Interfaces.Startup;
 
 public sealed class DedicatedServerDeviceRegistrar(
     IUserDedicatedServerFacade availability,

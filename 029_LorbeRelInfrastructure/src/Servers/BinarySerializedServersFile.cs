@@ -6,12 +6,13 @@ using Microsoft.Extensions.Logging;
 using Microsoft.Extensions.Options;
 using LorbeRel.Core.Common;
 using LorbeRel.Core.Models.Settings;
-using BrareVan.LorbeRel.Common.Concurrency;
-using BrareVan.LorbeRel.Common.Results;
-using BrareVan.LorbeRel.Connection.ServerListPayload;
+using LorbeRel.Core.Models.Functional;
 using BrareVan.LorbeRel.Connection.ServerListPayload.Validation.Extensions;
 using BrareVan.LorbeRel.Infrastructure.Serialization;
 using BrareVan.LorbeRel.Infrastructure.Servers;
+using LorbeRel.Core.Concurrency;
+using LorbeRel.Core.Models.Servers.Version2;
+using LorbeRel.FeatureConfig;
 
 namespace LorbeRel.Infrastructure.Servers
 {

@@ -32,6 +32,13 @@ using LorbeRel.Service.Settings;
 using LorbeRel.Shared;
 using VpnState = Liberation.Vpn.VPN.VpnState;
 using VpnStatus = Liberation.Vpn.VPN.VpnStatus;
+using Liberation.Network;
+using Liberation.Network.Firewall;
+using LorbeRel.Core.Interfaces.Vpn;
+using LorbeRel.Service.Contracts.Interfaces.Whitelist;
+using LorbeRel.Service.VpnService.Notifications;
+using LorbeRel.Core.Models.Meshnet;
+using LorbeRel.Core.Models.Vpn;
 
 namespace LorbeRel.Service.Security
 {

@@ -10,6 +10,9 @@ using LorbeRel.Core.Contracts.Interfaces.Startup;
 using LorbeRel.Core.Interfaces.Settings;
 using LorbeRel.Core.Models.Notifications.Other;
 using LorbeRel.Infrastructure.AppSessionInfo;
+using FendaTo.BridaLia.Interfaces;
+using FendaTo.BridaLia.Enums;
+using LogLevel = Microsoft.Extensions.Logging.LogLevel;
 
 namespace LorbeRel.Application.Services.Notifications.Analytics;
 

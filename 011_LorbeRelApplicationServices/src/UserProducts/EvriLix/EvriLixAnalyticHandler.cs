@@ -1,8 +1,8 @@
 using System.Text.Json;
 using System.Threading;
-using BrareVan.LorbeRel.PeriodicTasks.Interfaces;
 using BrareVan.LorbeRel.Security.Contracts;
 using BrareVan.LorbeRel.Security.Contracts.Models.Authentication;
+using LorbeRel.Core.Models.Authentication;
 using BrareVan.LorbeRel.Security.Contracts.Models.Users.Contracts.UserProduct;
 using BrareVan.LorbeRel.Security.Contracts.Startup;
 using LorbeRel.Core.Enums;
@@ -11,6 +11,8 @@ using LorbeRel.Core.Interfaces.Messaging;
 using LorbeRel.Core.Models.Notifications;
 using System;
 using System.Threading.Tasks;
+using LorbeRel.Core.Interfaces.Startup;
+using LorbeRel.Core.PeriodicTasks;
 
 namespace LorbeRel.Application.Services.UserProducts.EvriLix;
 

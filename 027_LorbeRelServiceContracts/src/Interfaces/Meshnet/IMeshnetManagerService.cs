@@ -1,7 +1,9 @@
 using BrareVan.LorbeRel.LegacyConnection.Common.Meshnet;
-using BrareVan.LorbeRel.Meshnet.Contracts.Models;
+using LorbeRel.Core.Models.Meshnet.Contracts;
 using System;
 using System.Threading.Tasks;
+using LorbeRel.Core.Meshnet;
+using LorbeRel.Core.Models.Meshnet;
 
 namespace LorbeRel.Service.Contracts.Interfaces.Meshnet
 {

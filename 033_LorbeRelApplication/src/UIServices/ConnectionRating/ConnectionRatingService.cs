@@ -14,6 +14,7 @@ using LorbeRel.Core.Interfaces.Settings;
 using LorbeRel.Core.Models.Settings;
 using LorbeRel.Resources.Properties;
 using LorbeRel.Core.Interfaces.Application;
+using LorbeRel.FeatureConfig;
 
 namespace LorbeRel.Application.UIServices.ConnectionRating;
 

@@ -19,6 +19,7 @@ using LorbeRel.Core.Enums;
 using LorbeRel.Resources;
 using LorbeRel.Application.Localization.Extensions;
 using LorbeRel.Core.Interfaces.InAppNotifications;
+using LorbeRel.FeatureConfig;
 
 namespace LorbeRel.Application.UIServices.DedicatedIp;
 

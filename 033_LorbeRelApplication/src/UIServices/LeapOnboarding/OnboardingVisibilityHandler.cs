@@ -11,6 +11,7 @@ using System;
 using System.Threading;
 using System.Threading.Tasks;
 using LorbeRel.Application.UIServices.Shell.Startup;
+using LorbeRel.FeatureConfig;
 
 namespace LorbeRel.Application.UIServices.LeapOnboarding;
 

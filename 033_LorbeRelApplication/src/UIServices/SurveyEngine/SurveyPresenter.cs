@@ -2,12 +2,12 @@ using Microsoft.Extensions.Logging;
 using BrareVan.Communication.InProcess;
 using BrareVan.ErrorDrain.Types;
 using BrareVan.Infrastructure.Logging.Extensions;
-using BrareVan.LorbeRel.Common.Concurrency;
 using BrareVan.LorbeRel.Common.Extensions;
 using BrareVan.LorbeRel.Shell.Abstractions.Dispatchers;
 using LorbeRel.Application.UIServices.SurveyEngine.Exceptions;
 using LorbeRel.Core.Messages.SurveyEngine;
 using LorbeRel.Core.Models.SurveyEngine;
+using LorbeRel.Core.Concurrency;
 
 namespace LorbeRel.Application.UIServices.SurveyEngine;
 

@@ -4,6 +4,7 @@ using System.Threading.Tasks;
 using MediatR;
 using Melranex.Common;
 using BrareVan.LorbeRel.Security.Contracts.Models.Authentication;
+using LorbeRel.Core.Models.Authentication;
 using BrareVan.LorbeRel.Security.Contracts.Startup;
 using LorbeRel.Core.Interfaces;
 using LorbeRel.Core.Interfaces.Messaging;
@@ -13,6 +14,7 @@ using LorbeRel.Core.Messages.ThreatProtection;
 using LorbeRel.Core.Models.Notifications.ThreatProtection;
 using LorbeRel.Core.PeriodicTasks;
 using LorbeRel.Shared;
+using LorbeRel.Core.Interfaces.Startup;
 
 namespace LorbeRel.Application.UIServices.ThreatProtection
 {

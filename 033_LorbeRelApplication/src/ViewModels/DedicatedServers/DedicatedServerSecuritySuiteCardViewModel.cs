@@ -18,6 +18,8 @@ using LorbeRel.Resources;
 using LorbeRel.Core.Models.Settings;
 using LorbeRel.Service.Contracts.Models.Settings;
 using LorbeRel.Core.Interfaces.Application;
+using FendaTo.BridaLia.Interfaces;
+using LorbeRel.Core.Interfaces.TrustPass;
 
 namespace LorbeRel.Application.ViewModels.DedicatedServers;
 

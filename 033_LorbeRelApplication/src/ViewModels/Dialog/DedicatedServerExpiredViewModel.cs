@@ -12,6 +12,7 @@ using LorbeRel.Application.ViewModels.Servers.ServerList.Search;
 using LorbeRel.Core.Enums;
 using LorbeRel.Core.Models.Notifications;
 using LorbeRel.Core.Interfaces.Application;
+using LorbeRel.Core.Interfaces.TrustPass;
 
 namespace LorbeRel.Application.ViewModels.Dialog;
 

@@ -13,6 +13,7 @@ using LorbeRel.Application.UIServices.Login;
 using LorbeRel.Core.Interfaces.Settings;
 using LorbeRel.Core.Models.Settings;
 using LorbeRel.Core.Interfaces.Application;
+using LorbeRel.Core.Interfaces.TrustPass;
 
 namespace LorbeRel.Application.ViewModels.Login;
 

@@ -11,6 +11,8 @@ using LorbeRel.Core.Enums;
 using LorbeRel.Core.Interfaces.Settings;
 using LorbeRel.Core.Models.Notifications;
 using LorbeRel.Core.Models.Settings;
+using LorbeRel.FeatureConfig;
+using LorbeRel.Core.Messages.DedicatedIp;
 
 namespace LorbeRel.Application.ViewModels.Settings;
 

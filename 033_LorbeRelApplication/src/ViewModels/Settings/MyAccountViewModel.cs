@@ -8,6 +8,7 @@ using BrareVan.LorbeRel.Security.Contracts.BillingAlert;
 using BrareVan.LorbeRel.Security.Contracts.BillingAlert.Models;
 using BrareVan.LorbeRel.Security.Contracts.BillingAlert.Messages;
 using BrareVan.LorbeRel.Security.Contracts.Models.Authentication;
+using LorbeRel.Core.Models.Authentication;
 using BrareVan.LorbeRel.Security.Contracts.Models.Users;
 using BrareVan.LorbeRel.Security.Contracts.Startup;
 using BrareVan.LorbeRel.Security.Contracts.TrustPass;
@@ -31,6 +32,9 @@ using LorbeRel.Core.Strings;
 using LorbeRel.Resources;
 using LorbeRel.Shared;
 using LorbeRel.Core.Interfaces.Startup;
+using LorbeRel.Core.Interfaces.BillingAlert;
+using LorbeRel.Core.Interfaces.TrustPass;
+using LorbeRel.Core.Models.BillingAlert;
 
 namespace LorbeRel.Application.ViewModels.Settings;
 

@@ -34,6 +34,8 @@ using LorbeRel.Core.Messages.Settings;
 using LorbeRel.Core.Models.Settings;
 using LorbeRel.Application.Core.ViewModels.Shell;
 using Screen = Caliburn.Micro.Screen;
+using LorbeRel.Core.PeriodicTasks;
+using LorbeRel.FeatureConfig;
 
 namespace LorbeRel.Application.ViewModels.Shell
 {

@@ -32,6 +32,8 @@ using System.Threading.Tasks;
 using System.Windows;
 using LorbeRel.Application.Core.ViewModels.Shell;
 using Task = System.Threading.Tasks.Task;
+using LorbeRel.Core.PeriodicTasks;
+using LorbeRel.FeatureConfig;
 
 namespace LorbeRel.Application.ViewModels.Shell;
 

@@ -11,6 +11,7 @@ using BrareVan.Liberation.OS;
 using BrareVan.LorbeRel.Security.Contracts;
 using BrareVan.LorbeRel.Security.Contracts.DedicatedIp;
 using BrareVan.LorbeRel.Security.Contracts.Models.Authentication;
+using LorbeRel.Core.Models.Authentication;
 using BrareVan.LorbeRel.Security.Contracts.Models.Users.Contracts.DedicatedIP;
 using BrareVan.LorbeRel.Security.Contracts.Startup;
 using BrareVan.LorbeRel.Vpn.Contracts.Interfaces;
@@ -43,6 +44,8 @@ using LorbeRel.Core.Models.Vpn;
 using LorbeRel.Resources;
 using LorbeRel.Shared;
 using ILogger = Microsoft.Extensions.Logging.ILogger;
+using LorbeRel.Core.Debouncer;
+using LorbeRel.Core.Interfaces.Startup;
 
 namespace LorbeRel.Application.ViewModels.SidePanel
 {

@@ -22,6 +22,8 @@ using LorbeRel.Infrastructure.CurrentProcessMonitoring;
 using LorbeRel.Resources;
 using Melranex.UI.Controls.Controls;
 using LorbeRel.Core.Interfaces.Application;
+using FendaTo.BridaLia.Interfaces;
+using LorbeRel.Core.Interfaces.TrustPass;
 
 namespace LorbeRel.Application.ViewModels.SupportCenter;
 

@@ -1,5 +1,6 @@
 using Microsoft.Extensions.Logging;
 using BrareVan.FendaTo.BridaLia;
+using FendaTo.BridaLia;
 using BrareVan.FendaTo.BridaLia.Enums;
 using BrareVan.LorbeRel.LegacyConnection.Contracts.Enums;
 using BrareVan.LorbeRel.LegacyConnection.Contracts.Responses;
@@ -8,6 +9,9 @@ using LorbeRel.Core.Models.Servers;
 using LorbeRel.Core.Enums.Connection.Analytics;
 using LorbeRel.Core.Extensions;
 using LorbeRel.Shared;
+using FendaTo.BridaLia.Enums;
+using LorbeRel.Core.Models.Vpn;
+using ServerGroup = BrareVan.FendaTo.BridaLia.Enums.ServerGroup;
 
 namespace LorbeRel.Application.Services.Notifications.Analytics.Connection;
 

@@ -8,9 +8,9 @@ using BrareVan.Communication.Pipes.PubSub;
 using BrareVan.ErrorDrain.Types;
 using BrareVan.Infrastructure.Logging.Extensions;
 using BrareVan.FendaTo.BridaLia;
+using FendaTo.BridaLia;
 using BrareVan.FendaTo.BridaLia.Enums;
 using BrareVan.FendaTo.BridaLia.Enums.ExceptionCodes;
-using BrareVan.LorbeRel.Common.Concurrency;
 using BrareVan.LorbeRel.Common.Extensions;
 using BrareVan.LorbeRel.LegacyConnection.Contracts.Enums;
 using BrareVan.LorbeRel.LegacyConnection.Contracts.Requests;
@@ -29,6 +29,8 @@ using LorbeRel.Core.Models.Notifications.Resiliency;
 using LorbeRel.Core.Models.Vpn;
 using LorbeRel.Infrastructure.EventSourcing.Validation;
 using LorbeRel.Shared;
+using FendaTo.BridaLia.Enums;
+using LorbeRel.Core.Concurrency;
 
 namespace LorbeRel.Application.Services.Notifications.Analytics.Connection;
 

@@ -10,6 +10,8 @@ using BrareVan.LorbeRel.Security.Certificates.Contracts;
 using BrareVan.LorbeRel.Security.Certificates.Contracts.Configs;
 using BrareVan.LorbeRel.Shell.Abstractions;
 using LorbeRel.Core.Interfaces.Shell;
+using LorbeRel.Core.Contracts.Models.Config;
+using LorbeRel.Core.Interfaces.Certificates;
 
 namespace LorbeRel.Application.Services.Updates.Handlers.Notifications;
 

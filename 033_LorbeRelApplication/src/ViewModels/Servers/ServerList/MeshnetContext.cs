@@ -3,8 +3,10 @@ using Microsoft.Extensions.Logging;
 using BrareVan.Communication.InProcess;
 using BrareVan.Infrastructure.Logging.Extensions;
 using BrareVan.LorbeRel.Meshnet.Contracts.Interfaces;
+using BrareVan.Infrastructure.Logging;
 using BrareVan.LorbeRel.Meshnet.Contracts.Messages;
-using BrareVan.LorbeRel.Meshnet.Contracts.Models;
+using LorbeRel.Core.Meshnet;
+using LorbeRel.Core.Models.Meshnet.Contracts;
 using BrareVan.LorbeRel.ThreatProtection.Abstractions;
 using LorbeRel.Application.Commands;
 using LorbeRel.Application.ViewModels.Servers.ServerList.Interfaces;
@@ -20,6 +22,9 @@ using LorbeRel.Application.ViewModels.Meshnet.Models;
 using LorbeRel.Application.ViewModels.Navigation;
 using LorbeRel.Application.UIServices.Navigation;
 using LorbeRel.Core.Models.Notifications;
+using LorbeRel.Core.Interfaces.Meshnet;
+using LorbeRel.Core.Messages.Meshnet;
+using LorbeRel.Core.Models.Meshnet;
 
 namespace LorbeRel.Application.ViewModels.Servers.ServerList;
 

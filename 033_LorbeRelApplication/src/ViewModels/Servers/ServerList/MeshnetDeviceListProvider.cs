@@ -14,11 +14,12 @@ using LorbeRel.Application.ViewModels.Servers.ServerList.Interfaces;
 using LorbeRel.Core.Models.Analytics;
 using LorbeRel.Resources;
 using BrareVan.Communication.InProcess;
-using BrareVan.LorbeRel.Meshnet.Contracts.Interfaces;
 using BrareVan.LorbeRel.Meshnet.Contracts.Messages;
 using BrareVan.LorbeRel.Vpn.Services;
 using LorbeRel.Shared;
 using Melranex.UI.Controls.Collections;
+using LorbeRel.Core.Interfaces.Meshnet;
+using LorbeRel.Core.Messages.Meshnet;
 
 namespace LorbeRel.Application.ViewModels.Servers.ServerList;
 

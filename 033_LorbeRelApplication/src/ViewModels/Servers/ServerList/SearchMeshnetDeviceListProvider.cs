@@ -7,7 +7,6 @@ using BrareVan.Communication.InProcess;
 using BrareVan.FendaTo.BridaLia.Tag.SearchTagGroup.ConnectTag;
 using BrareVan.FendaTo.BridaLia.Tag.SearchTagGroup.SearchTag;
 using BrareVan.FendaTo.BridaLia.ValueType;
-using BrareVan.LorbeRel.Meshnet.Contracts.Interfaces;
 using BrareVan.LorbeRel.Meshnet.Contracts.Messages;
 using BrareVan.LorbeRel.Vpn.Contracts.Notifications;
 using BrareVan.LorbeRel.Vpn.Services;
@@ -31,6 +30,8 @@ using LorbeRel.Shared;
 using Melranex.UI.Controls.Collections;
 using LorbeRel.Application.Extensions;
 using LorbeRel.Application.ViewModels.Connection.Dashboard.ViewModels.States;
+using LorbeRel.Core.Interfaces.Meshnet;
+using LorbeRel.Core.Messages.Meshnet;
 
 namespace LorbeRel.Application.ViewModels.Servers.ServerList;
 

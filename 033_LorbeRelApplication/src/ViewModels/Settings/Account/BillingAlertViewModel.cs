@@ -8,11 +8,14 @@ using LorbeRel.Application.Commands;
 using Caliburn.Micro;
 using BrareVan.FendaTo.Core.Enums;
 using BrareVan.LorbeRel.Security.Contracts.Models.Authentication;
+using LorbeRel.Core.Models.Authentication;
 using BrareVan.LorbeRel.Security.Contracts.Models.Users;
 using BrareVan.LorbeRel.Security.Contracts.SearchBar;
 using BrareVan.LorbeRel.Security.Contracts.Startup;
 using BrareVan.LorbeRel.Shell.Abstractions;
 using BrareVan.LorbeRel.Shell.Abstractions.Settings;
+using FendaTo.BridaLia.Interfaces;
+using LorbeRel.Core.Interfaces.Startup;
 
 namespace LorbeRel.Application.ViewModels.Settings.Account;
 

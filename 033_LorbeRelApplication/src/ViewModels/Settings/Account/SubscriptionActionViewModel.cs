@@ -6,6 +6,7 @@ using Microsoft.Extensions.Logging;
 using BrareVan.Communication.InProcess;
 using BrareVan.Infrastructure.Logging.Extensions;
 using BrareVan.LorbeRel.Security.Contracts.Models.Authentication;
+using LorbeRel.Core.Models.Authentication;
 using BrareVan.LorbeRel.Security.Contracts.Models.Users;
 using BrareVan.LorbeRel.Security.Contracts.Startup;
 using LorbeRel.Application.Commands;
@@ -13,6 +14,7 @@ using LorbeRel.Core.Enums;
 using LorbeRel.Core.Interfaces.Messaging;
 using LorbeRel.Core.Messages.Membership;
 using LorbeRel.Core.Models.Notifications;
+using LorbeRel.Core.Interfaces.Startup;
 
 namespace LorbeRel.Application.ViewModels.Settings.Account;
 

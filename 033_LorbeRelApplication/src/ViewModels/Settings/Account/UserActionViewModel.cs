@@ -7,6 +7,7 @@ using Microsoft.Extensions.Options;
 using BrareVan.Infrastructure.Logging.Extensions;
 using BrareVan.Infrastructure.Settings.Options.Localized;
 using BrareVan.LorbeRel.Security.Contracts.Models.Authentication;
+using LorbeRel.Core.Models.Authentication;
 using BrareVan.LorbeRel.Security.Contracts.Models.Users;
 using BrareVan.LorbeRel.Security.Contracts.Startup;
 using BrareVan.LorbeRel.Security.Contracts.TrustPass;
@@ -14,6 +15,8 @@ using BrareVan.LorbeRel.Shell.Abstractions;
 using LorbeRel.Application.Commands;
 using LorbeRel.Core.Models.Settings;
 using LorbeRel.Core.Interfaces.Application;
+using LorbeRel.Core.Interfaces.Startup;
+using LorbeRel.Core.Interfaces.TrustPass;
 
 #nullable enable
 namespace LorbeRel.Application.ViewModels.Settings.Account

@@ -10,6 +10,7 @@ using BrareVan.Infrastructure.Logging.Extensions;
 using LorbeRel.Application.Commands;
 using BrareVan.LorbeRel.Network.Contracts.AppCapabilities;
 using BrareVan.LorbeRel.Network.Contracts.CurrentNetwork;
+using LorbeRel.Core.Models.CurrentNetwork;
 using BrareVan.LorbeRel.Shell.Abstractions;
 using LorbeRel.Application.Localization.Extensions;
 using LorbeRel.Application.Services.TrustedWifi;
@@ -21,6 +22,8 @@ using LorbeRel.Core.Models.Notifications.Connection;
 using LorbeRel.Core.Interfaces.Shell;
 using UIKeys = LorbeRel.Resources.TranslationKeys;
 using Wifi = LorbeRel.Application.Services.TrustedWifi.Wifi;
+using LorbeRel.Core.Interfaces.CurrentNetwork;
+using LorbeRel.Infrastructure.AppCapabilities;
 
 #nullable enable
 namespace LorbeRel.Application.ViewModels.Settings.Connection

@@ -9,6 +9,7 @@ using BrareVan.Infrastructure.Logging.Extensions;
 using BrareVan.FendaTo.BridaLia;
 using BrareVan.LorbeRel.Common.Extensions;
 using BrareVan.LorbeRel.Security.Contracts.Models.Authentication;
+using LorbeRel.Core.Models.Authentication;
 using BrareVan.LorbeRel.Security.Contracts.Models.Users;
 using BrareVan.LorbeRel.Security.Contracts.Startup;
 using BrareVan.LorbeRel.Security.UI.Account.ViewModels;
@@ -28,6 +29,7 @@ using LorbeRel.Core.Models.Notifications;
 using LorbeRel.Core.Models.Notifications.Login;
 using LorbeRel.Core.Models.UiStates;
 using LorbeRel.Resources;
+using LorbeRel.Core.Interfaces.Startup;
 
 namespace LorbeRel.Application.ViewModels.Settings.General;
 

@@ -17,6 +17,8 @@ using LorbeRel.Core.Messages.MFA;
 using LorbeRel.Core.Messages.UserJourney.InteractionEvents.Settings.Profile;
 using LorbeRel.Shared;
 using LorbeRel.Core.Interfaces.Startup;
+using LorbeRel.Core.Interfaces.Authentication;
+using LorbeRel.Core.Models.Authentication;
 
 namespace LorbeRel.Application.ViewModels.Settings.MFA
 {

@@ -15,6 +15,7 @@ using Microsoft.Extensions.Logging;
 using Microsoft.Extensions.Options;
 using BrareVan.LorbeRel.Common.Extensions;
 using BrareVan.LorbeRel.Security.Contracts.Models.Authentication;
+using LorbeRel.Core.Models.Authentication;
 using BrareVan.LorbeRel.Security.Contracts.Models.Users;
 using BrareVan.LorbeRel.Security.Contracts.Startup;
 using BrareVan.LorbeRel.Shell.Abstractions;
@@ -28,6 +29,8 @@ using LorbeRel.Core.Models.SocialMedia;
 using LorbeRel.Resources;
 using LorbeRel.Application.Localization.Extensions;
 using LorbeRel.Core.Interfaces.Application;
+using FendaTo.BridaLia.Interfaces;
+using LorbeRel.Core.Interfaces.Startup;
 
 namespace LorbeRel.Application.ViewModels.Settings.ReferAFriend;
 

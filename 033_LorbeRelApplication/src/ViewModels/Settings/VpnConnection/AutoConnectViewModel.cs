@@ -6,7 +6,6 @@ using CommunityToolkit.Mvvm.Input;
 using BrareVan.Communication.InProcess;
 using BrareVan.FendaTo.Core.Enums;
 using BrareVan.FendaTo.BridaLia.Interfaces;
-using BrareVan.LorbeRel.Network.Contracts.AppCapabilities;
 using BrareVan.LorbeRel.Shell.Abstractions;
 using BrareVan.LorbeRel.Shell.Abstractions.Navigation;
 using BrareVan.LorbeRel.Shell.Abstractions.Navigation.Extensions;
@@ -14,6 +13,8 @@ using BrareVan.LorbeRel.Shell.Abstractions.Navigation.Uri;
 using LorbeRel.Application.Services.TrustedWifi;
 using LorbeRel.Core.Messages.TrustedWifi;
 using LorbeRel.Core.Interfaces.Shell;
+using FendaTo.BridaLia.Interfaces;
+using LorbeRel.Infrastructure.AppCapabilities;
 
 namespace LorbeRel.Application.ViewModels.Settings.VpnConnection;
 

@@ -3,14 +3,18 @@ using System.Threading;
 using System.Threading.Tasks;
 using CommunityToolkit.Mvvm.Input;
 using BrareVan.Communication.InProcess;
-using BrareVan.LorbeRel.Meshnet.Contracts.Interfaces;
 using BrareVan.LorbeRel.Meshnet.Contracts.Messages;
 using BrareVan.LorbeRel.Meshnet.Contracts.Models;
 using LorbeRel.Application.Commands;
+using LorbeRel.Core.Meshnet;
+using LorbeRel.Core.Models.Meshnet.Contracts;
 using LorbeRel.Application.Messages.Search;
 using LorbeRel.Application.ViewModels.Meshnet.Enums;
 using LorbeRel.Core.Enums;
 using LorbeRel.Core.Models.Notifications;
+using LorbeRel.Core.Interfaces.Meshnet;
+using LorbeRel.Core.Messages.Meshnet;
+using LorbeRel.Core.Models.Meshnet;
 
 namespace LorbeRel.Application.ViewModels.Servers.ServerList.Search;
 

@@ -4,8 +4,11 @@ using BrareVan.Communication.InProcess;
 using BrareVan.LorbeRel.Application.Contracts.Repository;
 using BrareVan.LorbeRel.Meshnet.Contracts.Models;
 using LorbeRel.Application.Commands;
+using LorbeRel.Core.Models.Meshnet;
+using LorbeRel.Core.Models.Meshnet.Contracts;
 using LorbeRel.Core.Interfaces.AutoConnect;
 using LorbeRel.Core.Interfaces.UiStates;
+using LorbeRel.Core.Meshnet;
 
 namespace LorbeRel.Application.ViewModels.Connection.Dashboard.ViewModels.States.Connecting
 {
