@@ -1,6 +1,6 @@
 using Microsoft.Extensions.Logging;
 using BrareVan.Infrastructure.Logging.Extensions;
-using BrareVan.FendaTo.Core.Interfaces;
+using FendaTo.Core.Interfaces;
 using ThreatProtectionService.Infrastructure.Interfaces;
 
 namespace ThreatProtectionService.Infrastructure;

@@ -1,6 +1,6 @@
 using Microsoft.Extensions.Logging;
-using BrareVan.Communication.Pipes;
-using BrareVan.Communication.Pipes.PubSub;
+using Melranex.Communication.Pipes;
+using Melranex.Communication.Pipes.PubSub;
 using BrareVan.Infrastructure.Logging.InProcess.MemoryLogs;
 using ThreatProtectionService.Core.Interfaces;
 using ThreatProtectionService.Core.Interfaces.CrashReporting;
@@ -47,9 +47,9 @@ public class AdditionalReportingInfoGatherer : IAdditionalReportingInfoGatherer
         try
         {
             var result = await _querySource.Query<GetAppLogs, string>(
-                request: new GetAppLogs(),
+                query: new GetAppLogs(),
                 toException: AppLogsQueryException.FromPipeError,
-                cancellationToken: ct)
+                ct: ct)
                 .WaitAsync(ct);
 
             return string.IsNullOrEmpty(result) ? string.Empty : result;

@@ -1,5 +1,5 @@
 using System;
-using BrareVan.Communication.Pipes.PubSub;
+using Melranex.Communication.Pipes.PubSub;
 using BrareVan.Infrastructure.Logging.InProcess.MemoryLogs;
 using ThreatProtection.Contracts;
 using System.Threading;

@@ -2,7 +2,7 @@ namespace ThreatProtectionService.Infrastructure.Decorators
 {
     using System;
     using System.Threading;
-    using BrareVan.Communication.Pipes.PubSub;
+    using Melranex.Communication.Pipes.PubSub;
     using ThreatProtection.Contracts.FileProtection;
     using ThreatProtectionService.Core.Interfaces.FileActivity;
 

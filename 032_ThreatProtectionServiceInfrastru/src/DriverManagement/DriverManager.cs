@@ -4,8 +4,8 @@ using System.IO;
 using System.ServiceProcess;
 using Microsoft.Extensions.Logging;
 using BrareVan.Infrastructure.Logging.Extensions;
-using BrareVan.Liberation.OS.Drivers;
-using BrareVan.Utils.Drivers;
+using Liberation.OS.Drivers;
+using Melranex.Utils.Drivers;
 using ThreatProtectionService.Infrastructure.Interfaces;
 using ThreatProtectionService.Infrastructure.Windows;
 

@@ -1,4 +1,4 @@
-using BrareVan.Utils.Drivers;
+using Melranex.Utils.Drivers;
 
 namespace ThreatProtectionService.Infrastructure.Interfaces
 {

@@ -1,5 +1,5 @@
 using System.Diagnostics;
-using BrareVan.Communication.Pipes.PubSub;
+using Melranex.Communication.Pipes.PubSub;
 using ThreatProtectionService.Core.Enums;
 using ThreatProtectionService.Infrastructure.Interfaces;
 

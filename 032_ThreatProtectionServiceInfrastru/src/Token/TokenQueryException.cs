@@ -1,4 +1,4 @@
-using BrareVan.Communication.Pipes;
+using Melranex.Communication.Pipes;
 using ThreatProtectionService.Core.Enums;
 
 namespace ThreatProtectionService.Infrastructure.Token;

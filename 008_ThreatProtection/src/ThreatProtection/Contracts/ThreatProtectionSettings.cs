@@ -8,4 +8,10 @@ public class ThreatProtectionSettings
 {
     [RequiredAtStartup]
     public string ThreatProtectionFolderPath { get; set; }
+
+    /// <summary>Whether the user agreed to send crash reports.</summary>
+    public bool LoggingConsentEnabled { get; set; }
+
+    /// <summary>The libmangler version that last ran, to check its database is compatible.</summary>
+    public string LastUsedLibmanglerVersion { get; set; }
 }
