@@ -1,5 +1,5 @@
 using Microsoft.Extensions.Logging;
-using BrareVan.Communication.Pipes.PubSub;
+using Melranex.Communication.Pipes.PubSub;
 using BrareVan.Infrastructure.Logging.Extensions;
 using ThreatProtectionService.Core.Interfaces;
 using ThreatProtectionService.Core.Interfaces.FileMonitor;

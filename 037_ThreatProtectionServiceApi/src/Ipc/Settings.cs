@@ -1,6 +1,6 @@
 using MediatR;
-using BrareVan.Communication.Pipes.PubSub;
-using BrareVan.Liberation.Configuration;
+using Melranex.Communication.Pipes.PubSub;
+using Liberation.Configuration;
 using ThreatProtection.Contracts;
 using ThreatProtectionService.Core.Messages;
 using Version = System.Version;

@@ -1,4 +1,4 @@
-using BrareVan.Communication.Pipes.PubSub;
+using Melranex.Communication.Pipes.PubSub;
 using ThreatProtection.Contracts;
 using ThreatProtectionService.Infrastructure.Interfaces;
 

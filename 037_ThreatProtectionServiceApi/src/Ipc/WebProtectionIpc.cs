@@ -1,5 +1,5 @@
 using Microsoft.Extensions.Logging;
-using BrareVan.Communication.Pipes.PubSub;
+using Melranex.Communication.Pipes.PubSub;
 using BrareVan.ErrorDrain.Types;
 using BrareVan.Infrastructure.Logging.Extensions;
 using BrareVan.FendaTo.Core.Interfaces;
