@@ -1,4 +1,3 @@
-#define NET48_OR_GREATER
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -11,6 +10,7 @@ using ThreatProtectionService.Infrastructure.Logging;
 using Melranex.Common.Classes;
 using Melranex.Common.Interfaces;
 using Melranex.Common.Remoting;
+using Melranex.Communication.Ipc.Annotations.Utilities;
 using NLog;
 
 namespace ThreatProtectionService;
@@ -36,13 +36,13 @@ public class Service
     private readonly IEnumerable<ThreatProtectionService.Core.Interfaces.IThreatProtectionService> _threatProtectionServices;
     private readonly ThreatProtectionService.Core.Interfaces.CrashReporting.ICrashReporting _crashReporting;
     private readonly IIpcRouteLogger _ipcRouteLogger;
-    private readonly BrareVan.Communication.Ipc.Discovery.Discovery.IPipeDiscovery _pipeDiscovery;
-    private readonly BrareVan.Communication.Ipc.Discovery.Discovery.PipeCaller<ThreatProtection.Contracts.Ipc.IFileProtectionEventsIpc> _client;
+    private readonly Melranex.Communication.Ipc.Discovery.IPipeDiscovery _pipeDiscovery;
+    private readonly Melranex.Communication.Ipc.Discovery.PipeCaller<ThreatProtection.Contracts.Ipc.IFileProtectionEventsIpc> _client;
 
     public Service(ILogger logger, IEnumerable<ThreatProtectionService.Core.Interfaces.IThreatProtectionService> threatProtectionServices,
                   ThreatProtectionService.Core.Interfaces.CrashReporting.ICrashReporting crashReporting, IIpcRouteLogger ipcRouteLogger,
-                  BrareVan.Communication.Ipc.Discovery.Discovery.IPipeDiscovery pipeDiscovery,
-                  BrareVan.Communication.Ipc.Routing.Server.MelranexGrpcServerRouter router)
+                  Melranex.Communication.Ipc.Discovery.IPipeDiscovery pipeDiscovery,
+                  Melranex.Communication.Ipc.Routing.Server.MelranexGrpcServerRouter router)
     {
         _logger = logger;
         _threatProtectionServices = threatProtectionServices;
@@ -217,12 +217,14 @@ public class ThreatProtectionServiceApp : SingletonMarshalByRefObject, IApplicat
     }
 
     /// <summary>
-    /// The call is compiled in only when NET48_OR_GREATER is defined; the file defines it at the
-    /// top, so removing that define turns every call into nothing.
+    /// The call is compiled in only when NET48_OR_GREATER is defined. .NET has no AppDomainManager,
+    /// so no CustomAppDomainManager hosts the service and the entry assembly is already this one:
+    /// the file no longer defines it, and the call and body compile to nothing.
     /// </summary>
     [System.Diagnostics.Conditional("NET48_OR_GREATER")]
     private void SetEntryAssembly(Assembly assembly)
     {
+#if NET48_OR_GREATER
         // Any other domain manager, or none, is left alone, so GetEntryAssembly keeps whatever the
         // runtime chose.
         if (!(AppDomain.CurrentDomain.DomainManager is CustomAppDomainManager))
@@ -253,6 +255,7 @@ public class ThreatProtectionServiceApp : SingletonMarshalByRefObject, IApplicat
         }
 
         entryAssemblyField.SetValue(AppDomain.CurrentDomain.DomainManager, assembly);
+#endif
     }
 
     private void InitializeCLR()
