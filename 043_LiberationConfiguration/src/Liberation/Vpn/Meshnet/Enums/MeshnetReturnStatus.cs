@@ -3,6 +3,7 @@ namespace Liberation.Vpn.Meshnet.Enums
     public enum MeshnetReturnStatus
     {
         Error,
-        Success
+        Success,
+        Failure
     }
 }
