@@ -219,6 +219,15 @@ namespace LorbeRel.Nat
             Routing.Gateway.IsVpnOn = isVpnOn;
         }
 
+        /// <summary>
+        /// Only the ValsaLia tunnel is a device the NAT sends to itself (Gateway.ValsaLiaDevice);
+        /// for the main adapter and OpenVPN the packets follow the system routes.
+        /// </summary>
+        public void SetTargetDevice(TargetDevice targetDevice)
+        {
+            SetTargetDevice(targetDevice == TargetDevice.Valsalia);
+        }
+
         public void SetClientsRights(IPAddress clientIp, ClientRights clientRights)
         {
             Routing.SetClientsRights(clientIp.ToIp4(), clientRights);

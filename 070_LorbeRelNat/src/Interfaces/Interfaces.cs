@@ -16,6 +16,7 @@ namespace LorbeRel.Nat.Interfaces
         IPAddress[] Clients { get; set; }
         void Stop();
         void SetTargetDevice(bool isVpnOn);
+        void SetTargetDevice(TargetDevice targetDevice);
         void SetClientsRights(IPAddress clientIp, ClientRights clientRights);
         ClientRights GetClientRights(IPAddress address);
     }
