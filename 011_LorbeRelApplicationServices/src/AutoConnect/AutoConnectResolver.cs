@@ -1,9 +1,10 @@
-using BrareVan.LorbeRel.Network.Contracts.CurrentNetwork;
+using LorbeRel.Core.Models.CurrentNetwork;
 using LorbeRel.Application.Services.WiFi;
 using LorbeRel.Core.Interfaces.AutoConnect;
 using LorbeRel.Core.Models.Settings;
 using System.Linq;
 using System.Threading.Tasks;
+using LorbeRel.Core.Interfaces.CurrentNetwork;
 
 namespace LorbeRel.Application.Services.AutoConnect;
 

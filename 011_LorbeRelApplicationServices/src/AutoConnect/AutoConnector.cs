@@ -1,9 +1,8 @@
 using Microsoft.Extensions.Logging;
 using BrareVan.Communication.InProcess;
-using BrareVan.LorbeRel.Meshnet.Contracts.Interfaces;
-using BrareVan.LorbeRel.Meshnet.Contracts.Models;
-using BrareVan.LorbeRel.Network.Contracts.CurrentNetwork;
-using BrareVan.LorbeRel.PeriodicTasks.Interfaces;
+using LorbeRel.Core.Meshnet;
+using LorbeRel.Core.Models.Meshnet.Contracts;
+using LorbeRel.Core.Models.CurrentNetwork;
 using BrareVan.LorbeRel.Vpn.Contracts.Interfaces;
 using BrareVan.LorbeRel.Vpn.Contracts.Notifications;
 using BrareVan.LorbeRel.Vpn.Contracts.Requests;
@@ -19,6 +18,12 @@ using System;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
+using LorbeRel.Core.Interfaces.CurrentNetwork;
+using LorbeRel.Core.Interfaces.Meshnet;
+using LorbeRel.Core.Messages.Connection;
+using LorbeRel.Core.Messages.UiStates;
+using LorbeRel.Core.PeriodicTasks;
+using LorbeRel.Core.Models.Meshnet;
 
 namespace LorbeRel.Application.Services.AutoConnect;
 

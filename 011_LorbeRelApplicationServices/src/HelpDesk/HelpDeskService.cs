@@ -5,15 +5,15 @@ using System.Text;
 using System.Threading.Tasks;
 using Microsoft.Extensions.Logging;
 using BrareVan.Liberation.Configuration;
-using BrareVan.LorbeRel.Diagnostics;
 using BrareVan.LorbeRel.Security.Contracts.Models.Users;
-using BrareVan.UI.Localization.Extensions;
+using LorbeRel.Application.Localization.Extensions;
 using LorbeRel.Application.ViewModels.BugReport;
 using LorbeRel.Application.ViewModels.BugReport.BugDetails;
 using LorbeRel.Core.Common;
 using LorbeRel.Core.Interfaces.HelpDesk;
 using LorbeRel.Core.Models.HelpDesk;
 using LorbeRel.Shared;
+using Liberation.Configuration;
 
 namespace LorbeRel.Application.Services.HelpDesk
 {

@@ -1,8 +1,8 @@
 using Microsoft.Extensions.Logging;
-using BrareVan.LorbeRel.Common.Concurrency;
 using LorbeRel.Core.Interfaces.Actions;
 using LorbeRel.Core.Interfaces.MessageQueue;
 using LorbeRel.Core.Models.MessageQueue;
+using LorbeRel.Core.Concurrency;
 
 namespace LorbeRel.Application.Services.MessageQueue;
 

@@ -4,11 +4,18 @@ using BrareVan.FendaTo.BridaLia.Interfaces;
 using BrareVan.LorbeRel.Security.Contracts.Authentication;
 using BrareVan.LorbeRel.Security.Contracts.Interfaces;
 using BrareVan.LorbeRel.Security.Contracts.Models.Authentication;
+using LorbeRel.Core.Models.Authentication;
 using BrareVan.LorbeRel.Security.Contracts.Models.Mfa;
 using BrareVan.LorbeRel.Security.Contracts.Startup;
 using LorbeRel.Application.Services.Common;
 using LorbeRel.Core.Interfaces.FeatureConfig;
 using LorbeRel.Core.Messages.MFA;
+using BridaLia.Package.Interfaces;
+using LorbeRel.Core.Concurrency;
+using LorbeRel.Core.Interfaces;
+using LorbeRel.Core.Interfaces.Authentication;
+using LorbeRel.Core.Interfaces.Startup;
+using LorbeRel.Core.Enums;
 
 namespace LorbeRel.Application.Services.Mfa;
 

@@ -1,11 +1,10 @@
 using System.Text.Json;
 using Microsoft.Extensions.Logging;
-using BrareVan.LorbeRel.Common.Concurrency;
-using BrareVan.LorbeRel.Common.Helpers;
 using LorbeRel.Core.Interfaces.DedicatedServer;
 using LorbeRel.Core.Interfaces.Servers;
 using LorbeRel.Core.Models.Geo;
 using LorbeRel.Core.Models.Servers;
+using LorbeRel.Core.Concurrency;
 
 namespace LorbeRel.Application.Services.Onboarding;
 

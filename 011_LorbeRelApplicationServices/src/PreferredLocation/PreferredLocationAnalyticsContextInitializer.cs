@@ -1,4 +1,3 @@
-using BrareVan.FendaTo.BridaLia.Extensions;
 using BrareVan.FendaTo.BridaLia.Interfaces;
 using LorbeRel.Core;
 using LorbeRel.Core.Interfaces.Servers;
@@ -7,6 +6,7 @@ using LorbeRel.Core.Models.PreferredLocation;
 using LorbeRel.Core.Models.Servers;
 using LorbeRel.Infrastructure.Analytics.ContextInitializers.Helpers;
 using LorbeRel.Resources;
+using BridaLia.Package.Interfaces;
 
 namespace LorbeRel.Application.Services.PreferredLocation
 {

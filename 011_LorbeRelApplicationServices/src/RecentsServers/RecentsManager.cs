@@ -2,11 +2,10 @@ using MediatR;
 using Microsoft.Extensions.Logging;
 using BrareVan.Communication.InProcess;
 using BrareVan.FendaTo.Core.Interfaces;
-using BrareVan.LorbeRel.Common.Concurrency;
 using BrareVan.LorbeRel.Meshnet.Contracts.Messages;
 using BrareVan.LorbeRel.Vpn.Contracts.Notifications;
 using BrareVan.LorbeRel.Vpn.Services;
-using BrareVan.UI.Localization.Extensions;
+using LorbeRel.Application.Localization.Extensions;
 using LorbeRel.Application.Services.Common;
 using LorbeRel.Core.Contracts.Interfaces.Startup;
 using LorbeRel.Core.Interfaces.Meshnet;
@@ -26,6 +25,8 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
+using LorbeRel.Core.Concurrency;
+using LorbeRel.Core.Messages.Meshnet;
 
 namespace LorbeRel.Application.Services.RecentsServers
 {

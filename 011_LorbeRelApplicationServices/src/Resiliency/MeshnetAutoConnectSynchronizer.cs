@@ -1,6 +1,6 @@
 using Microsoft.Extensions.Logging;
-using BrareVan.LorbeRel.Common.Concurrency;
 using BrareVan.LorbeRel.Security.Contracts.Models.Authentication;
+using LorbeRel.Core.Models.Authentication;
 using BrareVan.LorbeRel.Security.Contracts.Startup;
 using BrareVan.LorbeRel.Startup.Ordering;
 using BrareVan.LorbeRel.Vpn.Contracts.Interfaces;
@@ -9,6 +9,9 @@ using LorbeRel.Application.Services.Meshnet;
 using LorbeRel.Core.Contracts.Interfaces.Startup;
 using LorbeRel.Core.Contracts.Models.Resiliency;
 using LorbeRel.Core.Interfaces.Resiliency;
+using LorbeRel.Core.Concurrency;
+using LorbeRel.Core.Interfaces.Startup;
+using LorbeRel.Core.Interfaces.Vpn;
 
 namespace LorbeRel.Application.Services.Resiliency;
 

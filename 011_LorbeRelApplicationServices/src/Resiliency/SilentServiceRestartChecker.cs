@@ -3,10 +3,12 @@ using LorbeRel.Application.Services.Resiliency.VersionCheck;
 using LorbeRel.Core.Contracts.Interfaces.Resiliency;
 using LorbeRel.Core.Interfaces.Settings;
 using LorbeRel.Core.Models.Settings;
-using BrareVan.LorbeRel.Meshnet.Contracts.Models;
-using BrareVan.LorbeRel.Meshnet.Contracts.Interfaces;
+using LorbeRel.Core.Meshnet;
+using LorbeRel.Core.Models.Meshnet.Contracts;
 using BrareVan.LorbeRel.Vpn.Contracts.Interfaces;
 using System.Threading.Tasks;
+using LorbeRel.Core.Interfaces.Meshnet;
+using LorbeRel.Core.Models.Meshnet;
 
 namespace LorbeRel.Application.Services.Resiliency;
 

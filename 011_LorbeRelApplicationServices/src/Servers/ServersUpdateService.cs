@@ -4,8 +4,8 @@ using System.Threading.Tasks;
 using Microsoft.Extensions.Logging;
 using BrareVan.Communication.InProcess;
 using BrareVan.Infrastructure.Logging.Extensions;
-using BrareVan.LorbeRel.PeriodicTasks.Interfaces;
 using BrareVan.LorbeRel.Security.Contracts.Models.Authentication;
+using LorbeRel.Core.Models.Authentication;
 using BrareVan.LorbeRel.Security.Contracts.Startup;
 using BrareVan.LorbeRel.Vpn.Contracts.Interfaces;
 using BrareVan.LorbeRel.Vpn.Contracts.Notifications;
@@ -17,6 +17,8 @@ using LorbeRel.Core.Models.Handlers;
 using LorbeRel.Core.Models.Servers;
 using LorbeRel.Core.Validation;
 using LorbeRel.Infrastructure.Servers;
+using LorbeRel.Core.Interfaces.Startup;
+using LorbeRel.Core.PeriodicTasks;
 
 namespace LorbeRel.Application.Services.Servers;
 /// <summary>

@@ -7,13 +7,14 @@ using BrareVan.Communication.InProcess;
 using BrareVan.LorbeRel.Common.Extensions;
 using BrareVan.LorbeRel.Security.Contracts.DedicatedIp;
 using BrareVan.LorbeRel.Security.Contracts.Models.Authentication;
+using LorbeRel.Core.Models.Authentication;
 using BrareVan.LorbeRel.Security.Contracts.Startup;
 using BrareVan.LorbeRel.Shell.Abstractions.Navigation;
 using BrareVan.LorbeRel.Shell.Abstractions.Navigation.Extensions;
 using BrareVan.LorbeRel.Shell.Abstractions.Navigation.Uri;
 using BrareVan.LorbeRel.Vpn.Contracts.Interfaces;
 using BrareVan.LorbeRel.Vpn.Contracts.Requests;
-using BrareVan.UI.Localization.Extensions;
+using LorbeRel.Application.Localization.Extensions;
 using LorbeRel.Core.Contracts.Interfaces.Startup;
 using LorbeRel.Core.Enums;
 using LorbeRel.Core.Interfaces.DedicatedServer;
@@ -28,6 +29,7 @@ using LorbeRel.Core.Models.Vpn;
 using LorbeRel.Infrastructure.Connectivity;
 using LorbeRel.Resources;
 using LorbeRel.Service.Contracts.Models.Settings;
+using LorbeRel.Core.Interfaces.Startup;
 
 namespace LorbeRel.Application.Services.Settings
 {

@@ -8,17 +8,20 @@ using System.Threading.Tasks;
 using Microsoft.Extensions.Logging;
 using BrareVan.Communication.InProcess;
 using BrareVan.Liberation.OS.Devices.Interfaces;
-using BrareVan.LorbeRel.Common.Concurrency;
 using BrareVan.LorbeRel.Common.Extensions;
 using BrareVan.LorbeRel.Network.Contracts;
-using BrareVan.LorbeRel.Network.Contracts.AppCapabilities;
-using BrareVan.LorbeRel.Network.Contracts.CurrentNetwork;
 using BrareVan.LorbeRel.Network.Contracts.Messages;
 using BrareVan.LorbeRel.Network.Contracts.WifiScanner;
 using LorbeRel.Core.Messages.AutoConnect;
 using LorbeRel.Core.Messages.TrustedWifi;
 using LorbeRel.Core.Models.Settings;
 using LorbeRel.Shared;
+using LorbeRel.Core.Concurrency;
+using LorbeRel.Core.Interfaces.CurrentNetwork;
+using LorbeRel.Core.Interfaces.Network;
+using LorbeRel.Core.Models.CurrentNetwork;
+using LorbeRel.Infrastructure.AppCapabilities;
+using LorbeRel.Infrastructure.WifiScanner;
 
 namespace LorbeRel.Application.Services.TrustedWifi
 {

@@ -2,17 +2,20 @@ namespace LorbeRel.Application.Services.UcpDarkWebMonitor;
 
 using System;
 using System.Threading.Tasks;
-using Core;
-using Core.Interfaces.UcpDarkWebMonitor;
-using Core.Models.Notifications.Popups;
-using Core.Models.Notifications.UcpDarkWebMonitor;
-using Core.Models.Settings;
-using Core.Models.UcpDarkWebMonitor;
+using LorbeRel.Core;
+using LorbeRel.Core.Interfaces.UcpDarkWebMonitor;
+using LorbeRel.Core.Models.Notifications.Popups;
+using LorbeRel.Core.Models.Notifications.UcpDarkWebMonitor;
+using LorbeRel.Core.Models.Settings;
+using LorbeRel.Core.Models.UcpDarkWebMonitor;
 using LorbeRel;
 using BrareVan.Communication.InProcess;
-using BrareVan.LorbeRel.Common.Concurrency;
 using BrareVan.LorbeRel.Security.Contracts.Models.Users;
 using Microsoft.Extensions.Options;
+using LorbeRel.Core.Concurrency;
+using LorbeRel.FeatureConfig;
+using LorbeRel.Core.Models.Notifications.Popups;
+using LorbeRel.Core.Models.Notifications.UcpDarkWebMonitor;
 
 /// <summary>
 /// Holds the single cached breach-monitor state and publishes events only when a refresh actually

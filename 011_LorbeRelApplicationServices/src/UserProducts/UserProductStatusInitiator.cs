@@ -1,11 +1,13 @@
 using Microsoft.Extensions.Logging;
-using BrareVan.LorbeRel.PeriodicTasks.Interfaces;
 using BrareVan.LorbeRel.Security.Contracts.Models.Authentication;
+using LorbeRel.Core.Models.Authentication;
 using BrareVan.LorbeRel.Security.Contracts.Startup;
 using LorbeRel.Core.Interfaces.Messaging;
 using System;
 using System.Threading;
 using System.Threading.Tasks;
+using LorbeRel.Core.Interfaces.Startup;
+using LorbeRel.Core.PeriodicTasks;
 
 namespace LorbeRel.Application.Services.UserProducts;
 

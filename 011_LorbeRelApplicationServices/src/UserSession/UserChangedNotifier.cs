@@ -1,10 +1,12 @@
 using BrareVan.LorbeRel.Security.Contracts.Messages;
 using BrareVan.LorbeRel.Security.Contracts.Models.Authentication;
+using LorbeRel.Core.Models.Authentication;
 using BrareVan.LorbeRel.Security.Contracts.Startup;
 using LorbeRel.Core.Interfaces;
 using System.Threading;
 using System.Threading.Tasks;
 using LorbeRel.Core.Contracts.Interfaces.Startup;
+using LorbeRel.Core.Interfaces.Startup;
 
 namespace LorbeRel.Application.Services.UserSession;
 

@@ -3,14 +3,13 @@ using Microsoft.Extensions.Logging;
 using BrareVan.Communication.InProcess;
 using BrareVan.Infrastructure.Logging.Extensions;
 using BrareVan.LorbeRel.Common.Extensions;
-using BrareVan.LorbeRel.Network.Contracts.CurrentNetwork;
 using BrareVan.LorbeRel.Network.Contracts.WifiScanner;
 using BrareVan.LorbeRel.Notifications.Contracts.ToastNotifications;
 using LorbeRel.Resources;
 using BrareVan.LorbeRel.Security.Contracts.Models.Users;
 using BrareVan.LorbeRel.WifiSec;
 using BrareVan.LorbeRel.WifiSec.Enum;
-using BrareVan.UI.Localization.Extensions;
+using LorbeRel.Application.Localization.Extensions;
 using Consts = LorbeRel.Core.Common.Consts;
 using LorbeRel.Core.Common;
 using LorbeRel.Core.Errors;
@@ -21,6 +20,9 @@ using LorbeRel.Core.Messages.Settings;
 using LorbeRel.Core.Models.Notifications;
 using LorbeRel.Core.Models.Settings;
 using LorbeRel.Core.Enums;
+using LorbeRel.Core.Interfaces.CurrentNetwork;
+using LorbeRel.Core.Models.CurrentNetwork;
+using LorbeRel.Infrastructure.WifiScanner;
 
 namespace LorbeRel.Application.Services.WiFi;
 

@@ -1,5 +1,5 @@
 using System;
-using BrareVan.LorbeRel.PeriodicTasks.Interfaces;
+using LorbeRel.Core.PeriodicTasks;
 
 namespace LorbeRel.Infrastructure.Analytics;
 

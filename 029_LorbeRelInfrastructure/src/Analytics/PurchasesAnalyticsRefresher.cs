@@ -4,12 +4,14 @@ using System.Threading.Tasks;
 using Microsoft.Extensions.Logging;
 using BrareVan.LorbeRel.Common.Extensions;
 using BrareVan.LorbeRel.Security.Contracts.Models.Authentication;
+using LorbeRel.Core.Models.Authentication;
 using BrareVan.LorbeRel.Security.Contracts.Models.Users;
 using BrareVan.LorbeRel.Security.Contracts.Models.Users.Contracts.Purchases;
 using BrareVan.LorbeRel.Security.Contracts.Startup;
 using BrareVan.LorbeRel.Security.Contracts.UserData;
 using LorbeRel.Core.Contracts.Interfaces.Parallel;
 using LorbeRel.Core.Contracts.Models.Parallel;
+using LorbeRel.Core.Interfaces.Startup;
 
 namespace LorbeRel.Infrastructure.Analytics;
 

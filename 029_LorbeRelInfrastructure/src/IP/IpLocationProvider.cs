@@ -6,13 +6,13 @@ using MediatR;
 using Microsoft.Extensions.Logging;
 using BrareVan.Communication.InProcess;
 using BrareVan.Communication.Pipes.PubSub;
-using BrareVan.LorbeRel.PeriodicTasks;
-using BrareVan.LorbeRel.PeriodicTasks.Interfaces;
 using BrareVan.LorbeRel.Vpn.Contracts.Interfaces;
 using BrareVan.LorbeRel.Vpn.Contracts.Notifications;
 using LorbeRel.Core.Contracts.Interfaces.Startup;
 using LorbeRel.Core.Models.IP;
 using LorbeRel.Core.Models.Vpn;
+using LorbeRel.Core.Interfaces.Vpn;
+using LorbeRel.Core.PeriodicTasks;
 
 namespace LorbeRel.Infrastructure.IP;
 

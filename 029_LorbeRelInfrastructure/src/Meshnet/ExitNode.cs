@@ -1,9 +1,12 @@
-using BrareVan.LorbeRel.Meshnet.Contracts.Models;
+using LorbeRel.Core.Models.Meshnet;
+using LorbeRel.Core.Models.Meshnet.Contracts;
 using BrareVan.LorbeRel.Vpn.Contracts.Interfaces;
 using LorbeRel.Core.Models.Servers;
 using LorbeRel.Core.Models.Vpn;
 using System.Collections.Generic;
 using System.Threading.Tasks;
+using LorbeRel.Core.Interfaces.Vpn;
+using LorbeRel.Core.Meshnet;
 
 namespace LorbeRel.Infrastructure.Meshnet;
 

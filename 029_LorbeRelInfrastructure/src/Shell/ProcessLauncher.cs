@@ -4,7 +4,9 @@ using System.IO;
 using Microsoft.Extensions.Logging;
 using BrareVan.Infrastructure.Logging.Extensions;
 using BrareVan.LorbeRel.Shell.Abstractions;
-using BrareVan.UI.Localization.Extensions;
+using LorbeRel.Application.Localization.Extensions;
+using LorbeRel.Core.Enums;
+using LorbeRel.Core.Interfaces.Shell;
 
 namespace LorbeRel.Infrastructure.Shell;
 

@@ -1,7 +1,9 @@
 using BrareVan.LorbeRel.Meshnet.Contracts.Messages;
-using BrareVan.LorbeRel.Meshnet.Contracts.Models;
+using LorbeRel.Core.Models.Meshnet.Contracts;
 using LorbeRel.Core.Meshnet;
 using System.Threading.Tasks;
+using LorbeRel.Core.Messages.Meshnet;
+using LorbeRel.Core.Models.Meshnet;
 
 namespace LorbeRel.ServiceProxy.Meshnet
 {

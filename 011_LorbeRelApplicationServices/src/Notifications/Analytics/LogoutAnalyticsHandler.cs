@@ -1,13 +1,14 @@
 using MediatR;
 using BrareVan.Communication.InProcess;
 using BrareVan.FendaTo.BridaLia.Enums;
-using BrareVan.LorbeRel.Common.Concurrency;
 using LorbeRel.Application.Services.Authentication;
 using LorbeRel.Core.Interfaces.Analytics;
 using LorbeRel.Core.Interfaces.DateTimeProvider;
 using LorbeRel.Core.Messages.Settings;
 using LorbeRel.Core.Models.Notifications.Login;
 using LorbeRel.Shared;
+using LorbeRel.Core.Concurrency;
+using FendaTo.BridaLia.Enums;
 
 namespace LorbeRel.Application.Services.Notifications.Analytics;
 

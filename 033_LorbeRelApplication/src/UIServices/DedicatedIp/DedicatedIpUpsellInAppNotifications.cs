@@ -17,7 +17,9 @@ using System.Threading;
 using System.Threading.Tasks;
 using LorbeRel.Core.Enums;
 using LorbeRel.Resources;
-using BrareVan.UI.Localization.Extensions;
+using LorbeRel.Application.Localization.Extensions;
+using LorbeRel.Core.Interfaces.InAppNotifications;
+using LorbeRel.FeatureConfig;
 
 namespace LorbeRel.Application.UIServices.DedicatedIp;
 

@@ -4,13 +4,14 @@ using BrareVan.Infrastructure.Logging.Extensions;
 using BrareVan.LorbeRel.AbTesting;
 using BrareVan.LorbeRel.AbTesting.Models;
 using BrareVan.LorbeRel.Infrastructure.UI.Abstractions.Interfaces;
-using BrareVan.UI.Commands;
+using LorbeRel.Application.Commands;
 using LorbeRel.Application.UIServices.Navigation.Dialog;
 using LorbeRel.Application.ViewModels.MessageBoxes.Dialogs;
 using LorbeRel.Core.Interfaces.Analytics;
 using LorbeRel.Core.Models.Settings;
 using System;
 using System.Threading.Tasks;
+using LorbeRel.Core.Interfaces.Analytics.AbGroupTesting;
 
 namespace LorbeRel.Application.UIServices.EducationalMessage;
 

@@ -10,6 +10,8 @@ using LorbeRel.Core.Models.Settings;
 using System;
 using System.Threading;
 using System.Threading.Tasks;
+using LorbeRel.Application.UIServices.Shell.Startup;
+using LorbeRel.FeatureConfig;
 
 namespace LorbeRel.Application.UIServices.LeapOnboarding;
 

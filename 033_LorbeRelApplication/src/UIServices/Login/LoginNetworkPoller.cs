@@ -1,5 +1,4 @@
 using BrareVan.Communication.InProcess;
-using BrareVan.LorbeRel.PeriodicTasks.Interfaces;
 using LorbeRel.Core.Interfaces.CurrentNetwork;
 using LorbeRel.Core.Models.Settings;
 using Microsoft.Extensions.Logging;
@@ -8,6 +7,8 @@ using System.Diagnostics;
 using System.Threading;
 using System.Threading.Tasks;
 using System;
+using LorbeRel.Core.PeriodicTasks;
+using LorbeRel.FeatureConfig;
 
 namespace LorbeRel.Application.UIServices.Login;
 

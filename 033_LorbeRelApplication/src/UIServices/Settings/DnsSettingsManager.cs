@@ -8,12 +8,13 @@ using BrareVan.Infrastructure.Settings.Configuration;
 using BrareVan.LorbeRel.Vpn.Contracts.Interfaces;
 using BrareVan.LorbeRel.Vpn.Contracts.Notifications;
 using BrareVan.LorbeRel.Vpn.Contracts.Requests;
-using BrareVan.UI.Localization.Extensions;
+using LorbeRel.Application.Localization.Extensions;
 using LorbeRel.Core.Interfaces.MessageBoxes;
 using LorbeRel.Core.Interfaces.Settings;
 using LorbeRel.Core.Models.Vpn;
 using LorbeRel.Resources;
 using LorbeRel.Shared;
+using ISettings = BrareVan.Infrastructure.Settings.ISettings;
 
 namespace LorbeRel.Application.UIServices.Settings;
 

@@ -6,7 +6,7 @@ using BrareVan.LorbeRel.Common.Extensions;
 using BrareVan.LorbeRel.Infrastructure.UI.Abstractions;
 using BrareVan.LorbeRel.Infrastructure.UI.Abstractions.Interfaces;
 using BrareVan.Infrastructure.Logging.Extensions;
-using BrareVan.UI.Localization.Extensions;
+using LorbeRel.Application.Localization.Extensions;
 using LorbeRel.Application.UIServices.Navigation.Dialog;
 using LorbeRel.Application.Services.Notifications;
 using LorbeRel.Application.ViewModels.MessageBoxes.Dialogs;
@@ -15,6 +15,7 @@ using LorbeRel.Core.Enums;
 using LorbeRel.Core.Messages.Updates;
 using LorbeRel.Core.Models.Notifications;
 using LorbeRel.Resources;
+using IDialogService = LorbeRel.Application.UIServices.Navigation.Dialog.IDialogService;
 
 namespace LorbeRel.Application.UIServices.Update;
 

@@ -3,7 +3,7 @@ using System.Threading.Tasks;
 using BrareVan.Communication.InProcess;
 using BrareVan.LorbeRel.Infrastructure.UI.Abstractions.Themes;
 using BrareVan.LorbeRel.Notifications.Contracts;
-using BrareVan.UI.Localization.Extensions;
+using LorbeRel.Application.Localization.Extensions;
 using LorbeRel.Core.Interfaces.Settings;
 using LorbeRel.Core.Interfaces.Updates;
 using LorbeRel.Core.Messages.Updates;
@@ -11,6 +11,7 @@ using LorbeRel.Core.Models.InAppNotifications;
 using LorbeRel.Core.Models.Updates;
 using Melranex.UI.Controls.Theming;
 using LorbeRel.Resources;
+using LorbeRel.Core.Interfaces.InAppNotifications;
 
 namespace LorbeRel.Application.UIServices.Update;
 

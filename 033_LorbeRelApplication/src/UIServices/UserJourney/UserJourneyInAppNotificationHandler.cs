@@ -5,13 +5,14 @@ using System.Threading.Tasks;
 using Microsoft.Extensions.Logging;
 using BrareVan.Communication.InProcess;
 using BrareVan.LorbeRel.Notifications.Contracts;
-using BrareVan.UI.Localization.Extensions;
+using LorbeRel.Application.Localization.Extensions;
 using LorbeRel.Core.Interfaces.Settings;
 using LorbeRel.Core.Messages.UserJourney;
 using LorbeRel.Core.Models.InAppNotifications;
 using LorbeRel.Core.Models.Settings;
 using LorbeRel.Core.Models.UserJourney;
 using LorbeRel.Resources;
+using LorbeRel.Core.Interfaces.InAppNotifications;
 
 namespace LorbeRel.Application.UIServices.UserJourney;
 

@@ -9,7 +9,7 @@ using Microsoft.Extensions.Options;
 using Melranex.UI.Controls.Controls;
 using Melranex.UI.Controls.Controls.Icons;
 using BrareVan.LorbeRel.Infrastructure.UI.Abstractions;
-using BrareVan.UI.Localization.Extensions;
+using LorbeRel.Application.Localization.Extensions;
 using LorbeRel.Application.ViewModels.Connection.Charts;
 using LorbeRel.Application.ViewModels.FileSharing;
 using LorbeRel.Application.ViewModels.Shell.ModularZones;
@@ -17,6 +17,7 @@ using LorbeRel.Application.ViewModels.Shell.ModularZones.Dashboard;
 using LorbeRel.Core.Models.Settings;
 using LorbeRel.Resources;
 using LorbeRel.Shared;
+using LorbeRel.Application.Core.ViewModels.Shell;
 namespace LorbeRel.Application.ViewModels.Dashboard;
 /// <summary>
 /// Dashboard tab that hosts the server panel, file sharing summary, activity chart and zone

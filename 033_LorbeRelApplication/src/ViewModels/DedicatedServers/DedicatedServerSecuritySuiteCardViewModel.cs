@@ -17,6 +17,9 @@ using BrareVan.LorbeRel.Shell.Abstractions;
 using LorbeRel.Resources;
 using LorbeRel.Core.Models.Settings;
 using LorbeRel.Service.Contracts.Models.Settings;
+using LorbeRel.Core.Interfaces.Application;
+using FendaTo.BridaLia.Interfaces;
+using LorbeRel.Core.Interfaces.TrustPass;
 
 namespace LorbeRel.Application.ViewModels.DedicatedServers;
 

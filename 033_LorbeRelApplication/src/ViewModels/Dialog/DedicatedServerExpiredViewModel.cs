@@ -6,11 +6,13 @@ using Microsoft.Extensions.Options;
 using BrareVan.Communication.InProcess;
 using BrareVan.LorbeRel.Security.Contracts.TrustPass;
 using BrareVan.LorbeRel.Shell.Abstractions;
-using BrareVan.UI.Commands;
+using LorbeRel.Application.Commands;
 using LorbeRel.Application.UIServices.Localization;
 using LorbeRel.Application.ViewModels.Servers.ServerList.Search;
 using LorbeRel.Core.Enums;
 using LorbeRel.Core.Models.Notifications;
+using LorbeRel.Core.Interfaces.Application;
+using LorbeRel.Core.Interfaces.TrustPass;
 
 namespace LorbeRel.Application.ViewModels.Dialog;
 

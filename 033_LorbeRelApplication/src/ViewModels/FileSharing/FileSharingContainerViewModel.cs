@@ -1,3 +1,4 @@
+using BrareVan.LorbeRel.Infrastructure.UI.Abstractions.Zones;
 using Caliburn.Micro;
 using CommunityToolkit.Mvvm.Input;
 using MediatR;
@@ -12,8 +13,8 @@ using BrareVan.LorbeRel.Common.Extensions;
 using BrareVan.LorbeRel.Shell.Abstractions.Main.IconState;
 using BrareVan.LorbeRel.Shell.Abstractions.Navigation.Extensions;
 using BrareVan.UI.Aurora.Controls.Controls.Icons;
-using BrareVan.UI.Commands;
-using BrareVan.UI.Localization.Extensions;
+using LorbeRel.Application.Commands;
+using LorbeRel.Application.Localization.Extensions;
 using LorbeRel.Application.Extensions;
 using LorbeRel.Application.ViewModels.FileSharing.Events;
 using LorbeRel.Application.ViewModels.Meshnet.Utilities;
@@ -279,7 +280,7 @@ namespace LorbeRel.Application.ViewModels.FileSharing
         {
             var allPendingSessions = _transferEntities.GetAllPendingSessions();
 
-            var hasPendingIncomingSessions = allPendingSessions.Any(x => x.Direction == InOut.INCOMING);
+            var hasPendingIncomingSessions = allPendingSessions.Any(x => x.Direction == InOut.Incoming);
             // The inner assignment in the true branch writes the same value the outer assignment
             // then sets.
             Icon.Type = hasPendingIncomingSessions

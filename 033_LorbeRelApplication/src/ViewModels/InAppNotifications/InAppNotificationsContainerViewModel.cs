@@ -9,7 +9,7 @@ using Microsoft.Extensions.Options;
 using MediatR;
 using BrareVan.Communication.InProcess;
 using BrareVan.Infrastructure.Logging.Extensions;
-using BrareVan.UI.Commands;
+using LorbeRel.Application.Commands;
 using LorbeRel.Application.ViewModels.FileSharing.Events;
 using LorbeRel.Application.ViewModels.Shell.Enums;
 using LorbeRel.Core.Models.Meshnet;
@@ -22,6 +22,7 @@ using BrareVan.LorbeRel.Notifications.Contracts;
 using LorbeRel.Shared;
 using LorbeRel.Core.Messages.Header;
 using LorbeRel.Core.Messages.Meshnet;
+using LorbeRel.Core.Interfaces.InAppNotifications;
 
 namespace LorbeRel.Application.ViewModels.InAppNotifications
 {
@@ -380,7 +381,7 @@ namespace LorbeRel.Application.ViewModels.InAppNotifications
             // so a pending download shows the "new" state even while another transfer is running.
             // Direction is checked only here; an active transfer in either direction counts below.
             if (allSessions.Any(
-                    session => session.Direction == InOut.In
+                    session => session.Direction == InOut.Incoming
                         && session.Root.State
                         is SessionNodeStatus.RequestQueued
                         or SessionNodeStatus.RequestRejected))

@@ -11,8 +11,7 @@ using BrareVan.LorbeRel.Security.Contracts.Enums.Login;
 using BrareVan.LorbeRel.Security.Contracts.Messages.Login;
 using BrareVan.LorbeRel.Shell.Abstractions.Dispatchers;
 using BrareVan.LorbeRel.Shell.Abstractions.Navigation.Arguments;
-using BrareVan.UI.Aurora.Models.Navigation;
-using BrareVan.UI.Commands;
+using LorbeRel.Application.Commands;
 using LorbeRel.Application.UIServices.Login;
 using LorbeRel.Application.UIServices.Shell.Startup;
 using LorbeRel.Application.ViewModels.Login.Notifications;
@@ -25,6 +24,7 @@ using LorbeRel.Core.Models.Notifications.Login;
 using LorbeRel.Application.ViewModels.LanguageControl;
 using Caliburn.Micro;
 using LorbeRel.Core.Messages.Settings;
+using LorbeRel.FeatureConfig;
 
 namespace LorbeRel.Application.ViewModels.Login;
 

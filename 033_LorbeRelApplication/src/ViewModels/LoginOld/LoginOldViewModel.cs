@@ -9,7 +9,7 @@ using BrareVan.Communication.InProcess;
 using BrareVan.LorbeRel.Security.Contracts.Authentication;
 using BrareVan.LorbeRel.Security.Contracts.Messages.Login;
 using BrareVan.LorbeRel.Security.Messages.Login;
-using BrareVan.UI.Localization.Extensions;
+using LorbeRel.Application.Localization.Extensions;
 using LorbeRel.Application.UIServices.ErrorsRepository;
 using LorbeRel.Application.UIServices.Login;
 using LorbeRel.Application.UIServices.Shell.Startup;
@@ -20,6 +20,7 @@ using LorbeRel.Core.Messages.Settings;
 using LorbeRel.Core.Models.Notifications.Login;
 using LorbeRel.Core.Models.Settings;
 using LorbeRel.Resources;
+using LorbeRel.FeatureConfig;
 
 namespace LorbeRel.Application.ViewModels.LoginOld;
 
@@ -328,9 +329,9 @@ public class LoginOldViewModel : Screen,
     /// <summary>
     /// Every non-network login failure is shown as a cancelled request.
     /// </summary>
-    private void SetLoginApiError(BrareVan.LorbeRel.Security.Contracts.Models.Authentication.ApiResultType resultType)
+    private void SetLoginApiError(global::LorbeRel.Core.Models.Authentication.ApiResultType resultType)
     {
-        if (resultType == BrareVan.LorbeRel.Security.Contracts.Models.Authentication.ApiResultType.NetworkError)
+        if (resultType == global::LorbeRel.Core.Models.Authentication.ApiResultType.NetworkError)
         {
             Error = TranslationKeys.PleaseCheckConnecionAndRetry.GetEnumValue();
             ErrorHeader = TranslationKeys.ErrorGeneric.GetEnumValue();
@@ -341,9 +342,9 @@ public class LoginOldViewModel : Screen,
         ErrorHeader = TranslationKeys.ErrorGeneric.GetEnumValue();
     }
 
-    private void SetRegisterApiError(BrareVan.LorbeRel.Security.Contracts.Models.Authentication.ApiResultType resultType)
+    private void SetRegisterApiError(global::LorbeRel.Core.Models.Authentication.ApiResultType resultType)
     {
-        if (resultType == BrareVan.LorbeRel.Security.Contracts.Models.Authentication.ApiResultType.NetworkError)
+        if (resultType == global::LorbeRel.Core.Models.Authentication.ApiResultType.NetworkError)
         {
             Error = TranslationKeys.PleaseCheckConnecionAndRetry.GetEnumValue();
             ErrorHeader = TranslationKeys.SignUpHasFailed.GetEnumValue();

@@ -6,11 +6,13 @@ using Microsoft.Extensions.Options;
 using BrareVan.Communication.InProcess;
 using BrareVan.LorbeRel.Security.Contracts.DedicatedIp;
 using BrareVan.LorbeRel.Vpn.Contracts.Messages.DedicatedIp;
-using BrareVan.UI.Commands;
+using LorbeRel.Application.Commands;
 using LorbeRel.Core.Enums;
 using LorbeRel.Core.Interfaces.Settings;
 using LorbeRel.Core.Models.Notifications;
 using LorbeRel.Core.Models.Settings;
+using LorbeRel.FeatureConfig;
+using LorbeRel.Core.Messages.DedicatedIp;
 
 namespace LorbeRel.Application.ViewModels.Settings;
 

@@ -8,6 +8,7 @@ using BrareVan.LorbeRel.Security.Contracts.BillingAlert;
 using BrareVan.LorbeRel.Security.Contracts.BillingAlert.Models;
 using BrareVan.LorbeRel.Security.Contracts.BillingAlert.Messages;
 using BrareVan.LorbeRel.Security.Contracts.Models.Authentication;
+using LorbeRel.Core.Models.Authentication;
 using BrareVan.LorbeRel.Security.Contracts.Models.Users;
 using BrareVan.LorbeRel.Security.Contracts.Startup;
 using BrareVan.LorbeRel.Security.Contracts.TrustPass;
@@ -30,6 +31,10 @@ using LorbeRel.Core.Models.Settings;
 using LorbeRel.Core.Strings;
 using LorbeRel.Resources;
 using LorbeRel.Shared;
+using LorbeRel.Core.Interfaces.Startup;
+using LorbeRel.Core.Interfaces.BillingAlert;
+using LorbeRel.Core.Interfaces.TrustPass;
+using LorbeRel.Core.Models.BillingAlert;
 
 namespace LorbeRel.Application.ViewModels.Settings;
 
@@ -48,7 +53,7 @@ public class MyAccountViewModel : Screen, IOnUserChange, IAppEvent, IOnUserStatu
     private readonly ICurrentUser _currentUser;
     private readonly ITrustPassUrlProvider _trustPassUrlProvider;
     private readonly ITranslationProvider _translationProvider;
-    private readonly BrareVan.LorbeRel.Shell.Abstractions.IBrowser _browser;
+    private readonly LorbeRel.Core.Interfaces.Application.IBrowser _browser;
 
     private BillingAlertMessage? _billingAlertMessage;
     private string? _expirationTroubleshooterButtonUrl;
@@ -86,7 +91,7 @@ public class MyAccountViewModel : Screen, IOnUserChange, IAppEvent, IOnUserStatu
         IFeatureConfigFacade featureConfig,
         ICurrentUser currentUser,
         ITranslationProvider translationProvider,
-        BrareVan.LorbeRel.Shell.Abstractions.IBrowser browser,
+        LorbeRel.Core.Interfaces.Application.IBrowser browser,
         ILogger<MyAccountViewModel> log)
     {
         _eventFacade = eventFacade;

@@ -16,9 +16,10 @@ using BrareVan.Infrastructure.Logging.Extensions;
 using LorbeRel.Core.Messages.Settings;
 using Melranex.UI.Controls.Controls.Icons;
 using Melranex.UI.Controls.Controls;
-using BrareVan.UI.Localization.Extensions;
+using LorbeRel.Application.Localization.Extensions;
 using LorbeRel.Core.Models.Settings;
 using LorbeRel.Resources;
+using LorbeRel.Application.Core.ViewModels.Shell;
 
 namespace LorbeRel.Application.ViewModels.Settings;
 

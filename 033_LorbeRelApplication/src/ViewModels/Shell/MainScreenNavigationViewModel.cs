@@ -15,7 +15,7 @@ using BrareVan.LorbeRel.Infrastructure.UI.Abstractions;
 using BrareVan.LorbeRel.Infrastructure.UI.Abstractions.Lifecycle;
 using BrareVan.LorbeRel.Infrastructure.UI.Abstractions.Navigation;
 using BrareVan.LorbeRel.PeriodicTasks.Interfaces;
-using BrareVan.UI.Localization.Interfaces;
+using LorbeRel.Application.Localization.Interfaces;
 using LorbeRel.Application.Commands;
 using LorbeRel.Application.UIServices.Navigation;
 using LorbeRel.Application.ViewModels.Dashboard;
@@ -32,7 +32,10 @@ using LorbeRel.Core.Messages.Meshnet;
 using LorbeRel.Core.Messages.EvriLix;
 using LorbeRel.Core.Messages.Settings;
 using LorbeRel.Core.Models.Settings;
+using LorbeRel.Application.Core.ViewModels.Shell;
 using Screen = Caliburn.Micro.Screen;
+using LorbeRel.Core.PeriodicTasks;
+using LorbeRel.FeatureConfig;
 
 namespace LorbeRel.Application.ViewModels.Shell
 {

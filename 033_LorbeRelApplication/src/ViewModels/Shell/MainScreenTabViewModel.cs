@@ -7,7 +7,7 @@ using BrareVan.LorbeRel.Infrastructure.UI.Abstractions;
 using BrareVan.LorbeRel.Infrastructure.UI.Abstractions.Lifecycle;
 using BrareVan.LorbeRel.Infrastructure.UI.Abstractions.Navigation;
 using BrareVan.LorbeRel.PeriodicTasks.Interfaces;
-using BrareVan.UI.Localization.Interfaces;
+using LorbeRel.Application.Localization.Interfaces;
 using LorbeRel.Application.UIServices.Navigation;
 using LorbeRel.Application.ViewModels.Dashboard;
 using LorbeRel.Application.ViewModels.InAppNotifications;
@@ -30,7 +30,10 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows;
+using LorbeRel.Application.Core.ViewModels.Shell;
 using Task = System.Threading.Tasks.Task;
+using LorbeRel.Core.PeriodicTasks;
+using LorbeRel.FeatureConfig;
 
 namespace LorbeRel.Application.ViewModels.Shell;
 

@@ -3,7 +3,7 @@ using CommunityToolkit.Mvvm.Input;
 using Microsoft.Extensions.Options;
 using BrareVan.Communication.InProcess;
 using BrareVan.LorbeRel.Vpn.Contracts.Messages.DedicatedIp;
-using BrareVan.UI.Commands;
+using LorbeRel.Application.Commands;
 using LorbeRel.Application.Messages.DedicatedIP;
 using LorbeRel.Application.Messages.DedicatedIp;
 using LorbeRel.Application.ViewModels.DedicatedIp.Helpers;
@@ -12,6 +12,8 @@ using LorbeRel.Application.ViewModels.Servers.ServerList;
 using LorbeRel.Application.ViewModels.Servers.ServerList.Models;
 using LorbeRel.Core.Messages.Tray;
 using LorbeRel.Core.Models.Settings;
+using LorbeRel.Core.Messages.DedicatedIp;
+using LorbeRel.FeatureConfig;
 
 namespace LorbeRel.Application.ViewModels.Tray;
 

@@ -13,7 +13,7 @@ using BrareVan.LorbeRel.Infrastructure.UI.Abstractions;
 using BrareVan.LorbeRel.Infrastructure.UI.Abstractions.Navigation;
 using BrareVan.LorbeRel.Security.Contracts.Models.Users;
 using BrareVan.LorbeRel.Security.Contracts.Startup;
-using BrareVan.UI.Localization.Extensions;
+using LorbeRel.Application.Localization.Extensions;
 using LorbeRel.Application.ViewModels.Shell.ModularZones.Main;
 using LorbeRel.Core.Interfaces.Analytics;
 using LorbeRel.Core.Interfaces.UcpDarkWebMonitor;
@@ -21,6 +21,9 @@ using LorbeRel.Core.Models.Notifications.UcpDarkWebMonitor;
 using LorbeRel.Core.Models.Settings;
 using LorbeRel.Core.Models.UcpDarkWebMonitor;
 using LorbeRel.Resources;
+using LorbeRel.Application.Core.ViewModels.Shell;
+using LorbeRel.Core.Interfaces.Startup;
+using LorbeRel.FeatureConfig;
 
 namespace LorbeRel.Application.ViewModels.UcpDarkWebMonitor
 {
@@ -198,14 +201,14 @@ namespace LorbeRel.Application.ViewModels.UcpDarkWebMonitor
             }
         }
 
-        public async Task OnUserChanged(BrareVan.LorbeRel.Security.Contracts.Models.Authentication.User user, CancellationToken cancellationToken)
+        public async Task OnUserChanged(global::LorbeRel.Core.Models.Authentication.User user, CancellationToken cancellationToken)
         {
             // A user switch is handled like a status change: logged in re-picks the view, logged
             // out resets the manager.
             await OnUserStatusChanged(user, cancellationToken);
         }
 
-        public async Task OnUserStatusChanged(BrareVan.LorbeRel.Security.Contracts.Models.Authentication.User user, CancellationToken cancellationToken)
+        public async Task OnUserStatusChanged(global::LorbeRel.Core.Models.Authentication.User user, CancellationToken cancellationToken)
         {
             if (user.IsLoggedIn())
             {

@@ -1,7 +1,8 @@
 using System.Linq;
-using BrareVan.LorbeRel.Connection.ServerListPayload;
+using LorbeRel.Core.Models.Servers.Version2;
 using LorbeRel.Core.Models.Vpn;
 using LorbeRel.Shared;
+using LorbeRel.Core.Models.Servers.Contracts;
 
 namespace LorbeRel.Core.Models.Servers;
 

@@ -1,6 +1,5 @@
 using Caliburn.Micro;
 using Microsoft.Extensions.Logging;
-using BrareVan.LorbeRel.Common.Concurrency;
 using BrareVan.Communication.InProcess;
 using BrareVan.LorbeRel.Security.Contracts.Models.Users;
 using BrareVan.LorbeRel.Vpn.Contracts.Interfaces;
@@ -13,6 +12,7 @@ using LorbeRel.Core.Messages.Status;
 using LorbeRel.Core.Models.Notifications.Login;
 using LorbeRel.Core.Models.UiStates;
 using LorbeRel.Core.Models.Vpn;
+using LorbeRel.Core.Concurrency;
 
 namespace LorbeRel.Application.UIServices.Connection.State;
 

@@ -3,13 +3,13 @@ using Microsoft.Extensions.Logging;
 using BrareVan.Communication.InProcess;
 using BrareVan.Infrastructure.Logging.Extensions;
 using BrareVan.FendaTo.Core.Interfaces;
-using BrareVan.LorbeRel.Common.Results;
 using LorbeRel.Application.UIServices.DalroFen;
 using LorbeRel.Core.Errors;
 using LorbeRel.Core.Interfaces.Meshnet;
 using LorbeRel.Core.Interfaces.Meshnet.Service;
 using LorbeRel.Core.Messages.Meshnet;
 using System.Threading.Tasks;
+using LorbeRel.Core.Models.Functional;
 
 namespace LorbeRel.Application.UIServices.Meshnet.Service
 {

@@ -5,13 +5,15 @@ using Microsoft.Extensions.Options;
 using BrareVan.Communication.InProcess;
 using BrareVan.LorbeRel.Shell.Abstractions;
 using BrareVan.UI.Aurora.Controls.Notifications;
-using BrareVan.UI.Commands;
-using BrareVan.UI.Localization.Extensions;
+using LorbeRel.Application.Commands;
+using LorbeRel.Application.Localization.Extensions;
 using LorbeRel.Application.UIServices.ErrorsRepository;
 using LorbeRel.Application.UIServices.Login;
 using LorbeRel.Core.Interfaces.Settings;
 using LorbeRel.Resources;
+using LorbeRel.Core.Interfaces.Application;
 using ApiResultType = BrareVan.LorbeRel.Security.Contracts.Models.Authentication.ApiResultType;
+using ApiResultType = LorbeRel.Core.Models.Authentication.ApiResultType;
 
 namespace LorbeRel.Application.ViewModels.Login.Notifications;
 

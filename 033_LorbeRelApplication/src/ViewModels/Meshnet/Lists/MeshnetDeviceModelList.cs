@@ -2,7 +2,6 @@ using Microsoft.Extensions.Logging;
 using Microsoft.Extensions.Options;
 using Melranex.UI.Controls.Collections;
 using BrareVan.Communication.InProcess;
-using BrareVan.LorbeRel.Meshnet.Contracts.Interfaces;
 using BrareVan.LorbeRel.Meshnet.Contracts.Messages;
 using BrareVan.LorbeRel.Meshnet.Contracts.Settings;
 using BrareVan.LorbeRel.Vpn.Contracts.Notifications;
@@ -16,6 +15,10 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using MeshnetDevice = BrareVan.LorbeRel.Meshnet.Contracts.Models.MeshnetDevice;
+using LorbeRel.Core.Interfaces.Meshnet;
+using LorbeRel.Core.Interfaces.Meshnet.Service;
+using LorbeRel.Core.Messages.Meshnet;
+using LorbeRel.Core.Models.UiStates;
 
 namespace LorbeRel.Application.ViewModels.Meshnet.Lists
 {

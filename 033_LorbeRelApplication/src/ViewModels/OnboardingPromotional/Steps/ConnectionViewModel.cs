@@ -11,7 +11,7 @@ using BrareVan.LorbeRel.Infrastructure.UI.Abstractions.LeapOnboarding;
 using BrareVan.LorbeRel.Security.Contracts.Models.Users;
 using BrareVan.LorbeRel.Security.Contracts.Models.Users.Contracts.DedicatedServers;
 using BrareVan.LorbeRel.Vpn.Contracts.Messages.DedicatedIp;
-using BrareVan.UI.Commands;
+using LorbeRel.Application.Commands;
 using LorbeRel.Application.Collections.Interfaces;
 using LorbeRel.Application.Extensions;
 using LorbeRel.Application.UIServices.Localization;
@@ -32,6 +32,7 @@ using LorbeRel.Service.Contracts.Models.Settings;
 using LorbeRel.Shared;
 using BrareVan.LorbeRel.Vpn.Helpers;
 using Microsoft.Extensions.Logging;
+using LorbeRel.Core.Messages.DedicatedIp;
 
 namespace LorbeRel.Application.ViewModels.OnboardingPromotional.Steps;
 

@@ -6,7 +6,7 @@ using MediatR;
 using Microsoft.Extensions.Options;
 using BrareVan.Communication.InProcess;
 using BrareVan.LorbeRel.Vpn.Contracts.Messages.DedicatedIp;
-using BrareVan.UI.Commands;
+using LorbeRel.Application.Commands;
 using LorbeRel.Application.Messages.DedicatedIP;
 using LorbeRel.Application.Messages.DedicatedIp;
 using LorbeRel.Application.ViewModels.DedicatedIp.Enums;
@@ -18,6 +18,8 @@ using LorbeRel.Core.Interfaces.Settings;
 using LorbeRel.Core.Messages.Dialog;
 using LorbeRel.Core.Models.Notifications;
 using LorbeRel.Core.Models.Settings;
+using LorbeRel.Core.Messages.DedicatedIp;
+using LorbeRel.FeatureConfig;
 
 namespace LorbeRel.Application.ViewModels.Servers.DedicatedIP;
 

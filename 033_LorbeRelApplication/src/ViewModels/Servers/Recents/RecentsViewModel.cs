@@ -18,7 +18,8 @@ using BrareVan.Communication.InProcess;
 using BrareVan.LorbeRel.Shell.Abstractions.Dispatchers;
 using BrareVan.LorbeRel.Vpn.Contracts.Requests;
 using LorbeRel.Core.Messages.RecentsServers;
-using BrareVan.UI.Commands;
+using LorbeRel.Application.Commands;
+using LorbeRel.FeatureConfig;
 
 namespace LorbeRel.Application.ViewModels.Servers.Recents
 {

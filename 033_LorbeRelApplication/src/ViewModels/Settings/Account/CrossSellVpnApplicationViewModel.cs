@@ -10,7 +10,7 @@ using BrareVan.Infrastructure.Logging.Extensions;
 using BrareVan.Infrastructure.Settings.Options.Localized;
 using BrareVan.LorbeRel.Security.Contracts.Models.Users;
 using BrareVan.LorbeRel.Shell.Abstractions;
-using BrareVan.UI.Commands;
+using LorbeRel.Application.Commands;
 using LorbeRel.Application.UIServices.Navigation.Dialog;
 using LorbeRel.Core.Enums;
 using LorbeRel.Core.Interfaces.Upsell;
@@ -18,6 +18,7 @@ using LorbeRel.Core.Models.Notifications;
 using LorbeRel.Core.Models.Settings;
 using LorbeRel.Core.Models.UpSell;
 using LorbeRel.Shared;
+using LorbeRel.Core.Interfaces.Application;
 
 #nullable enable
 namespace LorbeRel.Application.ViewModels.Settings.Account

@@ -6,13 +6,15 @@ using Microsoft.Extensions.Logging;
 using BrareVan.Communication.InProcess;
 using BrareVan.Infrastructure.Logging.Extensions;
 using BrareVan.LorbeRel.Security.Contracts.Models.Authentication;
+using LorbeRel.Core.Models.Authentication;
 using BrareVan.LorbeRel.Security.Contracts.Models.Users;
 using BrareVan.LorbeRel.Security.Contracts.Startup;
-using BrareVan.UI.Commands;
+using LorbeRel.Application.Commands;
 using LorbeRel.Core.Enums;
 using LorbeRel.Core.Interfaces.Messaging;
 using LorbeRel.Core.Messages.Membership;
 using LorbeRel.Core.Models.Notifications;
+using LorbeRel.Core.Interfaces.Startup;
 
 namespace LorbeRel.Application.ViewModels.Settings.Account;
 

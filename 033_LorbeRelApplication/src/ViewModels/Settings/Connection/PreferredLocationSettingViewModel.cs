@@ -13,8 +13,8 @@ using BrareVan.LorbeRel.Security.Contracts.DedicatedIp;
 using BrareVan.LorbeRel.Security.Contracts.Models.Users;
 using BrareVan.LorbeRel.Security.Contracts.Models.Users.Contracts.DedicatedServers;
 using BrareVan.LorbeRel.Shell.Abstractions.Navigation.Arguments;
-using BrareVan.UI.Localization.Controls;
-using BrareVan.UI.Localization.Interfaces;
+using LorbeRel.Application.Localization.Controls;
+using LorbeRel.Application.Localization.Interfaces;
 using LorbeRel.Application.Extensions;
 using LorbeRel.Application.UIServices.Settings;
 using LorbeRel.Application.ViewModels.Settings.Models;
@@ -34,7 +34,7 @@ using LorbeRel.Service.Contracts.Models.Settings;
 using LorbeRel.Shared;
 using LorbeRel.Shared.Core;
 using MelranexUiIcons = Melranex.UI.Controls.Controls.Icons.IconTypes;
-using UiLocalizationExtensions = BrareVan.UI.Localization.Extensions.TranslationExtensions;
+using UiLocalizationExtensions = LorbeRel.Application.Localization.Extensions.TranslationExtensions;
 
 namespace LorbeRel.Application.ViewModels.Settings.Connection;
 

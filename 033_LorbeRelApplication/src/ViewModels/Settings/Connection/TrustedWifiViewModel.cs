@@ -7,19 +7,23 @@ using CommunityToolkit.Mvvm.Input;
 using Microsoft.Extensions.Logging;
 using BrareVan.Communication.InProcess;
 using BrareVan.Infrastructure.Logging.Extensions;
-using BrareVan.UI.Commands;
+using LorbeRel.Application.Commands;
 using BrareVan.LorbeRel.Network.Contracts.AppCapabilities;
 using BrareVan.LorbeRel.Network.Contracts.CurrentNetwork;
+using LorbeRel.Core.Models.CurrentNetwork;
 using BrareVan.LorbeRel.Shell.Abstractions;
-using BrareVan.UI.Localization.Extensions;
+using LorbeRel.Application.Localization.Extensions;
 using LorbeRel.Application.Services.TrustedWifi;
 using LorbeRel.Core.Enums;
 using LorbeRel.Core.Interfaces.MessageBoxes;
 using LorbeRel.Core.Messages.TrustedWifi;
 using LorbeRel.Core.Models.Notifications;
 using LorbeRel.Core.Models.Notifications.Connection;
+using LorbeRel.Core.Interfaces.Shell;
 using UIKeys = LorbeRel.Resources.TranslationKeys;
 using Wifi = LorbeRel.Application.Services.TrustedWifi.Wifi;
+using LorbeRel.Core.Interfaces.CurrentNetwork;
+using LorbeRel.Infrastructure.AppCapabilities;
 
 #nullable enable
 namespace LorbeRel.Application.ViewModels.Settings.Connection

@@ -8,13 +8,14 @@ using Microsoft.Extensions.Logging;
 using BrareVan.Infrastructure.Logging.Extensions;
 using BrareVan.FendaTo.BridaLia.Interfaces;
 using BrareVan.LorbeRel.Common.Extensions;
-using BrareVan.UI.Localization.Interfaces;
+using LorbeRel.Application.Localization.Interfaces;
 using LorbeRel.Application.Extensions;
 using LorbeRel.Application.SystemHelpers;
 using LorbeRel.Application.UIServices.Localization;
 using LorbeRel.Application.ViewModels.Settings.Models;
 using LorbeRel.Core.Localization;
 using ILogger = Microsoft.Extensions.Logging.ILogger;
+using FendaTo.BridaLia.Interfaces;
 
 namespace LorbeRel.Application.ViewModels.Settings.General;
 

@@ -11,8 +11,8 @@ using BrareVan.Communication.InProcess;
 using BrareVan.Infrastructure.Logging.Extensions;
 using BrareVan.DalroFen.Utilities;
 using BrareVan.LorbeRel.Common.Extensions;
-using BrareVan.UI.Commands;
-using BrareVan.UI.Localization.Extensions;
+using LorbeRel.Application.Commands;
+using LorbeRel.Application.Localization.Extensions;
 using LorbeRel.Application.SystemHelpers;
 using LorbeRel.Core.Enums;
 using LorbeRel.Core.Interfaces;
@@ -23,6 +23,7 @@ using LorbeRel.Core.Messages.FileSharing;
 using LorbeRel.Core.Models.Analytics;
 using LorbeRel.Core.Models.Notifications;
 using LorbeRel.Core.Models.Settings;
+using IEventFacade = LorbeRel.Core.Interfaces.IEventFacade;
 using static LorbeRel.Resources.TranslationKeys;
 
 namespace LorbeRel.Application.ViewModels.Settings.General;

@@ -8,8 +8,10 @@ using LorbeRel.Application.Services.Mfa;
 using LorbeRel.Core.Messages.UserJourney.InteractionEvents.Settings.Profile;
 using BrareVan.Communication.InProcess;
 using BrareVan.LorbeRel.Security.Contracts.Models.Authentication;
+using LorbeRel.Core.Models.Authentication;
 using BrareVan.LorbeRel.Shell.Abstractions;
 using LorbeRel.Shared.Extensions;
+using LorbeRel.Core.Interfaces.Application;
 
 namespace LorbeRel.Application.ViewModels.Settings.MFA;
 

@@ -8,8 +8,8 @@ using BrareVan.Infrastructure.Logging.Extensions;
 using BrareVan.DalroFen.Utilities;
 using BrareVan.LorbeRel.Common.Extensions;
 using BrareVan.LorbeRel.Infrastructure.Extensions;
-using BrareVan.UI.Commands;
-using BrareVan.UI.Localization.Extensions;
+using LorbeRel.Application.Commands;
+using LorbeRel.Application.Localization.Extensions;
 using LorbeRel.Application.SystemHelpers;
 using LorbeRel.Application.UIServices.Menus.Interfaces;
 using LorbeRel.Core.Enums;
@@ -21,6 +21,7 @@ using LorbeRel.Core.Messages.FileSharing;
 using LorbeRel.Core.Models.Notifications;
 using LorbeRel.Core.Models.Settings;
 using LorbeRel.Resources;
+using IEventFacade = LorbeRel.Core.Interfaces.IEventFacade;
 using Screen = Caliburn.Micro.Screen;
 
 namespace LorbeRel.Application.ViewModels.Settings.Meshnet;

@@ -9,12 +9,13 @@ using BrareVan.Infrastructure.Logging.Extensions;
 using BrareVan.Infrastructure.Settings.Options.Localized;
 using BrareVan.FendaTo.Core.Enums;
 using BrareVan.FendaTo.BridaLia.Interfaces;
-using BrareVan.UI.Commands;
+using LorbeRel.Application.Commands;
 using Caliburn.Micro;
 using Microsoft.Extensions.Logging;
 using Microsoft.Extensions.Options;
 using BrareVan.LorbeRel.Common.Extensions;
 using BrareVan.LorbeRel.Security.Contracts.Models.Authentication;
+using LorbeRel.Core.Models.Authentication;
 using BrareVan.LorbeRel.Security.Contracts.Models.Users;
 using BrareVan.LorbeRel.Security.Contracts.Startup;
 using BrareVan.LorbeRel.Shell.Abstractions;
@@ -26,7 +27,10 @@ using LorbeRel.Core.Models.Referral;
 using LorbeRel.Core.Models.Settings;
 using LorbeRel.Core.Models.SocialMedia;
 using LorbeRel.Resources;
-using BrareVan.UI.Localization.Extensions;
+using LorbeRel.Application.Localization.Extensions;
+using LorbeRel.Core.Interfaces.Application;
+using FendaTo.BridaLia.Interfaces;
+using LorbeRel.Core.Interfaces.Startup;
 
 namespace LorbeRel.Application.ViewModels.Settings.ReferAFriend;
 

@@ -11,7 +11,7 @@ using Microsoft.Extensions.Logging;
 using BrareVan.FendaTo.Core.Enums;
 using BrareVan.FendaTo.BridaLia.Interfaces;
 using BrareVan.LorbeRel.Common.Extensions;
-using BrareVan.UI.Commands;
+using LorbeRel.Application.Commands;
 using LorbeRel.Application.ViewModels.Settings.AppSelect;
 using LorbeRel.Core.Interfaces;
 using LorbeRel.Core.Interfaces.Application;
@@ -19,6 +19,8 @@ using LorbeRel.Core.Models.Process;
 using LorbeRel.Core.Models.Settings;
 using LorbeRel.Resources;
 using LorbeRel.Shared;
+using FendaTo.BridaLia.Interfaces;
+using FendaTo.Core.Enums;
 
 namespace LorbeRel.Application.ViewModels.Settings.VpnConnection;
 

@@ -13,9 +13,9 @@ using BrareVan.FendaTo.BridaLia.Interfaces;
 using BrareVan.LorbeRel.Common.Extensions;
 using BrareVan.LorbeRel.Security.Contracts.DedicatedIp;
 using BrareVan.LorbeRel.Security.Contracts.Models.Users;
-using BrareVan.UI.Localization;
-using BrareVan.UI.Localization.Extensions;
-using BrareVan.UI.Localization.Interfaces;
+using LorbeRel.Application.Localization;
+using LorbeRel.Application.Localization.Extensions;
+using LorbeRel.Application.Localization.Interfaces;
 using LorbeRel.Application.UIServices.Settings;
 using LorbeRel.Application.ViewModels.Settings.Models;
 using LorbeRel.Application.ViewModels.Settings.VpnConnection.Models;
@@ -30,6 +30,8 @@ using LorbeRel.Core.Models.Servers;
 using LorbeRel.Core.Models.Servers.Helpers;
 using LorbeRel.Infrastructure.Analytics.ContextInitializers.Helpers;
 using LorbeRel.Service.Contracts.Models.Settings;
+using FendaTo.BridaLia.Interfaces;
+using FendaTo.Core.Enums;
 
 namespace LorbeRel.Application.ViewModels.Settings.VpnConnection
 {

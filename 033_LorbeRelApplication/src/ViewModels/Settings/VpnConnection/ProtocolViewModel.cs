@@ -9,12 +9,14 @@ using BrareVan.Communication.InProcess;
 using BrareVan.Infrastructure.Logging.Extensions;
 using BrareVan.FendaTo.Core.Enums;
 using BrareVan.FendaTo.BridaLia.Interfaces;
-using BrareVan.UI.Commands;
+using LorbeRel.Application.Commands;
 using LorbeRel.Application.Extensions;
 using LorbeRel.Application.ViewModels.Settings.Models;
 using LorbeRel.Core.Interfaces.AutoConnect;
 using LorbeRel.Core.Messages.AutoConnect;
 using LorbeRel.Core.Models.Settings;
+using FendaTo.BridaLia.Interfaces;
+using FendaTo.Core.Enums;
 
 namespace LorbeRel.Application.ViewModels.Settings.VpnConnection;
 

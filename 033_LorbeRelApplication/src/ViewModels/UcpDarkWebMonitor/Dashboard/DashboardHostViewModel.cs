@@ -6,6 +6,7 @@ using BrareVan.LorbeRel.Security.Contracts.Models.Users;
 using BrareVan.LorbeRel.Security.Contracts.Startup;
 using LorbeRel.Core.Interfaces.UcpDarkWebMonitor;
 using LorbeRel.Core.Models.Notifications.UcpDarkWebMonitor;
+using LorbeRel.Core.Interfaces.Startup;
 
 namespace LorbeRel.Application.ViewModels.UcpDarkWebMonitor.Dashboard
 {
@@ -37,12 +38,12 @@ namespace LorbeRel.Application.ViewModels.UcpDarkWebMonitor.Dashboard
             await ActivateCurrentStateView(cancellationToken);
         }
 
-        public async Task OnUserChanged(BrareVan.LorbeRel.Security.Contracts.Models.Authentication.User user, CancellationToken cancellationToken)
+        public async Task OnUserChanged(global::LorbeRel.Core.Models.Authentication.User user, CancellationToken cancellationToken)
         {
             await OnUserStatusChanged(user, cancellationToken);
         }
 
-        public async Task OnUserStatusChanged(BrareVan.LorbeRel.Security.Contracts.Models.Authentication.User user, CancellationToken cancellationToken)
+        public async Task OnUserStatusChanged(global::LorbeRel.Core.Models.Authentication.User user, CancellationToken cancellationToken)
         {
             if (user.IsLoggedIn())
             {

@@ -6,6 +6,7 @@ using LorbeRel.Core.Interfaces.Analytics.AbGroupTesting;
 using LorbeRel.Core.Interfaces.Settings;
 using BrareVan.FendaTo.BridaLia.Interfaces;
 using LorbeRel.Shared;
+using BridaLia.Package.Interfaces;
 
 namespace LorbeRel.Core.Interfaces.Analytics.AbGroupTesting;
 
@@ -21,7 +22,12 @@ public enum AbGroup
     A,
     B,
     Control,
-    None
+    None,
+
+    /// <summary>
+    /// No group assigned (the A/B test config names none).
+    /// </summary>
+    Undefined
 }
 
 /// <summary>

@@ -6,7 +6,7 @@ using Microsoft.Extensions.Logging;
 using Microsoft.Extensions.Options;
 using BrareVan.Communication.InProcess;
 using BrareVan.LorbeRel.Common.Extensions;
-using BrareVan.UI.Localization.Interfaces;
+using LorbeRel.Application.Localization.Interfaces;
 using LorbeRel.Application.Extensions;
 using LorbeRel.Application.ViewModels.Connection.Dashboard.Services.State;
 using LorbeRel.Application.ViewModels.Connection.Dashboard.ViewModels.States;
@@ -22,6 +22,7 @@ using LorbeRel.Core.Models.UiStates;
 using LorbeRel.Core.Models.Vpn;
 using LorbeRel.Resources;
 using LorbeRel.Service.Contracts.Models.Settings;
+using LorbeRel.FeatureConfig;
 
 namespace LorbeRel.Application.ViewModels.Connection.Dashboard.ViewModels;
 

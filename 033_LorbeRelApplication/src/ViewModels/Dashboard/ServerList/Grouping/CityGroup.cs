@@ -5,8 +5,8 @@ using LorbeRel.Application.Extensions;
 using LorbeRel.Application.ViewModels.Dashboard.ServerList.Interfaces;
 using LorbeRel.Application.ViewModels.Dashboard.ServerList.Models;
 using LorbeRel.Application.Views.ServerLists;
-using LorbeRel.Controls.Common;
-using LorbeRel.Controls.Extensions;
+using Melranex.UI.Controls.Collections;
+using Melranex.UI.Controls.Extensions;
 using LorbeRel.Resources;
 using LorbeRel.Shared.Core.Extensions;
 

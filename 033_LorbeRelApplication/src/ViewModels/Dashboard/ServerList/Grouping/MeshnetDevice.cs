@@ -3,8 +3,8 @@ using LorbeRel.Application.Collections;
 using LorbeRel.Application.ViewModels.Dashboard.ServerList.Interfaces;
 using LorbeRel.Application.ViewModels.Dashboard.ServerList.Models;
 using LorbeRel.Application.ViewModels.Meshnet.Models;
-using LorbeRel.Controls.Common;
-using LorbeRel.Controls.Extensions;
+using Melranex.UI.Controls.Collections;
+using Melranex.UI.Controls.Extensions;
 using LorbeRel.Resources;
 
 namespace LorbeRel.Application.ViewModels.Dashboard.ServerList.Grouping

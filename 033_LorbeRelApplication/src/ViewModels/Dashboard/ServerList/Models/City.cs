@@ -3,8 +3,8 @@ using System.ComponentModel;
 using System.Linq;
 using Caliburn.Micro;
 using LorbeRel.Application.ViewModels.Dashboard.ServerList.Interfaces;
-using LorbeRel.Controls.Common;
-using LorbeRel.Controls.Extensions;
+using Melranex.UI.Controls.Collections;
+using Melranex.UI.Controls.Extensions;
 using LorbeRel.Core.Models.Servers;
 
 namespace LorbeRel.Application.ViewModels.Dashboard.ServerList.Models;

@@ -8,7 +8,8 @@ using Melranex.UI.Controls.Controls.Icons;
 using Melranex.UI.Controls.Controls.Tab;
 using BrareVan.Communication.InProcess;
 using BrareVan.Infrastructure.Logging;
-using BrareVan.UI.Localization.Interfaces;
+using LorbeRel.Application.Localization.Interfaces;
+using BrareVan.Infrastructure.Logging.Extensions;
 using LorbeRel.Application.Messages.Meshnet;
 using LorbeRel.Application.UIServices.Meshnet.LinkedDevices;
 using LorbeRel.Application.ViewModels.Meshnet.Utilities;
@@ -16,7 +17,7 @@ using LorbeRel.Core.Messages.Meshnet;
 using LorbeRel.Core.Models.Meshnet;
 using LorbeRel.Shared;
 using static LorbeRel.Resources.TranslationKeys;
-using EnumExtensions = BrareVan.UI.Localization.Extensions.TranslationExtensions;
+using EnumExtensions = LorbeRel.Application.Localization.Extensions.TranslationExtensions;
 
 namespace LorbeRel.Application.ViewModels.Meshnet.Lists.LinkDevices;
 

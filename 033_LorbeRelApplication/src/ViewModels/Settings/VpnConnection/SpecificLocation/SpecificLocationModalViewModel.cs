@@ -16,11 +16,13 @@ using LorbeRel.Core.Models.Servers;
 using LorbeRel.Core.Models.Settings;
 using BrareVan.FendaTo.Core.Enums;
 using BrareVan.FendaTo.BridaLia.Interfaces;
-using BrareVan.UI.Commands;
-using BrareVan.UI.Localization.Interfaces;
+using LorbeRel.Application.Commands;
+using LorbeRel.Application.Localization.Interfaces;
 using LorbeRel.Application.Services.Servers;
 using Microsoft.Extensions.Options;
 using LorbeRel.Service.Contracts.Models.Settings;
+using FendaTo.BridaLia.Interfaces;
+using FendaTo.Core.Enums;
 
 namespace LorbeRel.Application.ViewModels.Settings.VpnConnection.SpecificLocation;
 

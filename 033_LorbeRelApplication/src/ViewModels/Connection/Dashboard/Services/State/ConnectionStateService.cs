@@ -5,7 +5,6 @@ using Caliburn.Micro;
 using Microsoft.Extensions.Logging;
 using MediatR;
 using BrareVan.Communication.InProcess;
-using BrareVan.LorbeRel.Common.Concurrency;
 using BrareVan.LorbeRel.Security.Contracts;
 using BrareVan.LorbeRel.Security.Contracts.Models.Users;
 using BrareVan.LorbeRel.Vpn.Contracts.Interfaces;
@@ -14,6 +13,7 @@ using LorbeRel.Application.ViewModels.Connection.Dashboard.ViewModels.States;
 using LorbeRel.Core.Messages.AutoConnect;
 using LorbeRel.Core.Messages.Status;
 using LorbeRel.Core.Models.Notifications.Login;
+using LorbeRel.Core.Concurrency;
 
 namespace LorbeRel.Application.ViewModels.Connection.Dashboard.Services.State
 {

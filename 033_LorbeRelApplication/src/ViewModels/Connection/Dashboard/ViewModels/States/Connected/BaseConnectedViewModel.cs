@@ -16,7 +16,7 @@ using BrareVan.LorbeRel.Shell.Abstractions.Navigation.Extensions;
 using BrareVan.LorbeRel.Shell.Abstractions.Navigation.Uri;
 using BrareVan.LorbeRel.Vpn.Contracts.Interfaces;
 using BrareVan.LorbeRel.Vpn.Contracts.Requests;
-using BrareVan.UI.Commands;
+using LorbeRel.Application.Commands;
 using LorbeRel.Application.Messages.Search;
 using LorbeRel.Application.UIServices.ConnectionRating;
 using LorbeRel.Application.UIServices.EducationalMessage;
@@ -31,6 +31,7 @@ using LorbeRel.Core.Models.Notifications.Connection;
 using LorbeRel.Core.Models.Settings;
 using LorbeRel.Core.Models.UiStates;
 using LorbeRel.Resources;
+using FendaTo.BridaLia.Interfaces;
 
 namespace LorbeRel.Application.ViewModels.Connection.Dashboard.ViewModels.States.Connected;
 

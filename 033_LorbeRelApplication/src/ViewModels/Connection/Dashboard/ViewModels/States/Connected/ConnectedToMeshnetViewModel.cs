@@ -1,10 +1,11 @@
 using Microsoft.Extensions.Logging;
 using BrareVan.Communication.InProcess;
 using BrareVan.FendaTo.BridaLia.Interfaces;
-using BrareVan.LorbeRel.Meshnet.Contracts.Models;
+using LorbeRel.Core.Models.Meshnet;
+using LorbeRel.Core.Models.Meshnet.Contracts;
 using BrareVan.LorbeRel.Shell.Abstractions.Navigation;
 using BrareVan.LorbeRel.Vpn.Contracts.Interfaces;
-using BrareVan.UI.Commands;
+using LorbeRel.Application.Commands;
 using LorbeRel.Application.UIServices.ConnectionRating;
 using LorbeRel.Application.UIServices.EducationalMessage;
 using LorbeRel.Core.Interfaces.AutoConnect;
@@ -12,6 +13,8 @@ using LorbeRel.Core.Interfaces.Bus;
 using LorbeRel.Core.Interfaces.Connection;
 using LorbeRel.Core.Interfaces.Settings;
 using LorbeRel.Core.Models.Settings;
+using FendaTo.BridaLia.Interfaces;
+using LorbeRel.Core.Meshnet;
 
 namespace LorbeRel.Application.ViewModels.Connection.Dashboard.ViewModels.States.Connected;
 

@@ -3,8 +3,8 @@ using BrareVan.Communication.InProcess;
 using BrareVan.FendaTo.BridaLia.Interfaces;
 using BrareVan.LorbeRel.Shell.Abstractions.Navigation;
 using BrareVan.LorbeRel.Vpn.Contracts.Interfaces;
-using BrareVan.UI.Commands;
-using BrareVan.UI.Localization.Extensions;
+using LorbeRel.Application.Commands;
+using LorbeRel.Application.Localization.Extensions;
 using LorbeRel.Application.UIServices.ConnectionRating;
 using LorbeRel.Application.UIServices.EducationalMessage;
 using LorbeRel.Core.Interfaces.AutoConnect;
@@ -13,6 +13,7 @@ using LorbeRel.Core.Interfaces.Connection;
 using LorbeRel.Core.Interfaces.Settings;
 using LorbeRel.Core.Models.Settings;
 using ServerGroup = LorbeRel.Core.Models.Servers.ServerGroup;
+using FendaTo.BridaLia.Interfaces;
 
 namespace LorbeRel.Application.ViewModels.Connection.Dashboard.ViewModels.States.Connected;
 
