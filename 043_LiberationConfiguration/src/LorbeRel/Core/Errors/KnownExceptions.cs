@@ -65,4 +65,5 @@ public enum KnownExceptions
     WinDivertException,
     WindowsUpdatesRequired,
     WrongAdapterInfoException,
+    MeshnetWrongAdapterKeyException,
 }
