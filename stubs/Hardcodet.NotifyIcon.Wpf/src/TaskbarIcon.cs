@@ -1,0 +1,185 @@
+// Stand-in for Hardcodet.NotifyIcon.Wpf (not served on NuGet): only the members the client calls.
+// The Windows shell tray icon (Shell_NotifyIcon and its message window) is not rebuilt: this
+// element holds the icon, tooltip, popup and context menu, and shows the tray popup and the
+// balloons as WPF popups.
+using System;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Controls.Primitives;
+using System.Windows.Media;
+using System.Windows.Threading;
+
+namespace Hardcodet.Wpf.TaskbarNotification
+{
+    /// <summary>
+    /// A tray icon as a WPF element. <see cref="TrayPopup"/> is hosted in
+    /// <see cref="TrayPopupResolved"/>; balloons open in <see cref="CustomBalloon"/>, one at a time.
+    /// </summary>
+    public class TaskbarIcon : FrameworkElement
+    {
+        public static readonly DependencyProperty IconSourceProperty =
+            DependencyProperty.Register(nameof(IconSource), typeof(ImageSource), typeof(TaskbarIcon));
+
+        public static readonly DependencyProperty ToolTipTextProperty =
+            DependencyProperty.Register(nameof(ToolTipText), typeof(string), typeof(TaskbarIcon));
+
+        public static readonly DependencyProperty TrayPopupProperty =
+            DependencyProperty.Register(nameof(TrayPopup), typeof(UIElement), typeof(TaskbarIcon),
+                new PropertyMetadata(null, (d, e) => ((TaskbarIcon) d).OnTrayPopupChanged((UIElement) e.NewValue)));
+
+        private static readonly DependencyPropertyKey TrayPopupResolvedPropertyKey =
+            DependencyProperty.RegisterReadOnly(nameof(TrayPopupResolved), typeof(Popup), typeof(TaskbarIcon),
+                new PropertyMetadata(null));
+
+        public static readonly DependencyProperty TrayPopupResolvedProperty = TrayPopupResolvedPropertyKey.DependencyProperty;
+
+        private static readonly DependencyPropertyKey CustomBalloonPropertyKey =
+            DependencyProperty.RegisterReadOnly(nameof(CustomBalloon), typeof(Popup), typeof(TaskbarIcon),
+                new PropertyMetadata(null));
+
+        public static readonly DependencyProperty CustomBalloonProperty = CustomBalloonPropertyKey.DependencyProperty;
+
+        public static readonly RoutedEvent TrayBalloonTipClickedEvent =
+            EventManager.RegisterRoutedEvent(nameof(TrayBalloonTipClicked), RoutingStrategy.Bubble,
+                typeof(RoutedEventHandler), typeof(TaskbarIcon));
+
+        private DispatcherTimer _balloonCloseTimer;
+
+        public ImageSource IconSource
+        {
+            get => (ImageSource) GetValue(IconSourceProperty);
+            set => SetValue(IconSourceProperty, value);
+        }
+
+        public string ToolTipText
+        {
+            get => (string) GetValue(ToolTipTextProperty);
+            set => SetValue(ToolTipTextProperty, value);
+        }
+
+        public UIElement TrayPopup
+        {
+            get => (UIElement) GetValue(TrayPopupProperty);
+            set => SetValue(TrayPopupProperty, value);
+        }
+
+        /// <summary>The popup that hosts <see cref="TrayPopup"/>.</summary>
+        public Popup TrayPopupResolved => (Popup) GetValue(TrayPopupResolvedProperty);
+
+        /// <summary>The popup of the balloon that is showing, or null.</summary>
+        public Popup CustomBalloon => (Popup) GetValue(CustomBalloonProperty);
+
+        /// <summary>Raised when the user clicks a balloon tip.</summary>
+        public event RoutedEventHandler TrayBalloonTipClicked
+        {
+            add => AddHandler(TrayBalloonTipClickedEvent, value);
+            remove => RemoveHandler(TrayBalloonTipClickedEvent, value);
+        }
+
+        /// <summary>
+        /// Shows a standard balloon (title and message); a click on it raises
+        /// <see cref="TrayBalloonTipClicked"/>.
+        /// </summary>
+        public void ShowBalloonTip(string title, string message, BalloonIcon symbol)
+        {
+            var content = new StackPanel { Margin = new Thickness(8) };
+            content.Children.Add(new TextBlock { Text = title, FontWeight = FontWeights.Bold });
+            content.Children.Add(new TextBlock { Text = message, TextWrapping = TextWrapping.Wrap });
+            var balloon = new Border
+            {
+                Child = content,
+                Background = SystemColors.InfoBrush,
+                BorderBrush = SystemColors.ActiveBorderBrush,
+                BorderThickness = new Thickness(1),
+                MaxWidth = 360
+            };
+            balloon.MouseLeftButtonUp += (s, e) =>
+            {
+                CloseBalloon();
+                RaiseEvent(new RoutedEventArgs(TrayBalloonTipClickedEvent, this));
+            };
+
+            ShowCustomBalloon(balloon, PopupAnimation.Fade, 10000);
+        }
+
+        /// <summary>
+        /// Shows <paramref name="balloon"/> in its own popup, replacing a balloon that is showing;
+        /// with a timeout it closes after that many milliseconds.
+        /// </summary>
+        public void ShowCustomBalloon(UIElement balloon, PopupAnimation animation, int? timeout)
+        {
+            if (balloon == null) throw new ArgumentNullException(nameof(balloon));
+
+            CloseBalloon();
+
+            var popup = new Popup
+            {
+                Child = balloon,
+                AllowsTransparency = true,
+                PopupAnimation = animation,
+                Placement = PlacementMode.AbsolutePoint,
+                HorizontalOffset = SystemParameters.WorkArea.Right,
+                VerticalOffset = SystemParameters.WorkArea.Bottom,
+                StaysOpen = true
+            };
+            if (balloon is FrameworkElement element && element.DataContext == null)
+            {
+                element.DataContext = DataContext;
+            }
+
+            SetValue(CustomBalloonPropertyKey, popup);
+            popup.IsOpen = true;
+
+            if (timeout.HasValue)
+            {
+                _balloonCloseTimer = new DispatcherTimer { Interval = TimeSpan.FromMilliseconds(timeout.Value) };
+                _balloonCloseTimer.Tick += (s, e) => CloseBalloon();
+                _balloonCloseTimer.Start();
+            }
+        }
+
+        /// <summary>Closes the balloon that is showing, if any.</summary>
+        public void CloseBalloon()
+        {
+            _balloonCloseTimer?.Stop();
+            _balloonCloseTimer = null;
+
+            var popup = CustomBalloon;
+            if (popup == null) return;
+
+            popup.IsOpen = false;
+            popup.Child = null;
+            SetValue(CustomBalloonPropertyKey, null);
+        }
+
+        private void OnTrayPopupChanged(UIElement popupContent)
+        {
+            if (TrayPopupResolved != null)
+            {
+                TrayPopupResolved.IsOpen = false;
+                TrayPopupResolved.Child = null;
+            }
+
+            if (popupContent == null)
+            {
+                SetValue(TrayPopupResolvedPropertyKey, null);
+                return;
+            }
+
+            // A content without its own DataContext takes the icon's, as bindings in the popup
+            // expect.
+            if (popupContent is FrameworkElement element && element.DataContext == null)
+            {
+                element.DataContext = DataContext;
+            }
+
+            SetValue(TrayPopupResolvedPropertyKey, new Popup
+            {
+                Child = popupContent,
+                AllowsTransparency = true,
+                Placement = PlacementMode.AbsolutePoint,
+                StaysOpen = false
+            });
+        }
+    }
+}
