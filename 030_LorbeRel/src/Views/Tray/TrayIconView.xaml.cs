@@ -157,7 +157,7 @@ namespace LorbeRel.Views.Tray
             IScreen viewModel = screen;
 
             view.DataContext = viewModel;
-            viewModel.Activate();
+            viewModel.ActivateAsync();
 
             return view;
         }
