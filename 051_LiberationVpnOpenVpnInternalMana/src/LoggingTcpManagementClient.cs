@@ -2,13 +2,14 @@ using System;
 using System.Threading;
 using System.Threading.Tasks;
 using Liberation.Vpn.OpenVpn.Logging;
+using Liberation.Vpn.OpenVpn.Management.Interfaces;
 
-namespace Liberation.Vpn.OpenVpn.Internal.Management
+namespace Liberation.Vpn.OpenVpn.Management
 {
     /// <summary>
     /// Decorator that forwards each call unchanged to the wrapped stream and logs around it.
     /// </summary>
-    internal sealed class LoggingTcpManagementClient : IManagementStream
+    public sealed class LoggingTcpManagementClient : IManagementStream
     {
         private readonly IManagementStream _decorated;
         private readonly ILog _log;

@@ -2,12 +2,12 @@ using System;
 using System.Net;
 using System.Net.Sockets;
 
-namespace Liberation.Vpn.OpenVpn.Internal.Management
+namespace Liberation.Vpn.OpenVpn.Management
 {
     /// <summary>
     /// A free loopback port for the management interface, picked on first use and kept.
     /// </summary>
-    internal sealed class ManagementPortGenerator
+    public sealed class ManagementPortGenerator
     {
         private readonly Lazy<int> _port = new Lazy<int>(FreePort);
 
