@@ -10,5 +10,10 @@ namespace Liberation.Vpn.Telio.Management.Interfaces
     public interface ITelioBase
     {
         Task<INetworkManagement> TelioNetworkManager { get; }
+        Task<ITelio> Telio { get; }
+        /// <summary>
+        /// Whether tunnel statuses carry the adapter's LUID.
+        /// </summary>
+        bool AdapterStatusByLuidEnabled { get; }
     }
 }
