@@ -1,4 +1,4 @@
-using BrareVan.Liberation.Configuration;
+using Liberation.Configuration;
 using BrareVan.LorbeRel.Infrastructure.Http;
 using LorbeRel.Core.Interfaces.Settings;
 using Liberation.Configuration;

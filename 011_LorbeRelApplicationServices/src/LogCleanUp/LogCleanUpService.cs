@@ -1,4 +1,4 @@
-using BrareVan.Liberation.OS.FileSystem;
+using Liberation.OS.FileSystem;
 using BrareVan.LorbeRel.Common.Extensions;
 using LorbeRel.Core.Common;
 using LorbeRel.Core.Contracts.Interfaces.Startup;

@@ -7,7 +7,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using Microsoft.Extensions.Logging;
 using BrareVan.Communication.InProcess;
-using BrareVan.Liberation.OS.Devices.Interfaces;
+using Liberation.OS.Devices.Interfaces;
 using BrareVan.LorbeRel.Common.Extensions;
 using BrareVan.LorbeRel.Network.Contracts;
 using BrareVan.LorbeRel.Network.Contracts.Messages;

@@ -2,7 +2,7 @@ using System;
 using System.Linq;
 using System.Security.Cryptography;
 using System.Text;
-using BrareVan.Liberation.OS.WindowsRegistry;
+using Liberation.OS.WindowsRegistry;
 using LorbeRel.Infrastructure.Api;
 
 namespace LorbeRel.FeatureConfig;

@@ -1,4 +1,4 @@
-using BrareVan.Liberation.OS;
+using Liberation.OS;
 using LorbeRel.Infrastructure.Servers.Api.DedicatedServers.Responses;
 using BrareVan.LorbeRel.Infrastructure.Http.Models.Result;
 using BrareVan.LorbeRel.Security.Contracts.Models.Users.Contracts.DedicatedServers;

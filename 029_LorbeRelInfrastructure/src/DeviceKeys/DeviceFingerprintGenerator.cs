@@ -4,7 +4,7 @@ using DeviceId;
 using DeviceId.Encoders;
 using DeviceId.Formatters;
 using Microsoft.Extensions.Logging;
-using BrareVan.Liberation.OS;
+using Liberation.OS;
 
 namespace LorbeRel.Infrastructure.DeviceKeys;
 

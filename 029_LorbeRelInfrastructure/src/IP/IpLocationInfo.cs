@@ -1,4 +1,4 @@
-using BrareVan.LorbeRel.LegacyConnection.Common.VPN;
+using Liberation.Vpn.VPN;
 using LorbeRel.Core.Models.IP;
 using LorbeRel.Core.Models.Vpn;
 

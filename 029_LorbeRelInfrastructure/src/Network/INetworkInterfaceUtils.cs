@@ -1,4 +1,4 @@
-using BrareVan.Liberation.OS.Devices;
+using Liberation.OS.Devices;
 using BrareVan.LorbeRel.LegacyConnection.Contracts.Enums;
 using System.Net.NetworkInformation;
 using LorbeRel.Core.Models.Vpn;

@@ -1,7 +1,7 @@
 using System.Linq;
 using System.Net.NetworkInformation;
-using BrareVan.Liberation.OS.Devices;
-using BrareVan.Liberation.OS.Devices.Interfaces;
+using Liberation.OS.Devices;
+using Liberation.OS.Devices.Interfaces;
 using BrareVan.LorbeRel.LegacyConnection.Contracts.Enums;
 using LorbeRel.Core.Models.Vpn;
 

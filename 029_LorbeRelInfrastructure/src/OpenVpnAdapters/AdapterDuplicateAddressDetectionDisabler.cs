@@ -1,7 +1,7 @@
 using System;
 using System.Linq;
 using Microsoft.Extensions.Logging;
-using BrareVan.Liberation.OS.Devices.Interfaces;
+using Liberation.OS.Devices.Interfaces;
 using BrareVan.LorbeRel.NetworkConfiguration.InterfaceManagement;
 
 namespace LorbeRel.Infrastructure.OpenVpnAdapters;

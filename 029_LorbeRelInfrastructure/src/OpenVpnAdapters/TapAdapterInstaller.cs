@@ -3,8 +3,8 @@ using System.Collections.Generic;
 using System.IO;
 using Microsoft.Extensions.Logging;
 using Microsoft.Extensions.Options;
-using BrareVan.Liberation.Configuration;
-using BrareVan.Utils.Drivers.TapDriver;
+using Liberation.Configuration;
+using Melranex.Utils.Drivers.TapDriver;
 using LorbeRel.Service.Contracts.Models.Settings;
 
 namespace LorbeRel.Infrastructure.OpenVpnAdapters;

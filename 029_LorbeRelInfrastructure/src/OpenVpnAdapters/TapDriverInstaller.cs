@@ -1,9 +1,9 @@
 #nullable enable
 using System.IO;
 using Microsoft.Extensions.Logging;
-using BrareVan.Liberation.Configuration;
-using BrareVan.Utils.Drivers;
-using BrareVan.Utils.Drivers.TapDriver;
+using Liberation.Configuration;
+using Melranex.Utils.Drivers;
+using Melranex.Utils.Drivers.TapDriver;
 using LorbeRel.Core.Interfaces.Files;
 
 namespace LorbeRel.Infrastructure.OpenVpnAdapters;

@@ -1,7 +1,6 @@
 using System;
 using System.ServiceModel;
 using System.Threading.Tasks;
-using Liberation.ServiceModel;
 using Liberation.ServiceModel.Client;
 using LorbeRel.Core.Interfaces.Resiliency;
 using LorbeRel.Core.Models.Resiliency;

@@ -4,7 +4,6 @@ using System.Threading.Tasks;
 using Melranex.Communication.Ipc.Annotations;
 using LorbeRel.Core.Abstract.Log.Logging;
 using LorbeRel.Core.Interfaces.ErrorHandling;
-using Liberation.ServiceModel;
 using Liberation.ServiceModel.Client;
 
 namespace LorbeRel.Infrastructure.Windows.Common

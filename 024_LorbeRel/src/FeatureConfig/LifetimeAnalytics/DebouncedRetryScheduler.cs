@@ -1,5 +1,5 @@
 using System;
-using BrareVan.Liberation.OS;
+using Liberation.OS;
 
 namespace LorbeRel.FeatureConfig.LifetimeAnalytics;
 

@@ -1,5 +1,5 @@
 using System.Net;
-using BrareVan.LorbeRel.LegacyConnection.Common.VPN;
+using Liberation.Vpn.VPN;
 using LorbeRel.Core.Models.Vpn;
 
 namespace LorbeRel.Service.Contracts.Interfaces.TcpConnectionsKiller

@@ -4,7 +4,7 @@ using MediatR;
 using Microsoft.Extensions.Logging;
 using BrareVan.Communication.InProcess;
 using BrareVan.Infrastructure.Logging.Extensions;
-using BrareVan.Liberation.OS;
+using Liberation.OS;
 using BrareVan.LorbeRel.Common.Extensions;
 using LorbeRel.Core.Interfaces.Meshnet.Service;
 using LorbeRel.Core.Messages.Meshnet;

@@ -1,5 +1,5 @@
 using System;
-using BrareVan.Liberation.OS.WindowsRegistry;
+using Liberation.OS.WindowsRegistry;
 
 namespace LorbeRel.Application.UIServices.Theming;
 

@@ -7,7 +7,7 @@ using System.Windows;
 using System.Windows.Input;
 using Caliburn.Micro;
 using Microsoft.Extensions.Logging;
-using BrareVan.Liberation.OS;
+using Liberation.OS;
 using BrareVan.LorbeRel.Security.Contracts;
 using BrareVan.LorbeRel.Security.Contracts.DedicatedIp;
 using BrareVan.LorbeRel.Security.Contracts.Models.Authentication;

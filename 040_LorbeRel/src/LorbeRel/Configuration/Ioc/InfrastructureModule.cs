@@ -41,10 +41,10 @@ using LorbeRel.Infrastructure.UpSell;
 using LorbeRel.Infrastructure.Win32Service;
 using LorbeRel.Infrastructure.WindowsRegistry;
 using LorbeRel.Infrastructure.WindowsSettings;
-using BrareVan.Liberation.Configuration;
-using BrareVan.Liberation.OS;
-using BrareVan.Liberation.OS.Startup;
-using BrareVan.Liberation.OS.TaskScheduler;
+using Liberation.Configuration;
+using Liberation.OS;
+using Liberation.OS.Startup;
+using Liberation.OS.TaskScheduler;
 using BrareVan.LorbeRel.Http.Resiliency.Url;
 using BrareVan.LorbeRel.Notifications;
 using BrareVan.LorbeRel.Security;
@@ -58,7 +58,7 @@ using BrareVan.LorbeRel.Infrastructure.UI.Abstractions;
 using LorbeRel.Shared.Extensions.Autofac;
 using ServerAnalyticsSender = LorbeRel.Infrastructure.Servers.Api.ServerAnalyticsSender;
 using LorbeRel.Application.Services.PreferredLocation;
-using BrareVan.Liberation.OS.Win32Services;
+using Liberation.OS.Win32Services;
 
 namespace LorbeRel.Configuration.Ioc;
 

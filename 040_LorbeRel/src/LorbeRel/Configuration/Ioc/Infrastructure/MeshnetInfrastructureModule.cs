@@ -1,5 +1,5 @@
 using Autofac;
-using BrareVan.Liberation.OS;
+using Liberation.OS;
 using LorbeRel.Core.Interfaces.Meshnet;
 using LorbeRel.Infrastructure.Meshnet;
 using LorbeRel.Infrastructure.Windows.Meshnet;

@@ -1,5 +1,5 @@
 using Autofac;
-using BrareVan.Liberation.OS.ContextMenu;
+using Liberation.OS.ContextMenu;
 using LorbeRel.Application.Handlers.Meshnet;
 using LorbeRel.Application.Services.CyberSec;
 using LorbeRel.Application.Services.Meshnet;

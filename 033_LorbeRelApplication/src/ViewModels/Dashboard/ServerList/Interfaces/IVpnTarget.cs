@@ -1,0 +1,8 @@
+namespace LorbeRel.Application.ViewModels.Dashboard.ServerList.Interfaces;
+
+/// <summary>
+/// A connection target reached over the VPN (a country, city, server or specialty group).
+/// </summary>
+public interface IVpnTarget : IConnectionTarget
+{
+}
