@@ -1,4 +1,4 @@
-using BrareVan.LorbeRel.WifiSec.Enum;
+using LorbeRel.Core.Enums;
 using LorbeRel.Core.Enums;
 
 namespace LorbeRel.Application.Services.WiFi;

@@ -1,6 +1,6 @@
 using LorbeRel.Application.Services.TrustedWifi;
 using BrareVan.LorbeRel.Network.Contracts;
-using BrareVan.LorbeRel.WifiSec.Enum;
+using LorbeRel.Core.Enums;
 using BrareVan.Communication.InProcess;
 using LorbeRel.Core.Models.CurrentNetwork;
 using LorbeRel.Core.Messages.AutoConnect;
