@@ -23,6 +23,7 @@ using LorbeRel.Core.Enums;
 using LorbeRel.Core.Interfaces.CurrentNetwork;
 using LorbeRel.Core.Models.CurrentNetwork;
 using LorbeRel.Infrastructure.WifiScanner;
+using IWiFiScanner = LorbeRel.Infrastructure.WifiScanner.IWiFiScanner;
 
 namespace LorbeRel.Application.Services.WiFi;
 
