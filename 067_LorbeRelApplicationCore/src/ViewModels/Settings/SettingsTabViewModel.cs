@@ -2,7 +2,6 @@ using System;
 using System.Threading;
 using System.Threading.Tasks;
 using Caliburn.Micro;
-using Liberation.Diagnostics.Core.Logging;
 using LorbeRel.Application.Core.Extensions;
 using LorbeRel.Application.Core.ViewModels.Shell;
 using LorbeRel.Core.Configs;

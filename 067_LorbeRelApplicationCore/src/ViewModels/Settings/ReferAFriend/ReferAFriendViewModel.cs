@@ -2,7 +2,6 @@ using System;
 using System.Threading;
 using System.Threading.Tasks;
 using Caliburn.Micro;
-using Liberation.Configuration.Attributes;
 using LorbeRel.Application.Core.Extensions;
 using LorbeRel.Application.Core.Services.Localization;
 using LorbeRel.Application.Core.ViewModels.Settings.ReferAFriend.Models;
