@@ -7,8 +7,8 @@ using BrareVan.LorbeRel.Network.Contracts.WifiScanner;
 using BrareVan.LorbeRel.Notifications.Contracts.ToastNotifications;
 using LorbeRel.Resources;
 using BrareVan.LorbeRel.Security.Contracts.Models.Users;
-using BrareVan.LorbeRel.WifiSec;
-using BrareVan.LorbeRel.WifiSec.Enum;
+using Melranex.WiFiSec;
+using LorbeRel.Core.Enums;
 using LorbeRel.Application.Localization.Extensions;
 using Consts = LorbeRel.Core.Common.Consts;
 using LorbeRel.Core.Common;
@@ -23,6 +23,7 @@ using LorbeRel.Core.Enums;
 using LorbeRel.Core.Interfaces.CurrentNetwork;
 using LorbeRel.Core.Models.CurrentNetwork;
 using LorbeRel.Infrastructure.WifiScanner;
+using IWiFiScanner = LorbeRel.Infrastructure.WifiScanner.IWiFiScanner;
 
 namespace LorbeRel.Application.Services.WiFi;
 
