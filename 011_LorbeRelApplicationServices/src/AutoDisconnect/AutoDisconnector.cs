@@ -38,7 +38,7 @@ public class AutoDisconnector : IAutoDisconnector
     {
         var connectionParameters = _stateService.ConnectionParameters;
         var isConnectionOriginNotVpn = connectionParameters == null ||
-            connectionParameters.AnalyticsData?.Origin != Core.Models.Analytics.ConnectOrigin.Vpn;
+            connectionParameters.AnalyticsData?.Origin != LorbeRel.Core.Models.Analytics.ConnectOrigin.Vpn;
 
         if (_vpnConnectionStateService.ActiveServer?.ServerConnectRelatedInfo.IsExitNode == true
             || isConnectionOriginNotVpn)
@@ -51,9 +51,9 @@ public class AutoDisconnector : IAutoDisconnector
         // Not awaited, so any pause in progress is aborted alongside the disconnect request.
         _ = _vpnConnectionPauseService.AbortPause().SafeIgnore(_log);
         // DisconnectOrigin.AutoConnect marks this disconnect as automatic in analytics.
-        var analyticsData = new Core.Models.Analytics.DisconnectAnalyticsData
+        var analyticsData = new LorbeRel.Core.Models.Analytics.DisconnectAnalyticsData
         {
-            Origin = Core.Models.UiStates.DisconnectOrigin.AutoConnect
+            Origin = LorbeRel.Core.Models.UiStates.DisconnectOrigin.AutoConnect
         };
         // Published without waiting, so the method returns before the disconnect completes.
         _eventFacade.PublishAndForget(new LegacyDisconnectRequested(analyticsData));

@@ -21,7 +21,7 @@ public class ContentValidator(INotificationsHttpClient httpClient, ILogger<Conte
     /// before or wholly after every accepted range. Bounds are inclusive, so [0..3] and [3..5]
     /// overlap and the second is refused, while [0..3] and [4..5] pass.
     /// </summary>
-    public bool ValidateMarkdownBounds(List<MarkdownItem> markdownItems, Core.Models.NotificationCenter.Contracts.ContentV2.MarkdownItem contentItem)
+    public bool ValidateMarkdownBounds(List<MarkdownItem> markdownItems, LorbeRel.Core.Models.NotificationCenter.Contracts.ContentV2.MarkdownItem contentItem)
     {
         return (markdownItems.Count == 0 && contentItem.LowerBound >= 0 && contentItem.UpperBound >= 0)
                || (markdownItems.Count > 0
@@ -39,7 +39,7 @@ public class ContentValidator(INotificationsHttpClient httpClient, ILogger<Conte
         }
     }
 
-    public void ValidateMarkdown(Core.Models.NotificationCenter.Contracts.ContentV2.MarkdownItem markdown, string text)
+    public void ValidateMarkdown(LorbeRel.Core.Models.NotificationCenter.Contracts.ContentV2.MarkdownItem markdown, string text)
     {
         // Bounds are inclusive indexes, so the upper bound may be at most Length - 1; with empty
         // text every range fails.

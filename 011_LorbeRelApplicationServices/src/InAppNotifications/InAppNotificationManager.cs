@@ -279,9 +279,9 @@ public class InAppNotificationManager :
         InAppInteractiveNotificationClickedSource sourceType)
     {
         notification.State = InAppNotificationState.Opened;
-        if (!Equals(notification.Tracked, Core.Models.NotificationCenter.AckTrackTypes.OpenedInLorbeRel))
+        if (!Equals(notification.Tracked, LorbeRel.Core.Models.NotificationCenter.AckTrackTypes.OpenedInLorbeRel))
         {
-            notification.Tracked = Core.Models.NotificationCenter.AckTrackTypes.OpenedInLorbeRel;
+            notification.Tracked = LorbeRel.Core.Models.NotificationCenter.AckTrackTypes.OpenedInLorbeRel;
             _notificationCenterClient.SendUserAck(notification.MessageId, notification.Tracked);
         }
 
@@ -303,7 +303,7 @@ public class InAppNotificationManager :
                 {
                     _notificationCenterClient.SendUserAck(
                         notification.MessageId,
-                        Core.Models.NotificationCenter.AckTrackTypes.ExpandedInNC);
+                        LorbeRel.Core.Models.NotificationCenter.AckTrackTypes.ExpandedInNC);
 
                     _eventFacade.PublishAndForget(new InAppNotificationDetailsOpened(notification, sourceType));
                 }
@@ -315,7 +315,7 @@ public class InAppNotificationManager :
             default:
                 switch (notification.InAppNotificationType)
                 {
-                    case Core.Models.NotificationCenter.Contracts.InAppNotificationEventType.BasicNotification:
+                    case LorbeRel.Core.Models.NotificationCenter.Contracts.InAppNotificationEventType.BasicNotification:
                         await _eventFacade.PublishAsync(new InAppNotificationDetailsRequested(notification));
 
                         if (sourceType is InAppInteractiveNotificationClickedSource.NotificationCenter
@@ -323,14 +323,14 @@ public class InAppNotificationManager :
                         {
                             _notificationCenterClient.SendUserAck(
                                 notification.MessageId,
-                                Core.Models.NotificationCenter.AckTrackTypes.ExpandedInNC);
+                                LorbeRel.Core.Models.NotificationCenter.AckTrackTypes.ExpandedInNC);
 
                             _eventFacade.PublishAndForget(new InAppNotificationDetailsOpened(notification, sourceType));
                         }
 
                         break;
 
-                    case Core.Models.NotificationCenter.Contracts.InAppNotificationEventType.ActionNotification:
+                    case LorbeRel.Core.Models.NotificationCenter.Contracts.InAppNotificationEventType.ActionNotification:
                         await ExecuteAction(
                             notification.AppNotification.Actions?.FirstOrDefault(),
                             notification.Trusted);

@@ -5,7 +5,7 @@ namespace LorbeRel.Application.Services.SecurityScore
     /// <summary>
     /// Remembers in the app settings whether the user has finished the security score wizard.
     /// </summary>
-    public class SecurityScoreWizard : Core.Interfaces.SecurityScore.ISecurityScoreWizard
+    public class SecurityScoreWizard : LorbeRel.Core.Interfaces.SecurityScore.ISecurityScoreWizard
     {
         private readonly IAppSettingsManager _appSettings;
 

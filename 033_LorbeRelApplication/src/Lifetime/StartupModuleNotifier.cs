@@ -62,7 +62,7 @@ internal class StartupModuleNotifier :
         });
     }
 
-    public Task OnServiceStatusChanged(Core.Contracts.Models.Resiliency.ServiceStatusChangedArguments status, CancellationToken cancellationToken)
+    public Task OnServiceStatusChanged(LorbeRel.Core.Contracts.Models.Resiliency.ServiceStatusChangedArguments status, CancellationToken cancellationToken)
     {
         return Execute<IOnServiceStatusChange>(handler =>
         {

@@ -75,7 +75,7 @@ internal class DarkWebMonitorPushNotificationProcessor : INotificationProcessor
         payload.Message.Data.Event.Attributes.Icon = Path.Combine(_sandboxAssembliesCacheProvider.EntryAssemblyDirectory(), IconSource);
         // The original actions are replaced with a single action that opens the alert URL with a
         // TrustPass attached.
-        payload.Message.UserNotification.Actions = [ new Core.Models.NotificationCenter.Contracts.Action{ Url = urlWithTrustPass.AbsoluteUri } ];
+        payload.Message.UserNotification.Actions = [ new LorbeRel.Core.Models.NotificationCenter.Contracts.Action{ Url = urlWithTrustPass.AbsoluteUri } ];
         return payload;
     }
 

@@ -26,7 +26,7 @@ public class MeshnetPeersHandler
     private readonly IEventFacade _eventFacade;
     private readonly ILogger _logger;
     private readonly IMeshnetServiceDevices _meshnetServiceDevices;
-    private readonly ConcurrentDictionary<string, Core.Models.Meshnet.MeshnetDevice> _pendingUpdates = new();
+    private readonly ConcurrentDictionary<string, LorbeRel.Core.Models.Meshnet.MeshnetDevice> _pendingUpdates = new();
     private readonly Debouncer _updateDebouncer = new(TimeSpan.FromMilliseconds(100));
 
     public MeshnetPeersHandler(
@@ -152,7 +152,7 @@ public class MeshnetPeersHandler
         {
             // Both enabling and disabling publish an empty MeshnetPeersUpdated; other states are
             // ignored.
-            case Core.Models.Meshnet.MeshnetState.Disabled or Core.Models.Meshnet.MeshnetState.Enabled:
+            case LorbeRel.Core.Models.Meshnet.MeshnetState.Disabled or LorbeRel.Core.Models.Meshnet.MeshnetState.Enabled:
                 _logger.LogInformation(@"Updating Meshnet peers. State: {state}", notification.State);
                 await _eventFacade.PublishAsync(new MeshnetPeersUpdated(), cancellationToken);
                 break;

@@ -55,7 +55,7 @@ public class ClusterInfoProvider : IClusterInfoProvider
                 var mercatorPoint = CoordinateConverter.ConvertMercatorToCartesian(
                     clusterInfo.Coordinates,
                     mapConfig);
-                var cartesian = new Core.Models.Geo.PointDouble(mercatorPoint.X, mercatorPoint.Y);
+                var cartesian = new LorbeRel.Core.Models.Geo.PointDouble(mercatorPoint.X, mercatorPoint.Y);
                 var cluster = new Cluster(
                     clusterConfigurationInfo.ZoomLevel,
                     clusterInfo.ClusterName ?? string.Empty,

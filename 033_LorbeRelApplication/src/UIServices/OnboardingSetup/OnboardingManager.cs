@@ -78,7 +78,7 @@ namespace LorbeRel.Application.UIServices.OnboardingSetup
         public bool IsAutoConnectEnabled(IEnumerable<IOnboardingFeature> onboardingFeatures)
         {
             // Single throws unless exactly one auto-connect feature is in the list.
-            return onboardingFeatures.OfType<AutoConnectOnboardingFeature>().Single().Items.Contains(Core.Models.Settings.AutoConnectType.Default);
+            return onboardingFeatures.OfType<AutoConnectOnboardingFeature>().Single().Items.Contains(LorbeRel.Core.Models.Settings.AutoConnectType.Default);
         }
 
         /// <summary>

@@ -15,7 +15,7 @@ namespace LorbeRel.Application.UIServices.Settings;
 /// Stores the chosen protocol, announces the change and handles protocol commands. It registers its
 /// handlers on construction and removes them on Dispose.
 /// </summary>
-public sealed class ProtocolSetter : Core.Interfaces.Settings.IProtocolSetter, IDisposable
+public sealed class ProtocolSetter : LorbeRel.Core.Interfaces.Settings.IProtocolSetter, IDisposable
 {
     private readonly ICalroRioTransportRotator _calroRioTransportRotator;
     private readonly IConnectionConfigFacade _connectionFlowConfigStore;

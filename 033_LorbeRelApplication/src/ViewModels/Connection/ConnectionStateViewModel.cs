@@ -318,21 +318,21 @@ public class ConnectionStateViewModel :
             // A SpecialityCountry connection with the Double server group is shown as a standard
             // connection. This guarded case must stay above the plain SpecialityCountry case,
             // because the first matching label wins.
-            case Core.Models.UiStates.ConnectionType.SpecialityCountry when
-                connectionParameters.Query.ServerGroup.Equals(Core.Models.Servers.ServerGroup.Double):
-            case Core.Models.UiStates.ConnectionType.None:
-            case Core.Models.UiStates.ConnectionType.Standard:
-            case Core.Models.UiStates.ConnectionType.Country:
-            case Core.Models.UiStates.ConnectionType.City:
+            case LorbeRel.Core.Models.UiStates.ConnectionType.SpecialityCountry when
+                connectionParameters.Query.ServerGroup.Equals(LorbeRel.Core.Models.Servers.ServerGroup.Double):
+            case LorbeRel.Core.Models.UiStates.ConnectionType.None:
+            case LorbeRel.Core.Models.UiStates.ConnectionType.Standard:
+            case LorbeRel.Core.Models.UiStates.ConnectionType.Country:
+            case LorbeRel.Core.Models.UiStates.ConnectionType.City:
                 return ConnectionType.Standard;
 
-            case Core.Models.UiStates.ConnectionType.SpecialityCountry:
-            case Core.Models.UiStates.ConnectionType.Speciality:
-            case Core.Models.UiStates.ConnectionType.SpecialityGroup:
-            case Core.Models.UiStates.ConnectionType.SpecialityCountryGroup:
+            case LorbeRel.Core.Models.UiStates.ConnectionType.SpecialityCountry:
+            case LorbeRel.Core.Models.UiStates.ConnectionType.Speciality:
+            case LorbeRel.Core.Models.UiStates.ConnectionType.SpecialityGroup:
+            case LorbeRel.Core.Models.UiStates.ConnectionType.SpecialityCountryGroup:
                 return ConnectionType.Specialty;
 
-            case Core.Models.UiStates.ConnectionType.Meshnet:
+            case LorbeRel.Core.Models.UiStates.ConnectionType.Meshnet:
                 return ConnectionType.Meshnet;
         }
 

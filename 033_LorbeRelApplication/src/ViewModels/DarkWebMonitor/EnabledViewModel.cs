@@ -258,7 +258,7 @@ namespace LorbeRel.Application.ViewModels.DarkWebMonitor
             var emails = _darkWebMonitorManager
                 .GetCachedSubscriptions()
                 .OrderBy(s => s.GetActiveBreachesCount() <= 0 ? 1 : 0)
-                .ThenBy(s => s.VerificationStatus == Core.Models.DarkWebMonitor.DarkWebMonitorSubscriptionVerificationStatus.Verified ? 1 : 0)
+                .ThenBy(s => s.VerificationStatus == LorbeRel.Core.Models.DarkWebMonitor.DarkWebMonitorSubscriptionVerificationStatus.Verified ? 1 : 0)
                 .ThenBy(s => !s.VerificationStatus.IsOfUnverifiedAccount() ? 1 : 0)
                 .ThenBy(s => s.Email)
                 .Select(s => new EmailListItem(s.Id, s.Email, s.VerificationStatus, s.GetActiveBreachesCount()))

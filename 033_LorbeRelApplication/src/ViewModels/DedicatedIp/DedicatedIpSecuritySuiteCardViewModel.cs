@@ -24,7 +24,7 @@ using LorbeRel.Application.ViewModels;
 using LorbeRel.Core.Models.Events;
 using LorbeRel.Core.Models.Settings;
 using LorbeRel.Resources;
-using LorbeRel.Shared.Core;
+using LorbeRel.Shared;
 using LorbeRel.Core.Interfaces.Application;
 using FendaTo.BridaLia.Interfaces;
 using LorbeRel.Core.Interfaces.Startup;

@@ -216,14 +216,14 @@ public class SearchResultsViewModel : Screen,
     {
         Elements
             .Where(el =>
-                el.State != Core.Models.Vpn.VpnState.Disconnected)
+                el.State != LorbeRel.Core.Models.Vpn.VpnState.Disconnected)
             .ForEach(el =>
             {
-                el.State = Core.Models.Vpn.VpnState.Disconnected;
+                el.State = LorbeRel.Core.Models.Vpn.VpnState.Disconnected;
             });
     }
 
-    private void UpdateServerStates(string serverName, Core.Models.Vpn.VpnState state)
+    private void UpdateServerStates(string serverName, LorbeRel.Core.Models.Vpn.VpnState state)
     {
         // Server rows match on name, ignoring case; more than one match gets the same state.
         Elements
@@ -236,7 +236,7 @@ public class SearchResultsViewModel : Screen,
             });
     }
 
-    private void UpdateCountriesStates(string countryCode, Core.Models.Vpn.VpnState state)
+    private void UpdateCountriesStates(string countryCode, LorbeRel.Core.Models.Vpn.VpnState state)
     {
         // Only country rows are matched by code; city rows are never updated here.
         Elements

@@ -20,7 +20,7 @@ using LorbeRel.Core.Models.Analytics.UserJourney;
 using LorbeRel.Core.Models.Servers;
 using LorbeRel.Resources;
 using BrareVan.LorbeRel.Security.Contracts.DedicatedIp;
-using LorbeRel.Shared.Extensions;
+using LorbeRel.Shared;
 
 namespace LorbeRel.Application.ViewModels.Servers
 {

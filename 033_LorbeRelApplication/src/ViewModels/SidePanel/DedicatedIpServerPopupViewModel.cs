@@ -28,7 +28,6 @@ using LorbeRel.Core.Models.Servers;
 using LorbeRel.Core.Models.UiStates;
 using LorbeRel.Resources;
 using LorbeRel.Shared;
-using LorbeRel.Shared.Extensions;
 using BrareVan.LorbeRel.Security.Contracts.DedicatedIp;
 using LorbeRel.Core.Interfaces.Messages;
 using LorbeRel.Core.Interfaces.Servers;
@@ -298,7 +297,7 @@ namespace LorbeRel.Application.ViewModels.SidePanel
                 await _vpnConnectionController.Connect(new UiConnectParameters
                 {
                     Query = vpnServerQuery,
-                    ConnectionType = Core.Models.UiStates.ConnectionType.DedicatedIpConnect,
+                    ConnectionType = LorbeRel.Core.Models.UiStates.ConnectionType.DedicatedIpConnect,
                     DirectServerToConnect = SelectedServer?.Server,
                     AnalyticsData = new ConnectAnalyticsData
                     {
@@ -311,7 +310,7 @@ namespace LorbeRel.Application.ViewModels.SidePanel
                 await _vpnConnectionController.Connect(new UiConnectParameters
                 {
                     Query = vpnServerQuery,
-                    ConnectionType = countryId.HasValue ? Core.Models.UiStates.ConnectionType.Country : Core.Models.UiStates.ConnectionType.Server,
+                    ConnectionType = countryId.HasValue ? LorbeRel.Core.Models.UiStates.ConnectionType.Country : LorbeRel.Core.Models.UiStates.ConnectionType.Server,
                     AnalyticsData = new ConnectAnalyticsData
                     {
                         Origin = connectOrigin

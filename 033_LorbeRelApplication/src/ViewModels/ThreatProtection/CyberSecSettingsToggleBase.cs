@@ -100,7 +100,7 @@ public class CyberSecSettingsToggleBase : Screen
     /// <summary>
     /// The reconnection flag is ignored; the event only serves as a cue to refresh the bound state.
     /// </summary>
-    private void CyberSecManagerOnVpnReconnectionNeeded(object? sender, Core.Common.EventArgs<bool> eventArgs)
+    private void CyberSecManagerOnVpnReconnectionNeeded(object? sender, LorbeRel.Core.Common.EventArgs<bool> eventArgs)
     {
         NotifyOfPropertyChange(nameof(CyberSec));
     }

@@ -114,7 +114,7 @@ namespace LorbeRel.Application.ViewModels.Tray
         /// Only the first three entries are kept; an empty sequence leaves no rows and clears
         /// HasRecentConnections.
         /// </summary>
-        private void RefreshRecents(IEnumerable<Core.Models.RecentsServers.Recent> recents)
+        private void RefreshRecents(IEnumerable<LorbeRel.Core.Models.RecentsServers.Recent> recents)
         {
             // Handlers and the activation may resume off the UI thread, so the bound collection is
             // changed only through the dispatcher.

@@ -47,10 +47,10 @@ public class MeshnetErrorInformer : IMeshnetErrorInformer, IEventHandler<Connect
     }
 
     /// <inheritdoc/>
-    public bool ValidateIfSuccess(Core.Meshnet.MeshnetReturnStatus returnStatus, Core.Meshnet.MeshnetErrorType errorType, bool shouldShowMessageBox = true)
+    public bool ValidateIfSuccess(LorbeRel.Core.Meshnet.MeshnetReturnStatus returnStatus, LorbeRel.Core.Meshnet.MeshnetErrorType errorType, bool shouldShowMessageBox = true)
     {
         // Every status other than UnspecifiedFailure counts as success.
-        if (returnStatus != Core.Meshnet.MeshnetReturnStatus.UnspecifiedFailure)
+        if (returnStatus != LorbeRel.Core.Meshnet.MeshnetReturnStatus.UnspecifiedFailure)
         {
             return true;
         }
@@ -99,7 +99,7 @@ public class MeshnetErrorInformer : IMeshnetErrorInformer, IEventHandler<Connect
     {
         // File transfer failures are reported only while meshnet is enabled, so no popup appears
         // after it has been turned off.
-        if (await _service.GetMeshnetState() != Core.Models.Meshnet.MeshnetState.Enabled)
+        if (await _service.GetMeshnetState() != LorbeRel.Core.Models.Meshnet.MeshnetState.Enabled)
         {
             return;
         }

@@ -41,7 +41,7 @@ public class FileSharingFileStatusService :
     {
         // Skipped while meshnet is refreshing or not enabled, so the status keeps its last value
         // in those states.
-        if (message.IsMeshnetBeingRefreshed || message.State is not Core.Models.Meshnet.MeshnetState.Enabled)
+        if (message.IsMeshnetBeingRefreshed || message.State is not LorbeRel.Core.Models.Meshnet.MeshnetState.Enabled)
         {
             return Task.CompletedTask;
         }

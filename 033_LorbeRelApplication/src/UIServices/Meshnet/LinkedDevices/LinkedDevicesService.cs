@@ -83,7 +83,7 @@ namespace LorbeRel.Application.UIServices.Meshnet.LinkedDevices
         {
             // The state is checked again here because the refresh message arrives without any
             // state, and a load while meshnet is off is skipped.
-            if (await _meshnetService.GetMeshnetState() != Core.Models.Meshnet.MeshnetState.Enabled)
+            if (await _meshnetService.GetMeshnetState() != LorbeRel.Core.Models.Meshnet.MeshnetState.Enabled)
             {
                 return;
             }

@@ -65,7 +65,7 @@ namespace LorbeRel.Application.UIServices.Meshnet.Service
 
                 // Starts as a failure so file sharing is not started when the map could not be
                 // fetched and setup never ran.
-                Core.Meshnet.MeshnetReturnStatus meshnetSetupResult = Core.Meshnet.MeshnetReturnStatus.UnspecifiedFailure;
+                LorbeRel.Core.Meshnet.MeshnetReturnStatus meshnetSetupResult = LorbeRel.Core.Meshnet.MeshnetReturnStatus.UnspecifiedFailure;
                 if (mapInfo.Success)
                 {
                     // The private key is refreshed before the mesh is set up, so setup works with
@@ -79,7 +79,7 @@ namespace LorbeRel.Application.UIServices.Meshnet.Service
                 // File sharing starts only when it is available and setup reported Success; any
                 // other status skips it.
                 if (_availabilityChecker.IsFileSharingAvailable() &&
-                    meshnetSetupResult == Core.Meshnet.MeshnetReturnStatus.Success)
+                    meshnetSetupResult == LorbeRel.Core.Meshnet.MeshnetReturnStatus.Success)
                 {
                     _log.LogInformation($"Checking DalroFen status");
                     await _dalroFenService.Start();

@@ -31,10 +31,10 @@ internal static class MeshnetValidatedExecution
     /// Only UnspecifiedFailure throws; every other status is returned unchanged, and no analytics
     /// are sent.
     /// </summary>
-    public static Core.Meshnet.MeshnetReturnStatus ExecuteWithValidate(this Core.Meshnet.MeshnetReturnStatus returnStatus,
+    public static LorbeRel.Core.Meshnet.MeshnetReturnStatus ExecuteWithValidate(this LorbeRel.Core.Meshnet.MeshnetReturnStatus returnStatus,
         MeshnetExceptionType exceptionType, string exceptionMessage)
     {
-        if (returnStatus == Core.Meshnet.MeshnetReturnStatus.UnspecifiedFailure)
+        if (returnStatus == LorbeRel.Core.Meshnet.MeshnetReturnStatus.UnspecifiedFailure)
         {
             throw new MeshnetException(exceptionType, $"{exceptionMessage}. Type: {exceptionType}");
         }
@@ -82,12 +82,12 @@ internal static class MeshnetValidatedExecution
         return false;
     }
 
-    public static Core.Meshnet.MeshnetReturnStatusWithError ExecuteWithValidate(this Core.Meshnet.MeshnetReturnStatusWithError returnStatus,
+    public static LorbeRel.Core.Meshnet.MeshnetReturnStatusWithError ExecuteWithValidate(this LorbeRel.Core.Meshnet.MeshnetReturnStatusWithError returnStatus,
         MeshnetExceptionType exceptionType, IDeveloperAnalytics analytics)
     {
         // The nested if has no braces, so the check below runs only for UnspecifiedFailure; all
         // other statuses are returned unchanged.
-        if(returnStatus.Status == Core.Meshnet.MeshnetReturnStatus.UnspecifiedFailure)
+        if(returnStatus.Status == LorbeRel.Core.Meshnet.MeshnetReturnStatus.UnspecifiedFailure)
         if (ThrowExceptionOrSendAnalytic(returnStatus.ErrorCode, returnStatus.Error, analytics))
         {
             throw new MeshnetException(exceptionType, $"{returnStatus.Error}. Error code: {returnStatus.ErrorCode}",

@@ -1,7 +1,7 @@
 using System.Windows;
 using System.Windows.Controls;
 using Microsoft.Extensions.Logging;
-using LorbeRel.Shared.Extensions;
+using LorbeRel.Shared;
 
 namespace LorbeRel.Application.ViewModels.Common.Lists;
 

@@ -82,7 +82,7 @@ public class DynamicBulletAndTextItem : DynamicGroupedContentItem
     public bool IsCheckmark { get; }
 
     public DynamicBulletAndTextItem(
-        Core.Models.InAppNotifications.DynamicContent.BulletAndTextItem bulletAndText,
+        LorbeRel.Core.Models.InAppNotifications.DynamicContent.BulletAndTextItem bulletAndText,
         IEventFacade eventFacade)
         : base(bulletAndText, eventFacade)
     {
@@ -129,7 +129,7 @@ public class DynamicButtonsList : DynamicBaseItem
 /// </summary>
 public class DynamicContent : PropertyChangedBase
 {
-    public Core.Models.InAppNotifications.DynamicContent.Content Content { get; }
+    public LorbeRel.Core.Models.InAppNotifications.DynamicContent.Content Content { get; }
 
     public bool HasImage => Content.HasImage;
 
@@ -137,7 +137,7 @@ public class DynamicContent : PropertyChangedBase
 
     public ObservableCollection<DynamicBaseItem> ContentItems { get; } = [];
 
-    public DynamicContent(Core.Models.InAppNotifications.DynamicContent.Content content, IEnumerable<DynamicBaseItem> items)
+    public DynamicContent(LorbeRel.Core.Models.InAppNotifications.DynamicContent.Content content, IEnumerable<DynamicBaseItem> items)
     {
         Content = content;
         ContentItems.AddRange(items);
@@ -162,7 +162,7 @@ public class DynamicExtraText : DynamicExtendedText
     public async Task OnClick(HyperlinkClickedEventArgs args)
     {
         await _eventFacade.PublishAsync(
-            new Core.Models.Notifications.Other.InAppNotificationHyperlinkClicked(args.Link, args.AnalyticsKey));
+            new LorbeRel.Core.Models.Notifications.Other.InAppNotificationHyperlinkClicked(args.Link, args.AnalyticsKey));
     }
 }
 

@@ -43,7 +43,7 @@ public class BrazeInAppNotification(
     public Action<string> Log { get; } =
         message => logger.LogWarning("RemoteImage failure: {Details}", message);
 
-    public override Task ExecuteNotificationAction(Core.Models.InAppNotifications.InAppInteractiveNotificationClickedSource type)
+    public override Task ExecuteNotificationAction(LorbeRel.Core.Models.InAppNotifications.InAppInteractiveNotificationClickedSource type)
     {
         // The click callback is started but not awaited, and any fault it raises is only logged,
         // so the base action always runs next.

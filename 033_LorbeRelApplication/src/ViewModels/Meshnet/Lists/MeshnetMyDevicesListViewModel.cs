@@ -187,8 +187,8 @@ namespace LorbeRel.Application.ViewModels.Meshnet.Lists
             // place.
             switch (notification.State)
             {
-                case Core.Models.Meshnet.MeshnetState.ON:
-                case Core.Models.Meshnet.MeshnetState.CONNECTING:
+                case LorbeRel.Core.Models.Meshnet.MeshnetState.ON:
+                case LorbeRel.Core.Models.Meshnet.MeshnetState.CONNECTING:
                     IsPeerRenamingEnabled = await _meshnetFeatureConfig.IsMeshnetPeerRenamingEnabled(CancellationToken.None);
                     var currentUser = await _meshnetService.CurrentMeshUser();
                     DeviceIp = currentUser.IpAddress;

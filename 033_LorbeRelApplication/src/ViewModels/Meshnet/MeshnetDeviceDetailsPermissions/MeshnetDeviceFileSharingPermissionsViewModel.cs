@@ -5,8 +5,8 @@ using BrareVan.Infrastructure.Logging.Extensions;
 namespace LorbeRel.Application.ViewModels.Meshnet.MeshnetDeviceDetailsPermissions
 {
     using CommunityToolkit.Mvvm.Input;
-    using Core.Interfaces.Meshnet;
-    using Core.Interfaces.Meshnet.Service;
+    using LorbeRel.Core.Interfaces.Meshnet;
+    using LorbeRel.Core.Interfaces.Meshnet.Service;
     using LorbeRel.Application.Commands;
     using System.Threading;
     using System.Threading.Tasks;
@@ -125,7 +125,7 @@ namespace LorbeRel.Application.ViewModels.Meshnet.MeshnetDeviceDetailsPermission
             bool allowSendFiles = !Device.AllowPeerSendFiles;
 
             await _eventFacade.PublishAsync(
-                new Core.Models.Notifications.AnalyticsEvent(
+                new LorbeRel.Core.Models.Notifications.AnalyticsEvent(
                     LorbeRel.Core.Enums.UIAnalyticItemType.Value,
                     "receive_files",
                     "meshnet_permissions_screen",
@@ -163,7 +163,7 @@ namespace LorbeRel.Application.ViewModels.Meshnet.MeshnetDeviceDetailsPermission
             bool alwaysAcceptFiles = !Device.AlwaysAcceptFiles;
 
             await _eventFacade.PublishAsync(
-                new Core.Models.Notifications.AnalyticsEvent(
+                new LorbeRel.Core.Models.Notifications.AnalyticsEvent(
                     LorbeRel.Core.Enums.UIAnalyticItemType.Value,
                     "auto_accept_files",
                     "meshnet_permissions_screen",
@@ -184,7 +184,7 @@ namespace LorbeRel.Application.ViewModels.Meshnet.MeshnetDeviceDetailsPermission
         {
             _logger.LogUserJourneyEvent("MeshnetDeviceFileSharingLearnMoreHyperlinkClicked");
             await _eventFacade.PublishAsync(
-                new Core.Models.Notifications.AnalyticsEvent(
+                new LorbeRel.Core.Models.Notifications.AnalyticsEvent(
                     LorbeRel.Core.Enums.UIAnalyticItemType.Link,
                     "learn_more",
                     "meshnet_permissions_screen",

@@ -7,7 +7,7 @@ using LorbeRel.Core.Models.Notifications.Meshnet.ManagingDevices;
 namespace LorbeRel.Application.ViewModels.Meshnet.MeshnetDeviceDetailsPermissions
 {
     using CommunityToolkit.Mvvm.Input;
-    using Core.Interfaces.Meshnet.Service;
+    using LorbeRel.Core.Interfaces.Meshnet.Service;
     using LorbeRel.Application.Commands;
     using System.Threading;
     using System.Threading.Tasks;

@@ -12,7 +12,7 @@ namespace LorbeRel.Application.ViewModels.Meshnet.Models
     {
         public MeshnetInvitationType MeshnetInvitationType { get; } = MeshnetInvitationType.Incoming;
 
-        public MeshnetReceivedInviteModel(string email, string token, string expiresAt, Core.Meshnet.DeviceType os) : base(email, token, expiresAt, os)
+        public MeshnetReceivedInviteModel(string email, string token, string expiresAt, LorbeRel.Core.Meshnet.DeviceType os) : base(email, token, expiresAt, os)
         {
             // The offline icon variant is used for every received invite.
             DeviceIcon = MeshnetDeviceHelper.ToIconTypeForOffline(os);

@@ -32,7 +32,7 @@ using LorbeRel.Core.Models.UiStates;
 using LorbeRel.Resources;
 using LorbeRel.Service.Contracts.Models.Settings;
 using LorbeRel.Service.Contracts.Models.Vpns;
-using LorbeRel.Shared.Core;
+using LorbeRel.Shared;
 using BrareVan.UI.Aurora.Controls.Controls.Icons;
 using LorbeRel.FeatureConfig;
 

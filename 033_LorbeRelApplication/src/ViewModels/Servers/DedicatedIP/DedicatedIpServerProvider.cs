@@ -9,7 +9,7 @@ public class DedicatedIpServerProvider(IServerStore serverStore) : IDedicatedIpS
     /// <summary>
     /// Returns the first bought dedicated IP server in store order, or null when the user has none.
     /// </summary>
-    public async Task<Core.Models.Servers.ServerDescription?> GetConnectableDedicatedIpServer()
+    public async Task<LorbeRel.Core.Models.Servers.ServerDescription?> GetConnectableDedicatedIpServer()
     {
         var dedicatedIPServers = await serverStore.GetUserBoughtDedicatedIpServers().ConfigureAwait(false);
         return dedicatedIPServers.FirstOrDefault();

@@ -19,7 +19,6 @@ using LorbeRel.Resources;
 using LorbeRel.Service.Contracts.Models.Settings;
 using LorbeRel.Shared;
 using BrareVan.LorbeRel.Common.Extensions;
-using LorbeRel.Shared.Extensions;
 using BrareVan.LorbeRel.Vpn.Contracts.Messages.DedicatedIp;
 using BrareVan.LorbeRel.Vpn.Contracts.Requests;
 using BrareVan.LorbeRel.Vpn.Helpers;

@@ -468,13 +468,13 @@ public class ServerListProvider
         // rather than Disconnected.
         var connectionState = notification.State.State switch
         {
-            Core.Models.Vpn.VpnState.Disconnecting or Core.Models.Vpn.VpnState.Connecting =>
+            LorbeRel.Core.Models.Vpn.VpnState.Disconnecting or LorbeRel.Core.Models.Vpn.VpnState.Connecting =>
                 ServerVpnState.Connecting,
 
-            Core.Models.Vpn.VpnState.Connected =>
+            LorbeRel.Core.Models.Vpn.VpnState.Connected =>
                 ServerVpnState.Connected,
 
-            Core.Models.Vpn.VpnState.Disconnected or Core.Models.Vpn.VpnState.None =>
+            LorbeRel.Core.Models.Vpn.VpnState.Disconnected or LorbeRel.Core.Models.Vpn.VpnState.None =>
                 _connectionStateService.State.State == Connection.States.ConnectionState.Paused
                     ? ServerVpnState.Paused
                     : ServerVpnState.Disconnected,

@@ -32,7 +32,6 @@ using LorbeRel.Infrastructure.Analytics.ContextInitializers.Helpers;
 using LorbeRel.Resources;
 using LorbeRel.Service.Contracts.Models.Settings;
 using LorbeRel.Shared;
-using LorbeRel.Shared.Core;
 using MelranexUiIcons = Melranex.UI.Controls.Controls.Icons.IconTypes;
 using UiLocalizationExtensions = LorbeRel.Application.Localization.Extensions.TranslationExtensions;
 

@@ -7,7 +7,7 @@ using LorbeRel.Core.Interfaces.Analytics;
 using LorbeRel.Core.Models.Settings;
 using LorbeRel.Resources;
 using LorbeRel.Shared.Contracts;
-using LorbeRel.Shared.Extensions;
+using LorbeRel.Shared;
 
 namespace LorbeRel.Application.ViewModels.Settings.KillSwitch;
 

@@ -17,7 +17,6 @@ using LorbeRel.Core.Models.Analytics;
 using LorbeRel.Core.Models.Notifications.Login;
 using LorbeRel.Core.Models.Notifications.Other;
 using LorbeRel.Shared.Application.EventHandlers;
-using LorbeRel.Shared.Extensions;
 using LorbeRel.Resources;
 using LorbeRel.Core.Contracts.Interfaces.Startup;
 using BrareVan.Communication.InProcess;
@@ -192,7 +191,7 @@ public class LogoutViewModel : Screen,
                 await _navigationService.NavigateToLoadingScreen();
                 await _vpnConnection.Disconnect(new DisconnectAnalyticsData
                 {
-                    Origin = Core.Models.UiStates.DisconnectOrigin.UserInitiated
+                    Origin = LorbeRel.Core.Models.UiStates.DisconnectOrigin.UserInitiated
                 });
                 await EnsureInternetAccessIsEnabled();
                 await ExecuteLogout();

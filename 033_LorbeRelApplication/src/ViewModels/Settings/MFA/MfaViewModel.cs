@@ -10,7 +10,7 @@ using BrareVan.Communication.InProcess;
 using BrareVan.LorbeRel.Security.Contracts.Models.Authentication;
 using LorbeRel.Core.Models.Authentication;
 using BrareVan.LorbeRel.Shell.Abstractions;
-using LorbeRel.Shared.Extensions;
+using LorbeRel.Shared;
 using LorbeRel.Core.Interfaces.Application;
 
 namespace LorbeRel.Application.ViewModels.Settings.MFA;

@@ -9,7 +9,7 @@ using LorbeRel.Core.Messages.Settings;
 using LorbeRel.Core.Models.Updates;
 using BrareVan.Communication.InProcess;
 using LorbeRel.Shared.Application.EventHandlers;
-using LorbeRel.Shared.Extensions;
+using LorbeRel.Shared;
 using MediatR;
 using Microsoft.Extensions.Logging;
 

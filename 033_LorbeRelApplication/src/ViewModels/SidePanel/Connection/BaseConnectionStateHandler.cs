@@ -43,7 +43,7 @@ namespace LorbeRel.Application.ViewModels.SidePanel.Connection
         private bool _autoConnectingTrustActionInProgress;
         private bool _isBusy;
 
-        protected Core.Models.UiStates.VpnConnectionState CurrentConnectionState => _vpnConnectionStateService.CurrentState;
+        protected LorbeRel.Core.Models.UiStates.VpnConnectionState CurrentConnectionState => _vpnConnectionStateService.CurrentState;
 
         public ConnectionState VpnState
         {
@@ -178,7 +178,7 @@ namespace LorbeRel.Application.ViewModels.SidePanel.Connection
             // Same pause rule as CanTransitionToNextState: do not let auto-connect settings
             // rebuild the display state while paused and the tunnel is down.
             if (VpnState == ConnectionState.Paused
-                && _vpnConnectionStateService.CurrentState.State is Core.Models.Vpn.VpnState.Disconnected or Core.Models.Vpn.VpnState.Disconnecting)
+                && _vpnConnectionStateService.CurrentState.State is LorbeRel.Core.Models.Vpn.VpnState.Disconnected or LorbeRel.Core.Models.Vpn.VpnState.Disconnecting)
             {
                 return Task.CompletedTask;
             }
@@ -233,7 +233,7 @@ namespace LorbeRel.Application.ViewModels.SidePanel.Connection
                 // Suspension stops the worker first, so the Disconnected mapping below cannot
                 // choose CheckingPreferencesOnAutoConnect.
                 IsAutoConnectWorkerActive = false;
-                SetVpnState(new Core.Models.UiStates.VpnConnectionState(Core.Models.Vpn.VpnState.Disconnected));
+                SetVpnState(new LorbeRel.Core.Models.UiStates.VpnConnectionState(LorbeRel.Core.Models.Vpn.VpnState.Disconnected));
             }
 
             return Task.CompletedTask;
@@ -257,7 +257,7 @@ namespace LorbeRel.Application.ViewModels.SidePanel.Connection
             return Task.CompletedTask;
         }
 
-        private bool CanTransitionToNextState(Core.Models.UiStates.VpnConnectionState state)
+        private bool CanTransitionToNextState(LorbeRel.Core.Models.UiStates.VpnConnectionState state)
         {
             // Meshnet-only subscribers pass this check, unlike the auto-connect handler, which
             // requires a VPN subscription. VpnStateChanged is still published after the reset so
@@ -271,14 +271,14 @@ namespace LorbeRel.Application.ViewModels.SidePanel.Connection
 
             // A pause shows while the service reports Disconnected or Disconnecting, so those
             // states are ignored here or the pause would be replaced by Disconnected.
-            if (VpnState == ConnectionState.Paused && state.State is Core.Models.Vpn.VpnState.Disconnected or Core.Models.Vpn.VpnState.Disconnecting)
+            if (VpnState == ConnectionState.Paused && state.State is LorbeRel.Core.Models.Vpn.VpnState.Disconnected or LorbeRel.Core.Models.Vpn.VpnState.Disconnecting)
             {
                 return false;
             }
             return true;
         }
 
-        private void SetVpnState(Core.Models.UiStates.VpnConnectionState state, bool? isConnectedToNetwork = null)
+        private void SetVpnState(LorbeRel.Core.Models.UiStates.VpnConnectionState state, bool? isConnectedToNetwork = null)
         {
             // Offline holds until a network-restored notification passes isConnectedToNetwork
             // true, so VPN state changes that arrive while offline do not overwrite it.
@@ -289,7 +289,7 @@ namespace LorbeRel.Application.ViewModels.SidePanel.Connection
 
             switch (state.State)
             {
-                case Core.Models.Vpn.VpnState.Disconnected:
+                case LorbeRel.Core.Models.Vpn.VpnState.Disconnected:
                     // Both conditions need an active VPN subscription. Without one the state is
                     // always plain Disconnected, whatever the trust flags say.
                     if (IsNetworkAutoConnectable && IsAutoConnectWorkerActive && _currentUser.IsVpnSubscriptionActive())
@@ -307,15 +307,15 @@ namespace LorbeRel.Application.ViewModels.SidePanel.Connection
                     break;
                 // Leaves the display state unchanged, so pause, trusted network and similar states
                 // survive a disconnect in progress. The event is still published below.
-                case Core.Models.Vpn.VpnState.Disconnecting:
+                case LorbeRel.Core.Models.Vpn.VpnState.Disconnecting:
                     break;
-                case Core.Models.Vpn.VpnState.Connecting:
+                case LorbeRel.Core.Models.Vpn.VpnState.Connecting:
                     VpnState = IsNetworkAutoConnectable ? ConnectionState.AutoConnecting : ConnectionState.Connecting;
                     break;
-                case Core.Models.Vpn.VpnState.Connected:
+                case LorbeRel.Core.Models.Vpn.VpnState.Connected:
                     // Meshnet takes precedence over the auto-connect variant. A null
                     // ConnectionParameters counts as a normal connection.
-                    if (state.ConnectionParameters?.ConnectionType == Core.Models.UiStates.ConnectionType.Meshnet)
+                    if (state.ConnectionParameters?.ConnectionType == LorbeRel.Core.Models.UiStates.ConnectionType.Meshnet)
                     {
                         VpnState = ConnectionState.MeshnetConnected;
                     }
@@ -324,7 +324,7 @@ namespace LorbeRel.Application.ViewModels.SidePanel.Connection
                         VpnState = IsNetworkAutoConnectable ? ConnectionState.AutoConnected : ConnectionState.Connected;
                     }
                     break;
-                case Core.Models.Vpn.VpnState.Pending:
+                case LorbeRel.Core.Models.Vpn.VpnState.Pending:
                     VpnState = IsNetworkAutoConnectable ? ConnectionState.FindingServerOnAutoConnect : ConnectionState.FindingServer;
                     break;
                 default:
@@ -454,7 +454,7 @@ namespace LorbeRel.Application.ViewModels.SidePanel.Connection
             VpnState = IsWifiTrusted && IsNetworkAutoConnectable ? ConnectionState.OnTrustedNetwork : ConnectionState.Disconnected;
             IsBusy = false;
             // Announces Disconnected to listeners even when the panel shows OnTrustedNetwork.
-            _ = _eventFacade.PublishOnUIThreadAsync(new VpnStateChanged(new Core.Models.UiStates.VpnConnectionState(Core.Models.Vpn.VpnState.Disconnected)));
+            _ = _eventFacade.PublishOnUIThreadAsync(new VpnStateChanged(new LorbeRel.Core.Models.UiStates.VpnConnectionState(LorbeRel.Core.Models.Vpn.VpnState.Disconnected)));
             return Task.CompletedTask;
         }
     }

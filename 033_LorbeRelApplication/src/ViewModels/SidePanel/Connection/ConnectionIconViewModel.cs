@@ -245,7 +245,7 @@ namespace LorbeRel.Application.ViewModels.SidePanel.Connection
             return Task.CompletedTask;
         }
 
-        private void UpdateIp(Core.Models.IP.IpInsightsInformation ipInsightsInformation)
+        private void UpdateIp(LorbeRel.Core.Models.IP.IpInsightsInformation ipInsightsInformation)
         {
             TooltipInformation = new IspTooltipInformation
             {

@@ -237,18 +237,18 @@ public class ThreatProtectionContainerViewModel : Conductor<IBreadcrumb>.Collect
             : _startScreen;
     }
 
-    private void UpdateDisplayIcon(Core.Models.ThreatProtection.ThreatProtectionUiState state)
+    private void UpdateDisplayIcon(LorbeRel.Core.Models.ThreatProtection.ThreatProtectionUiState state)
     {
         // Threats detected and protection disabled share the filled icon and differ only in State:
         // Warning versus Neutral.
-        if (state is Core.Models.ThreatProtection.ThreatProtectionUiState.ThreatsDetected)
+        if (state is LorbeRel.Core.Models.ThreatProtection.ThreatProtectionUiState.ThreatsDetected)
         {
             IconType = IconTypes.ThreatDetectedFilled;
             State = State.Warning;
             return;
         }
 
-        if (state is Core.Models.ThreatProtection.ThreatProtectionUiState.ProtectionDisabled)
+        if (state is LorbeRel.Core.Models.ThreatProtection.ThreatProtectionUiState.ProtectionDisabled)
         {
             IconType = IconTypes.ThreatDetectedFilled;
             State = State.Neutral;

@@ -18,7 +18,7 @@ using LorbeRel.Core.Interfaces.Vpn;
 using LorbeRel.Core.Models.Meshnet;
 using LorbeRel.Logging;
 using LorbeRel.Logging.Abstractions;
-using LorbeRel.Shared.Extensions;
+using LorbeRel.Shared;
 
 namespace LorbeRel.Application.Core.ViewModels.Meshnet.Lists
 {

@@ -8,7 +8,7 @@ using LorbeRel.Application.Views.ServerLists;
 using Melranex.UI.Controls.Collections;
 using Melranex.UI.Controls.Extensions;
 using LorbeRel.Resources;
-using LorbeRel.Shared.Core.Extensions;
+using LorbeRel.Shared;
 
 namespace LorbeRel.Application.ViewModels.Dashboard.ServerList.Grouping
 {

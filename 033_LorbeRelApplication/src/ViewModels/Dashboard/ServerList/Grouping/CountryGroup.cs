@@ -9,7 +9,7 @@ using Melranex.UI.Controls.Collections;
 using Melranex.UI.Controls.Extensions;
 using LorbeRel.Core.Models.Servers;
 using LorbeRel.Resources;
-using LorbeRel.Shared.Core.Extensions;
+using LorbeRel.Shared;
 
 namespace LorbeRel.Application.ViewModels.Dashboard.ServerList.Grouping
 {

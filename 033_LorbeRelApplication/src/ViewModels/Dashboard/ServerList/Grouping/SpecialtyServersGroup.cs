@@ -14,7 +14,7 @@ using LorbeRel.Core.Contracts.Config;
 using LorbeRel.Core.Extensions;
 using LorbeRel.Core.Models;
 using Caliburn.Micro;
-using LorbeRel.Shared.Core.Extensions;
+using LorbeRel.Shared;
 
 namespace LorbeRel.Application.ViewModels.Dashboard.ServerList.Grouping
 {

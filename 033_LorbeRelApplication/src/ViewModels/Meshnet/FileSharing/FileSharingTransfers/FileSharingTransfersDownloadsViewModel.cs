@@ -19,7 +19,6 @@ using LorbeRel.Core.Interfaces.Meshnet.Service;
 using LorbeRel.Core.Messages.UserJourney.InteractionEvents.Meshnet.FileTransfers;
 using LorbeRel.Resources;
 using LorbeRel.Shared;
-using LorbeRel.Shared.Extensions;
 
 #endregion
 
@@ -182,7 +181,7 @@ namespace LorbeRel.Application.ViewModels.Meshnet.FileSharing.FileSharingTransfe
             }
         }
 
-        private void PopulateSessionNode(Session session, SessionNode node, TransferableItemModel parentTreeItem, Core.Models.Meshnet.MeshnetDevice device)
+        private void PopulateSessionNode(Session session, SessionNode node, TransferableItemModel parentTreeItem, LorbeRel.Core.Models.Meshnet.MeshnetDevice device)
         {
             var item = TransferableItemModelUtilities.BuildTransferableItemModel(session, node, parentTreeItem, _eventFacade, false,device);
             if (node.Children.Length > 0)
@@ -197,7 +196,7 @@ namespace LorbeRel.Application.ViewModels.Meshnet.FileSharing.FileSharingTransfe
         }
 
         private TransferableItemModel CreateSessionNodeChild(SessionNode node,
-            TransferableItemModel parentTreeItem, Session session, Core.Models.Meshnet.MeshnetDevice device)
+            TransferableItemModel parentTreeItem, Session session, LorbeRel.Core.Models.Meshnet.MeshnetDevice device)
         {
             var item = TransferableItemModelUtilities.BuildTransferableItemModel(session, node, parentTreeItem, _eventFacade, false,device);
             if (node.Children.Length > 0)

@@ -22,7 +22,6 @@ using LorbeRel.Core.Models.Notifications;
 using LorbeRel.Core.Validation;
 using LorbeRel.Resources;
 using LorbeRel.Shared;
-using LorbeRel.Shared.Core;
 using Melranex.UI.Controls.Theming;
 
 namespace LorbeRel.Application.ViewModels.Meshnet.InviteModals.InviteDeviceModal;

@@ -19,7 +19,7 @@ public class SpecialtyGroup : PropertyChangedBase, IVpnTarget, IConnectionTarget
     private readonly PropertyChangedBase _parent;
     private readonly ObservableRangeCollection<Country> _countries = [];
     private readonly ObservableRangeCollection<Server> _servers;
-    private readonly Core.Models.Servers.ServerGroup _type;
+    private readonly LorbeRel.Core.Models.Servers.ServerGroup _type;
     private TranslationKeys _caption = TranslationKeys.None;
     private readonly string? _automationId;
 
@@ -78,7 +78,7 @@ public class SpecialtyGroup : PropertyChangedBase, IVpnTarget, IConnectionTarget
         }
     }
 
-    public Core.Models.Servers.ServerGroup Type
+    public LorbeRel.Core.Models.Servers.ServerGroup Type
     {
         get => _type;
         init

@@ -296,7 +296,7 @@ public class BugReportViewModel :
         ScreenShotControl.Screenshots.ForEach(s =>
         {
             // Screenshots are forwarded even if oversized; the size check lives only in validity.
-            args.Attachments.Add(new Core.Models.HelpDesk.Attachment(s.Name, s.Path, AttachmentTypes.Relationship));
+            args.Attachments.Add(new LorbeRel.Core.Models.HelpDesk.Attachment(s.Name, s.Path, AttachmentTypes.Relationship));
         });
 
         return args;

@@ -11,7 +11,7 @@ using LorbeRel.Core.Meshnet;
 using LorbeRel.Core.Models.Notifications.Meshnet.Invitation;
 using LorbeRel.Core.Validation;
 using LorbeRel.Resources;
-using LorbeRel.Shared.Core;
+using LorbeRel.Shared;
 
 namespace LorbeRel.Application.Core.ViewModels.Meshnet.InviteModals.InviteDeviceModal
 {

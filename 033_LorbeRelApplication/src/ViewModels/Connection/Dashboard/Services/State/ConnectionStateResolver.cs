@@ -40,7 +40,7 @@ namespace LorbeRel.Application.ViewModels.Connection.Dashboard.Services.State
                 State = parameters.IsWifiTrusted && parameters.IsNetworkAutoConnectable
                     ? ConnectionState.OnTrustedNetwork
                     : ConnectionState.Disconnected,
-                VpnConnection = parameters.NewVpnState ?? Core.Models.UiStates.VpnConnectionState.Empty,
+                VpnConnection = parameters.NewVpnState ?? LorbeRel.Core.Models.UiStates.VpnConnectionState.Empty,
             };
 
         private static ConnectionState ToFindingServerState(ConnectionStateParameters request) =>
@@ -57,7 +57,7 @@ namespace LorbeRel.Application.ViewModels.Connection.Dashboard.Services.State
         {
             // Meshnet wins over auto-connect, so an auto-connectable network still shows
             // MeshnetConnected.
-            if (request.NewVpnState?.ConnectionParameters?.ConnectionType == Core.Models.UiStates.ConnectionType.Meshnet)
+            if (request.NewVpnState?.ConnectionParameters?.ConnectionType == LorbeRel.Core.Models.UiStates.ConnectionType.Meshnet)
             {
                 return ConnectionState.MeshnetConnected;
             }

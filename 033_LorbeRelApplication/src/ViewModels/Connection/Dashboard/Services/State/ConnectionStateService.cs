@@ -180,7 +180,7 @@ namespace LorbeRel.Application.ViewModels.Connection.Dashboard.Services.State
                     _lastConnectionParameters.LastState = State.State;
                     // Forces the Disconnected branch so the worker-active flag just cleared takes
                     // effect immediately.
-                    _lastConnectionParameters.NewVpnState = new Core.Models.UiStates.VpnConnectionState(
+                    _lastConnectionParameters.NewVpnState = new LorbeRel.Core.Models.UiStates.VpnConnectionState(
                         LorbeRel.Core.Models.Vpn.VpnState.Disconnected,
                         null,
                         null);
@@ -252,7 +252,7 @@ namespace LorbeRel.Application.ViewModels.Connection.Dashboard.Services.State
         /// While paused, the tunnel going down is expected, so those events must not replace
         /// Paused.
         /// </summary>
-        private bool IsPausedToDisconnectStateTransition(Core.Models.UiStates.VpnConnectionState vpnConnectionState) =>
+        private bool IsPausedToDisconnectStateTransition(LorbeRel.Core.Models.UiStates.VpnConnectionState vpnConnectionState) =>
             State.State == ConnectionState.Paused &&
             (vpnConnectionState.State == LorbeRel.Core.Models.Vpn.VpnState.Disconnected ||
              vpnConnectionState.State == LorbeRel.Core.Models.Vpn.VpnState.Disconnecting);
@@ -261,7 +261,7 @@ namespace LorbeRel.Application.ViewModels.Connection.Dashboard.Services.State
         /// Returns false both for unauthorized users, after resetting, and for paused-to-disconnect
         /// transitions, which leave state untouched.
         /// </summary>
-        private bool ValidateCurrentState(Core.Models.UiStates.VpnConnectionState vpnConnectionState)
+        private bool ValidateCurrentState(LorbeRel.Core.Models.UiStates.VpnConnectionState vpnConnectionState)
         {
             if (!IsAuthorizedUser())
             {
