@@ -11,6 +11,7 @@ using LorbeRel.Core.Interfaces.SecurityScore;
 using LorbeRel.Core.Messages.SecurityScore;
 using LorbeRel.Core.Interfaces.Authentication;
 using LorbeRel.Core.Models.Authentication;
+using LorbeRel.Application.Services.Mfa;
 
 namespace LorbeRel.Application.Services.SecurityScore
 {

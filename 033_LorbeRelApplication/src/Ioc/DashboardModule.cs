@@ -1,6 +1,5 @@
 using Autofac;
 using LorbeRel.Application.Messages.AutoConnect;
-using LorbeRel.Application.ViewModels.Connection.Dashboard.ViewModels.States.Disconnected;
 using LorbeRel.Application.ViewModels.DedicatedIp.Helpers;
 using LorbeRel.Application.ViewModels.Servers.DedicatedIP;
 using LorbeRel.Application.ViewModels.Connection.Dashboard.ViewModels.States.Connected;

@@ -13,7 +13,6 @@ using LorbeRel.Core.Models.NotificationCenter.Contracts;
 using LorbeRel.Resources;
 using System;
 using System.Threading.Tasks;
-using LorbeRel.Shared.Localization.Abstractions;
 using BrareVan.LorbeRel.Infrastructure.UI.Abstractions.Themes;
 
 namespace LorbeRel.Application.UIServices.NotificationCenter;

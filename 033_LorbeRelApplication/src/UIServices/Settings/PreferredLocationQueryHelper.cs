@@ -1,7 +1,6 @@
 using Microsoft.Extensions.Options;
 using BrareVan.LorbeRel.Security.Contracts.Models.Users.Contracts.DedicatedServers;
 using LorbeRel.Application.Extensions;
-using LorbeRel.Application.Services.LorbeRelId;
 using LorbeRel.Application.UIServices.Localization;
 using LorbeRel.Application.ViewModels.Settings.Models;
 using LorbeRel.Core.Interfaces.Localization;

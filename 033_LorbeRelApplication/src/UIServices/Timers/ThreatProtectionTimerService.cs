@@ -1,7 +1,6 @@
 using System;
 using System.Threading.Tasks;
 using LorbeRel.Application.Extensions.EventFacade;
-using LorbeRel.Application.Infrastructure.Timer;
 using LorbeRel.Core.Interfaces;
 using LorbeRel.Core.Interfaces.ThreatProtection;
 using LorbeRel.Core.Messages.ThreatProtection;

@@ -20,6 +20,7 @@ using System;
 using System.Threading;
 using System.Threading.Tasks;
 using UiConnectionType = LorbeRel.Core.Models.UiStates.ConnectionType;
+using LorbeRel.Application.ViewModels.Dashboard.Connection.States;
 
 namespace LorbeRel.Application.ViewModels.Connection;
 

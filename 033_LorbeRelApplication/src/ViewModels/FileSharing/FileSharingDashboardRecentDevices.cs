@@ -10,6 +10,7 @@ using BrareVan.DalroFen.Common;
 using LorbeRel.Application.ViewModels.FileSharing.Events;
 using LorbeRel.Application.ViewModels.Meshnet.Lists;
 using LorbeRel.Application.ViewModels.Meshnet.Models;
+using LorbeRel.Core.Messages.Meshnet;
 using LorbeRel.Shared;
 using Melranex.UI.Controls.Collections;
 

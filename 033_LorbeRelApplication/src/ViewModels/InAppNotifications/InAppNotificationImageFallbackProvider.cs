@@ -1,4 +1,3 @@
-using LorbeRel.Application.UIServices.Resources;
 using LorbeRel.Core.Common;
 using LorbeRel.Core.Models.InAppNotifications;
 using BrareVan.LorbeRel.Notifications.Contracts;

@@ -1,7 +1,6 @@
 using LorbeRel.Application.Extensions;
 using LorbeRel.Application.Localization.Interfaces;
 using LorbeRel.Application.ViewModels.SidePanel;
-using LorbeRel.Application.ViewModels.VpnState;
 using LorbeRel.Core.Interfaces;
 using LorbeRel.Core.Models;
 using LorbeRel.Core.Models.Vpn;

@@ -5,7 +5,6 @@ using System.Windows.Input;
 using System.Threading;
 using System.Threading.Tasks;
 using BrareVan.LorbeRel.Vpn.Contracts.Interfaces;
-using LorbeRel.Application.ClickFlow.Abstract;
 using LorbeRel.Application.ViewModels.SidePanel;
 using LorbeRel.Application.Localization.Interfaces;
 using LorbeRel.Core.Extensions;

@@ -5,7 +5,6 @@ using System.Windows.Input;
 using Microsoft.Extensions.Logging;
 using BrareVan.LorbeRel.Vpn.Contracts.Interfaces;
 using LorbeRel.Application.Localization.Interfaces;
-using LorbeRel.Application.ViewModels.Overlay;
 using LorbeRel.Application.ViewModels.SidePanel;
 using LorbeRel.Core.Extensions;
 using LorbeRel.Core.Interfaces;

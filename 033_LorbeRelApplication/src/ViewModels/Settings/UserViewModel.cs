@@ -4,7 +4,7 @@ using LorbeRel.Core.Models.Authentication;
 using BrareVan.LorbeRel.Security.Contracts.Models.Users;
 using BrareVan.LorbeRel.Security.Contracts.Models.Users.Contracts;
 using LorbeRel.Application.Extensions;
-using LorbeRel.Application.Properties;
+using LorbeRel.Application.Core.ViewModels.Settings;
 using Caliburn.Micro;
 using LorbeRel.Core.Models.Users.Contracts;
 

@@ -16,7 +16,6 @@ using LorbeRel.Application.UIServices.Certificates;
 using LorbeRel.Application.UIServices.Shell.Startup;
 using LorbeRel.Application.ViewModels.Deprecation;
 using LorbeRel.Application.ViewModels.Shell.Messages;
-using LorbeRel.Application.ViewModels.Shell.ModularZones.Main.Messages;
 using LorbeRel.Application.ViewModels.Tray;
 using LorbeRel.Core.Interfaces.Application;
 using LorbeRel.Core.Interfaces.Notifications;

@@ -11,7 +11,6 @@ using LorbeRel.Application.Extensions;
 using LorbeRel.Application.Services.Servers;
 using LorbeRel.Application.ViewModels.Common;
 using LorbeRel.Application.ViewModels.Connection;
-using LorbeRel.Application.ViewModels.GatewayCountryRestriction;
 using LorbeRel.Application.ViewModels.SidePanel.Connection;
 using LorbeRel.Core.Extensions;
 using LorbeRel.Core.Interfaces;

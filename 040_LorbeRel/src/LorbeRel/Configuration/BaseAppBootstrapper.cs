@@ -9,7 +9,6 @@ using System.Windows.Threading;
 using Autofac;
 using LorbeRel.Application.Core.Errors;
 using LorbeRel.Application.Core.Services.Expiration;
-using LorbeRel.Application.Core.Services.P2P;
 using LorbeRel.Application.Core.Services.RecentsServers;
 using LorbeRel.Application.Core.Services.Servers;
 using LorbeRel.Application.Core.Services.Shell;

@@ -1,7 +1,7 @@
 using LorbeRel.Core.Interfaces.Settings;
 using LorbeRel.Core.Models.Settings;
 using LorbeRel.Core.Models.Vpn;
-using LorbeRel.Shared.Configuration;
+using LorbeRel.Shared;
 
 // ReSharper disable once CheckNamespace
 namespace LorbeRel.Infrastructure.Windows.Settings.Migrations;

@@ -2,6 +2,7 @@ using System.IO;
 using System.Threading.Tasks;
 using Liberation.Configuration;
 using LorbeRel.Core.Interfaces.Files;
+using LorbeRel.Application.Core.Services.Updates.Utils;
 
 namespace LorbeRel.Application.Core.Services.Updates
 {

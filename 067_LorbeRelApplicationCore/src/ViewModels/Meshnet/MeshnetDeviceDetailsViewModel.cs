@@ -5,7 +5,6 @@ using System.Threading.Tasks;
 using Caliburn.Micro;
 using LorbeRel.Application.Core.Extensions;
 using LorbeRel.Application.Core.Messages.Meshnet;
-using LorbeRel.Application.Core.Validations;
 using LorbeRel.Core;
 using LorbeRel.Core.Interfaces;
 using LorbeRel.Core.Interfaces.FeatureConfig;

@@ -1,6 +1,5 @@
 using Melranex.UI.Controls.Controls.Buttons;
 using Melranex.UI.Controls.Controls.Icons;
-using LorbeRel.Application.Core.Converters.Country;
 using LorbeRel.Application.Core.ViewModels.SidePanel;
 using LorbeRel.Core.Interfaces;
 using LorbeRel.Core.Interfaces.Servers;

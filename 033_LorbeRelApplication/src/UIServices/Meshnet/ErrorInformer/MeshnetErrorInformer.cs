@@ -4,7 +4,7 @@ namespace LorbeRel.Application.UIServices.Meshnet.ErrorInformer;
 using MediatR;
 using BrareVan.Communication.InProcess;
 using LorbeRel.Application.Localization.Extensions;
-using LorbeRel.Application.UIServices.MessageBoxes.Popups.ConnectionErrorPopup.Utilities;
+using LorbeRel.Application.Core.Errors;
 using LorbeRel.Application.ViewModels.FileSharing.Events;
 using LorbeRel.Application.ViewModels.FileSharing.Utilities;
 using LorbeRel.Core.Interfaces.AutoConnect;

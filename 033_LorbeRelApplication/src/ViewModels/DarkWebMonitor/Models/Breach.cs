@@ -4,7 +4,7 @@ using LorbeRel.Application.Extensions.EventFacade;
 using LorbeRel.Core.Interfaces;
 using LorbeRel.Core.Models.DarkWebMonitor;
 using LorbeRel.Core.Models.Notifications.DarkWebMonitor;
-using LorbeRel.Shared.CollectionExtensions;
+using LorbeRel.Shared;
 
 namespace LorbeRel.Application.ViewModels.DarkWebMonitor.Models
 {

@@ -6,7 +6,6 @@ using Caliburn.Micro;
 using BrareVan.LorbeRel.Security.Contracts.Models.Users;
 using BrareVan.LorbeRel.Vpn.Contracts.Interfaces;
 using LorbeRel.Application.Extensions;
-using LorbeRel.Application.Models;
 using LorbeRel.Application.ViewModels.Login;
 using LorbeRel.Application.ViewModels.Tray;
 using LorbeRel.Core.Extensions;

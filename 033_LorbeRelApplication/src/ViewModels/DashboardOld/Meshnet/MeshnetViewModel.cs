@@ -3,7 +3,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using Microsoft.Extensions.Logging;
 using BrareVan.Communication.InProcess;
-using LorbeRel.Application.Features;
 using LorbeRel.Application.ViewModels.Meshnet.Models;
 using LorbeRel.Application.ViewModels.DashboardOld.Meshnet.PeerListWindow;
 using LorbeRel.Core.Interfaces.FeatureManagement;

@@ -3,12 +3,9 @@ using System.Threading;
 using System.Threading.Tasks;
 using Caliburn.Micro;
 using LorbeRel.Application.Extensions;
-using LorbeRel.Application.Interfaces;
+using BrareVan.LorbeRel.ThreatProtection.Abstractions.Models;
 using LorbeRel.Application.Localization;
 using LorbeRel.Application.UIServices.Dashboards;
-using LorbeRel.Application.ViewModels.DashboardOld.Data;
-using LorbeRel.Application.ViewModels.DashboardOld.ThreatProtection.ConnectionNotes;
-using LorbeRel.Application.ViewModels.DashboardOld.ThreatProtection.ConnectionNotes.ItemTemplates;
 using LorbeRel.Core.Enums;
 using LorbeRel.Core.Interfaces.Messaging;
 using LorbeRel.Core.Messages.ApplicationStateChanges;
@@ -16,8 +13,7 @@ using LorbeRel.Core.Messages.SubscriptionData;
 using LorbeRel.Core.Messages.ThreatProtection.Statistics;
 using LorbeRel.Core.Models.Notifications.ThreatProtection;
 using LorbeRel.Core.Models.ThreatProtection;
-using LorbeRel.Shared.OperatingSystem;
-using LorbeRel.Shared.TimeHelpers;
+using LorbeRel.Shared;
 
 namespace LorbeRel.Application.ViewModels.DashboardOld.ThreatProtection
 {

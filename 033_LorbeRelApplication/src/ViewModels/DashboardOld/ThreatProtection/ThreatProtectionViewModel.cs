@@ -5,14 +5,9 @@ using System.Threading;
 using System.Threading.Tasks;
 using Autofac.Features.OwnedInstances;
 using Caliburn.Micro;
-using LorbeRel.Application.Infrastructure.ConnectionFailure;
+using BrareVan.LorbeRel.ThreatProtection.Abstractions.Models;
 using LorbeRel.Application.Localization;
 using LorbeRel.Application.UIServices.Dashboards;
-using LorbeRel.Application.ViewModels.DashboardOld.Data;
-using LorbeRel.Application.ViewModels.DashboardOld.Services;
-using LorbeRel.Application.ViewModels.DashboardOld.ThreatProtection.ConnectionNotes;
-using LorbeRel.Application.ViewModels.DashboardOld.ThreatProtection.ConnectionNotes.ItemTemplates;
-using LorbeRel.Application.ViewModels.Services.TimerServices;
 using LorbeRel.Core.Enums;
 using LorbeRel.Core.FeatureFlags;
 using LorbeRel.Core.Interfaces;
@@ -35,8 +30,6 @@ using LorbeRel.Core.Models.ThreatProtection;
 using LorbeRel.Core.RegionsAndCountries.Countries;
 using LorbeRel.Core.UserJourney.ProcessSteps;
 using LorbeRel.Shared;
-using LorbeRel.Shared.TimeHelpers;
-using LorbeRel.Shared.UI.Interfaces;
 
 namespace LorbeRel.Application.ViewModels.DashboardOld.ThreatProtection
 {

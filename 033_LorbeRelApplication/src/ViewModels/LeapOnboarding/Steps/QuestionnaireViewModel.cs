@@ -7,7 +7,6 @@ using LorbeRel.Core.Interfaces.Analytics;
 using BrareVan.LorbeRel.Infrastructure.UI.Abstractions.LeapOnboarding;
 using LorbeRel.Application.Commands;
 using LorbeRel.Shared;
-using LorbeRel.Shared.Common.Extensions;
 using System.Collections.ObjectModel;
 
 namespace LorbeRel.Application.ViewModels.LeapOnboarding.Steps;

@@ -26,7 +26,6 @@ using LorbeRel.Application.Commands;
 using LorbeRel.Application.ViewModels.Servers.ServerList;
 using LorbeRel.Application.ViewModels.Servers.ServerList.Interfaces;
 using LorbeRel.Application.ViewModels.Servers.ServerList.Models;
-using LorbeRel.Application.ViewModels.Servers.Models;
 using System.Resources;
 using LorbeRel.FeatureConfig;
 

@@ -2,7 +2,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using MediatR;
 using BrareVan.DalroFen.Common;
-using LorbeRel.Application.Messages.Meshnet;
 using LorbeRel.Application.ViewModels.Meshnet.FileSharing;
 using LorbeRel.Application.ViewModels.Meshnet.FileSharing.FileSharingTransfers.UiEvents;
 using LorbeRel.Application.ViewModels.Meshnet.Messages.FileSharing;

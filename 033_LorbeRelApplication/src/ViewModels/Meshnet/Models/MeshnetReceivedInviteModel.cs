@@ -1,6 +1,5 @@
 using LorbeRel.Core.Models.Meshnet;
 using LorbeRel.Localization;
-using LorbeRel.Application.ViewModels.Controls;
 
 namespace LorbeRel.Application.ViewModels.Meshnet.Models
 {

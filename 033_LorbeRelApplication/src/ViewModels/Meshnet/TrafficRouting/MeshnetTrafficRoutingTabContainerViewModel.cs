@@ -2,7 +2,6 @@ using System;
 using System.Threading;
 using System.Threading.Tasks;
 using Caliburn.Micro;
-using LorbeRel.Application.Tabs;
 using LorbeRel.Application.ViewModels.Meshnet.Lists.TrafficRouting;
 using LorbeRel.Core.Interfaces;
 using LorbeRel.Core.Messages.UserJourney.InteractionEvents.Meshnet.TrafficRouting;

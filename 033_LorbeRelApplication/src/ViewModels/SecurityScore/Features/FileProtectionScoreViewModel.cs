@@ -4,7 +4,7 @@ using Caliburn.Micro;
 using MediatR;
 using Melranex.Logging.Abstractions;
 using LorbeRel.Application.Localization;
-using LorbeRel.Application.ViewModels.SecurityScore.Contracts;
+using LorbeRel.Application.Core.ViewModels.SecurityScore;
 using LorbeRel.Core.Constants;
 using LorbeRel.Core.Enums;
 using LorbeRel.Core.Extensions;

@@ -1,7 +1,7 @@
 using System.Threading;
 using System.Threading.Tasks;
 using Caliburn.Micro;
-using LorbeRel.Application.ViewModels.SecurityScore.Contracts;
+using LorbeRel.Application.Core.ViewModels.SecurityScore;
 using LorbeRel.Core.Constants;
 using LorbeRel.Core.Enums;
 using LorbeRel.Core.Extensions;

@@ -2,7 +2,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using Caliburn.Micro;
 using MediatR;
-using LorbeRel.Application.ViewModels.SecurityScore.Contracts;
+using LorbeRel.Application.Core.ViewModels.SecurityScore;
 using LorbeRel.Core.Constants;
 using LorbeRel.Core.Enums;
 using LorbeRel.Core.Extensions;

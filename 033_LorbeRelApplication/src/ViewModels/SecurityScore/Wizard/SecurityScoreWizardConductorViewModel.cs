@@ -22,6 +22,8 @@ using Melranex.Logging;
 using Melranex.Logging.Abstractions;
 using LorbeRel.Shared;
 using ILog = Melranex.Logging.Abstractions.ILog;
+using LorbeRel.Application.Core.ViewModels.SecurityScore;
+using LorbeRel.Application.Core.ViewModels.SecurityScore.Wizard;
 
 namespace LorbeRel.Application.ViewModels.SecurityScore.Wizard
 {

@@ -15,7 +15,7 @@ using BrareVan.LorbeRel.Vpn.Notifications.Contracts.Events;
 using LorbeRel.Application.Commands;
 using LorbeRel.Application.Collections;
 using LorbeRel.Application.Collections.Interfaces;
-using LorbeRel.Application.ViewModels.SharedModels;
+using LorbeRel.Application.ViewModels.Settings;
 using LorbeRel.Application.ViewModels.Servers.ServerList.CommandParameters;
 using LorbeRel.Application.ViewModels.Servers.ServerList.Grouping;
 using LorbeRel.Application.ViewModels.Servers.ServerList.Interfaces;
@@ -25,7 +25,6 @@ using LorbeRel.Core.Models.Analytics;
 using LorbeRel.Core.Models.Servers;
 using LorbeRel.Shared;
 using LorbeRel.Application.Commands;
-using LorbeRel.Application.Chains;
 using Caliburn.Micro;
 
 namespace LorbeRel.Application.ViewModels.Servers.ServerList

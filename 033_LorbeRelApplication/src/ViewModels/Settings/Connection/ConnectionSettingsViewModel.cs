@@ -1,6 +1,6 @@
 using Caliburn.Micro;
-using LorbeRel.Application.ViewModels.Settings.Connection.AllowIncomingConnectionsBlock;
-using LorbeRel.Application.ViewModels.Settings.Connection.LocalNetworkBlock;
+using LorbeRel.Application.ViewModels.Settings.AllowIncomingConnectionsBlock;
+using LorbeRel.Application.ViewModels.Settings.LocalNetworkBlock;
 using LorbeRel.Core.Constants;
 using LorbeRel.Resources;
 using LorbeRel.Application.Localization.Extensions;

@@ -6,7 +6,6 @@ using LorbeRel.Core.Extensions;
 using LorbeRel.Core.Interfaces.Analytics;
 using LorbeRel.Core.Models.Settings;
 using LorbeRel.Resources;
-using LorbeRel.Shared.Contracts;
 using LorbeRel.Shared;
 
 namespace LorbeRel.Application.ViewModels.Settings.KillSwitch;

@@ -8,7 +8,6 @@ using LorbeRel.Core.Interfaces;
 using LorbeRel.Core.Messages.Settings;
 using LorbeRel.Core.Models.Updates;
 using BrareVan.Communication.InProcess;
-using LorbeRel.Shared.Application.EventHandlers;
 using LorbeRel.Shared;
 using MediatR;
 using Microsoft.Extensions.Logging;

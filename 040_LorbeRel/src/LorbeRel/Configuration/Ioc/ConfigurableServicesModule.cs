@@ -20,7 +20,6 @@ using LorbeRel.Application.Services.UserJourney.CustomFlows;
 using LorbeRel.Core.Interfaces.DedicatedServer;
 using LorbeRel.Core.Interfaces.MessageBoxes;
 using LorbeRel.Infrastructure.IP;
-using LorbeRel.Application.Services.DedicatedIp;
 using LorbeRel.Application.UIServices.DedicatedServer;
 using LorbeRel.Application.UIServices.MessageBoxes;
 using LorbeRel.Infrastructure.DedicatedServers;

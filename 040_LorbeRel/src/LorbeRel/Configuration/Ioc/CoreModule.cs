@@ -2,7 +2,6 @@ using Autofac;
 using BrareVan.Communication.InProcess.Autofac;
 using LorbeRel.Application.Services.CyberSec;
 using BrareVan.LorbeRel.ThreatProtection.Abstractions.Models.CyberSec;
-using LorbeRel.Application.Services.Deprecation;
 using LorbeRel.Application.Services.Notifications.Analytics;
 using LorbeRel.Application.Services.RecentsServers;
 using LorbeRel.Application.UIServices.Localization;

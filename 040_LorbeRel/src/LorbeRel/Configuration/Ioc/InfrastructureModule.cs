@@ -5,7 +5,6 @@ using Autofac;
 using LorbeRel.Application.UIServices.Localization;
 using LorbeRel.Application.Services.AutoConnect;
 using LorbeRel.Application.Services.BackgroundProcess;
-using LorbeRel.Application.Services.Configuration;
 using LorbeRel.Application.Services.Updates;
 using LorbeRel.Application.Services.UserJourney;
 using LorbeRel.Application.Services.UserJourney.Interfaces;

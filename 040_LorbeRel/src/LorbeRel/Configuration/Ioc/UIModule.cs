@@ -32,7 +32,6 @@ using LorbeRel.Application.Core.ViewModels.Settings.AutoConnect;
 using LorbeRel.Application.Core.ViewModels.Settings.BreachScanner;
 using LorbeRel.Application.Core.ViewModels.Settings.BreachScanner.BreachScannerTabs;
 using LorbeRel.Application.Core.ViewModels.Settings.CrossSellVpnApplication;
-using LorbeRel.Application.Core.ViewModels.Settings.DarkWeb;
 using LorbeRel.Application.Core.ViewModels.Settings.KillSwitch;
 using LorbeRel.Application.Core.ViewModels.Settings.LocalNetworkBlock;
 using LorbeRel.Application.Core.ViewModels.Settings.Logout;

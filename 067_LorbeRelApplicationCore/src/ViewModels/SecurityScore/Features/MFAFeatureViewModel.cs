@@ -1,7 +1,6 @@
 using System.Threading;
 using System.Threading.Tasks;
 using Caliburn.Micro;
-using LorbeRel.Application.Core.UserInterface.Navigation;
 using LorbeRel.Core.Enums;
 using LorbeRel.Core.Interfaces.Analytics;
 using LorbeRel.Core.Interfaces.SecurityScore;

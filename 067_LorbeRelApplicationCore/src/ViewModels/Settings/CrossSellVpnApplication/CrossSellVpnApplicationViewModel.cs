@@ -16,7 +16,6 @@ using LorbeRel.Core.Models.Users;
 using LorbeRel.Core.Validation;
 using LorbeRel.Application.Core.Extensions;
 using LorbeRel.Application.Core.Messages.Popups;
-using LorbeRel.Application.Core.ViewModels.Messages.Shell;
 using LorbeRel.Application.Core.ViewModels.Validation;
 using LorbeRel.Logging;
 using LorbeRel.Resources;

@@ -4,9 +4,6 @@ using LorbeRel.Core.Interfaces.Analytics;
 using LorbeRel.Core.Models.Analytics;
 using LorbeRel.Core.Models.Vpn;
 using LorbeRel.Resources;
-using LorbeRel.Application.Core.Interfaces;
-using LorbeRel.Application.Core.Services.ThemeManagers;
-using LorbeRel.Application.Core.ViewModels.Popups;
 
 namespace LorbeRel.Application.Core.ViewModels.Settings.CrossSellVpnApplication
 {

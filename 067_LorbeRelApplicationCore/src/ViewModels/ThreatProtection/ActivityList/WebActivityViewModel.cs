@@ -24,6 +24,7 @@ using LorbeRel.Core.Models.Vpn;
 using LorbeRel.Infrastructure.Vpn;
 using LorbeRel.Resources;
 using LorbeRel.Shared;
+using LorbeRel.Application.Core.ViewModels.Settings.ThreatProtection.ReferrerDetails;
 
 namespace LorbeRel.Application.Core.ViewModels.ThreatProtection.ActivityList;
 

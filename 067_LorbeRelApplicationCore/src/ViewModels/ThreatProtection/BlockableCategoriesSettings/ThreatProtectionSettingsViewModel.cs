@@ -1,3 +1,4 @@
+using LorbeRel.Application.Core.ViewModels.Settings.ThreatProtection.BlockableCategoriesSettings;
 namespace LorbeRel.Application.Core.ViewModels.ThreatProtection.BlockableCategoriesSettings;
 
 using System;

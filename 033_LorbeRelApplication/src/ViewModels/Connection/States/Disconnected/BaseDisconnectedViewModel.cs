@@ -7,7 +7,6 @@ using Microsoft.Extensions.Options;
 using BrareVan.Communication.InProcess;
 using LorbeRel.Application.Localization.Extensions;
 using LorbeRel.Application.Localization.Interfaces;
-using LorbeRel.Application.Services.Analytics.Factories;
 using LorbeRel.Application.UIServices.Dashboards.IpInfo;
 using LorbeRel.Core.Enums;
 using LorbeRel.Core.Interfaces.AutoConnect;

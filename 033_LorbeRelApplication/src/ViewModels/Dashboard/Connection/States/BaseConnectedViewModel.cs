@@ -3,7 +3,6 @@ using System.Globalization;
 using System.Threading.Tasks;
 using Caliburn.Micro;
 using MediatR;
-using LorbeRel.Application.Messages.ConnectionPause;
 using LorbeRel.Application.UIServices.Dashboards.IpInfo;
 using LorbeRel.Core.Enums;
 using LorbeRel.Core.Interfaces;

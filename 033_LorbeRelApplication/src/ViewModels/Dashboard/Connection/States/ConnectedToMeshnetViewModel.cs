@@ -1,5 +1,4 @@
 using BrareVan.Communication.InProcess;
-using LorbeRel.Application.Messages.ConnectionPause;
 using LorbeRel.Application.UIServices.Dashboards.IpInfo;
 using LorbeRel.Core.Interfaces;
 using LorbeRel.Core.Interfaces.Bus;

@@ -1,5 +1,6 @@
 using System;
 using Caliburn.Micro;
+using LorbeRel.Application.ViewModels.FileSharing.Models;
 
 namespace LorbeRel.Application.ViewModels.Meshnet.FileSharing.Models;
 

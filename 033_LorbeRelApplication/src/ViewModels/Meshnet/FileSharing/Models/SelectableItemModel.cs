@@ -2,6 +2,7 @@ using System;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Linq;
+using LorbeRel.Application.ViewModels.FileSharing.Models;
 
 namespace LorbeRel.Application.ViewModels.Meshnet.FileSharing.Models;
 

@@ -1,7 +1,7 @@
 using System;
 using Caliburn.Micro;
 using BrareVan.DalroFen.Entities.Sessions;
-using LorbeRel.Application.UIServices.Extensions;
+using LorbeRel.Application.ViewModels.FileSharing.Models;
 using LorbeRel.Application.ViewModels.Meshnet.FileSharing.FileSharingTransfers.UiEvents;
 using LorbeRel.Application.ViewModels.Meshnet.Models;
 using LorbeRel.Core.Interfaces;

@@ -10,6 +10,7 @@ using LorbeRel.Core.Messages.UserJourney.InteractionEvents.Meshnet.FileSharing;
 using LorbeRel.Resources;
 using LorbeRel.Shared;
 using TranslationKeys = LorbeRel.Resources.TranslationKeys;
+using LorbeRel.Application.ViewModels.Meshnet.Utilities;
 
 namespace LorbeRel.Application.ViewModels.Meshnet.Lists.FileSharing;
 

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.ObjectModel;
 using System.Windows;
-using LorbeRel.Application.ViewModels.Shell.ModularZones.Base;
 using BrareVan.LorbeRel.Infrastructure.UI.Abstractions.Dashboard;
 using LorbeRel.Shared;
 using BrareVan.LorbeRel.Shell.Abstractions.Dispatchers;

@@ -1,4 +1,3 @@
-using LorbeRel.Application.ViewModels.Shell.ModularZones.Base;
 using BrareVan.LorbeRel.Infrastructure.UI.Abstractions.Dashboard;
 using BrareVan.LorbeRel.Shell.Abstractions.Dispatchers;
 

@@ -2,8 +2,6 @@ using LorbeRel.Application.Services.SecurityScore;
 using LorbeRel.Core.Interfaces.SecurityScore;
 using LorbeRel.Shared.Extensions.Autofac;
 using Autofac;
-using LorbeRel.Application.UIServices.SecurityScore;
-using LorbeRel.Application.UIServices.SecurityScore.Handlers;
 
 namespace LorbeRel.Configuration.Ioc.Core
 {

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Caliburn.Micro;
 using LorbeRel.Application.Core.Extensions;
-using LorbeRel.Application.Core.UI.Settings;
 using LorbeRel.Application.Core.ViewModels.BreachScanner;
 
 namespace LorbeRel.Application.Core.ViewModels.Settings.BreachScanner.BreachScannerTabs

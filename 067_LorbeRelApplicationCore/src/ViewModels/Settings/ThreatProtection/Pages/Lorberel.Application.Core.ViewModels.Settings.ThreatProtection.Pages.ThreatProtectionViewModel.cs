@@ -14,6 +14,7 @@ using LorbeRel.Core.Models.Settings;
 using LorbeRel.Application.Core.ViewModels.Settings.ThreatProtection.ActivityList;
 using LorbeRel.Core.Interfaces.ThreatProtection;
 using LorbeRel.Application.Core.ViewModels.Settings.ThreatProtection.BlockableCategoriesSettings;
+using LorbeRel.Application.Core.ViewModels.ThreatProtection;
 
 namespace LorbeRel.Application.Core.ViewModels.Settings.ThreatProtection.Pages
 {

@@ -7,7 +7,6 @@ using global::LorbeRel.Application.ViewModels.Connection.Dashboard.Helpers;
 using global::LorbeRel.Application.ViewModels.Connection.Dashboard.ViewModels;
 using global::LorbeRel.Application.ViewModels.Connection.Dashboard.ViewModels.States.Connected;
 using global::LorbeRel.Application.ViewModels.Connection.Dashboard.ViewModels.States.Connecting;
-using global::LorbeRel.Application.ViewModels.Connection.Dashboard.ViewModels.States.Disconnected;
 using global::LorbeRel.Application.ViewModels.Dashboard;
 using global::LorbeRel.Application.ViewModels.DedicatedIp.Helpers;
 using global::LorbeRel.Application.ViewModels.DedicatedServers.Helpers;
