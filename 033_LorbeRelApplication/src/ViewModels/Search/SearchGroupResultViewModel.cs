@@ -10,7 +10,6 @@ using LorbeRel.Core.Models;
 using LorbeRel.Core.Models.Analytics;
 using LorbeRel.Core.Models.UiStates;
 using LorbeRel.Resources;
-using Logger = LorbeRel.Shared.Logger;
 
 namespace LorbeRel.Application.ViewModels.Search;
 

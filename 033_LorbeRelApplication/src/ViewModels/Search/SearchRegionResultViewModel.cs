@@ -10,7 +10,6 @@ using LorbeRel.Core.Models;
 using LorbeRel.Core.Models.Analytics;
 using LorbeRel.Core.Models.UiStates;
 using LorbeRel.Resources;
-using Logger = LorbeRel.Shared.Logger;
 using BrareVan.LorbeRel.Vpn.Contracts.Interfaces;
 using LorbeRel.Application.Localization.Interfaces;
 

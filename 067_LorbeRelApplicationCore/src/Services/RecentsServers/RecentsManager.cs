@@ -5,7 +5,6 @@ using System.Threading.Tasks;
 using AutoMapper;
 using LorbeRel.Application.Core.Extensions;
 using LorbeRel.Application.Core.Services.Servers;
-using LorbeRel.Application.Core.Services.Utils;
 using LorbeRel.Core.Concurrency;
 using LorbeRel.Core.Interfaces;
 using LorbeRel.Core.Interfaces.FeatureConfig;

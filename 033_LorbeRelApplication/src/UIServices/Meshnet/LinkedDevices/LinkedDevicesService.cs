@@ -2,7 +2,6 @@
 using MediatR;
 using Microsoft.Extensions.Logging;
 using BrareVan.Communication.InProcess;
-using LorbeRel.Application.Messages.Meshnet;
 using LorbeRel.Core.Interfaces.Meshnet;
 using LorbeRel.Core.Interfaces.Meshnet.Service;
 using LorbeRel.Core.Messages.Meshnet;

@@ -10,7 +10,6 @@ using BrareVan.Communication.InProcess;
 using BrareVan.Infrastructure.Logging;
 using LorbeRel.Application.Localization.Interfaces;
 using BrareVan.Infrastructure.Logging.Extensions;
-using LorbeRel.Application.Messages.Meshnet;
 using LorbeRel.Application.UIServices.Meshnet.LinkedDevices;
 using LorbeRel.Application.ViewModels.Meshnet.Utilities;
 using LorbeRel.Core.Messages.Meshnet;

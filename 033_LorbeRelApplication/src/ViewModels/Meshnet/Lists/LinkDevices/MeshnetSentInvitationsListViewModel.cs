@@ -1,7 +1,6 @@
 using System.Collections.ObjectModel;
 using System.Collections.Specialized;
 using System.Threading.Tasks;
-using LorbeRel.Application.ViewModels.Meshnet.Items;
 using CommunityToolkit.Mvvm.Input;
 using Microsoft.Extensions.Logging;
 using MediatR;
@@ -14,7 +13,6 @@ using static LorbeRel.Application.Localization.Extensions.TranslationExtensions;
 using LorbeRel.Application.Localization.Interfaces;
 using BrareVan.Infrastructure.Logging.Extensions;
 using static BrareVan.UI.Localization.Extensions.TranslationExtensions;
-using LorbeRel.Application.Messages.Meshnet;
 using LorbeRel.Core.Enums;
 using LorbeRel.Core.Interfaces;
 using LorbeRel.Core.Interfaces.MessageBoxes;

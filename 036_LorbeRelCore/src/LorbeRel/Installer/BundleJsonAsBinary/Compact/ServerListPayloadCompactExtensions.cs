@@ -5,6 +5,7 @@ using LorbeRel.Installer.BundleJsonAsBinary.Compact.Model.Collector;
 using LorbeRel.Installer.BundleJsonAsBinary.Compact.Model.Compact;
 using LorbeRel.Shared;
 using System.IO.Compression;
+using LorbeRel.Core.Models.Servers.Compact.Model.Collector;
 
 namespace LorbeRel.Installer.BundleJsonAsBinary.Compact
 {

@@ -54,3 +54,11 @@ public class MeshnetDisconnectToDeviceSuccessNotification : Event
 
     public int? TimeValue { get; }
 }
+
+public class MeshnetDisconnectToDeviceFailureNotification : Event
+{
+}
+
+public class MeshnetDisconnectToDeviceCancelNotification : Event
+{
+}

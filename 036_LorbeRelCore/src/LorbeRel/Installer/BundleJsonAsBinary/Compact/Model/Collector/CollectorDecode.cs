@@ -5,6 +5,7 @@ using LorbeRel.Core.Models.Servers.Contracts;
 using LorbeRel.Core.Models.Servers.Version2;
 using LorbeRel.Installer.BundleJsonAsBinary.Compact.Model.Compact;
 using LorbeRel.Shared;
+using LorbeRel.Core.Models.Servers.Compact.Model.Collector;
 
 namespace LorbeRel.Installer.BundleJsonAsBinary.Compact.Model.Collector
 {
