@@ -3,7 +3,7 @@ using Microsoft.Extensions.Options;
 using Melranex.UI.Controls.Collections;
 using BrareVan.Communication.InProcess;
 using BrareVan.LorbeRel.Meshnet.Contracts.Messages;
-using BrareVan.LorbeRel.Meshnet.Contracts.Settings;
+using LorbeRel.Core.Models.Settings;
 using BrareVan.LorbeRel.Vpn.Contracts.Notifications;
 using LorbeRel.Application.ViewModels.Extensions;
 using LorbeRel.Application.ViewModels.FileSharing.Extensions.MergeExtensions;

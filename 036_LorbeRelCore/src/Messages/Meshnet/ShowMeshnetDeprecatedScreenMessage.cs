@@ -1,0 +1,9 @@
+namespace LorbeRel.Core.Messages.Meshnet
+{
+    /// <summary>
+    /// Show the screen saying meshnet is no longer available.
+    /// </summary>
+    public struct ShowMeshnetDeprecatedScreenMessage
+    {
+    }
+}
