@@ -12,7 +12,7 @@ using LorbeRel.Application.ViewModels.Connection.Dashboard.Services.State;
 using LorbeRel.Application.ViewModels.Connection.Dashboard.ViewModels.States;
 using LorbeRel.Application.ViewModels.Connection.Dashboard.ViewModels.States.Connected;
 using LorbeRel.Application.ViewModels.Connection.Dashboard.ViewModels.States.Connecting;
-using LorbeRel.Application.ViewModels.Dashboard.Connection.States;
+using DisconnectedViewModel = LorbeRel.Application.ViewModels.Dashboard.Connection.States.DisconnectedViewModel;
 using LorbeRel.Core.Contracts.Interfaces.Startup;
 using LorbeRel.Core.Interfaces.Localization;
 using LorbeRel.Core.Interfaces.Servers;

@@ -10,7 +10,7 @@ using LorbeRel.Core.Models.DataObject;
 using LorbeRel.Core.Models.Servers;
 using LorbeRel.FendaToDataContracts.Standard.BridaliaWithParams;
 using LorbeRel.Application.UIServices.Dashboards.IpInfo;
-using LorbeRel.Application.ViewModels.Dashboard.Connection.States;
+using BasePausedViewModel = LorbeRel.Application.ViewModels.Dashboard.Connection.States.BasePausedViewModel;
 
 namespace LorbeRel.Application.ViewModels.Connection.States.Disconnected
 {
