@@ -9,7 +9,7 @@ using LorbeRel.Core.Interfaces.IP;
 using LorbeRel.Core.Messages.Login;
 using LorbeRel.Core.Models.Notifications;
 using LorbeRel.Core.Models.Vpn;
-using ITooltippable = LorbeRel.Application.Core.Models.ITooltippable;
+using ITooltippable = LorbeRel.Application.Core.ViewModels.Status.ITooltippable;
 using IspTooltipInformation = LorbeRel.Application.Core.ViewModels.Status.Models.IspTooltipInformation;
 
 namespace LorbeRel.Application.Core.ViewModels.Status

@@ -127,7 +127,7 @@ namespace LorbeRel.Application.ViewModels.SidePanel.Connection
             _messagingBus.RaiseEvent(new UiDisconnectIntentNotification()).SafeIgnore();
         }
 
-        public override async Task Handle(Core.Messages.Settings.LogoutTriggered message, System.Threading.CancellationToken cancellationToken)
+        public override async Task Handle(LorbeRel.Core.Messages.Settings.LogoutTriggered message, System.Threading.CancellationToken cancellationToken)
         {
             await base.Handle(message, cancellationToken);
             // Any pending pause is aborted on logout, after the base handler has finished.

@@ -1,0 +1,8 @@
+namespace LorbeRel.Core.Models.Meshnet.Contracts;
+
+/// <summary>
+/// A file transfer the API is told about so the receiving user is notified.
+/// </summary>
+public class MeshnetFileTransferInfo
+{
+}
