@@ -6,6 +6,7 @@ using LorbeRel.Application.Collections;
 using LorbeRel.Application.Collections.Interfaces;
 using LorbeRel.Application.ViewModels.Dashboard.ServerList.Interfaces;
 using LorbeRel.Shared;
+using IConnectionTarget = LorbeRel.Application.ViewModels.Servers.ServerList.Interfaces.IConnectionTarget;
 
 namespace LorbeRel.Application.ViewModels.Dashboard.ServerList;
 

@@ -13,6 +13,8 @@ using LorbeRel.Application.ViewModels.Meshnet.Lists;
 using Melranex.UI.Controls.Collections;
 using LorbeRel.Resources;
 using LorbeRel.Shared;
+using IConnectionTarget = LorbeRel.Application.ViewModels.Servers.ServerList.Interfaces.IConnectionTarget;
+using IMeshnetTarget = LorbeRel.Application.ViewModels.Servers.ServerList.Interfaces.IMeshnetTarget;
 
 namespace LorbeRel.Application.ViewModels.Dashboard.ServerList;
 

@@ -1,4 +1,5 @@
 using LorbeRel.Application.ViewModels.Dashboard.ServerList.Interfaces;
+using IConnectionTarget = LorbeRel.Application.ViewModels.Servers.ServerList.Interfaces.IConnectionTarget;
 
 namespace LorbeRel.Application.ViewModels.Dashboard.ServerList;
 

@@ -6,6 +6,7 @@ using LorbeRel.Application.ViewModels.FileSharing.Extensions;
 using LorbeRel.Application.ViewModels.Meshnet.Lists;
 using LorbeRel.Application.ViewModels.Meshnet.Models;
 using Melranex.UI.Controls.Collections;
+using IConnectionTarget = LorbeRel.Application.ViewModels.Servers.ServerList.Interfaces.IConnectionTarget;
 
 namespace LorbeRel.Application.ViewModels.Dashboard.ServerList;
 

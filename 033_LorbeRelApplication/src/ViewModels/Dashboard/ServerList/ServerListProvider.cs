@@ -46,6 +46,8 @@ using LorbeRel.Core.Services.Servers;
 using LorbeRel.Resources;
 using LorbeRel.Application.ViewModels.FileSharing.Extensions;
 using LorbeRel.Shared;
+using IConnectionTarget = LorbeRel.Application.ViewModels.Servers.ServerList.Interfaces.IConnectionTarget;
+using IVpnTarget = LorbeRel.Application.ViewModels.Servers.ServerList.Interfaces.IVpnTarget;
 
 
 namespace LorbeRel.Application.ViewModels.Dashboard.ServerList;

@@ -15,6 +15,7 @@ using LorbeRel.Application.ViewModels.Dashboard.ServerList.Popups;
 using LorbeRel.Core.Messages.UserJourney.InteractionEvents.Dashboards.ServerList;
 using LorbeRel.Core.Models.Servers;
 using LorbeRel.Shared;
+using IConnectionTarget = LorbeRel.Application.ViewModels.Servers.ServerList.Interfaces.IConnectionTarget;
 
 namespace LorbeRel.Application.ViewModels.Dashboard.ServerList
 {

@@ -5,6 +5,7 @@ using LorbeRel.Application.ViewModels.Dashboard.ServerList.Interfaces;
 using LorbeRel.Application.ViewModels.Dashboard.ServerList.Models;
 using LorbeRel.Core.Models.Servers;
 using LorbeRel.Core.Models.UiStates;
+using IVpnTarget = LorbeRel.Application.ViewModels.Servers.ServerList.Interfaces.IVpnTarget;
 
 namespace LorbeRel.Application.ViewModels.Dashboard.ServerList
 {

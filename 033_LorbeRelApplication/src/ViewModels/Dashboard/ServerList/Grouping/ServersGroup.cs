@@ -5,6 +5,7 @@ using LorbeRel.Application.ViewModels.Dashboard.ServerList.Models;
 using Melranex.UI.Controls.Collections;
 using Melranex.UI.Controls.Extensions;
 using LorbeRel.Core.Models.Servers;
+using IConnectionTarget = LorbeRel.Application.ViewModels.Servers.ServerList.Interfaces.IConnectionTarget;
 
 namespace LorbeRel.Application.ViewModels.Dashboard.ServerList.Grouping
 {

@@ -1,6 +1,7 @@
 using System.Threading.Tasks;
 using LorbeRel.Application.Collections;
 using Melranex.UI.Controls.Collections;
+using IConnectionTarget = LorbeRel.Application.ViewModels.Servers.ServerList.Interfaces.IConnectionTarget;
 
 namespace LorbeRel.Application.ViewModels.Dashboard.ServerList.Interfaces
 {

@@ -1,5 +1,6 @@
 using System.Threading.Tasks;
 using LorbeRel.Core.Models.UiStates;
+using IConnectionTarget = LorbeRel.Application.ViewModels.Servers.ServerList.Interfaces.IConnectionTarget;
 
 namespace LorbeRel.Application.ViewModels.Dashboard.ServerList.Interfaces
 {

@@ -6,6 +6,7 @@ using LorbeRel.Application.ViewModels.Dashboard.ServerList.Interfaces;
 using Melranex.UI.Controls.Collections;
 using Melranex.UI.Controls.Extensions;
 using LorbeRel.Core.Models.Servers;
+using IVpnTarget = LorbeRel.Application.ViewModels.Servers.ServerList.Interfaces.IVpnTarget;
 
 namespace LorbeRel.Application.ViewModels.Dashboard.ServerList.Models;
 

@@ -10,6 +10,8 @@ using LorbeRel.Resources;
 using Caliburn.Micro;
 using System.Collections.Generic;
 using Melranex.UI.Controls.Collections;
+using IConnectionTarget = LorbeRel.Application.ViewModels.Servers.ServerList.Interfaces.IConnectionTarget;
+using IVpnTarget = LorbeRel.Application.ViewModels.Servers.ServerList.Interfaces.IVpnTarget;
 
 namespace LorbeRel.Application.ViewModels.Dashboard.ServerList.Models
 {

@@ -1,6 +1,7 @@
 using MediatR;
 using LorbeRel.Application.ViewModels.Dashboard.ServerList.Interfaces;
 using LorbeRel.Core.Interfaces.Messaging;
+using IVpnTarget = LorbeRel.Application.ViewModels.Servers.ServerList.Interfaces.IVpnTarget;
 
 namespace LorbeRel.Application.ViewModels.Dashboard.ServerList.Models;
 

@@ -1,4 +1,6 @@
 using LorbeRel.Application.ViewModels.Dashboard.ServerList.Interfaces;
+using IConnectionTarget = LorbeRel.Application.ViewModels.Servers.ServerList.Interfaces.IConnectionTarget;
+using IVpnTarget = LorbeRel.Application.ViewModels.Servers.ServerList.Interfaces.IVpnTarget;
 
 namespace LorbeRel.Application.ViewModels.Dashboard.ServerList.Models;
 

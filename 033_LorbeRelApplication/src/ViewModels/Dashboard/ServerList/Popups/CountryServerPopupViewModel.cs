@@ -9,6 +9,7 @@ using LorbeRel.Core.Extensions;
 using LorbeRel.Core.Messages.UserJourney.InteractionEvents.Dashboards.ServerList;
 using LorbeRel.Resources;
 using LorbeRel.Shared;
+using IConnectionTarget = LorbeRel.Application.ViewModels.Servers.ServerList.Interfaces.IConnectionTarget;
 
 namespace LorbeRel.Application.ViewModels.Dashboard.ServerList.Popups
 {

@@ -11,6 +11,7 @@ using Melranex.UI.Controls.Collections;
 using LorbeRel.Core.Messages.UserJourney.InteractionEvents.Dashboards.ServerList;
 using LorbeRel.Core.Models.Servers;
 using LorbeRel.Shared;
+using IConnectionTarget = LorbeRel.Application.ViewModels.Servers.ServerList.Interfaces.IConnectionTarget;
 
 
 namespace LorbeRel.Application.ViewModels.Dashboard.ServerList.Popups;
