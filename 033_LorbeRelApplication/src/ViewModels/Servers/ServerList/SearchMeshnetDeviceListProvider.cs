@@ -12,8 +12,6 @@ using BrareVan.LorbeRel.Vpn.Contracts.Notifications;
 using BrareVan.LorbeRel.Vpn.Services;
 using LorbeRel.Application.Collections;
 using LorbeRel.Application.Collections.Interfaces;
-using LorbeRel.Application.Metrics.Interface;
-using LorbeRel.Application.Moose;
 using LorbeRel.Application.UIServices.Meshnet;
 using LorbeRel.Application.ViewModels.Connection.Dashboard.Services.State;
 using LorbeRel.Application.ViewModels.Meshnet.Lists;

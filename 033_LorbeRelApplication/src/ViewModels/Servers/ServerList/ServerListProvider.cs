@@ -6,7 +6,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using Melranex.UI.Controls.Collections;
 using LorbeRel.Application.Collections;
-using LorbeRel.Application.Constants;
 using LorbeRel.Application.Extensions;
 using LorbeRel.Application.UIServices.Connection.State;
 using LorbeRel.Application.ViewModels.FileSharing.Extensions;

@@ -4,7 +4,6 @@ using System.Linq;
 using Melranex.UI.Controls.Collections;
 
 using LorbeRel.Application.Collections;
-using LorbeRel.Application.ViewModels.Servers.Misc.OverlayContext;
 using LorbeRel.Application.ViewModels.Servers.ServerList;
 using LorbeRel.Application.ViewModels.Servers.ServerList.Grouping;
 using LorbeRel.Application.ViewModels.Servers.ServerList.Interfaces;

@@ -4,7 +4,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using CommunityToolkit.Mvvm.Input;
 using Microsoft.Extensions.Logging;
-using LorbeRel.Application.BrandAssets;
 using LorbeRel.Application.Collections.Interfaces;
 using LorbeRel.Application.ViewModels.Search;
 using LorbeRel.Application.ViewModels.Servers.ServerList;
