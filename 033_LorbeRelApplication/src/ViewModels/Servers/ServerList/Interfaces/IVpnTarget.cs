@@ -4,6 +4,6 @@ namespace LorbeRel.Application.ViewModels.Servers.ServerList.Interfaces;
 /// A server list row that a VPN connection can be made to; the connection parameters are built
 /// from its concrete type.
 /// </summary>
-public interface IVpnTarget
+public interface IVpnTarget : IConnectionTarget
 {
 }
