@@ -5,7 +5,6 @@ using System.Windows.Input;
 using System.Threading;
 using System.Threading.Tasks;
 using BrareVan.LorbeRel.Vpn.Contracts.Interfaces;
-using LorbeRel.Application.ClickFlow.Abstract;
 using LorbeRel.Application.ViewModels.SidePanel;
 using LorbeRel.Application.Localization.Interfaces;
 using LorbeRel.Core.Extensions;
@@ -20,7 +19,7 @@ using LorbeRel.Core.Models.Analytics.UserJourney;
 using LorbeRel.Core.Models.Servers;
 using LorbeRel.Resources;
 using BrareVan.LorbeRel.Security.Contracts.DedicatedIp;
-using LorbeRel.Shared.Extensions;
+using LorbeRel.Shared;
 
 namespace LorbeRel.Application.ViewModels.Servers
 {

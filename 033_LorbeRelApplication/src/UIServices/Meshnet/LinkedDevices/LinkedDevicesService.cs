@@ -2,7 +2,6 @@
 using MediatR;
 using Microsoft.Extensions.Logging;
 using BrareVan.Communication.InProcess;
-using LorbeRel.Application.Messages.Meshnet;
 using LorbeRel.Core.Interfaces.Meshnet;
 using LorbeRel.Core.Interfaces.Meshnet.Service;
 using LorbeRel.Core.Messages.Meshnet;
@@ -83,7 +82,7 @@ namespace LorbeRel.Application.UIServices.Meshnet.LinkedDevices
         {
             // The state is checked again here because the refresh message arrives without any
             // state, and a load while meshnet is off is skipped.
-            if (await _meshnetService.GetMeshnetState() != Core.Models.Meshnet.MeshnetState.Enabled)
+            if (await _meshnetService.GetMeshnetState() != LorbeRel.Core.Models.Meshnet.MeshnetState.Enabled)
             {
                 return;
             }

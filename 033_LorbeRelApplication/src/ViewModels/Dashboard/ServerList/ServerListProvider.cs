@@ -17,16 +17,8 @@ using BrareVan.LorbeRel.Vpn.Contracts.Interfaces;
 using BrareVan.LorbeRel.Vpn.Contracts.Notifications;
 using LorbeRel.Application.Collections;
 using LorbeRel.Application.Collections.Interfaces;
-using LorbeRel.Application.Keys;
-using LorbeRel.Application.ViewModels.Aggregation;
-using LorbeRel.Application.ViewModels.Dashboard.CountryList.Controllers;
-using LorbeRel.Application.ViewModels.Dashboard.ControlPanel.DetailsPanel;
-using LorbeRel.Application.ViewModels.Dashboard.ControlPanel.DetailsPanel.Interfaces;
-using LorbeRel.Application.ViewModels.Dashboard.Favorites;
-using LorbeRel.Application.ViewModels.Dashboard.ServerList.Controllers;
 using LorbeRel.Application.ViewModels.Dashboard.ServerList.Grouping;
 using LorbeRel.Application.ViewModels.Dashboard.ServerList.Models;
-using LorbeRel.Application.ViewModels.Dashboard.ServerList.Controllers.Interfaces;
 using LorbeRel.Application.ViewModels.Dashboard.ServerList.Interfaces;
 using LorbeRel.Controls.Backlight;
 using Melranex.UI.Controls.Collections;
@@ -46,6 +38,8 @@ using LorbeRel.Core.Services.Servers;
 using LorbeRel.Resources;
 using LorbeRel.Application.ViewModels.FileSharing.Extensions;
 using LorbeRel.Shared;
+using IConnectionTarget = LorbeRel.Application.ViewModels.Servers.ServerList.Interfaces.IConnectionTarget;
+using IVpnTarget = LorbeRel.Application.ViewModels.Servers.ServerList.Interfaces.IVpnTarget;
 
 
 namespace LorbeRel.Application.ViewModels.Dashboard.ServerList;

@@ -13,6 +13,7 @@ using LorbeRel.Core.Messages.UserJourney.InteractionEvents.Meshnet;
 using LorbeRel.Core.Models.Meshnet;
 using LorbeRel.Resources;
 using LorbeRel.Shared;
+using LorbeRel.Application.ViewModels.Meshnet.Utilities;
 
 namespace LorbeRel.Application.ViewModels.Meshnet.Lists
 {
@@ -187,8 +188,8 @@ namespace LorbeRel.Application.ViewModels.Meshnet.Lists
             // place.
             switch (notification.State)
             {
-                case Core.Models.Meshnet.MeshnetState.ON:
-                case Core.Models.Meshnet.MeshnetState.CONNECTING:
+                case LorbeRel.Core.Models.Meshnet.MeshnetState.ON:
+                case LorbeRel.Core.Models.Meshnet.MeshnetState.CONNECTING:
                     IsPeerRenamingEnabled = await _meshnetFeatureConfig.IsMeshnetPeerRenamingEnabled(CancellationToken.None);
                     var currentUser = await _meshnetService.CurrentMeshUser();
                     DeviceIp = currentUser.IpAddress;

@@ -1,6 +1,5 @@
 using LorbeRel.Core.Models.Meshnet;
 using LorbeRel.Localization;
-using LorbeRel.Application.ViewModels.Controls;
 
 namespace LorbeRel.Application.ViewModels.Meshnet.Models
 {
@@ -12,7 +11,7 @@ namespace LorbeRel.Application.ViewModels.Meshnet.Models
     {
         public MeshnetInvitationType MeshnetInvitationType { get; } = MeshnetInvitationType.Incoming;
 
-        public MeshnetReceivedInviteModel(string email, string token, string expiresAt, Core.Meshnet.DeviceType os) : base(email, token, expiresAt, os)
+        public MeshnetReceivedInviteModel(string email, string token, string expiresAt, LorbeRel.Core.Meshnet.DeviceType os) : base(email, token, expiresAt, os)
         {
             // The offline icon variant is used for every received invite.
             DeviceIcon = MeshnetDeviceHelper.ToIconTypeForOffline(os);

@@ -4,11 +4,11 @@ using LorbeRel.Application.Collections;
 using LorbeRel.Application.Extensions;
 using LorbeRel.Application.ViewModels.Dashboard.ServerList.Interfaces;
 using LorbeRel.Application.ViewModels.Dashboard.ServerList.Models;
-using LorbeRel.Application.Views.ServerLists;
+using IConnectionTarget = LorbeRel.Application.ViewModels.Servers.ServerList.Interfaces.IConnectionTarget;
 using Melranex.UI.Controls.Collections;
 using Melranex.UI.Controls.Extensions;
 using LorbeRel.Resources;
-using LorbeRel.Shared.Core.Extensions;
+using LorbeRel.Shared;
 
 namespace LorbeRel.Application.ViewModels.Dashboard.ServerList.Grouping
 {
