@@ -11,7 +11,6 @@ using LorbeRel.Shared;
 using Microsoft.Extensions.Logging;
 using Microsoft.Extensions.Options;
 using BrareVan.LorbeRel.Notifications.Contracts.ToastNotifications;
-using BrareVan.LorbeRel.PeriodicTasks.Interfaces;
 using LorbeRel.Core.Models.ToastNotifications.Notifications;
 using Action = LorbeRel.Core.Models.NotificationCenter.Contracts.Action;
 using LorbeRel.Core.PeriodicTasks;

@@ -1,4 +1,4 @@
-using BrareVan.LorbeRel.WifiSec.Enum;
+using LorbeRel.Core.Models.Wifi;
 using LorbeRel.Core.Enums;
 
 namespace LorbeRel.Application.Services.WiFi;

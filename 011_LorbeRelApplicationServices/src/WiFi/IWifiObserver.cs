@@ -1,4 +1,3 @@
- using BrareVan.LorbeRel.Network.Contracts.CurrentNetwork;
 
 namespace LorbeRel.Application.Services.WiFi;
 

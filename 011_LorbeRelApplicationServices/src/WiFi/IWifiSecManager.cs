@@ -1,5 +1,5 @@
 using LorbeRel.Core.Interfaces.CurrentNetwork;
-using BrareVan.LorbeRel.WifiSec.Enum;
+using LorbeRel.Core.Models.Wifi;
 using System.Threading.Tasks;
 using LorbeRel.Core.Enums;
 using LorbeRel.Core.Models.CurrentNetwork;

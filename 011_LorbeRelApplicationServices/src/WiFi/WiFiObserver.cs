@@ -1,6 +1,7 @@
 using LorbeRel.Application.Services.TrustedWifi;
-using BrareVan.LorbeRel.Network.Contracts;
-using BrareVan.LorbeRel.WifiSec.Enum;
+using Melranex.WiFiSec;
+using Melranex.WiFiSec.EventArgs;
+using LorbeRel.Core.Models.Wifi;
 using BrareVan.Communication.InProcess;
 using LorbeRel.Core.Models.CurrentNetwork;
 using LorbeRel.Core.Messages.AutoConnect;

@@ -1,5 +1,4 @@
 using Microsoft.Extensions.Logging;
-using BrareVan.LorbeRel.LegacyConnection.Common.VPN;
 using LorbeRel.Core.Models.IP;
 using LorbeRel.Infrastructure.IP;
 using LorbeRel.Core.Models.Vpn;

@@ -1,4 +1,3 @@
-using BrareVan.LorbeRel.LegacyConnection.Common.VPN;
 using LorbeRel.Core.Models.IP;
 using LorbeRel.Core.Models.Vpn;
 

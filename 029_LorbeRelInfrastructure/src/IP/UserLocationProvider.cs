@@ -190,7 +190,7 @@ public class UserLocationProvider : ILocationProvider, IUserCountryProvider, IBe
     }
 
     private async Task<Core.Models.IP.IpInfo?> GetIpInfoFromApi(
-        BrareVan.LorbeRel.LegacyConnection.Common.VPN.VpnState vpnConnectionState,
+        Core.Models.Vpn.VpnState vpnConnectionState,
         CancellationToken ct)
     {
         try

@@ -3,7 +3,6 @@ using System.Threading.Tasks;
 using Microsoft.Extensions.Logging;
 using Microsoft.Extensions.Options;
 using BrareVan.Infrastructure.Logging.Extensions;
-using BrareVan.LorbeRel.Network.Contracts;
 using BrareVan.LorbeRel.Vpn.Contracts.Interfaces;
 using LorbeRel.Core.Interfaces.Settings;
 using LorbeRel.Core.Models.Settings;

@@ -3,7 +3,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using BrareVan.Communication.InProcess;
 using BrareVan.LorbeRel.Common.Extensions;
-using BrareVan.LorbeRel.Network.Contracts;
 using BrareVan.LorbeRel.Startup.Ordering;
 using BrareVan.LorbeRel.Vpn.Contracts.Notifications;
 using LorbeRel.Core.Contracts.Interfaces.Startup;
@@ -52,7 +51,7 @@ public class NetworkProbingStarter : LorbeRel.Core.Contracts.Interfaces.Startup.
         return Task.CompletedTask;
     }
 
-    private void NetworkScannerOnNetworkChanged(object? sender, BrareVan.LorbeRel.Network.Contracts.CurrentNetwork.NetworkChangedEventArgs e)
+    private void NetworkScannerOnNetworkChanged(object? sender, LorbeRel.Core.Models.CurrentNetwork.NetworkChangedEventArgs e)
     {
         // Both flows start on a network change and run concurrently, each with its own
         // ProbingResult.

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using System;
-using BrareVan.LorbeRel.WifiSec;
+using Melranex.WiFiSec;
 
 namespace LorbeRel.Infrastructure.WifiScanner;
 

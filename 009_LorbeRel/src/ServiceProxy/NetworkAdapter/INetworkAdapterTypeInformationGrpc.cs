@@ -1,5 +1,4 @@
 using BrareVan.LorbeRel.LegacyConnection.Contracts.Enums;
-using BrareVan.LorbeRel.LegacyConnection.Contracts.Models.NetworkAdapter;
 using System.Threading.Tasks;
 using LorbeRel.Core.Enums;
 using LorbeRel.Core.Models.NetworkAdapter;

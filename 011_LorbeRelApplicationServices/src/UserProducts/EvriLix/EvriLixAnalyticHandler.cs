@@ -22,7 +22,7 @@ namespace LorbeRel.Application.Services.UserProducts.EvriLix;
 public class EvriLixAnalyticHandler : IOnUserChange,
     IEventHandler<UserProductsUpdated>
 {
-    private readonly BrareVan.LorbeRel.PeriodicTasks.Interfaces.IPeriodicTaskFactory _periodicTaskFactory;
+    private readonly LorbeRel.Core.PeriodicTasks.IPeriodicTaskFactory _periodicTaskFactory;
     private readonly IEventFacade _eventFacade;
     private EvriLixProductStatus? _cachedEvriLixProductStatus = null;
     private IPeriodicTask? _periodicTask;

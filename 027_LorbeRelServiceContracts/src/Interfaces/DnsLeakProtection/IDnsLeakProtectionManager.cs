@@ -1,4 +1,4 @@
-using BrareVan.LorbeRel.LegacyConnection.Common.VPN;
+using Liberation.Vpn.VPN;
 using System.Threading.Tasks;
 
 namespace LorbeRel.Service.Contracts.Interfaces.DnsLeakProtection

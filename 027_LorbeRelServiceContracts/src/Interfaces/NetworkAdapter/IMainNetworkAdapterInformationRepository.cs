@@ -1,4 +1,3 @@
-using BrareVan.LorbeRel.LegacyConnection.Contracts.Models.NetworkAdapter;
 using LorbeRel.Core.Models.NetworkAdapter;
 
 namespace LorbeRel.Service.Contracts.Interfaces.NetworkAdapter

@@ -1,4 +1,4 @@
-using BrareVan.LorbeRel.LegacyConnection.Common.VPN;
+using Liberation.Vpn.VPN;
 using BrareVan.LorbeRel.LegacyConnection.Contracts.Interfaces;
 using System.Threading.Tasks;
 using LorbeRel.Core.Interfaces.Vpn;

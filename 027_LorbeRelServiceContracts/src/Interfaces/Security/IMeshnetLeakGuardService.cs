@@ -1,4 +1,3 @@
-using BrareVan.LorbeRel.LegacyConnection.Common.VPN;
 using LorbeRel.Core.Models.Vpn;
 
 namespace LorbeRel.Service.Contracts.Interfaces.Security

@@ -1,5 +1,4 @@
 using System.Net;
-using BrareVan.LorbeRel.LegacyConnection.Common.VPN;
 using LorbeRel.Core.Models.Vpn;
 
 namespace LorbeRel.Service.Contracts.Interfaces.TcpConnectionsKiller

@@ -1,5 +1,4 @@
-using BrareVan.LorbeRel.LegacyConnection.Common.VPN;
-using BrareVan.LorbeRel.LegacyConnection.Contracts.Models.NetworkAdapter;
+using Liberation.Vpn.VPN;
 using System.Threading.Tasks;
 using LorbeRel.Core.Models.NetworkAdapter;
 

@@ -4,7 +4,6 @@ using Microsoft.Extensions.Logging;
 using Microsoft.Extensions.Options;
 using BrareVan.Communication.Pipes.PubSub;
 using BrareVan.LorbeRel.Security.Contracts.DataConsent;
-using BrareVan.LorbeRel.Security.UI.DataConsent.State;
 using BrareVan.LorbeRel.Shell.Abstractions;
 using BrareVan.UI.Aurora.Controls.Notifications;
 using LorbeRel.Application.Commands;

@@ -6,7 +6,6 @@ using BrareVan.Communication.InProcess;
 using BrareVan.LorbeRel.Infrastructure.UI.Abstractions;
 using BrareVan.LorbeRel.Infrastructure.UI.Abstractions.Lifecycle;
 using BrareVan.LorbeRel.Infrastructure.UI.Abstractions.Navigation;
-using BrareVan.LorbeRel.PeriodicTasks.Interfaces;
 using LorbeRel.Application.Localization.Interfaces;
 using LorbeRel.Application.UIServices.Navigation;
 using LorbeRel.Application.ViewModels.Dashboard;

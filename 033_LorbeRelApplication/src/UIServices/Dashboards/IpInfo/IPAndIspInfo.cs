@@ -6,7 +6,7 @@ using Microsoft.Extensions.Logging;
 using Microsoft.Extensions.Options;
 using BrareVan.Communication.Pipes.PubSub;
 using BrareVan.LorbeRel.Vpn.Contracts.Interfaces;
-using BrareVan.LorbeRel.Network.Contracts.Messages;
+using BrareVan.LorbeRel.Vpn.Contracts.Notifications;
 using LorbeRel.Core.Contracts.Interfaces.Startup;
 using LorbeRel.Core.Models.IP;
 using LorbeRel.Core.Models.Settings;

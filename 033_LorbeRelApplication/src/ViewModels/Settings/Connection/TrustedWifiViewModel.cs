@@ -8,8 +8,6 @@ using Microsoft.Extensions.Logging;
 using BrareVan.Communication.InProcess;
 using BrareVan.Infrastructure.Logging.Extensions;
 using LorbeRel.Application.Commands;
-using BrareVan.LorbeRel.Network.Contracts.AppCapabilities;
-using BrareVan.LorbeRel.Network.Contracts.CurrentNetwork;
 using LorbeRel.Core.Models.CurrentNetwork;
 using BrareVan.LorbeRel.Shell.Abstractions;
 using LorbeRel.Application.Localization.Extensions;

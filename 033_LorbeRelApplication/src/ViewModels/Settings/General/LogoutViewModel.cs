@@ -12,7 +12,6 @@ using BrareVan.LorbeRel.Security.Contracts.Models.Authentication;
 using LorbeRel.Core.Models.Authentication;
 using BrareVan.LorbeRel.Security.Contracts.Models.Users;
 using BrareVan.LorbeRel.Security.Contracts.Startup;
-using BrareVan.LorbeRel.Security.UI.Account.ViewModels;
 using BrareVan.LorbeRel.Shell.Abstractions.Navigation;
 using BrareVan.LorbeRel.Shell.Abstractions.Navigation.Extensions;
 using BrareVan.LorbeRel.Vpn.Contracts.Interfaces;

@@ -4,7 +4,6 @@ using System.Threading.Tasks;
 using CommunityToolkit.Mvvm.Input;
 using BrareVan.Communication.InProcess;
 using BrareVan.LorbeRel.Meshnet.Contracts.Messages;
-using BrareVan.LorbeRel.Meshnet.Contracts.Models;
 using LorbeRel.Application.Commands;
 using LorbeRel.Core.Meshnet;
 using LorbeRel.Core.Models.Meshnet.Contracts;

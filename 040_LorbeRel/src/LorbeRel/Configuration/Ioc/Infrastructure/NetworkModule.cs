@@ -4,9 +4,8 @@ using LorbeRel.Infrastructure.NetworkProbing;
 using LorbeRel.Infrastructure.NetworkProbing.Analytics;
 using LorbeRel.Infrastructure.NetworkProbing.Probes;
 using LorbeRel.Shared.Extensions.Autofac;
-using BrareVan.Liberation.OS.Devices;
-using BrareVan.Liberation.OS.Devices.Interfaces;
-using BrareVan.LorbeRel.Network.Configuration;
+using Liberation.OS.Devices;
+using Liberation.OS.Devices.Interfaces;
 using LorbeRel.Application.Services.TrustedWifi;
 
 namespace LorbeRel.Configuration.Ioc.Infrastructure;

@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using BrareVan.LorbeRel.LegacyConnection.Contracts.Enums;
 using LorbeRel.Core.Models.Vpn;
 
 namespace BrareVan.LorbeRel.LegacyConnection.Contracts.Responses;
@@ -18,4 +20,9 @@ public sealed class ConnectionContextResponse
     public int RetryCycle { get; init; }
 
     public VpnProtocol[] RetrySequence { get; init; } = [];
+
+    /// <summary>
+    /// The measured steps of this attempt; a step not in here was not measured.
+    /// </summary>
+    public Dictionary<ConnectionStep, ConnectionStepTiming> TimeToConnectSteps { get; init; } = new();
 }

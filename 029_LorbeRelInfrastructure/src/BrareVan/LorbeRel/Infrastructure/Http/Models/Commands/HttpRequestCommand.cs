@@ -42,6 +42,11 @@ public sealed class HttpRequestCommand
     /// </summary>
     public ISet<HttpStatusCode> ParseOnErrorStatusCodes { get; } = new HashSet<HttpStatusCode>();
 
+    /// <summary>
+    /// Which failures of this request are not reported as errors.
+    /// </summary>
+    public ErrorReportingSettings ErrorReporting { get; } = new();
+
     public HttpRequestCommand WithObjectBody(object body)
     {
         Body = body;

@@ -6,7 +6,6 @@ using Caliburn.Micro;
 using Microsoft.Extensions.Logging;
 using BrareVan.Communication.InProcess;
 using BrareVan.Infrastructure.Logging.Extensions;
-using BrareVan.LorbeRel.Application.Contracts.Repository;
 using BrareVan.LorbeRel.Common.Extensions;
 using BrareVan.LorbeRel.Infrastructure.States.Core;
 using BrareVan.LorbeRel.Vpn.Contracts.Requests;

@@ -1,8 +1,6 @@
 using System;
 using Microsoft.Extensions.Logging;
 using BrareVan.Communication.InProcess;
-using BrareVan.LorbeRel.Application.Contracts.Repository;
-using BrareVan.LorbeRel.Meshnet.Contracts.Models;
 using LorbeRel.Application.Commands;
 using LorbeRel.Core.Models.Meshnet;
 using LorbeRel.Core.Models.Meshnet.Contracts;

@@ -1,7 +1,6 @@
 using System;
 using Microsoft.Extensions.Logging;
 using BrareVan.Communication.InProcess;
-using BrareVan.LorbeRel.Application.Contracts.Repository;
 using LorbeRel.Application.Commands;
 using LorbeRel.Core.Interfaces.AutoConnect;
 using LorbeRel.Core.Interfaces.UiStates;
