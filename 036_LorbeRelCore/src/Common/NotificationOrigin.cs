@@ -6,5 +6,8 @@ public enum NotificationOrigin
     /// App is 0 and so the default value.
     /// </summary>
     App,
-    NotificationCenter
+    NotificationCenter,
+    Push,
+    Local,
+    InApp
 }

@@ -20,8 +20,4 @@ public sealed class LogoutRequested(LogoutOrigin origin) : IBaseEvent
     public LogoutOrigin Origin { get; } = origin;
 }
 
-public enum LogoutOrigin
-{
-    Settings,
-    Tray
-}
+// LogoutOrigin is declared once, in LogoutOrigin.cs, with the origins callers use.

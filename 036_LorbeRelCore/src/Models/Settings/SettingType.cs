@@ -13,5 +13,11 @@ public enum SettingType
     Advanced = 5,
     MyAccount = 6,
     ReferAFriend = 7,
-    Connection = 8
+    Connection = 8,
+    Support = 9,
+    Settings = 10,
+    OtherApps = 11,
+    BreachScanner = 12,
+    Application = 13,
+    AdvancedSettings = 14
 }

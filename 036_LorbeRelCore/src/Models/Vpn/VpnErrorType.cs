@@ -18,6 +18,11 @@ namespace LorbeRel.Core.Models.Vpn
        TelioCommandLine,
        TelioMethodCall,
        TelioDllLoad,
-       TelioMagicDns
+       TelioMagicDns,
+       TimeOut,
+       AuthError,
+       CannotConnectToVpnServer,
+       ExitNodeVpnServer,
+       AutoConnectFailed
    }
 }

@@ -12,6 +12,7 @@ namespace LorbeRel.Core.Interfaces.Updates.Models
         /// Values are positional, so reordering them changes any stored or compared numbers.
         /// </summary>
         Sandbox,
-        UpdaterService
+        UpdaterService,
+        Legacy
     }
 }

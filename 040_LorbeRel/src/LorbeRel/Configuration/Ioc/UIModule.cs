@@ -263,7 +263,7 @@ namespace LorbeRel.Configuration.Ioc
             // Types added as ISecurityFeatureViewModel or IWizardPageViewModel join sets of that
             // interface. A consumer of the whole set gets every member registered here.
             builder.Singletons()
-                .Add<ThreatProtectionContainerViewModel, IMainScreenTab>(null, false, true, false)
+                .Add<LorbeRel.Application.Core.ViewModels.ThreatProtection.ThreatProtectionContainerViewModel, IMainScreenTab>(null, false, true, false)
                 .Add<ThreatProtectionConductorViewModel>()
                 .Add<ThreatProtectionViewModel>()
                 .Add<ThreatProtectionOnboardingViewModel>()

@@ -6,6 +6,7 @@ using LorbeRel.Core.Interfaces.Analytics;
 using LorbeRel.Core.Interfaces.Resiliency;
 using LorbeRel.Core.Interfaces.Startup;
 using LorbeRel.Core.Models.Resiliency;
+using LorbeRel.Core.Contracts.Models.Resiliency;
 using LorbeRel.Core.PeriodicTasks;
 using LorbeRel.Infrastructure.ServiceInfo;
 using LorbeRel.Logging;

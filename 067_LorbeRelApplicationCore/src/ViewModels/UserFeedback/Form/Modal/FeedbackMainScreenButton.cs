@@ -67,11 +67,11 @@ namespace LorbeRel.Application.Core.ViewModels.UserFeedback.Form.Modal
 
         public bool IsActive { get; }
 
-        public event EventHandler<ActivationEventArgs>? Activated;
+        public event AsyncEventHandler<ActivationEventArgs>? Activated;
 
         public Task DeactivateAsync(bool close, CancellationToken cancellationToken = default) => Task.CompletedTask;
 
         public event EventHandler<DeactivationEventArgs>? AttemptingDeactivation;
-        public event EventHandler<DeactivationEventArgs>? Deactivated;
+        public event AsyncEventHandler<DeactivationEventArgs>? Deactivated;
     }
 }
