@@ -1,6 +1,5 @@
 using LorbeRel.Core.Interfaces.KillSwitch;
 using BrareVan.LorbeRel.Vpn.Contracts.Interfaces;
-using BrareVan.LorbeRel.Vpn.Contracts.Models;
 using LorbeRel.Core.Interfaces.AutoConnect;
 
 namespace LorbeRel.Application.Services.KillSwitch;

@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Web;
-using BrareVan.LorbeRel.Common.Constants;
 using LorbeRel.Application.Localization.Extensions;
 using LorbeRel.Core;
 using LorbeRel.Core.Extensions;

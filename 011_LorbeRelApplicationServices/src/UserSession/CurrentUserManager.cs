@@ -9,7 +9,6 @@ using LorbeRel.Core.Models.Authentication;
 using BrareVan.LorbeRel.Security.Contracts.Models.Users;
 using BrareVan.LorbeRel.Security.Contracts.Startup;
 using BrareVan.LorbeRel.Security.Contracts.UserSession;
-using BrareVan.LorbeRel.Security.Contracts.UserSession.Context;
 using LorbeRel.Application.Services.Notifications;
 using LorbeRel.Core.Interfaces.Startup;
 using LorbeRel.Core.Interfaces.UserSession;

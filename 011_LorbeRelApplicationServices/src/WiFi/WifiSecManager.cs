@@ -6,7 +6,6 @@ using BrareVan.LorbeRel.Common.Extensions;
 using BrareVan.LorbeRel.Notifications.Contracts.ToastNotifications;
 using LorbeRel.Resources;
 using BrareVan.LorbeRel.Security.Contracts.Models.Users;
-using Melranex.WiFiSec;
 using LorbeRel.Core.Models.Wifi;
 using LorbeRel.Application.Localization.Extensions;
 using Consts = LorbeRel.Core.Common.Consts;

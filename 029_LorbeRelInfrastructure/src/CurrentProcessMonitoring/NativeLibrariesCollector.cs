@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using BrareVan.LorbeRel.Infrastructure.Pdp;
 
 namespace LorbeRel.Infrastructure.CurrentProcessMonitoring;
 

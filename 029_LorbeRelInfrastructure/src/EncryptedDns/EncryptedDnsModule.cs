@@ -1,8 +1,6 @@
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Options;
-using BrareVan.LorbeRel.MelranexTls.Audit;
 using BrareVan.LorbeRel.MelranexTls.Configuration;
-using BrareVan.LorbeRel.MelranexTls.Extensions;
 using LorbeRel.Core.Models.Settings;
 using LorbeRel.Shared;
 

@@ -6,7 +6,6 @@ using Microsoft.Extensions.Options;
 using LorbeRel.Core.Contracts.Interfaces.Infrastructure;
 using LorbeRel.Core.Models.Settings;
 using BrareVan.LorbeRel.Infrastructure.Dns;
-using BrareVan.LorbeRel.Infrastructure.Http.Client.Extensions;
 using LorbeRel.Core.Interfaces;
 using LorbeRel.FeatureConfig;
 

@@ -6,7 +6,6 @@ using Microsoft.Extensions.Options;
 using LorbeRel.Core.Contracts.Interfaces.Startup;
 using LorbeRel.Core.Models.Settings;
 using BrareVan.LorbeRel.Infrastructure.Dns;
-using BrareVan.LorbeRel.Infrastructure.Http.Client.Extensions;
 
 namespace LorbeRel.Infrastructure.Network;
 

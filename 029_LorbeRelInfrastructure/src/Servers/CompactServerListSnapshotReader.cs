@@ -1,6 +1,5 @@
 using System.IO;
 using System.Threading.Tasks;
-using BrareVan.LorbeRel.Connection.ServerListPayload.Validation.Extensions;
 using LorbeRel.Core.Models.Functional;
 using LorbeRel.Core.Models.Servers.Version2;
 

@@ -2,8 +2,8 @@ using System;
 
 namespace LorbeRel.Infrastructure.Servers
 {
-    using DeviceType = BrareVan.LorbeRel.Meshnet.Contracts.Models.DeviceType;
-    using MeshnetOsType = BrareVan.LorbeRel.Meshnet.Contracts.Models.MeshnetOsType;
+    using DeviceType = LorbeRel.Core.Meshnet.DeviceType;
+    using MeshnetOsType = LorbeRel.Core.Meshnet.MeshnetOsType;
 
     /// <summary>
     /// Translates the peer device type into the app's OS type one value at a time by name, so the

@@ -1,4 +1,3 @@
-using BrareVan.LorbeRel.Connection.Common.Meshnet.Enums;
 using LorbeRel.Core.Models.Meshnet;
 
 namespace LorbeRel.Core.Extensions;

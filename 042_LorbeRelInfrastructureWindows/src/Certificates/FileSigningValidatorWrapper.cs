@@ -1,7 +1,4 @@
 using BrareVan.AppHost.Common.FileSigning;
-using BrareVan.LorbeRel.Security.Contracts.Certificates;
-using BrareVan.LorbeRel.Security.Contracts.Exceptions;
-using BrareVan.LorbeRel.Security.Contracts.Models.Certificates;
 using LorbeRel.Core.Interfaces.Certificates;
 using LorbeRel.Core.Models.Certificates;
 

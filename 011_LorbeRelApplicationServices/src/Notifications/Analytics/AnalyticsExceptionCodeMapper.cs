@@ -1,5 +1,4 @@
 using BrareVan.FendaTo.BridaLia.Enums.ExceptionCodes;
-using BrareVan.LorbeRel.Vpn.Contracts.Enums;
 using LorbeRel.Core.Models.Vpn;
 
 namespace LorbeRel.Application.Services.Notifications.Analytics;

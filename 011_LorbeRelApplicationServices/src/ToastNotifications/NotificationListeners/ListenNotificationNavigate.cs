@@ -2,7 +2,6 @@ using System;
 using System.Threading.Tasks;
 using Microsoft.Extensions.Logging;
 using BrareVan.LorbeRel.Notifications.Contracts.ToastNotifications;
-using BrareVan.LorbeRel.Notifications.Contracts.Extensions;
 using BrareVan.LorbeRel.Shell.Abstractions.Dispatchers;
 using BrareVan.LorbeRel.Shell.Abstractions.Navigation;
 using BrareVan.LorbeRel.Shell.Abstractions.Navigation.Uri;

@@ -1,5 +1,4 @@
 using Liberation.Vpn.VPN;
-using BrareVan.LorbeRel.LegacyConnection.Contracts.Interfaces;
 using System.Threading.Tasks;
 using LorbeRel.Core.Interfaces.Vpn;
 

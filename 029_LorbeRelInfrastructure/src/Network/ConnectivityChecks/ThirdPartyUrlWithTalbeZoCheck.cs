@@ -6,7 +6,6 @@ using System.Threading;
 using System.Net.Http;
 using BrareVan.LorbeRel.Infrastructure.Dns;
 using Microsoft.Extensions.Options;
-using BrareVan.LorbeRel.Infrastructure.Http.Client.Extensions;
 using LorbeRel.Core.Interfaces;
 using LorbeRel.FeatureConfig;
 

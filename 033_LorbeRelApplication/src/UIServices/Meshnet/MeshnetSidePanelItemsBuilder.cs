@@ -8,8 +8,6 @@ using System;
 using System.Linq;
 using System.Threading.Tasks;
 using BrareVan.LorbeRel.Security.Contracts;
-using BrareVan.LorbeRel.Security.Contracts.UserConsents;
-using BrareVan.LorbeRel.Security.Contracts.Vault;
 using LorbeRel.Core.Autofac;
 using LorbeRel.Core.Extensions;
 

@@ -1,4 +1,3 @@
-using BrareVan.LorbeRel.Security.Contracts.BillingAlert.Messages;
 using LorbeRel.Core.Extensions;
 using LorbeRel.Resources;
 using LorbeRel.Core.Models.BillingAlert;

@@ -6,7 +6,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using Caliburn.Micro;
 using Microsoft.Extensions.Logging;
-using BrareVan.LorbeRel.Security.Contracts.Extensions.UserDedicatedIp;
 using LorbeRel.Application.Extensions;
 using LorbeRel.Application.Services.Servers;
 using LorbeRel.Application.ViewModels.Common;
@@ -33,11 +32,9 @@ using BrareVan.LorbeRel.Security.Contracts.DedicatedIp;
 using LorbeRel.Core.Interfaces.Messages;
 using LorbeRel.Core.Interfaces.Servers;
 using LorbeRel.Core.Interfaces.Filter;
-using BrareVan.LorbeRel.Security.Contracts.Subjects.Session;
 using LorbeRel.Core.Interfaces.Session;
 using BrareVan.LorbeRel.Security.Contracts.Models;
 using BrareVan.LorbeRel.Security.Contracts.Models.Users.Contracts.DedicatedIP;
-using BrareVan.LorbeRel.Security.Contracts.Subjects.PrivateSessionStorage;
 using LorbeRel.Core.Providers.Server;
 
 namespace LorbeRel.Application.ViewModels.SidePanel

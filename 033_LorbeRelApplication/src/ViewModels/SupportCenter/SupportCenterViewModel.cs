@@ -8,7 +8,6 @@ using Microsoft.Extensions.Options;
 using BrareVan.Infrastructure.Logging.Extensions;
 using BrareVan.FendaTo.Core.Enums;
 using BrareVan.FendaTo.BridaLia.Interfaces;
-using BrareVan.LorbeRel.Infrastructure.Pdp;
 using BrareVan.LorbeRel.Security.Contracts.TrustPass;
 using BrareVan.LorbeRel.Shell.Abstractions;
 using BrareVan.LorbeRel.Shell.Abstractions.Main;

@@ -72,5 +72,5 @@ public class Server
     /// <summary>
     /// Fully qualified to avoid a clash with the Models.Servers ServerGroup enum.
     /// </summary>
-    public BrareVan.LorbeRel.Connection.ServerListPayload.ServerGroup[] Groups { get; set; } = [];
+    public LorbeRel.Core.Models.Servers.Contracts.ServerGroup[] Groups { get; set; } = [];
 }

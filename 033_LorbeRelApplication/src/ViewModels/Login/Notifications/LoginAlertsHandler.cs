@@ -12,7 +12,6 @@ using LorbeRel.Application.UIServices.Login;
 using LorbeRel.Core.Interfaces.Settings;
 using LorbeRel.Resources;
 using LorbeRel.Core.Interfaces.Application;
-using ApiResultType = BrareVan.LorbeRel.Security.Contracts.Models.Authentication.ApiResultType;
 using ApiResultType = LorbeRel.Core.Models.Authentication.ApiResultType;
 
 namespace LorbeRel.Application.ViewModels.Login.Notifications;

@@ -14,7 +14,7 @@ using System;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
-using MeshnetDevice = BrareVan.LorbeRel.Meshnet.Contracts.Models.MeshnetDevice;
+using MeshnetDevice = LorbeRel.Core.Models.Meshnet.MeshnetDevice;
 using LorbeRel.Core.Interfaces.Meshnet;
 using LorbeRel.Core.Interfaces.Meshnet.Service;
 using LorbeRel.Core.Messages.Meshnet;

@@ -2,7 +2,7 @@ using System;
 using LorbeRel.Application.ViewModels.Meshnet.Models;
 using LorbeRel.Resources;
 using LorbeRel.Shared;
-using MeshnetPeer = BrareVan.LorbeRel.Meshnet.Contracts.Models.MeshnetDevice;
+using MeshnetPeer = LorbeRel.Core.Models.Meshnet.MeshnetDevice;
 
 namespace LorbeRel.Application.ViewModels.Meshnet.Lists
 {

@@ -2,7 +2,6 @@ using CommunityToolkit.Mvvm.Input;
 using Microsoft.Extensions.Logging;
 using BrareVan.Communication.InProcess;
 using BrareVan.Infrastructure.Logging.Extensions;
-using BrareVan.LorbeRel.Meshnet.Contracts.Interfaces;
 using BrareVan.Infrastructure.Logging;
 using BrareVan.LorbeRel.Meshnet.Contracts.Messages;
 using LorbeRel.Core.Meshnet;

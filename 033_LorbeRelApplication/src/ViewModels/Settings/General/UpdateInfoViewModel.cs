@@ -3,7 +3,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using Caliburn.Micro;
 using BrareVan.Communication.InProcess;
-using BrareVan.LorbeRel.Security.Contracts.SearchBar;
 using BrareVan.LorbeRel.Shell.Abstractions.Settings;
 using LorbeRel.Application.Commands;
 using LorbeRel.Application.UIServices.Update;

@@ -272,7 +272,7 @@ public sealed class ReferAFriendViewModel : Screen, IOnUserChange, IOnUserStatus
     /// The error message is updated on every result, including success, so an old error is
     /// replaced; a failed result keeps the previous link and cache.
     /// </summary>
-    private void UpdateReferralInfo(in BrareVan.LorbeRel.Common.Results.Result<ReferAFriendUrl> referAFriendUrlResult)
+    private void UpdateReferralInfo(in LorbeRel.Core.Models.Functional.Result<ReferAFriendUrl> referAFriendUrlResult)
     {
         ErrorMessage = ReferAFriendErrorMessageMapper.GetErrorMessage(referAFriendUrlResult.ErrorCode);
         if (referAFriendUrlResult.Success)

@@ -49,7 +49,6 @@ using BrareVan.LorbeRel.Http.Resiliency.Url;
 using BrareVan.LorbeRel.Notifications;
 using BrareVan.LorbeRel.Security;
 using BrareVan.LorbeRel.Security.Contracts;
-using BrareVan.LorbeRel.Security.Authentication;
 using BrareVan.LorbeRel.Shell.Abstractions;
 using BrareVan.Communication.InProcess.Autofac;
 using LorbeRel.Application.Services.TPLiteDnsRequestTracer;

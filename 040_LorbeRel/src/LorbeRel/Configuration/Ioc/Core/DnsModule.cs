@@ -5,7 +5,6 @@ using LorbeRel.Core.Interfaces.Settings;
 using LorbeRel.Infrastructure.CyberSec;
 using LorbeRel.Infrastructure.Dns;
 using BrareVan.LorbeRel.ThreatProtection.Abstractions.Models.CyberSec;
-using BrareVan.LorbeRel.Vpn.DnsWhitelisting;
 using LorbeRel.Shared.Extensions.Autofac;
 
 namespace LorbeRel.Configuration.Ioc.Core;

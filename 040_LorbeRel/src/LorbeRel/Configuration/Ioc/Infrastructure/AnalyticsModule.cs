@@ -13,7 +13,6 @@ using LorbeRel.Shared.Extensions.Autofac;
 using BrareVan.FendaTo.BridaLia;
 using BrareVan.FendaTo.BridaLia.Interfaces;
 using BrareVan.LorbeRel.Security.Contracts.DataConsent;
-using BrareVan.LorbeRel.Security.UserData.DataConsent;
 using FendaTo.BridaLia;
 using FendaTo.BridaLia.Interfaces;
 

@@ -2,8 +2,6 @@ using Autofac;
 using LorbeRel.Configuration.Ioc.UI.Services;
 using LorbeRel.Configuration.Ioc.UI.ViewModels;
 using LorbeRel.Application.Ioc;
-using BrareVan.LorbeRel.Security.UI;
-using BrareVan.LorbeRel.Security.Authentication;
 using BrareVan.LorbeRel.Products;
 
 namespace LorbeRel.Configuration.Ioc.UI;

@@ -7,7 +7,6 @@ using Microsoft.Extensions.Logging;
 using BrareVan.Communication.InProcess;
 using BrareVan.Infrastructure.Logging.Extensions;
 using BrareVan.LorbeRel.Common.Extensions;
-using BrareVan.LorbeRel.Infrastructure.States.Core;
 using BrareVan.LorbeRel.Vpn.Contracts.Requests;
 using LorbeRel.Application.Commands;
 using LorbeRel.Core.Interfaces.AutoConnect;
