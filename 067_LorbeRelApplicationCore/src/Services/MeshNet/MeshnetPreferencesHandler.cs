@@ -3,7 +3,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using LorbeRel.Core.Interfaces.Meshnet;
 using LorbeRel.Core.Interfaces.Startup;
-using LorbeRel.Core.Models.Resiliency;
 using LorbeRel.Core.Contracts.Models.Resiliency;
 using LorbeRel.Core.Models.Users;
 using LorbeRel.Core.PeriodicTasks;

@@ -4,7 +4,6 @@ using LorbeRel.Core.Interfaces.Resiliency;
 using LorbeRel.Core.Interfaces.Settings;
 using LorbeRel.Core.Interfaces.SplitTunneling;
 using LorbeRel.Core.Interfaces.Startup;
-using LorbeRel.Core.Models.Resiliency;
 using LorbeRel.Core.Contracts.Models.Resiliency;
 using LorbeRel.Logging;
 using LorbeRel.Logging.Abstractions;

@@ -5,7 +5,6 @@ using LorbeRel.Core.Concurrency;
 using LorbeRel.Core.Interfaces.Analytics;
 using LorbeRel.Core.Interfaces.Resiliency;
 using LorbeRel.Core.Interfaces.Startup;
-using LorbeRel.Core.Models.Resiliency;
 using LorbeRel.Core.Contracts.Models.Resiliency;
 using LorbeRel.Core.PeriodicTasks;
 using LorbeRel.Infrastructure.ServiceInfo;
