@@ -11,7 +11,6 @@ using Microsoft.Extensions.Logging;
 using BrareVan.Communication.InProcess;
 using BrareVan.Communication.InProcess.EventHandlers;
 using BrareVan.LorbeRel.Security.Contracts.DedicatedIp;
-using BrareVan.LorbeRel.Vpn.Notifications.Contracts.Events;
 using LorbeRel.Application.Commands;
 using LorbeRel.Application.Collections;
 using LorbeRel.Application.Collections.Interfaces;

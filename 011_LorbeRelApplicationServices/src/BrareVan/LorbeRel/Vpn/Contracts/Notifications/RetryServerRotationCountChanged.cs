@@ -1,6 +1,6 @@
 using LorbeRel.Core.Interfaces.Messaging;
 
-namespace BrareVan.LorbeRel.LegacyConnection.Contracts.Notifications;
+namespace BrareVan.LorbeRel.Vpn.Contracts.Notifications;
 
 /// <summary>
 /// The service moved on to another server while retrying; <see cref="Count"/> servers tried so far.
