@@ -1,7 +1,6 @@
 using System.Threading.Tasks;
 using BrareVan.Communication.Ipc.Discovery;
 using BrareVan.Communication.Ipc.Discovery.Discovery;
-using BrareVan.LorbeRel.ThreatProtection.Runner.Contracts;
 using LorbeRel.Infrastructure.ThreatProtection.Interfaces;
 
 namespace LorbeRel.Infrastructure.ThreatProtection;

@@ -1,6 +1,5 @@
 using System.Threading.Tasks;
 using LorbeRel.Core.Models.WinDivert;
-using BrareVan.LorbeRel.ThreatProtection.Runner.Contracts;
 using LorbeRel.Infrastructure.ThreatProtection.Interfaces;
 using LorbeRel.WinDivert.Utils.Model;
 using LorbeRel.ServiceProxy.ThreatProtection;

@@ -5,7 +5,6 @@ using Microsoft.Win32;
 using BrareVan.Communication.InProcess;
 using BrareVan.LorbeRel.Notifications.Contracts.ToastNotifications;
 using BrareVan.LorbeRel.Vpn.Contracts.Notifications;
-using BrareVan.LorbeRel.Extensions;
 using LorbeRel.Application.Localization;
 using BrareVan.LorbeRel.Common.Extensions;
 using LorbeRel.Core.Interfaces.Localization;

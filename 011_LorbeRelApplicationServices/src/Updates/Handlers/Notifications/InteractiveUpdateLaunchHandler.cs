@@ -6,8 +6,6 @@ using LorbeRel.Core.Messages.Updates;
 using LorbeRel.Core.Models.Updates;
 using BrareVan.Communication.InProcess;
 using BrareVan.FendaTo.Core.Interfaces;
-using BrareVan.LorbeRel.Security.Certificates.Contracts;
-using BrareVan.LorbeRel.Security.Certificates.Contracts.Configs;
 using BrareVan.LorbeRel.Shell.Abstractions;
 using LorbeRel.Core.Interfaces.Shell;
 using LorbeRel.Core.Contracts.Models.Config;
