@@ -1,4 +1,5 @@
 using LorbeRel.Core.Enums;
+using LorbeRel.Core.Models.Wifi;
 using LorbeRel.Core.Enums;
 
 namespace LorbeRel.Application.Services.WiFi;

@@ -1,5 +1,6 @@
 using LorbeRel.Core.Interfaces.CurrentNetwork;
 using LorbeRel.Core.Enums;
+using LorbeRel.Core.Models.Wifi;
 using System.Threading.Tasks;
 using LorbeRel.Core.Enums;
 using LorbeRel.Core.Models.CurrentNetwork;

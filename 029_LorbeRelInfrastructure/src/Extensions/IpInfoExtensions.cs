@@ -1,5 +1,4 @@
 using Microsoft.Extensions.Logging;
-using Liberation.Vpn.VPN;
 using LorbeRel.Core.Models.IP;
 using LorbeRel.Infrastructure.IP;
 using LorbeRel.Core.Models.Vpn;

@@ -1,4 +1,3 @@
-using Liberation.Vpn.VPN;
 using LorbeRel.Core.Models.IP;
 using LorbeRel.Core.Models.Vpn;
 

@@ -1,4 +1,3 @@
-using Liberation.Vpn.VPN;
 using LorbeRel.Core.Models.Vpn;
 
 namespace LorbeRel.Service.Contracts.Interfaces.Security

@@ -1,5 +1,4 @@
 using Liberation.Vpn.VPN;
-using BrareVan.LorbeRel.LegacyConnection.Contracts.Models.NetworkAdapter;
 using LorbeRel.Core.Models.NetworkAdapter;
 
 namespace LorbeRel.Service.Contracts.Interfaces.SplitTunneling

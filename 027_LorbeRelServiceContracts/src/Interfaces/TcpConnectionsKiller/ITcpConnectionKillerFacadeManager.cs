@@ -1,5 +1,4 @@
 using System.Net;
-using Liberation.Vpn.VPN;
 using LorbeRel.Core.Models.Vpn;
 
 namespace LorbeRel.Service.Contracts.Interfaces.TcpConnectionsKiller

@@ -6,7 +6,6 @@ using LorbeRel.Infrastructure.NetworkProbing.Probes;
 using LorbeRel.Shared.Extensions.Autofac;
 using Liberation.OS.Devices;
 using Liberation.OS.Devices.Interfaces;
-using BrareVan.LorbeRel.Network.Configuration;
 using LorbeRel.Application.Services.TrustedWifi;
 
 namespace LorbeRel.Configuration.Ioc.Infrastructure;
