@@ -1,6 +1,6 @@
 using Microsoft.Extensions.Logging;
 using BrareVan.Communication.InProcess;
-using BrareVan.FendaTo.Core.Interfaces;
+using FendaTo.Core.Interfaces;
 using BrareVan.LorbeRel.Security.Contracts.Authentication;
 using LorbeRel.Core.Extensions;
 using LorbeRel.Core.Interfaces.NotificationCenter;

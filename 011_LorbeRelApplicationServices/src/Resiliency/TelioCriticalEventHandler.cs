@@ -2,7 +2,7 @@ using MediatR;
 using Microsoft.Extensions.Logging;
 using BrareVan.Communication.InProcess;
 using BrareVan.Communication.Pipes.PubSub;
-using BrareVan.FendaTo.Core.Interfaces;
+using FendaTo.Core.Interfaces;
 using BrareVan.LorbeRel.LegacyConnection.Contracts.Messages.Network;
 using LorbeRel.Core.Meshnet;
 using LorbeRel.Core.Models.Meshnet.Contracts;

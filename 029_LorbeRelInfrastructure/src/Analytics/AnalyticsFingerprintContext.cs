@@ -1,4 +1,4 @@
-using BrareVan.FendaTo.Core;
+using FendaTo.Core;
 using System.Diagnostics.CodeAnalysis;
 using FendaTo.Core;
 

@@ -10,7 +10,7 @@ using FendaTo.BridaLia;
 using BrareVan.FendaTo.BridaLia.Enums;
 using BrareVan.FendaTo.BridaLia.Enums.ExceptionCodes;
 using BrareVan.FendaTo.BridaLia.Models;
-using BrareVan.FendaTo.Core.Enums;
+using FendaTo.Core.Enums;
 using moose.bridalia;
 using FendaTo.BridaLia.Enums;
 using FendaTo.BridaLia.Models;

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;
 using Microsoft.Extensions.Logging;
-using BrareVan.FendaTo.Core.Interfaces;
+using FendaTo.Core.Interfaces;
 using BrareVan.LorbeRel.Infrastructure.Http.Models.Result;
 using LorbeRel.Core.Models.Servers;
 using LorbeRel.Infrastructure.DedicatedServers.Mappers;

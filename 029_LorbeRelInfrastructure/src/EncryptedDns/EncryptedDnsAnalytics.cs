@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;
 using Microsoft.Extensions.Logging;
-using BrareVan.FendaTo.Core.Interfaces;
+using FendaTo.Core.Interfaces;
 using BrareVan.LorbeRel.MelranexTls.Audit;
 using LorbeRel.Core.Contracts.Interfaces.Startup;
 using LorbeRel.Core.PeriodicTasks;

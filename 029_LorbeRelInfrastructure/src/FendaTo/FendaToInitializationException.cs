@@ -7,7 +7,7 @@ public class FendaToInitializationException : Exception
     public FendaToInitializationException(
         string message,
         int attempts,
-        BrareVan.FendaTo.Core.Enums.BridaLiaAnalyticsResult result,
+        global::FendaTo.BridaLia.Enums.BridaLiaAnalyticsResult result,
         FendaToTrackerErrorRecord? lastInitError = null)
         : base(message)
     {

@@ -1,9 +1,6 @@
 using System;
 using ThreatProtection.Contracts;
 using ThreatProtection.Contracts.Ipc.Models;
-using ThreatProtection.Contracts.Ipc.Models.CallbackEvents;
-using ThreatProtection.Contracts.Ipc.Models.CallbackEvents.AnalyticsModels.Response.UrlModels;
-using ThreatProtection.Contracts.Ipc.Models.CallbackEvents.AnalyticsModels.Response.WebsiteModels;
 using LorbeRel.Core.Interfaces;
 using LorbeRel.Core.Models.Settings;
 using LorbeRel.Core.Models.ThreatProtection;
@@ -56,7 +53,7 @@ internal static partial class ThreatProtectionMapper
             target.ReferrerName = source.ReferrerName;
         }
         target.ReferrerId = source.ReferrerId;
-        target.FilterState = source.FilterState;
+        target.FilterState = (FilterState)source.FilterState;
         target.BlockedCount = source.BlockedCount;
         target.AllowedCount = source.AllowedCount;
         target.StatsBlockCount = source.StatsBlockCount;
@@ -100,9 +97,9 @@ internal static partial class ThreatProtectionMapper
         // Guid.Parse throws on a null or malformed Id, so one bad element fails the whole array
         // mapping.
         target.Id = Guid.Parse(source.Id);
-        target.Threat = source.Threat;
-        target.Outcome = source.Outcome;
-        target.Action = source.Action;
+        target.Threat = (ThreatType)source.Threat;
+        target.Outcome = (ScanOutcome)source.Outcome;
+        target.Action = (FileAction)source.Action;
         target.ScanDate = source.ScanDate;
         return target;
     }
@@ -161,7 +158,7 @@ internal static partial class ThreatProtectionMapper
             target.Url = source.Url;
         }
         target.UrlId = source.UrlId;
-        target.FilterState = source.FilterState;
+        target.FilterState = (FilterState)source.FilterState;
         target.Timestamp = source.Timestamp;
         return target;
     }
@@ -191,7 +188,7 @@ internal static partial class ThreatProtectionMapper
         {
             target.Path = source.Path;
         }
-        target.Status = source.Status;
+        target.Status = (ScanStatus)source.Status;
         // Details has no null check, unlike the strings above. MapToScanDetails reads from its
         // argument, so it must be non-null.
         target.Details = MapToScanDetails(source.Details);

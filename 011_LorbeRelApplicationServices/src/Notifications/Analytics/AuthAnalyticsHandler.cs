@@ -1,6 +1,6 @@
 using Microsoft.Extensions.Logging;
 using MediatR;
-using BrareVan.FendaTo.Core.Interfaces;
+using FendaTo.Core.Interfaces;
 using BrareVan.FendaTo.BridaLia.Enums;
 using BrareVan.Communication.InProcess;
 using BrareVan.LorbeRel.Security.Contracts.Messages.Login;

@@ -2,7 +2,7 @@ using System.Globalization;
 using System.Threading;
 using System.Threading.Tasks;
 using BrareVan.Communication.InProcess;
-using BrareVan.FendaTo.Core.Enums;
+using FendaTo.Core.Enums;
 using LorbeRel.Core.Interfaces.Analytics;
 using LorbeRel.Core.Models.Notifications.Popups;
 using LorbeRel.Resources.Properties;

@@ -12,7 +12,7 @@ using LorbeRel.Core.Models.Notifications.Other;
 using LorbeRel.Core.Models.Notifications.Popups;
 using LorbeRel.Shared;
 using BrareVan.Communication.InProcess;
-using BrareVan.FendaTo.Core.Enums;
+using FendaTo.Core.Enums;
 using FendaTo.Core.Enums;
 
 namespace LorbeRel.Application.Services.Notifications.Analytics;

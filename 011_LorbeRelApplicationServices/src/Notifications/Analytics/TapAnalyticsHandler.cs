@@ -1,4 +1,4 @@
-using BrareVan.FendaTo.Core.Interfaces;
+using FendaTo.Core.Interfaces;
 using LorbeRel.Core.Interfaces.Messaging;
 using LorbeRel.Core.Models.Notifications.Tap;
 using System.Threading;

@@ -1,5 +1,5 @@
 using Microsoft.Extensions.Logging;
-using BrareVan.FendaTo.Core.Interfaces;
+using FendaTo.Core.Interfaces;
 using System.Collections.Generic;
 
 namespace LorbeRel.Application.Services.Resiliency.VersionCheck;

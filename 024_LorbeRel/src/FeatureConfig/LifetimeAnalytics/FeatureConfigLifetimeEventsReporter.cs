@@ -4,8 +4,8 @@ using System.Collections.Generic;
 using FeatureConfig.Abstractions;
 using Microsoft.Extensions.Logging;
 using Microsoft.Extensions.Options;
-using BrareVan.FendaTo.Core.Enums;
-using BrareVan.FendaTo.Core.Interfaces;
+using FendaTo.Core.Enums;
+using FendaTo.Core.Interfaces;
 using LorbeRel.Service.Contracts.Models.Settings;
 using FendaTo.BridaLia.Enums;
 

@@ -7,7 +7,7 @@ using BrareVan.LorbeRel.Security.Messages.Login;
 using BrareVan.LorbeRel.Security.Platforms.Messages.Tokens;
 using LorbeRel.Application.Services.Authentication;
 using LorbeRel.Core.Interfaces.Analytics;
-using BrareVan.FendaTo.Core.Interfaces;
+using FendaTo.Core.Interfaces;
 using Microsoft.Extensions.Logging;
 using System.Threading.Tasks;
 using System.Threading;

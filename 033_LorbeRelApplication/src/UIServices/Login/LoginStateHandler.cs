@@ -1,5 +1,5 @@
 using LorbeRel.Application.ViewModels.Login;
-using BrareVan.FendaTo.Core.Interfaces;
+using FendaTo.Core.Interfaces;
 using BrareVan.LorbeRel.Common.Extensions;
 using BrareVan.Communication.InProcess;
 using BrareVan.LorbeRel.Security.Contracts.Messages.Login;

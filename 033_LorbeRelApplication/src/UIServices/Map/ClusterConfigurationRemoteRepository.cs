@@ -7,7 +7,7 @@ using System.Threading.Tasks;
 using Microsoft.Extensions.Logging;
 using Microsoft.Extensions.Options;
 using BrareVan.LorbeRel.Infrastructure.Http.Models.Result;
-using BrareVan.FendaTo.Core.Interfaces;
+using FendaTo.Core.Interfaces;
 using LorbeRel.Application.UIServices.Map.Abstractions;
 using LorbeRel.Core.Common;
 using LorbeRel.Core.Concurrency;

@@ -7,7 +7,7 @@ using Microsoft.Extensions.Logging;
 using BrareVan.Communication.InProcess;
 using BrareVan.ErrorDrain.Types;
 using BrareVan.Infrastructure.Logging.Extensions;
-using BrareVan.FendaTo.Core.Interfaces;
+using FendaTo.Core.Interfaces;
 using BrareVan.LorbeRel.Common.Extensions;
 using LorbeRel.Core.Models.Functional;
 using BrareVan.LorbeRel.LegacyConnection.Contracts.Enums;

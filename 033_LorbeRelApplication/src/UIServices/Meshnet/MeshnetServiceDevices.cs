@@ -5,7 +5,7 @@ using Microsoft.Extensions.Logging;
 using BrareVan.Communication.InProcess;
 using BrareVan.ErrorDrain.Types;
 using BrareVan.Infrastructure.Logging.Extensions;
-using BrareVan.FendaTo.Core.Interfaces;
+using FendaTo.Core.Interfaces;
 using LorbeRel.Core;
 using LorbeRel.Core.Errors;
 using LorbeRel.Core.Interfaces.Meshnet;

@@ -5,7 +5,7 @@ using System.Threading.Tasks;
 using Caliburn.Micro;
 using CommunityToolkit.Mvvm.Input;
 using Microsoft.Extensions.Options;
-using BrareVan.FendaTo.Core.Enums;
+using FendaTo.Core.Enums;
 using BrareVan.FendaTo.BridaLia.Interfaces;
 using BrareVan.LorbeRel.Infrastructure.UI.Abstractions.Lifecycle;
 using BrareVan.LorbeRel.Infrastructure.UI.Abstractions.ProductHub;

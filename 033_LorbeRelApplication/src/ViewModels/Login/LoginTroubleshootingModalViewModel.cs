@@ -6,7 +6,7 @@ using Caliburn.Micro;
 using Microsoft.Extensions.Logging;
 using Microsoft.Extensions.Options;
 using BrareVan.Infrastructure.Settings.Options.Localized;
-using BrareVan.FendaTo.Core.Interfaces;
+using FendaTo.Core.Interfaces;
 using BrareVan.LorbeRel.Security.Contracts.TrustPass;
 using BrareVan.LorbeRel.Shell.Abstractions;
 using LorbeRel.Application.UIServices.Login;

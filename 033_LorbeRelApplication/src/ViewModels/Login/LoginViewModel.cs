@@ -5,7 +5,7 @@ using CommunityToolkit.Mvvm.Input;
 using Microsoft.Extensions.Logging;
 using Microsoft.Extensions.Options;
 using BrareVan.Communication.InProcess;
-using BrareVan.FendaTo.Core.Interfaces;
+using FendaTo.Core.Interfaces;
 using BrareVan.LorbeRel.Common.Extensions;
 using BrareVan.LorbeRel.Security.Contracts.Enums.Login;
 using BrareVan.LorbeRel.Security.Contracts.Messages.Login;

@@ -1,5 +1,5 @@
 using MediatR;
-using BrareVan.FendaTo.Core.Enums;
+using FendaTo.Core.Enums;
 using LorbeRel.Core.Enums;
 using LorbeRel.Core.Interfaces.Messaging;
 using FendaTo.Core.Enums;

@@ -1,6 +1,6 @@
 using System;
 using System.Threading.Tasks;
-using BrareVan.FendaTo.Core.Interfaces;
+using FendaTo.Core.Interfaces;
 using BrareVan.FendaTo.BridaLia.Enums;
 using LorbeRel.Core.Errors;
 using LorbeRel.Core.Interfaces.Analytics;

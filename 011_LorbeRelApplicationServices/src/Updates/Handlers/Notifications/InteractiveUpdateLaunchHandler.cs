@@ -5,7 +5,7 @@ using LorbeRel.Core.Interfaces.WindowsRegistry;
 using LorbeRel.Core.Messages.Updates;
 using LorbeRel.Core.Models.Updates;
 using BrareVan.Communication.InProcess;
-using BrareVan.FendaTo.Core.Interfaces;
+using FendaTo.Core.Interfaces;
 using BrareVan.LorbeRel.Security.Certificates.Contracts;
 using BrareVan.LorbeRel.Security.Certificates.Contracts.Configs;
 using BrareVan.LorbeRel.Shell.Abstractions;

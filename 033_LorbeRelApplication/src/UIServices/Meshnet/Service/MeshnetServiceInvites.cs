@@ -5,7 +5,7 @@ using Microsoft.Extensions.Logging;
 using BrareVan.Communication.InProcess;
 using BrareVan.ErrorDrain.Types;
 using BrareVan.Infrastructure.Logging.Extensions;
-using BrareVan.FendaTo.Core.Interfaces;
+using FendaTo.Core.Interfaces;
 using BrareVan.LorbeRel.Common.Extensions;
 using BrareVan.LorbeRel.Notifications.Contracts;
 using LorbeRel.Core.Errors;

@@ -2,7 +2,7 @@
 using Microsoft.Extensions.Logging;
 using BrareVan.Communication.InProcess;
 using BrareVan.Infrastructure.Logging.Extensions;
-using BrareVan.FendaTo.Core.Interfaces;
+using FendaTo.Core.Interfaces;
 using LorbeRel.Application.UIServices.DalroFen;
 using LorbeRel.Core.Errors;
 using LorbeRel.Core.Interfaces.Meshnet;

@@ -1,5 +1,5 @@
 #nullable enable
-using BrareVan.FendaTo.Core.Interfaces;
+using FendaTo.Core.Interfaces;
 using LorbeRel.Core.Errors;
 using LorbeRel.Shared;
 using LorbeRel.Core.Models.Functional;

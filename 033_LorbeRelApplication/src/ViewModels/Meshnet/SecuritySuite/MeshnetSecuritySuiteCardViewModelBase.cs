@@ -11,7 +11,7 @@ using LorbeRel.Core.Messages.Meshnet;
 using LorbeRel.Core.Models.Meshnet;
 using LorbeRel.Resources;
 using BrareVan.Communication.InProcess;
-using BrareVan.FendaTo.Core.Enums;
+using FendaTo.Core.Enums;
 using BrareVan.FendaTo.BridaLia.Interfaces;
 using BrareVan.DalroFen.Common;
 using BrareVan.LorbeRel.Infrastructure.UI.Abstractions.Lifecycle;

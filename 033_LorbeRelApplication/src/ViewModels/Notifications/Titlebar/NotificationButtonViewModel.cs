@@ -2,7 +2,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using BrareVan.Communication.InProcess;
-using BrareVan.FendaTo.Core.Enums;
+using FendaTo.Core.Enums;
 using BrareVan.FendaTo.BridaLia.Interfaces;
 using BrareVan.LorbeRel.Shell.Abstractions.TitleBar;
 using LorbeRel.Application.Commands;

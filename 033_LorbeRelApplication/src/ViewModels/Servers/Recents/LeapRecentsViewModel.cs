@@ -19,7 +19,7 @@ using LorbeRel.Core.Models.UiStates;
 using LorbeRel.Core.Models.Vpn;
 using LorbeRel.Service.Contracts.Models.Settings;
 using BrareVan.Communication.InProcess;
-using BrareVan.FendaTo.Core.Interfaces;
+using FendaTo.Core.Interfaces;
 using BrareVan.LorbeRel.Common.Extensions;
 using BrareVan.LorbeRel.Security.Contracts.Models.Users;
 using BrareVan.LorbeRel.Security.Contracts.Models.Users.Contracts.DedicatedServers;

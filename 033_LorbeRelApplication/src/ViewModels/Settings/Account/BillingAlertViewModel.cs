@@ -6,7 +6,7 @@ using LorbeRel.Application.Services.Settings;
 using BrareVan.FendaTo.BridaLia.Interfaces;
 using LorbeRel.Application.Commands;
 using Caliburn.Micro;
-using BrareVan.FendaTo.Core.Enums;
+using FendaTo.Core.Enums;
 using BrareVan.LorbeRel.Security.Contracts.Models.Authentication;
 using LorbeRel.Core.Models.Authentication;
 using BrareVan.LorbeRel.Security.Contracts.Models.Users;

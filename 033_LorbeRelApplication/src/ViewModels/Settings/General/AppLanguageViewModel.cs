@@ -139,7 +139,7 @@ public class AppLanguageViewModel : Screen
         _uiEvents.ItemClicked(
             "general_settings",
             "language",
-            BrareVan.FendaTo.Core.Enums.UIItemType.Dropdown,
+            global::FendaTo.Core.Enums.UIItemType.Dropdown,
             GetLanguageAnalyticsValue(localizationLanguage));
     }
 

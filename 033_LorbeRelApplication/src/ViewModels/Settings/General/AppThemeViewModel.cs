@@ -111,7 +111,7 @@ public sealed class AppThemeViewModel : Screen, IDisposable
         _uiEvents.ItemClicked(
             "general_settings",
             "appearance",
-            BrareVan.FendaTo.Core.Enums.UIItemType.Dropdown,
+            global::FendaTo.Core.Enums.UIItemType.Dropdown,
             theme.ToString().ToLowerInvariant());
     }
 

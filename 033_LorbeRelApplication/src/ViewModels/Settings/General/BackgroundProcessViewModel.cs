@@ -83,7 +83,7 @@ public class BackgroundProcessViewModel : Screen, IUiEventHandler<CloseServiceFa
         _logger.LogUserJourneyEvent(AllowBackgroundProcesses ? "AllowBackgroundProcessesToggledOn" : "AllowBackgroundProcessesToggledOff" );
         _uiEvents.ItemClicked("general_settings",
             "allow_background_processes",
-            BrareVan.FendaTo.Core.Enums.UIItemType.Toggle,
+            global::FendaTo.Core.Enums.UIItemType.Toggle,
             AllowBackgroundProcesses ? "on" : "off");
         // Reporting happens before the manager call, so the click is recorded even if applying the
         // change fails.

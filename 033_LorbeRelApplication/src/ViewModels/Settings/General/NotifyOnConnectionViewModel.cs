@@ -74,7 +74,7 @@ public class NotifyOnConnectionViewModel : Screen
         _logger.LogUserJourneyEvent(ShowNotifications ? "ShowNotificationsToggledOn" : "ShowNotificationsToggledOff");
         _uiEvents.ItemClicked("general_settings",
             "connection_status_notifications",
-            BrareVan.FendaTo.Core.Enums.UIItemType.Toggle,
+            global::FendaTo.Core.Enums.UIItemType.Toggle,
             ShowNotifications ? "on" : "off");
         // Only the ShowNotifications field is changed in the saved settings; other values are left
         // as they are.

@@ -65,7 +65,7 @@ public class StartMinimizedViewModel : Screen
         _logger.LogUserJourneyEvent(StartMinimized ? "StartMinimizedToggledOn" : "StartMinimizedToggledOff");
         _uiEvents.ItemClicked("general_settings",
             "launch_minimized_to_tray",
-            BrareVan.FendaTo.Core.Enums.UIItemType.Toggle,
+            global::FendaTo.Core.Enums.UIItemType.Toggle,
             StartMinimized ? "on" : "off");
         // Persisting comes last, after logging and analytics.
         _options.SetStartMinimized(StartMinimized);

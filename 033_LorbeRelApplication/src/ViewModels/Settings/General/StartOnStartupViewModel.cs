@@ -76,7 +76,7 @@ public class StartOnStartupViewModel : Screen
         _logger.LogUserJourneyEvent(StartOnStartup ? "LaunchOnStartupToggledOn" : "LaunchOnStartupToggledOff");
         _uiEvents.ItemClicked("general_settings",
             "launch_at_startup",
-            BrareVan.FendaTo.Core.Enums.UIItemType.Toggle,
+            global::FendaTo.Core.Enums.UIItemType.Toggle,
             StartOnStartup ? "on" : "off");
         // Applied after reporting, so a failing SetAutoStart still leaves the click recorded.
         _appStartupManager.SetAutoStart(StartOnStartup);

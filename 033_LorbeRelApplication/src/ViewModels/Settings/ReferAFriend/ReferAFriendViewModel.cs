@@ -7,7 +7,7 @@ using CommunityToolkit.Mvvm.Input;
 using BrareVan.Communication.InProcess;
 using BrareVan.Infrastructure.Logging.Extensions;
 using BrareVan.Infrastructure.Settings.Options.Localized;
-using BrareVan.FendaTo.Core.Enums;
+using FendaTo.Core.Enums;
 using BrareVan.FendaTo.BridaLia.Interfaces;
 using LorbeRel.Application.Commands;
 using Caliburn.Micro;

@@ -8,7 +8,7 @@ using System.Threading.Tasks;
 using System.Windows.Input;
 using Caliburn.Micro;
 using Microsoft.Extensions.Logging;
-using BrareVan.FendaTo.Core.Enums;
+using FendaTo.Core.Enums;
 using BrareVan.FendaTo.BridaLia.Interfaces;
 using BrareVan.LorbeRel.Common.Extensions;
 using LorbeRel.Application.Commands;

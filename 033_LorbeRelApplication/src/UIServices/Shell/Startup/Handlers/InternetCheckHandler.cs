@@ -16,14 +16,14 @@ public class InternetCheckHandler : IStartupViewHandler
 {
     private readonly LorbeRel.Core.Interfaces.Network.IInternetConnectivityService _internetConnectivityService;
     private readonly ITokenService _tokenService;
-    private readonly BrareVan.FendaTo.Core.Interfaces.IDeveloperAnalytics _developerAnalytics;
+    private readonly global::FendaTo.Core.Interfaces.IDeveloperAnalytics _developerAnalytics;
     private readonly IOptionsMonitor<LorbeRel.Application.ViewModels.Login.LoginFeatureConfig> _loginFeatureConfig;
     private readonly ILogger<InternetCheckHandler> _logger;
 
     public InternetCheckHandler(
         LorbeRel.Core.Interfaces.Network.IInternetConnectivityService internetConnectivityService,
         ITokenService tokenService,
-        BrareVan.FendaTo.Core.Interfaces.IDeveloperAnalytics developerAnalytics,
+        global::FendaTo.Core.Interfaces.IDeveloperAnalytics developerAnalytics,
         IOptionsMonitor<LorbeRel.Application.ViewModels.Login.LoginFeatureConfig> loginFeatureConfig,
         ILogger<InternetCheckHandler> logger)
     {

@@ -14,7 +14,7 @@ using LorbeRel.Core.Interfaces.Localization;
 using LorbeRel.Core.Interfaces.Settings;
 using LorbeRel.Core.Models.Servers;
 using LorbeRel.Core.Models.Settings;
-using BrareVan.FendaTo.Core.Enums;
+using FendaTo.Core.Enums;
 using BrareVan.FendaTo.BridaLia.Interfaces;
 using LorbeRel.Application.Commands;
 using LorbeRel.Application.Localization.Interfaces;

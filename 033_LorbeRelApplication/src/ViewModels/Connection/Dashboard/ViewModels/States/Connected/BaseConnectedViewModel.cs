@@ -8,7 +8,7 @@ using CommunityToolkit.Mvvm.Input;
 using Microsoft.Extensions.Logging;
 using BrareVan.Communication.InProcess;
 using BrareVan.Infrastructure.Logging.Extensions;
-using BrareVan.FendaTo.Core.Enums;
+using FendaTo.Core.Enums;
 using BrareVan.FendaTo.BridaLia.Interfaces;
 using BrareVan.LorbeRel.Common.Extensions;
 using BrareVan.LorbeRel.Shell.Abstractions.Navigation;
