@@ -5,6 +5,7 @@ using LorbeRel.Core.Interfaces.ThreatProtection;
 using LorbeRel.Core.Messages.Dialog;
 using LorbeRel.Core.Messages.Tray;
 using LorbeRel.Core.Models.ThreatProtection;
+using BrareVan.LorbeRel.ThreatProtection.Abstractions.Models;
 using LorbeRel.Shared;
 using static LorbeRel.Core.Enums.DialogService;
 

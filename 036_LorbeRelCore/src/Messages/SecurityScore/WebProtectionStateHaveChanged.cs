@@ -1,6 +1,7 @@
 using MediatR;
 using LorbeRel.Core.Interfaces.Messaging;
 using LorbeRel.Core.Models.ThreatProtection;
+using BrareVan.LorbeRel.ThreatProtection.Abstractions.Models;
 
 namespace LorbeRel.Core.Messages.SecurityScore
 {

@@ -14,6 +14,7 @@ using LorbeRel.Core.Messages.ThreatProtection.PageNavigation;
 using LorbeRel.Core.Models.Notifications;
 using LorbeRel.Core.Models.Settings;
 using LorbeRel.Core.Models.ThreatProtection;
+using BrareVan.LorbeRel.ThreatProtection.Abstractions.Models;
 using Microsoft.Extensions.Logging;
 using System.Collections.Generic;
 using LorbeRel.Core.Models.Notifications.ThreatProtection;

@@ -17,6 +17,7 @@ using LorbeRel.Core.Models.Meshnet;
 using LorbeRel.Core.Models.Notifications.ThreatProtection;
 using LorbeRel.Core.Models.Settings;
 using LorbeRel.Core.Models.ThreatProtection;
+using BrareVan.LorbeRel.ThreatProtection.Abstractions.Models;
 using LorbeRel.Core.Errors;
 using LorbeRel.Shared;
 using MediatR;

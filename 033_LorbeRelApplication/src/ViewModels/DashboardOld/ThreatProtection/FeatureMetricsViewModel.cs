@@ -16,6 +16,7 @@ using LorbeRel.Core.Messages.SubscriptionData;
 using LorbeRel.Core.Messages.ThreatProtection.Statistics;
 using LorbeRel.Core.Models.Notifications.ThreatProtection;
 using LorbeRel.Core.Models.ThreatProtection;
+using BrareVan.LorbeRel.ThreatProtection.Abstractions.Models;
 using LorbeRel.Shared.OperatingSystem;
 using LorbeRel.Shared.TimeHelpers;
 

@@ -32,6 +32,7 @@ using LorbeRel.Core.Models.ConnectionFailure;
 using LorbeRel.Core.Models.Notifications;
 using LorbeRel.Core.Models.Notifications.ThreatProtection;
 using LorbeRel.Core.Models.ThreatProtection;
+using BrareVan.LorbeRel.ThreatProtection.Abstractions.Models;
 using LorbeRel.Core.RegionsAndCountries.Countries;
 using LorbeRel.Core.UserJourney.ProcessSteps;
 using LorbeRel.Shared;
