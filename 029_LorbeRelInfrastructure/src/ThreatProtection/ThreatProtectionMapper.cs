@@ -6,6 +6,7 @@ using LorbeRel.Core.Models.Settings;
 using LorbeRel.Core.Models.ThreatProtection;
 using Riok.Mapperly.Abstractions;
 using ScanResult = LorbeRel.Core.Models.ThreatProtection.ScanResult;
+using ThreatProtectionSettings = LorbeRel.Core.Models.Settings.ThreatProtectionSettings;
 
 namespace LorbeRel.Infrastructure.ThreatProtection;
 
