@@ -1,0 +1,11 @@
+using System.Threading.Tasks;
+
+namespace LorbeRel.Core.Interfaces.ThreatProtection
+{
+    public interface IThreatProtectionWFPProxyManager
+    {
+        Task DisableThreatProtectionWFPRule();
+        Task<bool> EnableThreatProtectionWFPRule();
+        Task<bool> IsServiceRunning();
+    }
+}

@@ -1,0 +1,12 @@
+namespace LorbeRel.Core.Models.ThreatProtection
+{
+    public enum FileActivityType
+    {
+        ScanStarted,
+        ScanCompleted,
+        MalwareDetected,
+        FileDeleted,
+        FileDeleteFailed,
+        FileHistoryUpdated
+    }
+}

@@ -1,0 +1,9 @@
+namespace LorbeRel.Core.Models.ThreatProtection
+{
+    public enum FilterState
+    {
+        None,
+        Blocked,
+        Allowed
+    }
+}
