@@ -1,0 +1,7 @@
+namespace LorbeRel.Infrastructure.ThreatProtection.Interfaces
+{
+    public interface IThreatProtectionAntivirusDetector
+    {
+        bool IsAntivirusFound();
+    }
+}

@@ -1,0 +1,11 @@
+using System.Threading.Tasks;
+
+namespace LorbeRel.Infrastructure.ThreatProtection.Interfaces
+{
+    public interface IThreatProtectionWFPProxyClient
+    {
+        Task DisableThreatProtectionWFPRule();
+        Task<bool> EnableThreatProtectionWFPRule();
+        Task<bool> IsServiceRunning();
+    }
+}

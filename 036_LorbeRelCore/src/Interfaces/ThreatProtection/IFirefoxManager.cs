@@ -1,0 +1,7 @@
+namespace LorbeRel.Core.Interfaces.ThreatProtection
+{
+    public interface IFirefoxManager
+    {
+        void Stop();
+    }
+}
