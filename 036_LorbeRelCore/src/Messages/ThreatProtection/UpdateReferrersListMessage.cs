@@ -1,0 +1,9 @@
+using MediatR;
+using LorbeRel.Core.Interfaces.Messaging;
+
+namespace LorbeRel.Core.Messages.ThreatProtection
+{
+    public sealed class UpdateReferrersListMessage : IUiEvent, INotification
+    {
+    }
+}
