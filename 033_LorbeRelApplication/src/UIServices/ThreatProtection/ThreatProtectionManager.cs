@@ -5,6 +5,7 @@ using System.Threading;
 using LorbeRel.Core.Interfaces;
 using LorbeRel.Core.Interfaces.Messaging;
 using LorbeRel.Core.Interfaces.ThreatProtection;
+using BrareVan.LorbeRel.ThreatProtection.Abstractions;
 using LorbeRel.Core.Messages.ThreatProtection;
 using LorbeRel.Core.Models.Notifications.ThreatProtection;
 using LorbeRel.Core.Models.ThreatProtection;

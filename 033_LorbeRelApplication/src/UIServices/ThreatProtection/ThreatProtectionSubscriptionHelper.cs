@@ -1,6 +1,7 @@
 using BrareVan.LorbeRel.Security.Contracts.Models.Users;
 using BrareVan.LorbeRel.Security.Contracts.Models.Users.Contracts;
 using LorbeRel.Core.Interfaces.ThreatProtection;
+using BrareVan.LorbeRel.ThreatProtection.Abstractions;
 using LorbeRel.Core.Models.Users.Contracts;
 
 namespace LorbeRel.Application.UIServices.ThreatProtection

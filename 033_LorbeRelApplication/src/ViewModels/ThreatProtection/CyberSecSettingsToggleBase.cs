@@ -7,6 +7,7 @@ using Melranex.Logging.Api;
 using LorbeRel.Core.Interfaces;
 using LorbeRel.Core.Interfaces.CyberSec;
 using LorbeRel.Core.Interfaces.ThreatProtection;
+using BrareVan.LorbeRel.ThreatProtection.Abstractions;
 using LorbeRel.Core.Messages.UserJourney.InteractionEvents.ThreatProtection;
 using LorbeRel.Shared;
 

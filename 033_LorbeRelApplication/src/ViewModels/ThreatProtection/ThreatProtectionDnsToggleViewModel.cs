@@ -1,6 +1,7 @@
 using LorbeRel.Core.Interfaces;
 using LorbeRel.Core.Interfaces.CyberSec;
 using LorbeRel.Core.Interfaces.ThreatProtection;
+using BrareVan.LorbeRel.ThreatProtection.Abstractions;
 
 namespace LorbeRel.Application.ViewModels.ThreatProtection;
 

@@ -5,6 +5,8 @@ using Microsoft.Extensions.Logging;
 using LorbeRel.Application.Services.OnboardingV2;
 using LorbeRel.Core.Enums;
 using LorbeRel.Core.Interfaces.ThreatProtection;
+using BrareVan.LorbeRel.ThreatProtection.UI.Services.OnboardingV2;
+using BrareVan.LorbeRel.ThreatProtection.Abstractions;
 using LorbeRel.Core.Interfaces.ThreatProtection.Initiator;
 using LorbeRel.Core.Models.ThreatProtection;
 using LorbeRel.Core.Models.ThreatProtection.Initiator;

@@ -6,6 +6,7 @@ using LorbeRel.Core.Interfaces;
 using LorbeRel.Core.Interfaces.Messaging;
 using LorbeRel.Core.Interfaces.Settings;
 using LorbeRel.Core.Interfaces.ThreatProtection;
+using BrareVan.LorbeRel.ThreatProtection.Abstractions;
 using LorbeRel.Core.Messages.ThreatProtection;
 using LorbeRel.Core.Messages.UserJourney.InteractionEvents.ThreatProtection;
 using LorbeRel.Core.Models.Notifications;
