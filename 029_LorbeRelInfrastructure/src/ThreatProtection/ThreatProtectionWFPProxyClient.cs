@@ -4,7 +4,7 @@ namespace LorbeRel.Infrastructure.ThreatProtection
     using System;
     using System.Threading.Tasks;
 
-    using Grpc.Core;
+    using global::Grpc.Core;
     using Microsoft.Extensions.Options;
 
     using LorbeRel.Infrastructure.ThreatProtection.Interfaces;

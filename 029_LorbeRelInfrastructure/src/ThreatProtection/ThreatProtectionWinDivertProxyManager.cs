@@ -1,5 +1,6 @@
 using System.Threading.Tasks;
 using LorbeRel.Core.Models.WinDivert;
+using LorbeRel.Core.Interfaces.ThreatProtection;
 using LorbeRel.Infrastructure.ThreatProtection.Interfaces;
 using LorbeRel.WinDivert.Utils.Model;
 

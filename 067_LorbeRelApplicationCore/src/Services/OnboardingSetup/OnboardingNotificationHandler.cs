@@ -10,6 +10,7 @@ using LorbeRel.Core.Interfaces.Messaging;
 using LorbeRel.Core.Messages.Onboarding;
 using LorbeRel.Core.Messages.Settings;
 using LorbeRel.Core.Messages.ThreatProtection;
+using BrareVan.LorbeRel.ThreatProtection.Abstractions.Messages.Onboarding;
 using LorbeRel.Core.Models.InAppNotifications;
 using LorbeRel.Resources;
 

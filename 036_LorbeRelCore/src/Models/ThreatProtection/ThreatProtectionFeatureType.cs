@@ -1,0 +1,9 @@
+namespace LorbeRel.Core.Models.ThreatProtection
+{
+    public enum ThreatProtectionFeatureType
+    {
+        WebProtection,
+        FileProtection,
+        VulnerabilityDetection
+    }
+}
