@@ -1,10 +1,10 @@
 using Grpc.Core;
 using Grpc.Core.Interceptors;
 using gRPCContracts;
-using gRPCContracts.FileProtection;
-using gRPCContracts.Settings;
-using gRPCContracts.UrlProtection;
-using gRPCContracts.WinServiceManager;
+using static gRPCContracts.FileProtection;
+using static gRPCContracts.Settings;
+using static gRPCContracts.UrlProtection;
+using static gRPCContracts.WinServiceManager;
 using LorbeRel.Core.Abstract.Log.Logging;
 using LorbeRel.Infrastructure.ThreatProtection.Interfaces;
 using System;

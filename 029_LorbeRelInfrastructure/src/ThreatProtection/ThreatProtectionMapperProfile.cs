@@ -1,6 +1,6 @@
 using AutoMapper;
 using gRPCContracts;
-using gRPCContracts.Settings;
+using static gRPCContracts.Settings;
 using LorbeRel.Core.Models.Settings;
 using System;
 using TpFileActivityType = ThreatProtection.Contracts.Ipc.Models.FileActivityTypeDto;
