@@ -14,6 +14,7 @@ using LorbeRel.Core.Messages.ThreatProtection.Statistics;
 using LorbeRel.Core.Models.Notifications.ThreatProtection;
 using LorbeRel.Core.Models.ThreatProtection;
 using LorbeRel.Shared;
+using BrareVan.LorbeRel.ThreatProtection.Abstractions.Models;
 
 namespace LorbeRel.Application.ViewModels.DashboardOld.ThreatProtection
 {
