@@ -1,4 +1,4 @@
-using BrareVan.Communication.Pipes;
+using Melranex.Communication.Pipes;
 
 namespace LorbeRel.Application.Services.BackgroundProcess;
 

@@ -1,6 +1,6 @@
 using Microsoft.Extensions.Logging;
-using BrareVan.Communication.Pipes;
-using BrareVan.Communication.Pipes.PubSub;
+using Melranex.Communication.Pipes;
+using Melranex.Communication.Pipes.PubSub;
 using BrareVan.LorbeRel.Common.Extensions;
 using LorbeRel.Core.Contracts.Models.Settings;
 using LorbeRel.Core.Contracts.Interfaces.Startup;

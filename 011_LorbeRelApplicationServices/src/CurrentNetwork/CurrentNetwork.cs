@@ -1,5 +1,5 @@
 using Microsoft.Extensions.Logging;
-using BrareVan.Communication.Pipes.PubSub;
+using Melranex.Communication.Pipes.PubSub;
 using LorbeRel.Core.Contracts.Interfaces.Startup;
 using LorbeRel.Core.Interfaces.CurrentNetwork;
 using LorbeRel.Core.Interfaces.Network;

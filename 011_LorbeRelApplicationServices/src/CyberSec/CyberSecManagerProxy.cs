@@ -1,6 +1,6 @@
 using System;
 using System.Threading.Tasks;
-using BrareVan.Communication.Pipes.PubSub;
+using Melranex.Communication.Pipes.PubSub;
 using LorbeRel.Core.Interfaces.CyberSec;
 
 namespace LorbeRel.Application.Services.CyberSec;

@@ -19,7 +19,7 @@ using LorbeRel.Core.Models.InAppNotifications;
 using LorbeRel.Core.Models.Notifications.InAppNotifications;
 using LorbeRel.Core.Models.Notifications.Other;
 using LorbeRel.Core.Models.Notifications.Popups;
-using BrareVan.Communication.Pipes.PubSub;
+using Melranex.Communication.Pipes.PubSub;
 using LorbeRel.Core.Interfaces.Application;
 using LorbeRel.Core.Interfaces.InAppNotifications;
 using LorbeRel.Core.Interfaces.TrustPass;

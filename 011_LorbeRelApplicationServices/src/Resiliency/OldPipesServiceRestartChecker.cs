@@ -1,6 +1,6 @@
 using System.Threading.Tasks;
 using Microsoft.Extensions.Logging;
-using BrareVan.Communication.Ipc.Discovery.Discovery;
+using Melranex.Communication.Ipc.Discovery;
 using BrareVan.LorbeRel.LegacyConnection.Contracts.Interfaces;
 using BrareVan.LorbeRel.LegacyConnection.Contracts.Responses;
 using LorbeRel.Application.Services.Resiliency.VersionCheck;

@@ -1,6 +1,6 @@
 using LorbeRel.Core.Contracts.Interfaces.Startup;
 using LorbeRel.Core.Contracts.Models.Resiliency;
-using BrareVan.Communication.Pipes.PubSub;
+using Melranex.Communication.Pipes.PubSub;
 using LorbeRel.Core.Models.Notifications.Service;
 
 namespace LorbeRel.Application.Services.Resiliency

@@ -1,7 +1,7 @@
 using MediatR;
 using Microsoft.Extensions.Logging;
 using BrareVan.Communication.InProcess;
-using BrareVan.Communication.Pipes.PubSub;
+using Melranex.Communication.Pipes.PubSub;
 using BrareVan.FendaTo.Core.Interfaces;
 using BrareVan.LorbeRel.LegacyConnection.Contracts.Messages.Network;
 using LorbeRel.Core.Meshnet;

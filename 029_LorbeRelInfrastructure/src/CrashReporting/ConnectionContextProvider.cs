@@ -4,7 +4,7 @@ using System;
 using System.Threading;
 using System.Threading.Tasks;
 using Microsoft.Extensions.Logging;
-using BrareVan.Communication.Pipes.PubSub;
+using Melranex.Communication.Pipes.PubSub;
 using BrareVan.LorbeRel.LegacyConnection.Contracts.Requests;
 using BrareVan.LorbeRel.LegacyConnection.Contracts.Responses;
 using LorbeRel.Core.Interfaces.FeatureConfig;

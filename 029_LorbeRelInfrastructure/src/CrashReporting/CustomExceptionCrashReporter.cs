@@ -8,7 +8,7 @@ using LorbeRel.Core.Interfaces.ErrorHandling;
 using LorbeRel.Core.Interfaces.Errors;
 using LorbeRel.Core.Interfaces.Messaging;
 using LorbeRel.Core.Interfaces.Resiliency;
-using BrareVan.Communication.Ipc.Annotations;
+using Melranex.Communication.Ipc.Annotations;
 using LorbeRel.Shared;
 
 namespace LorbeRel.Infrastructure.CrashReporting

@@ -1,8 +1,8 @@
 using System;
 using System.Threading;
 using System.Threading.Tasks;
-using BrareVan.Communication.Pipes;
-using BrareVan.Communication.Pipes.PubSub;
+using Melranex.Communication.Pipes;
+using Melranex.Communication.Pipes.PubSub;
 using BrareVan.LorbeRel.Security.Contracts.Models.Users;
 using LorbeRel.Infrastructure.DeviceKeys.Remote;
 using LorbeRel.Infrastructure.Servers.DedicatedServers.Exceptions;

@@ -1,5 +1,5 @@
 using Autofac;
-using BrareVan.Communication.Pipes;
+using Melranex.Communication.Pipes;
 
 namespace LorbeRel.Infrastructure.Extensions;
 

@@ -2,7 +2,7 @@ using System;
 using System.Threading;
 using System.Threading.Tasks;
 using Microsoft.Extensions.Logging;
-using BrareVan.Communication.Pipes.PubSub;
+using Melranex.Communication.Pipes.PubSub;
 using BrareVan.Infrastructure.Logging.Extensions;
 using BrareVan.LorbeRel.Security.Contracts.DataConsent;
 using DataConsent = BrareVan.LorbeRel.Security.Contracts.DataConsent.DataConsent;

@@ -1,6 +1,6 @@
 using System.Threading.Tasks;
-using BrareVan.Communication.Ipc.Discovery;
-using BrareVan.Communication.Ipc.Discovery.Discovery;
+using Melranex.Communication.Ipc.Discovery;
+using Melranex.Communication.Ipc.Discovery;
 using BrareVan.LorbeRel.ThreatProtection.Runner.Contracts;
 using LorbeRel.Infrastructure.ThreatProtection.Interfaces;
 

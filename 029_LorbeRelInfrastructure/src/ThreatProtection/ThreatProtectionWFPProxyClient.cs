@@ -10,7 +10,7 @@ namespace LorbeRel.Infrastructure.ThreatProtection
     using LorbeRel.Infrastructure.ThreatProtection.Interfaces;
     using BrareVan.LorbeRel.ThreatProtection.Runner.Contracts;
 
-    using BrareVan.Communication.Ipc.Discovery.Discovery;
+    using Melranex.Communication.Ipc.Discovery;
 
     using Polly;
 

@@ -1,9 +1,9 @@
 using System;
 using Melranex.Logging;
 using Melranex.Logging.Abstractions;
-using BrareVan.Communication.Ipc.Annotations;
-using BrareVan.Communication.Ipc.Annotations.Logging;
-using IpcLogLevel = BrareVan.Communication.Ipc.Annotations.Logging.LogLevel;
+using Melranex.Communication.Ipc.Annotations;
+using Melranex.Communication.Ipc.Annotations.Logging;
+using IpcLogLevel = Melranex.Communication.Ipc.Annotations.Logging.LogLevel;
 using LogLevel = Melranex.Logging.Abstractions.LogLevel;
 
 namespace LorbeRel.Infrastructure.gRPC;

@@ -1,5 +1,5 @@
 using Microsoft.Extensions.Logging;
-using BrareVan.Communication.Ipc.Discovery.PubSub;
+using Melranex.Communication.Ipc.Discovery.PubSub;
 using BrareVan.LorbeRel.Security.Contracts.Authentication;
 using BrareVan.LorbeRel.Security.Contracts.Models.Users;
 using BrareVan.LorbeRel.Security.Contracts.Tokens.Events;

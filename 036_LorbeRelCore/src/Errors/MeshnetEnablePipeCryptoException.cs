@@ -1,5 +1,5 @@
 using System;
-using BrareVan.Communication.Pipes.Exceptions;
+using Melranex.Communication.Pipes;
 
 namespace LorbeRel.Core.Errors;
 

@@ -1,4 +1,4 @@
-using BrareVan.Communication.Pipes.PubSub;
+using Melranex.Communication.Pipes.PubSub;
 
 namespace LorbeRel.Infrastructure.Windows.Contracts;
 

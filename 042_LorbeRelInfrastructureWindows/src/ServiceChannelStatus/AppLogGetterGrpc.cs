@@ -1,5 +1,5 @@
-using BrareVan.Communication.Pipes;
-using BrareVan.Communication.Pipes.PubSub;
+using Melranex.Communication.Pipes;
+using Melranex.Communication.Pipes.PubSub;
 using BrareVan.Infrastructure.Logging.InProcess.MemoryLogs;
 using LorbeRel.Core.Interfaces;
 using LorbeRel.Core.Interfaces.ServiceChannelStatus;

@@ -1,6 +1,6 @@
-using BrareVan.Communication.Pipes;
-using BrareVan.Communication.Pipes.Discovery;
-using BrareVan.Communication.Pipes.PubSub;
+using Melranex.Communication.Pipes;
+using Melranex.Communication.Ipc.Discovery;
+using Melranex.Communication.Pipes.PubSub;
 using BrareVan.LorbeRel.Infrastructure.States;
 using BrareVan.LorbeRel.Infrastructure.States.Extensions;
 using BrareVan.LorbeRel.Infrastructure.States.Processes;

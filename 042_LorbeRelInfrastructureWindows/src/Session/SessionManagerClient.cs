@@ -1,4 +1,4 @@
-using BrareVan.Communication.Pipes;
+using Melranex.Communication.Pipes;
 using LorbeRel.Core.Interfaces.Session;
 using LorbeRel.Core.Models.Session;
 using Microsoft.Extensions.Logging;
@@ -11,10 +11,10 @@ namespace LorbeRel.Infrastructure.Windows.Session
     /// </summary>
     public class SessionManagerClient : ISessionManagerClient
     {
-        private readonly BrareVan.Communication.Pipes.PubSub.IQuery _query;
+        private readonly Melranex.Communication.Pipes.PubSub.IQuery _query;
         private readonly ILogger<SessionManagerClient> _logger;
 
-        public SessionManagerClient(BrareVan.Communication.Pipes.PubSub.IQuery query, ILogger<SessionManagerClient> logger)
+        public SessionManagerClient(Melranex.Communication.Pipes.PubSub.IQuery query, ILogger<SessionManagerClient> logger)
         {
             _query = query;
             _logger = logger;

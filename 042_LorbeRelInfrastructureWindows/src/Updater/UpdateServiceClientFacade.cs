@@ -1,7 +1,7 @@
 using System;
 using System.Threading.Tasks;
 using Microsoft.Extensions.Logging;
-using BrareVan.Communication.UpdateService.Data.Json;
+using Melranex.Communication.UpdateService.Data.Json;
 using LorbeRel.Core.Contracts.Interfaces.Startup;
 using LorbeRel.Infrastructure.Windows.Updater.Connection;
 using LorbeRel.Infrastructure.Windows.Updater.Product;
@@ -94,7 +94,7 @@ public class UpdateServiceClientFacade : IUpdateServiceClientFacade, IAfterStart
     /// The result is discarded; a failure is already logged inside the session manager and retried
     /// later.
     /// </summary>
-    private async Task Initialize()
+    public async Task Initialize()
     {
         await _updateServiceClientSessionManager.GetUpdaterServiceIpcClient();
     }

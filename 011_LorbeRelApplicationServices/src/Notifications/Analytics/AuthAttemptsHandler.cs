@@ -2,7 +2,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using MediatR;
 using BrareVan.Communication.InProcess;
-using BrareVan.Communication.Pipes.PubSub;
+using Melranex.Communication.Pipes.PubSub;
 using BrareVan.LorbeRel.Security.Contracts.Messages.Login;
 using BrareVan.LorbeRel.Security.Contracts.Tokens.Events;
 

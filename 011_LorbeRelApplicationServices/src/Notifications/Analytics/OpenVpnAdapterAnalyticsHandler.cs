@@ -2,7 +2,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using LorbeRel.Core.Common;
 using LorbeRel.Core.Contracts.Interfaces.Startup;
-using BrareVan.Communication.Pipes.PubSub;
+using Melranex.Communication.Pipes.PubSub;
 using BrareVan.LorbeRel.LegacyConnection.Contracts.Enums;
 using BrareVan.LorbeRel.LegacyConnection.Contracts.Notifications;
 using BrareVan.FendaTo.BridaLia.Interfaces;

@@ -1,5 +1,5 @@
 using System;
-using BrareVan.Communication.Pipes;
+using Melranex.Communication.Pipes;
 
 namespace LorbeRel.Application.Services.TPLiteDnsRequestTracer.Exceptions;
 

@@ -2,7 +2,7 @@ using System;
 using System.Diagnostics;
 using System.Threading;
 using System.Threading.Tasks;
-using BrareVan.Communication.Pipes.PubSub;
+using Melranex.Communication.Pipes.PubSub;
 using LorbeRel.Core.Contracts.Interfaces.Startup;
 
 namespace LorbeRel.Infrastructure.DeviceKeys.Remote;

@@ -1,7 +1,7 @@
 using System;
 using System.Threading.Tasks;
 using Microsoft.Extensions.Logging;
-using BrareVan.Communication.Ipc.Annotations;
+using Melranex.Communication.Ipc.Annotations;
 using LorbeRel.Core.Interfaces.ThreatProtection;
 using LorbeRel.Shared;
 using ThreatProtection.Contracts.Ipc;

@@ -2,7 +2,7 @@ using System;
 using System.Threading;
 using System.Threading.Tasks;
 using Microsoft.Extensions.Logging;
-using BrareVan.Communication.Ipc.Annotations;
+using Melranex.Communication.Ipc.Annotations;
 using BrareVan.LorbeRel.Security.Contracts.Tokens;
 using ThreatProtection.Contracts.Ipc;
 

@@ -4,7 +4,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using Microsoft.Extensions.Logging;
 using BrareVan.Communication.InProcess;
-using BrareVan.Communication.Pipes.PubSub;
+using Melranex.Communication.Pipes.PubSub;
 using BrareVan.LorbeRel.Infrastructure.UI.Abstractions.Interfaces;
 using BrareVan.LorbeRel.Security.Contracts.Certificates;
 using BrareVan.LorbeRel.Security.Contracts.Tokens.Events;

@@ -2,7 +2,7 @@ using System;
 using System.Threading.Tasks;
 using Microsoft.Extensions.Logging;
 using Microsoft.Extensions.Options;
-using BrareVan.Communication.Pipes.PubSub;
+using Melranex.Communication.Pipes.PubSub;
 using BrareVan.LorbeRel.Security.Contracts.DataConsent;
 using BrareVan.LorbeRel.Security.UI.DataConsent.State;
 using BrareVan.LorbeRel.Shell.Abstractions;

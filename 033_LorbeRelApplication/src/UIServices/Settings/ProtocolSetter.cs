@@ -1,5 +1,5 @@
 using BrareVan.Communication.InProcess;
-using BrareVan.Communication.Pipes.PubSub;
+using Melranex.Communication.Pipes.PubSub;
 using BrareVan.LorbeRel.LegacyConnection.Contracts.Notifications;
 using BrareVan.LorbeRel.Vpn.Services.CalroRio;
 using LorbeRel.Core.Messages.AutoConnect;

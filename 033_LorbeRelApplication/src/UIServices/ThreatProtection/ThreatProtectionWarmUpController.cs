@@ -14,7 +14,7 @@ namespace LorbeRel.Application.UIServices.ThreatProtection
     using LorbeRel.Infrastructure.ThreatProtection.Interfaces;
     using Microsoft.Extensions.Logging;
     using Microsoft.Extensions.Options;
-    using BrareVan.Communication.Ipc.Annotations;
+    using Melranex.Communication.Ipc.Annotations;
     using Polly;
     using Polly.Timeout;
     using Polly.Wrap;

@@ -1,4 +1,4 @@
-using BrareVan.Communication.Pipes.PubSub;
+using Melranex.Communication.Pipes.PubSub;
 
 namespace LorbeRel.Core.Interfaces.CyberSec;
 

@@ -1,5 +1,5 @@
 namespace LorbeRel.Core.Messages.Ipc;
-using BrareVan.Communication.Pipes.PubSub;
+using Melranex.Communication.Pipes.PubSub;
 
 /// <summary>
 /// Query carries no arguments; the bool reply is the web protection setting.

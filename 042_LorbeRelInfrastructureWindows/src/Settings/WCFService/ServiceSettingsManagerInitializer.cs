@@ -4,7 +4,6 @@ using LorbeRel.Core.Interfaces;
 using LorbeRel.Core.Interfaces.ErrorHandling;
 using LorbeRel.Core.Interfaces.Settings;
 using LorbeRel.Core.Interfaces.Startup;
-using LorbeRel.Shared.Net48.Extensions;
 
 namespace LorbeRel.Infrastructure.Windows.Settings.WCFService
 {

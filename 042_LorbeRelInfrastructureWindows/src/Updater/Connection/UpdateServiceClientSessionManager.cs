@@ -2,12 +2,13 @@ using System;
 using System.Threading.Tasks;
 using Microsoft.Extensions.Logging;
 using BrareVan.Communication.InProcess;
-using BrareVan.Communication.Ipc.Core;
-using BrareVan.Communication.UpdateService.Data.Json;
-using BrareVan.Communication.UpdateService.Interfaces;
+using Melranex.Communication.Ipc.Core;
+using Melranex.Communication.UpdateService.Data.Json;
+using Melranex.Communication.UpdateService.Interfaces;
 using LorbeRel.Core.Models.Updates;
 using LorbeRel.Infrastructure.Windows.Updater.Product;
-using LorbeRel.Service.Contracts.Ipc;
+using UpdateFoundMessage = Melranex.Communication.UpdateService.Data.Json.UpdateFoundMessage;
+using UpdateDownloadedMessage = Melranex.Communication.UpdateService.Data.Json.UpdateDownloadedMessage;
 using LorbeRel.Core.Concurrency;
 using LorbeRel.Core.Messages.Updates;
 

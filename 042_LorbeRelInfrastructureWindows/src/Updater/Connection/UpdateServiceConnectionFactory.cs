@@ -1,10 +1,10 @@
 using System;
 using System.Threading.Tasks;
 using Microsoft.Extensions.Logging;
-using BrareVan.Communication.Ipc.Core;
-using BrareVan.Communication.UpdateService.Interfaces;
-using BrareVan.Communication.UpdateService.Product;
-using BrareVan.Communication.UpdateService.Service;
+using Melranex.Communication.Ipc.Core;
+using Melranex.Communication.UpdateService.Interfaces;
+using Melranex.Communication.UpdateService.Product;
+using Melranex.Communication.UpdateService.Service;
 using LorbeRel.Infrastructure.Windows.Updater.Utils;
 
 namespace LorbeRel.Infrastructure.Windows.Updater.Connection;

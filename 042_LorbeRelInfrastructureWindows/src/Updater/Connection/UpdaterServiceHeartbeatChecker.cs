@@ -1,9 +1,8 @@
 using System;
 using System.Threading.Tasks;
 using Microsoft.Extensions.Logging;
-using BrareVan.Communication.UpdateService.Data.Json;
+using Melranex.Communication.UpdateService.Data.Json;
 using LorbeRel.Infrastructure.Windows.Updater.Product;
-using LorbeRel.Service.Contracts.Ipc;
 using LorbeRel.Core.PeriodicTasks;
 
 namespace LorbeRel.Infrastructure.Windows.Updater.Connection;

@@ -1,6 +1,6 @@
 using System;
 using System.Diagnostics;
-using ProtoCommunication=BrareVan.Communication.Ipc.Core;
+using ProtoCommunication=Melranex.Communication.Ipc.Core;
 
 namespace LorbeRel.Infrastructure.Windows.Updater.Utils;
 

@@ -4,7 +4,7 @@ using System.Runtime.CompilerServices;
 using Caliburn.Micro;
 using Microsoft.Extensions.Logging;
 using Microsoft.Extensions.Options;
-using BrareVan.Communication.Pipes.PubSub;
+using Melranex.Communication.Pipes.PubSub;
 using BrareVan.LorbeRel.Vpn.Contracts.Interfaces;
 using BrareVan.LorbeRel.Network.Contracts.Messages;
 using LorbeRel.Core.Contracts.Interfaces.Startup;

@@ -1,5 +1,5 @@
 using System.Threading.Tasks;
-using BrareVan.Communication.Pipes.PubSub;
+using Melranex.Communication.Pipes.PubSub;
 using BrareVan.Infrastructure.Logging.Extensions;
 using BrareVan.LorbeRel.Connection.Contracts.Requests;
 using BrareVan.LorbeRel.ThreatProtection.Abstractions.Models;

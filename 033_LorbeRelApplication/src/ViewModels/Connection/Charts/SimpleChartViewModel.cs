@@ -4,7 +4,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using Caliburn.Micro;
 using Microsoft.Extensions.Logging;
-using BrareVan.Communication.Pipes.PubSub;
+using Melranex.Communication.Pipes.PubSub;
 using BrareVan.LorbeRel.Audit.Calculation;
 using BrareVan.LorbeRel.Audit.Models;
 using LorbeRel.Core.Concurrency;

@@ -1,5 +1,5 @@
 using Caliburn.Micro;
-using BrareVan.Communication.Ipc.Discovery.PubSub;
+using Melranex.Communication.Ipc.Discovery.PubSub;
 using BrareVan.Communication.InProcess;
 using BrareVan.LorbeRel.Audit.Calculation;
 using BrareVan.LorbeRel.Audit.Models;
