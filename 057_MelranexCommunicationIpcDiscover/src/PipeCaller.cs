@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Threading;
 using System.Threading.Tasks;
 using Melranex.Communication.Ipc.Annotations;
 using Melranex.Communication.Ipc.Annotations.Utilities;
@@ -15,7 +16,7 @@ namespace Melranex.Communication.Ipc.Discovery;
 /// INVOKE options as in call remote class methods:<br/>
 /// <see cref="PipeCaller{T}.InvokeAll"/> <br/>
 /// <see cref="PipeCaller{T}.InvokeFirst"/> <br/>
-/// <see cref="PipeCaller{T}.InvokeFirstOrDefault{TResult}(System.Func{T,System.Threading.Tasks.Task{TResult}},TResult)"/> <br/>
+/// <see cref="PipeCaller{T}.InvokeFirstOrDefault{TResult}(System.Func{T,System.Threading.Tasks.Task{TResult}},TResult,System.Threading.CancellationToken)"/> <br/>
 /// 
 /// Also there are other methods but those are the most important ones:<br/>
 ///  <see cref="PipeCaller{T}.GetImplementations"/> <br/>
@@ -23,7 +24,7 @@ namespace Melranex.Communication.Ipc.Discovery;
 ///  
 /// See <see cref="PipeDiscovery.GetCaller{T}"/>
 /// </summary>
-public class PipeCaller<T> where T : class
+public class PipeCaller<T> : IPipeCaller<T> where T : class
 {
     /// <summary>
     /// The cache is read through this field on every call, so a caller created once sees each
@@ -81,8 +82,10 @@ public class PipeCaller<T> where T : class
     /// Gets the result from the first instance implementing the type otherwise default
     /// </summary>
     /// <param name="invoke">the async method that we expect to call</param>
-    public async Task<TResult> InvokeFirstOrDefault<TResult>(Func<T, Task<TResult>> invoke, TResult defaultResult = default)
+    public async Task<TResult> InvokeFirstOrDefault<TResult>(Func<T, Task<TResult>> invoke, TResult defaultResult = default,
+        CancellationToken cancellationToken = default)
     {
+        cancellationToken.ThrowIfCancellationRequested();
         // A server-side exception triggers a full pipe refresh, so a service that has died is
         // dropped from the cache and later calls skip it. The default result is still returned.
         var (result, isServerException) = await GetImplementations().ClientsInvokeFirstOrDefault(invoke, defaultResult);

@@ -1,6 +1,7 @@
 using LorbeRel.Application.Services.Updates;
 using LorbeRel.Core.Contracts.Interfaces.Startup;
 using LorbeRel.Core.Interfaces.Settings;
+using LorbeRel.Core.Interfaces.Updates;
 using LorbeRel.Core.Models.Settings;
 using LorbeRel.Shared;
 using BrareVan.LorbeRel.Startup.Ordering;
