@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using Melranex.Communication.Ipc.Traits.Protobuf.BridaLia;
 using LorbeRel.Application.Core.Services.Servers;
 using LorbeRel.Application.Core.Services.Settings;
 using LorbeRel.Core.Commands.Servers;
