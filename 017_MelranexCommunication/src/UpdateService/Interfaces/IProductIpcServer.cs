@@ -55,5 +55,11 @@ namespace Melranex.Communication.UpdateService.Interfaces
         /// Returns Result for remote procedure call.
         /// </summary>
         Func<UpdateInstallResultMessage, Task<RpcResult>> OnUpdatesFailedToInstall { get; set; }
+
+        /// <summary>
+        /// Located on a Product. This service's API has no download-failure call, so nothing
+        /// triggers it yet; products set it to be ready for one.
+        /// </summary>
+        Func<Task<RpcResult>> OnUpdatesFailedToDownload { get; set; }
     }
 }

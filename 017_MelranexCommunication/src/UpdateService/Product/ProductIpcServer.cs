@@ -39,6 +39,7 @@ public class ProductIpcServer : IpcServerBase, IProductIpcServer
     public Func<UpdateInstallResultMessage, Task<RpcResult>>? OnSystemRebootRequired { get; set; }
     public Func<UpdateInstallResultMessage, Task<RpcResult>>? OnUpdatesInstalled { get; set; }
     public Func<UpdateInstallResultMessage, Task<RpcResult>>? OnUpdatesFailedToInstall { get; set; }
+    public Func<Task<RpcResult>>? OnUpdatesFailedToDownload { get; set; }
 
     /// <summary>
     /// With no handler set, found and downloaded notifications fail with Uninitialized, while the
