@@ -1,8 +1,8 @@
 using MediatR;
 using Microsoft.Extensions.Logging;
 using BrareVan.Communication.InProcess;
-using BrareVan.Communication.Pipes.PubSub;
 using FendaTo.Core.Interfaces;
+using Melranex.Communication.Pipes.PubSub;
 using BrareVan.LorbeRel.LegacyConnection.Contracts.Messages.Network;
 using LorbeRel.Core.Meshnet;
 using LorbeRel.Core.Models.Meshnet.Contracts;

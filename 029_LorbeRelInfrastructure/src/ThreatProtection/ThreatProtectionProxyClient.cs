@@ -1,6 +1,5 @@
 using System.Threading.Tasks;
-using BrareVan.Communication.Ipc.Discovery;
-using BrareVan.Communication.Ipc.Discovery.Discovery;
+using Melranex.Communication.Ipc.Discovery;
 using LorbeRel.Infrastructure.ThreatProtection.Interfaces;
 
 namespace LorbeRel.Infrastructure.ThreatProtection;
