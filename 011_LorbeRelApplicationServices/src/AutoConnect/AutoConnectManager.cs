@@ -13,6 +13,7 @@ using LorbeRel.Core.Interfaces.AutoDisconnector;
 using LorbeRel.Core.Messages.AutoConnect;
 using LorbeRel.Core.Interfaces.CurrentNetwork;
 using LorbeRel.Core.Interfaces.Startup;
+using IAfterStartup = LorbeRel.Core.Contracts.Interfaces.Startup.IAfterStartup;
 
 namespace LorbeRel.Application.Services.AutoConnect;
 

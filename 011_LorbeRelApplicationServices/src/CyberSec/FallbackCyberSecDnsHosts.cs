@@ -7,6 +7,9 @@ using LorbeRel.Core.Errors;
 using LorbeRel.Core.Interfaces.Settings;
 using BrareVan.LorbeRel.ThreatProtection.Abstractions.Models.CyberSec;
 using LorbeRel.Resources.Properties;
+using ICyberSecDnsHostsWithFallback = BrareVan.LorbeRel.ThreatProtection.Abstractions.Models.CyberSec.ICyberSecDnsHostsWithFallback;
+using IFallbackCyberSecHostsProvider = LorbeRel.Core.Interfaces.Settings.IFallbackCyberSecHostsProvider;
+using IRemoteCyberSecDnsHosts = BrareVan.LorbeRel.ThreatProtection.Abstractions.Models.CyberSec.IRemoteCyberSecDnsHosts;
 
 namespace LorbeRel.Application.Services.CyberSec;
 

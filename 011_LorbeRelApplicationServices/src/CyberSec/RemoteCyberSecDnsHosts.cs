@@ -7,6 +7,7 @@ using ICyberSecHostsProvider = LorbeRel.Core.Interfaces.CyberSec.ICyberSecHostsP
 using LorbeRel.Core.Errors;
 using LorbeRel.Core.Interfaces.Settings;
 using LorbeRel.Resources.Properties;
+using IRemoteCyberSecDnsHosts = BrareVan.LorbeRel.ThreatProtection.Abstractions.Models.CyberSec.IRemoteCyberSecDnsHosts;
 
 namespace LorbeRel.Application.Services.CyberSec;
 

@@ -16,6 +16,7 @@ using LorbeRel.Core.Interfaces;
 using LorbeRel.Core.Interfaces.Authentication;
 using LorbeRel.Core.Interfaces.Startup;
 using LorbeRel.Core.Enums;
+using IEventFacade = LorbeRel.Core.Interfaces.IEventFacade;
 
 namespace LorbeRel.Application.Services.Mfa;
 

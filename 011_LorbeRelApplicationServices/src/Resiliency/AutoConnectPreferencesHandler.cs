@@ -16,6 +16,7 @@ using LorbeRel.Core.Contracts.Models.Resiliency;
 using LorbeRel.Core.Interfaces.Network;
 using LorbeRel.Core.Interfaces.Vpn;
 using LorbeRel.Core.Models.CurrentNetwork;
+using IAutoConnectPreferencesHandler = LorbeRel.Application.Services.AutoConnect.IAutoConnectPreferencesHandler;
 
 namespace LorbeRel.Application.Services.Resiliency
 {

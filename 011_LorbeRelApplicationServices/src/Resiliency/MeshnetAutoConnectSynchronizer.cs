@@ -12,6 +12,8 @@ using LorbeRel.Core.Interfaces.Resiliency;
 using LorbeRel.Core.Concurrency;
 using LorbeRel.Core.Interfaces.Startup;
 using LorbeRel.Core.Interfaces.Vpn;
+using IAutoConnectPreferencesHandler = LorbeRel.Application.Services.AutoConnect.IAutoConnectPreferencesHandler;
+using IOnServiceStatusChange = LorbeRel.Core.Contracts.Interfaces.Startup.IOnServiceStatusChange;
 
 namespace LorbeRel.Application.Services.Resiliency;
 

@@ -16,6 +16,7 @@ using LorbeRel.Core.Models.Settings;
 using Polly;
 using Polly.Retry;
 using LorbeRel.FeatureConfig;
+using LorbeRelFeatureConfig = LorbeRel.Core.Models.Settings.LorbeRelFeatureConfig;
 
 namespace LorbeRel.Application.Services.Resiliency;
 

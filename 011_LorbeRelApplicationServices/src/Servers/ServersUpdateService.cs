@@ -19,6 +19,7 @@ using LorbeRel.Core.Validation;
 using LorbeRel.Infrastructure.Servers;
 using LorbeRel.Core.Interfaces.Startup;
 using LorbeRel.Core.PeriodicTasks;
+using IAfterStartup = LorbeRel.Core.Contracts.Interfaces.Startup.IAfterStartup;
 
 namespace LorbeRel.Application.Services.Servers;
 /// <summary>

@@ -8,6 +8,7 @@ using LorbeRel.Core.Interfaces.Application;
 using LorbeRel.Core.Interfaces.BillingAlert;
 using LorbeRel.Core.Interfaces.TrustPass;
 using LorbeRel.Core.Models.BillingAlert;
+using IBillingAlertService = BrareVan.LorbeRel.Shell.Abstractions.IBillingAlertService;
 
 namespace LorbeRel.Application.Services.Settings;
 

@@ -30,6 +30,7 @@ using LorbeRel.Infrastructure.Connectivity;
 using LorbeRel.Resources;
 using LorbeRel.Service.Contracts.Models.Settings;
 using LorbeRel.Core.Interfaces.Startup;
+using IBeforeStartup = LorbeRel.Core.Contracts.Interfaces.Startup.IBeforeStartup;
 
 namespace LorbeRel.Application.Services.Settings
 {

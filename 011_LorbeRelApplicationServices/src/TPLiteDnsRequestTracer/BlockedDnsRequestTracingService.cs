@@ -18,6 +18,7 @@ using LorbeRel.Core.Models.Vpn;
 using LorbeRel.Service.Contracts.TPLiteDnsRequestTracer;
 using LorbeRel.Service.Contracts.TPLiteDnsRequestTracer.TpLiteBlockedDnsRequestTracing;
 using LorbeRel.FeatureConfig;
+using LorbeRelFeatureConfig = LorbeRel.Core.Models.Settings.LorbeRelFeatureConfig;
 
 namespace LorbeRel.Application.Services.TPLiteDnsRequestTracer;
 

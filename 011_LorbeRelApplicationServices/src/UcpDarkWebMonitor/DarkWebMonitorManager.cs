@@ -16,6 +16,7 @@ using LorbeRel.Core.Concurrency;
 using LorbeRel.FeatureConfig;
 using LorbeRel.Core.Models.Notifications.Popups;
 using LorbeRel.Core.Models.Notifications.UcpDarkWebMonitor;
+using LorbeRelFeatureConfig = LorbeRel.Core.Models.Settings.LorbeRelFeatureConfig;
 
 /// <summary>
 /// Holds the single cached breach-monitor state and publishes events only when a refresh actually

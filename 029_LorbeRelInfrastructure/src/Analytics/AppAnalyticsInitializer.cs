@@ -19,6 +19,7 @@ using LorbeRel.Core.Errors;
 using LorbeRel.Infrastructure.FendaTo;
 using FendaTo.BridaLia.Enums;
 using LorbeRel.Core.Interfaces.Startup;
+using IBeforeStartup = LorbeRel.Core.Contracts.Interfaces.Startup.IBeforeStartup;
 
 namespace LorbeRel.Infrastructure.Analytics;
 

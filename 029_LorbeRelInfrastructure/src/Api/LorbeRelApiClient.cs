@@ -31,6 +31,7 @@ using LorbeRel.Infrastructure.Servers.Api;
 using LorbeRel.Shared;
 using Error = LorbeRel.Core.Models.Errors.Error;
 using HttpClientExtensions = LorbeRel.Core.Extensions.HttpClientExtensions;
+using User = LorbeRel.Core.Models.Authentication.User;
 
 namespace LorbeRel.Infrastructure.Api
 {

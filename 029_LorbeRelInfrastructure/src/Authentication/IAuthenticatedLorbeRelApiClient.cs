@@ -16,6 +16,7 @@ using System.Security;
 using System.Threading;
 using System.Threading.Tasks;
 using Models = LorbeRel.Core.Models;
+using User = LorbeRel.Core.Models.Authentication.User;
 
 namespace LorbeRel.Infrastructure.Authentication
 {

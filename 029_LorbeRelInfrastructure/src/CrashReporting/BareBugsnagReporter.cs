@@ -9,6 +9,7 @@ using Bugsnag.Payload;
 using LorbeRel.Core.Abstract.Log.Logging;
 using LorbeRel.Core.Assembly;
 using LorbeRel.Resources.Properties;
+using Exception = System.Exception;
 
 namespace LorbeRel.Infrastructure.CrashReporting
 {

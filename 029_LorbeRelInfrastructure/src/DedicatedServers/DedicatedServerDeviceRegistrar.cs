@@ -30,6 +30,7 @@ using LorbeRel.Service.Contracts.Models.Settings;
 using LorbeRel.Service.Contracts.States;
 using LorbeRel.Core.Concurrency;
 using LorbeRel.Core.Interfaces.Startup;
+using IBeforeStartup = LorbeRel.Core.Contracts.Interfaces.Startup.IBeforeStartup;
 
 public sealed class DedicatedServerDeviceRegistrar(
     IUserDedicatedServerFacade availability,

@@ -2,6 +2,7 @@ using Microsoft.Extensions.Options;
 using BrareVan.LorbeRel.MelranexTls.Configuration;
 using LorbeRel.Core.Models.Settings;
 using LorbeRel.FeatureConfig;
+using LorbeRelFeatureConfig = LorbeRel.Core.Models.Settings.LorbeRelFeatureConfig;
 
 namespace LorbeRel.Infrastructure.EncryptedDns;
 

@@ -9,6 +9,7 @@ using BrareVan.LorbeRel.Infrastructure.Dns;
 using BrareVan.LorbeRel.Infrastructure.Http.Client.Extensions;
 using LorbeRel.Core.Interfaces;
 using LorbeRel.FeatureConfig;
+using LorbeRelFeatureConfig = LorbeRel.Core.Models.Settings.LorbeRelFeatureConfig;
 
 namespace LorbeRel.Infrastructure.Network;
 

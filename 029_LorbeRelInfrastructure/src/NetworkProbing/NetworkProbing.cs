@@ -11,6 +11,7 @@ using LorbeRel.Core.Models.Vpn;
 using LorbeRel.Infrastructure.NetworkProbing.Analytics;
 using LorbeRel.FeatureConfig;
 using LorbeRel.Infrastructure.Network;
+using LorbeRelFeatureConfig = LorbeRel.Core.Models.Settings.LorbeRelFeatureConfig;
 
 namespace LorbeRel.Infrastructure.NetworkProbing;
 

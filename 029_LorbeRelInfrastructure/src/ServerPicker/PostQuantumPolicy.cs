@@ -5,6 +5,7 @@ using LorbeRel.Core.Models.Servers;
 using LorbeRel.Core.Models.Settings;
 using LorbeRel.Core.Models.Vpn;
 using LorbeRel.Service.Contracts.Models.Settings;
+using ConnectionFeatureConfig = LorbeRel.Service.Contracts.Models.Settings.ConnectionFeatureConfig;
 
 namespace LorbeRel.Infrastructure.ServerPicker;
 

@@ -13,6 +13,7 @@ using BrareVan.LorbeRel.Infrastructure.Servers;
 using LorbeRel.Core.Concurrency;
 using LorbeRel.Core.Models.Servers.Version2;
 using LorbeRel.FeatureConfig;
+using LorbeRelFeatureConfig = LorbeRel.Core.Models.Settings.LorbeRelFeatureConfig;
 
 namespace LorbeRel.Infrastructure.Servers
 {

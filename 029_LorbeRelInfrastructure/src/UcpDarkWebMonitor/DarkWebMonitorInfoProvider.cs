@@ -11,6 +11,7 @@ using LorbeRel.Core.Extensions;
 using LorbeRel.Core.Interfaces.UcpDarkWebMonitor;
 using LorbeRel.Core.Models.UcpDarkWebMonitor;
 using LorbeRel.Infrastructure.Api;
+using IUcpDarkWebMonitorApiClient = LorbeRel.Infrastructure.Api.IUcpDarkWebMonitorApiClient;
 
 namespace LorbeRel.Infrastructure.UcpDarkWebMonitor;
 

@@ -2,6 +2,7 @@ using System.Text.Json;
 using System.Text.Json.Serialization;
 using LorbeRel.Core.Enums;
 using LorbeRel.Core.Models.NotificationCenter.Contracts.ContentV2;
+using MarkdownItemType = LorbeRel.Core.Models.NotificationCenter.Contracts.ContentV2.MarkdownItemType;
 
 namespace LorbeRel.Core.Common;
 

@@ -14,6 +14,7 @@ using System.Diagnostics;
 using System.ServiceProcess;
 using Liberation.Configuration;
 using LorbeRel.FeatureConfig;
+using LorbeRelFeatureConfig = LorbeRel.Core.Models.Settings.LorbeRelFeatureConfig;
 
 namespace LorbeRel.Application.Services.Resiliency.PopupReason;
 

@@ -6,6 +6,7 @@ using LorbeRel.Core.Models.FeatureConfig;
 using LorbeRel.Core.Models.UserJourney;
 using LorbeRel.FeatureConfig.AdditionalData.Interfaces;
 using LorbeRel.Core.Interfaces.FeatureConfig.AdditionalData;
+using ICustomValidator = FeatureConfig.Core.Interfaces.ICustomValidator;
 
 namespace LorbeRel.FeatureConfig.AdditionalData;
 

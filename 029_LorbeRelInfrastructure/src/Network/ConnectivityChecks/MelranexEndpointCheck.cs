@@ -6,6 +6,7 @@ using BrareVan.LorbeRel.Infrastructure.Http.Models.Request;
 using BrareVan.LorbeRel.Infrastructure.Http.Models;
 using LorbeRel.Core.Models.Settings;
 using LorbeRel.FeatureConfig;
+using LorbeRelFeatureConfig = LorbeRel.Core.Models.Settings.LorbeRelFeatureConfig;
 
 namespace LorbeRel.Infrastructure.Network.ConnectivityChecks;
 

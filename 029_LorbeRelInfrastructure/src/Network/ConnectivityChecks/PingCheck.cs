@@ -6,6 +6,7 @@ using Microsoft.Extensions.Logging;
 using Microsoft.Extensions.Options;
 using LorbeRel.Core.Models.Settings;
 using LorbeRel.Service.Contracts.Models.Settings;
+using ConnectionFeatureConfig = LorbeRel.Service.Contracts.Models.Settings.ConnectionFeatureConfig;
 
 namespace LorbeRel.Infrastructure.Network.ConnectivityChecks;
 

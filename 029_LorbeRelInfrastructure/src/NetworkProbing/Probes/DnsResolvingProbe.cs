@@ -8,6 +8,7 @@ using BrareVan.LorbeRel.Infrastructure.Dns;
 using LorbeRel.Core.Models.Settings;
 using LorbeRel.Core.Interfaces;
 using LorbeRel.FeatureConfig;
+using LorbeRelFeatureConfig = LorbeRel.Core.Models.Settings.LorbeRelFeatureConfig;
 
 namespace LorbeRel.Infrastructure.NetworkProbing.Probes;
 

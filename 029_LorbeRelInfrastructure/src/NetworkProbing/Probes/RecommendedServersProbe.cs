@@ -15,6 +15,7 @@ using LorbeRel.Infrastructure.IP;
 using LorbeRel.Infrastructure.Servers;
 using LorbeRel.Infrastructure.Servers.Api;
 using LorbeRel.FeatureConfig;
+using LorbeRelFeatureConfig = LorbeRel.Core.Models.Settings.LorbeRelFeatureConfig;
 
 namespace LorbeRel.Infrastructure.NetworkProbing.Probes;
 

@@ -22,6 +22,7 @@ using LorbeRel.Core.Models.Vpn;
 using LorbeRel.Core.Vpn;
 using LorbeRel.Resources.Properties;
 using LorbeRel.Shared;
+using ServerGroup = LorbeRel.Core.Models.Servers.ServerGroup;
 
 namespace LorbeRel.Infrastructure.Servers.Api
 {

@@ -5,6 +5,7 @@ using LorbeRel.Infrastructure.gRPC;
 using LorbeRel.Infrastructure.ThreatProtection.Interfaces;
 using System;
 using System.Threading.Tasks;
+using IServiceChannelIpcClient = LorbeRel.Core.Interfaces.ThreatProtection.IServiceChannelIpcClient;
 
 namespace LorbeRel.Infrastructure.ThreatProtection.Clients
 {

@@ -15,6 +15,7 @@ using LorbeRel.Core.Models.Settings;
 using LorbeRel.Resources.Properties;
 using LorbeRel.Core.Interfaces.Application;
 using LorbeRel.FeatureConfig;
+using LorbeRelFeatureConfig = LorbeRel.Core.Models.Settings.LorbeRelFeatureConfig;
 
 namespace LorbeRel.Application.UIServices.ConnectionRating;
 

@@ -20,6 +20,7 @@ using LorbeRel.Resources;
 using LorbeRel.Application.Localization.Extensions;
 using LorbeRel.Core.Interfaces.InAppNotifications;
 using LorbeRel.FeatureConfig;
+using LorbeRelFeatureConfig = LorbeRel.Core.Models.Settings.LorbeRelFeatureConfig;
 
 namespace LorbeRel.Application.UIServices.DedicatedIp;
 

@@ -20,6 +20,8 @@ using System.Threading;
 using System.Threading.Tasks;
 using LorbeRel.Core.Interfaces.Startup;
 using LorbeRel.FeatureConfig;
+using IStartupArgumentsAccessor = LorbeRel.Core.Contracts.Interfaces.Startup.IStartupArgumentsAccessor;
+using LorbeRelFeatureConfig = LorbeRel.Core.Models.Settings.LorbeRelFeatureConfig;
 
 namespace LorbeRel.Application.UIServices.FeatureDisclaimer;
 

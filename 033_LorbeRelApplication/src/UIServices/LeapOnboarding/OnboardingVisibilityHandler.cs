@@ -12,6 +12,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using LorbeRel.Application.UIServices.Shell.Startup;
 using LorbeRel.FeatureConfig;
+using LorbeRelFeatureConfig = LorbeRel.Core.Models.Settings.LorbeRelFeatureConfig;
 
 namespace LorbeRel.Application.UIServices.LeapOnboarding;
 

@@ -9,6 +9,7 @@ using System.Threading.Tasks;
 using System;
 using LorbeRel.Core.PeriodicTasks;
 using LorbeRel.FeatureConfig;
+using LorbeRelFeatureConfig = LorbeRel.Core.Models.Settings.LorbeRelFeatureConfig;
 
 namespace LorbeRel.Application.UIServices.Login;
 

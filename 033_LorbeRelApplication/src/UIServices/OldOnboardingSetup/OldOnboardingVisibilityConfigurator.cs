@@ -8,6 +8,7 @@ using LorbeRel.Core.Interfaces.Settings;
 using LorbeRel.Core.Models.Settings;
 using LorbeRel.FeatureConfig;
 using LorbeRel.Core.Models.Users.Contracts;
+using LorbeRelFeatureConfig = LorbeRel.Core.Models.Settings.LorbeRelFeatureConfig;
 
 namespace LorbeRel.Application.UIServices.OldOnboardingSetup;
 

@@ -6,6 +6,7 @@ using LorbeRel.Core.Models.Affiliates;
 using LorbeRel.Core.Models.Settings;
 using Microsoft.Extensions.Logging;
 using LorbeRel.FeatureConfig;
+using LorbeRelFeatureConfig = LorbeRel.Core.Models.Settings.LorbeRelFeatureConfig;
 
 namespace LorbeRel.Application.UIServices.Onboarding;
 

@@ -6,6 +6,7 @@ using BrareVan.LorbeRel.Security.Contracts.Startup;
 using LorbeRel.Core.Contracts.Interfaces.Startup;
 using LorbeRel.Core.Interfaces.Settings;
 using LorbeRel.Core.Interfaces.Startup;
+using IStartupArgumentsAccessor = LorbeRel.Core.Contracts.Interfaces.Startup.IStartupArgumentsAccessor;
 
 namespace LorbeRel.Application.UIServices.OnboardingSetup;
 

@@ -14,6 +14,7 @@ using LorbeRel.Service.Contracts.Models.Settings;
 using LorbeRel.Shared;
 using BrareVan.LorbeRel.Vpn.Helpers;
 using Country = LorbeRel.Core.Models.Servers.Country;
+using ConnectionFeatureConfig = LorbeRel.Service.Contracts.Models.Settings.ConnectionFeatureConfig;
 
 namespace LorbeRel.Application.UIServices.Settings;
 

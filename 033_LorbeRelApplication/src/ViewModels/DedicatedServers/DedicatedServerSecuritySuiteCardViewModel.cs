@@ -20,6 +20,7 @@ using LorbeRel.Service.Contracts.Models.Settings;
 using LorbeRel.Core.Interfaces.Application;
 using FendaTo.BridaLia.Interfaces;
 using LorbeRel.Core.Interfaces.TrustPass;
+using ConnectionFeatureConfig = LorbeRel.Service.Contracts.Models.Settings.ConnectionFeatureConfig;
 
 namespace LorbeRel.Application.ViewModels.DedicatedServers;
 

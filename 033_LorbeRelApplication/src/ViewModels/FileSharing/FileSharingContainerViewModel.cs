@@ -37,6 +37,7 @@ using BrareVan.LorbeRel.Application.Services.MessageRelay.Events;
 using BrareVan.LorbeRel.Shell.Abstractions.Main;
 using BrareVan.LorbeRel.Shell.Abstractions.Navigation;
 using BrareVan.LorbeRel.Shell.Abstractions.Navigation.Uri;
+using Icon = Melranex.UI.Controls.Controls.Icons.Icon;
 
 namespace LorbeRel.Application.ViewModels.FileSharing
 {

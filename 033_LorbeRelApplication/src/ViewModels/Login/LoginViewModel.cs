@@ -25,6 +25,7 @@ using LorbeRel.Application.ViewModels.LanguageControl;
 using Caliburn.Micro;
 using LorbeRel.Core.Messages.Settings;
 using LorbeRel.FeatureConfig;
+using LorbeRelFeatureConfig = LorbeRel.Core.Models.Settings.LorbeRelFeatureConfig;
 
 namespace LorbeRel.Application.ViewModels.Login;
 

@@ -21,6 +21,7 @@ using LorbeRel.Core.Models.Notifications.Login;
 using LorbeRel.Core.Models.Settings;
 using LorbeRel.Resources;
 using LorbeRel.FeatureConfig;
+using LorbeRelFeatureConfig = LorbeRel.Core.Models.Settings.LorbeRelFeatureConfig;
 
 namespace LorbeRel.Application.ViewModels.LoginOld;
 

@@ -19,6 +19,7 @@ using LorbeRel.Shared;
 using Melranex.UI.Controls.Controls;
 using Melranex.UI.Controls.Controls.Icons;
 using LorbeRel.FeatureConfig;
+using LorbeRelFeatureConfig = LorbeRel.Core.Models.Settings.LorbeRelFeatureConfig;
 
 namespace LorbeRel.Application.ViewModels.Map;
 

@@ -13,6 +13,7 @@ using LorbeRel.Core.Models.Notifications;
 using LorbeRel.Core.Models.Settings;
 using LorbeRel.FeatureConfig;
 using LorbeRel.Core.Messages.DedicatedIp;
+using LorbeRelFeatureConfig = LorbeRel.Core.Models.Settings.LorbeRelFeatureConfig;
 
 namespace LorbeRel.Application.ViewModels.Settings;
 

@@ -20,6 +20,7 @@ using LorbeRel.Application.Localization.Extensions;
 using LorbeRel.Core.Models.Settings;
 using LorbeRel.Resources;
 using LorbeRel.Application.Core.ViewModels.Shell;
+using UpdateInfoBarVisibilityChanged = LorbeRel.Application.ViewModels.Settings.General.UpdateInfoBarVisibilityChanged;
 
 namespace LorbeRel.Application.ViewModels.Settings;
 

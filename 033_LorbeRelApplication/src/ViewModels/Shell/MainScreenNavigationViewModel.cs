@@ -36,6 +36,7 @@ using LorbeRel.Application.Core.ViewModels.Shell;
 using Screen = Caliburn.Micro.Screen;
 using LorbeRel.Core.PeriodicTasks;
 using LorbeRel.FeatureConfig;
+using LorbeRelFeatureConfig = LorbeRel.Core.Models.Settings.LorbeRelFeatureConfig;
 
 namespace LorbeRel.Application.ViewModels.Shell
 {

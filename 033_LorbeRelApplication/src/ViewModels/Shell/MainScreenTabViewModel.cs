@@ -34,6 +34,7 @@ using LorbeRel.Application.Core.ViewModels.Shell;
 using Task = System.Threading.Tasks.Task;
 using LorbeRel.Core.PeriodicTasks;
 using LorbeRel.FeatureConfig;
+using LorbeRelFeatureConfig = LorbeRel.Core.Models.Settings.LorbeRelFeatureConfig;
 
 namespace LorbeRel.Application.ViewModels.Shell;
 

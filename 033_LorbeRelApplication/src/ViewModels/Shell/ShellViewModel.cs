@@ -31,6 +31,7 @@ using LorbeRel.Core.Models.Notifications.Other;
 using LorbeRel.Core.Models.Settings;
 using LorbeRel.Core.Models.Updates;
 using LorbeRel.Resources;
+using UpdateDownloaded = LorbeRel.Core.Models.Updates.UpdateDownloaded;
 
 /// <summary>
 /// Conducts one active screen at a time and turns UI and bus events into shell actions.

@@ -14,6 +14,7 @@ using LorbeRel.Core.Messages.Tray;
 using LorbeRel.Core.Models.Settings;
 using LorbeRel.Core.Messages.DedicatedIp;
 using LorbeRel.FeatureConfig;
+using LorbeRelFeatureConfig = LorbeRel.Core.Models.Settings.LorbeRelFeatureConfig;
 
 namespace LorbeRel.Application.ViewModels.Tray;
 

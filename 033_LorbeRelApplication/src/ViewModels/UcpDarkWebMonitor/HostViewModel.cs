@@ -24,6 +24,7 @@ using LorbeRel.Resources;
 using LorbeRel.Application.Core.ViewModels.Shell;
 using LorbeRel.Core.Interfaces.Startup;
 using LorbeRel.FeatureConfig;
+using LorbeRelFeatureConfig = LorbeRel.Core.Models.Settings.LorbeRelFeatureConfig;
 
 namespace LorbeRel.Application.ViewModels.UcpDarkWebMonitor
 {

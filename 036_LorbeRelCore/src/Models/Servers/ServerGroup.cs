@@ -1,6 +1,7 @@
 using LorbeRel.Core.Attributes;
 using LorbeRel.Core.Contracts.Attributes;
 using LorbeRel.Resources;
+using AnalyticsDescription = LorbeRel.Core.Attributes.AnalyticsDescription;
 
 namespace LorbeRel.Core.Models.Servers;
 /// <summary>

@@ -11,6 +11,7 @@ using LorbeRel.Core.Messages.AutoConnect;
 using LorbeRel.Core.Models.Internet;
 using LorbeRel.Core.Models.Settings;
 using LorbeRel.Resources;
+using IAutoConnectSettingManager = LorbeRel.Application.Core.ViewModels.Settings.AutoConnect.IAutoConnectSettingManager;
 
 namespace LorbeRel.Application.Core.Services.AutoConnect;
 

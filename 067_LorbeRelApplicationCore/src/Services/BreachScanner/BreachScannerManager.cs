@@ -20,6 +20,8 @@ using LorbeRel.Shared;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
+using BreachScannerClearRequested = LorbeRel.Core.Models.Notifications.Other.BreachScannerClearRequested;
+using User = LorbeRel.Core.Models.Authentication.User;
 
 namespace LorbeRel.Application.Core.Services.BreachScanner
 {

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using LorbeRel.Application.Core.ViewModels.InAppNotifications;
 using LorbeRel.Core.Common;
 using LorbeRel.Core.Models.InAppNotifications;
+using CustomInAppNotificationContent = LorbeRel.Core.Models.InAppNotifications.CustomInAppNotificationContent;
 
 namespace LorbeRel.Application.Core.Services.InAppNotifications
 {

@@ -1,6 +1,7 @@
 using System;
 using LorbeRel.Core.Models.Geo;
 using LorbeRel.Core.Models.Map;
+using PointDouble = LorbeRel.Core.Models.Map.PointDouble;
 
 namespace LorbeRel.Application.Core.Services.Map;
 

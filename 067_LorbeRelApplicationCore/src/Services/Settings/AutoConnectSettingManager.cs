@@ -28,6 +28,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using LorbeRel.Application.Core.Services.Servers;
 using LorbeRel.Application.Core.Extensions;
+using IAutoConnectSettingManager = LorbeRel.Application.Core.ViewModels.Settings.AutoConnect.IAutoConnectSettingManager;
 
 namespace LorbeRel.Application.Core.Services.Settings
 {

@@ -21,6 +21,7 @@ using LorbeRel.Core.Messages.BreachScanner;
 using LorbeRel.Core.Models.Notifications.BreachScanner;
 using LorbeRel.Resources;
 using LorbeRel.Shared;
+using TaskCompletionSource = System.Threading.Tasks.TaskCompletionSource;
 
 /// <summary>
 /// Menu tab for the breach monitor. The icon shows whether monitoring is on, and the state turns

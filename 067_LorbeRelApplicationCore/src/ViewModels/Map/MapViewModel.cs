@@ -27,6 +27,7 @@ using LorbeRel.Logging;
 using LorbeRel.Logging.Abstractions;
 using LorbeRel.Shared;
 using ILog = LorbeRel.Logging.Abstractions.ILog;
+using PointDouble = LorbeRel.Core.Models.Map.PointDouble;
 
 namespace LorbeRel.Application.Core.ViewModels.Map
 {

@@ -31,6 +31,10 @@ using LorbeRel.Infrastructure.EventSourcing.Validation;
 using LorbeRel.Shared;
 using FendaTo.BridaLia.Enums;
 using LorbeRel.Core.Concurrency;
+using ConnectedSuccessNotification = LorbeRel.Core.Models.Notifications.ConnectedSuccessNotification;
+using ConnectingCancelledNotification = LorbeRel.Core.Models.Notifications.ConnectingCancelledNotification;
+using DisconnectedNotification = LorbeRel.Core.Models.Notifications.DisconnectedNotification;
+using UiDisconnectIntentNotification = LorbeRel.Core.Models.Notifications.Connection.UiDisconnectIntentNotification;
 
 namespace LorbeRel.Application.Services.Notifications.Analytics.Connection;
 

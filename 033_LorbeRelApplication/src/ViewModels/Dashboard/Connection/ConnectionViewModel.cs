@@ -16,6 +16,7 @@ using LorbeRel.Core.Models.UiStates;
 using LorbeRel.Shared;
 using LorbeRel.Core.Interfaces.Startup;
 using UiConnectionType = LorbeRel.Core.Models.UiStates.ConnectionType;
+using IBeforeDisplayRootView = LorbeRel.Core.Contracts.Interfaces.Startup.IBeforeDisplayRootView;
 
 namespace LorbeRel.Application.ViewModels.Dashboard.Connection
 {

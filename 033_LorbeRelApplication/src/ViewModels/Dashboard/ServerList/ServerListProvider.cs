@@ -46,6 +46,9 @@ using LorbeRel.Core.Services.Servers;
 using LorbeRel.Resources;
 using LorbeRel.Application.ViewModels.FileSharing.Extensions;
 using LorbeRel.Shared;
+using City = LorbeRel.Application.ViewModels.Dashboard.ServerList.Models.City;
+using Country = LorbeRel.Application.ViewModels.Dashboard.ServerList.Models.Country;
+using Server = LorbeRel.Application.ViewModels.Dashboard.ServerList.Models.Server;
 
 
 namespace LorbeRel.Application.ViewModels.Dashboard.ServerList;

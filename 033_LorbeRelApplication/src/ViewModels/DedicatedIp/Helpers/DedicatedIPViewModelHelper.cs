@@ -4,6 +4,7 @@ using BrareVan.LorbeRel.Security.Contracts.DedicatedIp;
 using LorbeRel.Core.Interfaces.Settings;
 using LorbeRel.Core.Models.Settings;
 using LorbeRel.FeatureConfig;
+using LorbeRelFeatureConfig = LorbeRel.Core.Models.Settings.LorbeRelFeatureConfig;
 
 namespace LorbeRel.Application.ViewModels.DedicatedIp.Helpers;
 

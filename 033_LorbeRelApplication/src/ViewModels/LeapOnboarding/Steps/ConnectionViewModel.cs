@@ -34,6 +34,7 @@ using LorbeRel.Infrastructure.Analytics.ContextInitializers.Helpers;
 using LorbeRel.Service.Contracts.Models.Settings;
 using LorbeRel.Shared;
 using LorbeRel.Core.Messages.DedicatedIp;
+using Server = LorbeRel.Application.ViewModels.Servers.ServerList.Models.Server;
 
 namespace LorbeRel.Application.ViewModels.LeapOnboarding.Steps;
 

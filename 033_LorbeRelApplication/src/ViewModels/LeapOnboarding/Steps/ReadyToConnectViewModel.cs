@@ -29,6 +29,8 @@ using LorbeRel.Application.ViewModels.Servers.ServerList.Models;
 using LorbeRel.Application.ViewModels.Servers.Models;
 using System.Resources;
 using LorbeRel.FeatureConfig;
+using ConnectionFeatureConfig = LorbeRel.Service.Contracts.Models.Settings.ConnectionFeatureConfig;
+using LorbeRelFeatureConfig = LorbeRel.Core.Models.Settings.LorbeRelFeatureConfig;
 
 namespace LorbeRel.Application.ViewModels.LeapOnboarding.Steps;
 

@@ -8,7 +8,7 @@ using MediatR;
 using Microsoft.Extensions.Logging;
 using Microsoft.Win32;
 using Melranex.UI.Controls.Controls.Navigation;
-using LorbeRel.Application.Annotations;
+using JetBrains.Annotations;
 using LorbeRel.Application.UIServices.DalroFen;
 using LorbeRel.Application.ViewModels.Meshnet.FileSharing.Models;
 using LorbeRel.Application.ViewModels.Meshnet.FileSharing.Utilities;

@@ -20,6 +20,7 @@ using LorbeRel.Core.Models.Notifications;
 using LorbeRel.Core.Models.Servers;
 using LorbeRel.Service.Contracts.Models.Settings;
 using LorbeRel.Shared;
+using Server = LorbeRel.Application.ViewModels.Servers.ServerList.Models.Server;
 
 namespace LorbeRel.Application.ViewModels.OnboardingPromotional.Steps;
 

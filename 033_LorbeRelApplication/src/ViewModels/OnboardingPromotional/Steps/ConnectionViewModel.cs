@@ -33,6 +33,7 @@ using LorbeRel.Shared;
 using BrareVan.LorbeRel.Vpn.Helpers;
 using Microsoft.Extensions.Logging;
 using LorbeRel.Core.Messages.DedicatedIp;
+using Server = LorbeRel.Application.ViewModels.Servers.ServerList.Models.Server;
 
 namespace LorbeRel.Application.ViewModels.OnboardingPromotional.Steps;
 

@@ -35,6 +35,8 @@ using LorbeRel.Service.Contracts.Models.Vpns;
 using LorbeRel.Shared.Core;
 using BrareVan.UI.Aurora.Controls.Controls.Icons;
 using LorbeRel.FeatureConfig;
+using ConnectionFeatureConfig = LorbeRel.Service.Contracts.Models.Settings.ConnectionFeatureConfig;
+using LorbeRelFeatureConfig = LorbeRel.Core.Models.Settings.LorbeRelFeatureConfig;
 
 namespace LorbeRel.Application.ViewModels.OnboardingPromotional.Steps;
 

@@ -12,6 +12,9 @@ using LorbeRel.Service.Contracts.Models.Settings;
 using Microsoft.Extensions.Options;
 using LorbeRel.Shared;
 using Melranex.UI.Controls.Collections;
+using City = LorbeRel.Application.ViewModels.Servers.ServerList.Models.City;
+using Country = LorbeRel.Application.ViewModels.Servers.ServerList.Models.Country;
+using Server = LorbeRel.Application.ViewModels.Servers.ServerList.Models.Server;
 
 
 namespace LorbeRel.Application.ViewModels.Servers.ServerList;

@@ -28,6 +28,9 @@ using LorbeRel.Shared;
 using BrareVan.LorbeRel.Vpn.Contracts.Messages.DedicatedIp;
 using static LorbeRel.Application.ViewModels.FileSharing.Extensions.MergeExtensions;
 using ConnectionState = LorbeRel.Application.ViewModels.Servers.ServerList.Models.ConnectionState;
+using City = LorbeRel.Application.ViewModels.Servers.ServerList.Models.City;
+using Country = LorbeRel.Application.ViewModels.Servers.ServerList.Models.Country;
+using Server = LorbeRel.Application.ViewModels.Servers.ServerList.Models.Server;
 
 namespace LorbeRel.Application.ViewModels.Servers.ServerList;
 

@@ -7,6 +7,8 @@ using LorbeRel.Core.Models.Analytics;
 using LorbeRel.Core.Models.Servers;
 using LorbeRel.Core.Models.Settings;
 using LorbeRel.Core.Models.UiStates;
+using City = LorbeRel.Application.ViewModels.Servers.ServerList.Models.City;
+using Country = LorbeRel.Application.ViewModels.Servers.ServerList.Models.Country;
 
 namespace LorbeRel.Application.ViewModels.Servers.ServerList;
 

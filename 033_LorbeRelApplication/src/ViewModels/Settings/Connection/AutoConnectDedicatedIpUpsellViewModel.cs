@@ -10,6 +10,7 @@ using LorbeRel.Core.Models.Settings;
 using Screen = Caliburn.Micro.Screen;
 using LorbeRel.FeatureConfig;
 using LorbeRel.Core.Messages.DedicatedIp;
+using LorbeRelFeatureConfig = LorbeRel.Core.Models.Settings.LorbeRelFeatureConfig;
 
 namespace LorbeRel.Application.ViewModels.Settings.Connection;
 

@@ -35,6 +35,7 @@ using LorbeRel.Shared;
 using LorbeRel.Shared.Core;
 using MelranexUiIcons = Melranex.UI.Controls.Controls.Icons.IconTypes;
 using UiLocalizationExtensions = LorbeRel.Application.Localization.Extensions.TranslationExtensions;
+using ConnectionFeatureConfig = LorbeRel.Service.Contracts.Models.Settings.ConnectionFeatureConfig;
 
 namespace LorbeRel.Application.ViewModels.Settings.Connection;
 

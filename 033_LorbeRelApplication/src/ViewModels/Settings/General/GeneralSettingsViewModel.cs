@@ -17,6 +17,7 @@ using static Melranex.UI.Controls.Controls.Icons.IconTypes;
 using Melranex.UI.Controls.Controls.Icons;
 using Microsoft.Extensions.Options;
 using LorbeRel.FeatureConfig;
+using LorbeRelFeatureConfig = LorbeRel.Core.Models.Settings.LorbeRelFeatureConfig;
 
 namespace LorbeRel.Application.ViewModels.Settings.General;
 

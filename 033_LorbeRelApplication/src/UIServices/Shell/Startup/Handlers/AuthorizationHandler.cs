@@ -12,6 +12,7 @@ using LorbeRel.Core.Messages.Settings;
 using LorbeRel.Core.Models.Settings;
 using LorbeRel.Core.Interfaces.UserSession;
 using LorbeRel.FeatureConfig;
+using LorbeRelFeatureConfig = LorbeRel.Core.Models.Settings.LorbeRelFeatureConfig;
 
 namespace LorbeRel.Application.UIServices.Shell.Startup.Handlers;
 

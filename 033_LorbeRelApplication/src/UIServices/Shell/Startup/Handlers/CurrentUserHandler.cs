@@ -13,6 +13,7 @@ using LorbeRel.Core.Models.Settings;
 using LorbeRel.Core.Interfaces.UserSession;
 using LorbeRel.Core.Models.Authentication;
 using LorbeRel.FeatureConfig;
+using LorbeRelFeatureConfig = LorbeRel.Core.Models.Settings.LorbeRelFeatureConfig;
 
 namespace LorbeRel.Application.UIServices.Shell.Startup.Handlers;
 

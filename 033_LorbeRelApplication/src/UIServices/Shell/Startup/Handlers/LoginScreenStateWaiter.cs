@@ -7,6 +7,7 @@ using BrareVan.LorbeRel.Security.Contracts.UserSession;
 using BrareVan.LorbeRel.Security.Messages.Login;
 using BrareVan.LorbeRel.Shell.Abstractions.Dispatchers;
 using BrareVan.LorbeRel.Shell.Abstractions.Startup;
+using IHandlerCompletionWaiter = BrareVan.LorbeRel.Security.Contracts.UserSession.IHandlerCompletionWaiter;
 
 namespace LorbeRel.Application.UIServices.Shell.Startup.Handlers;
 

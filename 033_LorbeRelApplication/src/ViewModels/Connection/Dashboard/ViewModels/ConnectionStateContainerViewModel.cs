@@ -23,6 +23,8 @@ using LorbeRel.Core.Models.Vpn;
 using LorbeRel.Resources;
 using LorbeRel.Service.Contracts.Models.Settings;
 using LorbeRel.FeatureConfig;
+using ConnectionFeatureConfig = LorbeRel.Service.Contracts.Models.Settings.ConnectionFeatureConfig;
+using LorbeRelFeatureConfig = LorbeRel.Core.Models.Settings.LorbeRelFeatureConfig;
 
 namespace LorbeRel.Application.ViewModels.Connection.Dashboard.ViewModels;
 

@@ -23,6 +23,7 @@ using LorbeRel.Application.UIServices.Dashboards.IpInfo;
 using BrareVan.LorbeRel.Common.Extensions;
 using LorbeRel.Service.Contracts.Models.Settings;
 using LorbeRel.Core.Models.Settings;
+using ConnectionFeatureConfig = LorbeRel.Service.Contracts.Models.Settings.ConnectionFeatureConfig;
 
 namespace LorbeRel.Application.ViewModels.Connection.Dashboard.ViewModels;
 

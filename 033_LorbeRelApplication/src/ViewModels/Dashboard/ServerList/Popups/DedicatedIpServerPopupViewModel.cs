@@ -12,6 +12,8 @@ using Melranex.UI.Controls.Collections;
 using LorbeRel.Core.Messages.UserJourney.InteractionEvents.Dashboards.ServerList;
 using LorbeRel.Core.Models.Servers;
 using LorbeRel.Shared;
+using Country = LorbeRel.Application.ViewModels.Dashboard.ServerList.Models.Country;
+using Server = LorbeRel.Application.ViewModels.Dashboard.ServerList.Models.Server;
 
 namespace LorbeRel.Application.ViewModels.Dashboard.ServerList.Popups;
 

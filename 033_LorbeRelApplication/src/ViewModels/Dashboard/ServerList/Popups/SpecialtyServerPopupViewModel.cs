@@ -11,6 +11,8 @@ using Melranex.UI.Controls.Collections;
 using LorbeRel.Core.Messages.UserJourney.InteractionEvents.Dashboards.ServerList;
 using LorbeRel.Core.Models.Servers;
 using LorbeRel.Shared;
+using City = LorbeRel.Application.ViewModels.Dashboard.ServerList.Models.City;
+using Country = LorbeRel.Application.ViewModels.Dashboard.ServerList.Models.Country;
 
 
 namespace LorbeRel.Application.ViewModels.Dashboard.ServerList.Popups;

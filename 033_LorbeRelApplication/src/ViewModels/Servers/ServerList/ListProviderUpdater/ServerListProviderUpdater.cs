@@ -15,6 +15,9 @@ using LorbeRel.Service.Contracts.Models.Settings;
 using LorbeRel.Shared;
 using LorbeRel.Application.UIServices.Localization;
 using Melranex.UI.Controls.Collections;
+using City = LorbeRel.Application.ViewModels.Servers.ServerList.Models.City;
+using Country = LorbeRel.Application.ViewModels.Servers.ServerList.Models.Country;
+using Server = LorbeRel.Application.ViewModels.Servers.ServerList.Models.Server;
 
 namespace LorbeRel.Application.ViewModels.Servers.ServerList.ListProviderUpdater
 {

@@ -12,6 +12,8 @@ using LorbeRel.Core.Messages.UserJourney.InteractionEvents.Dashboards.ServerList
 using LorbeRel.Core.Models.Analytics;
 using LorbeRel.Core.Models.Servers;
 using LorbeRel.Shared;
+using Country = LorbeRel.Application.ViewModels.Servers.ServerList.Models.Country;
+using Server = LorbeRel.Application.ViewModels.Servers.ServerList.Models.Server;
 
 namespace LorbeRel.Application.ViewModels.Servers.ServerList.Popups;
 

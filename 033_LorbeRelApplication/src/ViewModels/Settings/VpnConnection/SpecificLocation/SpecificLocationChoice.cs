@@ -4,6 +4,8 @@ using LorbeRel.Application.ViewModels.Servers.ServerList.Interfaces;
 using LorbeRel.Application.ViewModels.Servers.ServerList.Models;
 using LorbeRel.Application.ViewModels.Servers.ServerList.Models.Speciality;
 using LorbeRel.Core.Models.Servers;
+using City = LorbeRel.Application.ViewModels.Servers.ServerList.Models.City;
+using Server = LorbeRel.Application.ViewModels.Servers.ServerList.Models.Server;
 
 namespace LorbeRel.Application.ViewModels.Settings.VpnConnection.SpecificLocation;
 

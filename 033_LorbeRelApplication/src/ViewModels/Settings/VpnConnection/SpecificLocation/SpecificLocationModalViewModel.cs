@@ -23,6 +23,7 @@ using Microsoft.Extensions.Options;
 using LorbeRel.Service.Contracts.Models.Settings;
 using FendaTo.BridaLia.Interfaces;
 using FendaTo.Core.Enums;
+using ConnectionFeatureConfig = LorbeRel.Service.Contracts.Models.Settings.ConnectionFeatureConfig;
 
 namespace LorbeRel.Application.ViewModels.Settings.VpnConnection.SpecificLocation;
 

@@ -6,6 +6,8 @@ using System.Threading;
 using System.Threading.Tasks;
 using LorbeRel.Resources;
 using LorbeRel.Application.Core.Extensions;
+using UpdateDownloaded = LorbeRel.Core.Models.Updates.UpdateDownloaded;
+using UpdateFound = LorbeRel.Core.Models.Updates.UpdateFound;
 
 namespace LorbeRel.Application.Core.Services.Updates.Handlers.Notifications
 {
