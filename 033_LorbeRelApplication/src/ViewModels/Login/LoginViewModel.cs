@@ -21,6 +21,7 @@ using LorbeRel.Core.Interfaces.Analytics;
 using LorbeRel.Core.Models.Analytics;
 using LorbeRel.Core.Models.Settings;
 using LorbeRel.Core.Models.Notifications.Login;
+using LorbeRel.Core.Models.Notifications.Other;
 using LorbeRel.Application.ViewModels.LanguageControl;
 using Caliburn.Micro;
 using LorbeRel.Core.Messages.Settings;

@@ -17,6 +17,7 @@ using LorbeRel.Core.Messages.Settings;
 using LorbeRel.Core.Models.Errors;
 using LorbeRel.Core.Models.Notifications;
 using LorbeRel.Core.Models.Notifications.Login;
+using LorbeRel.Core.Models.Notifications.Other;
 using LorbeRel.Core.Models.Notifications.Onboarding;
 using LorbeRel.Core.Models.Settings;
 using LorbeRel.Core.Models.UserInterface;

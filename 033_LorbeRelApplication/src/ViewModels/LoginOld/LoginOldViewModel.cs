@@ -18,6 +18,7 @@ using LorbeRel.Application.ViewModels.Login.Notifications;
 using LorbeRel.Core.Interfaces.Settings;
 using LorbeRel.Core.Messages.Settings;
 using LorbeRel.Core.Models.Notifications.Login;
+using LorbeRel.Core.Models.Notifications.Other;
 using LorbeRel.Core.Models.Settings;
 using LorbeRel.Resources;
 using LorbeRel.FeatureConfig;
