@@ -1,4 +1,3 @@
-using BrareVan.Liberation.Configuration;
 using BrareVan.LorbeRel.Infrastructure.Http;
 using LorbeRel.Core.Interfaces.Settings;
 using Liberation.Configuration;

@@ -4,7 +4,6 @@ using System.IO;
 using System.Text;
 using System.Threading.Tasks;
 using Microsoft.Extensions.Logging;
-using BrareVan.Liberation.Configuration;
 using BrareVan.LorbeRel.Security.Contracts.Models.Users;
 using LorbeRel.Application.Localization.Extensions;
 using LorbeRel.Application.ViewModels.BugReport;

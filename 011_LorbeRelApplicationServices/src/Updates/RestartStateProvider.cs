@@ -3,7 +3,7 @@ using LorbeRel.Core.Interfaces.Settings;
 using LorbeRel.Core.Interfaces.Updates;
 using LorbeRel.Core.Interfaces.Updates.Models;
 using LorbeRel.Core.Models.Settings;
-using BrareVan.Liberation.Configuration;
+using Liberation.Configuration;
 
 namespace LorbeRel.Application.Services.Updates;
 

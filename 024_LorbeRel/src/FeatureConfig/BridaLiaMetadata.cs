@@ -1,6 +1,6 @@
 using System;
 using FeatureConfig.Abstractions;
-using BrareVan.Liberation.Configuration;
+using Liberation.Configuration;
 using LorbeRel.Core.Interfaces.Settings;
 
 namespace LorbeRel.FeatureConfig;

@@ -7,7 +7,6 @@ using System.Threading.Tasks;
 using Microsoft.Extensions.Logging;
 using Microsoft.Extensions.Options;
 using BrareVan.Infrastructure.Logging.Extensions;
-using BrareVan.Liberation.Configuration;
 using BrareVan.Liberation.OS.Processing;
 using BrareVan.LorbeRel.Startup.Ordering;
 using BrareVan.Utils.Drivers;

@@ -2,7 +2,7 @@
 using System;
 using System.IO;
 using Microsoft.Extensions.Logging;
-using BrareVan.Liberation.Configuration;
+using Liberation.Configuration;
 
 namespace LorbeRel.Infrastructure.OpenVpnAdapters;
 

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using Microsoft.Extensions.Logging;
 using Microsoft.Extensions.Options;
-using BrareVan.Liberation.Configuration;
+using Liberation.Configuration;
 using BrareVan.Utils.Drivers.TapDriver;
 using LorbeRel.Service.Contracts.Models.Settings;
 

@@ -1,7 +1,7 @@
 #nullable enable
 using System.IO;
 using Microsoft.Extensions.Logging;
-using BrareVan.Liberation.Configuration;
+using Liberation.Configuration;
 using BrareVan.Utils.Drivers;
 using BrareVan.Utils.Drivers.TapDriver;
 using LorbeRel.Core.Interfaces.Files;

@@ -4,7 +4,7 @@ using Microsoft.Extensions.Configuration;
 using BrareVan.Infrastructure.Settings.Extensions;
 using BrareVan.Infrastructure.Settings.FeatureConfig.Extensions;
 using BrareVan.Infrastructure.Settings.Sqlite.Extensions;
-using BrareVan.Liberation.Configuration;
+using Liberation.Configuration;
 using LorbeRel.Core.Common;
 using LorbeRel.Infrastructure.Settings;
 using LorbeRel.Resources;

@@ -1,6 +1,6 @@
 using System.Threading;
 using System.Threading.Tasks;
-using BrareVan.Liberation.Configuration;
+using Liberation.Configuration;
 using BrareVan.LorbeRel.Infrastructure.States;
 using BrareVan.LorbeRel.Infrastructure.States.Extensions;
 using BrareVan.LorbeRel.Infrastructure.States.Processes;

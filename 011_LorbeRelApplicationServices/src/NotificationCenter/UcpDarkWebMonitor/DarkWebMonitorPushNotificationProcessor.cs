@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Threading.Tasks;
-using BrareVan.Liberation.Configuration;
 using BrareVan.LorbeRel.Notifications.Contracts.ToastNotifications;
 using BrareVan.LorbeRel.Security.Contracts.TrustPass;
 using LorbeRel.Core.Extensions;

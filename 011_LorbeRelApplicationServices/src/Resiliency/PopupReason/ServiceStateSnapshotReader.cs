@@ -5,7 +5,6 @@ using LorbeRel.Core.Interfaces.Settings;
 using LorbeRel.Core.Interfaces.Updates;
 using LorbeRel.Core.Models.Settings;
 using LorbeRel.Infrastructure.AppSessionInfo;
-using BrareVan.Liberation.Configuration;
 using BrareVan.LorbeRel.Infrastructure.States;
 using Microsoft.Extensions.Logging;
 using Microsoft.Extensions.Options;

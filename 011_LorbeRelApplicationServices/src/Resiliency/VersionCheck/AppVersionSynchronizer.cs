@@ -3,7 +3,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using Microsoft.Extensions.Logging;
 using BrareVan.Infrastructure.Logging.Extensions;
-using BrareVan.Liberation.Configuration;
 using BrareVan.LorbeRel.Startup.Ordering;
 using LorbeRel.Application.Services.Extensions;
 using LorbeRel.Application.Services.Resiliency.PopupReason;

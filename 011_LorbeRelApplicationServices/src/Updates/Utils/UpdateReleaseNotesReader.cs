@@ -1,6 +1,6 @@
 using LorbeRel.Core.Interfaces.Files;
 using LorbeRel.Core.Interfaces.Updates;
-using BrareVan.Liberation.Configuration;
+using Liberation.Configuration;
 
 namespace LorbeRel.Application.Services.Updates.Utils;
 

@@ -4,7 +4,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using Microsoft.Extensions.Logging;
 using BrareVan.Communication.InProcess;
-using BrareVan.Liberation.Configuration;
+using Liberation.Configuration;
 using LorbeRel.Core.Interfaces.Files;
 using LorbeRel.Core.Interfaces.Settings;
 using LorbeRel.Core.Messages.Settings;

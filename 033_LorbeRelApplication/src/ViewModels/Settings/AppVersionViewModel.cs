@@ -1,5 +1,5 @@
 using Caliburn.Micro;
-using BrareVan.Liberation.Configuration;
+using Liberation.Configuration;
 using LorbeRel.Application.Localization.Extensions;
 using LorbeRel.Resources;
 

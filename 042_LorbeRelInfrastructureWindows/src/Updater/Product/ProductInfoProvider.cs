@@ -1,7 +1,7 @@
 using System.Threading.Tasks;
 using LorbeRel.Core.Interfaces.FeatureConfig;
 using LorbeRel.Core.Interfaces.Settings;
-using BrareVan.Liberation.Configuration;
+using Liberation.Configuration;
 using LorbeRel.Core;
 
 namespace LorbeRel.Infrastructure.Windows.Updater.Product;

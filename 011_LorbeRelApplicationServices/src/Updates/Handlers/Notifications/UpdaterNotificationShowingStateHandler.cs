@@ -2,7 +2,7 @@ using System;
 using System.Threading;
 using System.Threading.Tasks;
 using BrareVan.Communication.InProcess;
-using BrareVan.Liberation.Configuration;
+using Liberation.Configuration;
 using LorbeRel.Core.Interfaces.FeatureConfig;
 using LorbeRel.Core.Interfaces.Settings;
 using LorbeRel.Core.Models.Settings;

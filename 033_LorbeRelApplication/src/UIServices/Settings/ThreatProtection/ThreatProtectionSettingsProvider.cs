@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Security.Principal;
 using System.Threading.Tasks;
-using BrareVan.Liberation.Configuration;
 using BrareVan.LorbeRel.Security.Contracts.Models.Users;
 using LorbeRel.Core.Interfaces.FeatureConfig;
 using LorbeRel.Core.Interfaces.Settings;

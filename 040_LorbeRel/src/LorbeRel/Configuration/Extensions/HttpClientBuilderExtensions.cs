@@ -1,6 +1,6 @@
 using Autofac;
 using LorbeRel.Core.Interfaces.Updates;
-using BrareVan.Liberation.Configuration;
+using Liberation.Configuration;
 using BrareVan.LorbeRel.Http;
 
 namespace LorbeRel.Configuration.Extensions;

@@ -41,7 +41,7 @@ using LorbeRel.Infrastructure.UpSell;
 using LorbeRel.Infrastructure.Win32Service;
 using LorbeRel.Infrastructure.WindowsRegistry;
 using LorbeRel.Infrastructure.WindowsSettings;
-using BrareVan.Liberation.Configuration;
+using Liberation.Configuration;
 using BrareVan.Liberation.OS;
 using BrareVan.Liberation.OS.Startup;
 using BrareVan.Liberation.OS.TaskScheduler;

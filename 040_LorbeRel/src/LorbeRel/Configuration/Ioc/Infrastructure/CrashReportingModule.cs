@@ -5,7 +5,7 @@ using BrareVan.Communication.InProcess;
 using BrareVan.ErrorDrain;
 using BrareVan.ErrorDrain.Types;
 using BrareVan.Infrastructure.Logging.InProcess;
-using BrareVan.Liberation.Configuration;
+using Liberation.Configuration;
 using BrareVan.Liberation.OS.Hardware;
 using LorbeRel.Core.Interfaces;
 using LorbeRel.Core.Interfaces.Errors;
