@@ -3,6 +3,7 @@ using System.Threading.Tasks;
 using FeatureConfig.Core.Interfaces;
 using LorbeRel.Core.Common;
 using LorbeRel.Core.Interfaces.FeatureConfig;
+using FeatureConfig.Abstractions;
 
 namespace LorbeRel.FeatureConfig;
 

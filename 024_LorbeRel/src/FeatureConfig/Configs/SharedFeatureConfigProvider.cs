@@ -12,9 +12,9 @@ namespace LorbeRel.FeatureConfig.Configs;
 /// </summary>
 public class SharedFeatureConfigProvider : ISharedFeatureConfig
 {
-    private readonly IOptionsMonitor<SharedFeatureConfig> _featureConfig;
+    private readonly IOptionsMonitor<LorbeRel.Core.Models.Settings.SharedFeatureConfig> _featureConfig;
 
-    public SharedFeatureConfigProvider(IOptionsMonitor<SharedFeatureConfig> featureConfig)
+    public SharedFeatureConfigProvider(IOptionsMonitor<LorbeRel.Core.Models.Settings.SharedFeatureConfig> featureConfig)
     {
         _featureConfig = featureConfig;
     }

@@ -1,5 +1,6 @@
 using CommunityToolkit.Mvvm.Input;
 using LorbeRel.Application.Commands;
+using Caliburn.Micro;
 
 namespace LorbeRel.Application.ViewModels.Dashboard;
 

@@ -1,4 +1,5 @@
 using LorbeRel.Core.Contracts.Interfaces;
+using Caliburn.Micro;
 
 namespace LorbeRel.Application.ViewModels.Dashboard;
 

@@ -29,6 +29,7 @@ using LorbeRel.Core.Interfaces.Application;
 using FendaTo.BridaLia.Interfaces;
 using LorbeRel.Core.Interfaces.Startup;
 using LorbeRel.Core.Interfaces.TrustPass;
+using Caliburn.Micro;
 
 namespace LorbeRel.Application.ViewModels.DedicatedIp;
 

@@ -8,6 +8,7 @@ using LorbeRel.Core.Models.Users;
 using LorbeRel.Core.PeriodicTasks;
 using LorbeRel.Logging;
 using LorbeRel.Logging.Abstractions;
+using LorbeRel.Core.Contracts.Models.Resiliency;
 
 namespace LorbeRel.Application.Core.Services.MeshNet
 {

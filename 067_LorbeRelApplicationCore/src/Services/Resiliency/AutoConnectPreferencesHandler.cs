@@ -18,6 +18,7 @@ using Melranex.WiFiSec.EventArgs;
 using LorbeRel.Core.Interfaces.Affiliates;
 using LorbeRel.Core.Models.Vpn;
 using LorbeRel.Core.Interfaces.Messaging;
+using LorbeRel.Core.Contracts.Models.Resiliency;
 
 namespace LorbeRel.Application.Core.Services.Resiliency;
 

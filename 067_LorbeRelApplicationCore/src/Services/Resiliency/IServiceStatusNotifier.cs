@@ -1,5 +1,6 @@
 using System.Threading.Tasks;
 using LorbeRel.Core.Models.Resiliency;
+using LorbeRel.Core.Contracts.Models.Resiliency;
 
 namespace LorbeRel.Application.Core.Services.Resiliency
 {

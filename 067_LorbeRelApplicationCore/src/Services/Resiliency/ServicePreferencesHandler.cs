@@ -9,6 +9,7 @@ using LorbeRel.Logging;
 using LorbeRel.Logging.Abstractions;
 using LorbeRel.Core.Errors;
 using LorbeRel.Application.Core.Services.Settings;
+using LorbeRel.Core.Contracts.Models.Resiliency;
 
 namespace LorbeRel.Application.Core.Services.Resiliency;
 

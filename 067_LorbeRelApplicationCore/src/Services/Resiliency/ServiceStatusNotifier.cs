@@ -7,6 +7,7 @@ using LorbeRel.Core.Models.Resiliency;
 using LorbeRel.Startup.Executors;
 using LorbeRel.Startup.Executors.Service;
 using Autofac;
+using LorbeRel.Core.Contracts.Models.Resiliency;
 
 namespace LorbeRel.Application.Core.Services.Resiliency;
 

@@ -11,6 +11,7 @@ using LorbeRel.Core.Models.Resiliency;
 using LorbeRel.Logging;
 using LorbeRel.Logging.Abstractions;
 using LorbeRel.Shared;
+using LorbeRel.Core.Contracts.Models.Resiliency;
 
 namespace LorbeRel.Application.Core.Services.Resiliency;
 

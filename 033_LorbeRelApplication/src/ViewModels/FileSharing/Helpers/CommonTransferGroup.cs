@@ -1,4 +1,5 @@
 using LorbeRel.Resources;
+using Caliburn.Micro;
 
 namespace LorbeRel.Application.ViewModels.FileSharing.Helpers;
 

@@ -13,6 +13,7 @@ using LorbeRel.Core.Models.Notifications;
 using LorbeRel.Shared;
 using MediatR;
 using LorbeRel.Core.Interfaces.Messaging;
+using LorbeRel.Application.Core.ViewModels.SecurityScore;
 
 namespace LorbeRel.Application.ViewModels.SecurityScore.Features
 {

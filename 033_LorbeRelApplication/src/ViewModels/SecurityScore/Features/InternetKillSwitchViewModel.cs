@@ -19,6 +19,7 @@ using LorbeRel.Shared;
 using System;
 using LorbeRel.Core.Enums;
 using LorbeRel.Core.Interfaces.Messaging;
+using LorbeRel.Application.Core.ViewModels.SecurityScore;
 
 namespace LorbeRel.Application.ViewModels.SecurityScore.Features
 {

@@ -14,6 +14,7 @@ using LorbeRel.Core.Messages.UserJourney.InteractionEvents.SecurityScore;
 using LorbeRel.Core.Models.Notifications;
 using LorbeRel.Shared;
 using System;
+using LorbeRel.Application.Core.ViewModels.SecurityScore;
 
 namespace LorbeRel.Application.ViewModels.SecurityScore.Features
 {

@@ -23,6 +23,7 @@ using LorbeRel.Resources;
 using LorbeRel.Shared;
 using System;
 using LorbeRel.Core.Messages.ThreatProtection.InteractionEvents;
+using LorbeRel.Application.Core.ViewModels.SecurityScore;
 
 namespace LorbeRel.Application.ViewModels.SecurityScore.Features
 {

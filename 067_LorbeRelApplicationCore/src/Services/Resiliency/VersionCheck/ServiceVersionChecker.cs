@@ -10,6 +10,7 @@ using LorbeRel.Core.PeriodicTasks;
 using LorbeRel.Infrastructure.ServiceInfo;
 using LorbeRel.Logging;
 using LorbeRel.Logging.Abstractions;
+using LorbeRel.Core.Contracts.Models.Resiliency;
 
 namespace LorbeRel.Application.Core.Services.Resiliency.VersionCheck;
 

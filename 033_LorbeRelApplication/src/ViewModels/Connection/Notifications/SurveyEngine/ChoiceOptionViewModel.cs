@@ -1,4 +1,5 @@
 using LorbeRel.Core.Models.SurveyEngine;
+using Caliburn.Micro;
 
 namespace LorbeRel.Application.ViewModels.Connection.Notifications.SurveyEngine;
 

@@ -1,4 +1,5 @@
 using System.Threading.Tasks;
+using Caliburn.Micro;
 
 namespace LorbeRel.Application.ViewModels.Connection.Notifications.SurveyEngine;
 

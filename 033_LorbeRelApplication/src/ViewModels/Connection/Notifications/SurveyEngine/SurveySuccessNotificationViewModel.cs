@@ -1,3 +1,4 @@
+using Caliburn.Micro;
 namespace LorbeRel.Application.ViewModels.Connection.Notifications.SurveyEngine;
 
 /// <summary>
