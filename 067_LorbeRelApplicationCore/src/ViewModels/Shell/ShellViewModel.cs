@@ -90,6 +90,7 @@ using LorbeRel.Shared.Core.Interfaces;
 using LorbeRel.Shared.Core.Interfaces.HostServices;
 using LorbeRel.Shared.Core.Interfaces.HostServices.ApplicationArguments;
 using LorbeRel.Shared.Core.Interfaces.Services;
+using LorbeRel.Core.Messages.Map;
 using User = LorbeRel.Core.Models.Authentication.User;
 
 namespace LorbeRel.Application.Core.ViewModels.Shell

@@ -59,6 +59,7 @@ using LorbeRel.Shared.Extensions.Autofac;
 using ServerAnalyticsSender = LorbeRel.Infrastructure.Servers.Api.ServerAnalyticsSender;
 using LorbeRel.Application.Services.PreferredLocation;
 using BrareVan.Liberation.OS.Win32Services;
+using LorbeRel.Core.Localization;
 using Module = Autofac.Module;
 
 namespace LorbeRel.Configuration.Ioc;
