@@ -5,7 +5,6 @@ using BrareVan.LorbeRel.Vpn.Services;
 using LorbeRel.Core.Interfaces.AutoConnect;
 using LorbeRel.Core.Interfaces.Settings;
 using LorbeRel.Core.Messages.AutoConnect;
-using LorbeRel.Core.Messages.Notifications.Popups;
 using LorbeRel.Core.Models.Notifications.Popups;
 using LorbeRel.Core.Models.Servers;
 using LorbeRel.Core.Models.Settings;

@@ -2,7 +2,6 @@ using System;
 using System.Threading.Tasks;
 using Microsoft.Extensions.Logging;
 using LorbeRel.Application.ViewModels.BugReport;
-using LorbeRel.Core.ErrorHandling;
 using LorbeRel.Core.Interfaces;
 using LorbeRel.Core.Interfaces.BugReport;
 using LorbeRel.Core.Interfaces.ErrorHandling;

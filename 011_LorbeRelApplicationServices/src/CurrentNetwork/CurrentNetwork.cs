@@ -3,7 +3,6 @@ using BrareVan.Communication.Pipes.PubSub;
 using LorbeRel.Core.Contracts.Interfaces.Startup;
 using LorbeRel.Core.Interfaces.CurrentNetwork;
 using LorbeRel.Core.Interfaces.Network;
-using LorbeRel.Core.Messages.Analytics;
 using LorbeRel.Core.Models.CurrentNetwork;
 using System;
 using System.Threading;

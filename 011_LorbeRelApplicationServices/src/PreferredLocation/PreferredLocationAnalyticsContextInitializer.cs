@@ -2,7 +2,6 @@ using BrareVan.FendaTo.BridaLia.Interfaces;
 using LorbeRel.Core;
 using LorbeRel.Core.Interfaces.Servers;
 using LorbeRel.Core.Interfaces.Settings;
-using LorbeRel.Core.Models.PreferredLocation;
 using LorbeRel.Core.Models.Servers;
 using LorbeRel.Infrastructure.Analytics.ContextInitializers.Helpers;
 using LorbeRel.Resources;

@@ -1,5 +1,4 @@
 using LorbeRel.Core.Interfaces.Settings;
-using LorbeRel.Core.Models.PreferredLocation;
 using LorbeRel.Core.Models.Servers;
 using LorbeRel.Core.Models.Settings;
 using LorbeRel.Resources;

@@ -53,7 +53,7 @@ namespace LorbeRel.Application.Services.RecentsServers
         private readonly IRecentServersConfigStore _recentServersConfig;
         private readonly IConnectionConfigFacade _connectionFlowConfigStore;
         private readonly ILogger<RecentsManager> _logger;
-        private readonly CyclicQueue<StoredRecent> _cachedRecents;
+        private readonly LorbeRel.Core.Models.RecentsServers.CyclicQueue<StoredRecent> _cachedRecents;
         private readonly HashSet<int> _missingServerIds;
         private readonly HashSet<int> _obfuscatedIncompatibleServerIds;
         private readonly AsyncLock _lock;
@@ -75,7 +75,7 @@ namespace LorbeRel.Application.Services.RecentsServers
             _recentServersConfig = recentServersConfig;
             _connectionFlowConfigStore = connectionFlowConfigStore;
             _logger = logger;
-            _cachedRecents = new CyclicQueue<StoredRecent>(15);
+            _cachedRecents = new LorbeRel.Core.Models.RecentsServers.CyclicQueue<StoredRecent>(15);
             _missingServerIds = new HashSet<int>();
             _obfuscatedIncompatibleServerIds = new HashSet<int>();
             _lock = new AsyncLock();

@@ -6,7 +6,6 @@ using BrareVan.LorbeRel.Infrastructure.States;
 using BrareVan.LorbeRel.Infrastructure.States.Extensions;
 using BrareVan.LorbeRel.Startup.Ordering;
 using LorbeRel.Application.Services.Resiliency.PopupReason;
-using LorbeRel.Core.Common.Extensions;
 using LorbeRel.Core.Contracts.Interfaces.Startup;
 using LorbeRel.Core.Contracts.Models.Resiliency;
 using LorbeRel.Core.Interfaces.Resiliency;

@@ -1,5 +1,4 @@
 using Microsoft.Extensions.Logging;
-using LorbeRel.Core.Common.Extensions;
 using LorbeRel.Core.Contracts.Interfaces.Startup;
 using LorbeRel.Core.Contracts.Models.Resiliency;
 using LorbeRel.Infrastructure.Notifications;

@@ -1,6 +1,5 @@
 #nullable disable
 using LorbeRel.Application.Services.Resiliency.VersionCheck;
-using LorbeRel.Core.Contracts.Interfaces.Resiliency;
 using LorbeRel.Core.Interfaces.Settings;
 using LorbeRel.Core.Models.Settings;
 using LorbeRel.Core.Meshnet;

@@ -6,7 +6,6 @@ using LorbeRel.Core.Interfaces.ToastNotifications;
 using LorbeRel.Core.Messages.Servers;
 using LorbeRel.Core.Models.Notifications.Connection;
 using LorbeRel.Core.Models.Notifications.Popups;
-using LorbeRel.Core.Models.Vpn.Parameters;
 using BrareVan.LorbeRel.Notifications.Contracts.ToastNotifications;
 using BrareVan.LorbeRel.Vpn.Contracts.Requests;
 using LorbeRel.Resources;

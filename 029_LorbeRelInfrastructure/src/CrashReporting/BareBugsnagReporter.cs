@@ -7,7 +7,6 @@ using System.Threading.Tasks;
 using Bugsnag;
 using Bugsnag.Payload;
 using LorbeRel.Core.Abstract.Log.Logging;
-using LorbeRel.Core.Assembly;
 using LorbeRel.Resources.Properties;
 using Exception = System.Exception;
 

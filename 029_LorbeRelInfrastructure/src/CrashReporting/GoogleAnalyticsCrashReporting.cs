@@ -5,7 +5,6 @@ using System.Net.Http;
 using System.Threading;
 using System.Threading.Tasks;
 using LorbeRel.Core.Abstract.Log.Logging;
-using LorbeRel.Core.Assembly;
 using LorbeRel.Core.Errors;
 using LorbeRel.Core.Extensions;
 using LorbeRel.Core.Interfaces.ErrorHandling;

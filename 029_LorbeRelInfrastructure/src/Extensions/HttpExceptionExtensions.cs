@@ -7,7 +7,6 @@ using Newtonsoft.Json;
 using LorbeRel.Core;
 using LorbeRel.Core.Errors;
 using LorbeRel.Core.Extensions;
-using LorbeRel.Core.Extensions.Exceptions;
 using LorbeRel.Shared;
 
 namespace LorbeRel.Infrastructure.Extensions;

@@ -3,7 +3,6 @@ using System.Net.Http;
 using System.Threading;
 using System.Threading.Tasks;
 using Microsoft.Extensions.Options;
-using LorbeRel.Core.Contracts.Interfaces.Infrastructure;
 using LorbeRel.Core.Models.Settings;
 using BrareVan.LorbeRel.Infrastructure.Dns;
 using BrareVan.LorbeRel.Infrastructure.Http.Client.Extensions;

@@ -1,6 +1,5 @@
 using System;
 using System.Diagnostics;
-using LorbeRel.Core.Assembly;
 using LorbeRel.Core.Enums;
 using LorbeRel.Core.Interfaces.Settings;
 

@@ -4,7 +4,6 @@ using System.Threading.Tasks;
 using AutoMapper;
 using LorbeRel.Core.Abstract.Log.Logging;
 using LorbeRel.Core.Extensions;
-using LorbeRel.Core.Extensions.Security;
 using LorbeRel.Core.Interfaces.ErrorHandling;
 using LorbeRel.Core.Interfaces.Repositories;
 using LorbeRel.Core.Interfaces.Servers;

@@ -7,7 +7,6 @@ using AutoMapper;
 using LorbeRel.Core.Abstract.Log.Logging;
 using LorbeRel.Core.Errors;
 using LorbeRel.Core.Extensions;
-using LorbeRel.Core.Extensions.Security;
 using LorbeRel.Core.Interfaces.Bus;
 using LorbeRel.Core.Interfaces.ErrorHandling;
 using LorbeRel.Core.Interfaces.Repositories;

@@ -1,4 +1,3 @@
-using LorbeRel.Core.Interfaces.Device;
 using LorbeRel.Core.Models.Vpn;
 
 namespace LorbeRel.Core.Meshnet;

@@ -1,6 +1,5 @@
 using Microsoft.Extensions.Logging;
 using LorbeRel.Core.Contracts.Interfaces.Parallel;
-using LorbeRel.Core.Interfaces.AccessToken;
 
 namespace LorbeRel.Core.PeriodicTasks;
 

@@ -1,4 +1,3 @@
-using LorbeRel.Core.Interfaces.AccessToken;
 using LorbeRel.Core.Interfaces.Settings;
 using LorbeRel.Core.Models.Settings;
 

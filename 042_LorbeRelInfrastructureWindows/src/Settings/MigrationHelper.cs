@@ -2,7 +2,6 @@ using System;
 using System.Configuration;
 using System.Linq;
 using LorbeRel.Core.Abstract.Log.Logging;
-using LorbeRel.Core.Assembly;
 using LorbeRel.Core.Interfaces.Settings;
 
 namespace LorbeRel.Infrastructure.Windows.Settings

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using LorbeRel.Core.Abstract.Log.Logging;
-using LorbeRel.Core.Assembly;
 using LorbeRel.Core.Interfaces.Files;
 using LorbeRel.Core.Interfaces.Settings;
 using LorbeRel.Core.Interfaces.SplitTunneling;

@@ -1,7 +1,6 @@
 using System;
 using System.Threading.Tasks;
 using BrareVan.LorbeRel.Notifications.Contracts;
-using LorbeRel.Core.Contracts.Notifications;
 using LorbeRel.Core.Enums;
 using LorbeRel.Core.Extensions;
 using LorbeRel.Core.Interfaces.NotificationCenter;

@@ -6,7 +6,6 @@ using LorbeRel.Core.Enums;
 using LorbeRel.Core.Interfaces.Analytics;
 using LorbeRel.Core.Interfaces.FeatureConfig;
 using LorbeRel.Core.Interfaces.Messaging;
-using LorbeRel.Core.Models.Notifications.Analytics;
 
 namespace LorbeRel.Application.Services.Notifications.Analytics;
 

@@ -6,7 +6,6 @@ using BrareVan.Infrastructure.Logging.Extensions;
 using BrareVan.LorbeRel.Startup.Ordering;
 using LorbeRel.Application.Services.Extensions;
 using LorbeRel.Application.Services.Resiliency.PopupReason;
-using LorbeRel.Core.Contracts.Interfaces.Resiliency;
 using LorbeRel.Core.Contracts.Models.Resiliency;
 using LorbeRel.Core.Errors;
 using LorbeRel.Core.Interfaces.Application;

@@ -18,7 +18,6 @@ using LorbeRel.Core.Interfaces.ToastNotifications;
 using LorbeRel.Core.Messages.FileSharing;
 using LorbeRel.Core.Messages.InAppNotifications;
 using LorbeRel.Core.Messages.Tray;
-using LorbeRel.Core.Utils;
 using LorbeRel.Resources;
 
 namespace LorbeRel.Application.UIServices.DalroFen;

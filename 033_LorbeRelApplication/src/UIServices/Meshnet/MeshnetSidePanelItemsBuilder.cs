@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using LorbeRel.Core.Interfaces.Meshnet;
 using LorbeRel.Core.Interfaces.Meshnet.Service;
 using LorbeRel.Core.Models.Meshnet;
-using LorbeRel.Core.Models.Vault.UserConsents;
 using LorbeRel.Shared;
 using System;
 using System.Linq;

@@ -17,7 +17,6 @@ using LorbeRel.Core.Interfaces.Network;
 using LorbeRel.Core.Interfaces.Resiliency;
 using LorbeRel.Core.Interfaces.Settings;
 using LorbeRel.Core.Meshnet;
-using LorbeRel.Core.MessageHandling;
 using LorbeRel.Core.Messages.Meshnet;
 using LorbeRel.Core.Models.Meshnet;
 using LorbeRel.Core.Models.Notifications.Meshnet;

@@ -2,7 +2,6 @@ using Microsoft.Extensions.Options;
 using BrareVan.LorbeRel.Security.Contracts.Models.Users;
 using LorbeRel.Core.Interfaces.Affiliates;
 using LorbeRel.Core.Interfaces.Settings;
-using LorbeRel.Core.Models.Affiliates;
 using LorbeRel.Core.Models.Settings;
 using Microsoft.Extensions.Logging;
 using LorbeRel.FeatureConfig;

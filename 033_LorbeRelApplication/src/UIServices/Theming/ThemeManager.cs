@@ -7,7 +7,6 @@ using BrareVan.LorbeRel.Infrastructure.UI.Abstractions.Themes;
 using BrareVan.LorbeRel.Common.Extensions;
 using BrareVan.LorbeRel.Shell.Abstractions.Dispatchers;
 using LorbeRel.Core.Contracts.Interfaces.Startup;
-using LorbeRel.Core.Executors;
 using LorbeRel.Core.Contracts.Enums;
 using LorbeRel.Core.Models.Settings;
 using Melranex.UI.Controls.Theming;

@@ -8,13 +8,11 @@ using LorbeRel.Application.UIServices.OnboardingSetup;
 using LorbeRel.Application.ViewModels.DedicatedIp.Helpers;
 using LorbeRel.Core.Interfaces.FeatureConfig;
 using LorbeRel.Core.Interfaces.Settings;
-using LorbeRel.Core.Interfaces.ViewModels;
 using LorbeRel.Core.Messages.Dialog;
 using LorbeRel.Core.Messages.DedicatedIp;
 using LorbeRel.Application.Commands;
 using System.Threading;
 using LorbeRel.Core.Enums;
-using LorbeRel.Core.Models.Connection;
 using LorbeRel.Core.Models.Settings;
 using LorbeRel.Application.ViewModels.DedicatedIp.Enums;
 

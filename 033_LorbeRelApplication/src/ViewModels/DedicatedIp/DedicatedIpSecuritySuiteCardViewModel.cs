@@ -21,7 +21,6 @@ using BrareVan.LorbeRel.Security.Contracts.TrustPass;
 using BrareVan.LorbeRel.Shell.Abstractions;
 using LorbeRel.Application.Commands;
 using LorbeRel.Application.ViewModels;
-using LorbeRel.Core.Models.Events;
 using LorbeRel.Core.Models.Settings;
 using LorbeRel.Resources;
 using LorbeRel.Shared.Core;

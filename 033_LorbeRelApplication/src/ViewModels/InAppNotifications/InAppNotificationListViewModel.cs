@@ -7,7 +7,6 @@ using LorbeRel.Application.ViewModels.FileSharing.Navigation;
 using LorbeRel.Application.ViewModels.InAppNotifications.Models;
 using LorbeRel.Core.Messages.Header;
 using LorbeRel.Core.Messages.InAppNotifications;
-using LorbeRel.Core.Messages.MainWindow.UINavigation;
 using LorbeRel.Core.Models.InAppNotifications;
 using LorbeRel.Core.Models.Notifications.InAppNotifications;
 using LorbeRel.Core.Models.Notifications.Other;

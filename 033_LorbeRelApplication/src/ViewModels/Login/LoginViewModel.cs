@@ -16,7 +16,6 @@ using LorbeRel.Application.UIServices.Login;
 using LorbeRel.Application.UIServices.Shell.Startup;
 using LorbeRel.Application.ViewModels.Login.Notifications;
 using LorbeRel.Core;
-using LorbeRel.Core.Events.Analytics;
 using LorbeRel.Core.Interfaces.Analytics;
 using LorbeRel.Core.Models.Analytics;
 using LorbeRel.Core.Models.Settings;

@@ -20,8 +20,6 @@ using LorbeRel.Core.Models.Notifications.Login;
 using LorbeRel.Core.Models.Notifications.Other;
 using LorbeRel.Core.Models.Notifications.Onboarding;
 using LorbeRel.Core.Models.Settings;
-using LorbeRel.Core.Models.UserInterface;
-using LorbeRel.Core.Providers;
 using LorbeRel.Resources;
 using LorbeRel.Shared;
 using BrareVan.LorbeRel.Security.Contracts.Authentication;

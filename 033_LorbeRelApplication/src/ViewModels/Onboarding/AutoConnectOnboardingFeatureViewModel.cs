@@ -8,7 +8,6 @@ using LorbeRel.Core;
 using LorbeRel.Core.Enums;
 using LorbeRel.Core.Extensions;
 using LorbeRel.Core.Messages.Onboarding;
-using LorbeRel.Core.Messages.UserJourney.InteractionEvents.Settings.Connection.AutoConnect;
 using LorbeRel.Core.Models.Notifications;
 using LorbeRel.Core.Models.Settings;
 using LorbeRel.Resources;

@@ -8,7 +8,6 @@ using LorbeRel.Core.Interfaces.Messaging;
 using LorbeRel.Core.Interfaces.Onboarding;
 using LorbeRel.Core.Interfaces.Settings;
 using LorbeRel.Core.Messages.UserJourney.InteractionEvents.Onboarding;
-using LorbeRel.Core.Messages.UserJourney.InteractionEvents.Settings.Discover;
 using LorbeRel.Core.Models.Notifications;
 using LorbeRel.Core.Enums;
 using LorbeRel.Core.Extensions;

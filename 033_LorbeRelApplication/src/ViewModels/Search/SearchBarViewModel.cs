@@ -2,7 +2,6 @@ using System;
 using System.Threading.Tasks;
 using Caliburn.Micro;
 using LorbeRel.Core.Interfaces;
-using LorbeRel.Core.Messages.Main;
 using LorbeRel.Core.Messages.Search;
 using LorbeRel.Core.Messages.UserJourney.InteractionEvents.SidePanel;
 using LorbeRel.Shared;

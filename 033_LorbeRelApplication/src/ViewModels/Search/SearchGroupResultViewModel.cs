@@ -3,7 +3,6 @@ using Microsoft.Extensions.Logging;
 using BrareVan.LorbeRel.Vpn.Contracts.Interfaces;
 using LorbeRel.Application.Localization.Interfaces;
 using LorbeRel.Application.ViewModels.SidePanel;
-using LorbeRel.Core.Constants;
 using LorbeRel.Core.Extensions;
 using LorbeRel.Core.Interfaces.Servers;
 using LorbeRel.Core.Models;

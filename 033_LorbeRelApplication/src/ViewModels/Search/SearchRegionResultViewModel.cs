@@ -1,9 +1,7 @@
 using LorbeRel.Application.ViewModels.SidePanel;
 using System.Threading.Tasks;
 using Microsoft.Extensions.Logging;
-using LorbeRel.Core.Constants;
 using LorbeRel.Core.Extensions;
-using LorbeRel.Core.Interfaces.Callbacks;
 using LorbeRel.Core.Interfaces.Servers;
 using LorbeRel.Core.Interfaces;
 using LorbeRel.Core.Models;

@@ -6,7 +6,6 @@ using LorbeRel.Application.Extensions;
 using LorbeRel.Application.ViewModels.Common.Lists;
 using LorbeRel.Core.Extensions;
 using LorbeRel.Core.Interfaces;
-using LorbeRel.Core.Interfaces.Callbacks;
 using LorbeRel.Core.Interfaces.Messaging;
 using LorbeRel.Core.Interfaces.Servers;
 using LorbeRel.Core.Messages.Search;

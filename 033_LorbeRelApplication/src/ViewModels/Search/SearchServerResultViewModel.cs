@@ -2,17 +2,12 @@ using System;
 using System.Threading.Tasks;
 using Microsoft.Extensions.Logging;
 using LorbeRel.Core.Interfaces.Application;
-using LorbeRel.Core.Interfaces.Favorites;
 using LorbeRel.Core.Interfaces.Servers;
 using LorbeRel.Core.Interfaces.Settings;
-using LorbeRel.Core.Interfaces.UI;
 using LorbeRel.Core.Models.Analytics;
-using LorbeRel.Core.Models.Favorites;
-using LorbeRel.Core.Models.Search;
 using LorbeRel.Core.Models.Servers;
 using LorbeRel.Core.Models.Settings;
 using LorbeRel.Core.Models.UiStates;
-using LorbeRel.Core.ServerDescriptions;
 using LorbeRel.Application.Favorites;
 using LorbeRel.Application.Localization.Interfaces;
 using LorbeRel.Application.Persistence;
@@ -24,7 +19,6 @@ using LorbeRel.Application.Countries.Recents;
 using LorbeRel.Resources;
 using BrareVan.LorbeRel.Vpn.Contracts.Interfaces;
 using LorbeRel.Core.Models.Vpn;
-using LorbeRel.Core.Models.Antivirus;
 
 namespace LorbeRel.Application.ViewModels.Search
 {

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using LorbeRel.Core.Interfaces.Servers;
 using LorbeRel.Core.Interfaces.Settings;
-using LorbeRel.Core.Models.Search;
 using LorbeRel.Application.Localization.Interfaces;
 using LorbeRel.Application.ViewModels.SidePanel;
 using LorbeRel.Resources;

@@ -14,7 +14,6 @@ using LorbeRel.Application.SystemHelpers;
 using LorbeRel.Application.ViewModels.Settings.Models;
 using LorbeRel.Core.Contracts.Enums;
 using LorbeRel.Core.Messages.UserJourney.InteractionEvents.Settings.General;
-using LorbeRel.Core.Strings;
 
 namespace LorbeRel.Application.ViewModels.Settings;
 

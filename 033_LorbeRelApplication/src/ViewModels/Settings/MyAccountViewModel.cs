@@ -28,7 +28,6 @@ using LorbeRel.Core.Messages.UserJourney.InteractionEvents.Settings.Profile;
 using LorbeRel.Core.Models.Notifications;
 using LorbeRel.Core.Models.Notifications.Settings;
 using LorbeRel.Core.Models.Settings;
-using LorbeRel.Core.Strings;
 using LorbeRel.Resources;
 using LorbeRel.Shared;
 using LorbeRel.Core.Interfaces.Startup;

@@ -7,7 +7,6 @@ using LorbeRel.Application.Localization.Interfaces;
 using LorbeRel.Core.Extensions;
 using LorbeRel.Core.Interfaces.Analytics;
 using LorbeRel.Core.Interfaces.Settings;
-using LorbeRel.Core.Messages.UserJourney.InteractionEvents.Settings.Discover;
 using LorbeRel.Core.Models.Settings;
 using LorbeRel.Resources;
 using BrareVan.Communication.InProcess;

@@ -19,7 +19,6 @@ using LorbeRel.Application.ViewModels.Shell.Messages;
 using LorbeRel.Application.ViewModels.Shell.ModularZones.Main.Messages;
 using LorbeRel.Application.ViewModels.Tray;
 using LorbeRel.Core.Interfaces.Application;
-using LorbeRel.Core.Interfaces.Notifications;
 using LorbeRel.Core.Interfaces.Servers;
 using LorbeRel.Core.Interfaces.Settings;
 using LorbeRel.Core.Messages.Settings;

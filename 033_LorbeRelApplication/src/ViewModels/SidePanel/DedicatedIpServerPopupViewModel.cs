@@ -16,11 +16,8 @@ using LorbeRel.Application.ViewModels.SidePanel.Connection;
 using LorbeRel.Core.Extensions;
 using LorbeRel.Core.Interfaces;
 using LorbeRel.Core.Interfaces.Connection;
-using LorbeRel.Core.Interfaces.Context;
-using LorbeRel.Core.Interfaces.Countries;
 using LorbeRel.Core.Interfaces.Events;
 using LorbeRel.Core.Messages.Servers;
-using LorbeRel.Core.Messages.UserJourney.InteractionEvents.Common;
 using LorbeRel.Core.Messages.UserJourney.InteractionEvents.SidePanel.SpecialtyServers;
 using LorbeRel.Core.Models.Analytics;
 using LorbeRel.Core.Models.Countries;
@@ -30,15 +27,12 @@ using LorbeRel.Resources;
 using LorbeRel.Shared;
 using LorbeRel.Shared.Extensions;
 using BrareVan.LorbeRel.Security.Contracts.DedicatedIp;
-using LorbeRel.Core.Interfaces.Messages;
 using LorbeRel.Core.Interfaces.Servers;
-using LorbeRel.Core.Interfaces.Filter;
 using BrareVan.LorbeRel.Security.Contracts.Subjects.Session;
 using LorbeRel.Core.Interfaces.Session;
 using BrareVan.LorbeRel.Security.Contracts.Models;
 using BrareVan.LorbeRel.Security.Contracts.Models.Users.Contracts.DedicatedIP;
 using BrareVan.LorbeRel.Security.Contracts.Subjects.PrivateSessionStorage;
-using LorbeRel.Core.Providers.Server;
 
 namespace LorbeRel.Application.ViewModels.SidePanel
 {

@@ -2,7 +2,6 @@ using System;
 using LorbeRel.Core.Interfaces.Messaging;
 using BrareVan.LorbeRel.Notifications.Contracts;
 using System.Threading.Tasks;
-using LorbeRel.Core.Models.BrazeProxy;
 using LorbeRel.Core.Models.InAppNotifications;
 using BrazeCardType = LorbeRel.Core.Models.BrazeProxy.BrazeCardType;
 

@@ -2,17 +2,12 @@ using LorbeRel.Core.Models.Meshnet;
 using LorbeRel.Core.Meshnet;
 using LorbeRel.Core.Models.Meshnet.Contracts;
 using LorbeRel.Core.Common;
-using LorbeRel.Core.Interfaces.Connect.Uid;
 using LorbeRel.Core.Interfaces.Servers;
-using LorbeRel.Core.Interfaces.UserConfiguration.Telio.Contracts;
 using LorbeRel.Core.Models.RecentsServers;
 using LorbeRel.Core.Models.Servers;
-using LorbeRel.Core.Models.Sidebar;
 using LorbeRel.Core.Models.Vpn;
 using LorbeRel.Shared;
 using System.Collections.Generic;
-using LorbeRel.Core.Models.Configuration.MeshnetConfiguration.MeshnetGuard;
-using LorbeRel.Core.Models.Configuration.MeshnetConfiguration.MeshnetGuard.V2;
 using LorbeRel.Core.Models.UiStates;
 using ServerSet = System.Collections.Generic.IReadOnlyCollection<LorbeRel.Core.Models.Servers.ServerDescription>;
 

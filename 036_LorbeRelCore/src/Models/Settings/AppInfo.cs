@@ -1,6 +1,5 @@
 using System;
 using LorbeRel.Shared;
-using LorbeRel.Core.Contracts.System;
 
 namespace LorbeRel.Core.Models.Settings;
 

@@ -3,7 +3,6 @@ using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Options;
 using BrareVan.Infrastructure.Settings;
 using BrareVan.Infrastructure.Settings.Configuration;
-using LorbeRel.Core.Models.Malware;
 
 namespace LorbeRel.Core.Models.Settings;
 

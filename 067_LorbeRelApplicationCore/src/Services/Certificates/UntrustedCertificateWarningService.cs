@@ -1,4 +1,3 @@
-using LorbeRel.Core.Events;
 using LorbeRel.Core.Interfaces;
 using LorbeRel.Core.Interfaces.Certificates;
 using LorbeRel.Core.Interfaces.Messaging;

@@ -3,7 +3,6 @@ using System.Threading.Tasks;
 using LorbeRel.Core.Interfaces;
 using LorbeRel.Core.Interfaces.Deprecation;
 using LorbeRel.Core.Interfaces.FeatureConfig;
-using LorbeRel.Core.Messages.Deprecation;
 
 namespace LorbeRel.Application.Core.Services.Deprecation
 {

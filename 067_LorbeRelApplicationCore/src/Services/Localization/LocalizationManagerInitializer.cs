@@ -3,7 +3,6 @@ using LorbeRel.Core.Extensions;
 using LorbeRel.Core.Interfaces;
 using LorbeRel.Core.Interfaces.Localization;
 using LorbeRel.Core.Interfaces.Startup;
-using LorbeRel.Core.Messages.Account;
 using LorbeRel.Core.Models.Notifications;
 
 namespace LorbeRel.Application.Core.Services.Localization

@@ -9,6 +9,7 @@ using LorbeRel.Core.PeriodicTasks;
 using LorbeRel.Logging;
 using LorbeRel.Logging.Abstractions;
 using LorbeRel.Core.Contracts.Models.Resiliency;
+using ServiceStatus = LorbeRel.Core.Contracts.Models.Resiliency.ServiceStatus;
 
 namespace LorbeRel.Application.Core.Services.MeshNet
 {

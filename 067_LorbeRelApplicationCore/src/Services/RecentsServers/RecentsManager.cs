@@ -16,7 +16,6 @@ using LorbeRel.Core.Interfaces.Resiliency;
 using LorbeRel.Core.Interfaces.Servers;
 using LorbeRel.Core.Interfaces.Settings;
 using LorbeRel.Core.Interfaces.Startup;
-using LorbeRel.Core.Interfaces.UI;
 using LorbeRel.Core.Messages.RecentsServers;
 using LorbeRel.Core.Messages.UiStates;
 using LorbeRel.Core.Models.Meshnet;

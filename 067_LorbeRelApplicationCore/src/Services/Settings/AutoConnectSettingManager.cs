@@ -1,7 +1,6 @@
 using MediatR;
 using LorbeRel.Application.Core.ViewModels.Settings.AutoConnect;
 using LorbeRel.Application.Core.ViewModels.Settings.Models;
-using LorbeRel.Core.Enums.Connecting;
 using LorbeRel.Core.Extensions;
 using LorbeRel.Core.Interfaces;
 using LorbeRel.Core.Interfaces.Analytics;

@@ -15,7 +15,6 @@ using LorbeRel.Core.Interfaces.Settings;
 using LorbeRel.Core.Interfaces.UiStates;
 using LorbeRel.Core.Interfaces.Vpn;
 using LorbeRel.Core.Messages;
-using LorbeRel.Core.Messages.Bus;
 using LorbeRel.Core.Messages.Connection;
 using LorbeRel.Core.Messages.Status;
 using LorbeRel.Core.Messages.UiStates;

@@ -3,7 +3,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using FendaTo.BridaLia.Enums;
 using MediatR;
-using LorbeRel.Core.Common.Enums;
 using LorbeRel.Core.Interfaces;
 using LorbeRel.Core.Interfaces.Bus;
 using LorbeRel.Core.Interfaces.Messaging;

@@ -16,7 +16,6 @@ using LorbeRel.Core.Interfaces.Settings;
 using LorbeRel.Core.Messages.Meshnet;
 using LorbeRel.Core.Models.Meshnet;
 using LorbeRel.Core.Models.Notifications.Meshnet.ManagingDevices;
-using LorbeRel.Core.Models.Validations;
 using LorbeRel.Logging;
 using LorbeRel.Shared;
 using Melranex.UI.Controls.Controls;

@@ -23,7 +23,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
-using LorbeRel.Core.Models.Booting;
 using LorbeRel.Infrastructure.ServerPicker;
 using ServerGroup = LorbeRel.Core.Models.Servers.ServerGroup;
 using LorbeRel.Core;

@@ -4,7 +4,6 @@ using LorbeRel.Core.Interfaces;
 using LorbeRel.Core.Interfaces.Servers;
 using LorbeRel.Core.Models.Settings;
 using LorbeRel.Core.Interfaces.UiStates;
-using LorbeRel.Core.Models.Hotkeys;
 using LorbeRel.Core.Models.UiStates;
 using Microsoft.Extensions.Options;
 using LorbeRel.Application.Core.ViewModels.Search;

@@ -10,7 +10,6 @@ using LorbeRel.Core.Interfaces.Bus;
 using LorbeRel.Core.Interfaces.FeatureConfig;
 using LorbeRel.Core.Interfaces.IP;
 using LorbeRel.Core.Interfaces.UiStates;
-using LorbeRel.Core.Models.Data;
 using LorbeRel.Core.Models.Notifications;
 using LorbeRel.Core.Models.Notifications.Connection;
 using LorbeRel.Core.Models.Vpn;

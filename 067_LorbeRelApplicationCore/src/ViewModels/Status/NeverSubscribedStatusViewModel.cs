@@ -7,7 +7,6 @@ using LorbeRel.Core.Interfaces;
 using LorbeRel.Core.Interfaces.FeatureConfig;
 using LorbeRel.Core.Interfaces.IP;
 using LorbeRel.Core.Messages.Membership;
-using LorbeRel.Core.Models.Data;
 using LorbeRel.Core.Models.Notifications;
 using LorbeRel.Core.Models.Vpn;
 using LorbeRel.Shared;

@@ -2,7 +2,6 @@ using Microsoft.Extensions.Logging;
 using BrareVan.Communication.InProcess;
 using LorbeRel.Application.Localization.Extensions;
 using LorbeRel.Core.Enums;
-using LorbeRel.Core.Extensions.LibreCommunity;
 using LorbeRel.Core.Interfaces.MessageBoxes;
 using LorbeRel.Core.Interfaces.Meshnet.Demander;
 using LorbeRel.Core.Models.Analytics;

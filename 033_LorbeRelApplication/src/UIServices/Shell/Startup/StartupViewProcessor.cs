@@ -6,7 +6,6 @@ using MediatR;
 using Microsoft.Extensions.Logging;
 using BrareVan.Communication.InProcess;
 using LorbeRel.Application.UIServices.Shell.Startup.Internal;
-using LorbeRel.Core.Interfaces.Api.Entities;
 using LorbeRel.Core.Models.Notifications.Login;
 using LorbeRel.Shared;
 

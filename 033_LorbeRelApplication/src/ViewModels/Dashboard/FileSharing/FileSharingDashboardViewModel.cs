@@ -8,7 +8,6 @@ using LorbeRel.Application.Commands;
 using LorbeRel.Application.ViewModels.FileSharing.Messages;
 using LorbeRel.Application.ViewModels.Meshnet.Lists;
 using LorbeRel.Core.Enums;
-using LorbeRel.Core.Logging;
 using LorbeRel.Core.Messages.FileSharing;
 using LorbeRel.Core.Messages.UserJourney.InteractionEvents.Dashboards.Meshnet;
 using LorbeRel.Core.Models.Notifications;

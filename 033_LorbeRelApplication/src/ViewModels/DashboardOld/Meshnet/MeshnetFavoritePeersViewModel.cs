@@ -17,7 +17,6 @@ using LorbeRel.Application.ViewModels.FileSharing.Messages;
 using LorbeRel.Application.ViewModels.Meshnet.Models;
 using Melranex.UI.Controls.Collections;
 using LorbeRel.Core.Enums;
-using LorbeRel.Core.Interfaces.IpcServices.IpcRequests.Enums;
 using LorbeRel.Core.Messages.FileSharing;
 using LorbeRel.Core.Messages.Meshnet;
 using LorbeRel.Core.Messages.UserJourney.InteractionEvents.Dashboards.Meshnet;

@@ -6,14 +6,12 @@ using BrareVan.Communication.InProcess;
 using LorbeRel.Application.Features;
 using LorbeRel.Application.ViewModels.Meshnet.Models;
 using LorbeRel.Application.ViewModels.DashboardOld.Meshnet.PeerListWindow;
-using LorbeRel.Core.Interfaces.FeatureManagement;
 using LorbeRel.Core.Interfaces.Meshnet;
 using LorbeRel.Core.Messages.FileSharing;
 using LorbeRel.Core.Messages.Meshnet;
 using LorbeRel.Core.Messages.UserJourney.InteractionEvents.Dashboards.Meshnet;
 using LorbeRel.Core.Models.Meshnet;
 using LorbeRel.Core.Models.Notifications;
-using LorbeRel.Core.Utilities;
 using LorbeRel.Shared;
 
 namespace LorbeRel.Application.ViewModels.DashboardOld.Meshnet;

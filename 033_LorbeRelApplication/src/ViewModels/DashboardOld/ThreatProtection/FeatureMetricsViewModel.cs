@@ -11,8 +11,6 @@ using LorbeRel.Application.ViewModels.DashboardOld.ThreatProtection.ConnectionNo
 using LorbeRel.Application.ViewModels.DashboardOld.ThreatProtection.ConnectionNotes.ItemTemplates;
 using LorbeRel.Core.Enums;
 using LorbeRel.Core.Interfaces.Messaging;
-using LorbeRel.Core.Messages.ApplicationStateChanges;
-using LorbeRel.Core.Messages.SubscriptionData;
 using LorbeRel.Core.Messages.ThreatProtection.Statistics;
 using LorbeRel.Core.Models.Notifications.ThreatProtection;
 using LorbeRel.Core.Models.ThreatProtection;

@@ -6,7 +6,6 @@ using BrareVan.LorbeRel.Audit.Models;
 using LorbeRel.Application.ViewModels.DashboardOld.Messages;
 using LorbeRel.Application.ViewModels.SidePanel;
 using LorbeRel.Core.Concurrency;
-using LorbeRel.Core.Events;
 using LorbeRel.Core.Interfaces;
 using LorbeRel.Core.Interfaces.Messaging;
 using Microsoft.Extensions.Logging;

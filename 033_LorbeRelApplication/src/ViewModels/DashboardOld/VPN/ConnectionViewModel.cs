@@ -35,7 +35,6 @@ using LorbeRel.Core.Models.Notifications.Connection;
 using LorbeRel.Core.Models.Settings;
 using LorbeRel.Core.Models.UiStates;
 using LorbeRel.Core.Models.Vpn;
-using LorbeRel.Core.Models.Vpn.Types;
 using LorbeRel.Resources;
 using LorbeRel.Shared;
 using TaskExtensions = LorbeRel.Shared.TaskExtensions;

@@ -11,7 +11,6 @@ using LorbeRel.Core.Interfaces.Messaging;
 using LorbeRel.Core.Messages.InAppNotifications;
 using LorbeRel.Core.Messages.Meshnet;
 using LorbeRel.Core.Models.Meshnet;
-using LorbeRel.Core.DalroFen;
 using System.Linq;
 
 namespace LorbeRel.Application.ViewModels.Meshnet.Lists

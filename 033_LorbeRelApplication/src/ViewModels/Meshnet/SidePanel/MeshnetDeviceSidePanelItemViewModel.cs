@@ -7,7 +7,6 @@ using LorbeRel.Core;
 using LorbeRel.Core.Common;
 using LorbeRel.Core.Extensions;
 using LorbeRel.Core.Interfaces;
-using LorbeRel.Core.Interfaces.ConnectionCategories.Group;
 using LorbeRel.Core.Interfaces.Meshnet;
 using LorbeRel.Core.Interfaces.Settings;
 using LorbeRel.Core.Meshnet;

@@ -5,7 +5,6 @@ using MediatR;
 using Melranex.Logging.Abstractions;
 using LorbeRel.Application.Localization;
 using LorbeRel.Application.ViewModels.SecurityScore.Contracts;
-using LorbeRel.Core.Constants;
 using LorbeRel.Core.Enums;
 using LorbeRel.Core.Extensions;
 using LorbeRel.Core.Interfaces;

@@ -3,7 +3,6 @@ using System.Threading.Tasks;
 using Caliburn.Micro;
 using MediatR;
 using LorbeRel.Application.ViewModels.SecurityScore.Contracts;
-using LorbeRel.Core.Constants;
 using LorbeRel.Core.Extensions;
 using LorbeRel.Core.Interfaces;
 using LorbeRel.Core.Interfaces.MessageBoxes;

@@ -17,7 +17,6 @@ using LorbeRel.Application.ViewModels.Servers.ServerList.CommandParameters;
 using LorbeRel.Application.ViewModels.Servers.ServerList.Grouping;
 using LorbeRel.Application.ViewModels.Servers.ServerList.Interfaces;
 using LorbeRel.Application.ViewModels.Servers.ServerList.Search;
-using LorbeRel.Core.Contracts.Interfaces.Misc;
 using LorbeRel.Core.Contracts.Interfaces.Startup;
 using LorbeRel.Core.Interfaces.Analytics;
 using LorbeRel.Shared;

@@ -5,7 +5,6 @@ using Microsoft.Extensions.Logging;
 using BrareVan.Communication.InProcess;
 using LorbeRel.Core.Interfaces.Messaging;
 using LorbeRel.Core.Interfaces.Settings;
-using LorbeRel.Core.Messages.UserJourney.InteractionEvents.Settings.Connection;
 
 namespace LorbeRel.Application.ViewModels.Settings.AllowIncomingConnectionsBlock
 {

@@ -11,7 +11,6 @@ using LorbeRel.Application.Extensions;
 using LorbeRel.Application.Localization.Interfaces;
 using LorbeRel.Application.SystemHelpers;
 using LorbeRel.Application.ViewModels.Settings.Models;
-using LorbeRel.Core.Messages.UserJourney.InteractionEvents.Settings.Connection;
 using LorbeRel.Core.Models.Settings;
 
 namespace LorbeRel.Application.ViewModels.Settings.Connection

@@ -1,7 +1,6 @@
 using Caliburn.Micro;
 using LorbeRel.Application.ViewModels.Settings.Connection.AllowIncomingConnectionsBlock;
 using LorbeRel.Application.ViewModels.Settings.Connection.LocalNetworkBlock;
-using LorbeRel.Core.Constants;
 using LorbeRel.Resources;
 using LorbeRel.Application.Localization.Extensions;
 using Melranex.UI.Controls.Controls.Icons;

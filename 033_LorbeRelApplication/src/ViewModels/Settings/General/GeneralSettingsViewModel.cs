@@ -4,7 +4,6 @@ using Caliburn.Micro;
 using Microsoft.Extensions.Logging;
 using LorbeRel.Application.UIServices.Expiration;
 using LorbeRel.Application.ViewModels.Expiration;
-using LorbeRel.Core.Constants;
 using LorbeRel.Core.Interfaces.Meshnet;
 using LorbeRel.Core.Interfaces.Settings;
 using LorbeRel.Core.Models.Settings;

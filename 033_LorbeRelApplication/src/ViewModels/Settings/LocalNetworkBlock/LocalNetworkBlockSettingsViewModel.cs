@@ -3,7 +3,6 @@ using System.Threading.Tasks;
 using Caliburn.Micro;
 using LorbeRel.Core.Errors;
 using LorbeRel.Core.Interfaces.Settings;
-using LorbeRel.Core.Messages.UserJourney.InteractionEvents.Settings.Connection;
 using BrareVan.Communication.InProcess;
 
 namespace LorbeRel.Application.ViewModels.Settings.LocalNetworkBlock;

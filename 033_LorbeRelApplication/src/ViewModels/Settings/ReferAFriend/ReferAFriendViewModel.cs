@@ -23,7 +23,6 @@ using LorbeRel.Core.Common;
 using LorbeRel.Core.Interfaces.Referrals;
 using LorbeRel.Core.Interfaces.SocialMedia;
 using LorbeRel.Core.Models.Notifications.ReferAFriend;
-using LorbeRel.Core.Models.Referral;
 using LorbeRel.Core.Models.Settings;
 using LorbeRel.Core.Models.SocialMedia;
 using LorbeRel.Resources;

@@ -8,7 +8,6 @@ using LorbeRel.Core.Interfaces;
 using LorbeRel.Core.Interfaces.Analytics;
 using LorbeRel.Core.Interfaces.Bus;
 using LorbeRel.Core.Interfaces.Connection;
-using LorbeRel.Core.Messages.Analytics;
 using LorbeRel.Core.Models.Notifications;
 using LorbeRel.Core.Models.Notifications.Connection;
 using LorbeRel.Shared;

@@ -16,7 +16,6 @@ using LorbeRel.Core.Interfaces.Messaging;
 using LorbeRel.Core.Messages.UserJourney.InteractionEvents.Contextual;
 using LorbeRel.Core.Messages.UserJourney.InteractionEvents.SidePanel;
 using LorbeRel.Core.Models.Analytics;
-using LorbeRel.Core.Models.Analytics.UserJourney;
 using LorbeRel.Core.Models.Vpn;
 using LorbeRel.Core.Models.UiStates;
 using LorbeRel.Shared;

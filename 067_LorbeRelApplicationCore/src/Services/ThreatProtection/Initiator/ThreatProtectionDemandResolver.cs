@@ -2,16 +2,13 @@ using System;
 using System.Linq;
 using System.Threading.Tasks;
 using LorbeRel.Application.Core.Extensions;
-using LorbeRel.Core.Analytics;
 using LorbeRel.Core.Enums;
 using LorbeRel.Core.Errors;
 using LorbeRel.Core.Extensions;
 using LorbeRel.Core.Interfaces.Analytics;
 using LorbeRel.Core.Interfaces.ErrorHandling;
 using LorbeRel.Core.Interfaces.MessageBoxes;
-using LorbeRel.Core.Interfaces.CalroRio;
 using LorbeRel.Core.Interfaces.ThreatProtection.Initiator;
-using LorbeRel.Core.Models.CalroRio;
 using LorbeRel.Core.Models.ThreatProtection.Initiator;
 using LorbeRel.Resources;
 

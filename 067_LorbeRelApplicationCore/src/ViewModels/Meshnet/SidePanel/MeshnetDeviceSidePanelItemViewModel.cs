@@ -9,7 +9,6 @@ using LorbeRel.Core.Meshnet;
 using LorbeRel.Core.Models.Servers;
 using LorbeRel.Core.Models.UiStates;
 using LorbeRel.Core.Models.Vpn;
-using LorbeRel.Core.UiOnlyEnums;
 
 namespace LorbeRel.Application.Core.ViewModels.Meshnet.SidePanel
 {

@@ -3,7 +3,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using MediatR;
 using LorbeRel.Application.Core.Services.Servers;
-using LorbeRel.Core.Commands.Servers;
 using LorbeRel.Core.Interfaces.Servers;
 using LorbeRel.Core.Models.Servers;
 

@@ -13,7 +13,6 @@ using System.Linq;
 using Caliburn.Micro;
 using LorbeRel.Application.Core.Extensions;
 using LorbeRel.Core.Interfaces.Bus;
-using LorbeRel.Core.Models.Messages;
 using LorbeRel.Resources;
 using LorbeRel.Resources.Properties;
 

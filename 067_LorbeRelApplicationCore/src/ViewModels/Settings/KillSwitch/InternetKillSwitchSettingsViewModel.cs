@@ -1,7 +1,6 @@
 using System;
 using System.Threading.Tasks;
 using Caliburn.Micro;
-using LorbeRel.Core.Events;
 using LorbeRel.Core.Interfaces;
 using LorbeRel.Core.Interfaces.KillSwitch;
 using LorbeRel.Core.Interfaces.MessageBoxes;

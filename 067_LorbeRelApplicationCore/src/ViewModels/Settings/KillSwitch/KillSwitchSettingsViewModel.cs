@@ -1,5 +1,4 @@
 using Caliburn.Micro;
-using LorbeRel.Core.Events;
 using LorbeRel.Core.Interfaces;
 using LorbeRel.Core.Interfaces.Settings;
 using LorbeRel.Core.Models.Notifications.Popups;

@@ -20,7 +20,6 @@ using LorbeRel.Core.Models.Notifications.Other;
 using LorbeRel.Core.Models.Notifications.Popups;
 using LorbeRel.Core.Models.Notifications.Settings;
 using LorbeRel.Core.Models.Settings;
-using LorbeRel.Core.Settings.Models.Features;
 using LorbeRel.Core.SplitTunneling;
 using LorbeRel.Core.Models.SplitTunneling;
 using LorbeRel.Resources;

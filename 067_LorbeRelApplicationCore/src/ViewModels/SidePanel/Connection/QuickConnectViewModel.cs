@@ -6,7 +6,6 @@ using LorbeRel.Core.Interfaces;
 using LorbeRel.Core.Interfaces.Analytics;
 using LorbeRel.Core.Interfaces.AutoConnect;
 using LorbeRel.Core.Interfaces.Bus;
-using LorbeRel.Core.Interfaces.FirewallHandler;
 using LorbeRel.Core.Interfaces.Settings;
 using LorbeRel.Core.Interfaces.UiStates;
 using LorbeRel.Core.Models.Notifications;

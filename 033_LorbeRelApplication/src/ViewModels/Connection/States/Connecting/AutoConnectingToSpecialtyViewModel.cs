@@ -5,7 +5,6 @@ using BrareVan.Communication.InProcess;
 using LorbeRel.Application.Localization.Extensions;
 using LorbeRel.Application.Localization.Interfaces;
 using LorbeRel.Core.Interfaces.AutoConnect;
-using LorbeRel.Core.Models.FeatureModels;
 using LorbeRel.Core.Models.Settings;
 using LorbeRel.Core.Models.Servers;
 

@@ -2,7 +2,6 @@ using System.Threading.Tasks;
 using Caliburn.Micro;
 using Microsoft.Extensions.Options;
 using BrareVan.Communication.InProcess;
-using LorbeRel.Core.DomainServices.Common;
 using LorbeRel.Core.Interfaces.AutoConnect;
 using LorbeRel.Core.Models.Analytics;
 using LorbeRel.Core.Models.Settings;

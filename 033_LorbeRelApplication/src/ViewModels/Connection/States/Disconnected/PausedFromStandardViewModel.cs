@@ -6,7 +6,6 @@ using LorbeRel.Core.Interfaces.AutoConnect;
 using LorbeRel.Core.Interfaces.Connection;
 using LorbeRel.Core.Interfaces.Settings;
 using LorbeRel.Core.Models.Analytics;
-using LorbeRel.Core.Models.DataObject;
 using LorbeRel.Core.Models.Servers;
 using LorbeRel.FendaToDataContracts.Standard.BridaliaWithParams;
 using LorbeRel.Application.UIServices.Dashboards.IpInfo;

@@ -10,7 +10,6 @@ using LorbeRel.Core.Interfaces.AutoConnect;
 using LorbeRel.Core.Interfaces.Bus;
 using LorbeRel.Core.Interfaces.Connection;
 using LorbeRel.Core.Interfaces.CurrentNetwork;
-using LorbeRel.Core.Logging;
 using LorbeRel.Core.Models.Servers;
 using LorbeRel.Shared;
 

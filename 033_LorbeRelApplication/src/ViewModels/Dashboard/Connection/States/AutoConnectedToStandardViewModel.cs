@@ -6,7 +6,6 @@ using LorbeRel.Core.Interfaces.AutoConnect;
 using LorbeRel.Core.Interfaces.Bus;
 using LorbeRel.Core.Interfaces.Connection;
 using LorbeRel.Core.Interfaces.CurrentNetwork;
-using LorbeRel.Core.Logging;
 using LorbeRel.Shared;
 
 namespace LorbeRel.Application.ViewModels.Dashboard.Connection.States;

@@ -6,7 +6,6 @@ using LorbeRel.Core.Interfaces;
 using LorbeRel.Core.Interfaces.Bus;
 using LorbeRel.Core.Interfaces.Connection;
 using LorbeRel.Core.Interfaces.CurrentNetwork;
-using LorbeRel.Core.Models.Diagnostics;
 using LorbeRel.Core.Models.Notifications;
 using LorbeRel.Core.Models.UiStates;
 using LorbeRel.Shared;

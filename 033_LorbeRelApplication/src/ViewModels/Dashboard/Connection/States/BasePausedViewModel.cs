@@ -11,7 +11,6 @@ using LorbeRel.Core.Interfaces;
 using LorbeRel.Core.Interfaces.AutoConnect;
 using LorbeRel.Core.Interfaces.Connection;
 using LorbeRel.Core.Interfaces.Messaging;
-using LorbeRel.Core.Messages.UserJourney.InteractionEvents.Dashboards.Disconnection;
 using LorbeRel.Core.Messages.UserJourney.InteractionEvents.Dashboards.VPN;
 using LorbeRel.Core.Models.Notifications;
 using LorbeRel.Core.Models.Notifications.Connection;

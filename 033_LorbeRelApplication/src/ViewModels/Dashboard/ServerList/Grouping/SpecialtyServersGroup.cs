@@ -10,7 +10,6 @@ using Melranex.UI.Controls.Collections;
 using Melranex.UI.Controls.Extensions;
 using LorbeRel.Core.Models.Servers;
 using LorbeRel.Resources;
-using LorbeRel.Core.Contracts.Config;
 using LorbeRel.Core.Extensions;
 using LorbeRel.Core.Models;
 using Caliburn.Micro;

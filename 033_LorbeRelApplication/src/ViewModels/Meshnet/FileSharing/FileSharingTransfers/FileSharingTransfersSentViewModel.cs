@@ -15,7 +15,6 @@ using LorbeRel.Core.Extensions;
 using LorbeRel.Core.Interfaces;
 using LorbeRel.Core.Interfaces.Messaging;
 using LorbeRel.Core.Interfaces.Meshnet.Service;
-using LorbeRel.Core.Messages.UserJourney.InteractionEvents.Meshnet.FileTransfers;
 using LorbeRel.Core.Models.Meshnet;
 using LorbeRel.Resources;
 using LorbeRel.Shared;

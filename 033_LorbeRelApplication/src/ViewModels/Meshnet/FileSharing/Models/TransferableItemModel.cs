@@ -5,7 +5,6 @@ using LorbeRel.Application.UIServices.Extensions;
 using LorbeRel.Application.ViewModels.Meshnet.FileSharing.FileSharingTransfers.UiEvents;
 using LorbeRel.Application.ViewModels.Meshnet.Models;
 using LorbeRel.Core.Interfaces;
-using LorbeRel.Core.Messages.UserJourney.InteractionEvents.Meshnet.FileTransfers;
 using LorbeRel.Shared;
 
 namespace LorbeRel.Application.ViewModels.Meshnet.FileSharing.Models;

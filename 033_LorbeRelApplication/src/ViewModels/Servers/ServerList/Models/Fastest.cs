@@ -1,6 +1,5 @@
 using LorbeRel.Application.ViewModels.Servers.ServerList.Interfaces;
 using LorbeRel.Core.Models.Servers;
-using LorbeRel.Core.Models.Servers.Specification;
 
 namespace LorbeRel.Application.ViewModels.Servers.ServerList.Models;
 

@@ -1,6 +1,5 @@
 using System.Threading.Tasks;
 using Caliburn.Micro;
-using LorbeRel.Core.Analytics;
 using LorbeRel.Core.Interfaces;
 using LorbeRel.Core.Interfaces.Analytics;
 using LorbeRel.Core.Interfaces.Application;
