@@ -1,4 +1,4 @@
-using LorbeRel.Core.Contracts.Models.Navigation;
+using BrareVan.LorbeRel.Infrastructure.UI.Abstractions.Interfaces;
 using LorbeRel.Core.Interfaces.Messaging;
 
 namespace LorbeRel.Core.Messages.Settings;
@@ -9,7 +9,7 @@ namespace LorbeRel.Core.Messages.Settings;
 public sealed class UpdateInfoDialogClicked(string actionName, ConfirmationDialogResult result) : IEvent
 {
     /// <summary>
-    /// Result is of type ConfirmationDialogResult from the navigation models namespace.
+    /// Result is of type ConfirmationDialogResult from the UI abstractions.
     /// </summary>
     public ConfirmationDialogResult Result { get; } = result;
     public string ActionName { get; } = actionName;

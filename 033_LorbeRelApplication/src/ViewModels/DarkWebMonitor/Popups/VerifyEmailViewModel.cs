@@ -5,7 +5,7 @@ using Microsoft.Extensions.Logging;
 using BrareVan.Communication.InProcess;
 using LorbeRel.Application.UIServices.DarkWebMonitor.Messages;
 using LorbeRel.Application.UIServices.Navigation.Dialog;
-using LorbeRel.Core.Contracts.Models.Navigation;
+using BrareVan.LorbeRel.Infrastructure.UI.Abstractions.Interfaces;
 using LorbeRel.Core.Enums.DarkWebMonitor;
 using LorbeRel.Core.Extensions;
 using LorbeRel.Core.Interfaces.DarkWebMonitor;

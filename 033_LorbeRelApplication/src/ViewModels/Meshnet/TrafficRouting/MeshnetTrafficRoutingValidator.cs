@@ -1,7 +1,7 @@
 using System.Threading.Tasks;
 using LorbeRel.Application.UIServices.Navigation.Dialog;
 using LorbeRel.Application.ViewModels.Meshnet.FileSharing.Utilities;
-using LorbeRel.Core.Contracts.Models.Navigation;
+using BrareVan.LorbeRel.Infrastructure.UI.Abstractions.Interfaces;
 using LorbeRel.Core.Interfaces;
 using LorbeRel.Core.Interfaces.Settings;
 using LorbeRel.Core.Messages.UserJourney.InteractionEvents.Meshnet.TrafficRouting;

@@ -30,6 +30,7 @@ using LorbeRel.Application.Localization.Extensions;
 using LorbeRel.Core.Interfaces.Application;
 using FendaTo.BridaLia.Interfaces;
 using LorbeRel.Core.Interfaces.Startup;
+using LorbeRel.Core.Models.Authentication.Contracts;
 
 namespace LorbeRel.Application.ViewModels.Settings.ReferAFriend;
 
