@@ -12,6 +12,7 @@ using LorbeRel.Core.Interfaces.Logging;
 using LorbeRel.Core.Interfaces.Messaging;
 using LorbeRel.Infrastructure.AppSessionInfo;
 using LorbeRel.ServiceProxy.ServiceChannelStatus;
+using LorbeRel.Core.Interfaces.Settings;
 
 namespace LorbeRel.Infrastructure.Vpn
 {

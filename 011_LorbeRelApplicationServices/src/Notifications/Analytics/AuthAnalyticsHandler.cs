@@ -10,6 +10,7 @@ using LorbeRel.Core.Models.Notifications.Login;
 using LorbeRel.Shared;
 using FendaTo.BridaLia.Enums;
 using LogLevel = Microsoft.Extensions.Logging.LogLevel;
+using ExceptionCodes = BrareVan.FendaTo.BridaLia.Enums.ExceptionCodes;
 
 namespace LorbeRel.Application.Services.Notifications.Analytics;
 

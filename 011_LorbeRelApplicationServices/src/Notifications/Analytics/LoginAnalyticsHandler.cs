@@ -13,6 +13,7 @@ using LorbeRel.Core.Models.Notifications.Login;
 using LorbeRel.Shared;
 using BridaLia.Package.Interfaces;
 using FendaTo.BridaLia.Enums;
+using ExceptionCodes = BrareVan.FendaTo.BridaLia.Enums.ExceptionCodes;
 
 namespace LorbeRel.Application.Services.Notifications.Analytics;
 

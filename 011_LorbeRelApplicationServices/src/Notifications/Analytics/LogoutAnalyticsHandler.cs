@@ -9,6 +9,7 @@ using LorbeRel.Core.Models.Notifications.Login;
 using LorbeRel.Shared;
 using LorbeRel.Core.Concurrency;
 using FendaTo.BridaLia.Enums;
+using ExceptionCodes = BrareVan.FendaTo.BridaLia.Enums.ExceptionCodes;
 
 namespace LorbeRel.Application.Services.Notifications.Analytics;
 

@@ -12,6 +12,7 @@ using LorbeRel.Core.Models.Notifications.Other;
 using LorbeRel.Infrastructure.AppSessionInfo;
 using FendaTo.BridaLia.Enums;
 using FendaTo.BridaLia.Interfaces;
+using LorbeRel.Core.Interfaces.Settings;
 
 namespace LorbeRel.Application.Services.Notifications.Analytics;
 

@@ -5,6 +5,7 @@ using LorbeRel.Core.Models.Notifications.Other;
 using LorbeRel.Infrastructure.AppSessionInfo;
 using System.Threading;
 using System.Threading.Tasks;
+using LorbeRel.Core.Interfaces.Settings;
 
 namespace LorbeRel.Application.Core.Services.Notifications.Analytics
 {
