@@ -1,4 +1,5 @@
 using BrareVan.Communication.InProcess;
+using IBaseEvent = LorbeRel.Core.Interfaces.Messaging.IBaseEvent;
 
 namespace LorbeRel.Core.Messages.Settings;
 
@@ -13,15 +14,10 @@ public record PostQuantumCryptographyChanged;
 public record struct UserServiceUpdateRequested : IBaseEvent;
 
 /// <summary>
-/// Origin records whether logout began in Settings or from the tray.
+/// Origin records what began the logout.
 /// </summary>
 public sealed class LogoutRequested(LogoutOrigin origin) : IBaseEvent
 {
     public LogoutOrigin Origin { get; } = origin;
 }
 
-public enum LogoutOrigin
-{
-    Settings,
-    Tray
-}

@@ -1,5 +1,6 @@
 using System;
 using BrareVan.Communication.InProcess;
+using IBaseEvent = LorbeRel.Core.Interfaces.Messaging.IBaseEvent;
 using LorbeRel.Core.Contracts.Models.Resiliency;
 using LorbeRel.Core.Models.UiStates;
 

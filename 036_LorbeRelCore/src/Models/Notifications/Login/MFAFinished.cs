@@ -1,5 +1,6 @@
 using System;
 using BrareVan.Communication.InProcess;
+using IBaseEvent = LorbeRel.Core.Interfaces.Messaging.IBaseEvent;
 
 namespace LorbeRel.Core.Models.Notifications.Login;
 
