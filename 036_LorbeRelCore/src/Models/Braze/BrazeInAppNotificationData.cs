@@ -3,7 +3,7 @@ using LorbeRel.Core.Interfaces.Messaging;
 using BrareVan.LorbeRel.Notifications.Contracts;
 using System.Threading.Tasks;
 using LorbeRel.Core.Models.InAppNotifications;
-using BrazeCardType = LorbeRel.Core.Models.BrazeProxy.BrazeCardType;
+using BrazeCardType = LorbeRel.Core.Models.Braze.BrazeCardType;
 
 namespace LorbeRel.Core.Models.Braze;
 

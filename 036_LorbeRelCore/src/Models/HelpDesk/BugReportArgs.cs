@@ -17,5 +17,5 @@ public class BugReportArgs
     /// </summary>
     public List<Attachment> Attachments { get; set; } = new();
 
-    public Application.ViewModels.BugReport.BugDetails.TopicSpecificQuestion[] Questions { get; set; }
+    public global::LorbeRel.Application.ViewModels.BugReport.BugDetails.TopicSpecificQuestion[] Questions { get; set; }
 }
