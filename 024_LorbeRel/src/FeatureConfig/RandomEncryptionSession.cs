@@ -4,6 +4,7 @@ using System.Security.Cryptography;
 using System.Text;
 using BrareVan.Liberation.OS.WindowsRegistry;
 using LorbeRel.Infrastructure.Api;
+using LorbeRel.Core.Interfaces.WindowsRegistry;
 
 namespace LorbeRel.FeatureConfig;
 

@@ -7,6 +7,7 @@ using LorbeRel.Infrastructure.InternetOptions;
 using LorbeRel.Logging;
 using LorbeRel.Logging.Abstractions;
 using LorbeRel.Resources.Properties;
+using LorbeRel.Infrastructure.Windows.InternetOptions;
 
 namespace LorbeRel.Infrastructure.Resiliency
 {

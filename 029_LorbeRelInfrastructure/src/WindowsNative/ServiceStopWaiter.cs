@@ -1,6 +1,7 @@
 using System;
 using System.ServiceProcess;
 using System.Threading.Tasks;
+using LorbeRel.Infrastructure.Windows.WindowsNative;
 
 namespace LorbeRel.Infrastructure.WindowsNative;
 

@@ -1,3 +1,4 @@
+using LorbeRel.Core.Models.Certificates;
 namespace LorbeRel.Infrastructure.Windows.Certificates;
 
 /// <summary>

@@ -1,5 +1,6 @@
 using System;
 using BrareVan.Liberation.OS;
+using LorbeRel.Core.Debouncer;
 
 namespace LorbeRel.FeatureConfig.LifetimeAnalytics;
 

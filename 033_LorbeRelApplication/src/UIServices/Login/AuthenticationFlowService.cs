@@ -11,6 +11,7 @@ using BrareVan.FendaTo.Core.Interfaces;
 using Microsoft.Extensions.Logging;
 using System.Threading.Tasks;
 using System.Threading;
+using FendaTo.Core.Interfaces;
 
 namespace LorbeRel.Application.UIServices.Login;
 

@@ -1,5 +1,6 @@
 using System;
 using BrareVan.Liberation.OS.WindowsRegistry;
+using LorbeRel.Core.Interfaces.WindowsRegistry;
 
 namespace LorbeRel.Application.UIServices.Theming;
 

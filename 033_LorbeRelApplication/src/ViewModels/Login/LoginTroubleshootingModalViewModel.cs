@@ -14,6 +14,7 @@ using LorbeRel.Core.Interfaces.Settings;
 using LorbeRel.Core.Models.Settings;
 using LorbeRel.Core.Interfaces.Application;
 using LorbeRel.Core.Interfaces.TrustPass;
+using FendaTo.Core.Interfaces;
 
 namespace LorbeRel.Application.ViewModels.Login;
 

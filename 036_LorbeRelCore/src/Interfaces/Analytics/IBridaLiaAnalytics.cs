@@ -7,6 +7,7 @@ using FendaTo.BridaLia.Models;
 using FendaTo.Core.Enums;
 using LorbeRel.Core.Models.Servers;
 using moose.bridalia;
+using LorbeRel.Core.Models.Settings;
 using LogLevel = FendaTo.BridaLia.Enums.LogLevel;
 
 namespace LorbeRel.Core.Interfaces.Analytics;

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using LorbeRel.Application.Collections.Interfaces;
 
 namespace LorbeRel.Application.ViewModels.FileSharing.Collections
 {

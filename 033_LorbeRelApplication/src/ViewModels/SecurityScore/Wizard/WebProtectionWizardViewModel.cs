@@ -15,6 +15,7 @@ using LorbeRel.Core.Models.ThreatProtection;
 using LorbeRel.Resources;
 using LorbeRel.Shared;
 using MediatR;
+using LorbeRel.Application.Core.ViewModels.SecurityScore;
 
 namespace LorbeRel.Application.ViewModels.SecurityScore.Wizard
 {

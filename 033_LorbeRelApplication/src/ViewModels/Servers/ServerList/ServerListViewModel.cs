@@ -27,6 +27,7 @@ using LorbeRel.Shared;
 using LorbeRel.Application.Commands;
 using LorbeRel.Application.Chains;
 using Caliburn.Micro;
+using LorbeRel.Application.ViewModels.Settings;
 
 namespace LorbeRel.Application.ViewModels.Servers.ServerList
 {

@@ -1,5 +1,6 @@
 using MediatR;
 using LorbeRel.Core.Models.ThreatProtection;
+using gRPCContracts;
 
 namespace LorbeRel.Core.Models.Notifications.ThreatProtection
 {

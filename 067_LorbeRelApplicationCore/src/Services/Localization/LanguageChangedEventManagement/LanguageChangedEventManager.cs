@@ -1,5 +1,6 @@
 using System;
 using System.Windows;
+using LorbeRel.Application.Localization;
 
 namespace LorbeRel.Application.Core.Services.Localization.LanguageChangedEventManagement
 {

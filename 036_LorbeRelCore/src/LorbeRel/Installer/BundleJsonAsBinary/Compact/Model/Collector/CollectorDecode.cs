@@ -10,6 +10,7 @@ namespace LorbeRel.Installer.BundleJsonAsBinary.Compact.Model.Collector
 {
     using System.Linq;
     using System.Net;
+    using LorbeRel.Core.Models.Servers.Compact.Model.Collector;
 
     public static class CollectorDecode
     {
