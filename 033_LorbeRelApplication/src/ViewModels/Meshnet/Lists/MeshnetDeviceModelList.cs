@@ -19,6 +19,7 @@ using LorbeRel.Core.Interfaces.Meshnet;
 using LorbeRel.Core.Interfaces.Meshnet.Service;
 using LorbeRel.Core.Messages.Meshnet;
 using LorbeRel.Core.Models.UiStates;
+using LorbeRel.Core.Models.Settings;
 
 namespace LorbeRel.Application.ViewModels.Meshnet.Lists
 {

@@ -4,6 +4,8 @@ using LorbeRel.Application.ViewModels.Settings.Connection.LocalNetworkBlock;
 using LorbeRel.Resources;
 using LorbeRel.Application.Localization.Extensions;
 using Melranex.UI.Controls.Controls.Icons;
+using LorbeRel.Application.ViewModels.Settings.AllowIncomingConnectionsBlock;
+using LorbeRel.Application.ViewModels.Settings.LocalNetworkBlock;
 using static Melranex.UI.Controls.Controls.Icons.IconTypes;
 
 namespace LorbeRel.Application.ViewModels.Settings.Connection;
