@@ -6,7 +6,6 @@ using LorbeRel.Core.Extensions;
 using LorbeRel.Core.Interfaces.NotificationCenter;
 using LorbeRel.Core.Messages.Settings;
 using LorbeRel.Core.Models.NotificationCenter.Contracts;
-using FendaTo.Core.Interfaces;
 
 namespace LorbeRel.Application.Services.NotificationCenter;
 

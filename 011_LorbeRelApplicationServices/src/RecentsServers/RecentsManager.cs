@@ -27,7 +27,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using LorbeRel.Core.Concurrency;
 using LorbeRel.Core.Messages.Meshnet;
-using FendaTo.Core.Interfaces;
 
 namespace LorbeRel.Application.Services.RecentsServers
 {

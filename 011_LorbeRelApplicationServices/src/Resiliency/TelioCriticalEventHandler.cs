@@ -20,7 +20,6 @@ using System.Threading.Tasks;
 using LorbeRel.Core.Interfaces.Meshnet;
 using LorbeRel.Core.Messages.Connection;
 using LorbeRel.Core.Models.Meshnet;
-using FendaTo.Core.Interfaces;
 
 namespace LorbeRel.Application.Services.Resiliency;
 

@@ -13,7 +13,6 @@ using LorbeRel.Infrastructure.Settings;
 using System.Diagnostics.CodeAnalysis;
 using System.Threading;
 using System.Threading.Tasks;
-using LorbeRel.Application.Services.Authentication;
 using IEventFacade = LorbeRel.Core.Interfaces.IEventFacade;
 
 namespace LorbeRel.Application.Services.SurveyEngine;

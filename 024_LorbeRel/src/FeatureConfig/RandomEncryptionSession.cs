@@ -4,7 +4,6 @@ using System.Security.Cryptography;
 using System.Text;
 using BrareVan.Liberation.OS.WindowsRegistry;
 using LorbeRel.Infrastructure.Api;
-using LorbeRel.Core.Interfaces.WindowsRegistry;
 
 namespace LorbeRel.FeatureConfig;
 

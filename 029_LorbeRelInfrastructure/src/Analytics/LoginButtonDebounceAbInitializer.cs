@@ -3,7 +3,6 @@ using LorbeRel.Core.Contracts.Interfaces.Startup;
 using Microsoft.Extensions.Options;
 using LorbeRel.Core.Interfaces.Analytics.AbGroupTesting;
 using LorbeRel.Core.Models.Settings;
-using BrareVan.LorbeRel.AbTesting.Models;
 
 namespace LorbeRel.Infrastructure.Analytics
 {

@@ -12,7 +12,6 @@ using LorbeRel.Infrastructure.Servers.Api.DedicatedServers.Responses;
 using LorbeRel.Infrastructure.Servers.DedicatedServers.Exceptions;
 using Polly;
 using Polly.Retry;
-using FendaTo.Core.Interfaces;
 
 namespace LorbeRel.Infrastructure.DedicatedServers;
 

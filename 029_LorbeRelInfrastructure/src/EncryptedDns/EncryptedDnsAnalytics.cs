@@ -7,7 +7,6 @@ using BrareVan.FendaTo.Core.Interfaces;
 using BrareVan.LorbeRel.MelranexTls.Audit;
 using LorbeRel.Core.Contracts.Interfaces.Startup;
 using LorbeRel.Core.PeriodicTasks;
-using FendaTo.Core.Interfaces;
 
 namespace LorbeRel.Infrastructure.EncryptedDns;
 

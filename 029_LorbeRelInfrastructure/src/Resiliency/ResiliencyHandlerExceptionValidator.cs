@@ -7,7 +7,6 @@ using LorbeRel.Infrastructure.InternetOptions;
 using LorbeRel.Logging;
 using LorbeRel.Logging.Abstractions;
 using LorbeRel.Resources.Properties;
-using LorbeRel.Infrastructure.Windows.InternetOptions;
 
 namespace LorbeRel.Infrastructure.Resiliency
 {

@@ -16,7 +16,6 @@ using LorbeRel.Core.Models.ThreatProtection;
 using LorbeRel.Infrastructure.ThreatProtection.Interfaces;
 using LorbeRel.Infrastructure.WindowsNative;
 using LorbeRel.Shared;
-using LorbeRel.Infrastructure.Windows.WindowsNative;
 
 namespace LorbeRel.Infrastructure.ThreatProtection
 {

@@ -17,7 +17,6 @@ using LorbeRel.Core.Models.Vpn;
 using LorbeRel.Core.Vpn;
 using LorbeRel.Infrastructure.gRPC;
 using LorbeRel.ServiceProxy.Vpn;
-using Liberation.Vpn.VPN;
 
 namespace LorbeRel.Infrastructure.Vpn
 {

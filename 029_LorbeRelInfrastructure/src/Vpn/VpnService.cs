@@ -15,7 +15,6 @@ using LorbeRel.Infrastructure.gRPC;
 using LorbeRel.ServiceProxy.Vpn;
 using LorbeRel.Resources.Properties;
 using System.Linq;
-using Liberation.Vpn.VPN;
 
 namespace LorbeRel.Infrastructure.Vpn
 {

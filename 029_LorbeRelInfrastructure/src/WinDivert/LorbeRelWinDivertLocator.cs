@@ -2,7 +2,6 @@ using LorbeRel.Core.Interfaces.FileInteraction;
 using LorbeRel.Core.Models.WinDivert;
 using LorbeRel.WinDivert.Utils.Interfaces;
 using LorbeRel.WinDivert.Utils.Model;
-using LorbeRel.Core.Interfaces.WinDivert;
 
 namespace LorbeRel.Infrastructure.WinDivert
 {

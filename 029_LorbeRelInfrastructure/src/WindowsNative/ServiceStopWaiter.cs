@@ -1,7 +1,6 @@
 using System;
 using System.ServiceProcess;
 using System.Threading.Tasks;
-using LorbeRel.Infrastructure.Windows.WindowsNative;
 
 namespace LorbeRel.Infrastructure.WindowsNative;
 

@@ -15,7 +15,6 @@ using LorbeRel.Core.Models.Vpn;
 using LorbeRel.Resources;
 using LorbeRel.Core.Interfaces.Vpn;
 using LorbeRel.Core.Models;
-using LorbeRel.Application.Core.Errors;
 
 namespace LorbeRel.Application.Handlers;
 

@@ -1,4 +1,3 @@
-using LorbeRel.Core.Models.Certificates;
 namespace LorbeRel.Infrastructure.Windows.Certificates;
 
 /// <summary>

@@ -9,7 +9,6 @@ using LorbeRel.Core.Interfaces.Analytics;
 using LorbeRel.Core.Models.Notifications.Login;
 using LorbeRel.Shared;
 using FendaTo.BridaLia.Enums;
-using FendaTo.Core.Interfaces;
 using LogLevel = Microsoft.Extensions.Logging.LogLevel;
 using ExceptionCodes = BrareVan.FendaTo.BridaLia.Enums.ExceptionCodes;
 

@@ -7,7 +7,6 @@ using BrareVan.FendaTo.Core.Interfaces;
 using LorbeRel.Core.Contracts.Interfaces.Startup;
 using LorbeRel.Core.Contracts.Models.Resiliency;
 using LorbeRel.ServiceProxy.Preloader;
-using FendaTo.Core.Interfaces;
 
 namespace LorbeRel.Application.Services.Notifications.Analytics;
 

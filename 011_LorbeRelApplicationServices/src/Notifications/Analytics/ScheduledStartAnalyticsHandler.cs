@@ -2,7 +2,6 @@ using System.Threading.Tasks;
 using Microsoft.Extensions.Logging;
 using BrareVan.FendaTo.Core.Interfaces;
 using LorbeRel.Core.Contracts.Interfaces.Startup;
-using FendaTo.Core.Interfaces;
 
 namespace LorbeRel.Application.Services.Notifications.Analytics;
 

@@ -3,7 +3,6 @@ using LorbeRel.Core.Interfaces.Messaging;
 using LorbeRel.Core.Models.Notifications.Tap;
 using System.Threading;
 using System.Threading.Tasks;
-using FendaTo.Core.Interfaces;
 
 namespace LorbeRel.Application.Services.Notifications.Analytics;
 

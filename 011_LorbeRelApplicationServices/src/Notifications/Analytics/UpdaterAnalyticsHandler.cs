@@ -4,7 +4,6 @@ using Microsoft.Extensions.Logging;
 using BrareVan.Communication.InProcess;
 using BrareVan.FendaTo.Core.Interfaces;
 using LorbeRel.Core.Models.Updates;
-using FendaTo.Core.Interfaces;
 
 namespace LorbeRel.Application.Services.Notifications.Analytics;
 

@@ -12,7 +12,6 @@ using LorbeRel.Core.Models.Notifications.Other;
 using LorbeRel.Infrastructure.AppSessionInfo;
 using FendaTo.BridaLia.Interfaces;
 using FendaTo.BridaLia.Enums;
-using FendaTo.Core.Interfaces;
 using LogLevel = Microsoft.Extensions.Logging.LogLevel;
 
 namespace LorbeRel.Application.Services.Notifications.Analytics;

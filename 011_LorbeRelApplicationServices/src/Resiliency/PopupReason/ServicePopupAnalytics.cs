@@ -10,7 +10,6 @@ using BrareVan.FendaTo.Core.Enums;
 using BrareVan.FendaTo.Core.Interfaces;
 using LorbeRel.Core.Contracts.Models.Resiliency;
 using FendaTo.BridaLia.Enums;
-using FendaTo.Core.Interfaces;
 using LogLevel = Microsoft.Extensions.Logging.LogLevel;
 
 namespace LorbeRel.Application.Services.Resiliency.PopupReason;

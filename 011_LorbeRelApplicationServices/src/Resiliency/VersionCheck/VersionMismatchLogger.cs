@@ -1,7 +1,6 @@
 using Microsoft.Extensions.Logging;
 using BrareVan.FendaTo.Core.Interfaces;
 using System.Collections.Generic;
-using FendaTo.Core.Interfaces;
 
 namespace LorbeRel.Application.Services.Resiliency.VersionCheck;
 

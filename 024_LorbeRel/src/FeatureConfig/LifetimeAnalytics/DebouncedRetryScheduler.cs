@@ -1,6 +1,5 @@
 using System;
 using BrareVan.Liberation.OS;
-using LorbeRel.Core.Debouncer;
 
 namespace LorbeRel.FeatureConfig.LifetimeAnalytics;
 

@@ -8,7 +8,6 @@ using BrareVan.FendaTo.Core.Enums;
 using BrareVan.FendaTo.Core.Interfaces;
 using LorbeRel.Service.Contracts.Models.Settings;
 using FendaTo.BridaLia.Enums;
-using FendaTo.Core.Interfaces;
 
 namespace LorbeRel.FeatureConfig.LifetimeAnalytics;
 

@@ -1,6 +1,5 @@
 using BrareVan.LorbeRel.LegacyConnection.Common.VPN;
 using System.Threading.Tasks;
-using Liberation.Vpn.VPN;
 
 namespace LorbeRel.Service.Contracts.Interfaces.DnsLeakProtection
 {

@@ -2,7 +2,6 @@ using BrareVan.LorbeRel.LegacyConnection.Common.VPN;
 using BrareVan.LorbeRel.LegacyConnection.Contracts.Interfaces;
 using System.Threading.Tasks;
 using LorbeRel.Core.Interfaces.Vpn;
-using Liberation.Vpn.VPN;
 
 namespace LorbeRel.Service.Contracts.Interfaces.Security
 {

@@ -1,7 +1,6 @@
 using BrareVan.LorbeRel.LegacyConnection.Common.VPN;
 using BrareVan.LorbeRel.LegacyConnection.Contracts.Models.NetworkAdapter;
 using LorbeRel.Core.Models.NetworkAdapter;
-using Liberation.Vpn.VPN;
 
 namespace LorbeRel.Service.Contracts.Interfaces.SplitTunneling
 {

@@ -2,7 +2,6 @@ using BrareVan.LorbeRel.LegacyConnection.Common.VPN;
 using BrareVan.LorbeRel.LegacyConnection.Contracts.Models.NetworkAdapter;
 using System.Threading.Tasks;
 using LorbeRel.Core.Models.NetworkAdapter;
-using Liberation.Vpn.VPN;
 
 namespace LorbeRel.Service.Contracts.Interfaces.VpnAdapterRebind
 {

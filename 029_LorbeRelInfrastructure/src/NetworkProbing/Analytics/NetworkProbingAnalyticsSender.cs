@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Microsoft.Extensions.Logging;
 using BrareVan.FendaTo.Core.Interfaces;
-using FendaTo.Core.Interfaces;
 
 namespace LorbeRel.Infrastructure.NetworkProbing.Analytics;
 

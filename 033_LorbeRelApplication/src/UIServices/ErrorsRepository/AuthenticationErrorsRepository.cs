@@ -8,7 +8,6 @@ using BrareVan.Communication.InProcess;
 using BrareVan.FendaTo.Core.Interfaces;
 using BrareVan.LorbeRel.Security.Messages.Login;
 using LorbeRel.Core.Models.Errors;
-using FendaTo.Core.Interfaces;
 
 namespace LorbeRel.Application.UIServices.ErrorsRepository;
 

@@ -11,7 +11,6 @@ using BrareVan.FendaTo.Core.Interfaces;
 using Microsoft.Extensions.Logging;
 using System.Threading.Tasks;
 using System.Threading;
-using FendaTo.Core.Interfaces;
 
 namespace LorbeRel.Application.UIServices.Login;
 

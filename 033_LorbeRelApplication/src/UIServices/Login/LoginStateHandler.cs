@@ -11,7 +11,6 @@ using System.Threading;
 using System.Windows;
 using System;
 using System.Windows.Threading;
-using FendaTo.Core.Interfaces;
 
 namespace LorbeRel.Application.UIServices.Login;
 

@@ -8,7 +8,6 @@ using BrareVan.Communication.InProcess;
 using BrareVan.FendaTo.Core.Interfaces;
 using BrareVan.LorbeRel.Shell.Abstractions.Startup;
 using LorbeRel.Application.ViewModels.Login;
-using FendaTo.Core.Interfaces;
 
 namespace LorbeRel.Application.UIServices.Login;
 

@@ -14,7 +14,6 @@ using LorbeRel.Core.Concurrency;
 using LorbeRel.Core.Interfaces.Files;
 using LorbeRel.Core.Models.Settings;
 using LorbeRel.Resources.Properties;
-using FendaTo.Core.Interfaces;
 
 namespace LorbeRel.Application.UIServices.Map;
 

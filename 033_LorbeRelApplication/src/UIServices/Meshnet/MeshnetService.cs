@@ -30,7 +30,6 @@ using LorbeRel.Core.Models.Vpn;
 using static LorbeRel.Application.UIServices.Meshnet.Service.MeshnetValidatedExecution;
 using LorbeRel.Core.Interfaces.Vpn;
 using LorbeRel.Core.Enums;
-using FendaTo.Core.Interfaces;
 
 namespace LorbeRel.Application.UIServices.Meshnet;
 

@@ -15,7 +15,6 @@ using LorbeRel.Core.Messages.Meshnet;
 using LorbeRel.Core.Models.Meshnet;
 using LorbeRel.Core.Models.Meshnet.Contracts;
 using LorbeRel.Shared;
-using FendaTo.Core.Interfaces;
 using static LorbeRel.Application.UIServices.Meshnet.Service.MeshnetValidatedExecution;
 
 namespace LorbeRel.Application.UIServices.Meshnet;

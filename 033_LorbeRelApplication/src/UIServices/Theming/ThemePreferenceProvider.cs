@@ -1,6 +1,5 @@
 using System;
 using BrareVan.Liberation.OS.WindowsRegistry;
-using LorbeRel.Core.Interfaces.WindowsRegistry;
 
 namespace LorbeRel.Application.UIServices.Theming;
 

@@ -19,7 +19,6 @@ using LorbeRel.Shared;
 using System;
 using System.Threading;
 using System.Threading.Tasks;
-using LorbeRel.Application.ViewModels.Dashboard.Connection.States;
 using UiConnectionType = LorbeRel.Core.Models.UiStates.ConnectionType;
 
 namespace LorbeRel.Application.ViewModels.Connection;

@@ -14,7 +14,6 @@ using LorbeRel.Core.Messages.AutoConnect;
 using LorbeRel.Core.Models.UiStates;
 using LorbeRel.Shared;
 using LorbeRel.Core.Interfaces.Startup;
-using LorbeRel.Application.ViewModels.Dashboard.Connection.States;
 using IBeforeDisplayRootView = LorbeRel.Core.Contracts.Interfaces.Startup.IBeforeDisplayRootView;
 
 namespace LorbeRel.Application.ViewModels.Connection;

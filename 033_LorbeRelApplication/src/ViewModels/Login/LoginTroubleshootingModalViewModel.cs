@@ -14,7 +14,6 @@ using LorbeRel.Core.Interfaces.Settings;
 using LorbeRel.Core.Models.Settings;
 using LorbeRel.Core.Interfaces.Application;
 using LorbeRel.Core.Interfaces.TrustPass;
-using FendaTo.Core.Interfaces;
 
 namespace LorbeRel.Application.ViewModels.Login;
 

@@ -25,8 +25,6 @@ using LorbeRel.Application.ViewModels.LanguageControl;
 using Caliburn.Micro;
 using LorbeRel.Core.Messages.Settings;
 using LorbeRel.FeatureConfig;
-using BrareVan.LorbeRel.AbTesting.Models;
-using FendaTo.Core.Interfaces;
 using LorbeRelFeatureConfig = LorbeRel.Core.Models.Settings.LorbeRelFeatureConfig;
 
 namespace LorbeRel.Application.ViewModels.Login;

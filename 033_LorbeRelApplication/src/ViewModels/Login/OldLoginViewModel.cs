@@ -29,7 +29,6 @@ using LorbeRel.Core.Extensions;
 using System;
 using LorbeRel.Core.Interfaces.Authentication;
 using LorbeRel.Core.Models.Authentication;
-using BrareVan.LorbeRel.Security.Messages.Login;
 
 namespace LorbeRel.Application.ViewModels.Login
 {

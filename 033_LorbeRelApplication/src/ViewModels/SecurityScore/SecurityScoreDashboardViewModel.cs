@@ -18,7 +18,6 @@ using Melranex.UI.Controls.Controls;
 using Melranex.UI.Controls.Controls.Icons;
 using Melranex.UI.Controls.Controls.Navigation;
 using Melranex.UI.Controls.History;
-using LorbeRel.Application.Core.ViewModels.Shell;
 using TaskCompletionSource = System.Threading.Tasks.TaskCompletionSource;
 
 namespace LorbeRel.Application.ViewModels.SecurityScore;

@@ -7,7 +7,6 @@ using LorbeRel.Application.Extensions;
 using LorbeRel.Application.Properties;
 using Caliburn.Micro;
 using LorbeRel.Core.Models.Users.Contracts;
-using LorbeRel.Application.Core.ViewModels.Settings;
 
 namespace LorbeRel.Application.ViewModels.Settings
 {

@@ -13,7 +13,6 @@ using LorbeRel.Core.Interfaces.FeatureConfig;
 using LorbeRel.Core.Interfaces.Settings;
 using LorbeRel.Shared;
 using LorbeRel.Core.Interfaces.Application;
-using FendaTo.Core.Interfaces;
 
 namespace LorbeRel.Application.ViewModels.Upsell;
 

@@ -7,7 +7,6 @@ using FendaTo.BridaLia.Models;
 using FendaTo.Core.Enums;
 using LorbeRel.Core.Models.Servers;
 using moose.bridalia;
-using LorbeRel.Core.Models.Settings;
 using LogLevel = FendaTo.BridaLia.Enums.LogLevel;
 
 namespace LorbeRel.Core.Interfaces.Analytics;

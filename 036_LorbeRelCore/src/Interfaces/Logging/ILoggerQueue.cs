@@ -1,5 +1,4 @@
 using LorbeRel.Shared;
-using Liberation.Vpn.Utilities;
 
 namespace LorbeRel.Core.Interfaces.Logging
 {

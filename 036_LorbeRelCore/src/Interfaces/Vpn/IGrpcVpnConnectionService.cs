@@ -2,7 +2,6 @@ using System;
 using System.Threading.Tasks;
 using LorbeRel.Core.Models.Vpn;
 using LorbeRel.Core.Models.VpnProxy;
-using Liberation.Vpn.VPN;
 
 namespace LorbeRel.Core.Interfaces.Vpn
 {

@@ -1,6 +1,5 @@
 using Microsoft.Extensions.Logging;
 using BrareVan.FendaTo.Core.Interfaces;
-using FendaTo.Core.Interfaces;
 
 namespace LorbeRel.Infrastructure.Windows.Updater.Connection;
 

@@ -6,7 +6,6 @@ using LorbeRel.Core.Interfaces;
 using LorbeRel.Core.Interfaces.Connection;
 using LorbeRel.Core.Messages.Connection;
 using System.Windows.Threading;
-using BrareVan.LorbeRel.Vpn.Contracts.Notifications;
 
 #nullable enable
 

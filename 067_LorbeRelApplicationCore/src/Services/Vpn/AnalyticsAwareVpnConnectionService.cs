@@ -19,7 +19,6 @@ using LorbeRel.Shared;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using Liberation.Vpn.VPN;
 
 namespace LorbeRel.Application.Core.Services.Vpn
 {

@@ -23,7 +23,6 @@ using LorbeRel.Core.Interfaces.Vpn;
 using LorbeRel.Logging;
 using LorbeRel.Logging.Abstractions;
 using LorbeRel.Resources.Properties;
-using Liberation.Vpn.VPN;
 
 namespace LorbeRel.Application.Core.Services.Vpn
 {

@@ -10,7 +10,6 @@ using LorbeRel.Core.Models.Servers;
 using LorbeRel.Core.Models.Vpn;
 using Melranex.Communication.Ipc.Annotations;
 using LorbeRel.Resources.Properties;
-using Liberation.Vpn.VPN;
 
 namespace LorbeRel.Application.Core.Services.Vpn
 {

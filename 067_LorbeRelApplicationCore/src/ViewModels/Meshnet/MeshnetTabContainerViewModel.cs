@@ -7,7 +7,6 @@ using LorbeRel.Core.Models.Notifications.Meshnet.ManagingDevices;
 using LorbeRel.Shared;
 using System.Threading;
 using System.Threading.Tasks;
-using LorbeRel.Application.ViewModels.Meshnet.Lists;
 
 namespace LorbeRel.Application.Core.ViewModels.Meshnet;
 

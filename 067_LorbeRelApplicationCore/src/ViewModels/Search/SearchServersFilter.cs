@@ -8,7 +8,6 @@ using LorbeRel.Core.Interfaces.Settings;
 using LorbeRel.Core.Interfaces.UiStates;
 using LorbeRel.Resources;
 using LorbeRel.Shared;
-using LorbeRel.Core.Models.Servers;
 using IServerGroup = LorbeRel.Core.Interfaces.Servers.IServerGroup;
 
 namespace LorbeRel.Application.Core.ViewModels.Search

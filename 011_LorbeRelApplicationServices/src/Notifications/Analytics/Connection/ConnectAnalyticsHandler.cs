@@ -31,7 +31,6 @@ using LorbeRel.Infrastructure.EventSourcing.Validation;
 using LorbeRel.Shared;
 using FendaTo.BridaLia.Enums;
 using LorbeRel.Core.Concurrency;
-using BrareVan.LorbeRel.LegacyConnection.Contracts.Notifications;
 using ConnectedSuccessNotification = LorbeRel.Core.Models.Notifications.ConnectedSuccessNotification;
 using ConnectingCancelledNotification = LorbeRel.Core.Models.Notifications.ConnectingCancelledNotification;
 using DisconnectedNotification = LorbeRel.Core.Models.Notifications.DisconnectedNotification;

@@ -6,7 +6,6 @@ using Microsoft.Extensions.Logging;
 using BrareVan.ErrorDrain.Types;
 using BrareVan.Infrastructure.Logging.Extensions;
 using BrareVan.FendaTo.Core.Interfaces;
-using FendaTo.Core.Interfaces;
 
 namespace LorbeRel.Application.Services.Notifications.Analytics.Connection;
 

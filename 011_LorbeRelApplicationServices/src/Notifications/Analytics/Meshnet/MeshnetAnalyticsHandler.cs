@@ -7,7 +7,6 @@ using LorbeRel.Core.Messages.Meshnet;
 using LorbeRel.Core.Models.Meshnet;
 using LorbeRel.Core.Models.Notifications;
 using LorbeRel.Core.Interfaces.Analytics;
-using FendaTo.Core.Interfaces;
 
 namespace LorbeRel.Application.Services.Notifications.Analytics.Meshnet;
 

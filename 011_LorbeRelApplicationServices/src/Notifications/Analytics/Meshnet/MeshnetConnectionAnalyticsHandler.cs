@@ -10,7 +10,6 @@ using LorbeRel.Core.Models.Notifications.Connection;
 using LorbeRel.Core.Models.Notifications.Meshnet.ConnectToDevice;
 using LorbeRel.Shared;
 using FendaTo.BridaLia.Enums;
-using FendaTo.Core.Interfaces;
 using UiDisconnectIntentNotification = LorbeRel.Core.Models.Notifications.Connection.UiDisconnectIntentNotification;
 
 namespace LorbeRel.Application.Services.Notifications.Analytics.Meshnet;

@@ -12,7 +12,6 @@ using BrareVan.LorbeRel.Shell.Abstractions;
 using LorbeRel.Core.Interfaces.Shell;
 using LorbeRel.Core.Contracts.Models.Config;
 using LorbeRel.Core.Interfaces.Certificates;
-using FendaTo.Core.Interfaces;
 
 namespace LorbeRel.Application.Services.Updates.Handlers.Notifications;
 

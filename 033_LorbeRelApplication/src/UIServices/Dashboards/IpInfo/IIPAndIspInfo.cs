@@ -4,7 +4,6 @@ namespace LorbeRel.Application.UIServices.Dashboards.IpInfo
     using System.Threading;
     using System.Threading.Tasks;
     using Core.Models.IP;
-    using LorbeRel.Core.Models.IP;
 
     /// <summary>
     /// Observable state of the current IP address and provider details shown on the dashboard.

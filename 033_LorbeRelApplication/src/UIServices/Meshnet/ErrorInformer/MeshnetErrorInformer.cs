@@ -16,7 +16,6 @@ using LorbeRel.Resources;
 using BrareVan.LorbeRel.Vpn.Contracts.Notifications;
 using System.Threading;
 using System.Threading.Tasks;
-using LorbeRel.Application.Core.Errors;
 
 /// <summary>
 /// A class that handles errors from meshnet layer and informs user.

@@ -19,7 +19,6 @@ using LorbeRel.Core.Models.Notifications.Other;
 using LorbeRel.Core.Models.NotificationCenter.Contracts;
 using LorbeRel.Shared;
 using LorbeRel.Core.Interfaces.InAppNotifications;
-using FendaTo.Core.Interfaces;
 
 namespace LorbeRel.Application.UIServices.Meshnet.Service;
 

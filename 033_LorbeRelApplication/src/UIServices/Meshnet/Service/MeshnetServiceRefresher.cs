@@ -10,7 +10,6 @@ using LorbeRel.Core.Interfaces.Meshnet.Service;
 using LorbeRel.Core.Messages.Meshnet;
 using System.Threading.Tasks;
 using LorbeRel.Core.Models.Functional;
-using FendaTo.Core.Interfaces;
 
 namespace LorbeRel.Application.UIServices.Meshnet.Service
 {

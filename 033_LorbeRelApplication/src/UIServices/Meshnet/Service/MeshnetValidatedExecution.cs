@@ -3,7 +3,6 @@ using BrareVan.FendaTo.Core.Interfaces;
 using LorbeRel.Core.Errors;
 using LorbeRel.Shared;
 using LorbeRel.Core.Models.Functional;
-using FendaTo.Core.Interfaces;
 
 namespace LorbeRel.Application.UIServices.Meshnet.Service;
 

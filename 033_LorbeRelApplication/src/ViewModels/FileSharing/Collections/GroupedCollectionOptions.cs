@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using LorbeRel.Application.Collections.Interfaces;
 
 namespace LorbeRel.Application.ViewModels.FileSharing.Collections
 {

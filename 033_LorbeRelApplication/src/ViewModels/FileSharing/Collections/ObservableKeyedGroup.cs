@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using LorbeRel.Application.Collections.Interfaces;
 
 namespace LorbeRel.Application.ViewModels.FileSharing.Collections
 {

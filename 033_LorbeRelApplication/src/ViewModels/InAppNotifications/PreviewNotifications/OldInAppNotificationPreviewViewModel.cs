@@ -8,7 +8,6 @@ using LorbeRel.Resources;
 using BrareVan.Communication.InProcess;
 using BrareVan.LorbeRel.Common.Extensions;
 using LorbeRel.Application.Localization.Extensions;
-using LorbeRel.Application.Core.ViewModels.InAppNotifications;
 
 namespace LorbeRel.Application.ViewModels.InAppNotifications.PreviewNotifications;
 

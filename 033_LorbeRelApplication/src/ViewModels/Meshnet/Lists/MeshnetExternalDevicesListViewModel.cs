@@ -7,7 +7,6 @@ using LorbeRel.Core.Interfaces;
 using LorbeRel.Core.Messages.UserJourney.InteractionEvents.Meshnet;
 using LorbeRel.Resources;
 using LorbeRel.Shared;
-using LorbeRel.Application.ViewModels.Meshnet.Utilities;
 
 namespace LorbeRel.Application.ViewModels.Meshnet.Lists
 {

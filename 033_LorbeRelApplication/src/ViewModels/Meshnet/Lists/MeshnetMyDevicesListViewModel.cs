@@ -13,7 +13,6 @@ using LorbeRel.Core.Messages.UserJourney.InteractionEvents.Meshnet;
 using LorbeRel.Core.Models.Meshnet;
 using LorbeRel.Resources;
 using LorbeRel.Shared;
-using LorbeRel.Application.ViewModels.Meshnet.Utilities;
 
 namespace LorbeRel.Application.ViewModels.Meshnet.Lists
 {

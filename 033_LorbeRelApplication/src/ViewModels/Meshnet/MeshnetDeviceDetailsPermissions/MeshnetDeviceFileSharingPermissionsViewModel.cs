@@ -13,8 +13,6 @@ namespace LorbeRel.Application.ViewModels.Meshnet.MeshnetDeviceDetailsPermission
     using ViewModels.FileSharing.Events;
     using ViewModels.Meshnet.Extensions;
     using ViewModels.Meshnet.Utilities;
-    using LorbeRel.Core.Interfaces.Meshnet;
-    using LorbeRel.Core.Interfaces.Meshnet.Service;
 
     /// <summary>
     /// Screen for whether one peer may send files to this device and whether its files are accepted

@@ -12,7 +12,6 @@ namespace LorbeRel.Application.ViewModels.Meshnet.MeshnetDeviceDetailsPermission
     using System.Threading;
     using System.Threading.Tasks;
     using ViewModels.Meshnet.Utilities;
-    using LorbeRel.Core.Interfaces.Meshnet.Service;
 
     /// <summary>
     /// Screen for whether a peer may connect to this device remotely. Its single command has no

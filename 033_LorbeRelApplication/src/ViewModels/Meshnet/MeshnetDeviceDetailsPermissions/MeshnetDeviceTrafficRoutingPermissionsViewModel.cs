@@ -14,8 +14,6 @@ namespace LorbeRel.Application.ViewModels.Meshnet.MeshnetDeviceDetailsPermission
     using System.Threading.Tasks;
     using ViewModels.Meshnet.Extensions;
     using ViewModels.Meshnet.Utilities;
-    using LorbeRel.Core.Interfaces.Meshnet.Service;
-    using LorbeRel.Core.Interfaces.FeatureConfig;
 
     /// <summary>
     /// Screen for whether a peer may route traffic through this device and also reach its local

@@ -6,7 +6,6 @@ using LorbeRel.Core.Interfaces;
 using LorbeRel.Core.Interfaces.Settings;
 using LorbeRel.Core.Messages.UserJourney.InteractionEvents.Meshnet.TrafficRouting;
 using LorbeRel.Shared;
-using LorbeRel.Application.ViewModels.Meshnet.Utilities;
 
 namespace LorbeRel.Application.ViewModels.Meshnet.TrafficRouting;
 

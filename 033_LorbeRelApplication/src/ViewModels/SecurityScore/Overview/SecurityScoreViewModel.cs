@@ -16,7 +16,6 @@ using LorbeRel.Resources;
 using LorbeRel.Shared;
 using IEventFacade = LorbeRel.Core.Interfaces.IEventFacade;
 using Melranex.UI.Controls.Controls.Navigation;
-using LorbeRel.Application.Core.ViewModels.SecurityScore;
 
 namespace LorbeRel.Application.ViewModels.SecurityScore.Overview
 {

@@ -13,7 +13,6 @@ using LorbeRel.Core.Messages.UserJourney.InteractionEvents.SecurityScore.Wizard;
 using LorbeRel.Core.Models.Notifications;
 using LorbeRel.Resources;
 using LorbeRel.Shared;
-using LorbeRel.Application.Core.ViewModels.SecurityScore;
 
 namespace LorbeRel.Application.ViewModels.SecurityScore.Wizard;
 

@@ -21,8 +21,6 @@ using LorbeRel.Resources;
 using Melranex.Logging;
 using Melranex.Logging.Abstractions;
 using LorbeRel.Shared;
-using LorbeRel.Application.Core.ViewModels.SecurityScore;
-using LorbeRel.Application.Core.ViewModels.SecurityScore.Wizard;
 using ILog = Melranex.Logging.Abstractions.ILog;
 
 namespace LorbeRel.Application.ViewModels.SecurityScore.Wizard

@@ -15,7 +15,6 @@ using LorbeRel.Core.Models.ThreatProtection;
 using LorbeRel.Resources;
 using LorbeRel.Shared;
 using MediatR;
-using LorbeRel.Application.Core.ViewModels.SecurityScore;
 
 namespace LorbeRel.Application.ViewModels.SecurityScore.Wizard
 {

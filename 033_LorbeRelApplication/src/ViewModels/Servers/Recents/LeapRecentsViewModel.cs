@@ -38,7 +38,6 @@ using LorbeRel.Core.Interfaces.Localization;
 using LorbeRel.Core.Messages.RecentsServers;
 using LorbeRel.Core.Messages.Servers;
 using LorbeRel.Core.Models.Analytics;
-using FendaTo.Core.Interfaces;
 using VpnServerQuery = LorbeRel.Core.Models.Servers.VpnServerQuery;
 
 namespace LorbeRel.Application.ViewModels.Servers.Recents;

@@ -20,7 +20,6 @@ using BrareVan.LorbeRel.Vpn.Contracts.Requests;
 using LorbeRel.Core.Messages.RecentsServers;
 using LorbeRel.Application.Commands;
 using LorbeRel.FeatureConfig;
-using BrareVan.LorbeRel.Vpn.Contracts.Messages.DedicatedIp;
 using LorbeRelFeatureConfig = LorbeRel.Core.Models.Settings.LorbeRelFeatureConfig;
 
 namespace LorbeRel.Application.ViewModels.Servers.Recents

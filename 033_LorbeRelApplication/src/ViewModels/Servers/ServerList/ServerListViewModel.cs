@@ -27,7 +27,6 @@ using LorbeRel.Shared;
 using LorbeRel.Application.Commands;
 using LorbeRel.Application.Chains;
 using Caliburn.Micro;
-using LorbeRel.Application.ViewModels.Settings;
 
 namespace LorbeRel.Application.ViewModels.Servers.ServerList
 {

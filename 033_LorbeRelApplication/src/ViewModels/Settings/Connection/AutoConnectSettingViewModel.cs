@@ -12,7 +12,6 @@ using LorbeRel.Core.Messages.AutoConnect;
 using LorbeRel.Core.Messages.Settings;
 using LorbeRel.Core.Models.Settings;
 using LorbeRel.Resources;
-using BrareVan.LorbeRel.Notifications.Contracts.ToastNotifications;
 
 namespace LorbeRel.Application.ViewModels.Settings.Connection;
 

@@ -16,7 +16,6 @@ using LorbeRel.Core.Messages.Tray;
 using LorbeRel.Core.Models.Notifications.Popups;
 using LorbeRel.Core.Models.Settings;
 using LorbeRel.Shared;
-using LorbeRel.Application.Core.ViewModels.Settings.AppSelect;
 
 namespace LorbeRel.Application.ViewModels.Settings.KillSwitch;
 

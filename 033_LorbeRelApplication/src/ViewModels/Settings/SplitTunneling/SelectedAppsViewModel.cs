@@ -16,7 +16,6 @@ using LorbeRel.Core.Errors;
 using LorbeRel.Core.Interfaces.SplitTunneling;
 using LorbeRel.Core.Messages.Tray;
 using LorbeRel.Shared;
-using LorbeRel.Application.Core.ViewModels.Settings.AppSelect;
 
 namespace LorbeRel.Application.ViewModels.Settings.SplitTunneling;
 

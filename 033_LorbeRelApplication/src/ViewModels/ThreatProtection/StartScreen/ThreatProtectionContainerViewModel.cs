@@ -27,7 +27,6 @@ using LorbeRel.Core.Models.Notifications;
 using LorbeRel.Core.Models.Notifications.ThreatProtection;
 using LorbeRel.Resources;
 using LorbeRel.Shared;
-using LorbeRel.Application.Core.ViewModels.Shell;
 
 namespace LorbeRel.Application.ViewModels.ThreatProtection.StartScreen;
 

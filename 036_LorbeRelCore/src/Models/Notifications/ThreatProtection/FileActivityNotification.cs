@@ -1,6 +1,5 @@
 using MediatR;
 using LorbeRel.Core.Models.ThreatProtection;
-using gRPCContracts;
 
 namespace LorbeRel.Core.Models.Notifications.ThreatProtection
 {

@@ -1,6 +1,5 @@
 using System;
 using System.Windows;
-using LorbeRel.Application.Localization;
 
 namespace LorbeRel.Application.Core.Services.Localization.LanguageChangedEventManagement
 {

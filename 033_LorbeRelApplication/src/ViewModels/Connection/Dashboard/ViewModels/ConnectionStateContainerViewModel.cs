@@ -23,7 +23,6 @@ using LorbeRel.Core.Models.Vpn;
 using LorbeRel.Resources;
 using LorbeRel.Service.Contracts.Models.Settings;
 using LorbeRel.FeatureConfig;
-using LorbeRel.Application.ViewModels.Dashboard.Connection.States;
 using ConnectionFeatureConfig = LorbeRel.Service.Contracts.Models.Settings.ConnectionFeatureConfig;
 using LorbeRelFeatureConfig = LorbeRel.Core.Models.Settings.LorbeRelFeatureConfig;
 

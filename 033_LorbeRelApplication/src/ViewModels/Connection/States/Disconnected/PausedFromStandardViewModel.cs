@@ -13,7 +13,6 @@ using LorbeRel.Application.UIServices.Dashboards.IpInfo;
 namespace LorbeRel.Application.ViewModels.Connection.States.Disconnected
 {
     using Microsoft.Extensions.Logging;
-    using LorbeRel.Application.ViewModels.Dashboard.Connection.States;
 
     /// <summary>
     /// Paused state that also carries the code of the country the connection was paused from, set

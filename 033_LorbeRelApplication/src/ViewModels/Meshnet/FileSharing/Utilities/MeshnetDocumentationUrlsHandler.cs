@@ -1,7 +1,6 @@
 using System.Threading.Tasks;
 using LorbeRel.Core.Interfaces.Application;
 using LorbeRel.Core.Interfaces.Settings;
-using LorbeRel.Application.ViewModels.Meshnet.Utilities;
 
 namespace LorbeRel.Application.ViewModels.Meshnet.FileSharing.Utilities;
 

@@ -12,7 +12,6 @@ using LorbeRel.Resources;
 using Melranex.UI.Controls.Controls;
 using Melranex.UI.Controls.Controls.Tab;
 using LorbeRel.Shared;
-using LorbeRel.Application.ViewModels.Meshnet.Utilities;
 
 namespace LorbeRel.Application.ViewModels.Meshnet.Lists.FileSharing
 {

@@ -9,7 +9,6 @@ using LorbeRel.Core.Interfaces.Messaging;
 using LorbeRel.Core.Messages.UserJourney.InteractionEvents.Meshnet.FileSharing;
 using LorbeRel.Resources;
 using LorbeRel.Shared;
-using LorbeRel.Application.ViewModels.Meshnet.Utilities;
 using TranslationKeys = LorbeRel.Resources.TranslationKeys;
 
 namespace LorbeRel.Application.ViewModels.Meshnet.Lists.FileSharing;

@@ -9,7 +9,6 @@ using System.IO.Compression;
 namespace LorbeRel.Installer.BundleJsonAsBinary.Compact
 {
     using BrareVan.LorbeRel.Infrastructure.Serialization;
-    using LorbeRel.Core.Models.Servers.Compact.Model.Collector;
 
     /// <summary>
     /// Extension methods that write a server list as a gzip-compressed compact snapshot and read it

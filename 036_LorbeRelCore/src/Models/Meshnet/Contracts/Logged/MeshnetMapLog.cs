@@ -3,8 +3,6 @@ using System.Text.Json;
 using System.Text.Json.Serialization;
 using LorbeRel.Shared;
 using LorbeRel.Shared.JsonUtils;
-using LorbeRel.Core.Models.Meshnet.Contracts.Logged;
-using LorbeRel.Core.Models.Meshnet.Contracts;
 
 namespace LorbeRel.Core.Models.Meshnet.Contracts.Logged;
 

@@ -10,7 +10,6 @@ namespace LorbeRel.Installer.BundleJsonAsBinary.Compact.Model.Collector
 {
     using System.Linq;
     using System.Net;
-    using LorbeRel.Core.Models.Servers.Compact.Model.Collector;
 
     public static class CollectorDecode
     {
