@@ -6,6 +6,7 @@ using LorbeRel.Core.Extensions;
 using LorbeRel.Core.Interfaces.NotificationCenter;
 using LorbeRel.Core.Messages.Settings;
 using LorbeRel.Core.Models.NotificationCenter.Contracts;
+using IDeveloperAnalytics = FendaTo.Core.Interfaces.IDeveloperAnalytics;
 
 namespace LorbeRel.Application.Services.NotificationCenter;
 

@@ -27,6 +27,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using LorbeRel.Core.Concurrency;
 using LorbeRel.Core.Messages.Meshnet;
+using IDeveloperAnalytics = FendaTo.Core.Interfaces.IDeveloperAnalytics;
 
 namespace LorbeRel.Application.Services.RecentsServers
 {

@@ -20,6 +20,7 @@ using System.Threading.Tasks;
 using LorbeRel.Core.Interfaces.Meshnet;
 using LorbeRel.Core.Messages.Connection;
 using LorbeRel.Core.Models.Meshnet;
+using IDeveloperAnalytics = FendaTo.Core.Interfaces.IDeveloperAnalytics;
 
 namespace LorbeRel.Application.Services.Resiliency;
 

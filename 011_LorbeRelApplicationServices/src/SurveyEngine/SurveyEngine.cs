@@ -14,6 +14,7 @@ using System.Diagnostics.CodeAnalysis;
 using System.Threading;
 using System.Threading.Tasks;
 using IEventFacade = LorbeRel.Core.Interfaces.IEventFacade;
+using LogoutSuccess = LorbeRel.Application.Services.Authentication.LogoutSuccess;
 
 namespace LorbeRel.Application.Services.SurveyEngine;
 

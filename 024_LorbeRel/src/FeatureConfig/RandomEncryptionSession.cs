@@ -4,6 +4,7 @@ using System.Security.Cryptography;
 using System.Text;
 using BrareVan.Liberation.OS.WindowsRegistry;
 using LorbeRel.Infrastructure.Api;
+using IRegistryManager = LorbeRel.Core.Interfaces.WindowsRegistry.IRegistryManager;
 
 namespace LorbeRel.FeatureConfig;
 

@@ -3,6 +3,7 @@ using LorbeRel.Core.Contracts.Interfaces.Startup;
 using Microsoft.Extensions.Options;
 using LorbeRel.Core.Interfaces.Analytics.AbGroupTesting;
 using LorbeRel.Core.Models.Settings;
+using AbTestsFeatureConfig = BrareVan.LorbeRel.AbTesting.Models.AbTestsFeatureConfig;
 
 namespace LorbeRel.Infrastructure.Analytics
 {

@@ -14,6 +14,7 @@ using System.Security;
 using System.Threading;
 using System.Threading.Tasks;
 using Models = LorbeRel.Core.Models;
+using MeshnetMap = LorbeRel.Core.Models.Meshnet.Contracts.MeshnetMap;
 
 namespace LorbeRel.Infrastructure.Api
 {

@@ -17,6 +17,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using Models = LorbeRel.Core.Models;
 using User = LorbeRel.Core.Models.Authentication.User;
+using MeshnetMap = LorbeRel.Core.Models.Meshnet.Contracts.MeshnetMap;
 
 namespace LorbeRel.Infrastructure.Authentication
 {

@@ -12,6 +12,7 @@ using LorbeRel.Infrastructure.Servers.Api.DedicatedServers.Responses;
 using LorbeRel.Infrastructure.Servers.DedicatedServers.Exceptions;
 using Polly;
 using Polly.Retry;
+using IDeveloperAnalytics = FendaTo.Core.Interfaces.IDeveloperAnalytics;
 
 namespace LorbeRel.Infrastructure.DedicatedServers;
 

@@ -7,6 +7,7 @@ using BrareVan.FendaTo.Core.Interfaces;
 using BrareVan.LorbeRel.MelranexTls.Audit;
 using LorbeRel.Core.Contracts.Interfaces.Startup;
 using LorbeRel.Core.PeriodicTasks;
+using IDeveloperAnalytics = FendaTo.Core.Interfaces.IDeveloperAnalytics;
 
 namespace LorbeRel.Infrastructure.EncryptedDns;
 

@@ -7,6 +7,7 @@ using LorbeRel.Infrastructure.InternetOptions;
 using LorbeRel.Logging;
 using LorbeRel.Logging.Abstractions;
 using LorbeRel.Resources.Properties;
+using IInternetOptionsWrapper = LorbeRel.Infrastructure.Windows.InternetOptions.IInternetOptionsWrapper;
 
 namespace LorbeRel.Infrastructure.Resiliency
 {

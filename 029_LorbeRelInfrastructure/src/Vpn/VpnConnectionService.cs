@@ -17,6 +17,7 @@ using LorbeRel.Core.Models.Vpn;
 using LorbeRel.Core.Vpn;
 using LorbeRel.Infrastructure.gRPC;
 using LorbeRel.ServiceProxy.Vpn;
+using VpnReconnectOnErrorOccurredEventArgs = Liberation.Vpn.VPN.VpnReconnectOnErrorOccurredEventArgs;
 
 namespace LorbeRel.Infrastructure.Vpn
 {

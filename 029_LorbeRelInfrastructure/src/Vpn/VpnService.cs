@@ -15,6 +15,7 @@ using LorbeRel.Infrastructure.gRPC;
 using LorbeRel.ServiceProxy.Vpn;
 using LorbeRel.Resources.Properties;
 using System.Linq;
+using VpnReconnectOnErrorOccurredEventArgs = Liberation.Vpn.VPN.VpnReconnectOnErrorOccurredEventArgs;
 
 namespace LorbeRel.Infrastructure.Vpn
 {

@@ -2,6 +2,7 @@ using LorbeRel.Core.Interfaces.FileInteraction;
 using LorbeRel.Core.Models.WinDivert;
 using LorbeRel.WinDivert.Utils.Interfaces;
 using LorbeRel.WinDivert.Utils.Model;
+using ILorbeRelWinDivertLocator = LorbeRel.Core.Interfaces.WinDivert.ILorbeRelWinDivertLocator;
 
 namespace LorbeRel.Infrastructure.WinDivert
 {

@@ -1,6 +1,7 @@
 using System;
 using System.ServiceProcess;
 using System.Threading.Tasks;
+using IServiceStopWaiter = LorbeRel.Infrastructure.Windows.WindowsNative.IServiceStopWaiter;
 
 namespace LorbeRel.Infrastructure.WindowsNative;
 

@@ -15,6 +15,7 @@ using LorbeRel.Core.Models.Vpn;
 using LorbeRel.Resources;
 using LorbeRel.Core.Interfaces.Vpn;
 using LorbeRel.Core.Models;
+using ConnectionErrorMessage = LorbeRel.Application.Core.Errors.ConnectionErrorMessage;
 
 namespace LorbeRel.Application.Handlers;
 

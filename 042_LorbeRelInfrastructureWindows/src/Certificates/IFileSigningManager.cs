@@ -1,3 +1,4 @@
+using SigningCertificate = LorbeRel.Core.Models.Certificates.SigningCertificate;
 namespace LorbeRel.Infrastructure.Windows.Certificates;
 
 /// <summary>

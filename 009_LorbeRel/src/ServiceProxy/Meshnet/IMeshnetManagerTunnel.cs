@@ -4,6 +4,7 @@ using System.Threading.Tasks;
 using LorbeRel.Core.Meshnet;
 using LorbeRel.Core.Models.Meshnet.Contracts;
 using LorbeRel.Core.Vpn;
+using MeshnetMap = LorbeRel.Core.Models.Meshnet.Contracts.MeshnetMap;
 
 namespace LorbeRel.ServiceProxy.Meshnet
 {

@@ -2,6 +2,7 @@ using LorbeRel.Core.Models.Meshnet.Contracts;
 using System.Threading.Tasks;
 using LorbeRel.Core.Meshnet;
 using LorbeRel.Core.Models.Meshnet;
+using MeshnetMap = LorbeRel.Core.Models.Meshnet.Contracts.MeshnetMap;
 
 namespace LorbeRel.ServiceProxy.Meshnet
 {

@@ -11,6 +11,7 @@ using LorbeRel.Shared;
 using FendaTo.BridaLia.Enums;
 using LogLevel = Microsoft.Extensions.Logging.LogLevel;
 using ExceptionCodes = BrareVan.FendaTo.BridaLia.Enums.ExceptionCodes;
+using IDeveloperAnalytics = FendaTo.Core.Interfaces.IDeveloperAnalytics;
 
 namespace LorbeRel.Application.Services.Notifications.Analytics;
 

@@ -3,6 +3,7 @@ using LorbeRel.Core.Interfaces.Messaging;
 using LorbeRel.Core.Models.Notifications.Tap;
 using System.Threading;
 using System.Threading.Tasks;
+using IDeveloperAnalytics = FendaTo.Core.Interfaces.IDeveloperAnalytics;
 
 namespace LorbeRel.Application.Services.Notifications.Analytics;
 

@@ -4,6 +4,7 @@ using Microsoft.Extensions.Logging;
 using BrareVan.Communication.InProcess;
 using BrareVan.FendaTo.Core.Interfaces;
 using LorbeRel.Core.Models.Updates;
+using IDeveloperAnalytics = FendaTo.Core.Interfaces.IDeveloperAnalytics;
 
 namespace LorbeRel.Application.Services.Notifications.Analytics;
 

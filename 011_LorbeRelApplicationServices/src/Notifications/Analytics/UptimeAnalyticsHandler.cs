@@ -13,6 +13,7 @@ using LorbeRel.Infrastructure.AppSessionInfo;
 using FendaTo.BridaLia.Interfaces;
 using FendaTo.BridaLia.Enums;
 using LogLevel = Microsoft.Extensions.Logging.LogLevel;
+using IDeveloperAnalytics = FendaTo.Core.Interfaces.IDeveloperAnalytics;
 
 namespace LorbeRel.Application.Services.Notifications.Analytics;
 

@@ -11,6 +11,7 @@ using BrareVan.FendaTo.Core.Interfaces;
 using LorbeRel.Core.Contracts.Models.Resiliency;
 using FendaTo.BridaLia.Enums;
 using LogLevel = Microsoft.Extensions.Logging.LogLevel;
+using IDeveloperAnalytics = FendaTo.Core.Interfaces.IDeveloperAnalytics;
 
 namespace LorbeRel.Application.Services.Resiliency.PopupReason;
 

@@ -1,6 +1,7 @@
 using Microsoft.Extensions.Logging;
 using BrareVan.FendaTo.Core.Interfaces;
 using System.Collections.Generic;
+using IDeveloperAnalytics = FendaTo.Core.Interfaces.IDeveloperAnalytics;
 
 namespace LorbeRel.Application.Services.Resiliency.VersionCheck;
 

@@ -1,5 +1,6 @@
 using System;
 using BrareVan.Liberation.OS;
+using Debouncer = LorbeRel.Core.Debouncer.Debouncer;
 
 namespace LorbeRel.FeatureConfig.LifetimeAnalytics;
 

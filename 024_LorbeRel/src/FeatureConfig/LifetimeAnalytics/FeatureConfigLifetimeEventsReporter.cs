@@ -8,6 +8,7 @@ using BrareVan.FendaTo.Core.Enums;
 using BrareVan.FendaTo.Core.Interfaces;
 using LorbeRel.Service.Contracts.Models.Settings;
 using FendaTo.BridaLia.Enums;
+using IDeveloperAnalytics = FendaTo.Core.Interfaces.IDeveloperAnalytics;
 
 namespace LorbeRel.FeatureConfig.LifetimeAnalytics;
 

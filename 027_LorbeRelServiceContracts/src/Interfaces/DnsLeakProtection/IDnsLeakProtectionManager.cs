@@ -1,5 +1,6 @@
 using BrareVan.LorbeRel.LegacyConnection.Common.VPN;
 using System.Threading.Tasks;
+using VpnStatus = Liberation.Vpn.VPN.VpnStatus;
 
 namespace LorbeRel.Service.Contracts.Interfaces.DnsLeakProtection
 {

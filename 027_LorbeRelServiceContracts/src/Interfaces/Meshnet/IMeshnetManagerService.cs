@@ -4,6 +4,7 @@ using System;
 using System.Threading.Tasks;
 using LorbeRel.Core.Meshnet;
 using LorbeRel.Core.Models.Meshnet;
+using MeshnetMap = LorbeRel.Core.Models.Meshnet.Contracts.MeshnetMap;
 
 namespace LorbeRel.Service.Contracts.Interfaces.Meshnet
 {

@@ -1,6 +1,7 @@
 using BrareVan.LorbeRel.LegacyConnection.Common.VPN;
 using BrareVan.LorbeRel.LegacyConnection.Contracts.Models.NetworkAdapter;
 using LorbeRel.Core.Models.NetworkAdapter;
+using VpnStatus = Liberation.Vpn.VPN.VpnStatus;
 
 namespace LorbeRel.Service.Contracts.Interfaces.SplitTunneling
 {

@@ -2,6 +2,7 @@ using BrareVan.LorbeRel.LegacyConnection.Common.VPN;
 using BrareVan.LorbeRel.LegacyConnection.Contracts.Models.NetworkAdapter;
 using System.Threading.Tasks;
 using LorbeRel.Core.Models.NetworkAdapter;
+using VpnStatus = Liberation.Vpn.VPN.VpnStatus;
 
 namespace LorbeRel.Service.Contracts.Interfaces.VpnAdapterRebind
 {

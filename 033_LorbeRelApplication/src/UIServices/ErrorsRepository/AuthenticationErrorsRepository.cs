@@ -8,6 +8,7 @@ using BrareVan.Communication.InProcess;
 using BrareVan.FendaTo.Core.Interfaces;
 using BrareVan.LorbeRel.Security.Messages.Login;
 using LorbeRel.Core.Models.Errors;
+using IDeveloperAnalytics = FendaTo.Core.Interfaces.IDeveloperAnalytics;
 
 namespace LorbeRel.Application.UIServices.ErrorsRepository;
 

@@ -11,6 +11,7 @@ using System.Threading;
 using System.Windows;
 using System;
 using System.Windows.Threading;
+using IDeveloperAnalytics = FendaTo.Core.Interfaces.IDeveloperAnalytics;
 
 namespace LorbeRel.Application.UIServices.Login;
 

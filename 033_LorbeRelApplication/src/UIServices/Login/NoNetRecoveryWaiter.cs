@@ -8,6 +8,7 @@ using BrareVan.Communication.InProcess;
 using BrareVan.FendaTo.Core.Interfaces;
 using BrareVan.LorbeRel.Shell.Abstractions.Startup;
 using LorbeRel.Application.ViewModels.Login;
+using IDeveloperAnalytics = FendaTo.Core.Interfaces.IDeveloperAnalytics;
 
 namespace LorbeRel.Application.UIServices.Login;
 

@@ -14,6 +14,7 @@ using LorbeRel.Core.Concurrency;
 using LorbeRel.Core.Interfaces.Files;
 using LorbeRel.Core.Models.Settings;
 using LorbeRel.Resources.Properties;
+using IDeveloperAnalytics = FendaTo.Core.Interfaces.IDeveloperAnalytics;
 
 namespace LorbeRel.Application.UIServices.Map;
 

@@ -30,6 +30,7 @@ using LorbeRel.Core.Models.Vpn;
 using static LorbeRel.Application.UIServices.Meshnet.Service.MeshnetValidatedExecution;
 using LorbeRel.Core.Interfaces.Vpn;
 using LorbeRel.Core.Enums;
+using IDeveloperAnalytics = FendaTo.Core.Interfaces.IDeveloperAnalytics;
 
 namespace LorbeRel.Application.UIServices.Meshnet;
 

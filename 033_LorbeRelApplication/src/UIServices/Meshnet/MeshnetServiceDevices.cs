@@ -15,6 +15,7 @@ using LorbeRel.Core.Messages.Meshnet;
 using LorbeRel.Core.Models.Meshnet;
 using LorbeRel.Core.Models.Meshnet.Contracts;
 using LorbeRel.Shared;
+using IDeveloperAnalytics = FendaTo.Core.Interfaces.IDeveloperAnalytics;
 using static LorbeRel.Application.UIServices.Meshnet.Service.MeshnetValidatedExecution;
 
 namespace LorbeRel.Application.UIServices.Meshnet;

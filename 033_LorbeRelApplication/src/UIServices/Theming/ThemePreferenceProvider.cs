@@ -1,5 +1,6 @@
 using System;
 using BrareVan.Liberation.OS.WindowsRegistry;
+using IRegistryManager = LorbeRel.Core.Interfaces.WindowsRegistry.IRegistryManager;
 
 namespace LorbeRel.Application.UIServices.Theming;
 

@@ -20,6 +20,9 @@ using System;
 using System.Threading;
 using System.Threading.Tasks;
 using UiConnectionType = LorbeRel.Core.Models.UiStates.ConnectionType;
+using DisconnectedViewModel = LorbeRel.Application.ViewModels.Dashboard.Connection.States.DisconnectedViewModel;
+using DisconnectedWithTrustedNetworkViewModel = LorbeRel.Application.ViewModels.Dashboard.Connection.States.DisconnectedWithTrustedNetworkViewModel;
+using PausedFromSpecialtyViewModel = LorbeRel.Application.ViewModels.Dashboard.Connection.States.PausedFromSpecialtyViewModel;
 
 namespace LorbeRel.Application.ViewModels.Connection;
 

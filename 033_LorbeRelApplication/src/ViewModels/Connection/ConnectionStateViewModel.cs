@@ -15,6 +15,10 @@ using LorbeRel.Core.Models.UiStates;
 using LorbeRel.Shared;
 using LorbeRel.Core.Interfaces.Startup;
 using IBeforeDisplayRootView = LorbeRel.Core.Contracts.Interfaces.Startup.IBeforeDisplayRootView;
+using DisconnectedViewModel = LorbeRel.Application.ViewModels.Dashboard.Connection.States.DisconnectedViewModel;
+using DisconnectedWithTrustedNetworkViewModel = LorbeRel.Application.ViewModels.Dashboard.Connection.States.DisconnectedWithTrustedNetworkViewModel;
+using OfflineStateViewModel = LorbeRel.Application.ViewModels.Dashboard.Connection.States.OfflineStateViewModel;
+using PausedFromSpecialtyViewModel = LorbeRel.Application.ViewModels.Dashboard.Connection.States.PausedFromSpecialtyViewModel;
 
 namespace LorbeRel.Application.ViewModels.Connection;
 

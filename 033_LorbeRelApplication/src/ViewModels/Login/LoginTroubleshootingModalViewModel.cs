@@ -14,6 +14,7 @@ using LorbeRel.Core.Interfaces.Settings;
 using LorbeRel.Core.Models.Settings;
 using LorbeRel.Core.Interfaces.Application;
 using LorbeRel.Core.Interfaces.TrustPass;
+using IDeveloperAnalytics = FendaTo.Core.Interfaces.IDeveloperAnalytics;
 
 namespace LorbeRel.Application.ViewModels.Login;
 

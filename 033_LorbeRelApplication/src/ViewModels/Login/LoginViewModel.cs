@@ -26,6 +26,8 @@ using Caliburn.Micro;
 using LorbeRel.Core.Messages.Settings;
 using LorbeRel.FeatureConfig;
 using LorbeRelFeatureConfig = LorbeRel.Core.Models.Settings.LorbeRelFeatureConfig;
+using AbTestsFeatureConfig = BrareVan.LorbeRel.AbTesting.Models.AbTestsFeatureConfig;
+using IDeveloperAnalytics = FendaTo.Core.Interfaces.IDeveloperAnalytics;
 
 namespace LorbeRel.Application.ViewModels.Login;
 

@@ -29,6 +29,7 @@ using LorbeRel.Core.Extensions;
 using System;
 using LorbeRel.Core.Interfaces.Authentication;
 using LorbeRel.Core.Models.Authentication;
+using LoginError = BrareVan.LorbeRel.Security.Messages.Login.LoginError;
 
 namespace LorbeRel.Application.ViewModels.Login
 {

@@ -19,6 +19,7 @@ using Melranex.UI.Controls.Controls.Icons;
 using Melranex.UI.Controls.Controls.Navigation;
 using Melranex.UI.Controls.History;
 using TaskCompletionSource = System.Threading.Tasks.TaskCompletionSource;
+using IMainScreenTab = LorbeRel.Application.Core.ViewModels.Shell.IMainScreenTab;
 
 namespace LorbeRel.Application.ViewModels.SecurityScore;
 

@@ -7,6 +7,7 @@ using LorbeRel.Application.Extensions;
 using LorbeRel.Application.Properties;
 using Caliburn.Micro;
 using LorbeRel.Core.Models.Users.Contracts;
+using UserTypes = LorbeRel.Application.Core.ViewModels.Settings.UserTypes;
 
 namespace LorbeRel.Application.ViewModels.Settings
 {

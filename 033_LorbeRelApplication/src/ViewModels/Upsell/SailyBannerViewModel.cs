@@ -13,6 +13,7 @@ using LorbeRel.Core.Interfaces.FeatureConfig;
 using LorbeRel.Core.Interfaces.Settings;
 using LorbeRel.Shared;
 using LorbeRel.Core.Interfaces.Application;
+using IDeveloperAnalytics = FendaTo.Core.Interfaces.IDeveloperAnalytics;
 
 namespace LorbeRel.Application.ViewModels.Upsell;
 

@@ -8,6 +8,7 @@ using FendaTo.Core.Enums;
 using LorbeRel.Core.Models.Servers;
 using moose.bridalia;
 using LogLevel = FendaTo.BridaLia.Enums.LogLevel;
+using SettingsDto = LorbeRel.Core.Models.Settings.SettingsDto;
 
 namespace LorbeRel.Core.Interfaces.Analytics;
 

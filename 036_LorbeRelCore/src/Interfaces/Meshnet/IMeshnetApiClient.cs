@@ -2,6 +2,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using LorbeRel.Core.Models.Meshnet.Contracts;
 using LorbeRel.Core.Models.Functional;
+using MeshnetMap = LorbeRel.Core.Models.Meshnet.Contracts.MeshnetMap;
 
 namespace LorbeRel.Core.Interfaces.Meshnet;
 

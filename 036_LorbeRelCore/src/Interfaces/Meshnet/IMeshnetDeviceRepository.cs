@@ -5,6 +5,7 @@ using LorbeRel.Core.Meshnet;
 using LorbeRel.Core.Models.Meshnet;
 using LorbeRel.Core.Models.Meshnet.Contracts;
 using LorbeRel.Core.Models.Functional;
+using MeshnetMap = LorbeRel.Core.Models.Meshnet.Contracts.MeshnetMap;
 
 namespace LorbeRel.Core.Interfaces.Meshnet;
 

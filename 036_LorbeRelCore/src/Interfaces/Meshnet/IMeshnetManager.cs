@@ -2,6 +2,7 @@ using System.Threading.Tasks;
 using LorbeRel.Core.Models.Meshnet.Contracts;
 using LorbeRel.Core.Meshnet;
 using LorbeRel.Core.Models.Meshnet;
+using MeshnetMap = LorbeRel.Core.Models.Meshnet.Contracts.MeshnetMap;
 
 namespace LorbeRel.Core.Interfaces.Meshnet;
 

@@ -3,6 +3,7 @@ using BrareVan.LorbeRel.Meshnet.Contracts;
 using LorbeRel.Core.Models.Meshnet.Contracts;
 using LorbeRel.Core.Meshnet;
 using LorbeRel.Core.Models.Meshnet;
+using MeshnetMap = LorbeRel.Core.Models.Meshnet.Contracts.MeshnetMap;
 
 namespace LorbeRel.Core.Interfaces.Meshnet;
 

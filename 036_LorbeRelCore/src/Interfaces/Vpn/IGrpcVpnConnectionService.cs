@@ -2,6 +2,7 @@ using System;
 using System.Threading.Tasks;
 using LorbeRel.Core.Models.Vpn;
 using LorbeRel.Core.Models.VpnProxy;
+using VpnReconnectOnErrorOccurredEventArgs = Liberation.Vpn.VPN.VpnReconnectOnErrorOccurredEventArgs;
 
 namespace LorbeRel.Core.Interfaces.Vpn
 {

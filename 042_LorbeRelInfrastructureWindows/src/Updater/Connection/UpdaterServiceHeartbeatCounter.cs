@@ -1,5 +1,6 @@
 using Microsoft.Extensions.Logging;
 using BrareVan.FendaTo.Core.Interfaces;
+using IDeveloperAnalytics = FendaTo.Core.Interfaces.IDeveloperAnalytics;
 
 namespace LorbeRel.Infrastructure.Windows.Updater.Connection;
 

@@ -6,6 +6,7 @@ using LorbeRel.Core.Interfaces;
 using LorbeRel.Core.Interfaces.Connection;
 using LorbeRel.Core.Messages.Connection;
 using System.Windows.Threading;
+using PauseTimerStopRequested = BrareVan.LorbeRel.Vpn.Contracts.Notifications.PauseTimerStopRequested;
 
 #nullable enable
 

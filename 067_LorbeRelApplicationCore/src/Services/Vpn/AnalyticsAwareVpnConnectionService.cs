@@ -19,6 +19,7 @@ using LorbeRel.Shared;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
+using VpnReconnectOnErrorOccurredEventArgs = Liberation.Vpn.VPN.VpnReconnectOnErrorOccurredEventArgs;
 
 namespace LorbeRel.Application.Core.Services.Vpn
 {

@@ -23,6 +23,7 @@ using LorbeRel.Core.Interfaces.Vpn;
 using LorbeRel.Logging;
 using LorbeRel.Logging.Abstractions;
 using LorbeRel.Resources.Properties;
+using VpnReconnectOnErrorOccurredEventArgs = Liberation.Vpn.VPN.VpnReconnectOnErrorOccurredEventArgs;
 
 namespace LorbeRel.Application.Core.Services.Vpn
 {

@@ -10,6 +10,7 @@ using LorbeRel.Core.Models.Servers;
 using LorbeRel.Core.Models.Vpn;
 using Melranex.Communication.Ipc.Annotations;
 using LorbeRel.Resources.Properties;
+using VpnReconnectOnErrorOccurredEventArgs = Liberation.Vpn.VPN.VpnReconnectOnErrorOccurredEventArgs;
 
 namespace LorbeRel.Application.Core.Services.Vpn
 {

@@ -7,6 +7,7 @@ using LorbeRel.Core.Models.Notifications.Meshnet.ManagingDevices;
 using LorbeRel.Shared;
 using System.Threading;
 using System.Threading.Tasks;
+using MeshnetMyDevicesListViewModel = LorbeRel.Application.ViewModels.Meshnet.Lists.MeshnetMyDevicesListViewModel;
 
 namespace LorbeRel.Application.Core.ViewModels.Meshnet;
 

@@ -9,6 +9,7 @@ using LorbeRel.Core.Interfaces.UiStates;
 using LorbeRel.Resources;
 using LorbeRel.Shared;
 using IServerGroup = LorbeRel.Core.Interfaces.Servers.IServerGroup;
+using ServerDescription = LorbeRel.Core.Models.Servers.ServerDescription;
 
 namespace LorbeRel.Application.Core.ViewModels.Search
 {

@@ -6,6 +6,7 @@ using Microsoft.Extensions.Logging;
 using BrareVan.ErrorDrain.Types;
 using BrareVan.Infrastructure.Logging.Extensions;
 using BrareVan.FendaTo.Core.Interfaces;
+using IDeveloperAnalytics = FendaTo.Core.Interfaces.IDeveloperAnalytics;
 
 namespace LorbeRel.Application.Services.Notifications.Analytics.Connection;
 

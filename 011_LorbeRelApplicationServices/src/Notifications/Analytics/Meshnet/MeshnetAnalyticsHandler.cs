@@ -7,6 +7,7 @@ using LorbeRel.Core.Messages.Meshnet;
 using LorbeRel.Core.Models.Meshnet;
 using LorbeRel.Core.Models.Notifications;
 using LorbeRel.Core.Interfaces.Analytics;
+using IDeveloperAnalytics = FendaTo.Core.Interfaces.IDeveloperAnalytics;
 
 namespace LorbeRel.Application.Services.Notifications.Analytics.Meshnet;
 

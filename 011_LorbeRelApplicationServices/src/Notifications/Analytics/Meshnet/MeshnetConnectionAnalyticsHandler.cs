@@ -11,6 +11,7 @@ using LorbeRel.Core.Models.Notifications.Meshnet.ConnectToDevice;
 using LorbeRel.Shared;
 using FendaTo.BridaLia.Enums;
 using UiDisconnectIntentNotification = LorbeRel.Core.Models.Notifications.Connection.UiDisconnectIntentNotification;
+using IDeveloperAnalytics = FendaTo.Core.Interfaces.IDeveloperAnalytics;
 
 namespace LorbeRel.Application.Services.Notifications.Analytics.Meshnet;
 

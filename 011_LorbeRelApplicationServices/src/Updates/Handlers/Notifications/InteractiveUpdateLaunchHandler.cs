@@ -12,6 +12,7 @@ using BrareVan.LorbeRel.Shell.Abstractions;
 using LorbeRel.Core.Interfaces.Shell;
 using LorbeRel.Core.Contracts.Models.Config;
 using LorbeRel.Core.Interfaces.Certificates;
+using IDeveloperAnalytics = FendaTo.Core.Interfaces.IDeveloperAnalytics;
 
 namespace LorbeRel.Application.Services.Updates.Handlers.Notifications;
 

@@ -4,6 +4,7 @@ namespace LorbeRel.Application.UIServices.Dashboards.IpInfo
     using System.Threading;
     using System.Threading.Tasks;
     using Core.Models.IP;
+    using IpInsightsInformation = LorbeRel.Core.Models.IP.IpInsightsInformation;
 
     /// <summary>
     /// Observable state of the current IP address and provider details shown on the dashboard.

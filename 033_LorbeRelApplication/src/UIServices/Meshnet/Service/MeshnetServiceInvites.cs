@@ -19,6 +19,7 @@ using LorbeRel.Core.Models.Notifications.Other;
 using LorbeRel.Core.Models.NotificationCenter.Contracts;
 using LorbeRel.Shared;
 using LorbeRel.Core.Interfaces.InAppNotifications;
+using IDeveloperAnalytics = FendaTo.Core.Interfaces.IDeveloperAnalytics;
 
 namespace LorbeRel.Application.UIServices.Meshnet.Service;
 

@@ -10,6 +10,7 @@ using LorbeRel.Core.Interfaces.Meshnet.Service;
 using LorbeRel.Core.Messages.Meshnet;
 using System.Threading.Tasks;
 using LorbeRel.Core.Models.Functional;
+using IDeveloperAnalytics = FendaTo.Core.Interfaces.IDeveloperAnalytics;
 
 namespace LorbeRel.Application.UIServices.Meshnet.Service
 {

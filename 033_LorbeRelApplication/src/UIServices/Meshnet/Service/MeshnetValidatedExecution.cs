@@ -3,6 +3,7 @@ using BrareVan.FendaTo.Core.Interfaces;
 using LorbeRel.Core.Errors;
 using LorbeRel.Shared;
 using LorbeRel.Core.Models.Functional;
+using IDeveloperAnalytics = FendaTo.Core.Interfaces.IDeveloperAnalytics;
 
 namespace LorbeRel.Application.UIServices.Meshnet.Service;
 

@@ -8,6 +8,7 @@ using LorbeRel.Resources;
 using BrareVan.Communication.InProcess;
 using BrareVan.LorbeRel.Common.Extensions;
 using LorbeRel.Application.Localization.Extensions;
+using IInAppNotificationImageFallbackProvider = LorbeRel.Application.Core.ViewModels.InAppNotifications.IInAppNotificationImageFallbackProvider;
 
 namespace LorbeRel.Application.ViewModels.InAppNotifications.PreviewNotifications;
 

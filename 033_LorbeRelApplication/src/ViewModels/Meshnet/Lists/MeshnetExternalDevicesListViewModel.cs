@@ -7,6 +7,7 @@ using LorbeRel.Core.Interfaces;
 using LorbeRel.Core.Messages.UserJourney.InteractionEvents.Meshnet;
 using LorbeRel.Resources;
 using LorbeRel.Shared;
+using IMeshnetDocumentationUrlsHandler = LorbeRel.Application.ViewModels.Meshnet.Utilities.IMeshnetDocumentationUrlsHandler;
 
 namespace LorbeRel.Application.ViewModels.Meshnet.Lists
 {

@@ -13,6 +13,8 @@ namespace LorbeRel.Application.ViewModels.Meshnet.MeshnetDeviceDetailsPermission
     using ViewModels.FileSharing.Events;
     using ViewModels.Meshnet.Extensions;
     using ViewModels.Meshnet.Utilities;
+    using IMeshnetAvailabilityChecker = LorbeRel.Core.Interfaces.Meshnet.IMeshnetAvailabilityChecker;
+    using IMeshnetServiceDevices = LorbeRel.Core.Interfaces.Meshnet.Service.IMeshnetServiceDevices;
 
     /// <summary>
     /// Screen for whether one peer may send files to this device and whether its files are accepted

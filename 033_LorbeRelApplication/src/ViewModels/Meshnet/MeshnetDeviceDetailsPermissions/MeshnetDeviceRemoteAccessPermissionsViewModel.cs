@@ -12,6 +12,7 @@ namespace LorbeRel.Application.ViewModels.Meshnet.MeshnetDeviceDetailsPermission
     using System.Threading;
     using System.Threading.Tasks;
     using ViewModels.Meshnet.Utilities;
+    using IMeshnetServiceDevices = LorbeRel.Core.Interfaces.Meshnet.Service.IMeshnetServiceDevices;
 
     /// <summary>
     /// Screen for whether a peer may connect to this device remotely. Its single command has no

@@ -14,6 +14,8 @@ namespace LorbeRel.Application.ViewModels.Meshnet.MeshnetDeviceDetailsPermission
     using System.Threading.Tasks;
     using ViewModels.Meshnet.Extensions;
     using ViewModels.Meshnet.Utilities;
+    using IMeshnetServiceDevices = LorbeRel.Core.Interfaces.Meshnet.Service.IMeshnetServiceDevices;
+    using ISharedFeatureConfig = LorbeRel.Core.Interfaces.FeatureConfig.ISharedFeatureConfig;
 
     /// <summary>
     /// Screen for whether a peer may route traffic through this device and also reach its local

@@ -6,6 +6,8 @@ using LorbeRel.Core.Interfaces;
 using LorbeRel.Core.Interfaces.Settings;
 using LorbeRel.Core.Messages.UserJourney.InteractionEvents.Meshnet.TrafficRouting;
 using LorbeRel.Shared;
+using IMeshnetDocumentationUrlsHandler = LorbeRel.Application.ViewModels.Meshnet.Utilities.IMeshnetDocumentationUrlsHandler;
+using IMeshnetTrafficRoutingValidator = LorbeRel.Application.ViewModels.Meshnet.Utilities.IMeshnetTrafficRoutingValidator;
 
 namespace LorbeRel.Application.ViewModels.Meshnet.TrafficRouting;
 

@@ -16,6 +16,7 @@ using LorbeRel.Resources;
 using LorbeRel.Shared;
 using IEventFacade = LorbeRel.Core.Interfaces.IEventFacade;
 using Melranex.UI.Controls.Controls.Navigation;
+using ISecurityFeatureViewModel = LorbeRel.Application.Core.ViewModels.SecurityScore.ISecurityFeatureViewModel;
 
 namespace LorbeRel.Application.ViewModels.SecurityScore.Overview
 {

@@ -9,6 +9,7 @@ using LorbeRel.Core.Messages.UserJourney.InteractionEvents.SecurityScore.Wizard;
 using LorbeRel.Core.Models.Notifications;
 using LorbeRel.Resources;
 using LorbeRel.Shared;
+using IWizardPageViewModel = LorbeRel.Application.Core.ViewModels.SecurityScore.IWizardPageViewModel;
 
 namespace LorbeRel.Application.ViewModels.SecurityScore.Wizard;
 

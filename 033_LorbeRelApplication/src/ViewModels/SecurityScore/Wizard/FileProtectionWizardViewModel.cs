@@ -13,6 +13,7 @@ using LorbeRel.Core.Models.Notifications;
 using LorbeRel.Core.Models.ThreatProtection;
 using LorbeRel.Resources;
 using LorbeRel.Shared;
+using IWizardPageViewModel = LorbeRel.Application.Core.ViewModels.SecurityScore.IWizardPageViewModel;
 
 namespace LorbeRel.Application.ViewModels.SecurityScore.Wizard;
 

@@ -22,6 +22,8 @@ using Melranex.Logging;
 using Melranex.Logging.Abstractions;
 using LorbeRel.Shared;
 using ILog = Melranex.Logging.Abstractions.ILog;
+using IWizardPageViewModel = LorbeRel.Application.Core.ViewModels.SecurityScore.IWizardPageViewModel;
+using WizardNavigation = LorbeRel.Application.Core.ViewModels.SecurityScore.Wizard.WizardNavigation;
 
 namespace LorbeRel.Application.ViewModels.SecurityScore.Wizard
 {

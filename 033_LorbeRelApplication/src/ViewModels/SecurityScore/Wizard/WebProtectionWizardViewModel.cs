@@ -15,6 +15,7 @@ using LorbeRel.Core.Models.ThreatProtection;
 using LorbeRel.Resources;
 using LorbeRel.Shared;
 using MediatR;
+using IWizardPageViewModel = LorbeRel.Application.Core.ViewModels.SecurityScore.IWizardPageViewModel;
 
 namespace LorbeRel.Application.ViewModels.SecurityScore.Wizard
 {

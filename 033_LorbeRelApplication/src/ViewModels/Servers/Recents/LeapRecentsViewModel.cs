@@ -39,6 +39,7 @@ using LorbeRel.Core.Messages.RecentsServers;
 using LorbeRel.Core.Messages.Servers;
 using LorbeRel.Core.Models.Analytics;
 using VpnServerQuery = LorbeRel.Core.Models.Servers.VpnServerQuery;
+using IDeveloperAnalytics = FendaTo.Core.Interfaces.IDeveloperAnalytics;
 
 namespace LorbeRel.Application.ViewModels.Servers.Recents;
 

@@ -21,6 +21,7 @@ using LorbeRel.Core.Messages.RecentsServers;
 using LorbeRel.Application.Commands;
 using LorbeRel.FeatureConfig;
 using LorbeRelFeatureConfig = LorbeRel.Core.Models.Settings.LorbeRelFeatureConfig;
+using FcDedicatedIPNewUpsellEnabledChanged = BrareVan.LorbeRel.Vpn.Contracts.Messages.DedicatedIp.FcDedicatedIPNewUpsellEnabledChanged;
 
 namespace LorbeRel.Application.ViewModels.Servers.Recents
 {

@@ -27,6 +27,7 @@ using LorbeRel.Shared;
 using LorbeRel.Application.Commands;
 using LorbeRel.Application.Chains;
 using Caliburn.Micro;
+using DedicatedIpUpsellViewModel = LorbeRel.Application.ViewModels.Settings.DedicatedIpUpsellViewModel;
 
 namespace LorbeRel.Application.ViewModels.Servers.ServerList
 {

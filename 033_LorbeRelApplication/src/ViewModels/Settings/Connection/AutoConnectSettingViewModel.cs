@@ -12,6 +12,7 @@ using LorbeRel.Core.Messages.AutoConnect;
 using LorbeRel.Core.Messages.Settings;
 using LorbeRel.Core.Models.Settings;
 using LorbeRel.Resources;
+using EnableAutoConnect = BrareVan.LorbeRel.Notifications.Contracts.ToastNotifications.EnableAutoConnect;
 
 namespace LorbeRel.Application.ViewModels.Settings.Connection;
 

@@ -16,6 +16,7 @@ using LorbeRel.Core.Messages.Tray;
 using LorbeRel.Core.Models.Notifications.Popups;
 using LorbeRel.Core.Models.Settings;
 using LorbeRel.Shared;
+using AppSelectViewModel = LorbeRel.Application.Core.ViewModels.Settings.AppSelect.AppSelectViewModel;
 
 namespace LorbeRel.Application.ViewModels.Settings.KillSwitch;
 

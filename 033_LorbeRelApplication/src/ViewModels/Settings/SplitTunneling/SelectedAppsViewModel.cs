@@ -16,6 +16,7 @@ using LorbeRel.Core.Errors;
 using LorbeRel.Core.Interfaces.SplitTunneling;
 using LorbeRel.Core.Messages.Tray;
 using LorbeRel.Shared;
+using AppSelectViewModel = LorbeRel.Application.Core.ViewModels.Settings.AppSelect.AppSelectViewModel;
 
 namespace LorbeRel.Application.ViewModels.Settings.SplitTunneling;
 

@@ -27,6 +27,7 @@ using LorbeRel.Core.Models.Notifications;
 using LorbeRel.Core.Models.Notifications.ThreatProtection;
 using LorbeRel.Resources;
 using LorbeRel.Shared;
+using IMainScreenTab = LorbeRel.Application.Core.ViewModels.Shell.IMainScreenTab;
 
 namespace LorbeRel.Application.ViewModels.ThreatProtection.StartScreen;
 

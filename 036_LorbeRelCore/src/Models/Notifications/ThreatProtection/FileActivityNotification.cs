@@ -1,5 +1,6 @@
 using MediatR;
 using LorbeRel.Core.Models.ThreatProtection;
+using FileActivityType = gRPCContracts.FileActivityType;
 
 namespace LorbeRel.Core.Models.Notifications.ThreatProtection
 {

@@ -1,5 +1,6 @@
 using System;
 using System.Windows;
+using TranslationManager = LorbeRel.Application.Localization.TranslationManager;
 
 namespace LorbeRel.Application.Core.Services.Localization.LanguageChangedEventManagement
 {

@@ -13,6 +13,7 @@ using LorbeRel.Application.UIServices.Dashboards.IpInfo;
 namespace LorbeRel.Application.ViewModels.Connection.States.Disconnected
 {
     using Microsoft.Extensions.Logging;
+    using BasePausedViewModel = LorbeRel.Application.ViewModels.Dashboard.Connection.States.BasePausedViewModel;
 
     /// <summary>
     /// Paused state that also carries the code of the country the connection was paused from, set

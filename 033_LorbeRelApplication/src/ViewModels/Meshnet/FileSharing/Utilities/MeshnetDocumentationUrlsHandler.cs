@@ -1,6 +1,7 @@
 using System.Threading.Tasks;
 using LorbeRel.Core.Interfaces.Application;
 using LorbeRel.Core.Interfaces.Settings;
+using IMeshnetDocumentationUrlsHandler = LorbeRel.Application.ViewModels.Meshnet.Utilities.IMeshnetDocumentationUrlsHandler;
 
 namespace LorbeRel.Application.ViewModels.Meshnet.FileSharing.Utilities;
 

@@ -12,6 +12,7 @@ using LorbeRel.Resources;
 using Melranex.UI.Controls.Controls;
 using Melranex.UI.Controls.Controls.Tab;
 using LorbeRel.Shared;
+using IMeshnetDocumentationUrlsHandler = LorbeRel.Application.ViewModels.Meshnet.Utilities.IMeshnetDocumentationUrlsHandler;
 
 namespace LorbeRel.Application.ViewModels.Meshnet.Lists.FileSharing
 {

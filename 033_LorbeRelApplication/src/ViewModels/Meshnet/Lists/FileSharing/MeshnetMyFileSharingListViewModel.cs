@@ -10,6 +10,7 @@ using LorbeRel.Core.Messages.UserJourney.InteractionEvents.Meshnet.FileSharing;
 using LorbeRel.Resources;
 using LorbeRel.Shared;
 using TranslationKeys = LorbeRel.Resources.TranslationKeys;
+using IMeshnetDocumentationUrlsHandler = LorbeRel.Application.ViewModels.Meshnet.Utilities.IMeshnetDocumentationUrlsHandler;
 
 namespace LorbeRel.Application.ViewModels.Meshnet.Lists.FileSharing;
 

@@ -13,6 +13,8 @@ using LorbeRel.Core.Messages.UserJourney.InteractionEvents.Meshnet;
 using LorbeRel.Core.Messages.UserJourney.InteractionEvents.Meshnet.TrafficRouting;
 using LorbeRel.Resources;
 using LorbeRel.Shared;
+using IMeshnetDocumentationUrlsHandler = LorbeRel.Application.ViewModels.Meshnet.Utilities.IMeshnetDocumentationUrlsHandler;
+using IMeshnetTrafficRoutingValidator = LorbeRel.Application.ViewModels.Meshnet.Utilities.IMeshnetTrafficRoutingValidator;
 
 namespace LorbeRel.Application.ViewModels.Meshnet.Lists.TrafficRouting
 {

@@ -9,6 +9,7 @@ using System.IO.Compression;
 namespace LorbeRel.Installer.BundleJsonAsBinary.Compact
 {
     using BrareVan.LorbeRel.Infrastructure.Serialization;
+    using ContentV2DataCollector = LorbeRel.Core.Models.Servers.Compact.Model.Collector.ContentV2DataCollector;
 
     /// <summary>
     /// Extension methods that write a server list as a gzip-compressed compact snapshot and read it

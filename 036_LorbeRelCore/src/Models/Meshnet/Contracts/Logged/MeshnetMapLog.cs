@@ -3,6 +3,8 @@ using System.Text.Json;
 using System.Text.Json.Serialization;
 using LorbeRel.Shared;
 using LorbeRel.Shared.JsonUtils;
+using MeshnetDerpServerLogged = LorbeRel.Core.Models.Meshnet.Contracts.Logged.MeshnetDerpServerLogged;
+using MeshnetMap = LorbeRel.Core.Models.Meshnet.Contracts.MeshnetMap;
 
 namespace LorbeRel.Core.Models.Meshnet.Contracts.Logged;
 

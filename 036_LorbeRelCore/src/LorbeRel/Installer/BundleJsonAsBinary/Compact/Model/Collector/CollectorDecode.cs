@@ -10,6 +10,7 @@ namespace LorbeRel.Installer.BundleJsonAsBinary.Compact.Model.Collector
 {
     using System.Linq;
     using System.Net;
+    using ContentV2DataCollector = LorbeRel.Core.Models.Servers.Compact.Model.Collector.ContentV2DataCollector;
 
     public static class CollectorDecode
     {
