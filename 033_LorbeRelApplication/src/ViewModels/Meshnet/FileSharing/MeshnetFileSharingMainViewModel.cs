@@ -22,7 +22,6 @@ using LorbeRel.Core.Interfaces;
 using LorbeRel.Core.Interfaces.Messaging;
 using LorbeRel.Core.Interfaces.MessageBoxes;
 using LorbeRel.Core.Messages.Meshnet;
-using LorbeRel.Core.Messages.UserJourney.InteractionEvents.Meshnet.FileSharing;
 using LorbeRel.Resources;
 using LorbeRel.Shared;
 using TranslationKeys = LorbeRel.Resources.TranslationKeys;

@@ -2,7 +2,6 @@ using System.ComponentModel;
 using Caliburn.Micro;
 using LorbeRel.Application.ViewModels.Meshnet.Lists.FileSharing;
 using LorbeRel.Core.Interfaces;
-using LorbeRel.Core.Messages.UserJourney.InteractionEvents.Meshnet.FileSharing;
 using LorbeRel.Shared;
 
 namespace LorbeRel.Application.ViewModels.Meshnet.FileSharing;

@@ -7,7 +7,6 @@ using LorbeRel.Core.Extensions;
 using LorbeRel.Core.Interfaces;
 using LorbeRel.Core.Interfaces.Messaging;
 using LorbeRel.Core.Messages.UserJourney.InteractionEvents.Meshnet;
-using LorbeRel.Core.Messages.UserJourney.InteractionEvents.Meshnet.FileSharing;
 using LorbeRel.Resources;
 using Melranex.UI.Controls.Controls;
 using Melranex.UI.Controls.Controls.Tab;

@@ -6,7 +6,6 @@ using LorbeRel.Application.ViewModels.Meshnet.Models;
 using LorbeRel.Core.Extensions;
 using LorbeRel.Core.Interfaces;
 using LorbeRel.Core.Interfaces.Messaging;
-using LorbeRel.Core.Messages.UserJourney.InteractionEvents.Meshnet.FileSharing;
 using LorbeRel.Resources;
 using LorbeRel.Shared;
 using TranslationKeys = LorbeRel.Resources.TranslationKeys;
