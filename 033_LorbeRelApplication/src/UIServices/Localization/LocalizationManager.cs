@@ -16,6 +16,7 @@ using LorbeRel.Core.Models.Notifications.Popups;
 using LorbeRel.Infrastructure.WindowsSettings;
 using LorbeRel.Resources.Properties;
 using LorbeRel.Shared;
+using LorbeRel.Core.Extensions;
 
 namespace LorbeRel.Application.UIServices.Localization;
 

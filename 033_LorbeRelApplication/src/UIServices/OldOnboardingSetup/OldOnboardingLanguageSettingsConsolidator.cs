@@ -9,6 +9,7 @@ using LorbeRel.Core.Localization;
 using LorbeRel.Core.Models.Settings;
 using LorbeRel.Infrastructure.WindowsSettings;
 using LorbeRel.Application.Localization.Extensions;
+using LorbeRel.Core.Extensions;
 
 namespace LorbeRel.Application.UIServices.OldOnboardingSetup;
 
