@@ -4,6 +4,7 @@ using LorbeRel.Core.Interfaces.Settings;
 using LorbeRel.Core.Models.Settings;
 using LorbeRel.Shared;
 using BrareVan.LorbeRel.Startup.Ordering;
+using IUpdateChannelWeighted = LorbeRel.Core.Interfaces.Updates.IUpdateChannelWeighted;
 
 namespace LorbeRel.Application.Services.Settings;
 

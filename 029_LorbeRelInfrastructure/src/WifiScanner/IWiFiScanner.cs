@@ -2,6 +2,9 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using System;
 using BrareVan.LorbeRel.WifiSec;
+using WiFiInterface = Melranex.WiFiSec.WiFiInterface;
+using WiFiNetwork = Melranex.WiFiSec.WiFiNetwork;
+using WiFiNetworkEvaluation = Melranex.WiFiSec.WiFiNetworkEvaluation;
 
 namespace LorbeRel.Infrastructure.WifiScanner;
 
