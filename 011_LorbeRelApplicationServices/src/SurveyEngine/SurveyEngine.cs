@@ -15,6 +15,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using IEventFacade = LorbeRel.Core.Interfaces.IEventFacade;
 using LorbeRel.Application.Services.Authentication;
+using LogoutSuccess = LorbeRel.Application.Services.Authentication.LogoutSuccess;
 
 namespace LorbeRel.Application.Services.SurveyEngine;
 

@@ -3,11 +3,11 @@ using System.Net.Http;
 using System.Threading;
 using System.Threading.Tasks;
 using Microsoft.Extensions.Options;
-using LorbeRel.Core.Contracts.Interfaces.Infrastructure;
 using LorbeRel.Core.Models.Settings;
 using BrareVan.LorbeRel.Infrastructure.Dns;
 using LorbeRel.Core.Interfaces;
 using LorbeRel.FeatureConfig;
+using LorbeRelFeatureConfig = LorbeRel.Core.Models.Settings.LorbeRelFeatureConfig;
 
 namespace LorbeRel.Infrastructure.Network;
 

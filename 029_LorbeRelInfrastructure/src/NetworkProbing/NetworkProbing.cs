@@ -10,6 +10,7 @@ using LorbeRel.Core.Models.Vpn;
 using LorbeRel.Infrastructure.NetworkProbing.Analytics;
 using LorbeRel.FeatureConfig;
 using LorbeRel.Infrastructure.Network;
+using LorbeRelFeatureConfig = LorbeRel.Core.Models.Settings.LorbeRelFeatureConfig;
 
 namespace LorbeRel.Infrastructure.NetworkProbing;
 

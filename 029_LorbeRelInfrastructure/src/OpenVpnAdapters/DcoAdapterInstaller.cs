@@ -7,7 +7,6 @@ using System.Threading.Tasks;
 using Microsoft.Extensions.Logging;
 using Microsoft.Extensions.Options;
 using BrareVan.Infrastructure.Logging.Extensions;
-using Liberation.Configuration;
 using Liberation.OS.Processing;
 using BrareVan.LorbeRel.Startup.Ordering;
 using Melranex.Utils.Drivers;

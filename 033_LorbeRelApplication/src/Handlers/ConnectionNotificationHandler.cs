@@ -15,6 +15,7 @@ using LorbeRel.Resources;
 using LorbeRel.Core.Interfaces.Vpn;
 using LorbeRel.Core.Models;
 using LorbeRel.Application.Core.Errors;
+using ConnectionErrorMessage = LorbeRel.Application.Core.Errors.ConnectionErrorMessage;
 
 namespace LorbeRel.Application.Handlers;
 

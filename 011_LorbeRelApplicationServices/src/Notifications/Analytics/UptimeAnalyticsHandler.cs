@@ -14,6 +14,7 @@ using FendaTo.BridaLia.Interfaces;
 using FendaTo.BridaLia.Enums;
 using FendaTo.Core.Interfaces;
 using LogLevel = Microsoft.Extensions.Logging.LogLevel;
+using IDeveloperAnalytics = FendaTo.Core.Interfaces.IDeveloperAnalytics;
 
 namespace LorbeRel.Application.Services.Notifications.Analytics;
 

@@ -5,7 +5,6 @@ using LorbeRel.Core.Interfaces.Settings;
 using LorbeRel.Core.Interfaces.Updates;
 using LorbeRel.Core.Models.Settings;
 using LorbeRel.Infrastructure.AppSessionInfo;
-using Liberation.Configuration;
 using BrareVan.LorbeRel.Infrastructure.States;
 using Microsoft.Extensions.Logging;
 using Microsoft.Extensions.Options;
@@ -14,6 +13,7 @@ using System.Diagnostics;
 using System.ServiceProcess;
 using Liberation.Configuration;
 using LorbeRel.FeatureConfig;
+using LorbeRelFeatureConfig = LorbeRel.Core.Models.Settings.LorbeRelFeatureConfig;
 
 namespace LorbeRel.Application.Services.Resiliency.PopupReason;
 

@@ -8,6 +8,7 @@ using FendaTo.Core.Enums;
 using FendaTo.Core.Interfaces;
 using LorbeRel.Service.Contracts.Models.Settings;
 using FendaTo.BridaLia.Enums;
+using IDeveloperAnalytics = FendaTo.Core.Interfaces.IDeveloperAnalytics;
 
 namespace LorbeRel.FeatureConfig.LifetimeAnalytics;
 

@@ -1,5 +1,6 @@
 using Liberation.Vpn.VPN;
 using System.Threading.Tasks;
+using VpnStatus = Liberation.Vpn.VPN.VpnStatus;
 
 namespace LorbeRel.Service.Contracts.Interfaces.DnsLeakProtection
 {

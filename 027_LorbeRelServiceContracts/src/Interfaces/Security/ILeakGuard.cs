@@ -1,6 +1,7 @@
 using Liberation.Vpn.VPN;
 using System.Threading.Tasks;
 using LorbeRel.Core.Interfaces.Vpn;
+using VpnStatus = Liberation.Vpn.VPN.VpnStatus;
 
 namespace LorbeRel.Service.Contracts.Interfaces.Security
 {

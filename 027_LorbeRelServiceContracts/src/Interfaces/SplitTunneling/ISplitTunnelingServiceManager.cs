@@ -1,5 +1,6 @@
 using Liberation.Vpn.VPN;
 using LorbeRel.Core.Models.NetworkAdapter;
+using VpnStatus = Liberation.Vpn.VPN.VpnStatus;
 
 namespace LorbeRel.Service.Contracts.Interfaces.SplitTunneling
 {

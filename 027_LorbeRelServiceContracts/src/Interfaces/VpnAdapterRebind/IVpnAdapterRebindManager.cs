@@ -1,6 +1,7 @@
 using Liberation.Vpn.VPN;
 using System.Threading.Tasks;
 using LorbeRel.Core.Models.NetworkAdapter;
+using VpnStatus = Liberation.Vpn.VPN.VpnStatus;
 
 namespace LorbeRel.Service.Contracts.Interfaces.VpnAdapterRebind
 {

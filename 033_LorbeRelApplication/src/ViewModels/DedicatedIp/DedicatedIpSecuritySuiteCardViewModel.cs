@@ -20,7 +20,6 @@ using BrareVan.LorbeRel.Security.Contracts.TrustPass;
 using BrareVan.LorbeRel.Shell.Abstractions;
 using LorbeRel.Application.Commands;
 using LorbeRel.Application.ViewModels;
-using LorbeRel.Core.Models.Events;
 using LorbeRel.Core.Models.Settings;
 using LorbeRel.Resources;
 using LorbeRel.Shared;
@@ -28,6 +27,7 @@ using LorbeRel.Core.Interfaces.Application;
 using FendaTo.BridaLia.Interfaces;
 using LorbeRel.Core.Interfaces.Startup;
 using LorbeRel.Core.Interfaces.TrustPass;
+using Caliburn.Micro;
 
 namespace LorbeRel.Application.ViewModels.DedicatedIp;
 

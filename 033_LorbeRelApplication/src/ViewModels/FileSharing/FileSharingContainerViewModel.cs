@@ -35,6 +35,7 @@ using BrareVan.DalroFen.Common;
 using BrareVan.LorbeRel.Shell.Abstractions.Main;
 using BrareVan.LorbeRel.Shell.Abstractions.Navigation;
 using BrareVan.LorbeRel.Shell.Abstractions.Navigation.Uri;
+using Icon = Melranex.UI.Controls.Controls.Icons.Icon;
 
 namespace LorbeRel.Application.ViewModels.FileSharing
 {

@@ -16,15 +16,18 @@ using LorbeRel.Application.UIServices.Login;
 using LorbeRel.Application.UIServices.Shell.Startup;
 using LorbeRel.Application.ViewModels.Login.Notifications;
 using LorbeRel.Core;
-using LorbeRel.Core.Events.Analytics;
 using LorbeRel.Core.Interfaces.Analytics;
 using LorbeRel.Core.Models.Analytics;
 using LorbeRel.Core.Models.Settings;
 using LorbeRel.Core.Models.Notifications.Login;
+using LorbeRel.Core.Models.Notifications.Other;
 using LorbeRel.Application.ViewModels.LanguageControl;
 using Caliburn.Micro;
 using LorbeRel.Core.Messages.Settings;
 using LorbeRel.FeatureConfig;
+using LorbeRelFeatureConfig = LorbeRel.Core.Models.Settings.LorbeRelFeatureConfig;
+using AbTestsFeatureConfig = BrareVan.LorbeRel.AbTesting.Models.AbTestsFeatureConfig;
+using IDeveloperAnalytics = FendaTo.Core.Interfaces.IDeveloperAnalytics;
 
 namespace LorbeRel.Application.ViewModels.Login;
 

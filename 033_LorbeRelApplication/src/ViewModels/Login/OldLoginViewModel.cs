@@ -17,10 +17,9 @@ using LorbeRel.Core.Messages.Settings;
 using LorbeRel.Core.Models.Errors;
 using LorbeRel.Core.Models.Notifications;
 using LorbeRel.Core.Models.Notifications.Login;
+using LorbeRel.Core.Models.Notifications.Other;
 using LorbeRel.Core.Models.Notifications.Onboarding;
 using LorbeRel.Core.Models.Settings;
-using LorbeRel.Core.Models.UserInterface;
-using LorbeRel.Core.Providers;
 using LorbeRel.Resources;
 using LorbeRel.Shared;
 using BrareVan.LorbeRel.Security.Contracts.Authentication;
@@ -30,6 +29,7 @@ using LorbeRel.Core.Extensions;
 using System;
 using LorbeRel.Core.Interfaces.Authentication;
 using LorbeRel.Core.Models.Authentication;
+using LoginError = BrareVan.LorbeRel.Security.Messages.Login.LoginError;
 
 namespace LorbeRel.Application.ViewModels.Login
 {

@@ -18,9 +18,11 @@ using LorbeRel.Application.ViewModels.Login.Notifications;
 using LorbeRel.Core.Interfaces.Settings;
 using LorbeRel.Core.Messages.Settings;
 using LorbeRel.Core.Models.Notifications.Login;
+using LorbeRel.Core.Models.Notifications.Other;
 using LorbeRel.Core.Models.Settings;
 using LorbeRel.Resources;
 using LorbeRel.FeatureConfig;
+using LorbeRelFeatureConfig = LorbeRel.Core.Models.Settings.LorbeRelFeatureConfig;
 
 namespace LorbeRel.Application.ViewModels.LoginOld;
 

@@ -2,24 +2,18 @@ using System;
 using System.Threading.Tasks;
 using Microsoft.Extensions.Logging;
 using LorbeRel.Core.Interfaces.Application;
-using LorbeRel.Core.Interfaces.Favorites;
 using LorbeRel.Core.Interfaces.Servers;
 using LorbeRel.Core.Interfaces.Settings;
-using LorbeRel.Core.Interfaces.UI;
 using LorbeRel.Core.Models.Analytics;
-using LorbeRel.Core.Models.Favorites;
-using LorbeRel.Core.Models.Search;
 using LorbeRel.Core.Models.Servers;
 using LorbeRel.Core.Models.Settings;
 using LorbeRel.Core.Models.UiStates;
-using LorbeRel.Core.ServerDescriptions;
 using LorbeRel.Application.Localization.Interfaces;
 using LorbeRel.Application.ViewModels.Servers;
 using LorbeRel.Application.ViewModels.SidePanel;
 using LorbeRel.Resources;
 using BrareVan.LorbeRel.Vpn.Contracts.Interfaces;
 using LorbeRel.Core.Models.Vpn;
-using LorbeRel.Core.Models.Antivirus;
 
 namespace LorbeRel.Application.ViewModels.Search
 {

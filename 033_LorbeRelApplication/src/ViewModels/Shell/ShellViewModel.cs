@@ -18,7 +18,6 @@ using LorbeRel.Application.ViewModels.Deprecation;
 using LorbeRel.Application.ViewModels.Shell.Messages;
 using LorbeRel.Application.ViewModels.Tray;
 using LorbeRel.Core.Interfaces.Application;
-using LorbeRel.Core.Interfaces.Notifications;
 using LorbeRel.Core.Interfaces.Servers;
 using LorbeRel.Core.Interfaces.Settings;
 using LorbeRel.Core.Messages.Settings;
@@ -30,6 +29,7 @@ using LorbeRel.Core.Models.Notifications.Other;
 using LorbeRel.Core.Models.Settings;
 using LorbeRel.Core.Models.Updates;
 using LorbeRel.Resources;
+using UpdateDownloaded = LorbeRel.Core.Models.Updates.UpdateDownloaded;
 
 /// <summary>
 /// Conducts one active screen at a time and turns UI and bus events into shell actions.

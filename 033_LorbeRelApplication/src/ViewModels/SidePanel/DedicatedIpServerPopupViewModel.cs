@@ -14,11 +14,8 @@ using LorbeRel.Application.ViewModels.SidePanel.Connection;
 using LorbeRel.Core.Extensions;
 using LorbeRel.Core.Interfaces;
 using LorbeRel.Core.Interfaces.Connection;
-using LorbeRel.Core.Interfaces.Context;
-using LorbeRel.Core.Interfaces.Countries;
 using LorbeRel.Core.Interfaces.Events;
 using LorbeRel.Core.Messages.Servers;
-using LorbeRel.Core.Messages.UserJourney.InteractionEvents.Common;
 using LorbeRel.Core.Messages.UserJourney.InteractionEvents.SidePanel.SpecialtyServers;
 using LorbeRel.Core.Models.Analytics;
 using LorbeRel.Core.Models.Countries;
@@ -27,13 +24,10 @@ using LorbeRel.Core.Models.UiStates;
 using LorbeRel.Resources;
 using LorbeRel.Shared;
 using BrareVan.LorbeRel.Security.Contracts.DedicatedIp;
-using LorbeRel.Core.Interfaces.Messages;
 using LorbeRel.Core.Interfaces.Servers;
-using LorbeRel.Core.Interfaces.Filter;
 using LorbeRel.Core.Interfaces.Session;
 using BrareVan.LorbeRel.Security.Contracts.Models;
 using BrareVan.LorbeRel.Security.Contracts.Models.Users.Contracts.DedicatedIP;
-using LorbeRel.Core.Providers.Server;
 
 namespace LorbeRel.Application.ViewModels.SidePanel
 {

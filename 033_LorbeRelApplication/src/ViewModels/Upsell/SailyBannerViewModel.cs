@@ -14,6 +14,7 @@ using LorbeRel.Core.Interfaces.Settings;
 using LorbeRel.Shared;
 using LorbeRel.Core.Interfaces.Application;
 using FendaTo.Core.Interfaces;
+using IDeveloperAnalytics = FendaTo.Core.Interfaces.IDeveloperAnalytics;
 
 namespace LorbeRel.Application.ViewModels.Upsell;
 

@@ -1,5 +1,6 @@
 using Microsoft.Extensions.Logging;
 using FendaTo.Core.Interfaces;
+using IDeveloperAnalytics = FendaTo.Core.Interfaces.IDeveloperAnalytics;
 
 namespace LorbeRel.Infrastructure.Windows.Updater.Connection;
 

@@ -1,7 +1,6 @@
 using MediatR;
 using LorbeRel.Application.Core.ViewModels.Settings.AutoConnect;
 using LorbeRel.Application.Core.ViewModels.Settings.Models;
-using LorbeRel.Core.Enums.Connecting;
 using LorbeRel.Core.Extensions;
 using LorbeRel.Core.Interfaces;
 using LorbeRel.Core.Interfaces.Analytics;
@@ -28,6 +27,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using LorbeRel.Application.Core.Services.Servers;
 using LorbeRel.Application.Core.Extensions;
+using IAutoConnectSettingManager = LorbeRel.Application.Core.ViewModels.Settings.AutoConnect.IAutoConnectSettingManager;
 
 namespace LorbeRel.Application.Core.Services.Settings
 {

@@ -11,7 +11,6 @@ using LorbeRel.Application.Core.Services.Theming;
 using LorbeRel.Application.Core.SystemHelpers;
 using LorbeRel.Application.Core.ViewModels.Map.MapItems;
 using LorbeRel.Core.Concurrency;
-using LorbeRel.Core.Constants;
 using LorbeRel.Core.DelayedTasks;
 using LorbeRel.Core.Extensions;
 using LorbeRel.Core.Interfaces;
@@ -22,11 +21,11 @@ using LorbeRel.Core.Interfaces.Map;
 using LorbeRel.Core.Interfaces.Settings;
 using LorbeRel.Core.Models.Geo;
 using LorbeRel.Core.Models.Map;
-using LorbeRel.Core.Settings;
 using LorbeRel.Logging;
 using LorbeRel.Logging.Abstractions;
 using LorbeRel.Shared;
 using ILog = LorbeRel.Logging.Abstractions.ILog;
+using PointDouble = LorbeRel.Core.Models.Map.PointDouble;
 
 namespace LorbeRel.Application.Core.ViewModels.Map
 {

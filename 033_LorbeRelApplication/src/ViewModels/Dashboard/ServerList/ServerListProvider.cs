@@ -22,24 +22,21 @@ using LorbeRel.Application.ViewModels.Dashboard.ServerList.Models;
 using LorbeRel.Application.ViewModels.Dashboard.ServerList.Interfaces;
 using LorbeRel.Controls.Backlight;
 using Melranex.UI.Controls.Collections;
-using LorbeRel.Core.Builders;
-using LorbeRel.Core.Constants;
 using LorbeRel.Core.Enums;
 using LorbeRel.Core.Extensions;
-using LorbeRel.Core.Interfaces.Antivirus.Services;
 using LorbeRel.Core.Interfaces.Servers;
 using LorbeRel.Core.Messages.Servers;
-using LorbeRel.Core.Models.Aggregation.SearchAggregation;
-using LorbeRel.Core.Models.Favorites;
 using LorbeRel.Core.Models.Servers;
 using LorbeRel.Core.Models.UiStates;
 using LorbeRel.Core.Models.Vpn;
-using LorbeRel.Core.Services.Servers;
 using LorbeRel.Resources;
 using LorbeRel.Application.ViewModels.FileSharing.Extensions;
 using LorbeRel.Shared;
 using IConnectionTarget = LorbeRel.Application.ViewModels.Servers.ServerList.Interfaces.IConnectionTarget;
 using IVpnTarget = LorbeRel.Application.ViewModels.Servers.ServerList.Interfaces.IVpnTarget;
+using City = LorbeRel.Application.ViewModels.Dashboard.ServerList.Models.City;
+using Country = LorbeRel.Application.ViewModels.Dashboard.ServerList.Models.Country;
+using Server = LorbeRel.Application.ViewModels.Dashboard.ServerList.Models.Server;
 
 
 namespace LorbeRel.Application.ViewModels.Dashboard.ServerList;

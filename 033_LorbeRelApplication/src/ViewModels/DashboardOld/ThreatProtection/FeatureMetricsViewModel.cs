@@ -8,8 +8,6 @@ using LorbeRel.Application.Localization;
 using LorbeRel.Application.UIServices.Dashboards;
 using LorbeRel.Core.Enums;
 using LorbeRel.Core.Interfaces.Messaging;
-using LorbeRel.Core.Messages.ApplicationStateChanges;
-using LorbeRel.Core.Messages.SubscriptionData;
 using LorbeRel.Core.Messages.ThreatProtection.Statistics;
 using LorbeRel.Core.Models.Notifications.ThreatProtection;
 using LorbeRel.Core.Models.ThreatProtection;

@@ -9,27 +9,17 @@ using BrareVan.LorbeRel.ThreatProtection.Abstractions.Models;
 using LorbeRel.Application.Localization;
 using LorbeRel.Application.UIServices.Dashboards;
 using LorbeRel.Core.Enums;
-using LorbeRel.Core.FeatureFlags;
 using LorbeRel.Core.Interfaces;
-using LorbeRel.Core.Interfaces.ConnectionFailure;
 using LorbeRel.Core.Interfaces.Messaging;
 using LorbeRel.Core.Interfaces.ThreatProtection;
 using LorbeRel.Core.Messages;
-using LorbeRel.Core.Messages.ApplicationStateChanges;
 using LorbeRel.Core.Messages.ThreatProtection;
-using LorbeRel.Core.Messages.UserJourney.InteractionEvents.Connect;
-using LorbeRel.Core.Messages.UserJourney.InteractionEvents.Connect.QuickConnect;
-using LorbeRel.Core.Messages.UserJourney.InteractionEvents.Dashboards.LeftMenu;
 using LorbeRel.Core.Messages.UserJourney.InteractionEvents.Dashboards.ThreatProtection;
-using LorbeRel.Core.Messages.UserJourney.InteractionEvents.Home;
 using LorbeRel.Core.Models;
-using LorbeRel.Core.Models.ConnectionFailure;
 using LorbeRel.Core.Models.Notifications;
 using LorbeRel.Core.Models.Notifications.ThreatProtection;
 using LorbeRel.Core.Models.ThreatProtection;
 using BrareVan.LorbeRel.ThreatProtection.Abstractions.Models;
-using LorbeRel.Core.RegionsAndCountries.Countries;
-using LorbeRel.Core.UserJourney.ProcessSteps;
 using LorbeRel.Shared;
 
 namespace LorbeRel.Application.ViewModels.DashboardOld.ThreatProtection

@@ -9,6 +9,7 @@ using BrareVan.Communication.InProcess;
 using BrareVan.LorbeRel.Common.Extensions;
 using LorbeRel.Application.Localization.Extensions;
 using LorbeRel.Application.Core.ViewModels.InAppNotifications;
+using IInAppNotificationImageFallbackProvider = LorbeRel.Application.Core.ViewModels.InAppNotifications.IInAppNotificationImageFallbackProvider;
 
 namespace LorbeRel.Application.ViewModels.InAppNotifications.PreviewNotifications;
 

@@ -8,6 +8,7 @@ using LorbeRel.Core.Messages.UserJourney.InteractionEvents.Meshnet;
 using LorbeRel.Resources;
 using LorbeRel.Shared;
 using LorbeRel.Application.ViewModels.Meshnet.Utilities;
+using IMeshnetDocumentationUrlsHandler = LorbeRel.Application.ViewModels.Meshnet.Utilities.IMeshnetDocumentationUrlsHandler;
 
 namespace LorbeRel.Application.ViewModels.Meshnet.Lists
 {

@@ -14,6 +14,7 @@ using LorbeRel.Core.Models.Meshnet;
 using LorbeRel.Resources;
 using LorbeRel.Shared;
 using LorbeRel.Application.ViewModels.Meshnet.Utilities;
+using IMeshnetDocumentationUrlsHandler = LorbeRel.Application.ViewModels.Meshnet.Utilities.IMeshnetDocumentationUrlsHandler;
 
 namespace LorbeRel.Application.ViewModels.Meshnet.Lists
 {

@@ -1,12 +1,14 @@
 using System.Threading.Tasks;
 using LorbeRel.Application.UIServices.Navigation.Dialog;
 using LorbeRel.Application.ViewModels.Meshnet.FileSharing.Utilities;
-using LorbeRel.Core.Contracts.Models.Navigation;
+using BrareVan.LorbeRel.Infrastructure.UI.Abstractions.Interfaces;
 using LorbeRel.Core.Interfaces;
 using LorbeRel.Core.Interfaces.Settings;
 using LorbeRel.Core.Messages.UserJourney.InteractionEvents.Meshnet.TrafficRouting;
 using LorbeRel.Shared;
 using LorbeRel.Application.ViewModels.Meshnet.Utilities;
+using IMeshnetDocumentationUrlsHandler = LorbeRel.Application.ViewModels.Meshnet.Utilities.IMeshnetDocumentationUrlsHandler;
+using IMeshnetTrafficRoutingValidator = LorbeRel.Application.ViewModels.Meshnet.Utilities.IMeshnetTrafficRoutingValidator;
 
 namespace LorbeRel.Application.ViewModels.Meshnet.TrafficRouting;
 

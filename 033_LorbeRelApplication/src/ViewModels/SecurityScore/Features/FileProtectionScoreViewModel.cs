@@ -5,7 +5,6 @@ using MediatR;
 using Melranex.Logging.Abstractions;
 using LorbeRel.Application.Localization;
 using LorbeRel.Application.Core.ViewModels.SecurityScore;
-using LorbeRel.Core.Constants;
 using LorbeRel.Core.Enums;
 using LorbeRel.Core.Extensions;
 using LorbeRel.Core.Interfaces;
@@ -21,6 +20,7 @@ using LorbeRel.Core.Models.Notifications.ThreatProtection;
 using LorbeRel.Core.Models.ThreatProtection;
 using LorbeRel.Resources;
 using LorbeRel.Shared;
+using LorbeRel.Application.Core.ViewModels.SecurityScore;
 
 namespace LorbeRel.Application.ViewModels.SecurityScore.Features
 {

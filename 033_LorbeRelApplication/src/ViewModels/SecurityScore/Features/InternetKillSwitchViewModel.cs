@@ -3,7 +3,6 @@ using System.Threading.Tasks;
 using Caliburn.Micro;
 using MediatR;
 using LorbeRel.Application.Core.ViewModels.SecurityScore;
-using LorbeRel.Core.Constants;
 using LorbeRel.Core.Extensions;
 using LorbeRel.Core.Interfaces;
 using LorbeRel.Core.Interfaces.MessageBoxes;
@@ -19,6 +18,7 @@ using LorbeRel.Shared;
 using System;
 using LorbeRel.Core.Enums;
 using LorbeRel.Core.Interfaces.Messaging;
+using LorbeRel.Application.Core.ViewModels.SecurityScore;
 
 namespace LorbeRel.Application.ViewModels.SecurityScore.Features
 {

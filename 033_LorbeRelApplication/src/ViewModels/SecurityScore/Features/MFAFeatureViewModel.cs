@@ -2,18 +2,17 @@ using System.Threading;
 using System.Threading.Tasks;
 using Caliburn.Micro;
 using LorbeRel.Application.Core.ViewModels.SecurityScore;
-using LorbeRel.Core.Constants;
 using LorbeRel.Core.Enums;
 using LorbeRel.Core.Extensions;
 using LorbeRel.Core.Interfaces;
 using LorbeRel.Core.Interfaces.Messaging;
 using LorbeRel.Core.Interfaces.SecurityScore;
-using LorbeRel.Core.Messages.Mfa;
 using LorbeRel.Core.Messages.SecurityScore;
 using LorbeRel.Core.Messages.UserJourney.InteractionEvents.SecurityScore;
 using LorbeRel.Core.Models.Notifications;
 using LorbeRel.Shared;
 using System;
+using LorbeRel.Application.Core.ViewModels.SecurityScore;
 
 namespace LorbeRel.Application.ViewModels.SecurityScore.Features
 {

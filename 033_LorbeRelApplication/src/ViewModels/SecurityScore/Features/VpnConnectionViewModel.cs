@@ -3,7 +3,6 @@ using System.Threading.Tasks;
 using Caliburn.Micro;
 using MediatR;
 using LorbeRel.Application.Core.ViewModels.SecurityScore;
-using LorbeRel.Core.Constants;
 using LorbeRel.Core.Enums;
 using LorbeRel.Core.Extensions;
 using LorbeRel.Core.Interfaces;
@@ -14,6 +13,7 @@ using LorbeRel.Core.Messages.UserJourney.InteractionEvents.SecurityScore;
 using LorbeRel.Core.Models.Notifications;
 using LorbeRel.Shared;
 using System;
+using LorbeRel.Application.Core.ViewModels.SecurityScore;
 
 namespace LorbeRel.Application.ViewModels.SecurityScore.Features
 {

@@ -5,7 +5,6 @@ using MediatR;
 using Melranex.Logging.Abstractions;
 using LorbeRel.Application.Localization;
 using LorbeRel.Application.Core.ViewModels.SecurityScore;
-using LorbeRel.Core.Constants;
 using LorbeRel.Core.Enums;
 using LorbeRel.Core.Extensions;
 using LorbeRel.Core.Interfaces;
@@ -23,6 +22,7 @@ using LorbeRel.Resources;
 using LorbeRel.Shared;
 using System;
 using LorbeRel.Core.Messages.ThreatProtection.InteractionEvents;
+using LorbeRel.Application.Core.ViewModels.SecurityScore;
 
 namespace LorbeRel.Application.ViewModels.SecurityScore.Features
 {

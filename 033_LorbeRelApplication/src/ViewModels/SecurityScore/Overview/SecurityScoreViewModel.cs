@@ -17,6 +17,7 @@ using LorbeRel.Shared;
 using IEventFacade = LorbeRel.Core.Interfaces.IEventFacade;
 using Melranex.UI.Controls.Controls.Navigation;
 using LorbeRel.Application.Core.ViewModels.SecurityScore;
+using ISecurityFeatureViewModel = LorbeRel.Application.Core.ViewModels.SecurityScore.ISecurityFeatureViewModel;
 
 namespace LorbeRel.Application.ViewModels.SecurityScore.Overview
 {

@@ -24,6 +24,8 @@ using LorbeRel.Shared;
 using ILog = Melranex.Logging.Abstractions.ILog;
 using LorbeRel.Application.Core.ViewModels.SecurityScore;
 using LorbeRel.Application.Core.ViewModels.SecurityScore.Wizard;
+using IWizardPageViewModel = LorbeRel.Application.Core.ViewModels.SecurityScore.IWizardPageViewModel;
+using WizardNavigation = LorbeRel.Application.Core.ViewModels.SecurityScore.Wizard.WizardNavigation;
 
 namespace LorbeRel.Application.ViewModels.SecurityScore.Wizard
 {

@@ -12,6 +12,7 @@ using LorbeRel.Core.Models.Notifications;
 using LorbeRel.Resources;
 using LorbeRel.Shared;
 using LorbeRel.Application.Core.ViewModels.SecurityScore;
+using IWizardPageViewModel = LorbeRel.Application.Core.ViewModels.SecurityScore.IWizardPageViewModel;
 
 namespace LorbeRel.Application.ViewModels.SecurityScore.Wizard
 {

@@ -16,6 +16,7 @@ using LorbeRel.Resources;
 using LorbeRel.Shared;
 using MediatR;
 using LorbeRel.Application.Core.ViewModels.SecurityScore;
+using IWizardPageViewModel = LorbeRel.Application.Core.ViewModels.SecurityScore.IWizardPageViewModel;
 
 namespace LorbeRel.Application.ViewModels.SecurityScore.Wizard
 {

@@ -20,6 +20,8 @@ using BrareVan.LorbeRel.Vpn.Contracts.Requests;
 using LorbeRel.Core.Messages.RecentsServers;
 using LorbeRel.Application.Commands;
 using LorbeRel.FeatureConfig;
+using LorbeRelFeatureConfig = LorbeRel.Core.Models.Settings.LorbeRelFeatureConfig;
+using FcDedicatedIPNewUpsellEnabledChanged = BrareVan.LorbeRel.Vpn.Contracts.Messages.DedicatedIp.FcDedicatedIPNewUpsellEnabledChanged;
 
 namespace LorbeRel.Application.ViewModels.Servers.Recents
 {

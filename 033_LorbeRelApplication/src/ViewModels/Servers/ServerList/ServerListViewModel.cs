@@ -25,6 +25,7 @@ using LorbeRel.Core.Models.Servers;
 using LorbeRel.Shared;
 using LorbeRel.Application.Commands;
 using Caliburn.Micro;
+using DedicatedIpUpsellViewModel = LorbeRel.Application.ViewModels.Settings.DedicatedIpUpsellViewModel;
 
 namespace LorbeRel.Application.ViewModels.Servers.ServerList
 {

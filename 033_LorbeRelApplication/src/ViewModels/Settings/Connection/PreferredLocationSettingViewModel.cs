@@ -34,6 +34,7 @@ using LorbeRel.Service.Contracts.Models.Settings;
 using LorbeRel.Shared;
 using MelranexUiIcons = Melranex.UI.Controls.Controls.Icons.IconTypes;
 using UiLocalizationExtensions = LorbeRel.Application.Localization.Extensions.TranslationExtensions;
+using ConnectionFeatureConfig = LorbeRel.Service.Contracts.Models.Settings.ConnectionFeatureConfig;
 
 namespace LorbeRel.Application.ViewModels.Settings.Connection;
 

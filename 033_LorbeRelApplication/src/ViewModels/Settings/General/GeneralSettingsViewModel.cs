@@ -4,7 +4,6 @@ using Caliburn.Micro;
 using Microsoft.Extensions.Logging;
 using LorbeRel.Application.UIServices.Expiration;
 using LorbeRel.Application.ViewModels.Expiration;
-using LorbeRel.Core.Constants;
 using LorbeRel.Core.Interfaces.Meshnet;
 using LorbeRel.Core.Interfaces.Settings;
 using LorbeRel.Core.Models.Settings;
@@ -17,6 +16,7 @@ using static Melranex.UI.Controls.Controls.Icons.IconTypes;
 using Melranex.UI.Controls.Controls.Icons;
 using Microsoft.Extensions.Options;
 using LorbeRel.FeatureConfig;
+using LorbeRelFeatureConfig = LorbeRel.Core.Models.Settings.LorbeRelFeatureConfig;
 
 namespace LorbeRel.Application.ViewModels.Settings.General;
 

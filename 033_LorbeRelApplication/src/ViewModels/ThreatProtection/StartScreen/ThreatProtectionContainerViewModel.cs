@@ -28,6 +28,7 @@ using LorbeRel.Core.Models.Notifications.ThreatProtection;
 using LorbeRel.Resources;
 using LorbeRel.Shared;
 using LorbeRel.Application.Core.ViewModels.Shell;
+using IMainScreenTab = LorbeRel.Application.Core.ViewModels.Shell.IMainScreenTab;
 
 namespace LorbeRel.Application.ViewModels.ThreatProtection.StartScreen;
 

@@ -57,6 +57,8 @@ using LorbeRel.Shared.Extensions.Autofac;
 using ServerAnalyticsSender = LorbeRel.Infrastructure.Servers.Api.ServerAnalyticsSender;
 using LorbeRel.Application.Services.PreferredLocation;
 using Liberation.OS.Win32Services;
+using LorbeRel.Core.Localization;
+using Module = Autofac.Module;
 
 namespace LorbeRel.Configuration.Ioc;
 

@@ -23,6 +23,9 @@ using LorbeRel.Core.Models.Vpn;
 using LorbeRel.Resources;
 using LorbeRel.Service.Contracts.Models.Settings;
 using LorbeRel.FeatureConfig;
+using ConnectionFeatureConfig = LorbeRel.Service.Contracts.Models.Settings.ConnectionFeatureConfig;
+using LorbeRelFeatureConfig = LorbeRel.Core.Models.Settings.LorbeRelFeatureConfig;
+using DisconnectedViewModel = LorbeRel.Application.ViewModels.Dashboard.Connection.States.DisconnectedViewModel;
 
 namespace LorbeRel.Application.ViewModels.Connection.Dashboard.ViewModels;
 

@@ -6,7 +6,6 @@ using LorbeRel.Core.Interfaces.AutoConnect;
 using LorbeRel.Core.Interfaces.Connection;
 using LorbeRel.Core.Interfaces.Settings;
 using LorbeRel.Core.Models.Analytics;
-using LorbeRel.Core.Models.DataObject;
 using LorbeRel.Core.Models.Servers;
 using LorbeRel.FendaToDataContracts.Standard.BridaliaWithParams;
 using LorbeRel.Application.UIServices.Dashboards.IpInfo;
@@ -15,6 +14,7 @@ using BasePausedViewModel = LorbeRel.Application.ViewModels.Dashboard.Connection
 namespace LorbeRel.Application.ViewModels.Connection.States.Disconnected
 {
     using Microsoft.Extensions.Logging;
+    using BasePausedViewModel = LorbeRel.Application.ViewModels.Dashboard.Connection.States.BasePausedViewModel;
 
     /// <summary>
     /// Paused state that also carries the code of the country the connection was paused from, set

@@ -12,6 +12,8 @@ using LorbeRel.Core.Messages.UserJourney.InteractionEvents.Dashboards.ServerList
 using LorbeRel.Core.Models.Servers;
 using LorbeRel.Shared;
 using IConnectionTarget = LorbeRel.Application.ViewModels.Servers.ServerList.Interfaces.IConnectionTarget;
+using City = LorbeRel.Application.ViewModels.Dashboard.ServerList.Models.City;
+using Country = LorbeRel.Application.ViewModels.Dashboard.ServerList.Models.Country;
 
 
 namespace LorbeRel.Application.ViewModels.Dashboard.ServerList.Popups;

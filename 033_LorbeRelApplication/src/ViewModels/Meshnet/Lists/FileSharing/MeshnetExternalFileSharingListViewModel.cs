@@ -7,12 +7,12 @@ using LorbeRel.Core.Extensions;
 using LorbeRel.Core.Interfaces;
 using LorbeRel.Core.Interfaces.Messaging;
 using LorbeRel.Core.Messages.UserJourney.InteractionEvents.Meshnet;
-using LorbeRel.Core.Messages.UserJourney.InteractionEvents.Meshnet.FileSharing;
 using LorbeRel.Resources;
 using Melranex.UI.Controls.Controls;
 using Melranex.UI.Controls.Controls.Tab;
 using LorbeRel.Shared;
 using LorbeRel.Application.ViewModels.Meshnet.Utilities;
+using IMeshnetDocumentationUrlsHandler = LorbeRel.Application.ViewModels.Meshnet.Utilities.IMeshnetDocumentationUrlsHandler;
 
 namespace LorbeRel.Application.ViewModels.Meshnet.Lists.FileSharing
 {

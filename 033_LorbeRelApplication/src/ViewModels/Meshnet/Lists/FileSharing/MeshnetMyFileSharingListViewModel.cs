@@ -6,11 +6,11 @@ using LorbeRel.Application.ViewModels.Meshnet.Models;
 using LorbeRel.Core.Extensions;
 using LorbeRel.Core.Interfaces;
 using LorbeRel.Core.Interfaces.Messaging;
-using LorbeRel.Core.Messages.UserJourney.InteractionEvents.Meshnet.FileSharing;
 using LorbeRel.Resources;
 using LorbeRel.Shared;
 using TranslationKeys = LorbeRel.Resources.TranslationKeys;
 using LorbeRel.Application.ViewModels.Meshnet.Utilities;
+using IMeshnetDocumentationUrlsHandler = LorbeRel.Application.ViewModels.Meshnet.Utilities.IMeshnetDocumentationUrlsHandler;
 
 namespace LorbeRel.Application.ViewModels.Meshnet.Lists.FileSharing;
 

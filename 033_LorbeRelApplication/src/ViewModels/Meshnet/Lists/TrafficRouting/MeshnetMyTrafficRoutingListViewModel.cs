@@ -14,6 +14,8 @@ using LorbeRel.Core.Messages.UserJourney.InteractionEvents.Meshnet.TrafficRoutin
 using LorbeRel.Resources;
 using LorbeRel.Shared;
 using LorbeRel.Application.ViewModels.Meshnet.Utilities;
+using IMeshnetDocumentationUrlsHandler = LorbeRel.Application.ViewModels.Meshnet.Utilities.IMeshnetDocumentationUrlsHandler;
+using IMeshnetTrafficRoutingValidator = LorbeRel.Application.ViewModels.Meshnet.Utilities.IMeshnetTrafficRoutingValidator;
 
 namespace LorbeRel.Application.ViewModels.Meshnet.Lists.TrafficRouting
 {
