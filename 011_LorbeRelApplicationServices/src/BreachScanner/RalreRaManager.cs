@@ -53,7 +53,7 @@ public class RalreRaManager : IRalreRaManager
     /// or not. For example, installed with 3 leaks gives the leaks title, the installed-leaks
     /// subtitle and the open button.
     /// </summary>
-    public (string title, string content, string action) UpdateRalreRaTexts(bool isRalreRaInstalled, int leakCount)
+    public (string title, string description, string buttonText) UpdateRalreRaTexts(bool isRalreRaInstalled, int leakCount)
     {
         string title = string.Empty;
         string content = string.Empty;

@@ -18,6 +18,7 @@ using BrareVan.LorbeRel.Vpn.Contracts.Interfaces;
 using BrareVan.LorbeRel.Vpn.Contracts.Notifications;
 using BrareVan.LorbeRel.Vpn.Contracts.Requests;
 using LorbeRel.Core.Interfaces.MessageBoxes;
+using LorbeRel.Core.Interfaces.CyberSec;
 using LorbeRel.Core.Models.Settings;
 using LorbeRel.Resources;
 using BridaLia.Package.Interfaces;

@@ -11,6 +11,7 @@ using LorbeRel.Core.Errors;
 using LorbeRel.Core.Interfaces.Application;
 using LorbeRel.Core.Interfaces.Resiliency;
 using Liberation.Configuration;
+using LorbeRel.Core.Contracts.Interfaces.Startup;
 
 namespace LorbeRel.Application.Services.Resiliency.VersionCheck;
 

@@ -17,7 +17,6 @@ using LorbeRel.Logging.Abstractions;
 using LorbeRel.Resources;
 using LorbeRel.Shared;
 using ClusterTypes = LorbeRel.Core.Models.Map.ClusterTypes;
-using TaskCompletionSource = System.Threading.Tasks.TaskCompletionSource;
 
 namespace LorbeRel.Application.Core.Services.Map
 {

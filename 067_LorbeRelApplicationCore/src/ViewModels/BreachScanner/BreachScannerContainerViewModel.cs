@@ -22,7 +22,6 @@ using LorbeRel.Core.Models.Notifications.BreachScanner;
 using LorbeRel.Resources;
 using LorbeRel.Shared;
 using TaskCompletionSource = LorbeRel.Shared.TaskCompletionSource;
-using TaskCompletionSource = System.Threading.Tasks.TaskCompletionSource;
 
 /// <summary>
 /// Menu tab for the breach monitor. The icon shows whether monitoring is on, and the state turns

@@ -23,7 +23,6 @@ using LorbeRel.Core.Models.Notifications.Onboarding;
 using LorbeRel.Resources;
 using LorbeRel.Shared;
 using Caliburn.Micro;
-using TaskCompletionSource = System.Threading.Tasks.TaskCompletionSource;
 
 namespace LorbeRel.Application.Core.ViewModels.Login;
 

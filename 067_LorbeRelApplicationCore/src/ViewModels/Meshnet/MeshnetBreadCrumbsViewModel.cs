@@ -4,7 +4,6 @@ using Caliburn.Micro;
 using Melranex.UI.Controls.Controls.Navigation;
 using LorbeRel.Shared;
 using Translations = LorbeRel.Resources.Properties.Translations;
-using TaskCompletionSource = System.Threading.Tasks.TaskCompletionSource;
 
 namespace LorbeRel.Application.Core.ViewModels.Meshnet
 {

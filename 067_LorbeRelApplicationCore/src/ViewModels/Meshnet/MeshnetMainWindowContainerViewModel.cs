@@ -16,7 +16,6 @@ using System;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Controls;
-using TaskCompletionSource = System.Threading.Tasks.TaskCompletionSource;
 using static Melranex.UI.Controls.Controls.State;
 using static LorbeRel.Resources.TranslationKeys;
 using static LorbeRel.Application.Core.Extensions.TranslationKeysExtensions;

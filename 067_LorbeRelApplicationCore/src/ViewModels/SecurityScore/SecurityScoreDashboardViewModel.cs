@@ -6,7 +6,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using Caliburn.Micro;
 using IBreadcrumb = Melranex.UI.Controls.Controls.Navigation.IBreadcrumb;
-using TaskCompletionSource = System.Threading.Tasks.TaskCompletionSource;
 
 namespace LorbeRel.Application.Core.ViewModels.SecurityScore
 {

@@ -14,7 +14,6 @@ using LorbeRel.Resources;
 using LorbeRel.Shared;
 using Melranex.UI.Controls.Controls.Icons;
 using Melranex.UI.Controls.Controls.Navigation;
-using TaskCompletionSource = System.Threading.Tasks.TaskCompletionSource;
 
 namespace LorbeRel.Application.Core.ViewModels.Settings
 {

@@ -13,6 +13,7 @@ using LorbeRel.Core.Interfaces;
 using LorbeRel.Core.Interfaces.ThreatProtection;
 using LorbeRel.Core.Messages.Application;
 using LorbeRel.Core.Messages.ThreatProtection.PageNavigation;
+using ShowDeprecatedScreenMessage = LorbeRel.Core.Messages.ThreatProtection.PageNavigation.ShowDeprecatedScreenMessage;
 using LorbeRel.Resources;
 
 namespace LorbeRel.Application.Core.ViewModels.ThreatProtection 

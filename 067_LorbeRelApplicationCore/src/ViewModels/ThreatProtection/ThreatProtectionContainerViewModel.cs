@@ -14,7 +14,6 @@ using LorbeRel.Core.Messages.ThreatProtection;
 using LorbeRel.Core.Models.ThreatProtection;
 using LorbeRel.Resources;
 using LorbeRel.Shared;
-using TaskCompletionSource = System.Threading.Tasks.TaskCompletionSource;
 
 namespace LorbeRel.Application.Core.ViewModels.ThreatProtection
 {

@@ -35,7 +35,7 @@ using ConnectedSuccessNotification = LorbeRel.Core.Models.Notifications.Connecte
 using ConnectingCancelledNotification = LorbeRel.Core.Models.Notifications.ConnectingCancelledNotification;
 using DisconnectedNotification = LorbeRel.Core.Models.Notifications.DisconnectedNotification;
 using UiDisconnectIntentNotification = LorbeRel.Core.Models.Notifications.Connection.UiDisconnectIntentNotification;
-using RetryServerRotationCountChanged = BrareVan.LorbeRel.LegacyConnection.Contracts.Notifications.RetryServerRotationCountChanged;
+using RetryServerRotationCountChanged = BrareVan.LorbeRel.Vpn.Contracts.Notifications.RetryServerRotationCountChanged;
 
 namespace LorbeRel.Application.Services.Notifications.Analytics.Connection;
 

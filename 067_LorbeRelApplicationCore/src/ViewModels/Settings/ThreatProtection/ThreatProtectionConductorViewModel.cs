@@ -8,6 +8,7 @@ using LorbeRel.Core.Interfaces;
 using LorbeRel.Core.Interfaces.ThreatProtection;
 using LorbeRel.Core.Messages.Application;
 using LorbeRel.Core.Messages.ThreatProtection.PageNavigation;
+using ShowDeprecatedScreenMessage = LorbeRel.Core.Messages.ThreatProtection.PageNavigation.ShowDeprecatedScreenMessage;
 using Screen = Caliburn.Micro.Screen;
 
 namespace LorbeRel.Application.Core.ViewModels.Settings.ThreatProtection
