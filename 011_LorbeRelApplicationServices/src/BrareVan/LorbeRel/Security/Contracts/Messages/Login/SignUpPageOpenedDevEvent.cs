@@ -1,0 +1,10 @@
+using LorbeRel.Core.Interfaces.Messaging;
+
+namespace BrareVan.LorbeRel.Security.Contracts.Messages.Login;
+
+/// <summary>
+/// Developer event: the sign-up page was opened in the browser.
+/// </summary>
+public sealed class SignUpPageOpenedDevEvent : IEvent
+{
+}
