@@ -3,6 +3,8 @@ using System.Threading.Tasks;
 using BrareVan.LorbeRel.Security.Contracts.Models.Users;
 using LorbeRel.Core.Interfaces.Servers;
 using LorbeRel.Core.Models.Servers;
+using Country = LorbeRel.Core.Models.Servers.Country;
+using City = LorbeRel.Core.Models.Servers.City;
 
 namespace LorbeRel.Application.Services.Servers;
 
