@@ -9,5 +9,6 @@ public enum NotificationOrigin
     NotificationCenter,
     Push,
     Local,
-    InApp
+    InApp,
+    Outside
 }
