@@ -3,8 +3,6 @@ using System.Threading.Tasks;
 using BrareVan.LorbeRel.Security.Contracts.Models.Users;
 using LorbeRel.Core.Interfaces.Servers;
 using LorbeRel.Core.Models.Servers;
-using Country = LorbeRel.Core.Models.Servers.Country;
-using City = LorbeRel.Core.Models.Servers.City;
 
 namespace LorbeRel.Application.Services.Servers;
 
@@ -52,19 +50,19 @@ public class ServerStore : IServerStore
             .ToArray();
     }
 
-    public async Task<Country[]> GetCountriesForCategoryByServerGroup(ServerGroup serverGroup)
+    public async Task<global::LorbeRel.Core.Models.Servers.Country[]> GetCountriesForCategoryByServerGroup(ServerGroup serverGroup)
     {
         var builder = new VpnServerQueryBuilder().OfServerGroup(serverGroup);
         var servers = await _serverPicker.CachedServersOrdered(builder.Build()).ConfigureAwait(false);
         // Grouping on name, code and id together means one id with two names yields two countries.
         return servers.GroupBy(x => (x.MetaData.CountryName, x.MetaData.CountryCode, x.MetaData.CountryId))
             .Select(x => (x.Key, IsVirtual: x.All(c => c.MetaData.IsVirtualServer)))
-            .Select(x => new Country(x.Key.CountryName, x.Key.CountryCode, x.Key.CountryId, x.IsVirtual))
+            .Select(x => new global::LorbeRel.Core.Models.Servers.Country(x.Key.CountryName, x.Key.CountryCode, x.Key.CountryId, x.IsVirtual))
             .Distinct()
             .ToArray();
     }
 
-    public async Task<City[]> GetCityForCategoryByServerGroupAndCountryID(ServerGroup serverGroup, int countryId)
+    public async Task<global::LorbeRel.Core.Models.Servers.City[]> GetCityForCategoryByServerGroupAndCountryID(ServerGroup serverGroup, int countryId)
     {
         var builder = new VpnServerQueryBuilder().OfServerGroup(serverGroup);
         var servers = await _serverPicker.CachedServersOrdered(builder.InCountry(countryId).Build());
@@ -73,7 +71,7 @@ public class ServerStore : IServerStore
             .Select(x => (Key: x.Key,
                 IsVirtual: x.All(c => c.MetaData.IsVirtualServer),
                 CityCode: x.Select(s => s.MetaData.CityCode).FirstOrDefault(code => !string.IsNullOrEmpty(code))))
-            .Select(x => new City(x.Key.CityName, x.Key.CityId, x.IsVirtual, x.CityCode))
+            .Select(x => new global::LorbeRel.Core.Models.Servers.City(x.Key.CityName, x.Key.CityId, x.IsVirtual, x.CityCode))
             .Distinct()
             .ToArray();
     }
