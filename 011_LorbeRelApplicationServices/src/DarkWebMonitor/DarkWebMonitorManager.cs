@@ -24,7 +24,6 @@ using LorbeRel.Core.Models.Authentication;
 using BrareVan.LorbeRel.Security.Contracts.Models.Users;
 using BrareVan.LorbeRel.Security.Contracts.Startup;
 using BrareVan.LorbeRel.Shell.Abstractions;
-using TechDebtAttributes;
 using LorbeRel.Core.Interfaces.Application;
 using LorbeRel.Core.Interfaces.Startup;
 
