@@ -17,9 +17,9 @@ namespace LorbeRel.Application.UIServices.Resiliency;
 public sealed class ServiceStatusModalHandler : IEventHandler<ServiceRunningStatus>
 {
     // Make sure that .Name value is the same as view model name in WPF project
-    private const string ServiceFailureViewModelName = nameof(LorbeRel.Application.ViewModels.MessageBoxes.ServiceFailureViewModel);
+    private const string ServiceFailureViewModelName = nameof(LorbeRel.Application.ViewModels.Resiliency.ServiceFailureViewModel);
     private const string ServicePendingRestartViewModelName =
-        nameof(LorbeRel.Application.ViewModels.MessageBoxes.ServicePendingRestartViewModel);
+        nameof(LorbeRel.Application.ViewModels.Resiliency.ServicePendingRestartViewModel);
     
     private readonly IDialogService _dialogService;
     private readonly IServiceHealthChecker _serviceHealthChecker;

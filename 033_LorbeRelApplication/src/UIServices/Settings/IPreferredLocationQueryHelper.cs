@@ -25,7 +25,7 @@ namespace LorbeRel.Application.UIServices.Settings
         /// <summary>
         /// Get the full list of dedicated servers to be displayed after the user has selected a location on the back page
         /// </summary>
-        IReadOnlyList<DedicatedServerListEntry> GetDedicatedServerEntries(IEnumerable<DedicatedServer> servers);
+        IReadOnlyList<DedicatedServerListEntry> GetDedicatedServerEntries(IEnumerable<BrareVan.LorbeRel.Security.Contracts.Models.Users.Contracts.DedicatedServers.DedicatedServer> servers);
         /// <summary>
         /// Server groups the user can pick as a preferred group.
         /// </summary>

@@ -260,7 +260,7 @@ public class PreferredLocationQueryHelper : IPreferredLocationQueryHelper
     }
 
     public IReadOnlyList<DedicatedServerListEntry> GetDedicatedServerEntries(
-        IEnumerable<DedicatedServer> servers)
+        IEnumerable<BrareVan.LorbeRel.Security.Contracts.Models.Users.Contracts.DedicatedServers.DedicatedServer> servers)
     {
         // Non-connectable servers are dropped before sorting. Ties on country name are broken by
         // the number taken from the server name.
@@ -276,7 +276,7 @@ public class PreferredLocationQueryHelper : IPreferredLocationQueryHelper
         return items;
     }
 
-    private string DedicatedServerCountryName(DedicatedServer server)
+    private string DedicatedServerCountryName(BrareVan.LorbeRel.Security.Contracts.Models.Users.Contracts.DedicatedServers.DedicatedServer server)
     {
         var country = server.Location.Country;
         return IsTranslationEnabled

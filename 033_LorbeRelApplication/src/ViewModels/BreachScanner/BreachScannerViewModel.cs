@@ -23,6 +23,7 @@ using LorbeRel.Core.Messages.UserJourney.InteractionEvents.BreachScanner;
 using LorbeRel.Core.Models.BreachScanner;
 using LorbeRel.Resources;
 using LorbeRel.Shared;
+using LorbeRel.Application.Core.ViewModels.BreachScanner;
 
 namespace LorbeRel.Application.ViewModels.BreachScanner;
 

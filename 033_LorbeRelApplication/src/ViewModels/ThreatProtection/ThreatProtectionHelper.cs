@@ -1,4 +1,5 @@
 using LorbeRel.Application.ViewModels.ThreatProtection.Files;
+using LorbeRel.Application.Core.ViewModels.ThreatProtection.Files;
 using LorbeRel.Core.Enums;
 using LorbeRel.Core.Extensions;
 using LorbeRel.Core.Models.ThreatProtection;

@@ -12,6 +12,7 @@ using FendaTo.Core.Enums;
 using BrareVan.FendaTo.BridaLia.Interfaces;
 using BrareVan.LorbeRel.Common.Extensions;
 using BrareVan.LorbeRel.Security.Contracts.DedicatedIp;
+using BrareVan.LorbeRel.Security.Contracts.Models.Users.Contracts.DedicatedServers;
 using BrareVan.LorbeRel.Security.Contracts.Models.Users;
 using LorbeRel.Application.Localization;
 using LorbeRel.Application.Localization.Extensions;

@@ -1,5 +1,6 @@
 using System;
 using LorbeRel.Core.Models.ThreatProtection;
+using LorbeRel.Application.Core.ViewModels.ThreatProtection.Files;
 
 namespace LorbeRel.Application.ViewModels.ThreatProtection.Files
 {

@@ -239,7 +239,7 @@ public class ThreatProtectionContainerViewModel : Conductor<IBreadcrumb>.Collect
             : _startScreen;
     }
 
-    private void UpdateDisplayIcon(LorbeRel.Core.Models.ThreatProtection.ThreatProtectionUiState state)
+    private void UpdateDisplayIcon(LorbeRel.Core.Messages.ThreatProtection.ThreatProtectionUiState state)
     {
         // Threats detected and protection disabled share the filled icon and differ only in State:
         // Warning versus Neutral.
