@@ -30,6 +30,9 @@ using System;
 using LorbeRel.Core.Interfaces.Authentication;
 using LorbeRel.Core.Models.Authentication;
 using LoginError = BrareVan.LorbeRel.Security.Messages.Login.LoginError;
+using DeepLinkLoginErrorOccurred = BrareVan.LorbeRel.Security.Messages.Login.DeepLinkLoginErrorOccurred;
+using TryToLoginUser = BrareVan.LorbeRel.Security.Messages.Login.TryToLoginUser;
+using FinishLoginWhenUserAuthenticated = BrareVan.LorbeRel.Security.Messages.Login.FinishLoginWhenUserAuthenticated;
 
 namespace LorbeRel.Application.ViewModels.Login
 {
