@@ -3,6 +3,7 @@ using LorbeRel.Application.Messages.AutoConnect;
 using LorbeRel.Application.ViewModels.DedicatedIp.Helpers;
 using LorbeRel.Application.ViewModels.Servers.DedicatedIP;
 using LorbeRel.Application.ViewModels.Connection.Dashboard.ViewModels.States.Connected;
+using LorbeRel.Application.ViewModels.Connection.Dashboard.ViewModels.States;
 using LorbeRel.Application.ViewModels.Connection.Dashboard.ViewModels.States.Connecting;
 using LorbeRel.Application.ViewModels.Connection.Dashboard.ViewModels;
 using LorbeRel.Application.ViewModels.Connection.Dashboard.Helpers;

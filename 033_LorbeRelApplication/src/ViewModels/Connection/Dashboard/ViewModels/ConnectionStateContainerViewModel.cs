@@ -25,7 +25,6 @@ using LorbeRel.Service.Contracts.Models.Settings;
 using LorbeRel.FeatureConfig;
 using ConnectionFeatureConfig = LorbeRel.Service.Contracts.Models.Settings.ConnectionFeatureConfig;
 using LorbeRelFeatureConfig = LorbeRel.Core.Models.Settings.LorbeRelFeatureConfig;
-using DisconnectedViewModel = LorbeRel.Application.ViewModels.Dashboard.Connection.States.DisconnectedViewModel;
 
 namespace LorbeRel.Application.ViewModels.Connection.Dashboard.ViewModels;
 

@@ -6,6 +6,7 @@ using global::LorbeRel.Application.UIServices.Dashboards.IpInfo;
 using global::LorbeRel.Application.ViewModels.Connection.Dashboard.Helpers;
 using global::LorbeRel.Application.ViewModels.Connection.Dashboard.ViewModels;
 using global::LorbeRel.Application.ViewModels.Connection.Dashboard.ViewModels.States.Connected;
+using global::LorbeRel.Application.ViewModels.Connection.Dashboard.ViewModels.States;
 using global::LorbeRel.Application.ViewModels.Connection.Dashboard.ViewModels.States.Connecting;
 using global::LorbeRel.Application.ViewModels.Dashboard;
 using global::LorbeRel.Application.ViewModels.DedicatedIp.Helpers;
