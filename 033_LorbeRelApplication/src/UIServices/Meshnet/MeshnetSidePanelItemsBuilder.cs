@@ -12,7 +12,7 @@ using LorbeRel.Core.Extensions;
 
 namespace LorbeRel.Application.UIServices.Meshnet;
 
-[RegisterService(Lifetime.Singleton)]
+[RegisterService(global::LorbeRel.Core.Autofac.Lifetime.Singleton)]
 public class MeshnetSidePanelItemsBuilder : IMeshnetSidePanelItemsBuilder
 {
 	private readonly IMeshnetServiceDevices _meshnetServiceDevices;

@@ -19,7 +19,6 @@ using Melranex.UI.Controls.Controls.Icons;
 using Melranex.UI.Controls.Controls.Navigation;
 using Melranex.UI.Controls.History;
 using LorbeRel.Application.Core.ViewModels.Shell;
-using TaskCompletionSource = System.Threading.Tasks.TaskCompletionSource;
 using IMainScreenTab = LorbeRel.Application.Core.ViewModels.Shell.IMainScreenTab;
 
 namespace LorbeRel.Application.ViewModels.SecurityScore;

@@ -23,7 +23,7 @@ using LorbeRel.Shared;
 
 namespace LorbeRel.Application.UIServices.Meshnet.Demander;
 
-[RegisterService(Lifetime.Singleton)]
+[RegisterService(global::LorbeRel.Core.Autofac.Lifetime.Singleton)]
 public class MeshnetReconnectToVpnAndValsaLiaProtocolDemander : IMeshnetStartDemander
 {
 	private readonly IAppSettingsManager _appSettingsManager;

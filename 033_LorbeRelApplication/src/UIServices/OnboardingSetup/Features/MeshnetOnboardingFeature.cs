@@ -17,7 +17,7 @@ namespace LorbeRel.Application.UIServices.OnboardingSetup.Features;
 /// Onboarding switch for turning on mesh networking; starts checked, so skipping the toggle still
 /// enables it on Save.
 /// </summary>
-[RegisterService(Lifetime.Singleton, AutoActivate = true)]
+[RegisterService(global::LorbeRel.Core.Autofac.Lifetime.Singleton, AutoActivate = true)]
 public class MeshnetOnboardingFeature : PropertyChangedBase, IOnboardingFeature
 {
 	private readonly IAppSettingsManager _appSettingsManager;

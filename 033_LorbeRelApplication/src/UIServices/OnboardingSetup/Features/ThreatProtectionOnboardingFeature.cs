@@ -17,7 +17,7 @@ namespace LorbeRel.Application.UIServices.OnboardingSetup.Features;
 /// <summary>
 /// Onboarding switch for threat protection, ordered after the mesh switch by its higher Weight.
 /// </summary>
-[RegisterService(Lifetime.Singleton, AutoActivate = true)]
+[RegisterService(global::LorbeRel.Core.Autofac.Lifetime.Singleton, AutoActivate = true)]
 public class ThreatProtectionOnboardingFeature : PropertyChangedBase, IOnboardingFeature
 {
 	private readonly ILogger _log;
