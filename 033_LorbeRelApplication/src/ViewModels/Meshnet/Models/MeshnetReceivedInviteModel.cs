@@ -1,5 +1,5 @@
 using LorbeRel.Core.Models.Meshnet;
-using LorbeRel.Localization;
+using LorbeRel.Application.Localization;
 
 namespace LorbeRel.Application.ViewModels.Meshnet.Models
 {

@@ -2,7 +2,7 @@ using System;
 using Melranex.UI.Controls.Controls.Navigation;
 using LorbeRel.Application.Localization.Interfaces;
 using LorbeRel.Application.ViewModels.Deprecation;
-using LorbeRel.Localization;
+using LorbeRel.Application.Localization;
 using LorbeRel.Resources;
 using LorbeRel.Core.Extensions;
 using LorbeRel.Core.Interfaces;

@@ -6,7 +6,7 @@ using Caliburn.Micro;
 using Microsoft.Extensions.Logging;
 using LorbeRel.Application.Extensions;
 using LorbeRel.Application.Localization.Interfaces;
-using LorbeRel.Localization;
+using LorbeRel.Application.Localization;
 using LorbeRel.Resources;
 using LorbeRel.Core.Extensions;
 using LorbeRel.Core.Interfaces;
