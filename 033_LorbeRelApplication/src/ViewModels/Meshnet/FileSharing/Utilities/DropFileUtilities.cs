@@ -70,6 +70,6 @@ internal static class DropFileUtilities
 
     internal static void NavigateAndSelectWhen(this string path, bool isSelected)
     {
-        PathNavigator.NavigateToSelectedPath(path, isSelected);
+        global::LorbeRel.Application.ViewModels.FileSharing.Utilities.PathNavigator.NavigateToSelectedPath(path, isSelected);
     }
 }
