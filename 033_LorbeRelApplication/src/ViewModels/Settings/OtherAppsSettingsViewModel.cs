@@ -19,7 +19,7 @@ namespace LorbeRel.Application.ViewModels.Settings;
 /// Registers this page under SettingType.Discover so an OpenSettings request for that type can find
 /// and navigate to it.
 /// </summary>
-[SettingsScreen(SettingType.Discover)]
+[SettingsScreen(SettingType.OtherApps)]
 public class OtherAppsSettingsViewModel : Screen,
                                           ISettingsBreadcrumb,
                                           IAnalyticsReportable,

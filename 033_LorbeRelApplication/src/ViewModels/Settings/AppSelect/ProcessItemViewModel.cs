@@ -9,7 +9,7 @@ public class ProcessItemViewModel : PropertyChangedBase, IEquatable<ProcessItemV
     private bool _selected;
 
     public ProcessItemViewModel(string name, string displayName, string exePath,
-        string? iconPath = null, AppType appType = AppType.Executable, string startupArgs = "")
+        string? iconPath = null, AppType appType = AppType.Native, string startupArgs = "")
     {
         Name = name;
         DisplayName = displayName;
