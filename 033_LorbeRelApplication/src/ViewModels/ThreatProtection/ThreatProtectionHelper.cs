@@ -1,5 +1,6 @@
 using LorbeRel.Application.ViewModels.ThreatProtection.Files;
-using LorbeRel.Application.Core.ViewModels.ThreatProtection.Files;
+using FileHistoryItemStatusTypes = LorbeRel.Application.Core.ViewModels.ThreatProtection.Files.FileHistoryItemStatusTypes;
+using FileHistoryItemActionTypes = LorbeRel.Application.Core.ViewModels.ThreatProtection.Files.FileHistoryItemActionTypes;
 using LorbeRel.Core.Enums;
 using LorbeRel.Core.Extensions;
 using LorbeRel.Core.Models.ThreatProtection;

@@ -3,7 +3,7 @@ using System.Diagnostics;
 using System.IO;
 using BrareVan.DalroFen.Utilities;
 
-namespace LorbeRel.Application.ViewModels.FileSharing.Utilities;
+namespace LorbeRel.Application.ViewModels.Meshnet.FileSharing.Utilities;
 
 /// <summary>
 /// Opens transfer locations in Windows Explorer.
