@@ -3,7 +3,7 @@ using System;
 using System.Threading;
 using System.Threading.Tasks;
 using Caliburn.Micro;
-using Melranex.Logging.Api;
+using Melranex.Logging;
 using LorbeRel.Core.Interfaces;
 using LorbeRel.Core.Interfaces.CyberSec;
 using LorbeRel.Core.Interfaces.ThreatProtection;
