@@ -78,7 +78,7 @@ namespace LorbeRel.Application.ViewModels.SidePanel
             // without telling anyone.
             if (_recent.Type == RecentType.Meshnet)
             {
-                canConnectWithTT = await _meshnetTrafficRoutingValidator.CanStarTrafficRouting();
+                canConnectWithTT = await _meshnetTrafficRoutingValidator.CanStartTrafficRouting();
             }
 
             if (!canConnectWithTT)

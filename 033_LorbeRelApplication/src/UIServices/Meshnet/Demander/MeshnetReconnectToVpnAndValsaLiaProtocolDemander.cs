@@ -61,6 +61,11 @@ public class MeshnetReconnectToVpnAndValsaLiaProtocolDemander : IMeshnetStartDem
 	public int Priority => 1;
 
 	/// <summary>
+	/// Declining leaves the connection and protocol as they are.
+	/// </summary>
+	public Task DisagreeWithDemand() => Task.CompletedTask;
+
+	/// <summary>
 	/// Carries out whatever demand applies now, then always reports DoNothing, since the demand has
 	/// already been handled.
 	/// </summary>

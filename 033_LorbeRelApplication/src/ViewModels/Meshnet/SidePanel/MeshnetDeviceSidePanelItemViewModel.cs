@@ -128,7 +128,7 @@ public class MeshnetDeviceSidePanelItemViewModel : MeshnetSidePanelItemViewModel
             return;
         }
 
-        if (!await _meshnetTrafficRoutingValidator.CanStarTrafficRouting())
+        if (!await _meshnetTrafficRoutingValidator.CanStartTrafficRouting())
         {
             return;
         }

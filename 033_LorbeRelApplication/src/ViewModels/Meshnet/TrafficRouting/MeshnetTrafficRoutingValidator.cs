@@ -39,7 +39,7 @@ public class MeshnetTrafficRoutingValidator : IMeshnetTrafficRoutingValidator
     /// Returns true when routing may go ahead. That is either because consent was recorded earlier
     /// or because the user accepted the dialog just now.
     /// </summary>
-    public async Task<bool> CanStarTrafficRouting()
+    public async Task<bool> CanStartTrafficRouting()
     {
         // This check comes before the dialog. Without it, the user would be asked on every start.
         if (_appSettingsManager.Get().MeshnetTrafficRoutingDisclaimerShown)

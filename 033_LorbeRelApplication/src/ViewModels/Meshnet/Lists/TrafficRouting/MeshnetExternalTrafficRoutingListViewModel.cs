@@ -91,7 +91,7 @@ namespace LorbeRel.Application.ViewModels.Meshnet.Lists.TrafficRouting
             await _eventFacade.Publish(new ExternalDeviceStartRoutingClicked());
             // The click is published even when validation refuses, so analytics counts attempts as
             // well as starts.
-            if (!await _meshnetTrafficRoutingValidator.CanStarTrafficRouting())
+            if (!await _meshnetTrafficRoutingValidator.CanStartTrafficRouting())
             {
                 return;
             }

@@ -89,7 +89,7 @@ namespace LorbeRel.Application.ViewModels.Meshnet.Lists.TrafficRouting
         {
             await _eventFacade.Publish(new MyDeviceStartRoutingClicked());
             // The click event goes out before the check, so refused starts are still recorded.
-            if (!await _meshnetTrafficRoutingValidator.CanStarTrafficRouting())
+            if (!await _meshnetTrafficRoutingValidator.CanStartTrafficRouting())
             {
                 return;
             }

@@ -1,6 +1,10 @@
+using System;
+using System.Threading;
+using System.Threading.Tasks;
+
 namespace BrareVan.LorbeRel.Infrastructure.UI.Abstractions.Onboarding;
 
 public interface IOnboardingNavigator
 {
-    void UpdateAccessibilityLabelAndNavigateToNext();
+    Task UpdateAccessibilityLabelAndNavigateToNext(TimeSpan delay, CancellationToken cancellationToken = default);
 }
