@@ -14,6 +14,7 @@ using BrareVan.LorbeRel.Vpn.Contracts.Notifications;
 using LorbeRel.Core.Models.UiStates;
 using VpnState = LorbeRel.Core.Models.Vpn.VpnState;
 using LorbeRel.Core.Interfaces.Startup;
+using System.Net.Http;
 
 namespace LorbeRel.Application.Handlers;
 

@@ -40,6 +40,7 @@ using LorbeRel.Core.Messages.Servers;
 using LorbeRel.Core.Models.Analytics;
 using VpnServerQuery = LorbeRel.Core.Models.Servers.VpnServerQuery;
 using IDeveloperAnalytics = FendaTo.Core.Interfaces.IDeveloperAnalytics;
+using BasePropertyChanged = Caliburn.Micro.PropertyChangedBase;
 
 namespace LorbeRel.Application.ViewModels.Servers.Recents;
 
