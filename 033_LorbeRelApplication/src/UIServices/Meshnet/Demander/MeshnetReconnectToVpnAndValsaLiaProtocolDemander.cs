@@ -23,7 +23,7 @@ using LorbeRel.Shared;
 
 namespace LorbeRel.Application.UIServices.Meshnet.Demander;
 
-[RegisterService(Lifetime.Singleton)]
+[RegisterService(global::LorbeRel.Core.Autofac.Lifetime.Singleton)]
 public class MeshnetReconnectToVpnAndValsaLiaProtocolDemander : IMeshnetStartDemander
 {
 	private readonly IAppSettingsManager _appSettingsManager;
@@ -59,6 +59,11 @@ public class MeshnetReconnectToVpnAndValsaLiaProtocolDemander : IMeshnetStartDem
 	}
 
 	public int Priority => 1;
+
+	/// <summary>
+	/// Declining leaves the connection and protocol as they are.
+	/// </summary>
+	public Task DisagreeWithDemand() => Task.CompletedTask;
 
 	/// <summary>
 	/// Carries out whatever demand applies now, then always reports DoNothing, since the demand has
