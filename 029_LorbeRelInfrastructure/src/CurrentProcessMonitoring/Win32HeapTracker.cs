@@ -1,8 +1,8 @@
 namespace LorbeRel.Infrastructure.CurrentProcessMonitoring;
 
 using System.Runtime.Versioning;
-using Windows.Win32;
-using Windows.Win32.System.Memory;
+using PInvoke = LorbeRel.Service.Drive.SystemMemory;
+using global::Windows.Win32.System.Memory;
 
 internal static class Win32HeapTracker
 {

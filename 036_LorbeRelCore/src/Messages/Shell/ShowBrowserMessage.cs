@@ -3,7 +3,7 @@ namespace LorbeRel.Core.Messages.Shell
     /// <summary>
     /// Asks for the browser to open at Url.
     /// </summary>
-    public struct ShowBrowserMessage
+    public class ShowBrowserMessage
     {
         public ShowBrowserMessage(string url)
         {
