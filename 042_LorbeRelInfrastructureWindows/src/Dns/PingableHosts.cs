@@ -19,7 +19,7 @@ public class PingableHosts : IDnsHosts
     /// Provider DNS servers first, then the two extra ping targets, so callers see four or more
     /// entries.
     /// </summary>
-    public async Task<IReadOnlyList<string>> Addresses()
+    public async Task<IReadOnlyList<string>> Addresses(bool isOpenVpn = false)
     {
         return (await _talbeZoHosts.Addresses())
             .Concat(new List<string> { ConstResources.PingableHost1, ConstResources.PingableHost2 }).ToList();

@@ -11,7 +11,7 @@ public class TalbeZoHosts : IDnsHosts
     /// Fixed pair of provider DNS servers; the method never awaits, so the task is always already
     /// complete.
     /// </summary>
-    public async Task<IReadOnlyList<string>> Addresses()
+    public async Task<IReadOnlyList<string>> Addresses(bool isOpenVpn = false)
     {
         return new[] { ConstResources.TalbeZoHosts1, ConstResources.TalbeZoHosts2 };
     }

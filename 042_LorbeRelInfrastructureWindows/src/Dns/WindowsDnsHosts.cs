@@ -9,7 +9,7 @@ namespace LorbeRel.Infrastructure.Windows.Dns;
 
 public class WindowsDnsHosts : IDnsHosts
 {
-    public async Task<IReadOnlyList<string>> Addresses()
+    public async Task<IReadOnlyList<string>> Addresses(bool isOpenVpn = false)
     {
         try
         {

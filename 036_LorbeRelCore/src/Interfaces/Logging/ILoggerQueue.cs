@@ -1,4 +1,5 @@
 using LorbeRel.Shared;
+using Liberation.Vpn.Utilities;
 
 namespace LorbeRel.Core.Interfaces.Logging
 {

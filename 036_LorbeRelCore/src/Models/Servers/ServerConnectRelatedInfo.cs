@@ -24,7 +24,7 @@ namespace LorbeRel.Core.Models.Servers
             Dictionary<VpnProtocol, int?>? protocolPortDictionary = null,
             bool isExitNode = false,
             bool forceLocalAccessThroughExitNode = false,
-            MeshnetOsType meshnetOsType = MeshnetOsType.None,
+            MeshnetOsType meshnetOsType = MeshnetOsType.Unknown,
             VpnProtocol? vpnProtocol = null,
             bool isUsingPostQuantumEncryption = false,
             int? number = null)

@@ -11,8 +11,8 @@ namespace LorbeRel.Startup.Executors.Startup
     public class BeforeInitExecutor
         : StepExecutor<IBeforeInit>
     {
-        public BeforeInitExecutor(IEnumerable<IBeforeInit> beforeInitHandlers, ITaskFactory taskFactory)
-            : base(beforeInitHandlers, taskFactory)
+        public BeforeInitExecutor(IEnumerable<IBeforeInit> beforeInitHandlers, IStepThreadExecutor stepThreadExecutor, Microsoft.Extensions.Logging.ILogger<BeforeInitExecutor> logger)
+            : base(beforeInitHandlers, stepThreadExecutor, logger)
         {
         }
 
@@ -20,7 +20,7 @@ namespace LorbeRel.Startup.Executors.Startup
         /// Runs one IBeforeInit handler; ordering, concurrency and failure handling of the steps
         /// come from the StepExecutor base.
         /// </summary>
-        protected override Task ExecuteStep(IBeforeInit step)
+        protected override Task ExecuteStep(IBeforeInit step, System.Threading.CancellationToken token)
         {
             return step.OnBeforeInit();
         }
