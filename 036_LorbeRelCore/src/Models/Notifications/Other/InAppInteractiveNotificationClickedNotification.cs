@@ -1,4 +1,4 @@
-using LorbeRel.Models;
+using LorbeRel.Core.Models.Notifications;
 
 namespace LorbeRel.Core.Models.Notifications.Other
 {

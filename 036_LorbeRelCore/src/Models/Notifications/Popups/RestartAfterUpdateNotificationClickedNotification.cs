@@ -1,5 +1,5 @@
-using LorbeRel.Enums;
-using LorbeRel.Models;
+using LorbeRel.Core.Enums;
+using LorbeRel.Core.Models.Notifications;
 using LorbeRel.Resources;
 
 namespace LorbeRel.Core.Models.Notifications.Popups
