@@ -44,29 +44,7 @@ namespace Vanara.PInvoke
         private static extern uint GetTcpTable2Native(IntPtr TcpTable, ref uint SizePointer, [MarshalAs(UnmanagedType.Bool)] bool Order);
 
         /// <summary>Reads the whole IPv4 TCP table; a failure throws, as the package does.</summary>
-        public static MIB_TCPTABLE2 GetTcpTable2(bool Order)
-        {
-            uint size = 0;
-            var err = GetTcpTable2Native(IntPtr.Zero, ref size, Order);
-            if (err != 0 && err != ERROR_INSUFFICIENT_BUFFER)
-                throw new Win32Exception((int)err);
-            var buffer = Marshal.AllocHGlobal((int)size);
-            try
-            {
-                err = GetTcpTable2Native(buffer, ref size, Order);
-                if (err != 0)
-                    throw new Win32Exception((int)err);
-                var count = Marshal.ReadInt32(buffer);
-                var rowSize = Marshal.SizeOf<MIB_TCPROW2>();
-                var rows = new MIB_TCPROW2[count];
-                for (var i = 0; i < count; i++)
-                    rows[i] = Marshal.PtrToStructure<MIB_TCPROW2>(buffer + 4 + i * rowSize);
-                return new MIB_TCPTABLE2 { table = rows };
-            }
-            finally
-            {
-                Marshal.FreeHGlobal(buffer);
-            }
-        }
+        public static MIB_TCPTABLE2 GetTcpTable2(bool Order) =>
+            new MIB_TCPTABLE2 { table = ReadTable<MIB_TCPROW2>(GetTcpTable2Native, Order) };
     }
 }

@@ -69,24 +69,33 @@ namespace Vanara.PInvoke
         private static extern uint GetIfTableNative(IntPtr pIfTable, ref uint pdwSize, [MarshalAs(UnmanagedType.Bool)] bool bOrder);
 
         /// <summary>Reads the whole interface table; a failure throws, as the package does.</summary>
-        public static MIB_IFTABLE GetIfTable(bool bOrder = false)
+        public static MIB_IFTABLE GetIfTable(bool bOrder = false) =>
+            new MIB_IFTABLE { table = ReadTable<MIB_IFROW>(GetIfTableNative, bOrder) };
+
+        private delegate uint TableReader(IntPtr table, ref uint size, bool order);
+
+        /// <summary>
+        /// Asks for the size, reads the table into a buffer of that size and copies out its rows
+        /// (a row count, then the rows); a failure throws, as the package does.
+        /// </summary>
+        private static TRow[] ReadTable<TRow>(TableReader read, bool order)
         {
             uint size = 0;
-            var err = GetIfTableNative(IntPtr.Zero, ref size, bOrder);
+            var err = read(IntPtr.Zero, ref size, order);
             if (err != 0 && err != ERROR_INSUFFICIENT_BUFFER)
                 throw new Win32Exception((int)err);
             var buffer = Marshal.AllocHGlobal((int)size);
             try
             {
-                err = GetIfTableNative(buffer, ref size, bOrder);
+                err = read(buffer, ref size, order);
                 if (err != 0)
                     throw new Win32Exception((int)err);
                 var count = Marshal.ReadInt32(buffer);
-                var rowSize = Marshal.SizeOf<MIB_IFROW>();
-                var rows = new MIB_IFROW[count];
+                var rowSize = Marshal.SizeOf<TRow>();
+                var rows = new TRow[count];
                 for (var i = 0; i < count; i++)
-                    rows[i] = Marshal.PtrToStructure<MIB_IFROW>(buffer + 4 + i * rowSize);
-                return new MIB_IFTABLE { table = rows };
+                    rows[i] = Marshal.PtrToStructure<TRow>(buffer + 4 + i * rowSize);
+                return rows;
             }
             finally
             {
