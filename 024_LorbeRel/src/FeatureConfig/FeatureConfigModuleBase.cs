@@ -72,9 +72,9 @@ public abstract class FeatureConfigModuleBase : Module
     private static void RegisterValidators(ContainerBuilder builder)
     {
         builder.Singletons()
-            .Add<AdditionalDataConfigValidator, ICustomValidator>(true)
-            .Add<UserJourneyDataValidator>(true)
-            .Add<LibTelioConfigStorage>(true)
+            .Add<AdditionalDataConfigValidator, ICustomValidator>(asImplementedInterfaces: true)
+            .Add<UserJourneyDataValidator>(asImplementedInterfaces: true)
+            .Add<LibTelioConfigStorage>(asImplementedInterfaces: true)
             .Add<SurveyConfigValidator, ISurveyConfigValidator>();
     }
 

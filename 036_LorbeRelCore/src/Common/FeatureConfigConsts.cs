@@ -254,4 +254,20 @@ public static class FeatureConfigConsts
     /// Indicates whether to collect more data regarding connection states for analytical purposes
     /// </summary>
     public const string EnableAdditionalConnectionAnalyticsReporting = "EnableAdditionalConnectionAnalyticsReporting";
+
+    // Keys read by the service-side and Meshnet feature config wrappers. The Meshnet enabled and
+    // deprecated switches live in the Meshnet config file under "Enabled" and "Deprecated".
+    public const string NDivertForInvisibleOnLanEnabled = "NDivertForInvisibleOnLanEnabled";
+    public const string NDivertForKillSwitchEnabled = "NDivertForKillSwitchEnabled";
+    public const string NDivertForLeaksEnabled = "NDivertForLeaksEnabled";
+    public const string NDivertForMeshnetEnabled = "NDivertForMeshnetEnabled";
+    public const string NDivertInstallFromServiceEnabled = "NDivertInstallFromServiceEnabled";
+    public const string GrpcUnidirectionalCommunicationEnabled = "GrpcUnidirectionalCommunicationEnabled";
+    public const string GrpcBidirectionalCommunicationEnabled = "GrpcBidirectionalCommunicationEnabled";
+    public const string ValsaLiaV50Enabled = "ValsaLiaV50Enabled";
+    public const string TcpConnectionKillerEnabled = "TcpConnectionKillerEnabled";
+    public const string MeshnetIsUsingIpcCommChannel = "MeshnetIsUsingIpcCommChannel";
+    public const string MeshnetNatEnabled = "MeshnetNatEnabled";
+    public const string MeshnetEnabled = "Enabled";
+    public const string MeshnetDeprecated = "Deprecated";
 }

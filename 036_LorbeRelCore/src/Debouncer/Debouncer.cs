@@ -18,12 +18,12 @@ namespace LorbeRel.Core.Debouncer
         /// <summary>
         /// Instantiate a debounce Object
         /// </summary>
-        /// <param name="milliseconds">lenght of the debounce time</param>
-        public Debouncer(int milliseconds)
+        /// <param name="delay">lenght of the debounce time</param>
+        public Debouncer(TimeSpan delay)
         {
             // The value is passed straight to Task.Delay, so a negative value other than -1 will
             // throw there.
-            _milliseconds = milliseconds;
+            _milliseconds = (int)delay.TotalMilliseconds;
         }
 
         /// <summary>

@@ -1,3 +1,4 @@
+using System.IO;
 namespace LorbeRel.Core.Extensions;
 
 /// <summary>

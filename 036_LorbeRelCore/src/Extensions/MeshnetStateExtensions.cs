@@ -9,6 +9,6 @@ public static class MeshnetStateExtensions
 {
     public static bool IsEnabled(this MeshnetState state)
     {
-        return state is MeshnetState.Preparing or MeshnetState.Connected;
+        return state is MeshnetState.TurningOn or MeshnetState.On;
     }
 }

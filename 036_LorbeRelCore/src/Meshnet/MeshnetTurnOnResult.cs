@@ -27,7 +27,7 @@ public class MeshnetTurnOnResult
     /// and "".
     /// </summary>
     public static MeshnetTurnOnResult Error(string errorMessage, int errorCode = 0, string additionalErrorInfo = "")
-        => new(MeshnetReturnStatus.Disconnected, errorMessage, errorCode, additionalErrorInfo);
+        => new(MeshnetReturnStatus.Error, errorMessage, errorCode, additionalErrorInfo);
 
     public static MeshnetTurnOnResult Success()
         => new(MeshnetReturnStatus.Success);

@@ -83,4 +83,9 @@ public class ConnectionFeatureConfig : FeatureConfigBase, IConnectionFeatureConf
     {
         return await IsEnabled("IsTcpCompatibleWithThreatProtection", ct, false);
     }
+
+    public async Task<bool> IsCalroRioInRetryFlowEnabled(CancellationToken ct = default)
+    {
+        return await IsEnabled("CalroRioInRetryFlowEnabled", ct, false);
+    }
 }

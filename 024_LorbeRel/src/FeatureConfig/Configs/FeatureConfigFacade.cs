@@ -5,6 +5,7 @@ using Microsoft.Extensions.Options;
 using LorbeRel.Core.Interfaces.FeatureConfig;
 using LorbeRel.Core.Models.Settings;
 using LorbeRel.Shared;
+using LorbeRelFeatureConfig = LorbeRel.Core.Models.Settings.LorbeRelFeatureConfig;
 
 namespace LorbeRel.FeatureConfig.Configs;
 

@@ -48,4 +48,12 @@ public class MeshnetFeatureConfig : FeatureConfigBase, IMeshnetFeatureConfig
     {
         return await IsEnabled("KillRunningZombieApps", ct, false);
     }
+
+    /// <summary>
+    /// Same key as the service-side IsGrpcMeshnetIpcEnabled.
+    /// </summary>
+    public async Task<bool> IsUsingIpcCommChannel(CancellationToken ct = default)
+    {
+        return await IsEnabled(LorbeRel.Core.Common.FeatureConfigConsts.MeshnetIsUsingIpcCommChannel, ct, false);
+    }
 }

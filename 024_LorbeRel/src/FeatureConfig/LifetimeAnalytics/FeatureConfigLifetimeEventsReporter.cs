@@ -9,6 +9,7 @@ using FendaTo.Core.Interfaces;
 using LorbeRel.Service.Contracts.Models.Settings;
 using FendaTo.BridaLia.Enums;
 using IDeveloperAnalytics = FendaTo.Core.Interfaces.IDeveloperAnalytics;
+using LorbeRelServiceFeatureConfig = LorbeRel.Service.Contracts.Models.Settings.LorbeRelServiceFeatureConfig;
 
 namespace LorbeRel.FeatureConfig.LifetimeAnalytics;
 

@@ -17,4 +17,6 @@ public interface IMeshnetFeatureConfig
     Task<bool> IsMeshnetPeerRenamingEnabled(CancellationToken ct = default);
 
     Task<bool> IsKillRunningZombieAppsEnabled(CancellationToken ct = default);
+
+    Task<bool> IsUsingIpcCommChannel(CancellationToken ct = default);
 }

@@ -24,7 +24,7 @@ public interface ISharedFeatureConfig
     /// <summary>
     /// Returns a feature flag; the name is kept as it stands.
     /// </summary>
-    Task<bool> UseSelsaLor(CancellationToken ct = default);
+    Task<bool> UseMelranexNat(CancellationToken ct = default);
 
     Task<bool> MeshnetMultiUserPreventionEnabled(CancellationToken ct = default);
 

@@ -30,5 +30,10 @@ public enum ConnectOrigin
     MeshnetDashboard,
     Reconnect,
     Onboarding,
-    ThreatProtectionLite
+    ThreatProtectionLite,
+    App,
+    Notification,
+    Tray,
+    Url,
+    Widget
 }

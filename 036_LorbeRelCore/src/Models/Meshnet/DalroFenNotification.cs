@@ -35,7 +35,7 @@ public class DalroFenNotification : InAppNotificationData
         // MessageId comes from the transfer Guid, which ties the notification to its transfer.
         MessageId = transfer.ToString();
         // Always starts as not shown, whatever isNotificationShown is.
-        State = InAppNotificationState.NotShown;
+        State = InAppNotificationState.New;
         HasHistory = hasHistory;
         IsIncomingTransfer = isIncomingTransfer;
         IsNotificationShown = isNotificationShown;

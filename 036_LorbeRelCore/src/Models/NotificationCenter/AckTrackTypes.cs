@@ -10,5 +10,7 @@ public enum AckTrackTypes
 
     Disabled,
 
-    Opened
+    Opened,
+
+    None
 }

@@ -18,7 +18,7 @@ public class NotificationCenterHistoryItem
         Topic = topic;
         // Local time, not UTC, is stored as the delivery date.
         DeliveryDate = DateTime.Now;
-        Tracked = AckTrackTypes.NotTracked;
+        Tracked = AckTrackTypes.None;
     }
 
     public DateTime DeliveryDate { get; set; }

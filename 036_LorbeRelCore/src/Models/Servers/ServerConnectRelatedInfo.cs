@@ -63,7 +63,7 @@ namespace LorbeRel.Core.Models.Servers
             VpnCredentials = [];
             IsExitNode = false;
             ForceLocalAccessThroughExitNode = false;
-            MeshnetOsType = MeshnetOsType.None;
+            MeshnetOsType = MeshnetOsType.Unknown;
             CurrentVpnProtocol = null;
             Number = null;
         }

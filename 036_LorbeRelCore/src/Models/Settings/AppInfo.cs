@@ -37,7 +37,7 @@ public class AppInfo : IEquatable<AppInfo>
         && other.Path.PathEquals(Path)
         && other.IconPath.PathEquals(IconPath)
         && other.AppType == AppType
-        && (AppType == AppType.Process || StartupArgs == other.StartupArgs);
+        && (AppType == AppType.Native || StartupArgs == other.StartupArgs);
 
     public override bool Equals(object obj)
         => obj is AppInfo appInfo && Equals(appInfo);

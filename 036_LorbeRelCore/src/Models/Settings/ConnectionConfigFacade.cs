@@ -108,7 +108,7 @@ public sealed class ConnectionConfigFacade : IConnectionConfigFacade
         {
             // A migrated store with nothing saved falls back to AnyNetwork, matching the other
             // defaults in this class.
-            return await _connectionPreferencesStore.GetSelectedAutoConnectTypes() ?? new[] { AutoConnectType.AnyNetwork };
+            return await _connectionPreferencesStore.GetSelectedAutoConnectTypes() ?? new[] { AutoConnectType.Off };
         }
 
         return _appSettingsManager.Get().SelectedAutoConnectTypes;

@@ -14,7 +14,7 @@ public class VpnConnectionState
     /// Shared default. Its accessors give empty text, default category, null protocol and false
     /// category checks.
     /// </summary>
-    public static readonly VpnConnectionState Empty = new(VpnState.Unknown, null, null, null);
+    public static readonly VpnConnectionState Empty = new(VpnState.Disconnected, null, null, null);
 
     public VpnConnectionState(VpnState state,
         ServerDescription? activeServer,

@@ -28,6 +28,6 @@ public sealed class UpdateNowClicked : IAnalyticsEvent
 
     private static string GetItemName(UpdateNotificationSource updateSource)
     {
-        return updateSource == UpdateNotificationSource.OldUpdatePopup ? "update_now_old" : "update_now";
+        return updateSource == UpdateNotificationSource.Legacy ? "update_now_old" : "update_now";
     }
 }

@@ -32,6 +32,6 @@ public sealed class UpdaterPopupInstallButtonClicked : IAnalyticsEvent
     /// </summary>
     private static string GetFromReference(UpdateNotificationSource source)
     {
-        return source == UpdateNotificationSource.OldUpdatePopup ? "updater_popup_old" : "updater_popup";
+        return source == UpdateNotificationSource.Legacy ? "updater_popup_old" : "updater_popup";
     }
 }

@@ -1,3 +1,4 @@
+using System.IO;
 using LorbeRel.Core.Models.Servers.Compact.Common;
 using LorbeRel.Core.Models.Servers.Version2;
 using LorbeRel.Installer.BundleJsonAsBinary.Compact.Model;

@@ -1,0 +1,91 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace LorbeRel.Shared
+{
+    public static class CollectionExtensions
+    {
+        public static TResult[] SelectToArray<TSource, TResult>(this IEnumerable<TSource> source, Func<TSource, TResult> selector)
+        {
+            if (source is ICollection<TSource> collection)
+            {
+                var result = new TResult[collection.Count];
+                int index = 0;
+                foreach (TSource item in collection)
+                {
+                    result[index++] = selector(item);
+                }
+
+                return result;
+            }
+
+            return source.Select(selector).ToArray();
+        }
+
+        /// <summary>
+        /// A null sequence gives an empty array.
+        /// </summary>
+        public static T[] SafeToArray<T>(this IEnumerable<T>? source)
+        {
+            return source?.ToArray() ?? Array.Empty<T>();
+        }
+
+        public static bool ContainsInArray<T>(this T[] array, T value)
+        {
+            return Array.IndexOf(array, value) >= 0;
+        }
+
+        public static void ForEach<T>(this IEnumerable<T> source, Action<T> action)
+        {
+            foreach (T item in source)
+            {
+                action(item);
+            }
+        }
+
+        public static void AddRange<TKey, TValue>(this IDictionary<TKey, TValue> target, IEnumerable<KeyValuePair<TKey, TValue>> items)
+        {
+            foreach (KeyValuePair<TKey, TValue> item in items)
+            {
+                target.Add(item.Key, item.Value);
+            }
+        }
+
+        public static bool IsNullOrEmpty(this System.Collections.ICollection? collection)
+        {
+            return collection == null || collection.Count == 0;
+        }
+
+        /// <summary>
+        /// True when both are null, or both hold the same keys with equal values.
+        /// </summary>
+        public static bool CompareDictionary<TKey, TValue>(IDictionary<TKey, TValue>? first, IDictionary<TKey, TValue>? second)
+        {
+            if (ReferenceEquals(first, second))
+            {
+                return true;
+            }
+
+            if (first == null || second == null || first.Count != second.Count)
+            {
+                return false;
+            }
+
+            foreach (KeyValuePair<TKey, TValue> pair in first)
+            {
+                if (!second.TryGetValue(pair.Key, out TValue? otherValue) || !EqualityComparer<TValue>.Default.Equals(pair.Value, otherValue))
+                {
+                    return false;
+                }
+            }
+
+            return true;
+        }
+
+        public static IEnumerable<T> GetEnumValues<T>() where T : struct, Enum
+        {
+            return Enum.GetValues(typeof(T)).Cast<T>();
+        }
+    }
+}
