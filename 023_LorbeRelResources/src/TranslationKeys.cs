@@ -2424,5 +2424,7 @@ public enum TranslationKeys
     label_switch_off_button_text_v2,
     settings_smartConnectionWhenClosingAsk_title,
     settings_smartConnectionWhenClosingDisconnect_title,
-    settings_smartConnectionWhenClosingKeepConnected_title
+    settings_smartConnectionWhenClosingKeepConnected_title,
+    GeneralErrorOccurred,
+    SmartRoute
 }

@@ -86,7 +86,7 @@ public abstract class BasePeriodicTask : IPeriodicTask, IDisposable
                     await BeforeExecute();
                     await Execute(eventArgs);
                     await AfterExecute();
-                }, BackgroundThreadType.ThreadPool, _stoppingToken);
+                }, BackgroundThreadType.Worker, _stoppingToken);
             }
         }
         catch (OperationCanceledException)

@@ -19,9 +19,9 @@ namespace LorbeRel.Core.Vpn
                 // A missing technology is reported as Irrelevant instead of throwing, so callers
                 // may pass null when nothing is chosen.
                 case null:
-                    return Technology.Irrelevant;
+                    return Technology.None;
                 case VpnTechnology.OpenVpn:
-                    return Technology.OpenVpn;
+                    return Technology.Openvpn;
                 case VpnTechnology.ValsaLia:
                     return Technology.ValsaLia;
                 default:

@@ -5,9 +5,10 @@ using Microsoft.Extensions.Options;
 using LorbeRel.Core.Interfaces.FeatureConfig;
 using LorbeRel.Core.Models.Settings;
 using LorbeRel.Shared;
-using LorbeRelFeatureConfig = LorbeRel.Core.Models.Settings.LorbeRelFeatureConfig;
 
 namespace LorbeRel.FeatureConfig.Configs;
+
+using LorbeRelFeatureConfig = LorbeRel.Core.Models.Settings.LorbeRelFeatureConfig;
 
 [Obsolete("WVPN-18284. Use IOptionsMonitor<LorbeRelFeatureConfig> directly")]
 public class FeatureConfigFacade : IFeatureConfigFacade

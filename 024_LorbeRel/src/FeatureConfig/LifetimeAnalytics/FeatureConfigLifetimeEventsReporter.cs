@@ -9,9 +9,10 @@ using FendaTo.Core.Interfaces;
 using LorbeRel.Service.Contracts.Models.Settings;
 using FendaTo.BridaLia.Enums;
 using IDeveloperAnalytics = FendaTo.Core.Interfaces.IDeveloperAnalytics;
-using LorbeRelServiceFeatureConfig = LorbeRel.Service.Contracts.Models.Settings.LorbeRelServiceFeatureConfig;
 
 namespace LorbeRel.FeatureConfig.LifetimeAnalytics;
+
+using LorbeRelServiceFeatureConfig = LorbeRel.Service.Contracts.Models.Settings.LorbeRelServiceFeatureConfig;
 
 /// <summary>
 /// Queues lifetime events and sends them in debounced batches, retrying failed sends up to five

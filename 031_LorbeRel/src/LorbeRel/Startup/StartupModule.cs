@@ -11,7 +11,7 @@ using LorbeRel.Startup.Executors;
 using BrareVan.LorbeRel.Security.Contracts.Models.Authentication;
 using LorbeRel.Core.Models.Authentication;
 using BrareVan.LorbeRel.Security.Contracts.Startup;
-using LorbeRel.Core.Interfaces.Startup;
+using IOnUserChange = LorbeRel.Core.Interfaces.Startup.IOnUserChange;
 
 namespace LorbeRel.Startup;
 

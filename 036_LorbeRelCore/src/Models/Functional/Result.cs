@@ -2,9 +2,9 @@ using LorbeRel.Shared;
 
 namespace LorbeRel.Core.Models.Functional;
 
-public struct Result
+public class Result
 {
-    private Result(bool success, string error, int errorCode = 0, string usedUrl = "")
+    protected Result(bool success, string error, int errorCode = 0, string usedUrl = "")
     {
         // A success must carry no error text; a failure may carry empty text.
         Guard.IsFalse(success && !string.IsNullOrEmpty(error), occasion: "Creating successful result with provided error message.");
@@ -47,11 +47,11 @@ public struct Result
     }
 }
 
-public struct Result<T>
+public class Result<T>
 {
     private T _value;
 
-    internal Result(T value, bool success, string error, int errorCode = 0, string usedUrl = "")
+    protected internal Result(T value, bool success, string error, int errorCode = 0, string usedUrl = "")
     {
         // A typed success needs a non-null value, so Ok<T>(null) trips this guard.
         Guard.IsTrue(value != null || !success, "Creating successful result that contains no value.");

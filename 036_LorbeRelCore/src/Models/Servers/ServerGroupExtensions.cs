@@ -53,15 +53,15 @@ public static class ServerGroupExtensions
 
     public static ServerGroup VpnProtocolToServerGroup(VpnProtocol[] vpnProtocols)
     {
-        if (vpnProtocols.ContainsInArray(VpnProtocol.OpenVpnTcpObfuscated) &&
-            vpnProtocols.ContainsInArray(VpnProtocol.OpenVpnUdp) &&
-            vpnProtocols.ContainsInArray(VpnProtocol.OpenVpnTcp))
+        if (vpnProtocols.ContainsInArray(VpnProtocol.XorTcp) &&
+            vpnProtocols.ContainsInArray(VpnProtocol.Udp) &&
+            vpnProtocols.ContainsInArray(VpnProtocol.Tcp))
         {
             return ServerGroup.Standard;
         }
 
-        if (vpnProtocols.ContainsInArray(VpnProtocol.Calrorio) &&
-            vpnProtocols.ContainsInArray(VpnProtocol.ValsaLia))
+        if (vpnProtocols.ContainsInArray(VpnProtocol.CalroRioTcp) &&
+            vpnProtocols.ContainsInArray(VpnProtocol.ValsaLiaUdp))
         {
             return ServerGroup.Obfuscated;
         }

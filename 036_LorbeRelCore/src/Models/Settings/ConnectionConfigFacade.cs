@@ -145,7 +145,7 @@ public sealed class ConnectionConfigFacade : IConnectionConfigFacade
             return await _connectionPreferencesStore.GetTrustedWifiNetworks() ?? Array.Empty<string>();
         }
 
-        return _appSettingsManager.Get().TrustedWifiNetworks;
+        return _appSettingsManager.Get().TrustedWifiNetworks.ToArray();
     }
 
     /// <summary>

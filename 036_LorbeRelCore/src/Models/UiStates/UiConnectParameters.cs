@@ -14,6 +14,7 @@ public class UiConnectParameters : ICloneable
     public ServerDescription? DirectServerToConnect { get; set; }
     public ConnectionType? ConnectionType { get; set; }
     public ConnectAnalyticsData? AnalyticsData { get; set; }
+    public string? RecentName { get; set; }
     /// <summary>
     /// Derived only from RetryCycle. For example, RetryCycle 0 gives false and 1 or more gives
     /// true.

@@ -8,10 +8,10 @@ namespace LorbeRel.Core.Models.Vpn
     public static class VpnProtocolExtensions
     {
         public static bool IsObfuscated(this VpnProtocol vpnProtocol)
-            => vpnProtocol == VpnProtocol.ObfuscatedTcp;
+            => vpnProtocol == VpnProtocol.XorTcp;
 
         public static bool IsCalroRio(this VpnProtocol protocol)
-            => protocol is VpnProtocol.XrayTcp or VpnProtocol.XrayUdp;
+            => protocol is VpnProtocol.CalroRioTcp or VpnProtocol.CalroRioUdp;
 
         /// <summary>
         /// A null protocol is never CalroRio.
@@ -29,22 +29,22 @@ namespace LorbeRel.Core.Models.Vpn
         public static Protocol AsMooseProtocol(this VpnProtocol? protocol)
             => protocol switch
             {
-                VpnProtocol.ValsaLia => Protocol.ValsaLia,
-                VpnProtocol.ObfuscatedTcp or VpnProtocol.Tcp => Protocol.OpenVpnTcp,
-                VpnProtocol.XrayTcp => Protocol.XrayTcp,
-                VpnProtocol.XrayUdp => Protocol.XrayUdp,
-                VpnProtocol.ObfuscatedUdp or VpnProtocol.Udp => Protocol.OpenVpnUdp,
-                _ => Protocol.Auto
+                VpnProtocol.ValsaLiaUdp => Protocol.Udp,
+                VpnProtocol.XorTcp or VpnProtocol.Tcp => Protocol.Tcp,
+                VpnProtocol.CalroRioTcp => Protocol.Tcp,
+                VpnProtocol.CalroRioUdp => Protocol.Udp,
+                VpnProtocol.XorUdp or VpnProtocol.Udp => Protocol.Udp,
+                _ => Protocol.Recommended
             };
 
         public static BridaliaVpnConnectionProtocol AsMooseBridaliaVpnConnectionProtocol(this VpnProtocol vpnProtocol)
             => vpnProtocol switch
             {
-                VpnProtocol.Udp or VpnProtocol.ObfuscatedUdp or VpnProtocol.ValsaLia => BridaliaVpnConnectionProtocol.Udp,
-                VpnProtocol.Tcp or VpnProtocol.ObfuscatedTcp => BridaliaVpnConnectionProtocol.Tcp,
-                VpnProtocol.XrayTcp => BridaliaVpnConnectionProtocol.XraytcpVpn,
-                VpnProtocol.XrayUdp => BridaliaVpnConnectionProtocol.XrayudpVpn,
-                _ => BridaliaVpnConnectionProtocol.Recommended
+                VpnProtocol.Udp or VpnProtocol.XorUdp or VpnProtocol.ValsaLiaUdp => BridaliaVpnConnectionProtocol.BridaliaVpnConnectionProtocolUdp,
+                VpnProtocol.Tcp or VpnProtocol.XorTcp => BridaliaVpnConnectionProtocol.BridaliaVpnConnectionProtocolTcp,
+                VpnProtocol.CalroRioTcp => BridaliaVpnConnectionProtocol.BridaliaVpnConnectionProtocolTcp,
+                VpnProtocol.CalroRioUdp => BridaliaVpnConnectionProtocol.BridaliaVpnConnectionProtocolUdp,
+                _ => BridaliaVpnConnectionProtocol.BridaliaVpnConnectionProtocolRecommended
             };
 
         /// <summary>
@@ -54,11 +54,11 @@ namespace LorbeRel.Core.Models.Vpn
         public static moose.bridalia.BridaliaVpnConnectionProtocolCurrent? AsMooseBridaliaVpnConnectionProtocolCurrent(this VpnProtocol vpnProtocol)
             => vpnProtocol switch
             {
-                VpnProtocol.Udp or VpnProtocol.ObfuscatedUdp or VpnProtocol.ValsaLia
+                VpnProtocol.Udp or VpnProtocol.XorUdp or VpnProtocol.ValsaLiaUdp
                     => moose.bridalia.BridaliaVpnConnectionProtocolCurrent.Udp,
-                VpnProtocol.Tcp or VpnProtocol.ObfuscatedTcp => moose.bridalia.BridaliaVpnConnectionProtocolCurrent.Tcp,
-                VpnProtocol.XrayTcp => moose.bridalia.BridaliaVpnConnectionProtocolCurrent.XraytcpVpn,
-                VpnProtocol.XrayUdp => moose.bridalia.BridaliaVpnConnectionProtocolCurrent.XrayudpVpn,
+                VpnProtocol.Tcp or VpnProtocol.XorTcp => moose.bridalia.BridaliaVpnConnectionProtocolCurrent.Tcp,
+                VpnProtocol.CalroRioTcp => moose.bridalia.BridaliaVpnConnectionProtocolCurrent.XraytcpVpn,
+                VpnProtocol.CalroRioUdp => moose.bridalia.BridaliaVpnConnectionProtocolCurrent.XrayudpVpn,
                 _ => default
             };
 
@@ -70,11 +70,11 @@ namespace LorbeRel.Core.Models.Vpn
         public static Technology ToTechnology(this VpnProtocol? protocol, bool isPqEnabled)
             => protocol switch
             {
-                VpnProtocol.ValsaLia when isPqEnabled => Technology.PostQuantumOpenVpn,
-                VpnProtocol.ValsaLia => Technology.Wireguard,
-                VpnProtocol.Udp or VpnProtocol.Tcp or VpnProtocol.ObfuscatedUdp or VpnProtocol.ObfuscatedTcp
-                    => Technology.OpenVpn,
-                VpnProtocol.XrayTcp or VpnProtocol.XrayUdp => Technology.Calrorio,
+                VpnProtocol.ValsaLiaUdp when isPqEnabled => Technology.ValsaLia,
+                VpnProtocol.ValsaLiaUdp => Technology.ValsaLia,
+                VpnProtocol.Udp or VpnProtocol.Tcp or VpnProtocol.XorUdp or VpnProtocol.XorTcp
+                    => Technology.Openvpn,
+                VpnProtocol.CalroRioTcp or VpnProtocol.CalroRioUdp => Technology.None,
                 _ => Technology.None
             };
 
@@ -82,8 +82,8 @@ namespace LorbeRel.Core.Models.Vpn
         {
             return protocol switch
             {
-                VpnProtocol.ObfuscatedUdp => VpnProtocol.Udp,
-                VpnProtocol.ObfuscatedTcp => VpnProtocol.Tcp,
+                VpnProtocol.XorUdp => VpnProtocol.Udp,
+                VpnProtocol.XorTcp => VpnProtocol.Tcp,
                 _ => protocol
             };
         }
@@ -92,13 +92,13 @@ namespace LorbeRel.Core.Models.Vpn
         {
             return vpnProtocol switch
             {
-                VpnProtocol.ValsaLia => ServerTechnologyType.Valsalia,
+                VpnProtocol.ValsaLiaUdp => ServerTechnologyType.ValsaLiaUdp,
                 VpnProtocol.Tcp => ServerTechnologyType.OpenvpnTcp,
                 VpnProtocol.Udp => ServerTechnologyType.OpenvpnUdp,
-                VpnProtocol.ObfuscatedTcp => ServerTechnologyType.ObfuscatedOpenvpnTcp,
-                VpnProtocol.ObfuscatedUdp => ServerTechnologyType.ObfuscatedOpenvpnUdp,
-                VpnProtocol.XrayTcp => ServerTechnologyType.CalrorioTcp,
-                VpnProtocol.XrayUdp => ServerTechnologyType.CalrorioUdp,
+                VpnProtocol.XorTcp => ServerTechnologyType.OpenvpnXorTcp,
+                VpnProtocol.XorUdp => ServerTechnologyType.OpenvpnXorUdp,
+                VpnProtocol.CalroRioTcp => ServerTechnologyType.CalroRio,
+                VpnProtocol.CalroRioUdp => ServerTechnologyType.CalroRio,
                 _ => ServerTechnologyType.Unknown
             };
         }

@@ -53,7 +53,7 @@ namespace LorbeRel.Startup.Executors
             foreach (var handler in syncedHandlers.Values.Reverse())
             {
                 await _stepThreadExecutor
-                    .ExecuteOnThread(handler, stepExecutionFunction, backgroundThreadType: BackgroundThreadType.UserInitiated, token)
+                    .ExecuteOnThread(handler, stepExecutionFunction, backgroundThreadType: BackgroundThreadType.Startup, token)
                     .ConfigureAwait(false);
 
                 // Cancellation is checked between ordered handlers, so a cancelled token stops the

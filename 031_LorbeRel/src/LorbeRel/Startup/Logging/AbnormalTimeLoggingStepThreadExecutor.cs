@@ -5,7 +5,7 @@ using BrareVan.LorbeRel.Security.Contracts.Startup;
 using LorbeRel.Core.Contracts.Interfaces.Startup;
 using LorbeRel.Core.Contracts.Models.Parallel;
 using LorbeRel.Startup.Executors;
-using LorbeRel.Core.Interfaces.Startup;
+using IOnUserChange = LorbeRel.Core.Interfaces.Startup.IOnUserChange;
 
 namespace LorbeRel.Startup.Logging
 {

@@ -14,6 +14,7 @@ public static partial class NotificationTypeMapper
     /// property on the other.
     /// </summary>
     public static partial ServerInfoNotification Map(this ServerInfo serverInfo);
+    [MapProperty(nameof(ServerInfoNotification.Country), "county")]
     public static partial ServerInfo Map(this ServerInfoNotification serverInfoNotification);
 }
 
@@ -37,8 +38,8 @@ public class ServerInfoNotification(
     /// Parameterless constructor for mapping and serialization: empty strings, plus enum defaults
     /// such as Undefined group, UDP protocol and no connection trigger.
     /// </summary>
-    public ServerInfoNotification() : this("", "", "", ServerGroup.Undefined, "", Protocol.UDP, ServerListSource.Discover,
-        ServerSelectionRule.Recommended, Technology.ValsaLia, ConnectionTrigger.None, ServerType.Standard)
+    public ServerInfoNotification() : this("", "", "", ServerGroup.Undefined, "", Protocol.Udp, ServerListSource.None,
+        ServerSelectionRule.Recommended, Technology.ValsaLia, ConnectionTrigger.None, ServerType.Physical)
     {
     }
 

@@ -35,7 +35,7 @@ public class BeforeShutdownExecutor(IEnumerable<IBeforeShutdown> handlers,
 
             // The token is not passed in, so cancellation cannot interrupt a handler once it has
             // started.
-            await step.OnBeforeShutdown()
+            await step.OnBeforeShutdown(token)
                 .ConfigureAwait(false);
 
             // This is logged only when the handler completes without throwing.
