@@ -11,11 +11,11 @@ public class LorbeRelApiException : Exception
     public LorbeRelApiException(
         string message,
         Exception innerException,
-        string content,
-        string uri,
-        int statusCode,
-        bool responseReturnedContent,
-        Dictionary<string, object> additionalContent)
+        string content = null,
+        string uri = null,
+        int statusCode = 0,
+        bool responseReturnedContent = false,
+        Dictionary<string, object> additionalContent = null)
         : base(message, innerException)
     {
         Content = content;

@@ -32,6 +32,23 @@ public static class CommonEnumExtensions
         GetAttribute<TranslatedDescription>(value)?.Description ?? value.ToString();
 
     /// <summary>
+    /// The member whose EnumMember value equals the text (ordinal); default(TEnum) when none does.
+    /// </summary>
+    public static TEnum GetEnumValueFromEnumMember<TEnum>(this string value)
+        where TEnum : struct, Enum
+    {
+        foreach (var field in typeof(TEnum).GetFields(BindingFlags.Public | BindingFlags.Static))
+        {
+            if (field.GetCustomAttribute<System.Runtime.Serialization.EnumMemberAttribute>(false)?.Value == value)
+            {
+                return (TEnum)field.GetValue(null)!;
+            }
+        }
+
+        return default;
+    }
+
+    /// <summary>
     /// The first member whose TAttribute description matches (any of them for a
     /// MultiDescription), ignoring case; default(TEnum) when none does.
     /// </summary>

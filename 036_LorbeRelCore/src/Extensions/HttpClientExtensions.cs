@@ -271,7 +271,7 @@ namespace LorbeRel.Core.Extensions
             }
 
             var lorbeRelApiException = new LorbeRelApiException(
-                exception.Message, exception, responseContent, DesensitizeLink(apiEndpoint), responseCode ?? 0, hasContent);
+                exception.Message, exception, responseContent, DesensitizeLink(apiEndpoint), responseCode ?? 0, hasContent, additionalContent);
 
             return lorbeRelApiException;
         }

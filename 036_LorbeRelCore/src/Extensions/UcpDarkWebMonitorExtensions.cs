@@ -1,52 +1,42 @@
-using LorbeRel.Core.Models.NotificationCenter.Contracts;
-using LorbeRel.Core.Models.Settings;
+using System.Linq;
 using LorbeRel.Core.Models.UcpDarkWebMonitor;
 
 namespace LorbeRel.Core.Extensions;
 
+/// <summary>
+/// Conversions of the account-service dark web monitor models, the counterparts of
+/// DarkWebMonitorExtensions for the older models.
+/// </summary>
 public static class UcpDarkWebMonitorExtensions
 {
-    /// <summary>
-    /// Flattens the response. Email counts come from Subscriptions.Email, but unresolved breaches
-    /// come from the top-level total, not the email block.
-    /// </summary>
-    public static DarkWebMonitorSummary ToDarkWebMonitorSummary(this DarkWebMonitorSubscriptionSummaryContract response)
+    public static DarkWebMonitorSubscription ToDarkWebMonitorSubscription(
+        this DarkWebMonitorSubscriptionCoreModel subscriptionCoreModel)
     {
-        return new DarkWebMonitorSummary
+        return new DarkWebMonitorSubscription(
+            subscriptionCoreModel.ID,
+            subscriptionCoreModel.Email,
+            subscriptionCoreModel.Enabled,
+            subscriptionCoreModel.VerificationStatusContract.ToVerificationStatus());
+    }
+
+    public static DarkWebMonitorSubscription[] ToDarkWebMonitorSubscriptions(
+        this DarkWebMonitorSubscriptionCoreModel[] subscriptionCoreModels)
+    {
+        return subscriptionCoreModels.Select(ToDarkWebMonitorSubscription).ToArray();
+    }
+
+    /// <summary>
+    /// Null stays null (the primary account); an unrecognised value is NotAssigned.
+    /// </summary>
+    public static DarkWebMonitorSubscriptionVerificationStatus? ToVerificationStatus(
+        this DarkWebMonitorSubscriptionVerificationStatusContract? verificationStatusContract)
+    {
+        return verificationStatusContract switch
         {
-            UserID = response.UserID,
-            PrimaryEmail = response.PrimaryEmail,
-            TotalEmails = response.Subscriptions.Email.Total,
-            MonitoredEmails = response.Subscriptions.Email.Monitored,
-            VerificationPendingEmails = response.Subscriptions.Email.VerificationPending,
-            TotalBreaches = response.Subscriptions.Email.Breaches,
-            TotalUnresolvedBreaches = response.TotalUnresolvedBreaches
+            DarkWebMonitorSubscriptionVerificationStatusContract.Pending => DarkWebMonitorSubscriptionVerificationStatus.Pending,
+            DarkWebMonitorSubscriptionVerificationStatusContract.Verified => DarkWebMonitorSubscriptionVerificationStatus.Verified,
+            null => null,
+            _ => DarkWebMonitorSubscriptionVerificationStatus.NotAssigned,
         };
-    }
-
-    /// <summary>
-    /// Keeps only the monitored-email and unresolved-breach counts from the summary.
-    /// </summary>
-    public static DarkWebMonitorEnabledMetaState ToEnabledMetaState(this DarkWebMonitorSummary summary)
-    {
-        return new DarkWebMonitorEnabledMetaState(summary.MonitoredEmails, summary.TotalUnresolvedBreaches);
-    }
-
-    /// <summary>
-    /// Returns true, meaning invalid, when any of the six fields is missing.
-    /// </summary>
-    public static bool IsInvalidUcpDarkWebMonitorPayload(this NotificationCenterPayload payload)
-    {
-        // Null-conditional access makes a missing Message, Data or Event count as missing
-        // attributes instead of throwing.
-        var eventAttributes = payload.Message?.Data?.Event?.Attributes;
-        var notification = payload.Message?.UserNotification;
-
-        return eventAttributes is null
-            || eventAttributes.Url is null
-            || eventAttributes.Cta is null
-            || notification is null
-            || notification.Body is null
-            || notification.Title is null;
     }
 }

@@ -34,6 +34,6 @@ public static class VpnConnectionStateExtensions
     /// </summary>
     public static bool IsDisconnected(this VpnConnectionState vpnState)
     {
-        return vpnState is null || vpnState!.State == ConnectionState.Disconnected || vpnState.ActiveServer?.ServerConnectRelatedInfo.Id == 0;
+        return vpnState is null || vpnState!.State == VpnState.Disconnected || vpnState.ActiveServer?.ServerConnectRelatedInfo.Id == 0;
     }
 }

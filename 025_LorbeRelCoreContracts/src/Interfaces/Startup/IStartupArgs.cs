@@ -20,6 +20,8 @@ public interface IStartupArgs
 
     bool StartedFromUpdate { get; set; }
 
+    string? UpdateUrl { get; set; }
+
     bool AttemptFromJumplist { get; set; }
 
     string? DeepLink { get; set; }

@@ -1,6 +1,6 @@
 namespace LorbeRel.Core.Interfaces.Startup;
 
-public interface ISequentialStartupStep : IStartupStep
+public interface ISequentialStartupStep : IAppEvent
 {
     /// <summary>
     /// Weight is presumably used to order the sequential steps.

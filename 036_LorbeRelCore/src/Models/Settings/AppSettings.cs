@@ -4,7 +4,6 @@ using LorbeRel.Core.Interfaces.Settings;
 using LorbeRel.Core.Models.Servers;
 using LorbeRel.Core.Models.UiStates;
 using LorbeRel.Core.Models.Vpn;
-using LorbeRel.Infrastructure.Logging;
 using LorbeRel.Shared;
 using System.Text.Json;
 using Microsoft.Extensions.DependencyInjection;

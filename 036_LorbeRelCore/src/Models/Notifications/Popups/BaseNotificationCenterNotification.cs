@@ -16,6 +16,21 @@ public abstract class BaseNotificationCenterNotification : IEvent
         Origin = origin;
     }
 
+    /// <summary>
+    /// For notifications that belong to a notification center category; the display action is
+    /// optional.
+    /// </summary>
+    protected BaseNotificationCenterNotification(string category, string notificationTitle, NotificationOrigin origin, string displayAction = null)
+        : this(notificationTitle, origin)
+    {
+        Category = category;
+        DisplayAction = displayAction;
+    }
+
+    public string Category { get; }
+
+    public string DisplayAction { get; }
+
     public string NotificationTitle { get; }
 
     public NotificationOrigin Origin { get; }

@@ -40,7 +40,7 @@ public static class ConverterV2ToServersArray
         // ToDictionary throws on duplicate ids in the payload.
         Dictionary<int, ServerLocation> locationDict = serverListPayloadV2.Locations.ToDictionary(l => l.Id);
         Dictionary<int, ServerTechnology> techDict = serverListPayloadV2.Technologies.ToDictionary(t => t.Id);
-        Dictionary<int, BrareVan.LorbeRel.Connection.ServerListPayload.ServerGroup> groupDict =
+        Dictionary<int, LorbeRel.Core.Models.Servers.Contracts.ServerGroup> groupDict =
             serverListPayloadV2.Groups.ToDictionary(g => g.Id);
 
         return serverListPayloadV2.Servers

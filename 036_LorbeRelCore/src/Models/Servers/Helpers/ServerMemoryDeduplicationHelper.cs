@@ -6,6 +6,8 @@ using LorbeRel.Shared;
 
 namespace LorbeRel.Core.Models.Servers.Helpers
 {
+    using ServerGroup = LorbeRel.Core.Models.Servers.Contracts.ServerGroup;
+
     /// <summary>
     /// Shrinks memory held by a loaded server list by making equal objects and strings share one
     /// instance across all servers.

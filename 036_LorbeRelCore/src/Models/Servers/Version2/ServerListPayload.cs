@@ -3,6 +3,8 @@ using LorbeRel.Core.Models.Servers.Contracts;
 
 namespace LorbeRel.Core.Models.Servers.Version2;
 
+using ServerGroup = LorbeRel.Core.Models.Servers.Contracts.ServerGroup;
+
 /// <summary>
 /// Every array starts empty, so fields missing from the payload never leave a null array.
 /// </summary>

@@ -32,7 +32,7 @@ public static class StringPrefixExtensions
         var diffs = RsvDecode.DecodeRsvInts(str[0], rsvIntReader, true);
         var counts = RsvDecode.DecodeRsvInts(str[1], rsvIntReader, true);
 
-        var length = counts.Count;
+        var length = counts.Length;
         var result = new string[length];
 
         // The first name never shares a prefix, so its prefix entry (always 0) is not read.
