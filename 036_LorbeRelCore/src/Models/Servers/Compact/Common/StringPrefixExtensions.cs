@@ -100,7 +100,7 @@ public static class StringPrefixExtensions
     /// Returns the length of the common suffix. For example, "server1.com" and "server2.com" give
     /// 4.
     /// </summary>
-    public static int PostfixTexts(string text1, string text2)
+    public static int PostfixTexts(this string text1, string text2)
     {
         var length = Math.Min(text1.Length, text2.Length);
 

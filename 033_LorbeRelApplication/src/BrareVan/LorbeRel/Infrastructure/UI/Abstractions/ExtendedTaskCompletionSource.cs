@@ -8,7 +8,7 @@ namespace BrareVan.LorbeRel.Infrastructure.UI.Abstractions;
 /// </summary>
 public class ExtendedTaskCompletionSource
 {
-    private readonly TaskCompletionSource _source = new(TaskCreationOptions.RunContinuationsAsynchronously);
+    private readonly System.Threading.Tasks.TaskCompletionSource _source = new(TaskCreationOptions.RunContinuationsAsynchronously);
 
     public Task Task => _source.Task;
 
