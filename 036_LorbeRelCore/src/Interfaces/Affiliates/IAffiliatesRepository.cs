@@ -8,5 +8,6 @@ public interface IAffiliatesRepository
     public string? CustomBuildId { get; }
     bool IsAffiliateBuild();
     bool IsMeshnetBuild { get; }
+    bool IsWifiSecEnabled { get; }
     Dictionary<string, string> GetValues();
 }

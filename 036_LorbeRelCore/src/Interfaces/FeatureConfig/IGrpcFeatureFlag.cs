@@ -4,6 +4,12 @@ namespace LorbeRel.Core.Interfaces.FeatureConfig
 {
     public interface IGrpcFeatureFlag
     {
+        Task<bool> GetIsUnidirectionalGrpcEnabled();
+
+        Task<bool> GetIsBidirectionalGrpcEnabled();
+
+        Task<bool> GetIsMeshnetIpcEnabled();
+
         /// <summary>
         /// Tells whether the threat protection IPC path is switched on.
         /// </summary>

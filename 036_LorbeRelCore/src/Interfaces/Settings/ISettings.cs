@@ -15,6 +15,10 @@ namespace LorbeRel.Core.Interfaces.Settings
 
         string OvpnProtocol { get; set; }
 
+        string VpnTechnology { get; set; }
+
+        string RenewalToken { get; set; }
+
         ConnectionProtocol ConnectionProtocol { get; set; }
 
         string Units { get; set; }
