@@ -281,6 +281,30 @@ namespace LorbeRel.Resources.Properties {
             }
         }
         
+        public static string PingableHost1 {
+            get {
+                return ResourceManager.GetString("PingableHost1", resourceCulture);
+            }
+        }
+        
+        public static string PingableHost2 {
+            get {
+                return ResourceManager.GetString("PingableHost2", resourceCulture);
+            }
+        }
+        
+        public static string TalbeZoHosts1 {
+            get {
+                return ResourceManager.GetString("TalbeZoHosts1", resourceCulture);
+            }
+        }
+        
+        public static string TalbeZoHosts2 {
+            get {
+                return ResourceManager.GetString("TalbeZoHosts2", resourceCulture);
+            }
+        }
+        
         public static string DnsHost1 {
             get {
                 return ResourceManager.GetString("DnsHost1", resourceCulture);

@@ -19,12 +19,14 @@ namespace LorbeRel.Infrastructure.Windows.Affiliates
         private const string AffiliateBuildKey = "showAffIntro";
         private const string CustomBuildIdKey = "customBuild";
         private const string WifiSecEnabledKey = "wifiSecEnabled";
+        private const string MeshnetBuildKey = "meshnetBuild";
         private readonly JsonFile<Dictionary<string, string>> _config;
         private Dictionary<string, string> _parameters;
         private bool _affiliateBuild;
         private string _customBuildId;
         private bool _valuesRead;
         private bool _wifiSecEnabled;
+        private bool _meshnetBuild;
 
         public AffiliatesRepository()
         {
@@ -78,6 +80,22 @@ namespace LorbeRel.Infrastructure.Windows.Affiliates
             }
         }
 
+        public bool IsMeshnetBuild
+        {
+            get
+            {
+                try
+                {
+                    UpdateValues();
+                    return _meshnetBuild;
+                }
+                catch (Exception)
+                {
+                    return false;
+                }
+            }
+        }
+
         public Dictionary<string, string> GetValues()
         {
             try
@@ -119,6 +137,7 @@ namespace LorbeRel.Infrastructure.Windows.Affiliates
                 _affiliateBuild = PopValueIfExists<bool>(AffiliateBuildKey, parameters);
                 _customBuildId = PopValueIfExists<string>(CustomBuildIdKey, parameters);
                 _wifiSecEnabled = PopValueIfExists<bool>(WifiSecEnabledKey, parameters);
+                _meshnetBuild = PopValueIfExists<bool>(MeshnetBuildKey, parameters);
 
                 _parameters = parameters;
                 _valuesRead = true;

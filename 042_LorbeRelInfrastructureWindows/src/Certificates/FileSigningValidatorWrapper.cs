@@ -1,4 +1,5 @@
-using BrareVan.AppHost.Common.FileSigning;
+using Melranex.Common.Validation.FileSigning;
+using Melranex.Common.Validation.FileSigning.Enums;
 using LorbeRel.Core.Interfaces.Certificates;
 using LorbeRel.Core.Models.Certificates;
 
@@ -19,7 +20,7 @@ public class FileSigningValidatorWrapper : IFileSigningValidatorWrapper
             certificateInfo.CertificateThumbprint,
             certificateInfo.CertificateName,
             certificateInfo.IssuerOid) { };
-        return FileSigningValidator.IsValidSignature(fileName, certificate);
+        return FileSigningValidator.IsValid(fileName, certificate);
     }
 
     /// <summary>
@@ -28,6 +29,6 @@ public class FileSigningValidatorWrapper : IFileSigningValidatorWrapper
     /// </summary>
     public bool IsValid(string fileName)
     {
-        return FileSigningValidator.IsValidSignature(fileName);
+        return FileSigningValidator.VerifyFileSignature(fileName) == FileSignatureVerificationResult.kOk;
     }
 }

@@ -3,7 +3,7 @@ using System.ServiceModel;
 using System.Threading.Tasks;
 using Liberation.ServiceModel.Client;
 using LorbeRel.Core.Interfaces.Resiliency;
-using LorbeRel.Core.Models.Resiliency;
+using LorbeRel.Core.Contracts.Models.Resiliency;
 using LorbeRel.ServiceProxy;
 using LorbeRel.Core.Abstract.Log.Logging;
 using LorbeRel.Core.Concurrency;

@@ -1,13 +1,17 @@
+using System;
+using System.IO;
 using System.Linq;
 using System.ServiceProcess;
+using LorbeRel.Core.Contracts.Models.Resiliency;
 using LorbeRel.Core.Interfaces.Resiliency;
-using LorbeRel.Core.Models.Resiliency;
 using LorbeRel.Shared;
 
 namespace LorbeRel.Infrastructure.Windows.Win32Service
 {
     public class Win32ServiceInformationProvider : IServiceInformationProvider
     {
+        private const string ServiceExeName = "lorberel-service.exe";
+
         public bool IsServiceRunning(string serviceName)
         {
             var serviceStatus = GetServiceStatus(serviceName);
@@ -35,19 +39,33 @@ namespace LorbeRel.Infrastructure.Windows.Win32Service
                 // state, including Paused and StopPending, maps to NotRunning.
                 case ServiceControllerStatus.StartPending:
                 case ServiceControllerStatus.ContinuePending:
-                    return ServiceStatus.Starting;
+                    return ServiceStatus.Waiting;
                 default:
-                    return ServiceStatus.NotRunning;
+                    return ServiceStatus.Stopped;
             }
         }
 
         /// <summary>
-        /// Returns null when no service matches, so callers can tell "absent" from a real status.
+        /// A service that is not there reads as Stopped.
         /// </summary>
-        public ServiceControllerStatus? GetServiceControllerStatus(string serviceName)
+        public ServiceControllerStatus GetServiceControllerStatus(string serviceName)
         {
             var service = ServiceController.GetServices().FirstOrDefault(s => s.ServiceName.ContainsIgnoringCase(serviceName));
-            return service?.Status;
+            return service?.Status ?? ServiceControllerStatus.Stopped;
+        }
+
+        public ServiceStartMode? GetServiceStartMode(string serviceName)
+        {
+            var service = ServiceController.GetServices().FirstOrDefault(s => s.ServiceName.ContainsIgnoringCase(serviceName));
+            return service?.StartType;
+        }
+
+        /// <summary>
+        /// The service executable is installed beside the app's own.
+        /// </summary>
+        public string GetServiceExePath()
+        {
+            return Path.Combine(AppContext.BaseDirectory, ServiceExeName);
         }
     }
 }

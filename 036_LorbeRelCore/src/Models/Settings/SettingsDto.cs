@@ -131,6 +131,9 @@ public class SettingsDto
     public bool PostQuantumCryptographyEnabled { get; set; }
     public bool LeapWalkthroughFeatureDisclaimerEnabled { get; set; }
     public ServerGroup ConnectionIntentGroup { get; set; }
+    public ConnectionIntentType ConnectionIntentType { get; set; }
+    public string UserProxyValue { get; set; }
+    public bool UserProxyEnabled { get; set; }
     public bool SecurityScoreWizardCompleted { get; set; }
     public string RenewalToken { get; set; }
     public bool IsMeshnetTurnOffByConnection { get; set; }
