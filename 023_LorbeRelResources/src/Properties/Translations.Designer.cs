@@ -1005,5 +1005,10 @@ namespace LorbeRel.Resources.Properties {
                 return ResourceManager.GetString("ConnectionSettingsTabText", resourceCulture);
             }
         }
+        public static string YouAreConnectedToWithCapitalText {
+            get {
+                return ResourceManager.GetString("YouAreConnectedToWithCapitalText", resourceCulture);
+            }
+        }
     }
 }

@@ -1,6 +1,7 @@
 using System;
 using System.Configuration;
 using System.Linq;
+using Liberation.Configuration;
 using LorbeRel.Core.Abstract.Log.Logging;
 using LorbeRel.Core.Interfaces.Settings;
 

@@ -1,4 +1,5 @@
 using AutoMapper;
+using LorbeRel.Application.Localization.Extensions;
 using LorbeRel.Core.Abstract.Log.Logging;
 using LorbeRel.Core.Extensions;
 using LorbeRel.Core.Interfaces.Affiliates;
@@ -143,7 +144,7 @@ namespace LorbeRel.Infrastructure.Windows.Settings
                 // auto-connect default.
                 if (_affiliatesRepository.IsWifiSecEnabled && !_settings.IsWifiSecIntroduced)
                 {
-                    _settings.SelectedAutoConnectType = AutoConnectType.Fastest.ToString();
+                    _settings.SelectedAutoConnectType = "Fastest";
                 }
                 SafeSaveSettingsToDisk(_settings);
 
@@ -249,23 +250,23 @@ namespace LorbeRel.Infrastructure.Windows.Settings
             {
                 if (settings.OvpnProtocol.EqualsIgnoringCase("udp"))
                 {
-                    return VpnProtocol.UDP;
+                    return VpnProtocol.Udp;
                 }
                 if (settings.OvpnProtocol.EqualsIgnoringCase("tcp"))
                 {
-                    return VpnProtocol.TCP;
+                    return VpnProtocol.Tcp;
                 }
                 if (settings.OvpnProtocol.EqualsIgnoringCase("xortcp"))
                 {
-                    return VpnProtocol.XOR_TCP;
+                    return VpnProtocol.XorTcp;
                 }
                 if (settings.OvpnProtocol.EqualsIgnoringCase("xorudp"))
                 {
-                    return VpnProtocol.XOR_UDP;
+                    return VpnProtocol.XorUdp;
                 }
                 if (settings.OvpnProtocol.EqualsIgnoringCase("valsaliaudp"))
                 {
-                    return VpnProtocol.ValsaLia;
+                    return VpnProtocol.ValsaLiaUdp;
                 }
 
                 throw new NotSupportedException(string.Format(Exceptions.VpnProtocolIsNotSupported, settings.OvpnProtocol));
@@ -395,18 +396,18 @@ namespace LorbeRel.Infrastructure.Windows.Settings
             {
                 switch (protocol)
                 {
-                    // Auto is stored as "udp", so it reads back as UDP, not Auto.
-                    case VpnProtocol.Auto:
+                    // None (no protocol chosen) is stored as "udp", so it reads back as UDP.
+                    case VpnProtocol.None:
                         return "udp";
-                    case VpnProtocol.UDP:
+                    case VpnProtocol.Udp:
                         return "udp";
-                    case VpnProtocol.TCP:
+                    case VpnProtocol.Tcp:
                         return "tcp";
-                    case VpnProtocol.XOR_TCP:
+                    case VpnProtocol.XorTcp:
                         return "xortcp";
-                    case VpnProtocol.XOR_UDP:
+                    case VpnProtocol.XorUdp:
                         return "xorudp";
-                    case VpnProtocol.ValsaLia:
+                    case VpnProtocol.ValsaLiaUdp:
                         return "valsaliaudp";
                     default:
                         throw new NotSupportedException();

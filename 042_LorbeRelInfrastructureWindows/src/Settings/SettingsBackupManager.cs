@@ -2,6 +2,7 @@ using LorbeRel.Core.Abstract.Log.Logging;
 using LorbeRel.Core.Interfaces.Files;
 using LorbeRel.Core.Interfaces.Settings;
 using System;
+using System.Threading.Tasks;
 
 namespace LorbeRel.Infrastructure.Windows.Settings
 {
@@ -27,7 +28,7 @@ namespace LorbeRel.Infrastructure.Windows.Settings
         /// <summary>
         /// Backup failures are only logged, so a failed backup never fails the settings save.
         /// </summary>
-        public void Save()
+        public Task Save()
         {
             try
             {
@@ -37,6 +38,8 @@ namespace LorbeRel.Infrastructure.Windows.Settings
             {
                 _logger.ErrorException("Could not save user settings backup", e);
             }
+
+            return Task.CompletedTask;
         }
 
         /// <summary>
@@ -44,7 +47,7 @@ namespace LorbeRel.Infrastructure.Windows.Settings
         /// or the copy fails, both files are deleted so the next start falls back to defaults
         /// instead of looping on a bad file.
         /// </summary>
-        public void Restore(string corruptedConfigFilePath)
+        public bool Restore(string corruptedConfigFilePath)
         {
             var backupConfigFilePath = GetBackupConfigFilePath(corruptedConfigFilePath);
             try
@@ -53,6 +56,7 @@ namespace LorbeRel.Infrastructure.Windows.Settings
                 if (_configurationFileProvider.IsCurrentConfigValid())
                 {
                     _logger.Info("User settings restored");
+                    return true;
                 }
                 else
                 {
@@ -67,6 +71,8 @@ namespace LorbeRel.Infrastructure.Windows.Settings
                 TryDeleteFile(corruptedConfigFilePath);
                 TryDeleteFile(backupConfigFilePath);
             }
+
+            return false;
         }
 
         private void BackupFile()

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Threading.Tasks;
+using Liberation.Configuration;
 using LorbeRel.Core.Abstract.Log.Logging;
 using LorbeRel.Core.Interfaces.Files;
 using LorbeRel.Core.Interfaces.Settings;

@@ -122,7 +122,7 @@ public class SettingsDto
     public bool ShouldConnectAfterStartup { get; set; }
     public VpnProtocol VpnProtocol { get; set; }
     public VpnTechnology VpnTechnology { get; set; }
-    public List<string> CustomDnsHosts { get; set; } = new();
+    public IReadOnlyList<string> CustomDnsHosts { get; set; } = new List<string>();
     public int[] FavoriteServerIds { get; set; } = Array.Empty<int>();
     public bool UseRecommendedProtocol { get; set; }
     public bool CustomDnsServersEnabled { get; set; }

@@ -17,23 +17,23 @@ namespace LorbeRel.Infrastructure.Windows.Settings.Migrations
             if (currentSettingsDto.AutoConnectPrimarySelection.IsNullOrEmpty()
                 || currentSettingsDto.AutoConnectPrimarySelection.Equals("Recommended server"))
             {
-                currentSettingsDto.AutoConnectPrimarySelection = AutoConnectTarget.RecommendedServer.ToString();
+                currentSettingsDto.AutoConnectPrimarySelection = AutoConnectTarget.QuickConnect.ToString();
             }
             else if (currentSettingsDto.AutoConnectPrimarySelection.Equals("Standard VPN servers"))
             {
-                currentSettingsDto.AutoConnectPrimarySelection = Core.Models.Servers.ServerGroup.StandardVpnServers.ToString();
+                currentSettingsDto.AutoConnectPrimarySelection = Core.Models.Servers.ServerGroup.Standard.ToString();
             }
             else if (currentSettingsDto.AutoConnectPrimarySelection.Equals("Double VPN"))
             {
-                currentSettingsDto.AutoConnectPrimarySelection = Core.Models.Servers.ServerGroup.DoubleVpn.ToString();
+                currentSettingsDto.AutoConnectPrimarySelection = Core.Models.Servers.ServerGroup.Double.ToString();
             }
             else if (currentSettingsDto.AutoConnectPrimarySelection.Equals("Onion Over VPN"))
             {
-                currentSettingsDto.AutoConnectPrimarySelection = Core.Models.Servers.ServerGroup.OnionOverVpn.ToString();
+                currentSettingsDto.AutoConnectPrimarySelection = Core.Models.Servers.ServerGroup.Onion.ToString();
             }
             else if (currentSettingsDto.AutoConnectPrimarySelection.Equals("Dedicated IP"))
             {
-                currentSettingsDto.AutoConnectPrimarySelection = Core.Models.Servers.ServerGroup.Dedicated.ToString();
+                currentSettingsDto.AutoConnectPrimarySelection = Core.Models.Servers.ServerGroup.DedicatedIp.ToString();
             }
             else if (currentSettingsDto.AutoConnectPrimarySelection.Equals("P2P"))
             {
@@ -49,7 +49,7 @@ namespace LorbeRel.Infrastructure.Windows.Settings.Migrations
             if (currentSettingsDto.AutoConnectTarget.IsNullOrEmpty()
                 || currentSettingsDto.AutoConnectTarget.Equals("Recommended server"))
             {
-                currentSettingsDto.AutoConnectTarget = AutoConnectTarget.RecommendedServer.ToString();
+                currentSettingsDto.AutoConnectTarget = AutoConnectTarget.QuickConnect.ToString();
             }
 
             // The secondary selection follows the same rule as the target: an empty value defaults
@@ -57,7 +57,7 @@ namespace LorbeRel.Infrastructure.Windows.Settings.Migrations
             if (currentSettingsDto.AutoConnectSecondarySelection.IsNullOrEmpty()
                 || currentSettingsDto.AutoConnectSecondarySelection.Equals("Recommended server"))
             {
-                currentSettingsDto.AutoConnectSecondarySelection = AutoConnectTarget.RecommendedServer.ToString();
+                currentSettingsDto.AutoConnectSecondarySelection = AutoConnectTarget.QuickConnect.ToString();
             }
         }
     }

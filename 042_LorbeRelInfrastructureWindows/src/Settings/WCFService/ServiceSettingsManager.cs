@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.ServiceModel;
 using System.Threading.Tasks;
 using LorbeRel.Core.Errors;
@@ -84,6 +85,43 @@ namespace LorbeRel.Infrastructure.Windows.Settings.WCFService
         public async Task SetUpdateChannel(string updateChannel)
         {
             await SafeExecute(() => _client.SetUpdateChannel(updateChannel));
+        }
+
+        public async Task ApplyStoredKillSwitchSettings(IList<string> appsToWhiteList)
+        {
+            await SafeExecute(() => _client.ApplyStoredKillSwitchSettings(appsToWhiteList.ToArray()));
+        }
+
+        public async Task SetUserId(int userId)
+        {
+            await SafeExecute(() => _client.SetUserId(userId));
+        }
+
+        public async Task ApplyAllowIncomingConnection(bool allowInComingConnections)
+        {
+            await SafeExecute(() => _client.SetAllowIncomingConnection(allowInComingConnections));
+        }
+
+        public async Task<bool> ToggleInternetUsingLeakBlock(bool enable)
+        {
+            var result = false;
+            await SafeExecute(async () => result = await _client.ToggleInternetUsingLeakBlock(enable));
+            return result;
+        }
+
+        public async Task SetMeshnetWindowsMultiUserTurnOffEnabled(bool meshnetWindowsMultiUserTurnOffEnabled)
+        {
+            await SafeExecute(() => _client.SetMeshnetWindowsMultiUserTurnOffEnabled(meshnetWindowsMultiUserTurnOffEnabled));
+        }
+
+        public async Task SetPostQuantumCryptographyEnabled(bool postQuantumCryptographyEnabled)
+        {
+            await SafeExecute(() => _client.SetPostQuantumCryptographyEnabled(postQuantumCryptographyEnabled));
+        }
+
+        public async Task RemoveAppStartScheduledTask()
+        {
+            await SafeExecute(() => _client.RemoveAppStartScheduledTask());
         }
 
         /// <summary>

@@ -176,5 +176,41 @@ namespace LorbeRel.Infrastructure.Windows.Settings.WCFService
                 },
                 await _grpcFeatureFlag.GetIsUnidirectionalGrpcEnabled());
         }
+
+        // The calls below exist on the gRPC service only; the in-process channel has no such operation.
+        public async Task ApplyStoredKillSwitchSettings(string[] whitelistApps)
+        {
+            await SafeExecuteGrpc(() => _settingsGrpc.ApplyStoredKillSwitchSettings(whitelistApps));
+        }
+
+        public async Task SetUserId(int userId)
+        {
+            await SafeExecuteGrpc(() => _settingsGrpc.SetUserId(userId));
+        }
+
+        public async Task SetAllowIncomingConnection(bool allowIncomingConnection)
+        {
+            await SafeExecuteGrpc(() => _settingsGrpc.SetAllowIncomingConnection(allowIncomingConnection));
+        }
+
+        public async Task<bool> ToggleInternetUsingLeakBlock(bool enable)
+        {
+            return await SafeExecuteTaskOfT(() => _settingsGrpc.ToggleInternetUsingLeakBlock(enable));
+        }
+
+        public async Task SetMeshnetWindowsMultiUserTurnOffEnabled(bool meshnetWindowsMultiUserTurnOffEnabled)
+        {
+            await SafeExecuteGrpc(() => _settingsGrpc.SetMeshnetWindowsMultiUserTurnOffEnabled(meshnetWindowsMultiUserTurnOffEnabled));
+        }
+
+        public async Task SetPostQuantumCryptographyEnabled(bool postQuantumCryptographyEnabled)
+        {
+            await SafeExecuteGrpc(() => _settingsGrpc.SetPostQuantumCryptographyEnabled(postQuantumCryptographyEnabled));
+        }
+
+        public async Task RemoveAppStartScheduledTask()
+        {
+            await SafeExecuteGrpc(() => _settingsGrpc.RemoveAppStartScheduledTask());
+        }
     }
 }
