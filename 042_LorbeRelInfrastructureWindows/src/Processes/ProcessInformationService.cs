@@ -104,7 +104,7 @@ namespace LorbeRel.Infrastructure.Windows.Processes
                         GetAppxDisplayName(p, appxPackage),
                         fileName,
                         GetCommandLineArguments(p),
-                        IsPwaHost(p) ? AppType.PWA : AppType.APPX,
+                        IsPwaHost(p) ? AppType.Pwa : AppType.AppxPackage,
                         GetAppxIconPath(p, appxPackage));
                 }
 
@@ -113,7 +113,7 @@ namespace LorbeRel.Infrastructure.Windows.Processes
                     GetProcessDisplayName(p, fileName),
                     fileName,
                     IsServiceHost(p) && !argumentsRequired ? string.Empty : GetCommandLineArguments(p),
-                    IsServiceHost(p) ? AppType.Service : AppType.Desktop,
+                    IsServiceHost(p) ? AppType.HostedService : AppType.Native,
                     null);
             }
             catch (Exception)

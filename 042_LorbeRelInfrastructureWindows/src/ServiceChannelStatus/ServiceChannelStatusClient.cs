@@ -36,10 +36,10 @@ namespace LorbeRel.Infrastructure.Windows.ServiceChannelStatus
         public bool IsServiceRunning => _pidStateMonitoring.IsAppRunning("svc");
 
         /// <summary>
-        /// Ready only when the process is up and the service reports Started; a missing state value
-        /// defaults to Error, so it reads as not ready.
+        /// Ready only when the process is up and the service reports AfterStartup; a missing state value
+        /// defaults to Stopped, so it reads as not ready.
         /// </summary>
-        public bool IsServiceStateReady => IsServiceRunning && _stateRegistry.GetEnumValue("vpn.service.lifetime", ServiceLifetime.Error) == ServiceLifetime.Started;
+        public bool IsServiceStateReady => IsServiceRunning && _stateRegistry.GetEnumValue("vpn.service.lifetime", ServiceLifetime.Stopped) == ServiceLifetime.AfterStartup;
 
         /// <summary>
         /// No awaits here; the result comes from the cached state check.

@@ -1,7 +1,7 @@
 using System.Threading.Tasks;
 using Melranex.Communication.Ipc.Annotations;
 using LorbeRel.Core.Interfaces.Resiliency;
-using LorbeRel.Core.Models.Resiliency;
+using LorbeRel.Core.Contracts.Models.Resiliency;
 using LorbeRel.Core.Models.VpnProxy;
 
 namespace LorbeRel.Infrastructure.Windows.ServiceChannelStatus
@@ -26,7 +26,7 @@ namespace LorbeRel.Infrastructure.Windows.ServiceChannelStatus
         /// </summary>
         public async Task NotifyOnServiceStop()
         {
-            _serviceHealthChecker.UpdateServiceStatus(ServiceStatus.Stopped);
+            _serviceHealthChecker.UpdateServiceStatus(ServiceStatus.Stopped, ServiceStatusTrigger.StateEventVpnLifetime);
         }
     }
 }

@@ -49,15 +49,15 @@ namespace LorbeRel.Infrastructure.Windows.SplitTunneling
 
         public async Task<SplitTunnelingStatus> GetSplitTunnelingStatus()
         {
-            // The two paths return different fallbacks: gRPC failure gives Off, channel failure
-            // gives Error. The same outage can therefore show up as either status.
+            // The two paths return different fallbacks: gRPC failure gives Unknown, channel failure
+            // gives ServiceNotRunning. The same outage can therefore show up as either status.
             Task<SplitTunnelingStatus> GrpcFunc() => 
-                SafeExecuteTaskOfT(() => _splitTunnelingGrpc.GetSplitTunnelingStatus(), SplitTunnelingStatus.Off);
+                SafeExecuteTaskOfT(() => _splitTunnelingGrpc.GetSplitTunnelingStatus(), SplitTunnelingStatus.Unknown);
 
             async Task<SplitTunnelingStatus> ChannelFunc()
             {
                 var channel = _channelFactory.Create<ISplitTunnelingProxy>(Endpoint);
-                return await SafeExecute(() => channel.Proxy.GetSplitTunnelingStatus(), channel, SplitTunnelingStatus.Error).ConfigureAwait(false);
+                return await SafeExecute(() => channel.Proxy.GetSplitTunnelingStatus(), channel, SplitTunnelingStatus.ServiceNotRunning).ConfigureAwait(false);
             }
             
             // Flag read per call; when it is set, the gRPC path is used, with the channel as

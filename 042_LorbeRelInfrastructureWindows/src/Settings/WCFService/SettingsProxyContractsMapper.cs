@@ -53,7 +53,7 @@ namespace LorbeRel.Infrastructure.Windows.Settings.WCFService
                     ? (ServiceSplitTunnelingMode)splitTunnelingMode
                     : default(ServiceSplitTunnelingMode),
                 Apps = splitTunnelingApps
-                    .Select(s => new SplitTunnelingApplicationProxy(s.Path, s.Name, s.StartupArgs, s.AppType))
+                    .Select(s => new SplitTunnelingApplicationProxy(s.Path, s.Name, s.DisplayName, s.StartupArgs, s.IconPath, s.AppType))
                     .ToArray(),
                 CurrentRunningClientApp = currentRunningClientApp
             };
