@@ -53,7 +53,7 @@ namespace LorbeRel.Infrastructure.Windows.SplitTunneling
             await ApplySettingsToService();
         }
 
-        public async Task SetApps(IEnumerable<AppInfo> apps)
+        public async Task SetApps(AppInfo[] apps)
         {
             _log.Info($"Setting SplitTunneling apps: {string.Join(", ", apps)}");
 

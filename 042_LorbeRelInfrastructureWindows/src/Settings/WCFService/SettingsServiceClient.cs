@@ -32,19 +32,12 @@ namespace LorbeRel.Infrastructure.Windows.Settings.WCFService
 
         public async Task SetKillSwitch(KillSwitchSettingsProxy killSwitchSettingsProxy)
         {
-            // The gRPC call is wrapped in SafeExecuteGrpc so its failures go through the
-            // crash-reporting base rather than escaping the fallback logic.
-            await GrpcWithFallback.ExecuteAsync(
-                () => SafeExecuteGrpc(() => _settingsGrpc.SetKillSwitch(killSwitchSettingsProxy)),
-                async () =>
-                {
-                    // A new channel is created per call and handed to SafeExecute, which owns it
-                    // for the call; every fallback uses the same endpoint name, so a rename must
-                    // be applied to all of them.
-                    var channel = _channelFactory.Create<ISettingsProxy>("lorberel-service/SettingsManager");
-                    await SafeExecute(async () => await channel.Proxy.SetKillSwitch(killSwitchSettingsProxy), channel);
-                },
-                await _grpcFeatureFlag.GetIsUnidirectionalGrpcEnabled());
+            // The gRPC settings service has no SetKillSwitch, so this goes over the channel only.
+            // A new channel is created per call and handed to SafeExecute, which owns it for the
+            // call; every fallback uses the same endpoint name, so a rename must be applied to all
+            // of them.
+            var channel = _channelFactory.Create<ISettingsProxy>("lorberel-service/SettingsManager");
+            await SafeExecute(async () => await channel.Proxy.SetKillSwitch(killSwitchSettingsProxy), channel);
         }
 
         /// <summary>
@@ -103,26 +96,16 @@ namespace LorbeRel.Infrastructure.Windows.Settings.WCFService
 
         public async Task SetVpnTechnology(VpnTechnology vpnTechnology)
         {
-            await GrpcWithFallback.ExecuteAsync(
-                () => SafeExecuteGrpc(() => _settingsGrpc.SetVpnTechnology(vpnTechnology)),
-                async () =>
-                {
-                    var channel = _channelFactory.Create<ISettingsProxy>("lorberel-service/SettingsManager");
-                    await SafeExecute(async () => await channel.Proxy.SetVpnTechnology(vpnTechnology), channel);
-                },
-                await _grpcFeatureFlag.GetIsUnidirectionalGrpcEnabled());
+            // The gRPC settings service has no SetVpnTechnology, so this goes over the channel only.
+            var channel = _channelFactory.Create<ISettingsProxy>("lorberel-service/SettingsManager");
+            await SafeExecute(async () => await channel.Proxy.SetVpnTechnology(vpnTechnology), channel);
         }
 
         public async Task SetCanSendAnonymousData(bool canSendAnonymousData)
         {
-            await GrpcWithFallback.ExecuteAsync(
-                () => SafeExecuteGrpc(() => _settingsGrpc.SetCanSendAnonymousData(canSendAnonymousData)),
-                async () =>
-                {
-                    var channel = _channelFactory.Create<ISettingsProxy>("lorberel-service/SettingsManager");
-                    await SafeExecute(async () => await channel.Proxy.SetCanSendAnonymousData(canSendAnonymousData), channel);
-                },
-                await _grpcFeatureFlag.GetIsUnidirectionalGrpcEnabled());
+            // The gRPC settings service has no SetCanSendAnonymousData, so this goes over the channel only.
+            var channel = _channelFactory.Create<ISettingsProxy>("lorberel-service/SettingsManager");
+            await SafeExecute(async () => await channel.Proxy.SetCanSendAnonymousData(canSendAnonymousData), channel);
         }
 
         /// <summary>
@@ -155,14 +138,9 @@ namespace LorbeRel.Infrastructure.Windows.Settings.WCFService
 
         public async Task SetDeviceId(string deviceId)
         {
-            await GrpcWithFallback.ExecuteAsync(
-                () => SafeExecuteGrpc(() => _settingsGrpc.SetDeviceId(deviceId)),
-                async () =>
-                {
-                    var channel = _channelFactory.Create<ISettingsProxy>("lorberel-service/SettingsManager");
-                    await SafeExecute(async () => await channel.Proxy.SetDeviceId(deviceId), channel);
-                },
-                await _grpcFeatureFlag.GetIsUnidirectionalGrpcEnabled());
+            // The gRPC settings service has no SetDeviceId, so this goes over the channel only.
+            var channel = _channelFactory.Create<ISettingsProxy>("lorberel-service/SettingsManager");
+            await SafeExecute(async () => await channel.Proxy.SetDeviceId(deviceId), channel);
         }
 
         public async Task SetUpdateChannel(string updateChannel)

@@ -253,6 +253,14 @@ namespace WindowsApp.Properties
         }
 
         [UserScopedSetting]
+        [SettingsSerializeAs(SettingsSerializeAs.Xml)]
+        public int[] FavoriteServersIds
+        {
+            get => (int[])this[nameof(FavoriteServersIds)];
+            set => this[nameof(FavoriteServersIds)] = value;
+        }
+
+        [UserScopedSetting]
         [DefaultSettingValue("False")]
         public bool InternetKillSwitch
         {
