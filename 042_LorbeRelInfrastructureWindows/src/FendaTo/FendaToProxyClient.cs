@@ -61,23 +61,24 @@ namespace LorbeRel.Infrastructure.Windows.FendaTo
         /// </summary>
         public async Task<bool> StartFendaToWorker(string analyticsDatabasePath, bool sendEvents)
         {
-            var grpcCall = () =>
-                SafeExecuteTaskOfT(async () => await _fendaToGrpc.StartFendaToWorker(analyticsDatabasePath, sendEvents),
-                    false);
-            var wcfCall = async () =>
-            {
-                var result = false;
-                var channel = _channelFactory.Create<IFendaToProxy>(Endpoint);
-                await SafeExecute(
-                    async () =>
-                    {
-                        result = await channel.Proxy.StartFendaToWorker(analyticsDatabasePath, sendEvents);
-                    },
-                    channel);
-                return result;
-            };
-            var isGrpcEnabled = await _grpcFeatureFlag.GetIsUnidirectionalGrpcEnabled();
-            return await GrpcWithFallback.ExecuteAsync(grpcCall, wcfCall, isGrpcEnabled);
+            // The gRPC FendaTo service has no such call, so this goes over the channel only.
+            var result = false;
+            var channel = _channelFactory.Create<IFendaToProxy>(Endpoint);
+            await SafeExecute(
+                async () =>
+                {
+                    result = await channel.Proxy.StartFendaToWorker(analyticsDatabasePath, sendEvents);
+                },
+                channel);
+            return result;
+        }
+
+        /// <summary>
+        /// gRPC only: the channel has no opt-in call. False means the request failed.
+        /// </summary>
+        public async Task<bool> SetOptInService(bool sendEvents)
+        {
+            return await SafeExecuteTaskOfT(async () => await _fendaToGrpc.SetOptInService(sendEvents), false);
         }
     }
 }

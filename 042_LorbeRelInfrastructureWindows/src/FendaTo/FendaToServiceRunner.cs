@@ -29,5 +29,11 @@ namespace LorbeRel.Infrastructure.Windows.FendaTo
             _logger.Info($"Toggling event send to [{doSendEvents}]");
             return await _client.ToggleEventSend(doSendEvents);
         }
+
+        public async Task SetOptInService(bool sendEvents)
+        {
+            _logger.Info($"Setting FendaTo service opt-in to [{sendEvents}]");
+            await _client.SetOptInService(sendEvents);
+        }
     }
 }
