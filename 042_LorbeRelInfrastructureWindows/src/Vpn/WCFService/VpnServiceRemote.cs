@@ -93,6 +93,20 @@ namespace LorbeRel.Infrastructure.Windows.Vpn.WCFService
                 null);
         }
 
+        /// <summary>
+        /// The channel callback's form of OnErrorOccurred: its data-contract arguments are copied into
+        /// the arguments the event carries.
+        /// </summary>
+        public void OnErrorOccured(VpnErrorOccuredArgsProxy e)
+        {
+            OnErrorOccurred(new VpnErrorOccurredArgsProxy(e.Error, e.Connection, e.State, e.VpnConnectionDuration,
+                e.VPNProviderVersion, e.InnerError)
+            {
+                LeakFixInProgress = e.LeakFixInProgress,
+                Log = e.Log
+            });
+        }
+
         public void OnVpnReconnectOnErrorOccurred(VpnReconnectOnErrorOccurredEventArgsProxy e)
         {
             if (_synchronizationContext == null)
@@ -114,7 +128,7 @@ namespace LorbeRel.Infrastructure.Windows.Vpn.WCFService
             _synchronizationContext = context;
         }
 
-        public async Task Connect(VpnConnectionProxy serverConnection, bool useGrpc, int retryCount)
+        public async Task Connect(VpnConnectionProxy serverConnection, bool useGrpc, int retryCount, CancellationToken ct = default)
         {
             // Counted once per call, before channel selection, so calls that bail out because the
             // pipe is missing are still counted.

@@ -150,6 +150,20 @@ namespace LorbeRel.Infrastructure.Windows.Vpn.WCFService
         }
 
         /// <summary>
+        /// The gRPC callback's form of VpnErrorOccured: its arguments are copied into the
+        /// data-contract arguments the event carries.
+        /// </summary>
+        public void VpnErrorOccurred(VpnErrorOccurredArgsProxy e)
+        {
+            VpnErrorOccured(new VpnErrorOccuredArgsProxy(e.Error, e.Connection, e.State, e.VpnConnectionDuration,
+                e.VPNProviderVersion, e.InnerError)
+            {
+                LeakFixInProgress = e.LeakFixInProgress,
+                Log = e.Log
+            });
+        }
+
+        /// <summary>
         /// gRPC counterpart of OnVpnReconnectOnErrorOccurred.
         /// </summary>
         public void VpnReconnectOnErrorOccurred(VpnReconnectOnErrorOccurredEventArgsProxy e)
