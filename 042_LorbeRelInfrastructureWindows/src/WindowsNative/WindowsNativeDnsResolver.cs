@@ -24,7 +24,7 @@ namespace LorbeRel.Infrastructure.Windows.WindowsNative
             // resolver again instead of returning a cached answer. The return code of the flush is
             // ignored.
             await Task.Run(() => DnsFlushResolverCacheEntry(host), token);
-            var dnsResult = await Dns.GetHostEntryAsync(host);
+            var dnsResult = await System.Net.Dns.GetHostEntryAsync(host);
             // Dns.GetHostEntryAsync throws on unknown hosts, so an empty collection is not the
             // "not found" signal.
             return dnsResult.AddressList;
