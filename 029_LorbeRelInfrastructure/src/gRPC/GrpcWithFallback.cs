@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.Threading.Tasks;
 using Grpc.Core;
 
@@ -10,6 +11,22 @@ namespace LorbeRel.Infrastructure.gRPC;
 /// </summary>
 public static class GrpcWithFallback
 {
+    private const string ServiceProcessName = "lorberel-service";
+
+    /// <summary>
+    /// Whether the service that serves the gRPC calls is running (its process is there).
+    /// </summary>
+    public static bool GrpcServiceIsUp()
+    {
+        var processes = Process.GetProcessesByName(ServiceProcessName);
+        foreach (var process in processes)
+        {
+            process.Dispose();
+        }
+
+        return processes.Length > 0;
+    }
+
     public static async Task ExecuteAsync(Func<Task> grpcFunc, Func<Task> legacyFunc, bool useGrpc)
     {
         if (useGrpc)
