@@ -35,7 +35,15 @@ namespace LorbeRel.Infrastructure.Windows.Settings
                 .ForMember(x => x.SplitTunnelingApps, opt => opt.Ignore())
                 .ForMember(x => x.LastFocusedMapItemPosition, opt => opt.Ignore())
                 .ForMember(x => x.PeriodicTasksTimes, opt => opt.Ignore())
-                .ForMember(x => x.BreachScannerEnabled, opt => opt.Ignore());
+                .ForMember(x => x.BreachScannerEnabled, opt => opt.Ignore())
+                // Stored as text or a string collection but typed on the DTO, as the Mapperly
+                // SettingsMapper also leaves them out.
+                .ForMember(x => x.SelectedAutoConnectTypes, opt => opt.Ignore())
+                .ForMember(x => x.AutoConnectQuery, opt => opt.Ignore())
+                .ForMember(x => x.ConnectionQuery, opt => opt.Ignore())
+                .ForMember(x => x.QuestionnaireCampaigns, opt => opt.Ignore())
+                .ForMember(x => x.FavoriteMeshnetPeers, opt => opt.Ignore())
+                .ForMember(x => x.DarkWebMonitorEnabledMetaState, opt => opt.Ignore());
             
             // The reverse map ignores the same data, along with SettingsKey, Context, Properties,
             // PropertyValues and Providers, which belong to the settings base class and not to
@@ -60,7 +68,13 @@ namespace LorbeRel.Infrastructure.Windows.Settings
                 .ForMember(x => x.Providers, opt => opt.Ignore())
                 .ForMember(x => x.LastFocusedMapItemPosition, opt => opt.Ignore())
                 .ForMember(x => x.PeriodicTasksTimes, opt => opt.Ignore())
-                .ForMember(x => x.BreachScannerEnabled, opt => opt.Ignore());
+                .ForMember(x => x.BreachScannerEnabled, opt => opt.Ignore())
+                .ForMember(x => x.SelectedAutoConnectTypes, opt => opt.Ignore())
+                .ForMember(x => x.AutoConnectQuery, opt => opt.Ignore())
+                .ForMember(x => x.ConnectionQuery, opt => opt.Ignore())
+                .ForMember(x => x.QuestionnaireCampaigns, opt => opt.Ignore())
+                .ForMember(x => x.FavoriteMeshnetPeers, opt => opt.Ignore())
+                .ForMember(x => x.DarkWebMonitorEnabledMetaState, opt => opt.Ignore());
         }
     }
 }

@@ -116,7 +116,7 @@ public class SettingsDto
     public string[] FavoriteMeshnetPeers { get; set; } = Array.Empty<string>();
     public int DashboardConnectionPreferredPauseButtonOption { get; set; }
     public bool ShowAffiliatesIntro { get; set; }
-    public bool EvriLixTabTestGroup { get; set; }
+    public string EvriLixTabTestGroup { get; set; }
     public string OnboardingV2TestGroup { get; set; }
     public string DashboardV2TestGroup { get; set; }
     public bool ShouldConnectAfterStartup { get; set; }
