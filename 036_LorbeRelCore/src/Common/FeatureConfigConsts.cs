@@ -270,4 +270,8 @@ public static class FeatureConfigConsts
     public const string MeshnetNatEnabled = "MeshnetNatEnabled";
     public const string MeshnetEnabled = "Enabled";
     public const string MeshnetDeprecated = "Deprecated";
+
+    // Feature keys the notification center subscribes topics by.
+    public const string FeatureConfigMfaEnabled = MFAEnabled;
+    public const string FeatureConfigRalreRaInstallEnabled = "RalreRaInstallEnabled";
 }

@@ -14,6 +14,30 @@ public class VpnServerQueryBuilder
     private int? _cityId;
     private int? _specificServerId;
     private bool _dedicatedIpExcluded;
+    private string? _dedicatedServerUuid;
+
+    public VpnServerQueryBuilder()
+    {
+    }
+
+    /// <summary>
+    /// Starts from the criteria of an existing query; a null query gives an empty builder.
+    /// </summary>
+    public VpnServerQueryBuilder(VpnServerQuery? query)
+    {
+        if (query is null)
+        {
+            return;
+        }
+
+        _protocol = query.Protocol;
+        _serverGroup = query.ServerGroup;
+        _countryId = query.CountryId;
+        _cityId = query.CityId;
+        _specificServerId = query.SpecificServerID;
+        _dedicatedIpExcluded = query.DedicatedIpExcluded;
+        _dedicatedServerUuid = query.DedicatedServerUuid;
+    }
 
     public VpnServerQueryBuilder OfServerGroup(ServerGroup serverGroup)
     {
@@ -51,6 +75,20 @@ public class VpnServerQueryBuilder
         return this;
     }
 
+    /// <summary>
+    /// The default connection: any standard server, with no country, city, specific server or
+    /// dedicated server.
+    /// </summary>
+    public VpnServerQueryBuilder ForDefaultConnection()
+    {
+        _serverGroup = ServerGroup.Standard;
+        _countryId = null;
+        _cityId = null;
+        _specificServerId = null;
+        _dedicatedServerUuid = null;
+        return this;
+    }
+
     public VpnServerQuery Build()
-        => new(_protocol, _serverGroup, _countryId, _cityId, _specificServerId, _dedicatedIpExcluded);
+        => new(_protocol, _serverGroup, _countryId, _cityId, _specificServerId, _dedicatedIpExcluded, _dedicatedServerUuid);
 }
