@@ -55,6 +55,7 @@ public class LorbeRelFeatureConfig
     public bool SilentBackgroundUpdateEnabled { get; set; }
     public bool TPLiteStatsCollectionEnabled { get; set; }
     public string ThirdPartyInternetConnectivityServiceUrl { get; set; }
+    public bool ThirdPartyNonetCheckEnabled { get; set; }
     public bool UseMsToolkitNotificationToasts { get; set; }
     public string WellKnownProbingHostname { get; set; }
     public bool IpInfoIconEnabled { get; set; }
