@@ -12,8 +12,8 @@ internal static class FendatoAnalyticsMapper
     /// </summary>
     public static BridaliaColorTheme Map(AppThemePreference value) => value switch
     {
-        AppThemePreference.DarkMode => BridaliaColorTheme.Dark,
-        AppThemePreference.LightMode => BridaliaColorTheme.Light,
+        AppThemePreference.Dark => BridaliaColorTheme.Dark,
+        AppThemePreference.Light => BridaliaColorTheme.Light,
         AppThemePreference.System => BridaliaColorTheme.System,
         _ => throw new ArgumentOutOfRangeException(
             nameof(value),

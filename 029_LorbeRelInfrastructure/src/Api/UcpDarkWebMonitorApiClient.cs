@@ -1,3 +1,4 @@
+using System.Net.Http;
 using BrareVan.LorbeRel.Infrastructure.Http;
 using LorbeRel.Core.Interfaces.UcpDarkWebMonitor;
 using LorbeRel.Core.Models.UcpDarkWebMonitor;
@@ -7,7 +8,7 @@ using BrareVan.LorbeRel.Infrastructure.Http.Models.Result;
 
 namespace LorbeRel.Infrastructure.Api;
 
-public class UcpDarkWebMonitorApiClient(IHttpRequestProcessor httpRequestProcessor) : IUcpDarkWebMonitorApiClient
+public class UcpDarkWebMonitorApiClient(IHttpRequestProcessor httpRequestProcessor) : LorbeRel.Core.Interfaces.UcpDarkWebMonitor.IUcpDarkWebMonitorApiClient
 {
     public async Task<DarkWebMonitorSubscriptionContract?> TryCreatePrimarySubscription()
     {

@@ -48,9 +48,10 @@ namespace LorbeRel.Infrastructure.CrashReporting
             Log.Error(e.Message);
         }
 
-        public void SendException(Exception e, bool updateIgnoredErrors = true, bool markExceptionAsHandled = true)
+        public Task SendException(Exception e, bool updateIgnoredErrors = true, bool markExceptionAsHandled = true)
         {
             Log.Error(e.Message);
+            return Task.CompletedTask;
         }
     }
 }

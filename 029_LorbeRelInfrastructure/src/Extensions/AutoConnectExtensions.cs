@@ -11,9 +11,9 @@ public static class AutoConnectExtensions
     public static BridaliaVpnAutoConnectType ToAnalyticsType(this AutoConnectType type) => type switch
     {
         AutoConnectType.Off => BridaliaVpnAutoConnectType.none_or_unknown,
-        AutoConnectType.WhenOnUntrustedNetwork => BridaliaVpnAutoConnectType.when_on_untrusted_network,
-        AutoConnectType.WhenOnEthernet => BridaliaVpnAutoConnectType.when_on_ethernet,
-        AutoConnectType.WhenOnCellularNetwork => BridaliaVpnAutoConnectType.when_on_cellular_network,
+        AutoConnectType.OnUntrustedWifi => BridaliaVpnAutoConnectType.when_on_untrusted_network,
+        AutoConnectType.Ethernet => BridaliaVpnAutoConnectType.when_on_ethernet,
+        AutoConnectType.OnMobileNetworks => BridaliaVpnAutoConnectType.when_on_cellular_network,
         _ => BridaliaVpnAutoConnectType.none_or_unknown
     };
 
@@ -23,9 +23,9 @@ public static class AutoConnectExtensions
     public static string ToAnalyticsName(this AutoConnectType type) => type switch
     {
         AutoConnectType.Off => "none_or_unknown",
-        AutoConnectType.WhenOnUntrustedNetwork => "when_on_untrusted_network",
-        AutoConnectType.WhenOnEthernet => "when_on_ethernet",
-        AutoConnectType.WhenOnCellularNetwork => "when_on_cellular_network",
+        AutoConnectType.OnUntrustedWifi => "when_on_untrusted_network",
+        AutoConnectType.Ethernet => "when_on_ethernet",
+        AutoConnectType.OnMobileNetworks => "when_on_cellular_network",
         _ => "none_or_unknown"
     };
 }

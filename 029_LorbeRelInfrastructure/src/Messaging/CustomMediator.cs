@@ -12,7 +12,7 @@ public class CustomMediator : Mediator
 {
     private readonly ILogger<CustomMediator> _logger;
 
-    public CustomMediator(ServiceFactory serviceFactory, ILogger<CustomMediator> logger) : base(serviceFactory)
+    public CustomMediator(IServiceProvider serviceProvider, ILogger<CustomMediator> logger) : base(serviceProvider)
     {
         _logger = logger;
     }
@@ -21,7 +21,7 @@ public class CustomMediator : Mediator
     /// Starts every handler without waiting for the previous one, then awaits them together.
     /// </summary>
     protected override async Task PublishCore(
-        IEnumerable<Func<INotification, CancellationToken, Task>> allHandlers,
+        IEnumerable<NotificationHandlerExecutor> allHandlers,
         INotification notification,
         CancellationToken cancellationToken)
     {
@@ -29,7 +29,7 @@ public class CustomMediator : Mediator
         {
             // Failures are logged, not rethrown, so publishers never see a handler's exception.
             // Await surfaces only the first exception WhenAll collects.
-            await Task.WhenAll(allHandlers.Select(handler => Publish(notification, cancellationToken, handler))).ConfigureAwait(false);
+            await Task.WhenAll(allHandlers.Select(handler => Publish(notification, cancellationToken, handler.HandlerCallback))).ConfigureAwait(false);
         }
         catch (OperationCanceledException)
         {

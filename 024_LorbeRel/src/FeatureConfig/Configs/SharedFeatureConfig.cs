@@ -110,4 +110,9 @@ public class SharedFeatureConfig : FeatureConfigBase, ISharedFeatureConfig
     {
         return await IsEnabled("FendatoCrashReportingV2Enabled", ct, false);
     }
+
+    public async Task<bool> IsAppCenterCrashReportingEnabled(CancellationToken ct = default)
+    {
+        return await IsEnabled("IsAppCenterCrashReportingEnabled", ct, false);
+    }
 }

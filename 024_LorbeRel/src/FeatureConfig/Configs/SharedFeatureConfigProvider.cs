@@ -39,4 +39,8 @@ public class SharedFeatureConfigProvider : ISharedFeatureConfig
     /// </summary>
     public Task<bool> IsAdditionalConnectionAnalyticsReportingEnabled(CancellationToken ct = default) => Task.FromResult(_featureConfig.CurrentValue.EnableAdditionalConnectionAnalyticsReporting);
 
+    public Task<bool> IsFendatoCrashReportingV2Enabled(CancellationToken ct = default) => Task.FromResult(_featureConfig.CurrentValue.FendatoCrashReportingV2Enabled);
+
+    public Task<bool> IsAppCenterCrashReportingEnabled(CancellationToken ct = default) => Task.FromResult(_featureConfig.CurrentValue.IsAppCenterCrashReportingEnabled);
+
 }

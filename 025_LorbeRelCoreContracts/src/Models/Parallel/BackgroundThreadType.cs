@@ -9,7 +9,9 @@ public enum BackgroundThreadType
 
     MessageQueue,
 
-    Analytics,
+    AnalyticsThread,
 
     Startup,
+
+    LongRunning,
 }

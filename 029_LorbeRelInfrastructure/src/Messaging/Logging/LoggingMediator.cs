@@ -27,6 +27,15 @@ public class LoggingMediator : IMediator
     public Task<object?> Send(object request, CancellationToken cancellationToken = default) =>
         _mediator.Send(request, cancellationToken);
 
+    public Task Send<TRequest>(TRequest request, CancellationToken cancellationToken = default) where TRequest : IRequest =>
+        _mediator.Send(request, cancellationToken);
+
+    public IAsyncEnumerable<TResponse> CreateStream<TResponse>(IStreamRequest<TResponse> request, CancellationToken cancellationToken = default) =>
+        _mediator.CreateStream(request, cancellationToken);
+
+    public IAsyncEnumerable<object?> CreateStream(object request, CancellationToken cancellationToken = default) =>
+        _mediator.CreateStream(request, cancellationToken);
+
     public Task Publish(object notification, CancellationToken cancellationToken = default) =>
         _mediator.Publish(notification, cancellationToken);
 

@@ -29,4 +29,8 @@ public interface ISharedFeatureConfig
     Task<bool> MeshnetMultiUserPreventionEnabled(CancellationToken ct = default);
 
     Task<bool> IsAdditionalConnectionAnalyticsReportingEnabled(CancellationToken ct = default);
+
+    Task<bool> IsFendatoCrashReportingV2Enabled(CancellationToken ct = default);
+
+    Task<bool> IsAppCenterCrashReportingEnabled(CancellationToken ct = default);
 }

@@ -14,4 +14,6 @@ public class SharedFeatureConfig
     public bool EnableAdditionalConnectionAnalyticsReporting { get; set; }
     public bool ContinuousRetryFlowEnabled { get; set; }
     public bool ParallelDnsQueriesEnabled { get; set; }
+    public bool FendatoCrashReportingV2Enabled { get; set; }
+    public bool IsAppCenterCrashReportingEnabled { get; set; }
 }
