@@ -20,7 +20,7 @@ public class ConnectionTimeoutAnalyticAbInitializer : IAfterStartup
         var percent = await _abTestsConfig.GetConnectionTimeoutAbTestValue();
         // None and Max put no one or everyone in the test, so no split group is created in either
         // case.
-        if(percent is AbTestingValue.None or AbTestingValue.Max)
+        if(percent is AbTestingValue.TestDisabled or AbTestingValue.TestOverFeatureEnabled)
         {
             return;
         }

@@ -230,7 +230,6 @@ public sealed class DedicatedServerDeviceRegistrar(
         var uuid = await query.Query<GetDeviceUuid, Guid>(
             new GetDeviceUuid(userId),
             ToException,
-            default(QueryOptions),
             ct).ConfigureAwait(false);
         // The query yields Guid.Empty when nothing is stored; map it to null so callers fall
         // through to registration instead of caching an empty id.

@@ -9,7 +9,7 @@ public record struct Location(Coordinates Coordinates, string? CountryCode)
     /// </summary>
     public static Location Default => new(
         new Coordinates(
-            Latitude: 32.77859397576304,
-            Longitude: -96.80300999652735),
+            latitude: 32.77859397576304,
+            longitude: -96.80300999652735),
         CountryCode: "US");
 }

@@ -29,7 +29,7 @@ public class UserLocationProvider : ILocationProvider, IUserCountryProvider, IBe
     /// Continuations run asynchronously so that setting the result in SetLocationInfo does not run
     /// waiters inline on the caller's thread.
     /// </summary>
-    private readonly TaskCompletionSource _firstLocationResolved
+    private readonly System.Threading.Tasks.TaskCompletionSource _firstLocationResolved
         = new(TaskCreationOptions.RunContinuationsAsynchronously);
 
     public Location CurrentLocation { get; private set; } = Location.Default;
@@ -84,7 +84,7 @@ public class UserLocationProvider : ILocationProvider, IUserCountryProvider, IBe
 
     public Task OnBeforeStartup()
     {
-        _locationUpdateTask.Start(UpdateIpInfoFromService, launchImmediately: true);
+        _locationUpdateTask.Start(UpdateIpInfoFromService, startImmediately: true);
         return Task.CompletedTask;
     }
 

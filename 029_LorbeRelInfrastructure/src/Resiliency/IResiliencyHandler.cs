@@ -13,12 +13,11 @@ namespace LorbeRel.Infrastructure.Resiliency
         /// Set while the VPN is switching connections, so the handler can treat failures during the
         /// switch differently.
         /// </summary>
-        bool VpnChangingConnection { get; set; }
+        bool VpnChangingConnection { set; }
         /// <summary>
         /// Use this instead of calling HttpClient directly, so that the handler's resilience rules
         /// apply to the request.
         /// </summary>
         Task<HttpResponseMessage> SendRequest(HttpRequestMessage request, CancellationToken cancellationToken);
-        bool IsNetworkAvailable();
     }
 }

@@ -3,7 +3,6 @@ using System.Net;
 using System.Net.Http;
 using System.Threading.Tasks;
 using LorbeRel.Core.Errors;
-using LorbeRel.Infrastructure.InternetOptions;
 using LorbeRel.Logging;
 using LorbeRel.Logging.Abstractions;
 using LorbeRel.Resources.Properties;

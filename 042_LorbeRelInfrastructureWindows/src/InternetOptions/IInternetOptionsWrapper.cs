@@ -10,5 +10,7 @@ namespace LorbeRel.Infrastructure.Windows.InternetOptions
         bool SetProxy(string userSecurityId, string proxyHost, bool proxyEnabled);
 
         ProxySettings GetProxyValue(string userSecurityId);
+
+        bool IsNetworkAvailable();
     }
 }

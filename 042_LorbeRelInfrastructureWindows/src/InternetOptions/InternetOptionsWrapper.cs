@@ -102,5 +102,13 @@ namespace LorbeRel.Infrastructure.Windows.InternetOptions
             }
             return new ProxySettings();
         }
+
+        /// <summary>
+        /// True when any network interface other than loopback and tunnel is up.
+        /// </summary>
+        public bool IsNetworkAvailable()
+        {
+            return System.Net.NetworkInformation.NetworkInterface.GetIsNetworkAvailable();
+        }
     }
 }

@@ -37,7 +37,7 @@ namespace LorbeRel.Infrastructure.Analytics.ContextInitializers.Helpers
         {
             if (IsDisconnected())
             {
-                SetContext(await _ipProvider.GetIspInformation(CancellationToken.None));
+                SetContext(await _ipProvider.GetIpInsightsInformation(CancellationToken.None));
             }
         }
 

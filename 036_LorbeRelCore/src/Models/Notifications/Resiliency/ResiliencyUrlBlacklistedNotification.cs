@@ -20,7 +20,7 @@ namespace LorbeRel.Core.Models.Notifications.Resiliency
         /// </summary>
         public int BlacklistDuration { get; }
 
-        public ResiliencyUrlBlacklistedNotification(string url, int blacklistSize, int blacklistDuration)
+        public ResiliencyUrlBlacklistedNotification(string url, int blacklistSize, int blacklistDuration = 0)
         {
             Url = url;
             BlacklistSize = blacklistSize;
