@@ -7,6 +7,7 @@ using System.Threading.Tasks;
 using Bugsnag;
 using Bugsnag.Payload;
 using LorbeRel.Core.Abstract.Log.Logging;
+using Liberation.Configuration;
 using LorbeRel.Resources.Properties;
 using Exception = System.Exception;
 
@@ -88,7 +89,7 @@ namespace LorbeRel.Infrastructure.CrashReporting
         {
             try
             {
-                var conf = new Configuration
+                var conf = new Bugsnag.Configuration
                 {
                     ApiKey = _apiKey,
                     AppVersion = SandboxAssembliesCache.EntryAssemblyVersion(),
@@ -129,7 +130,7 @@ namespace LorbeRel.Infrastructure.CrashReporting
             _client.BeforeNotify(report =>
             {
                 report.Event.Device.Remove("hostname");
-                report.Event.Device["deviceId"] = FendaTo.Core.DevicePropertiesGetter.DeviceFingerPrint();
+                report.Event.Device["deviceId"] = global::FendaTo.Core.DevicePropertiesGetter.DeviceFingerPrint();
                 // Add throws if gaId is already present, so each report must go through this
                 // callback only once.
                 report.Event.Device.Add("gaId", gaId);
@@ -166,7 +167,7 @@ namespace LorbeRel.Infrastructure.CrashReporting
                 report.Event.Device.Remove("hostname");
                 // Add throws when deviceId is already present, so this callback must run before
                 // any other that sets the key.
-                report.Event.Device.Add("deviceId", FendaTo.Core.DevicePropertiesGetter.DeviceFingerPrint());
+                report.Event.Device.Add("deviceId", global::FendaTo.Core.DevicePropertiesGetter.DeviceFingerPrint());
             });
         }
 

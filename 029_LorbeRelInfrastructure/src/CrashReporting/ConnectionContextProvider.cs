@@ -7,6 +7,7 @@ using Microsoft.Extensions.Logging;
 using Melranex.Communication.Pipes.PubSub;
 using BrareVan.LorbeRel.LegacyConnection.Contracts.Requests;
 using BrareVan.LorbeRel.LegacyConnection.Contracts.Responses;
+using ConnectionFlowContextResponse = BrareVan.LorbeRel.LegacyConnection.Contracts.Responses.ConnectionContextResponse;
 using LorbeRel.Core.Interfaces.FeatureConfig;
 
 public class ConnectionContextProvider(

@@ -116,7 +116,7 @@ namespace LorbeRel.Infrastructure.CrashReporting
             _crashReporting.SendException(new GrpcException(
                     message: exception.Message,
                     innerException: exception,
-                    additionalInfo: dictionary),
+                    additionalContent: dictionary),
                 markExceptionAsHandled: true,
                 updateIgnoredErrors: true)
                 .SafeIgnore();
@@ -130,7 +130,7 @@ namespace LorbeRel.Infrastructure.CrashReporting
             // identify the failure.
             _crashReporting.SendException(new GrpcException(
                     message: "Pipe was not found: " + pipeName,
-                    additionalInfo: dictionary),
+                    additionalContent: dictionary),
                 markExceptionAsHandled: true,
                 updateIgnoredErrors: true)
                 .SafeIgnore();

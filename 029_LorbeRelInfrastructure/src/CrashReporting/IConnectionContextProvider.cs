@@ -1,6 +1,7 @@
 using System.Threading;
 using System.Threading.Tasks;
 using BrareVan.LorbeRel.LegacyConnection.Contracts.Responses;
+using ConnectionFlowContextResponse = BrareVan.LorbeRel.LegacyConnection.Contracts.Responses.ConnectionContextResponse;
 
 namespace LorbeRel.Infrastructure.CrashReporting;
 

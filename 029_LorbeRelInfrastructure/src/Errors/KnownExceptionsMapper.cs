@@ -12,7 +12,7 @@ namespace LorbeRel.Infrastructure.Errors;
 /// </summary>
 public static class KnownExceptionsMapper
 {
-    public static KnownExceptions DetermineExceptionType(Exception ex)
+    public static KnownExceptions DetermineExceptionType(this Exception ex)
     {
         // Cases are tested in order. An ArgumentException is always handed to
         // MapArgumentException, so no later case ever sees one.

@@ -75,7 +75,7 @@ public static class HttpExceptionExtensions
             exception.Message,
             exception,
             responseContent,
-            apiEndpoint.DesensitizeLink(),
+            HttpClientExtensions.DesensitizeLink(apiEndpoint),
             responseCode ?? 0,
             hasContent,
             bonusInfoDictionary);

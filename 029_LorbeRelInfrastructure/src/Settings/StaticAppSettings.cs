@@ -1,5 +1,6 @@
 using System;
 using System.Diagnostics;
+using Liberation.Configuration;
 using LorbeRel.Core.Enums;
 using LorbeRel.Core.Interfaces.Settings;
 

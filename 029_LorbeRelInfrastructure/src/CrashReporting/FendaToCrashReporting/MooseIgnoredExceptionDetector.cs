@@ -4,6 +4,7 @@ using LorbeRel.Core.Interfaces.Settings;
 using Microsoft.Extensions.Logging;
 
 using LorbeRel.Infrastructure.Errors;
+using KnownExceptionsMapper = LorbeRel.Infrastructure.Errors.KnownExceptionsMapper;
 using System.Linq;
 
 namespace LorbeRel.Infrastructure.CrashReporting.FendaToCrashReporting;

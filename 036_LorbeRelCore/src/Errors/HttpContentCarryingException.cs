@@ -1,0 +1,23 @@
+using System;
+
+namespace LorbeRel.Core.Errors;
+
+/// <summary>
+/// An HTTP failure that keeps the response body, the request address and the status code.
+/// </summary>
+public class HttpContentCarryingException : Exception
+{
+    public HttpContentCarryingException(string message, string content, string uri, int statusCode)
+        : base(message)
+    {
+        Content = content;
+        Uri = uri;
+        StatusCode = statusCode;
+    }
+
+    public string Content { get; }
+
+    public string Uri { get; }
+
+    public int StatusCode { get; }
+}
