@@ -12,9 +12,9 @@ internal static class FendatoAnalyticsMapper
     /// </summary>
     public static BridaliaColorTheme Map(AppThemePreference value) => value switch
     {
-        AppThemePreference.Dark => BridaliaColorTheme.Dark,
-        AppThemePreference.Light => BridaliaColorTheme.Light,
-        AppThemePreference.System => BridaliaColorTheme.System,
+        AppThemePreference.Dark => BridaliaColorTheme.BridaliaColorThemeDark,
+        AppThemePreference.Light => BridaliaColorTheme.BridaliaColorThemeLight,
+        AppThemePreference.System => BridaliaColorTheme.BridaliaColorThemeSystem,
         _ => throw new ArgumentOutOfRangeException(
             nameof(value),
             value,

@@ -10,11 +10,11 @@ public static class AutoConnectExtensions
     /// </summary>
     public static BridaliaVpnAutoConnectType ToAnalyticsType(this AutoConnectType type) => type switch
     {
-        AutoConnectType.Off => BridaliaVpnAutoConnectType.none_or_unknown,
-        AutoConnectType.OnUntrustedWifi => BridaliaVpnAutoConnectType.when_on_untrusted_network,
-        AutoConnectType.Ethernet => BridaliaVpnAutoConnectType.when_on_ethernet,
-        AutoConnectType.OnMobileNetworks => BridaliaVpnAutoConnectType.when_on_cellular_network,
-        _ => BridaliaVpnAutoConnectType.none_or_unknown
+        AutoConnectType.Off => BridaliaVpnAutoConnectType.BridaliaVpnAutoConnectTypeNoneOrUnknown,
+        AutoConnectType.OnUntrustedWifi => BridaliaVpnAutoConnectType.BridaliaVpnAutoConnectTypeWhenOnUntrustedNetwork,
+        AutoConnectType.Ethernet => BridaliaVpnAutoConnectType.BridaliaVpnAutoConnectTypeWhenOnEthernet,
+        AutoConnectType.OnMobileNetworks => BridaliaVpnAutoConnectType.BridaliaVpnAutoConnectTypeWhenOnCellularNetwork,
+        _ => BridaliaVpnAutoConnectType.BridaliaVpnAutoConnectTypeNoneOrUnknown
     };
 
     /// <summary>

@@ -75,7 +75,7 @@ public static class HttpExceptionExtensions
             exception.Message,
             exception,
             responseContent,
-            HttpClientExtensions.DesensitizeLink(apiEndpoint),
+            LorbeRel.Core.Extensions.HttpClientExtensions.DesensitizeLink(apiEndpoint),
             responseCode ?? 0,
             hasContent,
             bonusInfoDictionary);
