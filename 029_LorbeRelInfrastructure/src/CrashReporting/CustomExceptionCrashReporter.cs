@@ -10,6 +10,7 @@ using LorbeRel.Core.Interfaces.Messaging;
 using LorbeRel.Core.Interfaces.Resiliency;
 using Melranex.Communication.Ipc.Annotations;
 using LorbeRel.Shared;
+using BrareVan.LorbeRel.Common.Extensions;
 
 namespace LorbeRel.Infrastructure.CrashReporting
 {
