@@ -54,7 +54,7 @@ public class ConsentStatusProvider : IConsentStatusProvider, IDisposable, IAfter
         CancellationToken cancellationToken)
     {
         // Only a fresh start triggers a query, since the service cannot answer before then.
-        if (status.Status != ServiceStatus.Started)
+        if (status.Status != ServiceStatus.Running)
         {
             return;
         }

@@ -6,6 +6,7 @@ using BrareVan.Infrastructure.Logging.Extensions;
 using BrareVan.LorbeRel.Shell.Abstractions;
 using LorbeRel.Application.Localization.Extensions;
 using LorbeRel.Core.Enums;
+using LorbeRel.Core.Extensions;
 using LorbeRel.Core.Interfaces.Shell;
 
 namespace LorbeRel.Infrastructure.Shell;
@@ -17,6 +18,8 @@ public class ProcessLauncher : IProcessLauncher
     {
         _logger = logger;
     }
+
+    public void LaunchWebAddress(string url) => LaunchValidWeblink(new Uri(url));
 
     public void LaunchValidWeblink(Uri validUri)
     {

@@ -39,6 +39,9 @@ public class RemoteConfigSettingsManager(IOptionsMonitor<AppSettings> appSetting
     public Task<int> GetMapClusterConfigDownloadTimeoutInSeconds()
         => Task.FromResult(_remoteConfig.CurrentValue.MapClusterConfigDownloadTimeoutInSeconds);
 
+    public Task<bool> TrustPassEnabled()
+        => Task.FromResult(_remoteConfig.CurrentValue.TrustPassEnabled);
+
     public Task<string> GetCheckoutUcpUrl()
         => GetValueWithLocalizationParameter(_remoteConfig.CurrentValue.CheckoutUcp, Consts.DefaultCheckoutUcpUrl);
 

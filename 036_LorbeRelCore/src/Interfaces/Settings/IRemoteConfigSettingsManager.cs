@@ -18,6 +18,8 @@ namespace LorbeRel.Core.Interfaces.Settings
 
         Task<string> GetMySubscriptionUrl();
 
+        Task<bool> TrustPassEnabled();
+
         Task<string> GetCheckoutUcpUrl();
 
         Task<string> MFAUrl();

@@ -9,6 +9,11 @@ namespace LorbeRel.Core.Models.Authentication
         NoInternet,
         TokenError,
         BlockedEndpoint,
-        Unknown
+        Unknown,
+        ConnectionFailure,
+        Invalid,
+        GeoBlocked,
+        Tls,
+        TlsHandshake
     }
 }

@@ -297,6 +297,11 @@ namespace LorbeRel.Core.Models.Settings
         public bool FendatoWorkerDataCompression { get; set; } = true;
 
         /// <summary>
+        /// Defaults to on, as the settings manager's trustPassEnabled key did.
+        /// </summary>
+        public bool TrustPassEnabled { get; set; } = true;
+
+        /// <summary>
         /// This defaults to 20. As a uint, a negative value fails binding, while zero is accepted.
         /// </summary>
         public uint FendatoWorkerBatchSize { get; set; } = 20;

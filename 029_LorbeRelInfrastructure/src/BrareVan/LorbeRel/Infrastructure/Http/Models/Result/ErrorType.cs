@@ -16,5 +16,9 @@ public enum ErrorType
     NoIpsAvailable,
     Cancelled,
     TaskCanceled,
-    Unknown
+    Unknown,
+    Invalid,
+    GeoIpRestricted,
+    Tls,
+    TlsHandshake
 }
