@@ -18,7 +18,6 @@ using BrareVan.Infrastructure.Logging.Extensions;
 using BrareVan.LorbeRel.Infrastructure.Http.Models.Result;
 using BrareVan.LorbeRel.Infrastructure.States;
 using BrareVan.LorbeRel.Infrastructure.States.Extensions;
-using BrareVan.LorbeRel.Security.Contracts.Models.Users.Notifications;
 using LorbeRel.Core.Contracts.Interfaces.Startup;
 using LorbeRel.Core.Interfaces.DedicatedServer;
 using LorbeRel.Core.Models.Notifications.Login;
