@@ -9,9 +9,11 @@ public enum BackgroundThreadType
 
     MessageQueue,
 
-    AnalyticsThread,
+    Analytics,
 
     Startup,
 
     LongRunning,
+
+    AnalyticsThread = Analytics,
 }
