@@ -20,6 +20,8 @@ namespace LorbeRel.Core.Interfaces.Settings
 
         Task<bool> TrustPassEnabled();
 
+        Task<string> GetApplyticsAddress();
+
         Task<string> GetCheckoutUcpUrl();
 
         Task<string> MFAUrl();
