@@ -14,5 +14,10 @@ namespace Melranex.Utils.Drivers
         bool IsInstalled(string serviceName);
 
         bool InstallUsingNetcfg(string args, string workingDirectory);
+
+        /// <summary>
+        /// Adds a driver package from its INF file; install also installs it on matching devices.
+        /// </summary>
+        DriverInstallationResult InstallDriverFromInf(string infPath, bool install);
     }
 }

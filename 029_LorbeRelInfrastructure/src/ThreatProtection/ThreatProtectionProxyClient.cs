@@ -1,6 +1,7 @@
 using System.Threading.Tasks;
 using Melranex.Communication.Ipc.Discovery;
 using LorbeRel.Infrastructure.ThreatProtection.Interfaces;
+using LorbeRel.ServiceProxy.ThreatProtection;
 
 namespace LorbeRel.Infrastructure.ThreatProtection;
 

@@ -16,6 +16,7 @@ using LorbeRel.Core.Models.ThreatProtection;
 using LorbeRel.Infrastructure.ThreatProtection.Interfaces;
 using LorbeRel.Infrastructure.WindowsNative;
 using LorbeRel.Shared;
+using BrareVan.LorbeRel.Common.Extensions;
 using IServiceStopWaiter = LorbeRel.Infrastructure.Windows.WindowsNative.IServiceStopWaiter;
 
 namespace LorbeRel.Infrastructure.ThreatProtection

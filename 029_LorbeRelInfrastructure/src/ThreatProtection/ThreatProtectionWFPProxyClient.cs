@@ -8,7 +8,7 @@ namespace LorbeRel.Infrastructure.ThreatProtection
     using Microsoft.Extensions.Options;
 
     using LorbeRel.Infrastructure.ThreatProtection.Interfaces;
-    using BrareVan.LorbeRel.ThreatProtection.Runner.Contracts;
+    using LorbeRel.ServiceProxy.ThreatProtection;
 
     using Melranex.Communication.Ipc.Discovery;
 

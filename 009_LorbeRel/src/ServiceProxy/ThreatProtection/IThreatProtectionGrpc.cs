@@ -10,7 +10,7 @@ namespace LorbeRel.ServiceProxy.ThreatProtection
         /// <summary>
         /// Unlike the WCF contract, the caller can await completion here.
         /// </summary>
-        Task StartThreatProtectionService();
+        Task StartThreatProtectionService(string version = "");
 
         /// <summary>
         /// Stops the service; awaiting it covers completion.

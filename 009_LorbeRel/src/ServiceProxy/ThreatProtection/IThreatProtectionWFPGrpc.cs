@@ -10,7 +10,7 @@ namespace LorbeRel.ServiceProxy.ThreatProtection
         /// <summary>
         /// Enables the WFP rule.
         /// </summary>
-        Task EnableThreatProtectionWFPRule();
+        Task<bool> EnableThreatProtectionWFPRule();
 
         /// <summary>
         /// Disables the WFP rule.

@@ -13,13 +13,13 @@ namespace LorbeRel.Infrastructure.ThreatProtection.Clients
     public class FileActivityStreamExceptionHandler : IFileActivityStreamExceptionHandler
     {
         private readonly IThreatProtectionServiceRunner _tpServiceRunner;
-        private readonly IThreatProtectionPrelauncher _tpPrelauncher;
+        private readonly IThreatProtectionWarmUpController _tpPrelauncher;
         private readonly ICrashReporting _crashReporting;
         private readonly IAppSettingsManager _appSettingsManager;
 
         public FileActivityStreamExceptionHandler(
             IThreatProtectionServiceRunner tpServiceRunner,
-            IThreatProtectionPrelauncher tpPrelauncher,
+            IThreatProtectionWarmUpController tpPrelauncher,
             ICrashReporting crashReporting,
             IAppSettingsManager appSettingsManager)
         {
@@ -41,7 +41,7 @@ namespace LorbeRel.Infrastructure.ThreatProtection.Clients
             string streamStatus = stream == null ? "Stream is Null" : stream.GetStatus().StatusCode.ToString();
             bool tpExpectedState = _appSettingsManager.Get().ThreatProtectionEnabled;
 
-            bool tpServiceRunning = await _tpServiceRunner.IsRunning();
+            bool tpServiceRunning = _tpServiceRunner.IsRunningOrPending();
             string tpServerStatus = string.Format(
                 "Service: {0}, Expected State: {1}, StreamStatus: {2}.",
                 tpServiceRunning,

@@ -5,6 +5,7 @@ using LorbeRel.Infrastructure.gRPC;
 using LorbeRel.Infrastructure.ThreatProtection.Interfaces;
 using System;
 using System.Threading.Tasks;
+using ThreatProtection.Contracts.Ipc;
 using IServiceChannelIpcClient = LorbeRel.Core.Interfaces.ThreatProtection.IServiceChannelIpcClient;
 
 namespace LorbeRel.Infrastructure.ThreatProtection.Clients
@@ -42,15 +43,18 @@ namespace LorbeRel.Infrastructure.ThreatProtection.Clients
                 await _grpcFlag.GetIsThreatProtectionIpcEnabled());
         }
 
-        public async Task RegisterClientsChannel(string channelName)
+        public IServiceChannelStatus IpcClient => _ipcClient.IpcClient;
+
+        public async Task<bool> RegisterClientsChannel(string channelName)
         {
             if (await _grpcFlag.GetIsThreatProtectionIpcEnabled())
             {
-                // RegisterChannel is not awaited here, so this method can complete before
-                // registration does. With IPC disabled nothing is registered, since the TCP link
-                // has no channel to register.
-                _ipcClient.RegisterChannel(channelName);
+                // With IPC disabled nothing is registered, since the TCP link has no channel to
+                // register.
+                return await _ipcClient.RegisterChannel(channelName);
             }
+
+            return true;
         }
     }
 }

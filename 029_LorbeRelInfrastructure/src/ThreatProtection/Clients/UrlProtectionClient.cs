@@ -43,9 +43,9 @@ namespace LorbeRel.Infrastructure.ThreatProtection.Clients
                 await _grpcFlag.GetIsThreatProtectionIpcEnabled());
         }
 
-        public async Task Start()
+        public async Task<bool> Start()
         {
-            await GrpcWithFallback.ExecuteAsync(
+            return await GrpcWithFallback.ExecuteAsync(
                 () => _ipcClient.Start(),
                 () => _tcpClient.Start(),
                 await _grpcFlag.GetIsThreatProtectionIpcEnabled());

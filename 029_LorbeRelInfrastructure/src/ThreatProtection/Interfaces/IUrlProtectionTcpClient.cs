@@ -18,8 +18,8 @@ namespace LorbeRel.Infrastructure.ThreatProtection.Interfaces
         /// <summary>
         /// Starts url protection.
         /// </summary>
-        /// <returns>Task</returns>
-        Task Start();
+        /// <returns>Whether url protection started.</returns>
+        Task<bool> Start();
 
         /// <summary>
         /// Stops url protection.

@@ -4,6 +4,7 @@ using Microsoft.Extensions.Logging;
 using Melranex.Communication.Ipc.Annotations;
 using LorbeRel.Core.Interfaces.ThreatProtection;
 using LorbeRel.Shared;
+using BrareVan.LorbeRel.Common.Extensions;
 using ThreatProtection.Contracts.Ipc;
 using ThreatProtection.Contracts.Ipc.Models;
 

@@ -28,8 +28,7 @@ namespace LorbeRel.Infrastructure.ThreatProtection.Clients.Tcp
         private readonly IMapper _mapper;
         private readonly IFileActivityStreamExceptionHandler _fileActivityStreamExceptionHandler;
         /// <summary>
-        /// Never assigned in this class, so nothing here opens or disposes the file activity
-        /// stream.
+        /// The file activity stream ConnectToFileScanner is reading, null when none is open.
         /// </summary>
         private AsyncServerStreamingCall<FileActivityEvent> _fileActivityStream;
 
@@ -103,6 +102,32 @@ namespace LorbeRel.Infrastructure.ThreatProtection.Clients.Tcp
             var response = await _clientFactory.GetClient().GetCurrentStateAsync(new Empty(), deadline: GrpcHelper.AsDeadline(3));
 
             return response?.Enabled ?? false;
+        }
+
+        /// <summary>
+        /// Reads the service's file activity stream until it ends or ct is cancelled, passing each
+        /// event on to the event handler. A failure of the stream goes to the stream exception
+        /// handler; a cancellation ends the read quietly.
+        /// </summary>
+        public async Task ConnectToFileScanner(System.Threading.CancellationToken ct)
+        {
+            try
+            {
+                _fileActivityStream = _clientFactory.GetClient().GetFileActivityEvents(new Empty(), cancellationToken: ct);
+                while (await _fileActivityStream.ResponseStream.MoveNext(ct))
+                {
+                    await _eventHandler.HandleAsync(_mapper.Map<LorbeRel.Core.Models.ThreatProtection.FileActivityEvent>(_fileActivityStream.ResponseStream.Current));
+                }
+            }
+            catch (Exception e) when (!ct.IsCancellationRequested)
+            {
+                await _fileActivityStreamExceptionHandler.Handle(_fileActivityStream, e);
+            }
+            finally
+            {
+                _fileActivityStream?.Dispose();
+                _fileActivityStream = null;
+            }
         }
 
         /// <summary>
