@@ -1,0 +1,8 @@
+namespace BrareVan.LorbeRel.NetworkConfiguration.Results
+{
+    public enum ErrorCode
+    {
+        OK,
+        CommandExecutionError
+    }
+}
