@@ -1,6 +1,7 @@
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Options;
 using BrareVan.LorbeRel.MelranexTls.Configuration;
+using BrareVan.LorbeRel.MelranexTls.Audit;
 using LorbeRel.Core.Models.Settings;
 using LorbeRel.Shared;
 

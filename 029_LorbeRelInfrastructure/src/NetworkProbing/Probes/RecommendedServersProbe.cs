@@ -53,7 +53,7 @@ public sealed class RecommendedServersProbe : IRecommendedServersProbe, IProbe
         RecommendedServerDto recommendedServerDto = new RecommendedServerDto(_locationProvider.CurrentLocation.Coordinates, null, ServerGroup.Legacy_standard, null, null, 20);
         // Requests are unauthorized and time out after 5 s. isMelranex: false selects the
         // non-Melranex query form.
-        HttpRequestCommand requestCommand = HttpRequestCommandFactory.CreateUnauthorized(new ResourceUriBuilder(ServerRecommendationEndPoint).AddParameters(new LorbeRel.Infrastructure.Servers.Api.ServerQueryBuilder().BuildRecommendationsQuery(recommendedServerDto, isMelranex: false).Parameters).Build(), HttpMethod.Get).WithTimeout(_recommendationsEndpointTimeout);
+        HttpRequestCommand requestCommand = HttpRequestCommandFactory.CreateUnauthorized(new ResourceUriBuilder(ServerRecommendationEndPoint).AddParameters(new LorbeRel.Infrastructure.Servers.Api.ServerQueryBuilder().BuildRecommendationsQuery(recommendedServerDto, isAutoProtocolSelected: false).Parameters).Build(), HttpMethod.Get).WithTimeout(_recommendationsEndpointTimeout);
         Core.Models.Servers.Server? server = null;
         BrareVan.LorbeRel.Infrastructure.Http.Models.Result.HttpRequestResult<Core.Models.Servers.Server[]> httpRequestResult = await _httpRequestProcessor.Execute<Core.Models.Servers.Server[]>(requestCommand, CancellationToken.None).ConfigureAwait(continueOnCapturedContext: false);
         if (httpRequestResult.Data != null && httpRequestResult.Data.Length != 0)

@@ -55,7 +55,7 @@ namespace LorbeRel.Infrastructure.Servers.Api
         /// <summary>
         /// int.MaxValue asks the query builder for an effectively unlimited list.
         /// </summary>
-        public Task<IEnumerable<Server>> Servers(CancellationToken token) => GetServers(int.MaxValue, token);
+        public async Task<Server[]> Servers(CancellationToken token) => (await GetServers(int.MaxValue, token)).ToArray();
         public Task<IEnumerable<ServerLoad>> Loads(CancellationToken token) => GetServersLoad(int.MaxValue, token);
 
         public async Task<IEnumerable<Server>> GetServers(int limit, CancellationToken token = default)
