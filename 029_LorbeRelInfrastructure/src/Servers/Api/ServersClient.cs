@@ -83,7 +83,7 @@ namespace LorbeRel.Infrastructure.Servers.Api
                 _log.ErrorException(Exceptions.FailedToDownloadServers, requestException);
                 // Only API errors go to crash reporting; missing internet is logged and rethrown
                 // without a report.
-                _crashReporting.SendException(new LorbeRelApiSpecifiedException("Failed to download servers.", requestException), "ADDITIONAL INFO", requestException.AdditionalContent);
+                _crashReporting.SendException(new LorbeRelApiSpecifiedException("Failed to download servers.", requestException));
                 throw;
             }
         }
@@ -112,7 +112,7 @@ namespace LorbeRel.Infrastructure.Servers.Api
             catch (LorbeRelApiException requestException)
             {
                 _log.ErrorException(Exceptions.FailedToDownloadServers, requestException);
-                _crashReporting.SendException(new LorbeRelApiSpecifiedException("Failed to download server loads.", requestException), "ADDITIONAL INFO", requestException.AdditionalContent);
+                _crashReporting.SendException(new LorbeRelApiSpecifiedException("Failed to download server loads.", requestException));
                 throw;
             }
         }
@@ -133,7 +133,7 @@ namespace LorbeRel.Infrastructure.Servers.Api
             }
             catch (LorbeRelApiException requestException)
             {
-                _crashReporting.SendException(requestException, requestException.AdditionalContent);
+                _crashReporting.SendException(requestException);
                 throw;
             }
             catch (InvalidDataException e)
@@ -186,7 +186,7 @@ namespace LorbeRel.Infrastructure.Servers.Api
             }
             catch (LorbeRelApiException requestException)
             {
-                _crashReporting.SendException(new LorbeRelApiSpecifiedException("Failed to get recommended servers", requestException), "ADDITIONAL INFO", requestException.AdditionalContent);
+                _crashReporting.SendException(new LorbeRelApiSpecifiedException("Failed to get recommended servers", requestException));
                 throw;
             }
             catch (InvalidDataException e)
@@ -228,9 +228,7 @@ namespace LorbeRel.Infrastructure.Servers.Api
 
         private void ReportBadResult(string url, Exception ex = null)
         {
-            _crashReporting.SendException(ex ?? new Exception(Exceptions.RecommendationsReturnedEmptyList),
-                "recommendationsRequest",
-                new Dictionary<string, object>() { { "url", url } });
+            _crashReporting.SendException(ex ?? new Exception(Exceptions.RecommendationsReturnedEmptyList));
         }
 
         private string[] ParseDomains(HttpResponseMessage response)
