@@ -22,8 +22,8 @@ namespace LorbeRel.Infrastructure.Servers
                 case DeviceType.Unknown:
                     value = MeshnetOsType.Unknown;
                     break;
-                case DeviceType.Macos:
-                    value = MeshnetOsType.Macos;
+                case DeviceType.MacOs:
+                    value = MeshnetOsType.MacOs;
                     break;
                 case DeviceType.Windows:
                     value = MeshnetOsType.Windows;
@@ -34,8 +34,8 @@ namespace LorbeRel.Infrastructure.Servers
                 case DeviceType.Linux:
                     value = MeshnetOsType.Linux;
                     break;
-                case DeviceType.TvOs:
-                    value = MeshnetOsType.TvOs;
+                case DeviceType.Ios:
+                    value = MeshnetOsType.Ios;
                     break;
                 // Any value without a case, including integers cast to DeviceType or members added
                 // later, throws instead of mapping silently; a new member needs its own case here.

@@ -97,7 +97,7 @@ namespace LorbeRel.Infrastructure.Win32Service
                 .ConfigureAwait(false);
             // The result reflects the provider's status after the wait, so it can be false even
             // when the awaited status was reached, or when the wait ended without reaching it.
-            return GetServiceStatus() == ServiceStatus.Enabled;
+            return GetServiceStatus() == ServiceStatus.Running;
         }
 
         private void Install()

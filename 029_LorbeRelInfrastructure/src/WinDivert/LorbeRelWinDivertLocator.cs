@@ -50,12 +50,12 @@ namespace LorbeRel.Infrastructure.WinDivert
         {
             if (string.IsNullOrWhiteSpace(installPath))
             {
-                return WinDivertType.Even;
+                return WinDivertType.UnknownWinDivert;
             }
 
             return _lorbeRelDirectoryDetector.IsMelranexDirectory(installPath)
-                ? WinDivertType.LorbeRelWinDivert
-                : WinDivertType.Even;
+                ? WinDivertType.MelranexWinDivert
+                : WinDivertType.UnknownWinDivert;
         }
 
         /// <summary>
@@ -65,12 +65,12 @@ namespace LorbeRel.Infrastructure.WinDivert
         {
             if (string.IsNullOrWhiteSpace(installPath))
             {
-                return WinDivertType.NotInstalled;
+                return WinDivertType.NotFound;
             }
 
             return _lorbeRelDirectoryDetector.IsMelranexDirectory(installPath)
-                ? WinDivertType.LorbeRelWinDivert
-                : WinDivertType.Even;
+                ? WinDivertType.MelranexWinDivert
+                : WinDivertType.UnknownWinDivert;
         }
     }
 }

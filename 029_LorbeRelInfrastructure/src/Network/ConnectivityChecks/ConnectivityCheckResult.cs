@@ -1,6 +1,6 @@
 namespace LorbeRel.Infrastructure.Network.ConnectivityChecks;
 
 /// <summary>
-/// Detail is human-readable text for display or logs, and it is not meant to be parsed.
+/// Details is human-readable text for display or logs, and it is not meant to be parsed.
 /// </summary>
-public readonly record struct ConnectivityCheckResult(bool IsSuccess, string Detail);
+public readonly record struct ConnectivityCheckResult(bool Verdict, string Details);

@@ -57,7 +57,7 @@ public sealed class DnsResolvingProbe : IDnsResolvingProbe, IProbe
         ProbingResult probingResult2 = input;
         // Resolver exceptions are not caught here, so they propagate to ProbesExecutor and stop
         // the later probes.
-        source = await _dnsResolver.Resolve(input.RecommendedServer.HostName, CancellationToken.None).ConfigureAwait(continueOnCapturedContext: false);
+        source = await _dnsResolver.Resolve(input.RecommendedServer.HostName, token: CancellationToken.None).ConfigureAwait(continueOnCapturedContext: false);
         probingResult2.MelranexDomainResolveSuccessful = source.Count != 0;
         if (!input.MelranexDomainResolveSuccessful.Value)
         {

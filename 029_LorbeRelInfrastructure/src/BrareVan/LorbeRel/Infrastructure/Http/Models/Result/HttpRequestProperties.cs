@@ -11,7 +11,7 @@ public sealed class HttpRequestProperties
 
     public TimeSpan HttpRequestDuration { get; init; }
 
-    public string TransferProtocol { get; init; } = string.Empty;
+    public Version? TransferProtocol { get; init; }
 
     public string UsedUrl { get; init; } = string.Empty;
 }
