@@ -1,8 +1,10 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Threading.Tasks;
 using LorbeRel.Core.Errors;
 using LorbeRel.Core.Interfaces.Servers;
+using LorbeRel.Core.Models.Servers;
 using LorbeRel.Infrastructure.Errors;
 
 namespace LorbeRel.Infrastructure.Servers
@@ -13,16 +15,16 @@ namespace LorbeRel.Infrastructure.Servers
     /// </summary>
     public class ErrorHandlingUpdatedOpenVpnServers : IServers
     {
-        private readonly IEnumerable<IServer> _servers;
+        private readonly IEnumerable<ServerDescription> _servers;
         private readonly UpdatedOpenVpnServers _updatedServers;
 
-        public ErrorHandlingUpdatedOpenVpnServers(List<IServer> servers, UpdatedOpenVpnServers updatedServers)
+        public ErrorHandlingUpdatedOpenVpnServers(List<ServerDescription> servers, UpdatedOpenVpnServers updatedServers)
         {
             _servers = servers;
             _updatedServers = updatedServers;
         }
 
-        public async Task<IEnumerable<IServer>> Servers()
+        public async Task<ServerDescription[]> Servers()
         {
             try
             {
@@ -30,11 +32,11 @@ namespace LorbeRel.Infrastructure.Servers
             }
             catch (NoInternetException)
             {
-                return _servers;
+                return _servers.ToArray();
             }
             catch (Exception e) when (e.IsApiCommunicationException() || e is OperationCanceledException)
             {
-                return _servers;
+                return _servers.ToArray();
             }
         }
     }

@@ -5,6 +5,8 @@ using System.Threading;
 using System.Threading.Tasks;
 using LorbeRel.Core.Interfaces.Repositories;
 using LorbeRel.Core.Interfaces.Servers;
+using LorbeRel.Core.Models.Servers;
+using LorbeRel.Infrastructure.Servers.Api;
 using LorbeRel.Core.Models.Servers.Contracts;
 
 namespace LorbeRel.Infrastructure.Servers
@@ -14,29 +16,34 @@ namespace LorbeRel.Infrastructure.Servers
     /// </summary>
     public class UpdatedOpenVpnServers : IServers
     {
-        private readonly IEnumerable<IServer> _servers;
-        private readonly IApiServers _apiServers;
+        private readonly IEnumerable<ServerDescription> _servers;
+        private readonly ServersClient _apiServers;
 
-        public UpdatedOpenVpnServers(List<IServer> servers, IApiServers apiServers)
+        public UpdatedOpenVpnServers(List<ServerDescription> servers, ServersClient apiServers)
         {
             _servers = servers;
             _apiServers = apiServers;
         }
 
-        public async Task<IEnumerable<IServer>> Servers()
+        public async Task<ServerDescription[]> Servers()
         {
             using CancellationTokenSource cancellationSource = new CancellationTokenSource(TimeSpan.FromSeconds(30));
             List<ServerLoad> serverLoads = new List<ServerLoad>(await _apiServers.Loads(cancellationSource.Token));
-            var updatedServers = new List<IServer>();
+            var updatedServers = new List<ServerDescription>();
             foreach (var server in _servers)
             {
                 // This is a linear search per server, so the cost grows as servers times loads.
-                var serverLoad = serverLoads.FirstOrDefault(n => n.Id == server.Describe().Id);
+                var serverLoad = serverLoads.FirstOrDefault(n => n.Id == server.ServerConnectRelatedInfo.Id);
                 // A server with no matching load entry is kept unchanged rather than dropped.
-                updatedServers.Add(serverLoad == null ? server : server.UpdateLoad(serverLoad.Load));
+                if (serverLoad != null)
+                {
+                    server.MetaData.UpdateLoad(serverLoad.Load);
+                }
+
+                updatedServers.Add(server);
             }
 
-            return updatedServers;
+            return updatedServers.ToArray();
         }
     }
 }

@@ -10,6 +10,8 @@ using LorbeRel.Core.Interfaces.Servers;
 using LorbeRel.Core.Interfaces.Settings;
 using LorbeRel.Core.Interfaces.Vpn;
 using LorbeRel.Core.Models.Users;
+using LorbeRel.Core.Models.Servers;
+using LorbeRel.Core.Models.Vpn;
 using LorbeRel.Core.Models.VpnProxy;
 using LorbeRel.Infrastructure.gRPC;
 using LorbeRel.Infrastructure.Servers;
@@ -46,7 +48,7 @@ namespace LorbeRel.Infrastructure.Vpn
             _servers = servers;
         }
 
-        public override async Task Connect(IServer connectable, Guid connectionId, IWcfVpnService vpnService, IVpnConnectionManagerGrpc grpcVpnService, bool useGrpc)
+        public override async Task Connect(ServerDescription connectable, Guid connectionId, IWcfVpnService vpnService, IVpnConnectionManagerGrpc grpcVpnService, bool useGrpc)
         {
             try
             {
@@ -54,29 +56,29 @@ namespace LorbeRel.Infrastructure.Vpn
 
                 var dnsHosts = await _dnsHosts.Addresses();
 
-                var describedConnectable = connectable.Describe();
+                var describedConnectable = connectable;
 
                 Log.Info("Connect called.");
 
                 var connectionProxy = new VpnConnectionProxy
                 {
                     DnsHosts = dnsHosts.Take(4).ToArray(),
-                    ServerCategories = describedConnectable.Categories.Select(x => x.GetTranslatedDescription()).ToArray(),
-                    ServerCountry = describedConnectable.CountryName,
-                    ServerCountryCode = describedConnectable.CountryCode,
-                    ServerCountryId = describedConnectable.CountryId,
-                    ServerCityName = describedConnectable.CityName,
-                    ServerCityId = describedConnectable.CityId,
-                    ServerDomain = describedConnectable.DomainName,
-                    ServerIp = describedConnectable.Ip,
-                    ServerLoad = describedConnectable.Load,
-                    ServerVersion = describedConnectable.Version,
-                    ServerVpnProtocols = describedConnectable.VpnProtocols.Select(e => e.ToString()).ToArray(),
-                    ServerLatitude = (double)describedConnectable.Coordinates.Latitude,
-                    ServerLongitude = (double)describedConnectable.Coordinates.Longitude,
-                    DomainName = describedConnectable.DomainName,
-                    ServerId = describedConnectable.Id,
-                    ServerName = describedConnectable.Name,
+                    ServerCategories = describedConnectable.MetaData.Categories.Select(x => x.GetTranslatedDescription()).ToArray(),
+                    ServerCountry = describedConnectable.MetaData.CountryName,
+                    ServerCountryCode = describedConnectable.MetaData.CountryCode,
+                    ServerCountryId = describedConnectable.MetaData.CountryId,
+                    ServerCityName = describedConnectable.MetaData.CityName,
+                    ServerCityId = describedConnectable.MetaData.CityId,
+                    ServerDomain = describedConnectable.ServerConnectRelatedInfo.Name,
+                    ServerIp = describedConnectable.ServerConnectRelatedInfo.Ip,
+                    ServerLoad = describedConnectable.MetaData.Load,
+                    ServerVersion = describedConnectable.MetaData.Version,
+                    ServerVpnProtocols = describedConnectable.MetaData.VpnProtocols.Select(e => e.ToString()).ToArray(),
+                    ServerLatitude = (double)describedConnectable.MetaData.Coordinates.Latitude,
+                    ServerLongitude = (double)describedConnectable.MetaData.Coordinates.Longitude,
+                    DomainName = describedConnectable.ServerConnectRelatedInfo.Name,
+                    ServerId = describedConnectable.ServerConnectRelatedInfo.Id,
+                    ServerName = describedConnectable.ServerConnectRelatedInfo.Name,
                     UserName = _currentUser.User().VpnCredentials.Username,
                     Password = _currentUser.User().VpnCredentials.Password.ToUnsecureString(),
                     VpnProtocol = MapVpnProtocol(ChooseVpnProtocol(connectable, userSettings.VpnProtocol)),
@@ -109,7 +111,7 @@ namespace LorbeRel.Infrastructure.Vpn
 
                 // The connection id is read from the wrapped connection, so with no current
                 // connection it is whatever an empty VpnConnection holds.
-                return new Core.Models.Vpn.VpnConnectionStatus(connectionArgs.State, OpenVpnServer(connectionArgs.Connection, connectionService), connectionArgs.Connection.ConnectionId);
+                return new Core.Models.Vpn.VpnConnectionStatus(connectionArgs.State, OpenVpnServer(connectionArgs.Connection, connectionService).Describe(), connectionArgs.Connection.ConnectionId);
             }
             catch (Exception e) when (IsTransferException(e))
             {
@@ -124,9 +126,9 @@ namespace LorbeRel.Infrastructure.Vpn
             return new Core.Models.Vpn.VpnConnectionStatusChangedEventArgs(OpenVpnServer(new VpnConnection(e.Connection), connectionService), State(e.State), e.VpnConnectionDuration, e.Connection.ConnectionId, null);
         }
 
-        public override Core.Models.Vpn.VpnReconnectOnErrorOccurredEventArgs OnRaiseVpnReconnectOnErrorOccurred(VpnReconnectOnErrorOccurredEventArgsProxy e, IVpnConnectionService connectionService)
+        public override Liberation.Vpn.VPN.VpnReconnectOnErrorOccurredEventArgs OnRaiseVpnReconnectOnErrorOccurred(VpnReconnectOnErrorOccurredEventArgsProxy e, IVpnConnectionService connectionService)
         {
-            return new Core.Models.Vpn.VpnReconnectOnErrorOccurredEventArgs(e.ErrorText, Mapper.Map<Core.Models.Vpn.VpnReconnectErrorType>(e.VpnReconnectErrorType));
+            return new Liberation.Vpn.VPN.VpnReconnectOnErrorOccurredEventArgs(e.ErrorText, Mapper.Map<Liberation.Vpn.VPN.VpnReconnectErrorType>(e.VpnReconnectErrorType));
         }
 
         public override Core.Models.Vpn.VpnManagerErrorOccuredEventArgs OnVpnErrorOccured(VpnErrorOccuredArgsProxy e, IVpnConnectionService connectionService)

@@ -15,6 +15,8 @@ using LorbeRel.Core.Interfaces.Settings;
 using LorbeRel.Core.Interfaces.Vpn;
 using LorbeRel.Core.Models.Notifications.Connection;
 using LorbeRel.Core.Models.Users;
+using LorbeRel.Core.Models.Servers;
+using LorbeRel.Core.Models.Vpn;
 using LorbeRel.Core.Models.VpnProxy;
 using LorbeRel.Infrastructure.gRPC;
 using LorbeRel.Infrastructure.Meshnet;
@@ -57,15 +59,15 @@ namespace LorbeRel.Infrastructure.Vpn
             _messagingBus = messagingBus;
         }
 
-        public override async Task Connect(IServer server, Guid connectionId, IWcfVpnService vpnService, IVpnConnectionManagerGrpc connectionManager, bool useGrpc)
+        public override async Task Connect(ServerDescription server, Guid connectionId, IWcfVpnService vpnService, IVpnConnectionManagerGrpc connectionManager, bool useGrpc)
         {
             try
             {
-                _messagingBus.RaiseEvent(new ConnectionStepReachedNotification(ConnectionStepType.TryingToConnect.GetAnalyticsDescription()));
+                _messagingBus.RaiseEvent(new ConnectionStepReached(ConnectionStepType.ValsaliaService.GetAnalyticsDescription()));
 
                 var userSettings = _settingsManager.Get();
 
-                var describedServer = server.Describe();
+                var describedServer = server;
 
                 // This must run before _tokenSource.Token is read. The finally block sets the
                 // source to null after every Connect, so without a fresh source here the next line
@@ -76,13 +78,13 @@ namespace LorbeRel.Infrastructure.Vpn
 
                 var dnsHosts = await _dnsHosts.Addresses();
 
-                var credentials = describedServer.VpnCredentials.ToList();
+                var credentials = describedServer.ServerConnectRelatedInfo.VpnCredentials.ToList();
                 // The list comes from the server description with the current user's ValsaLia
                 // credentials added. The whole list is sent as VpnCredentials below.
-                credentials = credentials.AddCredentials(VpnProtocol.ValsaLia, _currentUser);
+                credentials = credentials.AddCredentials(VpnProtocol.ValsaLiaUdp, _currentUser);
                 // This is null when no ValsaLia entry exists. If several exist, only the first is
                 // checked.
-                var preSharedCredentialsForValsaLia = credentials.FirstOrDefault(x => x.Protocol == VpnProtocol.ValsaLia);
+                var preSharedCredentialsForValsaLia = credentials.FirstOrDefault(x => x.Protocol == VpnProtocol.ValsaLiaUdp);
 
                 // The order of these checks matters. The null test guards the ContainsKey call,
                 // and ContainsKey guards the indexer, so a missing key is reported instead of
@@ -92,18 +94,21 @@ namespace LorbeRel.Infrastructure.Vpn
                     || preSharedCredentialsForValsaLia.Metadata.ContainsKey("private_key") == false
                     || string.IsNullOrWhiteSpace(preSharedCredentialsForValsaLia.Metadata["private_key"]))
                     {
-                        // Each entry records a flag or a type name rather than key contents. The
-                        // flags separate a missing entry, a missing key and a missing key in the
-                        // user's own credentials.
-                        _crashReporter.SendException(new LorbeRelCoreException("Missing ValsaLia credentials"), "ADDITIONAL INFO", new Dictionary<string, object>()
+                        // Each entry of the exception's Data records a flag or a type name rather
+                        // than key contents. The flags separate a missing entry, a missing key and a
+                        // missing key in the user's own credentials.
+                        _crashReporter.SendException(new LorbeRelCoreException("Missing ValsaLia credentials")
                         {
+                            Data =
+                            {
                             { "credentials_not_null", preSharedCredentialsForValsaLia != null},
                             { "private_key_key_exists", preSharedCredentialsForValsaLia != null && preSharedCredentialsForValsaLia.Metadata.ContainsKey("private_key")},
-                            { "currentUser_private_key_key_exists", _currentUser.User().VpnCredentials.VpnCredentials.FirstOrDefault(x => x.Protocol == VpnProtocol.ValsaLia)?.Metadata.ContainsKey("private_key") == true},
+                            { "currentUser_private_key_key_exists", _currentUser.User().VpnCredentials.VpnCredentials.FirstOrDefault(x => x.Protocol == VpnProtocol.ValsaLiaUdp)?.Metadata.ContainsKey("private_key") == true},
                             { "public_key_key_exists", preSharedCredentialsForValsaLia != null && preSharedCredentialsForValsaLia.Metadata.ContainsKey("public_key")},
                             { "user_type", _currentUser.User().GetType().ToString()},
                             { "openvpn_credentials_exist", _currentUser.User().VpnCredentials.Password.Length > 0 && !string.IsNullOrWhiteSpace(_currentUser.User().VpnCredentials.Username) },
                             { "openvpn_credentials_unknown", _currentUser.User().VpnCredentials.Username == "unknown" },
+                            }
                         });
                     }
 
@@ -111,33 +116,33 @@ namespace LorbeRel.Infrastructure.Vpn
                 var connectionProxy = new VpnConnectionProxy
                 {
                     DnsHosts = dnsHosts.ToArray(),
-                    ServerCategories = describedServer.Categories.Select(x => x.GetTranslatedDescription()).ToArray(),
-                    ServerCountry = describedServer.CountryName,
-                    ServerCountryCode = describedServer.CountryCode,
-                    ServerCountryId = describedServer.CountryId,
-                    ServerCityName = describedServer.CityName,
-                    ServerCityId = describedServer.CityId,
-                    ServerDomain = describedServer.DomainName,
-                    ServerIp = describedServer.Ip,
-                    ServerLoad = describedServer.Load,
-                    ServerVersion = describedServer.Version,
-                    ServerVpnProtocols = describedServer.VpnProtocols.Select(e => e.ToString()).ToArray(),
-                    ServerLatitude = (double)describedServer.Coordinates.Latitude,
-                    ServerLongitude = (double)describedServer.Coordinates.Longitude,
-                    DomainName = describedServer.DomainName,
-                    ServerId = describedServer.Id,
-                    ServerName = describedServer.Name,
+                    ServerCategories = describedServer.MetaData.Categories.Select(x => x.GetTranslatedDescription()).ToArray(),
+                    ServerCountry = describedServer.MetaData.CountryName,
+                    ServerCountryCode = describedServer.MetaData.CountryCode,
+                    ServerCountryId = describedServer.MetaData.CountryId,
+                    ServerCityName = describedServer.MetaData.CityName,
+                    ServerCityId = describedServer.MetaData.CityId,
+                    ServerDomain = describedServer.ServerConnectRelatedInfo.Name,
+                    ServerIp = describedServer.ServerConnectRelatedInfo.Ip,
+                    ServerLoad = describedServer.MetaData.Load,
+                    ServerVersion = describedServer.MetaData.Version,
+                    ServerVpnProtocols = describedServer.MetaData.VpnProtocols.Select(e => e.ToString()).ToArray(),
+                    ServerLatitude = (double)describedServer.MetaData.Coordinates.Latitude,
+                    ServerLongitude = (double)describedServer.MetaData.Coordinates.Longitude,
+                    DomainName = describedServer.ServerConnectRelatedInfo.Name,
+                    ServerId = describedServer.ServerConnectRelatedInfo.Id,
+                    ServerName = describedServer.ServerConnectRelatedInfo.Name,
                     UserName = _currentUser.User().VpnCredentials.Username,
                     Password = _currentUser.User().VpnCredentials.Password.ToUnsecureString(),
                     VpnProtocol = MapVpnProtocol(ChooseVpnProtocol(server, userSettings.VpnProtocol)),
                     ConnectionId = connectionId,
                     VpnCredentials = credentials.ToArray(),
-                    ExitNode = server is ExitNode
+                    ExitNode = server.ServerConnectRelatedInfo.IsExitNode
                 };
 
                 Log.Info("Connect called.");
 
-                _messagingBus.RaiseEvent(new ConnectionStepReachedNotification(ConnectionStepType.TryingToOpenVpnConnection.GetAnalyticsDescription()));
+                _messagingBus.RaiseEvent(new ConnectionStepReached(ConnectionStepType.ValsaliaServiceEnd.GetAnalyticsDescription()));
 
                 // The first delegate uses the gRPC manager and the second uses the older channel.
                 // useGrpc goes both to the selector and to the fallback call.
@@ -158,8 +163,7 @@ namespace LorbeRel.Infrastructure.Vpn
             catch (LorbeRelApiException e)
             {
                 Log.ErrorException("Failed to GET NL config. Cancelling connection", e);
-                // The API exception's additional content is forwarded with the crash report.
-                _crashReporter.SendException(e, "ADDITIONAL INFO", e.AdditionalContent);
+                _crashReporter.SendException(e);
                 throw WrapCoreException(e);
             }
             finally
@@ -199,7 +203,7 @@ namespace LorbeRel.Infrastructure.Vpn
                 // Guid.Empty.
                 var connectionArgs = new Service.VpnConnectionStatus(currentConnection.Connection == null ? new VpnConnection() : new VpnConnection(currentConnection.Connection), State(currentConnection.State), currentConnection.VpnConnectionDuration);
 
-                return new Core.Models.Vpn.VpnConnectionStatus(connectionArgs.State, VpnServer(connectionArgs.Connection, connectionService, currentConnection.Connection?.ExitNode ?? false), currentConnection.Connection?.ConnectionId ?? Guid.Empty);
+                return new Core.Models.Vpn.VpnConnectionStatus(connectionArgs.State, VpnServer(connectionArgs.Connection, connectionService, currentConnection.Connection?.ExitNode ?? false).Describe(), currentConnection.Connection?.ConnectionId ?? Guid.Empty);
             }
             catch (Exception e) when (IsTransferException(e))
             {
@@ -215,9 +219,9 @@ namespace LorbeRel.Infrastructure.Vpn
             return new Core.Models.Vpn.VpnConnectionStatusChangedEventArgs(VpnServer(new VpnConnection(e.Connection), connectionService, e.Connection.ExitNode), State(e.State), e.VpnConnectionDuration, e.Connection.ConnectionId, e.VPNProviderVersion);
         }
 
-        public override Core.Models.Vpn.VpnReconnectOnErrorOccurredEventArgs OnRaiseVpnReconnectOnErrorOccurred(VpnReconnectOnErrorOccurredEventArgsProxy e, IVpnConnectionService connectionService)
+        public override Liberation.Vpn.VPN.VpnReconnectOnErrorOccurredEventArgs OnRaiseVpnReconnectOnErrorOccurred(VpnReconnectOnErrorOccurredEventArgsProxy e, IVpnConnectionService connectionService)
         {
-            return new Core.Models.Vpn.VpnReconnectOnErrorOccurredEventArgs(e.ErrorText, Mapper.Map<Core.Models.Vpn.VpnReconnectErrorType>(e.VpnReconnectErrorType));
+            return new Liberation.Vpn.VPN.VpnReconnectOnErrorOccurredEventArgs(e.ErrorText, Mapper.Map<Liberation.Vpn.VPN.VpnReconnectErrorType>(e.VpnReconnectErrorType));
         }
 
         public override Core.Models.Vpn.VpnManagerErrorOccuredEventArgs OnVpnErrorOccured(VpnErrorOccuredArgsProxy e, IVpnConnectionService connectionService)
@@ -230,14 +234,18 @@ namespace LorbeRel.Infrastructure.Vpn
         }
 
         /// <summary>
-        /// The exit-node flag alone picks the type. An ExitNode needs only the connection and the
-        /// connection service, not settings, DNS or the server list.
+        /// The exit-node flag alone picks the type. An ExitNode needs only the connection (its name,
+        /// address and the peer's public key) and the connection service, not settings, DNS or the
+        /// server list.
         /// </summary>
         private IServer VpnServer(VpnConnection connection, IVpnConnectionService connectionService, bool exitNode)
         {
             if (exitNode)
             {
-                return new ExitNode(connection, connectionService);
+                var metadata = connection.VpnCredentials?.FirstOrDefault(x => x.Protocol == VpnProtocol.ValsaLiaUdp)?.Metadata;
+                var publicKey = metadata != null && metadata.ContainsKey("public_key") ? metadata["public_key"] : string.Empty;
+                return new VpnServer(new ExitNode(connection.ServerName, connection.ServerIp, publicKey, false, connectionService,
+                    LorbeRel.Core.Meshnet.MeshnetOsType.Unknown).Describe(), connectionService);
             }
 
             return new VpnServer(connection, connectionService, _settingsManager, _dnsHosts, _servers);

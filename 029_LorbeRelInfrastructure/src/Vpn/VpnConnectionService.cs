@@ -16,8 +16,10 @@ using LorbeRel.Core.Models.Users;
 using LorbeRel.Core.Models.Vpn;
 using LorbeRel.Core.Vpn;
 using LorbeRel.Infrastructure.gRPC;
+using LorbeRel.Infrastructure.Servers;
 using LorbeRel.ServiceProxy.Vpn;
 using VpnReconnectOnErrorOccurredEventArgs = Liberation.Vpn.VPN.VpnReconnectOnErrorOccurredEventArgs;
+using ServiceStatus = LorbeRel.Core.Contracts.Models.Resiliency.ServiceStatus;
 
 namespace LorbeRel.Infrastructure.Vpn
 {
@@ -33,7 +35,7 @@ namespace LorbeRel.Infrastructure.Vpn
         /// Returned whenever the background service is not reported as Running. It is one shared
         /// instance, so callers get the same object each time.
         /// </summary>
-        private readonly VpnConnectionStatus _defaultConnectionStatus = new VpnConnectionStatus();
+        private readonly VpnConnectionStatus _defaultConnectionStatus = VpnConnectionStatus.BuildEmptyStatus();
         private readonly IAppDeprecationService _appDeprecationService;
         private readonly CurrentUser _currentUser;
         private readonly IGrpcFeatureFlag _grpcFeatureFlag;
@@ -121,13 +123,15 @@ namespace LorbeRel.Infrastructure.Vpn
         /// <summary>
         ///     Connects to Vpn.
         /// </summary>
-        /// <param name="connectable">Connectable instance, e.g. server or country.</param>
+        /// <param name="vpnConnectionSettings">The server to connect to and how.</param>
         /// <param name="connectionId">Connection ID.</param>
-        public async Task Connect(IServer connectable, System.Guid connectionId)
+        public async Task Connect(VpnConnectionSettings vpnConnectionSettings, System.Guid connectionId, System.Threading.CancellationToken ct = default)
         {
+            IServer connectable = new VpnServer(vpnConnectionSettings.ServerDescription, GetDecoratorInstance());
+
             // Raised before the checks, so the connecting step is reported even when the attempt
             // is refused below.
-            _messagingBus.RaiseEvent(new ConnectionStepReachedNotification(ConnectionStepType.Connecting.GetAnalyticsDescription()));
+            _messagingBus.RaiseEvent(new ConnectionStepReached(ConnectionStepType.VpnConnectionService.GetAnalyticsDescription()));
 
             // Refusals are reported as Disconnected with zero duration and the caller's connection
             // ID, so listeners can close the attempt they started.
@@ -152,7 +156,7 @@ namespace LorbeRel.Infrastructure.Vpn
             // Only core exceptions become an error event; any other exception reaches the caller.
             try
             {
-                await _vpnService.Connect(connectable, connectionId, _vpnWcfService, _connectionManager, await _grpcFeatureFlag.GetIsBidirectionalGrpcEnabled());
+                await _vpnService.Connect(vpnConnectionSettings.ServerDescription, connectionId, _vpnWcfService, _connectionManager, await _grpcFeatureFlag.GetIsBidirectionalGrpcEnabled());
             }
             catch (LorbeRelCoreException lorbeRelCoreException)
             {

@@ -89,25 +89,38 @@ namespace LorbeRel.Infrastructure.Vpn
             // same dictionary.
             var additionalInfo = await GetAdditionalInfo();
             additionalInfo.Add("GRPC error", $"{exception.Code}: {exception.Message}");
-            _crashReporting.SendException(exception, additionalInfo);
+            _crashReporting.SendException(WithAdditionalInfo(exception, additionalInfo));
         }
 
         private async Task PipeNotFoundFeedback(string pipeName)
         {
             var additionalInfo = await GetAdditionalInfo();
-            _crashReporting.SendException(new GrpcException("Pipe was not found: " + pipeName), additionalInfo);
+            _crashReporting.SendException(new GrpcException("Pipe was not found: " + pipeName, additionalInfo));
         }
         
         private async Task TPStartFailedFeedback(string pipeName)
         {
             var additionalInfo = await GetAdditionalInfo();
-            _crashReporting.SendException(new ThreatProtectionStartFailedAfterRetries("ThreatProtection start failed on pipe: '" + pipeName + "'"), additionalInfo);
+            _crashReporting.SendException(WithAdditionalInfo(new ThreatProtectionStartFailedAfterRetries("ThreatProtection start failed on pipe: '" + pipeName + "'"), additionalInfo));
         }
         
         private async Task WebProtectionFailedFeedback(string pipeName)
         {
             var additionalInfo = await GetAdditionalInfo();
-            _crashReporting.SendException(new ThreatProtectionStartFailedToInitiateUrlProtection("URL protection service failed on pipe: '" + pipeName + "'"), additionalInfo);
+            _crashReporting.SendException(WithAdditionalInfo(new ThreatProtectionStartFailedToInitiateUrlProtection("URL protection service failed on pipe: '" + pipeName + "'"), additionalInfo));
+        }
+
+        /// <summary>
+        /// The report carries the diagnostics in the exception's Data.
+        /// </summary>
+        private static Exception WithAdditionalInfo(Exception exception, Dictionary<string, object> additionalInfo)
+        {
+            foreach (var item in additionalInfo)
+            {
+                exception.Data[item.Key] = item.Value;
+            }
+
+            return exception;
         }
 
         /// <summary>

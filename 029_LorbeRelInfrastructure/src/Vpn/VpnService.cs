@@ -35,7 +35,7 @@ namespace LorbeRel.Infrastructure.Vpn
             _crashReporting = crashReporting;
         }
 
-        public abstract Task Connect(IServer server, Guid connectionId, IWcfVpnService vpnService, IVpnConnectionManagerGrpc connectionManager, bool useGrpc);
+        public abstract Task Connect(ServerDescription server, Guid connectionId, IWcfVpnService vpnService, IVpnConnectionManagerGrpc connectionManager, bool useGrpc);
 
         public virtual async Task Disconnect(IWcfVpnService vpnService, IVpnConnectionManagerGrpc connectionManager, bool useGrpc)
         {
@@ -70,7 +70,7 @@ namespace LorbeRel.Infrastructure.Vpn
 
             if (connectionStatus.IsUnderConnection())
             {
-                await Connect(connectionStatus.Server, connectionId, vpnService, connectionManager, useGrpc);
+                await Connect(connectionStatus.Description, connectionId, vpnService, connectionManager, useGrpc);
             }
         }
 
@@ -88,16 +88,16 @@ namespace LorbeRel.Infrastructure.Vpn
         {
             switch (protocol)
             {
-                case VpnProtocol.Ikev2:
-                    return VpnProtocolProxy.Ikev2;
                 case VpnProtocol.Udp:
                     return VpnProtocolProxy.Udp;
                 case VpnProtocol.Tcp:
                     return VpnProtocolProxy.Tcp;
-                case VpnProtocol.WireGuardTcp:
-                    return VpnProtocolProxy.WireGuardTcp;
-                case VpnProtocol.WireGuardUdp:
-                    return VpnProtocolProxy.WireGuardUdp;
+                case VpnProtocol.XorUdp:
+                    return VpnProtocolProxy.XorUdp;
+                case VpnProtocol.XorTcp:
+                    return VpnProtocolProxy.XorTcp;
+                case VpnProtocol.ValsaLiaUdp:
+                    return VpnProtocolProxy.ValsaLiaUdp;
                 default:
                     throw new NotSupportedException();
             }
@@ -116,8 +116,8 @@ namespace LorbeRel.Infrastructure.Vpn
                     return VpnState.Connected;
                 case VpnStateProxy.Connecting:
                     return VpnState.Connecting;
-                case VpnStateProxy.Exiting:
-                    return VpnState.Exiting;
+                case VpnStateProxy.Disconnecting:
+                    return VpnState.Disconnecting;
                 default:
                     throw new NotSupportedException();
             }
@@ -133,14 +133,12 @@ namespace LorbeRel.Infrastructure.Vpn
         /// Returns the preferred protocol if the server supports it, else the server's first listed
         /// one. First throws InvalidOperationException if the server lists none.
         /// </summary>
-        protected VpnProtocol ChooseVpnProtocol(IServer server, VpnProtocol preferred)
+        protected VpnProtocol ChooseVpnProtocol(ServerDescription serverDescription, VpnProtocol preferred)
         {
-            var serverDescription = server.Describe();
-
             return
-                serverDescription.IsOfProtocol(preferred)
+                serverDescription.MetaData.IsOfProtocol(preferred)
                     ? preferred
-                    : serverDescription.VpnProtocols.First();
+                    : serverDescription.MetaData.VpnProtocols.First();
         }
 
         protected LorbeRelCoreException WrapCoreException(Exception innerException)

@@ -179,16 +179,16 @@ namespace LorbeRel.Infrastructure.Vpn.Service
         {
             switch (protocol)
             {
-                case VpnProtocolProxy.Valsalia:
-                    return VpnProtocol.Valsalia; // 3
-                case VpnProtocolProxy.Tcp:
-                    return VpnProtocol.OpenVpnTcp; // 5
                 case VpnProtocolProxy.Udp:
-                    return VpnProtocol.OpenVpnUdp; // 15
-                case VpnProtocolProxy.Obfuscate:
-                    return VpnProtocol.OpenVpnTcpObfuscate; // 17
-                case VpnProtocolProxy.Dedicated:
-                    return VpnProtocol.Dedicated; // 35
+                    return VpnProtocol.Udp; // 3
+                case VpnProtocolProxy.Tcp:
+                    return VpnProtocol.Tcp; // 5
+                case VpnProtocolProxy.XorUdp:
+                    return VpnProtocol.XorUdp; // 15
+                case VpnProtocolProxy.XorTcp:
+                    return VpnProtocol.XorTcp; // 17
+                case VpnProtocolProxy.ValsaLiaUdp:
+                    return VpnProtocol.ValsaLiaUdp; // 35
                 default:
                     throw new NotSupportedException();
             }

@@ -14,14 +14,14 @@ public class User
     public User(int id, Credentials credentials, string name, params Subscription[] subscriptions)
     {
         Id = id;
-        Credentials = credentials;
+        VpnCredentials = credentials;
         Name = name;
         Subscriptions = subscriptions ?? Array.Empty<Subscription>();
     }
 
     public int Id { get; }
 
-    public Credentials Credentials { get; }
+    public Credentials VpnCredentials { get; }
 
     public string Name { get; }
 

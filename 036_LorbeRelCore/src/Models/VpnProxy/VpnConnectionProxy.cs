@@ -46,6 +46,20 @@ namespace LorbeRel.Core.Models.VpnProxy
         
         public string ServerDomain { get; set; } = "";
 
+        public int ServerLoad { get; set; }
+
+        public string ServerVersion { get; set; } = "";
+
+        public string[] ServerVpnProtocols { get; set; } = Array.Empty<string>();
+
+        public double ServerLatitude { get; set; }
+
+        public double ServerLongitude { get; set; }
+
+        public DateTime CreatedAt { get; set; }
+
+        public double HubScore { get; set; }
+
         public bool ExitNode { get; set; }
 
         public VpnCredentials[] VpnCredentials { get; set; } = Array.Empty<VpnCredentials>();

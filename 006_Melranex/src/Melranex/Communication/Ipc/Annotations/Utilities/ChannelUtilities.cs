@@ -1,3 +1,4 @@
+using System.Linq;
 using Melranex.Communication.Ipc.Annotations.Utilities.PipesWatcher;
 
 namespace Melranex.Communication.Ipc.Annotations.Utilities
@@ -9,5 +10,10 @@ namespace Melranex.Communication.Ipc.Annotations.Utilities
         /// </summary>
         public static bool Exists(string channelName) =>
             !string.IsNullOrEmpty(channelName) && PipesIterator.PipeExists(channelName);
+
+        /// <summary>
+        /// Every server pipe the IPC layer can see on this machine, by channel name.
+        /// </summary>
+        public static string[] Channels => PipesIterator.GetAllPipes(@"\\.\pipe\").ToArray();
     }
 }
