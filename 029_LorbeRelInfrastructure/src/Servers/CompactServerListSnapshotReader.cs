@@ -2,6 +2,7 @@ using System.IO;
 using System.Threading.Tasks;
 using LorbeRel.Core.Models.Functional;
 using LorbeRel.Core.Models.Servers.Version2;
+using BrareVan.LorbeRel.Infrastructure.Servers;
 
 namespace LorbeRel.Infrastructure.Servers;
 
