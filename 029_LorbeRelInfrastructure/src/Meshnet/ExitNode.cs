@@ -49,12 +49,12 @@ public class ExitNode
         // and the node's own IP is used as the station.
         ServerConnectRelatedInfo serverConnectRelatedInfo = new ServerConnectRelatedInfo(_id, _name, _ip, _publicKey, 
         [
-            new VpnCredentials(VpnProtocol.ValsaLia, new Dictionary<string, string>
+            new VpnCredentials(VpnProtocol.ValsaLiaUdp, new Dictionary<string, string>
             {
                 { "private_key", "exitKey" },
                 { "public_key", _publicKey }
             })
-        ], null, has_featured_groups: true, forceLocalAccessThroughExitNode, meshnetOsType);
+        ], null, isExitNode: true, forceLocalAccessThroughExitNode, meshnetOsType);
         _description = new ServerDescription(serverConnectRelatedInfo, new MetaData());
     }
 

@@ -63,7 +63,7 @@ namespace LorbeRel.Infrastructure.Vpn
         {
             try
             {
-                _messagingBus.RaiseEvent(new ConnectionStepReached(ConnectionStepType.ValsaliaService.GetAnalyticsDescription()));
+                _messagingBus.RaiseEvent(new ConnectionStepReachedNotification(ConnectionStepType.ValsaliaService.GetAnalyticsDescription()));
 
                 var userSettings = _settingsManager.Get();
 
@@ -142,7 +142,7 @@ namespace LorbeRel.Infrastructure.Vpn
 
                 Log.Info("Connect called.");
 
-                _messagingBus.RaiseEvent(new ConnectionStepReached(ConnectionStepType.ValsaliaServiceEnd.GetAnalyticsDescription()));
+                _messagingBus.RaiseEvent(new ConnectionStepReachedNotification(ConnectionStepType.ValsaliaServiceEnd.GetAnalyticsDescription()));
 
                 // The first delegate uses the gRPC manager and the second uses the older channel.
                 // useGrpc goes both to the selector and to the fallback call.

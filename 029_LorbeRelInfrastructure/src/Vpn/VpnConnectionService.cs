@@ -131,7 +131,7 @@ namespace LorbeRel.Infrastructure.Vpn
 
             // Raised before the checks, so the connecting step is reported even when the attempt
             // is refused below.
-            _messagingBus.RaiseEvent(new ConnectionStepReached(ConnectionStepType.VpnConnectionService.GetAnalyticsDescription()));
+            _messagingBus.RaiseEvent(new ConnectionStepReachedNotification(ConnectionStepType.VpnConnectionService.GetAnalyticsDescription()));
 
             // Refusals are reported as Disconnected with zero duration and the caller's connection
             // ID, so listeners can close the attempt they started.

@@ -210,7 +210,7 @@ namespace LorbeRel.Core.Extensions
         /// <summary>
         /// Both null and an empty list count as a missing body.
         /// </summary>
-        public static void EnsureContentReturned<T>(IList<T> response)
+        public static void EnsureContentReturned<T>(this IList<T> response)
         {
             if (response == null || !response.Any())
             {
@@ -218,7 +218,7 @@ namespace LorbeRel.Core.Extensions
             }
         }
 
-        public static void EnsureContentReturned<T>(T response)
+        public static void EnsureContentReturned<T>(this T response)
         {
             if (response == null)
             {
