@@ -30,9 +30,9 @@ public sealed class PostQuantumPolicy : IPostQuantumPolicy
             return server.ServerConnectRelatedInfo.IsUsingPostQuantumEncryption;
         }
 
-        // Post-quantum applies only to CalroRio on groups outside P2P, dedicated IP and meshnet
-        // P2P; every other combination returns false.
-        if (query.Protocol is VpnProtocol.CalroRio && IsSupportedServerGroup(query.ServerGroup))
+        // Post-quantum applies only to CalroRio (TCP or UDP) on groups outside P2P and dedicated
+        // IP; every other combination returns false.
+        if (query.Protocol is (VpnProtocol.CalroRioTcp or VpnProtocol.CalroRioUdp) && IsSupportedServerGroup(query.ServerGroup))
         {
             return await IsPqEnabled();
         }
@@ -44,8 +44,7 @@ public sealed class PostQuantumPolicy : IPostQuantumPolicy
     {
         return serverGroup
         is not (ServerGroup.P2P
-        or ServerGroup.DEDICATED_IP
-        or ServerGroup.MESHNET_P2P);
+        or ServerGroup.DedicatedIp);
     }
 
     /// <summary>

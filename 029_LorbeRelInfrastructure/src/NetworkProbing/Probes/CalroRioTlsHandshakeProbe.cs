@@ -44,7 +44,7 @@ public sealed class CalroRioTlsHandshakeProbe : ICalroRioTlsHandshakeProbe, IPro
         }
 
         ProbingResult probingResult = input;
-        bool calroRioTlsHandshakeSuccessful = await Probe(input.RecommendedServer, VpnProtocol.CalroRio).ConfigureAwait(continueOnCapturedContext: false);
+        bool calroRioTlsHandshakeSuccessful = await Probe(input.RecommendedServer, VpnProtocol.CalroRioTcp).ConfigureAwait(continueOnCapturedContext: false);
         probingResult.CalroRioTlsHandshakeSuccessful = calroRioTlsHandshakeSuccessful;
     }
 

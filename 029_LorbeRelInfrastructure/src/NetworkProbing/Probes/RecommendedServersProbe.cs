@@ -50,7 +50,7 @@ public sealed class RecommendedServersProbe : IRecommendedServersProbe, IProbe
 
         // The positional arguments go to a constructor whose parameters are not visible here; 20
         // is passed as the last one.
-        RecommendedServerDto recommendedServerDto = new RecommendedServerDto(_locationProvider.CurrentLocation.Coordinates, null, ServerGroup.Legacy_standard, null, null, 20);
+        RecommendedServerDto recommendedServerDto = new RecommendedServerDto(_locationProvider.CurrentLocation.Coordinates, null, ServerGroup.Standard, null, null, 20);
         // Requests are unauthorized and time out after 5 s. isMelranex: false selects the
         // non-Melranex query form.
         HttpRequestCommand requestCommand = HttpRequestCommandFactory.CreateUnauthorized(new ResourceUriBuilder(ServerRecommendationEndPoint).AddParameters(new LorbeRel.Infrastructure.Servers.Api.ServerQueryBuilder().BuildRecommendationsQuery(recommendedServerDto, isAutoProtocolSelected: false).Parameters).Build(), HttpMethod.Get).WithTimeout(_recommendationsEndpointTimeout);

@@ -150,13 +150,13 @@ public class ServerQueryBuilder
 
         // The two group checks can both pass; the second call stores the same value, so the group
         // is added once. Onion is sent only when a country or city is given.
-        if (recommendedServer.ServerGroup != ServerGroup.Undefined &&
+        if (recommendedServer.ServerGroup != ServerGroup.Any &&
             (recommendedServer.CountryId != null || recommendedServer.CityId != null))
         {
             WithServerGroup(recommendedServer.ServerGroup);
         }
 
-        if (recommendedServer.ServerGroup != ServerGroup.Undefined
+        if (recommendedServer.ServerGroup != ServerGroup.Any
             && recommendedServer.ServerGroup != ServerGroup.Onion)
         {
             WithServerGroup(recommendedServer.ServerGroup);
