@@ -4,7 +4,7 @@ using System.Threading.Tasks;
 namespace BrareVan.LorbeRel.Security.Contracts.Tokens;
 
 /// <summary>
-/// Hands out the signed-in user's access token, renewed first when it is no longer valid.
+/// Hands out the signed-in user's current access token.
 /// </summary>
 public interface IValidAccessTokenProvider
 {

@@ -5,7 +5,8 @@ using LorbeRel.Core.Interfaces.Authentication;
 namespace BrareVan.LorbeRel.Security.Contracts.Tokens;
 
 /// <summary>
-/// Takes the token from the user token provider, which renews an expired one before answering.
+/// Takes the current token from the user token provider (its cached one unless that provider
+/// decides otherwise).
 /// </summary>
 public sealed class ValidAccessTokenProvider : IValidAccessTokenProvider
 {
