@@ -36,6 +36,14 @@ namespace LorbeRel.Shared
             return Array.IndexOf(array, value) >= 0;
         }
 
+        /// <summary>
+        /// The sequence followed by one more item.
+        /// </summary>
+        public static IEnumerable<T> ConcatItem<T>(this IEnumerable<T> source, T item)
+        {
+            return source.Append(item);
+        }
+
         public static void ForEach<T>(this IEnumerable<T> source, Action<T> action)
         {
             foreach (T item in source)

@@ -56,4 +56,5 @@ public class ConnectionFeatureConfig
     public bool IsBlockingIpSettingFlowEnabled { get; set; } = false;
     public bool IsNewTimeToConnectTrackingEnabled { get; set; } = false;
     public bool IsLocationNameTranslationsEnabled { get; set; } = false;
+    public bool IsPingAffectingNoNetVerdict { get; set; } = false;
 }

@@ -15,6 +15,8 @@ public class LorbeRelFeatureConfig
     public string DeviceTimeSyncProbeNtpServer { get; set; }
     public string DisabledLanguages { get; set; }
     public bool DnsResolveProbeEnabled { get; set; }
+    public bool EncryptedDnsEnabled { get; set; }
+    public bool EncryptedDnsUseEch { get; set; }
     public bool FendatoEnabled { get; set; }
     public bool FendatoWorkerEnabled { get; set; }
     public bool IsAuroraLoginScreenEnabled { get; set; }
