@@ -14,6 +14,25 @@ public class VpnServerQueryBuilder
     private int? _cityId;
     private int? _specificServerId;
     private bool _dedicatedIpExcluded;
+    private string? _dedicatedServerUuid;
+
+    public VpnServerQueryBuilder()
+    {
+    }
+
+    /// <summary>
+    /// Starts from every criterion of an existing query, so callers change only what they set.
+    /// </summary>
+    public VpnServerQueryBuilder(VpnServerQuery query)
+    {
+        _protocol = query.Protocol;
+        _serverGroup = query.ServerGroup;
+        _countryId = query.CountryId;
+        _cityId = query.CityId;
+        _specificServerId = query.SpecificServerID;
+        _dedicatedIpExcluded = query.DedicatedIpExcluded;
+        _dedicatedServerUuid = query.DedicatedServerUuid;
+    }
 
     public VpnServerQueryBuilder OfServerGroup(ServerGroup serverGroup)
     {
@@ -51,6 +70,20 @@ public class VpnServerQueryBuilder
         return this;
     }
 
+    /// <summary>
+    /// The default connection: any standard server, with no country, city or particular server.
+    /// The protocol is kept.
+    /// </summary>
+    public VpnServerQueryBuilder ForDefaultConnection()
+    {
+        _serverGroup = ServerGroup.Standard;
+        _countryId = null;
+        _cityId = null;
+        _specificServerId = null;
+        _dedicatedServerUuid = null;
+        return this;
+    }
+
     public VpnServerQuery Build()
-        => new(_protocol, _serverGroup, _countryId, _cityId, _specificServerId, _dedicatedIpExcluded);
+        => new(_protocol, _serverGroup, _countryId, _cityId, _specificServerId, _dedicatedIpExcluded, _dedicatedServerUuid);
 }

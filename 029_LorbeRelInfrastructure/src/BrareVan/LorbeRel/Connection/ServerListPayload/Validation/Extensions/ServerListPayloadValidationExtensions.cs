@@ -17,7 +17,7 @@ public static class ServerListPayloadValidationExtensions
             return Result.Fail("The server list has no servers.");
         }
 
-        var groupIds = payload.Groups.Select(g => (int)g).ToHashSet();
+        var groupIds = payload.Groups.Select(g => g.Id).ToHashSet();
         var locationIds = payload.Locations.Select(l => l.Id).ToHashSet();
         var broken = payload.Servers.FirstOrDefault(s =>
             s.GroupIDs.Any(id => !groupIds.Contains(id)) || s.LocationIDs.Any(id => !locationIds.Contains(id)));
