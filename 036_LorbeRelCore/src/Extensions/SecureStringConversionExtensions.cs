@@ -40,7 +40,10 @@ namespace LorbeRel.Core.Extensions
             }
             finally
             {
-                Marshal.ZeroFreeGlobalAllocUnicode(pointer);
+                if (pointer != IntPtr.Zero)
+                {
+                    Marshal.ZeroFreeGlobalAllocUnicode(pointer);
+                }
             }
         }
     }
