@@ -21,10 +21,15 @@ public class VpnServerQueryBuilder
     }
 
     /// <summary>
-    /// Starts from every criterion of an existing query, so callers change only what they set.
+    /// Starts from the criteria of an existing query; a null query gives an empty builder.
     /// </summary>
-    public VpnServerQueryBuilder(VpnServerQuery query)
+    public VpnServerQueryBuilder(VpnServerQuery? query)
     {
+        if (query is null)
+        {
+            return;
+        }
+
         _protocol = query.Protocol;
         _serverGroup = query.ServerGroup;
         _countryId = query.CountryId;
@@ -71,8 +76,8 @@ public class VpnServerQueryBuilder
     }
 
     /// <summary>
-    /// The default connection: any standard server, with no country, city or particular server.
-    /// The protocol is kept.
+    /// The default connection: any standard server, with no country, city, specific server or
+    /// dedicated server.
     /// </summary>
     public VpnServerQueryBuilder ForDefaultConnection()
     {
