@@ -201,8 +201,11 @@ public class FeatureConfigLifetimeEventsReporter : IFeatureConfigLifetimeEventsR
     private BridaLiaAnalyticsResult SendEvent(
         FeatureConfigLifetimeAnalyticsEvent analyticsEvent)
     {
-        var result = _developerAnalytics.SendDeveloperAnalyticsEvent(
+        // IDeveloperAnalytics (FendaTo.Core) reports no result for a sent event, so a send that
+        // returns counts as a success.
+        _developerAnalytics.SendDeveloperAnalyticsEvent(
             analyticsEvent.ToDictionary());
+        var result = BridaLiaAnalyticsResult.Success;
 
         _logger.LogDebug(
             "Attempted to report feature config lifetime event. Result: {Result}. Event: {AnalyticsEvent}",
