@@ -168,6 +168,22 @@ public class moosebridaliacsharp {
     return moosebridaliacsharpPINVOKE.bridalia_unset_context_application_config_currentState_ipv6Enabled_value();
   }
 
+  public static uint bridalia_set_context_application_config_currentState_isLoggedIn_meta(string val) {
+    return moosebridaliacsharpPINVOKE.bridalia_set_context_application_config_currentState_isLoggedIn_meta(val);
+  }
+
+  public static uint bridalia_unset_context_application_config_currentState_isLoggedIn_meta() {
+    return moosebridaliacsharpPINVOKE.bridalia_unset_context_application_config_currentState_isLoggedIn_meta();
+  }
+
+  public static uint bridalia_set_context_application_config_currentState_isLoggedIn_value(bool val) {
+    return moosebridaliacsharpPINVOKE.bridalia_set_context_application_config_currentState_isLoggedIn_value(val);
+  }
+
+  public static uint bridalia_unset_context_application_config_currentState_isLoggedIn_value() {
+    return moosebridaliacsharpPINVOKE.bridalia_unset_context_application_config_currentState_isLoggedIn_value();
+  }
+
   public static uint bridalia_set_context_application_config_currentState_isOnVpn_meta(string val) {
     return moosebridaliacsharpPINVOKE.bridalia_set_context_application_config_currentState_isOnVpn_meta(val);
   }
@@ -234,6 +250,22 @@ public class moosebridaliacsharp {
 
   public static uint bridalia_unset_context_application_config_currentState_lastCacheDate_value() {
     return moosebridaliacsharpPINVOKE.bridalia_unset_context_application_config_currentState_lastCacheDate_value();
+  }
+
+  public static uint bridalia_set_context_application_config_currentState_meshnetEnabled_meta(string val) {
+    return moosebridaliacsharpPINVOKE.bridalia_set_context_application_config_currentState_meshnetEnabled_meta(val);
+  }
+
+  public static uint bridalia_unset_context_application_config_currentState_meshnetEnabled_meta() {
+    return moosebridaliacsharpPINVOKE.bridalia_unset_context_application_config_currentState_meshnetEnabled_meta();
+  }
+
+  public static uint bridalia_set_context_application_config_currentState_meshnetEnabled_value(bool val) {
+    return moosebridaliacsharpPINVOKE.bridalia_set_context_application_config_currentState_meshnetEnabled_value(val);
+  }
+
+  public static uint bridalia_unset_context_application_config_currentState_meshnetEnabled_value() {
+    return moosebridaliacsharpPINVOKE.bridalia_unset_context_application_config_currentState_meshnetEnabled_value();
   }
 
   public static uint bridalia_set_context_application_config_currentState_mobileNetworkType_meta(string val) {
@@ -534,6 +566,22 @@ public class moosebridaliacsharp {
     return moosebridaliacsharpPINVOKE.bridalia_unset_context_application_config_userPreferences_connectionAfterQuittingType_value();
   }
 
+  public static uint bridalia_set_context_application_config_userPreferences_connectionPreference_meta(string val) {
+    return moosebridaliacsharpPINVOKE.bridalia_set_context_application_config_userPreferences_connectionPreference_meta(val);
+  }
+
+  public static uint bridalia_unset_context_application_config_userPreferences_connectionPreference_meta() {
+    return moosebridaliacsharpPINVOKE.bridalia_unset_context_application_config_userPreferences_connectionPreference_meta();
+  }
+
+  public static uint bridalia_set_context_application_config_userPreferences_connectionPreference_value(moose.bridalia.BridaliaConnectionPreference val) {
+    return moosebridaliacsharpPINVOKE.bridalia_set_context_application_config_userPreferences_connectionPreference_value((int)val);
+  }
+
+  public static uint bridalia_unset_context_application_config_userPreferences_connectionPreference_value() {
+    return moosebridaliacsharpPINVOKE.bridalia_unset_context_application_config_userPreferences_connectionPreference_value();
+  }
+
   public static uint bridalia_set_context_application_config_userPreferences_customDnsEnabled_meta(string val) {
     return moosebridaliacsharpPINVOKE.bridalia_set_context_application_config_userPreferences_customDnsEnabled_meta(val);
   }
@@ -710,6 +758,22 @@ public class moosebridaliacsharp {
     return moosebridaliacsharpPINVOKE.bridalia_unset_context_application_config_userPreferences_obfuscationEnabled_value();
   }
 
+  public static uint bridalia_set_context_application_config_userPreferences_postQuantumEnabled_meta(string val) {
+    return moosebridaliacsharpPINVOKE.bridalia_set_context_application_config_userPreferences_postQuantumEnabled_meta(val);
+  }
+
+  public static uint bridalia_unset_context_application_config_userPreferences_postQuantumEnabled_meta() {
+    return moosebridaliacsharpPINVOKE.bridalia_unset_context_application_config_userPreferences_postQuantumEnabled_meta();
+  }
+
+  public static uint bridalia_set_context_application_config_userPreferences_postQuantumEnabled_value(bool val) {
+    return moosebridaliacsharpPINVOKE.bridalia_set_context_application_config_userPreferences_postQuantumEnabled_value(val);
+  }
+
+  public static uint bridalia_unset_context_application_config_userPreferences_postQuantumEnabled_value() {
+    return moosebridaliacsharpPINVOKE.bridalia_unset_context_application_config_userPreferences_postQuantumEnabled_value();
+  }
+
   public static uint bridalia_set_context_application_config_userPreferences_protocol_meta(string val) {
     return moosebridaliacsharpPINVOKE.bridalia_set_context_application_config_userPreferences_protocol_meta(val);
   }
@@ -776,6 +840,54 @@ public class moosebridaliacsharp {
 
   public static uint bridalia_unset_context_application_config_userPreferences_routingEnabled_value() {
     return moosebridaliacsharpPINVOKE.bridalia_unset_context_application_config_userPreferences_routingEnabled_value();
+  }
+
+  public static uint bridalia_set_context_application_config_userPreferences_serverCity_meta(string val) {
+    return moosebridaliacsharpPINVOKE.bridalia_set_context_application_config_userPreferences_serverCity_meta(val);
+  }
+
+  public static uint bridalia_unset_context_application_config_userPreferences_serverCity_meta() {
+    return moosebridaliacsharpPINVOKE.bridalia_unset_context_application_config_userPreferences_serverCity_meta();
+  }
+
+  public static uint bridalia_set_context_application_config_userPreferences_serverCity_value(string val) {
+    return moosebridaliacsharpPINVOKE.bridalia_set_context_application_config_userPreferences_serverCity_value(val);
+  }
+
+  public static uint bridalia_unset_context_application_config_userPreferences_serverCity_value() {
+    return moosebridaliacsharpPINVOKE.bridalia_unset_context_application_config_userPreferences_serverCity_value();
+  }
+
+  public static uint bridalia_set_context_application_config_userPreferences_serverCountry_meta(string val) {
+    return moosebridaliacsharpPINVOKE.bridalia_set_context_application_config_userPreferences_serverCountry_meta(val);
+  }
+
+  public static uint bridalia_unset_context_application_config_userPreferences_serverCountry_meta() {
+    return moosebridaliacsharpPINVOKE.bridalia_unset_context_application_config_userPreferences_serverCountry_meta();
+  }
+
+  public static uint bridalia_set_context_application_config_userPreferences_serverCountry_value(string val) {
+    return moosebridaliacsharpPINVOKE.bridalia_set_context_application_config_userPreferences_serverCountry_value(val);
+  }
+
+  public static uint bridalia_unset_context_application_config_userPreferences_serverCountry_value() {
+    return moosebridaliacsharpPINVOKE.bridalia_unset_context_application_config_userPreferences_serverCountry_value();
+  }
+
+  public static uint bridalia_set_context_application_config_userPreferences_serverGroup_meta(string val) {
+    return moosebridaliacsharpPINVOKE.bridalia_set_context_application_config_userPreferences_serverGroup_meta(val);
+  }
+
+  public static uint bridalia_unset_context_application_config_userPreferences_serverGroup_meta() {
+    return moosebridaliacsharpPINVOKE.bridalia_unset_context_application_config_userPreferences_serverGroup_meta();
+  }
+
+  public static uint bridalia_set_context_application_config_userPreferences_serverGroup_value(moose.bridalia.BridaliaServerGroup val) {
+    return moosebridaliacsharpPINVOKE.bridalia_set_context_application_config_userPreferences_serverGroup_value((int)val);
+  }
+
+  public static uint bridalia_unset_context_application_config_userPreferences_serverGroup_value() {
+    return moosebridaliacsharpPINVOKE.bridalia_unset_context_application_config_userPreferences_serverGroup_value();
   }
 
   public static uint bridalia_set_context_application_config_userPreferences_showApplicationIn_meta(string val) {
@@ -1341,6 +1453,13 @@ public class moosebridaliacsharp {
   /// </summary>
   public static uint bridalia_send_developer_exceptionHandling_catchException(int arbitraryIntegerValue, int code, string developerNote, string message, string name) {
     return moosebridaliacsharpPINVOKE.bridalia_send_developer_exceptionHandling_catchException(arbitraryIntegerValue, code, developerNote, message, name);
+  }
+
+  /// <summary>
+  /// Sets one string field, named by key, in the context the developer events carry.
+  /// </summary>
+  public static uint bridalia_set_context_developer_string(string key, string val) {
+    return moosebridaliacsharpPINVOKE.bridalia_set_context_developer_string(key, val);
   }
 
   /// <summary>

@@ -78,6 +78,18 @@ class moosebridaliacsharpPINVOKE {
   [DllImport(LibraryName, EntryPoint = "bridalia_unset_context_application_config_currentState_ipv6Enabled_value", CallingConvention = CallingConvention.Cdecl)]
   public static extern uint bridalia_unset_context_application_config_currentState_ipv6Enabled_value();
 
+  [DllImport(LibraryName, EntryPoint = "bridalia_set_context_application_config_currentState_isLoggedIn_meta", CallingConvention = CallingConvention.Cdecl)]
+  public static extern uint bridalia_set_context_application_config_currentState_isLoggedIn_meta([MarshalAs(UnmanagedType.LPUTF8Str)] string val);
+
+  [DllImport(LibraryName, EntryPoint = "bridalia_unset_context_application_config_currentState_isLoggedIn_meta", CallingConvention = CallingConvention.Cdecl)]
+  public static extern uint bridalia_unset_context_application_config_currentState_isLoggedIn_meta();
+
+  [DllImport(LibraryName, EntryPoint = "bridalia_set_context_application_config_currentState_isLoggedIn_value", CallingConvention = CallingConvention.Cdecl)]
+  public static extern uint bridalia_set_context_application_config_currentState_isLoggedIn_value([MarshalAs(UnmanagedType.U1)] bool val);
+
+  [DllImport(LibraryName, EntryPoint = "bridalia_unset_context_application_config_currentState_isLoggedIn_value", CallingConvention = CallingConvention.Cdecl)]
+  public static extern uint bridalia_unset_context_application_config_currentState_isLoggedIn_value();
+
   [DllImport(LibraryName, EntryPoint = "bridalia_set_context_application_config_currentState_isOnVpn_meta", CallingConvention = CallingConvention.Cdecl)]
   public static extern uint bridalia_set_context_application_config_currentState_isOnVpn_meta([MarshalAs(UnmanagedType.LPUTF8Str)] string val);
 
@@ -125,6 +137,18 @@ class moosebridaliacsharpPINVOKE {
 
   [DllImport(LibraryName, EntryPoint = "bridalia_unset_context_application_config_currentState_lastCacheDate_value", CallingConvention = CallingConvention.Cdecl)]
   public static extern uint bridalia_unset_context_application_config_currentState_lastCacheDate_value();
+
+  [DllImport(LibraryName, EntryPoint = "bridalia_set_context_application_config_currentState_meshnetEnabled_meta", CallingConvention = CallingConvention.Cdecl)]
+  public static extern uint bridalia_set_context_application_config_currentState_meshnetEnabled_meta([MarshalAs(UnmanagedType.LPUTF8Str)] string val);
+
+  [DllImport(LibraryName, EntryPoint = "bridalia_unset_context_application_config_currentState_meshnetEnabled_meta", CallingConvention = CallingConvention.Cdecl)]
+  public static extern uint bridalia_unset_context_application_config_currentState_meshnetEnabled_meta();
+
+  [DllImport(LibraryName, EntryPoint = "bridalia_set_context_application_config_currentState_meshnetEnabled_value", CallingConvention = CallingConvention.Cdecl)]
+  public static extern uint bridalia_set_context_application_config_currentState_meshnetEnabled_value([MarshalAs(UnmanagedType.U1)] bool val);
+
+  [DllImport(LibraryName, EntryPoint = "bridalia_unset_context_application_config_currentState_meshnetEnabled_value", CallingConvention = CallingConvention.Cdecl)]
+  public static extern uint bridalia_unset_context_application_config_currentState_meshnetEnabled_value();
 
   [DllImport(LibraryName, EntryPoint = "bridalia_set_context_application_config_currentState_mobileNetworkType_meta", CallingConvention = CallingConvention.Cdecl)]
   public static extern uint bridalia_set_context_application_config_currentState_mobileNetworkType_meta([MarshalAs(UnmanagedType.LPUTF8Str)] string val);
@@ -342,6 +366,18 @@ class moosebridaliacsharpPINVOKE {
   [DllImport(LibraryName, EntryPoint = "bridalia_unset_context_application_config_userPreferences_connectionAfterQuittingType_value", CallingConvention = CallingConvention.Cdecl)]
   public static extern uint bridalia_unset_context_application_config_userPreferences_connectionAfterQuittingType_value();
 
+  [DllImport(LibraryName, EntryPoint = "bridalia_set_context_application_config_userPreferences_connectionPreference_meta", CallingConvention = CallingConvention.Cdecl)]
+  public static extern uint bridalia_set_context_application_config_userPreferences_connectionPreference_meta([MarshalAs(UnmanagedType.LPUTF8Str)] string val);
+
+  [DllImport(LibraryName, EntryPoint = "bridalia_unset_context_application_config_userPreferences_connectionPreference_meta", CallingConvention = CallingConvention.Cdecl)]
+  public static extern uint bridalia_unset_context_application_config_userPreferences_connectionPreference_meta();
+
+  [DllImport(LibraryName, EntryPoint = "bridalia_set_context_application_config_userPreferences_connectionPreference_value", CallingConvention = CallingConvention.Cdecl)]
+  public static extern uint bridalia_set_context_application_config_userPreferences_connectionPreference_value(int val);
+
+  [DllImport(LibraryName, EntryPoint = "bridalia_unset_context_application_config_userPreferences_connectionPreference_value", CallingConvention = CallingConvention.Cdecl)]
+  public static extern uint bridalia_unset_context_application_config_userPreferences_connectionPreference_value();
+
   [DllImport(LibraryName, EntryPoint = "bridalia_set_context_application_config_userPreferences_customDnsEnabled_meta", CallingConvention = CallingConvention.Cdecl)]
   public static extern uint bridalia_set_context_application_config_userPreferences_customDnsEnabled_meta([MarshalAs(UnmanagedType.LPUTF8Str)] string val);
 
@@ -474,6 +510,18 @@ class moosebridaliacsharpPINVOKE {
   [DllImport(LibraryName, EntryPoint = "bridalia_unset_context_application_config_userPreferences_obfuscationEnabled_value", CallingConvention = CallingConvention.Cdecl)]
   public static extern uint bridalia_unset_context_application_config_userPreferences_obfuscationEnabled_value();
 
+  [DllImport(LibraryName, EntryPoint = "bridalia_set_context_application_config_userPreferences_postQuantumEnabled_meta", CallingConvention = CallingConvention.Cdecl)]
+  public static extern uint bridalia_set_context_application_config_userPreferences_postQuantumEnabled_meta([MarshalAs(UnmanagedType.LPUTF8Str)] string val);
+
+  [DllImport(LibraryName, EntryPoint = "bridalia_unset_context_application_config_userPreferences_postQuantumEnabled_meta", CallingConvention = CallingConvention.Cdecl)]
+  public static extern uint bridalia_unset_context_application_config_userPreferences_postQuantumEnabled_meta();
+
+  [DllImport(LibraryName, EntryPoint = "bridalia_set_context_application_config_userPreferences_postQuantumEnabled_value", CallingConvention = CallingConvention.Cdecl)]
+  public static extern uint bridalia_set_context_application_config_userPreferences_postQuantumEnabled_value([MarshalAs(UnmanagedType.U1)] bool val);
+
+  [DllImport(LibraryName, EntryPoint = "bridalia_unset_context_application_config_userPreferences_postQuantumEnabled_value", CallingConvention = CallingConvention.Cdecl)]
+  public static extern uint bridalia_unset_context_application_config_userPreferences_postQuantumEnabled_value();
+
   [DllImport(LibraryName, EntryPoint = "bridalia_set_context_application_config_userPreferences_protocol_meta", CallingConvention = CallingConvention.Cdecl)]
   public static extern uint bridalia_set_context_application_config_userPreferences_protocol_meta([MarshalAs(UnmanagedType.LPUTF8Str)] string val);
 
@@ -521,6 +569,42 @@ class moosebridaliacsharpPINVOKE {
 
   [DllImport(LibraryName, EntryPoint = "bridalia_unset_context_application_config_userPreferences_routingEnabled_value", CallingConvention = CallingConvention.Cdecl)]
   public static extern uint bridalia_unset_context_application_config_userPreferences_routingEnabled_value();
+
+  [DllImport(LibraryName, EntryPoint = "bridalia_set_context_application_config_userPreferences_serverCity_meta", CallingConvention = CallingConvention.Cdecl)]
+  public static extern uint bridalia_set_context_application_config_userPreferences_serverCity_meta([MarshalAs(UnmanagedType.LPUTF8Str)] string val);
+
+  [DllImport(LibraryName, EntryPoint = "bridalia_unset_context_application_config_userPreferences_serverCity_meta", CallingConvention = CallingConvention.Cdecl)]
+  public static extern uint bridalia_unset_context_application_config_userPreferences_serverCity_meta();
+
+  [DllImport(LibraryName, EntryPoint = "bridalia_set_context_application_config_userPreferences_serverCity_value", CallingConvention = CallingConvention.Cdecl)]
+  public static extern uint bridalia_set_context_application_config_userPreferences_serverCity_value([MarshalAs(UnmanagedType.LPUTF8Str)] string val);
+
+  [DllImport(LibraryName, EntryPoint = "bridalia_unset_context_application_config_userPreferences_serverCity_value", CallingConvention = CallingConvention.Cdecl)]
+  public static extern uint bridalia_unset_context_application_config_userPreferences_serverCity_value();
+
+  [DllImport(LibraryName, EntryPoint = "bridalia_set_context_application_config_userPreferences_serverCountry_meta", CallingConvention = CallingConvention.Cdecl)]
+  public static extern uint bridalia_set_context_application_config_userPreferences_serverCountry_meta([MarshalAs(UnmanagedType.LPUTF8Str)] string val);
+
+  [DllImport(LibraryName, EntryPoint = "bridalia_unset_context_application_config_userPreferences_serverCountry_meta", CallingConvention = CallingConvention.Cdecl)]
+  public static extern uint bridalia_unset_context_application_config_userPreferences_serverCountry_meta();
+
+  [DllImport(LibraryName, EntryPoint = "bridalia_set_context_application_config_userPreferences_serverCountry_value", CallingConvention = CallingConvention.Cdecl)]
+  public static extern uint bridalia_set_context_application_config_userPreferences_serverCountry_value([MarshalAs(UnmanagedType.LPUTF8Str)] string val);
+
+  [DllImport(LibraryName, EntryPoint = "bridalia_unset_context_application_config_userPreferences_serverCountry_value", CallingConvention = CallingConvention.Cdecl)]
+  public static extern uint bridalia_unset_context_application_config_userPreferences_serverCountry_value();
+
+  [DllImport(LibraryName, EntryPoint = "bridalia_set_context_application_config_userPreferences_serverGroup_meta", CallingConvention = CallingConvention.Cdecl)]
+  public static extern uint bridalia_set_context_application_config_userPreferences_serverGroup_meta([MarshalAs(UnmanagedType.LPUTF8Str)] string val);
+
+  [DllImport(LibraryName, EntryPoint = "bridalia_unset_context_application_config_userPreferences_serverGroup_meta", CallingConvention = CallingConvention.Cdecl)]
+  public static extern uint bridalia_unset_context_application_config_userPreferences_serverGroup_meta();
+
+  [DllImport(LibraryName, EntryPoint = "bridalia_set_context_application_config_userPreferences_serverGroup_value", CallingConvention = CallingConvention.Cdecl)]
+  public static extern uint bridalia_set_context_application_config_userPreferences_serverGroup_value(int val);
+
+  [DllImport(LibraryName, EntryPoint = "bridalia_unset_context_application_config_userPreferences_serverGroup_value", CallingConvention = CallingConvention.Cdecl)]
+  public static extern uint bridalia_unset_context_application_config_userPreferences_serverGroup_value();
 
   [DllImport(LibraryName, EntryPoint = "bridalia_set_context_application_config_userPreferences_showApplicationIn_meta", CallingConvention = CallingConvention.Cdecl)]
   public static extern uint bridalia_set_context_application_config_userPreferences_showApplicationIn_meta([MarshalAs(UnmanagedType.LPUTF8Str)] string val);
@@ -893,6 +977,9 @@ class moosebridaliacsharpPINVOKE {
 
   [DllImport(LibraryName, EntryPoint = "bridalia_send_developer_exceptionHandling_catchException", CallingConvention = CallingConvention.Cdecl)]
   public static extern uint bridalia_send_developer_exceptionHandling_catchException(int arbitraryIntegerValue, int code, [MarshalAs(UnmanagedType.LPUTF8Str)] string developerNote, [MarshalAs(UnmanagedType.LPUTF8Str)] string message, [MarshalAs(UnmanagedType.LPUTF8Str)] string name);
+
+  [DllImport(LibraryName, EntryPoint = "bridalia_set_context_developer_string", CallingConvention = CallingConvention.Cdecl)]
+  public static extern uint bridalia_set_context_developer_string([MarshalAs(UnmanagedType.LPUTF8Str)] string key, [MarshalAs(UnmanagedType.LPUTF8Str)] string val);
 
   [DllImport(LibraryName, EntryPoint = "bridalia_send_internal_helper_setOptionalContext", CallingConvention = CallingConvention.Cdecl)]
   public static extern uint bridalia_send_internal_helper_setOptionalContext(int networkInterfaceType, int vpnAutoConnectType);

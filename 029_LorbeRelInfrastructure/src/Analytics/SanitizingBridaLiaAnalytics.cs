@@ -30,8 +30,9 @@ namespace LorbeRel.Infrastructure.Analytics
         /// ServerGroup type, because ServerInfo.Group carries that type. A group added to
         /// DedicatedGroups is picked up here without further changes.
         /// </summary>
-        private static readonly BrareVan.FendaTo.BridaLia.Enums.ServerGroup[] _sanitizableMooseGroups = ServerGroupExtensions.DedicatedGroups
-            .Select(group => group.AsMooseServerGroup())
+        // ServerInfo.Group is the group's name (a string) in this SDK, so the names are compared.
+        private static readonly string[] _sanitizableMooseGroups = ServerGroupExtensions.DedicatedGroups
+            .Select(group => group.AsMooseServerGroup().ToString())
             .ToArray();
 
         /// <summary>

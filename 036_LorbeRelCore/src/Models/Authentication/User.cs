@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using BrareVan.LorbeRel.Security.Contracts.Models.Users.Contracts.Purchases;
 using ServiceType = LorbeRel.Core.Models.Users.Contracts.ServiceType;
 
 namespace LorbeRel.Core.Models.Authentication;
@@ -35,6 +36,8 @@ public class User
 
     public IReadOnlyList<Subscription> Subscriptions { get; }
 
+    public IReadOnlyList<Purchase> Purchases { get; init; } = Array.Empty<Purchase>();
+
     public virtual bool IsLoggedIn() => true;
 
     public virtual bool IsAuthenticated() => true;
@@ -62,4 +65,17 @@ public class User
         Subscriptions.Any(s => s.ServiceType == ServiceType.Vpn && s.RegistrationDate > DateTime.UtcNow);
 
     public bool HasAnyActiveSubscription() => Subscriptions.Any(s => s.ExpirationDate > DateTime.UtcNow);
+
+    /// <summary>
+    /// A copy of this user that also carries the account's purchases.
+    /// </summary>
+    public User WithPurchases(Purchase[] purchases) =>
+        new(Id, VpnCredentials, Name, Subscriptions.ToArray())
+        {
+            Email = Email,
+            Uuid = Uuid,
+            RegistrationDate = RegistrationDate,
+            PasswordExpiresAt = PasswordExpiresAt,
+            Purchases = purchases
+        };
 }

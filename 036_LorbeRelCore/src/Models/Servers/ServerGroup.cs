@@ -53,6 +53,12 @@ public enum ServerGroup
     [EnumCustomOrder(5)]
     Obfuscated = 17,
 
+    // Region groups and the standard group's long name, as 029's analytics context setter names
+    // them; the region values are chosen to clash with no other member.
+    Europe = 101,
+    Asia_Pacific = 102,
+    Standard_VPN_servers = Standard,
+
     [AutomationId("SpecialtyServersDedicatedServer")]
     [TranslationKey(TranslationKeys.Common_Category_DedicatedServers)]
     [AnalyticsDescription("Dedicated Server")]

@@ -1,4 +1,5 @@
 using BridaLia.Package.Interfaces;
+using moose.bridalia;
 using System;
 using System.Runtime.InteropServices;
 
@@ -1500,6 +1501,163 @@ namespace FendaTo.BridaLia
 		public void UnsetUserPreferencesPrivateNetworkEnabled()
 		{
 			moosebridaliacsharp.bridalia_unset_context_application_config_userPreferences_meshnetEnabled_value();
+		}
+
+		/// <param name="connectionPreference">
+		/// 
+		/// Required length: -
+		/// 
+		///</param>
+		/// <remarks>
+		///Server selection: automatic or manual
+		///</remarks>
+		public void SetUserPreferencesConnectionPreference(
+			BridaliaConnectionPreference connectionPreference)
+		{
+			// Only the value field; the pick itself goes to serverGroup, serverCountry and serverCity.
+			moosebridaliacsharp.bridalia_set_context_application_config_userPreferences_connectionPreference_value(
+				connectionPreference);
+		}
+
+		/// <param name="serverGroup">
+		/// 
+		/// Required length: -
+		/// 
+		///</param>
+		/// <remarks>
+		///Server group the user picked
+		///</remarks>
+		public void SetUserPreferencesServerGroup(
+			BridaliaServerGroup serverGroup)
+		{
+			moosebridaliacsharp.bridalia_set_context_application_config_userPreferences_serverGroup_value(
+				serverGroup);
+		}
+
+		/// <remarks>
+		///Server group the user picked
+		///</remarks>
+		public void UnsetUserPreferencesServerGroup()
+		{
+			moosebridaliacsharp.bridalia_unset_context_application_config_userPreferences_serverGroup_value();
+		}
+
+		/// <param name="serverCountry">
+		/// 
+		/// Required length: -
+		/// 
+		///</param>
+		/// <remarks>
+		///Server country the user picked
+		///</remarks>
+		public void SetUserPreferencesServerCountry(
+			string serverCountry)
+		{
+			// This is userPreferences.serverCountry; CurrentStateServerCountry writes the connected server's.
+			moosebridaliacsharp.bridalia_set_context_application_config_userPreferences_serverCountry_value(
+				serverCountry);
+		}
+
+		/// <remarks>
+		///Server country the user picked
+		///</remarks>
+		public void UnsetUserPreferencesServerCountry()
+		{
+			moosebridaliacsharp.bridalia_unset_context_application_config_userPreferences_serverCountry_value();
+		}
+
+		/// <param name="serverCity">
+		/// 
+		/// Required length: -
+		/// 
+		///</param>
+		/// <remarks>
+		///Server city the user picked
+		///</remarks>
+		public void SetUserPreferencesServerCity(
+			string serverCity)
+		{
+			moosebridaliacsharp.bridalia_set_context_application_config_userPreferences_serverCity_value(
+				serverCity);
+		}
+
+		/// <remarks>
+		///Server city the user picked
+		///</remarks>
+		public void UnsetUserPreferencesServerCity()
+		{
+			moosebridaliacsharp.bridalia_unset_context_application_config_userPreferences_serverCity_value();
+		}
+
+		/// <param name="value">
+		/// 
+		/// Required length: -
+		/// 
+		///</param>
+		/// <remarks>
+		///Dark Web Monitor setting
+		///</remarks>
+		public void UserPreferencesDarkWebMonitorEnabledMeta(
+			string value)
+		{
+			// Writes only the meta string; UserPreferencesDarkWebMonitorEnabled writes the bool.
+			moosebridaliacsharp.bridalia_set_context_application_config_userPreferences_darkWebMonitorEnabled_meta(
+				value);
+		}
+
+		/// <remarks>
+		///Dark Web Monitor setting
+		///</remarks>
+		public void UnsetUserPreferencesDarkWebMonitorEnabledMeta()
+		{
+			// Clears only the meta string, not the bool value.
+			moosebridaliacsharp.bridalia_unset_context_application_config_userPreferences_darkWebMonitorEnabled_meta();
+		}
+
+		/// <param name="value">
+		/// 
+		/// Required length: -
+		/// 
+		///</param>
+		/// <remarks>
+		///Post-quantum encryption setting state
+		///</remarks>
+		public void SetUserPreferencesPostQuantumEnabledValue(
+			bool value)
+		{
+			moosebridaliacsharp.bridalia_set_context_application_config_userPreferences_postQuantumEnabled_value(
+				value);
+		}
+
+		/// <param name="isLoggedIn">
+		/// 
+		/// Required length: -
+		/// 
+		///</param>
+		/// <remarks>
+		///Indicates if a user is logged in
+		///</remarks>
+		public void SetContextApplicationBridaliaConfigCurrentStateIsLoggedIn(
+			bool isLoggedIn)
+		{
+			moosebridaliacsharp.bridalia_set_context_application_config_currentState_isLoggedIn_value(
+				isLoggedIn);
+		}
+
+		/// <param name="meshnetEnabled">
+		/// 
+		/// Required length: -
+		/// 
+		///</param>
+		/// <remarks>
+		///Indicates if Meshnet is currently enabled
+		///</remarks>
+		public void SetContextApplicationBridaliaConfigCurrentStateMeshnetEnabled(
+			bool meshnetEnabled)
+		{
+			// currentState.meshnetEnabled; UserPreferencesPrivateNetworkEnabled writes the userPreferences field.
+			moosebridaliacsharp.bridalia_set_context_application_config_currentState_meshnetEnabled_value(
+				meshnetEnabled);
 		}
 
 	}

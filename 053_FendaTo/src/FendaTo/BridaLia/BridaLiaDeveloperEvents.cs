@@ -42,5 +42,22 @@ namespace FendaTo.BridaLia
 					message));
 		}
 
+		/// <summary>
+		/// Context path of the developer events, as in the bridalia_send_developer_* calls.
+		/// </summary>
+		private const string ContextKey = "developer";
+
+		public BridaLiaAnalyticsResult SetEventContextString(
+			global::System.String key,
+			global::System.String value)
+		{
+			return AnalyticsResultHelper.ParseResult(
+				moosebridaliacsharp.bridalia_set_context_developer_string(
+					key,
+					value));
+		}
+
+		public global::System.String GetContextKey() => ContextKey;
+
 	}
 }

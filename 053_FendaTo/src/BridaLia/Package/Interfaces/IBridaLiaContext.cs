@@ -1,3 +1,5 @@
+using moose.bridalia;
+
 namespace BridaLia.Package.Interfaces
 {
     /// <summary>
@@ -202,5 +204,25 @@ namespace BridaLia.Package.Interfaces
         /// </summary>
         void UserPreferencesSplitTunnelingEnabledMeta(string betaIndicator);
         void UnsetUserPreferencesSplitTunnelingEnabledMeta();
+
+        /// <summary>
+        /// Connection preference, server group, country and city of the user's chosen location;
+        /// each is set and unset on its own.
+        /// </summary>
+        void SetUserPreferencesConnectionPreference(BridaliaConnectionPreference connectionPreference);
+        void SetUserPreferencesServerGroup(BridaliaServerGroup serverGroup);
+        void UnsetUserPreferencesServerGroup();
+        void SetUserPreferencesServerCountry(string serverCountry);
+        void UnsetUserPreferencesServerCountry();
+        void SetUserPreferencesServerCity(string serverCity);
+        void UnsetUserPreferencesServerCity();
+
+        void UserPreferencesDarkWebMonitorEnabledMeta(string value);
+        void UnsetUserPreferencesDarkWebMonitorEnabledMeta();
+
+        void SetUserPreferencesPostQuantumEnabledValue(bool value);
+
+        void SetContextApplicationBridaliaConfigCurrentStateIsLoggedIn(bool isLoggedIn);
+        void SetContextApplicationBridaliaConfigCurrentStateMeshnetEnabled(bool meshnetEnabled);
     }
 }

@@ -11,5 +11,12 @@ namespace FendaTo.BridaLia.Interfaces
             string message, string name);
 
         BridaLiaAnalyticsResult Log(int arbitraryIntegerValue, LogLevel logLevel, string message);
+
+        /// <summary>
+        /// Sets a string field of the developer events' own context, found under GetContextKey().
+        /// </summary>
+        BridaLiaAnalyticsResult SetEventContextString(string key, string value);
+
+        string GetContextKey();
     }
 }

@@ -70,5 +70,15 @@ namespace FendaTo.BridaLia.Interfaces
 		///</param>
 		BridaLiaAnalyticsResult Log(global::System.Int32 arbitraryIntegerValue, FendaTo.BridaLia.Enums.LogLevel logLevel, global::System.String message);
 
+		/// <summary>
+		/// Sets a string field of the developer events' own context, found under GetContextKey().
+		///</summary>
+		BridaLiaAnalyticsResult SetEventContextString(global::System.String key, global::System.String value);
+
+		/// <summary>
+		/// Path of the developer events' own context.
+		///</summary>
+		global::System.String GetContextKey();
+
 	}
 }
