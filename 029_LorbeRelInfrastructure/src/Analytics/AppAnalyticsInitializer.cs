@@ -17,7 +17,6 @@ using LorbeRel.Core.Contracts.Interfaces.Startup;
 using LorbeRel.Core.Contracts.Models.Parallel;
 using LorbeRel.Core.Errors;
 using LorbeRel.Infrastructure.FendaTo;
-using FendaTo.BridaLia.Enums;
 using LorbeRel.Core.Interfaces.Startup;
 using IBeforeStartup = LorbeRel.Core.Contracts.Interfaces.Startup.IBeforeStartup;
 

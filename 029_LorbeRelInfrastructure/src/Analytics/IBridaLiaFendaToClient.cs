@@ -1,6 +1,6 @@
 using System.Threading;
 using System.Threading.Tasks;
-using FendaTo.BridaLia.Enums;
+using FendaTo.Core.Enums;
 using LorbeRel.Core.Models.Authentication;
 using LorbeRel.Infrastructure.FendaTo;
 

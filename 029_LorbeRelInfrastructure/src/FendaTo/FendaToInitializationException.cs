@@ -7,7 +7,7 @@ public class FendaToInitializationException : Exception
     public FendaToInitializationException(
         string message,
         int attempts,
-        global::FendaTo.BridaLia.Enums.BridaLiaAnalyticsResult result,
+        global::FendaTo.Core.Enums.BridaLiaAnalyticsResult result,
         FendaToTrackerErrorRecord? lastInitError = null)
         : base(message)
     {

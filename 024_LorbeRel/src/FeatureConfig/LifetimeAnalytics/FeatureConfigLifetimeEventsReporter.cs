@@ -7,7 +7,6 @@ using Microsoft.Extensions.Options;
 using FendaTo.Core.Enums;
 using FendaTo.Core.Interfaces;
 using LorbeRel.Service.Contracts.Models.Settings;
-using FendaTo.BridaLia.Enums;
 using IDeveloperAnalytics = FendaTo.Core.Interfaces.IDeveloperAnalytics;
 
 namespace LorbeRel.FeatureConfig.LifetimeAnalytics;

@@ -1,5 +1,6 @@
 using FendaTo.Core.Enums;
 using FendaTo.BridaLia.Enums;
+using BridaLiaAnalyticsResult = FendaTo.BridaLia.Enums.BridaLiaAnalyticsResult;
 using FendaTo.BridaLia.Interfaces;
 using FendaTo.BridaLia.Internal;
 using System;

@@ -77,11 +77,6 @@ namespace FendaTo.BridaLia.Enums
         SuccessButDatabaseDeleted = 101,
         SuccessButContextDeleted = 102,
         SuccessButCurrentTrackerContextDeleted = 103,
-        // Not in the known native list; values chosen to clash with no other member here.
-        GenericError = 1,
-        StorageCreationFailed = 6,
-        // The code FlushChangesResult names TracerIsDisabled.
-        ReportingDisabled = 0x11,
         WrapperCaughtException = int.MaxValue - 1,
         Unknown = int.MaxValue
     }
