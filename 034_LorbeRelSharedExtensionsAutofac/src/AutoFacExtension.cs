@@ -21,6 +21,21 @@ public static class AutoFacExtension
         return new FluentContainerBuilder(builder, false);
     }
 
+    /// <summary>
+    /// Runs the registrations of the given chain on a singleton builder.
+    /// </summary>
+    public static ContainerBuilder Singletons(this ContainerBuilder builder, Action<FluentContainerBuilder> registrations)
+    {
+        registrations(new FluentContainerBuilder(builder, true));
+        return builder;
+    }
+
+    public static ContainerBuilder Transients(this ContainerBuilder builder, Action<FluentContainerBuilder> registrations)
+    {
+        registrations(new FluentContainerBuilder(builder, false));
+        return builder;
+    }
+
     public static ModuleBuilder Modules(this ContainerBuilder builder)
     {
         return new ModuleBuilder(builder);

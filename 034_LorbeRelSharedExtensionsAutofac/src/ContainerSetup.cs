@@ -65,4 +65,27 @@ internal static class ContainerSetup
             registrationBuilder.SingleInstance();
         }
     }
+
+    /// <summary>
+    /// registerAfterConcreteResolves: the interfaces are registered as a delegate resolving the
+    /// concrete registration, so each interface hands out the concrete type's instance.
+    /// </summary>
+    internal static void Options<TImpl>(ContainerBuilder builder, IRegistrationBuilder<TImpl, ConcreteReflectionActivatorData, SingleRegistrationStyle> registrationBuilder, bool registerAfterConcreteResolves, bool externallyOwned)
+        where TImpl : notnull
+    {
+        if (externallyOwned)
+        {
+            registrationBuilder.ExternallyOwned();
+        }
+
+        if (registerAfterConcreteResolves)
+        {
+            registrationBuilder.AsSelf();
+            var interfaces = typeof(TImpl).GetInterfaces().Where(i => i != typeof(IDisposable) && i != typeof(IAsyncDisposable)).ToArray();
+            if (interfaces.Length > 0)
+            {
+                builder.Register(c => c.Resolve<TImpl>()).As(interfaces).ExternallyOwned();
+            }
+        }
+    }
 }

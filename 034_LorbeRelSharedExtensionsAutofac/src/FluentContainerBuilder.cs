@@ -6,6 +6,9 @@ namespace LorbeRel.Shared.Extensions.Autofac;
 /// <summary>
 /// Holds only a reference to the ContainerBuilder, so the copies returned by each call write to the
 /// same builder.
+/// The newer named options: registerType = asSelf, registerInterface = asImplementedInterfaces,
+/// eagerStart/instantiateEagerly = autoActivate (lazy: true keeps it unbuilt until first resolve),
+/// singleInstance overrides the chain's lifetime, withIoCProxy also exposes the type as itself.
 /// </summary>
 public readonly struct FluentContainerBuilder
 {
@@ -26,10 +29,20 @@ public readonly struct FluentContainerBuilder
             SingleRegistrationStyle>>? setup = null,
         bool asImplementedInterfaces = false,
         bool asSelf = false,
-        bool autoActivate = false)
+        bool autoActivate = false,
+        bool registerType = false,
+        bool registerInterface = false,
+        bool eagerStart = false,
+        bool? singleInstance = null,
+        bool lazy = false,
+        bool withIoCProxy = false,
+        bool registerAfterConcreteResolves = false,
+        bool externallyOwned = false)
         where TImpl : TInterface
     {
-        ContainerSetup.BuilderAndInterfaces(_builder.RegisterType<TImpl>().As<TInterface>(), asImplementedInterfaces, asSelf, autoActivate, setup, _isSingleton);
+        var registration = _builder.RegisterType<TImpl>().As<TInterface>();
+        ContainerSetup.BuilderAndInterfaces(registration, asImplementedInterfaces || registerInterface, asSelf || registerType || withIoCProxy, (autoActivate || eagerStart) && !lazy, setup, singleInstance ?? _isSingleton);
+        ContainerSetup.Options(_builder, registration, registerAfterConcreteResolves, externallyOwned);
         // Returns a copy of the struct; chaining works because the builder reference is shared.
         return this;
     }
@@ -39,11 +52,21 @@ public readonly struct FluentContainerBuilder
             SingleRegistrationStyle>>? setup = null,
         bool asImplementedInterfaces = false,
         bool asSelf = false,
-        bool autoActivate = false)
+        bool autoActivate = false,
+        bool registerType = false,
+        bool registerInterface = false,
+        bool eagerStart = false,
+        bool? singleInstance = null,
+        bool lazy = false,
+        bool withIoCProxy = false,
+        bool registerAfterConcreteResolves = false,
+        bool externallyOwned = false)
         where TImpl : TInterface, TInterface2
     {
         // One component serves both interfaces; under Singletons both resolve to the same object.
-        ContainerSetup.BuilderAndInterfaces(_builder.RegisterType<TImpl>().As<TInterface>().As<TInterface2>(), asImplementedInterfaces, asSelf, autoActivate, setup, _isSingleton);
+        var registration = _builder.RegisterType<TImpl>().As<TInterface>().As<TInterface2>();
+        ContainerSetup.BuilderAndInterfaces(registration, asImplementedInterfaces || registerInterface, asSelf || registerType || withIoCProxy, (autoActivate || eagerStart) && !lazy, setup, singleInstance ?? _isSingleton);
+        ContainerSetup.Options(_builder, registration, registerAfterConcreteResolves, externallyOwned);
         return this;
     }
     
@@ -52,11 +75,21 @@ public readonly struct FluentContainerBuilder
             SingleRegistrationStyle>>? setup = null,
         bool asImplementedInterfaces = false,
         bool asSelf = false,
-        bool autoActivate = false)
+        bool autoActivate = false,
+        bool registerType = false,
+        bool registerInterface = false,
+        bool eagerStart = false,
+        bool? singleInstance = null,
+        bool lazy = false,
+        bool withIoCProxy = false,
+        bool registerAfterConcreteResolves = false,
+        bool externallyOwned = false)
         where TImpl : class
     {
         // With no flags set the type is exposed as itself, Autofac's default when no As is given.
-        ContainerSetup.BuilderAndInterfaces(_builder.RegisterType<TImpl>(), asImplementedInterfaces, asSelf, autoActivate, setup, _isSingleton);
+        var registration = _builder.RegisterType<TImpl>();
+        ContainerSetup.BuilderAndInterfaces(registration, asImplementedInterfaces || registerInterface, asSelf || registerType || withIoCProxy, (autoActivate || eagerStart) && !lazy, setup, singleInstance ?? _isSingleton);
+        ContainerSetup.Options(_builder, registration, registerAfterConcreteResolves, externallyOwned);
         return this;
     }
     
@@ -82,10 +115,11 @@ public readonly struct FluentContainerBuilder
         bool asImplementedInterfaces = false,
         bool asSelf = false,
         bool autoActivate = false,
-        Action<IRegistrationBuilder<TInterface, SimpleActivatorData, SingleRegistrationStyle>>? setup = null)
+        Action<IRegistrationBuilder<TInterface, SimpleActivatorData, SingleRegistrationStyle>>? setup = null,
+        bool instantiateEagerly = false)
     where TInterface : class
     {
-        ContainerSetup.BuilderAndInterfacesSimple(_builder.Register(func).As<TInterface>(), asImplementedInterfaces, asSelf, autoActivate, setup, _isSingleton);
+        ContainerSetup.BuilderAndInterfacesSimple(_builder.Register(func).As<TInterface>(), asImplementedInterfaces, asSelf, autoActivate || instantiateEagerly, setup, _isSingleton);
         return this;
     }
 }
