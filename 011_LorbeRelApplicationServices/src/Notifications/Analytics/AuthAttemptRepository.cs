@@ -14,6 +14,7 @@ public sealed class AuthAttemptRepository : IAuthAttemptRepository
     private LoginAttempted? _lastLoginAttempt;
     private SignUpAttempted? _lastSignUpAttempt;
     private LastSetAttemptType _lastSet = LastSetAttemptType.None;
+    private readonly Queue<object> _queuedAttempts = new();
 
     /// <inheritdoc />
     public void SetLoginAttempt(LoginAttempted? value)
@@ -150,6 +151,33 @@ public sealed class AuthAttemptRepository : IAuthAttemptRepository
         }
 
         return false;
+    }
+
+    /// <inheritdoc />
+    public void AddAttempt(object attempt)
+    {
+        lock (_lock)
+        {
+            _queuedAttempts.Enqueue(attempt);
+        }
+    }
+
+    /// <inheritdoc />
+    public object? TakeOldestAttempt()
+    {
+        lock (_lock)
+        {
+            return _queuedAttempts.Count > 0 ? _queuedAttempts.Dequeue() : null;
+        }
+    }
+
+    /// <inheritdoc />
+    public void Clear()
+    {
+        lock (_lock)
+        {
+            _queuedAttempts.Clear();
+        }
     }
 
     private enum LastSetAttemptType

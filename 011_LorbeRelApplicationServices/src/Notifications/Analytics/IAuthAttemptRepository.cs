@@ -43,4 +43,19 @@ public interface IAuthAttemptRepository
     /// </summary>
     /// <param name="value">The last signup attempt.</param>
     public void SetSignUpAttempt(SignUpAttempted? value);
+
+    /// <summary>
+    /// Queues an attempt (login, sign-up or token renewal) to be timed when it resolves.
+    /// </summary>
+    public void AddAttempt(object attempt);
+
+    /// <summary>
+    /// Returns the oldest queued attempt and removes it, or null when none is queued.
+    /// </summary>
+    public object? TakeOldestAttempt();
+
+    /// <summary>
+    /// Drops every queued attempt.
+    /// </summary>
+    public void Clear();
 }

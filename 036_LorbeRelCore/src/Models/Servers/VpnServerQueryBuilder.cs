@@ -1,0 +1,105 @@
+using LorbeRel.Core.Models.Vpn;
+
+namespace LorbeRel.Core.Models.Servers;
+
+/// <summary>
+/// Fluent builder of a VpnServerQuery. Each call sets one filter; Build takes a snapshot, so the
+/// builder can go on being changed afterwards.
+/// </summary>
+public class VpnServerQueryBuilder
+{
+    private VpnProtocol? _protocol;
+    private ServerGroup _serverGroup;
+    private int? _countryId;
+    private int? _cityId;
+    private int? _specificServerId;
+    private bool _dedicatedIpExcluded;
+    private string? _dedicatedServerUuid;
+
+    public VpnServerQueryBuilder()
+    {
+    }
+
+    /// <summary>
+    /// Starts from every filter of an existing query.
+    /// </summary>
+    public VpnServerQueryBuilder(VpnServerQuery query)
+    {
+        _protocol = query.Protocol;
+        _serverGroup = query.ServerGroup;
+        _countryId = query.CountryId;
+        _cityId = query.CityId;
+        _specificServerId = query.SpecificServerID;
+        _dedicatedIpExcluded = query.DedicatedIpExcluded;
+        _dedicatedServerUuid = query.DedicatedServerUuid;
+    }
+
+    public VpnServerQueryBuilder OfServerGroup(ServerGroup serverGroup)
+    {
+        _serverGroup = serverGroup;
+        return this;
+    }
+
+    /// <summary>
+    /// The obfuscated protocol only runs on obfuscated servers; every other protocol uses the
+    /// standard group.
+    /// </summary>
+    public VpnServerQueryBuilder OfServerGroupByProtocol(VpnProtocol protocol)
+    {
+        _serverGroup = protocol.IsObfuscated() ? ServerGroup.Obfuscated : ServerGroup.Standard;
+        return this;
+    }
+
+    public VpnServerQueryBuilder OfVpnProtocol(VpnProtocol? protocol)
+    {
+        _protocol = protocol;
+        return this;
+    }
+
+    public VpnServerQueryBuilder InCountry(int? countryId)
+    {
+        _countryId = countryId;
+        return this;
+    }
+
+    public VpnServerQueryBuilder InCity(int? cityId)
+    {
+        _cityId = cityId;
+        return this;
+    }
+
+    public VpnServerQueryBuilder InSpecificServer(int? serverId)
+    {
+        _specificServerId = serverId;
+        return this;
+    }
+
+    public VpnServerQueryBuilder InSpecificDedicatedServerUuid(string? dedicatedServerUuid)
+    {
+        _dedicatedServerUuid = dedicatedServerUuid;
+        return this;
+    }
+
+    public VpnServerQueryBuilder ExcludeDedicatedIp()
+    {
+        _dedicatedIpExcluded = true;
+        return this;
+    }
+
+    /// <summary>
+    /// The default connection: the standard group with no location, server or dedicated server
+    /// pinned; the protocol is kept.
+    /// </summary>
+    public VpnServerQueryBuilder ForDefaultConnection()
+    {
+        _serverGroup = ServerGroup.Standard;
+        _countryId = null;
+        _cityId = null;
+        _specificServerId = null;
+        _dedicatedServerUuid = null;
+        return this;
+    }
+
+    public VpnServerQuery Build()
+        => new(_protocol, _serverGroup, _countryId, _cityId, _specificServerId, _dedicatedIpExcluded, _dedicatedServerUuid);
+}
