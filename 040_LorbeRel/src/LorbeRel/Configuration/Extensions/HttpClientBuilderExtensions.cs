@@ -2,6 +2,7 @@ using Autofac;
 using LorbeRel.Core.Interfaces.Updates;
 using Liberation.Configuration;
 using BrareVan.LorbeRel.Http;
+using BrareVan.LorbeRel.Infrastructure.Http;
 
 namespace LorbeRel.Configuration.Extensions;
 

@@ -5,6 +5,7 @@ using LorbeRel.Infrastructure.ThreatProtection.Clients.Ipc;
 using LorbeRel.Infrastructure.ThreatProtection.Interfaces;
 using LorbeRel.Shared.Extensions.Autofac;
 using System;
+using LorbeRel.Core.Interfaces.ThreatProtection;
 
 namespace LorbeRel.Configuration.Ioc;
 
@@ -20,22 +21,22 @@ public class GrpcClientModule : Module
         builder
             .Singletons()
             .Add<FileProtectionIpcClient, IFileProtectionIpcClient>()
-            .Add<FileProtectionClient, Core.Interfaces.ThreatProtection.MalwareDetection.IFileProtectionClient>()
+            .Add<FileProtectionClient, LorbeRel.Core.Interfaces.ThreatProtection.MalwareDetection.IFileProtectionClient>()
 
             .Add<ThreatProtectionSettingsIpcClient, IThreatProtectionSettingsIpcClient>()
-            .Add<ThreatProtectionSettingsClient, Core.Interfaces.ThreatProtection.IThreatProtectionSettingsClient>()
+            .Add<ThreatProtectionSettingsClient, LorbeRel.Core.Interfaces.ThreatProtection.IThreatProtectionSettingsClient>()
 
             .Add<WinServiceManagerIpcClient, IWinServiceManagerIpcClient>()
-            .Add<WinServiceManagerClient, Core.Interfaces.ThreatProtection.IWinServiceManagerClient>()
+            .Add<WinServiceManagerClient, LorbeRel.Core.Interfaces.ThreatProtection.IWinServiceManagerClient>()
 
             .Add<WebProtectionIpcClient, IWebProtectionIpcClient>()
-            .Add<WebProtectionClient, Core.Interfaces.ThreatProtection.IWebProtectionClient>()
+            .Add<WebProtectionClient, LorbeRel.Core.Interfaces.ThreatProtection.IWebProtectionClient>()
 
             .Add<VulnerabilityDetectionIpcClient, IVulnerabilityDetectionIpcClient>()
-            .Add<VulnerabilityDetectionClient, Core.Interfaces.ThreatProtection.IVulnerabilityDetectionClient>()
+            .Add<VulnerabilityDetectionClient, LorbeRel.Core.Interfaces.ThreatProtection.IVulnerabilityDetectionClient>()
 
             .Add<UtilitiesIpcClient, IUtilitiesIpcClient>()
-            .Add<UtilitiesClient, Core.Interfaces.ThreatProtection.IUtilitiesClient>()
+            .Add<UtilitiesClient, LorbeRel.Core.Interfaces.ThreatProtection.IUtilitiesClient>()
 
             .Add<ServiceChannelIpcClient, IServiceChannelIpcClient>()
             .Add<ServiceChannelClient, IServiceChannelClient>();

@@ -59,6 +59,12 @@ using LorbeRel.Application.Services.PreferredLocation;
 using Liberation.OS.Win32Services;
 using LorbeRel.Core.Localization;
 using Module = Autofac.Module;
+using LorbeRel.Core.Interfaces.Shell;
+using LorbeRel.Infrastructure.Windows.Processes;
+using LorbeRel.Infrastructure.Windows.Win32Service;
+using LorbeRel.Infrastructure.Windows.Settings.WCFService;
+using LorbeRel.Infrastructure.Windows.SplitTunneling;
+using LorbeRel.Infrastructure.Windows.ServiceInfo;
 
 namespace LorbeRel.Configuration.Ioc;
 

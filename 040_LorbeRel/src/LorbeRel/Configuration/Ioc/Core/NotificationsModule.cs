@@ -9,6 +9,7 @@ using LorbeRel.Core.Interfaces.NotificationCenter;
 using LorbeRel.Core.Interfaces.ToastNotifications;
 using LorbeRel.Shared.Extensions.Autofac;
 using BrareVan.LorbeRel.Notifications.Contracts;
+using LorbeRel.Core.Interfaces.InAppNotifications;
 
 namespace LorbeRel.Configuration.Ioc.Core;
 

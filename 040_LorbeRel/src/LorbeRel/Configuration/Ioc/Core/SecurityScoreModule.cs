@@ -2,6 +2,7 @@ using LorbeRel.Application.Services.SecurityScore;
 using LorbeRel.Core.Interfaces.SecurityScore;
 using LorbeRel.Shared.Extensions.Autofac;
 using Autofac;
+using LorbeRel.Application.Core.Services.SecurityScore;
 
 namespace LorbeRel.Configuration.Ioc.Core
 {

@@ -4,6 +4,7 @@ using LorbeRel.Application.Services.Settings;
 using LorbeRel.Application.UIServices.Settings;
 using LorbeRel.Core.Interfaces.Settings;
 using LorbeRel.Shared.Extensions.Autofac;
+using LorbeRel.Application.UIServices.KillSwitch;
 
 namespace LorbeRel.Configuration.Ioc.Core;
 

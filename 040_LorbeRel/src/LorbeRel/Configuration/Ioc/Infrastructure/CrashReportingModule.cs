@@ -39,7 +39,7 @@ internal class CrashReportingModule : Module
             .Add<AdditionalInfoCollector, IAdditionalInfoCollector>()
             .Add<BugsnagCrashReporting, ICrashReportingClient>(null, true)
             .Add<FendaToExceptionReportFilter>()
-            .Add<FendaToCrashReporting>()
+            .Add<FendaToCrashReportingV2>()
             .Add<ExceptionMessageSanitizer, IExceptionMessageSanitizer>()
             .Add<FeatureLookup, IExceptionFeature>()
             .Add<CrashReportingHub, ICrashReporting>()

@@ -9,6 +9,7 @@ using VpnStatsArgsInitializer = LorbeRel.Application.Services.Settings.VpnStatsA
 using LorbeRel.Application.UIServices.Settings;
 using UpdateChannelInitializer = LorbeRel.Application.Services.Settings.UpdateChannelInitializer;
 using UpdateChannelProvider = LorbeRel.Application.Services.Settings.UpdateChannelProvider;
+using LorbeRel.Infrastructure.Windows.Affiliates;
 
 namespace LorbeRel.Configuration.Ioc.Infrastructure;
 

@@ -14,6 +14,7 @@ using LorbeRel.Infrastructure.Windows.Restart.System;
 using LorbeRel.Infrastructure.Windows.ServiceChannelStatus;
 using LorbeRel.Infrastructure.Windows.Session;
 using LorbeRel.Shared.Extensions.Autofac;
+using LorbeRel.Core.Interfaces.Shell;
 
 namespace LorbeRel.Configuration.Ioc.Infrastructure;
 

@@ -1,6 +1,7 @@
 using AutoMapper;
 using LorbeRel.Core.Models.NotificationCenter;
 using LorbeRel.Infrastructure.LocalDatabase.NotificationCenterStorage;
+using LorbeRel.Core.Models.LocalDatabase.NotificationCenterStorage;
 
 namespace LorbeRel.Configuration.Ioc.MapperProfiles
 {

@@ -2,6 +2,7 @@ using Autofac;
 using LorbeRel.Application.ViewModels.BreachScanner;
 using LorbeRel.Application.ViewModels.BreachScanner.BreachScannerTabs;
 using LorbeRel.Shared.Extensions.Autofac;
+using LorbeRel.Application.Core.ViewModels.BreachScanner;
 
 namespace LorbeRel.Configuration.Ioc.UI.ViewModels
 {

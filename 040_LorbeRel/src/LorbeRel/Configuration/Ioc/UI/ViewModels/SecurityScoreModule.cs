@@ -4,6 +4,7 @@ using LorbeRel.Application.ViewModels.SecurityScore.Features;
 using LorbeRel.Application.ViewModels.SecurityScore.Overview;
 using LorbeRel.Application.ViewModels.SecurityScore.Wizard;
 using LorbeRel.Shared.Extensions.Autofac;
+using LorbeRel.Application.Core.ViewModels.SecurityScore;
 
 namespace LorbeRel.Configuration.Ioc.UI.ViewModels
 {

@@ -7,6 +7,8 @@ using LorbeRel.Application.ViewModels.ThreatProtection.Pages;
 using LorbeRel.Application.ViewModels.ThreatProtection.StartScreen;
 using LorbeRel.Application.ViewModels.ThreatProtection;
 using LorbeRel.Shared.Extensions.Autofac;
+using LorbeRel.Application.Core.ViewModels.Shell;
+using LorbeRel.Application.ViewModels.Dialog;
 
 namespace LorbeRel.Configuration.Ioc.UI.ViewModels;
 
