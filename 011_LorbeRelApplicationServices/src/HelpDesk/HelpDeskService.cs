@@ -13,6 +13,8 @@ using LorbeRel.Core.Interfaces.HelpDesk;
 using LorbeRel.Core.Models.HelpDesk;
 using LorbeRel.Shared;
 using Liberation.Configuration;
+using Liberation.Diagnostics.Core;
+using LorbeRel.Application.ViewModels.UserFeedback.Form.Modal;
 
 namespace LorbeRel.Application.Services.HelpDesk
 {

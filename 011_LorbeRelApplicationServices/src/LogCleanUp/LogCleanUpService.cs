@@ -3,6 +3,7 @@ using BrareVan.LorbeRel.Common.Extensions;
 using LorbeRel.Core.Common;
 using LorbeRel.Core.Contracts.Interfaces.Startup;
 using LorbeRel.Shared;
+using System.IO;
 
 namespace LorbeRel.Application.Services.LogCleanUp;
 

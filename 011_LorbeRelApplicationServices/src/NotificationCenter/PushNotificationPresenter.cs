@@ -14,6 +14,7 @@ using BrareVan.LorbeRel.Notifications.Contracts.ToastNotifications;
 using LorbeRel.Core.Models.ToastNotifications.Notifications;
 using Action = LorbeRel.Core.Models.NotificationCenter.Contracts.Action;
 using LorbeRel.Core.PeriodicTasks;
+using LorbeRel.Core.Tools;
 
 namespace LorbeRel.Application.Services.NotificationCenter
 {

@@ -7,6 +7,7 @@ using LorbeRel.Core.Messages.SecurityScore;
 using LorbeRel.Core.Models.Notifications.ThreatProtection;
 using LorbeRel.Core.Models.ThreatProtection;
 using LorbeRel.Shared;
+using BrareVan.LorbeRel.ThreatProtection.Abstractions.Models;
 
 namespace LorbeRel.Application.Services.SecurityScore
 {

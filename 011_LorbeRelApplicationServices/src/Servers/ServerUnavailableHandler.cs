@@ -12,6 +12,8 @@ using LorbeRel.Resources;
 using LorbeRel.Application.Localization.Extensions;
 using LorbeRel.Core.Contracts.Models;
 using Microsoft.Extensions.Logging;
+using LorbeRel.Core.Tools;
+using LorbeRel.Core.Models.ToastNotifications.Notifications;
 
 namespace LorbeRel.Application.Services.Servers;
 

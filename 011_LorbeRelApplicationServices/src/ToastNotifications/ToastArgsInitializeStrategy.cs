@@ -3,6 +3,8 @@ using LorbeRel.Core.Common;
 using LorbeRel.Core.Contracts.Interfaces.Startup;
 using LorbeRel.Shared;
 using BrareVan.LorbeRel.Notifications.Contracts.ToastNotifications;
+using LorbeRel.Core.Tools;
+using LorbeRel.Core.Models.ToastNotifications.Notifications;
 
 namespace LorbeRel.Application.Services.ToastNotifications;
 

@@ -24,6 +24,9 @@ using LorbeRel.Core.Interfaces.CurrentNetwork;
 using LorbeRel.Core.Models.CurrentNetwork;
 using LorbeRel.Infrastructure.WifiScanner;
 using IWiFiScanner = LorbeRel.Infrastructure.WifiScanner.IWiFiScanner;
+using LorbeRel.Core.Tools;
+using LorbeRel.Core.Models.ToastNotifications.Notifications;
+using BrareVan.LorbeRel.Infrastructure.UI.Abstractions.Navigation;
 
 namespace LorbeRel.Application.Services.WiFi;
 

@@ -1,6 +1,7 @@
 using LorbeRel.Core.Interfaces.Files;
 using LorbeRel.Core.Interfaces.Updates;
 using Liberation.Configuration;
+using System.IO;
 
 namespace LorbeRel.Application.Services.Updates.Utils;
 
