@@ -119,7 +119,7 @@ public class InfrastructureModule : Module
             .Add<NativeLibrariesCollector, INativeLibrariesCollector>()
             .Add<GcMemoryUsageProvider, IGcMemoryUsageProvider>()
             .Add<ProcessDiagnosticsLogger>(eagerStart: true)
-            .Add<AppHealthStatisticsProvider, IAppHealthStatisticsProvider>(eagerStart: true)
+            .Add<AppHealthStatisticsProvider, IAppHealthStatisticsProvider>(eagerStart: true, registerInterface: true)
             .Add<LocalizationManager, ILocalizationManager>()
             .Add<LocalizedUrlProvider, ILocalizedUrlProvider>()
             .Add<ApiExternalIpProvider, IIpProvider>()
