@@ -6,7 +6,6 @@ using LorbeRel.Core.Interfaces.AutoDisconnector;
 using BrareVan.LorbeRel.Vpn.Contracts.Interfaces;
 using BrareVan.LorbeRel.Vpn.Helpers;
 using LorbeRel.Shared.Extensions.Autofac;
-using LorbeRel.Application.Services.Settings;
 
 namespace LorbeRel.Configuration.Ioc.Core;
 

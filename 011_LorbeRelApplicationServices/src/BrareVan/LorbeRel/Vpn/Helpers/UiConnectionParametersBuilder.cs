@@ -5,7 +5,7 @@ using LorbeRel.Core.Models.Analytics;
 using LorbeRel.Core.Models.Servers;
 using LorbeRel.Core.Models.UiStates;
 
-namespace LorbeRel.Application.Services.Settings;
+namespace BrareVan.LorbeRel.Vpn.Helpers;
 
 /// <summary>
 /// Connect parameters for the user's preferred location: the persisted query as it is stored, and
