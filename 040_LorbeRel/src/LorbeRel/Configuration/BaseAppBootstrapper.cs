@@ -55,6 +55,7 @@ using LorbeRel.Logging.Abstractions;
 using LorbeRel.Startup.Executors;
 using LorbeRel.Startup.Executors.Startup;
 using LorbeRel.Startup.Exceptions;
+using UnhandledExceptionArgs = LorbeRel.Core.Contracts.Models.Startup.UnhandledExceptionArgs;
 
 namespace LorbeRel.Configuration
 {
