@@ -40,4 +40,18 @@ public static class AutoFacExtension
     {
         return new ModuleBuilder(builder);
     }
+
+    public static ContainerBuilder Modules(this ContainerBuilder builder, Action<ModuleBuilder> modules)
+    {
+        modules(new ModuleBuilder(builder));
+        return builder;
+    }
+
+    /// <summary>
+    /// The component's settable properties are filled from the container as well as its
+    /// constructor.
+    /// </summary>
+    public static IRegistrationBuilder<TLimit, TActivatorData, TStyle> WithAutowiring<TLimit, TActivatorData, TStyle>(
+        this IRegistrationBuilder<TLimit, TActivatorData, TStyle> registration)
+        => registration.PropertiesAutowired();
 }

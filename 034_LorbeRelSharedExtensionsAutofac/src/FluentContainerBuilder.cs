@@ -93,6 +93,18 @@ public readonly struct FluentContainerBuilder
         return this;
     }
     
+    /// <summary>
+    /// The short form with one positional flag: the component is also exposed through every
+    /// interface it implements (the flag that follows setup in the long form).
+    /// </summary>
+    public FluentContainerBuilder Add<TImpl, TInterface>(bool asImplementedInterfaces)
+        where TImpl : TInterface
+        => Add<TImpl, TInterface>(null, asImplementedInterfaces);
+
+    public FluentContainerBuilder Add<TImpl>(bool asImplementedInterfaces)
+        where TImpl : class
+        => Add<TImpl>(null, asImplementedInterfaces);
+
     public FluentContainerBuilder AddInstance<TImpl>(
         TImpl instance,
         Action<IRegistrationBuilder<TImpl, SimpleActivatorData, SingleRegistrationStyle>>? setup = null,

@@ -5,7 +5,7 @@ using LorbeRel.Infrastructure.ThreatProtection.Clients.Ipc;
 using LorbeRel.Infrastructure.ThreatProtection.Interfaces;
 using LorbeRel.Shared.Extensions.Autofac;
 using System;
-using LorbeRel.Core.Interfaces.ThreatProtection;
+using IServiceChannelClient = LorbeRel.Core.Interfaces.ThreatProtection.IServiceChannelClient;
 
 namespace LorbeRel.Configuration.Ioc;
 

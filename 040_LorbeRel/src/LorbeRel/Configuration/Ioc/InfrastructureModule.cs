@@ -62,9 +62,10 @@ using Module = Autofac.Module;
 using LorbeRel.Core.Interfaces.Shell;
 using LorbeRel.Infrastructure.Windows.Processes;
 using LorbeRel.Infrastructure.Windows.Win32Service;
-using LorbeRel.Infrastructure.Windows.Settings.WCFService;
 using LorbeRel.Infrastructure.Windows.SplitTunneling;
 using LorbeRel.Infrastructure.Windows.ServiceInfo;
+using ServiceSettingsManager = LorbeRel.Infrastructure.Windows.Settings.WCFService.ServiceSettingsManager;
+using SettingsServiceClient = LorbeRel.Infrastructure.Windows.Settings.WCFService.SettingsServiceClient;
 
 namespace LorbeRel.Configuration.Ioc;
 

@@ -76,7 +76,7 @@ using LorbeRel.Application.Core.ViewModels.SecurityScore.Features;
 using LorbeRel.Application.Core.ViewModels.SecurityScore.Overview;
 using LorbeRel.Application.Core.ViewModels.SecurityScore.Wizard;
 using LorbeRel.Application.Core.ViewModels.Settings.ThreatProtection.BlockableCategoriesSettings;
-using LorbeRel.Application.ViewModels.Meshnet.Lists;
+using MeshnetMyDevicesListViewModel = LorbeRel.Application.ViewModels.Meshnet.Lists.MeshnetMyDevicesListViewModel;
 
 namespace LorbeRel.Configuration.Ioc
 {

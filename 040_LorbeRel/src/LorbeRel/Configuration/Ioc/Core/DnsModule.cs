@@ -6,6 +6,10 @@ using LorbeRel.Infrastructure.CyberSec;
 using LorbeRel.Infrastructure.Dns;
 using BrareVan.LorbeRel.ThreatProtection.Abstractions.Models.CyberSec;
 using LorbeRel.Shared.Extensions.Autofac;
+using IRemoteCyberSecDnsHosts = BrareVan.LorbeRel.ThreatProtection.Abstractions.Models.CyberSec.IRemoteCyberSecDnsHosts;
+using ICyberSecDnsHostsWithFallback = BrareVan.LorbeRel.ThreatProtection.Abstractions.Models.CyberSec.ICyberSecDnsHostsWithFallback;
+using IFallbackCyberSecHostsProvider = LorbeRel.Core.Interfaces.Settings.IFallbackCyberSecHostsProvider;
+using ICyberSecHostsProvider = LorbeRel.Core.Interfaces.CyberSec.ICyberSecHostsProvider;
 
 namespace LorbeRel.Configuration.Ioc.Core;
 

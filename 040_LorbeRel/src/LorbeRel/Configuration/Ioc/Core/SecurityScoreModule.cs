@@ -2,7 +2,7 @@ using LorbeRel.Application.Services.SecurityScore;
 using LorbeRel.Core.Interfaces.SecurityScore;
 using LorbeRel.Shared.Extensions.Autofac;
 using Autofac;
-using LorbeRel.Application.Core.Services.SecurityScore;
+using SecurityScoreInAppNotifications = LorbeRel.Application.Core.Services.SecurityScore.SecurityScoreInAppNotifications;
 
 namespace LorbeRel.Configuration.Ioc.Core
 {

@@ -13,7 +13,7 @@ using LorbeRel.Core.Interfaces.Meshnet.Demander;
 using LorbeRel.Core.Interfaces.Meshnet.Service;
 using LorbeRel.Infrastructure.Meshnet;
 using LorbeRel.Shared.Extensions.Autofac;
-using LorbeRel.Application.Core.Services.MeshNet;
+using MeshnetAvailabilityChecker = LorbeRel.Application.Core.Services.MeshNet.MeshnetAvailabilityChecker;
 
 namespace LorbeRel.Configuration.Ioc.Services;
 

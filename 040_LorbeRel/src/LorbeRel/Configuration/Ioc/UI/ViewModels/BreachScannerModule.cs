@@ -2,7 +2,8 @@ using Autofac;
 using LorbeRel.Application.ViewModels.BreachScanner;
 using LorbeRel.Application.ViewModels.BreachScanner.BreachScannerTabs;
 using LorbeRel.Shared.Extensions.Autofac;
-using LorbeRel.Application.Core.ViewModels.BreachScanner;
+using BreachScannerContainerViewModel = LorbeRel.Application.Core.ViewModels.BreachScanner.BreachScannerContainerViewModel;
+using BreachScannerTabViewModel = LorbeRel.Application.Core.ViewModels.BreachScanner.BreachScannerTabViewModel;
 
 namespace LorbeRel.Configuration.Ioc.UI.ViewModels
 {

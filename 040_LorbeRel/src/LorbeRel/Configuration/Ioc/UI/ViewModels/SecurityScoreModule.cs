@@ -4,7 +4,8 @@ using LorbeRel.Application.ViewModels.SecurityScore.Features;
 using LorbeRel.Application.ViewModels.SecurityScore.Overview;
 using LorbeRel.Application.ViewModels.SecurityScore.Wizard;
 using LorbeRel.Shared.Extensions.Autofac;
-using LorbeRel.Application.Core.ViewModels.SecurityScore;
+using ISecurityFeatureViewModel = LorbeRel.Application.Core.ViewModels.SecurityScore.ISecurityFeatureViewModel;
+using IWizardPageViewModel = LorbeRel.Application.Core.ViewModels.SecurityScore.IWizardPageViewModel;
 
 namespace LorbeRel.Configuration.Ioc.UI.ViewModels
 {
