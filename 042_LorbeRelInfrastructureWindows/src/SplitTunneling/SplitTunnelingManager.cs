@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Threading.Tasks;
+using Liberation.Configuration;
 using LorbeRel.Core.Abstract.Log.Logging;
 using LorbeRel.Core.Interfaces.Files;
 using LorbeRel.Core.Interfaces.Settings;
@@ -52,7 +53,7 @@ namespace LorbeRel.Infrastructure.Windows.SplitTunneling
             await ApplySettingsToService();
         }
 
-        public async Task SetApps(IEnumerable<AppInfo> apps)
+        public async Task SetApps(AppInfo[] apps)
         {
             _log.Info($"Setting SplitTunneling apps: {string.Join(", ", apps)}");
 
