@@ -24,6 +24,7 @@ using LorbeRel.Core.Messages.Connection;
 using LorbeRel.Core.Messages.UiStates;
 using LorbeRel.Core.PeriodicTasks;
 using LorbeRel.Core.Models.Meshnet;
+using IUiConnectionParametersBuilder = BrareVan.LorbeRel.Vpn.Contracts.Interfaces.IUiConnectionParametersBuilder;
 
 namespace LorbeRel.Application.Services.AutoConnect;
 
