@@ -17,6 +17,7 @@ using LorbeRel.Infrastructure.FileInteraction;
 using LorbeRel.Configuration.Ioc.Core;
 using LorbeRel.Configuration.Ioc.Services;
 using LorbeRel.Shared.Extensions.Autofac;
+using AppDeprecationService = LorbeRel.Application.Core.Services.Deprecation.AppDeprecationService;
 
 namespace LorbeRel.Configuration.Ioc;
 

@@ -77,6 +77,7 @@ using LorbeRel.Application.Core.ViewModels.SecurityScore.Overview;
 using LorbeRel.Application.Core.ViewModels.SecurityScore.Wizard;
 using LorbeRel.Application.Core.ViewModels.Settings.ThreatProtection.BlockableCategoriesSettings;
 using MeshnetMyDevicesListViewModel = LorbeRel.Application.ViewModels.Meshnet.Lists.MeshnetMyDevicesListViewModel;
+using ThreatProtectionLiteToggleViewModel = LorbeRel.Application.Core.ViewModels.ThreatProtection.ThreatProtectionLiteToggleViewModel;
 
 namespace LorbeRel.Configuration.Ioc
 {

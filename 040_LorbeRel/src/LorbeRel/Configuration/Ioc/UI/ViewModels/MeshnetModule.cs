@@ -12,6 +12,8 @@ using LorbeRel.Application.ViewModels.Meshnet.SecuritySuite;
 using LorbeRel.Application.ViewModels.Meshnet.Utilities;
 using LorbeRel.Application.ViewModels.MeshnetShared;
 using LorbeRel.Shared.Extensions.Autofac;
+using MeshnetPopupHandler = LorbeRel.Application.Core.Services.MeshNet.MeshnetPopupHandler;
+using MeshnetViewModel = LorbeRel.Application.ViewModels.DashboardOld.Meshnet.MeshnetViewModel;
 
 namespace LorbeRel.Configuration.Ioc.UI.ViewModels;
 
