@@ -8,7 +8,7 @@ using System.Threading.Tasks;
 
 namespace LorbeRel.Infrastructure.Authentication
 {
-    public class MFAInformationProvider : IMFAInformationProvider
+    public class MFAInformationProvider : IMFAInformationProvider, IMfaInformationProvider
     {
         private readonly IAuthenticatedLorbeRelApiClient _authenticatedLorbeRelApiClient;
         private readonly IMessagingBus _messagingBus;
@@ -18,6 +18,8 @@ namespace LorbeRel.Infrastructure.Authentication
             _authenticatedLorbeRelApiClient = authenticatedLorbeRelApiClient;
             _messagingBus = messagingBus;
         }
+
+        public Task<MultifactorAuthenticationStatus> GetMfaAuthenticationStatus() => GetMFAAuthenticationStatus();
 
         public async Task<MultifactorAuthenticationStatus> GetMFAAuthenticationStatus()
         {

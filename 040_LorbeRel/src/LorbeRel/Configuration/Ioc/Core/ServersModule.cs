@@ -33,8 +33,8 @@ internal class ServersModule : Module
                 // Null default cities and the P2P group are fixed here. IServerTypeGroups must be
                 // registered somewhere in the container, or activation fails.
                 return new Cities(
-                    defaultCities: null,
-                    serverGroup: ServerGroup.P2P,
+                    cities: null,
+                    group: ServerGroup.P2P,
                     serverTypeGroups: ctx.Resolve<IServerTypeGroups>()
                 );
             })
