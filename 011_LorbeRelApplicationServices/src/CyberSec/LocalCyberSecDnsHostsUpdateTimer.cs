@@ -27,9 +27,9 @@ public class LocalCyberSecDnsHostsUpdateTimer : IAfterStartup, IDisposable
         // The check runs hourly, but the job itself runs only once 7 days have passed since the
         // persisted last run.
         _periodicTask = periodicTaskFactory.CreatePersistedPeriodicTask(
-            persistedTaskId: _jobId,
-            timer: periodicTaskFactory.Create(PersistedTaskTimeCheckInterval()),
-            taskInterval: CyberSecHostsUpdateInterval());
+            jobId: _jobId,
+            periodicTask: periodicTaskFactory.Create(PersistedTaskTimeCheckInterval()),
+            interval: CyberSecHostsUpdateInterval());
     }
 
     public async Task OnAfterStartup()
@@ -48,7 +48,7 @@ public class LocalCyberSecDnsHostsUpdateTimer : IAfterStartup, IDisposable
                     // ignored
                 }
             },
-            startNow: true);
+            startImmediately: true);
 
         await Task.CompletedTask;
     }

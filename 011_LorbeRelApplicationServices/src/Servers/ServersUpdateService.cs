@@ -63,7 +63,7 @@ public class ServersUpdateService
     {
         // The first periodic run waits a full interval; the login handler covers the initial
         // fetch.
-        _periodicTask.Start(GetServersTask, immediateStart: false);
+        _periodicTask.Start(GetServersTask, startImmediately: false);
         return Task.CompletedTask;
     }
 

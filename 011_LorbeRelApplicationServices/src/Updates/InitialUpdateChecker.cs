@@ -29,7 +29,7 @@ public class InitialUpdateChecker : IAfterStartup
     public async Task OnAfterStartup()
     {
         // runImmediately false delays the first and only run by the full interval.
-        _periodicTask.Start(PerformInitialUpdateCheck, runImmediately: false);
+        _periodicTask.Start(PerformInitialUpdateCheck, startImmediately: false);
         await Task.CompletedTask;
     }
 }
