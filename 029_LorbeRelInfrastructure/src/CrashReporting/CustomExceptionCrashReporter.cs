@@ -10,6 +10,7 @@ using LorbeRel.Core.Interfaces.Messaging;
 using LorbeRel.Core.Interfaces.Resiliency;
 using Melranex.Communication.Ipc.Annotations;
 using LorbeRel.Shared;
+using BrareVan.LorbeRel.Common.Extensions;
 
 namespace LorbeRel.Infrastructure.CrashReporting
 {
@@ -116,7 +117,7 @@ namespace LorbeRel.Infrastructure.CrashReporting
             _crashReporting.SendException(new GrpcException(
                     message: exception.Message,
                     innerException: exception,
-                    additionalInfo: dictionary),
+                    additionalContent: dictionary),
                 markExceptionAsHandled: true,
                 updateIgnoredErrors: true)
                 .SafeIgnore();
@@ -130,7 +131,7 @@ namespace LorbeRel.Infrastructure.CrashReporting
             // identify the failure.
             _crashReporting.SendException(new GrpcException(
                     message: "Pipe was not found: " + pipeName,
-                    additionalInfo: dictionary),
+                    additionalContent: dictionary),
                 markExceptionAsHandled: true,
                 updateIgnoredErrors: true)
                 .SafeIgnore();

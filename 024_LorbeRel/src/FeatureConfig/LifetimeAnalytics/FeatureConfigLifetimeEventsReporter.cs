@@ -12,6 +12,8 @@ using IDeveloperAnalytics = FendaTo.Core.Interfaces.IDeveloperAnalytics;
 
 namespace LorbeRel.FeatureConfig.LifetimeAnalytics;
 
+using LorbeRelServiceFeatureConfig = LorbeRel.Service.Contracts.Models.Settings.LorbeRelServiceFeatureConfig;
+
 /// <summary>
 /// Queues lifetime events and sends them in debounced batches, retrying failed sends up to five
 /// times before discarding the queue.

@@ -3,8 +3,8 @@ using LorbeRel.Core.Models.Vpn;
 namespace LorbeRel.Core.Models.Servers;
 
 /// <summary>
-/// Fluent builder of a VpnServerQuery. Each call sets one filter; Build takes a snapshot, so the
-/// builder can go on being changed afterwards.
+/// Fluent builder of a <see cref="VpnServerQuery"/>. Each call sets one criterion on this builder
+/// and returns it, so calls can be chained or made one by one.
 /// </summary>
 public class VpnServerQueryBuilder
 {
@@ -21,10 +21,15 @@ public class VpnServerQueryBuilder
     }
 
     /// <summary>
-    /// Starts from every filter of an existing query.
+    /// Starts from the criteria of an existing query; a null query gives an empty builder.
     /// </summary>
-    public VpnServerQueryBuilder(VpnServerQuery query)
+    public VpnServerQueryBuilder(VpnServerQuery? query)
     {
+        if (query is null)
+        {
+            return;
+        }
+
         _protocol = query.Protocol;
         _serverGroup = query.ServerGroup;
         _countryId = query.CountryId;
@@ -87,8 +92,8 @@ public class VpnServerQueryBuilder
     }
 
     /// <summary>
-    /// The default connection: the standard group with no location, server or dedicated server
-    /// pinned; the protocol is kept.
+    /// The default connection: any standard server, with no country, city, specific server or
+    /// dedicated server.
     /// </summary>
     public VpnServerQueryBuilder ForDefaultConnection()
     {
