@@ -45,6 +45,16 @@ public class VpnServerQueryBuilder
         return this;
     }
 
+    /// <summary>
+    /// The obfuscated protocol only runs on obfuscated servers; every other protocol uses the
+    /// standard group.
+    /// </summary>
+    public VpnServerQueryBuilder OfServerGroupByProtocol(VpnProtocol protocol)
+    {
+        _serverGroup = protocol.IsObfuscated() ? ServerGroup.Obfuscated : ServerGroup.Standard;
+        return this;
+    }
+
     public VpnServerQueryBuilder OfVpnProtocol(VpnProtocol? protocol)
     {
         _protocol = protocol;
@@ -66,6 +76,12 @@ public class VpnServerQueryBuilder
     public VpnServerQueryBuilder InSpecificServer(int? serverId)
     {
         _specificServerId = serverId;
+        return this;
+    }
+
+    public VpnServerQueryBuilder InSpecificDedicatedServerUuid(string? dedicatedServerUuid)
+    {
+        _dedicatedServerUuid = dedicatedServerUuid;
         return this;
     }
 

@@ -59,6 +59,13 @@ using LorbeRel.Application.Services.PreferredLocation;
 using Liberation.OS.Win32Services;
 using LorbeRel.Core.Localization;
 using Module = Autofac.Module;
+using LorbeRel.Core.Interfaces.Shell;
+using LorbeRel.Infrastructure.Windows.Processes;
+using LorbeRel.Infrastructure.Windows.Win32Service;
+using LorbeRel.Infrastructure.Windows.SplitTunneling;
+using LorbeRel.Infrastructure.Windows.ServiceInfo;
+using ServiceSettingsManager = LorbeRel.Infrastructure.Windows.Settings.WCFService.ServiceSettingsManager;
+using SettingsServiceClient = LorbeRel.Infrastructure.Windows.Settings.WCFService.SettingsServiceClient;
 
 namespace LorbeRel.Configuration.Ioc;
 
@@ -113,7 +120,7 @@ public class InfrastructureModule : Module
             .Add<NativeLibrariesCollector, INativeLibrariesCollector>()
             .Add<GcMemoryUsageProvider, IGcMemoryUsageProvider>()
             .Add<ProcessDiagnosticsLogger>(eagerStart: true)
-            .Add<AppHealthStatisticsProvider, IAppHealthStatisticsProvider>(eagerStart: true)
+            .Add<AppHealthStatisticsProvider, IAppHealthStatisticsProvider>(eagerStart: true, registerInterface: true)
             .Add<LocalizationManager, ILocalizationManager>()
             .Add<LocalizedUrlProvider, ILocalizedUrlProvider>()
             .Add<ApiExternalIpProvider, IIpProvider>()

@@ -2,6 +2,7 @@ using LorbeRel.Application.Services.SecurityScore;
 using LorbeRel.Core.Interfaces.SecurityScore;
 using LorbeRel.Shared.Extensions.Autofac;
 using Autofac;
+using SecurityScoreInAppNotifications = LorbeRel.Application.Core.Services.SecurityScore.SecurityScoreInAppNotifications;
 
 namespace LorbeRel.Configuration.Ioc.Core
 {
