@@ -6,5 +6,11 @@ namespace FendaTo.Core.Enums;
 public enum PopupType
 {
     InApp = 1,
-    Push
+    Push,
+
+    // Members the application's callers use
+    ConnectionView,
+    MapView,
+    ServerMaintenanceChoice,
+    ServerSelectionChange
 }

@@ -15,4 +15,18 @@ public enum UIItemType
     Dropdown,
     TabOrScreen,
     Hyperlink,
+
+    // Members the application's callers use
+    ButtonList,
+    ButtonMainMenu,
+    Link,
+    ListItem,
+    Menu,
+    Modal,
+    Panel,
+    Screen,
+    SearchBar,
+    TabBar,
+    Toggle,
+    UserInterfaceElement
 }

@@ -784,5 +784,34 @@ namespace LorbeRel.Resources.Properties {
                 return ResourceManager.GetString("WhitelistedDomains", resourceCulture);
             }
         }
+        public static string BreachScannerBreachIconUrlStart {
+            get {
+                return ResourceManager.GetString("BreachScannerBreachIconUrlStart", resourceCulture);
+            }
+        }
+
+        public static string IndiaServerDiscontinuationBlogPostURL {
+            get {
+                return ResourceManager.GetString("IndiaServerDiscontinuationBlogPostURL", resourceCulture);
+            }
+        }
+
+        public static string MaxCounterBadgeValue {
+            get {
+                return ResourceManager.GetString("MaxCounterBadgeValue", resourceCulture);
+            }
+        }
+
+        public static string RestrictedVersionDownloadsPageUrl {
+            get {
+                return ResourceManager.GetString("RestrictedVersionDownloadsPageUrl", resourceCulture);
+            }
+        }
+
+        public static string ZeroCounterBadgeValue {
+            get {
+                return ResourceManager.GetString("ZeroCounterBadgeValue", resourceCulture);
+            }
+        }
     }
 }

@@ -10,5 +10,25 @@ public enum NotificationOrigin
     Push,
     Local,
     InApp,
-    Outside
+    Outside,
+
+    // Members the application's callers use
+    ActionCenter,
+    AlertsCenter,
+    AppContent,
+    Backend,
+    Braze,
+    Browser,
+    Core,
+    External,
+    NcNotification,
+    PollService,
+    PopupAction,
+    PushSdk,
+    Recommended,
+    Server,
+    ServerUnavailable,
+    Unknown,
+    UpdateCheck,
+    Vpn
 }

@@ -11,6 +11,10 @@ namespace LorbeRel.Core.Enums
         [TranslationKey(TranslationKeys.Light)]
         Light,
         [TranslationKey(TranslationKeys.Dark)]
-        Dark
+        Dark,
+
+        // Members the application's callers use
+        Day,
+        Night
     }
 }

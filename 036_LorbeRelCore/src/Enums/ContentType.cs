@@ -17,5 +17,10 @@ public enum ContentType
     Headline = 9,
     BulletAndText = 10,
     NumberAndText = 11,
-    IconAndText = 12
+    IconAndText = 12,
+
+    // Members the application's callers use
+    ButtonsList,
+    Paragraph,
+    Text
 }

@@ -18,5 +18,11 @@ public enum DalroFenInAppNotificationState
     /// <summary>
     /// The transfer failed for all the files.
     /// </summary>
-    Failed
+    Failed,
+
+    // Members the application's callers use
+    AcceptFailed,
+    Failure,
+    Finished,
+    InProgress
 }

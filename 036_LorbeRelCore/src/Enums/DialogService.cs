@@ -13,4 +13,15 @@ public enum DialogService
     NoAssignedDedicatedIpViewModel,
     DedicatedIpExpiredViewModel,
     DedicatedServerExpiredViewModel,
+
+    // Members the application's callers use
+    DedicatedIpUpsell,
+    DedicatedServerExpired,
+    DwmAddEmailEmptyState,
+    DwmRedirect,
+    ExpiredVpnSubscription,
+    OfferPlanSelect,
+    OnboardingDwm,
+    ThreatProtection,
+    VirtualDedicatedIpExpired
 }

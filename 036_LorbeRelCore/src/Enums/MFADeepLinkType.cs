@@ -5,5 +5,13 @@ namespace LorbeRel.Core.Enums;
 /// </summary>
 public enum MFADeepLinkType
 {
-    MFAFinished
+    MFAFinished,
+
+    // Members the application's callers use
+    Entries,
+    GetMfaStatus,
+    MFA,
+    SelectMFATypePageType,
+    Settings,
+    Wizard
 }

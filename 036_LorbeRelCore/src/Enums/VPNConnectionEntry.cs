@@ -17,5 +17,12 @@ public enum VPNConnectionEntry
     [TranslationKey(TranslationKeys.DisconnectText)]
     DisconnectText,
     [TranslationKey(TranslationKeys.DashboardVpnReconnect)]
-    DashboardVpnReconnect
+    DashboardVpnReconnect,
+
+    // Members the application's callers use
+    Disconnect,
+    Pause15,
+    Pause1Hour,
+    Pause5Min,
+    Reconnect
 }

@@ -9,5 +9,14 @@ public enum ValsaliaAdapterState
     None = 0,
     VpnReady = 1,
     MeshnetReady = 2,
-    MeshnetReadyIncorrectKey = 3
+    MeshnetReadyIncorrectKey = 3,
+
+    // Members the application's callers use
+    Installed = 4,
+    NativeWgService = 8,
+    Up = 16,
+    UpAndMatchingAdapterDescription = 32,
+    UpAndMatchingDeviceAlias = 64,
+    UpAndMatchingValsaliaName = 128,
+    UpTaken = 256
 }

@@ -13,5 +13,12 @@ public enum WiFiEvaluation
     NotSecure = 1 << 0,
     CipherWeak = 1 << 1,
     AuthorizationWeak = 1 << 2,
-    UnknownSecurity = 1 << 3
+    UnknownSecurity = 1 << 3,
+
+    // Members the application's callers use
+    Insecure = 16,
+    NetworkIsNotSafe = 32,
+    NetworkIsSafe = 64,
+    NoWiFiAccessPoint = 128,
+    Unknown = 256
 }

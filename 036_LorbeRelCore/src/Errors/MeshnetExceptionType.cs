@@ -40,5 +40,31 @@ public enum MeshnetExceptionType
     FailedToBlockAcceptAllFiles,
     FailedToAllowDalroFenListener,
     FailedToRenamePeerDevice,
-    FailedToRenameYourDevice
+    FailedToRenameYourDevice,
+
+    // Members the application's callers use
+    AcceptInviteFailed,
+    CancelInviteFailed,
+    DeleteDeviceFailure,
+    DisableMeshFailure,
+    EnableFail,
+    GetDevicesFailure,
+    InviteMeshnetDeviceFailed,
+    InvitesFailedToGetReceivedInvites,
+    InvitesFailedToGetSentInvites,
+    MeshMapRefreshFailed,
+    PermissionAlwaysAcceptFilesAllow,
+    PermissionAlwaysAcceptFilesBlock,
+    PermissionFilesAllow,
+    PermissionFilesBlock,
+    PermissionInAllow,
+    PermissionInBlock,
+    PermissionLocalAllow,
+    PermissionLocalBlock,
+    PermissionRoutingAllow,
+    PermissionRoutingBlock,
+    RejectInviteFailed,
+    StatusNoSignal,
+    StatusReapplyFailure,
+    UnknownError
 }

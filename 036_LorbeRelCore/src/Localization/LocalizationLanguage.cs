@@ -74,6 +74,35 @@ namespace LorbeRel.Core.Localization
 
         [TranslationKey(TranslationKeys.LanguageTw)]
         [Description("zh-TW")]
-        TW
+        TW,
+
+        // Members the application's callers use
+        CHINESE,
+        Chinese = CHINESE,
+        DUTCH = 14,
+        Dutch = DUTCH,
+        ENGLISH = 15,
+        English = ENGLISH,
+        FRENCH = 16,
+        French = FRENCH,
+        GERMAN = 17,
+        German = GERMAN,
+        ITALIAN = 18,
+        Italian = ITALIAN,
+        JAPANESE = 19,
+        Japanese = JAPANESE,
+        KOREAN = 20,
+        Korean = KOREAN,
+        POLISH = 21,
+        PORTUGUESE_BRAZILIAN,
+        Polish = POLISH,
+        Portuguese = 23,
+        SPANISH,
+        SWEDISH,
+        Spanish = SPANISH,
+        Swedish = SWEDISH,
+        TAIWANESE = 26,
+        Taiwanese = TAIWANESE,
+        en_US = 27
     }
 }

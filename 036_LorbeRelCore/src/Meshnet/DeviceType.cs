@@ -11,5 +11,13 @@ public enum DeviceType
     Linux = 3,
     Android = 4,
     Ios = 5,
-    AndroidTv = 6
+    AndroidTv = 6,
+
+    // Members the application's callers use
+    Laptop,
+    Phone,
+    Router,
+    Server,
+    Tablet,
+    Tv
 }

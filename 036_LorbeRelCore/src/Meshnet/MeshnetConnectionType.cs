@@ -11,6 +11,12 @@ namespace LorbeRel.Core.Meshnet
         Incoming = 2,
         Outgoing = 3,
         InOutDisabled = 4,
-		Waiting = 5
+		Waiting = 5,
+
+        // Members the application's callers use
+        Bidirectional,
+        Inbound,
+        None,
+        Outbound
     }
 }

@@ -10,6 +10,9 @@ namespace LorbeRel.Core.Meshnet
         MacOs,
         Linux,
         Android,
-        Ios
+        Ios,
+
+        // Members the application's callers use
+        MacOS = MacOs
     }
 }

@@ -38,5 +38,13 @@ public enum MeshnetErrorType
         TranslationKeys.MeshnetErrorMaxMachineCountReachedButtonLabel_v5,
         TranslationKeys.MeshnetErrorMaxMachineCountReachedTitle_v5
     )]
-    MaxMachineCountReached = 3
+    MaxMachineCountReached = 3,
+
+    // Members the application's callers use
+    ChangeIncomingConnectionSetting,
+    Connection,
+    DeleteDevice,
+    MeshnetDevicesListItemActionPopupViewModel,
+    MessagePopup,
+    Unknown
 }

@@ -10,5 +10,10 @@ public enum MeshnetOsType
     MacOs = 2,
     Linux = 3,
     Android = 4,
-    Ios = 5
+    Ios = 5,
+
+    // Members the application's callers use
+    Macos = MacOs,
+    Other = 6,
+    Tvos
 }

@@ -9,5 +9,12 @@ namespace LorbeRel.Core.Meshnet;
 public enum MeshnetReturnStatus
 {
     Error,
-    Success
+    Success,
+
+    // Members the application's callers use
+    Fail,
+    Failed,
+    Failure,
+    Undefined,
+    UnspecifiedFailure
 }

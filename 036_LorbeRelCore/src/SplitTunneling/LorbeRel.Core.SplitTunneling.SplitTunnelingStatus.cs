@@ -7,5 +7,8 @@ public enum SplitTunnelingStatus
     Unknown,
     OK,
     DriverNotInstalled,
-    ServiceNotRunning
+    ServiceNotRunning,
+
+    // Members the application's callers use
+    Ready
 }

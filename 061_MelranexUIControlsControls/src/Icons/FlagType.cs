@@ -507,4 +507,7 @@ public enum FlagType
     ZM,
     [Description("ZW")]
     ZW,
+
+    // Members the application's callers use
+    Unknown
 }

@@ -146,4 +146,7 @@ public enum IconTypes
         WorldPin,
         WorldPinConnected,
         Zap,
+
+        // Members the application's callers use
+        Bolt
 }

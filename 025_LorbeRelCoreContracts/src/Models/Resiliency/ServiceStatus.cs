@@ -37,5 +37,24 @@ public enum ServiceStatus
     /// <summary>
     /// Service is restarting
     /// </summary>
-    PendingRestart
+    PendingRestart,
+
+    // Members the application's callers use
+    Connected,
+    Error,
+    InProgress,
+    Initializing,
+    NeedsRestart,
+    NotRunning,
+    READY,
+    Ready = READY,
+    Refreshed = 12,
+    StopRequestedExpectDown,
+    Synchronizing,
+    Terminated,
+    Unknown,
+    Up,
+    Updated,
+    UpdatingInProgress,
+    VersionMismatch
 }

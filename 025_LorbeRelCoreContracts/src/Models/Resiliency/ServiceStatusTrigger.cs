@@ -20,4 +20,24 @@ public enum ServiceStatusTrigger
     QaDeeplink,
 
     RestartRequestFinished,
+
+    // Members the application's callers use
+    AppStartup,
+    BackgroundProcessStartup,
+    BackgroundProcessStateEventPid,
+    BackgroundProcessStateEventVpnLifetime,
+    BackgroundProcessStateFallbackPoll,
+    BroadcastStopped,
+    ChannelRecreation,
+    CrashMonitoring,
+    Install,
+    Manual,
+    Polling,
+    Reconciled,
+    RestartRequestCompleted,
+    RestartToken,
+    StateEvent,
+    StatusProbe,
+    VersionCheck,
+    VersionMismatchRecheck
 }

@@ -15,7 +15,10 @@ public enum SendError
     FolderIsEmpty,
     FolderIsSymlink,
     FileIsSymlink,
-    PathNotFound
+    PathNotFound,
+
+    // Members the application's callers use
+    NoError
 }
 
 /// <summary>

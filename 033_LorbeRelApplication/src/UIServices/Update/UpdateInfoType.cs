@@ -9,6 +9,9 @@ namespace LorbeRel.Application.UIServices.Update
         UpdateInstalled,
         SystemRebootRequired,
         AppShutdownRequested,
-        AppShutdownRequestedFromSandbox
+        AppShutdownRequestedFromSandbox,
+
+        // Members the application's callers use
+        SystemRebootRequiredByUpdater
     }
 }

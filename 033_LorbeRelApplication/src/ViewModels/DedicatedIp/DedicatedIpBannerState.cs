@@ -20,4 +20,7 @@ public enum DedicatedIpBannerState
     /// Banner should display setup information
     /// </summary>
     ShowSetup,
+
+    // Members the application's callers use
+    ShowServiceDetails
 }

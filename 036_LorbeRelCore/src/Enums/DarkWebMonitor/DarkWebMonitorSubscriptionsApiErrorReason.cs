@@ -16,5 +16,17 @@ public enum DarkWebMonitorSubscriptionsApiErrorReason
     VerificationCodeInvalid = 902165,
     SubscriptionsLimitReached = 902166,
     VerificationAttemptsLimitReached = 902167,
-    ResourceConflict = 902207
+    ResourceConflict = 902207,
+
+    // Members the application's callers use
+    AddressAlreadyExists,
+    ConflictException,
+    EmailAlreadyUsedByUser,
+    InvalidActionNotAllowed,
+    LimitOfUnverifiedSubscriptionsAchieved,
+    NotFoundException,
+    ServiceNotAvailableInCountry,
+    SubscriptionAlreadyVerificated,
+    SubscriptionNotFound,
+    UnknownEmail
 }

@@ -21,5 +21,10 @@ public enum PauseAutoConnectAnswer
 {
     NotShown = 0,
     Cancelled = 1,
-    Paused = 2
+    Paused = 2,
+
+    // Members the application's callers use
+    No,
+    None,
+    Yes
 }

@@ -7,5 +7,9 @@ public enum CreditCardInfoType
 {
     Undefined,
     Expired,
-    ServiceExpiresSoon
+    ServiceExpiresSoon,
+
+    // Members the application's callers use
+    CardMissingInfo,
+    OverrideInformation
 }

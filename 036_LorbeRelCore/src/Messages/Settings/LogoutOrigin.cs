@@ -10,5 +10,11 @@ namespace LorbeRel.Core.Messages.Settings
         TokenValidator,
         NotificationCenter,
         Startup,
+
+        // Members the application's callers use
+        AppSettingsLogout,
+        LoggedOutUser,
+        StartupFlowRejected,
+        TokenValidationFailed
     }
 }

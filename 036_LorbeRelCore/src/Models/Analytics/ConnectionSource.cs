@@ -11,5 +11,15 @@ public enum ConnectionSource
     CommandLine,
     JumpList,
     SidePanel,
-    Map
+    Map,
+
+    // Members the application's callers use
+    Application,
+    Cli,
+    DashboardHomeScreen,
+    FastConnect,
+    Flyout,
+    FsRecentConnections,
+    RecommendedServersMap,
+    SidePanelRecents
 }

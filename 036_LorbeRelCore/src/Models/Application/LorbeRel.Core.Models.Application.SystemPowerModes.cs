@@ -6,5 +6,9 @@ public enum SystemPowerModes : int
 {
     Resume = 1,
     StatusChange = 2,
-    Suspend = 3
+    Suspend = 3,
+
+    // Members the application's callers use
+    InSuspendMode,
+    NormalOperation
 }

@@ -9,6 +9,16 @@ namespace LorbeRel.Core.Models.Authentication
         NoInternet,
         TokenError,
         BlockedEndpoint,
-        Unknown
+        Unknown,
+
+        // Members the application's callers use
+        AlreadyLoggedIn,
+        EmptyResult,
+        ErrorResult,
+        LoginFailed,
+        MalwareDetected,
+        NetworkError,
+        NetworkFailure,
+        None
     }
 }

@@ -7,6 +7,9 @@ namespace LorbeRel.Core.Models.Authentication
     {
         Unknown,
         Enabled,
-        Disabled
+        Disabled,
+
+        // Members the application's callers use
+        On
     }
 }

@@ -7,5 +7,10 @@ public enum CertificateWarningResult
 {
     Shown,
     Trust,
-    DontTrust
+    DontTrust,
+
+    // Members the application's callers use
+    Accepted,
+    Closed,
+    Rejected
 }

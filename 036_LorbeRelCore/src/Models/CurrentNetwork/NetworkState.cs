@@ -6,5 +6,9 @@ namespace LorbeRel.Core.Models.CurrentNetwork;
 public enum NetworkState
 {
     Disconnected,
-    Connected
+    Connected,
+
+    // Members the application's callers use
+    Available,
+    Up
 }

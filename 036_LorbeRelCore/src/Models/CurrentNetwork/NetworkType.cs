@@ -8,5 +8,8 @@ public enum NetworkType
     None,
     WiFi,
     Ethernet,
-    Cellular
+    Cellular,
+
+    // Members the application's callers use
+    Wifi = WiFi
 }

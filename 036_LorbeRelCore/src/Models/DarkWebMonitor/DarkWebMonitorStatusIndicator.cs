@@ -4,5 +4,9 @@ public enum DarkWebMonitorStatusIndicator
 {
     Disabled,
     ActiveBreachesDetected,
-    NoActiveBreachesDetected
+    NoActiveBreachesDetected,
+
+    // Members the application's callers use
+    OK,
+    Warning
 }

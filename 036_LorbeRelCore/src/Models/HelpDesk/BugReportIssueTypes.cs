@@ -27,6 +27,15 @@ namespace LorbeRel.Core.Models.HelpDesk
         [TranslationKey(TranslationKeys.IssueStreaming)]
         Streaming = 7,
         [TranslationKey(TranslationKeys.IssueOther)]
-        Other
+        Other,
+
+        // Members the application's callers use
+        Connecting,
+        Miscellaneous,
+        NoInternetConnection,
+        Payment,
+        SlowConnection,
+        TechnicalIssue,
+        UnableToLogIn = UnableToLogin
     }
 }

@@ -8,6 +8,18 @@ namespace LorbeRel.Core.Models.HelpDesk
     {
         BugReport = 1,
         AlreadySentWarning,
-        ThreatProtectionBugReport
+        ThreatProtectionBugReport,
+
+        // Members the application's callers use
+        AdapterStopped,
+        AlreadySent,
+        Error,
+        FeedbackForm,
+        FormSent,
+        Full,
+        Generic,
+        Issue,
+        Short,
+        ThreatProtection
     }
 }

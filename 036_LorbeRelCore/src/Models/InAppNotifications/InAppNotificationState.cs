@@ -5,5 +5,16 @@ public enum InAppNotificationState
     New,
     Shown,
     NotificationActionExecuted,
-    PopupActionExecuted
+    PopupActionExecuted,
+
+    // Members the application's callers use
+    Created,
+    Disappeared,
+    Expired,
+    NotShown,
+    Opened,
+    PreviewExpired,
+    Read,
+    Unread,
+    Unseen
 }

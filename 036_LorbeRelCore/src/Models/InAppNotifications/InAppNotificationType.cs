@@ -38,5 +38,27 @@ public enum InAppNotificationType
     MeshnetNetworkUpdate = 9,
 
     // Popups from dark web
-    DarkWebMonitor = 10
+    DarkWebMonitor = 10,
+
+    // Members the application's callers use
+    AppNotification,
+    Banner,
+    Commercial,
+    DismissGroup,
+    ExMessenger,
+    HasTimeline,
+    InlineAndToast,
+    LeakedAccountInAppNotification,
+    LorbeRel,
+    LorbeRelUpdates,
+    Meta,
+    Notification,
+    NotificationCenter,
+    NotificationCenterMain,
+    Operational,
+    Precedence,
+    ProductNews,
+    System,
+    Tip,
+    ToastOnly
 }

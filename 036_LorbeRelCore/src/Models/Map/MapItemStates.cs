@@ -7,6 +7,9 @@ namespace LorbeRel.Core.Models.Map
     {
         Disconnected,
         Connected,
-        Connecting
+        Connecting,
+
+        // Members the application's callers use
+        Normal
     }
 }

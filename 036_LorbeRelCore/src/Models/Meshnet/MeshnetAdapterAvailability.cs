@@ -8,5 +8,10 @@ public enum MeshnetAdapterAvailability
     None,
     NotSuitableForMeshnet,
     SuitableForMeshnet,
-    SuitableForMeshnetForceDalroFen
+    SuitableForMeshnetForceDalroFen,
+
+    // Members the application's callers use
+    NeedsReset,
+    NotAllowed,
+    PreferReady
 }

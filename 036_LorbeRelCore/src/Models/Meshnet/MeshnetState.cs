@@ -8,5 +8,22 @@ public enum MeshnetState
     Off,
     On,
     TurningOn,
-    TurningOff
+    TurningOff,
+
+    // Members the application's callers use
+    Binded,
+    Busy,
+    CONNECTING,
+    Connected,
+    ConnectedOff,
+    Disabled,
+    Disconnected,
+    Enabled,
+    Error,
+    ExpiryNearby,
+    InProgress,
+    NeedsUpdate,
+    ON = On,
+    RateKill = 16,
+    Running
 }

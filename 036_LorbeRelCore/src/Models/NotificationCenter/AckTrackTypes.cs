@@ -10,5 +10,14 @@ public enum AckTrackTypes
 
     Disabled,
 
-    Opened
+    Opened,
+
+    // Members the application's callers use
+    Ack_click,
+    Dismiss,
+    Dismissed,
+    ExpandedInNC,
+    None,
+    NotAcked,
+    OpenedInLorbeRel
 }

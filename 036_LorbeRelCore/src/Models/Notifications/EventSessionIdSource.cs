@@ -5,5 +5,8 @@ namespace LorbeRel.Core.Models.Notifications;
 public enum EventSessionIdSource
 {
     Settings,
-    SplitTunneling
+    SplitTunneling,
+
+    // Members the application's callers use
+    SettingsWindow
 }

@@ -11,6 +11,12 @@ namespace LorbeRel.Core.Models.Resiliency
         Stopped = 1,
         Waiting = 2,
         AllChannelsReady = 3,
-        PendingRestart = 4
+        PendingRestart = 4,
+
+        // Members the application's callers use
+        Error,
+        NotRunning,
+        ServiceRunning,
+        Started
     }
 }

@@ -6,6 +6,10 @@ namespace LorbeRel.Core.Models.Settings
     public enum AutoConnectSettingsType
     {
         Automatic,
-        Manual
+        Manual,
+
+        // Members the application's callers use
+        AutomaticServerSelection,
+        ManualServerSelection
     }
 }

@@ -9,6 +9,11 @@ namespace LorbeRel.Core.Models.Settings
     public enum AutoConnectTarget
     {
         [TranslationKey(TranslationKeys.QuickConnect)]
-        QuickConnect
+        QuickConnect,
+
+        // Members the application's callers use
+        Fastest,
+        FastestServer,
+        RecommendedServer
     }
 }

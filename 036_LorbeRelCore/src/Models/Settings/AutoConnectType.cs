@@ -14,5 +14,39 @@ public enum AutoConnectType
     [TranslationKey(TranslationKeys.Prop_AutoConnect_Ethernet)]
     Ethernet = 2,
     [TranslationKey(TranslationKeys.Dash_StatusCard_BodyDisconnected_AutoConnect_Current_Setting_UntrustedMobile)]
-    OnMobileNetworks = 3
+    OnMobileNetworks = 3,
+
+    // Members the application's callers use
+    All,
+    AllNetworks,
+    AnyAvailable,
+    AnyServer,
+    AppearOnUntrustedNetwork,
+    Auto,
+    Cellular,
+    Default,
+    DisableAutoConnect,
+    Disabled,
+    Fastest,
+    Favorite,
+    InsecureNetworks,
+    Last,
+    LastUsed,
+    Mesh,
+    Mobile,
+    MobileNetwork,
+    None,
+    OnAllNetworks,
+    OnEthernet,
+    OnInsecureWiFi,
+    OnUntrustedNetwork,
+    OnUntrustedWiFi = OnUntrustedWifi,
+    OnlyWhenUsingMobileNetwork = 27,
+    TrustedNetwork,
+    UntrustedNetworks,
+    UntrustedWiFi,
+    UntrustedWifi = UntrustedWiFi,
+    WiFiUnsafe = 31,
+    Wifi,
+    WifiAdapter
 }

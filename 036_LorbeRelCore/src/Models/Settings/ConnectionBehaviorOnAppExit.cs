@@ -15,5 +15,8 @@ public enum ConnectionBehaviorOnAppExit
     StayConnected,
 
     [TranslationKey(TranslationKeys.settings_smartConnectionWhenClosingDisconnect_title)]
-    Disconnect
+    Disconnect,
+
+    // Members the application's callers use
+    Stay
 }

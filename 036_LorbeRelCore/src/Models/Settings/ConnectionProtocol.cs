@@ -16,5 +16,26 @@ public enum ConnectionProtocol
     [TranslationKey(TranslationKeys.Set_Protocol_Mode_ValsaLia)]
     Valsalia_Udp = 40,
     [TranslationKey(TranslationKeys.Prop_Connection_Auto)]
-    Auto = 50
+    Auto = 50,
+
+    // Members the application's callers use
+    Automatic,
+    Autoselect,
+    CalroRio,
+    Calrorio = CalroRio,
+    DirectConnection = 54,
+    Manual,
+    MeshnetUdp,
+    OpenVPN_TCP,
+    OpenVPN_UDP,
+    OpenVpnTcp = OpenVPN_TCP,
+    OpenVpnUdp = OpenVPN_UDP,
+    OvpnTcp = 59,
+    OvpnUdp,
+    Recommended,
+    TCP,
+    ValsaLia,
+    Valsalia = ValsaLia,
+    WireGuard_TCP = 64,
+    WireGuard_UDP
 }

@@ -19,5 +19,26 @@ public enum SettingType
     OtherApps = 11,
     BreachScanner = 12,
     Application = 13,
-    AdvancedSettings = 14
+    AdvancedSettings = 14,
+
+    // Members the application's callers use
+    Account,
+    ConnectAutomaticallyOnStartupQuick,
+    DedicatedIp,
+    GENERAL = General,
+    GeneralAboutApp = 18,
+    GeneralAccount,
+    GeneralAccountOungoingResetInProgress,
+    GeneralAccountSubscription,
+    GeneralOtherSettings,
+    GeneralServerConnections,
+    GeneralUpdateAvailable,
+    InternetKillSwitch,
+    Lorberel,
+    MobileApps,
+    None,
+    ProtocolSettings,
+    ReferFriend,
+    Routing,
+    Threat
 }

@@ -9,5 +9,12 @@ public enum SplitTunnelingMode
     [TranslationKey(TranslationKeys.Set_Application_Label_SplitTunneling_RestrictApp_Vpn_Disabled)]
     VpnDisabledForApps = 1,
     [TranslationKey(TranslationKeys.Set_Application_Label_SplitTunneling_RestrictApp_Vpn_Enabled)]
-    VpnEnabledForApps = 2
+    VpnEnabledForApps = 2,
+
+    // Members the application's callers use
+    Exclude,
+    Include,
+    Mode2,
+    excluded_apps_only,
+    included_apps_only
 }

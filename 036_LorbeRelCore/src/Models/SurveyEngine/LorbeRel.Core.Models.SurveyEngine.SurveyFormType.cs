@@ -7,5 +7,9 @@ public enum SurveyFormType
 {
     Unknown,
     Csat,
-    OpenForm
+    OpenForm,
+
+    // Members the application's callers use
+    CSAT = Csat,
+    CustomSurvey = 3
 }

@@ -9,5 +9,11 @@ public enum SurveyStepType
     SingleChoice,
     MultiChoice,
     Rating,
-    OpenText
+    OpenText,
+
+    // Members the application's callers use
+    QuestionMultiChoice,
+    QuestionOpenText,
+    QuestionRating,
+    QuestionSingleChoice
 }

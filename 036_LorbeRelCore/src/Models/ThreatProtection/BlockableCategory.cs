@@ -16,6 +16,15 @@ namespace LorbeRel.Core.Models.ThreatProtection
         PreemptiveScan,
         ScamDetection,
         FilesProtection,
-        FilesDeepScan
+        FilesDeepScan,
+
+        // Members the application's callers use
+        Advertisements,
+        FileDeepScanProtection,
+        FileProtection,
+        Test,
+        Undefined,
+        Uninitialized,
+        Unknown
     }
 }

@@ -4,6 +4,11 @@ namespace LorbeRel.Core.Models.ThreatProtection
     {
         Kept,
         Deleted,
-        DeletingFailed
+        DeletingFailed,
+
+        // Members the application's callers use
+        Erase,
+        FailedToErase,
+        Unknown
     }
 }

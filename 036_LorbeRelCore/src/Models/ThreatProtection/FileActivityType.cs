@@ -7,6 +7,12 @@ namespace LorbeRel.Core.Models.ThreatProtection
         MalwareDetected,
         FileDeleted,
         FileDeleteFailed,
-        FileHistoryUpdated
+        FileHistoryUpdated,
+
+        // Members the application's callers use
+        Clean,
+        Created,
+        Infected,
+        Modified
     }
 }

@@ -4,6 +4,9 @@ namespace LorbeRel.Core.Models.ThreatProtection
     {
         None,
         Blocked,
-        Allowed
+        Allowed,
+
+        // Members the application's callers use
+        Allowlist
     }
 }

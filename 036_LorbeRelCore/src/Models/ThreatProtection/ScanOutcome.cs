@@ -4,6 +4,10 @@ namespace LorbeRel.Core.Models.ThreatProtection
     {
         Interrupted,
         Clean,
-        Cancelled
+        Cancelled,
+
+        // Members the application's callers use
+        Deferred,
+        Ok
     }
 }

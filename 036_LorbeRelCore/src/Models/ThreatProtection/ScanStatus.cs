@@ -8,6 +8,11 @@ namespace LorbeRel.Core.Models.ThreatProtection
         ScanCancelled,
         ScanFail,
         NotSupported,
-        InfectionRemoved
+        InfectionRemoved,
+
+        // Members the application's callers use
+        Phishing,
+        Pwned,
+        Webshield
     }
 }

@@ -8,6 +8,14 @@ namespace LorbeRel.Core.Models.ThreatProtection
         Stopped,
         StartPending,
         StopPending,
-        Running
+        Running,
+
+        // Members the application's callers use
+        Disabled,
+        Enabled,
+        On,
+        Started,
+        Starting,
+        Stopping
     }
 }

@@ -4,6 +4,10 @@ namespace LorbeRel.Core.Models.ThreatProtection
     {
         Unknown,
         NotDetected,
-        Malwares
+        Malwares,
+
+        // Members the application's callers use
+        Malware,
+        Threat
     }
 }

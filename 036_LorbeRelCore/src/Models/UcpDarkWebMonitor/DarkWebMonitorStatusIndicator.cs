@@ -10,5 +10,12 @@ public enum DarkWebMonitorStatusIndicator
 {
     Disabled,
     UnresolvedLeaksDetected,
-    NoUnresolvedLeaksDetected
+    NoUnresolvedLeaksDetected,
+
+    // Members the application's callers use
+    Critical,
+    None,
+    Safe,
+    Unsafe,
+    Warning
 }

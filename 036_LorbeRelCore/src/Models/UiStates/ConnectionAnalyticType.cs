@@ -21,6 +21,35 @@ namespace LorbeRel.Core.Models.UiStates
         Map,
         AutoConnect,
         Meshnet,
-        Reconnect
+        Reconnect,
+
+        // Members the application's callers use
+        AutoConnectRetry,
+        CountryClick,
+        DedicatedIpServerPopup,
+        DeviceResume,
+        LauncherJumpList,
+        LauncherSecondaryTileFavorites,
+        LauncherSecondaryTileRecents,
+        LauncherTileQuickConnect,
+        LeftHandPanel,
+        MESHNET_APP,
+        MeshnetSendTrafficToDevice,
+        MeshnetTrayStart,
+        Other,
+        QuickConnectMainButton,
+        RecentConnect,
+        SearchResults,
+        SecondaryTileSpecialtyServer,
+        SecondaryTileSpecialtyServerOnionOver,
+        SecondaryTileSpecialtyServerOnionOverObfuscatedServers,
+        SecondaryTileSpecialtyServerP2p,
+        SecondaryTilesRecommended,
+        ServerMenu,
+        TrayConnectClick,
+        TrayHome,
+        TrayOpenConnectionRecents,
+        TrayQuickConnect,
+        TriggeredFromMap
     }
 }

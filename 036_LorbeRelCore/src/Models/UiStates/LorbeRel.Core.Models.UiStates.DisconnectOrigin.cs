@@ -23,5 +23,30 @@ public enum DisconnectOrigin
     JumpListCancel,
     JumpListDisconnect,
     Reconnect,
-    ServiceMissMatchVersion
+    ServiceMissMatchVersion,
+
+    // Members the application's callers use
+    ApplicationSidePanel,
+    ApplicationSidePanelCancel,
+    AutoConnect,
+    Automatic,
+    CancelConnectionUi,
+    ConnectionCancel,
+    Dashboard,
+    Disconnected,
+    Disconnecting,
+    ExitNodesList,
+    GrzUi,
+    Internal,
+    LoggedOut,
+    LogoutTokenExpired,
+    MeshEnabledAutoProtocol,
+    PostQuantumKeysChanged,
+    ReconnectUi,
+    Security_score_wizard,
+    UI,
+    UserInitiated,
+    VpnPanel,
+    VpnPanelCancel,
+    VpnResconnect
 }

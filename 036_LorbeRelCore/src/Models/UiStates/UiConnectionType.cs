@@ -13,5 +13,8 @@ public enum UiConnectionType
     QuickConnect,
     MeshnetItem,
     CategoryCity,
-    CategoryServer
+    CategoryServer,
+
+    // Members the application's callers use
+    SidePanel
 }

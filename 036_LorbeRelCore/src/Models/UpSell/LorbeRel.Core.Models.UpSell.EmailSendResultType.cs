@@ -7,5 +7,9 @@ public enum EmailSendResultType
     Success,
     LimitReached,
     FailWithErrorCode,
-    Unknown
+    Unknown,
+
+    // Members the application's callers use
+    Fail,
+    UserInputError
 }

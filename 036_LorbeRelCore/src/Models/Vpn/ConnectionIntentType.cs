@@ -11,5 +11,17 @@ public enum ConnectionIntentType
     Country,
     City,
     Specific,
-    GroupCity
+    GroupCity,
+
+    // Members the application's callers use
+    Auto,
+    Automatic,
+    Category,
+    CategoryConnect,
+    CityConnect,
+    CountryConnect,
+    Default,
+    DoubleClickConnect,
+    Manual,
+    Server
 }

@@ -23,6 +23,34 @@ namespace LorbeRel.Core.Models.Vpn
        AuthError,
        CannotConnectToVpnServer,
        ExitNodeVpnServer,
-       AutoConnectFailed
+       AutoConnectFailed,
+
+       // Members the application's callers use
+       AuthenticationError,
+       AuthenticationFailed,
+       OpenVpn1DaemonNotRunning,
+       OpenVpnAuthFailed,
+       OpenVpnKeyExchangeFailed,
+       OpenVpnMfaVerificationTimeout,
+       OpenVpnResolveHostNotFound,
+       OpenVpnServerNotFound,
+       OpenVpnTlsHandshakeFailed,
+       TelioAdapterFailedToConfigure,
+       TelioFailedToGetOpenVpnInterface,
+       TelioOpenVpnFailedToGetProbablyRunningService,
+       TelioOpenVpnFailedToStopService,
+       TelioTelioAllowedIpValueBufferTooSmall,
+       TelioTelioBuilderCannotBeDuplicated,
+       TelioTelioFailedToAddATelioNode,
+       TelioTelioFailedToConnectToTelioNode,
+       TelioTelioFailedToRegisterEventCallback,
+       TelioTelioFailedToStart,
+       TelioTelioNodeIpv4Invalid,
+       TelioTelioPreSharedKeyIsInvalid,
+       TelioTelioPubKeyIsInvalid,
+       TelioUnableToConfigureBypassRoutes,
+       TimedOut,
+       Timeout = TimeOut,
+       Unhandled = 42
    }
 }

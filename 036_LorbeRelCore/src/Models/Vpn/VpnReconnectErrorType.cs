@@ -7,6 +7,11 @@ namespace LorbeRel.Core.Models.Vpn
     {
         Unknown,
         FailedToSendHandshakeInitiation,
-        HandshakeGiveUp
+        HandshakeGiveUp,
+
+        // Members the application's callers use
+        AuthenticationFailed,
+        AuthenticationIssue,
+        KeyRotationFailure
     }
 }

@@ -17,5 +17,9 @@ public enum ConnectionState
     AutoConnecting,
     OnTrustedNetwork,
     FindingServerOnAutoConnect,
-    CheckingPreferencesOnAutoConnect
+    CheckingPreferencesOnAutoConnect,
+
+    // Members the application's callers use
+    AutoConnectFailed,
+    Offline
 }

@@ -10,4 +10,8 @@ public enum UpdateInfoType
     SystemRebootRequired,
     AppShutdownRequested,
     AppShutdownRequestedFromSandbox,
+
+    // Members the application's callers use
+    SystemRebootRequiredByUpdater,
+    SystemRebootRequiredByUpdaterNoForce
 }

@@ -18,6 +18,10 @@ namespace LorbeRel.Application.ViewModels.SidePanel.Connection
         OnTrustedNetwork,
         FindingServerOnAutoConnect,
         CheckingPreferencesOnAutoConnect,
-        Offline
+        Offline,
+
+        // Members the application's callers use
+        BadThreatBlockerDnsSetting,
+        Recovery
     }
 }

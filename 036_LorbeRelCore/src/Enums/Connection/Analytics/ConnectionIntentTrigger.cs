@@ -67,5 +67,17 @@ public enum ConnectionIntentTrigger
     /// <summary>
     /// Indicates a broken tunnel trigger.
     /// </summary>
-    RetryAfterBrokenTunnel = 0xC
+    RetryAfterBrokenTunnel = 0xC,
+
+    // Members the application's callers use
+    AutoConnect,
+    AutoConnectOnAppStartup,
+    DoubleVpnSticky,
+    Fastest,
+    Favorites,
+    KillswitchAtStartup,
+    PROTOCOL_CHANGE_FROM_SPEED_TEST,
+    RESUME_CONNECTION,
+    Recents,
+    SWITCH_PRESSED
 }

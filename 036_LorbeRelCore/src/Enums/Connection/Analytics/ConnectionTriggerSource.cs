@@ -9,5 +9,9 @@ public enum ConnectionTriggerSource
     /// Whether a user action or the app itself started the connection.
     /// </summary>
     User,
-    App
+    App,
+
+    // Members the application's callers use
+    Startup,
+    Ui
 }

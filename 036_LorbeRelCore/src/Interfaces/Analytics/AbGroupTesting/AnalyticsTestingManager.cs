@@ -41,6 +41,13 @@ public enum AbTestingValue
     TestDisabled = 0,
     TestOverFeatureEnabled = 100, //Test for everyone.
     Custom = -1,
+
+    // Members the application's callers use
+    Disabled = 101,
+    Enabled,
+    ForceGroupA,
+    ForceGroupB,
+    None
 };
 
 /// <summary>

@@ -6,5 +6,14 @@ namespace LorbeRel.Core.Interfaces.Updates.Models;
 public enum RestartState
 {
     None,
-    Restarted
+    Restarted,
+
+    // Members the application's callers use
+    AfterSuccessfulUpdate,
+    AppRestart,
+    InteractiveUpdatePending,
+    NotRestarting,
+    Relaunch,
+    SystemRestart,
+    SystemRestartBeforeContinuing
 }

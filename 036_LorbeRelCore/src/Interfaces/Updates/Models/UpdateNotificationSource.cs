@@ -13,6 +13,11 @@ namespace LorbeRel.Core.Interfaces.Updates.Models
         /// </summary>
         Sandbox,
         UpdaterService,
-        Legacy
+        Legacy,
+
+        // Members the application's callers use
+        BackgroundService,
+        Old,
+        Widget
     }
 }

@@ -87,5 +87,23 @@ public enum MeshnetDemandType
         TranslationKeys.label_multiple_user_detected_description_v2,
         TranslationKeys.label_switch_off_button_text_v2,
         TranslationKeys.label_multiple_user_detected_cancel_button)]
-    DisableWindowsMultiUsersCheck
+    DisableWindowsMultiUsersCheck,
+
+    // Members the application's callers use
+    ChangeProtocolToAuto,
+    DisableAdBlocker,
+    DisableAdBlockerAndAdvancedSecurity,
+    DisableAdvancedSecurity,
+    DoNothing,
+    NeedToChangeProtocolToValsalia,
+    NeedToDisablePostQuantumWithReconnect,
+    NeedToDisablePostQuantumWithoutReconnect,
+    NeedToDisconnectVpnForSpecialtyServerConnect,
+    NeedToReconnectToVpn,
+    NeedToSwitchWindowsProtocol,
+    NeedToTurnOffWebProtection,
+    NoDemand,
+    ReconnectToVpn,
+    ReconnectToVpnAndChangeProtocolToAuto,
+    TriggeringWindowsMultiUserAlert
 }

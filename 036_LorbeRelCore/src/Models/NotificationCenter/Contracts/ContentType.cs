@@ -8,6 +8,9 @@ namespace LorbeRel.Core.Models.NotificationCenter.Contracts
         Unknown, 
         Image,
         BodyText,
-        Headline
+        Headline,
+
+        // Members the application's callers use
+        Body
     }
 }

@@ -5,5 +5,10 @@ public enum ContentV1Type
     Unknown,
     Image,
     BodyText,
-    Headline
+    Headline,
+
+    // Members the application's callers use
+    BODYTEXT = BodyText,
+    HEADLINE = Headline,
+    IMAGE = Image
 }

@@ -21,6 +21,9 @@ namespace LorbeRel.Core.Models.Notifications.Connection
         ValsaliaServiceEnd,
 
         [AnalyticsDescription(nameof(VpnConnectionManagerProxy))]
-        VpnConnectionManagerProxy
+        VpnConnectionManagerProxy,
+
+        // Members the application's callers use
+        Started
     }
 }

@@ -6,5 +6,12 @@ public enum DeprecatedViewButtonType
 {
     Update,
     Download,
-    RemindLater
+    RemindLater,
+
+    // Members the application's callers use
+    Cancel,
+    DownloadVpnBtn,
+    RemindMeLater,
+    UpdateClientBtn,
+    WaitForUpdateBtn
 }

@@ -8,5 +8,19 @@ public enum LoginAction
 
     Signup,
 
-    Login
+    Login,
+
+    // Members the application's callers use
+    AUTHORIZE_ALREADY_AUTHORIZED,
+    AUTHORIZE_EXISTING_OWNER,
+    CheckEmail,
+    DeepLinkBasedLogin,
+    DeepLinkBasedRegister,
+    LoginExistingAccount,
+    LoginNewAccount,
+    None,
+    Reauthenticate,
+    SignIn,
+    SocialAuth,
+    Unset
 }

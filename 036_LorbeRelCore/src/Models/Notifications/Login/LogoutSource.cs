@@ -8,5 +8,13 @@ public enum LogoutSource
 
     InvalidToken,
 
-    NotificationCenter
+    NotificationCenter,
+
+    // Members the application's callers use
+    LogoutFromServiceMessage,
+    LogoutFromUi,
+    LogoutReceived,
+    MyAccount,
+    TokenExpired,
+    Ui
 }

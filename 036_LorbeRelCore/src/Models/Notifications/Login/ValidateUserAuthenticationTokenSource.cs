@@ -7,6 +7,10 @@ namespace LorbeRel.Core.Models.Notifications.Login
     {
         NotificationCenter,
         VpnException,
-        ApiException
+        ApiException,
+
+        // Members the application's callers use
+        ConnectionAuthError,
+        Tiles
     }
 }

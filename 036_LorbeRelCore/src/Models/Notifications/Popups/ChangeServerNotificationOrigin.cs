@@ -5,5 +5,13 @@ namespace LorbeRel.Core.Models.Notifications.Popups;
 public enum ChangeServerNotificationOrigin
 {
     Popup,
-    Tray
+    Tray,
+
+    // Members the application's callers use
+    App,
+    Console,
+    Notification,
+    PreConnectView,
+    ServerOffline,
+    ServerUnderMaintenance
 }

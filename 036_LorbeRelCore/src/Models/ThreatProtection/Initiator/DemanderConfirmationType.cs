@@ -6,6 +6,11 @@ namespace LorbeRel.Core.Models.ThreatProtection.Initiator
     public enum DemanderConfirmationType
     {
         YesNoConfirmation,
-        OkayConfirmation
+        OkayConfirmation,
+
+        // Members the application's callers use
+        InfoMessage,
+        SuccessInfo,
+        Warning
     }
 }

@@ -16,6 +16,14 @@ namespace LorbeRel.Core.Models.Users.Contracts
         [EnumMember(Value = "threat_protection")]
         ThreatProtection,
         [EnumMember(Value = "meshnet")]
-        Meshnet
+        Meshnet,
+
+        // Members the application's callers use
+        CyberSec,
+        DedicatedIP,
+        LorbeRel,
+        Lorberel = LorbeRel,
+        MultiDevice = 8,
+        StaticIp
     }
 }

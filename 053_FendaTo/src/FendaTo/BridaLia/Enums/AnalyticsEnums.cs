@@ -13,6 +13,22 @@ namespace FendaTo.BridaLia.Enums
         KeepAlive,
         AfterMeshnetDisconnected,
         RetryAfterNoNet,
+
+        // Members the application's callers use
+        AutoConnect,
+        AutoConnectAtStartup,
+        Automatic,
+        Direct,
+        Fastest,
+        Favorites,
+        KillSwitchAtStartup,
+        Manual,
+        MultiHop,
+        Recents,
+        Resume,
+        Snooze,
+        UNDEFINED,
+        UPDATED
     }
 
     public enum EventStatus
@@ -27,6 +43,20 @@ namespace FendaTo.BridaLia.Enums
     {
         User = 1,
         App,
+
+        // Members the application's callers use
+        AUTO,
+        Auto = AUTO,
+        Automatic = 4,
+        AutomaticSplashScreen,
+        BroadApp,
+        BroadException,
+        DaemonWebsocket,
+        Login,
+        Manual,
+        Retried,
+        USER = User,
+        USER_MANUAL_ATTEMPT = 12
     }
 
     /// <summary>
@@ -49,7 +79,10 @@ namespace FendaTo.BridaLia.Enums
         Info = 1,
         Debug = 2,
         Error = 3,
-        Critical = 4
+        Critical = 4,
+
+        // Members the application's callers use
+        Warning
     }
 
     public enum BridaLiaAnalyticsInitResult
@@ -78,7 +111,10 @@ namespace FendaTo.BridaLia.Enums
         SuccessButContextDeleted = 102,
         SuccessButCurrentTrackerContextDeleted = 103,
         WrapperCaughtException = int.MaxValue - 1,
-        Unknown = int.MaxValue
+        Unknown = int.MaxValue,
+
+        // Members the application's callers use
+        DebugModeForcedResponse = 104
     }
 
     /// <summary>
@@ -97,14 +133,30 @@ namespace FendaTo.BridaLia.Enums
         None = 1,
         Udp,
         Tcp,
-        Recommended
+        Recommended,
+
+        // Members the application's callers use
+        CALRORIO,
+        OPENVPN,
+        OPENVPN_TCP,
+        OPENVPN_UDP,
+        UDP = Udp,
+        UNDEFINED = 9,
+        Unknown,
+        WIREGUARD
     }
 
     public enum ServerListSource
     {
         None = 1,
         RecommendedByApi,
-        CachedServerList
+        CachedServerList,
+
+        // Members the application's callers use
+        Api,
+        RandomFromCity,
+        Recents,
+        UNDEFINED
     }
 
     public enum ServerSelectionRule
@@ -119,7 +171,11 @@ namespace FendaTo.BridaLia.Enums
         SpecialtyServerWithCountry,
         SpecialtyServerWithRegion,
         SpecialtyServerWithSpecificServer,
-        SpecificServerInACountry
+        SpecificServerInACountry,
+
+        // Members the application's callers use
+        Selected,
+        UNDEFINED
     }
 
     public enum Technology
@@ -129,6 +185,14 @@ namespace FendaTo.BridaLia.Enums
         Openvpn,
         Skylark,
         Ikev2,
-        Recommended
+        Recommended,
+
+        // Members the application's callers use
+        CALRORIO,
+        OPENVPN = Openvpn,
+        OpenVpn = Openvpn,
+        UNDEFINED = 8,
+        Unknown,
+        VALSALIA = ValsaLia
     }
 }

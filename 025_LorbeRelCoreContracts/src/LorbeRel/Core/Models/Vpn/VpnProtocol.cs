@@ -49,4 +49,32 @@ public enum VpnProtocol
     [Description("CalroRioUdp")]
     [ProtocolMeta("udp")]
     CalroRioUdp = 56,
+
+    // Members the application's callers use
+    CALRORIO,
+    CALRORIO_TCP = CalroRioTcp,
+    CalroRio = CALRORIO,
+    CalroRioV2 = 58,
+    Calrorio = CALRORIO,
+    Meshnet = 59,
+    MeshnetUdp,
+    NlValsaLia,
+    NlnTcp,
+    Nlnd,
+    Nlx,
+    OPENVPN,
+    OPENVPN_DNAT,
+    OPENVPN_TCP,
+    OPENVPN_UDP,
+    Obfuscated,
+    ObfuscatedTcp,
+    OpenVpnTcp = OPENVPN_TCP,
+    OpenVpnUdp = OPENVPN_UDP,
+    PostQuantum = 71,
+    RegularVpn,
+    SmartServer,
+    ValsaLia,
+    Valsalia = ValsaLia,
+    WIREGUARD_UDP = 75,
+    Wireguard
 }

@@ -9,5 +9,22 @@ public enum VpnState
     Disconnecting,
     Connecting,
     Connected,
-    FindingServer
+    FindingServer,
+
+    // Members the application's callers use
+    Empty,
+    Error,
+    Exit,
+    Exited,
+    Failed,
+    IspInfoUnstable,
+    NetworkOffline,
+    None,
+    NotConnected,
+    Paused,
+    Pausing,
+    Pending,
+    Reconnecting,
+    TryingToConnect,
+    Waiting
 }

@@ -10,4 +10,8 @@ public enum ServerVpnState
     Connected,
     Connecting,
     Paused,
+
+    // Members the application's callers use
+    Default,
+    Disabled
 }

@@ -13,5 +13,8 @@ public enum ServerGroup
     DedicatedIP,
     DedicatedServers,
     P2P,
-    Obfuscated
+    Obfuscated,
+
+    // Members the application's callers use
+    UNDEFINED = Undefined
 }

@@ -4,4 +4,25 @@ public enum ThreatProtectionFeatureState
 {
     Disabled,
     Enabled,
+
+    // Members the application's callers use
+    DisabledTemporaryByTillReenable,
+    DisabledTemporaryByUser,
+    Disabling,
+    Enabling,
+    Error,
+    Paused,
+    Pausing,
+    Pending,
+    PendingDeepScan,
+    Resuming,
+    Running,
+    Started,
+    Starting,
+    Stopped,
+    Stopping,
+    Suspended,
+    SuspendedDeepScan,
+    TemporarilyDisabled,
+    TemporarilyDisabling
 }

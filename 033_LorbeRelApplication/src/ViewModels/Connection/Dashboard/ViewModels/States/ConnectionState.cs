@@ -28,5 +28,9 @@ namespace LorbeRel.Application.ViewModels.Connection.Dashboard.ViewModels.States
         /// </summary>
         FindingServerOnAutoConnect = 10,
         CheckingPreferencesOnAutoConnect = 11,
+
+        // Members the application's callers use
+        MfaReconnecting,
+        MfaWaitingForAuth
     }
 }

@@ -16,5 +16,8 @@ public enum ErrorType
     NoIpsAvailable,
     Cancelled,
     TaskCanceled,
-    Unknown
+    Unknown,
+
+    // Members the application's callers use
+    InternalException
 }
