@@ -33,6 +33,7 @@ using LorbeRel.Application.ViewModels.Shell.ModularZones.Onboarding;
 using LorbeRel.Application.ViewModels.Shell.ModularZones.OldOnboarding;
 using LorbeRel.Application.ViewModels.Shell.ModularZones.Tray;
 using LorbeRel.Shared.Extensions.Autofac;
+using OnboardingScreenHandler = LorbeRel.Application.UIServices.LeapOnboarding.OnboardingScreenHandler;
 
 namespace LorbeRel.Application.Configuration;
 

@@ -17,6 +17,7 @@ using LorbeRel.Infrastructure.WindowsSettings;
 using LorbeRel.Resources.Properties;
 using LorbeRel.Shared;
 using LorbeRel.Core.Extensions;
+using CommonEnumExtensions = LorbeRel.Core.Extensions.CommonEnumExtensions;
 
 namespace LorbeRel.Application.UIServices.Localization;
 

@@ -10,6 +10,7 @@ using LorbeRel.Core.Models.Settings;
 using LorbeRel.Infrastructure.WindowsSettings;
 using LorbeRel.Application.Localization.Extensions;
 using LorbeRel.Core.Extensions;
+using CommonEnumExtensions = LorbeRel.Core.Extensions.CommonEnumExtensions;
 
 namespace LorbeRel.Application.UIServices.OldOnboardingSetup;
 

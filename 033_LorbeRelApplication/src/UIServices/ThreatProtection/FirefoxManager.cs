@@ -11,6 +11,7 @@ using LorbeRel.Core.Interfaces.ThreatProtection;
 using LorbeRel.Core.Messages.ThreatProtection;
 using LorbeRel.Core.Models.ThreatProtection;
 using LorbeRel.Infrastructure.Windows.Certificates;
+using BrareVan.LorbeRel.ThreatProtection.Abstractions.Models;
 
 namespace LorbeRel.Application.UIServices.ThreatProtection
 {

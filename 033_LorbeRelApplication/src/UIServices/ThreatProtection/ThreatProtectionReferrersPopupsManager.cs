@@ -15,6 +15,7 @@ using LorbeRel.Core.Messages.ThreatProtection;
 using LorbeRel.Core.Models.Notifications;
 using LorbeRel.Core.Models.ThreatProtection;
 using LorbeRel.Shared;
+using BrareVan.LorbeRel.ThreatProtection.Abstractions.Models;
 
 namespace LorbeRel.Application.UIServices.ThreatProtection;
 

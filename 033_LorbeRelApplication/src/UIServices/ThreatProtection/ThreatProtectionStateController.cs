@@ -9,6 +9,7 @@ using LorbeRel.Core.Messages.ThreatProtection;
 using LorbeRel.Core.Models.ThreatProtection;
 using LorbeRel.Infrastructure.CrashReporting;
 using LorbeRel.Shared;
+using BrareVan.LorbeRel.ThreatProtection.Abstractions.Models;
 
 namespace LorbeRel.Application.UIServices.ThreatProtection
 {

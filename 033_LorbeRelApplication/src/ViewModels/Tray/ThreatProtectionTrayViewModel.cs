@@ -13,6 +13,7 @@ using LorbeRel.Shared;
 using BrareVan.LorbeRel.Security.Contracts;
 using BrareVan.LorbeRel.Security.Contracts.Messages;
 using static LorbeRel.Core.Enums.UIAnalyticItemType;
+using BrareVan.LorbeRel.ThreatProtection.Abstractions.Models;
 
 namespace LorbeRel.Application.ViewModels.Tray
 {

@@ -39,6 +39,7 @@ using LorbeRel.Resources;
 using LorbeRel.Shared;
 using TaskExtensions = LorbeRel.Shared.TaskExtensions;
 using LorbeRel.Core.Messages.Connection;
+using UiDisconnectIntentNotification = LorbeRel.Core.Models.Notifications.Connection.UiDisconnectIntentNotification;
 
 namespace LorbeRel.Application.ViewModels.DashboardOld.VPN;
 

@@ -30,6 +30,7 @@ using System.Resources;
 using LorbeRel.FeatureConfig;
 using ConnectionFeatureConfig = LorbeRel.Service.Contracts.Models.Settings.ConnectionFeatureConfig;
 using LorbeRelFeatureConfig = LorbeRel.Core.Models.Settings.LorbeRelFeatureConfig;
+using Country = LorbeRel.Application.ViewModels.Servers.ServerList.Models.Country;
 
 namespace LorbeRel.Application.ViewModels.LeapOnboarding.Steps;
 

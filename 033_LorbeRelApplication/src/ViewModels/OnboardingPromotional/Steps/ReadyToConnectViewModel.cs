@@ -37,6 +37,7 @@ using BrareVan.UI.Aurora.Controls.Controls.Icons;
 using LorbeRel.FeatureConfig;
 using ConnectionFeatureConfig = LorbeRel.Service.Contracts.Models.Settings.ConnectionFeatureConfig;
 using LorbeRelFeatureConfig = LorbeRel.Core.Models.Settings.LorbeRelFeatureConfig;
+using Country = LorbeRel.Application.ViewModels.Servers.ServerList.Models.Country;
 
 namespace LorbeRel.Application.ViewModels.OnboardingPromotional.Steps;
 

@@ -11,6 +11,7 @@ using LorbeRel.Core.Interfaces.ThreatProtection.Initiator;
 using LorbeRel.Core.Models.ThreatProtection;
 using LorbeRel.Core.Models.ThreatProtection.Initiator;
 using BrareVan.LorbeRel.Infrastructure.UI.Abstractions.Onboarding;
+using BrareVan.LorbeRel.ThreatProtection.Abstractions.Models;
 
 namespace LorbeRel.Application.ViewModels.OnboardingV2.Pages
 {

@@ -23,6 +23,7 @@ using LorbeRel.Shared;
 using System;
 using LorbeRel.Core.Messages.ThreatProtection.InteractionEvents;
 using LorbeRel.Application.Core.ViewModels.SecurityScore;
+using BrareVan.LorbeRel.ThreatProtection.Abstractions.Models;
 
 namespace LorbeRel.Application.ViewModels.SecurityScore.Features
 {

@@ -15,6 +15,7 @@ using LorbeRel.Resources;
 using LorbeRel.Shared;
 using LorbeRel.Application.Core.ViewModels.SecurityScore;
 using IWizardPageViewModel = LorbeRel.Application.Core.ViewModels.SecurityScore.IWizardPageViewModel;
+using BrareVan.LorbeRel.ThreatProtection.Abstractions.Models;
 
 namespace LorbeRel.Application.ViewModels.SecurityScore.Wizard;
 

@@ -17,6 +17,7 @@ using LorbeRel.Shared;
 using MediatR;
 using LorbeRel.Application.Core.ViewModels.SecurityScore;
 using IWizardPageViewModel = LorbeRel.Application.Core.ViewModels.SecurityScore.IWizardPageViewModel;
+using BrareVan.LorbeRel.ThreatProtection.Abstractions.Models;
 
 namespace LorbeRel.Application.ViewModels.SecurityScore.Wizard
 {

@@ -8,6 +8,8 @@ using LorbeRel.Application.ViewModels.Servers.ServerList.Models.Speciality;
 using LorbeRel.Core.Models.Servers;
 using Server = LorbeRel.Application.ViewModels.Servers.ServerList.Models.Server;
 using ViewModelMeshnet = LorbeRel.Application.ViewModels.Meshnet.Models;
+using Country = LorbeRel.Application.ViewModels.Servers.ServerList.Models.Country;
+using City = LorbeRel.Application.ViewModels.Servers.ServerList.Models.City;
 
 namespace LorbeRel.Application.ViewModels.Servers.ServerList;
 

@@ -30,6 +30,7 @@ using LorbeRel.Application.Extensions;
 using LorbeRel.Application.ViewModels.Connection.Dashboard.ViewModels.States;
 using LorbeRel.Core.Interfaces.Meshnet;
 using LorbeRel.Core.Messages.Meshnet;
+using ConnectionState = LorbeRel.Application.ViewModels.Servers.ServerList.Models.ConnectionState;
 
 namespace LorbeRel.Application.ViewModels.Servers.ServerList;
 

@@ -33,6 +33,10 @@ using BrareVan.LorbeRel.Vpn.Contracts.Notifications;
 using BrareVan.LorbeRel.Vpn.Contracts.Requests;
 using LorbeRel.Resources;
 using LorbeRel.Shared;
+using ServerGroups = LorbeRel.Core.Models.Servers.ServerGroup;
+using Country = LorbeRel.Application.ViewModels.Servers.ServerList.Models.Country;
+using City = LorbeRel.Application.ViewModels.Servers.ServerList.Models.City;
+using Server = LorbeRel.Application.ViewModels.Servers.ServerList.Models.Server;
 
 namespace LorbeRel.Application.ViewModels.Servers.ServerList;
 

@@ -8,6 +8,9 @@ using LorbeRel.Core.Contracts.Interfaces.Startup;
 using LorbeRel.Core.Models.Servers;
 using BrareVan.Infrastructure.Settings;
 using BrareVan.Infrastructure.Settings.Configuration;
+using Country = LorbeRel.Application.ViewModels.Servers.ServerList.Models.Country;
+using City = LorbeRel.Application.ViewModels.Servers.ServerList.Models.City;
+using Server = LorbeRel.Application.ViewModels.Servers.ServerList.Models.Server;
 
 namespace LorbeRel.Application.ViewModels.Servers.ServerList;
 

@@ -26,6 +26,7 @@ using LorbeRel.Shared;
 using LorbeRel.Application.Commands;
 using Caliburn.Micro;
 using DedicatedIpUpsellViewModel = LorbeRel.Application.ViewModels.Settings.DedicatedIpUpsellViewModel;
+using Country = LorbeRel.Application.ViewModels.Servers.ServerList.Models.Country;
 
 namespace LorbeRel.Application.ViewModels.Servers.ServerList
 {

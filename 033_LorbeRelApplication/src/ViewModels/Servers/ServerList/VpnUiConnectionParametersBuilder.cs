@@ -9,6 +9,7 @@ using LorbeRel.Core.Models.Settings;
 using LorbeRel.Core.Models.UiStates;
 using City = LorbeRel.Application.ViewModels.Servers.ServerList.Models.City;
 using Country = LorbeRel.Application.ViewModels.Servers.ServerList.Models.Country;
+using Server = LorbeRel.Application.ViewModels.Servers.ServerList.Models.Server;
 
 namespace LorbeRel.Application.ViewModels.Servers.ServerList;
 

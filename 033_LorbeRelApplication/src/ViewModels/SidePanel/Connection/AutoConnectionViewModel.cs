@@ -19,6 +19,7 @@ using LorbeRel.Core.Messages.Settings;
 using LorbeRel.Core.Models.Notifications;
 using LorbeRel.Core.Models.Notifications.Connection;
 using LorbeRel.Shared;
+using UiDisconnectIntentNotification = LorbeRel.Core.Models.Notifications.Connection.UiDisconnectIntentNotification;
 
 namespace LorbeRel.Application.ViewModels.SidePanel.Connection
 {

@@ -13,6 +13,7 @@ using LorbeRel.Core.Models.Notifications.Connection;
 using LorbeRel.Shared;
 using BrareVan.LorbeRel.Vpn.Contracts.Interfaces;
 using BrareVan.LorbeRel.Security.Contracts.Models.Users;
+using UiDisconnectIntentNotification = LorbeRel.Core.Models.Notifications.Connection.UiDisconnectIntentNotification;
 
 namespace LorbeRel.Application.ViewModels.SidePanel.Connection
 {

@@ -24,6 +24,7 @@ using LorbeRel.Core.Models.Notifications;
 using LorbeRel.Core.Models.ThreatProtection;
 using LorbeRel.Resources;
 using LorbeRel.Shared;
+using BrareVan.LorbeRel.ThreatProtection.Abstractions.Models;
 
 namespace LorbeRel.Application.ViewModels.ThreatProtection.Cards
 {

@@ -13,6 +13,7 @@ using LorbeRel.Core.Models.Notifications;
 using LorbeRel.Core.Models.ThreatProtection;
 using LorbeRel.Shared;
 using AnalyticsAutomationIds = LorbeRel.Core.Enums.UIAnalyticItemType;
+using BrareVan.LorbeRel.ThreatProtection.Abstractions.Models;
 
 namespace LorbeRel.Application.ViewModels.ThreatProtection.StartScreen;
 

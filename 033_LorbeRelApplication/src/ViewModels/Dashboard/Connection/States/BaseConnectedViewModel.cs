@@ -20,6 +20,7 @@ using LorbeRel.Shared;
 using MessageStatus = LorbeRel.Core.Messages.Status;
 using BrareVan.LorbeRel.Vpn.Contracts.Interfaces;
 using BrareVan.LorbeRel.Vpn.Contracts.Requests;
+using UiDisconnectIntentNotification = LorbeRel.Core.Models.Notifications.Connection.UiDisconnectIntentNotification;
 
 namespace LorbeRel.Application.ViewModels.Dashboard.Connection.States
 {

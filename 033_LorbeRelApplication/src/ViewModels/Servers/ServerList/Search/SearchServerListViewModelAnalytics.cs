@@ -8,6 +8,8 @@ using LorbeRel.Application.ViewModels.Servers.ServerList.Models.DedicatedServers
 using LorbeRel.Application.ViewModels.Servers.ServerList.Models.Speciality;
 using LorbeRel.Core.Interfaces.Analytics;
 using LorbeRel.Core.Models.Servers;
+using Country = LorbeRel.Application.ViewModels.Servers.ServerList.Models.Country;
+using City = LorbeRel.Application.ViewModels.Servers.ServerList.Models.City;
 
 namespace LorbeRel.Application.ViewModels.Servers.ServerList.Search;
 

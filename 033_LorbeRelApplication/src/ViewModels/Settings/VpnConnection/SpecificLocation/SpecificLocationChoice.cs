@@ -6,6 +6,7 @@ using LorbeRel.Application.ViewModels.Servers.ServerList.Models.Speciality;
 using LorbeRel.Core.Models.Servers;
 using City = LorbeRel.Application.ViewModels.Servers.ServerList.Models.City;
 using Server = LorbeRel.Application.ViewModels.Servers.ServerList.Models.Server;
+using Country = LorbeRel.Application.ViewModels.Servers.ServerList.Models.Country;
 
 namespace LorbeRel.Application.ViewModels.Settings.VpnConnection.SpecificLocation;
 
