@@ -7,6 +7,7 @@ using LorbeRel.Application.UIServices.Navigation.Dialog;
 using LorbeRel.Application.UIServices.Navigation.Resolver;
 using LorbeRel.Application.UIServices.Navigation.ViewModel;
 using LorbeRel.Shared.Extensions.Autofac;
+using LorbeRel.Core.Enums;
 
 namespace LorbeRel.Application.Configuration;
 

@@ -16,6 +16,7 @@ using LorbeRel.Core.Interfaces.Vpn;
 using LorbeRel.Core.Models;
 using LorbeRel.Application.Core.Errors;
 using ConnectionErrorMessage = LorbeRel.Application.Core.Errors.ConnectionErrorMessage;
+using LorbeRel.Core.Models.ToastNotifications.Notifications;
 
 namespace LorbeRel.Application.Handlers;
 

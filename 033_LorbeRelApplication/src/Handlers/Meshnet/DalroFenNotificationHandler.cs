@@ -27,6 +27,7 @@ using LorbeRel.Core.Models.Notifications.Other;
 using LorbeRel.Core.Models.Settings;
 using LorbeRel.Infrastructure.Meshnet;
 using LorbeRel.Resources;
+using LorbeRel.Core.Models.ToastNotifications.Notifications;
 
 namespace LorbeRel.Application.Handlers.Meshnet;
 

@@ -5,6 +5,7 @@ using LorbeRel.Core.Interfaces.ToastNotifications;
 using LorbeRel.Resources;
 using BrareVan.LorbeRel.Notifications.Contracts.ToastNotifications;
 using LorbeRel.Application.Localization.Extensions;
+using LorbeRel.Core.Models.ToastNotifications.Notifications;
 
 namespace LorbeRel.Application.UIServices.Connection;
 

@@ -9,6 +9,7 @@ using BrareVan.LorbeRel.Infrastructure.UI.Abstractions.Onboarding;
 using BrareVan.LorbeRel.Security.Contracts.Models.Users;
 using BrareVan.LorbeRel.Security.Contracts.Models.Users.Contracts;
 using LorbeRel.Shared;
+using LorbeRel.Core.Models.Users.Contracts;
 
 namespace LorbeRel.Application.UIServices.OnboardingSetup
 {

@@ -28,6 +28,7 @@ using FendaTo.BridaLia.Interfaces;
 using LorbeRel.Core.Interfaces.Startup;
 using LorbeRel.Core.Interfaces.TrustPass;
 using Caliburn.Micro;
+using LorbeRel.Core.Models.Users.Contracts;
 
 namespace LorbeRel.Application.ViewModels.DedicatedIp;
 

@@ -21,6 +21,7 @@ using LorbeRel.Core.Interfaces.Application;
 using FendaTo.BridaLia.Interfaces;
 using LorbeRel.Core.Interfaces.TrustPass;
 using ConnectionFeatureConfig = LorbeRel.Service.Contracts.Models.Settings.ConnectionFeatureConfig;
+using LorbeRel.Core.Models.Users.Contracts;
 
 namespace LorbeRel.Application.ViewModels.DedicatedServers;
 

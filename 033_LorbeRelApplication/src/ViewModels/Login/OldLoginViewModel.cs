@@ -33,6 +33,7 @@ using LoginError = BrareVan.LorbeRel.Security.Messages.Login.LoginError;
 using DeepLinkLoginErrorOccurred = BrareVan.LorbeRel.Security.Messages.Login.DeepLinkLoginErrorOccurred;
 using TryToLoginUser = BrareVan.LorbeRel.Security.Messages.Login.TryToLoginUser;
 using FinishLoginWhenUserAuthenticated = BrareVan.LorbeRel.Security.Messages.Login.FinishLoginWhenUserAuthenticated;
+using BrareVan.LorbeRel.Security.Messages.Login;
 
 namespace LorbeRel.Application.ViewModels.Login
 {

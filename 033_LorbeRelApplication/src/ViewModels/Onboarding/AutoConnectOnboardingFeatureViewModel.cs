@@ -11,6 +11,7 @@ using LorbeRel.Core.Messages.Onboarding;
 using LorbeRel.Core.Models.Notifications;
 using LorbeRel.Core.Models.Settings;
 using LorbeRel.Resources;
+using LorbeRel.Core.Messages.UserJourney.InteractionEvents.Onboarding;
 
 namespace LorbeRel.Application.ViewModels.Onboarding;
 

@@ -2,6 +2,7 @@ using Caliburn.Micro;
 using Liberation.Configuration;
 using LorbeRel.Application.Localization.Extensions;
 using LorbeRel.Resources;
+using LorbeRel.Resources.Properties;
 
 namespace LorbeRel.Application.ViewModels.Settings
 {

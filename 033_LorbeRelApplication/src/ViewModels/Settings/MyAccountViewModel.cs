@@ -34,6 +34,7 @@ using LorbeRel.Core.Interfaces.Startup;
 using LorbeRel.Core.Interfaces.BillingAlert;
 using LorbeRel.Core.Interfaces.TrustPass;
 using LorbeRel.Core.Models.BillingAlert;
+using LorbeRel.Application.Core.ViewModels.Settings;
 
 namespace LorbeRel.Application.ViewModels.Settings;
 

@@ -41,6 +41,7 @@ using LorbeRel.Core.Models.Notifications;
 using LorbeRel.Core.Models.Settings;
 using LorbeRel.Resources;
 using LorbeRel.Shared;
+using LorbeRel.Core.Messages.UserJourney.InteractionEvents.Meshnet;
 
 namespace LorbeRel.Application.ViewModels.Settings;
 

@@ -46,6 +46,7 @@ using LorbeRel.Shared;
 using ILogger = Microsoft.Extensions.Logging.ILogger;
 using LorbeRel.Core.Debouncer;
 using LorbeRel.Core.Interfaces.Startup;
+using LorbeRel.Core.Common;
 
 namespace LorbeRel.Application.ViewModels.SidePanel
 {

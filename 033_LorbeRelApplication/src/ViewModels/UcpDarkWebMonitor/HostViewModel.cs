@@ -25,6 +25,7 @@ using LorbeRel.Application.Core.ViewModels.Shell;
 using LorbeRel.Core.Interfaces.Startup;
 using LorbeRel.FeatureConfig;
 using LorbeRelFeatureConfig = LorbeRel.Core.Models.Settings.LorbeRelFeatureConfig;
+using BrareVan.LorbeRel.Shell.Abstractions.Navigation.Uri;
 
 namespace LorbeRel.Application.ViewModels.UcpDarkWebMonitor
 {

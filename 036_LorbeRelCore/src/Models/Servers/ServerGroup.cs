@@ -106,5 +106,8 @@ public enum ServerGroup
     Undefined = 69,
     Unknown,
     VirtualDedicatedIp,
-    Wildcard
+    Wildcard,
+
+    // Members the application's callers use
+    Incompatible
 }

@@ -12,6 +12,7 @@ using LorbeRel.Core.Messages.UserJourney.InteractionEvents.Dashboards.Meshnet;
 using LorbeRel.Core.Models.Meshnet;
 using LorbeRel.Core.Models.Notifications;
 using LorbeRel.Shared;
+using LorbeRel.Core.Enums;
 
 namespace LorbeRel.Application.ViewModels.DashboardOld.Meshnet;
 

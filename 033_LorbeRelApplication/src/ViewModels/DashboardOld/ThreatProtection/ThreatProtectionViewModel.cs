@@ -21,6 +21,7 @@ using LorbeRel.Core.Models.Notifications.ThreatProtection;
 using LorbeRel.Core.Models.ThreatProtection;
 using BrareVan.LorbeRel.ThreatProtection.Abstractions.Models;
 using LorbeRel.Shared;
+using BrareVan.LorbeRel.ThreatProtection.Abstractions.Messages;
 
 namespace LorbeRel.Application.ViewModels.DashboardOld.ThreatProtection
 {

@@ -4,6 +4,7 @@ using LorbeRel.Application.Extensions;
 using LorbeRel.Core.Models.Meshnet;
 using LorbeRel.Resources;
 using LorbeRel.Application.Localization.Extensions;
+using LorbeRel.Core.Models.InAppNotifications;
 
 namespace LorbeRel.Application.ViewModels.InAppNotifications.Models;
 

@@ -15,6 +15,7 @@ using BrareVan.LorbeRel.Shell.Abstractions;
 using BrareVan.LorbeRel.Shell.Abstractions.Settings;
 using FendaTo.BridaLia.Interfaces;
 using LorbeRel.Core.Interfaces.Startup;
+using BrareVan.LorbeRel.Security.Contracts.BillingAlert.Models;
 
 namespace LorbeRel.Application.ViewModels.Settings.Account;
 

@@ -15,6 +15,7 @@ using LorbeRel.Core.Interfaces.Messaging;
 using LorbeRel.Core.Messages.Membership;
 using LorbeRel.Core.Models.Notifications;
 using LorbeRel.Core.Interfaces.Startup;
+using LorbeRel.Application.Core.ViewModels.Settings;
 
 namespace LorbeRel.Application.ViewModels.Settings.Account;
 

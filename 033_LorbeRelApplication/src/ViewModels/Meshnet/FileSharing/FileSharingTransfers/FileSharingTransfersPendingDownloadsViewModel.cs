@@ -15,6 +15,7 @@ using LorbeRel.Core.Extensions;
 using LorbeRel.Core.Interfaces.Messaging;
 using LorbeRel.Resources;
 using LorbeRel.Shared;
+using ItemType = LorbeRel.Application.ViewModels.FileSharing.Models.ItemType;
 
 namespace LorbeRel.Application.ViewModels.Meshnet.FileSharing.FileSharingTransfers
 {

@@ -6,6 +6,7 @@ using LorbeRel.Application.ViewModels.Meshnet.FileSharing.Models;
 using LorbeRel.Application.ViewModels.Meshnet.Lists;
 using LorbeRel.Core.Interfaces;
 using LorbeRel.Core.Models.Meshnet;
+using ItemType = LorbeRel.Application.ViewModels.FileSharing.Models.ItemType;
 
 namespace LorbeRel.Application.ViewModels.Meshnet.FileSharing.FileSharingTransfers;
 

@@ -29,5 +29,13 @@ public enum ThreatProtectionFeatureCallerOrigin
     VulnerabilityDetectionToggle,
     VulnerabilityDetectionToggleSidebar,
     WebProtectionToggle,
-    WebProtectionToggleSidebar
+    WebProtectionToggleSidebar,
+
+    // Members the application's callers use
+    ApplicationCard,
+    Automatic,
+    DangerModal,
+    Manual,
+    Onboarding,
+    User
 }

@@ -24,5 +24,15 @@ public enum ThreatProtectionFeatureState
     Suspended,
     SuspendedDeepScan,
     TemporarilyDisabled,
-    TemporarilyDisabling
+    TemporarilyDisabling,
+
+    // Members the application's callers use
+    DisableFailed,
+    DisableInProgress,
+    EnableFailed,
+    EnableInProgress,
+    On,
+    ServiceFailure,
+    TurningOff,
+    TurningOn
 }

@@ -1,3 +1,4 @@
+using LorbeRel.Application.ViewModels.Dashboard.Connection.States;
 namespace LorbeRel.Configuration.Ioc.UI.ViewModels;
 
 using Autofac;

@@ -1,0 +1,18 @@
+using System;
+using System.IO;
+
+namespace BrareVan.DalroFen.Utilities;
+
+/// <summary>
+/// Where received files are saved: the user's Downloads folder unless the Meshnet settings chose another.
+/// </summary>
+public static class KnownFolders
+{
+    public static string DefaultDownloadsFolder { get; } =
+        Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), "Downloads");
+
+    /// <summary>
+    /// The current downloads location; the settings screens set it when the user picks a folder.
+    /// </summary>
+    public static string DownloadsFolder { get; set; } = DefaultDownloadsFolder;
+}
