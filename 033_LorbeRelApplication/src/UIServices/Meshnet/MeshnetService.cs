@@ -31,6 +31,7 @@ using static LorbeRel.Application.UIServices.Meshnet.Service.MeshnetValidatedExe
 using LorbeRel.Core.Interfaces.Vpn;
 using LorbeRel.Core.Enums;
 using IDeveloperAnalytics = FendaTo.Core.Interfaces.IDeveloperAnalytics;
+using MeshnetValidatedExecution = LorbeRel.Application.UIServices.Meshnet.Service.MeshnetValidatedExecution;
 
 namespace LorbeRel.Application.UIServices.Meshnet;
 
@@ -110,7 +111,7 @@ public class MeshnetService : IMeshnetService
             var registerMachineResponse = await _meshnetDeviceRepository.RegisterMachine();
             // This overload takes the analytics client, and its bool result lets us return the
             // registration error directly. No DisableMesh runs on this path.
-            if (!ExecuteWithValidate(
+            if (!MeshnetValidatedExecution.ExecuteWithValidate(
                     registerMachineResponse,
                     MeshnetExceptionType.EnableFail,
                     "Failed to register machine",
@@ -124,7 +125,7 @@ public class MeshnetService : IMeshnetService
             _logger.LogInformation("Turning on Meshnet adapter");
             // This call ignores the return value. A failure only stops turn-on if
             // ExecuteWithValidate throws, which routes to the catch blocks and DisableMesh.
-            ExecuteWithValidate(
+            MeshnetValidatedExecution.ExecuteWithValidate(
                 await _meshnetManager.Enable(needToDelayStartup),
                 MeshnetExceptionType.EnableFail,
                 "Failed to create meshnet adapter");
@@ -134,7 +135,7 @@ public class MeshnetService : IMeshnetService
 
             _logger.LogInformation("Getting meshmap");
             var meshmapResult = await _meshnetDeviceRepository.GetMeshMap();
-            if (!ExecuteWithValidate(
+            if (!MeshnetValidatedExecution.ExecuteWithValidate(
                     meshmapResult,
                     MeshnetExceptionType.EnableFail,
                     "Failed to get Meshnet map",
@@ -146,7 +147,7 @@ public class MeshnetService : IMeshnetService
             }
             
             _logger.LogInformation("Setupping meshnet");
-            ExecuteWithValidate(
+            MeshnetValidatedExecution.ExecuteWithValidate(
                 await _meshnetManager.SetupMesh(meshmapResult.Value),
                 MeshnetExceptionType.EnableFail,
                 "Failed to setup meshnet on enable");
@@ -222,7 +223,7 @@ public class MeshnetService : IMeshnetService
             // disabling then throws.
             _meshnetDeviceRepository.CleanCache();
             
-            var result = ExecuteWithValidate(
+            var result = MeshnetValidatedExecution.ExecuteWithValidate(
                 await _meshnetManager.DisableMesh(),
                 MeshnetExceptionType.DisableMeshFailure,
                 "Failed to disable Meshnet.");

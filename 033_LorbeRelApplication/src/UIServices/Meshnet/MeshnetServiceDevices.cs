@@ -17,6 +17,7 @@ using LorbeRel.Core.Models.Meshnet.Contracts;
 using LorbeRel.Shared;
 using IDeveloperAnalytics = FendaTo.Core.Interfaces.IDeveloperAnalytics;
 using static LorbeRel.Application.UIServices.Meshnet.Service.MeshnetValidatedExecution;
+using MeshnetValidatedExecution = LorbeRel.Application.UIServices.Meshnet.Service.MeshnetValidatedExecution;
 
 namespace LorbeRel.Application.UIServices.Meshnet;
 
@@ -95,13 +96,13 @@ public class MeshnetServiceDevices : IMeshnetServiceDevices
             var result = await _meshnetDeviceRepository.PermissionIncomingConnection(meshnetDevice.Identifier, allowIncomingConnection);
             // The return value is ignored. A failed repository write stops the method only by
             // throwing, and then no event is published and nothing is re-applied.
-            ExecuteWithValidate(result, exceptionType, $"{statusError}.");
+            MeshnetValidatedExecution.ExecuteWithValidate(result, exceptionType, $"{statusError}.");
 
             await _eventFacade.PublishAsync(new MeshnetPeersUpdated(meshnetDevice));
             
             // The event is published before the re-apply. The UI can therefore show the new
             // permission even when the re-apply then fails and Error is returned.
-            return ExecuteWithValidate(
+            return MeshnetValidatedExecution.ExecuteWithValidate(
                 await _meshnetManager.ReapplyPeersPermissions(),
                 MeshnetExceptionType.StatusReapplyFailure,
                 $"{statusError}.");
@@ -125,13 +126,13 @@ public class MeshnetServiceDevices : IMeshnetServiceDevices
         try
         {
             var result = await _meshnetDeviceRepository.PermissionTrafficRouting(meshnetDevice.Identifier, allowTrafficRouting);
-            ExecuteWithValidate(result, exceptionType, $"{statusError}.");
+            MeshnetValidatedExecution.ExecuteWithValidate(result, exceptionType, $"{statusError}.");
 
             await _eventFacade.PublishAsync(new MeshnetPeersUpdated(meshnetDevice));
             
             // Routing re-apply failures reuse the permission's own exception type, not
             // StatusReapplyFailure.
-            return ExecuteWithValidate(
+            return MeshnetValidatedExecution.ExecuteWithValidate(
                 await _meshnetManager.ReapplyRoutingPermissions(),
                 exceptionType,
                 $"{statusError}.");
@@ -155,13 +156,13 @@ public class MeshnetServiceDevices : IMeshnetServiceDevices
         try
         {
             var result = await _meshnetDeviceRepository.PermissionLocalNetworkAccess(meshnetDevice.Identifier, allowLocalNetworkAccess);
-            ExecuteWithValidate(result, exceptionType, $"{statusError}.");
+            MeshnetValidatedExecution.ExecuteWithValidate(result, exceptionType, $"{statusError}.");
 
             await _eventFacade.PublishAsync(new MeshnetPeersUpdated(meshnetDevice));
             
             // Local network access is enforced through the routing re-apply, not the peer
             // re-apply.
-            return ExecuteWithValidate(
+            return MeshnetValidatedExecution.ExecuteWithValidate(
                 await _meshnetManager.ReapplyRoutingPermissions(),
                 exceptionType,
                 $"{statusError}.");
@@ -183,14 +184,14 @@ public class MeshnetServiceDevices : IMeshnetServiceDevices
         try
         {
             var result = await _meshnetDeviceRepository.PermissionPeerSendFiles(meshnetDevice.Identifier, allowReceivingFiles);
-            ExecuteWithValidate(
+            MeshnetValidatedExecution.ExecuteWithValidate(
                 result,
                 exceptionType,
                 statusError);
             
             await _eventFacade.PublishAsync(new MeshnetPeersUpdated(meshnetDevice));
             
-            return ExecuteWithValidate(
+            return MeshnetValidatedExecution.ExecuteWithValidate(
                 await _meshnetManager.ReapplyPeersPermissions(),
                 MeshnetExceptionType.StatusReapplyFailure,
                 $"{statusError}.");
@@ -209,16 +210,16 @@ public class MeshnetServiceDevices : IMeshnetServiceDevices
             // After deletion both peer and routing permissions are re-applied, then the refresher
             // runs. A throw at any step skips the rest and reports DeleteDeviceFailure.
             var result = await _meshnetDeviceRepository.DeleteMachine(meshnetDevice);
-            ExecuteWithValidate(result, MeshnetExceptionType.DeleteDeviceFailure, "Failed to delete device.", _developerAnalytics);
+            MeshnetValidatedExecution.ExecuteWithValidate(result, MeshnetExceptionType.DeleteDeviceFailure, "Failed to delete device.", _developerAnalytics);
 
             await _eventFacade.PublishAsync(new MeshnetPeersUpdated(meshnetDevice));
             
-            ExecuteWithValidate(
+            MeshnetValidatedExecution.ExecuteWithValidate(
                 await _meshnetManager.ReapplyPeersPermissions(),
                 MeshnetExceptionType.StatusReapplyFailure,
                 "Failed to delete device.");
             
-            ExecuteWithValidate(
+            MeshnetValidatedExecution.ExecuteWithValidate(
                 await _meshnetManager.ReapplyRoutingPermissions(),
                 MeshnetExceptionType.PermissionRoutingBlock,
                 "Failed to delete device.");
@@ -260,7 +261,7 @@ public class MeshnetServiceDevices : IMeshnetServiceDevices
         try
         {
             var response = await _meshnetDeviceRepository.PermissionAlwaysAcceptFiles(meshnetDevice.Identifier, autoAccept);
-            var result = ExecuteWithValidate(response, exceptionType, statusError);
+            var result = MeshnetValidatedExecution.ExecuteWithValidate(response, exceptionType, statusError);
             
             await _eventFacade.PublishAsync(new MeshnetPeersUpdated(meshnetDevice));
             
