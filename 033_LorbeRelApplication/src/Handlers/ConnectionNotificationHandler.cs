@@ -17,6 +17,7 @@ using LorbeRel.Core.Models;
 using LorbeRel.Application.Core.Errors;
 using ConnectionErrorMessage = LorbeRel.Application.Core.Errors.ConnectionErrorMessage;
 using LorbeRel.Core.Models.ToastNotifications.Notifications;
+using LorbeRel.Application.Localization.Extensions;
 
 namespace LorbeRel.Application.Handlers;
 

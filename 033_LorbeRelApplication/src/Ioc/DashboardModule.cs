@@ -16,7 +16,7 @@ using LorbeRel.Application.ViewModels.Dashboard;
 using LorbeRel.Shared.Extensions.Autofac;
 using LorbeRel.Application.UIServices.Dashboards.IpInfo;
 using LorbeRel.Application.UIServices.Meshnet;
-using LorbeRel.Application.ViewModels.Dashboard.Connection.States;
+using DisconnectedViewModel = LorbeRel.Application.ViewModels.Dashboard.Connection.States.DisconnectedViewModel;
 
 namespace LorbeRel.Application.Ioc;
 

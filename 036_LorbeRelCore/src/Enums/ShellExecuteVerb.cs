@@ -18,5 +18,8 @@ public enum ShellExecuteVerb
     [MultiDescription("print")]
     Print,
     [MultiDescription("properties")]
-    Properties
+    Properties,
+
+    // Members the application's callers use
+    Default
 }

@@ -29,6 +29,14 @@ public static class TranslationExtensions
     }
 
     /// <summary>
+    /// The enum value's translated text with the arguments filled into its placeholders.
+    /// </summary>
+    public static string GetEnumFormattedValue(this Enum translationKey, params object[] args)
+    {
+        return string.Format(GetEnumValue(translationKey), args);
+    }
+
+    /// <summary>
     /// Gets enum value description.
     /// </summary>
     /// <param name="enumValue">The enum value.</param>

@@ -28,7 +28,7 @@ using FendaTo.BridaLia.Interfaces;
 using LorbeRel.Core.Interfaces.Startup;
 using LorbeRel.Core.Interfaces.TrustPass;
 using Caliburn.Micro;
-using LorbeRel.Core.Models.Users.Contracts;
+using ServiceType = LorbeRel.Core.Models.Users.Contracts.ServiceType;
 
 namespace LorbeRel.Application.ViewModels.DedicatedIp;
 

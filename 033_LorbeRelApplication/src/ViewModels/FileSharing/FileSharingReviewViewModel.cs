@@ -110,7 +110,7 @@ namespace LorbeRel.Application.ViewModels.FileSharing
         protected override async Task OnActivateAsync(CancellationToken cancellationToken)
         {
             await base.OnActivateAsync(cancellationToken);
-            _eventFacade.PublishAsync(new AnalyticsEvent(Core.Enums.UIAnalyticItemType.View, "transfer_review", "all_transfers", null), cancellationToken).SafeIgnore(_logger);
+            _eventFacade.PublishAsync(new AnalyticsEvent(global::LorbeRel.Core.Enums.UIAnalyticItemType.View, "transfer_review", "all_transfers", null), cancellationToken).SafeIgnore(_logger);
             RefreshTransfers();
         }
 
@@ -191,7 +191,7 @@ namespace LorbeRel.Application.ViewModels.FileSharing
         public void Close()
         {
             // The publish task is neither awaited nor observed, so a failure is not logged here.
-            _eventFacade.PublishAsync(new AnalyticsEvent(Core.Enums.UIAnalyticItemType.Button, "close", "transfer_review", null), default);
+            _eventFacade.PublishAsync(new AnalyticsEvent(global::LorbeRel.Core.Enums.UIAnalyticItemType.Button, "close", "transfer_review", null), default);
         }
 
         private void OnTransferAdded(Session session)
@@ -275,7 +275,7 @@ namespace LorbeRel.Application.ViewModels.FileSharing
         /// </summary>
         public async Task ConfirmSelected()
         {
-            _eventFacade.PublishAsync(new AnalyticsEvent(Core.Enums.UIAnalyticItemType.Button, "confirm_selected", "transfer_review", null)).SafeIgnore(_logger);
+            _eventFacade.PublishAsync(new AnalyticsEvent(global::LorbeRel.Core.Enums.UIAnalyticItemType.Button, "confirm_selected", "transfer_review", null)).SafeIgnore(_logger);
             // Only leaf file nodes that are not already in progress are eligible. Folders count
             // only through their files.
             var allTransfers = Data.SelectMany(x => x.GetLeafsOf(ite => ite.Children)).Where(
@@ -317,7 +317,7 @@ namespace LorbeRel.Application.ViewModels.FileSharing
         /// </summary>
         public async Task DeclineAll()
         {
-            _eventFacade.PublishAsync(new AnalyticsEvent(Core.Enums.UIAnalyticItemType.Button, "decline_all", "transfer_review", null)).SafeIgnore(_logger);
+            _eventFacade.PublishAsync(new AnalyticsEvent(global::LorbeRel.Core.Enums.UIAnalyticItemType.Button, "decline_all", "transfer_review", null)).SafeIgnore(_logger);
             // Only top-level rows are considered, and in-progress sessions are left alone. The
             // decline call is made even when the list is empty.
             var toDecline = Data

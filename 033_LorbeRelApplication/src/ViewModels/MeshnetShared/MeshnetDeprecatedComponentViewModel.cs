@@ -68,7 +68,7 @@ public class MeshnetDeprecatedComponentViewModel : BaseFeatureDeprecatedViewMode
     /// </summary>
     public override async Task UpdateApplication()
     {
-        _eventFacade.Publish(new AnalyticsEvent(Core.Enums.UIAnalyticItemType.TrackButton, "update_now", "meshnet_needs_update")).SafeIgnore();
+        _eventFacade.Publish(new AnalyticsEvent(global::LorbeRel.Core.Enums.UIAnalyticItemType.TrackButton, "update_now", "meshnet_needs_update")).SafeIgnore();
         await base.UpdateApplication();
     }
 

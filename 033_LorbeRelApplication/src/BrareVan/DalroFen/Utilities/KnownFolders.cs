@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 
 namespace BrareVan.DalroFen.Utilities;
@@ -15,4 +16,12 @@ public static class KnownFolders
     /// The current downloads location; the settings screens set it when the user picks a folder.
     /// </summary>
     public static string DownloadsFolder { get; set; } = DefaultDownloadsFolder;
+
+    /// <summary>
+    /// Opens Explorer at the item's folder with the item selected.
+    /// </summary>
+    public static void ExploreToLocation(string filePath)
+    {
+        Process.Start(new ProcessStartInfo("explorer.exe", $"/select,\"{filePath}\""));
+    }
 }

@@ -6,7 +6,7 @@ using LorbeRel.Application.ViewModels.Meshnet.Models;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using LorbeRel.Application.ViewModels.FileSharing.Models;
+using ItemType = LorbeRel.Application.ViewModels.FileSharing.Models.ItemType;
 
 namespace LorbeRel.Application.ViewModels.FileSharing.Helpers
 {

@@ -7,5 +7,8 @@ public enum ItemType
 {
     File,
     Folder,
-    Session
+    Session,
+
+    // Members the application's callers use
+    Directory
 }

@@ -76,7 +76,7 @@ public class DarkWebMonitorWizardViewModel : BaseWizardViewModel, IWizardPageVie
     protected override async Task OnActivateAsync(CancellationToken cancellationToken)
     {
         _eventFacade.Publish(new AnalyticsEvent(
-                Core.Enums.UIAnalyticItemType.View,
+                global::LorbeRel.Core.Enums.UIAnalyticItemType.View,
                 "dwm_wizard",
                 string.Empty,
                 null))
@@ -95,7 +95,7 @@ public class DarkWebMonitorWizardViewModel : BaseWizardViewModel, IWizardPageVie
         // Analytics
         _eventFacade.Publish(new SecurityScoreWizardEnableDarkWebMonitorClicked()).SafeIgnore();
         _eventFacade.Publish(new AnalyticsEvent(
-                Core.Enums.UIAnalyticItemType.Button,
+                global::LorbeRel.Core.Enums.UIAnalyticItemType.Button,
                 "turn_on_dwm",
                 "dwm_wizard",
                 null))

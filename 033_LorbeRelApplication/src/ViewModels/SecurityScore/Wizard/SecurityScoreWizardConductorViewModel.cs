@@ -381,7 +381,7 @@ namespace LorbeRel.Application.ViewModels.SecurityScore.Wizard
 
             }
 
-            _eventFacade.Publish(new AnalyticsEvent(Core.Enums.UIAnalyticItemType.Button, itemName, itemGroup)).SafeIgnore();
+            _eventFacade.Publish(new AnalyticsEvent(global::LorbeRel.Core.Enums.UIAnalyticItemType.Button, itemName, itemGroup)).SafeIgnore();
         }
 
         #region Properties

@@ -132,7 +132,7 @@ public class MeshnetContext : PropertyChangedBase, IMeshnetContext, IEventHandle
         // Fire-and-forget so analytics cannot delay or fail the start below.
         _eventFacade.PublishAndForget(
             new AnalyticsEvent(
-                type: Core.Enums.UIAnalyticItemType.Button,
+                type: global::LorbeRel.Core.Enums.UIAnalyticItemType.Button,
                 eventReference: "meshnet_turn_on",
                 analyticScreens: analyticScreen),
             cancellationToken);

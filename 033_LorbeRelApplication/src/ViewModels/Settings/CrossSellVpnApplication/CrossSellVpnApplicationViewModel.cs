@@ -210,7 +210,7 @@ namespace LorbeRel.Application.ViewModels.Settings.CrossSellVpnApplication
             string link = await _settings.GetBrowserAppUrl();
             await OpenDownloadPage(link);
             // The analytics event is published only after the browser call has returned.
-            _eventFacade.Publish(new AnalyticsEvent(Core.Enums.UIAnalyticItemType.BROWSER_ADDON_PAGE, "open_browser_addon_page", "settings_tab")).SafeIgnore();
+            _eventFacade.Publish(new AnalyticsEvent(global::LorbeRel.Core.Enums.UIAnalyticItemType.BROWSER_ADDON_PAGE, "open_browser_addon_page", "settings_tab")).SafeIgnore();
         }
 
         /// <summary>

@@ -63,7 +63,7 @@ namespace LorbeRel.Application.ViewModels.SidePanel.Connection
         public async Task Pause(int minutes)
         {
             // The click is published even when a pause is already in progress.
-            _eventFacade.PublishAsync(new Core.Messages.UserJourney.InteractionEvents.SidePanel.SidePanelPauseConnectionClicked()).SafeIgnore();
+            _eventFacade.PublishAsync(new global::LorbeRel.Core.Messages.UserJourney.InteractionEvents.SidePanel.SidePanelPauseConnectionClicked()).SafeIgnore();
             // Flags checked before taking the lock drop repeated clicks instead of queueing them.
             if (_pausedClicked)
             {
@@ -82,7 +82,7 @@ namespace LorbeRel.Application.ViewModels.SidePanel.Connection
 
         public async Task Resume()
         {
-            _eventFacade.PublishAsync(new Core.Messages.UserJourney.InteractionEvents.SidePanel.SidePanelResumeConnectionClicked()).SafeIgnore();
+            _eventFacade.PublishAsync(new global::LorbeRel.Core.Messages.UserJourney.InteractionEvents.SidePanel.SidePanelResumeConnectionClicked()).SafeIgnore();
             if (_resumeClicked)
             {
                 return;

@@ -243,14 +243,14 @@ public class ThreatProtectionContainerViewModel : Conductor<IBreadcrumb>.Collect
     {
         // Threats detected and protection disabled share the filled icon and differ only in State:
         // Warning versus Neutral.
-        if (state is LorbeRel.Core.Models.ThreatProtection.ThreatProtectionUiState.ThreatsDetected)
+        if (state is LorbeRel.Core.Messages.ThreatProtection.ThreatProtectionUiState.ThreatsDetected)
         {
             IconType = IconTypes.ThreatDetectedFilled;
             State = State.Warning;
             return;
         }
 
-        if (state is LorbeRel.Core.Models.ThreatProtection.ThreatProtectionUiState.ProtectionDisabled)
+        if (state is LorbeRel.Core.Messages.ThreatProtection.ThreatProtectionUiState.ProtectionDisabled)
         {
             IconType = IconTypes.ThreatDetectedFilled;
             State = State.Neutral;

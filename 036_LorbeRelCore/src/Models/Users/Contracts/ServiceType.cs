@@ -24,6 +24,9 @@ namespace LorbeRel.Core.Models.Users.Contracts
         LorbeRel,
         Lorberel = LorbeRel,
         MultiDevice = 8,
-        StaticIp
+        StaticIp,
+
+        // Members the application's callers use
+        ObfuscatedServers
     }
 }

@@ -83,7 +83,7 @@ public class SearchDedicatedIpTabState : INotifyPropertyChanged,
     public Task OpenPurchasePage(CancellationToken ct)
     {
         _eventFacade.PublishAndForget(
-            new AnalyticsEvent(Core.Enums.UIAnalyticItemType.Button, "learn_more", "search_dip", null), ct);
+            new AnalyticsEvent(global::LorbeRel.Core.Enums.UIAnalyticItemType.Button, "learn_more", "search_dip", null), ct);
 
         _eventFacade.PublishAndForget(new DedicatedIpBuyButtonClicked(), ct);
         return Task.CompletedTask;
@@ -96,7 +96,7 @@ public class SearchDedicatedIpTabState : INotifyPropertyChanged,
     public Task NavigateToSetup(CancellationToken ct)
     {
         _eventFacade.PublishAndForget(
-            new AnalyticsEvent(Core.Enums.UIAnalyticItemType.Button, "banner_dip_choose_location", "search_dip", null), ct);
+            new AnalyticsEvent(global::LorbeRel.Core.Enums.UIAnalyticItemType.Button, "banner_dip_choose_location", "search_dip", null), ct);
         _eventFacade.PublishAndForget(new DedicatedIpSelectLocationButtonClicked(), ct);
         return Task.CompletedTask;
     }

@@ -267,7 +267,7 @@ namespace LorbeRel.Application.ViewModels.ThreatProtection.Features.Web
             _eventFacade.Publish(new WebProtectionUnblockReferrerClicked()).SafeIgnore();
             // Two events are sent for one unblock: the interaction event and a separate analytics
             // event.
-            _eventFacade.Publish(new AnalyticsEvent(Core.Enums.UIAnalyticItemType.Unknown, "whitelist_domain", "web_protection")).SafeIgnore();
+            _eventFacade.Publish(new AnalyticsEvent(global::LorbeRel.Core.Enums.UIAnalyticItemType.Unknown, "whitelist_domain", "web_protection")).SafeIgnore();
 
             await _webProtectionService.AllowReferrer(referrerId);
             await UpdateWebsitesAsync();
