@@ -138,5 +138,9 @@ public enum UIAnalyticItemType
     Value,
     View,
     ViewScreen,
-    WindowShown
+    WindowShown,
+
+    // Members the application's callers use
+    BROWSER_ADDON_PAGE,
+    Unknown
 }

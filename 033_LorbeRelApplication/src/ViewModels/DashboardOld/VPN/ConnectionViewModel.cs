@@ -40,6 +40,7 @@ using LorbeRel.Shared;
 using TaskExtensions = LorbeRel.Shared.TaskExtensions;
 using LorbeRel.Core.Messages.Connection;
 using UiDisconnectIntentNotification = LorbeRel.Core.Models.Notifications.Connection.UiDisconnectIntentNotification;
+using TaskExtensions = BrareVan.LorbeRel.Common.Extensions.TaskExtensions;
 
 namespace LorbeRel.Application.ViewModels.DashboardOld.VPN;
 

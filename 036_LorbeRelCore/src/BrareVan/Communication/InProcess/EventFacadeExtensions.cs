@@ -9,4 +9,12 @@ public static class EventFacadeExtensions
     {
         eventFacade.PublishAndForget(new T());
     }
+
+    /// <summary>
+    /// Publishes a new T; the task completes when its handlers have run.
+    /// </summary>
+    public static System.Threading.Tasks.Task Publish<T>(this IEventFacade eventFacade) where T : IBaseEvent, new()
+    {
+        return eventFacade.Publish(new T());
+    }
 }

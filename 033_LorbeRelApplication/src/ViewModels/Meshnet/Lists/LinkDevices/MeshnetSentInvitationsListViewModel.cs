@@ -12,7 +12,6 @@ using LorbeRel.Application.Commands;
 using static LorbeRel.Application.Localization.Extensions.TranslationExtensions;
 using LorbeRel.Application.Localization.Interfaces;
 using BrareVan.Infrastructure.Logging.Extensions;
-using static BrareVan.UI.Localization.Extensions.TranslationExtensions;
 using LorbeRel.Core.Enums;
 using LorbeRel.Core.Interfaces;
 using LorbeRel.Core.Interfaces.MessageBoxes;
@@ -27,6 +26,7 @@ using LorbeRel.Application.ViewModels.Meshnet.Utilities;
 using LorbeRel.Shared;
 using IEventFacade = LorbeRel.Core.Interfaces.IEventFacade;
 using static LorbeRel.Resources.TranslationKeys;
+using TranslationExtensions = LorbeRel.Application.Localization.Extensions.TranslationExtensions;
 
 namespace LorbeRel.Application.ViewModels.Meshnet.Lists.LinkDevices;
 
@@ -45,7 +45,7 @@ public class MeshnetSentInvitationsListViewModel : Caliburn.Micro.Screen, ITabIt
     /// </summary>
     public string Name
     {
-        get => GetEnumValue(Meshnet_Sent);
+        get => TranslationExtensions.GetEnumValue(Meshnet_Sent);
         set
         {
             if (string.Equals(Name, value, StringComparison.Ordinal))
@@ -284,10 +284,10 @@ public class MeshnetSentInvitationsListViewModel : Caliburn.Micro.Screen, ITabIt
         // A false result means the user chose Keep, or closed the dialog in a way the handler
         // reports as not confirmed. Both are recorded as keep_invitation.
         if (!await _messageBoxesHandler.ShowYesNoDialog(
-            GetEnumValue(Meshnet_CancelInvitationPrompt),
-            GetEnumValue(Meshnet_CancelInvitationPrompt_Message),
-            GetEnumValue(Meshnet_CancelInvitationButton),
-            GetEnumValue(CommonKeepButton),
+            TranslationExtensions.GetEnumValue(Meshnet_CancelInvitationPrompt),
+            TranslationExtensions.GetEnumValue(Meshnet_CancelInvitationPrompt_Message),
+            TranslationExtensions.GetEnumValue(Meshnet_CancelInvitationButton),
+            TranslationExtensions.GetEnumValue(CommonKeepButton),
             linkIsEnabled: false))
         {
             await _eventFacade.PublishAsync(new AnalyticsEvent(UIAnalyticItemType.Button, "keep_invitation", "cancel_invitation_prompt"), ct);
