@@ -47,4 +47,24 @@ public static class TranslationKeysExtensions
         // TranslationKeys member makes Enum.Parse throw.
         return (TranslationKeys)Enum.Parse(typeof(TranslationKeys), translationAttribute.TranslationKeys[index]);
     }
+
+    /// <summary>
+    /// The translation of the key at the given index on the member's translation attribute; a member
+    /// without the attribute gives its own name.
+    /// </summary>
+    public static string GetTranslation(this Enum enumValue, int index = 0)
+    {
+        var translationAttribute = enumValue.ToTranslationAttribute();
+        return translationAttribute == null
+            ? enumValue.ToString()
+            : translationAttribute.TranslationKeys[index].GetValue();
+    }
+
+    /// <summary>
+    /// The index is given as a member of an enum that names the attribute's key positions.
+    /// </summary>
+    public static string GetTranslation(this Enum enumValue, Enum index)
+    {
+        return GetTranslation(enumValue, Convert.ToInt32(index));
+    }
 }

@@ -37,10 +37,9 @@ using LorbeRel.Core.Models.UiStates;
 using LorbeRel.Core.Models.Vpn;
 using LorbeRel.Resources;
 using LorbeRel.Shared;
-using TaskExtensions = LorbeRel.Shared.TaskExtensions;
+using TaskExtensions = BrareVan.LorbeRel.Common.Extensions.TaskExtensions;
 using LorbeRel.Core.Messages.Connection;
 using UiDisconnectIntentNotification = LorbeRel.Core.Models.Notifications.Connection.UiDisconnectIntentNotification;
-using TaskExtensions = BrareVan.LorbeRel.Common.Extensions.TaskExtensions;
 
 namespace LorbeRel.Application.ViewModels.DashboardOld.VPN;
 
