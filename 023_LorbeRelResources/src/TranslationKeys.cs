@@ -2425,6 +2425,8 @@ public enum TranslationKeys
     settings_smartConnectionWhenClosingAsk_title,
     settings_smartConnectionWhenClosingDisconnect_title,
     settings_smartConnectionWhenClosingKeepConnected_title,
+    GeneralErrorOccurred,
+    SmartRoute,
 
     // Keys the application's services and view models read (appended so no key before them is renumbered).
     AccountSettings,
@@ -3341,5 +3343,5 @@ public enum TranslationKeys
     Meshnet_CancelInvitationPrompt,
     Meshnet_CancelInvitationPrompt_Message,
     Meshnet_Received,
-    Meshnet_Sent
+    Meshnet_Sent,
 }

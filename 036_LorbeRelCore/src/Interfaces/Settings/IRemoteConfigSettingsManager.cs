@@ -18,6 +18,10 @@ namespace LorbeRel.Core.Interfaces.Settings
 
         Task<string> GetMySubscriptionUrl();
 
+        Task<bool> TrustPassEnabled();
+
+        Task<string> GetApplyticsAddress();
+
         Task<string> GetCheckoutUcpUrl();
 
         Task<string> MFAUrl();

@@ -31,6 +31,11 @@ public enum ConnectOrigin
     Reconnect,
     Onboarding,
     ThreatProtectionLite,
+    App,
+    Notification,
+    Tray,
+    Url,
+    Widget,
 
     // Members the application's callers use
     ApplicationDashboard,
@@ -57,6 +62,5 @@ public enum ConnectOrigin
     SidePanel,
     SidePanelMeshDevice,
     SpecialDedicatedServer,
-    Tray,
-    Vpn
+    Vpn,
 }

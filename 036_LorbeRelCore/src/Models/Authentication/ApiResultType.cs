@@ -10,6 +10,11 @@ namespace LorbeRel.Core.Models.Authentication
         TokenError,
         BlockedEndpoint,
         Unknown,
+        ConnectionFailure,
+        Invalid,
+        GeoBlocked,
+        Tls,
+        TlsHandshake,
 
         // Members the application's callers use
         AlreadyLoggedIn,
@@ -19,6 +24,6 @@ namespace LorbeRel.Core.Models.Authentication
         MalwareDetected,
         NetworkError,
         NetworkFailure,
-        None
+        None,
     }
 }

@@ -12,12 +12,12 @@ public enum AckTrackTypes
 
     Opened,
 
+    None,
     // Members the application's callers use
     Ack_click,
     Dismiss,
     Dismissed,
     ExpandedInNC,
-    None,
     NotAcked,
-    OpenedInLorbeRel
+    OpenedInLorbeRel,
 }

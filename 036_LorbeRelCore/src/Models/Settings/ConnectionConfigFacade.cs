@@ -108,7 +108,7 @@ public sealed class ConnectionConfigFacade : IConnectionConfigFacade
         {
             // A migrated store with nothing saved falls back to AnyNetwork, matching the other
             // defaults in this class.
-            return await _connectionPreferencesStore.GetSelectedAutoConnectTypes() ?? new[] { AutoConnectType.AnyNetwork };
+            return await _connectionPreferencesStore.GetSelectedAutoConnectTypes() ?? new[] { AutoConnectType.Off };
         }
 
         return _appSettingsManager.Get().SelectedAutoConnectTypes;
@@ -145,7 +145,7 @@ public sealed class ConnectionConfigFacade : IConnectionConfigFacade
             return await _connectionPreferencesStore.GetTrustedWifiNetworks() ?? Array.Empty<string>();
         }
 
-        return _appSettingsManager.Get().TrustedWifiNetworks;
+        return _appSettingsManager.Get().TrustedWifiNetworks.ToArray();
     }
 
     /// <summary>

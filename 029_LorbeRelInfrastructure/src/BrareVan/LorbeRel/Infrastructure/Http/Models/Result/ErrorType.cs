@@ -17,7 +17,11 @@ public enum ErrorType
     Cancelled,
     TaskCanceled,
     Unknown,
+    Invalid,
+    GeoIpRestricted,
+    Tls,
+    TlsHandshake,
 
     // Members the application's callers use
-    InternalException
+    InternalException,
 }
