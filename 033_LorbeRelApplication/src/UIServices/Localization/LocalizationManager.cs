@@ -13,7 +13,6 @@ using LorbeRel.Application.Localization.Extensions;
 using LorbeRel.Core.Localization;
 using LorbeRel.Core.Models.Notifications.Localization;
 using LorbeRel.Core.Models.Notifications.Popups;
-using LorbeRel.Infrastructure.WindowsSettings;
 using LorbeRel.Resources.Properties;
 using LorbeRel.Shared;
 using LorbeRel.Core.Extensions;

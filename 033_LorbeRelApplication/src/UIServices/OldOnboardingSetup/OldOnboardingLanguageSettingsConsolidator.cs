@@ -7,7 +7,6 @@ using LorbeRel.Application.UIServices.Localization;
 using LorbeRel.Core.Contracts.Interfaces.Startup;
 using LorbeRel.Core.Localization;
 using LorbeRel.Core.Models.Settings;
-using LorbeRel.Infrastructure.WindowsSettings;
 using LorbeRel.Application.Localization.Extensions;
 using LorbeRel.Core.Extensions;
 using CommonEnumExtensions = LorbeRel.Core.Extensions.CommonEnumExtensions;

@@ -2,6 +2,7 @@ using System.ComponentModel;
 using System.Threading.Tasks;
 using Caliburn.Micro;
 using LorbeRel.Core.Interfaces.Analytics;
+using System.Windows;
 
 namespace LorbeRel.Application.ViewModels.Onboarding;
 

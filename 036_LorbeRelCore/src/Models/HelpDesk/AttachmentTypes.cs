@@ -6,6 +6,9 @@ namespace LorbeRel.Core.Models.HelpDesk
     public enum AttachmentTypes
     {
         Diagnostics,
-        Image
+        Image,
+
+        // Members the application's callers use
+        Relationship
     }
 }

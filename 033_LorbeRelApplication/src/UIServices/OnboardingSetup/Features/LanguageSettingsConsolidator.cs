@@ -7,7 +7,6 @@ using LorbeRel.Core.Contracts.Interfaces.Startup;
 using LorbeRel.Core.Extensions;
 using LorbeRel.Core.Localization;
 using LorbeRel.Core.Models.Settings;
-using LorbeRel.Infrastructure.WindowsSettings;
 using LorbeRel.Shared.Extensions.Autofac;
 
 namespace LorbeRel.Application.UIServices.OnboardingSetup.Features;

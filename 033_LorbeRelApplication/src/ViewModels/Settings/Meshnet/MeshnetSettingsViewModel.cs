@@ -23,6 +23,7 @@ using LorbeRel.Core.Models.Settings;
 using LorbeRel.Resources;
 using IEventFacade = LorbeRel.Core.Interfaces.IEventFacade;
 using Screen = Caliburn.Micro.Screen;
+using System.IO;
 
 namespace LorbeRel.Application.ViewModels.Settings.Meshnet;
 

@@ -221,7 +221,7 @@ namespace LorbeRel.Application.ViewModels.SidePanel.Connection
         public async Task Cancel()
         {
             _eventFacade.Publish(ResolveCancelConnectionEvent()).SafeIgnore();
-            _eventFacade.Publish(new Core.Messages.Status.CancelConnection()).SafeIgnore();
+            _eventFacade.Publish(new global::LorbeRel.Core.Messages.Status.CancelConnection()).SafeIgnore();
 
             // The cancel events are published first, so they are recorded even when the prompt
             // stops the disconnect.

@@ -30,6 +30,7 @@ using LorbeRel.Core.Extensions;
 using LorbeRel.Resources;
 using LorbeRel.Shared;
 using LorbeRel.Application.Localization.Extensions;
+using System.ComponentModel;
 
 namespace LorbeRel.Application.ViewModels.Connection.States.Connected;
 

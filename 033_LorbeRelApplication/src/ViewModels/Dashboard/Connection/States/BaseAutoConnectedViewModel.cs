@@ -83,7 +83,7 @@ namespace LorbeRel.Application.ViewModels.Dashboard.Connection.States
             // The status change and analytics are fire-and-forget; only the click message is
             // awaited, so a failure there reaches the caller.
             EventFacade.PublishAsync(new NetworkTrustStatusChangedMessage(true)).SafeIgnore();
-            await EventFacade.PublishAsync(new Core.Messages.AutoConnect.CurrentWifiTrustedClicked());
+            await EventFacade.PublishAsync(new global::LorbeRel.Core.Messages.AutoConnect.CurrentWifiTrustedClicked());
             EventFacade.PublishAsync(new AnalyticsEvent(UIAnalyticItemType.Tap, "trust_wifi", "dashboard_screen")).SafeIgnore();
         }
     }

@@ -7,5 +7,8 @@ public enum ServerType
 {
     Unknown,
     Physical,
-    Virtual
+    Virtual,
+
+    // Members the application's callers use
+    PHYSICAL = Physical
 }
