@@ -27,6 +27,7 @@ public class KillSwitchSettingsManager : IKillSwitchSettingsManager
     private readonly IInternetKillSwitchConfigStore _internetKillSwitchConfigStore;
     private readonly List<string> _appsToWhiteList;
     private readonly IFileIO _fileIO;
+    private readonly IAppSettingsManager _appSettings;
     private readonly IEventFacade _eventFacade;
     private readonly ILogger<KillSwitchSettingsManager> _logger;
     private readonly AsyncRetryPolicy<bool> _leakBlockPolicy;
@@ -38,6 +39,7 @@ public class KillSwitchSettingsManager : IKillSwitchSettingsManager
         IAppKillSwitchConfigFacade appKillSwitchConfig,
         IInternetKillSwitchConfigStore internetKillSwitchConfigStore,
         IFileIO fileIO,
+        IAppSettingsManager appSettings,
         ISandboxAssembliesCacheProvider assembliesCacheProvider,
         IEventFacade eventFacade,
         ILogger<KillSwitchSettingsManager> logger)
@@ -46,6 +48,7 @@ public class KillSwitchSettingsManager : IKillSwitchSettingsManager
         _appKillSwitchConfig = appKillSwitchConfig;
         _internetKillSwitchConfigStore = internetKillSwitchConfigStore;
         _fileIO = fileIO;
+        _appSettings = appSettings;
         _eventFacade = eventFacade;
         _logger = logger;
         // The app's own executable is always passed as the allow list so the client keeps network
@@ -190,6 +193,26 @@ public class KillSwitchSettingsManager : IKillSwitchSettingsManager
         {
             return await _settingsManager.ToggleInternetUsingLeakBlock(enable);
         });
+    }
+
+    public bool IsInternetKillSwitchEnabled()
+    {
+        return _internetKillSwitchConfigStore.Cached.IsEnabled;
+    }
+
+    public bool IsInternetKillSwitchInFullMode()
+    {
+        return _appSettings.Get().InternetKillSwitchInFullMode;
+    }
+
+    public Task<bool> IsLeakBlockEnabled()
+    {
+        return _settingsManager.IsLeakBlockEnabled();
+    }
+
+    public Task<bool> TemporarilyEnableInternetUsingLeakBlock()
+    {
+        return ToggleInternetUsingLeakBlock(true);
     }
 
     private async Task SaveKillSwitchApps(AppInfo[] apps)

@@ -47,5 +47,19 @@ namespace LorbeRel.Core.Interfaces.Settings
         Task RestoreInternetKillSwitch();
 
         Task<bool> ToggleInternetUsingLeakBlock(bool enable);
+
+        /// <summary>
+        /// The stored internet kill switch state, read without a round trip.
+        /// </summary>
+        bool IsInternetKillSwitchEnabled();
+
+        bool IsInternetKillSwitchInFullMode();
+
+        Task<bool> IsLeakBlockEnabled();
+
+        /// <summary>
+        /// Lets this app's traffic through the leak block; true when the service applied it.
+        /// </summary>
+        Task<bool> TemporarilyEnableInternetUsingLeakBlock();
     }
 }

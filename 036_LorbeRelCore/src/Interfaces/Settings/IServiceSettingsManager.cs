@@ -52,5 +52,7 @@ namespace LorbeRel.Core.Interfaces.Settings
         /// Removes the scheduled task that starts the app.
         /// </summary>
         Task RemoveAppStartScheduledTask();
+
+        Task<bool> IsLeakBlockEnabled();
     }
 }

@@ -114,6 +114,13 @@ namespace LorbeRel.Infrastructure.Windows.Settings.WCFService
             await SafeExecute(() => _client.SetMeshnetWindowsMultiUserTurnOffEnabled(meshnetWindowsMultiUserTurnOffEnabled));
         }
 
+        public async Task<bool> IsLeakBlockEnabled()
+        {
+            var result = false;
+            await SafeExecute(async () => result = await _client.IsLeakBlockEnabled());
+            return result;
+        }
+
         public async Task SetPostQuantumCryptographyEnabled(bool postQuantumCryptographyEnabled)
         {
             await SafeExecute(() => _client.SetPostQuantumCryptographyEnabled(postQuantumCryptographyEnabled));

@@ -176,6 +176,11 @@ namespace LorbeRel.Infrastructure.Windows.Settings.WCFService
             return await SafeExecuteTaskOfT(() => _settingsGrpc.ToggleInternetUsingLeakBlock(enable));
         }
 
+        public async Task<bool> IsLeakBlockEnabled()
+        {
+            return await SafeExecuteTaskOfT(() => _settingsGrpc.IsLeakBlockEnabled());
+        }
+
         public async Task SetMeshnetWindowsMultiUserTurnOffEnabled(bool meshnetWindowsMultiUserTurnOffEnabled)
         {
             await SafeExecuteGrpc(() => _settingsGrpc.SetMeshnetWindowsMultiUserTurnOffEnabled(meshnetWindowsMultiUserTurnOffEnabled));
