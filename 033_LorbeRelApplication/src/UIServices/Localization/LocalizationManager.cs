@@ -13,10 +13,10 @@ using LorbeRel.Application.Localization.Extensions;
 using LorbeRel.Core.Localization;
 using LorbeRel.Core.Models.Notifications.Localization;
 using LorbeRel.Core.Models.Notifications.Popups;
-using LorbeRel.Infrastructure.WindowsSettings;
 using LorbeRel.Resources.Properties;
 using LorbeRel.Shared;
 using LorbeRel.Core.Extensions;
+using CommonEnumExtensions = LorbeRel.Core.Extensions.CommonEnumExtensions;
 
 namespace LorbeRel.Application.UIServices.Localization;
 

@@ -14,6 +14,16 @@ namespace LorbeRel.Core.Models.Authentication
         Invalid,
         GeoBlocked,
         Tls,
-        TlsHandshake
+        TlsHandshake,
+
+        // Members the application's callers use
+        AlreadyLoggedIn,
+        EmptyResult,
+        ErrorResult,
+        LoginFailed,
+        MalwareDetected,
+        NetworkError,
+        NetworkFailure,
+        None,
     }
 }

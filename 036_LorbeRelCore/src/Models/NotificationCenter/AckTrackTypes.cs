@@ -12,5 +12,12 @@ public enum AckTrackTypes
 
     Opened,
 
-    None
+    None,
+    // Members the application's callers use
+    Ack_click,
+    Dismiss,
+    Dismissed,
+    ExpandedInNC,
+    NotAcked,
+    OpenedInLorbeRel,
 }

@@ -63,5 +63,57 @@ public enum ServerGroup
     [TranslationKey(TranslationKeys.Common_Category_DedicatedServers)]
     [AnalyticsDescription("Dedicated Server")]
     [EnumCustomOrder(3)]
-    DedicatedServer = 33
+    DedicatedServer = 33,
+
+    // Members the application's callers use
+    Africa_The_Middle_East_And_India,
+    AllCountries,
+    AllServers,
+    City,
+    Complete,
+    Country,
+    CountryContinentOverride,
+    DEDICATED_IP = DedicatedIp,
+    DServerCountry = 41,
+    Dedicated,
+    DedicatedIP = DedicatedIp,
+    DedicatedIpServers = 43,
+    DedicatedServers,
+    Dedicated_IP = DedicatedIp,
+    Dedicated_ip = DedicatedIp,
+    Dedicated_server = DedicatedServer,
+    DoubleVpn = 45,
+    DoubleVpnServers,
+    Double_VPN = DoubleVpn,
+    ExitNode = 47,
+    ExitNodes,
+    Fastest,
+    Groups,
+    Knocknock,
+    Legacy,
+    Legacy_double_VPN,
+    MESHNET_EXIT,
+    Meshnet,
+    NONE,
+    None = NONE,
+    Normal = 57,
+    ObfuscatedServers,
+    ObfuscatedServersV2,
+    OneTimePasswords,
+    OnionOverVpn,
+    Onion_VPN,
+    Secure,
+    SpecialUsOrFastest,
+    SpecialityGroup,
+    Specialty,
+    SpecificServer,
+    TOR,
+    Tor = TOR,
+    Undefined = 69,
+    Unknown,
+    VirtualDedicatedIp,
+    Wildcard,
+
+    // Members the application's callers use
+    Incompatible
 }

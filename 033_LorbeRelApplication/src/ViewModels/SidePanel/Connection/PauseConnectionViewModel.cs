@@ -13,6 +13,7 @@ using LorbeRel.Core.Models.Notifications.Connection;
 using LorbeRel.Shared;
 using BrareVan.LorbeRel.Vpn.Contracts.Interfaces;
 using BrareVan.LorbeRel.Security.Contracts.Models.Users;
+using UiDisconnectIntentNotification = LorbeRel.Core.Models.Notifications.Connection.UiDisconnectIntentNotification;
 
 namespace LorbeRel.Application.ViewModels.SidePanel.Connection
 {
@@ -62,7 +63,7 @@ namespace LorbeRel.Application.ViewModels.SidePanel.Connection
         public async Task Pause(int minutes)
         {
             // The click is published even when a pause is already in progress.
-            _eventFacade.PublishAsync(new Core.Messages.UserJourney.InteractionEvents.SidePanel.SidePanelPauseConnectionClicked()).SafeIgnore();
+            _eventFacade.PublishAsync(new global::LorbeRel.Core.Messages.UserJourney.InteractionEvents.SidePanel.SidePanelPauseConnectionClicked()).SafeIgnore();
             // Flags checked before taking the lock drop repeated clicks instead of queueing them.
             if (_pausedClicked)
             {
@@ -81,7 +82,7 @@ namespace LorbeRel.Application.ViewModels.SidePanel.Connection
 
         public async Task Resume()
         {
-            _eventFacade.PublishAsync(new Core.Messages.UserJourney.InteractionEvents.SidePanel.SidePanelResumeConnectionClicked()).SafeIgnore();
+            _eventFacade.PublishAsync(new global::LorbeRel.Core.Messages.UserJourney.InteractionEvents.SidePanel.SidePanelResumeConnectionClicked()).SafeIgnore();
             if (_resumeClicked)
             {
                 return;

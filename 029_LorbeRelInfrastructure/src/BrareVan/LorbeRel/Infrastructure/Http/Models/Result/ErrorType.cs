@@ -20,5 +20,8 @@ public enum ErrorType
     Invalid,
     GeoIpRestricted,
     Tls,
-    TlsHandshake
+    TlsHandshake,
+
+    // Members the application's callers use
+    InternalException,
 }
