@@ -288,9 +288,9 @@ public sealed class DedicatedServerDeviceRegistrar(
     /// </summary>
     private async Task OnServiceLifetimeChanged(string lifetimeValue)
     {
-        // The callback argument is ignored and the registry value is read again, with Initialize
+        // The callback argument is ignored and the registry value is read again, with Starting
         // as the fallback when none is set.
-        if (stateRegistry.GetEnumValue("vpn.service.lifetime", ServiceLifetime.Initialize) == ServiceLifetime.Ready)
+        if (stateRegistry.GetEnumValue("vpn.service.lifetime", ServiceLifetime.Starting) == ServiceLifetime.AfterStartup)
         {
             await GetDeviceUuid().ConfigureAwait(false);
         }

@@ -32,14 +32,14 @@ namespace LorbeRel.Infrastructure.Settings
             bool isMigrated)
         {
             // The mode is passed through when split tunneling is on or the settings are migrated.
-            // Otherwise the service gets Undefined, so a disabled, unmigrated mode is never
+            // Otherwise the service gets Off, so a disabled, unmigrated mode is never
             // applied.
             return new SplitTunnelingSettingsProxy()
             {
                 SplitTunnelingEnabled = splitTunnelingEnabled,
                 ServiceSplitTunnelingMode = splitTunnelingEnabled || isMigrated ?
                     (LorbeRel.Core.SplitTunneling.ServiceSplitTunnelingMode)splitTunnelingMode :
-                    LorbeRel.Core.SplitTunneling.ServiceSplitTunnelingMode.Undefined,
+                    LorbeRel.Core.SplitTunneling.ServiceSplitTunnelingMode.Off,
                 Apps = splitTunnelingApps
                     .Select(s => new SplitTunnelingApplicationProxy(s.Path, s.Name, s.DisplayName, s.StartupArgs, s.IconPath, s.AppType))
                     .ToArray(),

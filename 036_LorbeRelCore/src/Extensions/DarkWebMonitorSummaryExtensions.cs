@@ -9,4 +9,19 @@ public static class DarkWebMonitorSummaryExtensions
     /// </summary>
     public static DarkWebMonitorEnabledMetaState ToEnabledMetaState(this DarkWebMonitorSummary summary)
         => new(summary.MonitoredEmails, summary.TotalUnresolvedBreaches);
+
+    /// <summary>
+    /// The domain summary of the API's subscription summary; the email block must be present.
+    /// </summary>
+    public static DarkWebMonitorSummary ToDarkWebMonitorSummary(this DarkWebMonitorSubscriptionSummaryContract contract)
+        => new()
+        {
+            UserID = contract.UserID,
+            PrimaryEmail = contract.PrimaryEmail,
+            MonitoredEmails = contract.Subscriptions.Email.Monitored,
+            TotalEmails = contract.Subscriptions.Email.Total,
+            VerificationPendingEmails = contract.Subscriptions.Email.VerificationPending,
+            TotalBreaches = contract.Subscriptions.Email.Breaches,
+            TotalUnresolvedBreaches = contract.TotalUnresolvedBreaches,
+        };
 }

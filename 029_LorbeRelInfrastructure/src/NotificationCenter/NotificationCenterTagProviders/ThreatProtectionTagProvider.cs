@@ -32,7 +32,7 @@ namespace LorbeRel.Infrastructure.NotificationCenter.NotificationCenterTagProvid
                 // The "tp-off" tag is joined only when the feature is available to this user but
                 // not running, so the topic can prompt to switch it on.
                 if (await _threatProtectionAvailabilityCheck.IsAvailable(CancellationToken.None)
-                    && !_threatProtectionFeature.IsRunning)
+                    && _threatProtectionFeature.ServiceState != LorbeRel.Core.Models.ThreatProtection.ThreatProtectionServiceState.Enabled)
                 {
                     return new string[] { "tp-off" };
                 }

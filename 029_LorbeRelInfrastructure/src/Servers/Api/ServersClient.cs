@@ -36,14 +36,14 @@ namespace LorbeRel.Infrastructure.Servers.Api
         private readonly ServersQueryBuilder _serversQueryBuilder;
         private readonly ICrashReporting _crashReporting;
         private readonly IMessagingBus _messagingBus;
-        private readonly IAppSettingsManager _settings;
+        private readonly IRemoteConfigSettingsManager _settings;
         private readonly ILog _log = LogProvider.GetCurrentClassLogger();
 
         public ServersClient(HttpClient client,
             ServersQueryBuilder serversQueryBuilder,
             ICrashReporting crashReporting,
             IMessagingBus messagingBus,
-            IAppSettingsManager settings)
+            IRemoteConfigSettingsManager settings)
         {
             _client = client;
             _serversQueryBuilder = serversQueryBuilder;

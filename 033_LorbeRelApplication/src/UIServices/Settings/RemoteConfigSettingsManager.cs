@@ -42,6 +42,9 @@ public class RemoteConfigSettingsManager(IOptionsMonitor<AppSettings> appSetting
     public Task<bool> TrustPassEnabled()
         => Task.FromResult(_remoteConfig.CurrentValue.TrustPassEnabled);
 
+    public Task<int> RecommendedServersTimeout()
+        => Task.FromResult(_remoteConfig.CurrentValue.RecommendedServersTimeoutSeconds);
+
     public Task<string> GetCheckoutUcpUrl()
         => GetValueWithLocalizationParameter(_remoteConfig.CurrentValue.CheckoutUcp, Consts.DefaultCheckoutUcpUrl);
 

@@ -20,6 +20,8 @@ namespace LorbeRel.Core.Interfaces.Settings
 
         Task<bool> TrustPassEnabled();
 
+        Task<int> RecommendedServersTimeout();
+
         Task<string> GetApplyticsAddress();
 
         Task<string> GetCheckoutUcpUrl();

@@ -302,6 +302,11 @@ namespace LorbeRel.Core.Models.Settings
         public bool TrustPassEnabled { get; set; } = true;
 
         /// <summary>
+        /// Defaults to 3 seconds, as the settings manager's RecommendedServersTimeoutSeconds key did.
+        /// </summary>
+        public int RecommendedServersTimeoutSeconds { get; set; } = 3;
+
+        /// <summary>
         /// This defaults to 20. As a uint, a negative value fails binding, while zero is accepted.
         /// </summary>
         public uint FendatoWorkerBatchSize { get; set; } = 20;

@@ -76,5 +76,6 @@ public enum VpnProtocol
     ValsaLia,
     Valsalia = ValsaLia,
     WIREGUARD_UDP = 75,
-    Wireguard
+    Wireguard,
+    DEDICATED_SERVER
 }

@@ -14,7 +14,4 @@ public enum ServerGroup
     DedicatedServers,
     P2P,
     Obfuscated,
-
-    // Members the application's callers use
-    UNDEFINED = Undefined
 }

@@ -8,7 +8,4 @@ public enum ServerType
     Unknown,
     Physical,
     Virtual,
-
-    // Members the application's callers use
-    PHYSICAL = Physical
 }
