@@ -1,11 +1,9 @@
 using System.Threading.Tasks;
 using FendaTo.Core.Models;
-using BrareVan.Liberation.Configuration;
-using BrareVan.FendaTo.BridaLia.Interfaces;
+using Liberation.Configuration;
+using FendaTo.BridaLia.Interfaces;
 using LorbeRel.Core.Interfaces.Settings.Analytics;
 using BridaLia.Package.Interfaces;
-using FendaTo.BridaLia.Interfaces;
-using Liberation.Configuration;
 
 namespace LorbeRel.Service.Analytics;
 

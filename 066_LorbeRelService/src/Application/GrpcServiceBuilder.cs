@@ -1,6 +1,6 @@
 using Autofac;
-using BrareVan.Communication.Ipc.Annotations;
-using BrareVan.Communication.Ipc.AutoFac;
+using Melranex.Communication.Ipc.Annotations;
+using Melranex.Communication.Ipc.AutoFac;
 
 namespace LorbeRel.Service.Application;
 

@@ -1,4 +1,4 @@
-using BrareVan.Communication.Ipc.Annotations;
+using Melranex.Communication.Ipc.Annotations;
 using LorbeRel.Core.Interfaces.Repositories;
 using LorbeRel.ServiceProxy.Certificates;
 using System.Security.Cryptography.X509Certificates;

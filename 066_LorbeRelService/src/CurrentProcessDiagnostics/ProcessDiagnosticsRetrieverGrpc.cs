@@ -1,5 +1,5 @@
 using System.Threading.Tasks;
-using BrareVan.Communication.Ipc.Annotations;
+using Melranex.Communication.Ipc.Annotations;
 using LorbeRel.Core.Interfaces;
 using LorbeRel.ServiceProxy.CurrentProcessDiagnostics;
 

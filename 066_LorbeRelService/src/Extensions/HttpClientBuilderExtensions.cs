@@ -1,5 +1,5 @@
 using Autofac;
-using BrareVan.Liberation.Configuration;
+using Liberation.Configuration;
 using BrareVan.LorbeRel.Http;
 using LorbeRel.Service.Settings.Storage;
 

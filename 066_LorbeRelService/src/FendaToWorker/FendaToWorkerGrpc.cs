@@ -1,12 +1,11 @@
 using System.Threading.Tasks;
 using FendaTo.Core.Models;
-using BrareVan.FendaTo.Worker;
+using FendaTo.Worker;
 using LorbeRel.Core.Interfaces.FeatureConfig;
 using LorbeRel.Core.Interfaces.Settings;
 using LorbeRel.Core.Interfaces.Settings.Analytics;
 using LorbeRel.Service.Analytics;
 using LorbeRel.ServiceProxy.FendaTo;
-using FendaTo.Worker;
 
 namespace LorbeRel.Service.FendaToWorker;
 

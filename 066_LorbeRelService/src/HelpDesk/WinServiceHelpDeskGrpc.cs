@@ -3,7 +3,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using LorbeRel.Core.Models.HelpDesk;
 using LorbeRel.ServiceProxy.HelpDesk;
-using BrareVan.Communication.Ipc.Discovery;
+using Melranex.Communication.Ipc.Discovery;
 
 namespace LorbeRel.Service.HelpDesk
 {

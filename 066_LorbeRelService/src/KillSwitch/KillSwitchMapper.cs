@@ -1,5 +1,5 @@
 using System;
-using BrareVan.Liberation.OS.Processing;
+using Liberation.OS.Processing;
 using LorbeRel.Service.KillSwitch;
 using Riok.Mapperly.Abstractions;
 

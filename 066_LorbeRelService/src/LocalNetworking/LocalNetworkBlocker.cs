@@ -1,7 +1,7 @@
 using System;
 using System.Threading.Tasks;
 using Microsoft.Extensions.Logging;
-using BrareVan.Liberation.PacketDivert;
+using Liberation.PacketDivert;
 using LorbeRel.Core.Errors;
 using LorbeRel.Core.Interfaces.ErrorHandling;
 

@@ -3,7 +3,7 @@ using System.Linq;
 using System.ServiceProcess;
 using Microsoft.Extensions.Logging;
 using Microsoft.Win32;
-using BrareVan.Liberation.OS.WindowsRegistry;
+using Liberation.OS.WindowsRegistry;
 using LorbeRel.Core.Interfaces.ErrorHandling;
 
 namespace LorbeRel.Service.Meshnet;

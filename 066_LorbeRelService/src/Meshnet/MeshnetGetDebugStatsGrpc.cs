@@ -1,5 +1,5 @@
 using Microsoft.Win32;
-using BrareVan.Communication.Ipc.Annotations;
+using Melranex.Communication.Ipc.Annotations;
 using LorbeRel.Core.Interfaces.Meshnet;
 using LorbeRel.Core.Models.Meshnet;
 using System.ServiceProcess;

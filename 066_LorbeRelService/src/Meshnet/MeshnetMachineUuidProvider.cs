@@ -4,7 +4,7 @@ using LorbeRel.Core.Errors;
 using LorbeRel.Core.Interfaces.ErrorHandling;
 using LorbeRel.Core.Interfaces.FeatureConfig;
 using LorbeRel.Core.Interfaces.Meshnet;
-using BrareVan.Liberation.OS;
+using Liberation.OS;
 using System;
 using System.Linq;
 using System.Threading.Tasks;

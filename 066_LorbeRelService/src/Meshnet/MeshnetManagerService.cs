@@ -14,16 +14,15 @@ using LorbeRel.Infrastructure.Api;
 using LorbeRel.Service.Contracts.Interfaces.Meshnet;
 using LorbeRel.Service.Meshnet.Extensions;
 using LorbeRel.Shared;
-using BrareVan.Liberation.Network.Firewall;
-using BrareVan.Liberation.Network.ReportingCommands;
-using BrareVan.Liberation.OS.Crypto;
+using Liberation.Network.Firewall;
+using Liberation.Network;
+using Liberation.OS.Crypto;
 using BrareVan.LorbeRel.Connection.Contracts.Interfaces;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Net;
 using System.Threading.Tasks;
-using Liberation.Network.Firewall;
 using LorbeRel.Core.Models.Vpn;
 
 namespace LorbeRel.Service.Meshnet

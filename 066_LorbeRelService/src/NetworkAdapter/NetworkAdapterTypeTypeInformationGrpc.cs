@@ -1,4 +1,4 @@
-using BrareVan.Communication.Ipc.Annotations;
+using Melranex.Communication.Ipc.Annotations;
 using LorbeRel.Core.Models.NetworkAdapter;
 using LorbeRel.ServiceProxy.NetworkAdapter;
 using System.Threading.Tasks;

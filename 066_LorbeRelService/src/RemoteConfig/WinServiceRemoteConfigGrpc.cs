@@ -1,4 +1,4 @@
-using BrareVan.Communication.Ipc.Annotations;
+using Melranex.Communication.Ipc.Annotations;
 using LorbeRel.ServiceProxy.RemoteConfig;
 using System.Threading.Tasks;
 

@@ -2,7 +2,7 @@ using System;
 using System.Linq;
 using System.Threading.Tasks;
 using Microsoft.Extensions.Logging;
-using BrareVan.Liberation.PacketDivert;
+using Liberation.PacketDivert;
 using LorbeRel.Core.Common;
 using LorbeRel.Core.Contracts.Interfaces.Startup;
 using LorbeRel.Core.Interfaces.ErrorHandling;

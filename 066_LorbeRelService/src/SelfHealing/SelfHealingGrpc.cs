@@ -1,7 +1,7 @@
 using System.IO;
 using System_Path = System.IO.Path;
 using System.Threading.Tasks;
-using BrareVan.Communication.Ipc.Annotations;
+using Melranex.Communication.Ipc.Annotations;
 using LorbeRel.ServiceProxy.SelfHealing;
 
 namespace LorbeRel.Service.SelfHealing

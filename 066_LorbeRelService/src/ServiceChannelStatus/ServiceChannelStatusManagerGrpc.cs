@@ -1,7 +1,7 @@
 using System;
 using System.Threading.Tasks;
 using Melranex.Logging;
-using BrareVan.Communication.Ipc.Annotations;
+using Melranex.Communication.Ipc.Annotations;
 using LorbeRel.Service.RestartOnDemand;
 using LorbeRel.Service.ServiceChannelStatus.Contract;
 using LorbeRel.ServiceProxy.ServiceChannelStatus;

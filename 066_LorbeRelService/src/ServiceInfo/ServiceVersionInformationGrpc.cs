@@ -1,7 +1,7 @@
 using System;
 using System.Threading.Tasks;
-using BrareVan.Communication.Ipc.Annotations;
-using BrareVan.Liberation.Configuration;
+using Melranex.Communication.Ipc.Annotations;
+using Liberation.Configuration;
 using LorbeRel.ServiceProxy.ServiceInfo;
 
 namespace LorbeRel.Service.ServiceInfo

@@ -1,6 +1,6 @@
 using System;
 using System.Threading.Tasks;
-using BrareVan.Communication.Ipc.Annotations;
+using Melranex.Communication.Ipc.Annotations;
 using LorbeRel.Service.Contracts.Session;
 using LorbeRel.ServiceProxy.Session;
 

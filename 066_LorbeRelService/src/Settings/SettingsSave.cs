@@ -1,6 +1,6 @@
 using System.Threading.Tasks;
 using Microsoft.Extensions.Logging;
-using BrareVan.Communication.Ipc.Discovery.PubSub;
+using Melranex.Communication.Ipc.Discovery.PubSub;
 using LorbeRel.Core.Concurrency;
 using LorbeRel.Core.Interfaces.Settings;
 using LorbeRel.Infrastructure.Settings;

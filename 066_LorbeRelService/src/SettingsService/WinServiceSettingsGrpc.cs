@@ -1,6 +1,6 @@
 using System.Threading.Tasks;
 using LorbeRel.Shared;
-using BrareVan.Communication.Ipc.Annotations;
+using Melranex.Communication.Ipc.Annotations;
 using LorbeRel.Core.Interfaces.WindowsRegistry;
 using LorbeRel.Service.Contracts.Interfaces.InternetKillSwitch;
 using LorbeRel.Service.Contracts.Interfaces.Security;

@@ -2,10 +2,10 @@ using LorbeRel.Core.Interfaces.Files;
 using LorbeRel.Core.SplitTunneling;
 using LibVPN = Liberation.Vpn.VPN;
 using Microsoft.Extensions.Logging;
-using BrareVan.Liberation.Configuration;
-using BrareVan.Liberation.PacketDivert.Models;
+using Liberation.Configuration;
+using Liberation.PacketDivert.Models;
 using BrareVan.LorbeRel.ThreatProtection.Runner;
-using BrareVan.WinDivert.Utils;
+using LorbeRel.WinDivert.Utils;
 using LorbeRel.Core.Models.NetworkAdapter;
 using System;
 using System.Collections.Generic;
@@ -13,7 +13,6 @@ using System.IO;
 using System.Linq;
 using System.Runtime.InteropServices;
 using LorbeRel.Service.SplitTunneling.AdvAPI32;
-using Liberation.Configuration;
 
 namespace LorbeRel.Service.SplitTunneling;
 

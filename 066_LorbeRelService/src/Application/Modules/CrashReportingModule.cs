@@ -1,5 +1,5 @@
 using Autofac;
-using BrareVan.Liberation.OS.Hardware;
+using Liberation.OS.Hardware;
 using BrareVan.LorbeRel.Infrastructure.Http.Audit;
 using LorbeRel.Core.Interfaces.Errors;
 using LorbeRel.Core.Interfaces.ErrorHandling;

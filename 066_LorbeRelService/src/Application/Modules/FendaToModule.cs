@@ -1,6 +1,6 @@
 using Autofac;
 using FendaTo.ThreatProtectionApp;
-using BrareVan.FendaTo.BridaLia.Extensions.Autofac;
+using FendaTo.BridaLia.Extensions.Autofac;
 using LorbeRel.Service.Analytics;
 using LorbeRel.Shared.Extensions.Autofac;
 

@@ -1,5 +1,5 @@
 using Autofac;
-using BrareVan.Communication.Ipc.AutoFac;
+using Melranex.Communication.Ipc.AutoFac;
 using BrareVan.LorbeRel.ThreatProtection.Runner.AutoFac;
 using LorbeRel.Infrastructure.gRPC;
 using LorbeRel.Service.Actions;

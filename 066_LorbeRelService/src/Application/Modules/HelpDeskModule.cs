@@ -1,6 +1,6 @@
 using Autofac;
-using BrareVan.Liberation.HelpDesk;
-using BrareVan.Liberation.HelpDesk.Zendesk;
+using Liberation.HelpDesk;
+using Liberation.HelpDesk.Zendesk;
 using BrareVan.LorbeRel.Http.Resiliency;
 using LorbeRel.Core.Interfaces.Certificates;
 using LorbeRel.Infrastructure.Windows.HttpHandlers;

@@ -5,7 +5,7 @@ using Liberation.Vpn.Telio.Management;
 using Liberation.Vpn.Telio.Management.Interfaces;
 using Liberation.Vpn.Telio.Meshnet;
 using Microsoft.Extensions.Logging;
-using BrareVan.Liberation.Network.Firewall;
+using Liberation.Network.Firewall;
 using LorbeRel.Core.Interfaces.FeatureConfig;
 using LorbeRel.Shared.Extensions.Autofac;
 using Liberation.Vpn.Telio.Meshnet.Interfaces;

@@ -1,6 +1,6 @@
 using Autofac;
 using Liberation.Vpn.Meshnet;
-using BrareVan.Liberation.OS.Devices;
+using Liberation.OS.Devices;
 using LorbeRel.Core.Interfaces.Meshnet;
 using LorbeRel.Service.Contracts.Interfaces.Meshnet;
 using LorbeRel.Service.Meshnet;

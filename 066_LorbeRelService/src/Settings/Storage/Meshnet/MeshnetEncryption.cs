@@ -1,6 +1,6 @@
 using System;
 using System.Security.Cryptography;
-using BrareVan.Liberation.OS.Crypto;
+using Liberation.OS.Crypto;
 
 namespace LorbeRel.Service.Settings.Storage.Meshnet;
 
