@@ -65,6 +65,7 @@ using LorbeRel.WinDivert.Utils;
 using LorbeRel.WinDivert.Utils.Interfaces;
 using Restarter.Client;
 using MediatorModule = LorbeRel.Shared.Modules.MediatorModule;
+using MelranexContainer = LorbeRel.Startup.MelranexContainer;
 using Melranex.Logging.Extensions.Autofac;
 using LorbeRel.Core.Interfaces;
 using LorbeRel.Core.Interfaces.WinDivert;

@@ -39,7 +39,11 @@ namespace Liberation.ServiceProcess.Internal.Host
         }
 		protected virtual void WaitForExit(string serviceName)
 		{
-			InitializeConsole();
+			// The console handles are Win32's; elsewhere the process's own console is used.
+			if (OperatingSystem.IsWindows())
+			{
+				InitializeConsole();
+			}
 			Console.WriteLine(serviceName + " is started as console application. Press enter to exit.");
 			Console.ReadLine();
 		}

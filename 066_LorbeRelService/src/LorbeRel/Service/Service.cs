@@ -1,0 +1,47 @@
+using System.Threading.Tasks;
+using BrareVan.LorbeRel.Startup.Executors;
+using Melranex.Communication.Ipc.Routing.Server;
+using LorbeRel.Core.Contracts.Interfaces.Startup;
+using IAfterInit = LorbeRel.Core.Interfaces.Startup.IAfterInit;
+
+namespace LorbeRel.Service;
+
+/// <summary>
+/// What the service runs once its container is built: the IPC server with every service
+/// GrpcServicesModule registers, then the initializers (IAfterInit) and the steps that start the
+/// periodic tasks (IAfterStartup).
+/// </summary>
+public class Service
+{
+    private readonly System.Lazy<MelranexGrpcServerRouter> _ipcServer;
+    private readonly IStepExecutor<IAfterInit> _afterInit;
+    private readonly IStepExecutor<IAfterStartup> _afterStartup;
+
+    public Service(
+        System.Lazy<MelranexGrpcServerRouter> ipcServer,
+        IStepExecutor<IAfterInit> afterInit,
+        IStepExecutor<IAfterStartup> afterStartup)
+    {
+        _ipcServer = ipcServer;
+        _afterInit = afterInit;
+        _afterStartup = afterStartup;
+    }
+
+    public string Channel => _ipcServer.Value.Channel;
+
+    public async Task Start()
+    {
+        // The router starts listening when it is created.
+        _ = _ipcServer.Value;
+        await _afterInit.Execute();
+        await _afterStartup.Execute();
+    }
+
+    public void Stop()
+    {
+        if (_ipcServer.IsValueCreated)
+        {
+            _ipcServer.Value.Dispose();
+        }
+    }
+}
