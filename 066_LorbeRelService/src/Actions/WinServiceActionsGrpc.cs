@@ -9,7 +9,7 @@ namespace LorbeRel.Service.Actions
 {
     [GrpcService]
     [SuppressMessage("ReSharper", "UnusedType.Global")]
-    public sealed class WinServiceActionsGrpc : IActionGrpc
+    public sealed class WinServiceActionsGrpc : IActionGrpc, IGrpcService<IActionGrpc>
     {
         private readonly ActionsManager _actionsManager;
 

@@ -1,3 +1,4 @@
+using Melranex.Communication.Ipc.Annotations;
 using System.Threading.Tasks;
 using FendaTo.Core.Models;
 using FendaTo.Worker;
@@ -12,7 +13,7 @@ namespace LorbeRel.Service.FendaToWorker;
 /// <summary>
 /// Grpc service that exposes fendaTo worker
 /// </summary>
-public sealed class FendaToWorkerGrpc : IFendaToGrpc
+public sealed class FendaToWorkerGrpc : IFendaToGrpc, IGrpcService<IFendaToGrpc>
 {
     private readonly AnalyticsClient _analyticsClient;
 

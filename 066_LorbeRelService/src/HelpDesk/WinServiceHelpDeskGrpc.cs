@@ -1,3 +1,4 @@
+using Melranex.Communication.Ipc.Annotations;
 using System;
 using System.Linq;
 using System.Threading.Tasks;
@@ -11,7 +12,7 @@ namespace LorbeRel.Service.HelpDesk
     /// Help desk endpoint of the service: forwards feedback to the manager, then reports the
     /// outcome to the first caller found over the pipe.
     /// </summary>
-    public sealed class WinServiceHelpDeskGrpc : IHelpDeskGrpc
+    public sealed class WinServiceHelpDeskGrpc : IHelpDeskGrpc, IGrpcService<IHelpDeskGrpc>
     {
         private readonly HelpDeskManager _helpDeskManager;
         private readonly Discovery.PipeCaller<IHelpDeskEventCallbackGrpc> _client;

@@ -8,7 +8,7 @@ using System.Threading.Tasks;
 namespace LorbeRel.Service.Meshnet;
 
 [GrpcService]
-public class MeshnetGetDebugStatsGrpc : IMeshnetGetDebugStatsGrpc
+public class MeshnetGetDebugStatsGrpc : IMeshnetGetDebugStatsGrpc, IGrpcService<IMeshnetGetDebugStatsGrpc>
 {
     private const string WindowsRoutingService = "RemoteAccess";
 

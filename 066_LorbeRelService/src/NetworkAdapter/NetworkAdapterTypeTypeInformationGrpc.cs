@@ -9,7 +9,7 @@ namespace LorbeRel.Service.NetworkAdapter
     /// Reduces the adapter information to description and type for IPC callers.
     /// </summary>
     [GrpcService]
-    public class NetworkAdapterTypeTypeInformationGrpc : INetworkAdapterTypeInformationGrpc
+    public class NetworkAdapterTypeTypeInformationGrpc : INetworkAdapterTypeInformationGrpc, IGrpcService<INetworkAdapterTypeInformationGrpc>
     {
         private readonly IMainNetworkAdapterInformationRepository _mainNetworkAdapterInformationRepository;
 

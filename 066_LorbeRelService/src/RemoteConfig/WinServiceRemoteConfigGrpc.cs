@@ -9,7 +9,7 @@ namespace LorbeRel.Service.RemoteConfig;
 /// default.
 /// </summary>
 [GrpcService]
-internal sealed class WinServiceRemoteConfigGrpc(IConfigManager configManager) : IRemoteConfigGrpc
+internal sealed class WinServiceRemoteConfigGrpc(IConfigManager configManager) : IRemoteConfigGrpc, IGrpcService<IRemoteConfigGrpc>
 {
     private readonly IConfigManager _configManager = configManager;
 

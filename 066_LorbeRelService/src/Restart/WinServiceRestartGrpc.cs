@@ -6,7 +6,7 @@ using Restarter.Client;
 
 namespace LorbeRel.Service.Restart
 {
-    public sealed class WinServiceRestartGrpc : IRestartGrpc
+    public sealed class WinServiceRestartGrpc : IRestartGrpc, IGrpcService<IRestartGrpc>
     {
         private readonly IServiceRestarter _serviceRestarter;
         private readonly IServiceRestartOnDemand _serviceRestartOnDemand;
