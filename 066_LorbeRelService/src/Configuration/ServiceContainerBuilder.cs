@@ -126,30 +126,30 @@ internal static class ServiceContainerBuilder
         builder.Singletons()
             .Add<SandboxAssembliesCacheProvider, ISandboxAssembliesCacheProvider>()
             .AddInstance<IBareBugsnagReporter>(new BareBugsnagReporter(ConstResources.CrashReportingApiKey, new SandboxAssembliesCacheProvider()))
-            .Add<ServiceAppCenterToggler>(currentApplication: true)
+            .Add<ServiceAppCenterToggler>(asImplementedInterfaces: true, asSelf: true)
             .Add<AppCenterCrashReporting, Core.Interfaces.ErrorHandling.ICrashReportingClient>()
             .Add<DirectoryPathProvider, Core.Interfaces.FileInteraction.IDirectoryPathProvider>()
             .Add<ServiceRestartOnDemand, IServiceRestartOnDemand>()
             .Add<ProcessTerminator>()
             .Add<TalbeZoHosts, ITalbeZoHosts>()
             .Add<DnsResolver, IDnsResolver>()
-            .Add<Security.LeakGuard, Contracts.Interfaces.Security.ILeakGuard>(currentApplication: true)
-            .Add<Security.TemporaryLeakProtectionService, Contracts.Interfaces.Security.ITemporaryLeakProtectionService>(currentApplication: true)
+            .Add<Security.LeakGuard, Contracts.Interfaces.Security.ILeakGuard>(asImplementedInterfaces: true, asSelf: true)
+            .Add<Security.TemporaryLeakProtectionService, Contracts.Interfaces.Security.ITemporaryLeakProtectionService>(asImplementedInterfaces: true, asSelf: true)
             .Add<WhitelistedAppsProvider, IWhitelistedAppsProvider>()
-            .Add<KillSwitchConnectionMonitor>(currentApplication: true);
+            .Add<KillSwitchConnectionMonitor>(asImplementedInterfaces: true, asSelf: true);
 
         // These transient components are built anew on each resolve, so they must not hold state
         // that callers expect to share.
         builder.Transients()
-            .Add<PeriodicTaskFactory>(currentApplication: true)
-            .Add<WebSocket.WebSocketServerStarter>(currentApplication: true)
+            .Add<PeriodicTaskFactory>(asImplementedInterfaces: true, asSelf: true)
+            .Add<WebSocket.WebSocketServerStarter>(asImplementedInterfaces: true, asSelf: true)
             .Add<Core.Common.Cache>()
             .Add<AppCenterInfoParser, IAppCenterInfoParser>();
 
         // Singletons live for the whole container, so any transient dependency they take is
         // captured once and kept for the service's lifetime.
         builder.Singletons()
-            .Add<SequentialTaskFactory>(currentApplication: true)
+            .Add<SequentialTaskFactory>(asImplementedInterfaces: true, asSelf: true)
             .Add<Service>()
             .Add<Session.SessionManager, Contracts.Session.ISessionManager>()
             .Add<ActionsManager>()
@@ -195,7 +195,7 @@ internal static class ServiceContainerBuilder
             .Add<ServiceInstallerWrapper, IServiceInstaller>()
             .Add<WinDivertLocator, IWinDivertLocator>()
             .Add<InstanceSafeWinDivertInteractor, IInstanceSafeWinDivertInteractor>()
-            .Add<SplitTunnelingService>(currentApplication: true)
+            .Add<SplitTunnelingService>(asImplementedInterfaces: true, asSelf: true)
             .Add<SplitTunnelingServiceManager, Contracts.Interfaces.SplitTunneling.ISplitTunnelingServiceManager>()
             .Add<SplitTunnelingSettingsProvider, ISplitTunnelingSettingsProvider>()
             .Add<NetworkAdapterInformationService, Core.Interfaces.Network.INetworkAdapterInformationService>()
@@ -213,7 +213,7 @@ internal static class ServiceContainerBuilder
             .Add<MessagingBus, Core.Interfaces.Bus.IMessagingBus>()
             .Add<ServiceEventFacade, Core.Interfaces.IEventFacade>()
             .Add<ServiceUiDispatcher, Core.Interfaces.IDispatcher>()
-            .Add<BlockedDomainRemoteProvider, IBlockedDomainProvider>(currentApplication: true);
+            .Add<BlockedDomainRemoteProvider, IBlockedDomainProvider>(asImplementedInterfaces: true, asSelf: true);
 
         // Packet diversion and logging are added last, so their registrations take precedence over
         // earlier ones for the same service.

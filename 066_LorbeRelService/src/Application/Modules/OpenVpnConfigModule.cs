@@ -22,7 +22,7 @@ namespace LorbeRel.Service.Application.Modules
             // These are transient, so each resolve gets a new adapter or installer instance with
             // no shared state.
             builder.Transients()
-                .Add<VpnAdapterInformationProvider>(autoActivate: false, blockDerived: true)
+                .Add<VpnAdapterInformationProvider>(autoActivate: false)
                 .Add<TapInitializer>()
                 .Add<TapAdapterInstaller>()
                 .Add<TapDriverInstaller>()
