@@ -26,11 +26,11 @@ public sealed class DefaultOpenVpnConfigTemplate : IOpenVpnConfigTemplate
         }
         catch (IOException e)
         {
-            throw new LorbeRelCoreException(string.Format(Exceptions.FailedToReadFile, _templatePath.Value()), e);
+            throw new LorbeRelCoreException(string.Format(LorbeRel.Resources.Properties.Exceptions.FailedToReadFile, _templatePath.Value()), e);
         }
         catch (System.UnauthorizedAccessException e)
         {
-            throw new LorbeRelCoreException(string.Format(Exceptions.FailedToReadFile, _templatePath.Value()), e);
+            throw new LorbeRelCoreException(string.Format(LorbeRel.Resources.Properties.Exceptions.FailedToReadFile, _templatePath.Value()), e);
         }
     }
 }

@@ -36,11 +36,11 @@ namespace LorbeRel.Service.OpenVpn.ConfigTemplate
             }
             catch (UnauthorizedAccessException ex)
             {
-                throw new LorbeRelCoreException(Exceptions.CouldNotReadTemplateFile, ex);
+                throw new LorbeRelCoreException(LorbeRel.Resources.Properties.Exceptions.CouldNotReadTemplateFile, ex);
             }
             catch (IOException ex)
             {
-                throw new LorbeRelCoreException(Exceptions.CouldNotReadTemplateFile, ex);
+                throw new LorbeRelCoreException(LorbeRel.Resources.Properties.Exceptions.CouldNotReadTemplateFile, ex);
             }
         }
 
@@ -54,11 +54,11 @@ namespace LorbeRel.Service.OpenVpn.ConfigTemplate
             }
             catch (UnauthorizedAccessException ex)
             {
-                throw new LorbeRelCoreException(Exceptions.CouldNotWriteTemplateFile, ex);
+                throw new LorbeRelCoreException(LorbeRel.Resources.Properties.Exceptions.CouldNotWriteTemplateFile, ex);
             }
             catch (IOException ex)
             {
-                throw new LorbeRelCoreException(Exceptions.CouldNotWriteTemplateFile, ex);
+                throw new LorbeRelCoreException(LorbeRel.Resources.Properties.Exceptions.CouldNotWriteTemplateFile, ex);
             }
         }
 

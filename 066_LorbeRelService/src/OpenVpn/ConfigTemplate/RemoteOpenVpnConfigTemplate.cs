@@ -42,7 +42,7 @@ namespace LorbeRel.Service.OpenVpn.ConfigTemplate
             {
                 // Other API communication failures become a core exception; anything else
                 // propagates unchanged.
-                throw new LorbeRelCoreException(Exceptions.CouldNotDownloadConfigFile, ex);
+                throw new LorbeRelCoreException(LorbeRel.Resources.Properties.Exceptions.CouldNotDownloadConfigFile, ex);
             }
         }
     }

@@ -37,7 +37,7 @@ namespace LorbeRel.Service.OpenVpn.Configs
             {
                 // Only XSLT errors are wrapped here; XML parse errors and errors from the template
                 // read pass through.
-                throw new LorbeRelCoreException(Exceptions.FailedToApplyXlstTransform, ex);
+                throw new LorbeRelCoreException(LorbeRel.Resources.Properties.Exceptions.FailedToApplyXlstTransform, ex);
             }
         }
 

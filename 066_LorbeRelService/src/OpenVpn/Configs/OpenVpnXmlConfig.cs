@@ -107,7 +107,7 @@ namespace LorbeRel.Service.OpenVpn.Configs
             }
 
             // Only IPv4 and IPv6 map to a version number; any other family stops the build.
-            throw new NotSupportedException(string.Format(Exceptions.AddressFamilyNotSupportedInOvpnConfiguration, family));
+            throw new NotSupportedException(string.Format(LorbeRel.Resources.Properties.Exceptions.AddressFamilyNotSupportedInOvpnConfiguration, family));
         }
 
         /// <summary>
@@ -127,7 +127,7 @@ namespace LorbeRel.Service.OpenVpn.Configs
                 case VpnProtocol.OpenVpnXorTcp:
                     return "openvpn_xor_tcp";
                 default:
-                    throw new NotSupportedException(string.Format(Exceptions.ProtocolNotSupportedInOvpnConfiguration, protocol));
+                    throw new NotSupportedException(string.Format(LorbeRel.Resources.Properties.Exceptions.ProtocolNotSupportedInOvpnConfiguration, protocol));
             }
         }
     }

@@ -34,7 +34,7 @@ namespace LorbeRel.Service.OpenVpn.Configs
             {
                 // Only IOException is wrapped; an UnauthorizedAccessException passes through
                 // unchanged.
-                throw new LorbeRelServiceException(Exceptions.FailedToWriteOpenVpnConfigurationFileToDisk, ex);
+                throw new LorbeRelServiceException(LorbeRel.Resources.Properties.Exceptions.FailedToWriteOpenVpnConfigurationFileToDisk, ex);
             }
         }
 

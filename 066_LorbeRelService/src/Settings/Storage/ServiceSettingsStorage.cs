@@ -59,11 +59,11 @@ namespace LorbeRel.Service.Settings.Storage
             {
                 // ConfigurationErrorsException derives from ConfigurationException, so errors from
                 // the retry in LoadOrCreateConfiguration also end up here.
-                throw new LorbeRelServiceException(Exceptions.ErrorLoadingSettings, ex);
+                throw new LorbeRelServiceException(LorbeRel.Resources.Properties.Exceptions.ErrorLoadingSettings, ex);
             }
             catch (System.IO.IOException ex)
             {
-                throw new LorbeRelServiceException(Exceptions.ErrorLoadingSettings, ex);
+                throw new LorbeRelServiceException(LorbeRel.Resources.Properties.Exceptions.ErrorLoadingSettings, ex);
             }
         }
 
@@ -108,11 +108,11 @@ namespace LorbeRel.Service.Settings.Storage
             }
             catch (ConfigurationException ex)
             {
-                throw new LorbeRelServiceException(Exceptions.ErrorLoadingSettings, ex);
+                throw new LorbeRelServiceException(LorbeRel.Resources.Properties.Exceptions.ErrorLoadingSettings, ex);
             }
             catch (System.IO.IOException ex)
             {
-                throw new LorbeRelServiceException(Exceptions.ErrorLoadingSettings, ex);
+                throw new LorbeRelServiceException(LorbeRel.Resources.Properties.Exceptions.ErrorLoadingSettings, ex);
             }
         }
 

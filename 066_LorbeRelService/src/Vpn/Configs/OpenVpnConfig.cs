@@ -33,7 +33,7 @@ public class OpenVpnConfig : IVpnConfig
     /// <summary>
     /// Reading this always throws. OpenVPN is identified by AdapterDescription only.
     /// </summary>
-    public string AdapterName => throw new System.NotImplementedException(Exceptions.AdapterNameNotUsedWithOpenVpn);
+    public string AdapterName => throw new System.NotImplementedException(LorbeRel.Resources.Properties.Exceptions.AdapterNameNotUsedWithOpenVpn);
 
     public VpnTechnology VpnTechnology => VpnTechnology.OpenVpn;
 

@@ -25,12 +25,12 @@ public class VpnCredentialsProvider
     {
         if (connection == null)
         {
-            throw new LorbeRelCoreException(Exceptions.VpnConnectionNull);
+            throw new LorbeRelCoreException(LorbeRel.Resources.Properties.Exceptions.VpnConnectionNull);
         }
 
         if (connection.VpnProtocol != VpnProtocolProxy.ValsaLia)
         {
-            throw new LorbeRelCoreException($"{Exceptions.VpnConnectionNotValsalia} {connection.VpnProtocol}");
+            throw new LorbeRelCoreException($"{LorbeRel.Resources.Properties.Exceptions.VpnConnectionNotValsalia} {connection.VpnProtocol}");
         }
 
         // A null credentials list is treated the same as having no ValsaLia entry.
@@ -38,19 +38,19 @@ public class VpnCredentialsProvider
 
         if (valsaLiaCredentials == null)
         {
-            throw new LorbeRelCoreException(Exceptions.FailedToGetValsaLiaConfiguration);
+            throw new LorbeRelCoreException(LorbeRel.Resources.Properties.Exceptions.FailedToGetValsaLiaConfiguration);
         }
 
         if (!valsaLiaCredentials.Metadata.ContainsKey("private_key"))
         {
-            throw new LorbeRelCoreException(Exceptions.FailedToGetValsaLiaUserConfiguration);
+            throw new LorbeRelCoreException(LorbeRel.Resources.Properties.Exceptions.FailedToGetValsaLiaUserConfiguration);
         }
 
         // Only a missing public key is sent to crash reporting, tagged with serverId, before being
         // thrown.
         if (!valsaLiaCredentials.Metadata.ContainsKey("public_key"))
         {
-            LorbeRelCoreException ex = new LorbeRelCoreException(Exceptions.FailedToGetValsaLiaServerConfiguration);
+            LorbeRelCoreException ex = new LorbeRelCoreException(LorbeRel.Resources.Properties.Exceptions.FailedToGetValsaLiaServerConfiguration);
             _crashReporting.SendException(ex, new Dictionary<string, object> { { "serverId", connection.ServerId } }, true, true);
             throw ex;
         }

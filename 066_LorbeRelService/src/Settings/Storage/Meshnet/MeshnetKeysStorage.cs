@@ -64,11 +64,11 @@ public class MeshnetKeysStorage : IMeshnetKeysStorage
         {
             // Read failures are wrapped with the file path; a missing file is not an error and
             // returns null.
-            throw new LorbeRelServiceException(string.Format(Exceptions.FailedToReadFile, _location), ex);
+            throw new LorbeRelServiceException(string.Format(LorbeRel.Resources.Properties.Exceptions.FailedToReadFile, _location), ex);
         }
         catch (UnauthorizedAccessException ex)
         {
-            throw new LorbeRelServiceException(string.Format(Exceptions.FailedToReadFile, _location), ex);
+            throw new LorbeRelServiceException(string.Format(LorbeRel.Resources.Properties.Exceptions.FailedToReadFile, _location), ex);
         }
     }
 

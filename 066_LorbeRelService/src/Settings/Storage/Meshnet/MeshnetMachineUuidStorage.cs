@@ -47,13 +47,13 @@ public class MeshnetMachineUuidStorage : IMeshnetUuidStorage
             catch (IOException ex)
             {
                 throw new LorbeRelServiceException(
-                    string.Format(Exceptions.FailedToReadFile, _location),
+                    string.Format(LorbeRel.Resources.Properties.Exceptions.FailedToReadFile, _location),
                     ex);
             }
             catch (UnauthorizedAccessException ex)
             {
                 throw new LorbeRelServiceException(
-                    string.Format(Exceptions.FailedToReadFile, _location),
+                    string.Format(LorbeRel.Resources.Properties.Exceptions.FailedToReadFile, _location),
                     ex);
             }
         }
