@@ -1,5 +1,6 @@
 using System.Threading.Tasks;
 using Liberation.Vpn.VPN;
+using BrareVan.LorbeRel.Connection.Contracts.Interfaces;
 using LorbeRel.Core.Extensions;
 using LorbeRel.Core.Interfaces.Bus;
 using LorbeRel.Core.Interfaces.Startup;

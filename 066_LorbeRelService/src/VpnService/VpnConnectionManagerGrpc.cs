@@ -161,8 +161,8 @@ namespace LorbeRel.Service.VpnService
                 // Cancel duration and connecting duration are reported only on Connected.
                 // Connecting time is now minus ConnectionStartDate: for example, a start at
                 // 10:00:00.000 and Connected at 10:00:03.250 gives 3250 ms.
-                await Task.Factory.StartNew(() => _messagingBus.RaiseEvent(new ConnectingTimeTrackNotification(_vpnConnectionManager.ConnectionCancelDuration.SafeLongToInt(), ConnectionTimeTrackType.Cancel, AnalyticsParameters.FormatServerName(((VpnConnectionProxy)e.Status.Connection.Tag).DomainName), e.VPNProviderVersion)));
-                await Task.Factory.StartNew(() => _messagingBus.RaiseEvent(new ConnectingTimeTrackNotification((connectionEstablished - _vpnConnectionManager.ConnectionStartDate).TotalMilisecondsRounded(), ConnectionTimeTrackType.Connecting, AnalyticsParameters.FormatServerName(((VpnConnectionProxy)e.Status.Connection.Tag).DomainName), e.VPNProviderVersion)));
+                await Task.Factory.StartNew(() => _messagingBus.RaiseEvent(new ConnectingTimeTrackNotification(_vpnConnectionManager.ConnectionCancelDuration.SafeLongToInt(), ConnectionTimeTrackType.Cancel, AnalyticsParameters.FormatServerName(((VpnConnectionProxy)e.Status.Connection.Tag).DomainName), e.LibraryVersion)));
+                await Task.Factory.StartNew(() => _messagingBus.RaiseEvent(new ConnectingTimeTrackNotification((connectionEstablished - _vpnConnectionManager.ConnectionStartDate).TotalMilisecondsRounded(), ConnectionTimeTrackType.Connecting, AnalyticsParameters.FormatServerName(((VpnConnectionProxy)e.Status.Connection.Tag).DomainName), e.LibraryVersion)));
             }
 
             if ((VpnEventsCallback.IsStateSupported(e.Status.State) && e.Status.State != _currentSupportedState) || e.ForceFixLeaks)
