@@ -1,19 +1,7 @@
 using System.Threading.Tasks;
 using Newtonsoft.Json;
 using LorbeRel.Core;
-using LorbeRel.Core.ApplicationEvents.LoadBalancer;
-using LorbeRel.Core.MemoryCaches;
 using LorbeRel.Core.Models.Notifications;
-using LorbeRel.Core.SystemEvents.BaseSystemEvents;
-using LorbeRel.Core.SystemEvents.Cybersec;
-using LorbeRel.Core.SystemEvents.ExternalApplication;
-using LorbeRel.Core.SystemEvents.Library;
-using LorbeRel.Core.SystemEvents.Settings;
-using LorbeRel.Core.SystemEvents.VpnModule;
-using LorbeRel.Core.SystemEvents.Connection;
-using EditedEvent = LorbeRel.Core.SystemEvents.Localization.EditedEvent;
-using DeviceEditedEvent = LorbeRel.Core.SystemEvents.Device.EditedEvent;
-using GeotargetCacheCleanedEvent = LorbeRel.Core.SystemEvents.Resiliency.GeotargetCacheCleanedEvent;
 
 namespace LorbeRel.Service.Events
 {

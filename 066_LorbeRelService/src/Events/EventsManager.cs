@@ -1,12 +1,4 @@
 using System.Threading.Tasks;
-using LorbeRel.Core.ApplicationEvents.UiReset;
-using LorbeRel.Core.ApplicationEvents.Vpn.Connection;
-using LorbeRel.Core.SystemEvents.BaseSystemEvents;
-using LorbeRel.Core.SystemEvents.Connection;
-using LorbeRel.Core.SystemEvents.Engine;
-using LorbeRel.Core.SystemEvents.Settings;
-using LorbeRel.Core.SystemEvents.VpnModule;
-using LorbeRel.Core.SystemEvents.Web;
 
 namespace LorbeRel.Service.Events
 {

@@ -2,6 +2,7 @@ using System.Threading.Tasks;
 using Liberation.Vpn.VPN;
 using BrareVan.LorbeRel.Connection.Contracts.Interfaces;
 using LorbeRel.Core.Contracts.Interfaces.Startup;
+using IAppEvent = LorbeRel.Core.Interfaces.Startup.IAppEvent;
 using LorbeRel.Core.Models.Vpn;
 
 namespace LorbeRel.Service.KillSwitch;

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using LorbeRel.Core.Interfaces.Instrumentation;
 using LorbeRel.Core.Models.Device;
+using LorbeRel.Service.Contracts.Interfaces.Whitelist;
 
 namespace LorbeRel.Service.KillSwitch;
 

@@ -5,6 +5,7 @@ using LorbeRel.Core.Interfaces.Meshnet;
 using LorbeRel.Core.Models.Meshnet;
 using System;
 using System.Threading.Tasks;
+using BrareVan.LorbeRel.LegacyConnection.Common.Meshnet.Models;
 
 namespace LorbeRel.Service.Meshnet
 {

@@ -24,6 +24,7 @@ using System.Linq;
 using System.Net;
 using System.Threading.Tasks;
 using LorbeRel.Core.Models.Vpn;
+using BrareVan.LorbeRel.LegacyConnection.Common.Meshnet;
 
 namespace LorbeRel.Service.Meshnet
 {

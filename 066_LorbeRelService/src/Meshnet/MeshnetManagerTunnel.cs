@@ -15,6 +15,8 @@ using LorbeRel.Service.Contracts.Interfaces.Meshnet;
 using LorbeRel.Service.Contracts.Interfaces.Security;
 using LorbeRel.Service.Meshnet.Extensions;
 using Enums = Liberation.Vpn.Meshnet.Enums;
+using BrareVan.LorbeRel.Connection.Contracts.Interfaces;
+using BrareVan.LorbeRel.LegacyConnection.Common.Meshnet;
 
 namespace LorbeRel.Service.Meshnet;
 

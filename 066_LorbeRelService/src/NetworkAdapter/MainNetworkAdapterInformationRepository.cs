@@ -1,6 +1,7 @@
 using LorbeRel.Core.Interfaces.Network;
 using LorbeRel.Core.Models.NetworkAdapter;
 using System;
+using LorbeRel.Service.Contracts.Interfaces.NetworkAdapter;
 
 namespace LorbeRel.Service.NetworkAdapter
 {

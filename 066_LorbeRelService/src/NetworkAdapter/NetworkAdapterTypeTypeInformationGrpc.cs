@@ -2,6 +2,7 @@ using Melranex.Communication.Ipc.Annotations;
 using LorbeRel.Core.Models.NetworkAdapter;
 using LorbeRel.ServiceProxy.NetworkAdapter;
 using System.Threading.Tasks;
+using LorbeRel.Service.Contracts.Interfaces.NetworkAdapter;
 
 namespace LorbeRel.Service.NetworkAdapter
 {

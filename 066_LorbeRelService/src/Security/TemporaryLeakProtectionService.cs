@@ -11,6 +11,7 @@ using LorbeRel.Service.KillSwitch;
 using LorbeRel.Service.Meshnet;
 using LorbeRel.Service.Settings;
 using VpnState = Liberation.Vpn.VPN.VpnState;
+using LorbeRel.Service.Contracts.Interfaces.Whitelist;
 
 namespace LorbeRel.Service.Security
 {

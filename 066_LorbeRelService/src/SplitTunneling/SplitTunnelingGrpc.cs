@@ -2,7 +2,7 @@ using System.Threading.Tasks;
 using Melranex.Communication.Ipc.Annotations;
 using LorbeRel.Core.SplitTunneling;
 using LorbeRel.ServiceProxy.SplitTunneling;
-using LorbeRel.Service.VpnService;
+using LorbeRel.Service.Contracts.Configuration;
 
 namespace LorbeRel.Service.SplitTunneling
 {

@@ -7,6 +7,7 @@ using LorbeRel.Core.SplitTunneling;
 using LorbeRel.Service.Contracts.Interfaces.SplitTunneling;
 using LorbeRel.Service.NetworkAdapter;
 using Microsoft.Extensions.Logging;
+using LorbeRel.Service.Contracts.Interfaces.NetworkAdapter;
 
 namespace LorbeRel.Service.SplitTunneling
 {

@@ -9,6 +9,7 @@ using LorbeRel.Core.Models.WinDivert;
 using LorbeRel.Infrastructure.WinDivert;
 using LorbeRel.WinDivert.Utils.Interfaces;
 using LorbeRel.WinDivert.Utils.Model;
+using LorbeRel.Core.Interfaces.WinDivert;
 
 namespace LorbeRel.Service.ThreatProtection;
 

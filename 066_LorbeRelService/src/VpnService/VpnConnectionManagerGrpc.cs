@@ -25,6 +25,8 @@ using Liberation.Vpn.VPN;
 using VpnState = Liberation.Vpn.VPN.VpnState;
 using Melranex.Communication.Ipc.Annotations;
 using LorbeRel.Shared;
+using LorbeRel.Core.Interfaces.Network;
+using LorbeRel.Service.Contracts.Configuration;
 
 namespace LorbeRel.Service.VpnService
 {

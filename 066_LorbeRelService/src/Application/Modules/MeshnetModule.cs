@@ -6,6 +6,7 @@ using LorbeRel.Service.Contracts.Interfaces.Meshnet;
 using LorbeRel.Service.Meshnet;
 using LorbeRel.Service.Settings.Storage.Meshnet;
 using LorbeRel.Shared.Extensions.Autofac;
+using BrareVan.LorbeRel.Connection.Contracts.Interfaces;
 
 namespace LorbeRel.Service.Application.Modules;
 

@@ -8,6 +8,7 @@ using Melranex.Utils.Drivers.Extensions.Autofac;
 using LorbeRel.Infrastructure.DcoAdapter;
 using LorbeRel.Infrastructure.TapInstaller;
 using LorbeRel.Shared.Extensions.Autofac;
+using LorbeRel.Infrastructure.OpenVpnAdapters;
 
 namespace LorbeRel.Service.Application.Modules
 {

@@ -3,6 +3,7 @@ using LorbeRel.Service.Application;
 using System;
 using System.IO;
 using System.Threading.Tasks;
+using LorbeRel.Service.Contracts.Exceptions;
 
 namespace LorbeRel.Service.OpenVpn.Configs
 {

@@ -16,6 +16,7 @@ using LorbeRel.Service.OpenVpn.Configs;
 using LorbeRel.Service.OpenVpn.ConfigTemplate;
 using LorbeRel.Service.OpenVpn.ConfigTemplate.Common;
 using LorbeRel.Service.VpnService;
+using LorbeRel.Service.Contracts.Configuration;
 
 namespace LorbeRel.Service.Vpn.Configs;
 

@@ -4,6 +4,7 @@ using LorbeRel.Core.Interfaces.Meshnet;
 using LorbeRel.Core.Models.Meshnet;
 using LorbeRel.Core.Models.VpnProxy;
 using LorbeRel.Service.Meshnet;
+using LorbeRel.Service.Contracts.Interfaces.Meshnet;
 
 namespace LorbeRel.Service.Vpn.Configs;
 
