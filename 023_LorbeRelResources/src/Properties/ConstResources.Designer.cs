@@ -527,6 +527,12 @@ namespace LorbeRel.Resources.Properties {
             }
         }
         
+        public static string RemoteSettingsLocation {
+            get {
+                return ResourceManager.GetString("RemoteSettingsLocation", resourceCulture);
+            }
+        }
+        
         public static string RestrictedVersionRecomendedServersTimeout {
             get {
                 return ResourceManager.GetString("RestrictedVersionRecomendedServersTimeout", resourceCulture);

@@ -3,7 +3,6 @@ using System.Threading.Tasks;
 using Melranex.Logging;
 using Melranex.Communication.Ipc.Annotations;
 using LorbeRel.Service.RestartOnDemand;
-using LorbeRel.Service.ServiceChannelStatus.Contract;
 using LorbeRel.ServiceProxy.ServiceChannelStatus;
 using LorbeRel.Shared;
 
