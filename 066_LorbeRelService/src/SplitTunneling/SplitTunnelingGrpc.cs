@@ -12,17 +12,15 @@ namespace LorbeRel.Service.SplitTunneling
     public sealed class SplitTunnelingGrpc : IGrpcService<ISplitTunnelingGrpc>, ISplitTunnelingGrpc
     {
         private readonly ISplitTunnelingService _splitTunnelingService;
-        private readonly ProxyContractsMapper _mapper;
 
-        public SplitTunnelingGrpc(ISplitTunnelingService splitTunnelingService, ProxyContractsMapper mapper)
+        public SplitTunnelingGrpc(ISplitTunnelingService splitTunnelingService)
         {
             _splitTunnelingService = splitTunnelingService;
-            _mapper = mapper;
         }
 
         public Task SetSplitTunnelingSettings(SplitTunnelingSettingsProxy settings)
         {
-            _splitTunnelingService.SetSplitTunnelingSettings(_mapper.Map(settings), settings.CurrentRunningClientApp);
+            _splitTunnelingService.SetSplitTunnelingSettings(ProxyContractsMapper.Map(settings), settings.CurrentRunningClientApp);
             return Task.CompletedTask;
         }
 
