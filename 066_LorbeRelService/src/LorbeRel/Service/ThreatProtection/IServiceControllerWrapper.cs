@@ -1,0 +1,11 @@
+using System.ServiceProcess;
+
+namespace LorbeRel.Service.ThreatProtection;
+
+/// <summary>
+/// The installed Windows services.
+/// </summary>
+public interface IServiceControllerWrapper
+{
+    ServiceController[] GetServices();
+}
