@@ -67,5 +67,53 @@ namespace LorbeRel.Service.Events
         {
             _courier.UnSubscribe(handler);
         }
+
+        // The in-process facade's members: events go through the same mediator and courier; the
+        // service has no UI-style subscribers or delayed publishing.
+
+        Task BrareVan.Communication.InProcess.IEventFacade.Publish<T>(T @event, CancellationToken token) =>
+            _mediator.Publish(@event, token);
+
+        Task BrareVan.Communication.InProcess.IEventFacade.PublishAsync<T>(T @event, CancellationToken token) =>
+            _mediator.Publish(@event, token);
+
+        public void PublishAndForget<T>(T @event, CancellationToken token = default(CancellationToken))
+            where T : BrareVan.Communication.InProcess.IBaseEvent
+        {
+            _ = _mediator.Publish(@event, token);
+        }
+
+        Task BrareVan.Communication.InProcess.IEventFacade.PublishAfter<T, C>(Func<T, bool> condition, C continuation) =>
+            throw new NotSupportedException();
+
+        public void Subscribe<T>(Func<T, CancellationToken, Task> handler, SynchronizationContext synchronizationContext = null)
+            where T : BrareVan.Communication.InProcess.IBaseEvent
+        {
+            CourierCall(nameof(ICourier.SubscribeWeak), typeof(T), handler);
+        }
+
+        void BrareVan.Communication.InProcess.IEventFacade.Unsubscribe<T>(Func<T, CancellationToken, Task> handler)
+        {
+            CourierCall(nameof(ICourier.UnSubscribe), typeof(T), handler);
+        }
+
+        public void Publish(object message)
+        {
+            _ = _mediator.Publish(message);
+        }
+
+        public Task PublishOnBackgroundThreadAsync(object message) => Task.Run(() => _mediator.Publish(message));
+
+        public void Subscribe(object subscriber) => throw new NotSupportedException();
+
+        public void Unsubscribe(object subscriber) => throw new NotSupportedException();
+
+        public Task PublishOnConnectionError(Func<Task> action) => throw new NotSupportedException();
+
+        /// <summary>
+        /// The courier takes MediatR notifications; the in-process events the service publishes are.
+        /// </summary>
+        private void CourierCall(string method, Type notificationType, Delegate handler) =>
+            typeof(ICourier).GetMethod(method).MakeGenericMethod(notificationType).Invoke(_courier, new object[] { handler });
     }
 }
