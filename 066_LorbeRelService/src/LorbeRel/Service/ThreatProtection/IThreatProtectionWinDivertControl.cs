@@ -1,4 +1,3 @@
-using System.Threading.Tasks;
 using LorbeRel.Core.Models.WinDivert;
 using LorbeRel.WinDivert.Utils.Model;
 
@@ -14,6 +13,4 @@ public interface IThreatProtectionWinDivertControl
     ServiceDescriptor GetInstalledWinDivert();
 
     string GetInstallDirectory();
-
-    Task RemoveWinDivert();
 }
