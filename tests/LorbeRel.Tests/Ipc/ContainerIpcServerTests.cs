@@ -25,7 +25,7 @@ public class ContainerIpcServerTests
         using var container = builder.Build();
 
         var server = container.Resolve<MelranexGrpcServerRouter>();
-        await IpcTestWait.For(() => ChannelUtilities.Exists($"V2\\{channel}"));
+        await IpcTestWait.For(() => ChannelUtilities.Exists(channel) && ChannelUtilities.Exists($"V2\\{channel}"));
 
         Assert.Equal(channel, server.Channel);
         Assert.Equal("1.0 client", await ClientUtilities.ChainedIpcClient<IGreeterIpc>(channel).Greet("client"));
