@@ -18,7 +18,6 @@ using BrareVan.Infrastructure.Logging.Extensions;
 using BrareVan.LorbeRel.Infrastructure.Http.Models.Result;
 using BrareVan.LorbeRel.Infrastructure.States;
 using BrareVan.LorbeRel.Infrastructure.States.Extensions;
-using BrareVan.LorbeRel.Security.Contracts.Models.Users.Notifications;
 using LorbeRel.Core.Contracts.Interfaces.Startup;
 using LorbeRel.Core.Interfaces.DedicatedServer;
 using LorbeRel.Core.Models.Notifications.Login;
@@ -230,7 +229,6 @@ public sealed class DedicatedServerDeviceRegistrar(
         var uuid = await query.Query<GetDeviceUuid, Guid>(
             new GetDeviceUuid(userId),
             ToException,
-            default(QueryOptions),
             ct).ConfigureAwait(false);
         // The query yields Guid.Empty when nothing is stored; map it to null so callers fall
         // through to registration instead of caching an empty id.

@@ -8,6 +8,8 @@ using LorbeRel.Shared;
 
 namespace LorbeRel.FeatureConfig.Configs;
 
+using LorbeRelFeatureConfig = LorbeRel.Core.Models.Settings.LorbeRelFeatureConfig;
+
 [Obsolete("WVPN-18284. Use IOptionsMonitor<LorbeRelFeatureConfig> directly")]
 public class FeatureConfigFacade : IFeatureConfigFacade
 {
