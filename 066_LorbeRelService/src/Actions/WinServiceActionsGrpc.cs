@@ -2,14 +2,14 @@ using System;
 using System.Diagnostics.CodeAnalysis;
 using System.Linq;
 using System.Threading.Tasks;
-using BrareVan.Communication.Ipc.Annotations;
+using Melranex.Communication.Ipc.Annotations;
 using LorbeRel.ServiceProxy.Action;
 
 namespace LorbeRel.Service.Actions
 {
     [GrpcService]
     [SuppressMessage("ReSharper", "UnusedType.Global")]
-    public sealed class WinServiceActionsGrpc : IActionGrpc
+    public sealed class WinServiceActionsGrpc : IActionGrpc, IGrpcService<IActionGrpc>
     {
         private readonly ActionsManager _actionsManager;
 

@@ -1,19 +1,19 @@
+using Melranex.Communication.Ipc.Annotations;
 using System.Threading.Tasks;
 using FendaTo.Core.Models;
-using BrareVan.FendaTo.Worker;
+using FendaTo.Worker;
 using LorbeRel.Core.Interfaces.FeatureConfig;
 using LorbeRel.Core.Interfaces.Settings;
 using LorbeRel.Core.Interfaces.Settings.Analytics;
 using LorbeRel.Service.Analytics;
 using LorbeRel.ServiceProxy.FendaTo;
-using FendaTo.Worker;
 
 namespace LorbeRel.Service.FendaToWorker;
 
 /// <summary>
 /// Grpc service that exposes fendaTo worker
 /// </summary>
-public sealed class FendaToWorkerGrpc : IFendaToGrpc
+public sealed class FendaToWorkerGrpc : IFendaToGrpc, IGrpcService<IFendaToGrpc>
 {
     private readonly AnalyticsClient _analyticsClient;
 

@@ -1,9 +1,10 @@
+using Melranex.Communication.Ipc.Annotations;
 using System;
 using System.Linq;
 using System.Threading.Tasks;
 using LorbeRel.Core.Models.HelpDesk;
 using LorbeRel.ServiceProxy.HelpDesk;
-using BrareVan.Communication.Ipc.Discovery;
+using Melranex.Communication.Ipc.Discovery;
 
 namespace LorbeRel.Service.HelpDesk
 {
@@ -11,7 +12,7 @@ namespace LorbeRel.Service.HelpDesk
     /// Help desk endpoint of the service: forwards feedback to the manager, then reports the
     /// outcome to the first caller found over the pipe.
     /// </summary>
-    public sealed class WinServiceHelpDeskGrpc : IHelpDeskGrpc
+    public sealed class WinServiceHelpDeskGrpc : IHelpDeskGrpc, IGrpcService<IHelpDeskGrpc>
     {
         private readonly HelpDeskManager _helpDeskManager;
         private readonly Discovery.PipeCaller<IHelpDeskEventCallbackGrpc> _client;

@@ -1,5 +1,5 @@
 using Microsoft.Win32;
-using BrareVan.Communication.Ipc.Annotations;
+using Melranex.Communication.Ipc.Annotations;
 using LorbeRel.Core.Interfaces.Meshnet;
 using LorbeRel.Core.Models.Meshnet;
 using System.ServiceProcess;
@@ -8,7 +8,7 @@ using System.Threading.Tasks;
 namespace LorbeRel.Service.Meshnet;
 
 [GrpcService]
-public class MeshnetGetDebugStatsGrpc : IMeshnetGetDebugStatsGrpc
+public class MeshnetGetDebugStatsGrpc : IMeshnetGetDebugStatsGrpc, IGrpcService<IMeshnetGetDebugStatsGrpc>
 {
     private const string WindowsRoutingService = "RemoteAccess";
 

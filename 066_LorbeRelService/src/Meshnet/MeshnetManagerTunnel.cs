@@ -5,9 +5,8 @@ using Microsoft.Extensions.Logging;
 using BrareVan.Communication.Common;
 using BrareVan.Communication.Common.Authentication;
 using BrareVan.Communication.Ipc;
-using BrareVan.Communication.Ipc.Annotations;
-using BrareVan.Communication.Ipc.Discovery;
-using BrareVan.Communication.Ipc.Discovery.Discovery;
+using Melranex.Communication.Ipc.Annotations;
+using Melranex.Communication.Ipc.Discovery;
 using LorbeRel.Core.Meshnet;
 using LorbeRel.Core.Models.Meshnet;
 using LorbeRel.Core.Models.Meshnet.Contracts;
@@ -16,6 +15,8 @@ using LorbeRel.Service.Contracts.Interfaces.Meshnet;
 using LorbeRel.Service.Contracts.Interfaces.Security;
 using LorbeRel.Service.Meshnet.Extensions;
 using Enums = Liberation.Vpn.Meshnet.Enums;
+using BrareVan.LorbeRel.Connection.Contracts.Interfaces;
+using BrareVan.LorbeRel.LegacyConnection.Common.Meshnet;
 
 namespace LorbeRel.Service.Meshnet;
 

@@ -1,7 +1,8 @@
-using BrareVan.Communication.Ipc.Annotations;
+using Melranex.Communication.Ipc.Annotations;
 using LorbeRel.Core.Models.NetworkAdapter;
 using LorbeRel.ServiceProxy.NetworkAdapter;
 using System.Threading.Tasks;
+using LorbeRel.Service.Contracts.Interfaces.NetworkAdapter;
 
 namespace LorbeRel.Service.NetworkAdapter
 {
@@ -9,7 +10,7 @@ namespace LorbeRel.Service.NetworkAdapter
     /// Reduces the adapter information to description and type for IPC callers.
     /// </summary>
     [GrpcService]
-    public class NetworkAdapterTypeTypeInformationGrpc : INetworkAdapterTypeInformationGrpc
+    public class NetworkAdapterTypeTypeInformationGrpc : INetworkAdapterTypeInformationGrpc, IGrpcService<INetworkAdapterTypeInformationGrpc>
     {
         private readonly IMainNetworkAdapterInformationRepository _mainNetworkAdapterInformationRepository;
 

@@ -1,4 +1,4 @@
-using BrareVan.Communication.Ipc.Annotations;
+using Melranex.Communication.Ipc.Annotations;
 using LorbeRel.ServiceProxy.RemoteConfig;
 using System.Threading.Tasks;
 
@@ -9,7 +9,7 @@ namespace LorbeRel.Service.RemoteConfig;
 /// default.
 /// </summary>
 [GrpcService]
-internal sealed class WinServiceRemoteConfigGrpc(IConfigManager configManager) : IRemoteConfigGrpc
+internal sealed class WinServiceRemoteConfigGrpc(IConfigManager configManager) : IRemoteConfigGrpc, IGrpcService<IRemoteConfigGrpc>
 {
     private readonly IConfigManager _configManager = configManager;
 

@@ -1,12 +1,12 @@
 using System.Threading.Tasks;
-using BrareVan.Communication.Ipc.Annotations;
+using Melranex.Communication.Ipc.Annotations;
 using LorbeRel.ServiceProxy.Restart;
 using LorbeRel.Service.RestartOnDemand;
 using Restarter.Client;
 
 namespace LorbeRel.Service.Restart
 {
-    public sealed class WinServiceRestartGrpc : IRestartGrpc
+    public sealed class WinServiceRestartGrpc : IRestartGrpc, IGrpcService<IRestartGrpc>
     {
         private readonly IServiceRestarter _serviceRestarter;
         private readonly IServiceRestartOnDemand _serviceRestartOnDemand;

@@ -2,7 +2,7 @@ using System;
 using System.Linq;
 using System.Threading.Tasks;
 using Microsoft.Extensions.Logging;
-using BrareVan.Liberation.PacketDivert;
+using Liberation.PacketDivert;
 using LorbeRel.Core.Common;
 using LorbeRel.Core.Contracts.Interfaces.Startup;
 using LorbeRel.Core.Interfaces.ErrorHandling;
@@ -11,6 +11,7 @@ using LorbeRel.Service.KillSwitch;
 using LorbeRel.Service.Meshnet;
 using LorbeRel.Service.Settings;
 using VpnState = Liberation.Vpn.VPN.VpnState;
+using LorbeRel.Service.Contracts.Interfaces.Whitelist;
 
 namespace LorbeRel.Service.Security
 {

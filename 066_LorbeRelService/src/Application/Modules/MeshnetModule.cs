@@ -1,11 +1,12 @@
 using Autofac;
 using Liberation.Vpn.Meshnet;
-using BrareVan.Liberation.OS.Devices;
+using Liberation.OS.Devices;
 using LorbeRel.Core.Interfaces.Meshnet;
 using LorbeRel.Service.Contracts.Interfaces.Meshnet;
 using LorbeRel.Service.Meshnet;
 using LorbeRel.Service.Settings.Storage.Meshnet;
 using LorbeRel.Shared.Extensions.Autofac;
+using BrareVan.LorbeRel.Connection.Contracts.Interfaces;
 
 namespace LorbeRel.Service.Application.Modules;
 

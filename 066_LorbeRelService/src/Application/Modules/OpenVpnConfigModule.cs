@@ -3,11 +3,12 @@ using System.Runtime.Versioning;
 using Autofac;
 using Liberation.Vpn.OpenVpn.Management;
 using Liberation.Vpn.OpenVpn.Management.Interfaces;
-using BrareVan.Liberation.OS.Devices;
-using BrareVan.Utils.Drivers.Extensions.Autofac;
+using Liberation.OS.Devices;
+using Melranex.Utils.Drivers.Extensions.Autofac;
 using LorbeRel.Infrastructure.DcoAdapter;
 using LorbeRel.Infrastructure.TapInstaller;
 using LorbeRel.Shared.Extensions.Autofac;
+using LorbeRel.Infrastructure.OpenVpnAdapters;
 
 namespace LorbeRel.Service.Application.Modules
 {
@@ -22,7 +23,7 @@ namespace LorbeRel.Service.Application.Modules
             // These are transient, so each resolve gets a new adapter or installer instance with
             // no shared state.
             builder.Transients()
-                .Add<VpnAdapterInformationProvider>(autoActivate: false, blockDerived: true)
+                .Add<VpnAdapterInformationProvider>(autoActivate: false)
                 .Add<TapInitializer>()
                 .Add<TapAdapterInstaller>()
                 .Add<TapDriverInstaller>()

@@ -3,6 +3,7 @@ using LorbeRel.Service.Application;
 using System;
 using System.IO;
 using System.Threading.Tasks;
+using LorbeRel.Service.Contracts.Exceptions;
 
 namespace LorbeRel.Service.OpenVpn.Configs
 {
@@ -34,7 +35,7 @@ namespace LorbeRel.Service.OpenVpn.Configs
             {
                 // Only IOException is wrapped; an UnauthorizedAccessException passes through
                 // unchanged.
-                throw new LorbeRelServiceException(Exceptions.FailedToWriteOpenVpnConfigurationFileToDisk, ex);
+                throw new LorbeRelServiceException(LorbeRel.Resources.Properties.Exceptions.FailedToWriteOpenVpnConfigurationFileToDisk, ex);
             }
         }
 

@@ -16,6 +16,7 @@ using LorbeRel.Service.OpenVpn.Configs;
 using LorbeRel.Service.OpenVpn.ConfigTemplate;
 using LorbeRel.Service.OpenVpn.ConfigTemplate.Common;
 using LorbeRel.Service.VpnService;
+using LorbeRel.Service.Contracts.Configuration;
 
 namespace LorbeRel.Service.Vpn.Configs;
 
@@ -33,7 +34,7 @@ public class OpenVpnConfig : IVpnConfig
     /// <summary>
     /// Reading this always throws. OpenVPN is identified by AdapterDescription only.
     /// </summary>
-    public string AdapterName => throw new System.NotImplementedException(Exceptions.AdapterNameNotUsedWithOpenVpn);
+    public string AdapterName => throw new System.NotImplementedException(LorbeRel.Resources.Properties.Exceptions.AdapterNameNotUsedWithOpenVpn);
 
     public VpnTechnology VpnTechnology => VpnTechnology.OpenVpn;
 
