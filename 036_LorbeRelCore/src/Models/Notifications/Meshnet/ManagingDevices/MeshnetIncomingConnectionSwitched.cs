@@ -1,0 +1,14 @@
+using LorbeRel.Core.Interfaces.Messaging;
+
+namespace LorbeRel.Core.Models.Notifications.Meshnet.ManagingDevices;
+
+/// <summary>
+/// The incoming connections switch of a device was turned on or off (IsOn); IsDeviceLocal tells the own-devices
+/// list from the external one.
+/// </summary>
+public sealed class MeshnetIncomingConnectionSwitched(bool isDeviceLocal, bool isOn) : IEvent
+{
+    public bool IsDeviceLocal { get; } = isDeviceLocal;
+
+    public bool IsOn { get; } = isOn;
+}

@@ -1,0 +1,10 @@
+using LorbeRel.Core.Interfaces.Messaging;
+
+namespace LorbeRel.Core.Messages.InAppNotifications;
+
+/// <summary>
+/// UI message with no payload; its type is the whole signal.
+/// </summary>
+public sealed class InAppnotificationDetailsContainerCloseRequestMessage : IUiEvent
+{
+}

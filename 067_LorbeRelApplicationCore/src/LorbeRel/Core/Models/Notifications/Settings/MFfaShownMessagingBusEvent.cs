@@ -1,0 +1,10 @@
+using LorbeRel.Core.Models.Notifications;
+
+namespace LorbeRel.Core.Models.Notifications.Settings;
+
+/// <summary>
+/// Messaging-bus event with no payload; its type is the whole signal.
+/// </summary>
+public sealed class MFfaShownMessagingBusEvent : Event
+{
+}
