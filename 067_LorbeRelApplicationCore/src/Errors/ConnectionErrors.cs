@@ -6,6 +6,7 @@ using LorbeRel.Core.Messages.Connection;
 using LorbeRel.Resources;
 using System.Threading;
 using System.Threading.Tasks;
+using LorbeRel.EventFacade.Infrastructure;
 
 namespace LorbeRel.Application.Core.Errors
 {

@@ -26,6 +26,7 @@ using LorbeRel.Core.Models.Settings;
 using LorbeRel.Core.Models.Vpn;
 using LorbeRel.Resources;
 using LorbeRel.Shared;
+using LorbeRel.EventFacade.Infrastructure;
 
 #nullable enable
 

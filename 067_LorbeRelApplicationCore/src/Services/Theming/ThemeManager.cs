@@ -12,6 +12,7 @@ using LorbeRel.Core.Interfaces.Startup;
 using LorbeRel.Core.Models.Settings;
 using LorbeRel.Logging;
 using ILog = LorbeRel.Logging.Abstractions.ILog;
+using LorbeRel.EventFacade.Infrastructure;
 
 namespace LorbeRel.Application.Core.Services.Theming
 {

@@ -27,6 +27,7 @@ using LorbeRel.Logging.Abstractions;
 using LorbeRel.Shared;
 using ConnectionType = LorbeRel.Core.Models.UiStates.ConnectionType;
 using VpnConnectionStatusChanged = LorbeRel.Core.Messages.Connection.VpnConnectionStatusChanged;
+using LorbeRel.EventFacade.Infrastructure;
 
 namespace LorbeRel.Application.Core.Services.UiStates
 {

@@ -8,6 +8,7 @@ using LorbeRel.Core.Interfaces;
 using LorbeRel.Core.Interfaces.Application;
 using LorbeRel.Core.Messages.Updates;
 using LorbeRel.Core.Models.Notifications.Deprecation;
+using LorbeRel.EventFacade.Infrastructure;
 
 namespace LorbeRel.Application.Core.ViewModels.Deprecation
 {

@@ -9,6 +9,7 @@ using LorbeRel.Core.Messages.Updates;
 using LorbeRel.Core.Updates;
 using LorbeRel.Resources;
 using LorbeRel.Shared;
+using LorbeRel.EventFacade.Infrastructure;
 
 namespace LorbeRel.Application.Core.ViewModels.Deprecation
 {

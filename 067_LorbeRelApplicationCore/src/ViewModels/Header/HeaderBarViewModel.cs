@@ -17,6 +17,7 @@ using LorbeRel.Core.Messages.Settings;
 using LorbeRel.Core.Messages.Updates;
 using LorbeRel.Core.Models.Notifications.InAppNotifications;
 using LorbeRel.Core.Interfaces.InAppNotifications;
+using LorbeRel.EventFacade.Infrastructure;
 
 namespace LorbeRel.Application.Core.ViewModels.Header
 {

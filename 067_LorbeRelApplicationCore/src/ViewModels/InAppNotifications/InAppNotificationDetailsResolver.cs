@@ -6,6 +6,7 @@ using LorbeRel.Core.Interfaces;
 using LorbeRel.Core.Messages.InAppNotifications;
 using LorbeRel.Core.Models.InAppNotifications;
 using LorbeRel.Shared;
+using LorbeRel.EventFacade.Infrastructure;
 
 namespace LorbeRel.Application.Core.ViewModels.InAppNotifications;
 

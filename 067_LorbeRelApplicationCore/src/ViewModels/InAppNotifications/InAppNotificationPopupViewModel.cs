@@ -16,6 +16,7 @@ using LorbeRel.Core.Models.Notifications.Other;
 using LorbeRel.Shared;
 using LorbeRel.Core.Extensions;
 using LorbeRel.Application.Core.Services.Theming;
+using LorbeRel.EventFacade.Infrastructure;
 
 namespace LorbeRel.Application.Core.ViewModels.InAppNotifications;
 

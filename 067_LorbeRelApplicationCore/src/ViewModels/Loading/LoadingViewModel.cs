@@ -5,6 +5,7 @@ using LorbeRel.Core.Interfaces;
 using LorbeRel.Core.Messages.Header;
 using LorbeRel.Resources;
 using Caliburn.Micro;
+using LorbeRel.EventFacade.Infrastructure;
 
 namespace LorbeRel.Application.Core.ViewModels.Loading;
 

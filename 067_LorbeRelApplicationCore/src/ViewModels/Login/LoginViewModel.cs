@@ -23,6 +23,7 @@ using LorbeRel.Core.Models.Notifications.Onboarding;
 using LorbeRel.Resources;
 using LorbeRel.Shared;
 using Caliburn.Micro;
+using LorbeRel.EventFacade.Infrastructure;
 
 namespace LorbeRel.Application.Core.ViewModels.Login;
 

@@ -13,6 +13,7 @@ using LorbeRel.Core.Messages.Header;
 using LorbeRel.Core.Messages.UiStates;
 using LorbeRel.Core.Models.Vpn;
 using LorbeRel.Resources;
+using LorbeRel.EventFacade.Infrastructure;
 
 namespace LorbeRel.Application.Core.ViewModels.Map
 {

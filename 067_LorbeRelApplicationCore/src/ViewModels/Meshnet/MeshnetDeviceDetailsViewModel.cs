@@ -21,6 +21,7 @@ using Melranex.UI.Controls.Controls;
 using Melranex.UI.Controls.Controls.Icons;
 using Melranex.UI.Controls.Controls.Navigation;
 using LorbeRel.Resources;
+using LorbeRel.EventFacade.Infrastructure;
 
 
 namespace LorbeRel.Application.Core.ViewModels.Meshnet;

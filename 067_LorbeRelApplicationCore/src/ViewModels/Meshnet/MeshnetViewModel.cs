@@ -23,6 +23,7 @@ using LorbeRel.Core.Models.NotificationCenter.Contracts;
 using LorbeRel.Core.Models.Settings;
 using LorbeRel.Resources;
 using LorbeRel.Shared;
+using LorbeRel.EventFacade.Infrastructure;
 
 namespace LorbeRel.Application.Core.ViewModels.Meshnet
 {

@@ -14,6 +14,7 @@ using LorbeRel.Application.Core.Services.OnboardingSetup.Interfaces;
 using LorbeRel.Application.Core.Services.Theming;
 using LorbeRel.Core.Models.Settings;
 using LorbeRel.Application.Core.Extensions;
+using LorbeRel.EventFacade.Infrastructure;
 
 namespace LorbeRel.Application.Core.ViewModels.Onboarding
 {

@@ -15,6 +15,7 @@ using LorbeRel.Core.Models.Servers;
 using LorbeRel.Core.Models.Settings;
 using LorbeRel.Core.Models.Vpn;
 using LorbeRel.Resources.Properties;
+using LorbeRel.EventFacade.Infrastructure;
 
 namespace LorbeRel.Application.Core.ViewModels.P2P
 {

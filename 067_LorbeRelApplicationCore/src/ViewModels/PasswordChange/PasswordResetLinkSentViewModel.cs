@@ -9,6 +9,7 @@ using LorbeRel.Core.Models.Notifications.Popups;
 using LorbeRel.Resources;
 using System.Threading;
 using System.Threading.Tasks;
+using LorbeRel.EventFacade.Infrastructure;
 
 #nullable disable
 namespace LorbeRel.Application.Core.ViewModels.PasswordChange;

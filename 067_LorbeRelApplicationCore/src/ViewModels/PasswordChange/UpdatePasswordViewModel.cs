@@ -11,6 +11,7 @@ using LorbeRel.Shared;
 using System;
 using System.Threading;
 using System.Threading.Tasks;
+using LorbeRel.EventFacade.Infrastructure;
 
 #nullable enable
 namespace LorbeRel.Application.Core.ViewModels.PasswordChange;

@@ -2,6 +2,7 @@ using System.Threading.Tasks;
 using Caliburn.Micro;
 using LorbeRel.Core.Interfaces;
 using LorbeRel.Core.Messages.Promos;
+using LorbeRel.EventFacade.Infrastructure;
 
 namespace LorbeRel.Application.Core.ViewModels.Promos
 {

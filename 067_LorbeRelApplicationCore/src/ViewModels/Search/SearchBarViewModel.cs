@@ -5,6 +5,7 @@ using LorbeRel.Core.Messages.Search;
 using LorbeRel.Core.Messages.Settings;
 using LorbeRel.Core.Models.Notifications.Other;
 using LorbeRel.Shared;
+using LorbeRel.EventFacade.Infrastructure;
 
 namespace LorbeRel.Application.Core.ViewModels.Search
 {

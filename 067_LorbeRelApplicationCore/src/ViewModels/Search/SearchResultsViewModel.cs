@@ -20,6 +20,7 @@ using LorbeRel.Logging.Abstractions;
 using LorbeRel.Shared;
 using ILog = LorbeRel.Logging.Abstractions.ILog;
 using IServerGroup = LorbeRel.Core.Interfaces.Servers.IServerGroup;
+using LorbeRel.EventFacade.Infrastructure;
 
 namespace LorbeRel.Application.Core.ViewModels.Search
 {

@@ -21,6 +21,7 @@ using LorbeRel.Core.Models.Notifications.Popups;
 using LorbeRel.Core.Models.Servers;
 using LorbeRel.Core.Models.Vpn;
 using LorbeRel.Resources.Properties;
+using LorbeRel.EventFacade.Infrastructure;
 
 namespace LorbeRel.Application.Core.ViewModels.ServerUnavailable
 {

@@ -14,6 +14,7 @@ using LorbeRel.Core.Models.UiStates;
 using System;
 using System.Threading.Tasks;
 using LorbeRel.Core.DelayedTasks;
+using LorbeRel.EventFacade.Infrastructure;
 
 namespace LorbeRel.Application.Core.ViewModels.Servers
 {

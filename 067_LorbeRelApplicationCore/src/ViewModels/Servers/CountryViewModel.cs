@@ -17,6 +17,7 @@ using LorbeRel.Core.Models.Servers;
 using LorbeRel.Core.Models.Vpn;
 using LorbeRel.Logging;
 using LorbeRel.Shared;
+using LorbeRel.EventFacade.Infrastructure;
 
 namespace LorbeRel.Application.Core.ViewModels.Servers
 {

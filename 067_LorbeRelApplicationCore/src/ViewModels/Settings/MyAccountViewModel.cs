@@ -28,6 +28,7 @@ using LorbeRel.Core.Models.Notifications.Settings;
 using LorbeRel.Core.Models.Settings;
 using LorbeRel.Resources;
 using LorbeRel.Shared;
+using LorbeRel.EventFacade.Infrastructure;
 
 namespace LorbeRel.Application.Core.ViewModels.Settings;
 

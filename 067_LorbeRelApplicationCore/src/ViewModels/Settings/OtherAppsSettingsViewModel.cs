@@ -9,6 +9,7 @@ using LorbeRel.Core.Messages.Shell;
 using LorbeRel.Core.Models.Analytics;
 using LorbeRel.Core.Models.Settings;
 using LorbeRel.Resources;
+using LorbeRel.EventFacade.Infrastructure;
 
 namespace LorbeRel.Application.Core.ViewModels.Settings;
 

@@ -21,6 +21,7 @@ using LorbeRel.Core.Models.Notifications.ThreatProtection;
 using LorbeRel.Core.Models.Settings;
 using LorbeRel.Resources;
 using LorbeRel.Shared;
+using LorbeRel.EventFacade.Infrastructure;
 
 namespace LorbeRel.Application.Core.ViewModels.Settings;
 

@@ -42,6 +42,7 @@ using LorbeRel.Core.Models.HelpDesk;
 using LorbeRel.Core.Models.InAppNotifications;
 using LorbeRel.Core.Models.Notifications.InAppNotifications;
 using LorbeRel.Resources;
+using LorbeRel.EventFacade.Infrastructure;
 
 namespace LorbeRel.Application.Core.ViewModels.Shell
 {

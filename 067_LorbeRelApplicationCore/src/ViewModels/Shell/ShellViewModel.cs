@@ -77,6 +77,7 @@ using LorbeRel.Shared.Core.Interfaces.HostServices.ApplicationArguments;
 using LorbeRel.Shared.Core.Interfaces.Services;
 using LorbeRel.Core.Messages.Map;
 using User = LorbeRel.Core.Models.Authentication.User;
+using LorbeRel.EventFacade.Infrastructure;
 
 namespace LorbeRel.Application.Core.ViewModels.Shell
 {

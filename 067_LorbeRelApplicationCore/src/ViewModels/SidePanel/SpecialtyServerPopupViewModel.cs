@@ -18,6 +18,7 @@ using LorbeRel.Core.Models.Servers;
 using LorbeRel.Core.Models.UiStates;
 using LorbeRel.Resources;
 using LorbeRel.Shared;
+using LorbeRel.EventFacade.Infrastructure;
 
 namespace LorbeRel.Application.Core.ViewModels.SidePanel
 {

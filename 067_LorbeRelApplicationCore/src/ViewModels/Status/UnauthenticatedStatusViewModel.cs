@@ -11,6 +11,7 @@ using LorbeRel.Core.Models.Notifications;
 using LorbeRel.Core.Models.Vpn;
 using ITooltippable = LorbeRel.Application.Core.ViewModels.Status.ITooltippable;
 using IspTooltipInformation = LorbeRel.Application.Core.ViewModels.Status.Models.IspTooltipInformation;
+using LorbeRel.EventFacade.Infrastructure;
 
 namespace LorbeRel.Application.Core.ViewModels.Status
 {

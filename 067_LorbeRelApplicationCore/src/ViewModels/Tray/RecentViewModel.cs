@@ -12,6 +12,7 @@ using LorbeRel.Core.Interfaces.Settings;
 using LorbeRel.Core.Models.Servers;
 using LorbeRel.Core.Models.UiStates;
 using LorbeRel.Core.Models.Users;
+using LorbeRel.EventFacade.Infrastructure;
 
 namespace LorbeRel.Application.Core.ViewModels.Tray
 {

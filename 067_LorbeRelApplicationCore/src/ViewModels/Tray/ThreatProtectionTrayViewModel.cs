@@ -10,6 +10,7 @@ using System.Threading.Tasks;
 using LorbeRel.Core.Messages.ThreatProtection;
 using LorbeRel.Core.Messages.ThreatProtection.PageNavigation;
 using LorbeRel.Core.Messages.Tray;
+using LorbeRel.EventFacade.Infrastructure;
 
 namespace LorbeRel.Application.Core.ViewModels.Tray
 {

@@ -29,6 +29,7 @@ using LorbeRel.Core.Models.ToastNotifications.Notifications;
 using LorbeRel.Core.Models.NotificationCenter.Contracts;
 using LorbeRel.Core.Tools;
 using ILog = LorbeRel.Logging.Abstractions.ILog;
+using LorbeRel.EventFacade.Infrastructure;
 
 namespace LorbeRel.Application.Core.ViewModels.Tray
 {

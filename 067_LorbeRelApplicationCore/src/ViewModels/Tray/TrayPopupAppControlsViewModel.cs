@@ -11,6 +11,7 @@ using LorbeRel.Core.Messages.Tray;
 using LorbeRel.Resources;
 using System.Threading.Tasks;
 using LorbeRel.Application.Core.Extensions;
+using LorbeRel.EventFacade.Infrastructure;
 
 namespace LorbeRel.Application.Core.ViewModels.Tray
 {

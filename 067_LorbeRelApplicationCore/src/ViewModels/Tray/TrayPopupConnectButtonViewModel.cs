@@ -15,6 +15,7 @@ using LorbeRel.Core.Models.Users;
 using LorbeRel.Core.Models.Vpn;
 using LorbeRel.Shared;
 using System.Threading.Tasks;
+using LorbeRel.EventFacade.Infrastructure;
 
 namespace LorbeRel.Application.Core.ViewModels.Tray
 {

@@ -8,6 +8,7 @@ using LorbeRel.Core.Messages.Updates;
 using LorbeRel.Core.Models.Notifications.Popups;
 using LorbeRel.Core.Models.Updates;
 using LorbeRel.Resources.Properties;
+using LorbeRel.EventFacade.Infrastructure;
 
 namespace LorbeRel.Application.Core.ViewModels.Updates
 {

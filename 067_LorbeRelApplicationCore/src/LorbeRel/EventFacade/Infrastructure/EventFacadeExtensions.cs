@@ -1,3 +1,4 @@
+using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
 using LorbeRel.Core.Interfaces;
 
@@ -10,6 +11,17 @@ public static class EventFacadeExtensions
     /// the returned task is already complete.
     /// </summary>
     public static Task PublishOnUIThreadAsync(this IEventFacade eventFacade, object message)
+    {
+        eventFacade.Publish(message);
+        return Task.CompletedTask;
+    }
+
+    /// <summary>
+    /// The caller-info form older callers use (the publishing member and line); publishes like the
+    /// form above.
+    /// </summary>
+    public static Task PublishOnUIThreadAsync(this IEventFacade eventFacade, object message,
+        string memberName, [CallerLineNumber] int lineNumber = 0)
     {
         eventFacade.Publish(message);
         return Task.CompletedTask;

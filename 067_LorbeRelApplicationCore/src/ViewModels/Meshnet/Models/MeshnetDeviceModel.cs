@@ -7,6 +7,7 @@ using LorbeRel.Core.Interfaces;
 using LorbeRel.Core.Meshnet;
 using LorbeRel.Core.Models.Meshnet;
 using LorbeRel.Resources;
+using LorbeRel.EventFacade.Infrastructure;
 
 namespace LorbeRel.Application.Core.ViewModels.Meshnet.Models
 {

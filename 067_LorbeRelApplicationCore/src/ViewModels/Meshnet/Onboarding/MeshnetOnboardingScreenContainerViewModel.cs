@@ -11,6 +11,7 @@ using LorbeRel.Core.Interfaces.Settings;
 using LorbeRel.Core.Models.Notifications.Meshnet;
 using LorbeRel.Resources;
 using LorbeRel.Shared;
+using LorbeRel.EventFacade.Infrastructure;
 
 namespace LorbeRel.Application.Core.ViewModels.Meshnet.Onboarding;
 

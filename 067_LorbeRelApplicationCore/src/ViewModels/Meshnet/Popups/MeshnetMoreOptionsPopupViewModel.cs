@@ -3,6 +3,7 @@ using LorbeRel.Core.Interfaces;
 using LorbeRel.Core.Interfaces.Settings;
 using LorbeRel.Core.Messages.Meshnet;
 using Translations = LorbeRel.Resources.Properties.Translations;
+using LorbeRel.EventFacade.Infrastructure;
 
 namespace LorbeRel.Application.Core.ViewModels.Meshnet.Popups
 {

@@ -8,6 +8,7 @@ using LorbeRel.Core.Messages.Meshnet;
 using LorbeRel.Resources;
 using Melranex.UI.Controls.Controls.Icons;
 using LorbeRel.Application.Core.ViewModels.Header;
+using LorbeRel.EventFacade.Infrastructure;
 
 namespace LorbeRel.Application.Core.ViewModels.Meshnet.SidePanel
 {

@@ -7,6 +7,7 @@ using LorbeRel.Core.Interfaces.Analytics;
 using LorbeRel.Core.Interfaces.SecurityScore;
 using LorbeRel.Core.Messages.SecurityScore;
 using LorbeRel.Core.Messages.ThreatProtection;
+using LorbeRel.EventFacade.Infrastructure;
 
 namespace LorbeRel.Application.Core.ViewModels.SecurityScore.Features
 {

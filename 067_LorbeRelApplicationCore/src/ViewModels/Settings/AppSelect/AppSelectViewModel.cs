@@ -8,6 +8,7 @@ namespace LorbeRel.Application.Core.ViewModels.Settings.AppSelect
     using LorbeRel.Core.Models.Settings;
     using LorbeRel.Application.Core.Messages.Popups;
     using LorbeRel.Shared;
+    using LorbeRel.EventFacade.Infrastructure;
     using System;
     using System.Collections.Generic;
     using System.Linq;

@@ -18,6 +18,7 @@ using LorbeRel.Application.Core.ViewModels.Validation;
 using LorbeRel.Logging;
 using LorbeRel.Resources;
 using Screen = Caliburn.Micro.Screen;
+using LorbeRel.EventFacade.Infrastructure;
 
 namespace LorbeRel.Application.Core.ViewModels.Settings.CrossSellVpnApplication
 {

@@ -13,6 +13,7 @@ using LorbeRel.Application.Core.Extensions;
 using LorbeRel.Application.Core.ViewModels.Settings.AppSelect;
 using LorbeRel.Core.Errors;
 using LorbeRel.Shared;
+using LorbeRel.EventFacade.Infrastructure;
 
 namespace LorbeRel.Application.Core.ViewModels.Settings.KillSwitch
 {

@@ -27,6 +27,7 @@ using LorbeRel.Shared;
 using Melranex.UI.Controls.Controls.Navigation;
 using LorbeRel.Core.Interfaces.Analytics;
 using LorbeRel.Application.Core.ViewModels.Settings.KillSwitch;
+using LorbeRel.EventFacade.Infrastructure;
 
 namespace LorbeRel.Application.Core.ViewModels.Settings.SplitTunneling
 {

@@ -20,6 +20,7 @@ using LorbeRel.Core.Models.Notifications.Connection;
 using LorbeRel.Core.Models.UiStates;
 using LorbeRel.Core.Models.Users;
 using LorbeRel.Shared;
+using LorbeRel.EventFacade.Infrastructure;
 
 namespace LorbeRel.Application.Core.ViewModels.SidePanel.Connection
 {

@@ -12,6 +12,7 @@ using LorbeRel.Core.Messages.Status;
 using LorbeRel.Core.Messages.UiStates;
 using LorbeRel.Core.Models.UiStates;
 using LorbeRel.Core.Models.Users;
+using LorbeRel.EventFacade.Infrastructure;
 
 namespace LorbeRel.Application.Core.ViewModels.SidePanel.Connection
 {

@@ -25,6 +25,7 @@ using LorbeRel.Infrastructure.Vpn;
 using LorbeRel.Resources;
 using LorbeRel.Shared;
 using LorbeRel.Application.Core.ViewModels.Settings.ThreatProtection.ReferrerDetails;
+using LorbeRel.EventFacade.Infrastructure;
 
 namespace LorbeRel.Application.Core.ViewModels.ThreatProtection.ActivityList;
 

@@ -17,6 +17,7 @@ using LorbeRel.Core.Interfaces.Analytics;
 using FendaTo.BridaLia.Interfaces;
 
 using LorbeRel.Core.Messages.ThreatProtection;
+using LorbeRel.EventFacade.Infrastructure;
 
 public class FileDetailsPopupViewModel : Screen
 {

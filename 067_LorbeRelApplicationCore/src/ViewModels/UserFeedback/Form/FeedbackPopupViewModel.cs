@@ -7,6 +7,7 @@ using LorbeRel.Core.Models.HelpDesk;
 using LorbeRel.Logging;
 using LorbeRel.Logging.Abstractions;
 using ILog = LorbeRel.Logging.Abstractions.ILog;
+using LorbeRel.EventFacade.Infrastructure;
 
 namespace LorbeRel.Application.Core.ViewModels.UserFeedback.Form
 {

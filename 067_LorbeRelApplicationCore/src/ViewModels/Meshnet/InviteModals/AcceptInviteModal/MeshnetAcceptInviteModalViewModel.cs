@@ -8,6 +8,7 @@ using LorbeRel.Core.Meshnet;
 using LorbeRel.Core.Messages.Meshnet;
 using LorbeRel.Core.Models.Notifications.Meshnet.Invitation;
 using LorbeRel.Resources;
+using LorbeRel.EventFacade.Infrastructure;
 
 namespace LorbeRel.Application.Core.ViewModels.Meshnet.InviteModals.AcceptInviteModal
 {

@@ -12,6 +12,7 @@ using LorbeRel.Core.Models.Notifications.Meshnet.Invitation;
 using LorbeRel.Core.Validation;
 using LorbeRel.Resources;
 using LorbeRel.Shared;
+using LorbeRel.EventFacade.Infrastructure;
 
 namespace LorbeRel.Application.Core.ViewModels.Meshnet.InviteModals.InviteDeviceModal
 {

@@ -4,6 +4,7 @@ using LorbeRel.Core.Interfaces;
 using LorbeRel.Core.Interfaces.Settings;
 using LorbeRel.Core.Messages.Meshnet;
 using LorbeRel.Shared;
+using LorbeRel.EventFacade.Infrastructure;
 
 namespace LorbeRel.Application.Core.ViewModels.Meshnet.InviteModals.TrafficRoutingInviteModal
 {

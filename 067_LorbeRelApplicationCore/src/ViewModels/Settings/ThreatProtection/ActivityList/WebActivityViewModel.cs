@@ -24,6 +24,7 @@ using LorbeRel.Application.Core.ViewModels.Settings.ThreatProtection.ReferrerDet
 using LorbeRel.Core.Interfaces.ThreatProtection.Initiator;
 using LorbeRel.Shared;
 using LorbeRel.Resources;
+using LorbeRel.EventFacade.Infrastructure;
 
 namespace LorbeRel.Application.Core.ViewModels.Settings.ThreatProtection.ActivityList
 {

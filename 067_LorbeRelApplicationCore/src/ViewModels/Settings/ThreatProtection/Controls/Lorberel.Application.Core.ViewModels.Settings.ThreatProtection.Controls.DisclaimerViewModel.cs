@@ -5,6 +5,7 @@ using LorbeRel.Core.Interfaces.HelpDesk;
 using LorbeRel.Core.Messages.Feedback;
 using LorbeRel.Core.Models.HelpDesk;
 using FeedbackFormTypes = LorbeRel.Core.Models.HelpDesk.FeedbackFormTypes;
+using LorbeRel.EventFacade.Infrastructure;
 
 namespace LorbeRel.Application.Core.ViewModels.Settings.ThreatProtection.Controls
 {

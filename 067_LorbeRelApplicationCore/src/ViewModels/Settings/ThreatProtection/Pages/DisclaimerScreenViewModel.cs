@@ -9,6 +9,7 @@ using LorbeRel.Core.Messages.ThreatProtection.PageNavigation;
 using LorbeRel.Core.Models;
 using LorbeRel.Core.Models.ThreatProtection;
 using Action = System.Action;
+using LorbeRel.EventFacade.Infrastructure;
 
 namespace LorbeRel.Application.Core.ViewModels.Settings.ThreatProtection.Pages
 {

@@ -15,6 +15,7 @@ using LorbeRel.Core.Messages.ThreatProtection.PageNavigation;
 using LorbeRel.Core.Models.Notifications.Settings;
 using LorbeRel.Core.Models.ThreatProtection;
 using LorbeRel.Resources.Properties;
+using LorbeRel.EventFacade.Infrastructure;
 
 namespace LorbeRel.Application.Core.ViewModels.Settings.ThreatProtection.ReferrerDetails
 {

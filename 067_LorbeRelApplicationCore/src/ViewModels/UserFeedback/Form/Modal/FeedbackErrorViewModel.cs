@@ -3,6 +3,7 @@ using System.Threading.Tasks;
 using Caliburn.Micro;
 using LorbeRel.Core.Interfaces;
 using LorbeRel.Core.Messages.Feedback;
+using LorbeRel.EventFacade.Infrastructure;
 
 namespace LorbeRel.Application.Core.ViewModels.UserFeedback.Form.Modal
 {

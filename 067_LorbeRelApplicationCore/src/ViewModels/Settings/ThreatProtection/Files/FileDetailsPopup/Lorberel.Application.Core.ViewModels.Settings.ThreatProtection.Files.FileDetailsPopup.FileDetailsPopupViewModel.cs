@@ -10,6 +10,7 @@ using LorbeRel.Core.Interfaces;
 using LorbeRel.Core.Interfaces.Analytics;
 using LorbeRel.Core.Messages.ThreatProtection;
 using LorbeRel.Core.Models.ThreatProtection;
+using LorbeRel.EventFacade.Infrastructure;
 
 namespace LorbeRel.Application.Core.ViewModels.Settings.ThreatProtection.Files.FileDetailsPopup
 {
