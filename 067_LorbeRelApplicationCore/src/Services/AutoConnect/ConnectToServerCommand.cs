@@ -15,6 +15,9 @@ using LorbeRel.Core.Models.Vpn;
 using LorbeRel.Application.Core.Extensions;
 using LorbeRel.Application.Core.Services.Servers;
 using LorbeRel.Core.Extensions;
+using UiConnectionClickNotification = LorbeRel.Core.Models.Notifications.UiConnectionClickNotification;
+using Country = LorbeRel.Application.Core.Services.Servers.Country;
+using City = LorbeRel.Application.Core.Services.Servers.City;
 
 namespace LorbeRel.Application.Core.Services.AutoConnect
 {

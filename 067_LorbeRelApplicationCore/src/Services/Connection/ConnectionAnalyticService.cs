@@ -10,6 +10,8 @@ using LorbeRel.Core.Models.UiStates;
 using LorbeRel.Logging;
 using LorbeRel.Logging.Abstractions;
 using LorbeRel.Shared;
+using UiConnectionClickNotification = LorbeRel.Core.Models.Notifications.UiConnectionClickNotification;
+using SnoozeResumeNotification = LorbeRel.Core.Models.Notifications.SnoozeResumeNotification;
 
 namespace LorbeRel.Application.Core.Services.Connection;
 

@@ -26,6 +26,9 @@ using System.Threading.Tasks;
 using LorbeRel.Infrastructure.ServerPicker;
 using ServerGroup = LorbeRel.Core.Models.Servers.ServerGroup;
 using LorbeRel.Core;
+using UiConnectionClickNotification = LorbeRel.Core.Models.Notifications.UiConnectionClickNotification;
+using Country = LorbeRel.Application.Core.Services.Servers.Country;
+using City = LorbeRel.Application.Core.Services.Servers.City;
 
 namespace LorbeRel.Application.Core.ViewModels.Servers
 {

@@ -17,6 +17,7 @@ using LorbeRel.Core.Models.Servers;
 using LorbeRel.Core.Models.Settings;
 using LorbeRel.Core.Models.UiStates;
 using LorbeRel.Core.Models.Vpn;
+using UiConnectionClickNotification = LorbeRel.Core.Models.Notifications.UiConnectionClickNotification;
 
 namespace LorbeRel.Application.Core.ViewModels.SidePanel
 {

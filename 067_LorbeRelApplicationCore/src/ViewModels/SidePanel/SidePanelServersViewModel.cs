@@ -33,6 +33,7 @@ using LorbeRel.Core.Models.Vpn;
 using LorbeRel.Logging.Abstractions;
 using LorbeRel.Shared;
 using ILog = LorbeRel.Logging.Abstractions.ILog;
+using Country = LorbeRel.Application.Core.Services.Servers.Country;
 
 namespace LorbeRel.Application.Core.ViewModels.SidePanel
 {

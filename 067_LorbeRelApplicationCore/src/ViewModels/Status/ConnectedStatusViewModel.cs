@@ -17,6 +17,7 @@ using LorbeRel.Core.Models.Notifications.Connection;
 using LorbeRel.Core.Models.Servers;
 using LorbeRel.Resources.Properties;
 using LorbeRel.Shared;
+using UiDisconnectIntentNotification = LorbeRel.Core.Models.Notifications.UiDisconnectIntentNotification;
 
 namespace LorbeRel.Application.Core.ViewModels.Status
 {

@@ -14,6 +14,7 @@ using LorbeRel.Core.Models.Notifications;
 using LorbeRel.Core.Models.Notifications.Connection;
 using LorbeRel.Core.Models.Vpn;
 using LorbeRel.Shared;
+using UiConnectionClickNotification = LorbeRel.Core.Models.Notifications.UiConnectionClickNotification;
 
 namespace LorbeRel.Application.Core.ViewModels.Status
 {

@@ -15,6 +15,7 @@ using System;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Threading;
+using UiConnectionClickNotification = LorbeRel.Core.Models.Notifications.UiConnectionClickNotification;
 
 namespace LorbeRel.Application.Core.ViewModels.Status;
 

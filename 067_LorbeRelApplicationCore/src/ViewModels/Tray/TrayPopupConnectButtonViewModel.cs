@@ -16,6 +16,7 @@ using LorbeRel.Core.Models.Vpn;
 using LorbeRel.Shared;
 using System.Threading.Tasks;
 using LorbeRel.EventFacade.Infrastructure;
+using UiDisconnectIntentNotification = LorbeRel.Core.Models.Notifications.UiDisconnectIntentNotification;
 
 namespace LorbeRel.Application.Core.ViewModels.Tray
 {

@@ -19,6 +19,9 @@ using ConnectedSuccessNotification = LorbeRel.Core.Models.Notifications.Connecte
 using ConnectingCancelledNotification = LorbeRel.Core.Models.Notifications.ConnectingCancelledNotification;
 using DisconnectedNotification = LorbeRel.Core.Models.Notifications.DisconnectedNotification;
 using UiDisconnectIntentNotification = LorbeRel.Core.Models.Notifications.Connection.UiDisconnectIntentNotification;
+using UiConnectionClickNotification = LorbeRel.Core.Models.Notifications.UiConnectionClickNotification;
+using SnoozeResumeNotification = LorbeRel.Core.Models.Notifications.SnoozeResumeNotification;
+using AutoConnectOnTrustedWifiDisconnectNotification = LorbeRel.Core.Models.Notifications.AutoConnectOnTrustedWifiDisconnectNotification;
 
 namespace LorbeRel.Application.Core.Services.Notifications.Analytics
 {

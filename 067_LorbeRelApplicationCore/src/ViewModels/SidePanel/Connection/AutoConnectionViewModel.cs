@@ -21,6 +21,7 @@ using LorbeRel.Core.Models.UiStates;
 using LorbeRel.Core.Models.Users;
 using LorbeRel.Shared;
 using LorbeRel.EventFacade.Infrastructure;
+using UiDisconnectIntentNotification = LorbeRel.Core.Models.Notifications.UiDisconnectIntentNotification;
 
 namespace LorbeRel.Application.Core.ViewModels.SidePanel.Connection
 {

@@ -13,6 +13,7 @@ using LorbeRel.Core.Models.Notifications;
 using LorbeRel.Core.Models.Notifications.Connection;
 using LorbeRel.Core.Models.Users;
 using LorbeRel.Shared;
+using UiDisconnectIntentNotification = LorbeRel.Core.Models.Notifications.UiDisconnectIntentNotification;
 
 namespace LorbeRel.Application.Core.ViewModels.SidePanel.Connection
 {

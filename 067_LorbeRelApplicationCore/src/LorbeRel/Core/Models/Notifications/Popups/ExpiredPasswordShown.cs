@@ -1,0 +1,10 @@
+using LorbeRel.Core.Interfaces.Messaging;
+
+namespace LorbeRel.Core.Models.Notifications.Popups;
+
+/// <summary>
+/// In-process event with no payload; its type is the whole signal.
+/// </summary>
+public sealed class ExpiredPasswordShown : IEvent
+{
+}
