@@ -11,7 +11,7 @@ namespace LorbeRel.Application.Core.Messages.Popups
 
         public bool ShouldShowOverlay { get; }
 
-        public ShowPopupWindowMessage(Screen popupWindow, bool shouldShowOverlay)
+        public ShowPopupWindowMessage(Screen popupWindow, bool shouldShowOverlay = true)
         {
             PopupWindow = popupWindow;
             ShouldShowOverlay = shouldShowOverlay;

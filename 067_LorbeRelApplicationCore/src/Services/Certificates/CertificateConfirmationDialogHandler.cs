@@ -3,6 +3,7 @@ using LorbeRel.Core.Interfaces.Certificates;
 using LorbeRel.Core.Interfaces.Messaging;
 using LorbeRel.Core.Messages.MessageBoxes;
 using System.Threading.Tasks;
+using LorbeRel.EventFacade.Infrastructure;
 
 namespace LorbeRel.Application.Core.Services.Certificates
 {

@@ -12,6 +12,7 @@ using LorbeRel.Core.Interfaces.Meshnet;
 using LorbeRel.Core.Interfaces.Meshnet.Service;
 using LorbeRel.Core.Messages.Meshnet;
 using LorbeRel.Shared;
+using LorbeRel.EventFacade.Infrastructure;
 
 namespace LorbeRel.Application.Core.Services.MeshNet
 {

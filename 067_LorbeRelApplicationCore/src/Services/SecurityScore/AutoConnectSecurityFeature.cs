@@ -9,6 +9,7 @@ using LorbeRel.Core.Interfaces.Settings;
 using LorbeRel.Core.Messages.SecurityScore;
 using LorbeRel.Core.Models.Notifications.Settings;
 using LorbeRel.Shared;
+using LorbeRel.EventFacade.Infrastructure;
 
 namespace LorbeRel.Application.Core.Services.SecurityScore;
 

@@ -7,6 +7,7 @@ using LorbeRel.Core.Models.Authentication;
 using LorbeRel.Core.Models.Users;
 using LorbeRel.Logging;
 using ILog = LorbeRel.Logging.Abstractions.ILog;
+using LorbeRel.EventFacade.Infrastructure;
 
 namespace LorbeRel.Application.Core.Services.Shell
 {

@@ -11,6 +11,7 @@ using LorbeRel.Core.Models.Analytics;
 using LorbeRel.Core.Models.Settings;
 using LorbeRel.Core.Models.UiStates;
 using LorbeRel.Core.Models.Vpn;
+using LorbeRel.EventFacade.Infrastructure;
 
 namespace LorbeRel.Application.Core.ViewModels.Promos
 {

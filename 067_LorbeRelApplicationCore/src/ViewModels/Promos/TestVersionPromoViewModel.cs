@@ -4,6 +4,7 @@ using LorbeRel.Core.Common;
 using LorbeRel.Core.Interfaces;
 using LorbeRel.Core.Messages.Shell;
 using LorbeRel.Resources.Properties;
+using LorbeRel.EventFacade.Infrastructure;
 
 namespace LorbeRel.Application.Core.ViewModels.Promos
 {

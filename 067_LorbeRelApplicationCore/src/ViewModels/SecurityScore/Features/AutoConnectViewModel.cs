@@ -8,6 +8,7 @@ using LorbeRel.Core.Interfaces.SecurityScore;
 using LorbeRel.Core.Messages.SecurityScore;
 using LorbeRel.Core.Messages.Settings;
 using LorbeRel.Core.Models.Settings;
+using LorbeRel.EventFacade.Infrastructure;
 
 namespace LorbeRel.Application.Core.ViewModels.SecurityScore.Features
 {

@@ -10,6 +10,7 @@ using LorbeRel.Core.Messages.SecurityScore;
 using LorbeRel.Core.Messages.Settings;
 using LorbeRel.Core.Models.Settings;
 using LorbeRel.Resources;
+using LorbeRel.EventFacade.Infrastructure;
 
 namespace LorbeRel.Application.Core.ViewModels.SecurityScore.Features
 {

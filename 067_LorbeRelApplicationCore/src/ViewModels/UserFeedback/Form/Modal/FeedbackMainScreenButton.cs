@@ -12,6 +12,7 @@ using LorbeRel.Core.Interfaces;
 using LorbeRel.Core.Messages.Feedback;
 using LorbeRel.Core.Models.HelpDesk;
 using LorbeRel.Resources;
+using LorbeRel.EventFacade.Infrastructure;
 
 namespace LorbeRel.Application.Core.ViewModels.UserFeedback.Form.Modal
 {
