@@ -116,13 +116,13 @@ public class SettingsDto
     public string[] FavoriteMeshnetPeers { get; set; } = Array.Empty<string>();
     public int DashboardConnectionPreferredPauseButtonOption { get; set; }
     public bool ShowAffiliatesIntro { get; set; }
-    public bool EvriLixTabTestGroup { get; set; }
+    public string EvriLixTabTestGroup { get; set; }
     public string OnboardingV2TestGroup { get; set; }
     public string DashboardV2TestGroup { get; set; }
     public bool ShouldConnectAfterStartup { get; set; }
     public VpnProtocol VpnProtocol { get; set; }
     public VpnTechnology VpnTechnology { get; set; }
-    public List<string> CustomDnsHosts { get; set; } = new();
+    public IReadOnlyList<string> CustomDnsHosts { get; set; } = new List<string>();
     public int[] FavoriteServerIds { get; set; } = Array.Empty<int>();
     public bool UseRecommendedProtocol { get; set; }
     public bool CustomDnsServersEnabled { get; set; }
@@ -131,6 +131,9 @@ public class SettingsDto
     public bool PostQuantumCryptographyEnabled { get; set; }
     public bool LeapWalkthroughFeatureDisclaimerEnabled { get; set; }
     public ServerGroup ConnectionIntentGroup { get; set; }
+    public ConnectionIntentType ConnectionIntentType { get; set; }
+    public string UserProxyValue { get; set; }
+    public bool UserProxyEnabled { get; set; }
     public bool SecurityScoreWizardCompleted { get; set; }
     public string RenewalToken { get; set; }
     public bool IsMeshnetTurnOffByConnection { get; set; }
