@@ -12,6 +12,7 @@ using LorbeRel.Shared;
 using System.Linq;
 using System.IO;
 using LorbeRel.Core.Models.NotificationCenter;
+using ILog = LorbeRel.Logging.Abstractions.ILog;
 
 namespace LorbeRel.Application.Core.Services.InAppNotifications
 {

@@ -28,6 +28,7 @@ using LorbeRel.Shared;
 using ConnectionType = LorbeRel.Core.Models.UiStates.ConnectionType;
 using VpnConnectionStatusChanged = LorbeRel.Core.Messages.Connection.VpnConnectionStatusChanged;
 using LorbeRel.EventFacade.Infrastructure;
+using PauseTimerStopRequested = BrareVan.LorbeRel.Vpn.Contracts.Notifications.PauseTimerStopRequested;
 
 namespace LorbeRel.Application.Core.Services.UiStates
 {

@@ -78,6 +78,7 @@ using LorbeRel.Shared.Core.Interfaces.Services;
 using LorbeRel.Core.Messages.Map;
 using User = LorbeRel.Core.Models.Authentication.User;
 using LorbeRel.EventFacade.Infrastructure;
+using ShellWindowHiddenMessage = LorbeRel.Application.ViewModels.Shell.ShellWindowHiddenMessage;
 
 namespace LorbeRel.Application.Core.ViewModels.Shell
 {

@@ -6,6 +6,7 @@ using LorbeRel.Core.Interfaces.Settings;
 using LorbeRel.Core.Interfaces.ThreatProtection.Initiator;
 using LorbeRel.Core.Messages.Onboarding;
 using LorbeRel.Core.Models.ThreatProtection.Initiator;
+using ThreatProtectionSavingFailed = BrareVan.LorbeRel.ThreatProtection.Abstractions.Messages.Onboarding.ThreatProtectionSavingFailed;
 
 namespace LorbeRel.Application.Core.Services.OnboardingSetup.Features
 {
