@@ -62,6 +62,16 @@ public class TranslationManager
     }
 
     /// <summary>
+    /// The text for the key, as Translate gives it (the name older callers use).
+    /// </summary>
+    public string TranslateAsString(string? key) => Translate(key);
+
+    /// <summary>
+    /// The singleton manager (the form older callers use; the same one TranslationManagerProvider gives).
+    /// </summary>
+    public static TranslationManager Instance => TranslationManagerProvider.GetSingletonManager();
+
+    /// <summary>
     /// Adds translation reader.
     /// </summary>
     /// <param name="provider">Translation reader.</param>
