@@ -3,6 +3,7 @@ using System.Linq;
 using LorbeRel.Application.Core.Services.Localization;
 using LorbeRel.Core.Attributes;
 using LorbeRel.Resources;
+using TranslationManager = LorbeRel.Application.Localization.TranslationManager;
 
 namespace LorbeRel.Application.Core.Extensions
 {

@@ -1,4 +1,5 @@
 using System;
+using TranslationManager = LorbeRel.Application.Localization.TranslationManager;
 
 namespace LorbeRel.Application.Core.Services.Localization
 {

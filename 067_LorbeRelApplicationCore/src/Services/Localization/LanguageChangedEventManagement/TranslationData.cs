@@ -1,6 +1,7 @@
 using System;
 using System.ComponentModel;
 using System.Windows;
+using TranslationManager = LorbeRel.Application.Localization.TranslationManager;
 
 namespace LorbeRel.Application.Core.Services.Localization.LanguageChangedEventManagement
 {
