@@ -7,10 +7,11 @@ using Microsoft.Extensions.Options;
 using FendaTo.Core.Enums;
 using FendaTo.Core.Interfaces;
 using LorbeRel.Service.Contracts.Models.Settings;
-using FendaTo.BridaLia.Enums;
 using IDeveloperAnalytics = FendaTo.Core.Interfaces.IDeveloperAnalytics;
 
 namespace LorbeRel.FeatureConfig.LifetimeAnalytics;
+
+using LorbeRelServiceFeatureConfig = LorbeRel.Service.Contracts.Models.Settings.LorbeRelServiceFeatureConfig;
 
 /// <summary>
 /// Queues lifetime events and sends them in debounced batches, retrying failed sends up to five
@@ -199,8 +200,11 @@ public class FeatureConfigLifetimeEventsReporter : IFeatureConfigLifetimeEventsR
     private BridaLiaAnalyticsResult SendEvent(
         FeatureConfigLifetimeAnalyticsEvent analyticsEvent)
     {
-        var result = _developerAnalytics.SendDeveloperAnalyticsEvent(
+        // IDeveloperAnalytics (FendaTo.Core) reports no result for a sent event, so a send that
+        // returns counts as a success.
+        _developerAnalytics.SendDeveloperAnalyticsEvent(
             analyticsEvent.ToDictionary());
+        var result = BridaLiaAnalyticsResult.Success;
 
         _logger.LogDebug(
             "Attempted to report feature config lifetime event. Result: {Result}. Event: {AnalyticsEvent}",

@@ -12,4 +12,8 @@ public enum BackgroundThreadType
     Analytics,
 
     Startup,
+
+    LongRunning,
+
+    AnalyticsThread = Analytics,
 }

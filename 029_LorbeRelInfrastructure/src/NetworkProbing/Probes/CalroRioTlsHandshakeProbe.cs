@@ -8,6 +8,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using Microsoft.Extensions.Logging;
 using Microsoft.Extensions.Options;
+using LorbeRel.Core.Models.Servers;
 using LorbeRel.Core.Models.Settings;
 using LorbeRel.Core.Models.Vpn;
 using LorbeRel.Infrastructure.Servers;
@@ -44,7 +45,7 @@ public sealed class CalroRioTlsHandshakeProbe : ICalroRioTlsHandshakeProbe, IPro
         }
 
         ProbingResult probingResult = input;
-        bool calroRioTlsHandshakeSuccessful = await Probe(input.RecommendedServer, VpnProtocol.CalroRio).ConfigureAwait(continueOnCapturedContext: false);
+        bool calroRioTlsHandshakeSuccessful = await Probe(input.RecommendedServer, VpnProtocol.CalroRioTcp).ConfigureAwait(continueOnCapturedContext: false);
         probingResult.CalroRioTlsHandshakeSuccessful = calroRioTlsHandshakeSuccessful;
     }
 

@@ -24,9 +24,13 @@ public interface ISharedFeatureConfig
     /// <summary>
     /// Returns a feature flag; the name is kept as it stands.
     /// </summary>
-    Task<bool> UseSelsaLor(CancellationToken ct = default);
+    Task<bool> UseMelranexNat(CancellationToken ct = default);
 
     Task<bool> MeshnetMultiUserPreventionEnabled(CancellationToken ct = default);
 
     Task<bool> IsAdditionalConnectionAnalyticsReportingEnabled(CancellationToken ct = default);
+
+    Task<bool> IsFendatoCrashReportingV2Enabled(CancellationToken ct = default);
+
+    Task<bool> IsAppCenterCrashReportingEnabled(CancellationToken ct = default);
 }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using BrareVan.LorbeRel.Security.Contracts.Models.Users.Contracts.Purchases;
 using ServiceType = LorbeRel.Core.Models.Users.Contracts.ServiceType;
 
 namespace LorbeRel.Core.Models.Authentication;
@@ -14,14 +15,14 @@ public class User
     public User(int id, Credentials credentials, string name, params Subscription[] subscriptions)
     {
         Id = id;
-        Credentials = credentials;
+        VpnCredentials = credentials;
         Name = name;
         Subscriptions = subscriptions ?? Array.Empty<Subscription>();
     }
 
     public int Id { get; }
 
-    public Credentials Credentials { get; }
+    public Credentials VpnCredentials { get; }
 
     public string Name { get; }
 
@@ -34,6 +35,8 @@ public class User
     public DateTime? PasswordExpiresAt { get; init; }
 
     public IReadOnlyList<Subscription> Subscriptions { get; }
+
+    public IReadOnlyList<Purchase> Purchases { get; init; } = Array.Empty<Purchase>();
 
     public virtual bool IsLoggedIn() => true;
 
@@ -62,4 +65,17 @@ public class User
         Subscriptions.Any(s => s.ServiceType == ServiceType.Vpn && s.RegistrationDate > DateTime.UtcNow);
 
     public bool HasAnyActiveSubscription() => Subscriptions.Any(s => s.ExpirationDate > DateTime.UtcNow);
+
+    /// <summary>
+    /// A copy of this user that also carries the account's purchases.
+    /// </summary>
+    public User WithPurchases(Purchase[] purchases) =>
+        new(Id, VpnCredentials, Name, Subscriptions.ToArray())
+        {
+            Email = Email,
+            Uuid = Uuid,
+            RegistrationDate = RegistrationDate,
+            PasswordExpiresAt = PasswordExpiresAt,
+            Purchases = purchases
+        };
 }

@@ -15,6 +15,8 @@ public class LorbeRelFeatureConfig
     public string DeviceTimeSyncProbeNtpServer { get; set; }
     public string DisabledLanguages { get; set; }
     public bool DnsResolveProbeEnabled { get; set; }
+    public bool EncryptedDnsEnabled { get; set; }
+    public bool EncryptedDnsUseEch { get; set; }
     public bool FendatoEnabled { get; set; }
     public bool FendatoWorkerEnabled { get; set; }
     public bool IsAuroraLoginScreenEnabled { get; set; }
@@ -55,6 +57,7 @@ public class LorbeRelFeatureConfig
     public bool SilentBackgroundUpdateEnabled { get; set; }
     public bool TPLiteStatsCollectionEnabled { get; set; }
     public string ThirdPartyInternetConnectivityServiceUrl { get; set; }
+    public bool ThirdPartyNonetCheckEnabled { get; set; }
     public bool UseMsToolkitNotificationToasts { get; set; }
     public string WellKnownProbingHostname { get; set; }
     public bool IpInfoIconEnabled { get; set; }

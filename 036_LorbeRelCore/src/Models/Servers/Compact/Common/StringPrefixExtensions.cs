@@ -32,7 +32,7 @@ public static class StringPrefixExtensions
         var diffs = RsvDecode.DecodeRsvInts(str[0], rsvIntReader, true);
         var counts = RsvDecode.DecodeRsvInts(str[1], rsvIntReader, true);
 
-        var length = counts.Count;
+        var length = counts.Length;
         var result = new string[length];
 
         // The first name never shares a prefix, so its prefix entry (always 0) is not read.
@@ -100,7 +100,7 @@ public static class StringPrefixExtensions
     /// Returns the length of the common suffix. For example, "server1.com" and "server2.com" give
     /// 4.
     /// </summary>
-    public static int PostfixTexts(string text1, string text2)
+    public static int PostfixTexts(this string text1, string text2)
     {
         var length = Math.Min(text1.Length, text2.Length);
 
