@@ -15,6 +15,8 @@ using LorbeRel.Core.Models.Users;
 using LorbeRel.Core.Models.Vpn;
 using LorbeRel.Shared;
 using System.Threading.Tasks;
+using LorbeRel.EventFacade.Infrastructure;
+using UiDisconnectIntentNotification = LorbeRel.Core.Models.Notifications.UiDisconnectIntentNotification;
 
 namespace LorbeRel.Application.Core.ViewModels.Tray
 {
