@@ -1,7 +1,6 @@
 using System;
 using Autofac;
 using Caliburn.Micro;
-using LorbeRel.Core.Extensions;
 using LorbeRel.Application.Core.Extensions;
 using LorbeRel.Application.Core.Errors;
 using LorbeRel.Core.Interfaces;

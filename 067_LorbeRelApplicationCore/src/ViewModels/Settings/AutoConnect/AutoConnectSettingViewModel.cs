@@ -25,6 +25,7 @@ using System.Collections.Generic;
 using System.Threading;
 using LorbeRel.Core.Extensions;
 using LorbeRel.Core.Models.Notifications.Popups;
+using CollectionExtensions = LorbeRel.Shared.CollectionExtensions;
 
 namespace LorbeRel.Application.Core.ViewModels.Settings.AutoConnect
 {

@@ -16,6 +16,7 @@ using LorbeRel.Core.Models.Settings;
 using LorbeRel.Resources;
 using LorbeRel.Shared;
 using AutoConnectGroupItem = LorbeRel.Application.Core.ViewModels.Settings.AutoConnect.AutoConnectGroupItem;
+using CollectionExtensions = LorbeRel.Shared.CollectionExtensions;
 
 namespace LorbeRel.Application.Core.ViewModels.Settings.Connection
 {

@@ -6,7 +6,6 @@ using LorbeRel.Application.Core.Extensions;
 using LorbeRel.Application.Core.Services.Localization;
 using LorbeRel.Application.Core.ViewModels.Settings.ReferAFriend.Models;
 using LorbeRel.Core.Common;
-using LorbeRel.Core.Extensions;
 using LorbeRel.Core.Interfaces;
 using LorbeRel.Core.Interfaces.Analytics;
 using LorbeRel.Core.Interfaces.Application;

@@ -4,7 +4,6 @@ using System.Threading.Tasks;
 using Melranex.UI.Controls.Controls.Icons;
 using LorbeRel.Application.Core.Extensions;
 using LorbeRel.Application.Core.ViewModels.Status.Models;
-using LorbeRel.Core.Extensions;
 using LorbeRel.Core.Interfaces;
 using LorbeRel.Core.Interfaces.Analytics;
 using LorbeRel.Core.Interfaces.Bus;

@@ -7,7 +7,6 @@ using System.Threading.Tasks;
 using System.Windows.Threading;
 using Caliburn.Micro;
 using LorbeRel.Application.Core.Extensions;
-using LorbeRel.Core.Extensions;
 using LorbeRel.Core.Interfaces;
 using LorbeRel.Core.Interfaces.Application;
 using LorbeRel.Core.Interfaces.Bus;
