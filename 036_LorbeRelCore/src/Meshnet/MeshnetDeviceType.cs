@@ -13,6 +13,9 @@ namespace LorbeRel.Core.Meshnet
         Ios,
 
         // Members the application's callers use
+        AppleMobile,
+        PcMac,
+        PcWindows,
         MacOS = MacOs
     }
 }

@@ -9,5 +9,11 @@ namespace LorbeRel.Core.Meshnet
         Incoming = 1,
         Outgoing = 2,
         InOutEnabled = 3,
+
+        // Members the application's callers use
+        BothWaysRoute,
+        From,
+        Off,
+        To
     }
 }

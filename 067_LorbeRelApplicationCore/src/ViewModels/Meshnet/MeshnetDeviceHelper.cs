@@ -20,7 +20,7 @@ public static class MeshnetDeviceHelper
         {
             AppleMobile => MESHNET_DEVICE_OS_TYPE_MOBILE_APPLE.GetValue(),
             Android => MESHNET_DEVICE_OS_TYPE_ANDROID.GetValue(),
-            Linux => MESHNET_DEVICE_OS_TYPE_LINUX.GetValue(),
+            MeshnetDeviceType.Linux => MESHNET_DEVICE_OS_TYPE_LINUX.GetValue(),
             PcMac => MESHNET_DEVICE_OS_TYPE_MAC.GetValue(),
             PcWindows => MESHNET_DEVICE_OS_TYPE_WINDOWS.GetValue(),
             _ => MESHNET_DEVICE_OS_TYPE_UNKNOWN.GetValue()
@@ -102,7 +102,7 @@ public static class MeshnetDeviceHelper
             return To;
         }
 
-        return Off;
+        return MeshnetTrafficRoutingType.Off;
     }
 
     /// <summary>
@@ -141,7 +141,7 @@ public static class MeshnetDeviceHelper
     {
         AppleMobile => MeshnetDeviceTypeAppleMobileOn,
         Android => MeshnetDeviceTypeAndroidOn,
-        Linux => MeshnetDeviceTypeLinuxOn,
+        MeshnetDeviceType.Linux => MeshnetDeviceTypeLinuxOn,
         PcMac => MeshnetDeviceTypePcMacOn,
         PcWindows => MeshnetDeviceTypePcWindowsOn,
         _ => MeshnetDeviceTypeUnknownOn
@@ -151,7 +151,7 @@ public static class MeshnetDeviceHelper
     {
         AppleMobile => MeshnetDeviceTypeAppleMobileOffline,
         Android => MeshnetDeviceTypeAndroidOffline,
-        Linux => MeshnetDeviceTypeLinuxOffline,
+        MeshnetDeviceType.Linux => MeshnetDeviceTypeLinuxOffline,
         PcMac => MeshnetDeviceTypePcMacOffline,
         PcWindows => MeshnetDeviceTypePcWindowsOffline,
         _ => MeshnetDeviceTypeUnknownOffline
