@@ -14,4 +14,13 @@ public static class PeriodicTaskExtensions
         await action(CancellationToken.None);
         periodicTask.Start(action);
     }
+
+    /// <summary>
+    /// The older callers' form, with an action that takes no cancellation token.
+    /// </summary>
+    public static void Start(this IPeriodicTask periodicTask, Func<Task> action, bool startImmediately = false) =>
+        periodicTask.Start(_ => action(), startImmediately);
+
+    public static Task ExecuteAndStart(this IPeriodicTask periodicTask, Func<Task> action) =>
+        periodicTask.ExecuteAndStart(_ => action());
 }

@@ -71,7 +71,7 @@ namespace LorbeRel.Application.Core.Services.Application
         private void ReportAppStart()
         {
             _log.Info("Application is starting.");
-            LorbeRel.Shared.TaskExtensions.SafeIgnore(_eventFacade.Publish(new ApplicationStarted()));
+            BrareVan.LorbeRel.Common.Extensions.TaskExtensions.SafeIgnore(_eventFacade.Publish(new ApplicationStarted()));
         }
 
         private async Task HookReportStillAwake()
@@ -82,7 +82,7 @@ namespace LorbeRel.Application.Core.Services.Application
             {
                 _log.Info("Application is still running.");
                 // Fire and forget: a failing publish must not stop the timer loop.
-                LorbeRel.Shared.TaskExtensions.SafeIgnore(_eventFacade.Publish(new ApplicationIsRunning()));
+                BrareVan.LorbeRel.Common.Extensions.TaskExtensions.SafeIgnore(_eventFacade.Publish(new ApplicationIsRunning()));
             }
 
             await Task.CompletedTask;

@@ -58,6 +58,8 @@ public static class Consts
     public const string DarkWebMonitorReviewResolveUrl = "https://account.example/dark-web-monitor/";
     public const string DarkWebMonitorSettingsUrl = "https://account.example/dark-web-monitor/settings/";
     public const string DarkWebMonitorAssetManagementUrl = "https://account.example/dark-web-monitor/assets/";
+    // The toast group of notification-center toasts; the same value 067's NotificationCenterInteraction matches them by.
+    public const string LorbeRelNotificationCenter = "LorbeRelNotificationCenter";
     public const string MonitorDarkWebAlertsUrl = "https://account.example/monitor/dark-web-alerts/";
     public const string MonitorTransactionAlertsUrl = "https://account.example/monitor/transaction-alerts/";
     public const string MonitorTransactionAndDarkWebAlertsUrl = "https://account.example/monitor/alerts/";

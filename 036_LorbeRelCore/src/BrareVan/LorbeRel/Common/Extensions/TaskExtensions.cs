@@ -17,6 +17,11 @@ public static class TaskExtensions
 
     public static Task SafeIgnore(this Task task, bool continueOnCapturedContext) => Observe(task, null, continueOnCapturedContext);
 
+    /// <summary>
+    /// The older callers' name for SafeIgnore.
+    /// </summary>
+    public static Task SafeDiscard(this Task task) => SafeIgnore(task);
+
     private static async Task Observe(Task task, ILogger? logger, bool continueOnCapturedContext)
     {
         try
