@@ -6,7 +6,6 @@ using LorbeRel.Application.Core.Extensions;
 using LorbeRel.Application.Core.Messages.Popups;
 using LorbeRel.Application.Core.Services.Theming;
 using LorbeRel.Application.Core.ViewModels.Dialog;
-using LorbeRel.Core.Extensions;
 using LorbeRel.Core.Interfaces;
 using LorbeRel.Core.Interfaces.Connection;
 using LorbeRel.Core.Messages;
@@ -31,6 +30,9 @@ using LorbeRel.EventFacade.Infrastructure;
 #nullable enable
 
 namespace LorbeRel.Application.Core.Services.Connection;
+
+// Found before 067's same-named TranslationKeysExtensions, so GetValue and GetTranslation bind to 036's.
+using LorbeRel.Core.Extensions;
 
 /// <summary>
 /// Checks before connecting that the user may connect and that the chosen server group fits the

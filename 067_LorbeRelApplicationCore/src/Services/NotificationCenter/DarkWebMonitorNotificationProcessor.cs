@@ -2,7 +2,6 @@ using LorbeRel.Application.Core.Extensions;
 using LorbeRel.Application.Core.Services.Theming;
 using LorbeRel.Core.Common;
 using LorbeRel.Core.Enums;
-using LorbeRel.Core.Extensions;
 using LorbeRel.Core.Interfaces.InAppNotifications;
 using LorbeRel.Core.Interfaces.NotificationCenter;
 using LorbeRel.Core.Models.InAppNotifications;
@@ -14,6 +13,9 @@ using System.Threading.Tasks;
 
 namespace LorbeRel.Application.Core.Services.NotificationCenter
 {
+    // Found before 067's same-named TranslationKeysExtensions, so GetValue and GetTranslation bind to 036's.
+    using LorbeRel.Core.Extensions;
+
     /// <summary>
     /// Turns a leaked-data event from the notification center into an in-app warning that deep
     /// links to the breach scanner settings.

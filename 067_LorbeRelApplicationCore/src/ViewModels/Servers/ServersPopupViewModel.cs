@@ -2,7 +2,6 @@ using LorbeRel.Core.Messages.UiStates;
 using LorbeRel.Application.Core.Extensions;
 using LorbeRel.Application.Core.Services.Servers;
 using LorbeRel.Core.Attributes;
-using LorbeRel.Core.Extensions;
 using LorbeRel.Core.Interfaces;
 using LorbeRel.Core.Interfaces.Bus;
 using LorbeRel.Core.Interfaces.Servers;
@@ -32,6 +31,9 @@ using City = LorbeRel.Application.Core.Services.Servers.City;
 
 namespace LorbeRel.Application.Core.ViewModels.Servers
 {
+    // Found before 067's same-named TranslationKeysExtensions, so GetValue and GetTranslation bind to 036's.
+    using LorbeRel.Core.Extensions;
+
     /// <summary>
     /// Popup that lists the regions of one server group and the servers of the selected region. It
     /// also follows VPN state changes to refresh connect availability and row states.

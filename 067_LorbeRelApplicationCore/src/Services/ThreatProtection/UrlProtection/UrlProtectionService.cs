@@ -3,13 +3,15 @@ using System.Linq;
 using System.Threading.Tasks;
 using LorbeRel.Application.Core.Extensions;
 using LorbeRel.Core.Attributes;
-using LorbeRel.Core.Extensions;
 using LorbeRel.Core.Interfaces.ThreatProtection;
 using LorbeRel.Core.Models.ThreatProtection;
 using LorbeRel.Resources;
 
 namespace LorbeRel.Application.Core.Services.ThreatProtection.UrlProtection
 {
+    // Found before 067's same-named TranslationKeysExtensions, so GetValue and GetTranslation bind to 036's.
+    using LorbeRel.Core.Extensions;
+
     public class UrlProtectionService : IUrlProtectionService
     {
         private readonly IUrlProtectionClient _urlProtectionClient;
