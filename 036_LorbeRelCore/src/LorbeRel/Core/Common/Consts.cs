@@ -70,6 +70,8 @@ public static class Consts
     public const string MeshnetConfigProviderKey = "MeshnetConfigProvider";
     public const string UnknownWinDivertRemoveMessage = "Unknown WinDivert type, nothing was removed";
     public const string WindowsDefender = "Windows Defender";
+    public const string LorbeRelNotificationCenter = "LorbeRelNotificationCenter";
+    public const string DcoAdapterName = "LorbeRel DCO";
 
     /// <summary>
     /// Windows 10 1809 (build 17763), the first build the OpenVPN data channel offload driver supports.
