@@ -373,7 +373,7 @@ namespace LorbeRel.Infrastructure.Windows.Settings
             // The int[0] and new StringCollection fallbacks guard against settings that were never
             // written, which read back as null.
             settingsDto.FavoriteServerIds = (settings.FavoriteServersIds ?? new int[0]).ToArray();
-            settingsDto.CyberSecHosts = (settings.CyberSecHosts ?? new StringCollection()).Cast<string>().ToList();
+            settingsDto.CyberSecHosts = (settings.CyberSecHosts ?? new StringCollection()).Cast<string>().ToArray();
             // A token that fails to decrypt becomes empty instead of throwing. An example is a
             // config copied from another machine.
             settingsDto.RenewalToken = Decrypt(settings.RenewalToken);

@@ -43,7 +43,7 @@ public class SettingsDto
     public bool StartMinimized { get; set; }
     public string DnsHosts { get; set; }
     public bool CyberSec { get; set; }
-    public List<string> CyberSecHosts { get; set; } = new();
+    public string[] CyberSecHosts { get; set; } = Array.Empty<string>();
     public List<AppInfo> KillSwitchApps { get; set; } = new();
     public IList<StoredRecent> RecentServers { get; set; } = new List<StoredRecent>();
     public int[] FavoriteServersIds { get; set; } = Array.Empty<int>();
