@@ -10,6 +10,7 @@ using LorbeRel.Core.Models.Notifications.Connection;
 using LorbeRel.Core.Models.Notifications.Meshnet.ConnectToDevice;
 using LorbeRel.Core.Models.Session;
 using Microsoft.Extensions.Logging;
+using UiConnectionClickNotification = LorbeRel.Core.Models.Notifications.Connection.UiConnectionClickNotification;
 
 namespace LorbeRel.Application.Services.MessageQueue
 {

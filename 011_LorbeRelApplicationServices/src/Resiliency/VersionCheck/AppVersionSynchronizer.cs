@@ -164,10 +164,10 @@ public class AppVersionSynchronizer : IOnServiceStatusChange, IOrderedStep
 
         switch (serviceUsageState)
         {
-            case ServiceUsageState.VpnConnected:
-            case ServiceUsageState.KillSwitch:
-            case ServiceUsageState.Meshnet:
-            case ServiceUsageState.SplitTunneling:
+            case ServiceUsageState.VpnBusy:
+            case ServiceUsageState.KillSwitchEnabled:
+            case ServiceUsageState.MeshnetEnabled:
+            case ServiceUsageState.SplitTunnelingEnabled:
                 // A failure to record the popup reason must not stop the UI from being told about
                 // the blocked restart.
                 try

@@ -36,6 +36,9 @@ using ConnectingCancelledNotification = LorbeRel.Core.Models.Notifications.Conne
 using DisconnectedNotification = LorbeRel.Core.Models.Notifications.DisconnectedNotification;
 using UiDisconnectIntentNotification = LorbeRel.Core.Models.Notifications.Connection.UiDisconnectIntentNotification;
 using RetryServerRotationCountChanged = BrareVan.LorbeRel.Vpn.Contracts.Notifications.RetryServerRotationCountChanged;
+using SnoozeResumeNotification = LorbeRel.Core.Models.Notifications.Connection.SnoozeResumeNotification;
+using UiConnectionClickNotification = LorbeRel.Core.Models.Notifications.Connection.UiConnectionClickNotification;
+using AutoConnectOnTrustedWifiDisconnectNotification = LorbeRel.Core.Models.Notifications.Connection.AutoConnectOnTrustedWifiDisconnectNotification;
 
 namespace LorbeRel.Application.Services.Notifications.Analytics.Connection;
 

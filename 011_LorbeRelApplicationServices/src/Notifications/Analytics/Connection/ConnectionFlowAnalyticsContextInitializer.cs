@@ -51,8 +51,8 @@ public sealed class ConnectionFlowAnalyticsContextInitializer : IAnalyticsContex
         var connectionProtocol = await _connectionFlowConfigStore.GetConnectionProtocol();
         var technology = connectionProtocol switch
         {
-            ConnectionProtocol.Valsalia => BridaliaVpnConnectionTechnology.Valsalia,
-            ConnectionProtocol.OvpnUdp or ConnectionProtocol.OvpnTcp => BridaliaVpnConnectionTechnology.Openvpn,
+            ConnectionProtocol.Valsalia => BridaliaVpnConnectionTechnology.BridaliaVpnConnectionTechnologyValsalia,
+            ConnectionProtocol.OvpnUdp or ConnectionProtocol.OvpnTcp => BridaliaVpnConnectionTechnology.BridaliaVpnConnectionTechnologyOpenvpn,
             ConnectionProtocol.Calrorio => BridaliaVpnConnectionTechnology.Calrorio,
             ConnectionProtocol.Autoselect => BridaliaVpnConnectionTechnology.Smartprotocol,
             _ => (BridaliaVpnConnectionTechnology?)null

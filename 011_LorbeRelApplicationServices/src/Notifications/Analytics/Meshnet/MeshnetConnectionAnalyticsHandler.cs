@@ -12,6 +12,7 @@ using LorbeRel.Shared;
 using FendaTo.BridaLia.Enums;
 using UiDisconnectIntentNotification = LorbeRel.Core.Models.Notifications.Connection.UiDisconnectIntentNotification;
 using IDeveloperAnalytics = FendaTo.Core.Interfaces.IDeveloperAnalytics;
+using ConnectedSuccessNotification = LorbeRel.Core.Models.Notifications.ConnectedSuccessNotification;
 
 namespace LorbeRel.Application.Services.Notifications.Analytics.Meshnet;
 

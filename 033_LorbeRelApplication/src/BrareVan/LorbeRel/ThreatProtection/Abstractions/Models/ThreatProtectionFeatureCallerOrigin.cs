@@ -37,5 +37,8 @@ public enum ThreatProtectionFeatureCallerOrigin
     DangerModal,
     Manual,
     Onboarding,
-    User
+    User,
+
+    // Member 011's security score features use
+    SecurityScore
 }

@@ -34,5 +34,12 @@ public enum ThreatProtectionFeatureState
     On,
     ServiceFailure,
     TurningOff,
-    TurningOn
+    TurningOn,
+
+    // Members 011's security score features use
+    IncompatibleFilter,
+    ManuallyPaused,
+    NotSupportedDeviceFilter,
+    PermissionNotGranted,
+    Updating
 }
