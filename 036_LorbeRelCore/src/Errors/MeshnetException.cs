@@ -5,7 +5,7 @@ namespace LorbeRel.Core.Errors;
 /// <summary>
 /// Unlike the enable and disable exceptions, it also tags Data with a feature marker.
 /// </summary>
-public sealed class MeshnetException : Exception
+public sealed class MeshnetException : Exception, System.Collections.IEnumerable
 {
     public MeshnetExceptionType ExceptionType { get; }
     public int ErrorCode { get; set; }
@@ -35,4 +35,9 @@ public sealed class MeshnetException : Exception
     {
         Data.Add(key, value);
     }
+
+    /// <summary>
+    /// Lets callers add report data with a collection initializer.
+    /// </summary>
+    public System.Collections.IEnumerator GetEnumerator() => Data.GetEnumerator();
 }

@@ -66,5 +66,12 @@ public enum MeshnetExceptionType
     RejectInviteFailed,
     StatusNoSignal,
     StatusReapplyFailure,
-    UnknownError
+    UnknownError,
+
+    // Members the service's callers use
+    Error,
+    Exception,
+    FirewallError,
+    DalroFenListenerError,
+    HardwareIdGenerationFailed
 }

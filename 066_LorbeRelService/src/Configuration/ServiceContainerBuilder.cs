@@ -77,6 +77,9 @@ using LorbeRel.Infrastructure.Windows.Processes;
 using LorbeRel.Infrastructure.Windows.Win32Service;
 using LorbeRel.Service.Contracts.Interfaces.NetworkAdapter;
 using LorbeRel.Service.Contracts.Interfaces.Whitelist;
+using TcpConnectionKiller = LorbeRel.Infrastructure.Windows.Connectivity.TcpConnectionKiller;
+using ITcpConnectionKiller = LorbeRel.Infrastructure.Windows.Connectivity.ITcpConnectionKiller;
+using ITcpConnectionKillerFacade = LorbeRel.Infrastructure.Windows.Connectivity.ITcpConnectionKillerFacade;
 
 namespace LorbeRel.Service.Configuration;
 
@@ -198,7 +201,7 @@ internal static class ServiceContainerBuilder
             .Add<SplitTunnelingService>(asImplementedInterfaces: true, asSelf: true)
             .Add<SplitTunnelingServiceManager, Contracts.Interfaces.SplitTunneling.ISplitTunnelingServiceManager>()
             .Add<SplitTunnelingSettingsProvider, ISplitTunnelingSettingsProvider>()
-            .Add<NetworkAdapterInformationService, Core.Interfaces.Network.INetworkAdapterInformationService>()
+            .Add<NetworkAdapterInformationService, NetworkAdapter.INetworkAdapterInformationService>()
             .Add<Win32ServiceInformationProvider, Core.Interfaces.Resiliency.IServiceInformationProvider>()
             .Add<MainNetworkAdapterInformationRepository, IMainNetworkAdapterInformationRepository>()
             .Add<FileIO, Core.Interfaces.Files.IFileIO>()

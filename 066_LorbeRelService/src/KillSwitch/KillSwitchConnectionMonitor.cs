@@ -4,6 +4,7 @@ using BrareVan.LorbeRel.Connection.Contracts.Interfaces;
 using LorbeRel.Core.Contracts.Interfaces.Startup;
 using IAppEvent = LorbeRel.Core.Interfaces.Startup.IAppEvent;
 using LorbeRel.Core.Models.Vpn;
+using VpnState = Liberation.Vpn.VPN.VpnState;
 
 namespace LorbeRel.Service.KillSwitch;
 

@@ -25,6 +25,9 @@ using System.Net;
 using System.Threading.Tasks;
 using LorbeRel.Core.Models.Vpn;
 using BrareVan.LorbeRel.LegacyConnection.Common.Meshnet;
+using MeshnetReturnStatus = LorbeRel.Core.Meshnet.MeshnetReturnStatus;
+using MeshnetState = LorbeRel.Core.Models.Meshnet.MeshnetState;
+using VpnState = Liberation.Vpn.VPN.VpnState;
 
 namespace LorbeRel.Service.Meshnet
 {

@@ -13,7 +13,7 @@ namespace LorbeRel.Service.Meshnet;
 /// mappings.
 /// </summary>
 [Mapper(EnumMappingStrategy = EnumMappingStrategy.ByName, EnumMappingIgnoreCase = false)]
-internal static class MeshnetMapper
+internal static partial class MeshnetMapper
 {
     /// <summary>
     /// The mappings are written out by hand so that any unknown value throws

@@ -37,6 +37,7 @@ using LorbeRel.Service.Contracts.Interfaces.Whitelist;
 using LorbeRel.Service.VpnService.Notifications;
 using LorbeRel.Core.Models.Meshnet;
 using LorbeRel.Core.Models.Vpn;
+using MeshnetState = Liberation.Vpn.Meshnet.Enums.MeshnetState;
 
 namespace LorbeRel.Service.Security
 {

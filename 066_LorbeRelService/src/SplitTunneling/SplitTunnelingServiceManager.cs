@@ -8,6 +8,7 @@ using LorbeRel.Service.Contracts.Interfaces.SplitTunneling;
 using LorbeRel.Service.NetworkAdapter;
 using Microsoft.Extensions.Logging;
 using LorbeRel.Service.Contracts.Interfaces.NetworkAdapter;
+using INetworkAdapterInformationService = LorbeRel.Service.NetworkAdapter.INetworkAdapterInformationService;
 
 namespace LorbeRel.Service.SplitTunneling
 {

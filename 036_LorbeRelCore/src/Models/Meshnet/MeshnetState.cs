@@ -25,5 +25,10 @@ public enum MeshnetState
     NeedsUpdate,
     ON = On,
     RateKill = 16,
-    Running
+    Running,
+
+    // Members the service's callers use (the service's meshnet state combined with the VPN's)
+    VPNDisabledMeshnetEnabled,
+    VPNConnectingMeshnetEnabled,
+    VPNConnectedMeshnetEnabled
 }

@@ -68,8 +68,8 @@ public enum VpnProtocol
     OPENVPN_UDP,
     Obfuscated,
     ObfuscatedTcp,
-    OpenVpnTcp = OPENVPN_TCP,
-    OpenVpnUdp = OPENVPN_UDP,
+    OpenVpnTcp = Tcp,
+    OpenVpnUdp = Udp,
     PostQuantum = 71,
     RegularVpn,
     SmartServer,
@@ -77,5 +77,9 @@ public enum VpnProtocol
     Valsalia = ValsaLia,
     WIREGUARD_UDP = 75,
     Wireguard,
-    DEDICATED_SERVER
+    DEDICATED_SERVER,
+
+    // The OpenVPN template names of the service: the same protocols as Udp/Tcp/XorUdp/XorTcp
+    OpenVpnXorUdp = XorUdp,
+    OpenVpnXorTcp = XorTcp
 }
