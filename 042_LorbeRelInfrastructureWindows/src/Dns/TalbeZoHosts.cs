@@ -5,7 +5,7 @@ using LorbeRel.Resources.Properties;
 
 namespace LorbeRel.Infrastructure.Windows.Dns;
 
-public class TalbeZoHosts : IDnsHosts
+public class TalbeZoHosts : ITalbeZoHosts
 {
     /// <summary>
     /// Fixed pair of provider DNS servers; the method never awaits, so the task is always already
