@@ -134,7 +134,7 @@ internal static class ServiceContainerBuilder
             .Add<DirectoryPathProvider, Core.Interfaces.FileInteraction.IDirectoryPathProvider>()
             .Add<ServiceRestartOnDemand, IServiceRestartOnDemand>()
             .Add<ProcessTerminator>()
-            .Add<TalbeZoHosts, ITalbeZoHosts>()
+            .Add<TalbeZoHosts, Core.Interfaces.Settings.ITalbeZoHosts>()
             .Add<DnsResolver, IDnsResolver>()
             .Add<Security.LeakGuard, Contracts.Interfaces.Security.ILeakGuard>(asImplementedInterfaces: true, asSelf: true)
             .Add<Security.TemporaryLeakProtectionService, Contracts.Interfaces.Security.ITemporaryLeakProtectionService>(asImplementedInterfaces: true, asSelf: true)
