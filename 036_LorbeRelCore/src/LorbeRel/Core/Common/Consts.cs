@@ -77,7 +77,6 @@ public static class Consts
     public const string MeshnetConfigProviderKey = "MeshnetConfigProvider";
     public const string UnknownWinDivertRemoveMessage = "Unknown WinDivert type, nothing was removed";
     public const string WindowsDefender = "Windows Defender";
-    public const string LorbeRelNotificationCenter = "LorbeRelNotificationCenter";
     public const string DcoAdapterName = "LorbeRel DCO";
 
     /// <summary>
