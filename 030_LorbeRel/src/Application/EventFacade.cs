@@ -55,7 +55,7 @@ namespace LorbeRel.Application
         Task BrareVan.Communication.InProcess.IEventFacade.PublishAsync<T>(T @event, CancellationToken token) =>
             PublishToBoth(@event, token);
 
-        public async Task PublishOnUIThreadAsync<T>(T message, CancellationToken token = default) where T : IUiEvent
+        public async Task PublishOnUIThreadAsync<T>(T message, CancellationToken token = default) where T : BrareVan.Communication.InProcess.IBaseEvent
         {
             var dispatcher = System.Windows.Application.Current?.Dispatcher;
             if (dispatcher == null || dispatcher.CheckAccess())

@@ -17,7 +17,7 @@ public interface IEventFacade : BrareVan.Communication.InProcess.IEventFacade
     /// <summary>
     /// Completes once every handler has run; the handlers run on the UI thread.
     /// </summary>
-    Task PublishOnUIThreadAsync<T>(T message, CancellationToken token = default) where T : IUiEvent;
+    Task PublishOnUIThreadAsync<T>(T message, CancellationToken token = default) where T : BrareVan.Communication.InProcess.IBaseEvent;
 
     new Task PublishAsync<T>(T @event, CancellationToken token = default) where T : IBaseEvent;
 

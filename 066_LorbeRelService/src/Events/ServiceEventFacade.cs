@@ -40,7 +40,7 @@ namespace LorbeRel.Service.Events
 
         public Task PublishOnUIThreadAsync<T>(T message,
             CancellationToken token = default(CancellationToken))
-            where T : IUiEvent
+            where T : BrareVan.Communication.InProcess.IBaseEvent
         {
             // The service has no UI thread, so UI events always throw.
             throw new NotSupportedException();

@@ -1,4 +1,5 @@
 using BrareVan.Communication.InProcess;
+using IBaseEvent = LorbeRel.Core.Interfaces.Messaging.IBaseEvent;
 
 namespace LorbeRel.Core.Messages.FileSharing;
 

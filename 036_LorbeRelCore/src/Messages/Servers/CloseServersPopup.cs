@@ -1,4 +1,5 @@
 using BrareVan.Communication.InProcess;
+using IBaseEvent = LorbeRel.Core.Interfaces.Messaging.IBaseEvent;
 using MediatR;
 
 namespace LorbeRel.Core.Messages.Servers;

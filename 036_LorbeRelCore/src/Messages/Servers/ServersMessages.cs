@@ -1,4 +1,5 @@
 using BrareVan.Communication.InProcess;
+using IBaseEvent = LorbeRel.Core.Interfaces.Messaging.IBaseEvent;
 using LorbeRel.Core.Interfaces.Servers;
 using LorbeRel.Core.Interfaces.ToastNotifications;
 using LorbeRel.Core.Models.Servers;

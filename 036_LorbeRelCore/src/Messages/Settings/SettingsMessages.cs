@@ -3,13 +3,13 @@ using IBaseEvent = LorbeRel.Core.Interfaces.Messaging.IBaseEvent;
 
 namespace LorbeRel.Core.Messages.Settings;
 
-public record ProtocolSettingsChanged;
+public record ProtocolSettingsChanged : IBaseEvent;
 
-public record AppKillSwitchChanged;
+public record AppKillSwitchChanged : IBaseEvent;
 
-public record InternetKillSwitchChanged;
+public record InternetKillSwitchChanged : IBaseEvent;
 
-public record PostQuantumCryptographyChanged;
+public record PostQuantumCryptographyChanged : IBaseEvent;
 
 public record struct UserServiceUpdateRequested : IBaseEvent;
 

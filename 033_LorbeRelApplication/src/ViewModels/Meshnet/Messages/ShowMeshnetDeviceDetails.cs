@@ -1,5 +1,6 @@
 using LorbeRel.Application.ViewModels.Meshnet.Models;
 using BrareVan.Communication.InProcess;
+using IBaseEvent = LorbeRel.Core.Interfaces.Messaging.IBaseEvent;
 
 namespace LorbeRel.Application.ViewModels.Meshnet.Messages;
 

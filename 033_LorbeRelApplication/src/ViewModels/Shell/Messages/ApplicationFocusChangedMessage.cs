@@ -6,7 +6,7 @@ namespace LorbeRel.Application.ViewModels.Shell.Messages
     /// Published when the application gains or loses focus, with the active screen and whether it
     /// is obstructed.
     /// </summary>
-    public sealed record ApplicationFocusChangedMessage
+    public sealed record ApplicationFocusChangedMessage : LorbeRel.Core.Interfaces.Messaging.IBaseEvent
     {
         public bool IsFocused { get; }
         public IScreen ActiveItem { get; }

@@ -1,5 +1,6 @@
 using System;
 using BrareVan.Communication.InProcess;
+using IBaseEvent = LorbeRel.Core.Interfaces.Messaging.IBaseEvent;
 using BrareVan.LorbeRel.Notifications.Contracts;
 using LorbeRel.Core.Models.InAppNotifications;
 
