@@ -49,7 +49,7 @@ public class LoginNetworkPoller : ILoginNetworkPoller
         _logger.LogInformation("Starting polling for internet availability.");
 
         _currentNetwork.NetworkChanged += HandleNetworkChanged;
-        _pollingTimer.Start(PeriodicCheckNetworkConnection, runImmediately: true);
+        _pollingTimer.Start(PeriodicCheckNetworkConnection, startImmediately: true);
     }
 
     public void Stop()

@@ -41,7 +41,7 @@ namespace LorbeRel.Application.UIServices.Timers
             // later.
             PublishTimerDuration(_duration);
             _periodicTask.SetInterval(_interval);
-            _periodicTask.Start(CountdownTask, runImmediately: false);
+            _periodicTask.Start(CountdownTask, startImmediately: false);
         }
 
         public void Stop()

@@ -241,11 +241,11 @@ public partial class LoginViewModel : Screen,
         // CanLoginPropertyChangeHandler is subscribed on activation to re-check this when the
         // status changes.
         LoginCommand = commandFactory.Create(
-            id: "LoginCommand",
-            execute: Login,
+            name: "LoginCommand",
+            func: Login,
             canExecute: () => _loginStateHandler.LoginStatus != LorbeRel.Core.Models.Notifications.LoginStatus.Connecting);
-        RegisterCommand = commandFactory.Create(id: "RegisterCommand", execute: CreateMelranexAccount);
-        HelpCommand = commandFactory.Create(id: "HelpCommand", execute: Help);
+        RegisterCommand = commandFactory.Create(name: "RegisterCommand", func: CreateMelranexAccount);
+        HelpCommand = commandFactory.Create(name: "HelpCommand", func: Help);
         CanNotifyLoginErrors = () => IsActive;
     }
 

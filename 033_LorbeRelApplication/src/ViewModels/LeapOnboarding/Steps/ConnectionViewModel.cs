@@ -294,7 +294,7 @@ public class ConnectionViewModel : Screen,
 
         // The query is stored first and the fastest flag cleared second. If the second call fails,
         // the new query is saved but fastest stays enabled.
-        await _preferredLocationSettings.SetIsFastestChosenForPreferredLocation(isFastestChosen: false);
+        await _preferredLocationSettings.SetIsFastestChosenForPreferredLocation(fastest: false);
     }
 
     private Task SaveFastestServerChoiceInSettings()
@@ -313,7 +313,7 @@ public class ConnectionViewModel : Screen,
         // Choosing fastest only sets the flag; any previously stored query is left as it is.
         if (serverToConnect == null)
         {
-            await _preferredLocationSettings.SetIsFastestChosenForPreferredLocation(isFastestChosen: true);
+            await _preferredLocationSettings.SetIsFastestChosenForPreferredLocation(fastest: true);
         }
         else
         {

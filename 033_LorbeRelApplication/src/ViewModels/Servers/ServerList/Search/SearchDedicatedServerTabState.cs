@@ -84,7 +84,7 @@ public class SearchDedicatedServerTabState : INotifyPropertyChanged, IEventHandl
 
     public async Task NavigateToUpsellUrl(CancellationToken ct)
     {
-        _analytics.ButtonClicked("search_banner_dedicated_server_upsell", "learn_more", analyticsValue: null);
+        _analytics.ButtonClicked("search_banner_dedicated_server_upsell", "learn_more", value: null);
 
         _logger.LogDebug("Opening Dedicated server upsell link from banner.");
 
@@ -98,7 +98,7 @@ public class SearchDedicatedServerTabState : INotifyPropertyChanged, IEventHandl
 
     public async Task NavigateToSetup(CancellationToken ct)
     {
-        _analytics.ButtonClicked("search_banner_dedicated_server_finish_setup", "finish_setup", analyticsValue: null);
+        _analytics.ButtonClicked("search_banner_dedicated_server_finish_setup", "finish_setup", value: null);
 
         _logger.LogDebug("Opening Dedicated server setup link from banner.");
 
@@ -121,7 +121,7 @@ public class SearchDedicatedServerTabState : INotifyPropertyChanged, IEventHandl
     {
         _logger.LogDebug("Opening Dedicated server manage link from banner.");
 
-        _analytics.ButtonClicked("search_dedicated_server", "manage_server", analyticsValue: null);
+        _analytics.ButtonClicked("search_dedicated_server", "manage_server", value: null);
 
         var trustPassedUrl = await _trustPassUrlProvider.GetUrlWithTrustPass(_upsellConfig.CurrentValue.DedicatedServerManageUrl);
         var localizedTrustPassUrl = _localizedUrlProvider.Localize(trustPassedUrl);
@@ -136,11 +136,11 @@ public class SearchDedicatedServerTabState : INotifyPropertyChanged, IEventHandl
         switch (BannersState)
         {
             case DedicatedServerBannerState.ShowUpsell:
-                _analytics.TabOrScreenShown("search_dedicated_server", "search_banner_dedicated_server_upsell", analyticsValue: null);
+                _analytics.TabOrScreenShown("search_dedicated_server", "search_banner_dedicated_server_upsell", value: null);
                 break;
 
             case DedicatedServerBannerState.ShowSetup:
-                _analytics.TabOrScreenShown("search_dedicated_server", "search_banner_dedicated_server_finish_setup", analyticsValue: null);
+                _analytics.TabOrScreenShown("search_dedicated_server", "search_banner_dedicated_server_finish_setup", value: null);
                 break;
         }
 
