@@ -103,7 +103,7 @@ public class ScreenshotAttachmentViewModel : Screen
             var addedScreenShot = new Screenshot(result);
             // Oversized files are still added but marked, so the parent form can keep itself
             // invalid until they are removed; 5 MB converts to bytes before comparing with Size.
-            addedScreenShot.IsCorrectSize = addedScreenShot.Size <= FileSizeLimitMegabytes.MegabytesToBytes();
+            addedScreenShot.IsCorrectSize = addedScreenShot.Size <= NumericExtensions.MegabytesToBytes(FileSizeLimitMegabytes);
             Screenshots.Add(addedScreenShot);
             UpdateAddScreenShotButtonVisibility();
             ScreenshotListChanged();

@@ -130,7 +130,7 @@ public class ScreenshotAttachmentViewModel : Screen
             var newScreenshot = new Screenshot(filePath);
             // An oversized file is still added but flagged; with a limit of 5 the threshold is
             // MegabytesToBytes(5), and a file is accepted when its size is at or below it.
-            newScreenshot.IsCorrectSize = newScreenshot.Size <= FileSizeLimitMegabytes.MegabytesToBytes();
+            newScreenshot.IsCorrectSize = newScreenshot.Size <= NumericExtensions.MegabytesToBytes(FileSizeLimitMegabytes);
             Screenshots.Add(newScreenshot);
             UpdateAddScreenShotButtonVisibility();
             ScreenshotListChanged();

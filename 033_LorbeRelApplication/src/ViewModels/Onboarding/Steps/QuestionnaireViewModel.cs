@@ -27,7 +27,7 @@ public class QuestionnaireViewModel : Screen, IOnboardingStep
     /// <summary>
     /// Every value of the option enum is offered, in enum order.
     /// </summary>
-    public ObservableCollection<OnboardingQuestionnaireOption> Options { get; } = new(CollectionExtensions.GetEnumValues<OnboardingQuestionnaireOption>());
+    public ObservableCollection<OnboardingQuestionnaireOption> Options { get; } = new(LorbeRel.Shared.CollectionExtensions.GetEnumValues<OnboardingQuestionnaireOption>());
 
     public QuestionnaireViewModel(
         ICommandFactory commandFactory,

@@ -262,8 +262,8 @@ namespace LorbeRel.Application.ViewModels.ThreatProtection.ReferrerDetails
                 TrackersGroupModel groupVm = new TrackersGroupModel();
                 groupVm.GroupKey = categoryGroup.Key.ToString();
                 var categoryName = categoryGroup.Key == BlockableCategory.None
-                    ? TranslationKeysExtensions.GetTranslation(categoryGroup.Key)
-                    : TranslationKeysExtensions.GetTranslation(categoryGroup.Key, GroupNameTranslationType.Plural);
+                    ? LorbeRel.Core.Extensions.TranslationKeysExtensions.GetTranslation(categoryGroup.Key)
+                    : LorbeRel.Core.Extensions.TranslationKeysExtensions.GetTranslation(categoryGroup.Key, GroupNameTranslationType.Plural);
                 if (expandedStates.ContainsKey(groupVm.GroupKey))
                 {
                     groupVm.GroupExpanded = expandedStates[groupVm.GroupKey];
