@@ -60,6 +60,14 @@ namespace LorbeRel.Shared
             }
         }
 
+        public static void AddRange<T>(this ICollection<T> target, IEnumerable<T> items)
+        {
+            foreach (T item in items)
+            {
+                target.Add(item);
+            }
+        }
+
         public static bool IsNullOrEmpty(this System.Collections.ICollection? collection)
         {
             return collection == null || collection.Count == 0;

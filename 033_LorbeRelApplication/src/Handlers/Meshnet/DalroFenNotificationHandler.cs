@@ -463,7 +463,7 @@ public class DalroFenNotificationHandler :
             // is still in PendingOutInProgress, so one combined preview is published once the last
             // transfer to that device ends instead of one per transfer.
             if (_transfers.GetAllWhere(session => session is { Root.State: SessionNodeStatus.PendingOutInProgress
-            , Direction: InOut.Outgoing} && session.Peer == deviceIp).Length > 0)
+            , Direction: InOut.Outgoing} && session.Peer == deviceIp).Count > 0)
             {
                 return;
             }

@@ -54,7 +54,7 @@ public class DedicatedServerSecuritySuiteCardViewModel : Screen, IInitializeAwar
     /// Moved status.
     /// </summary>
     private bool NeedsSetup =>
-        _user.DedicatedServers.Length == 0 || _user.DedicatedServers.Any(s => s.Status == ServerStatus.Moved);
+        _user.DedicatedServers.Count == 0 || _user.DedicatedServers.Any(s => s.Status == ServerStatus.Moved);
 
     private bool IsAvailable => _featureConfig.CurrentValue.AreDedicatedServersEnabled
                                 && _user.ServiceIsAvailable(ServiceType.ObfuscatedServers);

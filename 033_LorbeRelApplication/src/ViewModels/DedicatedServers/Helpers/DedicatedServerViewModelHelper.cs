@@ -52,7 +52,7 @@ public class DedicatedServerViewModelHelper : IDedicatedServerViewModelHelper
             var userServers = _currentUser.DedicatedServers;
             // A user with an empty server list, or with any Moved server, needs setup. This is the
             // same rule the security-suite card applies.
-            if (userServers.Any(x => x.Status == ServerStatus.Moved) || userServers.Length == 0)
+            if (userServers.Any(x => x.Status == ServerStatus.Moved) || userServers.Count == 0)
             {
                 _logger.LogDebug("Dedicated server is not fully setup. DedicatedServer banner state is ShowSetup.");
                 return DedicatedServerBannerState.ShowSetup;

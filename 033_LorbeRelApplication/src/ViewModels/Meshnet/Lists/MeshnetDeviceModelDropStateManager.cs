@@ -197,8 +197,8 @@ namespace LorbeRel.Application.ViewModels.Meshnet.Lists
             foreach (var device in _devices)
             {
                 var deviceSessions = _transfersEntities.GetPeerSessions(device.DeviceIp);
-                device.AnyTransfers = deviceSessions.Length != 0;
-                device.AnyPendingTransfers = deviceSessions.Length != 0 &&
+                device.AnyTransfers = deviceSessions.Count != 0;
+                device.AnyPendingTransfers = deviceSessions.Count != 0 &&
                     deviceSessions.Any(s => s.Root.State == BrareVan.DalroFen.Entities.Sessions.SessionNodeStatus.Pending &&
                         s.Direction == BrareVan.DalroFen.Entities.Sessions.InOut.Incoming);
             }

@@ -631,7 +631,7 @@ public sealed class PreferredLocationSettingViewModel : Screen, IAfterNavigation
         }
 
         if (groupEntry.HasValue && groupEntry == ServerGroup.DedicatedIP && _userDedicatedIpProvider.UserHasDedicatedIps
-            || (groupEntry.HasValue && groupEntry == ServerGroup.DedicatedServer && _currentUser.DedicatedServers.Length != 0))
+            || (groupEntry.HasValue && groupEntry == ServerGroup.DedicatedServer && _currentUser.DedicatedServers.Count != 0))
         {
             // PinnedFastest should not be displayed together with list of groups.
             PinnedFastest = null;

@@ -75,7 +75,7 @@ namespace LorbeRel.Application.ViewModels.Meshnet.FileSharing.FileSharingTransfe
         {
             Items.Clear();
             var sessions = _transfersEntities.GetDownloadsSessions(DeviceIp);
-            if (sessions.Length == 0)
+            if (sessions.Count == 0)
             {
                 return;
             }

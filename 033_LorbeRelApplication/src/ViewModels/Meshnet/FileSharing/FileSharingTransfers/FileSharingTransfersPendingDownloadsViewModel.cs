@@ -119,7 +119,7 @@ namespace LorbeRel.Application.ViewModels.Meshnet.FileSharing.FileSharingTransfe
 
             var peers = _transfers.GetUserIncomingPendingSessions(DeviceIp!);
 
-            if (peers.Length == 0)
+            if (peers.Count == 0)
             {
                 return;
             }

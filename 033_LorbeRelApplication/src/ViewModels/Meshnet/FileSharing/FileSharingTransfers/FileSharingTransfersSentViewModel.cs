@@ -90,7 +90,7 @@ namespace LorbeRel.Application.ViewModels.Meshnet.FileSharing.FileSharingTransfe
             }
 
             var peerSessions = _transfersEntities.GetSentSessions(DeviceIp);
-            if (peerSessions.Length == 0)
+            if (peerSessions.Count == 0)
             {
                 return;
             }
