@@ -14,7 +14,12 @@ public enum MapItemStates
 {
     Disconnected,
     Connected,
-    Connecting
+    Connecting,
+
+    // Members the application's map callers use
+    Disconnecting,
+    Passive,
+    Default
 }
 
 public class Pin

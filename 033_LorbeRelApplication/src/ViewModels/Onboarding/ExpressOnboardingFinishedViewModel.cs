@@ -3,6 +3,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using Caliburn.Micro;
 using LorbeRel.Core.Interfaces.Messaging;
+using LorbeRel.Application.Localization.Extensions;
 using LorbeRel.Core.Extensions;
 using LorbeRel.Resources;
 using LorbeRel.Core.Interfaces;

@@ -10,6 +10,7 @@ using LorbeRel.Core.Interfaces.Settings;
 using LorbeRel.Core.Messages.UserJourney.InteractionEvents.Onboarding;
 using LorbeRel.Core.Models.Notifications;
 using LorbeRel.Core.Enums;
+using LorbeRel.Application.Localization.Extensions;
 using LorbeRel.Core.Extensions;
 using LorbeRel.Resources;
 using LorbeRel.Application.UIServices.OnboardingSetup;

@@ -9,6 +9,7 @@ using LorbeRel.Application.Localization.Interfaces;
 using LorbeRel.Application.UIServices.OnboardingSetup;
 using LorbeRel.Application.ViewModels.LanguageControl;
 using LorbeRel.Application.ViewModels.Loading;
+using LorbeRel.Application.Localization.Extensions;
 using LorbeRel.Core.Extensions;
 using LorbeRel.Core.Interfaces;
 using LorbeRel.Core.Interfaces.AutoConnect;
