@@ -26,6 +26,7 @@ namespace LorbeRel.Infrastructure.Windows.Settings
                 .ForMember(x => x.RecentServers, opt => opt.Ignore())
                 .ForMember(x => x.KillSwitchApps, opt => opt.Ignore())
                 .ForMember(x => x.CustomDnsHosts, opt => opt.Ignore())
+                .ForMember(x => x.CyberSecHosts, opt => opt.Ignore())
                 .ForMember(x => x.CustomDnsServersEnabled, opt => opt.MapFrom(y => y.UseCustomDns))
                 .ForMember(x => x.FavoriteServerIds, opt => opt.Ignore())
                 .ForMember(x => x.ConnectionIntentType, opt => opt.MapFrom(y => y.ConnectionIntentType))
