@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using System.Threading.Tasks;
 using Liberation.Configuration;
 using LorbeRel.Core.Abstract.Log.Logging;
@@ -33,7 +34,7 @@ namespace LorbeRel.Infrastructure.Windows.SplitTunneling
             _fileIO = fileIO;
         }
 
-        public bool IsSplitTunnelingEnabled() => _appSettingsManager.Get().IsSplitTunnelingEnabled;
+        public Task<bool> IsSplitTunnelingEnabled() => Task.FromResult(_appSettingsManager.Get().IsSplitTunnelingEnabled);
 
         public async Task SetSplitTunnelingEnabled(bool enabled)
         {
@@ -43,7 +44,7 @@ namespace LorbeRel.Infrastructure.Windows.SplitTunneling
             await ApplySettingsToService();
         }
 
-        public SplitTunnelingMode GetSplitTunnelingMode() => _appSettingsManager.Get().SplitTunnelingMode;
+        public Task<SplitTunnelingMode> GetSplitTunnelingMode() => Task.FromResult(_appSettingsManager.Get().SplitTunnelingMode);
 
         public async Task SetSplitTunnelingMode(SplitTunnelingMode mode)
         {
@@ -64,20 +65,20 @@ namespace LorbeRel.Infrastructure.Windows.SplitTunneling
             await ApplySettingsToService();
         }
 
-        public IEnumerable<AppInfo> GetApps() => _appSettingsManager.Get().SplitTunnelingApps;
+        public Task<AppInfo[]> GetApps() => Task.FromResult(_appSettingsManager.Get().SplitTunnelingApps.ToArray());
 
         public async Task ApplySettingsToService()
         {
             // Prunes apps that have disappeared since they were saved, so the service is never
             // sent paths that no longer exist.
-            RemoveNonexistentSplitTunnelingApps();
+            await RemoveNonexistentSplitTunnelingApps();
             // Mode, enabled flag and apps are read back from saved settings rather than taken from
             // the caller, so this must run after Save.
             await _client.SetSplitTunnelingSettings(
                 _mapper.MapSplitTunnelingSettings(
-                    GetSplitTunnelingMode(),
-                    IsSplitTunnelingEnabled(),
-                    GetApps(),
+                    await GetSplitTunnelingMode(),
+                    await IsSplitTunnelingEnabled(),
+                    await GetApps(),
                     SandboxAssembliesCache.ExecutablePath));
         }
 
@@ -91,7 +92,16 @@ namespace LorbeRel.Infrastructure.Windows.SplitTunneling
             await ApplySettingsToService();
         }
 
-        public void RemoveNonexistentSplitTunnelingApps() => _appSettingsManager.Save(
-            s => s.SplitTunnelingApps = _fileIO.FilterOutNonexistingApps(s.SplitTunnelingApps));
+        public Task<AppInfo[]> RemoveNonexistentSplitTunnelingApps()
+        {
+            AppInfo[] removed = [];
+            _appSettingsManager.Save(s =>
+            {
+                var existing = _fileIO.FilterOutNonexistingApps(s.SplitTunnelingApps);
+                removed = s.SplitTunnelingApps.Except(existing).ToArray();
+                s.SplitTunnelingApps = existing;
+            });
+            return Task.FromResult(removed);
+        }
     }
 }
