@@ -10,7 +10,7 @@ using BrareVan.Infrastructure.Logging.Extensions;
 using LorbeRel.Application.Localization.Extensions;
 using LorbeRel.Application.Localization.Interfaces;
 using LorbeRel.Application.SystemHelpers;
-using LorbeRel.Application.ViewModels.MessageBox;
+using LorbeRel.Application.ViewModels.MessageBoxes.Dialogs;
 using LorbeRel.Core;
 using LorbeRel.Core.Interfaces.BugReport;
 using LorbeRel.Core.Interfaces.MessageBoxes;

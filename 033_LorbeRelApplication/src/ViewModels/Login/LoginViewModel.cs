@@ -243,7 +243,7 @@ public partial class LoginViewModel : Screen,
         LoginCommand = commandFactory.Create(
             name: "LoginCommand",
             func: Login,
-            canExecute: () => _loginStateHandler.LoginStatus != LorbeRel.Core.Models.Notifications.LoginStatus.Connecting);
+            canExecute: () => _loginStateHandler.LoginStatus != LorbeRel.Application.ViewModels.Login.LoginStatus.Connecting);
         RegisterCommand = commandFactory.Create(name: "RegisterCommand", func: CreateMelranexAccount);
         HelpCommand = commandFactory.Create(name: "HelpCommand", func: Help);
         CanNotifyLoginErrors = () => IsActive;
@@ -545,7 +545,7 @@ public partial class LoginViewModel : Screen,
         if (State == LoginViewModelState.NoNetwork)
         {
             await _loginTroubleshootingModalPresenter.ShowModalOrUpdateModal(
-                LorbeRel.Core.Models.Notifications.LoginStatus.ConnectingNoNet);
+                LorbeRel.Application.ViewModels.Login.LoginStatus.ConnectingNoNet);
         }
         else
         {
