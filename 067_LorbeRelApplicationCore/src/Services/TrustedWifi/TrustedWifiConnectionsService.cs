@@ -101,7 +101,7 @@ namespace LorbeRel.Application.Core.Services.TrustedWifi
                 // The periodic task is stopped first so it cannot reconnect right after the
                 // disconnect.
                 AutoConnector.StopAutoConnectPeriodicTask();
-                _dispatcher.Invoke(async () => await AutoDisconnector.Disconnect(), DispatcherPriority.Normal);
+                _dispatcher.Invoke(async () => await AutoDisconnector.Disconnect(), (int)DispatcherPriority.Normal);
             }
         }
         private void OnTrustedWifiRemoved(object sender, LorbeRel.Core.Models.Internet.Wifi wifi)

@@ -8,6 +8,7 @@ using LorbeRel.Logging;
 using UpdateModel = LorbeRel.Core.Models.Updates.Update;
 using FlareUpdateInfo = FlareNet.Core.UpdateInfo;
 using Translations = LorbeRel.Resources.Properties.Translations;
+using LogProvider = LorbeRel.Core.Abstract.Log.Logging.LogProvider;
 
 namespace LorbeRel.Application.Core.Services.Updates
 {

@@ -78,7 +78,7 @@ public class InAppNotificationDetailsViewModel : Screen
         // OnDeactivateAsync, which checks this flag.
         _ctaClose = true;
         await Task.WhenAll(
-            _eventFacade.Publish(new InAppInteractiveNotificationClicked(
+            _eventFacade.PublishAsync(new InAppInteractiveNotificationClicked(
                 NotificationData,
                 InAppInteractiveNotificationClickedSource.Details,
                 GetActiveTimeGap(),
@@ -92,7 +92,7 @@ public class InAppNotificationDetailsViewModel : Screen
     {
         _ctaClose = true;
         await Task.WhenAll(
-            _eventFacade.Publish(new InAppInteractiveNotificationClicked(
+            _eventFacade.PublishAsync(new InAppInteractiveNotificationClicked(
                 NotificationData,
                 InAppInteractiveNotificationClickedSource.Details,
                 GetActiveTimeGap(),

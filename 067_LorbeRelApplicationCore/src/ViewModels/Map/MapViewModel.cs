@@ -576,7 +576,7 @@ namespace LorbeRel.Application.Core.ViewModels.Map
 
             // MapItems is bound to the view, so the collection is replaced on the dispatcher
             // thread.
-            _dispatcher.Invoke(RedrawMapItemsInMain, DispatcherPriority.DataBind);
+            _dispatcher.Invoke(RedrawMapItemsInMain, (int)LorbeRel.Core.Common.DispatcherPriority.DataBind);
         }
 
         private void RenderMapItemsLogic(IList<MapItem> newItems)
@@ -614,7 +614,7 @@ namespace LorbeRel.Application.Core.ViewModels.Map
 
         private async Task ScrollToMapLocationAndZoom(MapItem mapItem)
         {
-            await _dispatcher.InvokeAsync(async () => await ScrollToMapLocationAndZoomLogic(mapItem), DispatcherPriority.DataBind);
+            await _dispatcher.InvokeAsync(async () => await ScrollToMapLocationAndZoomLogic(mapItem), (int)LorbeRel.Core.Common.DispatcherPriority.DataBind);
         }
 
         private async Task ScrollToMapLocationAndZoomLogic(MapItem mapItem)
@@ -645,7 +645,7 @@ namespace LorbeRel.Application.Core.ViewModels.Map
 
         private async Task ScrollToMapLocation(MapItem mapItem)
         {
-            await _dispatcher.InvokeAsync(async () => await ScrollToMapLocationLogic(mapItem), DispatcherPriority.DataBind);
+            await _dispatcher.InvokeAsync(async () => await ScrollToMapLocationLogic(mapItem), (int)LorbeRel.Core.Common.DispatcherPriority.DataBind);
         }
 
         private async Task ScrollToMapLocationLogic(MapItem mapItem)

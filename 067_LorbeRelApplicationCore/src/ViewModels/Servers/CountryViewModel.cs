@@ -75,7 +75,7 @@ namespace LorbeRel.Application.Core.ViewModels.Servers
                     Button.PreviewMouseLeftButtonUp += ButtonPreviewMouseLeftButtonUp;
                 }
 
-            }, DispatcherPriority.Normal);
+            }, (int)DispatcherPriority.Normal);
         }
 
         private void ButtonPreviewMouseLeftButtonUp(object sender, MouseButtonEventArgs e)

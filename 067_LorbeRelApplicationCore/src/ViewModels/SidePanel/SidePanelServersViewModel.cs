@@ -294,7 +294,7 @@ namespace LorbeRel.Application.Core.ViewModels.SidePanel
             {
                 await UpdateCountriesServerGroups(_compositeServerGroups.CreateCountries());
                 await UpdateCategoriesServerGroups(_compositeServerGroups.CreateCategories());
-            }, DispatcherPriority.Background);
+            }, (int)LorbeRel.Core.Common.DispatcherPriority.Background);
         }
 
         private async Task UpdateCountriesServerGroups(ICountriesServerGroups newGroups)
@@ -418,7 +418,7 @@ namespace LorbeRel.Application.Core.ViewModels.SidePanel
             {
                 Elements.Update(elements);
                 return Task.CompletedTask;
-            }, DispatcherPriority.Background);
+            }, (int)LorbeRel.Core.Common.DispatcherPriority.Background);
         }
 
         private async Task<IEnumerable<CountryViewModel>> BuildCountries(ICountriesServerGroups group)

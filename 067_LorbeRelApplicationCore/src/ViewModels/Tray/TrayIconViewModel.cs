@@ -171,10 +171,10 @@ namespace LorbeRel.Application.Core.ViewModels.Tray
                     Content = TranslationKeys.TrayServerUnavailableContent.GetValue(),
                     MessageId = Guid.NewGuid().ToString(),
                     KeepOnScreen = true
-                }, dispatcherPriority: DispatcherPriority.ContextIdle);
+                }, dispatcherPriority: (int)LorbeRel.Core.Common.DispatcherPriority.ContextIdle);
                 // Published without awaiting; only runs if the notification was shown without
                 // throwing.
-                _eventFacade.Publish(new ChangeServerShown(ChangeServerNotificationOrigin.ServerOffline)).SafeIgnore();
+                _eventFacade.PublishAsync(new ChangeServerShown(ChangeServerNotificationOrigin.ServerOffline)).SafeIgnore();
                 return true;
             }
             catch (Exception ex)

@@ -51,7 +51,7 @@ namespace LorbeRel.Application.Core.ViewModels.InAppNotifications.Models
             // The click event and the popup close request run together, so neither waits for the
             // other; the elapsed time is measured when the click happens.
             await Task.WhenAll(
-                _eventFacade.Publish(new InAppInteractiveNotificationClicked(NotificationData, type, DateTime.UtcNow - _shownTime)),
+                _eventFacade.PublishAsync(new InAppInteractiveNotificationClicked(NotificationData, type, DateTime.UtcNow - _shownTime)),
                 _eventFacade.PublishOnUIThreadAsync(new InAppNotificationPopupCloseRequestMessage()));
         }
 

@@ -152,7 +152,7 @@ namespace LorbeRel.Application.Core.ViewModels.SidePanel.Connection
             // true marks a trust change in progress, so OnTrustedNetwork shows busy until the
             // change is confirmed.
             _eventFacade.PublishOnUIThreadAsync(new NetworkTrustStatusChangedMessage(true)).SafeIgnore();
-            _eventFacade.Publish(new CurrentWifiUntrustedClicked()).SafeIgnore();
+            _eventFacade.PublishAsync(new CurrentWifiUntrustedClicked()).SafeIgnore();
 
             return Task.CompletedTask;
         }
@@ -161,7 +161,7 @@ namespace LorbeRel.Application.Core.ViewModels.SidePanel.Connection
         {
             IsBusy = true;
             _eventFacade.PublishOnUIThreadAsync(new NetworkTrustStatusChangedMessage(true)).SafeIgnore();
-            _eventFacade.Publish(new CurrentWifiTrustedClicked()).SafeIgnore();
+            _eventFacade.PublishAsync(new CurrentWifiTrustedClicked()).SafeIgnore();
 
             return Task.CompletedTask;
         }
