@@ -93,7 +93,7 @@ public class ConnectionCompatibilityService : IConnectionCompatibilityService
 
             // Refusing any prompt also turns off auto-connect, so it does not retry into the same
             // dialog.
-            _eventFacade.PublishAsync(new AutoConnectTurnOffRequested()).SafeIgnore();
+            _eventFacade.Publish(new AutoConnectTurnOffRequested()).SafeIgnore();
             return false;
         }
 
@@ -115,7 +115,7 @@ public class ConnectionCompatibilityService : IConnectionCompatibilityService
         {
             if (!await ChangeProtocolForConnection())
             {
-                _eventFacade.PublishAsync(new AutoConnectTurnOffRequested()).SafeIgnore();
+                _eventFacade.Publish(new AutoConnectTurnOffRequested()).SafeIgnore();
                 return false;
             }
         }

@@ -82,7 +82,7 @@ namespace LorbeRel.Application.Core.Services.Servers
                 // from the load reply drop out of the cache.
                 await _cachedServers.OverrideCacheAsync(loadUpdated);
                 // Publishing is fire-and-forget; subscribers reread the cache.
-                _eventFacade.PublishAsync(new UpdateServersRequested()).SafeIgnore();
+                _eventFacade.Publish(new UpdateServersRequested()).SafeIgnore();
             }
             catch (Exception ex)
             {

@@ -106,7 +106,7 @@ namespace LorbeRel.Application.Core.Services.Servers
             }
 
             // Published even when the fetch was skipped so listeners still refresh from cache.
-            _eventFacade.PublishAsync(new UpdateServersRequested()).SafeIgnore();
+            _eventFacade.Publish(new UpdateServersRequested()).SafeIgnore();
         }
 
         public void Dispose()

@@ -174,7 +174,7 @@ namespace LorbeRel.Application.Core.ViewModels.Tray
                 }, dispatcherPriority: (int)LorbeRel.Core.Common.DispatcherPriority.ContextIdle);
                 // Published without awaiting; only runs if the notification was shown without
                 // throwing.
-                _eventFacade.PublishAsync(new ChangeServerShown(ChangeServerNotificationOrigin.ServerOffline)).SafeIgnore();
+                _eventFacade.Publish(new ChangeServerShown(ChangeServerNotificationOrigin.ServerOffline)).SafeIgnore();
                 return true;
             }
             catch (Exception ex)
