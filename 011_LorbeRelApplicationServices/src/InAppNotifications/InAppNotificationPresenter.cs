@@ -12,6 +12,8 @@ using LorbeRel.Core.Models.NotificationCenter.Contracts;
 using BrareVan.LorbeRel.Notifications.Contracts;
 using LorbeRel.Shared;
 using LorbeRel.Core.Interfaces.InAppNotifications;
+using BodyText = LorbeRel.Core.Models.NotificationCenter.Contracts.BodyText;
+using Headline = LorbeRel.Core.Models.NotificationCenter.Contracts.Headline;
 
 namespace LorbeRel.Application.Services.InAppNotifications;
 

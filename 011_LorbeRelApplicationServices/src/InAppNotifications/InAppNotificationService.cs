@@ -79,6 +79,12 @@ public class InAppNotificationService : IInAppNotificationService
         }
     }
 
+    public void AddOneTimeNotification(InAppNotificationData inAppNotificationData)
+    {
+        // Not stored: the notification is only announced, by the same locale rule as stored ones.
+        ShowNotificationByLocale(inAppNotificationData);
+    }
+
     public bool NewNotificationAvailable()
     {
         // Goes through GetNotifications, so expired or other-locale rows never count as new.
@@ -114,8 +120,26 @@ public class InAppNotificationService : IInAppNotificationService
         {
             // Matches when the token appears in the first action's parameters; if none matches,
             // the removal below fails and is only logged.
-            var notification = GetNotifications().Find(x => x.AppNotification.Actions[0].Parameters.Contains(inviteToken));
+            var notification = GetNotifications().FirstOrDefault(x => x.AppNotification.Actions[0].Parameters.Contains(inviteToken));
             RemoveNotification(notification!);
+        }
+        catch (Exception ex)
+        {
+            _log.LogError(ex, "Failed to delete notification: ");
+        }
+    }
+
+    public void DeleteDarkWebMonitorNotifications(string email)
+    {
+        try
+        {
+            // Dark web notifications carry the address in their actions' parameters, escaped in deeplinks.
+            var escapedEmail = Uri.EscapeDataString(email);
+            foreach (var notification in GetNotifications().Where(x => x.Type == InAppNotificationType.DarkWebMonitor
+                && x.AppNotification.Actions.Any(action => action.Parameters.Contains(email) || action.Parameters.Contains(escapedEmail))))
+            {
+                RemoveNotification(notification);
+            }
         }
         catch (Exception ex)
         {

@@ -4,6 +4,7 @@ using LorbeRel.Core.Extensions;
 using LorbeRel.Core.Interfaces.NotificationCenter;
 using LorbeRel.Core.Models.NotificationCenter.Contracts;
 using LorbeRel.Resources;
+using Action = LorbeRel.Core.Models.NotificationCenter.Contracts.Action;
 
 namespace LorbeRel.Application.Services.NotificationCenter;
 

@@ -12,6 +12,7 @@ using LorbeRel.Core.Contracts.Models.Resiliency;
 using FendaTo.BridaLia.Enums;
 using LogLevel = Microsoft.Extensions.Logging.LogLevel;
 using IDeveloperAnalytics = FendaTo.Core.Interfaces.IDeveloperAnalytics;
+using BridaLiaAnalyticsResult = FendaTo.Core.Enums.BridaLiaAnalyticsResult;
 
 namespace LorbeRel.Application.Services.Resiliency.PopupReason;
 

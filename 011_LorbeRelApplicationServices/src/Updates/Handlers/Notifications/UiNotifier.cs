@@ -5,6 +5,8 @@ using LorbeRel.Application.Localization.Extensions;
 using LorbeRel.Core.Messages.Updates;
 using LorbeRel.Core.Models.Updates;
 using LorbeRel.Resources;
+using UpdateFound = LorbeRel.Core.Messages.Updates.UpdateFound;
+using UpdateDownloaded = LorbeRel.Core.Messages.Updates.UpdateDownloaded;
 
 namespace LorbeRel.Application.Services.Updates.Handlers.Notifications
 {
