@@ -120,7 +120,7 @@ public class InAppNotificationService : IInAppNotificationService
         {
             // Matches when the token appears in the first action's parameters; if none matches,
             // the removal below fails and is only logged.
-            var notification = GetNotifications().FirstOrDefault(x => x.AppNotification.Actions[0].Parameters.Contains(inviteToken));
+            var notification = GetNotifications().FirstOrDefault(x => x.AppNotification.Actions.First().Parameters.Contains(inviteToken));
             RemoveNotification(notification!);
         }
         catch (Exception ex)

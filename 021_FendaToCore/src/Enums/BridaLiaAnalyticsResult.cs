@@ -24,6 +24,7 @@ public enum BridaLiaAnalyticsResult
     SuccessButDatabaseDeleted = 101,
     SuccessButContextDeleted = 102,
     SuccessButCurrentTrackerContextDeleted = 103,
+    DebugModeForcedResponse = 104,
     WrapperCaughtException = int.MaxValue - 1,
     Unknown = int.MaxValue
 }
