@@ -44,7 +44,7 @@ namespace LorbeRel.Application.Services.Updates.Handlers.Notifications
             // A finished install asks the user to restart the app. The restart message sent back
             // must be one of the types ShellUpdateService can map back, or the click does nothing.
             await _eventFacade.Publish(
-                new UpdaterRequiredUserInput(TranslationKeys.GrdUpdaterPopupAppTitle.GetEnumValue(subKey: 0), new AppRestartClicked()),
+                new UpdaterRequiredUserInput(TranslationKeys.GrdUpdaterPopupAppTitle.GetEnumValue(index: 0), new AppRestartClicked()),
                 token);
         }
 
@@ -59,8 +59,8 @@ namespace LorbeRel.Application.Services.Updates.Handlers.Notifications
             // needs the user's go-ahead before it shuts the app down.
             await _eventFacade.Publish(
                 new UpdaterRequiredUserInput(
-                    section: TranslationKeys.GrdUpdaterPopupIxAppRestartTitle.GetEnumValue(subKey: 0),
-                    actionMessage: new InteractiveUpdateRequested()),
+                    ActionName: TranslationKeys.GrdUpdaterPopupIxAppRestartTitle.GetEnumValue(index: 0),
+                    ActionMessage: new InteractiveUpdateRequested()),
                 token);
         }
 
@@ -68,8 +68,8 @@ namespace LorbeRel.Application.Services.Updates.Handlers.Notifications
         {
             await _eventFacade.Publish(
                 new UpdaterRequiredUserInput(
-                    section: TranslationKeys.GrdUpdaterPopupReqSystemRestartTitle.GetEnumValue(subKey: 0),
-                    actionMessage: new SystemRestartClicked()),
+                    ActionName: TranslationKeys.GrdUpdaterPopupReqSystemRestartTitle.GetEnumValue(index: 0),
+                    ActionMessage: new SystemRestartClicked()),
                 token);
         }
     }
