@@ -1,8 +1,0 @@
-namespace LorbeRel.Application.ViewModels.Dashboard.ServerList.Interfaces;
-
-/// <summary>
-/// A connection target reached over the VPN (a country, city, server or specialty group).
-/// </summary>
-public interface IVpnTarget : IConnectionTarget
-{
-}
