@@ -15,11 +15,11 @@ namespace LorbeRel.Service.HelpDesk
     public sealed class WinServiceHelpDeskGrpc : IHelpDeskGrpc, IGrpcService<IHelpDeskGrpc>
     {
         private readonly HelpDeskManager _helpDeskManager;
-        private readonly Discovery.PipeCaller<IHelpDeskEventCallbackGrpc> _client;
+        private readonly PipeCaller<IHelpDeskEventCallbackGrpc> _client;
 
         public WinServiceHelpDeskGrpc(
             HelpDeskManager helpDeskManager,
-            Discovery.IPipeDiscovery pipeDiscovery)
+            IPipeDiscovery pipeDiscovery)
         {
             _helpDeskManager = helpDeskManager;
             _client = pipeDiscovery.GetCaller<IHelpDeskEventCallbackGrpc>();

@@ -15,10 +15,10 @@ namespace LorbeRel.Service.Session
             _sessionManager = sessionManager;
         }
 
-        public async Task<Guid> GenerateGuid(bool isConnection = false) => 
-            await Task.FromResult(_sessionManager.CreateNewGuid(isConnection));
+        public async Task<Guid> GenerateGuid() => 
+            await Task.FromResult(_sessionManager.CreateNewGuid());
 
-        public async Task<Guid> GetSession(bool isConnection = false) => 
-            await Task.FromResult(_sessionManager.GetGuid(isConnection));
+        public async Task<Guid> GetSession() => 
+            await Task.FromResult(_sessionManager.GetGuid());
     }
 }

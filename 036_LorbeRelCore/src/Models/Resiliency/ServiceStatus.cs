@@ -17,6 +17,9 @@ namespace LorbeRel.Core.Models.Resiliency
         Error,
         NotRunning,
         ServiceRunning,
-        Started
+        Started,
+
+        // sapp: the service's updater health check starts from it
+        Uninitialized
     }
 }
