@@ -1,8 +1,8 @@
 using System;
 using System.Reflection;
 using Liberation.ServiceProcess;
-using Microsoft.Extensions.DependencyInjection;
 using LorbeRel.Service.Configuration;
+using LorbeRel.Service.Logging;
 using LorbeRel.Startup;
 
 namespace LorbeRel.Service;
@@ -44,7 +44,7 @@ internal sealed class ServiceHost
 
     public void Start()
     {
-        _container = ServiceContainerBuilder.Build(new ServiceCollection());
+        _container = ServiceContainerBuilder.Build(ServiceLoggingConfigurator.CreateConfiguration(isQa: false));
         _service = _container.ResolveWithoutLifeTimeScope<Service>();
         _service.Start().GetAwaiter().GetResult();
         Console.WriteLine("IPC channel: " + _service.Channel);

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Threading.Tasks;
 using LorbeRel.Core.Models.Process;
 
 namespace LorbeRel.Core.Interfaces;
@@ -14,4 +15,9 @@ public interface IProcessInformationService
     /// Null when no process of that name runs.
     /// </summary>
     int? GetProcessIdFromProcessName(string processName);
+
+    /// <summary>
+    /// The service's crash reports carry it: this process's private memory and the machine's memory in use.
+    /// </summary>
+    Task<string> GetRamUsageWithCurrentProcess();
 }

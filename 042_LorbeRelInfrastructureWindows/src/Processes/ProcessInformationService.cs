@@ -4,6 +4,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Management;
+using System.Threading.Tasks;
 using LorbeRel.Core.Abstract.Log.Logging;
 using LorbeRel.Core.Interfaces;
 using LorbeRel.Core.Models.Process;
@@ -66,6 +67,15 @@ namespace LorbeRel.Infrastructure.Windows.Processes
             return false;
         }
         
+        public Task<string> GetRamUsageWithCurrentProcess()
+        {
+            const long megabyte = 1024 * 1024;
+            using var process = Process.GetCurrentProcess();
+            var memory = GC.GetGCMemoryInfo();
+            return Task.FromResult(
+                $"process: {process.PrivateMemorySize64 / megabyte} MB, machine: {memory.MemoryLoadBytes / megabyte} MB of {memory.TotalAvailableMemoryBytes / megabyte} MB in use");
+        }
+
         public int? GetProcessIdFromProcessName(string processName)
         {
             var processes = Process.GetProcesses();

@@ -1,22 +1,22 @@
 using System.Threading.Tasks;
 using Melranex.Communication.Ipc.Annotations;
-using LorbeRel.Core.Interfaces;
+using LorbeRel.Core.Interfaces.CurrentProcessMonitoring;
 using LorbeRel.ServiceProxy.CurrentProcessDiagnostics;
 
 namespace LorbeRel.Service.CurrentProcessDiagnostics;
 
 /// <summary>
-/// Forwards to IProcessInformationService; values describe the service's own process, not the
+/// Forwards to IProcessDiagnosticsRetriever; values describe the service's own process, not the
 /// client UI.
 /// </summary>
-public class ProcessDiagnosticsRetrieverGrpc(IProcessInformationService processInfo)
+public class ProcessDiagnosticsRetrieverGrpc(IProcessDiagnosticsRetriever processInfo)
     : IGrpcService<IProcessDiagnosticsRetrieverGrpc>, IProcessDiagnosticsRetrieverGrpc
 {
-    private readonly IProcessInformationService _processInfo = processInfo;
+    private readonly IProcessDiagnosticsRetriever _processInfo = processInfo;
 
     public Task<int> GetCurrentProcessCpuUsagePercentage()
     {
-        return _processInfo.GetCurrentProcessCpuUsagePercentage();
+        return Task.FromResult(_processInfo.GetCurrentProcessCpuUsagePercentage());
     }
 
     /// <summary>
@@ -24,6 +24,6 @@ public class ProcessDiagnosticsRetrieverGrpc(IProcessInformationService processI
     /// </summary>
     public Task<int> GetCurrentProcessPrivateMemoryMB()
     {
-        return _processInfo.GetCurrentProcessPrivateMemoryMB();
+        return Task.FromResult(_processInfo.GetCurrentProcessPrivateMemoryMB());
     }
 }

@@ -19,7 +19,7 @@ namespace LorbeRel.Service.Events
             _serializerSettings = new JsonSerializerSettings
             {
                 TypeNameHandling = TypeNameHandling.All,
-                ContractResolver = new JsonContractResolver.PrivateSetterContractResolver()
+                ContractResolver = new Core.JsonContractResolver.PrivateSetterContractResolver()
             };
         }
 

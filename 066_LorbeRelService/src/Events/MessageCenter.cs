@@ -27,8 +27,8 @@ namespace LorbeRel.Service.Events
         {
             // A session starter creates fresh ids for both the general and the connection session;
             // other events reuse the current ones.
-            var sessionId = eventItem.IsSessionStarter ? _sessionManager.CreateNewGuid(isConnectionSession: false) : _sessionManager.GetGuid(isConnectionSession: false);
-            var connectionSessionId = eventItem.IsSessionStarter ? _sessionManager.CreateNewGuid(isConnectionSession: true) : _sessionManager.GetGuid(isConnectionSession: true);
+            var sessionId = eventItem.IsSessionStarter ? _sessionManager.CreateNewGuid(isConnection: false) : _sessionManager.GetGuid(isConnection: false);
+            var connectionSessionId = eventItem.IsSessionStarter ? _sessionManager.CreateNewGuid(isConnection: true) : _sessionManager.GetGuid(isConnection: true);
 
             await PublishToMessageCenter(eventItem, sessionId, connectionSessionId);
         }

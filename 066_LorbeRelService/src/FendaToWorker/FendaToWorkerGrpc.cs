@@ -37,7 +37,7 @@ public sealed class FendaToWorkerGrpc : IFendaToGrpc, IGrpcService<IFendaToGrpc>
     }
 
     /// <inheritdoc />
-    public async Task<bool> StartFendaToWorker(bool sendEvents)
+    public async Task<bool> SetOptInService(bool sendEvents)
     {
         // Only the Applytics URL fetch lacks ConfigureAwait(false), so the code up to the first
         // await resumes on the captured context.
@@ -55,7 +55,7 @@ public sealed class FendaToWorkerGrpc : IFendaToGrpc, IGrpcService<IFendaToGrpc>
         _analyticsClient.InitializeClient();
 
         // A worker that is already running counts as success, so calling this again returns true.
-        return await Task.FromResult(startResult is WorkerResult.Success or WorkerResult.WorkerAlreadyRunningError);
+        return await Task.FromResult(startResult is WorkerResult.Success or WorkerResult.WorkerAlreadyStarted);
     }
 
     /// <inheritdoc />

@@ -7,7 +7,6 @@ using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
 using Microsoft.Extensions.Logging;
 using Microsoft.Extensions.Logging.Abstractions;
-using BrareVan.Communication.Common;
 using Melranex.Communication.Ipc.Discovery;
 using LorbeRel.Shared;
 using LorbeRel.Core.Interfaces.ServiceChannelStatus;

@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Logging;
-using BrareVan.LorbeRel.Connection.Contracts.Enums;
 using BrareVan.LorbeRel.Infrastructure.Logging;
 using LorbeRel.Core.Extensions;
 using LorbeRel.Core.Vpn;

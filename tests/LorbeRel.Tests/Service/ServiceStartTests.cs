@@ -4,7 +4,7 @@ using LorbeRel.ServiceProxy.ServiceChannelStatus;
 using LorbeRel.ServiceProxy.ServiceInfo;
 using Melranex.Communication.Ipc.Annotations.Utilities;
 using Melranex.Communication.Ipc.Routing.Utils;
-using Microsoft.Extensions.DependencyInjection;
+using LorbeRel.Service.Logging;
 using LorbeRel.Tests.Ipc;
 
 namespace LorbeRel.Tests.Service;
@@ -15,7 +15,7 @@ public class ServiceStartTests
     [Fact]
     public async Task StartedServiceAnswersVersionAndChannelStatusOverIpc()
     {
-        using var container = ServiceContainerBuilder.Build(new ServiceCollection());
+        using var container = ServiceContainerBuilder.Build(ServiceLoggingConfigurator.CreateConfiguration(isQa: false));
         var service = container.ResolveWithoutLifeTimeScope<LorbeRel.Service.Service>();
         await service.Start();
         try

@@ -43,4 +43,8 @@ public class SharedFeatureConfigProvider : ISharedFeatureConfig
 
     public Task<bool> IsAppCenterCrashReportingEnabled(CancellationToken ct = default) => Task.FromResult(_featureConfig.CurrentValue.IsAppCenterCrashReportingEnabled);
 
+    public Task<uint> FendatoWorkerBatchSize(CancellationToken ct = default) => Task.FromResult(_featureConfig.CurrentValue.FendatoWorkerBatchSize);
+
+    public Task<bool> FendatoWorkerDataCompression(CancellationToken ct = default) => Task.FromResult(_featureConfig.CurrentValue.FendatoWorkerDataCompression);
+
 }

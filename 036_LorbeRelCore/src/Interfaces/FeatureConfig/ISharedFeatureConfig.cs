@@ -33,4 +33,8 @@ public interface ISharedFeatureConfig
     Task<bool> IsFendatoCrashReportingV2Enabled(CancellationToken ct = default);
 
     Task<bool> IsAppCenterCrashReportingEnabled(CancellationToken ct = default);
+
+    Task<uint> FendatoWorkerBatchSize(CancellationToken ct = default);
+
+    Task<bool> FendatoWorkerDataCompression(CancellationToken ct = default);
 }

@@ -16,4 +16,6 @@ public class SharedFeatureConfig
     public bool ParallelDnsQueriesEnabled { get; set; }
     public bool FendatoCrashReportingV2Enabled { get; set; }
     public bool IsAppCenterCrashReportingEnabled { get; set; }
+    public uint FendatoWorkerBatchSize { get; set; }
+    public bool FendatoWorkerDataCompression { get; set; }
 }

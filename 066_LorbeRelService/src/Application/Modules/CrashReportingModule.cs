@@ -30,11 +30,11 @@ internal class CrashReportingModule : Module
             .Add<MemoryInfoRetriever, IMemoryInfoRetriever>()
             .Add<ServiceCrashReporter, IMandatoryAdditionalInfoProvider>()
             .Add<ServiceCrashReportingTarget, IHttpErrorReportingTarget>()
-            .Add<ServiceRecentInteractionsProvider, IRecentInteractionsProvider>(isLazy: true)
+            .Add<ServiceRecentInteractionsProvider, IRecentInteractionsProvider>(lazy: true)
             .Add<ServiceErrorHandlerSettings, IErrorHandlerSettings>()
             .Add<BugsnagCrashReportingLimiter, ICrashReportingLimiter>()
             .Add<BugsnagCrashCounter, ICrashCounter>()
-            .Add<BugsnagCrashReporting, ICrashReportingClient>(isLazy: true)
+            .Add<BugsnagCrashReporting, ICrashReportingClient>(lazy: true)
             .Add<CrashReportingHub, ICrashReporting>();
 
         // Resolver and sanitizer hold no shared state, so a fresh instance per resolve is enough.

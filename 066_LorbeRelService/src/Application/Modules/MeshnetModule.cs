@@ -21,7 +21,7 @@ internal class MeshnetModule : Module
             .Add<MeshnetKeysStorage, IMeshnetKeysStorage>()
             .Add<MeshnetMachineUuidStorage, IMeshnetUuidStorage>()
             .Add<MeshnetManagerService, IMeshnetManagerService>()
-            .Add<DraviRelRoutingManager, IDraviRelRoutingManager>(isLazy: true)
+            .Add<DraviRelRoutingManager, IDraviRelRoutingManager>(lazy: true)
             .Add<DraviRelRoutingPrerequisiteManager, IDraviRelRoutingPrerequisiteManager>()
             .Add<MeshnetKeyProvider, IMeshnetKeyProvider>()
             .Add<MeshnetMachineUuidProvider, IMeshnetMachineUuidProvider>()
@@ -33,6 +33,6 @@ internal class MeshnetModule : Module
         // The deinitializer is transient and lazy, so a new one is created only when a tunnel is
         // torn down.
         builder.Transients()
-            .Add<MeshnetManagerTunnelDeinitializer>(isLazy: true);
+            .Add<MeshnetManagerTunnelDeinitializer>(lazy: true);
     }
 }

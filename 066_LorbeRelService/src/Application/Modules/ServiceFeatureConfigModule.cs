@@ -8,6 +8,7 @@ using Microsoft.Extensions.Logging;
 using LorbeRel.Core.Common;
 using LorbeRel.Core.Interfaces.Settings;
 using LorbeRel.FeatureConfig;
+using LorbeRel.FeatureConfig.Configs;
 using LorbeRel.Service.FeatureConfig;
 using LorbeRel.Shared.Extensions.Autofac;
 
