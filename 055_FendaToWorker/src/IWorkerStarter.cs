@@ -17,6 +17,11 @@ namespace FendaTo.Worker
 		WorkerResult StartWorker(string databaseLocation, string endpoint, bool sendEvents, uint singleInterval, uint sequenceInterval);
 
 		/// <summary>
+		/// As above, with the number of events sent in one batch and whether the sent data is compressed.
+		/// </summary>
+		WorkerResult StartWorker(string databaseLocation, string endpoint, bool sendEvents, uint singleInterval, uint sequenceInterval, uint batchSize, bool dataCompression);
+
+		/// <summary>
 		/// Set whether to send events
 		/// </summary>
 		/// <param name="sendEvents">whether to send events</param>

@@ -107,7 +107,8 @@ internal static class ServiceContainerBuilder
         builder.Register(context =>
         {
             IComponentContext componentContext = context.Resolve<IComponentContext>();
-            return new ServiceFactory(t => componentContext.Resolve(t));
+            // sapp: MediatR 12 resolves through IServiceProvider (its ServiceFactory delegate is gone)
+            return (System.IServiceProvider)new AutofacServiceProvider(componentContext.Resolve<ILifetimeScope>());
         });
 
         RegisterModules(builder);
@@ -123,12 +124,11 @@ internal static class ServiceContainerBuilder
         builder.RegisterGeneric(typeof(ServiceToAppNotificationHandler<>))
             .As(typeof(INotificationHandler<>));
 
-        // A plain SandboxAssembliesCacheProvider is created by hand for the Bugsnag reporter, so
-        // the reporter holds its own instance rather than the container's singleton; it can
-        // therefore be built before the container exists.
+        // The Bugsnag reporter is created by hand (it reads the entry assembly's version itself),
+        // so it can be built before the container exists.
         builder.Singletons()
             .Add<SandboxAssembliesCacheProvider, ISandboxAssembliesCacheProvider>()
-            .AddInstance<IBareBugsnagReporter>(new BareBugsnagReporter(ConstResources.CrashReportingApiKey, new SandboxAssembliesCacheProvider()))
+            .AddInstance<IBareBugsnagReporter>(new BareBugsnagReporter(ConstResources.CrashReportingApiKey))
             .Add<ServiceAppCenterToggler>(asImplementedInterfaces: true, asSelf: true)
             .Add<AppCenterCrashReporting, Core.Interfaces.ErrorHandling.ICrashReportingClient>()
             .Add<DirectoryPathProvider, Core.Interfaces.FileInteraction.IDirectoryPathProvider>()

@@ -40,6 +40,11 @@ namespace LorbeRel.Service.HealthCheck
             ServiceInstaller.StopService(serviceName);
         }
 
+        public bool ChangeServiceFilePath(string serviceName, string filePath)
+        {
+            return ServiceInstaller.ChangeServiceFilePath(serviceName, filePath);
+        }
+
         public void Uninstall(string serviceName)
         {
             ServiceInstaller.Uninstall(serviceName);

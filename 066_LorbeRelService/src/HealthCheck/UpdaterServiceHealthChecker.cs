@@ -2,7 +2,7 @@ using System;
 using System.Threading.Tasks;
 using Microsoft.Extensions.Logging;
 using LorbeRel.Core.Contracts.Interfaces.Startup;
-using LorbeRel.Core.Models.Resiliency;
+using LorbeRel.Core.Contracts.Models.Resiliency;
 using LorbeRel.Core.Interfaces;
 using LorbeRel.Core.Interfaces.Resiliency;
 using LorbeRel.Core.Models.Updates;
@@ -65,7 +65,7 @@ namespace LorbeRel.Service.HealthCheck
         {
             if (!IsUpdaterServiceInstalled())
             {
-                await _eventFacade.Publish(new UpdaterServiceNotInstalled());
+                await ((BrareVan.Communication.InProcess.IEventFacade)_eventFacade).Publish(new UpdaterServiceNotInstalled());
 
                 await _updaterServiceInstaller.Install();
             }

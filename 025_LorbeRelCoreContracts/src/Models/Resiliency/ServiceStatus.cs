@@ -56,5 +56,8 @@ public enum ServiceStatus
     Up,
     Updated,
     UpdatingInProgress,
-    VersionMismatch
+    VersionMismatch,
+
+    // sapp: the service's updater health check starts from it
+    Uninitialized
 }

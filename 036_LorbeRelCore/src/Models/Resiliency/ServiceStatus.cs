@@ -17,9 +17,6 @@ namespace LorbeRel.Core.Models.Resiliency
         Error,
         NotRunning,
         ServiceRunning,
-        Started,
-
-        // sapp: the service's updater health check starts from it
-        Uninitialized
+        Started
     }
 }

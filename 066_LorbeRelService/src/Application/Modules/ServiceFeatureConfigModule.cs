@@ -8,7 +8,8 @@ using Microsoft.Extensions.Logging;
 using LorbeRel.Core.Common;
 using LorbeRel.Core.Interfaces.Settings;
 using LorbeRel.FeatureConfig;
-using LorbeRel.FeatureConfig.Configs;
+using AbTestsConfig = LorbeRel.FeatureConfig.Configs.AbTestsConfig;
+using SharedFeatureConfig = LorbeRel.FeatureConfig.Configs.SharedFeatureConfig;
 using LorbeRel.Service.FeatureConfig;
 using LorbeRel.Shared.Extensions.Autofac;
 
