@@ -11,7 +11,7 @@ namespace LorbeRel.Shared.Modules;
 /// Registers the mediator, the courier that in-process subscribers use, and every MediatR handler
 /// of the given assemblies. Handlers of a base notification type also receive derived ones.
 /// </summary>
-public class MediatorModule : Module
+public class MediatorModule : Autofac.Module
 {
     private readonly Assembly[] _assemblies;
 
