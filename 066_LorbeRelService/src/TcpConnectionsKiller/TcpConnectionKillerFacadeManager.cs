@@ -4,7 +4,6 @@ using System.Net.Sockets;
 using Liberation.OS.Devices;
 using LorbeRel.Core.Models.Vpn;
 using LorbeRel.Infrastructure.Windows.Connectivity;
-using LorbeRel.Service.Contracts.Interfaces.TcpConnectionsKiller;
 
 namespace LorbeRel.Service.TcpConnectionsKiller;
 
@@ -14,7 +13,7 @@ namespace LorbeRel.Service.TcpConnectionsKiller;
 /// </summary>
 public class TcpConnectionKillerFacadeManager(
     ITcpConnectionKillerFacade tcpConnectionKillerFacade,
-    IMainAdapterInformationProvider mainAdapterInformationProvider) : ITcpConnectionKillerFacadeManager
+    IMainAdapterInformationProvider mainAdapterInformationProvider) : Contracts.Interfaces.TcpConnectionsKiller.ITcpConnectionKillerFacadeManager
 {
     public void HandleTcpKiller(VpnState state, IPAddress serverIp)
     {
