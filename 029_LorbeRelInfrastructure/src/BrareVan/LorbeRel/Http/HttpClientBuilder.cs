@@ -4,6 +4,7 @@ using System.Net.Http;
 using System.Net.Http.Headers;
 using Autofac;
 using BrareVan.LorbeRel.Infrastructure.Http;
+using LorbeRel.Core.Interfaces.Certificates;
 
 namespace BrareVan.LorbeRel.Http;
 
@@ -14,6 +15,9 @@ namespace BrareVan.LorbeRel.Http;
 public sealed class HttpClientBuilder
 {
     private readonly List<Action<HttpAgentHeaderConfiguration>> _headerConfigs = new();
+    private readonly List<DelegatingHandler> _handlers = new();
+    private ICertificateValidator _certificateValidator;
+    private Uri _baseAddress;
 
     /// <summary>
     /// The context is what the header steps resolve their values from; they capture it themselves.
@@ -26,6 +30,30 @@ public sealed class HttpClientBuilder
         return this;
     }
 
+    /// <summary>
+    /// Server certificate chains are accepted only when the validator accepts them.
+    /// </summary>
+    public HttpClientBuilder WithCertificateValidator(ICertificateValidator certificateValidator)
+    {
+        _certificateValidator = certificateValidator;
+        return this;
+    }
+
+    public HttpClientBuilder WithFixedBaseAddress(string baseAddress)
+    {
+        _baseAddress = new Uri(baseAddress);
+        return this;
+    }
+
+    /// <summary>
+    /// The handler resolves each request's host before it is sent.
+    /// </summary>
+    public HttpClientBuilder WithCustomDnsResolver(DelegatingHandler dnsResolvingHandler)
+    {
+        _handlers.Add(dnsResolvingHandler);
+        return this;
+    }
+
     public HttpClient Build()
     {
         var configuration = new HttpAgentHeaderConfiguration();
@@ -34,7 +62,27 @@ public sealed class HttpClientBuilder
             configure(configuration);
         }
 
-        var client = new HttpClient();
+        var clientHandler = new HttpClientHandler();
+        if (_certificateValidator != null)
+        {
+            clientHandler.ServerCertificateCustomValidationCallback =
+                (_, _, chain, errors) => _certificateValidator.ValidateRootCertificate(chain, errors);
+        }
+
+        // The handlers run in the order they were added, the first one outermost.
+        HttpMessageHandler handler = clientHandler;
+        for (var i = _handlers.Count - 1; i >= 0; i--)
+        {
+            _handlers[i].InnerHandler = handler;
+            handler = _handlers[i];
+        }
+
+        var client = new HttpClient(handler);
+        if (_baseAddress != null)
+        {
+            client.BaseAddress = _baseAddress;
+        }
+
         if (!string.IsNullOrEmpty(configuration.Version))
         {
             client.DefaultRequestHeaders.UserAgent.Add(new ProductInfoHeaderValue("LorbeRel", configuration.Version));
