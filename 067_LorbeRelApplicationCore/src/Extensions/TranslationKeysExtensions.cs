@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using LorbeRel.Application.Core.Services.Localization;
+using LorbeRel.Application.Localization.Extensions;
 using LorbeRel.Core.Attributes;
 using LorbeRel.Resources;
 using TranslationManager = LorbeRel.Application.Localization.TranslationManager;

@@ -1,6 +1,7 @@
 using System;
 using System.Threading.Tasks;
 using AutoMapper;
+using LorbeRel.Application.Localization.Extensions;
 using LorbeRel.Core;
 using LorbeRel.Core.Common;
 using LorbeRel.Core.Enums;
