@@ -68,6 +68,14 @@ namespace LorbeRel.Shared
             }
         }
 
+        public static void RemoveRange<T>(this ICollection<T> target, IEnumerable<T> items)
+        {
+            foreach (T item in new List<T>(items))
+            {
+                target.Remove(item);
+            }
+        }
+
         public static bool IsNullOrEmpty(this System.Collections.ICollection? collection)
         {
             return collection == null || collection.Count == 0;

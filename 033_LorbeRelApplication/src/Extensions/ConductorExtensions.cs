@@ -1,5 +1,6 @@
 using System.Linq;
 using System.Threading;
+using System.Threading.Tasks;
 using Caliburn.Micro;
 
 namespace LorbeRel.Application.Extensions;
@@ -42,6 +43,8 @@ public static class ConductorExtensions
                 // second activation.
                 conductor.ActivateItemAsync(conductor.ActiveItem, CancellationToken.None);
             }
+
+            return Task.CompletedTask;
         };
     }
 

@@ -8,6 +8,7 @@ using BrareVan.Infrastructure.Logging.Extensions;
 using LorbeRel.Application.Localization;
 using LorbeRel.Application.Localization.Extensions;
 using LorbeRel.Core.Localization;
+using LorbeRel.Core.Extensions;
 using LorbeRel.Resources.Properties;
 
 namespace LorbeRel.Application.UIServices.Localization;

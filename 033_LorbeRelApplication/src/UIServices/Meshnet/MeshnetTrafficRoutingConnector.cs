@@ -45,8 +45,8 @@ public class MeshnetTrafficRoutingConnector
         var connectionParameters = new UiConnectParameters()
         {
             Query = new VpnServerQuery(
-                    VpnProtocol: await _connectionFlowConfigStore.GetVpnProtocol(),
-                    Group: ServerGroup.ExitNode
+                    protocol: await _connectionFlowConfigStore.GetVpnProtocol(),
+                    serverGroup: ServerGroup.ExitNode
                 ),
             DirectServerToConnect = server,
             ConnectionType = ConnectionType.Exit,

@@ -186,7 +186,7 @@ public class ConnectionStateContainerViewModel : Conductor<Screen>.Collection.On
     {
         if (ActiveItem is ICarryIpIspInfo ip)
         {
-            await ip.LoadIpIspInfo(silently);
+            await ip.LoadIpIspInfo(silently, default);
         }
     }
 

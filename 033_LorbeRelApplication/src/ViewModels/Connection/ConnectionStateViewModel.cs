@@ -187,7 +187,7 @@ public class ConnectionStateViewModel :
     {
         if (ActiveItem is ICarryIpIspInfo screen)
         {
-            await screen.LoadIpIspInfo(silently);
+            await screen.LoadIpIspInfo(silently, default);
         }
     }
 

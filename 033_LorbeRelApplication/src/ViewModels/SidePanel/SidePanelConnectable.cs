@@ -2,6 +2,7 @@ using System;
 using LorbeRel.Application.Localization.Interfaces;
 using LorbeRel.Application.ViewModels.Common.Lists;
 using LorbeRel.Core.Extensions;
+using LorbeRel.Application.Extensions;
 using LorbeRel.Resources;
 
 using Flag = Melranex.UI.Controls.Controls.Icons.FlagType;

@@ -4,6 +4,7 @@ using Melranex.UI.Controls.Controls.Icons;
 using BrareVan.LorbeRel.Security.Contracts.Models.Users;
 using BrareVan.LorbeRel.Vpn.Contracts.Interfaces;
 using LorbeRel.Application.Extensions;
+using LorbeRel.Application.Core.Extensions;
 using LorbeRel.Core.Extensions;
 using LorbeRel.Core.Interfaces;
 using LorbeRel.Core.Messages.Tray;

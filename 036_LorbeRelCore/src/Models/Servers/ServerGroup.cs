@@ -115,5 +115,6 @@ public enum ServerGroup
     Wildcard,
 
     // Members the application's callers use
-    Incompatible
+    Incompatible,
+    Unspecified
 }

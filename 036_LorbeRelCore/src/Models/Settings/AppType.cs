@@ -8,5 +8,8 @@ public enum AppType
     Native,
     HostedService,
     AppxPackage,
-    Pwa
+    Pwa,
+
+    // Members the application's callers use
+    Executable
 }

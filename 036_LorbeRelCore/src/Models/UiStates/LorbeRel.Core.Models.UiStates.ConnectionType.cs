@@ -109,5 +109,15 @@ public enum ConnectionType
     TechnologyTriggeredCountryBasedSpecific,
     TechnologyTriggeredRecommendedBased,
     VirtualLocation,
-    VpnServer
+    VpnServer,
+
+    // Members 033's connection page callers use
+    AutoConnect,
+    ConnectToCity,
+    ConnectToCountry,
+    ConnectToGroup,
+    ConnectToRecent,
+    ConnectToServer,
+    MediaStreamingRouting,
+    Reconnect
 }

@@ -8,6 +8,7 @@ using Melranex.Logging.Abstractions;
 using Melranex.UI.Controls.Controls.Buttons;
 using Melranex.UI.Controls.Controls.Icons;
 using LorbeRel.Application.Extensions;
+using LorbeRel.Application.Core.Extensions;
 using LorbeRel.Application.Localization;
 using LorbeRel.Application.ViewModels.Dashboard.VPN.IPInfoStates;
 using LorbeRel.Application.ViewModels.SidePanel.Connection;
@@ -355,7 +356,7 @@ namespace LorbeRel.Application.ViewModels.Dashboard.VPN
                 return;
             }
 
-            shouldAutoConnectIfAbortingPause = _autoConnectResolver.ShouldAutoConnect();
+            shouldAutoConnectIfAbortingPause = await _autoConnectResolver.ShouldAutoConnect();
 
             if (VpnState == ConnectionState.Paused)
             {

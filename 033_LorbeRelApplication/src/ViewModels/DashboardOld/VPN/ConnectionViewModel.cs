@@ -470,7 +470,7 @@ public class ConnectionViewModel
             }
         }
 
-        bool shouldAutoConnect = _autoConnectResolver.ShouldAutoConnect();
+        bool shouldAutoConnect = await _autoConnectResolver.ShouldAutoConnect();
         if (VpnState == ConnectionState.Paused)
         {
             // A paused connection is ended by aborting the pause rather than by calling the

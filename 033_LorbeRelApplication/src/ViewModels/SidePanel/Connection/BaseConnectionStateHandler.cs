@@ -233,7 +233,7 @@ namespace LorbeRel.Application.ViewModels.SidePanel.Connection
                 // Suspension stops the worker first, so the Disconnected mapping below cannot
                 // choose CheckingPreferencesOnAutoConnect.
                 IsAutoConnectWorkerActive = false;
-                SetVpnState(new LorbeRel.Core.Models.UiStates.VpnConnectionState(LorbeRel.Core.Models.Vpn.VpnState.Disconnected));
+                SetVpnState(new LorbeRel.Core.Models.UiStates.VpnConnectionState(LorbeRel.Core.Models.Vpn.VpnState.Disconnected, null, null, null));
             }
 
             return Task.CompletedTask;
@@ -454,7 +454,7 @@ namespace LorbeRel.Application.ViewModels.SidePanel.Connection
             VpnState = IsWifiTrusted && IsNetworkAutoConnectable ? ConnectionState.OnTrustedNetwork : ConnectionState.Disconnected;
             IsBusy = false;
             // Announces Disconnected to listeners even when the panel shows OnTrustedNetwork.
-            _ = _eventFacade.PublishOnUIThreadAsync(new VpnStateChanged(new LorbeRel.Core.Models.UiStates.VpnConnectionState(LorbeRel.Core.Models.Vpn.VpnState.Disconnected)));
+            _ = _eventFacade.PublishOnUIThreadAsync(new VpnStateChanged(new LorbeRel.Core.Models.UiStates.VpnConnectionState(LorbeRel.Core.Models.Vpn.VpnState.Disconnected, null, null, null)));
             return Task.CompletedTask;
         }
     }

@@ -160,7 +160,7 @@ namespace LorbeRel.Application.ViewModels.SidePanel.Connection
                     return;
                 }
 
-                var shouldAutoConnect = _autoConnectResolver.ShouldAutoConnect();
+                var shouldAutoConnect = await _autoConnectResolver.ShouldAutoConnect();
 
                 // A paused connection is aborted rather than disconnected; when auto-connect
                 // applies, the prompt may keep the pause in place.

@@ -25,6 +25,7 @@ using LorbeRel.Service.Contracts.Models.Settings;
 using LorbeRel.FeatureConfig;
 using ConnectionFeatureConfig = LorbeRel.Service.Contracts.Models.Settings.ConnectionFeatureConfig;
 using LorbeRelFeatureConfig = LorbeRel.Core.Models.Settings.LorbeRelFeatureConfig;
+using UiConnectionType = LorbeRel.Core.Models.UiStates.ConnectionType;
 
 namespace LorbeRel.Application.ViewModels.Connection.Dashboard.ViewModels;
 
@@ -328,15 +329,15 @@ public class ConnectionStateContainerViewModel : Conductor<Screen>.Collection.On
     private ConnectionType DetermineConnectionType(UiConnectParameters connectionParameters)
         => connectionParameters?.ConnectionType switch
         {
-            ConnectionType.Quick when _featureConfig.CurrentValue.IsQuickConnectDependentOnPreferredLocation =>
+            UiConnectionType.Quick when _featureConfig.CurrentValue.IsQuickConnectDependentOnPreferredLocation =>
                 MapToConnectionType(connectionParameters.Query.ServerGroup),
-            ConnectionType.Quick or ConnectionType.Reconnect or ConnectionType.ConnectToCountry or ConnectionType.AutoConnect
-                or ConnectionType.ConnectToRecent
+            UiConnectionType.Quick or UiConnectionType.Reconnect or UiConnectionType.ConnectToCountry or UiConnectionType.AutoConnect
+                or UiConnectionType.ConnectToRecent
                 => ConnectionType.Standard,
-            ConnectionType.ConnectToCity or ConnectionType.P2P or ConnectionType.ConnectToGroup
-                or ConnectionType.ConnectToServer or ConnectionType.MediaStreamingRouting
+            UiConnectionType.ConnectToCity or UiConnectionType.P2P or UiConnectionType.ConnectToGroup
+                or UiConnectionType.ConnectToServer or UiConnectionType.MediaStreamingRouting
                 => ConnectionType.Specialty,
-            ConnectionType.Meshnet => ConnectionType.Meshnet,
+            UiConnectionType.Meshnet => ConnectionType.Meshnet,
             _ => ConnectionType.Unknown
         };
 }

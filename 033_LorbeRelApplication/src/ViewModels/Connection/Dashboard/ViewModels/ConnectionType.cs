@@ -11,18 +11,6 @@ namespace LorbeRel.Application.ViewModels.Connection.Dashboard.ViewModels
         Unknown = 0,
         Standard = 1,
         Specialty = 2,
-        Meshnet = 3,
-
-        // Members the application's callers use
-        AutoConnect,
-        ConnectToCity,
-        ConnectToCountry,
-        ConnectToGroup,
-        ConnectToRecent,
-        ConnectToServer,
-        MediaStreamingRouting,
-        P2P,
-        Quick,
-        Reconnect
+        Meshnet = 3
     }
 }

@@ -120,7 +120,7 @@ namespace LorbeRel.Application.ViewModels.Dashboard.Connection.States
             
             // If auto-connect applies, the dialog decides: true keeps auto-connect and leaves the
             // pause as it is; otherwise the pause is aborted.
-            var enableAutoConnect = _autoConnectResolver.ShouldAutoConnect();
+            var enableAutoConnect = await _autoConnectResolver.ShouldAutoConnect();
             if (enableAutoConnect)
             {
                 enableAutoConnect = await _autoConnectOnUntrustedWifiMessageBoxes.ShowDisableAutoConnectOnUntrustedMessage();

@@ -87,7 +87,7 @@ namespace LorbeRel.Application.ViewModels.Servers.ServerList.Popups
 
             // Fastest is replaced by the country itself, so the provider picks a server anywhere
             // in it. Popup connections are never flagged as coming from the quick connect list.
-            await connectionTargetProvider.Connect(target is Fastest ? _country : target, _source, isquickConnectServersList: false);
+            await connectionTargetProvider.Connect(target is Fastest ? _country : target, _source, false);
         }
     }
 }

@@ -191,7 +191,7 @@ public sealed class SpecialtyServerPopupViewModel : Screen
         var connectionTargetProvider = _providers.SingleOrDefault(x => x.IsItemSupported(target.Group));
         if (connectionTargetProvider != null)
         {
-            await connectionTargetProvider.Connect(target, _source, quickConnect: false);
+            await connectionTargetProvider.Connect(target, _source, false);
         }
     }
 

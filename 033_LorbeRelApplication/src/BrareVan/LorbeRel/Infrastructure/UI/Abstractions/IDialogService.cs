@@ -10,6 +10,11 @@ public interface IDialogService
 {
     Task ShowModal(Screen viewModel);
 
+    /// <summary>
+    /// Shows the view model registered under the given name as a modal dialog.
+    /// </summary>
+    Task ShowModal(string viewModelName);
+
     Task<bool?> ShowDialog(Screen viewModel);
 
     Task ShowPopup(Screen viewModel);

@@ -1,0 +1,14 @@
+using LorbeRel.Core.Models.Vpn;
+
+namespace LorbeRel.Core.Extensions;
+
+public static class VpnStateExtensions
+{
+    /// <summary>
+    /// True while a connection is being made: connecting or still finding a server.
+    /// </summary>
+    public static bool VpnStateInProgressOfConnecting(this VpnState state)
+    {
+        return state == VpnState.Connecting || state == VpnState.FindingServer;
+    }
+}
