@@ -66,7 +66,7 @@ namespace LorbeRel.Application.Services.HelpDesk
                 Email = _currentUser.User.Email,
                 Subject = "Report a problem",
                 Message = GenerateReportMessageText(args),
-                FilledFields = new List<string> { nameof(BugReportViewModel.IssueDescription) },
+                FilledFields = new List<string> { nameof(BugReportFormViewModel.IssueDescription) },
                 Attachments = args.Attachments,
                 SendDiagnosticsLogs = args.SendDiagnosticsLogs,
                 DiagnosticsSettings = new DiagnosticsSettings

@@ -83,7 +83,7 @@ public sealed class MfaService :
             return;
         }
 
-        var newStatus = await _provider.GetMfaAuthenticationStatus();
+        var newStatus = (MultiFactorAuthenticationStatus)await _provider.GetMfaAuthenticationStatus();
 
         // An unchanged status publishes no event.
         if (newStatus == _cachedStatus)

@@ -80,7 +80,7 @@ namespace LorbeRel.Application.Services.SecurityScore
         {
             // Cache is updated before publishing so both the UI and the recalculation see the new
             // status.
-            _currentMfaStatus = notification.MfaStatus;
+            _currentMfaStatus = (MultifactorAuthenticationStatus)notification.MfaStatus;
 
             await _eventFacade.PublishOnUIThreadAsync(
                 new MFAFeatureStateChanged(_currentMfaStatus == MultifactorAuthenticationStatus.On));

@@ -39,6 +39,8 @@ namespace LorbeRel.Core.Interfaces.Settings
 
         Task SetUpdateChannel(string updateChannel);
 
+        Task SetCanSendAnonymousData(bool canSendAnonymousData);
+
         Task ApplyStoredSettings();
 
         Task ApplyAllowIncomingConnection(bool allowInComingConnections);

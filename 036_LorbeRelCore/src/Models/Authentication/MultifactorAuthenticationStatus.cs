@@ -10,6 +10,6 @@ namespace LorbeRel.Core.Models.Authentication
         Disabled,
 
         // Members the application's callers use
-        On
+        On = Enabled
     }
 }

@@ -51,7 +51,7 @@ public static class ServerGroupExtensions
         return groupNames.Intersect(_dedicatedGroupNames).Any();
     }
 
-    public static ServerGroup VpnProtocolToServerGroup(VpnProtocol[] vpnProtocols)
+    public static ServerGroup VpnProtocolToServerGroup(this VpnProtocol[] vpnProtocols)
     {
         if (vpnProtocols.ContainsInArray(VpnProtocol.XorTcp) &&
             vpnProtocols.ContainsInArray(VpnProtocol.Udp) &&
