@@ -23,6 +23,24 @@ public static class ProxyContractsMapper
     }
 
     /// <summary>
+    /// Each kill switch application becomes one AppInfo, keeping the proxy's order.
+    /// </summary>
+    public static KillSwitchSettings Map(KillSwitchSettingsProxy settings)
+    {
+        return new KillSwitchSettings
+        {
+            IsEnabled = settings.Enabled,
+            Apps = settings.Applications.SelectToArray(a => new AppInfo
+            {
+                Name = a.Name,
+                Path = a.Path,
+                StartupArgs = a.StartupArgs,
+                AppType = a.AppType
+            })
+        };
+    }
+
+    /// <summary>
     /// Copies every app field one to one; no filtering or deduplication happens here.
     /// </summary>
     public static SplitTunnelingSettings Map(SplitTunnelingSettingsProxy settings)

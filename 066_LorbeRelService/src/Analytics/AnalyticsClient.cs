@@ -39,7 +39,7 @@ public class AnalyticsClient
     /// </summary>
     public async Task InitializeClient()
     {
-        await _logger.Init(
+        _logger.Init(
             _analyticsServiceSettingsProvider.AnalyticsServiceDatabasePath,
             _assembliesCacheProvider.EntryAssemblyVersion(),
             "lorberel-service",

@@ -1,7 +1,7 @@
 using System;
 using System.IO;
 using FendaTo.Core;
-using LorbeRel.Service.Contracts.Interfaces.Settings;
+using LorbeRel.Service.Settings;
 using LorbeRel.Core.Interfaces.Settings.Analytics;
 
 namespace LorbeRel.Service.Analytics;
@@ -22,6 +22,10 @@ public class AnalyticsServiceSettingsProvider : IAnalyticsServiceSettingsProvide
     /// </summary>
     public bool IsProd => true;
     public string AnalyticsServiceDatabasePath => Path.Combine(_baseServiceAnalyticsDirectory, "LorbeRel.db");
+    /// <summary>
+    /// The folder that holds the analytics database.
+    /// </summary>
+    public string AnalyticsFolderPath => _baseServiceAnalyticsDirectory;
     /// <summary>
     /// The fingerprint is recomputed on every read.
     /// </summary>

@@ -199,7 +199,7 @@ internal static class ServiceContainerBuilder
             .Add<WinDivertLocator, IWinDivertLocator>()
             .Add<InstanceSafeWinDivertInteractor, IInstanceSafeWinDivertInteractor>()
             .Add<SplitTunnelingService>(asImplementedInterfaces: true, asSelf: true)
-            .Add<SplitTunnelingServiceManager, Contracts.Interfaces.SplitTunneling.ISplitTunnelingServiceManager>()
+            .Add<SplitTunnelingServiceManager, ISplitTunnelingServiceManager>()
             .Add<SplitTunnelingSettingsProvider, ISplitTunnelingSettingsProvider>()
             .Add<NetworkAdapterInformationService, NetworkAdapter.INetworkAdapterInformationService>()
             .Add<Win32ServiceInformationProvider, Core.Interfaces.Resiliency.IServiceInformationProvider>()

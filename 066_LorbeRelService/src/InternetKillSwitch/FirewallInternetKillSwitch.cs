@@ -20,7 +20,7 @@ namespace LorbeRel.Service.InternetKillSwitch
             if (!_firewall.IsInternetEnabled() && !forceUpdateKillSwitch)
                 return;
 
-            _firewall.DisableInternet(appsToWhitelist.ToList(), whitelistedInterface);
+            _firewall.DisableInternet(appsToWhitelist.ToList(), new[] { whitelistedInterface });
         }
 
         public void EnableInternet()

@@ -5,7 +5,7 @@ using Liberation.PacketDivert;
 using LorbeRel.Core.Errors;
 using LorbeRel.Core.Interfaces.ErrorHandling;
 using LorbeRel.Service.Meshnet;
-using LorbeRel.Service.Contracts.Interfaces.Settings;
+using LorbeRel.Service.Settings;
 
 namespace LorbeRel.Service.InternetKillSwitch
 {

@@ -14,10 +14,10 @@ static internal partial class KillSwitchMapper
         // switch as well.
         return settingsAppType switch
         {
-            LorbeRel.Core.Models.Settings.AppType.UnknownType => AppType.Unknown,
-            LorbeRel.Core.Models.Settings.AppType.Service => AppType.Service,
-            LorbeRel.Core.Models.Settings.AppType.VPNOpenVPN => AppType.VPNOpenVPN,
-            LorbeRel.Core.Models.Settings.AppType.VPNWindows => AppType.VPNWindows,
+            LorbeRel.Core.Models.Settings.AppType.Native => AppType.Native,
+            LorbeRel.Core.Models.Settings.AppType.HostedService => AppType.HostedService,
+            LorbeRel.Core.Models.Settings.AppType.AppxPackage => AppType.AppxPackage,
+            LorbeRel.Core.Models.Settings.AppType.Pwa => AppType.Pwa,
             _ => throw new ArgumentOutOfRangeException(nameof(settingsAppType), settingsAppType,
                 "The value of enum AppType is not supported")
         };

@@ -1,6 +1,6 @@
+using System.Linq;
 using System.Collections.Generic;
 using LorbeRel.Core.Interfaces.Instrumentation;
-using LorbeRel.Core.Models.Device;
 using LorbeRel.Service.Contracts.Interfaces.Whitelist;
 
 namespace LorbeRel.Service.KillSwitch;
@@ -17,7 +17,7 @@ public class WhitelistedAppsProvider : IWhitelistedAppsProvider
         _environmentFacade = environmentFacade;
     }
 
-    public IEnumerable<string> GetWhitelistedApps()
+    public string[] GetWhitelistedApps()
     {
         // The list holds only the OpenVPN and service executables; _environmentFacade is not used.
         List<string> whitelistedApps = new()
@@ -26,6 +26,22 @@ public class WhitelistedAppsProvider : IWhitelistedAppsProvider
             AppConfig.LorbeRelServiceExecutablePath
         };
 
-        return whitelistedApps;
+        return whitelistedApps.ToArray();
+    }
+
+    /// <summary>
+    /// The processes that carry tunnels: OpenVPN's, and the service, which hosts the other tunnels.
+    /// </summary>
+    public string[] GetVpnHostProcess()
+    {
+        return new[] { AppConfig.OpenVpnExecutablePath, AppConfig.LorbeRelServiceExecutablePath };
+    }
+
+    /// <summary>
+    /// Analytics run inside the service process.
+    /// </summary>
+    public string GetBridaLiaProcess()
+    {
+        return AppConfig.LorbeRelServiceExecutablePath;
     }
 }

@@ -2,7 +2,7 @@ using System.Threading.Tasks;
 using Microsoft.Extensions.Logging;
 using LorbeRel.Core.Contracts.Interfaces.Startup;
 using IAppEvent = LorbeRel.Core.Interfaces.Startup.IAppEvent;
-using LorbeRel.Service.Contracts.Interfaces.Settings;
+using LorbeRel.Service.Settings;
 
 namespace LorbeRel.Service.LocalNetworking
 {

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using LorbeRel.Core;
 using LorbeRel.Core.PeriodicTasks;
-using LorbeRel.Service.Contracts.Interfaces.Settings;
+using LorbeRel.Service.Settings;
 
 namespace LorbeRel.Service.PeriodicTasks;
 

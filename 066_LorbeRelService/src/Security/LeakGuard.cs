@@ -336,7 +336,7 @@ namespace LorbeRel.Service.Security
 
         private void HandleLeakBlockExceptions(Exception e)
         {
-            var isSplitTunnelEnabled = _settings.GetSplitTunnelingSettings().SplitTunnelingEnabled;
+            var isSplitTunnelEnabled = _settings.GetSplitTunnelingSettings().IsEnabled;
 
             var message = "Failed to enable LeakBlock. " +
                           "Split tunneling enabled: {splitTunnelingEnabled}";

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using LorbeRel.Service.Settings.Models;
+using LorbeRel.Service.Contracts.Models.Settings;
 
 namespace LorbeRel.Service.Settings;
 

@@ -195,4 +195,60 @@ public class ServiceRemoteConfigSettings : IServiceRemoteConfigSettings, IBlocke
     {
         return await _configManager.GetValue("telioNoNetRttTimeoutSeconds", 10);
     }
+
+    public Task<string[]> GetFendaToIgnoredExceptionTypes()
+    {
+        return GetStringArray("ExceptionTypesToIgnoreFendaTo", Consts.FendaToIgnoredExceptions);
+    }
+
+    public Task<string[]> GetBugsnagIgnoredExceptionTypes()
+    {
+        return GetStringArray("ExceptionTypesToIgnoreBugsnag", string.Empty);
+    }
+
+    public Task<string[]> GetKnownDateFormats()
+    {
+        return GetStringArray("KnownDateFormats", string.Empty);
+    }
+
+    public Task<string[]> GetKnownTimeFormats()
+    {
+        return GetStringArray("KnownTimeFormats", string.Empty);
+    }
+
+    public async Task<Tuple<string, string>[]> GetKnownMiddayDesignators()
+    {
+        // A JSON array of pairs; an empty value or bad JSON gives no pairs.
+        var raw = await _configManager.GetValue("KnownMiddayDesignators", string.Empty);
+        try
+        {
+            return string.IsNullOrWhiteSpace(raw)
+                ? Array.Empty<Tuple<string, string>>()
+                : JsonConvert.DeserializeObject<Tuple<string, string>[]>(raw) ?? Array.Empty<Tuple<string, string>>();
+        }
+        catch (Exception ex)
+        {
+            _log.LogError("Failed to parse KnownMiddayDesignators - {0}", ex);
+            return Array.Empty<Tuple<string, string>>();
+        }
+    }
+
+    /// <summary>
+    /// A JSON string array under the key; an empty value or bad JSON gives an empty array.
+    /// </summary>
+    private async Task<string[]> GetStringArray(string key, string defaultValue)
+    {
+        var raw = await _configManager.GetValue(key, defaultValue);
+        try
+        {
+            return string.IsNullOrWhiteSpace(raw)
+                ? Array.Empty<string>()
+                : JsonConvert.DeserializeObject<string[]>(raw) ?? Array.Empty<string>();
+        }
+        catch (Exception ex)
+        {
+            _log.LogError("Failed to parse {0} - {1}", key, ex);
+            return Array.Empty<string>();
+        }
+    }
 }

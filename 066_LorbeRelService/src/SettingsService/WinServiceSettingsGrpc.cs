@@ -4,7 +4,6 @@ using Melranex.Communication.Ipc.Annotations;
 using LorbeRel.Core.Interfaces.WindowsRegistry;
 using LorbeRel.Service.Contracts.Interfaces.InternetKillSwitch;
 using LorbeRel.Service.Contracts.Interfaces.Security;
-using LorbeRel.Service.Contracts.Settings;
 using LorbeRel.Service.FeatureConfig;
 using LorbeRel.Service.KillSwitch;
 using LorbeRel.Service.LocalNetworking;
@@ -145,20 +144,59 @@ namespace LorbeRel.Service.SettingsService
         /// <inheritdoc/>
         public async Task<bool> IsLeakBlockEnabled()
         {
-            return await Task.FromResult(_leakGuard.CheckLeakBlockEnabled());
+            return await Task.FromResult(_leakGuard.IsLeakBlockEnabled());
         }
 
         /// <inheritdoc/>
-        public async Task ToggleInternetUsingLeakBlock(bool enable)
+        public async Task<bool> ToggleInternetUsingLeakBlock(bool enable)
         {
             if (enable)
             {
-                _leakGuard.DisableNDivertLeakBlock();
+                return _leakGuard.DisableNDivertLeakBlock();
             }
             else
             {
                 await _leakGuard.ReapplyLeakProtection();
+                return _leakGuard.IsLeakBlockEnabled();
             }
+        }
+
+        /// <inheritdoc/>
+        public Task ApplyStoredKillSwitchSettings(string[] whitelistApps)
+        {
+            return _internetKillSwitchSettingsManager.SetInternetKillSwitch(ProxyContractsMapper.Map(new InternetKillSwitchSettingsProxy
+            {
+                Enabled = _settings.GetInternetKillSwitchSettings().IsEnabled,
+                WhitelistApps = whitelistApps
+            }));
+        }
+
+        /// <inheritdoc/>
+        public Task SetUserId(int userId)
+        {
+            _settings.UserId = userId;
+            return Task.CompletedTask;
+        }
+
+        /// <inheritdoc/>
+        public Task SetMeshnetWindowsMultiUserTurnOffEnabled(bool meshnetWindowsMultiUserTurnOffEnabled)
+        {
+            _settings.SetMeshnetWindowsMultiUserTurnOffEnabled(meshnetWindowsMultiUserTurnOffEnabled);
+            return Task.CompletedTask;
+        }
+
+        /// <inheritdoc/>
+        public Task SetPostQuantumCryptographyEnabled(bool postQuantumCryptographyEnabled)
+        {
+            _settings.SetPostQuantumCryptographyEnabled(postQuantumCryptographyEnabled);
+            return Task.CompletedTask;
+        }
+
+        /// <inheritdoc/>
+        public Task RemoveAppStartScheduledTask()
+        {
+            // No part names the app-start scheduled task, so there is nothing to remove here.
+            return Task.CompletedTask;
         }
     }
 }

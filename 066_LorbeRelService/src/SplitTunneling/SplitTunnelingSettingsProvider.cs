@@ -43,20 +43,20 @@ public class SplitTunnelingSettingsProvider : ISplitTunnelingSettingsProvider
 
     public SplitTunnelingSettings CreateSplitTunnelingLiberationSettings(
         NetworkAdapterInformation lastMainAdapterInfo,
-        Service.Contracts.Models.Settings.SplitTunnelingSettings serviceSettings,
+        Contracts.Models.Settings.SplitTunnelingSettings serviceSettings,
         LibVPN.AssignedIpInformation assignedIpInformation)
     {
         var newVpnIpAddressConfiguration =
-        new BrareVan.Liberation.PacketDivert.Models.IpAddressConfiguration(
-            assignedIpInformation.Ipv4IpAddress,
-            assignedIpInformation.Ipv6IpAddress);
+        new IpAddressConfiguration(
+            assignedIpInformation.Ipv4Address,
+            assignedIpInformation.Ipv6Address);
 
-        var serviceSplitTunnelingMode = serviceSettings.ServiceSplitTunnelingMode;
+        var serviceSplitTunnelingMode = SplitTunnelingMapper.Map(serviceSettings.Mode);
 
         var includedApps = GetIncludedApps(serviceSettings);
 
         var lastMainNetworkAdapterIPConfiguration =
-            new BrareVan.Liberation.PacketDivert.Models.IpAddressConfiguration(
+            new IpAddressConfiguration(
                 lastMainAdapterInfo.Ipv4Address,
                 lastMainAdapterInfo.Ipv6Address);
 
@@ -80,7 +80,7 @@ public class SplitTunnelingSettingsProvider : ISplitTunnelingSettingsProvider
     /// <summary>
     /// Apps whose files no longer exist are dropped before the required extras are appended.
     /// </summary>
-    private IEnumerable<AppInfo> GetIncludedApps(Service.Contracts.Models.Settings.SplitTunnelingSettings serviceSettings)
+    private IEnumerable<AppInfo> GetIncludedApps(Contracts.Models.Settings.SplitTunnelingSettings serviceSettings)
     {
         var userSelectedApps = serviceSettings.Apps.Select(s => new AppInfo(s.Path, s.Name, s.StartupArgs, SplitTunnelingMapper.Map(s.AppType)))
             .Where(x => _fileIO.Exists(x.Path)).ToList();
@@ -92,9 +92,9 @@ public class SplitTunnelingSettingsProvider : ISplitTunnelingSettingsProvider
     /// Only EnableSelective mode adds the DNS client service. In other modes the list stays as the
     /// user picked it. Every failure here is logged and skipped rather than thrown.
     /// </summary>
-    private void SplitAdditionalRequiredApps(Service.Contracts.Models.Settings.SplitTunnelingSettings serviceSettings, List<AppInfo> userSelectedApps)
+    private void SplitAdditionalRequiredApps(Contracts.Models.Settings.SplitTunnelingSettings serviceSettings, List<AppInfo> userSelectedApps)
     {
-        if (serviceSettings.ServiceSplitTunnelingMode != ServiceSplitTunnelingMode.EnableSelective)
+        if (serviceSettings.Mode != ServiceSplitTunnelingMode.VpnEnabledForApps)
         {
             return;
         }

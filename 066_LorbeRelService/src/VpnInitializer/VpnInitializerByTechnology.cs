@@ -1,6 +1,8 @@
 using System.Threading.Tasks;
 using Liberation.Vpn.VPN;
 using LorbeRel.Core.Models.Vpn;
+using LorbeRel.Core.Extensions;
+using LorbeRel.Core.Vpn;
 
 namespace LorbeRel.Service.VpnInitializer
 {
@@ -20,7 +22,7 @@ namespace LorbeRel.Service.VpnInitializer
         /// </summary>
         public Task Initialize(VpnProtocol vpnProtocol)
         {
-            return _vpnConnectionManager.UpdateActiveVpnConnectionManager(VpnProtocolExtensions.VpnProtocolToVpnTechnologyDescription(vpnProtocol));
+            return _vpnConnectionManager.UpdateActiveVpnConnectionManager(VpnTechnologyExtensions.VpnTechnologyFromProtocol(vpnProtocol)?.GetDescription());
         }
     }
 }

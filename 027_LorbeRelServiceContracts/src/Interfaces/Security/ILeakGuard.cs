@@ -21,5 +21,7 @@ namespace LorbeRel.Service.Contracts.Interfaces.Security
         bool DisableNDivertLeakBlock();
 
         bool IsLeakBlockEnabled();
+
+        void ChangeUserConnectionPreference(bool userRequestedDisconnect);
     }
 }

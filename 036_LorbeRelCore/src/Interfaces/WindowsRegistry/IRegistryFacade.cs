@@ -16,4 +16,8 @@ public interface IRegistryFacade
     /// Registers an executable with arguments to run once at the next startup.
     /// </summary>
     void SafeRegisterRunOnceExecutable(string executablePath, string arguments);
+    /// <summary>
+    /// Records whether the user allows anonymous diagnostics data.
+    /// </summary>
+    void SetDiagnosticsConsent(bool consent);
 }

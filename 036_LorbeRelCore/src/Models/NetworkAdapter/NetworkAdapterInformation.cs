@@ -18,4 +18,10 @@ public record NetworkAdapterInformation(
     IPAddress Network,
     NetworkInterfaceType Type,
     OperationalStatus Status,
-    Guid Guid);
+    Guid Guid)
+{
+    /// <summary>
+    /// The adapter's IPv6 address; null unless the reader fills it.
+    /// </summary>
+    public IPAddress? Ipv6Address { get; init; }
+}

@@ -12,7 +12,6 @@ using LorbeRel.FeatureConfig;
 using LorbeRel.Infrastructure.Settings;
 using LorbeRel.Service.Analytics;
 using LorbeRel.Service.Contracts.Interfaces.InternetKillSwitch;
-using LorbeRel.Service.Contracts.Interfaces.Settings;
 using LorbeRel.Service.InternetKillSwitch;
 using LorbeRel.Service.KillSwitch;
 using LorbeRel.Service.LocalNetworking;

@@ -44,15 +44,16 @@ namespace LorbeRel.Service.Settings.Storage
 
                 return new ServiceSettings
                 {
-                    KillSwitchSettings = new KillSwitchSettings(section.IsKillSwitchEnabled, Map(section.KillSwitchApps)),
-                    InternetKillSwitchSettings = new InternetKillSwitchSettings(section.IsInternetKillSwitchEnabled,
-                        Map(section.InternetKillSwitchWhitelistApps), section.InternetKillSwitchInFullMode),
-                    SplitTunnelingSettings = new SplitTunnelingSettings(section.SplitTunnelingEnabled,
-                        section.ServiceSplitTunnelingMode, Map(section.SplitTunnelingApps)),
+                    KillSwitch = new KillSwitchSettings { IsEnabled = section.IsKillSwitchEnabled, Apps = Map(section.KillSwitchApps).ToArray() },
+                    InternetKillSwitch = new InternetKillSwitchSettings { IsEnabled = section.IsInternetKillSwitchEnabled,
+                        WhitelistedApps = Map(section.InternetKillSwitchWhitelistApps).Select(app => new WhitelistedApp(app.Path)).ToArray(), FullMode = section.InternetKillSwitchInFullMode },
+                    SplitTunneling = new SplitTunnelingSettings { IsEnabled = section.SplitTunnelingEnabled,
+                        Mode = section.ServiceSplitTunnelingMode, Apps = Map(section.SplitTunnelingApps).ToArray() },
                     IsLocalNetworkBlockEnabled = section.IsLocalNetworkBlockEnabled,
-                    PeriodicTasksTimes = Map(section.PeriodicTasksTimesCollection),
+                    PeriodicTasksTimes = Map(section.PeriodicTasksTimesCollection).Select(time => new PeriodicTasksTime { Key = time.Key, Timestamp = time.Value }).ToArray(),
                     CanSendAnonymousData = section.CanSendAnonymousData,
-                    UpdateChannel = section.UpdateChannel
+                    UpdateChannel = section.UpdateChannel,
+                    AllowIncomingConnections = section.AllowIncomingConnections
                 };
             }
             catch (ConfigurationException ex)
@@ -81,23 +82,23 @@ namespace LorbeRel.Service.Settings.Storage
                 configuration = LoadOrCreateConfiguration();
                 section = GetOrCreateServiceConfigurationSection(configuration);
 
-                section.IsKillSwitchEnabled = settings.KillSwitchSettings.IsEnabled;
-                section.InternetKillSwitchInFullMode = settings.InternetKillSwitchSettings.FullMode;
-                section.IsInternetKillSwitchEnabled = settings.InternetKillSwitchSettings.IsEnabled;
+                section.IsKillSwitchEnabled = settings.KillSwitch.IsEnabled;
+                section.InternetKillSwitchInFullMode = settings.InternetKillSwitch.FullMode;
+                section.IsInternetKillSwitchEnabled = settings.InternetKillSwitch.IsEnabled;
 
                 // The stored collections are replaced as a whole, so entries removed from the
                 // settings also disappear from the file.
-                section.KillSwitchApps = MapKillSwitchApps(settings.KillSwitchSettings.Apps.ToList());
-                section.InternetKillSwitchWhitelistApps = MapInternetKillSwitchWhitelistApps(settings.InternetKillSwitchSettings.WhitelistApps.ToList());
-                section.SplitTunnelingApps = MapSplitTunnelingApps(settings.SplitTunnelingSettings.Apps.ToList());
-                section.ServiceSplitTunnelingMode = settings.SplitTunnelingSettings.ServiceSplitTunnelingMode;
-                section.SplitTunnelingEnabled = settings.SplitTunnelingSettings.SplitTunnelingEnabled;
+                section.KillSwitchApps = MapKillSwitchApps(settings.KillSwitch.Apps.ToList());
+                section.InternetKillSwitchWhitelistApps = MapInternetKillSwitchWhitelistApps(settings.InternetKillSwitch.WhitelistedApps.Select(app => new AppInfo { Path = app.Path }).ToList());
+                section.SplitTunnelingApps = MapSplitTunnelingApps(settings.SplitTunneling.Apps.ToList());
+                section.ServiceSplitTunnelingMode = settings.SplitTunneling.Mode;
+                section.SplitTunnelingEnabled = settings.SplitTunneling.IsEnabled;
                 section.IsLocalNetworkBlockEnabled = settings.IsLocalNetworkBlockEnabled;
-                section.PeriodicTasksTimesCollection = Map(settings.PeriodicTasksTimes);
+                section.PeriodicTasksTimesCollection = Map(settings.PeriodicTasksTimes.ToDictionary(time => time.Key, time => time.Timestamp));
                 section.CanSendAnonymousData = settings.CanSendAnonymousData;
                 section.UpdateChannel = settings.UpdateChannel;
 
-                section.AllowIncomingConnections = settings.AllowIncomingConnection;
+                section.AllowIncomingConnections = settings.AllowIncomingConnections;
 
                 // A locked section is not written, and the values assigned above are discarded
                 // without an exception.

@@ -24,5 +24,9 @@ namespace Liberation.Vpn.VPN
         public VpnConnection SecondConnection { get; }
         public AssignedIpInformation AssignedIpInformation { get; }
         public bool HasConnectionValue => Connection != null;
+        /// <summary>
+        /// A status that carries the connection being replaced belongs to a reconnect.
+        /// </summary>
+        public bool IsReconnecting => SecondConnection != null;
     }
 }

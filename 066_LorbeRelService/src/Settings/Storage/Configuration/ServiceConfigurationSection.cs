@@ -1,12 +1,9 @@
 using System.Collections.Generic;
 using System;
 using System.Configuration;
-using Melranex.Common.Extensions;
 using LorbeRel.Core.Models.Settings;
 using LorbeRel.Core.SplitTunneling;
-using LorbeRel.Service.Core.Settings.Configuration;
 using LorbeRel.Shared.Extensions;
-using LorbeRel.Shared.Modules;
 
 namespace LorbeRel.Service.Settings.Storage.Configuration
 {
@@ -166,7 +163,7 @@ namespace LorbeRel.Service.Settings.Storage.Configuration
         }
 
         [ConfigurationProperty("serviceSplitTunnelingMode",
-            DefaultValue = ServiceSplitTunnelingMode.Redirect)]
+            DefaultValue = ServiceSplitTunnelingMode.VpnDisabledForApps)]
         public ServiceSplitTunnelingMode ServiceSplitTunnelingMode
         {
             get => (ServiceSplitTunnelingMode)this["serviceSplitTunnelingMode"];

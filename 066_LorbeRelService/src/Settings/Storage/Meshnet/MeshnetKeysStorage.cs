@@ -76,7 +76,7 @@ public class MeshnetKeysStorage : IMeshnetKeysStorage
     {
         try
         {
-            FileUtils.CreateFolderIfNonExisting(_location);
+            FileUtils.CreateFolderIfNonExisting(_location, _fileLogger);
             // The line order here must match the indexes that GetKeys reads.
             var keysToSave = MeshnetEncryption.Encrypt(keys.PrivateKey)
                              + "\r\n" + MeshnetEncryption.Encrypt(keys.PublicKey)

@@ -67,7 +67,7 @@ public class MeshnetMachineUuidStorage : IMeshnetUuidStorage
             {
                 _memoryLogger.LogInformation("Saving meshnet machine UUID");
                 _fileLogger.LogInformation("Saving meshnet machine UUID");
-                FileUtils.CreateFolderIfNonExisting(_location);
+                FileUtils.CreateFolderIfNonExisting(_location, _fileLogger);
                 // When encryption fails, an empty string is written and the call still succeeds.
                 File.WriteAllText(_location, MeshnetEncryption.Encrypt(key));
                 return;
