@@ -79,4 +79,41 @@ public class LorbeRelServiceFeatureConfig : ILorbeRelServiceFeatureConfig
     {
         return await _featureConfig.GetValue(FeatureConfigConsts.MeshnetIsUsingIpcCommChannel, ct, false);
     }
+
+    // snet: the service's tunnel and meshnet switches, by the keys and defaults of the
+    // FeatureConfig/Configs generation of this class.
+    public async Task<bool> UseTelioFallbackFromAssembly(CancellationToken ct = default)
+    {
+        return await _featureConfig.GetValue<bool>("TelioFilesFallbackFromAssembly", ct, true);
+    }
+
+    public async Task<bool> UseTelioLana(CancellationToken ct = default)
+    {
+        return await _featureConfig.GetValue<bool>("TelioUseLana", ct, true);
+    }
+
+    public async Task<bool> UseTelioNurse(CancellationToken ct = default)
+    {
+        return await _featureConfig.GetValue<bool>("TelioUseNurse", ct, true);
+    }
+
+    public async Task<bool> UseTelioNurseQoSAnalytics(CancellationToken ct = default)
+    {
+        return await _featureConfig.GetValue<bool>("TelioUseNurseQoSAnalytics", ct, true);
+    }
+
+    public async Task<bool> UseMeshnetTelioDirectRoute(CancellationToken ct = default)
+    {
+        return await _featureConfig.GetValue<bool>("TelioMeshnetDirectRouteEnabled", ct, true);
+    }
+
+    public async Task<bool> IsTPAvWhiteListingEnabled(CancellationToken ct = default)
+    {
+        return await _featureConfig.GetValue<bool>("ThreatProtectionAvWhiteListingEnabled", ct, false);
+    }
+
+    public async Task<bool> IsNewMachineUUIDLogicEnabled(CancellationToken ct = default)
+    {
+        return await _featureConfig.GetValue<bool>("NewMachineUUIDLogicEnabled", ct, true);
+    }
 }

@@ -181,19 +181,22 @@ namespace Liberation.Network.Firewall
             return result;
         }
 
-        public void RemoveDalroFenListenerBlock(string dalroFenListenerProcessImageFileName, IList<Exception> exceptions)
+        public int RemoveDalroFenListenerBlock(string dalroFenListenerProcessImageFileName, IList<Exception> exceptions)
         {
+            var removed = 0;
             foreach (var firewall in _proxy)
             {
                 try
                 {
-                    firewall.RemoveDalroFenListenerBlock(dalroFenListenerProcessImageFileName);
+                    removed += firewall.RemoveDalroFenListenerBlock(dalroFenListenerProcessImageFileName);
                 }
                 catch (Exception ex)
                 {
                     exceptions.Add(ex);
                 }
             }
+
+            return removed;
         }
 
         /// <summary>

@@ -24,7 +24,7 @@ namespace Liberation.Network.Firewall
 
     bool IsDalroFenListenerBlocked(String dalroFenListenerProcessImageFileName);
 
-    void RemoveDalroFenListenerBlock(String dalroFenListenerProcessImageFileName);
+    int RemoveDalroFenListenerBlock(String dalroFenListenerProcessImageFileName);
 
     /// <summary>
     /// Must be called before AllowDalroFenListener, which takes no executable path itself.

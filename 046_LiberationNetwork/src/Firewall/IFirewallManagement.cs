@@ -20,7 +20,7 @@ namespace Liberation.Network.Firewall
 
     bool IsDalroFenListenerBlocked(String dalroFenListenerProcessImageFileName, IList<Exception> exceptions);
 
-    void RemoveDalroFenListenerBlock(String dalroFenListenerProcessImageFileName, IList<Exception> exceptions);
+    int RemoveDalroFenListenerBlock(String dalroFenListenerProcessImageFileName, IList<Exception> exceptions);
 
     /// <summary>
     /// The only member without an exceptions list, so it has no failure to collect.

@@ -245,9 +245,7 @@ namespace Liberation.Network.Firewall
         /// </summary>
         public bool IsDalroFenListenerBlocked(string dalroFenListenerProcessImageFileName) => false;
 
-        public void RemoveDalroFenListenerBlock(string dalroFenListenerProcessImageFileName)
-        {
-        }
+        public int RemoveDalroFenListenerBlock(string dalroFenListenerProcessImageFileName) => 0;
 
         // WFP
         public void SetDalroFenListenerProcess(string dalroFenListenerProcessImageFileName)

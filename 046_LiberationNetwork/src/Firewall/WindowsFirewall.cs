@@ -292,7 +292,7 @@ namespace Liberation.Network.Firewall
             return false;
         }
 
-        public void RemoveDalroFenListenerBlock(string dalroFenListenerProcessImageFileName)
+        public int RemoveDalroFenListenerBlock(string dalroFenListenerProcessImageFileName)
         {
             SortedSet<string> rulesToDelete = new SortedSet<string>();
             INetFwPolicy2 fwPolicy = (INetFwPolicy2) Activator.CreateInstance(Type.GetTypeFromProgID("HNetCfg.FwPolicy2"))!;
@@ -310,6 +310,8 @@ namespace Liberation.Network.Firewall
             {
                 DeleteFirewallRulesByName(ruleName);
             }
+
+            return rulesToDelete.Count;
         }
 
         public void SetDalroFenListenerProcess(string dalroFenListenerProcessImageFileName)

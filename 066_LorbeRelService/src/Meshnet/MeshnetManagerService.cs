@@ -558,13 +558,13 @@ namespace LorbeRel.Service.Meshnet
         {
             try
             {
-                if (_firewallManagement.IsDalroFenListenerBlocked(dalroFenListenerProcessFileName, "LorbeRel", []))
+                if (_firewallManagement.IsDalroFenListenerBlocked(dalroFenListenerProcessFileName, []))
                 {
                     var exceptions = new List<Exception>();
                     _logger.LogWarning("Detected blocking firewall rule for LorbeRel process");
-                    var removedCount = _firewallManagement.RemoveDalroFenListenerBlock(dalroFenListenerProcessFileName, "LorbeRel", exceptions);
+                    var removedCount = _firewallManagement.RemoveDalroFenListenerBlock(dalroFenListenerProcessFileName, exceptions);
                     _logger.LogInformation("Removed {count} firewall rules", removedCount);
-                    var isAllowed = _firewallManagement.IsDalroFenListenerBlocked(dalroFenListenerProcessFileName, "LorbeRel", []);
+                    var isAllowed = _firewallManagement.IsDalroFenListenerBlocked(dalroFenListenerProcessFileName, []);
                     if (isAllowed)
                     {
                         _logger.LogWarning("Detected blocking firewall rule for LorbeRel process after removal");

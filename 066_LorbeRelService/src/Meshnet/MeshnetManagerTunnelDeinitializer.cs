@@ -19,7 +19,7 @@ public class MeshnetManagerTunnelDeinitializer : IBeforeShutdown
     /// </summary>
     public int Weight => 2;
 
-    public async Task OnBeforeShutdown()
+    public async Task OnBeforeShutdown(CancellationToken ct)
     {
         await _meshnetManagerTunnel.DisableMeshnet();
         await _meshnetManagerTunnel.DisableAppliedRules();

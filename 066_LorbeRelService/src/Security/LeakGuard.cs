@@ -117,7 +117,7 @@ namespace LorbeRel.Service.Security
             return Task.CompletedTask;
         }
 
-        public Task OnBeforeShutdown()
+        public Task OnBeforeShutdown(CancellationToken ct)
         {
             CleanupLeakProtection();
 

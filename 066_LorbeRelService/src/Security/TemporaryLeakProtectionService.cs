@@ -82,7 +82,7 @@ namespace LorbeRel.Service.Security
             }
         }
 
-        public Task OnBeforeShutdown()
+        public Task OnBeforeShutdown(CancellationToken ct)
         {
             DisableTemporaryLeakProtection();
             return Task.CompletedTask;

@@ -28,4 +28,9 @@ public sealed class ThreatProtectionGrpc : IGrpcService<IThreatProtectionGrpc>,
     {
         await Task.Run(_service.StopService);
     }
+
+    public async Task<bool> IsRunning()
+    {
+        return await Task.Run(_service.IsRunning);
+    }
 }

@@ -40,7 +40,7 @@ public class ThreatProtectionWFPControl : IThreatProtectionWFPControl, IBeforeSh
     /// The packet-divert whitelist rule is left as it is here; only the Windows Firewall AV rules
     /// are removed.
     /// </summary>
-    public Task OnBeforeShutdown()
+    public Task OnBeforeShutdown(CancellationToken ct)
     {
         RemoveWFPRuleForAVs();
         return Task.CompletedTask;

@@ -52,11 +52,11 @@ public class ThreatProtectionWinDivertControl : IThreatProtectionWinDivertContro
         var detected = DetectWinDivert();
         switch (detected)
         {
-            case WinDivertType.LorbeRel:
+            case WinDivertType.MelranexWinDivert:
                 RemoveMelranexWinDivert();
                 break;
 
-            case WinDivertType.Unknown:
+            case WinDivertType.UnknownWinDivert:
                 var exception = Consts.UnknownWinDivertRemoveMessage;
                 _crashReporting.SendException(new WinDivertException(exception), true, true);
                 _logger.Warn(exception);

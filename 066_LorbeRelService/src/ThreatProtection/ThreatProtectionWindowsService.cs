@@ -113,6 +113,14 @@ public class ThreatProtectionWindowsService : IThreatProtectionWindowsService
     }
 
     /// <summary>
+    /// A missing service counts as not running.
+    /// </summary>
+    public bool IsRunning()
+    {
+        return FindThreatProtectionService()?.Status == ServiceControllerStatus.Running;
+    }
+
+    /// <summary>
     /// A missing service is not an error. Uninstall exceptions are logged at debug level and
     /// swallowed.
     /// </summary>

@@ -15,4 +15,18 @@ public interface ILorbeRelServiceFeatureConfig
     Task<bool> IsGrpcMeshnetIpcEnabled(CancellationToken ct = default);
 
     Task<bool> TcpConnectionKillerEnabled(CancellationToken ct = default);
+
+    Task<bool> UseTelioFallbackFromAssembly(CancellationToken ct = default);
+
+    Task<bool> UseTelioLana(CancellationToken ct = default);
+
+    Task<bool> UseTelioNurse(CancellationToken ct = default);
+
+    Task<bool> UseTelioNurseQoSAnalytics(CancellationToken ct = default);
+
+    Task<bool> UseMeshnetTelioDirectRoute(CancellationToken ct = default);
+
+    Task<bool> IsTPAvWhiteListingEnabled(CancellationToken ct = default);
+
+    Task<bool> IsNewMachineUUIDLogicEnabled(CancellationToken ct = default);
 }

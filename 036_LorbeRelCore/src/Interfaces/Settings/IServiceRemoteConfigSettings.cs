@@ -30,5 +30,18 @@ namespace LorbeRel.Core.Interfaces.Settings
         Task<string[]> GetKnownDateFormats();
         Task<string[]> GetKnownTimeFormats();
         Task<Tuple<string, string>[]> GetKnownMiddayDesignators();
+
+        /// <summary>
+        /// The tunnel library's remotely tuned values.
+        /// </summary>
+        Task<int> GetTelioInitialHeartbeatInterval();
+        Task<int> GetTelioHeartbeatInterval();
+        Task<int> GetTelioDerpTcpKeepAliveValue();
+        Task<int> GetTelioDerpKeepAliveValue();
+        Task<int> GetTelioWireguardProxyingKeepAliveValue();
+        Task<int> GetTelioWireguardStunKeepAliveValue();
+        Task<int> GetTelioWireguardDirectKeepAliveValue();
+        Task<bool> GetTelioDerpEnablePoolingValue();
+        Task<int> GetTelioNoNetRttTimeoutSeconds();
     }
 }

@@ -9,4 +9,5 @@ public interface IAnalyticsServiceSettingsProvider
     string AnalyticsServiceDatabasePath { get; }
     string AnalyticsFolderPath { get; }
     string Fingerprint { get; }
+    bool CanSendAnonymousData { get; }
 }

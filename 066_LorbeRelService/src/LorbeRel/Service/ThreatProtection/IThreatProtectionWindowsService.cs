@@ -8,4 +8,6 @@ public interface IThreatProtectionWindowsService
     void StartService(string version = "");
 
     void StopService();
+
+    bool IsRunning();
 }
