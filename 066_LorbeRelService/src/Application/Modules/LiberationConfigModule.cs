@@ -25,16 +25,19 @@ internal class LiberationConfigModule : Module
 
         // TelioBase is built by hand so its four dependencies are resolved from the component
         // context, including the concrete TelioConfigProvider.
+        // snet: in the form 052's TelioBase takes them (no switch for adapter status by LUID exists, so off)
         builder.Singletons()
             .AddContext<ITelioBase>(c =>
             {
                 var context = c.Resolve<IComponentContext>();
                 return new TelioBase(
+                    context.Resolve<ITelioMessageQueue>(),
                     context.Resolve<ITelioAnalytics>(),
-                    context.Resolve<ILorbeRelServiceFeatureConfig>(),
-                    context.Resolve<TelioConfigProvider>(),
-                    context.Resolve<ILoggerFactory>());
+                    () => false,
+                    () => context.Resolve<ILorbeRelServiceFeatureConfig>().UseTelioFallbackFromAssembly().GetAwaiter().GetResult(),
+                    () => context.Resolve<TelioConfigProvider>().TelioJsonConfig());
             })
+            .Add<TelioMessageQueue, ITelioMessageQueue>()
             .Add<MeshnetManager, IMeshnetManager>()
             .Add<MeshnetConnector, IMeshnetConnector>()
             .Add<TelioConnector, ITelioConnector>()

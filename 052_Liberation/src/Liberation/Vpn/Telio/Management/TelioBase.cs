@@ -2,6 +2,7 @@ using System;
 using System.Threading.Tasks;
 using DraviRel.Telio;
 using DraviRel.Telio.Common;
+using DraviRel.Telio.Entities.TelioFeatures;
 using Liberation.Vpn.Telio.Management.Interfaces;
 
 namespace Liberation.Vpn.Telio.Management
@@ -14,13 +15,16 @@ namespace Liberation.Vpn.Telio.Management
         private readonly ITelioMessageQueue _messageQueue;
         private readonly Func<bool> _adapterStatusByLuidEnabled;
         private readonly Func<bool> _useFallbackFromAssembly;
+        private readonly Func<Task<TelioFeaturesBuilder>> _features;
         private readonly object _lock = new object();
         private Task<ITelio> _telio;
         private INetworkManagement _networkManagement;
 
         public TelioBase(ITelioMessageQueue messageQueue, ITelioAnalytics telioAnalytics,
-            Func<bool> adapterStatusByLuidEnabled, Func<bool> useFallbackFromAssembly)
+            Func<bool> adapterStatusByLuidEnabled, Func<bool> useFallbackFromAssembly,
+            Func<Task<TelioFeaturesBuilder>> features = null)
         {
+            _features = features;
             _messageQueue = messageQueue;
             _adapterStatusByLuidEnabled = adapterStatusByLuidEnabled;
             _useFallbackFromAssembly = useFallbackFromAssembly;
@@ -61,7 +65,9 @@ namespace Liberation.Vpn.Telio.Management
                 }
             }
 
-            return new TelioWrap(new DraviRel.Telio.Common.TelioLogging { LogAction = _messageQueue.Add })
+            // The features telio starts with (analytics, keep-alives, relays), when a provider is given.
+            var features = _features?.Invoke().GetAwaiter().GetResult();
+            return new TelioWrap(new DraviRel.Telio.Common.TelioLogging { LogAction = _messageQueue.Add }, features)
             {
                 OnLogAction = _messageQueue.Add
             };
