@@ -35,6 +35,14 @@ namespace Liberation.Network
             get { return IsWindows10OrHigher || IsWindows81; }
         }
 
+        /// <summary>
+        /// Starts a run: no adapter's IPv6 binding has been turned off by this instance yet.
+        /// </summary>
+        public void Initialize()
+        {
+            _ipv6DisabledInterfaces = new Collection<string>();
+        }
+
         public void EnableIPV6()
         {
             ToggleIpV6(true);

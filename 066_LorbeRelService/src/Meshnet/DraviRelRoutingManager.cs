@@ -9,8 +9,7 @@ using MediatR;
 using Microsoft.Extensions.Logging;
 using BrareVan.LorbeRel.Connection.Contracts;
 using BrareVan.LorbeRel.Connection.Contracts.Interfaces;
-using BrareVan.LorbeRel.Connection.Contracts.Notifications;
-using BrareVan.LorbeRel.Connection.Contracts.Requests;
+using LorbeRel.Core.Models.VpnProxy;
 using LorbeRel.Core.Common;
 using LorbeRel.Core.Interfaces.Messaging;
 using LorbeRel.Nat.Entities;
@@ -86,7 +85,7 @@ public class DraviRelRoutingManager : IDraviRelRoutingManager,
         // Options are set after Start, so they apply to the running instance.
         _natBuilder.Options.ShouldAcceptAllClients = false;
         _natBuilder.Options.DoLogPacket = (iface, packet) => false;
-        _natBuilder.EnableAdapterRouting((await _telioBase.GetDeviceIndex()).ToString());
+        _natBuilder.EnableAdapterRouting((await (await _telioBase.Telio).GetDeviceIndex()).ToString());
 
         // The handlers read the properties at event time, so handlers assigned later by the tunnel
         // still fire.
@@ -161,7 +160,7 @@ public class DraviRelRoutingManager : IDraviRelRoutingManager,
             return;
         }
 
-        if (notification.ConnectionProtocol == BrareVan.LorbeRel.Connection.Contracts.Enums.VpnProtocol.valsalia)
+        if (notification.ConnectionProtocol == VpnProtocolProxy.ValsaLiaUdp)
         {
             NatConfiguration?.SetTargetDevice(TargetDevice.Valsalia);
             return;
@@ -174,10 +173,10 @@ public class DraviRelRoutingManager : IDraviRelRoutingManager,
     {
         if (_vpnConnectionManager.VpnStatus.State == Liberation.Vpn.VPN.VpnState.Connected)
         {
-            // Assumes the connection Tag holds a ConnectionRequest whenever the state is
-            // Connected; any other type throws InvalidCastException.
-            return ((ConnectionRequest)_vpnConnectionManager.VpnStatus.Connection.Tag).VpnProtocol ==
-                   BrareVan.LorbeRel.Connection.Contracts.Enums.VpnProtocol.valsalia
+            // Assumes the connection Tag holds the VpnConnectionProxy the connect request set whenever
+            // the state is Connected; any other type throws InvalidCastException.
+            return ((VpnConnectionProxy)_vpnConnectionManager.VpnStatus.Connection.Tag).VpnProtocol ==
+                   VpnProtocolProxy.ValsaLiaUdp
                 ? TargetDevice.Valsalia
                 : TargetDevice.Openvpn;
         }

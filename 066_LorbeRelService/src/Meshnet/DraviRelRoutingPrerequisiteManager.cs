@@ -37,7 +37,7 @@ public class DraviRelRoutingPrerequisiteManager : IDraviRelRoutingPrerequisiteMa
         {
             StopService(WindowsRoutingServiceName);
             // Writes 0 to IpEnableRouter; the service is stopped before this write.
-            _ = _windowsRegistryManager.SetLocalMachineRegistryValue(RoutingRegistryKey, RoutingRegistryValue, 0, RegistryValueKind.Unknown);
+            _windowsRegistryManager.SetLocalMachineRegistryValue(RoutingRegistryKey, RoutingRegistryValue, 0);
         }
         catch (Exception exception)
         {

@@ -82,6 +82,12 @@ namespace LorbeRel.Service.Meshnet
             return generated;
         }
 
+        public async Task<bool> ValidKeysExists(int userId)
+        {
+            var storedKeys = await _storage.GetKeys();
+            return storedKeys is not null && ValidateKeys(storedKeys, userId);
+        }
+
         private bool ValidateKeys(MeshnetKeys meshnetKeys, int userId)
         {
             var result = meshnetKeys.UserId.Equals(userId);

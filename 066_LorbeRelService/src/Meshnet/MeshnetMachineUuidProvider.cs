@@ -4,6 +4,7 @@ using LorbeRel.Core.Errors;
 using LorbeRel.Core.Interfaces.ErrorHandling;
 using LorbeRel.Core.Interfaces.FeatureConfig;
 using LorbeRel.Core.Interfaces.Meshnet;
+using LorbeRel.Core.Models.Meshnet;
 using Liberation.OS;
 using System;
 using System.Linq;
@@ -34,7 +35,7 @@ namespace LorbeRel.Service.Meshnet
             _log = log;
         }
 
-        public async Task<string> GetMachineUuid()
+        public async Task<string> GetMachineUuid(MeshnetMachineUuidVersion version)
         {
             var savedDeviceId = _uuidStorage.GetMachineUuid();
             if (IsDeviceIDValid(savedDeviceId))
@@ -42,9 +43,35 @@ namespace LorbeRel.Service.Meshnet
                 return await Task.FromResult(savedDeviceId!);
             }
 
+            return await GenerateAndSaveMachineUuid(version);
+        }
+
+        /// <summary>
+        /// Makes the id for the version anew and saves it over the stored one.
+        /// </summary>
+        public void SaveMachineUuid(MeshnetMachineUuidVersion version)
+        {
+            GenerateAndSaveMachineUuid(version).GetAwaiter().GetResult();
+        }
+
+        /// <summary>
+        /// The stored id, or empty when none is stored.
+        /// </summary>
+        public Task<string> GetSavedUniqueMachineIdentifier()
+        {
+            var savedDeviceId = _uuidStorage.GetMachineUuid();
+            return Task.FromResult(IsDeviceIDValid(savedDeviceId) ? savedDeviceId! : string.Empty);
+        }
+
+        /// <summary>
+        /// V2 is the hardware-based id; V1 uses it only when the feature is on. Then the registry
+        /// machine GUID, then a random GUID.
+        /// </summary>
+        private async Task<string> GenerateAndSaveMachineUuid(MeshnetMachineUuidVersion version)
+        {
             // Only reached when the stored id is missing or invalid, so turning the feature on
             // does not change an id already saved.
-            if (await _featureConfig.IsNewMachineUUIDLogicEnabled())
+            if (version == MeshnetMachineUuidVersion.V2 || await _featureConfig.IsNewMachineUUIDLogicEnabled())
             {
                 string generatedDeviceId = GenerateUuidFromHardware();
 

@@ -49,6 +49,7 @@ namespace LorbeRel.Service.Meshnet
         private readonly LorbeRel.Core.Concurrency.AsyncLock _asyncLock = new();
         private readonly Dictionary<string, VpnState> _vpnCachedState = new();
         private string _dalroFenListenerProcessFileName;
+        private readonly Lazy<byte[]> _machineSecretKey = new(() => System.Security.Cryptography.RandomNumberGenerator.GetBytes(32));
         public string MeshnetDeviceIP { get; private set; } = string.Empty;
 
         public MeshnetManagerService(
@@ -121,8 +122,9 @@ namespace LorbeRel.Service.Meshnet
             }
         }
 
-        public async Task<MeshnetReturnStatus> EnableMeshnet(int activeUserId, string meshnetDeviceIP)
+        public async Task<MeshnetReturnStatus> EnableMeshnet(int activeUserId, string meshnetDeviceIP, bool needToDelayStartup, string currentWindowsUsers)
         {
+            _logger.LogInformation("Enable meshnet requested (delay startup: {needToDelayStartup}, Windows users: {currentWindowsUsers})", needToDelayStartup, currentWindowsUsers);
             MeshnetDeviceIP = meshnetDeviceIP;
             string privateKey = await _keyProvider.GetPrivateKey(activeUserId);
 
@@ -368,11 +370,11 @@ namespace LorbeRel.Service.Meshnet
             }
         }
 
-        public async Task<string> GetMachineUUID()
+        public async Task<string> GetMachineUUID(MeshnetMachineUuidVersion version)
         {
             try
             {
-                return await _machineUuidProvider.GetMachineUuid();
+                return await _machineUuidProvider.GetMachineUuid(version);
             }
             catch (Exception exception)
             {
@@ -381,6 +383,59 @@ namespace LorbeRel.Service.Meshnet
                 return string.Empty;
             }
         }
+
+        public async Task SaveMachineUuid(MeshnetMachineUuidVersion version)
+        {
+            try
+            {
+                _machineUuidProvider.SaveMachineUuid(version);
+            }
+            catch (Exception exception)
+            {
+                _logger.LogError(exception, "Failed to save Meshnet machine UUID.");
+                await _crashReporting.SendException(new MeshnetException(MeshnetExceptionType.Error, $"Failed to save Meshnet machine UUID: {exception.Message}", exception));
+            }
+        }
+
+        public async Task<string> GetSavedUniqueMachineIdentifier()
+        {
+            try
+            {
+                return await _machineUuidProvider.GetSavedUniqueMachineIdentifier();
+            }
+            catch (Exception exception)
+            {
+                _logger.LogError(exception, "Failed to read the saved Meshnet machine UUID.");
+                await _crashReporting.SendException(new MeshnetException(MeshnetExceptionType.Error, $"Failed to read the saved Meshnet machine UUID: {exception.Message}", exception));
+                return string.Empty;
+            }
+        }
+
+        /// <summary>
+        /// The key signing this machine's deep links: random, made once per service run.
+        /// </summary>
+        public Task<byte[]> GetMachineSecretKey() => Task.FromResult(_machineSecretKey.Value);
+
+        public Task<bool> ValidKeysExists(int userId) => _keyProvider.ValidKeysExists(userId);
+
+        /// <summary>
+        /// Makes and stores a new key pair for the user; answers its public key, or empty on failure.
+        /// </summary>
+        public async Task<string> GenerateKeys(int userId)
+        {
+            try
+            {
+                return (await _keyProvider.GenerateKeys(userId)).PublicKey;
+            }
+            catch (Exception exception)
+            {
+                _logger.LogError(exception, "Failed to generate Meshnet keys.");
+                await _crashReporting.SendException(new MeshnetException(MeshnetExceptionType.Error, $"Failed to generate Meshnet keys: {exception.Message}", exception));
+                return string.Empty;
+            }
+        }
+
+        public Task<string[]> GetWindowsLoggedInUsers() => Task.Run(WindowsLoggedInUsers.Get);
 
         public async Task CleanupKeys()
         {

@@ -2,9 +2,6 @@ using System.Net;
 using System.Threading.Tasks;
 using Liberation.Vpn.Meshnet;
 using Microsoft.Extensions.Logging;
-using BrareVan.Communication.Common;
-using BrareVan.Communication.Common.Authentication;
-using BrareVan.Communication.Ipc;
 using Melranex.Communication.Ipc.Annotations;
 using Melranex.Communication.Ipc.Discovery;
 using LorbeRel.Core.Meshnet;
@@ -62,15 +59,32 @@ public class MeshnetManagerTunnel : IGrpcService<IMeshnetManagerTunnelGrpc>, IMe
 
     public Task<byte[]> GetPrivateKey(int activeUserId) => _meshnetManagerService.GetPrivateKey(activeUserId);
 
-    public async Task<MeshnetReturnStatus> EnableMeshnet(int activeUserId, string meshnetDeviceIP) =>
-        await _meshnetManagerService.EnableMeshnet(activeUserId, meshnetDeviceIP);
+    public async Task<MeshnetReturnStatus> EnableMeshnet(int activeUserId, string meshnetDeviceIp, bool needToDelayStartup, string currentWindowsUsers) =>
+        await _meshnetManagerService.EnableMeshnet(activeUserId, meshnetDeviceIp, needToDelayStartup, currentWindowsUsers);
+
+    /// <summary>
+    /// The meshnet leak guard is the temporary leak block with no apps added to the whitelist.
+    /// </summary>
+    public Task EnableMeshnetLeakGuard() => EnableTemporaryLeakProtection([]);
 
     public Task<MeshnetReturnStatus> StartNat() =>
         _meshnetManagerService.StartNat();
 
     public Task<MeshnetReturnStatus> DisableMeshnet() => _meshnetManagerService.DisableMeshnet();
 
-    public Task<string> GetMachineUUID() => _meshnetManagerService.GetMachineUUID();
+    public Task<string> GetMachineUUID(MeshnetMachineUuidVersion version) => _meshnetManagerService.GetMachineUUID(version);
+
+    public Task<byte[]> GetMachineSecretKey() => _meshnetManagerService.GetMachineSecretKey();
+
+    public Task SaveMachineUuid(MeshnetMachineUuidVersion version) => _meshnetManagerService.SaveMachineUuid(version);
+
+    public Task<string> GetSavedUniqueMachineIdentifier() => _meshnetManagerService.GetSavedUniqueMachineIdentifier();
+
+    public Task<bool> ValidKeysExists(int userId) => _meshnetManagerService.ValidKeysExists(userId);
+
+    public Task<string> GenerateKeys(int userId) => _meshnetManagerService.GenerateKeys(userId);
+
+    public Task<string[]> GetWindowsLoggedInUsers() => _meshnetManagerService.GetWindowsLoggedInUsers();
 
     public Task<MeshnetState> GetMeshnetState() => _meshnetManagerService.GetMeshnetState();
 

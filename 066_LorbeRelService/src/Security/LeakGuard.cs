@@ -4,7 +4,6 @@ using System.Diagnostics;
 using System.Threading;
 using System.Threading.Tasks;
 using FendaTo.Core;
-using Liberation.Vpn.Contracts.Restarter;
 using Liberation.Vpn.Meshnet.Enums;
 using Liberation.Vpn.Telio.Meshnet.Interfaces;
 using MediatR;
@@ -15,9 +14,8 @@ using Liberation.Network;
 using Liberation.Network.Firewall;
 using Liberation.PacketDivert;
 using BrareVan.LorbeRel.Connection.Contracts;
-using BrareVan.LorbeRel.Connection.Contracts.Enums;
 using BrareVan.LorbeRel.Connection.Contracts.Interfaces;
-using BrareVan.LorbeRel.Connection.Contracts.Notifications;
+using LorbeRel.Core.Models.VpnProxy;
 using LorbeRel.Core.Common;
 using LorbeRel.Core.Contracts.Interfaces.Startup;
 using LorbeRel.Core.Errors;
@@ -129,7 +127,7 @@ namespace LorbeRel.Service.Security
         /// then teardown. If the hold were checked after teardown, an unintended drop would open
         /// traffic.
         /// </summary>
-        public async Task FixLeaks(VpnStatus status, IVpnConfig vpnConfig)
+        public async Task FixLeaks(VpnStatus status, IVpnConfig vpnConfig, string vpnProviderVersion = "")
         {
             var sw = Stopwatch.StartNew();
             // Compared before _currentVpnConfig is overwritten. With no earlier config this is
@@ -184,7 +182,7 @@ namespace LorbeRel.Service.Security
         /// <summary>
         /// Swallows and reports every failure so that shutdown and teardown can go on.
         /// </summary>
-        public void DisableNDivertLeakBlock()
+        public bool DisableNDivertLeakBlock()
         {
             try
             {
@@ -192,13 +190,18 @@ namespace LorbeRel.Service.Security
                 {
                     _packetDivertManager.DisableLeakBlock();
                 }
+
+                return true;
             }
             catch (Exception e)
             {
                 _logger.LogError(e, "Failed to disable NDivert LeakBlock");
                 _crashReporting.SendException(new LeakGuardException("Failed to disable NDivert LeakBlock", e));
+                return false;
             }
         }
+
+        public bool IsLeakBlockEnabled() => CheckLeakBlockEnabled();
 
         public Task Handle(MeshnetCoreStateChanged notification, CancellationToken cancellationToken)
         {
@@ -223,7 +226,7 @@ namespace LorbeRel.Service.Security
 
         public async Task Handle(OnNetworkStateChanged notification, CancellationToken cancellationToken)
         {
-            bool isLorbeRelProtocol = notification.ConnectionProtocol == VpnProtocol.LorbeRel;
+            bool isLorbeRelProtocol = notification.ConnectionProtocol == VpnProtocolProxy.ValsaLiaUdp;
             // Only this protocol counts here, unlike the meshnet handler, which counts any enabled
             // VPN state.
             bool isLorbeRelEnabled = isLorbeRelProtocol && notification.VPNState.IsEnabled();
@@ -292,11 +295,11 @@ namespace LorbeRel.Service.Security
 
             if (enable)
             {
-                await SafeExecuteAsync<NetworkException>(_networkInterfaces.EnableIPv6);
+                await SafeExecuteAsync<NetworkException>(_networkInterfaces.EnableIPV6);
             }
             else
             {
-                await SafeExecuteAsync<NetworkException>(_networkInterfaces.DisableIPv6);
+                await SafeExecuteAsync<NetworkException>(_networkInterfaces.DisableIPV6);
             }
         }
 

@@ -41,6 +41,11 @@ public class SharedFeatureConfig : FeatureConfigBase, ISharedFeatureConfig
     /// Returns the Task without async/await. A synchronous exception from the helper is therefore
     /// thrown at the call instead of when the task is awaited.
     /// </summary>
+    public Task<bool> IsMultipleAdaptersEnabled(CancellationToken ct = default)
+    {
+        return IsEnabled("IsMultipleAdaptersEnabled", ct, false);
+    }
+
     public Task<bool> IsBugsnagCrashReportingEnabled(CancellationToken ct = default)
     {
         return IsEnabled("IsBugsnagCrashReportingEnabled", ct, true);

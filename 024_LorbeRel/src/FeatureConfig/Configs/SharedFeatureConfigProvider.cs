@@ -43,4 +43,6 @@ public class SharedFeatureConfigProvider : ISharedFeatureConfig
 
     public Task<bool> IsAppCenterCrashReportingEnabled(CancellationToken ct = default) => Task.FromResult(_featureConfig.CurrentValue.IsAppCenterCrashReportingEnabled);
 
+    public Task<bool> IsMultipleAdaptersEnabled(CancellationToken ct = default) => Task.FromResult(_featureConfig.CurrentValue.IsMultipleAdaptersEnabled);
+
 }

@@ -47,6 +47,11 @@ namespace LorbeRel.Service.Contracts.Interfaces.Meshnet
 
         Task<MeshnetReturnStatus> AllowDalroFenListenerPermissions();
 
+        /// <summary>
+        /// The file-sharing listener executable the firewall rules are made for.
+        /// </summary>
+        Task SetDalroFenListenerProcess(string dalroFenListenerProcessFileName);
+
         Task<MeshnetState> GetMeshnetState();
 
         /// <summary>

@@ -33,4 +33,9 @@ public interface ISharedFeatureConfig
     Task<bool> IsFendatoCrashReportingV2Enabled(CancellationToken ct = default);
 
     Task<bool> IsAppCenterCrashReportingEnabled(CancellationToken ct = default);
+
+    /// <summary>
+    /// Whether the leak block lets meshnet's adapter through beside the VPN's.
+    /// </summary>
+    Task<bool> IsMultipleAdaptersEnabled(CancellationToken ct = default);
 }

@@ -16,4 +16,5 @@ public class SharedFeatureConfig
     public bool ParallelDnsQueriesEnabled { get; set; }
     public bool FendatoCrashReportingV2Enabled { get; set; }
     public bool IsAppCenterCrashReportingEnabled { get; set; }
+    public bool IsMultipleAdaptersEnabled { get; set; }
 }

@@ -1,6 +1,7 @@
 using MediatR;
 using LorbeRel.Core.Interfaces.Messaging;
 using Liberation.Vpn.VPN;
+using LorbeRel.Core.Models.VpnProxy;
 
 namespace LorbeRel.Service.VpnService.Notifications
 {
@@ -12,9 +13,15 @@ namespace LorbeRel.Service.VpnService.Notifications
         /// </summary>
         public bool IsVpnOn => VPNState == VpnState.Connected;
 
-        public OnNetworkStateChanged(VpnState vpnState)
+        /// <summary>
+        /// The protocol of the connection whose state changed, when known.
+        /// </summary>
+        public VpnProtocolProxy? ConnectionProtocol { get; }
+
+        public OnNetworkStateChanged(VpnState vpnState, VpnProtocolProxy? connectionProtocol = null)
         {
             VPNState = vpnState;
+            ConnectionProtocol = connectionProtocol;
         }
     }
 }

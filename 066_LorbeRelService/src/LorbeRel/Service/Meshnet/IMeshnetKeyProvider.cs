@@ -1,3 +1,4 @@
+using BrareVan.LorbeRel.LegacyConnection.Common.Meshnet.Models;
 using System.Threading.Tasks;
 
 namespace LorbeRel.Service.Meshnet
@@ -10,6 +11,13 @@ namespace LorbeRel.Service.Meshnet
         Task<string> GetPrivateKey(int userId);
 
         Task<string> GetPublicKey(int userId);
+
+        Task<MeshnetKeyPair> GenerateKeys(int userId);
+
+        /// <summary>
+        /// Whether keys are stored for this user.
+        /// </summary>
+        Task<bool> ValidKeysExists(int userId);
 
         void DeleteKeys();
     }

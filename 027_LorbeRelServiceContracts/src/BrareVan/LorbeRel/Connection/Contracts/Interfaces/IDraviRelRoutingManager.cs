@@ -1,3 +1,4 @@
+using System;
 using System.Net;
 using System.Threading.Tasks;
 
@@ -8,6 +9,13 @@ namespace BrareVan.LorbeRel.Connection.Contracts.Interfaces;
 /// </summary>
 public interface IDraviRelRoutingManager
 {
+    /// <summary>
+    /// A peer started or stopped routing through this device.
+    /// </summary>
+    Action<IPAddress> ClientConnected { get; set; }
+
+    Action<IPAddress> ClientDisconnected { get; set; }
+
     Task StartNat();
 
     void StopNat();
