@@ -9,7 +9,6 @@ using LorbeRel.Core.Interfaces.Meshnet;
 using LorbeRel.Core.Meshnet;
 using LorbeRel.Core.Models.Meshnet;
 using LorbeRel.Core.Models.Meshnet.Contracts;
-using LorbeRel.Core.Notifications;
 using LorbeRel.Infrastructure.Api;
 using LorbeRel.Service.Contracts.Interfaces.Meshnet;
 using LorbeRel.Service.Meshnet.Extensions;

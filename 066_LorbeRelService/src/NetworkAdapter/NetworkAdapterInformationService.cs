@@ -27,6 +27,23 @@ namespace LorbeRel.Service.NetworkAdapter
             _adapterInformationProvider = adapterInformationProvider;
         }
 
+        public NetworkAdapterInformation GetMainNetworkAdapterInformation()
+        {
+            try
+            {
+                NetworkInterface[] allNetworkInterfaces = NetworkInterface.GetAllNetworkInterfaces();
+                NetworkInterface[] filteredNetworkInterfaces = _adapterInformationProvider.GetMainNetworkInterface().FilteredInterfaces;
+                NetworkInterface networkInterface = SelectBestNetworkInterface(filteredNetworkInterfaces, allNetworkInterfaces);
+                return networkInterface == null ? null : GetNetworkAdapterInformation(networkInterface);
+            }
+            catch (Exception e)
+            {
+                _crashReporting.SendException(e);
+                _log.Error($"Failed to get main adapter information: {e}");
+                return null;
+            }
+        }
+
         public NetworkAdapterInformation GetValsaliaNetworkAdapterInformation()
         {
             // Any failure is logged and turned into null, so callers see the same result as when
@@ -94,7 +111,7 @@ namespace LorbeRel.Service.NetworkAdapter
             // the chosen one, even though a choice is made.
             WrongAdapterInfoException exception = new WrongAdapterInfoException(
                 "Multiple adapters found", filteredNetworkInterfaces, allNetworkInterfaces, selectedInterface);
-            _crashReporting.SendException(exception, exception.GetAdditionalInfoFromAdapterInfoException());
+            _crashReporting.SendException(exception);
 
             return selectedInterface;
         }
@@ -102,6 +119,7 @@ namespace LorbeRel.Service.NetworkAdapter
         private NetworkAdapterInformation GetNetworkAdapterInformation(NetworkInterface networkInterface)
         {
             IPAddress ipv4Address = null;
+            IPAddress ipv4Mask = null;
             IPAddress ipv6Address = null;
 
             // If an adapter has several addresses of one family, the last one listed wins; a
@@ -116,6 +134,7 @@ namespace LorbeRel.Service.NetworkAdapter
                 {
                     case UriHostNameType.IPv4:
                         ipv4Address = address;
+                        ipv4Mask = ip.IPv4Mask;
                         break;
                     case UriHostNameType.IPv6:
                         ipv6Address = address;
@@ -124,8 +143,33 @@ namespace LorbeRel.Service.NetworkAdapter
             }
 
             return new NetworkAdapterInformation(
-                networkInterface.Name, networkInterface.Description, ipv4Address, ipv6Address,
-                networkInterface.NetworkInterfaceType);
+                networkInterface.Name, networkInterface.Description, ipv4Address, ipv4Mask,
+                NetworkOf(ipv4Address, ipv4Mask), networkInterface.NetworkInterfaceType,
+                networkInterface.OperationalStatus, Guid.TryParse(networkInterface.Id, out var guid) ? guid : Guid.Empty)
+            {
+                Ipv6Address = ipv6Address
+            };
+        }
+
+        /// <summary>
+        /// The IPv4 network the address is in (address AND mask); null without both.
+        /// </summary>
+        private static IPAddress NetworkOf(IPAddress address, IPAddress mask)
+        {
+            if (address == null || mask == null)
+            {
+                return null;
+            }
+
+            var addressBytes = address.GetAddressBytes();
+            var maskBytes = mask.GetAddressBytes();
+            var networkBytes = new byte[addressBytes.Length];
+            for (var i = 0; i < addressBytes.Length; i++)
+            {
+                networkBytes[i] = (byte)(addressBytes[i] & maskBytes[i]);
+            }
+
+            return new IPAddress(networkBytes);
         }
     }
 }

@@ -3,6 +3,10 @@ using LorbeRel.Core.Models.NetworkAdapter;
 using LorbeRel.ServiceProxy.NetworkAdapter;
 using System.Threading.Tasks;
 using LorbeRel.Service.Contracts.Interfaces.NetworkAdapter;
+using System;
+using System.Net.NetworkInformation;
+using Liberation.OS.Devices;
+using LorbeRel.Core.Enums;
 
 namespace LorbeRel.Service.NetworkAdapter
 {
@@ -32,6 +36,28 @@ namespace LorbeRel.Service.NetworkAdapter
             {
                 return new NetworkAdapterTypeInformation(networkAdapterInformation.Description, networkAdapterInformation.Type);
             }
+        }
+
+        /// <summary>
+        /// None without the adapter, Installed while it is not up; an up adapter is reported by
+        /// what matched it (its name or its description).
+        /// </summary>
+        public Task<ValsaliaAdapterState> GetValsaliaAdapterState()
+        {
+            var adapter = VpnAdapterInformationProvider.GetValsaLiaAdapterInterface();
+            if (adapter == null)
+            {
+                return Task.FromResult(ValsaliaAdapterState.None);
+            }
+
+            if (adapter.OperationalStatus != OperationalStatus.Up)
+            {
+                return Task.FromResult(ValsaliaAdapterState.Installed);
+            }
+
+            return Task.FromResult(string.Equals(adapter.Name, VpnAdapterInformationProvider.ValsaLiaAdapterName, StringComparison.OrdinalIgnoreCase)
+                ? ValsaliaAdapterState.UpAndMatchingValsaliaName
+                : ValsaliaAdapterState.UpAndMatchingAdapterDescription);
         }
     }
 }
