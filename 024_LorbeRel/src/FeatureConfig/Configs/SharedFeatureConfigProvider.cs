@@ -46,5 +46,6 @@ public class SharedFeatureConfigProvider : ISharedFeatureConfig
     public Task<uint> FendatoWorkerBatchSize(CancellationToken ct = default) => Task.FromResult(_featureConfig.CurrentValue.FendatoWorkerBatchSize);
 
     public Task<bool> FendatoWorkerDataCompression(CancellationToken ct = default) => Task.FromResult(_featureConfig.CurrentValue.FendatoWorkerDataCompression);
+    public Task<bool> IsMultipleAdaptersEnabled(CancellationToken ct = default) => Task.FromResult(_featureConfig.CurrentValue.IsMultipleAdaptersEnabled);
 
 }

@@ -37,4 +37,8 @@ public interface ISharedFeatureConfig
     Task<uint> FendatoWorkerBatchSize(CancellationToken ct = default);
 
     Task<bool> FendatoWorkerDataCompression(CancellationToken ct = default);
+    /// <summary>
+    /// Whether the leak block lets meshnet's adapter through beside the VPN's.
+    /// </summary>
+    Task<bool> IsMultipleAdaptersEnabled(CancellationToken ct = default);
 }

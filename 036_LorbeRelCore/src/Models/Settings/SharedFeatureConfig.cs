@@ -18,4 +18,5 @@ public class SharedFeatureConfig
     public bool IsAppCenterCrashReportingEnabled { get; set; }
     public uint FendatoWorkerBatchSize { get; set; }
     public bool FendatoWorkerDataCompression { get; set; }
+    public bool IsMultipleAdaptersEnabled { get; set; }
 }
