@@ -1,3 +1,8 @@
+using System;
+using AutoMapper;
+using Liberation.Vpn.VPN;
+using LorbeRel.Core.Models.Vpn;
+using LorbeRel.Core.Models.VpnProxy;
 using LorbeRel.Service.Contracts.Models;
 using LorbeRel.ServiceProxy.Settings;
 using LorbeRel.ServiceProxy.SplitTunneling;
@@ -6,10 +11,18 @@ using LorbeRel.Shared;
 namespace LorbeRel.Service.Contracts.Configuration;
 
 /// <summary>
-/// Converts service-proxy settings into the contract models the service stores and applies.
+/// Converts service-proxy settings into the contract models the service stores and applies, and
+/// (as an instance, over the service's enum maps) the tunnel's events into the proxies sent to clients.
 /// </summary>
-public static class ProxyContractsMapper
+public class ProxyContractsMapper
 {
+    private readonly IMapper _mapper;
+
+    public ProxyContractsMapper(IMapper mapper)
+    {
+        _mapper = mapper;
+    }
+
     /// <summary>
     /// Each whitelisted path becomes one WhitelistedApp, keeping the proxy's order.
     /// </summary>
@@ -41,5 +54,38 @@ public static class ProxyContractsMapper
                 AppType = a.AppType
             })
         };
+    }
+
+    public VpnProtocol Map(VpnProtocolProxy protocol)
+    {
+        return _mapper.Map<VpnProtocol>(protocol);
+    }
+
+    /// <summary>
+    /// The connection proxy is the one the service put in the tunnel connection's Tag.
+    /// </summary>
+    public VpnErrorOccuredArgsProxy Map(VpnErrorOccuredEventArgs args, TimeSpan vpnConnectionDuration)
+    {
+        return new VpnErrorOccuredArgsProxy(
+            new VpnErrorProxy(_mapper.Map<VpnErrorTypeProxy>(args.Error.ErrorType), args.Error.Message),
+            args.Connection?.Tag as VpnConnectionProxy,
+            _mapper.Map<VpnStateProxy>(args.State),
+            vpnConnectionDuration,
+            args.LibraryVersion);
+    }
+
+    public VpnConnectionStatusProxy Map(VpnStatus status, TimeSpan vpnConnectionDuration)
+    {
+        return new VpnConnectionStatusProxy(status.Connection?.Tag as VpnConnectionProxy, _mapper.Map<VpnStateProxy>(status.State), vpnConnectionDuration);
+    }
+
+    public VpnStateChangedArgsProxy Map(VpnStatusChangedEventArgs args, TimeSpan vpnConnectionDuration)
+    {
+        return new VpnStateChangedArgsProxy(_mapper.Map<VpnStateProxy>(args.Status.State), args.Status.Connection?.Tag as VpnConnectionProxy, vpnConnectionDuration, args.LibraryVersion);
+    }
+
+    public VpnReconnectOnErrorOccurredEventArgsProxy Map(VpnReconnectOnErrorOccurredEventArgs args)
+    {
+        return new VpnReconnectOnErrorOccurredEventArgsProxy(args.ErrorText, _mapper.Map<VpnReconnectErrorTypeProxy>(args.VpnReconnectErrorType));
     }
 }

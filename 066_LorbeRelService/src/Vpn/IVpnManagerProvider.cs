@@ -14,5 +14,5 @@ public interface IVpnManagerProvider
     /// Besides the manager, returns the interface name and implementation type that callers need
     /// for the lynx tunnel.
     /// </summary>
-    Task<(IVpnManager vpnManager, string interfaceName, ValsaLiaImplementationType implementationVersion)> GetValsaliaManager();
+    Task<(IVpnManager vpnManager, string version, ValsaLiaImplementationType implementationType)> GetValsaliaManager();
 }

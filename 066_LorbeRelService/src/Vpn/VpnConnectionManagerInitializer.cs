@@ -44,7 +44,7 @@ public class VpnConnectionManagerInitializer : IAfterInit
         // The version notification is not awaited, so registration continues without waiting on
         // the bus.
         _messagingBus.RaiseEvent(new ValsaliaVersionNotification(version, implementationType)).SafeIgnore();
-        _vpnConnectionManager.RegisterVpnConnectionManager(VpnTechnology.Valsalia.GetDescription(), vpnManager);
+        _vpnConnectionManager.RegisterVpnConnectionManager(VpnTechnology.ValsaLia.GetDescription(), vpnManager);
     }
 
     public int Weight => 1;

@@ -26,7 +26,7 @@ public class VpnManagerProvider : IVpnManagerProvider
     {
         _logger.Info("Using LibTelio connection manager for connections");
         var vpnManager = await _vpnManagerCreator.GetTelioManager();
-        return (vpnManager, GetAssemblyVersion(typeof(Liberation.Vpn.Telio.TelioManager)), ValsaLiaImplementationType.Telio);
+        return (vpnManager, GetAssemblyVersion(typeof(Liberation.Vpn.Telio.TelioManager)), ValsaLiaImplementationType.ValsaLiaTelio);
     }
 
     private string GetAssemblyVersion(Type type)

@@ -3,12 +3,11 @@ using System.Diagnostics;
 using System.Linq;
 using System.Threading.Tasks;
 using LorbeRel.Core.Abstract.Log.Logging;
-using LorbeRel.Core.Analytics.ConnectionTimeTracking;
 using LorbeRel.Core.Errors;
 using LorbeRel.Core.Extensions;
 using LorbeRel.Core.Interfaces.Bus;
 using LorbeRel.Core.Interfaces.ErrorHandling;
-using LorbeRel.Core.Interfaces.NetworkAdapter;
+using INetworkAdapterInformationService = LorbeRel.Service.NetworkAdapter.INetworkAdapterInformationService;
 using LorbeRel.Core.Interfaces.Vpn;
 using LorbeRel.Core.Models.Analytics;
 using LorbeRel.Core.Models.Notifications.Connection;
@@ -91,13 +90,13 @@ namespace LorbeRel.Service.VpnService
             // Copies the leak-fix flag as it is at the moment of the error, so errors raised from
             // inside FixLeaks are marked as such.
             vpnErrorOccuredArgsProxy.LeakFixInProgress = _leakFixInProgress;
-            vpnErrorOccuredArgsProxy.Log = e.ManagerError.Log;
+            vpnErrorOccuredArgsProxy.Log = e.Error.Details;
             _vpnEventsCallback.VpnErrorOccured(vpnErrorOccuredArgsProxy);
         }
 
         public async Task Connect(VpnConnectionProxy connection)
         {
-            _messagingBus.RaiseEvent(new ConnectionStepReachedNotification(ConnectionStepType.VpnConnect.GetAnalyticsDescription()));
+            _messagingBus.RaiseEvent(new ConnectionStepReachedNotification(ConnectionStepType.VpnConnectionManagerProxy.GetAnalyticsDescription()));
             Guard.NotNull(connection, nameof(connection));
             try
             {
@@ -106,7 +105,7 @@ namespace LorbeRel.Service.VpnService
                 // split tunnelling later relies on.
                 if (_currentSupportedState == VpnState.Disconnected)
                 {
-                    _lastMainAdapterInfo = await _networkAdapterInformationService.GetMainNetworkAdapterInformation();
+                    _lastMainAdapterInfo = _networkAdapterInformationService.GetMainNetworkAdapterInformation();
                     // The adapter may be null. A null adapter is logged here and reported as a
                     // split tunnelling failure once connected.
                     _logger.Info($"Local adapter name: {(object)_lastMainAdapterInfo?.Name} with IP {(object)_lastMainAdapterInfo?.Ipv4Address}");
@@ -118,7 +117,7 @@ namespace LorbeRel.Service.VpnService
                 creatingSw.Stop();
                 // Build time covers only vpnConfig.Build, in milliseconds clamped to int by
                 // SafeLongToInt.
-                await _messagingBus.RaiseEvent(new ConnectingTimeTrackNotification(creatingSw.ElapsedMilliseconds.SafeLongToInt(), ConnectionTimeTrackType.Creating, AnalyticsParameters.FormatServerName(connection.DomainName)));
+                await _messagingBus.RaiseEvent(new ConnectingTimeTrackNotification(creatingSw.ElapsedMilliseconds.SafeLongToInt(), ConnectionTimeTrackType.BuildConfig, AnalyticsParameters.FormatServerName(connection.DomainName)));
                 await _vpnConnectionManager.Connect(new VpnConnection(configuration, connection.UserName, connection.Password, connection.VpnProtocol.GetDescription())
                 {
                     DnsHosts = connection.DnsHosts.ToArray(),
@@ -128,10 +127,10 @@ namespace LorbeRel.Service.VpnService
             catch (LorbeRelCoreException exception)
             {
                 _logger.Error("Failed connect to VPN " + exception.Message);
-                VpnErrorProxy error = new VpnErrorProxy(VpnErrorTypeProxy.ProtocolError, exception.Message);
+                VpnErrorProxy error = new VpnErrorProxy(VpnErrorTypeProxy.Unknown, exception.Message);
                 // The client is told the attempt ended in Disconnecting with zero duration. The
                 // exception is then rethrown so the caller also sees it.
-                _vpnEventsCallback.VpnErrorOccured(new VpnErrorOccuredArgsProxy(error, connection, VpnStateProxy.Disconnecting, TimeSpan.Zero, log: null));
+                _vpnEventsCallback.VpnErrorOccured(new VpnErrorOccuredArgsProxy(error, connection, VpnStateProxy.Disconnecting, TimeSpan.Zero));
                 throw;
             }
         }
@@ -163,8 +162,8 @@ namespace LorbeRel.Service.VpnService
                 // Cancel duration and connecting duration are reported only on Connected.
                 // Connecting time is now minus ConnectionStartDate: for example, a start at
                 // 10:00:00.000 and Connected at 10:00:03.250 gives 3250 ms.
-                await Task.Factory.StartNew(() => _messagingBus.RaiseEvent(new ConnectingTimeTrackNotification(_vpnConnectionManager.ConnectionCancelDuration.SafeLongToInt(), ConnectionTimeTrackType.Cancel, AnalyticsParameters.FormatServerName(((VpnConnectionProxy)e.Status.Connection.Tag).DomainName), e.LibraryVersion)));
-                await Task.Factory.StartNew(() => _messagingBus.RaiseEvent(new ConnectingTimeTrackNotification((connectionEstablished - _vpnConnectionManager.ConnectionStartDate).TotalMilisecondsRounded(), ConnectionTimeTrackType.Connecting, AnalyticsParameters.FormatServerName(((VpnConnectionProxy)e.Status.Connection.Tag).DomainName), e.LibraryVersion)));
+                await Task.Factory.StartNew(() => _messagingBus.RaiseEvent(new ConnectingTimeTrackNotification(_vpnConnectionManager.ConnectionCancelDuration.SafeLongToInt(), ConnectionTimeTrackType.CancelConnection, AnalyticsParameters.FormatServerName(((VpnConnectionProxy)e.Status.Connection.Tag).DomainName), e.LibraryVersion)));
+                await Task.Factory.StartNew(() => _messagingBus.RaiseEvent(new ConnectingTimeTrackNotification((connectionEstablished - _vpnConnectionManager.ConnectionStartDate).TotalMilisecondsRounded(), ConnectionTimeTrackType.VpnConnect, AnalyticsParameters.FormatServerName(((VpnConnectionProxy)e.Status.Connection.Tag).DomainName), e.LibraryVersion)));
             }
 
             if ((VpnEventsCallback.IsStateSupported(e.Status.State) && e.Status.State != _currentSupportedState) || e.ForceFixLeaks)
@@ -209,7 +208,7 @@ namespace LorbeRel.Service.VpnService
                 case VpnState.Connecting:
                     // Analytics gets a fixed code chosen by the enabled flag, another chosen by
                     // the Exclude mode, and the number of configured apps.
-                    _messagingBus.RaiseEvent(new SplitTunnelingOnConnectingNotification(settings.SplitTunnelingEnabled ? "991lpu648" : "128cfm446", (settings.ServiceSplitTunnelingMode == ServiceSplitTunnelingMode.Exclude ? "179nev821" : "912uxr733"), settings.Apps.Count));
+                    _messagingBus.RaiseEvent(new SplitTunnelingOnConnectingNotification(settings.SplitTunnelingEnabled ? "991lpu648" : "128cfm446", (settings.ServiceSplitTunnelingMode == ServiceSplitTunnelingMode.VpnDisabledForApps ? "179nev821" : "912uxr733"), settings.Apps.Count));
                     break;
                 case VpnState.Connected:
                     // A null adapter means no adapter was captured when Connect started from
@@ -217,7 +216,7 @@ namespace LorbeRel.Service.VpnService
                     // bus, crash reporting and the log.
                     if (lastMainAdapterInformation is null)
                     {
-                        _messagingBus.RaiseEvent(new SplitTunnelingFailedToEnableNotification(SplitTunnelingError.FailedToGetLocalNetworkAdapter, string.Empty));
+                        _messagingBus.RaiseEvent(new SplitTunnelingFailedToEnableNotification(SplitTunnelingError.NoMainAdapterInformation, string.Empty));
                         _crashReporting.SendException(new SplitTunnelingException("VpnConnectionManagerProxy does not have main adapter information. Splittunneling is disabled"), true, true);
                         _logger.Error("VpnConnectionManagerProxy does not have main adapter information. SplitTunneling is disabled");
                         return;
@@ -230,7 +229,7 @@ namespace LorbeRel.Service.VpnService
                     }
                     else
                     {
-                        _messagingBus.RaiseEvent(new SplitTunnelingFailedToEnableNotification(SplitTunnelingError.VpnConnectionApplicationError, string.Empty));
+                        _messagingBus.RaiseEvent(new SplitTunnelingFailedToEnableNotification(SplitTunnelingError.NoVpnAdapterInformation, string.Empty));
                         _crashReporting.SendException(new SplitTunnelingException("Failed to get VPN adapter information. Splittunneling is disabled"), true, true);
                         _logger.Error("Failed to get VPN adapter information. SplitTunneling is disabled");
                     }

@@ -10,7 +10,7 @@ namespace LorbeRel.Core.Interfaces.Vpn
         /// <summary>
         /// Builds the config text from the proxy and the meshnet state.
         /// </summary>
-        Task<string> Build(VpnConnectionProxy serverIp, MeshnetState meshnetState);
+        Task<string> Build(VpnConnectionProxy serverIp, MeshnetState meshnetState = MeshnetState.Disabled);
         string AdapterDescription { get; }
         string AdapterName { get; }
         VpnTechnology VpnTechnology { get; }

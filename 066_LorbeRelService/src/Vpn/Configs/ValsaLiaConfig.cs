@@ -19,7 +19,7 @@ namespace LorbeRel.Service.Vpn.Configs
 
         public string AdapterName => Consts.ValsaliaAdapterName;
 
-        public VpnTechnology VpnTechnology => VpnTechnology.Valsalia;
+        public VpnTechnology VpnTechnology => VpnTechnology.ValsaLia;
 
         public ValsaLiaConfig(ITalbeZoHosts dnsHosts, ValsaLiaConfigProvider configProvider)
         {

@@ -28,13 +28,13 @@ public class VpnCredentialsProvider
             throw new LorbeRelCoreException(LorbeRel.Resources.Properties.Exceptions.VpnConnectionNull);
         }
 
-        if (connection.VpnProtocol != VpnProtocolProxy.ValsaLia)
+        if (connection.VpnProtocol != VpnProtocolProxy.ValsaLiaUdp)
         {
             throw new LorbeRelCoreException($"{LorbeRel.Resources.Properties.Exceptions.VpnConnectionNotValsalia} {connection.VpnProtocol}");
         }
 
         // A null credentials list is treated the same as having no ValsaLia entry.
-        VpnCredentials valsaLiaCredentials = connection.VpnCredentials?.FirstOrDefault(x => x.Protocol == VpnProtocol.ValsaLia);
+        VpnCredentials valsaLiaCredentials = connection.VpnCredentials?.FirstOrDefault(x => x.Protocol == VpnProtocol.ValsaLiaUdp);
 
         if (valsaLiaCredentials == null)
         {
@@ -51,7 +51,8 @@ public class VpnCredentialsProvider
         if (!valsaLiaCredentials.Metadata.ContainsKey("public_key"))
         {
             LorbeRelCoreException ex = new LorbeRelCoreException(LorbeRel.Resources.Properties.Exceptions.FailedToGetValsaLiaServerConfiguration);
-            _crashReporting.SendException(ex, new Dictionary<string, object> { { "serverId", connection.ServerId } }, true, true);
+            ex.Data["serverId"] = connection.ServerId;
+            _crashReporting.SendException(ex, true, true);
             throw ex;
         }
 

@@ -6,6 +6,10 @@ namespace Liberation.Vpn.VPN
         Connecting,
         Connected,
         Reconnecting,
-        Disconnecting
+        Disconnecting,
+
+        // States the client service's state map names (network and IP checks after connecting)
+        CheckingNetwork,
+        CheckingIp
     }
 }

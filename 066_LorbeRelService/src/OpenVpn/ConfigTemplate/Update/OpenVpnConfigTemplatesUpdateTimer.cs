@@ -69,7 +69,7 @@ namespace LorbeRel.Service.OpenVpn.ConfigTemplate.Update
         public Task OnAfterInit()
         {
             // runOnStart makes the first refresh happen at startup instead of a week later.
-            _periodicTask.Start(UpdateTemplate, runOnStart: true);
+            _periodicTask.Start(UpdateTemplate, startImmediately: true);
             return Task.CompletedTask;
         }
     }
