@@ -209,7 +209,6 @@ namespace LorbeRel.Service.VpnService
                     // Analytics gets a fixed code chosen by the enabled flag, another chosen by
                     // the Exclude mode, and the number of configured apps.
                     _messagingBus.RaiseEvent(new SplitTunnelingOnConnectingNotification(settings.IsEnabled ? "991lpu648" : "128cfm446", (settings.Mode == ServiceSplitTunnelingMode.VpnDisabledForApps ? "179nev821" : "912uxr733"), settings.Apps.Length));
-                    _messagingBus.RaiseEvent(new SplitTunnelingOnConnectingNotification(settings.SplitTunnelingEnabled ? "991lpu648" : "128cfm446", (settings.ServiceSplitTunnelingMode == ServiceSplitTunnelingMode.VpnDisabledForApps ? "179nev821" : "912uxr733"), settings.Apps.Count));
                     break;
                 case VpnState.Connected:
                     // A null adapter means no adapter was captured when Connect started from
