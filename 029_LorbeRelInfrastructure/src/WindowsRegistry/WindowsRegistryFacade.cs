@@ -9,10 +9,11 @@ namespace LorbeRel.Infrastructure.WindowsRegistry;
 
 /// <summary>
 /// The registry entries the service reads and writes: the product registered with the updater, the
-/// per-user environment, the run-once list and the installed programs.
+/// diagnostics consent, the per-user environment, the run-once list and the installed programs.
 /// </summary>
 public class WindowsRegistryFacade(ILogger<WindowsRegistryFacade> logger) : IRegistryFacade
 {
+    private const string CompanyKey = @"SOFTWARE\DraviRel";
     private const string UpdaterProductsKey = @"SOFTWARE\DraviRel\Products";
     private const string UpdaterProductName = "LorbeRel";
     private const string RunOnceKey = @"SOFTWARE\Microsoft\Windows\CurrentVersion\RunOnce";
@@ -52,6 +53,12 @@ public class WindowsRegistryFacade(ILogger<WindowsRegistryFacade> logger) : IReg
         }
 
         return null;
+    }
+
+    public void SetDiagnosticsConsent(bool consent)
+    {
+        using var key = Registry.LocalMachine.CreateSubKey(CompanyKey);
+        key.SetValue("DiagnosticsConsent", consent ? 1 : 0, RegistryValueKind.DWord);
     }
 
     public void SafeRegisterRunOnceExecutable(string executablePath, string arguments)
