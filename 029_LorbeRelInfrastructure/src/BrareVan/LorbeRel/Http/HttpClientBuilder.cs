@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Net.Http;
 using System.Net.Http.Headers;
 using Autofac;
+using BrareVan.LorbeRel.Http.Resiliency;
 using BrareVan.LorbeRel.Infrastructure.Http;
 using LorbeRel.Core.Interfaces.Certificates;
 
@@ -51,6 +52,15 @@ public sealed class HttpClientBuilder
     public HttpClientBuilder WithCustomDnsResolver(DelegatingHandler dnsResolvingHandler)
     {
         _handlers.Add(dnsResolvingHandler);
+        return this;
+    }
+
+    /// <summary>
+    /// Requests wait while the VPN connection is changing.
+    /// </summary>
+    public HttpClientBuilder WithConnectionChangingHandler(IConnectionChangingCallbackHandler connectionChangingCallbackHandler)
+    {
+        _handlers.Add(new ConnectionChangingHandler(connectionChangingCallbackHandler));
         return this;
     }
 
