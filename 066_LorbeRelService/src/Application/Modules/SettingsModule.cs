@@ -51,7 +51,7 @@ internal sealed class SettingsModule : Module
                     // Because it is a singleton, a later channel change does not reach it.
                     return new StaticAppSettings(
                         c.Resolve<ISettingsStorage>().Load().UpdateChannel,
-                        CurrentRunningApplication.VpnService);
+                        CurrentRunningApplication.WindowsService);
                 },
                 autoActivate: false
             );
