@@ -1,4 +1,6 @@
+using System.Globalization;
 using System.Reflection;
+using System.Resources;
 using Liberation.Configuration;
 using Liberation.PacketDivert;
 using LorbeRel.Core.Interfaces.ErrorHandling;
@@ -8,6 +10,7 @@ using LorbeRel.Core.Interfaces.Vpn;
 using LorbeRel.Core.Interfaces.WindowsRegistry;
 using LorbeRel.Core.Models.Settings;
 using LorbeRel.Core.SplitTunneling;
+using LorbeRel.Resources.Properties;
 using LorbeRel.Service.Contracts.Interfaces.Security;
 using LorbeRel.Service.Contracts.Interfaces.Whitelist;
 using LorbeRel.Service.FeatureConfig;
@@ -26,7 +29,7 @@ namespace LorbeRel.Tests.Service;
 
 public class SettingsStorageTests
 {
-    /// <summary>Windows-side dependencies (driver, registry, leak guard): every call answers a default.</summary>
+    /// <summary>Windows-side dependencies (driver, registry, leak guard): every call answers a default (empty for arrays).</summary>
     public class Inert<T> : DispatchProxy
     {
         public static T Create() => DispatchProxy.Create<T, Inert<T>>();
@@ -41,8 +44,16 @@ public class SettingsStorageTests
                 return typeof(Task).GetMethod(nameof(Task.FromResult))!.MakeGenericMethod(result)
                     .Invoke(null, new[] { result.IsValueType ? Activator.CreateInstance(result) : null });
             }
+            if (type.IsArray) return Array.CreateInstance(type.GetElementType()!, 0);
             return type.IsValueType && type != typeof(void) ? Activator.CreateInstance(type) : null;
         }
+    }
+
+    /// <summary>The settings file's section name as a resource setting of the test's own.</summary>
+    private sealed class SectionNameResources : ResourceManager
+    {
+        public override string? GetString(string name, CultureInfo? culture) =>
+            name == nameof(ConstResources.ServiceConfigurationSection_Settings) ? "serviceSettings" : null;
     }
 
     private sealed class TempPaths(string root) : IDirectoryPathProvider
@@ -56,8 +67,11 @@ public class SettingsStorageTests
     public async Task SettingsSetByTheClientAreReadBackByAFreshStorage()
     {
         var root = Directory.CreateTempSubdirectory("lorberel-settings-").FullName;
+        var resourceManagerField = typeof(ConstResources).GetField("resourceMan", BindingFlags.NonPublic | BindingFlags.Static)!;
+        var previousResources = resourceManagerField.GetValue(null);
         try
         {
+            resourceManagerField.SetValue(null, new SectionNameResources());
             var paths = new TempPaths(root);
             var settings = new SettingsManager(new ServiceSettingsStorage(paths, null!));
             var crashReporting = Inert<ICrashReporting>.Create();
@@ -106,6 +120,7 @@ public class SettingsStorageTests
         }
         finally
         {
+            resourceManagerField.SetValue(null, previousResources);
             Directory.Delete(root, true);
         }
     }
