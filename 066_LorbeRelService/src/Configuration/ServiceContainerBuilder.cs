@@ -182,7 +182,7 @@ internal static class ServiceContainerBuilder
         builder.Singletons()
             .Add<FileDownloader, IFileDownloader>()
             .Add<SystemEventBus, Core.Interfaces.Events.ISystemEventBus>()
-            .Add<FeatureConfig.FeatureConfigFileProvider, global::FeatureConfig.Abstractions.IFileProvider>()
+            .Add<LorbeRel.FeatureConfig.FeatureConfigFileProvider, global::FeatureConfig.Abstractions.IFileProvider>()
             .Add<ServicePeriodicTasksTimesStorage, Core.PeriodicTasks.ITimesStorage>()
             .Add<PeriodicTasksTimeManager>()
             .Add<LocalConfigManager, ILocalConfigManager>()
