@@ -2,7 +2,6 @@ using System.Threading.Tasks;
 using BrareVan.LorbeRel.Startup.Executors;
 using Melranex.Communication.Ipc.Routing.Server;
 using LorbeRel.Core.Contracts.Interfaces.Startup;
-using IAfterInit = LorbeRel.Core.Interfaces.Startup.IAfterInit;
 
 namespace LorbeRel.Service;
 
