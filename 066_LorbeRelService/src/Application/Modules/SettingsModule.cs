@@ -34,7 +34,7 @@ internal sealed class SettingsModule : Module
             .Add<KillSwitchSettingsManager>(autoActivate: false)
             .Add<LocalNetworkBlockSettingsManager>()
             .Add<InternetKillSwitchSettingsManager, IInternetKillSwitchSettingsManager>()
-            .Add<SettingsManager, ISettingsManager>(autoActivate: false)
+            .Add<SettingsManager, ISettingsManager>(asSelf: true, autoActivate: false)
             .Add<ServiceRemoteConfigSettings, IServiceRemoteConfigSettings>()
             .Add<ServiceSettingsStorage, ISettingsStorage>(autoActivate: false)
             .Add<JsonSerializer, IJsonSerializer>(autoActivate: false)
