@@ -35,6 +35,10 @@ internal class CrashReportingModule : Module
             .Add<BugsnagCrashReportingLimiter, ICrashReportingLimiter>()
             .Add<BugsnagCrashCounter, ICrashCounter>()
             .Add<BugsnagCrashReporting, ICrashReportingClient>(lazy: true)
+            // sapp: the hub's collector of additional info and feature lookup, as the app's crash reporting module registers them
+            .Add<AdditionalInfoCollector, IAdditionalInfoCollector>()
+            .Add<ConnectionContextProvider, IConnectionContextProvider>()
+            .Add<BrareVan.ErrorDrain.FeatureLookup, BrareVan.ErrorDrain.Types.IExceptionFeature>()
             .Add<CrashReportingHub, ICrashReporting>();
 
         // Resolver and sanitizer hold no shared state, so a fresh instance per resolve is enough.
