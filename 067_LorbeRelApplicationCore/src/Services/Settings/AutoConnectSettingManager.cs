@@ -1,4 +1,5 @@
 using MediatR;
+using LorbeRel.Application.Extensions;
 using LorbeRel.Application.Core.ViewModels.Settings.AutoConnect;
 using LorbeRel.Application.Core.ViewModels.Settings.Models;
 using LorbeRel.Core.Extensions;

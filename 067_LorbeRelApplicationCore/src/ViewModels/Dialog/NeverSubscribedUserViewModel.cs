@@ -21,7 +21,7 @@ namespace LorbeRel.Application.Core.ViewModels.Dialog
         {
             // The returned tasks are not awaited, so the dialog closes without waiting for the
             // handlers.
-            _eventFacade.Publish(new ActivateFreshSubscriptionClicked());
+            _eventFacade.Publish(new ActivateFreshSubscriptionClicked(ClickLocation: null));
             TryCloseAsync();
         }
     }

@@ -48,7 +48,7 @@ namespace LorbeRel.Application.Core.ViewModels.Dialog
         {
             // Same flow as the never-subscribed prompt, but it reports the expired-subscription
             // choice.
-            _eventFacade.Publish(new ActivateExpiredSubscriptionClicked());
+            _eventFacade.Publish(new ActivateExpiredSubscriptionClicked(ClickLocation: null));
             TryCloseAsync();
         }
 

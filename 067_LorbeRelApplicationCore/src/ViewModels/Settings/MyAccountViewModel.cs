@@ -275,12 +275,12 @@ public class MyAccountViewModel : Screen, IOnUserChange, IAppEvent, ISettingsBre
 
     public async Task ActivateAccount()
     {
-        await _eventFacade.Publish(new ActivateExpiredSubscriptionClicked(), CancellationToken.None);
+        await _eventFacade.Publish(new ActivateExpiredSubscriptionClicked(ClickLocation: null), CancellationToken.None);
     }
 
     public async Task ActivateFreshAccount()
     {
-        await _eventFacade.Publish(new ActivateFreshSubscriptionClicked(), CancellationToken.None);
+        await _eventFacade.Publish(new ActivateFreshSubscriptionClicked(ClickLocation: null), CancellationToken.None);
     }
 
     public async Task OpenMySubscriptions()

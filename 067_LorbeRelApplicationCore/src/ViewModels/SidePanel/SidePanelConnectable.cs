@@ -29,7 +29,7 @@ namespace LorbeRel.Application.Core.ViewModels.SidePanel
         /// </summary>
         protected virtual void ParseLeftIcon(string countryName)
         {
-            if (Enum.TryParse(countryName.Replace(" ", ""), ignoreCase: true, out Icons.FlagIconType type))
+            if (Enum.TryParse(countryName.Replace(" ", ""), ignoreCase: true, out Melranex.UI.Controls.Controls.Icons.FlagIconType type))
             {
                 LeftFlagIconType = type;
                 return;

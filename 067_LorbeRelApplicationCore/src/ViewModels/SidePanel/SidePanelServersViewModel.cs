@@ -5,6 +5,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using Caliburn.Micro;
 using MediatR;
+using LorbeRel.Application.Extensions;
 using LorbeRel.Application.Core.Extensions;
 using LorbeRel.Application.Core.Services.Servers;
 using LorbeRel.Application.Core.ViewModels.Common.Lists;

@@ -101,7 +101,7 @@ namespace LorbeRel.Application.Core.ViewModels.Status
             // Shows the loading state first so the tooltip never displays stale provider details
             // while the refresh runs.
             TooltipInformation = IspTooltipInformation.InformationLoading;
-            await _ispInformationProvider.UpdateIspInformation(refresh: true);
+            await _ispInformationProvider.UpdateIspInformation(true);
         }
         
         /// <summary>

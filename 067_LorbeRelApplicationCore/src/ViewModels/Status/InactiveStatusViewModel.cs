@@ -53,7 +53,7 @@ namespace LorbeRel.Application.Core.ViewModels.Status
         {
             // The returned publish task is neither awaited nor passed to SafeIgnore, unlike the
             // other publishes here.
-            _eventFacade.Publish(new ActivateExpiredSubscriptionClicked());
+            _eventFacade.Publish(new ActivateExpiredSubscriptionClicked(ClickLocation: null));
         }
         
         public IspTooltipInformation TooltipInformation
@@ -66,7 +66,7 @@ namespace LorbeRel.Application.Core.ViewModels.Status
         {
             // Loading state is set before the refresh so the tooltip does not show earlier data.
             TooltipInformation = IspTooltipInformation.InformationLoading;
-            await _ispInformationProvider.UpdateIspInformation(refresh: true);
+            await _ispInformationProvider.UpdateIspInformation(true);
         }
         
         /// <summary>

@@ -52,7 +52,7 @@ namespace LorbeRel.Application.Core.ViewModels.Status
         public void Activate()
         {
             // The returned publish task is neither awaited nor passed to SafeIgnore.
-            _eventFacade.Publish(new ActivateFreshSubscriptionClicked());
+            _eventFacade.Publish(new ActivateFreshSubscriptionClicked(ClickLocation: null));
         }
         
         public IspTooltipInformation TooltipInformation
@@ -65,7 +65,7 @@ namespace LorbeRel.Application.Core.ViewModels.Status
         {
             // Loading state is set before the refresh so the tooltip does not show earlier data.
             TooltipInformation = IspTooltipInformation.InformationLoading;
-            await _ispInformationProvider.UpdateIspInformation(refresh: true);
+            await _ispInformationProvider.UpdateIspInformation(true);
         }
         
         /// <summary>

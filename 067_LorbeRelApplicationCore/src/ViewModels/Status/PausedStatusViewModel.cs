@@ -232,7 +232,7 @@ public class PausedStatusViewModel : Screen, IHandle<AbortSnoozeMessage>, IDispo
     public async Task ToolTipOpening()
     {
         TooltipInformation = IspTooltipInformation.InformationLoading;
-        await _ispInformationProvider.UpdateIspInformation();
+        await _ispInformationProvider.UpdateIspInformation(false);
     }
 
     public void ToolTipClosing()

@@ -1,6 +1,7 @@
 using Autofac;
 using Caliburn.Micro;
 using Melranex.UI.Controls.Controls.Icons;
+using LorbeRel.Application.Extensions;
 using LorbeRel.Core.Extensions;
 using LorbeRel.Application.Core.Extensions;
 using LorbeRel.Core.Interfaces;

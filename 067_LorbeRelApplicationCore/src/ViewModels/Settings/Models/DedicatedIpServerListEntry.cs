@@ -1,4 +1,5 @@
 using Melranex.UI.Controls.Controls.Icons;
+using LorbeRel.Application.Extensions;
 using LorbeRel.Application.Core.ViewModels.Common;
 using LorbeRel.Core.Extensions;
 using LorbeRel.Core.Models.Servers;

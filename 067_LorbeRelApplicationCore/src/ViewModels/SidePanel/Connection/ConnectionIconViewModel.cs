@@ -2,6 +2,7 @@ using System;
 using System.Threading;
 using System.Threading.Tasks;
 using Melranex.UI.Controls.Controls.Icons;
+using LorbeRel.Application.Extensions;
 using LorbeRel.Application.Core.Extensions;
 using LorbeRel.Application.Core.ViewModels.Status.Models;
 using LorbeRel.Core.Interfaces;

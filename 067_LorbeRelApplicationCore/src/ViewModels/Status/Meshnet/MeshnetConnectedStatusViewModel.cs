@@ -51,7 +51,7 @@ namespace LorbeRel.Application.Core.ViewModels.Status.Meshnet
         public override async Task ToolTipOpening()
         {
             TooltipInformation = IspTooltipInformation.InformationLoading;
-            await _ispInformationProvider.UpdateIspInformation(isOverride: true);
+            await _ispInformationProvider.UpdateIspInformation(true);
         }
     }
 }

@@ -26,5 +26,6 @@ public enum VpnState
     Pending,
     Reconnecting,
     TryingToConnect,
-    Waiting
+    Waiting,
+    Unknown
 }
