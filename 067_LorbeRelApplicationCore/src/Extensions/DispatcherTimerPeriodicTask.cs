@@ -1,4 +1,5 @@
 using System;
+using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Threading;
 using LorbeRel.Core.Concurrency;
@@ -22,6 +23,29 @@ namespace LorbeRel.Application.Core.Extensions
         public DispatcherTimerPeriodicTask(TimeSpan interval)
         {
             _timer = new DispatcherTimer { Interval = interval };
+            InitialInterval = interval;
+        }
+
+        public bool IsRunning => _timer.IsEnabled;
+
+        public TimeSpan InitialInterval { get; }
+
+        public void Start(Func<CancellationToken, Task> action, bool startImmediately = false) =>
+            Start(() => action(CancellationToken.None), startImmediately);
+
+        public void Start(Func<PeriodicTaskTriggeredEventArgs, CancellationToken, Task> action, bool startImmediately = false) =>
+            Start(() => action(new PeriodicTaskTriggeredEventArgs(), CancellationToken.None), startImmediately);
+
+        public void Reset()
+        {
+            _timer.Stop();
+            _timer.Interval = InitialInterval;
+        }
+
+        public void RunNow()
+        {
+            Start(_action);
+            ExecuteAsyncTask(this, EventArgs.Empty);
         }
 
         public void SetInterval(TimeSpan interval)
