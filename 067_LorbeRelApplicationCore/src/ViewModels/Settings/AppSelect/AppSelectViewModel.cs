@@ -7,6 +7,7 @@ namespace LorbeRel.Application.Core.ViewModels.Settings.AppSelect
     using LorbeRel.Core.Models.Process;
     using LorbeRel.Core.Models.Settings;
     using LorbeRel.Application.Core.Messages.Popups;
+    using LorbeRel.Application.ViewModels.Settings.AppSelect;
     using LorbeRel.Shared;
     using LorbeRel.EventFacade.Infrastructure;
     using System;

@@ -11,6 +11,8 @@ using System.Linq;
 using System.Threading.Tasks;
 using LorbeRel.Application.Core.Extensions;
 using LorbeRel.Application.Core.ViewModels.Settings.AppSelect;
+using LorbeRel.Application.ViewModels.Settings.AppSelect;
+using LorbeRel.Application.ViewModels.Settings.KillSwitch;
 using LorbeRel.Core.Errors;
 using LorbeRel.Shared;
 using LorbeRel.EventFacade.Infrastructure;
