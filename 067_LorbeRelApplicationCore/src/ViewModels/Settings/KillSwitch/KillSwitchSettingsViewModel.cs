@@ -12,7 +12,6 @@ using System.Threading.Tasks;
 using LorbeRel.Application.Core.Extensions;
 using LorbeRel.Application.Core.ViewModels.Settings.AppSelect;
 using LorbeRel.Application.ViewModels.Settings.AppSelect;
-using LorbeRel.Application.ViewModels.Settings.KillSwitch;
 using LorbeRel.Core.Errors;
 using LorbeRel.Shared;
 using LorbeRel.EventFacade.Infrastructure;
