@@ -1,3 +1,4 @@
+using LorbeRel.Application.Services.Servers;
 using LorbeRel.Application.Core.Services.Servers;
 
 namespace LorbeRel.Application.Core.Extensions;

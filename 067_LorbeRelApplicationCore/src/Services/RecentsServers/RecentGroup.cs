@@ -1,3 +1,4 @@
+using LorbeRel.Application.Services.Servers;
 using System.Threading.Tasks;
 
 using LorbeRel.Application.Core.Extensions;

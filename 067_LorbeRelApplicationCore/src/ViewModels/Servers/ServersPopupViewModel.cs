@@ -1,3 +1,4 @@
+using LorbeRel.Application.Services.Servers;
 using LorbeRel.Core.Messages.UiStates;
 using LorbeRel.Application.Core.Extensions;
 using LorbeRel.Application.Core.Services.Servers;

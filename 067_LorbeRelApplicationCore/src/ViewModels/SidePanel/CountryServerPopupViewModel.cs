@@ -1,3 +1,4 @@
+using LorbeRel.Application.Services.Servers;
 using System.Linq;
 using System.Threading.Tasks;
 using Caliburn.Micro;

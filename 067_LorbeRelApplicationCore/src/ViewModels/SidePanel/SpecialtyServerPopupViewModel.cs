@@ -1,3 +1,4 @@
+using LorbeRel.Application.Services.Servers;
 using System;
 using System.Collections.Generic;
 using System.Linq;
