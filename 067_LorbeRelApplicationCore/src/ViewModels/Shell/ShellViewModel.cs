@@ -1,3 +1,4 @@
+using TrayIconViewModel = LorbeRel.Application.ViewModels.Tray.TrayIconViewModel;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

@@ -1,3 +1,4 @@
+using SearchBarViewModel = LorbeRel.Application.ViewModels.Search.SearchBarViewModel;
 using AutoMapper;
 using Caliburn.Micro;
 using LorbeRel.Core.Interfaces;

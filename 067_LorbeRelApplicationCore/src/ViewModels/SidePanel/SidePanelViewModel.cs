@@ -1,3 +1,4 @@
+using SearchBarViewModel = LorbeRel.Application.ViewModels.Search.SearchBarViewModel;
 using Caliburn.Micro;
 using JetBrains.Annotations;
 using LorbeRel.Application.Core.ViewModels.Search;

@@ -1,3 +1,5 @@
+using PauseConnectionViewModel = LorbeRel.Application.ViewModels.SidePanel.Connection.PauseConnectionViewModel;
+using AutoConnectionViewModel = LorbeRel.Application.ViewModels.SidePanel.Connection.AutoConnectionViewModel;
 using System;
 using Caliburn.Micro;
 using LorbeRel.Application.Core.ViewModels.SidePanel.Connection;

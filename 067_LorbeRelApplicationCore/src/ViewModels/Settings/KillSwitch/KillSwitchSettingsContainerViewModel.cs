@@ -1,3 +1,4 @@
+using InternetKillSwitchSettingsViewModel = LorbeRel.Application.ViewModels.Settings.KillSwitch.InternetKillSwitchSettingsViewModel;
 using Caliburn.Micro;
 using Melranex.UI.Controls.Controls.Navigation;
 using LorbeRel.Core.Interfaces.Analytics;

@@ -1,3 +1,5 @@
+using PauseConnectionViewModel = LorbeRel.Application.ViewModels.SidePanel.Connection.PauseConnectionViewModel;
+using AutoConnectionViewModel = LorbeRel.Application.ViewModels.SidePanel.Connection.AutoConnectionViewModel;
 using System;
 using System.Threading.Tasks;
 using LorbeRel.Core.Concurrency;

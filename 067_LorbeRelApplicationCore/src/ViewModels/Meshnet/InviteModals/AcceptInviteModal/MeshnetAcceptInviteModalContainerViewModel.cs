@@ -1,3 +1,4 @@
+using MeshnetAcceptInviteModalViewModel = LorbeRel.Application.ViewModels.Meshnet.InviteModals.AcceptInviteModal.MeshnetAcceptInviteModalViewModel;
 using System.Threading;
 using System.Threading.Tasks;
 using Caliburn.Micro;
