@@ -1,3 +1,4 @@
+using LocalNetworkBlockSettingsManager = LorbeRel.Application.Services.Settings.LocalNetworkBlockSettingsManager;
 using System;
 using System.Threading.Tasks;
 using LorbeRel.Core.Interfaces.Resiliency;

@@ -1,3 +1,4 @@
+using DiagnosticsViewModel = LorbeRel.Application.ViewModels.Settings.DiagnosticsViewModel;
 using System;
 using System.Collections.ObjectModel;
 using System.Linq;

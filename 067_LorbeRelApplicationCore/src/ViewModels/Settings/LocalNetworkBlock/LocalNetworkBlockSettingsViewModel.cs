@@ -1,3 +1,4 @@
+using LocalNetworkBlockSettingsManager = LorbeRel.Application.Services.Settings.LocalNetworkBlockSettingsManager;
 using System.Threading;
 using System.Threading.Tasks;
 using Caliburn.Micro;
