@@ -1,3 +1,4 @@
+using ServiceStatus = LorbeRel.Core.Contracts.Models.Resiliency.ServiceStatus;
 using System;
 using System.Threading.Tasks;
 using LorbeRel.Core.Interfaces.Resiliency;
@@ -48,7 +49,7 @@ namespace LorbeRel.Application.Core.Services.Servers
             if (!stateSynced)
             {
                 {
-                    if (await _serviceController.GetServiceStatus() == ServiceStatus.ServiceRunning)
+                    if (await _serviceController.GetServiceStatus() == ServiceStatus.Running)
                     {
                         await SyncVpnConnectionState();
                     }

@@ -1,3 +1,4 @@
+using ServiceStatus = LorbeRel.Core.Contracts.Models.Resiliency.ServiceStatus;
 using System;
 using System.Threading;
 using System.Threading.Tasks;
@@ -66,7 +67,7 @@ namespace LorbeRel.Application.Core.ViewModels.Resiliency
         /// </summary>
         public async void StartService()
         {
-            _backgroundProcessManager.OnAllowBackgroundProcessesChanged(AllowBackgroundProcesses);
+            _backgroundProcessManager.OnAllowBackgroundProcessesChanged(AllowBackgroundProcesses, CancellationToken.None);
             _eventFacade.Publish(new RestartServiceProceedClicked()).SafeIgnore();
 
             // Guard against a second click while a start is still in progress.

@@ -1,3 +1,4 @@
+using ServiceStatus = LorbeRel.Core.Contracts.Models.Resiliency.ServiceStatus;
 using System;
 using System.Threading;
 using System.Threading.Tasks;

@@ -169,7 +169,7 @@ namespace LorbeRel.Application.Core.ViewModels.Settings
                 _settings.Save(s => s.AllowBackgroundProcesses = value);
                 // Unlike the other toggles, this one raises no settings-changed event; the
                 // background process manager is told directly after the save.
-                _backgroundProcessManager.OnAllowBackgroundProcessesChanged(value);
+                _backgroundProcessManager.OnAllowBackgroundProcessesChanged(value, CancellationToken.None);
                 NotifyOfPropertyChange(nameof(AllowBackgroundProcesses));
             }
         }
