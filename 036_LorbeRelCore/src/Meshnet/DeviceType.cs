@@ -19,5 +19,6 @@ public enum DeviceType
     Router,
     Server,
     Tablet,
-    Tv
+    Tv,
+    Workstation
 }

@@ -17,6 +17,7 @@ using LorbeRel.Core.Models.Meshnet;
 using LorbeRel.Core.Models.Notifications;
 using LorbeRel.Core.Models.Notifications.Meshnet;
 using LorbeRel.Resources;
+using EventName = LorbeRel.Application.ViewModels.Meshnet.MeshnetUserJourney;
 
 namespace LorbeRel.Application.ViewModels.MeshnetShared;
 

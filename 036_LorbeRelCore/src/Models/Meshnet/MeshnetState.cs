@@ -30,5 +30,8 @@ public enum MeshnetState
     // Members the service's callers use (the service's meshnet state combined with the VPN's)
     VPNDisabledMeshnetEnabled,
     VPNConnectingMeshnetEnabled,
-    VPNConnectedMeshnetEnabled
+    VPNConnectedMeshnetEnabled,
+
+    // Members 033's device list reads
+    Restarted
 }

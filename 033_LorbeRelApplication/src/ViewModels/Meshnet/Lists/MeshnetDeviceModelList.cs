@@ -65,7 +65,7 @@ namespace LorbeRel.Application.ViewModels.Meshnet.Lists
             Current = new MeshnetDeviceModel(new MeshnetDevice(Guid.NewGuid().ToString())
             {
                 IsLocal = true,
-            }) { IsOnline = true };
+            }, isCurrent: true) { IsOnline = true };
             _meshnetServiceDevices = meshnetServiceDevices;
             _meshnetDeviceRepository = meshnetDeviceRepository;
             _log = logger;
@@ -263,8 +263,8 @@ namespace LorbeRel.Application.ViewModels.Meshnet.Lists
         {
             switch (notification.State)
             {
-                case BrareVan.LorbeRel.Meshnet.Contracts.Models.MeshnetState.Restarted:
-                case BrareVan.LorbeRel.Meshnet.Contracts.Models.MeshnetState.Running:
+                case global::LorbeRel.Core.Models.Meshnet.MeshnetState.Restarted:
+                case global::LorbeRel.Core.Models.Meshnet.MeshnetState.Running:
                     // The renaming flag is re-read here, unlike the cached copy that new peer
                     // models get.
                     Current.IsPeerRenamingEnabled = _meshnetFeatureConfig.CurrentValue.IsMeshnetPeerRenamingEnabled;
@@ -299,7 +299,7 @@ namespace LorbeRel.Application.ViewModels.Meshnet.Lists
                 currentSettings.MagicDns,
                 currentSettings.Nickname,
                 currentSettings.IpAddress,
-                BrareVan.LorbeRel.Meshnet.Contracts.Models.DeviceType.Workstation)
+                global::LorbeRel.Core.Meshnet.DeviceType.Workstation)
             {
                 IsLocal = true,
                 IsOnline = true

@@ -15,6 +15,7 @@ using LorbeRel.Core.Messages.TrustedWifi;
 using LorbeRel.Core.Interfaces.Shell;
 using FendaTo.BridaLia.Interfaces;
 using LorbeRel.Infrastructure.AppCapabilities;
+using WiFiCapabilityAccessStatus = Windows.Security.Authorization.AppCapabilityAccess.AppCapabilityAccessStatus;
 using LorbeRel.Core.Enums;
 
 namespace LorbeRel.Application.ViewModels.Settings.VpnConnection;
