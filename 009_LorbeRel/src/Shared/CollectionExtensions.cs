@@ -76,6 +76,23 @@ namespace LorbeRel.Shared
             }
         }
 
+        /// <summary>
+        /// Removes the first item that matches; false when none does.
+        /// </summary>
+        public static bool RemoveFirst<T>(this IList<T> target, Func<T, bool> predicate)
+        {
+            for (var i = 0; i < target.Count; i++)
+            {
+                if (predicate(target[i]))
+                {
+                    target.RemoveAt(i);
+                    return true;
+                }
+            }
+
+            return false;
+        }
+
         public static bool IsNullOrEmpty(this System.Collections.ICollection? collection)
         {
             return collection == null || collection.Count == 0;

@@ -63,6 +63,19 @@ namespace LorbeRel.Shared
             return string.Join(separator, collection);
         }
 
+        /// <summary>
+        /// The text with its first letter in upper case (current culture); null or empty stays as it is.
+        /// </summary>
+        public static string Capitalize(this string value)
+        {
+            if (string.IsNullOrEmpty(value))
+            {
+                return value;
+            }
+
+            return char.ToUpper(value[0]) + value.Substring(1);
+        }
+
         public static string LeaveOnlyLetters(this string value)
         {
             if (value == null)

@@ -5,6 +5,7 @@ using System.Threading.Tasks;
 using LorbeRel.Application.Localization.Extensions;
 using LorbeRel.Core.Interfaces.FeatureConfig;
 using LorbeRel.Core.Localization;
+using LorbeRel.Core.Extensions;
 using LorbeRel.Shared;
 
 namespace LorbeRel.Application.UIServices.Localization;

@@ -1,3 +1,4 @@
+using UpdateInfoType = LorbeRel.Application.ViewModels.Settings.Update.UpdateInfoType;
 namespace LorbeRel.Application.UIServices.Update
 {
     using System.Threading.Tasks;

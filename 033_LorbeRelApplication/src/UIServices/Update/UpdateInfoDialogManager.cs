@@ -1,3 +1,4 @@
+using UpdateInfoType = LorbeRel.Application.ViewModels.Settings.Update.UpdateInfoType;
 using System;
 using System.Threading.Tasks;
 using Microsoft.Extensions.Logging;

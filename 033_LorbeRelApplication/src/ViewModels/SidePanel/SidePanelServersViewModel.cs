@@ -463,7 +463,7 @@ namespace LorbeRel.Application.ViewModels.SidePanel
             {
                 await UpdateCountriesServerGroups(_compositeServerGroups.CreateCountries());
                 await UpdateCategoriesServerGroups(_compositeServerGroups.CreateCategories());
-            }, priority: DispatcherPriority.Normal);
+            }, priority: (int)DispatcherPriority.Normal);
         }
 
         private async Task UpdateCountriesServerGroups(ICountriesServerGroups newGroups)

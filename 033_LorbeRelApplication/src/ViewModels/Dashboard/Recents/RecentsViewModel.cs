@@ -86,7 +86,7 @@ namespace LorbeRel.Application.ViewModels.Dashboard.Recents
                         _eventFacade,
                         _uiVpnConnection,
                         ConnectOrigin.RecentsListDashboard)));
-            }, DispatcherPriority.ApplicationIdle);
+            }, (int)DispatcherPriority.ApplicationIdle);
         }
     }
 }

@@ -1,3 +1,4 @@
+using UpdateInfoType = LorbeRel.Application.ViewModels.Settings.Update.UpdateInfoType;
 using BrareVan.LorbeRel.Infrastructure.UI.Abstractions.Zones;
 using System.Threading;
 using System.Threading.Tasks;

@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
 
 namespace BrareVan.DalroFen.Entities.Sessions;
 
@@ -38,4 +40,12 @@ public class Session
     public SessionNode? FindChild(string id) => Root.FindChild(id);
 
     public double GetDownloadedPercent() => Root.GetDownloadedPercent();
+
+    /// <summary>
+    /// The files of the transfer: every node below the root that has no children.
+    /// </summary>
+    public IEnumerable<SessionNode> GetFiles() => GetLeaves(Root);
+
+    private static IEnumerable<SessionNode> GetLeaves(SessionNode node) =>
+        node.Children.SelectMany(child => child.Children.Length == 0 ? new[] { child } : GetLeaves(child));
 }

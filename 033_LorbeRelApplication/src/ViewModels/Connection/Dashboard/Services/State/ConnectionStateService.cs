@@ -183,6 +183,7 @@ namespace LorbeRel.Application.ViewModels.Connection.Dashboard.Services.State
                     _lastConnectionParameters.NewVpnState = new LorbeRel.Core.Models.UiStates.VpnConnectionState(
                         LorbeRel.Core.Models.Vpn.VpnState.Disconnected,
                         null,
+                        null,
                         null);
 
                     SetCurrentConnectionState(_connectionStateResolver.Resolve(_lastConnectionParameters));
