@@ -391,5 +391,24 @@ namespace LorbeRel.Resources.Properties {
                 return ResourceManager.GetString("YouAreNotConnectedText", resourceCulture);
             }
         }
+    
+
+        public static string AppVersionTitle {
+            get {
+                return ResourceManager.GetString("AppVersionTitle", resourceCulture);
+            }
+        }
+
+        public static string DiscourageBrokerUserVersionSeparator {
+            get {
+                return ResourceManager.GetString("DiscourageBrokerUserVersionSeparator", resourceCulture);
+            }
+        }
+
+        public static string FiendShieldSettingsPopupVersionLabel {
+            get {
+                return ResourceManager.GetString("FiendShieldSettingsPopupVersionLabel", resourceCulture);
+            }
+        }
     }
 }

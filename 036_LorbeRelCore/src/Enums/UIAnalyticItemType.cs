@@ -142,5 +142,7 @@ public enum UIAnalyticItemType
 
     // Members the application's callers use
     BROWSER_ADDON_PAGE,
-    Unknown
+    Unknown,
+    UIButton = Button,
+    UIToggle = Toggle
 }

@@ -10,5 +10,6 @@ public enum SplitTunnelingStatus
     ServiceNotRunning,
 
     // Members the application's callers use
-    Ready
+    Ready,
+    Running
 }

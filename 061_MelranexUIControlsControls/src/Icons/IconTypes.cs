@@ -148,5 +148,8 @@ public enum IconTypes
         Zap,
 
         // Members the application's callers use
-        Bolt
+        Bolt,
+        Diamond,
+        SilverCoin,
+        Turn
 }

@@ -179,7 +179,7 @@ public abstract class BaseFeatureDeprecatedViewModel : Screen
     {
         // _userActionMessage stays null until an UpdaterRequiredUserInput is handled, and only
         // that handler shows this button.
-        _eventFacade.Publish(_userActionMessage);
+        await _eventFacade.Publish((IBaseEvent)_userActionMessage);
     }
 
     public Task Handle(UpdateFound message, CancellationToken cancellationToken)

@@ -32,6 +32,7 @@ public enum MeshnetState
     VPNConnectingMeshnetEnabled,
     VPNConnectedMeshnetEnabled,
 
-    // Members 033's device list reads
-    Restarted
+    // Members 033's device list and side panel read
+    Restarted,
+    OnboardingRequired
 }

@@ -116,5 +116,8 @@ public enum ServerGroup
 
     // Members the application's callers use
     Incompatible,
-    Unspecified
+    Unspecified,
+    Dynamic,
+    Legacy_Default,
+    UNDEFINED = Undefined
 }

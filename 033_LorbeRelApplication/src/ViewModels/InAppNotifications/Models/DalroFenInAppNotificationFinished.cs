@@ -90,7 +90,7 @@ public class DalroFenInAppNotificationFinished : DalroFenInAppNotificationBase
         _logger.LogUserJourneyEvent("DalroFenFileShareCompletedReviewClicked");
 
         // Navigation completes before the popup close request goes out.
-        await _navigator.NavigateToFileSharingHistory();
+        await _navigator.NavigateToFileSharingHistory(default);
         await _eventFacade.PublishAsync(new CloseInAppNotificationPopup());
     }
 
