@@ -31,6 +31,22 @@ namespace LorbeRel.Shared
             return source?.ToArray() ?? Array.Empty<T>();
         }
 
+        /// <summary>
+        /// The sequences one after another.
+        /// </summary>
+        public static IEnumerable<T> Concat<T>(this IEnumerable<IEnumerable<T>> sources)
+        {
+            return sources.SelectMany(source => source);
+        }
+
+        /// <summary>
+        /// The items of an untyped array (such as Enum.GetValues gives) as a typed array; a null array gives an empty one.
+        /// </summary>
+        public static T[] SafeToArrayOfObj<T>(this System.Array? source)
+        {
+            return source?.Cast<T>().ToArray() ?? Array.Empty<T>();
+        }
+
         public static bool ContainsInArray<T>(this T[] array, T value)
         {
             return Array.IndexOf(array, value) >= 0;

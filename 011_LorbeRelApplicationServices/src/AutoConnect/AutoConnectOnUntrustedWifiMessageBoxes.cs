@@ -45,7 +45,7 @@ public class AutoConnectOnUntrustedWifiMessageBoxes : IAutoConnectOnUntrustedWif
     {
         // No prompt when the network cannot auto-connect, or when ShouldUntrustWifi is true; None
         // tells callers no dialog was shown.
-        if (!_autoConnectResolver.IsNetworkAutoConnectable() || _autoConnectResolver.ShouldUntrustWifi())
+        if (!await _autoConnectResolver.IsNetworkAutoConnectable() || await _autoConnectResolver.ShouldUntrustWifi())
         {
             return PauseAutoConnectAnswer.None;
         }

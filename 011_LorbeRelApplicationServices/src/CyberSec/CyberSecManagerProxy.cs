@@ -24,7 +24,7 @@ public class CyberSecManagerProxy : IDisposable
         _queryTarget.Add<GetCyberSecState, bool>(Handle);
     }
 
-    private Task<bool> Handle(GetCyberSecState c)
+    private Task<bool> Handle(GetCyberSecState c, System.Threading.CancellationToken cancellationToken)
     {
         return Task.FromResult(_cyberSecManager.IsEnabled);
     }

@@ -50,7 +50,7 @@ public class OldPipesServiceRestartChecker : IOldPipesServiceRestartChecker
             return ServiceUsageState.SplitTunnelingEnabled;
         }
 
-        if (IsKillSwitchEnabled())
+        if (await IsKillSwitchEnabled())
         {
             return ServiceUsageState.KillSwitchEnabled;
         }
@@ -58,12 +58,12 @@ public class OldPipesServiceRestartChecker : IOldPipesServiceRestartChecker
         return ServiceUsageState.None;
     }
 
-    private bool IsKillSwitchEnabled()
+    private async Task<bool> IsKillSwitchEnabled()
     {
         _logger.LogInformation("[OldNewPipes] Checking IsAppKillSwitchEnabled.");
         // Either the app kill switch or the internet kill switch is enough to report
         // KillSwitchEnabled.
-        return _killSwitchSettingsManager.IsAppKillSwitchEnabled() || _killSwitchSettingsManager.IsInternetKillSwitchEnabled();
+        return await _killSwitchSettingsManager.IsAppKillSwitchEnabled() || _killSwitchSettingsManager.IsInternetKillSwitchEnabled();
     }
 
     private async Task<bool> IsVpnBusy()

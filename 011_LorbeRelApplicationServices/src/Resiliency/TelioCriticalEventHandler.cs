@@ -88,9 +88,9 @@ public class TelioCriticalEventHandler :
         }
 
         _developerAnalytics.SendDeveloperAnalyticsEvent(
-            description: "App side telio critical error",
+            name: "App side telio critical error",
             logLevel: LogLevel.Information,
-            eventId: 0);
+            value: 0);
 
         _logger.LogInformation("Handling libtelio critical event on app side");
 
@@ -113,9 +113,9 @@ public class TelioCriticalEventHandler :
             });
 
             _developerAnalytics.SendDeveloperAnalyticsEvent(
-                description: "Telio critical VPN reconnect",
+                name: "Telio critical VPN reconnect",
                 logLevel: LogLevel.Information,
-                eventId: 0);
+                value: 0);
 
             _logger.LogInformation("Reconnecting to VPN server because of libtelio critical error");
 
@@ -150,16 +150,16 @@ public class TelioCriticalEventHandler :
         if (userMeshnetState is MeshnetState.Enabled or MeshnetState.Connected)
         {
             _developerAnalytics.SendDeveloperAnalyticsEvent(
-                description: "Telio critical Meshnet restart",
+                name: "Telio critical Meshnet restart",
                 logLevel: LogLevel.Information,
-                eventId: 0);
+                value: 0);
 
             _logger.LogInformation("Meshnet synchronization triggered because of libtelio critical error");
 
             // Synchronizes twice, first with isRestart true and then with isRestart false; keep
             // this order.
-            await _meshnetStateController.Synchronize(isRestart: true);
-            await _meshnetStateController.Synchronize(isRestart: false);
+            await _meshnetStateController.Synchronize(forceStop: true);
+            await _meshnetStateController.Synchronize(forceStop: false);
         }
     }
 

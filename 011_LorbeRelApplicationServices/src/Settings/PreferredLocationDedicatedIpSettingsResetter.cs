@@ -45,7 +45,7 @@ public class PreferredLocationDedicatedIpSettingsResetter : IPreferredLocationDe
     /// </summary>
     public async Task EnsureSettingsAreValid()
     {
-        var query = _preferredLocationPersistedSettings.GetPreferredLocationQuery();
+        var query = await _preferredLocationPersistedSettings.GetPreferredLocationQuery();
 
         bool isDedicatedIpRegionSelected = query.ServerGroup == ServerGroup.DedicatedIp;
         // A null server list counts as "not selected".

@@ -71,6 +71,8 @@ using LorbeRel.FeatureConfig;
 using LorbeRel.Shared.AutoFac;
 using LorbeRel.Application.Core.Services.MeshNet;
 using LorbeRel.Core.Interfaces.UserSession;
+using LorbeRel.Core.Interfaces.Startup;
+using ISettingsBreadcrumb = LorbeRel.Core.Models.Settings.ISettingsBreadcrumb;
 using LorbeRel.Application.Core.ViewModels.SecurityScore;
 using LorbeRel.Application.Core.ViewModels.SecurityScore.Features;
 using LorbeRel.Application.Core.ViewModels.SecurityScore.Overview;
@@ -232,19 +234,19 @@ namespace LorbeRel.Configuration.Ioc
             RegisterBreachScannerViewModels(builder);
 
             builder.Singletons()
-                .Add<MFAViewModel, IListenUserChanged>(null, false, true, false)
-                .Add<LogoutViewModel, IListenUserChanged>(null, false, true, false)
+                .Add<MFAViewModel, IOnUserChange>(null, false, true, false)
+                .Add<LogoutViewModel, IOnUserChange>(null, false, true, false)
                 .Add<ThreatProtectionLiteToggleViewModel>()
                 .Add<DNSFilteringToggleViewModel>()
                 .Add<AppThemeViewModel>()
                 .Add<DiagnosticsViewModel>()
                 .Add<AnonymousDataControlViewModel>()
-                .Add<OtherAppsSettingsViewModel, ITabScreen>(null, false, true, false)
+                .Add<OtherAppsSettingsViewModel, ISettingsBreadcrumb>(null, false, true, false)
                 .Add<QrCodeViewModel>()
                 .Add<CrossSellVpnApplicationViewModel>()
-                .Add<SplitTunnelingViewModel, ITabScreen>(null, false, true, false)
-                .Add<ReferAFriendViewModel, ITabScreen, IListenUserChanged>(null, false, true, false)
-                .Add<KillSwitchSettingsContainerViewModel, ITabScreen>(null, false, true, false);
+                .Add<SplitTunnelingViewModel, ISettingsBreadcrumb>(null, false, true, false)
+                .Add<ReferAFriendViewModel, ISettingsBreadcrumb, IOnUserChange>(null, false, true, false)
+                .Add<KillSwitchSettingsContainerViewModel, ISettingsBreadcrumb>(null, false, true, false);
             
             // Transient on purpose, unlike the settings pages around it. Every resolve gets a
             // fresh app selection view model with no state carried over.
@@ -392,7 +394,7 @@ namespace LorbeRel.Configuration.Ioc
         private void RegisterAuthViewModels(ContainerBuilder builder)
         {
             builder.Singletons()
-                .Add<LoginViewModel, IListenUserChanged>(null, false, true, false)
+                .Add<LoginViewModel, IOnUserChange>(null, false, true, false)
                 .Add<LoadingViewModel>();
         }
         
