@@ -21,6 +21,18 @@ public class RegisterAnalyticsHandler : BaseAnalyticsHandler,
     private readonly ILogger<LoginAnalyticsHandler> _logger;
     private readonly IAuthAttemptRepository _authAttemptRepository;
 
+    public RegisterAnalyticsHandler(
+        IBridaLiaAnalytics melranexAnalytics,
+        ILogger<LoginAnalyticsHandler> logger,
+        IAuthAttemptRepository authAttemptRepository,
+        LorbeRel.Core.Interfaces.FeatureConfig.IFendatoEventToggleConfig fendatoEventToggleConfig)
+        : base(async c => await fendatoEventToggleConfig.SignUpEventsEnabled(c))
+    {
+        _melranexAnalytics = melranexAnalytics;
+        _logger = logger;
+        _authAttemptRepository = authAttemptRepository;
+    }
+
     public async Task Handle(RegistrationAttempted notification, CancellationToken token)
     {
         await base.Handle(() =>

@@ -31,6 +31,18 @@ public class SignUpAnalyticsHandler
     private readonly ILogger<LoginAnalyticsHandler> _logger;
     private readonly IAuthAttemptRepository _authAttemptRepository;
 
+    public SignUpAnalyticsHandler(
+        IBridaLiaAnalytics melranexAnalytics,
+        ILogger<LoginAnalyticsHandler> logger,
+        IAuthAttemptRepository authAttemptRepository,
+        LorbeRel.Core.Interfaces.FeatureConfig.IFendatoEventToggleConfig fendatoEventToggleConfig)
+        : base(async c => await fendatoEventToggleConfig.SignUpEventsEnabled(c))
+    {
+        _melranexAnalytics = melranexAnalytics;
+        _logger = logger;
+        _authAttemptRepository = authAttemptRepository;
+    }
+
     public async Task Handle(SignUpAttempted notification, CancellationToken token)
     {
         await Handle(() =>
