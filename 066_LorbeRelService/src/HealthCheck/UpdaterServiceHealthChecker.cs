@@ -65,7 +65,7 @@ namespace LorbeRel.Service.HealthCheck
         {
             if (!IsUpdaterServiceInstalled())
             {
-                await _eventFacade.Publish(new UpdaterServiceNotInstalled());
+                await ((BrareVan.Communication.InProcess.IEventFacade)_eventFacade).Publish(new UpdaterServiceNotInstalled());
 
                 await _updaterServiceInstaller.Install();
             }

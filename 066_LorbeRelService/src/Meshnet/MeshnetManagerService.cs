@@ -9,7 +9,6 @@ using LorbeRel.Core.Interfaces.Meshnet;
 using LorbeRel.Core.Meshnet;
 using LorbeRel.Core.Models.Meshnet;
 using LorbeRel.Core.Models.Meshnet.Contracts;
-using LorbeRel.Core.Notifications;
 using LorbeRel.Infrastructure.Api;
 using LorbeRel.Service.Contracts.Interfaces.Meshnet;
 using LorbeRel.Service.Meshnet.Extensions;
@@ -49,6 +48,7 @@ namespace LorbeRel.Service.Meshnet
         private readonly LorbeRel.Core.Concurrency.AsyncLock _asyncLock = new();
         private readonly Dictionary<string, VpnState> _vpnCachedState = new();
         private string _dalroFenListenerProcessFileName;
+        private readonly Lazy<byte[]> _machineSecretKey = new(() => System.Security.Cryptography.RandomNumberGenerator.GetBytes(32));
         public string MeshnetDeviceIP { get; private set; } = string.Empty;
 
         public MeshnetManagerService(
@@ -121,8 +121,9 @@ namespace LorbeRel.Service.Meshnet
             }
         }
 
-        public async Task<MeshnetReturnStatus> EnableMeshnet(int activeUserId, string meshnetDeviceIP)
+        public async Task<MeshnetReturnStatus> EnableMeshnet(int activeUserId, string meshnetDeviceIP, bool needToDelayStartup, string currentWindowsUsers)
         {
+            _logger.LogInformation("Enable meshnet requested (delay startup: {needToDelayStartup}, Windows users: {currentWindowsUsers})", needToDelayStartup, currentWindowsUsers);
             MeshnetDeviceIP = meshnetDeviceIP;
             string privateKey = await _keyProvider.GetPrivateKey(activeUserId);
 
@@ -368,11 +369,11 @@ namespace LorbeRel.Service.Meshnet
             }
         }
 
-        public async Task<string> GetMachineUUID()
+        public async Task<string> GetMachineUUID(MeshnetMachineUuidVersion version)
         {
             try
             {
-                return await _machineUuidProvider.GetMachineUuid();
+                return await _machineUuidProvider.GetMachineUuid(version);
             }
             catch (Exception exception)
             {
@@ -381,6 +382,59 @@ namespace LorbeRel.Service.Meshnet
                 return string.Empty;
             }
         }
+
+        public async Task SaveMachineUuid(MeshnetMachineUuidVersion version)
+        {
+            try
+            {
+                _machineUuidProvider.SaveMachineUuid(version);
+            }
+            catch (Exception exception)
+            {
+                _logger.LogError(exception, "Failed to save Meshnet machine UUID.");
+                await _crashReporting.SendException(new MeshnetException(MeshnetExceptionType.Error, $"Failed to save Meshnet machine UUID: {exception.Message}", exception));
+            }
+        }
+
+        public async Task<string> GetSavedUniqueMachineIdentifier()
+        {
+            try
+            {
+                return await _machineUuidProvider.GetSavedUniqueMachineIdentifier();
+            }
+            catch (Exception exception)
+            {
+                _logger.LogError(exception, "Failed to read the saved Meshnet machine UUID.");
+                await _crashReporting.SendException(new MeshnetException(MeshnetExceptionType.Error, $"Failed to read the saved Meshnet machine UUID: {exception.Message}", exception));
+                return string.Empty;
+            }
+        }
+
+        /// <summary>
+        /// The key signing this machine's deep links: random, made once per service run.
+        /// </summary>
+        public Task<byte[]> GetMachineSecretKey() => Task.FromResult(_machineSecretKey.Value);
+
+        public Task<bool> ValidKeysExists(int userId) => _keyProvider.ValidKeysExists(userId);
+
+        /// <summary>
+        /// Makes and stores a new key pair for the user; answers its public key, or empty on failure.
+        /// </summary>
+        public async Task<string> GenerateKeys(int userId)
+        {
+            try
+            {
+                return (await _keyProvider.GenerateKeys(userId)).PublicKey;
+            }
+            catch (Exception exception)
+            {
+                _logger.LogError(exception, "Failed to generate Meshnet keys.");
+                await _crashReporting.SendException(new MeshnetException(MeshnetExceptionType.Error, $"Failed to generate Meshnet keys: {exception.Message}", exception));
+                return string.Empty;
+            }
+        }
+
+        public Task<string[]> GetWindowsLoggedInUsers() => Task.Run(WindowsLoggedInUsers.Get);
 
         public async Task CleanupKeys()
         {
@@ -558,13 +612,13 @@ namespace LorbeRel.Service.Meshnet
         {
             try
             {
-                if (_firewallManagement.IsDalroFenListenerBlocked(dalroFenListenerProcessFileName, "LorbeRel", []))
+                if (_firewallManagement.IsDalroFenListenerBlocked(dalroFenListenerProcessFileName, []))
                 {
                     var exceptions = new List<Exception>();
                     _logger.LogWarning("Detected blocking firewall rule for LorbeRel process");
-                    var removedCount = _firewallManagement.RemoveDalroFenListenerBlock(dalroFenListenerProcessFileName, "LorbeRel", exceptions);
+                    var removedCount = _firewallManagement.RemoveDalroFenListenerBlock(dalroFenListenerProcessFileName, exceptions);
                     _logger.LogInformation("Removed {count} firewall rules", removedCount);
-                    var isAllowed = _firewallManagement.IsDalroFenListenerBlocked(dalroFenListenerProcessFileName, "LorbeRel", []);
+                    var isAllowed = _firewallManagement.IsDalroFenListenerBlocked(dalroFenListenerProcessFileName, []);
                     if (isAllowed)
                     {
                         _logger.LogWarning("Detected blocking firewall rule for LorbeRel process after removal");
