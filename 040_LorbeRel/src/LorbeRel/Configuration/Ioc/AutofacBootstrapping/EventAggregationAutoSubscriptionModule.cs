@@ -15,7 +15,7 @@ namespace LorbeRel.Configuration.Ioc.AutofacBootstrapping
             // setup.
             registration.PipelineBuilding += (sender, pipeline) =>
             {
-                pipeline.Use(new EventHandlerResolvingMiddleWare());
+                pipeline.Use(new HandleResolvingMiddleWare());
             };
         }
     }

@@ -34,8 +34,7 @@ internal class CrashReportingModule : Module
             .Add<RecentInteractionsProvider, IRecentInteractionsProvider>(null, true)
             .Add<MemoryInfoRetriever, IMemoryInfoRetriever>()
             .Add<CrashReporterAdditionalInfoProvider, IMandatoryAdditionalInfoProvider>()
-            .AddContext<IBareBugsnagReporter>(c => new BareBugsnagReporter(ConstResources.BugsnagApiKey, new SandboxAssembliesCacheProvider(),
-                 c.Resolve<ILogger<BareBugsnagReporter>>()))
+            .AddContext<IBareBugsnagReporter>(c => new BareBugsnagReporter(ConstResources.BugsnagApiKey))
             .Add<AdditionalInfoCollector, IAdditionalInfoCollector>()
             .Add<BugsnagCrashReporting, ICrashReportingClient>(null, true)
             .Add<FendaToExceptionReportFilter>()

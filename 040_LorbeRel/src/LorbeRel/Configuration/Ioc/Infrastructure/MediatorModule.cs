@@ -22,7 +22,7 @@ namespace LorbeRel.Configuration.Ioc.Infrastructure
                 // callback; the callback's own context cannot be used after it returns.
                 var componentContext = context.Resolve<IComponentContext>();
                 // return an instance of the ServiceFactory class.
-                return new ServiceFactory(t =>
+                return (IServiceProvider)new ResolvingServiceProvider(t =>
                 {
                     try
                     {
@@ -50,6 +50,14 @@ namespace LorbeRel.Configuration.Ioc.Infrastructure
 
             RegisterMediatrCourier(builder);
 
+        }
+
+        /// <summary>
+        /// MediatR 12 takes an IServiceProvider where older versions took a ServiceFactory delegate.
+        /// </summary>
+        private sealed class ResolvingServiceProvider(Func<Type, object> resolve) : IServiceProvider
+        {
+            public object GetService(Type serviceType) => resolve(serviceType);
         }
 
         private static void RegisterMediatrCourier(ContainerBuilder builder)
