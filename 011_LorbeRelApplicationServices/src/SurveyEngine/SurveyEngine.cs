@@ -2,7 +2,6 @@ using Microsoft.Extensions.Logging;
 using BrareVan.Communication.InProcess;
 using BrareVan.ErrorDrain.Types;
 using BrareVan.Infrastructure.Logging.Extensions;
-using BrareVan.LorbeRel.Security.Authentication.Logout;
 using BrareVan.LorbeRel.Security.Contracts.Models.Users;
 using LorbeRel.Application.Services.SurveyEngine.Exceptions;
 using LorbeRel.Core.Interfaces;

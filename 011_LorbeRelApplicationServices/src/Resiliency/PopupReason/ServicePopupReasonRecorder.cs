@@ -182,9 +182,9 @@ internal sealed class ServicePopupReasonRecorder
                 status,
                 trigger,
                 now,
-                scmStatus: null,
-                serviceIsRunning: null,
-                vpnLifetimeRaw: null,
+                ScmStatus: null,
+                PidAlive: null,
+                VpnLifetimeRaw: null,
                 _serviceSeenReady);
         }
 

@@ -89,7 +89,7 @@ internal sealed class ServiceStateSnapshotReader : IServiceStateSnapshotReader
         return new ServiceStateSnapshot(
             ServiceInstalled: serviceInstalled,
             ScmStatus: scmStatus,
-            ServiceStartMode: serviceStartMode,
+            StartType: serviceStartMode,
             PidAlive: ReadOrNull<bool?>("PidAlive", () => _serviceChannelStatusClient.IsServiceRunning),
             ServiceStateReady: ReadOrNull<bool?>("ServiceStateReady", () => _serviceChannelStatusClient.IsServiceStateReady),
             VpnLifetimeRaw: ReadOrNull("VpnLifetimeRaw", () => _stateRegistry.Get("vpn.service.lifetime") ?? string.Empty),
@@ -108,15 +108,15 @@ internal sealed class ServiceStateSnapshotReader : IServiceStateSnapshotReader
                 "AppVersion",
                 () => _sandboxAssembliesCacheProvider.EntryAssemblyVersionObject()),
             AppStartedAfterUpdate: ReadAppStartedAfterUpdate(),
-            AppStartTime: _processStartTime.Value,
+            ProcessStartTime: _processStartTime.Value,
             OsUptimeMinutes: ReadOrNull<int?>(
                 "OsUptimeMinutes",
                 () => (int)TimeSpan.FromMilliseconds(Environment.TickCount64).TotalMinutes),
-            PelmeVikServiceApplicationInstalled: pelmeVikInstalled,
-            PelmeVikServiceApplicationStatus: pelmeVikStatus,
-            PelmeVikServiceApplicationStartMode: pelmeVikStartMode,
-            ThreatProtectionInstalled: threatProtectionInstalled,
-            ThreatProtectionServiceStatus: threatProtectionStatus);
+            UpdaterInstalled: pelmeVikInstalled,
+            UpdaterScmStatus: pelmeVikStatus,
+            UpdaterStartType: pelmeVikStartMode,
+            TpInstalled: threatProtectionInstalled,
+            TpScmStatus: threatProtectionStatus);
     }
 
     // Queries install state, the SCM state and the configured start mode for a single Windows service.

@@ -21,7 +21,7 @@ namespace LorbeRel.Application.Services.Updates.Handlers.Notifications
         /// the type names that Handle(UpdaterRequiredUserInput) sends out as Action, so a name
         /// taken from that event maps back to its message.
         /// </summary>
-        private static readonly Dictionary<string, object> _userActionTypes = new()
+        private static readonly Dictionary<string, BrareVan.Communication.InProcess.IBaseEvent> _userActionTypes = new()
         {
             {"AppRestartClicked", new AppRestartClicked()},
             {"SystemRestartClicked", new SystemRestartClicked()},
