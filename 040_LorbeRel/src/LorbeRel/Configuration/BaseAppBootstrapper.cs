@@ -56,6 +56,7 @@ using LorbeRel.Startup.Executors;
 using LorbeRel.Startup.Executors.Startup;
 using LorbeRel.Startup.Exceptions;
 using UnhandledExceptionArgs = LorbeRel.Core.Contracts.Models.Startup.UnhandledExceptionArgs;
+using ToastArgsInitializeStrategy = LorbeRel.Application.Services.ToastNotifications.ToastArgsInitializeStrategy;
 
 namespace LorbeRel.Configuration
 {
@@ -75,14 +76,14 @@ namespace LorbeRel.Configuration
 
         public virtual async Task InitializeByArgs(string[] args)
         {
-            await Resolve<ToastArgsInitializeStrategy>().Execute(args);
+            await Resolve<ToastArgsInitializeStrategy>().Execute(args.FirstOrDefault());
         }
 
         protected override void ConfigureContainer(ContainerBuilder builder)
         {
             // RestartApp is handed to the infrastructure module so code resolved from the
             // container can request a restart that subclasses implement.
-            builder.RegisterModule(new InfrastructureModule(RestartApp));
+            builder.RegisterModule(new InfrastructureModule());
             builder.RegisterModule(new FeatureConfigModule());
             builder.RegisterModule(new GrpcClientModule());
             builder.RegisterModule(new CoreModule());
