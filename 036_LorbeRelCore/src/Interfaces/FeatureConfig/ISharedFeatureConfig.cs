@@ -34,6 +34,9 @@ public interface ISharedFeatureConfig
 
     Task<bool> IsAppCenterCrashReportingEnabled(CancellationToken ct = default);
 
+    Task<uint> FendatoWorkerBatchSize(CancellationToken ct = default);
+
+    Task<bool> FendatoWorkerDataCompression(CancellationToken ct = default);
     /// <summary>
     /// Whether the leak block lets meshnet's adapter through beside the VPN's.
     /// </summary>
