@@ -1,3 +1,4 @@
+using System;
 using Autofac;
 using Liberation.Vpn.Meshnet;
 using Liberation.Vpn.Telio.Handlers;
@@ -45,7 +46,8 @@ internal class LiberationConfigModule : Module
             .Add<TelioAnalytics, ITelioAnalytics>()
             .Add<RouteManager, IRouteManager>()
             .Add<HandleNetworkManagementErrors, IHandleNetworkManagementErrors>()
-            .Add<FirewallManagement, IFirewallManagement>()
+            // snet: stand-in for the run here: the Windows Filtering Platform backend only where Windows is
+            .AddContext<IFirewallManagement>(_ => new FirewallManagement(useWfpFirewall: OperatingSystem.IsWindows()))
             .Add<TelioConfigProvider>();
     }
 }
