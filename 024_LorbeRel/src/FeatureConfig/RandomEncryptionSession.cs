@@ -4,7 +4,7 @@ using System.Security.Cryptography;
 using System.Text;
 using Liberation.OS.WindowsRegistry;
 using LorbeRel.Infrastructure.Api;
-using IRegistryManager = LorbeRel.Core.Interfaces.WindowsRegistry.IRegistryManager;
+using IRegistryManager = Liberation.OS.WindowsRegistry.IRegistryManager;
 
 namespace LorbeRel.FeatureConfig;
 
