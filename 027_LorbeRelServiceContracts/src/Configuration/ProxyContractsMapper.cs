@@ -1,7 +1,7 @@
 using System;
 using AutoMapper;
 using Liberation.Vpn.VPN;
-using LorbeRel.Core.Models.Vpn;
+using VpnProtocol = LorbeRel.Core.Models.Vpn.VpnProtocol;
 using LorbeRel.Core.Models.VpnProxy;
 using LorbeRel.Service.Contracts.Models;
 using LorbeRel.ServiceProxy.Settings;
