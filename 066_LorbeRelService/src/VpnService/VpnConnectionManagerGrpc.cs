@@ -177,7 +177,7 @@ namespace LorbeRel.Service.VpnService
                 var watch = Stopwatch.StartNew();
                 // ForceFixLeaks bypasses the state filter and is passed on, so leaks are fixed
                 // even when the state did not change.
-                _leakGuard.FixLeaks(e.Status, GetVpnConfig(e.Status.Connection), await _settings.GetIpv6EnableDisableMode(), e.ForceFixLeaks);
+                await _leakGuard.FixLeaks(e.Status, GetVpnConfig(e.Status.Connection), e.LibraryVersion);
                 watch.Stop();
                 _leakFixInProgress = false;
                 _logger.Info($"================ FIX LEAKS {watch.ElapsedMilliseconds}");
