@@ -1,4 +1,3 @@
-using TrayIconViewModel = LorbeRel.Application.ViewModels.Tray.TrayIconViewModel;
 using Caliburn.Micro;
 using LorbeRel.Application.Core.ViewModels.Header;
 using LorbeRel.Application.Core.ViewModels.Tray;

@@ -1,4 +1,3 @@
-using TrayIconViewModel = LorbeRel.Application.ViewModels.Tray.TrayIconViewModel;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
