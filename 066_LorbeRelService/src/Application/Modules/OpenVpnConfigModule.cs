@@ -6,7 +6,6 @@ using Liberation.Vpn.OpenVpn.Management.Interfaces;
 using Liberation.OS.Devices;
 using Melranex.Utils.Drivers.Extensions.Autofac;
 using LorbeRel.Infrastructure.DcoAdapter;
-using LorbeRel.Infrastructure.TapInstaller;
 using LorbeRel.Shared.Extensions.Autofac;
 using LorbeRel.Infrastructure.OpenVpnAdapters;
 
