@@ -1,3 +1,4 @@
+using LorbeRel.Application.Services.Servers;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -5,6 +6,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using Caliburn.Micro;
 using MediatR;
+using LorbeRel.Application.Extensions;
 using LorbeRel.Application.Core.Extensions;
 using LorbeRel.Application.Core.Services.Servers;
 using LorbeRel.Application.Core.ViewModels.Common.Lists;
