@@ -31,6 +31,22 @@ namespace LorbeRel.Shared
             return source?.ToArray() ?? Array.Empty<T>();
         }
 
+        /// <summary>
+        /// The sequences one after another.
+        /// </summary>
+        public static IEnumerable<T> Concat<T>(this IEnumerable<IEnumerable<T>> sources)
+        {
+            return sources.SelectMany(source => source);
+        }
+
+        /// <summary>
+        /// The items of an untyped array (such as Enum.GetValues gives) as a typed array; a null array gives an empty one.
+        /// </summary>
+        public static T[] SafeToArrayOfObj<T>(this System.Array? source)
+        {
+            return source?.Cast<T>().ToArray() ?? Array.Empty<T>();
+        }
+
         public static bool ContainsInArray<T>(this T[] array, T value)
         {
             return Array.IndexOf(array, value) >= 0;
@@ -74,6 +90,23 @@ namespace LorbeRel.Shared
             {
                 target.Remove(item);
             }
+        }
+
+        /// <summary>
+        /// Removes the first item that matches; false when none does.
+        /// </summary>
+        public static bool RemoveFirst<T>(this IList<T> target, Func<T, bool> predicate)
+        {
+            for (var i = 0; i < target.Count; i++)
+            {
+                if (predicate(target[i]))
+                {
+                    target.RemoveAt(i);
+                    return true;
+                }
+            }
+
+            return false;
         }
 
         public static bool IsNullOrEmpty(this System.Collections.ICollection? collection)
