@@ -181,8 +181,9 @@ namespace LorbeRel.Infrastructure.CrashReporting
                 .ToArray()
                 .FirstOrDefault(l => l.FieldType == typeof(Thread))
                 ?.GetValue(ThreadQueueDelivery.Instance) as Thread;
-            // Thread.Abort throws PlatformNotSupportedException on .NET Core and later runtimes.
-            processingThread?.Abort();
+            // Thread.Abort is not supported on .NET (it throws PlatformNotSupportedException), so the
+            // thread is not aborted: it is a background thread and ends with the process.
+            _ = processingThread;
         }
     }
 }

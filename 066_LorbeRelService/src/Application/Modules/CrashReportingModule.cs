@@ -1,3 +1,5 @@
+using Melranex.Communication.Pipes.PubSub;
+using ThreatProtectionService.Platform;
 using Autofac;
 using Liberation.OS.Hardware;
 using BrareVan.LorbeRel.Infrastructure.Http.Audit;
@@ -38,6 +40,7 @@ internal class CrashReportingModule : Module
             // sapp: the hub's collector of additional info and feature lookup, as the app's crash reporting module registers them
             .Add<AdditionalInfoCollector, IAdditionalInfoCollector>()
             .Add<ConnectionContextProvider, IConnectionContextProvider>()
+            .Add<UnconnectedQuerySource, IQuerySource>()
             .Add<BrareVan.ErrorDrain.FeatureLookup, BrareVan.ErrorDrain.Types.IExceptionFeature>()
             .Add<CrashReportingHub, ICrashReporting>();
 
