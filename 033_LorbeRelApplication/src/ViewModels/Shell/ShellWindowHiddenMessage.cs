@@ -11,4 +11,4 @@ namespace LorbeRel.Application.ViewModels.Shell;
 /// Uses a record type so it does not inherit from <see cref="PropertyChangedBase"/>,
 /// which would turn it into an observable object without a corresponding observer.
 /// </remarks>
-public sealed record ShellWindowHiddenMessage;
+public sealed record ShellWindowHiddenMessage : BrareVan.Communication.InProcess.IBaseEvent;

@@ -1,6 +1,6 @@
 namespace LorbeRel.Core.Interfaces.OldOnboarding;
 
-public interface IOldOnboardingFeature
+public interface IOldOnboardingFeature : System.ComponentModel.INotifyPropertyChanged
 {
     bool IsChecked { get; }
 

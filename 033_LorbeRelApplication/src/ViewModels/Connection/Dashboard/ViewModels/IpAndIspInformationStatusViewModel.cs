@@ -23,6 +23,7 @@ using LorbeRel.Application.UIServices.Dashboards.IpInfo;
 using BrareVan.LorbeRel.Common.Extensions;
 using LorbeRel.Service.Contracts.Models.Settings;
 using LorbeRel.Core.Models.Settings;
+using LorbeRel.Shared;
 using ConnectionFeatureConfig = LorbeRel.Service.Contracts.Models.Settings.ConnectionFeatureConfig;
 
 namespace LorbeRel.Application.ViewModels.Connection.Dashboard.ViewModels;
@@ -220,7 +221,7 @@ public class IpAndIspInformationStatusViewModel : Screen,
             SetConnectedStopwatch(ConnectionState, _connectionStateService.State.State);
             ConnectionState = _connectionStateService.State.State;
             IsMeshnetConnection = _connectionStateService.State.VpnConnection.ConnectionParameters?.ConnectionType
-                               is ConnectionType.Meshnet;
+                               is global::LorbeRel.Core.Models.UiStates.ConnectionType.Meshnet;
             // IP data is fetched only once the state has settled, and loudly, so a fresh lookup
             // starts even if one is already pending.
             if (ConnectionState.IsSettledState())
