@@ -87,7 +87,7 @@ public sealed class FeatureDisclaimerService :
             // the loop stops.
             foreach (var disclaimer in scope.GetServices<IFeatureDisclaimer>())
             {
-                if (await disclaimer.IsFeatureEnabled().ConfigureAwait(false))
+                if (disclaimer.IsFeatureEnabled())
                 {
                     await _dialogService.ShowModal("ComponentHostDialogViewModel").ConfigureAwait(false);
                     return;
@@ -182,7 +182,7 @@ public sealed class FeatureDisclaimerService :
             // being dismissed.
             try
             {
-                if (await disclaimer.IsFeatureEnabled().ConfigureAwait(false))
+                if (disclaimer.IsFeatureEnabled())
                 {
                     await disclaimer.Dismiss(ct).ConfigureAwait(false);
                     _logger.LogInformation("Feature disclaimer popup '{Disclaimer}' dismissed after install", disclaimer.GetType().Name);

@@ -111,7 +111,7 @@ public class LoginTroubleshootingModalPresenter : ILoginTroubleshootingModalPres
         }
     }
 
-    private void OnModalActivated(object sender, Caliburn.Micro.ActivationEventArgs e)
+    private System.Threading.Tasks.Task OnModalActivated(object sender, Caliburn.Micro.ActivationEventArgs e)
     {
         try
         {
@@ -131,5 +131,7 @@ public class LoginTroubleshootingModalPresenter : ILoginTroubleshootingModalPres
         {
             // The modal might already be closed
         }
+
+        return System.Threading.Tasks.Task.CompletedTask;
     }
 }

@@ -88,7 +88,7 @@ public class FileSharingTabBadgeHandler
     public async Task Handle(MeshnetStateChanged message, CancellationToken ct)
     {
         if (message is { State: MeshnetState.Enabled, IsMeshnetBeingRefreshed: false }
-            && await _availabilityChecker.IsFileSharingAvailable())
+            && _availabilityChecker.IsFileSharingAvailable())
         {
             await CheckPendingTransfers();
         }

@@ -80,7 +80,7 @@ public class MeshnetErrorInformer : IMeshnetErrorInformer, IEventHandler<Connect
         {
             // When the network cannot auto-connect, the user is shown a dialog; otherwise
             // auto-connect suspension is lifted by publishing false.
-            if (!_autoConnectResolver.IsNetworkAutoConnectable())
+            if (!await _autoConnectResolver.IsNetworkAutoConnectable())
             {
                 await _messageBoxesHandler.ShowOkDialog(
                     TranslationExtensions.GetEnumValue(TranslationKeys.ExitNodeConnectionFailed),

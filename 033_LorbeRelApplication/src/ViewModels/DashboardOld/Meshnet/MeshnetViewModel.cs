@@ -81,10 +81,10 @@ public class MeshnetViewModel : BaseDashboardOldFeatureViewModel, IUiEventHandle
     {
         // Available only if the feature should be shown and file sharing is available. The
         // file-sharing check is skipped when the first check fails.
-        var isMeshnetAvailable = await _availabilityChecker.ShouldMeshnetBeShown();
+        var isMeshnetAvailable = _availabilityChecker.ShouldMeshnetBeShown();
         if (isMeshnetAvailable)
         {
-            isMeshnetAvailable = await _availabilityChecker.IsFileSharingAvailable();
+            isMeshnetAvailable = _availabilityChecker.IsFileSharingAvailable();
         }
 
         IsMeshnetAvailable = isMeshnetAvailable;
