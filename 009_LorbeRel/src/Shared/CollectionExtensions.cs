@@ -93,6 +93,20 @@ namespace LorbeRel.Shared
         }
 
         /// <summary>
+        /// Removes every item that matches; returns how many were removed.
+        /// </summary>
+        public static int RemoveAll<T>(this ICollection<T> target, Func<T, bool> predicate)
+        {
+            var matches = target.Where(predicate).ToList();
+            foreach (var item in matches)
+            {
+                target.Remove(item);
+            }
+
+            return matches.Count;
+        }
+
+        /// <summary>
         /// Removes the first item that matches; false when none does.
         /// </summary>
         public static bool RemoveFirst<T>(this IList<T> target, Func<T, bool> predicate)
