@@ -6,7 +6,7 @@ using System.Threading.Tasks;
 
 namespace LorbeRel.Service.Certificates;
 
-public sealed class CertificatesGrpc : IGrpcService<ICertificatesGrpc>
+public sealed class CertificatesGrpc : IGrpcService<ICertificatesGrpc>, ICertificatesGrpc
 {
     private readonly ICertificatesRepository _certificatesRepository;
 

@@ -159,6 +159,7 @@ internal static class ServiceContainerBuilder
             .Add<EventsManager>()
             .Add<TcpConnectionKiller, ITcpConnectionKiller>()
             .Add<ProcessInformationService, Core.Interfaces.IProcessInformationService>()
+            .Add<Infrastructure.Windows.CurrentProcessDiagnostics.ProcessDiagnosticsRetriever, Core.Interfaces.CurrentProcessMonitoring.IProcessDiagnosticsRetriever>()
             .Add<TcpConnectionKillerFacade, ITcpConnectionKillerFacade>()
             .Add<TcpConnectionKillerFacadeManager, Contracts.Interfaces.TcpConnectionsKiller.ITcpConnectionKillerFacadeManager>()
             .Add<WindowsRegistryManager, IRegistryManager>()

@@ -15,6 +15,8 @@ public class ServiceStartTests
     [Fact]
     public async Task StartedServiceAnswersVersionAndChannelStatusOverIpc()
     {
+        // What the start's UseAssemblyInfoForServiceInfo does first.
+        SandboxAssembliesCache.Initialize(typeof(LorbeRel.Service.Service).Assembly, Environment.ProcessPath);
         using var container = ServiceContainerBuilder.Build(ServiceLoggingConfigurator.CreateConfiguration(isQa: false));
         var service = container.ResolveWithoutLifeTimeScope<LorbeRel.Service.Service>();
         await service.Start();

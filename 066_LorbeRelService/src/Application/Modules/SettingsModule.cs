@@ -35,7 +35,7 @@ internal sealed class SettingsModule : Module
             .Add<LocalNetworkBlockSettingsManager>()
             .Add<InternetKillSwitchSettingsManager, IInternetKillSwitchSettingsManager>()
             .Add<SettingsManager, ISettingsManager>(asSelf: true, autoActivate: false)
-            .Add<ServiceRemoteConfigSettings, IServiceRemoteConfigSettings>()
+            .Add<ServiceRemoteConfigSettings, IServiceRemoteConfigSettings>(asImplementedInterfaces: true)
             .Add<ServiceSettingsStorage, ISettingsStorage>(autoActivate: false)
             .Add<JsonSerializer, IJsonSerializer>(autoActivate: false)
             .Add<SettingsKeyValueAccessor, IKeyValueAccessor>(autoActivate: false)
