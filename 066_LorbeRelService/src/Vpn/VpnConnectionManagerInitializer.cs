@@ -7,6 +7,7 @@ using LorbeRel.Core.Interfaces.Startup;
 using LorbeRel.Core.Models.Notifications.Liberation;
 using LorbeRel.Core.Vpn;
 using LorbeRel.Shared;
+using IAfterInit = LorbeRel.Core.Contracts.Interfaces.Startup.IAfterInit;
 
 namespace LorbeRel.Service.Vpn;
 

@@ -14,7 +14,8 @@ namespace LorbeRel.Service.Vpn
         {
             CreateMap<VPN.VpnErrorType, VpnErrorTypeProxy>()
                 .ConvertUsingEnumMapping(opt => opt
-                    .MapByName()); // requires using AutoMapper.Extensions.EnumMapping;
+                    .MapByName() // requires using AutoMapper.Extensions.EnumMapping;
+                    .MapValue(VPN.VpnErrorType.AuthenticationFailure, VpnErrorTypeProxy.AuthorizationError));
         }
     }
 }

@@ -1,8 +1,18 @@
+using System;
+using AutoMapper;
 using Autofac;
 using Liberation.Vpn.VPN;
+using LorbeRel.Core.Extensions;
+using LorbeRel.Core.Interfaces.Vpn;
+using LorbeRel.Core.Models.VpnProxy;
+using LorbeRel.Service.Application;
+using LorbeRel.Service.Contracts.Configuration;
 using LorbeRel.Service.Vpn;
 using LorbeRel.Service.Vpn.Configs;
+using LorbeRel.Service.VpnService;
 using LorbeRel.Shared.Extensions.Autofac;
+using IAfterInit = LorbeRel.Core.Contracts.Interfaces.Startup.IAfterInit;
+using IBeforeShutdown = LorbeRel.Core.Interfaces.Startup.IBeforeShutdown;
 
 namespace BrareVan.LorbeRel.Connection.Configuration;
 
@@ -18,6 +28,32 @@ internal class ConnectionModule : Module
             .Add<VpnConnectionManager>(asImplementedInterfaces: true, asSelf: true)
             .Add<VpnManagerCreator, IVpnManagerCreator>()
             .Add<VpnManagerProvider, IVpnManagerProvider>()
-            .Add<VpnConfigProvider, IVpnConfigProvider>();
+            .Add<VpnConfigProvider, IVpnConfigProvider>()
+            .Add<OpenVpnConfig, IVpnConfig>()
+            .Add<ValsaLiaConfig, IVpnConfig>()
+            .Add<ValsaLiaConfigProvider>()
+            .Add<VpnCredentialsProvider>()
+            .Add<VpnConnectionManagerInitializer, IAfterInit>()
+            .Add<VpnConnectionManagerDeinitializer, IBeforeShutdown>()
+            .Add<VpnServiceCallbackClients, IVpnServiceCallbackGrpc>()
+            .Add<VpnEventsCallback, IGrpcVpnServiceNotifier>(asSelf: true)
+            .AddContext(_ => new ProxyContractsMapper(new MapperConfiguration(configuration =>
+            {
+                configuration.AddProfile<VpnErrorProfile>();
+                configuration.AddProfile<VpnProtocolProfile>();
+                configuration.AddProfile<VpnStateProfile>();
+            }).CreateMapper()));
+
+        // The config of a protocol is looked up by its technology's description when a connection
+        // is made, so the configs (and what they need) are built on first use, not at start.
+        builder.Register<Func<VpnProtocolProxy, IVpnConfig>>(c =>
+            {
+                IComponentContext context = c.Resolve<IComponentContext>();
+                return protocol => context.Resolve<IVpnConfigProvider>().Get(protocol.GetDescription());
+            })
+            .SingleInstance();
+
+        builder.GrpcServices()
+            .Add<VpnConnectionManagerGrpc>();
     }
 }
