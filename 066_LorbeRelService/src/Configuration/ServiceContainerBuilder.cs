@@ -180,7 +180,7 @@ internal static class ServiceContainerBuilder
         RegisterHttpProcessor(builder);
 
         builder.Singletons()
-            .Add<FileDownloader, IFileDownloader>()
+            .Add<FileDownloader, IFileDownloader>(asSelf: true)
             .Add<SystemEventBus, Core.Interfaces.Events.ISystemEventBus>()
             .Add<LorbeRel.FeatureConfig.FeatureConfigFileProvider, global::FeatureConfig.Abstractions.IFileProvider>()
             .Add<ServicePeriodicTasksTimesStorage, Core.PeriodicTasks.ITimesStorage>()
