@@ -17,6 +17,7 @@ using Microsoft.Extensions.Options;
 
 namespace LorbeRel.Tests.Service;
 
+[Collection(ServiceStartCollection.Name)]
 public class OpenVpnConfigTests
 {
     private const string Template = """

@@ -9,6 +9,7 @@ using LorbeRel.Tests.Ipc;
 
 namespace LorbeRel.Tests.Service;
 
+[Collection(ServiceStartCollection.Name)]
 public class ServiceStartTests
 {
     /// <summary>Job 1: the service, started from the container ServiceContainerBuilder builds, answers a client's IPC calls.</summary>

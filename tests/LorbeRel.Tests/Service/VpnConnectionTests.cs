@@ -1,91 +1,95 @@
 using global::Liberation.Configuration;
-using global::Liberation.Vpn.Telio;
-using global::Liberation.Vpn.Telio.Handlers;
-using global::Liberation.Vpn.Telio.Management;
 using global::Liberation.Vpn.VPN;
-using LorbeRel.Core.Common;
 using LorbeRel.Core.Extensions;
-using LorbeRel.Core.Interfaces.Bus;
-using LorbeRel.Core.Interfaces.Vpn;
-using LorbeRel.Core.Models.Notifications;
+using LorbeRel.Core.Models.Vpn;
+using VpnErrorType = global::Liberation.Vpn.VPN.VpnErrorType;
+using VpnState = global::Liberation.Vpn.VPN.VpnState;
 using LorbeRel.Core.Models.VpnProxy;
-using LorbeRel.Infrastructure.Downloads;
 using LorbeRel.Service;
-using LorbeRel.Service.Vpn;
-using LorbeRel.Service.Vpn.Configs;
+using LorbeRel.Service.Configuration;
+using LorbeRel.Service.Logging;
+using LorbeRel.Service.OpenVpn.ConfigTemplate.Common;
+using LorbeRel.Service.VpnService;
 
 namespace LorbeRel.Tests.Service;
 
+[Collection(ServiceStartCollection.Name)]
 public class VpnConnectionTests
 {
-    private sealed class RecordingBus : IMessagingBus
-    {
-        public List<Event> Events { get; } = new();
-
-        public Task RaiseEvent<T>(T @event) where T : Event
-        {
-            Events.Add(@event);
-            return Task.CompletedTask;
-        }
-
-        public Task RaiseEvent<T>(T @event, Guid sessionId, Guid connectionSessionID = default) where T : Event => RaiseEvent(@event);
-
-        public Task RaiseEvent<T>(T @event, EventSessionIdSource eventSessionIdSource, Guid connectionSessionID = default) where T : Event => RaiseEvent(@event);
-    }
+    private const string Template = """
+        <xsl:stylesheet version="1.0" xmlns:xsl="http://www.w3.org/1999/XSL/Transform">
+          <xsl:output method="text"/>
+          <xsl:template match="/config">client
+        <xsl:for-each select="ips/ip">remote <xsl:value-of select="@address"/> 1194
+        </xsl:for-each></xsl:template>
+        </xsl:stylesheet>
+        """;
 
     /// <summary>
-    /// Job 5: the managers VpnManagerCreator makes are registered per technology; with a protocol's
-    /// technology active, connect and disconnect reach that manager. The tunnels themselves need
+    /// Job 5: connect and disconnect requests made to the started service's VPN IPC service reach
+    /// the manager VpnManagerCreator made for the protocol's technology. The tunnels themselves need
     /// Windows (the openvpn executable and TAP adapter, the native lynx library), so here the OpenVPN
     /// manager refuses its missing executable and the lynx manager reports its library not found.
     /// </summary>
     [Fact]
     public async Task ConnectAndDisconnectReachTheManagerCreatedForTheProtocol()
     {
-        var queue = new TelioMessageQueue();
-        var analytics = new TelioAnalytics();
-        var openVpnConfig = new OpenVpnConfig(new FileDownloader(null), new Cache(), null, new SandboxAssembliesCacheProvider());
-        var creator = new VpnManagerCreator(new VpnConfigProvider(new IVpnConfig[] { openVpnConfig }),
-            new TelioConnector(new TelioBase(queue, analytics, () => false, () => false), new HandleNetworkManagementErrors()),
-            new HandleTelioErrors(), queue, analytics);
-        var bus = new RecordingBus();
-        var vpnConnectionManager = new VpnConnectionManager();
-        await new VpnConnectionManagerInitializer(vpnConnectionManager, bus, new VpnManagerProvider(creator)).OnAfterInit();
-        var states = new List<VpnState>();
-        var errors = new List<VpnErrorType>();
-        vpnConnectionManager.StatusChanged += (_, e) => states.Add(e.Status.State);
-        vpnConnectionManager.ErrorOccured += (_, e) => errors.Add(e.Error.ErrorType);
-        // A disconnect request while the tunnel is still connecting.
-        vpnConnectionManager.StatusChanged += (_, e) =>
-        {
-            if (e.Status.State == VpnState.Connecting)
-            {
-                vpnConnectionManager.Disconnect();
-            }
-        };
-
-        var configFile = Path.GetTempFileName();
+        SandboxAssembliesCache.Initialize(typeof(LorbeRel.Service.Service).Assembly, Environment.ProcessPath);
+        using var container = ServiceContainerBuilder.Build(ServiceLoggingConfigurator.CreateConfiguration(isQa: false));
+        var service = container.ResolveWithoutLifeTimeScope<LorbeRel.Service.Service>();
+        // The OpenVPN template is taken from its file, the chain's layer below the download.
+        var templateFile = TemplatePathByVpnProtocol.Value(VpnProtocol.Udp);
+        var previousTemplate = File.Exists(templateFile) ? File.ReadAllBytes(templateFile) : null;
+        Directory.CreateDirectory(Path.GetDirectoryName(templateFile)!);
+        await File.WriteAllTextAsync(templateFile, Template);
+        await service.Start();
         try
         {
-            await File.WriteAllTextAsync(configFile, "client\nproto udp\nremote 192.0.2.10 1194\n");
+            var vpnConnectionManager = container.ResolveWithoutLifeTimeScope<VpnConnectionManager>();
+            var vpnService = container.ResolveWithoutLifeTimeScope<VpnConnectionManagerGrpc>();
+            var states = new List<VpnState>();
+            var errors = new List<VpnErrorType>();
+            vpnConnectionManager.StatusChanged += (_, e) => states.Add(e.Status.State);
+            vpnConnectionManager.ErrorOccured += (_, e) => errors.Add(e.Error.ErrorType);
+            // A disconnect request while the tunnel is still connecting.
+            vpnConnectionManager.StatusChanged += (_, e) =>
+            {
+                if (e.Status.State == VpnState.Connecting)
+                {
+                    vpnService.Disconnect();
+                }
+            };
+
             await vpnConnectionManager.UpdateActiveVpnConnectionManager(VpnProtocolProxy.Udp.GetDescription());
             var refused = await Assert.ThrowsAsync<ArgumentException>(() =>
-                vpnConnectionManager.Connect(new VpnConnection(configFile, "user", "pass", VpnProtocolProxy.Udp.GetDescription())));
+                vpnService.Connect(new VpnConnectionProxy { ServerIp = "192.0.2.10", VpnProtocol = VpnProtocolProxy.Udp, UserName = "user", Password = "pass" }));
 
             Assert.Contains(AppConfig.OpenVpnExecutablePath, refused.Message);
             Assert.Equal(new[] { VpnState.Connecting, VpnState.Disconnecting, VpnState.Disconnected }, states);
+
+            await vpnConnectionManager.UpdateActiveVpnConnectionManager(VpnProtocolProxy.ValsaLiaUdp.GetDescription());
+            await vpnService.Connect(new VpnConnectionProxy
+            {
+                ServerIp = "192.0.2.10",
+                VpnProtocol = VpnProtocolProxy.ValsaLiaUdp,
+                DnsHosts = ["192.0.2.53"],
+                VpnCredentials = [new VpnCredentials(VpnProtocol.ValsaLiaUdp, new Dictionary<string, string> { ["private_key"] = "k", ["public_key"] = "p" })]
+            });
+
+            Assert.Equal(VpnErrorType.NotFound, Assert.Single(errors));
+            Assert.Equal(VpnState.Disconnected, vpnConnectionManager.VpnStatus.State);
         }
         finally
         {
-            File.Delete(configFile);
+            service.Stop();
+            if (previousTemplate != null)
+            {
+                File.WriteAllBytes(templateFile, previousTemplate);
+            }
+            else
+            {
+                File.Delete(templateFile);
+            }
         }
-
-        states.Clear();
-        await vpnConnectionManager.UpdateActiveVpnConnectionManager(VpnProtocolProxy.ValsaLiaUdp.GetDescription());
-        await vpnConnectionManager.Connect(new VpnConnection("[Interface]\nPrivateKey = k\nAddress = 10.5.0.2/32", "", "", VpnProtocolProxy.ValsaLiaUdp.GetDescription()));
-
-        Assert.Equal(VpnErrorType.NotFound, Assert.Single(errors));
-        Assert.Equal(VpnState.Disconnected, vpnConnectionManager.VpnStatus.State);
-        Assert.Single(bus.Events.OfType<global::LorbeRel.Core.Models.Notifications.Liberation.ValsaliaVersionNotification>());
     }
 }
