@@ -28,8 +28,8 @@ public class VpnConnectionTests
     /// <summary>
     /// Job 5: connect and disconnect requests made to the started service's VPN IPC service reach
     /// the manager VpnManagerCreator made for the protocol's technology. The tunnels themselves need
-    /// Windows (the openvpn executable and TAP adapter, the native lynx library), so here the OpenVPN
-    /// manager refuses its missing executable and the lynx manager reports its library not found.
+    /// Windows (the openvpn executable and TAP adapter, the native ValsaLia library), so here the OpenVPN
+    /// manager refuses its missing executable and the ValsaLia manager reports its library not found.
     /// </summary>
     [Fact]
     public async Task ConnectAndDisconnectReachTheManagerCreatedForTheProtocol()
@@ -60,14 +60,12 @@ public class VpnConnectionTests
                 }
             };
 
-            await vpnConnectionManager.UpdateActiveVpnConnectionManager(VpnProtocolProxy.Udp.GetDescription());
             var refused = await Assert.ThrowsAsync<ArgumentException>(() =>
                 vpnService.Connect(new VpnConnectionProxy { ServerIp = "192.0.2.10", VpnProtocol = VpnProtocolProxy.Udp, UserName = "user", Password = "pass" }));
 
             Assert.Contains(AppConfig.OpenVpnExecutablePath, refused.Message);
             Assert.Equal(new[] { VpnState.Connecting, VpnState.Disconnecting, VpnState.Disconnected }, states);
 
-            await vpnConnectionManager.UpdateActiveVpnConnectionManager(VpnProtocolProxy.ValsaLiaUdp.GetDescription());
             await vpnService.Connect(new VpnConnectionProxy
             {
                 ServerIp = "192.0.2.10",

@@ -49,15 +49,24 @@ public class VpnConnectionManager : IVpnConnectionManager
         await vpnManager.Initialize();
     }
 
-    public Task Connect(VpnConnection connection)
+    /// <summary>
+    /// The connection's protocol names its technology (the client service passes the protocol's
+    /// description), so that technology's manager becomes the active one first.
+    /// </summary>
+    public async Task Connect(VpnConnection connection)
     {
+        if (connection.Protocol != null)
+        {
+            await UpdateActiveVpnConnectionManager(connection.Protocol);
+        }
+
         if (_activeVpnManager == null)
         {
             throw new InvalidOperationException("No VPN technology is active.");
         }
 
         ConnectionStartDate = DateTime.UtcNow;
-        return _activeVpnManager.Connect(connection, CancellationToken.None);
+        await _activeVpnManager.Connect(connection, CancellationToken.None);
     }
 
     public Task Disconnect() => _activeVpnManager?.Disconnect() ?? Task.CompletedTask;
