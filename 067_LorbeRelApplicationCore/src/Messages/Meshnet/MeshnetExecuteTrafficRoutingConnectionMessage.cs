@@ -1,4 +1,4 @@
-using LorbeRel.Application.Core.ViewModels.Meshnet.Models;
+using LorbeRel.Application.ViewModels.Meshnet.Models;
 
 namespace LorbeRel.Application.Core.Messages.Meshnet
 {

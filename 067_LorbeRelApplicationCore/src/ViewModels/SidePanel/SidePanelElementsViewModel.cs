@@ -1,7 +1,7 @@
 using System.Threading;
 using System.Threading.Tasks;
 using Caliburn.Micro;
-using LorbeRel.Application.Core.ViewModels.Search;
+using LorbeRel.Application.ViewModels.Search;
 using LorbeRel.Core.Messages.Search;
 
 namespace LorbeRel.Application.Core.ViewModels.SidePanel
