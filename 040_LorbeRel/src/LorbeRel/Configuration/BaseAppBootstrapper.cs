@@ -19,6 +19,7 @@ using LorbeRel.Application.Core.ViewModels.Shell;
 using LorbeRel.Application.Core.ViewModels.SidePanel;
 using LorbeRel.Application.Core.ViewModels.Status;
 using LorbeRel.Application.Core.ViewModels.Tray;
+using CachedServers = LorbeRel.Application.Services.Servers.CachedServers;
 using LorbeRel.Configuration.Ioc;
 using LorbeRel.Configuration.Ioc.AutofacBootstrapping;
 using LorbeRel.Core.Common;

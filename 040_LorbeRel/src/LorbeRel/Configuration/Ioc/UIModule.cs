@@ -12,7 +12,7 @@ using LorbeRel.Application.Core.ViewModels.Deprecation;
 using LorbeRel.Application.Core.ViewModels.Header;
 using LorbeRel.Application.Core.ViewModels.InAppNotifications;
 using LorbeRel.Application.Core.ViewModels.Loading;
-using LorbeRel.Application.Core.ViewModels.Login;
+using LoginViewModel = LorbeRel.Application.ViewModels.Login.LoginViewModel;
 using LorbeRel.Application.Core.ViewModels.Map;
 using LorbeRel.Application.Core.ViewModels.Meshnet;
 using LorbeRel.Application.Core.ViewModels.Meshnet.InviteModals.AcceptInviteModal;
@@ -37,7 +37,7 @@ using LorbeRel.Application.Core.ViewModels.Settings.LocalNetworkBlock;
 using LorbeRel.Application.Core.ViewModels.Settings.Logout;
 using LorbeRel.Application.Core.ViewModels.Settings.MFA;
 using LorbeRel.Application.Core.ViewModels.Settings.ReferAFriend;
-using LorbeRel.Application.Core.ViewModels.Settings.SplitTunneling;
+using SplitTunnelingViewModel = LorbeRel.Application.ViewModels.Settings.SplitTunneling.SplitTunnelingViewModel;
 using LorbeRel.Application.Core.ViewModels.Settings.ThreatProtection;
 using LorbeRel.Application.Core.ViewModels.Settings.ThreatProtection.ActivityList;
 using LorbeRel.Application.Core.ViewModels.Settings.ThreatProtection.Controls;
@@ -80,6 +80,16 @@ using LorbeRel.Application.Core.ViewModels.SecurityScore.Wizard;
 using LorbeRel.Application.Core.ViewModels.Settings.ThreatProtection.BlockableCategoriesSettings;
 using MeshnetMyDevicesListViewModel = LorbeRel.Application.ViewModels.Meshnet.Lists.MeshnetMyDevicesListViewModel;
 using ThreatProtectionLiteToggleViewModel = LorbeRel.Application.Core.ViewModels.ThreatProtection.ThreatProtectionLiteToggleViewModel;
+using Countries = LorbeRel.Application.Services.Servers.Countries;
+using SearchBarViewModel = LorbeRel.Application.ViewModels.Search.SearchBarViewModel;
+using MyAccountViewModel = LorbeRel.Application.ViewModels.Settings.MyAccountViewModel;
+using DiagnosticsViewModel = LorbeRel.Application.ViewModels.Settings.DiagnosticsViewModel;
+using OtherAppsSettingsViewModel = LorbeRel.Application.ViewModels.Settings.OtherAppsSettingsViewModel;
+using CrossSellVpnApplicationViewModel = LorbeRel.Application.ViewModels.Settings.Account.CrossSellVpnApplicationViewModel;
+using ReferAFriendViewModel = LorbeRel.Application.ViewModels.Settings.ReferAFriend.ReferAFriendViewModel;
+using InternetKillSwitchSettingsViewModel = LorbeRel.Application.ViewModels.Settings.KillSwitch.InternetKillSwitchSettingsViewModel;
+using AutoConnectSettingViewModel = LorbeRel.Application.ViewModels.Settings.Connection.AutoConnectSettingViewModel;
+using MeshnetExternalDevicesListViewModel = LorbeRel.Application.ViewModels.Meshnet.Lists.MeshnetExternalDevicesListViewModel;
 
 namespace LorbeRel.Configuration.Ioc
 {

@@ -2,6 +2,7 @@ using LorbeRel.Application.Core.ViewModels.Meshnet.Models;
 using LorbeRel.Core.Models.Meshnet;
 using LorbeRel.Core.Models.Meshnet.Contracts;
 using AutoMapper;
+using MeshnetDeviceModel = LorbeRel.Application.ViewModels.Meshnet.Models.MeshnetDeviceModel;
 
 namespace LorbeRel.Configuration.Ioc.MapperProfiles
 {
