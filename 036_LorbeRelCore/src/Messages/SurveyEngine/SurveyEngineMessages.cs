@@ -7,4 +7,4 @@ namespace LorbeRel.Core.Messages.SurveyEngine;
 /// </summary>
 public sealed record SurveyFormClosed(string FormId) : LorbeRel.Core.Interfaces.Messaging.IBaseEvent;
 
-public sealed record SurveyFormSelected(SurveyForm Form) : LorbeRel.Core.Interfaces.Messaging.IBaseEvent;
+public sealed record SurveyFormSelected(SurveyForm Form) : LorbeRel.Core.Interfaces.Messaging.IEvent;
