@@ -2748,7 +2748,6 @@ public enum TranslationKeys
     GenericError,
     GenericErrorWithAppRestart,
     GetNewDevicesFootItem,
-    GetValue,
     GiveFeedback,
     GlobalDiscard,
     GlobalKeepEditing,

@@ -1,3 +1,4 @@
+using Caliburn.Micro;
 using BrareVan.Communication.InProcess;
 using BrareVan.LorbeRel.Common.Extensions;
 using LorbeRel.Application.ViewModels.MeshnetShared;

@@ -499,7 +499,7 @@ public class MapViewModel
     {
         var coordinates = CoordinateConverter.ConvertMercatorToCartesian(
             _locationProvider.CurrentLocation.Coordinates,
-            MapConfiguration!
+            MapConfiguration!.Value
         );
         await RaiseAnimatedPanToPointRequest(new(coordinates.X, coordinates.Y));
     }
@@ -686,7 +686,7 @@ public class MapViewModel
         var scaleMap = _scalingRepository.GetMappingWithSpecificZoomLevel(zoomLevel);
         // With no saved mapping, the configured default scale is used. Otherwise the lower
         // threshold is used, so the scale falls inside that level's range.
-        var scale = scaleMap.ZoomLevel == -1 ? MapConfiguration!.DefaultScale : scaleMap.LowerScaleThreshold;
+        var scale = scaleMap.ZoomLevel == -1 ? MapConfiguration!.Value.DefaultScale : scaleMap.LowerScaleThreshold;
         await _eventFacade.PublishOnUIThreadAsync(new ZoomToCenterRequest(scale));
         await UpdateMapItems();
     }

@@ -21,6 +21,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Controls;
 using LorbeRel.Core.Enums;
+using LorbeRel.Core.Extensions;
 using LorbeRel.Application.Core.ViewModels.Shell;
 
 namespace LorbeRel.Application.ViewModels.Settings;

@@ -146,7 +146,7 @@ namespace LorbeRel.Application.ViewModels.Dashboard.Connection
             // other active screen this does nothing.
             if (ActiveItem is ICarryIpIspInfo viewModel)
             {
-                await viewModel.LoadIpIspInfo();
+                await viewModel.LoadIpIspInfo(default);
             }
         }
 

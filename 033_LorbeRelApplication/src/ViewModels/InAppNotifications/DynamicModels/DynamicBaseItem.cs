@@ -86,7 +86,7 @@ public class DynamicBulletAndTextItem : DynamicGroupedContentItem
         IEventFacade eventFacade)
         : base(bulletAndText, eventFacade)
     {
-        IsCheckmark = bulletAndText.Style == global::LorbeRel.Core.Enums.StyleType.Checkmark;
+        IsCheckmark = bulletAndText.Style == LorbeRel.Core.Models.InAppNotifications.DynamicContent.StyleType.Checkmark;
     }
 }
 

@@ -172,7 +172,7 @@ namespace LorbeRel.Application.ViewModels.Servers.ServerList
 
             // A non-empty filter means the click came from search results, and that is passed on
             // as the quick connect list flag.
-            await connectionTargetProvider.Connect(target, parameters.Source, isquickConnectServersList: Data.Filter.IsNullOrWhiteSpace() == false);
+            await connectionTargetProvider.Connect(target, parameters.Source, isSearch: Data.Filter.IsNullOrWhiteSpace() == false);
         }
 
         private async Task ShowPopup(ShowConnectionPopupCommandParameters parameters, CancellationToken cancellationToken)

@@ -76,7 +76,7 @@ public class MfaViewModel : Screen, IEventHandler<MfaStatusChanged>, INotificati
         // afterwards.
         _eventFacade.PublishAndForget(
             new MFAToggleClicked(),
-            cancellationToken: cancellationToken);
+            cancellationToken);
         var mfaUrl = await _mfaService.GetMfaUrlOrDefault();
         // A null URL means there is nothing to open, so the click does nothing further.
         if (mfaUrl is not null)

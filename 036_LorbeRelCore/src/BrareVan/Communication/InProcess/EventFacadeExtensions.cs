@@ -17,4 +17,12 @@ public static class EventFacadeExtensions
     {
         return eventFacade.Publish(new T());
     }
+
+    /// <summary>
+    /// Publishes a new T; the task completes when its handlers have run.
+    /// </summary>
+    public static System.Threading.Tasks.Task PublishAsync<T>(this IEventFacade eventFacade) where T : IBaseEvent, new()
+    {
+        return eventFacade.PublishAsync(new T());
+    }
 }

@@ -35,7 +35,7 @@ public class Session
 
     public long Downloaded => Root.Downloaded;
 
-    public int? ErrorId => Root.ErrorId;
+    public TransferFinishStatus ErrorId => Root.ErrorId;
 
     public SessionNode? FindChild(string id) => Root.FindChild(id);
 

@@ -30,7 +30,7 @@ public class SessionNode
 
     public SessionNodeProgressState ProgressState { get; set; }
 
-    public int? ErrorId { get; set; }
+    public TransferFinishStatus ErrorId { get; set; }
 
     public SessionNode[] Children { get; set; } = Array.Empty<SessionNode>();
 

@@ -1,4 +1,5 @@
 using Caliburn.Micro;
+using System.Threading.Tasks;
 
 namespace BrareVan.LorbeRel.Shell.Abstractions;
 
@@ -7,7 +8,7 @@ namespace BrareVan.LorbeRel.Shell.Abstractions;
 /// </summary>
 public interface IOverlay
 {
-    void Activate(Screen owner);
+    Task Activate(Screen owner);
 
-    void Deactivate();
+    Task Deactivate();
 }

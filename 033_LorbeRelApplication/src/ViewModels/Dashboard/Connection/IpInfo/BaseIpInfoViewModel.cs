@@ -129,7 +129,7 @@ public class BaseIpInfoViewModel : Screen, IUiEventHandler<IpInsightInformation>
     /// </summary>
     protected override async Task OnActivateAsync(CancellationToken cancellationToken)
     {
-        await _ispInformationProvider.UpdateIspInformation(forceUpdate: true);
+        await _ispInformationProvider.UpdateIspInformation(forceResolveIp: true);
 
         await base.OnActivateAsync(cancellationToken);
     }

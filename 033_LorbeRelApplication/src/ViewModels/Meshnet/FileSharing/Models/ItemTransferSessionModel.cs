@@ -1,6 +1,7 @@
 using System;
 using BrareVan.DalroFen.Entities.Sessions;
 using LorbeRel.Core.Interfaces;
+using LorbeRel.Application.ViewModels.FileSharing.Models;
 
 namespace LorbeRel.Application.ViewModels.Meshnet.FileSharing.Models;
 

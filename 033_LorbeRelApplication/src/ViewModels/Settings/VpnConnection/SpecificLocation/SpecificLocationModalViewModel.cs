@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
+using Caliburn.Micro;
 using CommunityToolkit.Mvvm.Input;
 using Microsoft.Extensions.Logging;
 using LorbeRel.Application.Collections.Interfaces;

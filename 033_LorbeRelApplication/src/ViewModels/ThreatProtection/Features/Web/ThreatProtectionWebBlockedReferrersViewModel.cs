@@ -355,7 +355,7 @@ namespace LorbeRel.Application.ViewModels.ThreatProtection.Features.Web
             }
             // Resets the interval to 5 seconds before each start.
             _periodicTask.SetInterval(_referrerUpdateInterval);
-            _periodicTask.Start(UpdateWebsitesAsyncFromTimer, runImmediately: true);
+            _periodicTask.Start(UpdateWebsitesAsyncFromTimer, startImmediately: true);
         }
 
         private void StopTimer()
