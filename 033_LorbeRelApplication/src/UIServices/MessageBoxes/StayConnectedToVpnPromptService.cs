@@ -44,7 +44,7 @@ public class StayConnectedToVpnPromptService : IStayConnectedToVpnPromptService
         var dialog = new StayConnectedToVpnPopupViewModel(_eventFacade);
         var result = await _dialogService.ShowCustomConfirmationDialog(dialog);
         // This checks Result rather than comparing to Accept, so a null result counts as false.
-        return result.Result == true;
+        return result == ConfirmationDialogResult.Accept;
     }
 
     /// <summary>
@@ -65,7 +65,7 @@ public class StayConnectedToVpnPromptService : IStayConnectedToVpnPromptService
         var result = await _dialogService.ShowCustomConfirmationDialog(popup);
         // Declining returns false before the checkbox is read, so "don't ask again" is stored only
         // together with a confirmation.
-        if (result.Result != true)
+        if (result != ConfirmationDialogResult.Accept)
             return false;
 
         if (popup.DontAskAgain)

@@ -97,9 +97,9 @@ public sealed partial class TrustedNetworksViewModel : Caliburn.Micro.Screen,
         }
 
         var promptResult = await _dialogService.ShowCustomConfirmationDialog(new TrustNetworkDialogViewModel(_eventFacade));
-        _logger.LogInformation("User response to 'Trust this network' prompt: {UserChoice}", promptResult.Result == true);
+        _logger.LogInformation("User response to 'Trust this network' prompt: {UserChoice}", promptResult == ConfirmationDialogResult.Accept);
         // A null result counts as a refusal, so the network is trusted only on an explicit yes.
-        if (promptResult.Result != true)
+        if (promptResult != ConfirmationDialogResult.Accept)
         {
             return;
         }

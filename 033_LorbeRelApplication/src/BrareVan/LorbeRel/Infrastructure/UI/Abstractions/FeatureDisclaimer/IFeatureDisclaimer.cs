@@ -22,4 +22,8 @@ public interface IFeatureDisclaimer
     /// Marks the disclaimer as seen without showing it.
     /// </summary>
     Task Dismiss(CancellationToken ct) => Task.CompletedTask;
+
+    FeatureDisclaimerButton SecondaryButton { get; }
+
+    int Order { get; }
 }

@@ -4,8 +4,6 @@ public interface IWalkthroughFeatureDisclaimer : IFeatureDisclaimer
 {
     FeatureDisclaimerButton PrimaryButton { get; }
 
-    FeatureDisclaimerButton SecondaryButton { get; }
-
     string TitleText { get; }
 
     string DescriptionText { get; }
@@ -13,6 +11,4 @@ public interface IWalkthroughFeatureDisclaimer : IFeatureDisclaimer
     string AltText { get; }
 
     bool IsCloseable { get; }
-
-    int Order { get; }
 }
