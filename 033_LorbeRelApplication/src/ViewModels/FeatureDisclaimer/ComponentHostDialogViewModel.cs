@@ -185,7 +185,7 @@ public class ComponentHostDialogViewModel : Screen, IDisposable
             // IsFeatureEnabled. Any exception drops the steps that have not been checked yet.
             foreach (var disclaimer in scope.GetServices<IFeatureDisclaimer>().OrderBy(x => x.Order))
             {
-                if (await disclaimer.IsFeatureEnabled())
+                if (disclaimer.IsFeatureEnabled())
                 {
                     StepItems.Add(disclaimer);
                 }

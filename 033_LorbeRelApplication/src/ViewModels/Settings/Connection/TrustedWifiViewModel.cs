@@ -265,7 +265,7 @@ namespace LorbeRel.Application.ViewModels.Settings.Connection
         {
             _eventFacade.PublishAndForget(new AnalyticsEvent(
                     UIAnalyticItemType.Info, "trusted_wifi_popup", "", null),
-                ct: default);
+                default);
 
             var userResponse = await _messageBoxesHandler.ShowYesCancelDialog(
                         UIKeys.UnsecureWarningTitle.GetEnumValue(),
@@ -277,7 +277,7 @@ namespace LorbeRel.Application.ViewModels.Settings.Connection
             var responseText = userResponse is true ? "trusted_wifi_popup_continue" : "cancel";
             _eventFacade.PublishAndForget(new UiAnalyticsNotification(
                     "trusted_wifi_popup", responseText, UIAnalyticItemType.Click),
-                ct: default);
+                default);
 
             _logger.LogInformation("User response to 'Trust this Wi-Fi' prompt: {UserChoice}", userResponse ?? false);
 
