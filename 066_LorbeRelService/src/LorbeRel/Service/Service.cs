@@ -1,5 +1,3 @@
-using System.Collections.Generic;
-using System.Threading;
 using System.Threading.Tasks;
 using BrareVan.LorbeRel.Startup.Executors;
 using Melranex.Communication.Ipc.Routing.Server;
@@ -10,25 +8,22 @@ namespace LorbeRel.Service;
 /// <summary>
 /// What the service runs once its container is built: the IPC server with every service
 /// GrpcServicesModule registers, then the initializers (IAfterInit) and the steps that start the
-/// periodic tasks (IAfterStartup); on stop, the shutdown steps (IBeforeShutdown).
+/// periodic tasks (IAfterStartup).
 /// </summary>
 public class Service
 {
     private readonly System.Lazy<MelranexGrpcServerRouter> _ipcServer;
     private readonly IStepExecutor<IAfterInit> _afterInit;
     private readonly IStepExecutor<IAfterStartup> _afterStartup;
-    private readonly IEnumerable<IBeforeShutdown> _beforeShutdown;
 
     public Service(
         System.Lazy<MelranexGrpcServerRouter> ipcServer,
         IStepExecutor<IAfterInit> afterInit,
-        IStepExecutor<IAfterStartup> afterStartup,
-        IEnumerable<IBeforeShutdown> beforeShutdown)
+        IStepExecutor<IAfterStartup> afterStartup)
     {
         _ipcServer = ipcServer;
         _afterInit = afterInit;
         _afterStartup = afterStartup;
-        _beforeShutdown = beforeShutdown;
     }
 
     public string Channel => _ipcServer.Value.Channel;
@@ -43,11 +38,6 @@ public class Service
 
     public void Stop()
     {
-        foreach (var step in _beforeShutdown)
-        {
-            step.OnBeforeShutdown(CancellationToken.None).GetAwaiter().GetResult();
-        }
-
         if (_ipcServer.IsValueCreated)
         {
             _ipcServer.Value.Dispose();
