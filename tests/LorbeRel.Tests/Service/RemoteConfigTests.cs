@@ -12,6 +12,7 @@ using Microsoft.Extensions.Logging.Abstractions;
 
 namespace LorbeRel.Tests.Service;
 
+[Collection(ServiceStartCollection.Name)]
 public class RemoteConfigTests
 {
     /// <summary>The remote settings address as a resource setting pointing at the test's own server.</summary>

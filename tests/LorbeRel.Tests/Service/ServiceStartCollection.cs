@@ -1,7 +1,10 @@
 namespace LorbeRel.Tests.Service;
 
-/// <summary>The tests that start the service (and use its template files) run one after another.</summary>
-[CollectionDefinition(Name)]
+/// <summary>
+/// The service tests (they start the service, share its files and swap the ConstResources settings)
+/// run one after another, apart from the other tests.
+/// </summary>
+[CollectionDefinition(Name, DisableParallelization = true)]
 public class ServiceStartCollection
 {
     public const string Name = "Service";

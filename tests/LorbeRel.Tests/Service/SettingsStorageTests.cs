@@ -27,6 +27,7 @@ using Microsoft.Extensions.Logging.Abstractions;
 
 namespace LorbeRel.Tests.Service;
 
+[Collection(ServiceStartCollection.Name)]
 public class SettingsStorageTests
 {
     /// <summary>Windows-side dependencies (driver, registry, leak guard): every call answers a default (empty for arrays).</summary>
