@@ -20,7 +20,7 @@ public class AsyncDispatcherTests
         Assert.Single(runs.Select(r => r.Thread).Distinct());
         await Assert.ThrowsAsync<InvalidDataException>(() => failing);
 
-        dispatcher.Stop();
+        await Task.Run(dispatcher.Stop);
         await Assert.ThrowsAsync<InvalidOperationException>(() => dispatcher.InvokeAsync(() => { }));
     }
 }
