@@ -1,6 +1,4 @@
-using System.Globalization;
 using System.Reflection;
-using System.Resources;
 using Liberation.Configuration;
 using Liberation.PacketDivert;
 using LorbeRel.Core.Interfaces.ErrorHandling;
@@ -10,7 +8,6 @@ using LorbeRel.Core.Interfaces.Vpn;
 using LorbeRel.Core.Interfaces.WindowsRegistry;
 using LorbeRel.Core.Models.Settings;
 using LorbeRel.Core.SplitTunneling;
-using LorbeRel.Resources.Properties;
 using LorbeRel.Service.Contracts.Interfaces.Security;
 using LorbeRel.Service.Contracts.Interfaces.Whitelist;
 using LorbeRel.Service.FeatureConfig;
@@ -50,13 +47,6 @@ public class SettingsStorageTests
         }
     }
 
-    /// <summary>The settings file's section name as a resource setting of the test's own.</summary>
-    private sealed class SectionNameResources : ResourceManager
-    {
-        public override string? GetString(string name, CultureInfo? culture) =>
-            name == nameof(ConstResources.ServiceConfigurationSection_Settings) ? "serviceSettings" : null;
-    }
-
     private sealed class TempPaths(string root) : IDirectoryPathProvider
     {
         public string GetProgramDataPath() => root;
@@ -68,11 +58,8 @@ public class SettingsStorageTests
     public async Task SettingsSetByTheClientAreReadBackByAFreshStorage()
     {
         var root = Directory.CreateTempSubdirectory("lorberel-settings-").FullName;
-        var resourceManagerField = typeof(ConstResources).GetField("resourceMan", BindingFlags.NonPublic | BindingFlags.Static)!;
-        var previousResources = resourceManagerField.GetValue(null);
         try
         {
-            resourceManagerField.SetValue(null, new SectionNameResources());
             var paths = new TempPaths(root);
             var settings = new SettingsManager(new ServiceSettingsStorage(paths, null!));
             var crashReporting = Inert<ICrashReporting>.Create();
@@ -121,7 +108,6 @@ public class SettingsStorageTests
         }
         finally
         {
-            resourceManagerField.SetValue(null, previousResources);
             Directory.Delete(root, true);
         }
     }
