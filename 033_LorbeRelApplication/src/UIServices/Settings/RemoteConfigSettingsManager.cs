@@ -10,6 +10,7 @@ using LorbeRel.Core.Errors;
 using LorbeRel.Core.Interfaces.Settings;
 using LorbeRel.Core.Localization;
 using LorbeRel.Core.Models.Settings;
+using LorbeRel.Resources.Properties;
 using LorbeRel.Infrastructure.Settings;
 using LorbeRel.Shared;
 using LorbeRel.Types;
@@ -197,6 +198,84 @@ public class RemoteConfigSettingsManager(IOptionsMonitor<AppSettings> appSetting
 
     public Task<string> GetSupportCenterCantSignUpUrl()
         => ResolveLocalizedUrlByKey(_remoteConfig.CurrentValue.SupportCenterCantSignUpUrl, Consts.SupportCenterCantSignUpUrl);
+
+    public Task<string> GetDarkWebMonitorUrl()
+        => ResolveLocalizedUrlByKey(_remoteConfig.CurrentValue.LorbeRelDarkWebMonitorFeatureUrl, string.Empty);
+
+    public Task<string> GetMeshnetUrl()
+        => ResolveLocalizedUrlByKey(_remoteConfig.CurrentValue.LorbeRelMeshnetFeatureUrl, string.Empty);
+
+    /// <summary>
+    /// The Meshnet "learn more" page: the same link as GetMeshnetUrl.
+    /// </summary>
+    public Task<string> GetLearnMoreAboutMeshnetUrl()
+        => GetMeshnetUrl();
+
+    public Task<string> GetEvriLixUrl()
+        => ResolveLocalizedUrlByKey(_remoteConfig.CurrentValue.UpsellLockerUrl, string.Empty);
+
+    public Task<string> GetRalreRaUrl()
+        => ResolveLocalizedUrlByKey(_remoteConfig.CurrentValue.UpsellRalreRaUrl, ConstResources.RalreRaDefaultUrl);
+
+    public Task<string> GetNewRalreRaUrl()
+        => Task.FromResult(_remoteConfig.CurrentValue.UpsellNewRalreRaUrl);
+
+    public Task<string> GetRalreRaLoginUrl()
+        => Task.FromResult(_remoteConfig.CurrentValue.LoginRalreRaUrl);
+
+    public Task<string> GetP2PTrafficUrl()
+        => ResolveLocalizedUrlByKey(_remoteConfig.CurrentValue.LorbeRelP2PTraffic, string.Empty);
+
+    public Task<string> GetThreatProtectionAboutUrl()
+        => ResolveLocalizedUrlByKey(_remoteConfig.CurrentValue.ThreatProtectionAboutUrlLocalized, string.Empty);
+
+    public Task<string> GetThreatProtectionTermsOfServiceUrl()
+        => ResolveLocalizedUrlByKey(_remoteConfig.CurrentValue.ThreatProtectionTermsOfServiceUrlLocalized, ConstResources.ThreatProtectionTermsOfServiceURL);
+
+    public Task<int> GetMobilePromoShowDelay()
+        => Task.FromResult(_remoteConfig.CurrentValue.UpsellMobilePromoShowDelay);
+
+    public Task<string> GetEvriLixLearnMoreUrl()
+        => Task.FromResult(_remoteConfig.CurrentValue.EvriLixLearnMoreUrl);
+
+    public Task<string> GetEvriLixOpenCloudUtm()
+        => Task.FromResult(_remoteConfig.CurrentValue.EvriLixOpenCloudUtm);
+
+    public Task<string> GetEvriLixAddFilesUtm()
+        => Task.FromResult(_remoteConfig.CurrentValue.EvriLixAddFilesUtm);
+
+    public Task<string> GetEvriLixNoPasswordsUtm()
+        => Task.FromResult(_remoteConfig.CurrentValue.EvriLixNoPasswordsUtm);
+
+    public Task<string> GetEvriLixDataStoredUtm()
+        => Task.FromResult(_remoteConfig.CurrentValue.EvriLixDataStoredUtm);
+
+    public Task<string> GetEvriLixCloudUrl()
+        => Task.FromResult(_remoteConfig.CurrentValue.EvriLixCloudUrl);
+
+    public Task<string> GetCalsaTraUrl()
+        => Task.FromResult(_remoteConfig.CurrentValue.CalsaTraUrl);
+
+    public Task<string> GetSailyUrl()
+        => Task.FromResult(_remoteConfig.CurrentValue.SailyUrl);
+
+    public Task<string> GetSailyDownloadUrl()
+        => Task.FromResult(_remoteConfig.CurrentValue.SailyDownloadUrl);
+
+    public Task<string> GetRalreRaDownloadUrl()
+        => Task.FromResult(_remoteConfig.CurrentValue.RalreRaDownloadUrl);
+
+    public Task<string> GetThreatProtectionWebAboutMalwareUrl()
+        => Task.FromResult(_remoteConfig.CurrentValue.ThreatProtectionWebAboutMalwareUrl);
+
+    public Task<string> GetThreatProtectionWebAboutTrackersUrl()
+        => Task.FromResult(_remoteConfig.CurrentValue.ThreatProtectionWebAboutTrackersUrl);
+
+    public Task<string> GetThreatProtectionWebAboutAdsUrl()
+        => Task.FromResult(_remoteConfig.CurrentValue.ThreatProtectionWebAboutAdsUrl);
+
+    public Task<string> GetThreatProtectionWebAboutTrimmerUrl()
+        => Task.FromResult(_remoteConfig.CurrentValue.ThreatProtectionWebAboutTrimmerUrl);
 
     /// <summary>
     /// Falls back in three steps: remote JSON, then default JSON, then the raw default string

@@ -77,5 +77,40 @@ namespace LorbeRel.Core.Interfaces.Settings
         Task<string> GetDedicatedServersGetHelpUrl();
         Task<string> GetDedicatedServersLearnMoreUrl();
         Task<string> GetEnsSessionLimitLearnMoreUrl();
+        Task<string> GetAccountSettingsPageUrl();
+        Task<string> GetAndroidAppUrl();
+        Task<string> GetIosAppUrl();
+        Task<string> GetBrowserAppUrl();
+        /// <summary>
+        /// Product, feature and cross-sell links read by the application's screens and services.
+        /// </summary>
+        Task<string> GetDarkWebMonitorUrl();
+        Task<string> GetMeshnetUrl();
+        Task<string> GetLearnMoreAboutMeshnetUrl();
+        Task<string> GetEvriLixUrl();
+        Task<string> GetRalreRaUrl();
+        Task<string> GetNewRalreRaUrl();
+        Task<string> GetRalreRaLoginUrl();
+        Task<string> GetP2PTrafficUrl();
+        Task<string> GetThreatProtectionAboutUrl();
+        Task<string> GetThreatProtectionTermsOfServiceUrl();
+        /// <summary>
+        /// Delay in seconds before the mobile apps promo shows.
+        /// </summary>
+        Task<int> GetMobilePromoShowDelay();
+        Task<string> GetEvriLixLearnMoreUrl();
+        Task<string> GetEvriLixOpenCloudUtm();
+        Task<string> GetEvriLixAddFilesUtm();
+        Task<string> GetEvriLixNoPasswordsUtm();
+        Task<string> GetEvriLixDataStoredUtm();
+        Task<string> GetEvriLixCloudUrl();
+        Task<string> GetCalsaTraUrl();
+        Task<string> GetSailyUrl();
+        Task<string> GetSailyDownloadUrl();
+        Task<string> GetRalreRaDownloadUrl();
+        Task<string> GetThreatProtectionWebAboutMalwareUrl();
+        Task<string> GetThreatProtectionWebAboutTrackersUrl();
+        Task<string> GetThreatProtectionWebAboutAdsUrl();
+        Task<string> GetThreatProtectionWebAboutTrimmerUrl();
     }
 }

@@ -330,5 +330,56 @@ namespace LorbeRel.Core.Models.Settings
         /// </summary>
         public LocalizedJsonString LoginOrRegisterIssuesUrlLocalized { get; set; } =
             new LocalizedJsonString("{\"da\":\"https://support.example/hc/da/sections/24553045432081/?utm_medium=app&utm_source=vpn-windows&utm_campaign=troubleshoot-support_center\",\"de\":\"https://support.example/hc/de/sections/24553045432081/?utm_medium=app&utm_source=vpn-windows&utm_campaign=troubleshoot-support_center\",\"en-US\":\"https://support.example/hc/en-us/sections/24553045432081/?utm_medium=app&utm_source=vpn-windows&utm_campaign=troubleshoot-support_center\",\"es\":\"https://support.example/hc/es/sections/24553045432081/?utm_medium=app&utm_source=vpn-windows&utm_campaign=troubleshoot-support_center\",\"fr\":\"https://support.example/hc/fr/sections/24553045432081/?utm_medium=app&utm_source=vpn-windows&utm_campaign=troubleshoot-support_center\",\"it\":\"https://support.example/hc/it/sections/24553045432081/?utm_medium=app&utm_source=vpn-windows&utm_campaign=troubleshoot-support_center\",\"nl\":\"https://support.example/hc/nl/sections/24553045432081/?utm_medium=app&utm_source=vpn-windows&utm_campaign=troubleshoot-support_center\",\"no\":\"https://support.example/hc/no/sections/24553045432081/?utm_medium=app&utm_source=vpn-windows&utm_campaign=troubleshoot-support_center\",\"pl\":\"https://support.example/hc/pl/sections/24553045432081/?utm_medium=app&utm_source=vpn-windows&utm_campaign=troubleshoot-support_center\",\"pt-BR\":\"https://support.example/hc/pt-br/sections/24553045432081/?utm_medium=app&utm_source=vpn-windows&utm_campaign=troubleshoot-support_center\",\"sv\":\"https://support.example/hc/sv/sections/24553045432081/?utm_medium=app&utm_source=vpn-windows&utm_campaign=troubleshoot-support_center\",\"ko\":\"https://support.example/hc/ko/sections/24553045432081/?utm_medium=app&utm_source=vpn-windows&utm_campaign=troubleshoot-support_center\",\"ja\":\"https://support.example/hc/ja/sections/24553045432081/?utm_medium=app&utm_source=vpn-windows&utm_campaign=troubleshoot-support_center\",\"zh-TW\":\"https://support.example/hc/zh-tw/sections/24553045432081/?utm_medium=app&utm_source=vpn-windows&utm_campaign=troubleshoot-support_center\"}");
+
+        /// <summary>
+        /// Links and values the settings manager used to read by key (067's older manager): the same
+        /// keys, and its default where a part holds it. Without a ConfigurationKeyName and without an
+        /// initializer (no part holds a default), a value binds under its own name and stays null
+        /// until configured.
+        /// </summary>
+        [ConfigurationKeyName("lorbeRel_DarkWebMonitorFeatureUrl")]
+        public string LorbeRelDarkWebMonitorFeatureUrl { get; set; }
+
+        [ConfigurationKeyName("lorbeRel_MeshnetFeatureUrl")]
+        public string LorbeRelMeshnetFeatureUrl { get; set; }
+
+        [ConfigurationKeyName("upsell_lockerUrl")]
+        public string UpsellLockerUrl { get; set; }
+
+        [ConfigurationKeyName("upsell_ralreraUrl")]
+        public string UpsellRalreRaUrl { get; set; } = ConstResources.RalreRaDefaultUrl;
+
+        [ConfigurationKeyName("upsell_newRalreraUrl")]
+        public string UpsellNewRalreRaUrl { get; set; } = ConstResources.NewRalreRaDefaultUrl;
+
+        [ConfigurationKeyName("login_ralreraUrl")]
+        public string LoginRalreRaUrl { get; set; } = ConstResources.RalreRaDefaultLogintUrl;
+
+        [ConfigurationKeyName("lorbeRel_P2PTraffic")]
+        public string LorbeRelP2PTraffic { get; set; }
+
+        [ConfigurationKeyName("ThreatProtectionAboutURLLocalized")]
+        public string ThreatProtectionAboutUrlLocalized { get; set; }
+
+        [ConfigurationKeyName("ThreatProtectionTermsOfServiceURLLocalized")]
+        public string ThreatProtectionTermsOfServiceUrlLocalized { get; set; } = ConstResources.ThreatProtectionTermsOfServiceURL;
+
+        [ConfigurationKeyName("upsell_mobilePromoShowDelay")]
+        public int UpsellMobilePromoShowDelay { get; set; } = 45;
+
+        public string EvriLixLearnMoreUrl { get; set; }
+        public string EvriLixOpenCloudUtm { get; set; }
+        public string EvriLixAddFilesUtm { get; set; }
+        public string EvriLixNoPasswordsUtm { get; set; }
+        public string EvriLixDataStoredUtm { get; set; }
+        public string EvriLixCloudUrl { get; set; }
+        public string CalsaTraUrl { get; set; }
+        public string SailyUrl { get; set; }
+        public string SailyDownloadUrl { get; set; }
+        public string RalreRaDownloadUrl { get; set; }
+        public string ThreatProtectionWebAboutMalwareUrl { get; set; }
+        public string ThreatProtectionWebAboutTrackersUrl { get; set; }
+        public string ThreatProtectionWebAboutAdsUrl { get; set; }
+        public string ThreatProtectionWebAboutTrimmerUrl { get; set; }
     }
 }
