@@ -145,7 +145,7 @@ public class AutoConnectManager : IAutoConnectManager, IAfterStartup, IOnUserCha
             {
                 // Still called when the network is not auto-connectable. The call is marshalled
                 // through the dispatcher and does not require an authorized user.
-                await _dispatcher.InvokeAsync(() => _autoConnector.AutoConnectToSetTarget(false, isAuthorizedUserRequired: false));
+                await _dispatcher.InvokeAsync(() => _autoConnector.AutoConnectToSetTarget(false));
             }
         });
     }

@@ -34,13 +34,13 @@ namespace LorbeRel.Application.Services.SecurityScore
         public async Task TurnOn()
         {
             // Enabled as not cancelable because it is turned on from the security score flow.
-            await _killSwitchSettingsManager.SetInternetKillSwitch(enable: true, isCancelable: false);
+            await _killSwitchSettingsManager.SetInternetKillSwitch(enable: true);
             _eventFacade.Publish(new FeatureScoreChanged()).SafeIgnore();
         }
 
         public async Task ToggleFeatureStatus(bool enable)
         {
-            await _killSwitchSettingsManager.SetInternetKillSwitch(enable, isCancelable: false);
+            await _killSwitchSettingsManager.SetInternetKillSwitch(enable);
             _eventFacade.Publish(new FeatureScoreChanged()).SafeIgnore();
         }
 

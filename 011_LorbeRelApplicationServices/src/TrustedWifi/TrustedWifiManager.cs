@@ -18,6 +18,7 @@ using LorbeRel.Core.Interfaces.CurrentNetwork;
 using LorbeRel.Core.Interfaces.Network;
 using LorbeRel.Core.Models.CurrentNetwork;
 using LorbeRel.Infrastructure.AppCapabilities;
+using WiFiCapabilityAccessStatus = Windows.Security.Authorization.AppCapabilityAccess.AppCapabilityAccessStatus;
 using LorbeRel.Infrastructure.WifiScanner;
 
 namespace LorbeRel.Application.Services.TrustedWifi
@@ -74,7 +75,7 @@ namespace LorbeRel.Application.Services.TrustedWifi
             await _wifiCapabilityFacade.CheckAccess() == WiFiCapabilityAccessStatus.Allowed;
 
         public async Task<bool> CanInitPopupToMakeTrustedWifiAvailable() =>
-            await _wifiCapabilityFacade.CheckAccess() == WiFiCapabilityAccessStatus.LocationDisabled;
+            await _wifiCapabilityFacade.CheckAccess() == WiFiCapabilityAccessStatus.DeniedBySystem; // location services off: the system denies the capability
 
         public async Task<bool> IsConnectedToTrustedWifi()
         {
