@@ -234,9 +234,8 @@ public class CyberSecManager : ICyberSecManager, IEventHandler<VpnConnectionStat
             message,
             TranslationKeys.Reconnect.GetEnumValue(),
             cancelButtonText,
-            defaultYes: false,
-            displayOnlyOnce: false,
-            analyticsReference: "reconnecting_to_vpn")
+            defaultValue: false,
+            analyticsItemName: "reconnecting_to_vpn")
         .ConfigureAwait(false);
 
     private Task<bool> UserAcceptedLiteReconnectDemander(DnsPopupType popupType, bool protectPillarEnabled)

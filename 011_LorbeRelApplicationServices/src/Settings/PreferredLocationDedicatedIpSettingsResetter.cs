@@ -113,8 +113,7 @@ public class PreferredLocationDedicatedIpSettingsResetter : IPreferredLocationDe
             TranslationKeys.DedicatedIpUpsellTitle.GetEnumValue(),
             TranslationKeys.DedicatedIpUpsellMessage.GetEnumValue(),
             TranslationKeys.DedicatedIpUpsellAcceptButton.GetEnumValue(),
-            TranslationKeys.DedicatedIpUpsellCancelButton.GetEnumValue(),
-            setTopmost: true
+            TranslationKeys.DedicatedIpUpsellCancelButton.GetEnumValue()
         );
 
         // A dismissed dialog (null) counts as declined.
@@ -138,8 +137,7 @@ public class PreferredLocationDedicatedIpSettingsResetter : IPreferredLocationDe
             TranslationKeys.DedicatedIpSettingsUpdatedTitle.GetEnumValue(),
             TranslationKeys.DedicatedIpSettingsUpdatedMessage.GetEnumValue(),
             TranslationKeys.DedicatedIpSettingsUpdatedAcceptButton.GetEnumValue(),
-            TranslationKeys.DedicatedIpSettingsUpdatedCancelButton.GetEnumValue(),
-            setTopmost: true
+            TranslationKeys.DedicatedIpSettingsUpdatedCancelButton.GetEnumValue()
         );
 
         // A dismissed dialog (null) counts as declined.

@@ -231,7 +231,7 @@ namespace LorbeRel.Application.Services.Settings
 
             // Not awaited so a modal dialog cannot block the reconnect below; the dialog gets
             // wasConnectedToIt as its state.
-            _eventFacade.PublishAndForget(new ModalDialogShowRequested(dialogService, state: wasConnectedToIt), cancellationToken);
+            _eventFacade.PublishAndForget(new ModalDialogShowRequested(dialogService, customObject: wasConnectedToIt), cancellationToken);
 
             if (wasConnectedToIt)
             {

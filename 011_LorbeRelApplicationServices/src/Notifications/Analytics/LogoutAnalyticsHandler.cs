@@ -202,7 +202,7 @@ public class LogoutAnalyticsHandler : IEventHandler<LogoutAttempt>, INotificatio
         _bridaLiaAnalytics.LogoutSuccess(
             (_dataTimeProvider.UtcNow - notification.TimeStamp).TotalMilisecondsRounded(),
             EventTrigger.Manual,
-            ExceptionCodes.DefaultExceptionCode);
+            ExceptionCodes.LogoutExceptionCode.None); // the default code (None), as LogoutSuccess defaults it
     }
 
     /// <summary>
