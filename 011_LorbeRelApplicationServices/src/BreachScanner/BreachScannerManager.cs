@@ -148,7 +148,7 @@ namespace LorbeRel.Application.Services.BreachScanner
             }
 
             ActiveBreachesCount = activeBreaches;
-            await _eventFacade.PublishAsync(new BreachScannerActiveLeakCountChanged());
+            await _eventFacade.PublishAsync(new BreachScannerActiveLeakCountChangedMessage());
         }
 
         public async Task<BreachScannerSubscriptions?> GetSubscription()
@@ -221,7 +221,7 @@ namespace LorbeRel.Application.Services.BreachScanner
         private async Task<BreachScannerSubscriptions?> EnableSubscription(string id)
         {
             return await _breachScannerInfoProvider.UpdateBreachScannerSubscription(
-                subscriptionId: id,
+                iD: id,
                 enabled: true);
         }
 
@@ -236,7 +236,7 @@ namespace LorbeRel.Application.Services.BreachScanner
                 return null;
             }
             return await _breachScannerInfoProvider.UpdateBreachScannerSubscription(
-                subscriptionId: currentSubscriptions.ID.ToString(),
+                iD: currentSubscriptions.ID.ToString(),
                 enabled: false);
         }
 

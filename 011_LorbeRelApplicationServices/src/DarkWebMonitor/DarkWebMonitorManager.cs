@@ -77,7 +77,7 @@ public class DarkWebMonitorManager(
                 isEnabled);
 
             _eventFacade
-                .PublishAsync(new DarkWebMonitorStateChanged(isEnabled: false))
+                .PublishAsync(new DarkWebMonitorStateChanged(enabled: false))
                 .SafeIgnore();
 
             return false;
@@ -160,7 +160,7 @@ public class DarkWebMonitorManager(
         int subscriptionId, string verificationCode)
     {
         var subscriptionsResult = await _darkWebMonitorInfoProvider
-            .UpdateAdditionalSubscription(subscriptionId, isEnabled: true, email, verificationCode);
+            .UpdateAdditionalSubscription(subscriptionId, enabled: true, email, verificationCode);
         await SyncLocalCacheWithApi();
 
         return subscriptionsResult;
@@ -178,7 +178,7 @@ public class DarkWebMonitorManager(
     {
         return _eventFacade.PublishAsync(
             new DarkWebMonitorAnalyticsContextUpdated(
-                wasActivated: enabled,
+                enabled: enabled,
                 new DarkWebMonitorEnabledMetaState(_addedEmailsCount, _activeBreachesCount)));
     }
 
@@ -248,7 +248,7 @@ public class DarkWebMonitorManager(
         // with no record still calls DisableSubscriptions.
         if (localSubscription == null && isEnabled)
         {
-            return await _darkWebMonitorInfoProvider.CreatePrimarySubscription(isEnabled: true);
+            return await _darkWebMonitorInfoProvider.CreatePrimarySubscription(enabled: true);
         }
 
         return isEnabled
