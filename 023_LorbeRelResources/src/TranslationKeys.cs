@@ -3343,4 +3343,9 @@ public enum TranslationKeys
     Meshnet_CancelInvitationPrompt_Message,
     Meshnet_Received,
     Meshnet_Sent,
+    OnlyAll,
+    OnlyUpdate,
+    OnlyPublicWifi,
+    OnlyUntrustedEthernetNetworks,
+    OnlyMobileNetworksState,
 }

@@ -79,8 +79,7 @@ public class MeshnetPeersHandler
             // Bursts of status events within 100 ms are merged into a single MeshnetPeersUpdated
             // publish; failures from the debounced call are logged, not thrown.
             _updateDebouncer
-                .Debounce(() => NotifyPeersUpdated())
-                .SafeIgnore(_logger);
+                .Debounce(() => NotifyPeersUpdated());
         }
         catch (Exception ex)
         {

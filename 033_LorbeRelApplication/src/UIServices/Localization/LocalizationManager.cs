@@ -122,9 +122,9 @@ public class LocalizationManager : ILocalizationManager
 
         // The events are fire-and-forget, so SaveCulture completes without waiting for
         // subscribers.
-        _ = _eventFacade.PublishAndForget(new NotificationCenterResubscribed());
+        _eventFacade.PublishAndForget(new NotificationCenterResubscribed());
 
-        _ = _eventFacade.PublishAndForget(new LocalizationLanguageChanged
+        _eventFacade.PublishAndForget(new LocalizationLanguageChanged
         {
             LocalizationCulture = localizationCulture,
             LanguageCode = new CultureInfo(localizationCulture).TwoLetterISOLanguageName

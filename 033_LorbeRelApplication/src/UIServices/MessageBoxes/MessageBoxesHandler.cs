@@ -1,4 +1,5 @@
 using System.Threading.Tasks;
+using BrareVan.LorbeRel.Infrastructure.UI.Abstractions.Interfaces;
 using LorbeRel.Application.UIServices.Navigation.Dialog;
 using LorbeRel.Core.Interfaces.MessageBoxes;
 using LorbeRel.Core.Models.Analytics;
@@ -52,7 +53,12 @@ public class MessageBoxesHandler : IMessageBoxesHandler
         bool isLarge = false, string analyticsViewName = "", ConnectionSource? formReference = null)
     {
         // The cast expects the dialog result to convert to a nullable bool.
-        return (bool?)await _dialogService.ShowConfirmationDialog(title, message, yesButtonText, noButtonText, tertiaryButtonText, isLarge, analyticsViewName,
-            formReference);
+        return await _dialogService.ShowConfirmationDialog(title, message, yesButtonText, noButtonText, tertiaryButtonText, isLarge, analyticsViewName,
+            formReference) switch
+        {
+            ConfirmationDialogResult.Accept => true,
+            ConfirmationDialogResult.Decline => false,
+            _ => null
+        };
     }
 }

@@ -93,7 +93,7 @@ public class BreachScannerNotificationProcessor : INotificationProcessor
 	private string GetSmallIcon()
 	{
 		// Every preference other than Light, including system or unset ones, gets the dark icon.
-		if (_themeManager.GetThemePreference() is not AppThemePreference.Light)
+		if (_themeManager.GetThemePreference() is not global::LorbeRel.Core.Contracts.Enums.AppThemePreference.Light)
 		{
 			return UnSafeBreachScannerIconSmallDark;
 		}

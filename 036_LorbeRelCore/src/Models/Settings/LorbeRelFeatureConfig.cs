@@ -25,6 +25,7 @@ public class LorbeRelFeatureConfig
     public bool IsDefaultRegisterFlowEnabled { get; set; }
     public bool IsKillSwitchLiteEnabled { get; set; }
     public bool IsLeapDashboardEnabled { get; set; }
+    public bool IsLeapFeatureDisclaimerEnabled { get; set; }
     public bool IsLeapOnboardingEnabled { get; set; }
     public bool IsLoginNoNetBannerEnabled { get; set; }
     public bool IsMainNavigationViewEnabled { get; set; }
@@ -33,6 +34,9 @@ public class LorbeRelFeatureConfig
     public bool IsOnboardingWithQuestionnaireEnabled { get; set; }
     public bool IsQuickConnectDependentOnPreferredLocation { get; set; }
     public bool IsTelioCriticalEventHandlingEnabled { get; set; }
+    public bool IsVpnConnectionFeedbackFormEnabled { get; set; }
+    public int VpnConnectionFeedbackFormIntervalDays { get; set; }
+    public int VpnConnectionFeedbackFormFirstPromptDisconnectCount { get; set; }
     public int LoginNoNetBannerPollingIntervalMs { get; set; }
     public bool MFAEnabled { get; set; }
     public int NetworkStatusCheckRequestTimeoutMs { get; set; }

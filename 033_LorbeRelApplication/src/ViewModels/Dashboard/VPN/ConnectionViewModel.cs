@@ -8,7 +8,7 @@ using Melranex.Logging.Abstractions;
 using Melranex.UI.Controls.Controls.Buttons;
 using Melranex.UI.Controls.Controls.Icons;
 using LorbeRel.Application.Extensions;
-using LorbeRel.Application.Core.Extensions;
+using static LorbeRel.Application.Core.Extensions.EnumToIconTypesExtensions;
 using LorbeRel.Application.Localization;
 using LorbeRel.Application.ViewModels.Dashboard.VPN.IPInfoStates;
 using LorbeRel.Application.ViewModels.SidePanel.Connection;
@@ -338,7 +338,7 @@ namespace LorbeRel.Application.ViewModels.Dashboard.VPN
         {
             // There is nothing to do when the tunnel is already down, unless it is paused. A
             // paused tunnel still needs the pause aborted.
-            if (_vpnConnectionStateService.VpnState == VpnState.Disconnected &&
+            if (_vpnConnectionStateService.VpnState == global::LorbeRel.Core.Models.Vpn.VpnState.Disconnected &&
                 VpnState != ConnectionState.Paused)
             {
                 return;

@@ -180,7 +180,7 @@ public class ConnectionViewModel
     public async Task CancelConnection()
     {
         TaskExtensions.SafeIgnore(_eventFacade.Publish(new DashboardsCancelClicked()));
-        TaskExtensions.SafeIgnore(_eventFacade.Publish(new global::LorbeRel.Core.Messages.Status.CancelConnection()));
+        TaskExtensions.SafeIgnore(_eventFacade.PublishAsync(new global::LorbeRel.Core.Messages.Status.CancelConnection()));
         // If this message returns true, the cancel stops here and the connection is not torn down.
         if (await _autoConnectOnUntrustedWifiMessageBoxes.ShowDisableAutoConnectOnUntrustedMessage())
         {

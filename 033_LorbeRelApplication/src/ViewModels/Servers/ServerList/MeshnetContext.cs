@@ -132,16 +132,16 @@ public class MeshnetContext : PropertyChangedBase, IMeshnetContext, IEventHandle
         // Fire-and-forget so analytics cannot delay or fail the start below.
         _eventFacade.PublishAndForget(
             new AnalyticsEvent(
-                type: global::LorbeRel.Core.Enums.UIAnalyticItemType.Button,
-                eventReference: "meshnet_turn_on",
-                analyticScreens: analyticScreen),
+                global::LorbeRel.Core.Enums.UIAnalyticItemType.Button,
+                "meshnet_turn_on",
+                analyticScreen),
             cancellationToken);
 
         _logger.LogUserJourneyEvent("MeshnetToggledOn");
 
         // Start also receives the screen name, so the flow it opens is tied to the same source as
         // the button event.
-        await _meshnetStateController.Start(showMeshnetNewFeatureModal: true, analyticScreen);
+        await _meshnetStateController.Start(true, analyticScreen);
     }
 
     private async Task LearnMore(CancellationToken cancellationToken)

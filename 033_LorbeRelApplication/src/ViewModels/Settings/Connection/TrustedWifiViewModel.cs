@@ -232,7 +232,7 @@ namespace LorbeRel.Application.ViewModels.Settings.Connection
         {
             // Opens the Windows location privacy page; reading the Wi-Fi SSID depends on location
             // access.
-            _processLauncher.ShellExecute(DeepLinkToLocationPrivacySettings, string.Empty);
+            _processLauncher.ShellExecute(DeepLinkToLocationPrivacySettings, string.Empty, ShellExecuteVerb.Default);
             return Task.CompletedTask;
         }
 
@@ -271,8 +271,7 @@ namespace LorbeRel.Application.ViewModels.Settings.Connection
                         UIKeys.UnsecureWarningTitle.GetEnumValue(),
                         UIKeys.UnsecureWarningContentTwo.GetEnumValue(),
                         UIKeys.ConnectionConfirmationButton.GetEnumValue(),
-                        UIKeys.CancelLabel.GetEnumValue(),
-                        isConfirmOnEnterButton: true);
+                        UIKeys.CancelLabel.GetEnumValue());
             // A null response, such as the dialog being closed, counts as cancel.
             var responseText = userResponse is true ? "trusted_wifi_popup_continue" : "cancel";
             _eventFacade.PublishAndForget(new UiAnalyticsNotification(

@@ -126,7 +126,7 @@ namespace LorbeRel.Application.ViewModels.Settings.MFA
             // state to change.
             if (status is MultifactorAuthenticationStatus.Enabled or MultifactorAuthenticationStatus.Disabled)
             {
-                var url = await _mfaUrlProvider.GetMFAUrl();
+                var url = await _mfaUrlProvider.GetMFAUrl(MFADeepLinkType.Settings);
 
                 if (url == null)
                 {

@@ -7,11 +7,9 @@ using BrareVan.Communication.InProcess;
 using BrareVan.Infrastructure.Logging.Extensions;
 using BrareVan.DalroFen.Utilities;
 using BrareVan.LorbeRel.Common.Extensions;
-using BrareVan.LorbeRel.Infrastructure.Extensions;
 using LorbeRel.Application.Commands;
 using LorbeRel.Application.Localization.Extensions;
 using LorbeRel.Application.SystemHelpers;
-using LorbeRel.Application.UIServices.Menus.Interfaces;
 using LorbeRel.Core.Enums;
 using LorbeRel.Core.Interfaces;
 using LorbeRel.Core.Interfaces.Meshnet;
@@ -366,8 +364,6 @@ public class MeshnetSettingsViewModel : Screen
             TranslationKeys.MeshnetSettingsWindowsMultiuserInactiveAlertTitle.GetEnumValue(),
             TranslationKeys.MeshnetSettingsFcEnableWindowsMultiuserAlert.GetEnumValue(),
             TranslationKeys.ButtonEnable.GetEnumValue(),
-            TranslationKeys.ButtonCancel.GetEnumValue(),
-            timeoutCounts: false,
-            errorDialog: false);
+            TranslationKeys.ButtonCancel.GetEnumValue());
     }
 }

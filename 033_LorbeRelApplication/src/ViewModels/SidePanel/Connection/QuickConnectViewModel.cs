@@ -7,7 +7,6 @@ using BrareVan.LorbeRel.Vpn.Contracts.Interfaces;
 using BrareVan.LorbeRel.Security.Contracts.Models.Users;
 using BrareVan.LorbeRel.Vpn.Contracts.Notifications;
 using BrareVan.LorbeRel.Vpn.Contracts.Requests;
-using LorbeRel.Application.ClickFlow.Abstract;
 using LorbeRel.Core.Concurrency;
 using LorbeRel.Core.Extensions;
 using LorbeRel.Core.Interfaces.Analytics;
@@ -145,7 +144,7 @@ namespace LorbeRel.Application.ViewModels.SidePanel.Connection
             {
                 // Nothing to do when the service already reports disconnected, unless the UI shows
                 // a pause, which still has to be aborted below.
-                if (_vpnConnectionStateService.VpnState == VpnState.Disconnected &&
+                if (_vpnConnectionStateService.VpnState == global::LorbeRel.Core.Models.Vpn.VpnState.Disconnected &&
                     VpnState != ConnectionState.Paused)
                 {
                     return;
@@ -221,7 +220,7 @@ namespace LorbeRel.Application.ViewModels.SidePanel.Connection
         public async Task Cancel()
         {
             _eventFacade.Publish(ResolveCancelConnectionEvent()).SafeIgnore();
-            _eventFacade.Publish(new global::LorbeRel.Core.Messages.Status.CancelConnection()).SafeIgnore();
+            _eventFacade.PublishAsync(new global::LorbeRel.Core.Messages.Status.CancelConnection()).SafeIgnore();
 
             // The cancel events are published first, so they are recorded even when the prompt
             // stops the disconnect.
