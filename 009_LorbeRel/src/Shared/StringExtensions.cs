@@ -39,6 +39,17 @@ namespace LorbeRel.Shared
         }
 
         /// <summary>
+        /// The text without the given ending, compared ignoring case; text not ending with it is
+        /// returned as it is.
+        /// </summary>
+        public static string RemoveEndIgnoringCase(this string value, string end)
+        {
+            return value.EndsWith(end, StringComparison.OrdinalIgnoreCase)
+                ? value.Substring(0, value.Length - end.Length)
+                : value;
+        }
+
+        /// <summary>
         /// Null gives an empty string rather than throwing. Lowercasing uses the invariant culture,
         /// so the result does not depend on locale.
         /// </summary>

@@ -23,5 +23,9 @@ public enum DialogService
     OfferPlanSelect,
     OnboardingDwm,
     ThreatProtection,
-    VirtualDedicatedIpExpired
+    VirtualDedicatedIpExpired,
+
+    // Members 033's threat protection callers use
+    ExpiredPlan,
+    ThreatProtectionUpsell
 }

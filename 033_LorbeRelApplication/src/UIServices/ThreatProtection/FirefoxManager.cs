@@ -111,7 +111,7 @@ namespace LorbeRel.Application.UIServices.ThreatProtection
             var certificate = _fileSigningManager.GetCertificate(filename);
             // Add throws on a duplicate key; the Contains check in KillProcessAndUpdateData keeps
             // each filename to one entry.
-            _certificates.Add(filename, certificate);
+            _certificates.Add(filename, certificate == null ? null : new CertificateInfo(certificate.CertificateThumbprint, certificate.CertificateName, certificate.IssuerOid));
 
             var checksum = _fileSigningManager.GetChecksum(filename);
             _checksums.Add(filename, checksum);

@@ -11,6 +11,7 @@ using LorbeRel.Core.Models.Settings;
 using LorbeRel.Core.Models.UiStates;
 using LorbeRel.Core.Models.Vpn;
 using LorbeRel.Shared;
+using SdkVpnState = LorbeRel.Core.Models.Vpn.VpnState;
 
 namespace LorbeRel.Application.UIServices.ThreatProtection
 {

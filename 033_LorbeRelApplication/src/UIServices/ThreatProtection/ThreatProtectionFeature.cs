@@ -129,8 +129,8 @@ namespace LorbeRel.Application.UIServices.ThreatProtection
                 // repeated failed starts do not flood reports.
                 _crashReporting.SendException(
                     new UnableToStartThreatProtectionException(exception.Message, exception),
-                    isOnlyCritical: true,
-                    checkIfAlreadySent: true);
+                    true,
+                    true);
                 ServiceState = ThreatProtectionServiceState.Disabled;
             }
 
@@ -231,7 +231,8 @@ namespace LorbeRel.Application.UIServices.ThreatProtection
             {
                 if (!string.IsNullOrEmpty(_token))
                 {
-                    return await _threatProtectionSettingsClient.UpdateToken(_token);
+                    await _threatProtectionSettingsClient.UpdateToken(_token);
+                    return true;
                 }
 
                 _log.LogError("Token is empty");

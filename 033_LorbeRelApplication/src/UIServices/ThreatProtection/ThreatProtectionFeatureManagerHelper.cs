@@ -100,7 +100,7 @@ public class ThreatProtectionFeatureManagerHelper : IThreatProtectionFeatureMana
         {
             _eventFacade.Publish(new ModalDialogShowRequested(global::LorbeRel.Core.Enums.DialogService.ThreatProtection, "tp_sub_dialog", _currentUser.User.Email)).SafeIgnore();
         }
-        else if (_currentUser.ServiceIsAvailable() && !_threatProtectionAvailabilityCheck.HasValidSubscription())
+        else if (_currentUser.ServiceIsAvailable(global::LorbeRel.Core.Models.Users.Contracts.ServiceType.Vpn) && !_threatProtectionAvailabilityCheck.HasValidSubscription())
         {
             _eventFacade.Publish(new ModalDialogShowRequested(ExpiredPlan, "tp_sub_dialog")).SafeIgnore();
         }

@@ -13,6 +13,7 @@ using LorbeRel.Core.Models.Settings;
 using LorbeRel.Resources;
 using LorbeRel.Application.UIServices.Theming;
 using BrareVan.LorbeRel.Infrastructure.UI.Abstractions.Themes;
+using AppThemePreference = LorbeRel.Core.Contracts.Enums.AppThemePreference;
 
 namespace LorbeRel.Application.UIServices.ThreatProtection;
 
@@ -83,11 +84,11 @@ public class ThreatProtectionInAppNotifications :
     {
         var deepScanButtonAction = new InAppNotificationAction
         (
-            Title: buttonText,
-            Message: primaryBtnText,
-            LabelOnButton: string.Empty,
-            ActionNavigationViewModelName: typeof(ThreatProtectionTurnOnDeepScan).FullName,
-            InAppNotificationActionType: InAppNotificationActionType.Primary
+            buttonText,
+            primaryBtnText,
+            string.Empty,
+            typeof(ThreatProtectionTurnOnDeepScan).FullName,
+            InAppNotificationActionType.Primary
         );
 
         InAppNotificationData inAppNotificationData = new InAppNotificationData

@@ -48,6 +48,16 @@ public class ThreatProtectionManager : IThreatProtectionManager, IEventHandler<T
 
     public async Task<bool> StartAllFeatures(bool demandsRequired, ThreatProtectionFeatureCallerOrigin caller, bool skipWebProtection = false) => await StartFeatures(demandsRequired, caller, skipWebProtection);
 
+    /// <summary>
+    /// Starts every feature, then turns on all web protection categories.
+    /// </summary>
+    public async Task<bool> StartAndEnableAllSettings(bool demandsRequired, ThreatProtectionFeatureCallerOrigin caller)
+    {
+        var started = await StartFeatures(demandsRequired, caller);
+        await EnableAllSettings();
+        return started;
+    }
+
     public async Task<bool> StopAllFeatures(ThreatProtectionFeatureCallerOrigin caller)
     {
         // The && short-circuits: if the web stop fails, file protection is not stopped at all.

@@ -57,7 +57,7 @@ namespace LorbeRel.Application.UIServices.ThreatProtection
             if (!_taskStarted)
             {
                 _taskStarted = true;
-                _ = _periodicTask.Start(async () => await SynchronizeState(true));
+                _periodicTask.Start(async () => await SynchronizeState(true));
             }
 
             // A user who is neither logged in nor an UnknownUser leaves the previous flag

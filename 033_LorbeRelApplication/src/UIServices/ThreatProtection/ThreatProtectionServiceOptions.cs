@@ -14,4 +14,8 @@ public class ThreatProtectionServiceOptions
     public TimeSpan RetryTimeout { get; set; }
 
     public TimeSpan TotalTimeout { get; set; }
+
+    public int SendGrpcChannelStatusTimeoutMs { get; set; }
+
+    public TimeSpan PingTimeout { get; set; }
 }

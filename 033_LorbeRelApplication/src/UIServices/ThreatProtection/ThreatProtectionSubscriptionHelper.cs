@@ -1,3 +1,4 @@
+using System.Threading.Tasks;
 using BrareVan.LorbeRel.Security.Contracts.Models.Users;
 using BrareVan.LorbeRel.Security.Contracts.Models.Users.Contracts;
 using LorbeRel.Core.Interfaces.ThreatProtection;
@@ -18,10 +19,10 @@ namespace LorbeRel.Application.UIServices.ThreatProtection
         /// <summary>
         /// True when the user has threat protection but not the Lorberel service.
         /// </summary>
-        public bool IsTPOnlySubscription()
+        public Task<bool> IsTPOnlySubscription()
         {
-            return _currentUser.ServiceIsAvailable(ServiceType.ThreatProtection) &&
-                   !_currentUser.ServiceIsAvailable(ServiceType.Lorberel);
+            return Task.FromResult(_currentUser.ServiceIsAvailable(ServiceType.ThreatProtection) &&
+                   !_currentUser.ServiceIsAvailable(ServiceType.Lorberel));
         }
     }
 }

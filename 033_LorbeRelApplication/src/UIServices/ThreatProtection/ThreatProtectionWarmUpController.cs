@@ -49,7 +49,7 @@ namespace LorbeRel.Application.UIServices.ThreatProtection
             _crashReporting = crashReporting;
             _tpFeatureConfig = tpFeatureConfig;
 
-            _log = loggerFactory.CreateLogger(nameof(LogCategory.ThreatProtection));
+            _log = loggerFactory.CreateLogger("ThreatProtection");
 
             /// <remarks>Lazy is needed because polly is disposing the object after retry count is reached, thus implicitly making this class a one time use object. </remarks>
             _policy = new Lazy<AsyncPolicyWrap<bool>>(() =>
@@ -78,7 +78,7 @@ namespace LorbeRel.Application.UIServices.ThreatProtection
                 // these retries also run until the timeout fires.
                 var errorsPolicy = Policy
                     .Handle<MelranexClientGrpcException>()
-                    .RetryForeverAsync((exception, retry) =>
+                    .RetryForeverAsync((Exception exception, int retry) =>
                     {
                         _log.LogDebug("Retrying because error [{message}] has occurred. Returning for [{retry}] time",
                             exception.Message, retry);
@@ -204,8 +204,8 @@ namespace LorbeRel.Application.UIServices.ThreatProtection
                 new UnableToStartThreatProtectionException(
                     exception.Message,
                     exception),
-                sendLogsAndEvents: true,
-                multipleRecordsInTime: true);
+                true,
+                true);
             _log.LogWarning(
                 "Timeout after timespan: [{timespan}], exception triggered: [{exception}], context: [{context}]",
                 timespan, exception, context);

@@ -6,6 +6,8 @@ using LorbeRel.Application.ViewModels.Deprecation;
 using LorbeRel.Core.Extensions;
 using LorbeRel.Core.Interfaces;
 using LorbeRel.Core.Interfaces.DarkWebMonitor;
+using LorbeRel.Core.Updates;
+using LorbeRel.Application.Localization.Interfaces;
 using LorbeRel.Core.Messages.UserJourney.InteractionEvents.DarkWebMonitor;
 using LorbeRel.Resources;
 
@@ -20,6 +22,17 @@ public class DeprecatedViewModel : BaseFeatureDeprecatedViewModel, IBreadcrumb
     private readonly IEventFacade _eventFacade;
     private readonly IDarkWebMonitorManager _darkWebMonitorManager;
     private IBreadcrumb? _parentCrumb;
+
+    public DeprecatedViewModel(
+        IAppUpdateChecker appUpdateChecker,
+        IEventFacade eventFacade,
+        ITranslationProvider translationProvider,
+        IDarkWebMonitorManager darkWebMonitorManager)
+        : base(appUpdateChecker, eventFacade, translationProvider)
+    {
+        _eventFacade = eventFacade;
+        _darkWebMonitorManager = darkWebMonitorManager;
+    }
 
     public IBreadcrumb? ParentCrumb
     {
@@ -63,14 +76,14 @@ public class DeprecatedViewModel : BaseFeatureDeprecatedViewModel, IBreadcrumb
 
     public async Task OnLearnMoreClicked()
     {
-        _eventFacade.PublishAndForget<LearnMoreClicked>();
+        _eventFacade.PublishAndForget(new LearnMoreClicked());
         await _darkWebMonitorManager.OpenDarkWebMonitorMoreInfo();
     }
 
     public override async Task UpdateApplication()
     {
         // Analytics is published without waiting, before the base update runs.
-        _eventFacade.PublishAndForget<InstallUpdateClicked>();
+        _eventFacade.PublishAndForget(new InstallUpdateClicked());
         await base.UpdateApplication();
     }
 }

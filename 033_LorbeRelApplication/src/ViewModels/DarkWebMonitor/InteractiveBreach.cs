@@ -1,6 +1,6 @@
 using System.Threading.Tasks;
 using LorbeRel.Application.ViewModels.DarkWebMonitor.Models;
-using LorbeRel.Core.Interfaces;
+using BrareVan.Communication.InProcess;
 using LorbeRel.Core.Models.DarkWebMonitor;
 using LorbeRel.Core.Models.Notifications.DarkWebMonitor;
 using LorbeRel.Shared;
@@ -23,7 +23,7 @@ namespace LorbeRel.Application.ViewModels.DarkWebMonitor
         {
             // Sends a clear request keyed by this breach's SourceID; the result is discarded, so
             // the click is not held up by the request.
-            await _eventFacade.PublishAsync(new DarkWebMonitorClearRequested(SourceID)).SafeDiscard();
+            await _eventFacade.PublishAsync(new DarkWebMonitorClearRequested(SourceID, SubscriptionID)).SafeDiscard();
         }
     }
 }

@@ -65,7 +65,7 @@ public class CyberSecSettingsToggleBase : Screen
     protected override async Task OnActivateAsync(CancellationToken cancellationToken)
     {
         await base.OnActivateAsync(cancellationToken);
-        CheckCyberSecAvailability();
+        await CheckCyberSecAvailability();
     }
 
     private async Task ToggleCyberSec(bool enable)
@@ -86,11 +86,11 @@ public class CyberSecSettingsToggleBase : Screen
         NotifyOfPropertyChange(nameof(CyberSec));
     }
 
-    private void CheckCyberSecAvailability()
+    private async Task CheckCyberSecAvailability()
     {
         // Recomputed on every activation, since the subscription may change while the screen is
         // inactive.
-        CyberSecAvailable = !_threatProtectionSubscriptionHelper.IsTPOnlySubscription();
+        CyberSecAvailable = !await _threatProtectionSubscriptionHelper.IsTPOnlySubscription();
     }
     
     private void UpdateCyberSecStatus(object sender, EventArgs e)

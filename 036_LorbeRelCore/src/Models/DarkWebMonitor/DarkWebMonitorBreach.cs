@@ -1,7 +1,6 @@
 namespace LorbeRel.Core.Models.DarkWebMonitor;
 /// <summary>
-/// A view-side breach copied from the core model. SubscriptionID is not carried over, so a breach
-/// loses its link to its subscription.
+/// A view-side breach copied from the core model, with the subscription it belongs to.
 /// </summary>
 public class DarkWebMonitorBreach
 {
@@ -24,6 +23,7 @@ public class DarkWebMonitorBreach
     public string Name { get; set; }
     public string Description { get; set; }
     public string[] CompromisedData { get; set; }
+    public int SubscriptionID { get; set; }
 
     /// <summary>
     /// The CompromisedData array reference is shared with the core model rather than copied, so
@@ -37,5 +37,6 @@ public class DarkWebMonitorBreach
             breachCoreModel.Description,
             breachCoreModel.CompromisedData)
     {
+        SubscriptionID = breachCoreModel.SubscriptionID;
     }
 }

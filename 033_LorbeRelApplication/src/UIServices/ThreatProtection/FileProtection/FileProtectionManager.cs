@@ -135,7 +135,8 @@ public class FileProtectionManager : IFileProtectionManager,
 
             _log.LogInformation("ThreatProtection FileStart - Starting client, deepScanEnabled: {deepScanEnabled}", deepScanEnabled);
 
-            var isStarted = await _fileProtectionClient.Start(deepScanEnabled);
+            await _fileProtectionClient.Start(deepScanEnabled);
+            var isStarted = await _fileProtectionClient.IsStarted();
 
             if (!isStarted)
             {

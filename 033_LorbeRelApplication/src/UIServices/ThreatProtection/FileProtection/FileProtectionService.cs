@@ -2,6 +2,7 @@ using LorbeRel.Core.Interfaces.ThreatProtection;
 using LorbeRel.Core.Interfaces.ThreatProtection.MalwareDetection;
 using LorbeRel.Core.Models.ThreatProtection;
 using System;
+using System.Linq;
 using System.Threading.Tasks;
 
 namespace LorbeRel.Application.UIServices.ThreatProtection.FileProtection;
@@ -26,7 +27,7 @@ public class FileProtectionService : IFileProtectionService
 
     public async Task<FileInScanInfo[]> GetNowScanning()
     {
-        return await _fileProtectionClient.GetNowScanning();
+        return (await _fileProtectionClient.GetNowScanning()).ToArray();
     }
 
     /// <summary>
@@ -34,7 +35,7 @@ public class FileProtectionService : IFileProtectionService
     /// </summary>
     public async Task<FileActivityDetails[]> GetHistory(int take, int skip)
     {
-        return await _fileProtectionClient.GetHistory(take, skip);
+        return (await _fileProtectionClient.GetHistory(take, skip)).ToArray();
     }
 
     public async Task ClearFileHistory()

@@ -7,7 +7,6 @@ using LorbeRel.Core.Interfaces.ThreatProtection.Initiator;
 using LorbeRel.Core.Messages.ThreatProtection;
 using LorbeRel.Core.Models.ThreatProtection;
 using LorbeRel.Core.Models.ThreatProtection.Initiator;
-using LorbeRel.Core.Models.ThreatProtection.Settings;
 
 namespace LorbeRel.Application.UIServices.ThreatProtection.Initiator
 {

@@ -126,9 +126,7 @@ namespace LorbeRel.Application.UIServices.ThreatProtection.Initiator
                     demand.GetTranslation(Descriptor.Description),
                     demand.GetTranslation(Descriptor.Title),
                     TranslationKeys.Continue.GetValue(),
-                    demand.ShouldShowLargeDialog(),
-                    containsLinks: false,
-                    linkUrl: string.Empty);
+                    demand.ShouldShowLargeDialog());
         }
     }
 }

@@ -3,7 +3,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using MediatR;
 using LorbeRel.Application.UIServices.Navigation;
-using LorbeRel.Application.ViewModels.NavigationMenu;
 using LorbeRel.Application.ViewModels.ThreatProtection.Files;
 using LorbeRel.Core.Interfaces;
 using LorbeRel.Core.Interfaces.Analytics;

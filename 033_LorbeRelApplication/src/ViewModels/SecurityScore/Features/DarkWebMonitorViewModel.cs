@@ -134,7 +134,7 @@ namespace LorbeRel.Application.ViewModels.SecurityScore.Features
             _eventFacade.Publish(new AnalyticsEvent(UIAnalyticItemType.Click, "more_options_dwm", "security_score")).SafeIgnore();
             _eventFacade.Publish(new SecurityScoreDarkWebMonitorTabClicked()).SafeIgnore();
             // Asks the app to switch to the breach scanner tab; the returned task is not observed.
-            _eventFacade.PublishOnUIThreadAsync(new DisplayBreachScannerTab());
+            _eventFacade.PublishOnUIThreadAsync(new DisplayBreachScannerTabMessage());
         }
 
         public async Task Handle(BreachScannerFeatureStateChanged message, CancellationToken cancellationToken)

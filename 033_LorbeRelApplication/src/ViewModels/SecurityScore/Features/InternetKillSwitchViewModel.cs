@@ -122,7 +122,7 @@ namespace LorbeRel.Application.ViewModels.SecurityScore.Features
             _eventFacade.Publish(new AnalyticsEvent(UIAnalyticItemType.Default, "more_options_internet_kill_switch", "security_score"))
                 .SafeIgnore();
             // Opens the kill switch page of settings without awaiting it.
-            _eventFacade.PublishOnUIThreadAsync(new OpenSettings(SettingType.KillSwitch));
+            _eventFacade.PublishOnUIThreadAsync(new OpenSettings(SettingType.KillSwitch, string.Empty));
         }
 
         public async Task Handle(InternetKillSwitchFeatureStateChanged message, CancellationToken cancellationToken)

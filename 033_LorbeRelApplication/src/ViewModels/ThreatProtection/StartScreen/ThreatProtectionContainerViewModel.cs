@@ -29,6 +29,7 @@ using LorbeRel.Resources;
 using LorbeRel.Shared;
 using LorbeRel.Application.Core.ViewModels.Shell;
 using IMainScreenTab = LorbeRel.Application.Core.ViewModels.Shell.IMainScreenTab;
+using MainScreenTabsAndButtons = LorbeRel.Core.Messages.UserJourney.InteractionEvents.MainScreenTabsAndButtons;
 
 namespace LorbeRel.Application.ViewModels.ThreatProtection.StartScreen;
 

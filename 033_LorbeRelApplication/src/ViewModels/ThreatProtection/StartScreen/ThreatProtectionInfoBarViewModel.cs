@@ -86,8 +86,8 @@ public class ThreatProtectionInfoBarViewModel : Screen,
         SendAnalytics("web_file_protections_on");
 
         await _threatProtectionManager.StartAllFeatures(
-            startPolicyFetching: true,
-            callerOrigin: ThreatProtectionFeatureCallerOrigin.DangerModal
+            true,
+            ThreatProtectionFeatureCallerOrigin.DangerModal
         );
     }
 

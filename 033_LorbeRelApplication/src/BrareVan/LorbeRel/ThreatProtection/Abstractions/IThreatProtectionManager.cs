@@ -9,4 +9,9 @@ public interface IThreatProtectionManager
     /// False when a feature could not be started.
     /// </summary>
     Task<bool> StartAllFeatures(bool demandsRequired, ThreatProtectionFeatureCallerOrigin caller, bool skipWebProtection = false);
+
+    /// <summary>
+    /// Starts every feature, then turns on all web protection categories.
+    /// </summary>
+    Task<bool> StartAndEnableAllSettings(bool demandsRequired, ThreatProtectionFeatureCallerOrigin caller);
 }

@@ -2,6 +2,8 @@ using Autofac;
 using LorbeRel.Application.ViewModels.Shell;
 using LorbeRel.Application.ViewModels.ThreatProtection.Cards;
 using LorbeRel.Application.ViewModels.ThreatProtection.Dialogs;
+using LorbeRel.Application.ViewModels.ThreatProtection.Features.Files;
+using LorbeRel.Application.ViewModels.ThreatProtection.Features.VulnerabilityDetection;
 using LorbeRel.Application.ViewModels.ThreatProtection.Features.Web;
 using LorbeRel.Application.ViewModels.ThreatProtection.Pages;
 using LorbeRel.Application.ViewModels.ThreatProtection.StartScreen;
