@@ -10,5 +10,10 @@ namespace LorbeRel.Core.Interfaces.Settings
         Task SetAutoStart(bool value);
 
         bool IsAutoStartEnabled();
+
+        /// <summary>
+        /// Applies the stored start-with-Windows setting.
+        /// </summary>
+        void SetAutoStartFromSettings();
     }
 }

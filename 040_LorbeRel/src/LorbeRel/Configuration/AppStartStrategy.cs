@@ -69,7 +69,7 @@ namespace LorbeRel.Configuration
         /// </summary>
         public async Task Execute()
         {
-            _appUptimeTracker.ReportAppStart();
+            await _appUptimeTracker.OnAfterStartup();
 
             _appStartupManager.SetAutoStartFromSettings();
 
@@ -77,14 +77,11 @@ namespace LorbeRel.Configuration
             // start, so they run after the first sync attempt has ended, even when that attempt
             // failed and was swallowed.
             await SynchronizeConnectionStatus();
-            _wiFiObserver.WifiPropertiesCheck();
 
             await AuthenticateFromStorage();
 
             // Awaited, so the auto-connect handler below is only set up once this call returns.
-            await _servicePreferencesHandler.KeepTryingToSendPreferences();
-
-            await _autoConnectPreferencesHandler.SetAutoConnectPreferencesOnServiceStatusChange();
+            await _servicePreferencesHandler.OnAfterStartup();
         }
 
         /// <summary>
@@ -93,8 +90,8 @@ namespace LorbeRel.Configuration
         /// </summary>
         private Task AuthenticateFromStorage()
         {
-            _userDataSynchronizer.Start();
-            _cyberSecDnsHosts.Start();
+            _userDataSynchronizer.OnAfterStartup();
+            _cyberSecDnsHosts.OnAfterStartup();
 
             return Task.CompletedTask;
         }
