@@ -6,6 +6,7 @@ using LorbeRel.Infrastructure.ThreatProtection.Interfaces;
 using LorbeRel.Shared.Extensions.Autofac;
 using System;
 using IServiceChannelClient = LorbeRel.Core.Interfaces.ThreatProtection.IServiceChannelClient;
+using IServiceChannelIpcClient = LorbeRel.Core.Interfaces.ThreatProtection.IServiceChannelIpcClient;
 
 namespace LorbeRel.Configuration.Ioc;
 
