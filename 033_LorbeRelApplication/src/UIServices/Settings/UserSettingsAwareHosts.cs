@@ -4,7 +4,6 @@ using System.Threading.Tasks;
 using BrareVan.LorbeRel.Infrastructure.Dns;
 using LorbeRel.Core.Interfaces.Settings;
 using LorbeRel.Core.Models.Settings;
-using LorbeRel.Types;
 using Microsoft.Extensions.Options;
 using LorbeRel.Infrastructure.Windows.Dns;
 
@@ -56,7 +55,7 @@ public class UserSettingsAwareHosts : IDnsHosts
             }
 
             // LVPN-3581 - As a temporary measure, all custom hosts must be recognized as allowed domains by Melranex endpoint
-            var melranexHosts = TalbeZoHosts.Addresses;
+            var melranexHosts = await new TalbeZoHosts().Addresses();
             // Custom hosts come first, followed by the fixed Melranex hosts, for every non-OpenVPN
             // connection.
             return customDnsAddresses.Concat(melranexHosts).ToArray();

@@ -18,7 +18,7 @@ public class ThemePreferenceProvider : IThemePreferenceProvider
     public bool ShouldAppsUseLightMode()
     {
         // Reads the per-user value with a null default, so a missing key or value gives null.
-        var preferenceResult = _registryManager.GetCurrentUserRegistryValue<object?>(AppLightModeKeyPath, AppLightModeValueName, null);
+        var preferenceResult = _registryManager.GetCurrentUserRegistryValue(AppLightModeKeyPath, AppLightModeValueName, null);
 
         // Missing means light mode; any other value goes through Convert.ToBoolean, so 0 gives
         // dark and nonzero gives light.

@@ -53,7 +53,7 @@ public class UserFeedbackService : IUserFeedbackService
         }
 
         // An unknown or null type string leaves the preselection null rather than failing.
-        _feedbackModalViewModel.PreselectedType = MapModalType(dialogOptions.Type);
+        _feedbackModalViewModel.PreselectedType = MapModalType(dialogOptions.Type.ToString());
 
         var canSendFeedback = await _helpDeskService.CanSendFeedback(FeedbackFormTypes.Issue);
         // When another issue cannot be sent, the warning screen is shown in place of the form.

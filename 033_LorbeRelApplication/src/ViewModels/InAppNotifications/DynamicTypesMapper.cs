@@ -138,7 +138,7 @@ public static class DynamicTypesMapper
                     ),
                     ExtraText extraText => new DynamicExtraText(
                         eventFacade: eventFacade,
-                        text: TextTokens.GetTextTokens(extraText.Text, extraText.MarkdownItems)
+                        tokens: TextTokens.GetTextTokens(extraText.Text, extraText.MarkdownItems)
                     ),
                     _ => default(DynamicBaseItem)
                 }

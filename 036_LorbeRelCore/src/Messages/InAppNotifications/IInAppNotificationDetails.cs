@@ -8,6 +8,8 @@ namespace LorbeRel.Core.Messages.InAppNotifications;
 /// </summary>
 public interface IInAppNotificationDetails
 {
+    InAppNotificationData NotificationData { get; }
+
     bool PrimaryActionExists { get; }
 
     bool SecondaryActionExists { get; }

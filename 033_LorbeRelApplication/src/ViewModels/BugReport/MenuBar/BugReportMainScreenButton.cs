@@ -40,7 +40,7 @@ public class BugReportMainScreenButton : IMainScreenTab
 
     public event Caliburn.Micro.AsyncEventHandler<Caliburn.Micro.DeactivationEventArgs>? Deactivated;
 
-    public event System.EventHandler<Caliburn.Micro.ActivationEventArgs>? Activated;
+    public event Caliburn.Micro.AsyncEventHandler<Caliburn.Micro.ActivationEventArgs>? Activated;
 
     public event System.EventHandler<Caliburn.Micro.DeactivationEventArgs>? AttemptingDeactivation;
 

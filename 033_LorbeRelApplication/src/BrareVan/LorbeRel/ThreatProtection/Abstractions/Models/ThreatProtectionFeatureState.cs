@@ -41,5 +41,8 @@ public enum ThreatProtectionFeatureState
     ManuallyPaused,
     NotSupportedDeviceFilter,
     PermissionNotGranted,
-    Updating
+    Updating,
+
+    // Member the tray view model uses
+    CommandCompleted
 }

@@ -18,7 +18,7 @@ internal class InAppNotificationsModule : Module
         builder.Singletons()
             .Add<InAppNotificationDetailsContainerViewModel>(singleInstance: true, withIoCProxy: true)
             .Add<InAppNotificationDetailsResolver>(singleInstance: true)
-            .Add<NotificationListViewModel>(singleInstance: true, withIoCProxy: true)
+            .Add<InAppNotificationListViewModel>(singleInstance: true, withIoCProxy: true)
             .Add<NotificationPanelViewModel>(singleInstance: true, withIoCProxy: true);
     }
 }
