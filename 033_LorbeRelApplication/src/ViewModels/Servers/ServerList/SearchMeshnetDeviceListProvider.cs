@@ -4,9 +4,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using Autofac;
 using BrareVan.Communication.InProcess;
-using BrareVan.FendaTo.BridaLia.Tag.SearchTagGroup.ConnectTag;
-using BrareVan.FendaTo.BridaLia.Tag.SearchTagGroup.SearchTag;
-using BrareVan.FendaTo.BridaLia.ValueType;
 using BrareVan.LorbeRel.Meshnet.Contracts.Messages;
 using BrareVan.LorbeRel.Vpn.Contracts.Notifications;
 using BrareVan.LorbeRel.Vpn.Services;
@@ -140,7 +137,7 @@ public class SearchMeshnetDeviceListProvider
         {
             VpnState.Connected => ServerVpnState.Connected,
             VpnState.Pausing or VpnState.Disconnecting => ServerVpnState.Connecting,
-            VpnState.NetworkOffline or VpnState.Disconnected => _connectionStateService.State.State == ConnectionState.Paused ? ServerVpnState.Paused : ServerVpnState.Disconnected,
+            VpnState.NetworkOffline or VpnState.Disconnected => _connectionStateService.State.State == global::LorbeRel.Application.ViewModels.Connection.Dashboard.ViewModels.States.ConnectionState.Paused ? ServerVpnState.Paused : ServerVpnState.Disconnected,
             _ => ServerVpnState.Unknown
         };
 

@@ -14,10 +14,7 @@ using LorbeRel.Core.Interfaces.Settings;
 using LorbeRel.Core.Models.Notifications.Ip;
 using LorbeRel.Core.Models.Servers;
 using LorbeRel.Core.Models.Settings;
-using LorbeRel.FendaToDataContracts.Core.Enums;
-using LorbeRel.FendaToDataContracts.Standard.BridaliaWithParams;
 using LorbeRel.Resources;
-using LorbeRel.Settings.Models.Enums;
 using Enum = System.Enum;
 
 namespace LorbeRel.Application.ViewModels.Connection.States.Disconnected

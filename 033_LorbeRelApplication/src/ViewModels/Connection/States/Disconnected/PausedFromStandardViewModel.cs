@@ -7,7 +7,6 @@ using LorbeRel.Core.Interfaces.Connection;
 using LorbeRel.Core.Interfaces.Settings;
 using LorbeRel.Core.Models.Analytics;
 using LorbeRel.Core.Models.Servers;
-using LorbeRel.FendaToDataContracts.Standard.BridaliaWithParams;
 using LorbeRel.Application.UIServices.Dashboards.IpInfo;
 using BasePausedViewModel = LorbeRel.Application.ViewModels.Dashboard.Connection.States.BasePausedViewModel;
 
@@ -30,7 +29,7 @@ namespace LorbeRel.Application.ViewModels.Connection.States.Disconnected
         /// </summary>
         public PausedFromStandardViewModel(
             IVpnConnectionPauseService vpnConnectionPauseService,
-            IEventFacade eventFacade,
+            global::LorbeRel.Core.Interfaces.IEventFacade eventFacade,
             IConnectionPauseTimerService connectionPauseTimerService,
             ITranslationProvider translationProvider,
             IAutoConnectResolver autoConnectResolver,
@@ -47,10 +46,7 @@ namespace LorbeRel.Application.ViewModels.Connection.States.Disconnected
                 translationProvider,
                 autoConnectResolver,
                 autoConnectOnUntrustedWifiMessageBoxes,
-                ipAndIspInfo,
-                commandFactory,
-                appSettingsManager,
-                logger)
+                ipAndIspInfo)
         {
         }
 

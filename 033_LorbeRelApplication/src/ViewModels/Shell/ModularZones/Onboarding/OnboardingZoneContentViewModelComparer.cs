@@ -25,6 +25,6 @@ internal class OnboardingZoneContentViewModelComparer : IComparer<OnboardingZone
             return -1;
         }
 
-        return x.Weight.CompareTo(y.Weight);
+        return x.Position.CompareTo(y.Position);
     }
 }
