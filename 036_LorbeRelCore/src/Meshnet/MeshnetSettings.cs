@@ -22,6 +22,7 @@ public class MeshnetSettings
     public required string HowToUseTrafficRoutingUrl { get; set; }
     public required string MeshnetDocumentationUrl { get; set; }
     public required string RemoteFilesAndMediaAccessUrl { get; set; }
+    public required string SunsetUrl { get; set; }
     /// <summary>
     /// Binds from indexed child keys, e.g. Meshnet:PlatformsToTriggerFileTransferNotification:0,
     /// with enum names as values.

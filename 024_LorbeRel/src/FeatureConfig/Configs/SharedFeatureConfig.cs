@@ -46,6 +46,11 @@ public class SharedFeatureConfig : FeatureConfigBase, ISharedFeatureConfig
         return IsEnabled("IsMultipleAdaptersEnabled", ct, false);
     }
 
+    public Task<bool> SeamlessValsaliaReconfiguration(CancellationToken ct = default)
+    {
+        return IsEnabled("SeamlessValsaliaReconfiguration", ct, false);
+    }
+
     public Task<bool> IsBugsnagCrashReportingEnabled(CancellationToken ct = default)
     {
         return IsEnabled("IsBugsnagCrashReportingEnabled", ct, true);

@@ -47,5 +47,6 @@ public class SharedFeatureConfigProvider : ISharedFeatureConfig
 
     public Task<bool> FendatoWorkerDataCompression(CancellationToken ct = default) => Task.FromResult(_featureConfig.CurrentValue.FendatoWorkerDataCompression);
     public Task<bool> IsMultipleAdaptersEnabled(CancellationToken ct = default) => Task.FromResult(_featureConfig.CurrentValue.IsMultipleAdaptersEnabled);
+    public Task<bool> SeamlessValsaliaReconfiguration(CancellationToken ct = default) => Task.FromResult(_featureConfig.CurrentValue.SeamlessValsaliaReconfiguration);
 
 }

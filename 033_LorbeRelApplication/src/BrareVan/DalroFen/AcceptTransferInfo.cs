@@ -6,4 +6,4 @@ namespace BrareVan.DalroFen;
 /// <summary>
 /// A transfer to accept and the files of it to download.
 /// </summary>
-public record AcceptTransferInfo(Guid TransferId, IReadOnlyList<string> FileIds);
+public record AcceptTransferInfo(Guid Id, IReadOnlyList<string> FileIds);

@@ -35,7 +35,7 @@ public class MeshnetSidePanelItemsBuilder : IMeshnetSidePanelItemsBuilder
 		var allMeshnetDevices = mobileDevices.ToDictionary(device => device.PublicKey);
 		var items = new List<IMeshnetSidePanelItem>(allMeshnetDevices.Count);
 
-		var servers = await _servers.MeshnetSidePanelServers();
+		var servers = await _servers.Servers();
 		foreach (var enabledExitNode in servers.ToArray())
 			if (allMeshnetDevices.TryGetValue(
 				    enabledExitNode.ServerConnectRelatedInfo.PublicKey,

@@ -35,7 +35,7 @@ using BrareVan.DalroFen.Common;
 using BrareVan.LorbeRel.Shell.Abstractions.Main;
 using BrareVan.LorbeRel.Shell.Abstractions.Navigation;
 using BrareVan.LorbeRel.Shell.Abstractions.Navigation.Uri;
-using Icon = Melranex.UI.Controls.Controls.Icons.Icon;
+using Icon = BrareVan.LorbeRel.Shell.Abstractions.Main.IconState.Icon;
 
 namespace LorbeRel.Application.ViewModels.FileSharing
 {

@@ -171,7 +171,7 @@ public class FileSharingDashboardViewModel : Caliburn.Micro.Screen,
                 "meshnet_turn_on",
                 "dashboard_screen"),
             ct).SafeIgnore();
-        await _meshnetStateController.Start(shutdown: true, "dashboard_screen");
+        await _meshnetStateController.Start(userRequested: true, "dashboard_screen");
     }
 
     private async Task NavigateToFileSharingHistoryView(CancellationToken ct)

@@ -130,7 +130,7 @@ namespace LorbeRel.Application.ViewModels.FileSharing
             // updated in place, and a row is dropped when its file no longer appears in the
             // session tree.
             Data.MergeFrom(
-                transfers,
+                transfers.ToArray(),
                 new LocalExtensions.MergeExtensions.MergeSettings<TransferableItemModel, Session, Guid>(
                     item => item.SessionId,
                     item => item.SessionId,

@@ -164,9 +164,7 @@ public class MeshnetToggleComponentViewModel : Screen, ISubscribedEventHandler<E
             TranslationKeys.meshnet_disable_message_title.GetEnumValue(),
             TranslationKeys.meshnet_disable_message_description.GetEnumValue(),
             TranslationKeys.meshnet_disable_message_primary_action_label.GetEnumValue(),
-            TranslationKeys.meshnet_disable_message_secondary_action_label.GetEnumValue(),
-            isNoButtonHugging: true,
-            isHighlightingPrimaryButton: true))
+            TranslationKeys.meshnet_disable_message_secondary_action_label.GetEnumValue()))
         {
             _logger.LogUserJourneyEvent(nameof(EventName.DeactivateMeshnetRemoveDeviceClicked));
             _eventFacade.PublishAndForget(new AnalyticsEvent(UIAnalyticItemType.TrackButton, "disable_for_device", "disable_meshnet_prompt"), ct);

@@ -41,4 +41,9 @@ public interface ISharedFeatureConfig
     /// Whether the leak block lets meshnet's adapter through beside the VPN's.
     /// </summary>
     Task<bool> IsMultipleAdaptersEnabled(CancellationToken ct = default);
+
+    /// <summary>
+    /// Whether meshnet may start over a ValsaLia connection without reconnecting it.
+    /// </summary>
+    Task<bool> SeamlessValsaliaReconfiguration(CancellationToken ct = default);
 }

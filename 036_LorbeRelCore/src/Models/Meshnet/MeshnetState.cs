@@ -34,5 +34,9 @@ public enum MeshnetState
 
     // Members 033's device list and side panel read
     Restarted,
-    OnboardingRequired
+    OnboardingRequired,
+
+    // The file-sharing dashboard's names for On and Off
+    Started = On,
+    Stopped = Off
 }

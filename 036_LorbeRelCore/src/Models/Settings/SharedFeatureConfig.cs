@@ -19,4 +19,5 @@ public class SharedFeatureConfig
     public uint FendatoWorkerBatchSize { get; set; }
     public bool FendatoWorkerDataCompression { get; set; }
     public bool IsMultipleAdaptersEnabled { get; set; }
+    public bool SeamlessValsaliaReconfiguration { get; set; }
 }

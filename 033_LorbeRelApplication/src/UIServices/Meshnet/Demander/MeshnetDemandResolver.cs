@@ -2,8 +2,10 @@ using Microsoft.Extensions.Logging;
 using BrareVan.Communication.InProcess;
 using LorbeRel.Application.Localization.Extensions;
 using LorbeRel.Core.Enums;
+using LorbeRel.Core.Extensions;
 using LorbeRel.Core.Interfaces.MessageBoxes;
 using LorbeRel.Core.Interfaces.Meshnet.Demander;
+using LorbeRel.Core.Meshnet;
 using LorbeRel.Core.Models.Analytics;
 using LorbeRel.Core.Models.Meshnet.Demander;
 using LorbeRel.Core.Models.Notifications;
@@ -115,10 +117,10 @@ public class MeshnetDemandResolver(IEnumerable<IMeshnetStartDemander> demanders,
 
 		logger.LogInformation("Meshnet {Demand} demander shown", demand);
 		var output = await messageBoxesHandler.ShowYesNoDialog(
-			demand.Translate(DemandType.PopUpTitle),
-			demand.Translate(DemandType.PopUpMessage),
-			demand.Translate(DemandType.PopUpOkButton),
-			demand.Translate(DemandType.PopUpCancelButton),
+			demand.GetTranslation(MeshnetTranslatedDescriptionType.Header),
+			demand.GetTranslation(MeshnetTranslatedDescriptionType.Description),
+			demand.GetTranslation(MeshnetTranslatedDescriptionType.ButtonText),
+			demand.GetTranslation(MeshnetTranslatedDescriptionType.CancelButton),
 			demand.ShouldShowLargeDialog(),
 			false);
 

@@ -110,6 +110,6 @@ public class MeshnetErrorInformer : IMeshnetErrorInformer, IEventHandler<Connect
         await _messageBoxesHandler.ShowOkDialog(
             message: TranslationExtensions.GetEnumValue(TranslationKeys.CheckYourConnection),
             title: TranslationExtensions.GetEnumValue(TranslationKeys.FileDropTransferFailed),
-            buttonText: TranslationExtensions.GetEnumValue(TranslationKeys.Ok));
+            okButtonText: TranslationExtensions.GetEnumValue(TranslationKeys.Ok));
     }
 }

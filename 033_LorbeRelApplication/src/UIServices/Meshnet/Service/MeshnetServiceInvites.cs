@@ -229,7 +229,7 @@ public class MeshnetServiceInvites : IMeshnetServiceInvites
 
     private string? GetNotificationId(string inviteToken)
     {
-        var notificationData = _notificationService.GetNotifications().Find(notificationData =>
+        var notificationData = _notificationService.GetNotifications().FirstOrDefault(notificationData =>
             notificationData.AppNotification?.Actions?.First().Parameters.Contains(inviteToken) == true);
         // When no notification matches, the result is an empty string rather than null, and the
         // caller skips the preview clear for it.

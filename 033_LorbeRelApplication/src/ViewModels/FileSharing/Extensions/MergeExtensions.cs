@@ -82,6 +82,16 @@ public static class MergeExtensions
         }
     }
 
+    /// <summary>
+    /// Merges items of the collection's own type, matched by the items themselves: items no longer
+    /// in the array are removed and new ones added.
+    /// </summary>
+    public static void MergeFrom<T>(this IRangeCollection<T> data, T[] sourceArray)
+        where T : notnull
+    {
+        data.MergeFrom(sourceArray, new MergeSettings<T, T, T>(item => item, item => item, item => new[] { item }, (_, _) => { }));
+    }
+
     public class MergeSettings<TSource, TTarget, TKey>(
         Func<TSource, TKey> sourceKeySelector,
         Func<TTarget, TKey> targetKeySelector,

@@ -14,7 +14,7 @@ namespace LorbeRel.Application.ViewModels.FileSharing.Utilities
             return !string.IsNullOrEmpty(path) && (File.Exists(path) || Directory.Exists(path));
         }
 
-        internal static void NavigateAndSelectWhen(this string path, bool isSelected)
+        internal static void NavigateAndSelectWhen(this string path, bool isSelected = true)
         {
             PathNavigator.NavigateToSelectedPath(path, isSelected);
         }

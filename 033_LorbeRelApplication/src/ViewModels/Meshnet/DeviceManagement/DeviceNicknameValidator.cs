@@ -7,7 +7,6 @@ using BrareVan.LibTelio.Common;
 using BrareVan.LorbeRel.NetworkConfiguration.Results;
 using LorbeRel.Core.Interfaces.Meshnet;
 using LorbeRel.Core.Models.Meshnet;
-using LorbeRel.Core.Models.Functional;
 
 namespace LorbeRel.Application.ViewModels.Meshnet.DeviceManagement;
 

@@ -52,5 +52,12 @@ namespace LorbeRel.Application.ViewModels.Meshnet.Lists
 
         public static string Coalesce(this string value, string altValue)
             => value.NullWhenEmpty() ?? altValue;
+
+        /// <summary>
+        /// The value while the other string is empty, otherwise the empty string (a device with a
+        /// nickname shows no name suffix).
+        /// </summary>
+        public static string OrStringEmptyWhenEmpty(this string value, string other)
+            => other.IsNullOrEmpty() ? value : string.Empty;
     }
 }

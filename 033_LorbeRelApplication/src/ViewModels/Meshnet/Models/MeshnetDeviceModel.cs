@@ -417,6 +417,94 @@ public class MeshnetDeviceModel : PropertyChangedBase, IConnectionTarget
         }
     }
 
+    /// <summary>
+    /// Drop-area and transfer state kept by MeshnetDeviceModelDropStateManager.
+    /// </summary>
+    private string[] _lastSentFiles = Array.Empty<string>();
+
+    public string[] LastSentFiles
+    {
+        get => this._lastSentFiles;
+        set
+        {
+            if (this._lastSentFiles == value)
+            {
+                return;
+            }
+
+            this._lastSentFiles = value;
+            this.NotifyOfPropertyChange(nameof(this.LastSentFiles));
+        }
+    }
+
+    private bool _isDropAreaUpdated;
+
+    public bool IsDropAreaUpdated
+    {
+        get => this._isDropAreaUpdated;
+        set
+        {
+            if (this._isDropAreaUpdated == value)
+            {
+                return;
+            }
+
+            this._isDropAreaUpdated = value;
+            this.NotifyOfPropertyChange(nameof(this.IsDropAreaUpdated));
+        }
+    }
+
+    private bool _anyTransfers;
+
+    public bool AnyTransfers
+    {
+        get => this._anyTransfers;
+        set
+        {
+            if (this._anyTransfers == value)
+            {
+                return;
+            }
+
+            this._anyTransfers = value;
+            this.NotifyOfPropertyChange(nameof(this.AnyTransfers));
+        }
+    }
+
+    private bool _anyPendingTransfers;
+
+    public bool AnyPendingTransfers
+    {
+        get => this._anyPendingTransfers;
+        set
+        {
+            if (this._anyPendingTransfers == value)
+            {
+                return;
+            }
+
+            this._anyPendingTransfers = value;
+            this.NotifyOfPropertyChange(nameof(this.AnyPendingTransfers));
+        }
+    }
+
+    private double _progressBarValue;
+
+    public double ProgressBarValue
+    {
+        get => this._progressBarValue;
+        set
+        {
+            if (this._progressBarValue == value)
+            {
+                return;
+            }
+
+            this._progressBarValue = value;
+            this.NotifyOfPropertyChange(nameof(this.ProgressBarValue));
+        }
+    }
+
     private string _deviceDisplayName;
 
     public string DeviceDisplayName

@@ -71,4 +71,9 @@ public interface IMeshnetDocumentationUrlsHandler
     /// Open help page of "Allow access to your remote files and media"
     /// </summary>
     Task OpenRemoteFilesAndMediaAccessPage();
+
+    /// <summary>
+    /// Open the page about Meshnet being retired
+    /// </summary>
+    Task OpenSunsetPage();
 }

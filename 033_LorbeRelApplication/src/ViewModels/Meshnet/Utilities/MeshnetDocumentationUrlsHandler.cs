@@ -94,4 +94,9 @@ public class MeshnetDocumentationUrlsHandler : IMeshnetDocumentationUrlsHandler
     {
         return _browser.Open(_settings.CurrentValue.RemoteFilesAndMediaAccessUrl);
     }
+
+    public Task OpenSunsetPage()
+    {
+        return _browser.Open(_settings.CurrentValue.SunsetUrl);
+    }
 }

@@ -94,7 +94,6 @@ public enum MeshnetDemandType
     DisableAdBlocker,
     DisableAdBlockerAndAdvancedSecurity,
     DisableAdvancedSecurity,
-    DoNothing,
     NeedToChangeProtocolToValsalia,
     NeedToDisablePostQuantumWithReconnect,
     NeedToDisablePostQuantumWithoutReconnect,
@@ -102,8 +101,11 @@ public enum MeshnetDemandType
     NeedToReconnectToVpn,
     NeedToSwitchWindowsProtocol,
     NeedToTurnOffWebProtection,
-    NoDemand,
     ReconnectToVpn,
     ReconnectToVpnAndChangeProtocolToAuto,
-    TriggeringWindowsMultiUserAlert
+    TriggeringWindowsMultiUserAlert,
+
+    // The other generations' names for None
+    DoNothing = None,
+    NoDemand = None
 }

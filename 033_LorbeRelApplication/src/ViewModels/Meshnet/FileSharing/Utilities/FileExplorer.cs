@@ -42,8 +42,7 @@ public class FileExplorer : IFileExplorer
         if (fileId is null)
         {
             _pathNavigator.ExploreToLocation(
-                DropFileUtilities.PathExistsOrNull(session.DestinationDir)
-                ?? KnownFolders.DownloadsFolder);
+                DropFileUtilities.PathExistsOr(session.DestinationDir, KnownFolders.DownloadsFolder));
             return;
         }
 

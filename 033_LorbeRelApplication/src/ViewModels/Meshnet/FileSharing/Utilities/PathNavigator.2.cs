@@ -3,6 +3,7 @@ using System.IO;
 using BrareVan.DalroFen.Entities.Sessions;
 using BrareVan.DalroFen.Utilities;
 using LorbeRel.Application.UIServices.DalroFen;
+using ItemType = LorbeRel.Application.ViewModels.FileSharing.Models.ItemType;
 using LorbeRel.Application.ViewModels.Meshnet.FileSharing.Models;
 
 namespace LorbeRel.Application.ViewModels.Meshnet.FileSharing.Utilities;
@@ -28,7 +29,7 @@ public class PathNavigator : IPathNavigator
     /// </summary>
     public void OpenInSessionFileLocationInProgress(TransferableItemModel model, string fullPath, SessionNodeStatus itemStatus)
     {
-        if (model.ItemType != TransferItemType.File)
+        if (model.ItemType != ItemType.File)
         {
             NavigateToSelectedPath(fullPath);
             return;

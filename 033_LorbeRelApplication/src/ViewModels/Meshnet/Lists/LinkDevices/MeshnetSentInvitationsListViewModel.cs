@@ -287,8 +287,7 @@ public class MeshnetSentInvitationsListViewModel : Caliburn.Micro.Screen, ITabIt
             TranslationExtensions.GetEnumValue(Meshnet_CancelInvitationPrompt),
             TranslationExtensions.GetEnumValue(Meshnet_CancelInvitationPrompt_Message),
             TranslationExtensions.GetEnumValue(Meshnet_CancelInvitationButton),
-            TranslationExtensions.GetEnumValue(CommonKeepButton),
-            linkIsEnabled: false))
+            TranslationExtensions.GetEnumValue(CommonKeepButton)))
         {
             await _eventFacade.PublishAsync(new AnalyticsEvent(UIAnalyticItemType.Button, "keep_invitation", "cancel_invitation_prompt"), ct);
 

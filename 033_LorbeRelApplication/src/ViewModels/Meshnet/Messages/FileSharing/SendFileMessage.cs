@@ -12,13 +12,15 @@ public record struct SendFileMessage : IBaseEvent, INotification
         string[] files,
         StartSource source = default,
         AnalyticsEvent analyticsEvent = null,
-        bool stayOnInitiatedScreen = false)
+        bool stayOnInitiatedScreen = false,
+        bool IsFolder = false)
     {
         DeviceIp = deviceIp;
         Files = files;
         StartSource = source;
         AnalyticsEvent = analyticsEvent;
         StayOnInitiatedScreen = stayOnInitiatedScreen;
+        this.IsFolder = IsFolder;
     }
 
     public StartSource StartSource { get; }
@@ -34,4 +36,6 @@ public record struct SendFileMessage : IBaseEvent, INotification
     public string[] Files { get; }
 
     public bool StayOnInitiatedScreen { get; }
+
+    public bool IsFolder { get; }
 }
