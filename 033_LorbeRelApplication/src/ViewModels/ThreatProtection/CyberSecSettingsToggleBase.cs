@@ -5,7 +5,7 @@ using System.Threading.Tasks;
 using Caliburn.Micro;
 using Melranex.Logging;
 using LorbeRel.Core.Interfaces;
-using LorbeRel.Core.Interfaces.CyberSec;
+using LorbeRel.Application.Core.Services.CyberSec;
 using LorbeRel.Core.Interfaces.ThreatProtection;
 using BrareVan.LorbeRel.ThreatProtection.Abstractions;
 using LorbeRel.Core.Messages.UserJourney.InteractionEvents.ThreatProtection;

@@ -1,5 +1,5 @@
 using LorbeRel.Core.Interfaces;
-using LorbeRel.Core.Interfaces.CyberSec;
+using LorbeRel.Application.Core.Services.CyberSec;
 using LorbeRel.Core.Interfaces.ThreatProtection;
 using BrareVan.LorbeRel.ThreatProtection.Abstractions;
 
