@@ -25,13 +25,13 @@ public class GetServersHandler : IHandleMessage<GetServersEvent>
     /// </summary>
     public async Task Handle(GetServersEvent message)
     {
-        IServers servers = await _serversUpdateService.GetServers();
+        var servers = await _serversUpdateService.GetServers();
         if (servers is null)
         {
             throw new NotificationActionNotHandledException();
         }
 
         // Only a non-null server list reaches the bus as an UpdateServersEvent.
-        _messagingBus.RaiseEvent(new UpdateServersEvent(servers));
+        _messagingBus.RaiseEvent(new UpdateServersEvent());
     }
 }

@@ -24,7 +24,7 @@ public class GetServersLoadHandler : IHandleMessage<GetServersLoadEvent>
     /// </summary>
     public async Task Handle(GetServersLoadEvent message)
     {
-        var servers = await _updateServersLoadsService.GetServersLoads();
+        var servers = await _updateServersLoadsService.GetServersLoad();
         if (servers is null)
         {
             throw new NotificationActionNotHandledException();
@@ -32,6 +32,6 @@ public class GetServersLoadHandler : IHandleMessage<GetServersLoadEvent>
 
         // Loads go out as the same UpdateServersEvent that GetServersHandler uses for the full
         // list.
-        _messagingBus.RaiseEvent(new UpdateServersEvent(servers));
+        _messagingBus.RaiseEvent(new UpdateServersEvent());
     }
 }

@@ -156,4 +156,5 @@ public class SettingsDto
     public bool FileSharingDownloadsLocationBannerShown { get; set; }
     public int DefaultConnectionPauseTime { get; set; }
     public bool DedicatedIpUpsellBannerClosed { get; set; }
+    public bool ConnectAfterSnoozeFlag { get; set; }
 }

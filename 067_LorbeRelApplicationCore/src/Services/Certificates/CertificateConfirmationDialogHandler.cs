@@ -24,7 +24,7 @@ namespace LorbeRel.Application.Core.Services.Certificates
         public async Task<bool?> ShowCertificateConfirmationDialog(string issuer, string issuedTo, string validFrom, string validTo, string thumbprint)
         {
             var dialogMessage = new ShowCertificateDialogMessage(issuer, issuedTo, validFrom, validTo, thumbprint);
-            await _eventFacade.PublishOnUIThreadAsync(dialogMessage, "ShowCertificateConfirmationDialog", EventCategory.View);
+            await _eventFacade.PublishOnUIThreadAsync(dialogMessage, "ShowCertificateConfirmationDialog");
             return dialogMessage.Accepted;
         }
     }

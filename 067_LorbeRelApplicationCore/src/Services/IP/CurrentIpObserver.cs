@@ -50,7 +50,7 @@ namespace LorbeRel.Application.Core.Services.IP
                             return; // VPN already disconnected, so resolving current IP is not possible
                         }
 
-                        var ip = await _ipProvider.GetIp(cancellationSource.Token);
+                        var ip = await _ipProvider.GetIpInsightsInformation(cancellationSource.Token);
                         if (_currentVpnState != VpnState.Connected)
                         {
                             return; // VPN already disconnected, so resolved IP is obsolete
@@ -80,7 +80,7 @@ namespace LorbeRel.Application.Core.Services.IP
             }
         }
 
-        private void RaiseIpResolved(string ip)
+        private void RaiseIpResolved(IpInsightsInformation ip)
         {
             ExternalIpResolved?.Invoke(this, new IpResolvedEventArgs(ip));
         }

@@ -670,7 +670,7 @@ namespace LorbeRel.Application.Core.Services.Map
 
             // A city missing from the city table returns null here. It does not fall back to its
             // country's pin, even when that country's code is in the country table.
-            return GetCityLocation(pin.Name);
+            return GetCityLocation(pin.OriginalName);
         }
 
     }

@@ -10,6 +10,7 @@ using LorbeRel.Core.Interfaces.TrustPass;
 using LorbeRel.Core.Messages.Membership;
 using LorbeRel.Core.Models.Notifications.Popups;
 using LorbeRel.Shared;
+using LorbeRel.Application.ViewModels.Settings;
 
 namespace LorbeRel.Application.Core.Services.Membership;
 

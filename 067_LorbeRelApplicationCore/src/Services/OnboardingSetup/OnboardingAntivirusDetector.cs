@@ -1,3 +1,4 @@
+using System.Linq;
 using LorbeRel.Application.Core.Services.OnboardingSetup.Interfaces;
 using LorbeRel.Core.Models.ThreatProtection.Initiator;
 using LorbeRel.Infrastructure.AntivirusDetector;
@@ -24,5 +25,13 @@ public class OnboardingAntivirusDetector : IOnboardingAntivirusDetector
     public OnboardingAntivirusDetector(AntivirusListProvider antivirusListProvider)
     {
         _antivirusListProvider = antivirusListProvider;
+    }
+
+    /// <summary>
+    /// True when any antivirus the system reports has one of the listed names.
+    /// </summary>
+    public bool IsInterferingAntivirusInstalled()
+    {
+        return _antivirusListProvider.GetAntivirusListFromSystem().Any(antivirus => _interferingAvs.Contains(antivirus.Name));
     }
 }

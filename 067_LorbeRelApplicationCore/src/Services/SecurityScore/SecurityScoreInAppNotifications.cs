@@ -82,7 +82,7 @@ public class SecurityScoreInAppNotifications : IEventHandler<UiConnectionStateCh
             Actions = new[]{
                 action
             },
-            GALabel = "security_score"
+            Label = "security_score"
         };
 
         var notificationData = new InAppNotificationData

@@ -16,7 +16,7 @@ namespace LorbeRel.Application.Core.Services.Servers
         {
         }
 
-        public override string Name => ServerGroup.P2P.GetTranslation(TranslationKeys.Lists);
+        public override string Name => ServerGroup.P2P.GetTranslation();
 
         public override async Task<IServerGroup[]> Groups()
         {

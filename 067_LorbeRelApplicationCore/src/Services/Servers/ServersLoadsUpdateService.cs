@@ -82,7 +82,7 @@ namespace LorbeRel.Application.Core.Services.Servers
                 // from the load reply drop out of the cache.
                 await _cachedServers.OverrideCacheAsync(loadUpdated);
                 // Publishing is fire-and-forget; subscribers reread the cache.
-                _eventFacade.Publish(new UpdateServersRequested()).SafeIgnore();
+                _eventFacade.PublishAndForget(new UpdateServersRequested());
             }
             catch (Exception ex)
             {
@@ -92,7 +92,7 @@ namespace LorbeRel.Application.Core.Services.Servers
             }
         }
 
-        private async Task<ServerDescription[]> GetServersLoad()
+        public async Task<ServerDescription[]> GetServersLoad()
         {
             return await _fallbackPolicy.WrapAsync(_retryPolicy)
                 .ExecuteAsync(CalculateServersLoad);

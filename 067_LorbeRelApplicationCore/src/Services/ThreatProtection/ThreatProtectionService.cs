@@ -209,7 +209,7 @@ namespace LorbeRel.Application.Core.Services.ThreatProtection
 
         private async Task EnsureServiceIsRunning()
         {
-            if (await _threatProtectionServiceRunner.IsRunning() == false)
+            if (_threatProtectionServiceRunner.IsRunningOrPending() == false)
             {
                 _log.Info("Trying to start dravirel-threatprotection-service");
                 await _threatProtectionServiceRunner.StartService();

@@ -1,6 +1,7 @@
 using System;
 using System.Threading;
 using System.Threading.Tasks;
+using LorbeRel.Core.Models.Analytics;
 using LorbeRel.Application.Core.Errors;
 using LorbeRel.Application.Core.Extensions;
 using LorbeRel.Core.Errors;
@@ -329,9 +330,8 @@ namespace LorbeRel.Application.Core.Services.UiStates
                 }
             }
 
-            uiConnectParameters.AnalyticsData = new AnalyticsData
+            uiConnectParameters.AnalyticsData = new ConnectAnalyticsData
             {
-                ConnectionAnalyticType = ConnectionAnalyticType.DeviceResume,
                 ConnectionFromPause = triggeredByAnalyticsKey == "791nwic138",
             };
             uiConnectParameters.Query = queryBuilder
@@ -367,11 +367,11 @@ namespace LorbeRel.Application.Core.Services.UiStates
                     default,
                     default),
                 ConnectionType = ConnectionType.QuickConnect,
-                AnalyticsData = new AnalyticsData
+                AnalyticsData = new ConnectAnalyticsData
                 {
-                    ConnectionAnalyticType = calledFrom == "tray"
-                        ? ConnectionAnalyticType.TrayConnectClick
-                        : ConnectionAnalyticType.QuickConnectMainButton,
+                    Origin = calledFrom == "tray"
+                        ? ConnectOrigin.Tray
+                        : ConnectOrigin.QuickConnect,
                     CustomAnalyticName = calledFrom
                 }
             });
@@ -404,7 +404,7 @@ namespace LorbeRel.Application.Core.Services.UiStates
                     _wasSnoozed = true;
                     // When the network will auto-connect anyway, no connect is started here, which
                     // avoids two competing connects. The snooze flag is still saved.
-                    if (!_autoConnectResolver.IsNetworkAutoConnectable())
+                    if (!await _autoConnectResolver.IsNetworkAutoConnectable())
                     {
                         await ConnectByIntent(_pausedConnectionType, currentServer, "791nwic138");
                     }

@@ -59,7 +59,8 @@ namespace LorbeRel.Application.Core.Services.Updates
         public void RemindLater()
         {
             _updateReminderActive = true;
-            _updateRemindTask.Restart(RemindUpdateNeeded);
+            _updateRemindTask.Stop();
+            _updateRemindTask.Start(_ => RemindUpdateNeeded());
         }
 
         /// <summary>

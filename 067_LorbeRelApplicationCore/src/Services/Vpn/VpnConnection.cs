@@ -225,7 +225,7 @@ public class VpnConnection : IVpnConnection, IEventHandler<VpnConnectionServiceS
                 // cancelled, the status is reset to empty and the exception is rethrown. Other
                 // exceptions leave the status at FindingServer.
                 ToggleFindingServer();
-                serverToConnect = await _serverPicker.PickBestServer(vpnServerQuery, ct);
+                serverToConnect = (await _serverPicker.PickBestServer(vpnServerQuery, ct)).ServerDescription;
             }
             catch (OperationCanceledException)
             {

@@ -190,11 +190,11 @@ public class VpnConnectionAnalyticsHandler : IEventHandler<VpnManagerErrorOccurr
         // crash reports.
         if (notification.Error == VpnErrorType.Timeout)
         {
-            _crashReporter?.SendException(new VpnConnectionTimeoutException(notification.ErrorMessage), "ADDITIONAL INFO", additionalInfo);
+            _crashReporter?.SendException(new VpnConnectionTimeoutException(notification.ErrorMessage));
         }
         else
         {
-            _crashReporter?.SendException(new VpnConnectionFailedException(notification.ErrorMessage), "ADDITIONAL INFO", additionalInfo);
+            _crashReporter?.SendException(new VpnConnectionFailedException(notification.ErrorMessage));
         }
 
         // Only errors while Connecting or Connected raise a user-flow notification; errors in
@@ -243,7 +243,7 @@ public class VpnConnectionAnalyticsHandler : IEventHandler<VpnManagerErrorOccurr
 
         if (_connectionInitializationStarted)
         {
-            _messagingBus.RaiseEvent(new ConnectingNotification(domainName: AnalyticsParameters.FormatServerName(domainName), vpnProviderVersion: notification.VPNProviderVersion), notification.ConnectionId);
+            _messagingBus.RaiseEvent(new ConnectingNotification(timeValue: null, server: AnalyticsParameters.FormatServerName(domainName), vpnProviderVersion: notification.VPNProviderVersion), notification.ConnectionId);
         }
     }
 

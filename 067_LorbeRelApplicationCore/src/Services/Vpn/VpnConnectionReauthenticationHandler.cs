@@ -34,7 +34,7 @@ public class VpnConnectionReauthenticationHandler : IEventHandler<VpnManagerErro
     {
         // The validation event is not awaited. Disconnect is awaited before authenticating, so the
         // attempt does not run beside a live connection.
-        _messagingBus.RaiseEvent(new ValidateUserAuthenticationTokenMessagingBusEvent(ValidateUserAuthenticationTokenSource.Tiles));
+        _messagingBus.RaiseEvent(new ValidateUserAuthenticationTokenMessagingBusEvent());
         await _vpnConnectionService.Disconnect();
         await _userDataSynchronizer.TryAuthenticate(true);
     }

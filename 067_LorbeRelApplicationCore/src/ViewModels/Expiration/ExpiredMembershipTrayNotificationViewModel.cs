@@ -1,3 +1,5 @@
+using System.Threading;
+using System.Threading.Tasks;
 using LorbeRel.Application.Core.ViewModels.Tray;
 using LorbeRel.Core.Interfaces;
 using LorbeRel.Core.Interfaces.Bus;
@@ -35,10 +37,10 @@ namespace LorbeRel.Application.Core.ViewModels.Expiration
         /// <summary>
         /// The shown event is raised on every activation, so reopening the notice reports it again.
         /// </summary>
-        protected override void OnActivate()
+        protected override async Task OnActivateAsync(CancellationToken cancellationToken)
         {
             _messagingBus.RaiseEvent(new ExpiredAccountTrayNotification());
-            base.OnActivate();
+            await base.OnActivateAsync(cancellationToken);
         }
     }
 }

@@ -1,3 +1,5 @@
+using System.Threading;
+using System.Threading.Tasks;
 using LorbeRel.Core.Interfaces;
 using LorbeRel.Core.Interfaces.Bus;
 using LorbeRel.Core.Messages.Payments;
@@ -22,15 +24,15 @@ namespace LorbeRel.Application.Core.ViewModels.Expiration
             _messagingBus = messagingBus;
         }
 
-        protected override void OnActivate()
+        protected override async Task OnActivateAsync(CancellationToken cancellationToken)
         {
             _messagingBus.RaiseEvent(new ExpiredAccountPopupNotification());
-            base.OnActivate();
+            await base.OnActivateAsync(cancellationToken);
         }
 
-        protected override void OnInitialize()
+        protected override async Task OnInitializeAsync(CancellationToken cancellationToken)
         {
-            base.OnInitialize();
+            await base.OnInitializeAsync(cancellationToken);
             // Cleared after base initialization, which could otherwise leave a window title set.
             DisplayName = "";
         }
@@ -40,7 +42,7 @@ namespace LorbeRel.Application.Core.ViewModels.Expiration
             _messagingBus.RaiseEvent(new ExpiredAccountRenewNotification());
             // The popup closes before the subscribing flow is requested, so the flow does not open
             // over it.
-            TryClose();
+            TryCloseAsync();
             _eventFacade.Publish(new ShowSubscribingFlowMessage());
         }
     }

@@ -1,3 +1,4 @@
+using MainScreenTabViewModel = LorbeRel.Application.ViewModels.Shell.MainScreenTabViewModel;
 using System;
 using System.Threading;
 using System.Threading.Tasks;

@@ -1,3 +1,4 @@
+using AutoConnectOnboardingFeature = LorbeRel.Application.UIServices.OnboardingSetup.Features.AutoConnectOnboardingFeature;
 using Caliburn.Micro;
 using LorbeRel.Application.Core.Extensions;
 using LorbeRel.Application.Core.Services.OnboardingSetup;

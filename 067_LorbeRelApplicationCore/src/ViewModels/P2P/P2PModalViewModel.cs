@@ -10,6 +10,8 @@ using LorbeRel.Application.Core.ViewModels.Servers;
 using LorbeRel.Core.Interfaces;
 using LorbeRel.Core.Interfaces.Settings;
 using LorbeRel.Core.Interfaces.Servers;
+using LorbeRel.Core.Interfaces.UiStates;
+using LorbeRel.Core.Models.UiStates;
 using LorbeRel.Core.Messages.Shell;
 using LorbeRel.Core.Models.Servers;
 using LorbeRel.Core.Models.Settings;
@@ -25,6 +27,7 @@ namespace LorbeRel.Application.Core.ViewModels.P2P
         private readonly IRemoteConfigSettingsManager _remoteConfigSettings;
         private readonly IServerPicker _serverPicker;
         private readonly IEventFacade _eventFacade;
+        private readonly IUiVpnConnection _uiVpnConnection;
         private readonly Current<P2PServers> _p2pServers;
         private ServersPopupRowViewModel _selectedServer;
 
@@ -36,8 +39,10 @@ namespace LorbeRel.Application.Core.ViewModels.P2P
             IServerPicker serverPicker,
             IEventFacade eventFacade,
             IRemoteConfigSettingsManager remoteConfigSettings,
-            Current<P2PServers> p2pServers)
+            Current<P2PServers> p2pServers,
+            IUiVpnConnection uiVpnConnection)
         {
+            _uiVpnConnection = uiVpnConnection;
             _appSettingsManager = appSettingsManager;
             _serverPicker = serverPicker;
             _eventFacade = eventFacade;
@@ -57,7 +62,7 @@ namespace LorbeRel.Application.Core.ViewModels.P2P
             
             // The list is replaced with the current P2P servers each time the dialog activates, so
             // a reopened dialog never shows stale rows or loads.
-            Servers.Update(CreateServersForGroup(await _p2pServers.Value().Servers()));
+            Servers.Update(CreateServersForGroup(await _serverPicker.CachedServersOrdered(_p2pServers.Value().Query())));
             
             // The fastest-server row is always first, so it is the default choice; the list is
             // never empty even with no P2P servers.
@@ -81,7 +86,7 @@ namespace LorbeRel.Application.Core.ViewModels.P2P
 
             // The intent is saved before connecting so the connect step reads the chosen mode; the
             // dialog closes only after the connect call returns.
-            await _eventFacade.PublishOnConnectionError(SelectedServer.Connect);
+            await _eventFacade.PublishOnConnectionError(() => _uiVpnConnection.Connect(new UiConnectParameters { Query = SelectedServer.Query, DirectServerToConnect = SelectedServer.ServerDescription }));
             await TryCloseAsync();
         }
 
@@ -99,18 +104,17 @@ namespace LorbeRel.Application.Core.ViewModels.P2P
         /// Builds the fastest-server row followed by every server sorted by ascending load, all
         /// queried with the saved protocol and the P2P group.
         /// </summary>
-        private IEnumerable<ServersPopupRowViewModel> CreateServersForGroup(IServer[] servers)
+        private IEnumerable<ServersPopupRowViewModel> CreateServersForGroup(ServerDescription[] servers)
         {
             var protocol = _appSettingsManager.Get().VpnProtocol;
             var result = new List<ServersPopupRowViewModel>
             {
-                new ServersPopupFastestServerViewModel(servers, _serverPicker, protocol, ServerGroup.P2P)
+                new ServersPopupFastestServerViewModel(servers, _serverPicker, protocol, ServerGroup.P2P, null, null)
             };
             // Sorting covers only the server rows, so the fastest-server entry stays at the top
             // regardless of load.
             result.AddRange(servers.Select(s => new ServersPopupServerRowViewModel(s,
-                    s.Describe(),
-                    new VpnServerQuery(protocol, ServerGroup.P2P, s.Describe().CountryId, s.Describe().CityId)))
+                    new VpnServerQuery(protocol, ServerGroup.P2P, s.MetaData.CountryId, s.MetaData.CityId)))
                 .OrderBy(s => s.Load));
 
             return result;

@@ -1,7 +1,8 @@
+using SecurityScoreWizardConductorViewModel = LorbeRel.Application.ViewModels.SecurityScore.Wizard.SecurityScoreWizardConductorViewModel;
 using System.Threading;
 using System.Threading.Tasks;
 using Caliburn.Micro;
-using LorbeRel.Application.Core.ViewModels.SecurityScore.Overview;
+using LorbeRel.Application.ViewModels.SecurityScore.Overview;
 using LorbeRel.Application.Core.ViewModels.SecurityScore.Wizard;
 using LorbeRel.Core.Interfaces;
 using LorbeRel.Core.Interfaces.SecurityScore;

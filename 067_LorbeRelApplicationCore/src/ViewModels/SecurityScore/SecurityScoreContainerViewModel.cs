@@ -1,3 +1,4 @@
+using SecurityScoreDashboardViewModel = LorbeRel.Application.ViewModels.SecurityScore.SecurityScoreDashboardViewModel;
 using Caliburn.Micro;
 using Melranex.UI.Controls.Controls;
 using Melranex.UI.Controls.Controls.Icons;

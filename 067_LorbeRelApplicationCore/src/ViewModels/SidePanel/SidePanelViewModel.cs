@@ -1,3 +1,4 @@
+using SidePanelElementsViewModel = LorbeRel.Application.ViewModels.SidePanel.SidePanelElementsViewModel;
 using SearchBarViewModel = LorbeRel.Application.ViewModels.Search.SearchBarViewModel;
 using Caliburn.Micro;
 using JetBrains.Annotations;

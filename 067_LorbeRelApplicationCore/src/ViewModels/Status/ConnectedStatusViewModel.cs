@@ -60,7 +60,7 @@ namespace LorbeRel.Application.Core.ViewModels.Status
             _autoConnectResolver = autoConnectResolver;
             _autoConnectOnUntrustedWifiMessageBoxes = autoConnectOnUntrustedWifiMessageBoxes;
             _trustedWifiManager = trustedWifiManager;
-            StatusType = autoConnectEnabled ? StatusType.AutoConnect : StatusType.Connected;
+            StatusType = autoConnectEnabled ? StatusType.AutoConnect : StatusType.Protected;
         }
 
         public bool PausePressed { get; private set; }
@@ -135,7 +135,7 @@ namespace LorbeRel.Application.Core.ViewModels.Status
             // Pausing is not a user disconnect, so the flag is cleared before the pause request is
             // sent.
             DisconnectPressed = false;
-            await _uiVpnConnection.Pause(message.Duration, background: false);
+            await _uiVpnConnection.Pause(message.Duration);
         }
 
         public override async Task Disconnect()

@@ -3,6 +3,8 @@ using LorbeRel.Core.Interfaces;
 using LorbeRel.Core.Interfaces.AutoConnect;
 using LorbeRel.Core.Interfaces.TrustedWifi;
 using LorbeRel.Core.Messages.Status;
+using LorbeRel.Core.Models.Internet;
+using LorbeRel.EventFacade.Infrastructure;
 using System;
 using System.Threading.Tasks;
 
@@ -39,7 +41,7 @@ namespace LorbeRel.Application.Core.ViewModels.Status
         private bool _isActive;
 
         public bool IsPauseVisible { get; set; }
-        public bool TrustCurrentWifiButtonVisibility => _autoConnectResolver.IsNetworkAutoConnectable();
+        public bool TrustCurrentWifiButtonVisibility => Task.Run(() => _autoConnectResolver.IsNetworkAutoConnectable()).GetAwaiter().GetResult();
 
         public PauseConnectionPopupViewModel(object target,
             IEventFacade eventFacade,
@@ -85,21 +87,21 @@ namespace LorbeRel.Application.Core.ViewModels.Status
         public void Pause5()
         {
             _eventFacade.PublishOnUIThreadAsync(
-                new PauseConnectionMessage(TimeSpan.FromMinutes(5), isReconnectPause: false));
+                new PauseConnectionMessage(TimeSpan.FromMinutes(5), reconnectPause: false));
             Close();
         }
 
         public void PauseHour()
         {
             _eventFacade.PublishOnUIThreadAsync(
-                new PauseConnectionMessage(TimeSpan.FromHours(1), isReconnectPause: false));
+                new PauseConnectionMessage(TimeSpan.FromHours(1), reconnectPause: false));
             Close();
         }
 
         public void Pause15()
         {
             _eventFacade.PublishOnUIThreadAsync(
-                new PauseConnectionMessage(TimeSpan.FromMinutes(15), isReconnectPause: false));
+                new PauseConnectionMessage(TimeSpan.FromMinutes(15), reconnectPause: false));
             Close();
         }
 
@@ -107,11 +109,11 @@ namespace LorbeRel.Application.Core.ViewModels.Status
         {
             // Closing and trusting both run on a thread-pool thread, so the trust call does not
             // block the UI thread.
-            await Task.Run(() =>
+            await Task.Run(async () =>
             {
                 Close();
                 // Trusts whatever network GetConnectedWifiNetwork returns when this line runs.
-                _trustedWifiManager.TrustWifi(_trustedWifiManager.GetConnectedWifiNetwork());
+                await _trustedWifiManager.TrustWifi(new Wifi(await _trustedWifiManager.GetConnectedWifiNetworkSSID()));
             });
         }
     }

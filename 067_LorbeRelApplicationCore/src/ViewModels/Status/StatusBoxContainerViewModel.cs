@@ -65,27 +65,28 @@ public class StatusBoxContainerViewModel : Conductor<Screen>.Collection.OneActiv
         // such users would get the inactive box.
         if (user.IsNotYetActivatedVpnSubscription())
         {
-            StopAutoconnectingTask();
+            await StopAutoconnectingTask();
             return _neverSubscribedStatusViewModel;
         }
 
         if (!user.IsVpnSubscriptionActive())
         {
-            StopAutoconnectingTask();
+            await StopAutoconnectingTask();
             return _inactiveStatusViewModel;
         }
 
         return await _vpnStatesStatusViewModel.GetCurrentStatusBox();
     }
 
-    private void StopAutoconnectingTask()
+    private async Task StopAutoconnectingTask()
     {
         // The periodic auto-connect task is stopped only when an untrusted-Wi-Fi or Wi-Fi-adapter
         // auto-connect type is selected.
-        if (_autoConnectPersistedSettings.SelectedAutoConnectTypes().Contains(AutoConnectType.UntrustedWifi) ||
-            _autoConnectPersistedSettings.SelectedAutoConnectTypes().Contains(AutoConnectType.WifiAdapter))
+        var selectedAutoConnectTypes = await _autoConnectPersistedSettings.GetSelectedAutoConnectTypes();
+        if (selectedAutoConnectTypes.Contains(AutoConnectType.UntrustedWifi) ||
+            selectedAutoConnectTypes.Contains(AutoConnectType.WifiAdapter))
         {
-            _autoConnector.StopAutoConnectPeriodicTask();
+            _autoConnector.StopAutoConnecting();
         }
     }
 }

@@ -4,6 +4,7 @@ using LorbeRel.Core.Interfaces;
 using LorbeRel.Core.Interfaces.FeatureConfig;
 using LorbeRel.Core.Interfaces.IP;
 using LorbeRel.Core.Interfaces.TrustedWifi;
+using LorbeRel.Core.Models.Internet;
 using LorbeRel.Core.Models.Notifications;
 using LorbeRel.Core.Models.Vpn;
 using LorbeRel.Logging;
@@ -60,18 +61,18 @@ public class TrustedWifiStatusViewModel : Screen, ITooltippable
     /// </summary>
     public async void Untrust()
     {
-        await Task.Run(() =>
+        await Task.Run(async () =>
         {
             // The trusted state is read once, and the log records the same value that the decision
             // below uses.
-            var isConnectedToTrustedWifi = _trustedWifiManager.IsConnectedToTrustedWifi;
+            var isConnectedToTrustedWifi = await _trustedWifiManager.IsConnectedToTrustedWifi();
 
             _log.Info($"Untrusting current Wifi using status bar. Parameters: IsConnectedToTrustedWifi: {isConnectedToTrustedWifi}");
 
             // Untrusts only when the current network is trusted; otherwise the call just logs.
             if (isConnectedToTrustedWifi)
             {
-                _trustedWifiManager.UntrustWifi(_trustedWifiManager.GetConnectedWifiNetwork());
+                await _trustedWifiManager.UntrustWifi(new Wifi(await _trustedWifiManager.GetConnectedWifiNetworkSSID()));
             }
         });
     }
@@ -90,7 +91,7 @@ public class TrustedWifiStatusViewModel : Screen, ITooltippable
         // Shows the loading state before the refresh starts, so closing the tooltip early is
         // reported as an unfinished load.
         TooltipInformation = IspTooltipInformation.InformationLoading;
-        await _ispInformationProvider.UpdateIspInformation();
+        await _ispInformationProvider.UpdateIspInformation(false);
     }
 
     public void ToolTipClosing()

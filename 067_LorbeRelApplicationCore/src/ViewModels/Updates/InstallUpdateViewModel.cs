@@ -57,7 +57,7 @@ namespace LorbeRel.Application.Core.ViewModels.Updates
         {
             // Each step is awaited in turn, so the analytics event is raised before the install
             // message and the popup closes last.
-            await _messagingBus.RaiseEvent(new UpdaterPopupInstallNotification(_source));
+            await _eventFacade.Publish(new UpdaterPopupInstallButtonClicked(_source));
             await _eventFacade.PublishOnUIThreadAsync(new InstallUpdateMessage(_updateFilePath));
             await _eventFacade.PublishOnUIThreadAsync(new FocusMainWindowMessage());
             await TryCloseAsync();

@@ -1,3 +1,5 @@
+using System.Threading;
+using System.Threading.Tasks;
 using System;
 using Caliburn.Micro;
 using LorbeRel.Application.Core.Services.Application;
@@ -54,7 +56,7 @@ namespace LorbeRel.Application.Core.ViewModels.Updates
             // only closes when installing fails.
             if (!result)
             {
-                TryClose();
+                await TryCloseAsync();
             }
         }
 
@@ -62,7 +64,7 @@ namespace LorbeRel.Application.Core.ViewModels.Updates
         {
             _messagingBus.RaiseEvent(new UpdatePopupLaterNotification());
             _updateManager.RemindLater();
-            TryClose();
+            TryCloseAsync();
         }
 
         /// <summary>
@@ -74,10 +76,10 @@ namespace LorbeRel.Application.Core.ViewModels.Updates
             _updateManager.RemindLater();
         }
 
-        protected override void OnActivate()
+        protected override async Task OnActivateAsync(CancellationToken cancellationToken)
         {
             _messagingBus.RaiseEvent(new UpdaterPopupShownNotification());
-            base.OnActivate();
+            await base.OnActivateAsync(cancellationToken);
         }
 
         private void ShowUpdateDetails(object sender, EventArgs<Update> e)

@@ -8,6 +8,7 @@ using LorbeRel.Core.Models.Notifications;
 using LorbeRel.Core.Models.Notifications.Popups;
 using LorbeRel.Core.Models.Notifications.ServerSpeedRating;
 using LorbeRel.Core.Models.UserFeedback;
+using CustomInAppNotificationContent = LorbeRel.Core.Models.InAppNotifications.CustomInAppNotificationContent;
 
 namespace LorbeRel.Application.Core.ViewModels.UserFeedback
 {

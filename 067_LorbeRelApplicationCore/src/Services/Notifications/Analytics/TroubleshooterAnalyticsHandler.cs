@@ -3,6 +3,7 @@ using LorbeRel.Core.Interfaces.FeatureConfig;
 using LorbeRel.Core.Interfaces.Messaging;
 using LorbeRel.Core.Models.Notifications.ReferAFriend;
 using LorbeRel.Core.Models.Notifications.Settings;
+using LorbeRel.Application.ViewModels.Settings.ReferAFriend;
 using System.Threading;
 using System.Threading.Tasks;
 

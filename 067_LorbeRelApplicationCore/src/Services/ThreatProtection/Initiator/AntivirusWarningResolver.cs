@@ -39,9 +39,7 @@ namespace LorbeRel.Application.Core.Services.ThreatProtection.Initiator
                 TranslationKeys._7FA7_F76D.GetValue(),
                 TranslationKeys._0836_77CE.GetValue(),
                 TranslationKeys.C678_60E3.GetValue(),
-                TranslationKeys.E44D_1EA2.GetValue(),
-                includeThreeOptions: false,
-                includeIgnoreInFuture: false);
+                TranslationKeys.E44D_1EA2.GetValue());
 
             // The screen view is logged whatever the answer, and the button click only on yes.
             _analytics.TabOrScreenShowed(string.Empty, "threat_protection_antivirus_warning");

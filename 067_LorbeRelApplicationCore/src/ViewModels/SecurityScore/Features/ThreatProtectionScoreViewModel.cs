@@ -1,7 +1,6 @@
 using System.Threading;
 using System.Threading.Tasks;
 using Caliburn.Micro;
-using LorbeRel.Application.Core.ViewModels.SecurityScore.Common;
 using LorbeRel.Core.Interfaces;
 using LorbeRel.Core.Interfaces.Analytics;
 using LorbeRel.Core.Interfaces.SecurityScore;

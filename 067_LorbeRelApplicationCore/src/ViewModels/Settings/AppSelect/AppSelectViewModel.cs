@@ -216,8 +216,8 @@ namespace LorbeRel.Application.Core.ViewModels.Settings.AppSelect
                 {
                     // ConfigureAwait(false) can continue off the UI thread, so this AddRange
                     // relies on BindableCollection marshalling to the UI.
-                    var processes = (await processItemTask.ConfigureAwait(false))
-                        .Apply(s => s.Selected = AppsAddedToFilter(s));
+                    var processes = await processItemTask.ConfigureAwait(false);
+                    processes.Apply(s => s.Selected = AppsAddedToFilter(s));
                     Processes.AddRange(processes);
                 }
 

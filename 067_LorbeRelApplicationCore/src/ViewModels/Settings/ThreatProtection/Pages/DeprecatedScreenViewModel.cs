@@ -22,7 +22,7 @@ namespace LorbeRel.Application.Core.ViewModels.Settings.ThreatProtection.Pages
             IEventFacade eventFacade,
             IThreatProtectionStateSynchronizer threatProtectionStateSynchronize,
             IMessagingBus messagingBus)
-            : base(appUpdateChecker, eventFacade, messagingBus)
+            : base(appUpdateChecker, eventFacade)
         {
             _threatProtectionStateSynchronize = threatProtectionStateSynchronize;
         }
