@@ -48,11 +48,20 @@ namespace LorbeRel.Application.Core.Services.MeshNet
         /// <summary>
         /// Same as IsAvailable without the deprecation check and without raising any screen.
         /// </summary>
-        public async Task<bool> ShouldMeshnetBeShown()
+        public bool ShouldMeshnetBeShown()
         {
-            return await IsMeshnetFcEnabled() &&
+            return Task.Run(IsMeshnetFcEnabled).GetAwaiter().GetResult() &&
                    IsVpnServiceEnabled() &&
                    IsMeshnetServiceEnabled();
+        }
+
+        /// <summary>
+        /// File sharing is offered where Meshnet is and its own feature flag is on.
+        /// </summary>
+        public bool IsFileSharingAvailable()
+        {
+            return ShouldMeshnetBeShown() &&
+                   Task.Run(() => _featureConfig.IsFileSharingEnabled()).GetAwaiter().GetResult();
         }
 
         /// <summary>
@@ -60,13 +69,13 @@ namespace LorbeRel.Application.Core.Services.MeshNet
         /// </summary>
         public async Task<bool> IsMeshnetDeprecated()
         {
-            return await _featureConfig.IsMeshnetDeprecated() ||
+            return await _featureConfig.IsDeprecated() ||
                    await _vpnFeatureConfig.IsAppDeprecated();
         }
 
         private async Task<bool> IsMeshnetFcEnabled()
         {
-            return await _featureConfig.IsMeshnetEnabled();
+            return await _featureConfig.IsEnabled();
         }
 
         private bool IsVpnServiceEnabled()
