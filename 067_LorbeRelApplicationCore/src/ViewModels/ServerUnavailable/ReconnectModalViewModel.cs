@@ -12,6 +12,8 @@ using LorbeRel.Core.Interfaces;
 using LorbeRel.Core.Interfaces.Bus;
 using LorbeRel.Core.Interfaces.Servers;
 using LorbeRel.Core.Interfaces.Settings;
+using LorbeRel.Core.Interfaces.UiStates;
+using LorbeRel.Core.Models.UiStates;
 using LorbeRel.Core.Models.Analytics;
 using LorbeRel.Core.Models.Notifications;
 using LorbeRel.Core.Models.Notifications.Connection;
@@ -30,13 +32,17 @@ namespace LorbeRel.Application.Core.ViewModels.ServerUnavailable
     {
         private readonly IEventFacade _eventFacade;
         private readonly IServerGroup _recommendedCountry;
+        private readonly IServerPicker _serverPicker;
+        private readonly IUiVpnConnection _uiVpnConnection;
         private readonly IAppSettingsManager _appSettingsManager;
         private ServersPopupRowViewModel _selectedServer;
         private readonly IMessagingBus _messagingBus;
         public BindableCollection<ServersPopupRowViewModel> Servers { get; } = new BindableCollection<ServersPopupRowViewModel>();
 
-        public ReconnectModalViewModel(IEventFacade eventFacade, IServerGroup recommendedCountry, IAppSettingsManager appSettingsManager, IMessagingBus messagingBus)
+        public ReconnectModalViewModel(IEventFacade eventFacade, IServerGroup recommendedCountry, IAppSettingsManager appSettingsManager, IMessagingBus messagingBus, IServerPicker serverPicker, IUiVpnConnection uiVpnConnection)
         {
+            _serverPicker = serverPicker;
+            _uiVpnConnection = uiVpnConnection;
             _eventFacade = eventFacade;
             _recommendedCountry = recommendedCountry;
             _appSettingsManager = appSettingsManager;
@@ -61,7 +67,7 @@ namespace LorbeRel.Application.Core.ViewModels.ServerUnavailable
                 // Choosing the fastest row stores an Auto intent; a specific server stores Manual.
                 _appSettingsManager.Save(s => s.ConnectionIntentType = ConnectionIntentType.Auto);
                 _messagingBus.RaiseEvent(new UiConnectionClickedNotification("reconnect_popup", "connect_to_fastest"));
-                await _eventFacade.PublishOnConnectionError(SelectedServer.Connect);
+                await _eventFacade.PublishOnConnectionError(() => _uiVpnConnection.Connect(new UiConnectParameters { Query = SelectedServer.Query, DirectServerToConnect = SelectedServer.ServerDescription }));
             }
             else if (SelectedServer?.ServerDescription != null)
             {
@@ -71,11 +77,11 @@ namespace LorbeRel.Application.Core.ViewModels.ServerUnavailable
                     SelectedServer?.ServerDescription,
                     "619rxyo309",
                     _appSettingsManager.Get().VpnProtocol.GetAnalyticsDescription(),
-                    SelectedServer.ServerDescription.Category().GetAnalyticsDescription(),
-                    AnalyticsParameters.FormatServerName(SelectedServer.ServerDescription.DomainName),
+                    SelectedServer.ServerDescription.MetaData.Category().GetAnalyticsDescription(),
+                    AnalyticsParameters.FormatServerName(SelectedServer.ServerDescription.ServerConnectRelatedInfo.PublicKey),
                     "681islk670",
                     _appSettingsManager.Get().VpnProtocol.GetProtocolTechnologyAnalyticsDescription(), null));
-                await _eventFacade.PublishOnConnectionError(SelectedServer.Connect);
+                await _eventFacade.PublishOnConnectionError(() => _uiVpnConnection.Connect(new UiConnectParameters { Query = SelectedServer.Query, DirectServerToConnect = SelectedServer.ServerDescription }));
             }
             else throw new LorbeRelCoreException(Exceptions.CantReconnectToServer);
             // Only reached after a connect attempt; the throw above leaves the modal open.
@@ -94,19 +100,19 @@ namespace LorbeRel.Application.Core.ViewModels.ServerUnavailable
             await base.OnActivateAsync(cancellationToken);
             // The server list is fetched after base activation, so the screen is already active
             // while the list is still empty.
-            UpdateServers(await _recommendedCountry.Servers());
+            UpdateServers(await _serverPicker.CachedServersOrdered(_recommendedCountry.Query()));
         }
 
-        private void UpdateServers(IEnumerable<IServer> servers)
+        private void UpdateServers(IEnumerable<ServerDescription> servers)
         {
             // The fastest entry is always first and stays out of the load ordering below.
             var results = new List<ServersPopupRowViewModel>() { new ServersPopupFastestServerViewModel(_recommendedCountry) };
 
             results.AddRange(servers
-                .Select(s => new ServersPopupServerRowViewModel(s, s.Describe(),
+                .Select(s => new ServersPopupServerRowViewModel(s,
                     new VpnServerQuery(
                         _recommendedCountry.Query().Protocol, _recommendedCountry.Query().ServerGroup,
-                        s.Describe().CountryId, s.Describe().CityId)))
+                        s.MetaData.CountryId, s.MetaData.CityId)))
                 .OrderBy(e => e.Load)); // Reordering of servers on fetch is ordered by load asc
 
             Servers.Update(results);

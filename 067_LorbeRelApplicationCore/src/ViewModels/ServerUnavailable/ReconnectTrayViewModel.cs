@@ -13,6 +13,8 @@ using LorbeRel.Core.Interfaces;
 using LorbeRel.Core.Interfaces.Bus;
 using LorbeRel.Core.Interfaces.Servers;
 using LorbeRel.Core.Interfaces.Settings;
+using LorbeRel.Core.Interfaces.UiStates;
+using LorbeRel.Core.Models.UiStates;
 using LorbeRel.Core.Messages.Tray;
 using LorbeRel.Core.Models.Analytics;
 using LorbeRel.Core.Models.Notifications;
@@ -33,14 +35,18 @@ namespace LorbeRel.Application.Core.ViewModels.ServerUnavailable
     {
         private readonly IEventFacade _eventFacade;
         private readonly IServerGroup _recommendedCountry;
+        private readonly IServerPicker _serverPicker;
+        private readonly IUiVpnConnection _uiVpnConnection;
         private readonly IAppSettingsManager _appSettingsManager;
         private readonly IMessagingBus _messagingBus;
         private ServersPopupRowViewModel _selectedServer;
 
         public BindableCollection<ServersPopupRowViewModel> Servers { get; } = new BindableCollection<ServersPopupRowViewModel>();
 
-        public ReconnectTrayViewModel(IEventFacade eventFacade, IServerGroup recommendedCountry, IAppSettingsManager appSettingsManager, IMessagingBus messagingBus)
+        public ReconnectTrayViewModel(IEventFacade eventFacade, IServerGroup recommendedCountry, IAppSettingsManager appSettingsManager, IMessagingBus messagingBus, IServerPicker serverPicker, IUiVpnConnection uiVpnConnection)
         {
+            _serverPicker = serverPicker;
+            _uiVpnConnection = uiVpnConnection;
             _eventFacade = eventFacade;
             _recommendedCountry = recommendedCountry;
             _appSettingsManager = appSettingsManager;
@@ -66,7 +72,7 @@ namespace LorbeRel.Application.Core.ViewModels.ServerUnavailable
                 // Manual.
                 _appSettingsManager.Save(s => s.ConnectionIntentType = ConnectionIntentType.Auto);
                 _messagingBus.RaiseEvent(new UiConnectionClickedNotification("reconnect_tray", "connect_to_fastest"));
-                await _eventFacade.PublishOnConnectionError(SelectedServer.Connect);
+                await _eventFacade.PublishOnConnectionError(() => _uiVpnConnection.Connect(new UiConnectParameters { Query = SelectedServer.Query, DirectServerToConnect = SelectedServer.ServerDescription }));
             }
             else if (SelectedServer?.ServerDescription != null)
             {
@@ -77,12 +83,12 @@ namespace LorbeRel.Application.Core.ViewModels.ServerUnavailable
                     SelectedServer.ServerDescription,
                     "619rxyo309",
                     _appSettingsManager.Get().VpnProtocol.GetAnalyticsDescription(),
-                    SelectedServer.ServerDescription.Category().GetAnalyticsDescription(),
-                    AnalyticsParameters.FormatServerName(SelectedServer.ServerDescription.DomainName),
+                    SelectedServer.ServerDescription.MetaData.Category().GetAnalyticsDescription(),
+                    AnalyticsParameters.FormatServerName(SelectedServer.ServerDescription.ServerConnectRelatedInfo.PublicKey),
                     "260jefw497",
                     _appSettingsManager.Get().VpnProtocol.GetProtocolTechnologyAnalyticsDescription(), null));
                 _messagingBus.RaiseEvent(new UiConnectionClickedNotification("reconnect_tray", "connect_to_category"));
-                await _eventFacade.PublishOnConnectionError(SelectedServer.Connect);
+                await _eventFacade.PublishOnConnectionError(() => _uiVpnConnection.Connect(new UiConnectParameters { Query = SelectedServer.Query, DirectServerToConnect = SelectedServer.ServerDescription }));
             }
             else throw new LorbeRelCoreException(Exceptions.CantReconnectToServer);
             // Shows the main window so the user can follow the connection started from the tray.
@@ -103,18 +109,18 @@ namespace LorbeRel.Application.Core.ViewModels.ServerUnavailable
             _messagingBus.RaiseEvent(new ChangeServerShownNotification(ChangeServerNotificationOrigin.Tray));
             await base.OnActivateAsync(cancellationToken);
             // The list is filled only after base activation has completed.
-            UpdateServers(await _recommendedCountry.Servers());
+            UpdateServers(await _serverPicker.CachedServersOrdered(_recommendedCountry.Query()));
         }
 
-        private void UpdateServers(IEnumerable<IServer> servers)
+        private void UpdateServers(IEnumerable<ServerDescription> servers)
         {
             // The fastest entry always stays at index 0, ahead of the load-sorted servers.
             var results = new List<ServersPopupRowViewModel> { new ServersPopupFastestServerViewModel(_recommendedCountry) };
             results.AddRange(servers
-                .Select(s => new ServersPopupServerRowViewModel(s, s.Describe(),
+                .Select(s => new ServersPopupServerRowViewModel(s,
                     new VpnServerQuery(
                         _recommendedCountry.Query().Protocol, _recommendedCountry.Query().ServerGroup,
-                        s.Describe().CountryId, s.Describe().CityId)))
+                        s.MetaData.CountryId, s.MetaData.CityId)))
                 .OrderBy(e => e.Load)); // Reordering of servers on fetch is ordered by load asc
 
             Servers.Update(results);

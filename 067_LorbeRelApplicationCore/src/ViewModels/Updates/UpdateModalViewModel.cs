@@ -5,7 +5,9 @@ using Caliburn.Micro;
 using LorbeRel.Application.Core.Services.Application;
 using LorbeRel.Application.Core.Services.Updates;
 using LorbeRel.Core.Common;
+using LorbeRel.Core.Interfaces;
 using LorbeRel.Core.Interfaces.Bus;
+using LorbeRel.Core.Interfaces.Updates.Models;
 using LorbeRel.Core.Models.Notifications.Popups;
 using LorbeRel.Core.Models.Updates;
 
@@ -21,10 +23,13 @@ namespace LorbeRel.Application.Core.ViewModels.Updates
         private string _description;
         private readonly ApplicationUpdateManager _updateManager;
         private readonly IMessagingBus _messagingBus;
+        private readonly IEventFacade _eventFacade;
 
         public UpdateModalViewModel(ApplicationUpdateManager updateManager,
-            IMessagingBus messagingBus)
+            IMessagingBus messagingBus,
+            IEventFacade eventFacade)
         {
+            _eventFacade = eventFacade;
             _updateManager = updateManager;
             _messagingBus = messagingBus;
             // Subscribes at construction, so title and description are filled whenever the manager
@@ -50,7 +55,7 @@ namespace LorbeRel.Application.Core.ViewModels.Updates
         /// </summary>
         public async void Install()
         {
-            await _messagingBus.RaiseEvent(new UpdaterPopupInstallNotification());
+            await _eventFacade.Publish(new UpdaterPopupInstallButtonClicked(UpdateNotificationSource.Legacy));
             var result = await _updateManager.Update();
             // On success the modal stays open, since the updater may shut the application down; it
             // only closes when installing fails.
