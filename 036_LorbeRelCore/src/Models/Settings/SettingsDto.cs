@@ -157,4 +157,5 @@ public class SettingsDto
     public int DefaultConnectionPauseTime { get; set; }
     public bool DedicatedIpUpsellBannerClosed { get; set; }
     public bool ConnectAfterSnoozeFlag { get; set; }
+    public bool ThreatProtectionShowFeatureNotificationBar { get; set; }
 }
