@@ -1,7 +1,6 @@
 using Autofac;
 using LorbeRel.Core.Interfaces.Affiliates;
 using LorbeRel.Core.Interfaces.Settings;
-using LorbeRel.Infrastructure.Affiliates;
 using LorbeRel.Infrastructure.Settings;
 using LorbeRel.Shared.Extensions.Autofac;
 using AppSettingsManager = LorbeRel.Application.Services.Settings.AppSettingsManager;
