@@ -6,7 +6,7 @@ using LorbeRel.Application.Core.Services.MeshNet;
 using LorbeRel.Application.Core.Services.Resiliency;
 using LorbeRel.Application.Core.Services.Servers;
 using LorbeRel.Application.Core.Services.UserSession;
-using LorbeRel.Application.Core.ViewModels.Shell;
+using LorbeRel.Application.ViewModels.Shell;
 using CachedServers = LorbeRel.Application.Services.Servers.CachedServers;
 using AppUptimeTracker = LorbeRel.Application.Services.Application.AppUptimeTracker;
 using LorbeRel.Core.Errors;

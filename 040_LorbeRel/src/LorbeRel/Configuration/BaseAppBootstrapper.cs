@@ -15,7 +15,7 @@ using LorbeRel.Application.Core.Services.Shell;
 using LorbeRel.Application.Core.Services.ToastNotifications;
 using LorbeRel.Application.Core.Services.UserSession;
 using LorbeRel.Application.Core.ViewModels.Header;
-using LorbeRel.Application.Core.ViewModels.Shell;
+using LorbeRel.Application.ViewModels.Shell;
 using LorbeRel.Application.Core.ViewModels.SidePanel;
 using LorbeRel.Application.Core.ViewModels.Status;
 using LorbeRel.Application.Core.ViewModels.Tray;
