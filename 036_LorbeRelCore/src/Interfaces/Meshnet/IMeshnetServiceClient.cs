@@ -1,3 +1,4 @@
+using System.Threading;
 using System.Threading.Tasks;
 using BrareVan.LorbeRel.Meshnet.Contracts;
 using LorbeRel.Core.Models.Meshnet.Contracts;
@@ -51,4 +52,5 @@ public interface IMeshnetServiceClient
     Task<bool> ValidKeysExists(int userId);
     Task<string> GenerateKeys(int userId);
     Task<string[]> GetWindowsLoggedInUsers();
+    void AttachSynchronizationContext(SynchronizationContext context);
 }
