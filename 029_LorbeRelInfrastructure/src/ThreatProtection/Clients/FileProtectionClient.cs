@@ -116,5 +116,16 @@ namespace LorbeRel.Infrastructure.ThreatProtection.Clients
                 () => _tcpClient.SetDeepScanStatus(enabled),
                 await _grpcFlag.GetIsThreatProtectionIpcEnabled());
         }
+
+        // The two calls below go over IPC only: the TCP channel has neither.
+        public Task SetDeviceLocationCountry(string country)
+        {
+            return _ipcClient.SetDeviceLocationCountry(country);
+        }
+
+        public Task<int> GetScannedMalwareCount()
+        {
+            return _ipcClient.GetScannedMalwareCount();
+        }
     }
 }

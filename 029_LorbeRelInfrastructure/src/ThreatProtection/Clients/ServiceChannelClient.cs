@@ -4,6 +4,7 @@ using LorbeRel.Core.Interfaces.ThreatProtection;
 using LorbeRel.Infrastructure.gRPC;
 using LorbeRel.Infrastructure.ThreatProtection.Interfaces;
 using System;
+using System.Threading;
 using System.Threading.Tasks;
 using ThreatProtection.Contracts.Ipc;
 using IServiceChannelIpcClient = LorbeRel.Core.Interfaces.ThreatProtection.IServiceChannelIpcClient;
@@ -55,6 +56,16 @@ namespace LorbeRel.Infrastructure.ThreatProtection.Clients
             }
 
             return true;
+        }
+
+        public Task SetGrpcChannelStatus(bool enabled, int timeoutMs)
+        {
+            return _ipcClient.SetGrpcChannelStatus(enabled, timeoutMs);
+        }
+
+        public Task<bool> Ping(CancellationToken ct)
+        {
+            return _ipcClient.Ping(ct);
         }
     }
 }

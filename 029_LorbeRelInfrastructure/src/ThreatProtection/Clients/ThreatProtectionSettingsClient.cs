@@ -58,5 +58,13 @@ namespace LorbeRel.Infrastructure.ThreatProtection.Clients
                 () => _tcpClient.FirefoxForUserShouldBeClosed(userName, domainName),
                 await _grpcFlag.GetIsThreatProtectionIpcEnabled());
         }
+
+        /// <summary>
+        /// Asked over IPC only: the TCP channel has no version query.
+        /// </summary>
+        public Task<string> GetThreatProtectionVersion()
+        {
+            return _ipcClient.GetThreatProtectionVersion();
+        }
     }
 }

@@ -67,5 +67,15 @@ namespace LorbeRel.Infrastructure.ThreatProtection.Interfaces
         /// </summary>
         /// <param name="enabled">Status</param>
         Task SetDeepScanStatus(bool enabled);
+
+        /// <summary>
+        /// Sets the device's country for the scanner's reports.
+        /// </summary>
+        Task SetDeviceLocationCountry(string country);
+
+        /// <summary>
+        /// How many malware files were found by scans.
+        /// </summary>
+        Task<int> GetScannedMalwareCount();
     }
 }

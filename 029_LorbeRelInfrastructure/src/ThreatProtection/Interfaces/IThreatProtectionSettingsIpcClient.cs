@@ -1,4 +1,5 @@
 using LorbeRel.Core.Models.Settings;
+using LorbeRel.Core.Models.ThreatProtection;
 using System.Threading.Tasks;
 
 namespace LorbeRel.Infrastructure.ThreatProtection.Interfaces
@@ -20,5 +21,15 @@ namespace LorbeRel.Infrastructure.ThreatProtection.Interfaces
         /// Asks the service whether Firefox must be closed for this user and domain.
         /// </summary>
         Task<bool> FirefoxForUserShouldBeClosed(string userName, string domainName);
+        /// <summary>
+        /// Gives the service the app's context (client name and version, paths) its analytics read.
+        /// </summary>
+        Task InitializeContext(ThreatProtectionSettings settings);
+        Task SetBlockableCategoryContext(BlockableCategory category, bool enabled);
+        Task SetLocationContext(string city, string region, string country);
+        /// <summary>
+        /// The running service's version, as text.
+        /// </summary>
+        Task<string> GetThreatProtectionVersion();
     }
 }

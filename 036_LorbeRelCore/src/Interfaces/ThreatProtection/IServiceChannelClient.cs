@@ -1,3 +1,4 @@
+using System.Threading;
 using System.Threading.Tasks;
 using ThreatProtection.Contracts.Ipc;
 
@@ -14,6 +15,8 @@ namespace LorbeRel.Core.Interfaces.ThreatProtection
         /// </summary>
         Task<bool> RegisterClientsChannel(string channelName);
         IServiceChannelStatus IpcClient { get; }
+        Task SetGrpcChannelStatus(bool enabled, int timeoutMs);
+        Task<bool> Ping(CancellationToken ct);
     }
     
     public interface IServiceChannelIpcClient
@@ -21,5 +24,7 @@ namespace LorbeRel.Core.Interfaces.ThreatProtection
         Task<bool> RegisterChannel(string channelName);
         Task<bool> IsServiceReady();
         IServiceChannelStatus IpcClient { get; }
+        Task SetGrpcChannelStatus(bool enabled, int timeoutMs);
+        Task<bool> Ping(CancellationToken ct);
     }
 }

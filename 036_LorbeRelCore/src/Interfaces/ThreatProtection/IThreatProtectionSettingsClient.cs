@@ -8,5 +8,6 @@ namespace LorbeRel.Core.Interfaces.ThreatProtection
         Task SetThreatProtectionSettings(ThreatProtectionSettings settings);
         Task UpdateToken(string token);
         Task<bool> FirefoxForUserShouldBeClosed(string userName, string domainName);
+        Task<string> GetThreatProtectionVersion();
     }
 }

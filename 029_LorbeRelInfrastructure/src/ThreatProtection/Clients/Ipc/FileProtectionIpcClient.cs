@@ -62,5 +62,15 @@ namespace LorbeRel.Infrastructure.ThreatProtection.Clients.Ipc
         {
             return Task.CompletedTask;
         }
+
+        public Task SetDeviceLocationCountry(string country)
+        {
+            return Task.CompletedTask;
+        }
+
+        public Task<int> GetScannedMalwareCount()
+        {
+            return Task.FromResult(0);
+        }
     }
 }

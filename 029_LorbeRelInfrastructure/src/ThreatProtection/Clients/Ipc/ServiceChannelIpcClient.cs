@@ -1,3 +1,4 @@
+using System.Threading;
 using System.Threading.Tasks;
 using LorbeRel.Core.Abstract.Log.Logging;
 using Melranex.Communication.Ipc.Annotations.Utilities;
@@ -29,6 +30,23 @@ namespace LorbeRel.Infrastructure.ThreatProtection.Clients.Ipc
             var ready = await IsServiceReady().ConfigureAwait(false);
             _log.Info($"Channel {channelName} for the threat protection service: service pipe {(ready ? "found" : "not found")}");
             return ready;
+        }
+
+        /// <summary>
+        /// The service's IPC contracts hold no channel-status call, so the status is only logged.
+        /// </summary>
+        public Task SetGrpcChannelStatus(bool enabled, int timeoutMs)
+        {
+            _log.Info($"gRPC channel status for the threat protection service: {(enabled ? "enabled" : "disabled")} (not sent: no such call on the service's pipe)");
+            return Task.CompletedTask;
+        }
+
+        /// <summary>
+        /// True when the service's IPC server on its pipe answers a ping.
+        /// </summary>
+        public Task<bool> Ping(CancellationToken ct)
+        {
+            return ClientUtilities.PingChannel(ThreatProtectionIpcClientBase<IServiceChannelStatus>.Channel).WaitAsync(ct);
         }
     }
 }
