@@ -41,7 +41,7 @@ public sealed class CurrentUserManager : ICurrentUserManager
         _statusChangeListeners = new Listeners<IOnUserStatusChange, User>(lifetimeScope, logger);
     }
 
-    public void SetUser(User user)
+    public Task SetUser(User user)
     {
         void StopPreviousStatusChange()
         {
@@ -56,6 +56,7 @@ public sealed class CurrentUserManager : ICurrentUserManager
         PublishUserContextState(user);
         // Not awaited. Failures are only logged, so SetUser stays synchronous.
         _userChangeListeners.Notify(user).SafeIgnore(_logger);
+        return Task.CompletedTask;
     }
 
     public async Task NotifyUserStatusChanged(User user)
@@ -76,7 +77,7 @@ public sealed class CurrentUserManager : ICurrentUserManager
     /// <summary>
     /// Signing out counts as a user change to UnknownUser, so the same listeners run.
     /// </summary>
-    public void Clear() => SetUser(new UnknownUser());
+    public Task Clear() => SetUser(new UnknownUser());
 
     public void Dispose()
     {

@@ -37,6 +37,11 @@ public class InAppNotificationData
     public bool DeleteOnInteraction { get; set; }
 
     /// <summary>
+    /// When true, the notification is added to the list without a preview popup.
+    /// </summary>
+    public bool SkipPreview { get; set; }
+
+    /// <summary>
     /// Compares only Id. A null other gives false, because a null Guid? never equals a Guid.
     /// </summary>
     public bool EqualsById(InAppNotificationData other) => other?.Id == Id;
