@@ -156,5 +156,6 @@ public class SettingsDto
     public bool FileSharingDownloadsLocationBannerShown { get; set; }
     public int DefaultConnectionPauseTime { get; set; }
     public bool DedicatedIpUpsellBannerClosed { get; set; }
+    public bool ConnectAfterSnoozeFlag { get; set; }
     public bool ThreatProtectionShowFeatureNotificationBar { get; set; }
 }
