@@ -19,6 +19,6 @@ public class KillSwitchCompatibilityService : IKillSwitchCompatibilityService
     /// </summary>
     public async Task<bool> UserIsAllowedToUse()
     {
-        return await _connectionPermissionChecker.UserMeetsAllCriteriaToConnect(new ConnectionPermissionCheckerParameters());
+        return await _connectionPermissionChecker.IsUserAllowedToConnect(); // the checker's all-criteria check (default parameters)
     }
 }

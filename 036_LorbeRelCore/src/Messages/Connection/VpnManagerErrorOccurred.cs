@@ -46,5 +46,10 @@ namespace LorbeRel.Core.Messages.Connection
         public string Log { get; set; }
 
         public string VpnType { get; }
+
+        /// <summary>
+        /// The error came after the connection had been up (it has a connected duration).
+        /// </summary>
+        public bool WasConnectionEstablished => VpnConnectionDuration > TimeSpan.Zero;
     }
 }

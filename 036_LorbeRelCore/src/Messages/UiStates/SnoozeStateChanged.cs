@@ -20,5 +20,10 @@ namespace LorbeRel.Core.Messages.UiStates
         public bool Retry { get; set; }
 
         public bool Snoozed { get; set; }
+
+        /// <summary>
+        /// The snooze change was aborted; an unsnooze then does not resume auto-connect.
+        /// </summary>
+        public bool IsAborted { get; set; }
     }
 }
