@@ -98,6 +98,8 @@ public class AutoConnector :
 
     public bool AutoConnectingPaused { get; private set; }
 
+    public TimeSpan ReconnectDuration { get; private set; }
+
     public async Task AutoConnectToSetTarget(bool retry = false, bool pause = false)
     {
         var shouldAutoConnect = await _autoConnectResolver.ShouldAutoConnect();

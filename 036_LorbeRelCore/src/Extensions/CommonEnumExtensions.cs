@@ -26,6 +26,12 @@ public static class CommonEnumExtensions
         ?? value.ToString();
 
     /// <summary>
+    /// The member's protocol/technology analytics label, or the member name when it has none.
+    /// </summary>
+    public static string GetProtocolTechnologyAnalyticsDescription(this Enum value) =>
+        GetAttribute<ProtocolTechnologyAnalyticsDescription>(value)?.Description ?? value.ToString();
+
+    /// <summary>
     /// The member's translation key, or the member name when it has none.
     /// </summary>
     public static string GetTranslatedDescription(this Enum value) =>

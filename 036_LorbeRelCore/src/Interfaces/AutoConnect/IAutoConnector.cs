@@ -1,3 +1,4 @@
+using System;
 using System.Threading.Tasks;
 
 namespace LorbeRel.Core.Interfaces.AutoConnect;
@@ -15,4 +16,8 @@ public interface IAutoConnector
     void StopAutoConnecting();
 
     bool IsAutoConnectPeriodicTaskRunning();
+
+    bool AutoConnectingPaused { get; }
+
+    TimeSpan ReconnectDuration { get; }
 }

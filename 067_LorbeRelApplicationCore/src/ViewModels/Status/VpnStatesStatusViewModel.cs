@@ -145,7 +145,7 @@ namespace LorbeRel.Application.Core.ViewModels.Status
                 case VpnState.FindingServer:
                     return FindingServerStatusView();
                 case VpnState.Connected:
-                    return ConnectedStatusView(state);
+                    return await ConnectedStatusView(state);
                 case VpnState.Connecting:
                     return ConnectingStatusView(state);
                 case VpnState.Disconnecting:
@@ -161,7 +161,7 @@ namespace LorbeRel.Application.Core.ViewModels.Status
                     // The feedback branch runs only after a user disconnect on a network that will
                     // not auto-connect, and clears the flag so it happens once per disconnect.
                     if (_connectedStatusViewModel != null && _connectedStatusViewModel.DisconnectPressed
-                        && !_autoConnectResolver.IsNetworkAutoConnectable() && state.State == VpnState.Disconnected)
+                        && !await _autoConnectResolver.IsNetworkAutoConnectable() && state.State == VpnState.Disconnected)
 #pragma warning restore CC1068
                     {
                         _connectedStatusViewModel.DisconnectPressed = false;
@@ -170,7 +170,7 @@ namespace LorbeRel.Application.Core.ViewModels.Status
 
                     // On a trusted Wi-Fi network, a pending user pause is ended here, because the
                     // trusted Wi-Fi box replaces the paused box.
-                    if (_autoConnectResolver.IsNetworkAutoConnectable() && _currentNetwork.IsWifiTrusted())
+                    if (await _autoConnectResolver.IsNetworkAutoConnectable() && await _trustedWifiManager.IsConnectedToTrustedWifi())
                     {
                         if (_connectedStatusViewModel != null && _connectedStatusViewModel.PausePressed)
                         {
@@ -184,12 +184,12 @@ namespace LorbeRel.Application.Core.ViewModels.Status
                     // A box is paused if the user pressed pause, or if auto-connect is paused on a
                     // network that would otherwise auto-connect.
                     if ((_connectedStatusViewModel != null && _connectedStatusViewModel.PausePressed) ||
-                        (_autoConnector.AutoConnectingPaused && _autoConnectResolver.IsNetworkAutoConnectable()))
+                        (_autoConnector.AutoConnectingPaused && await _autoConnectResolver.IsNetworkAutoConnectable()))
                     {
                         return PausedStatusView();
                     }
 
-                    if (!_autoConnectResolver.IsNetworkAutoConnectable())
+                    if (!await _autoConnectResolver.IsNetworkAutoConnectable())
                     {
                         return _disconnectedStatusViewModel;
                     }
@@ -197,13 +197,13 @@ namespace LorbeRel.Application.Core.ViewModels.Status
                     // Left here, the network is auto-connectable and nothing is paused, so the
                     // connected box is shown without server details and marked as auto-connected.
                     return new ConnectedStatusViewModel(_uiVpnConnection, null, _tooltipInformation, _messagingBus,
-                        _eventFacade, _autoConnectResolver, _autoConnectOnUntrustedWifiMessageBoxes, _trustedWifiManager, _featureConfigFacade, isAutoConnectedOverride: true);
+                        _eventFacade, _autoConnectResolver, _autoConnectOnUntrustedWifiMessageBoxes, _trustedWifiManager, _featureConfigFacade, autoConnectEnabled: true);
             }
         }
 
         private ITooltippable FindingServerStatusView()
         {
-            return new ConnectingStatusViewModel(_uiVpnConnection, null, isAutoConnecting: true, _messagingBus,
+            return new ConnectingStatusViewModel(_uiVpnConnection, null, explicitServer: true, _messagingBus,
                 _featureConfigFacade, _autoConnectOnUntrustedWifiMessageBoxes);
         }
 
@@ -211,10 +211,10 @@ namespace LorbeRel.Application.Core.ViewModels.Status
         /// The previous connected box is disposed first, even when the new box is a mesh-network
         /// one; the field then keeps pointing at the disposed object.
         /// </summary>
-        private ITooltippable ConnectedStatusView(UiConnectionState state)
+        private async Task<ITooltippable> ConnectedStatusView(UiConnectionState state)
         {
             _connectedStatusViewModel?.Dispose();
-            bool isAutoConnected = _autoConnectResolver.IsNetworkAutoConnectable();
+            bool isAutoConnected = await _autoConnectResolver.IsNetworkAutoConnectable();
             // Exit nodes get their own box and are not stored in the connected-box field, so pause
             // and disconnect flags are not read from them.
             if (state.ServerDescription.ServerConnectRelatedInfo.IsExitNode)
@@ -227,7 +227,7 @@ namespace LorbeRel.Application.Core.ViewModels.Status
             _connectedStatusViewModel = new ConnectedStatusViewModel(_uiVpnConnection, state.ServerDescription,
                 _tooltipInformation,
                 _messagingBus, _eventFacade, _autoConnectResolver, _autoConnectOnUntrustedWifiMessageBoxes,
-                _trustedWifiManager, _featureConfigFacade, isAutoConnectedOverride: isAutoConnected);
+                _trustedWifiManager, _featureConfigFacade, autoConnectEnabled: isAutoConnected);
             return _connectedStatusViewModel;
         }
 
@@ -240,7 +240,7 @@ namespace LorbeRel.Application.Core.ViewModels.Status
                     _featureConfigFacade, _autoConnectOnUntrustedWifiMessageBoxes);
             }
 
-            return new ConnectingStatusViewModel(_uiVpnConnection, state.ServerDescription, isAutoConnecting: true,
+            return new ConnectingStatusViewModel(_uiVpnConnection, state.ServerDescription, explicitServer: true,
                 _messagingBus, _featureConfigFacade, _autoConnectOnUntrustedWifiMessageBoxes);
         }
 
