@@ -159,7 +159,7 @@ namespace LorbeRel.Application.UIServices.ThreatProtection
                 _log.LogWarning("C++ dll was not able to process the IPC message on time");
 
                 return false;
-            });
+            }, CancellationToken.None);
 
             _log.LogDebug("Is threat protection server ready: [{result}]", isThreatProtectionServerReady);
 
