@@ -246,7 +246,7 @@ public class LeapRecentsViewModel : Screen,
 
         _dedicatedServerRecents = dedicatedServers
             .Take(MaxDedicatedServerConnectionsCount)
-            .Select((x, idx) => RecentItem.FromDedicatedServer(x.MapToServerDescription(), x.Uuid, -100 - idx))
+            .Select((x, idx) => RecentItem.FromDedicatedServer(ServerDescriptionMapper.MapToServerDescription(x), x.Uuid, -100 - idx))
             .ToArray();
     }
 

@@ -197,7 +197,7 @@ namespace LorbeRel.Application.ViewModels.Servers.ServerList
         {
             // This is evaluated on every filter change. For example, typing text with no matches
             // gives Data.Count 0 and FilterState.Empty, while any match gives SearchResult.
-            FilterState = Data.Count > 0 ? FilterState.SearchResult : FilterState.Empty;
+            FilterState = Data.Count > 0 ? FilterState.ResultFound : FilterState.Empty;
             // Clearing the search overrides the result state above. It also puts back the group
             // selected before searching, because the filtered list's indexes no longer apply.
             if (Data.Filter.IsNullOrWhiteSpace() == true)

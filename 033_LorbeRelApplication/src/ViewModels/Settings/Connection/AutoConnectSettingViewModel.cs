@@ -42,6 +42,7 @@ public sealed class AutoConnectSettingViewModel : Screen,
     private readonly ILogger<AutoConnectSettingViewModel> _logger;
 
     private string? _autoConnectText;
+    private bool _autoConnectSettingsBarExpanded;
     private bool _autoConnectAll;
     private bool _autoConnectOnUntrustedWifi;
     private bool _autoConnectOnEthernet;
@@ -67,6 +68,21 @@ public sealed class AutoConnectSettingViewModel : Screen,
 
             _autoConnectText = value;
             NotifyOfPropertyChange(nameof(AutoConnectText));
+        }
+    }
+
+    public bool AutoConnectSettingsBarExpanded
+    {
+        get => _autoConnectSettingsBarExpanded;
+        set
+        {
+            if (_autoConnectSettingsBarExpanded == value)
+            {
+                return;
+            }
+
+            _autoConnectSettingsBarExpanded = value;
+            NotifyOfPropertyChange(nameof(AutoConnectSettingsBarExpanded));
         }
     }
 

@@ -16,7 +16,6 @@ using LorbeRel.Core.Messages.UserJourney.InteractionEvents.Settings;
 using LorbeRel.Core.Models.Analytics;
 using LorbeRel.Core.Models.Notifications.Login;
 using LorbeRel.Core.Models.Notifications.Other;
-using LorbeRel.Shared.Application.EventHandlers;
 using LorbeRel.Resources;
 using LorbeRel.Core.Contracts.Interfaces.Startup;
 using BrareVan.Communication.InProcess;

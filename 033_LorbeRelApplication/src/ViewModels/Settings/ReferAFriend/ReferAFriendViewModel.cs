@@ -252,7 +252,7 @@ public sealed class ReferAFriendViewModel : Screen, IOnUserChange, IOnUserStatus
         var link = GetSocialMediaSharingLink(socialMedia);
         if (link is not null)
         {
-            await _browser.OpenTrustedWebLink(link);
+            await _browser.OpenTrustedUrl(link);
         }
     }
 

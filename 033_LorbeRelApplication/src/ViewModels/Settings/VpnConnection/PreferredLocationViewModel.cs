@@ -397,7 +397,7 @@ namespace LorbeRel.Application.ViewModels.Settings.VpnConnection
                 {
                     await _preferredLocationSettings.SetPreferredLocationQueryAndDisableIsFastestChosenForPreferredLocation(
                         ServerGroup.DedicatedIP,
-                        specificServerId: server.ServerConnectRelatedInfo.Id);
+                        serverId: server.ServerConnectRelatedInfo.Id);
                 }
                 else if (isSaved)
                 {

@@ -54,7 +54,7 @@ public sealed class SearchServerListViewModelHelper : ISearchServerListViewModel
                 // Analytics get the original target so fastest picks stay labelled as such, while
                 // the provider gets the country those picks stand for.
                 var typedTarget = ResolveConnectionTarget(target);
-                var isConnecting = await provider.Connect(typedTarget, parameters.Source, checkIfTargetSupported: true);
+                var isConnecting = await provider.Connect(typedTarget, parameters.Source, isSearch: true);
                 // Search stays open when the provider reports it is not connecting.
                 if (isConnecting)
                 {

@@ -8,4 +8,6 @@ namespace BrareVan.LorbeRel.Infrastructure.UI.Abstractions.Navigation;
 public class NavigationOptions(NavigationUri uri)
 {
     public NavigationUri Uri { get; } = uri;
+
+    public static implicit operator NavigationOptions(NavigationUri uri) => new(uri);
 }
