@@ -1,5 +1,4 @@
 using Caliburn.Micro;
-using BrareVan.FendaTo.BridaLia.Components;
 using LorbeRel.Application.ViewModels.LeapOnboarding.Steps.Models;
 using LorbeRel.Core.Interfaces.Analytics;
 using LorbeRel.Resources;

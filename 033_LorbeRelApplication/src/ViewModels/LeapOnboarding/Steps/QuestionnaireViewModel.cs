@@ -1,6 +1,5 @@
 using Caliburn.Micro;
 using CommunityToolkit.Mvvm.Input;
-using BrareVan.FendaTo.BridaLia.Components;
 using LorbeRel.Core.Enums;
 using LorbeRel.Core.Extensions;
 using LorbeRel.Core.Interfaces.Analytics;

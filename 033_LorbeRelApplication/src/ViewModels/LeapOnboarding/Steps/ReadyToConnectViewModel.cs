@@ -4,7 +4,6 @@ using Microsoft.Extensions.Logging;
 using Microsoft.Extensions.Options;
 using BrareVan.Communication.InProcess;
 using BrareVan.UI.Aurora.Controls.Controls.Icons;
-using BrareVan.FendaTo.BridaLia.Components;
 using LorbeRel.Core.Enums;
 using LorbeRel.Core.Extensions;
 using LorbeRel.Core.Models.Analytics;

@@ -31,7 +31,6 @@ using LorbeRel.Core.Models.Settings;
 using LorbeRel.Core.Models.UiStates;
 using LorbeRel.Resources;
 using LorbeRel.Service.Contracts.Models.Settings;
-using LorbeRel.Service.Contracts.Models.Vpns;
 using LorbeRel.Shared;
 using BrareVan.UI.Aurora.Controls.Controls.Icons;
 using LorbeRel.FeatureConfig;

@@ -28,5 +28,10 @@ public interface ILeapOnboardingStep : INotifyPropertyChanged
 
     Task AfterAllStepsCompleted(CancellationToken ct) => Task.CompletedTask;
 
+    /// <summary>
+    /// The value sent with the step's "next" click; steps without one send none.
+    /// </summary>
+    string? BuildAnalyticsValue() => null;
+
     event EventHandler? NavigateNextRequested;
 }
