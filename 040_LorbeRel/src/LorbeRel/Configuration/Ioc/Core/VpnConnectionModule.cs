@@ -2,6 +2,7 @@ using Autofac;
 using LorbeRel.Application.Core.Services.Notifications.Analytics;
 using LorbeRel.Application.Core.Services.Vpn;
 using LorbeRel.Shared.AutoFac;
+using ConnectAnalyticsHandler = LorbeRel.Application.Services.Notifications.Analytics.Connection.ConnectAnalyticsHandler;
 
 namespace LorbeRel.Configuration.Ioc.Core
 {
