@@ -2,6 +2,7 @@ using Autofac;
 using LorbeRel.Application.Core.ViewModels.InAppNotifications;
 using LorbeRel.Application.Core.ViewModels.Status;
 using LorbeRel.Core.Interfaces.Startup;
+using InAppNotificationDetailsContainerViewModel = LorbeRel.Application.ViewModels.InAppNotifications.InAppNotificationDetailsContainerViewModel;
 using LorbeRel.Shared.AutoFac;
 
 namespace LorbeRel.Configuration.Ioc.UI.ViewModels
