@@ -13,6 +13,6 @@ public class MercatorMapItemLocationRepository : IMapItemLocationRepository
     /// </summary>
     public PointDouble GetPinLocation(Pin pin, MapConfiguration mapConfiguration)
     {
-        return pin.Coordinates.ConvertMercatorToCartesian(mapConfiguration);
+        return CoordinateConverter.ConvertMercatorToCartesian(pin.Coordinates, mapConfiguration);
     }
 }
