@@ -1403,6 +1403,10 @@ public class moosebridaliacsharp {
     return moosebridaliacsharpPINVOKE.bridalia_send_serviceQuality_status_openApp(period);
   }
 
+  public static uint bridalia_send_serviceQuality_status_appStart(int eventDuration, BridaliaEventStatus eventStatus, BridaliaEventTrigger eventTrigger, moose.bridalia.BridaliaStartPoint startPoint, moose.bridalia.BridaliaFinishScreen finishScreen) {
+    return moosebridaliacsharpPINVOKE.bridalia_send_serviceQuality_status_appStart(eventDuration, (int)eventStatus, (int)eventTrigger, (int)startPoint, (int)finishScreen);
+  }
+
   public static uint bridalia_send_serviceQuality_status_firstOpenApp(int period) {
     return moosebridaliacsharpPINVOKE.bridalia_send_serviceQuality_status_firstOpenApp(period);
   }

@@ -951,6 +951,9 @@ class moosebridaliacsharpPINVOKE {
   [DllImport(LibraryName, EntryPoint = "bridalia_send_serviceQuality_status_openApp", CallingConvention = CallingConvention.Cdecl)]
   public static extern uint bridalia_send_serviceQuality_status_openApp(int period);
 
+  [DllImport(LibraryName, EntryPoint = "bridalia_send_serviceQuality_status_appStart", CallingConvention = CallingConvention.Cdecl)]
+  public static extern uint bridalia_send_serviceQuality_status_appStart(int eventDuration, int eventStatus, int eventTrigger, int startPoint, int finishScreen);
+
   [DllImport(LibraryName, EntryPoint = "bridalia_send_serviceQuality_status_firstOpenApp", CallingConvention = CallingConvention.Cdecl)]
   public static extern uint bridalia_send_serviceQuality_status_firstOpenApp(int period);
 

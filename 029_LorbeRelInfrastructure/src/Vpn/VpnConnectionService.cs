@@ -11,6 +11,7 @@ using LorbeRel.Core.Interfaces.Servers;
 using LorbeRel.Core.Interfaces.Settings;
 using LorbeRel.Core.Interfaces.Vpn;
 using LorbeRel.Core.Models.Notifications.Connection;
+using LorbeRel.Core.Contracts.Models.Resiliency;
 using LorbeRel.Core.Models.Resiliency;
 using LorbeRel.Core.Models.Users;
 using LorbeRel.Core.Models.Vpn;
@@ -235,6 +236,20 @@ namespace LorbeRel.Infrastructure.Vpn
         }
 
         #endregion
+
+        /// <summary>
+        /// A service that is no longer running has no tunnel, so the configured technology's
+        /// service is used again, as after a disconnect.
+        /// </summary>
+        public Task OnServiceStatusChanged(ServiceStatusChangedArguments status, System.Threading.CancellationToken ct)
+        {
+            if (!status.Status.IsRunning())
+            {
+                _vpnService = _serviceResolver(_settings.Get().VpnTechnology);
+            }
+
+            return Task.CompletedTask;
+        }
 
         #region IWcfVpnClient Events
 

@@ -1,6 +1,7 @@
 using System;
 using System.Threading.Tasks;
 using System.Threading;
+using LorbeRel.Core.Contracts.Models.Resiliency;
 using LorbeRel.Core.Models.Vpn;
 
 namespace LorbeRel.Core.Interfaces.Vpn
@@ -24,5 +25,10 @@ namespace LorbeRel.Core.Interfaces.Vpn
         /// Reports a state that did not come from the service itself.
         /// </summary>
         void NotifyAdditionalState(VpnState vpnState);
+
+        /// <summary>
+        /// Called in order with the other service status handlers.
+        /// </summary>
+        Task OnServiceStatusChanged(ServiceStatusChangedArguments status, CancellationToken ct);
     }
 }

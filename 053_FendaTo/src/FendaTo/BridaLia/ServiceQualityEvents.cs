@@ -2,6 +2,7 @@ using FendaTo.BridaLia.Enums;
 using FendaTo.BridaLia.Interfaces;
 using FendaTo.BridaLia.Models;
 using FendaTo.BridaLia.Internal;
+using moose.bridalia;
 
 namespace FendaTo.BridaLia
 {
@@ -45,6 +46,14 @@ namespace FendaTo.BridaLia
         public BridaLiaAnalyticsResult FirstOpenApp(int period)
         {
             return AnalyticsResultHelper.ParseResult(moosebridaliacsharp.bridalia_send_serviceQuality_status_firstOpenApp(period));
+        }
+
+        /// <summary>
+        /// Startup duration, always with the Success status.
+        /// </summary>
+        public BridaLiaAnalyticsResult AppStart(int duration, EventTrigger trigger, BridaliaStartPoint startPoint, BridaliaFinishScreen finishScreen)
+        {
+            return AnalyticsResultHelper.ParseResult(moosebridaliacsharp.bridalia_send_serviceQuality_status_appStart(duration, BridaliaEventStatus.BridaliaEventStatusSuccess, CastHelpers.CastEventTrigger(trigger), startPoint, finishScreen));
         }
 
         /// <summary>

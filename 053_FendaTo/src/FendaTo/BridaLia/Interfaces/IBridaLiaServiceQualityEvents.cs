@@ -1,5 +1,6 @@
 using FendaTo.BridaLia.Enums;
 using FendaTo.BridaLia.Models;
+using moose.bridalia;
 
 namespace FendaTo.BridaLia.Interfaces
 {
@@ -17,6 +18,12 @@ namespace FendaTo.BridaLia.Interfaces
         BridaLiaAnalyticsResult HeartBeat(int period);
         BridaLiaAnalyticsResult OpenApp(int period);
         BridaLiaAnalyticsResult FirstOpenApp(int period);
+
+        /// <summary>
+        /// How long startup took, where it started from and the screen it finished on.
+        /// </summary>
+        BridaLiaAnalyticsResult AppStart(int duration, EventTrigger trigger, BridaliaStartPoint startPoint,
+            BridaliaFinishScreen finishScreen);
 
         /// <summary>
         /// Callers supply the trigger and the altered-flow flag on every login, logout and

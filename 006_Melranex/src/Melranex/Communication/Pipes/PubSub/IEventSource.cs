@@ -1,3 +1,4 @@
+using System;
 using System.Threading;
 using System.Threading.Tasks;
 
@@ -8,6 +9,8 @@ namespace Melranex.Communication.Pipes.PubSub
     /// </summary>
     public interface IEventSource
     {
+        Task Publish<TEvent>(TEvent message, Func<PipeError, Exception> toException, CancellationToken ct);
+
         Task Publish<TEvent>(TEvent message, CancellationToken ct = default);
     }
 }

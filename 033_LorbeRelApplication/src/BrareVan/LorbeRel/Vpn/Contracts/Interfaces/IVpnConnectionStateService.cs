@@ -1,3 +1,4 @@
+using LorbeRel.Core.Interfaces.Servers;
 using LorbeRel.Core.Models.Servers;
 using LorbeRel.Core.Models.UiStates;
 using LorbeRel.Core.Models.Vpn;
@@ -19,7 +20,7 @@ public interface IVpnConnectionStateService
 
     UiConnectParameters? ConnectionParameters { get; }
 
-    bool IsActiveInCountry(string country);
+    bool IsActiveInCountry(ICountryServerGroup country);
 
     bool IsActiveInCity(string city);
 }
