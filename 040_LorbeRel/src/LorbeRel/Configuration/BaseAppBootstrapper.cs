@@ -58,6 +58,9 @@ using LorbeRel.Startup.Executors.Startup;
 using LorbeRel.Startup.Exceptions;
 using UnhandledExceptionArgs = LorbeRel.Core.Contracts.Models.Startup.UnhandledExceptionArgs;
 using ToastArgsInitializeStrategy = LorbeRel.Application.Services.ToastNotifications.ToastArgsInitializeStrategy;
+using TrayIconViewModel = LorbeRel.Application.ViewModels.Tray.TrayIconViewModel;
+using RecentsViewModel = LorbeRel.Application.ViewModels.Tray.RecentsViewModel;
+using SidePanelServersViewModel = LorbeRel.Application.ViewModels.SidePanel.SidePanelServersViewModel;
 
 namespace LorbeRel.Configuration
 {

@@ -32,10 +32,10 @@ using LorbeRel.Application.Core.ViewModels.Settings.AutoConnect;
 using LorbeRel.Application.Core.ViewModels.Settings.BreachScanner;
 using LorbeRel.Application.Core.ViewModels.Settings.BreachScanner.BreachScannerTabs;
 using LorbeRel.Application.Core.ViewModels.Settings.CrossSellVpnApplication;
-using LorbeRel.Application.Core.ViewModels.Settings.KillSwitch;
+using LorbeRel.Application.ViewModels.Settings.KillSwitch;
 using LorbeRel.Application.Core.ViewModels.Settings.LocalNetworkBlock;
-using LorbeRel.Application.Core.ViewModels.Settings.Logout;
-using LorbeRel.Application.Core.ViewModels.Settings.MFA;
+using LorbeRel.Application.ViewModels.Settings.Logout;
+using LorbeRel.Application.ViewModels.Settings.MFA;
 using LorbeRel.Application.Core.ViewModels.Settings.ReferAFriend;
 using SplitTunnelingViewModel = LorbeRel.Application.ViewModels.Settings.SplitTunneling.SplitTunnelingViewModel;
 using LorbeRel.Application.Core.ViewModels.Settings.ThreatProtection;
@@ -75,7 +75,7 @@ using LorbeRel.Core.Interfaces.Startup;
 using ISettingsBreadcrumb = LorbeRel.Core.Models.Settings.ISettingsBreadcrumb;
 using LorbeRel.Application.Core.ViewModels.SecurityScore;
 using LorbeRel.Application.Core.ViewModels.SecurityScore.Features;
-using LorbeRel.Application.Core.ViewModels.SecurityScore.Overview;
+using LorbeRel.Application.ViewModels.SecurityScore.Overview;
 using LorbeRel.Application.Core.ViewModels.SecurityScore.Wizard;
 using LorbeRel.Application.Core.ViewModels.Settings.ThreatProtection.BlockableCategoriesSettings;
 using MeshnetMyDevicesListViewModel = LorbeRel.Application.ViewModels.Meshnet.Lists.MeshnetMyDevicesListViewModel;
@@ -90,6 +90,21 @@ using ReferAFriendViewModel = LorbeRel.Application.ViewModels.Settings.ReferAFri
 using InternetKillSwitchSettingsViewModel = LorbeRel.Application.ViewModels.Settings.KillSwitch.InternetKillSwitchSettingsViewModel;
 using AutoConnectSettingViewModel = LorbeRel.Application.ViewModels.Settings.Connection.AutoConnectSettingViewModel;
 using MeshnetExternalDevicesListViewModel = LorbeRel.Application.ViewModels.Meshnet.Lists.MeshnetExternalDevicesListViewModel;
+using LorbeRel.Application.ViewModels.Shell;
+using LorbeRel.Application.ViewModels.Map;
+using LorbeRel.Application.ViewModels.Search;
+using LorbeRel.Application.ViewModels.SidePanel;
+using LorbeRel.Application.ViewModels.Tray;
+using LorbeRel.Application.ViewModels.InAppNotifications;
+using SecurityScoreWizardConductorViewModel = LorbeRel.Application.ViewModels.SecurityScore.Wizard.SecurityScoreWizardConductorViewModel;
+using KillSwitchWizardViewModel = LorbeRel.Application.ViewModels.SecurityScore.Wizard.KillSwitchWizardViewModel;
+using VpnConnectionViewModel = LorbeRel.Application.ViewModels.SecurityScore.Features.VpnConnectionViewModel;
+using BugReportViewModel = LorbeRel.Application.ViewModels.UserFeedback.Form.Modal.BugReportViewModel;
+using BreachScannerViewModel = LorbeRel.Application.ViewModels.BreachScanner.BreachScannerViewModel;
+using BreachScannerTabViewModel = LorbeRel.Application.Core.ViewModels.BreachScanner.BreachScannerTabViewModel;
+using SettingsViewModel = LorbeRel.Application.ViewModels.Settings.SettingsViewModel;
+using MeshnetViewModel = LorbeRel.Application.ViewModels.DashboardOld.Meshnet.MeshnetViewModel;
+using MeshnetTabContainerViewModel = LorbeRel.Application.ViewModels.Meshnet.MeshnetTabContainerViewModel;
 
 namespace LorbeRel.Configuration.Ioc
 {
@@ -272,7 +287,7 @@ namespace LorbeRel.Configuration.Ioc
             // Types added as ISecurityFeatureViewModel or IWizardPageViewModel join sets of that
             // interface. A consumer of the whole set gets every member registered here.
             builder.Singletons()
-                .Add<LorbeRel.Application.Core.ViewModels.ThreatProtection.ThreatProtectionContainerViewModel, IMainScreenTab>(null, false, true, false)
+                .Add<LorbeRel.Application.ViewModels.ThreatProtection.StartScreen.ThreatProtectionContainerViewModel, IMainScreenTab>(null, false, true, false)
                 .Add<ThreatProtectionConductorViewModel>()
                 .Add<ThreatProtectionViewModel>()
                 .Add<ThreatProtectionOnboardingViewModel>()
