@@ -94,4 +94,49 @@ public class ServerStore : IServerStore
         var server = serversOrdered.FirstOrDefault();
         return server?.MetaData.CityName;
     }
+
+    /// <summary>
+    /// Non-country groups give an empty array; a missing CountryId becomes 0.
+    /// </summary>
+    public async Task<ServerDescription[]> GetDedicatedIpServersForCountry(IServerGroup country)
+    {
+        return country is not ICountryServerGroup
+            ? System.Array.Empty<ServerDescription>()
+            : await _serverPicker.CachedServersOrdered(new VpnServerQueryBuilder()
+                .OfServerGroup(ServerGroup.Dedicated).InCountry(country.Query().CountryId.GetValueOrDefault())
+                .Build());
+    }
+
+    public async Task<IServerGroup[]> GetCountriesForCategoryServerGroup(IServerGroup categoryServerGroup)
+    {
+        return categoryServerGroup is not ICategoryServerGroup
+            ? System.Array.Empty<IServerGroup>()
+            : await categoryServerGroup.Groups();
+    }
+
+    /// <summary>
+    /// Only Country and CategoryCountry expose cities; any other group yields empty rather than null.
+    /// </summary>
+    public async Task<IServerGroup[]> GetCitiesForCountryServerGroup(IServerGroup countryServerGroup)
+    {
+        if (countryServerGroup is not ICountryServerGroup)
+        {
+            return System.Array.Empty<IServerGroup>();
+        }
+
+        IServerGroup[]? group = null;
+
+        if (countryServerGroup is Country country)
+        {
+            group = await country.Groups();
+        }
+
+        if (countryServerGroup is CategoryCountry categoryCountry)
+        {
+            // A category country reads cities from its inner country.
+            group = await categoryCountry.Country.Groups();
+        }
+
+        return group ?? System.Array.Empty<IServerGroup>();
+    }
 }

@@ -27,5 +27,11 @@ namespace LorbeRel.Core.Interfaces.Servers
         Task<string> GetCountryCode(int countryId);
 
         Task<string> GetCityName(ServerGroup serverGroup, int cityId);
+
+        Task<ServerDescription[]> GetDedicatedIpServersForCountry(IServerGroup country);
+
+        Task<IServerGroup[]> GetCountriesForCategoryServerGroup(IServerGroup categoryServerGroup);
+
+        Task<IServerGroup[]> GetCitiesForCountryServerGroup(IServerGroup countryServerGroup);
     }
 }
