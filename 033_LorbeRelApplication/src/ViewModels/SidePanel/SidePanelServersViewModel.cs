@@ -623,10 +623,10 @@ namespace LorbeRel.Application.ViewModels.SidePanel
             // Create VMs
             var newItems = groups
                 .Select(g => new CountryViewModel(
-                    countryGroup: g,
+                    country: g,
                     eventFacade: _eventFacade,
                     vpnConnectionController: _vpnConnectionController,
-                    descriptor: new SidePanelGroupDescriptor(TranslationKeys.ServersTitleCountries, _translationProvider),
+                    groupId: new SidePanelGroupDescriptor(TranslationKeys.ServersTitleCountries, _translationProvider),
                     dispatcher: _dispatcher,
                     translationProvider: _translationProvider))
                 .OrderBy(e => e.Name)
@@ -644,11 +644,11 @@ namespace LorbeRel.Application.ViewModels.SidePanel
             var newItems = groups
                 .Select(g =>
                     new CategoryViewModel(
-                        categoryGroup: g,
+                        category: g,
                         eventFacade: _eventFacade,
-                        vpnConnectionController: _vpnConnectionController,
-                        descriptor: new SidePanelGroupDescriptor(TranslationKeys.ServersTitleCategories, _translationProvider),
-                        type: g.Query().ServerGroup,
+                        groupStates: _vpnConnectionController,
+                        group: new SidePanelGroupDescriptor(TranslationKeys.ServersTitleCategories, _translationProvider),
+                        serverGroup: g.Query().ServerGroup,
                         translationProvider: _translationProvider,
                         userDedicatedIpProvider: _userDedicatedIpProvider,
                         dispatcher: _dispatcher))
