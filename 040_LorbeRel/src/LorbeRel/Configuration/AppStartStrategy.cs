@@ -80,7 +80,6 @@ namespace LorbeRel.Configuration
 
             await AuthenticateFromStorage();
 
-            // Awaited, so the auto-connect handler below is only set up once this call returns.
             await _servicePreferencesHandler.OnAfterStartup();
         }
 
