@@ -274,4 +274,9 @@ public static class FeatureConfigConsts
     // Feature keys the notification center subscribes topics by.
     public const string FeatureConfigMfaEnabled = MFAEnabled;
     public const string FeatureConfigRalreRaInstallEnabled = "RalreRaInstallEnabled";
+
+    /// <summary>
+    /// Shows the main screen with the menu bar of tabs instead of the map
+    /// </summary>
+    public const string MenuBarEnabled = "MenuBarEnabled";
 }

@@ -93,4 +93,21 @@ public static class Consts
     public static readonly TimeSpan ExpiredCreditCardCheckInterval = TimeSpan.FromHours(24);
     public static readonly TimeSpan ApiRequestDefaultTimeout = TimeSpan.FromSeconds(30);
     public static readonly TimeSpan DownloadRequestDefaultTimeout = TimeSpan.FromMinutes(5);
+
+    // Keys of a toast's arguments: the presenters write them and the toast listeners read them.
+    public const string DeeplinkOpenDeeplink = "openDeeplink";
+    public const string DeeplinkActionOpenUrl = "openUrl";
+    public const string DeeplinkActionOpenTrustedUrl = "openTrustedUrl";
+    public const string DeeplinkExecuteInApp = "executeInApp";
+    public const string ActionPublishUiThreadMessage = "publishUiThreadMessage";
+    public const string ActionPublishBackendThreadMessage = "publishBackendThreadMessage";
+    /// <summary>The protocol the toast activator registers; a toast's arguments start with it and ':'.</summary>
+    public const string NotificationCenterProtocolAction = "lorberel-notification";
+    public const string OrderPageDefaultURL = "https://account.example/plans/";
+    public const string MeshnetAddDeviceSidePanelItemId = "MeshnetAddDevice";
+    public const string MeshnetSidePanelWindowsItemId = "MeshnetWindowsDevice";
+    public const string MeshnetSidePanelMacItemId = "MeshnetMacDevice";
+    public const string MeshnetSidePanelLinuxItemId = "MeshnetLinuxDevice";
+    public const string Ip4RegexPattern = @"^((25[0-5]|2[0-4]\d|1\d\d|[1-9]?\d)\.){3}(25[0-5]|2[0-4]\d|1\d\d|[1-9]?\d)$";
+    public static readonly TimeSpan MainTabsAvailabilityRecheckPeriod = TimeSpan.FromMinutes(1);
 }
