@@ -8,6 +8,7 @@ using LorbeRel.Application.UIServices.Navigation.Resolver;
 using LorbeRel.Application.UIServices.Navigation.ViewModel;
 using LorbeRel.Shared.Extensions.Autofac;
 using LorbeRel.Core.Enums;
+using DialogService = LorbeRel.Application.UIServices.Navigation.Dialog.DialogService;
 
 namespace LorbeRel.Application.Configuration;
 
@@ -20,11 +21,11 @@ public class NavigationServicesModule : Module
         builder.Singletons()
             .Add<HistoryRepository, IHistoryRepository>()
             .Add<BreadcrumbHistoryManager, IHistoryManager>()
-            .Add<NavigationService, INavigationService>(externallyOwned: false, singleInstance: true)
+            .Add<NavigationService, INavigationService>(asImplementedInterfaces: true, externallyOwned: false, singleInstance: true)
             .Add<ViewModelDisposer, IViewModelDisposer>()
             .Add<ViewModelResolver, IViewModelResolver>()
             .Add<ViewModelTypeResolver, IViewModelTypeResolver>()
-            .Add<DialogService>(singleInstance: true)
+            .Add<DialogService>(asImplementedInterfaces: true, singleInstance: true)
             .Add<CustomDialogService>(singleInstance: true)
             .Add<ViewModelInstanceCreator, IViewModelInstanceCreator>();
     }

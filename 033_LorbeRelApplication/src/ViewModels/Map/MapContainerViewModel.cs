@@ -26,7 +26,7 @@ namespace LorbeRel.Application.ViewModels.Map;
 /// <summary>
 /// Map tab host: swaps its icon with VPN connection state and forwards zoom actions to the map.
 /// </summary>
-public class MapContainerViewModel : Screen, IEventHandler<VpnConnectionStateChanged>
+public class MapContainerViewModel : Screen, IEventHandler<VpnConnectionStateChanged>, LorbeRel.Application.Core.ViewModels.Shell.IMainScreenTab
 {
     private readonly IEventFacade _eventFacade;
     private readonly IOptionsMonitor<LorbeRelFeatureConfig> _featureConfig;
@@ -41,6 +41,8 @@ public class MapContainerViewModel : Screen, IEventHandler<VpnConnectionStateCha
     #region Public properties
 
     public bool IsFooter => false;
+
+    public bool IsButton => false;
 
     public string AutomationId
     {

@@ -44,6 +44,7 @@ public class
     IUiEventHandler<OpenSettings>,
     IEventHandler<SetDefaultTabRequest>,
     IAlwaysActivateWith<TabActivationArgs>,
+    IMainScreen<Screen>,
     IEventHandler<DisplayDashboard>,
     IUiEventHandler<NavigationRequested>
 {
@@ -108,6 +109,8 @@ public class
         await _eventFacade.PublishAsync(new FocusApp(), ct);
         await base.ActivateItemAsync(item, ct);
     }
+
+    public Screen Instance() => this;
 
     public async Task OnActivateWith(TabActivationArgs args)
     {

@@ -18,7 +18,8 @@ namespace LorbeRel.Application.ViewModels.Tray;
 /// </summary>
 public class TrayIconViewModel
     : Screen,
-        IEventHandler<VpnConnectionStateChanged>
+        IEventHandler<VpnConnectionStateChanged>,
+        LorbeRel.Core.Interfaces.ToastNotifications.INotificationManager
 {
     private readonly IEventFacade _eventFacade;
     private readonly IStayConnectedToVpnManager _stayConnectedToVpnManager;
@@ -53,6 +54,32 @@ public class TrayIconViewModel
             NotifyOfPropertyChange(nameof(VpnState));
         }
     }
+
+    /// <summary>
+    /// Raised to show a notification as a tray balloon; the tray icon view shows it.
+    /// </summary>
+    public event System.EventHandler<LorbeRel.Core.Models.Tray.TrayNotificationEventArgs>? TrayNotificationRequested;
+
+    private string? _lastNotificationMessageId;
+
+    /// <summary>
+    /// The tray fallback for notifications that cannot be shown as toasts; only the last one is
+    /// kept as active.
+    /// </summary>
+    public void ShowNotification(
+        LorbeRel.Core.Models.ToastNotifications.Notifications.Notification notification,
+        int dispatcherPriority = 0,
+        LorbeRel.Core.Models.NotificationCenter.Contracts.InAppNotificationEventType? notificationType = LorbeRel.Core.Models.NotificationCenter.Contracts.InAppNotificationEventType.Unknown)
+    {
+        _lastNotificationMessageId = notification.MessageId;
+        TrayNotificationRequested?.Invoke(this, new LorbeRel.Core.Models.Tray.TrayNotificationEventArgs(notification));
+    }
+
+    /// <summary>
+    /// Gives at most the last balloon's id, whatever the group.
+    /// </summary>
+    public System.Collections.Generic.IEnumerable<string> GetActiveNotificationIds(string groupId)
+        => string.IsNullOrEmpty(_lastNotificationMessageId) ? [] : [_lastNotificationMessageId];
 
     public Task Handle(VpnConnectionStateChanged notification, CancellationToken cancellationToken)
     {

@@ -10,9 +10,20 @@ namespace LorbeRel.Core.Models.Updates
         /// </summary>
         public int InstallAction { get; }
 
+        /// <summary>
+        /// Path of the downloaded installer; empty when the sender gave none.
+        /// </summary>
+        public string UpdateFilePath { get; }
+
         public UpdateDownloaded(int installAction)
+            : this(installAction, string.Empty)
+        {
+        }
+
+        public UpdateDownloaded(int installAction, string updateFilePath)
         {
             InstallAction = installAction;
+            UpdateFilePath = updateFilePath;
         }
     }
 }

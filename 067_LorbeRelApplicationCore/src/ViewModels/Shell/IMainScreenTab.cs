@@ -24,6 +24,11 @@ public interface IMainScreenTab : IActivate, IDeactivate
     Dock Docking { get; }
 
     /// <summary>
+    /// True for a tab shown in the navigation menu's footer instead of its main list.
+    /// </summary>
+    bool IsFooter => false;
+
+    /// <summary>
     /// True when the tab acts as a button instead of opening content.
     /// </summary>
     bool IsButton { get; }

@@ -39,7 +39,6 @@ using LorbeRel.Application.ViewModels.Settings.MFA;
 using LorbeRel.Application.Core.ViewModels.Settings.ReferAFriend;
 using SplitTunnelingViewModel = LorbeRel.Application.ViewModels.Settings.SplitTunneling.SplitTunnelingViewModel;
 using LorbeRel.Application.Core.ViewModels.Settings.ThreatProtection;
-using LorbeRel.Application.Core.ViewModels.Settings.ThreatProtection.ActivityList;
 using LorbeRel.Application.Core.ViewModels.Settings.ThreatProtection.Controls;
 using LorbeRel.Application.Core.ViewModels.Settings.ThreatProtection.Pages;
 using LorbeRel.Application.Core.ViewModels.Shell;
@@ -105,6 +104,17 @@ using BreachScannerTabViewModel = LorbeRel.Application.Core.ViewModels.BreachSca
 using SettingsViewModel = LorbeRel.Application.ViewModels.Settings.SettingsViewModel;
 using MeshnetViewModel = LorbeRel.Application.ViewModels.DashboardOld.Meshnet.MeshnetViewModel;
 using MeshnetTabContainerViewModel = LorbeRel.Application.ViewModels.Meshnet.MeshnetTabContainerViewModel;
+using FeedbackModalViewModel = LorbeRel.Application.ViewModels.BugReport.BugReportContainerViewModel;
+using SidePanelConnectToFastestViewModel = LorbeRel.Application.ViewModels.SidePanel.Connection.QuickConnectViewModel;
+using AdvancedSettingsViewModel = LorbeRel.Application.ViewModels.Settings.Connection.ConnectionSettingsViewModel;
+using ISettingsTab = LorbeRel.Application.ViewModels.Settings.ISettingsTab;
+using ThreatProtectionConductorViewModel = LorbeRel.Application.ViewModels.ThreatProtection.StartScreen.ThreatProtectionStartScreenViewModel;
+using ThreatProtectionViewModel = LorbeRel.Application.ViewModels.ThreatProtection.Cards.ThreatProtectionCardsViewModel;
+using WebActivityViewModel = LorbeRel.Application.ViewModels.ThreatProtection.Features.Web.ThreatProtectionWebScreenViewModel;
+using FileActivityViewModel = LorbeRel.Application.ViewModels.ThreatProtection.Features.Files.ThreatProtectionFilesScreenViewModel;
+using TrustedWifiBoxViewModel = LorbeRel.Application.ViewModels.Settings.Connection.TrustedWifiViewModel;
+using MeshnetAcceptInviteModalContainerViewModel = LorbeRel.Application.ViewModels.Meshnet.InviteModals.AcceptInviteModal.MeshnetAcceptInviteModalViewModel;
+using MeshnetTrafficRoutingListViewModel = LorbeRel.Application.ViewModels.Meshnet.Lists.TrafficRouting.MeshnetMyTrafficRoutingListViewModel;
 
 namespace LorbeRel.Configuration.Ioc
 {
@@ -252,7 +262,7 @@ namespace LorbeRel.Configuration.Ioc
             builder.RegisterType<MyAccountViewModel>().AsSelf().As<IListenUserChanged>().As<ITabScreen>().SingleInstance();
             
             builder.Singletons()
-                .Add<AdvancedSettingsViewModel, ITabScreen>(null, false, true, false)
+                .Add<AdvancedSettingsViewModel, ISettingsTab>(null, false, true, false)
                 .Add<CustomDnsSettingViewModel>()
                 .Add<KillSwitchSettingsViewModel>();
             
@@ -269,8 +279,8 @@ namespace LorbeRel.Configuration.Ioc
                 .Add<OtherAppsSettingsViewModel, ISettingsBreadcrumb>(null, false, true, false)
                 .Add<QrCodeViewModel>()
                 .Add<CrossSellVpnApplicationViewModel>()
-                .Add<SplitTunnelingViewModel, ISettingsBreadcrumb>(null, false, true, false)
-                .Add<ReferAFriendViewModel, ISettingsBreadcrumb, IOnUserChange>(null, false, true, false)
+                .Add<SplitTunnelingViewModel>(null, false, true, false)
+                .Add<ReferAFriendViewModel, IOnUserChange>(null, false, true, false)
                 .Add<KillSwitchSettingsContainerViewModel, ISettingsBreadcrumb>(null, false, true, false);
             
             // Transient on purpose, unlike the settings pages around it. Every resolve gets a
@@ -293,7 +303,6 @@ namespace LorbeRel.Configuration.Ioc
                 .Add<ThreatProtectionOnboardingViewModel>()
                 .Add<DisclaimerScreenViewModel>()
                 .Add<DeprecatedScreenViewModel>()
-                .Add<ThreatProtectionActivityListViewModel>()
                 .Add<WebActivityViewModel>()
                 .Add<FileActivityViewModel>()
                 .Add<DisclaimerViewModel>()
@@ -304,12 +313,10 @@ namespace LorbeRel.Configuration.Ioc
                 .Add<VpnConnectionViewModel, ISecurityFeatureViewModel>(null, false, true, false)
                 .Add<MFAFeatureViewModel, ISecurityFeatureViewModel>(null, false, true, false)
                 .Add<ThreatProtectionScoreViewModel, ISecurityFeatureViewModel>(null, false, true, false)
-                .Add<AutoConnectViewModel, ISecurityFeatureViewModel>(null, false, true, false)
                 .Add<VpnConnectionWizardViewModel, IWizardPageViewModel>(null, false, true, false)
                 .Add<ThreatProtectionWizardViewModel, IWizardPageViewModel>(null, false, true, false)
                 .Add<MFAWizardViewModel, IWizardPageViewModel>(null, false, true, false)
                 .Add<KillSwitchWizardViewModel, IWizardPageViewModel>(null, false, true, false)
-                .Add<AutoConnectWizardViewModel, IWizardPageViewModel>(null, false, true, false)
                 .Add<InternetKillSwitchViewModel, ISecurityFeatureViewModel>(null, false, true, false)
                 .Add<DarkWebMonitorViewModel, ISecurityFeatureViewModel>(null, false, true, false)
                 .Add<DarkWebMonitorWizardViewModel, IWizardPageViewModel>(null, false, true, false);
@@ -325,32 +332,16 @@ namespace LorbeRel.Configuration.Ioc
             // The TrustedWifiBoxViewModel passed in is the singleton registered above, so it is
             // shared with whatever else resolves it.
             builder.Register(i => new AutoConnectSettingViewModel(
-                    new CompositeAutoConnectServersGroup(
-                        i.ResolveNamed<Current<ICategoriesServerGroups>>("CurrentCategories"),
-                        i.ResolveNamed<Current<ICountriesServerGroups>>("CurrentCountries")),
-                    i.Resolve<IAutoConnector>(),
-                    i.Resolve<IAppSettingsManager>(),
-                    i.Resolve<IMessagingBus>(),
-                    i.Resolve<IMessageBoxService>(),
-                    i.Resolve<TrustedWifiBoxViewModel>(),
-                    i.Resolve<IUiVpnConnection>(),
-                    i.Resolve<CurrentUser>(),
-                    i.Resolve<IProtocolSetter>(),
-                    i.Resolve<IRemoteConfigSettingsManager>(),
-                    i.Resolve<IReconnectionManager>(),
-                    i.Resolve<IMeshnetStateController>(),
-                    i.Resolve<IThreatProtectionAnalytics>(),
-                    i.Resolve<IThreatProtectionInitiator>()))
+                    i.Resolve<LorbeRel.Core.Interfaces.AutoConnect.IAutoConnectSettingManager>(),
+                    i.Resolve<Microsoft.Extensions.Logging.ILogger<AutoConnectSettingViewModel>>()))
                 .AsSelf()
-                .As<ITabScreen>()
-                .As<IListenUserChanged>()
                 .SingleInstance();
         }
         
         private void RegisterBreachScannerViewModels(ContainerBuilder builder)
         {
             builder.Singletons()
-                .Add<BreachScannerViewModel, ITabScreen>(null, false, true, false)
+                .Add<BreachScannerViewModel>(null, false, true, false)
                 .Add<BreachScannerTabViewModel>()
                 .Add<LeaksViewModel>()
                 .Add<ClearedBreachesViewModel>();
@@ -385,7 +376,7 @@ namespace LorbeRel.Configuration.Ioc
                             cxt.Resolve<TrayIconViewModel>().ShowNotification(notification);
                         };
 
-                        return actionNotificationManager;
+                        return (INotificationManager)actionNotificationManager;
                     }
 
                     // Here the tray icon view model itself acts as the INotificationManager. It is
@@ -393,10 +384,6 @@ namespace LorbeRel.Configuration.Ioc
                     return ctx.Resolve<TrayIconViewModel>();
                 })
                 .SingleInstance();
-
-            // Custom notifications always go to the tray icon, whatever the toast support of the
-            // machine.
-            builder.Register<ICustomNotificationManager>(ctx => ctx.Resolve<TrayIconViewModel>()).SingleInstance();
 
             builder.Singletons()
                 .Add<ThreatProtectionTrayViewModel>()
@@ -419,7 +406,7 @@ namespace LorbeRel.Configuration.Ioc
         private void RegisterAuthViewModels(ContainerBuilder builder)
         {
             builder.Singletons()
-                .Add<LoginViewModel, IOnUserChange>(null, false, true, false)
+                .Add<LoginViewModel>(null, false, true, false)
                 .Add<LoadingViewModel>();
         }
         
@@ -447,14 +434,6 @@ namespace LorbeRel.Configuration.Ioc
             // Constructed by hand, so constructor changes must be mirrored here.
             // MobileAppsPromoViewModel is registered after this line, which is fine: Autofac looks
             // it up only when this lambda runs, not at registration.
-            builder.Register(@in => new SidePanelPromoConductorViewModel(
-                    @in.Resolve<IAnalyticsClient>(),
-                    @in.Resolve<MobileAppsPromoViewModel>()))
-                .AsSelf()
-                .As<IListenUserChanged>()
-                .SingleInstance();
-
-            builder.RegisterType<MobileAppsPromoViewModel>().AsSelf().SingleInstance();
         }
 
         private void RegisterPageResolvers(ContainerBuilder builder)
@@ -474,9 +453,6 @@ namespace LorbeRel.Configuration.Ioc
         private void RegisterMeshnetViewModels(ContainerBuilder builder)
         {
             builder.Singletons()
-                .Add<MeshnetPopupHandler, IMeshnetPopupHandler>(null, false, false, true)
-                .Add<MeshnetMainWindowContainerViewModel, IMainScreenTab>(null, false, true, false)
-                .Add<MeshnetBreadCrumbsViewModel>()
                 .Add<MeshnetViewModel>()
                 .Add<MeshnetOnboardingWelcomeScreenViewModel>()
                 .Add<MeshnetOnboardingScreenContainerViewModel>()
@@ -484,7 +460,6 @@ namespace LorbeRel.Configuration.Ioc
                 .Add<MeshnetTabContainerViewModel>()
                 .Add<MeshnetMyDevicesListViewModel>()
                 .Add<MeshnetExternalDevicesListViewModel>()
-                .Add<MeshnetInvitationsListViewModel>()
                 .Add<MeshnetAcceptInviteModalContainerViewModel>()
                 .Add<MeshnetTrafficRoutingListViewModel>();
         }

@@ -1,0 +1,37 @@
+using System;
+using System.Collections.Concurrent;
+using System.Linq;
+using Caliburn.Micro;
+
+namespace LorbeRel.Application.UIServices.Navigation.Resolver;
+
+/// <summary>
+/// Maps a view name (the view model's class name, as NavigationServiceExtensions passes it) to the
+/// Caliburn screen type of that name in this assembly. Lookups are cached.
+/// </summary>
+internal class ViewModelTypeResolver : IViewModelTypeResolver
+{
+    private readonly ConcurrentDictionary<string, Type> _cache = new(StringComparer.Ordinal);
+
+    public Type GetType(string name)
+    {
+        if (string.IsNullOrWhiteSpace(name))
+        {
+            throw new ArgumentException("A view name is required", nameof(name));
+        }
+
+        return _cache.GetOrAdd(name, Find);
+    }
+
+    private static Type Find(string name)
+    {
+        var screens = typeof(ViewModelTypeResolver).Assembly
+            .GetTypes()
+            .Where(t => t is { IsClass: true, IsAbstract: false } && typeof(Screen).IsAssignableFrom(t));
+
+        // The full name may be given as well as the short class name.
+        return screens.FirstOrDefault(t => t.FullName == name)
+            ?? screens.FirstOrDefault(t => t.Name == name)
+            ?? throw new InvalidOperationException($"No view model is named \"{name}\"");
+    }
+}
