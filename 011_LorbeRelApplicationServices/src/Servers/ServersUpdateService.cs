@@ -97,7 +97,7 @@ public class ServersUpdateService
             _apiRequestCts = new CancellationTokenSource();
             // A missing or non-positive active server id skips the status request.
             if (activeServerId is > 0 && (await _apiServers.GetServerStatus(activeServerId.Value, _apiRequestCts.Token))
-                    .Status != BrareVan.LorbeRel.Connection.ServerListPayload.Status.Online)
+                    .Status != LorbeRel.Core.Models.Servers.Contracts.Status.Online)
             {
                 await _eventFacade.PublishAsync(new ReconnectRequiredNotification(), _apiRequestCts.Token);
             }

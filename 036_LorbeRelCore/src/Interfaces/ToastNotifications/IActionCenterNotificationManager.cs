@@ -15,7 +15,7 @@ public interface IActionCenterNotificationManager
     [Obsolete("Use Task ShowNotificationAsync instead")]
     void ShowNotification(Notification notification, int dispatcherPriority);
 
-    Task ShowNotificationAsync(Notification notification, int priority);
+    Task ShowNotificationAsync(Notification notification, int priority = (int)LorbeRel.Core.Common.DispatcherPriority.Normal);
 
     /// <summary>
     /// Removal needs both the message id and its group.
