@@ -18,6 +18,16 @@ public static class HashingString
         return GetHash(sha1Hash, value);
     }
 
+    /// <summary>
+    /// Lowercase hex of the SHA-256 digest, 64 characters.
+    /// </summary>
+    public static string GetHashSha256(string value)
+    {
+        using var sha256Hash = SHA256.Create();
+
+        return GetHash(sha256Hash, value);
+    }
+
     private static string GetHash(HashAlgorithm hashAlgorithm, string input)
     {
         // Convert the input string to a byte array and compute the hash

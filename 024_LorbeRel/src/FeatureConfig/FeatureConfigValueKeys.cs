@@ -6,5 +6,6 @@ namespace LorbeRel.FeatureConfig;
 public enum FeatureConfigValueKeys
 {
     DnsFailuresEnabled,
-    OnboardingPromotionalEnabled
+    OnboardingPromotionalEnabled,
+    OnboardingFeaturesToShow
 }

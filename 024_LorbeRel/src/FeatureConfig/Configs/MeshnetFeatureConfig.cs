@@ -56,4 +56,12 @@ public class MeshnetFeatureConfig : FeatureConfigBase, IMeshnetFeatureConfig
     {
         return await IsEnabled(LorbeRel.Core.Common.FeatureConfigConsts.MeshnetIsUsingIpcCommChannel, ct, false);
     }
+
+    /// <summary>
+    /// Off unless the remote value turns it on.
+    /// </summary>
+    public async Task<bool> IsMeshnetInOnboarding(CancellationToken ct = default)
+    {
+        return await IsEnabled("MeshnetInOnboarding", ct, false);
+    }
 }

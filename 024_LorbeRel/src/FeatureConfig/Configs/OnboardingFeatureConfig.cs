@@ -18,5 +18,17 @@ namespace LorbeRel.FeatureConfig.Configs
         {
             return await IsEnabled(nameof(FeatureConfigValueKeys.OnboardingPromotionalEnabled), ct, false);
         }
+
+        /// <summary>
+        /// A comma-separated list; without a remote value every feature that has a page is shown,
+        /// VPN first. Entries are trimmed and lower-cased to match the OnboardingFeature values.
+        /// </summary>
+        public async Task<string[]> FeaturesToShow(CancellationToken ct = default)
+        {
+            var value = await GetStringValue(nameof(FeatureConfigValueKeys.OnboardingFeaturesToShow), ct,
+                "vpn,threatprotection,meshnet,darkwebmonitor");
+
+            return value.ToLowerInvariant().Split(',', System.StringSplitOptions.RemoveEmptyEntries | System.StringSplitOptions.TrimEntries);
+        }
     }
 }

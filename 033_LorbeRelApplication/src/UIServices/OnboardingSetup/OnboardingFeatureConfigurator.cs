@@ -31,7 +31,7 @@ namespace LorbeRel.Application.UIServices.OnboardingSetup
         {
             _config = config;
             // Injected pages and zone items are merged once; Union drops duplicate instances.
-            _pages = pages.Union(onboardingZoneItems.Items).ToArray();
+            _pages = pages.Union(onboardingZoneItems.OnboardingSteps.OfType<IOnboardingPage>()).ToArray();
             _currentUser = currentUser;
         }
 

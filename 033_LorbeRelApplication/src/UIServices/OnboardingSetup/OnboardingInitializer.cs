@@ -41,14 +41,14 @@ namespace LorbeRel.Application.UIServices.OnboardingSetup
             // The new onboarding is checked first, so it wins when both versions qualify.
             if (await _onboardingVisibilityConfigurator.ShouldShowNewOnboarding())
             {
-                await _navigationService.NavigateTo(nameof(ViewModels.OnboardingConductor.OnboardingConductorViewModel));
+                await _navigationService.NavigateTo(nameof(ViewModels.OnboardingV2.OnboardingConductorViewModel));
 
                 return true;
             }
 
             if (_onboardingVisibilityConfigurator.ShouldShowOldOnboarding())
             {
-                await _navigationService.NavigateTo(nameof(ViewModels.ExpressOnboarding.ExpressOnboardingViewModel));
+                await _navigationService.NavigateTo(nameof(ViewModels.Onboarding.ExpressOnboardingViewModel));
 
                 return true;
             }

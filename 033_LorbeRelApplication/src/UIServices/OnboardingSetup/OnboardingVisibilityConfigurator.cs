@@ -1,5 +1,7 @@
 using BrareVan.LorbeRel.Security.Contracts.Models.Users;
 using BrareVan.LorbeRel.Security.Contracts.Models.Users.Contracts;
+using System.Threading.Tasks;
+using LorbeRel.Application.Services.OnboardingV2;
 using LorbeRel.Core.Interfaces.Affiliates;
 using LorbeRel.Core.Interfaces.Onboarding;
 using LorbeRel.Core.Interfaces.Settings;
@@ -16,13 +18,16 @@ public class OnboardingVisibilityConfigurator : IOnboardingVisibilityConfigurato
     private readonly ICurrentUser _currentUser;
     private readonly IAffiliatesRepository _affiliatesRepository;
     private readonly IUserOnboardingStateProvider _userOnboardingStateProvider;
+    private readonly IOnboardingAbTestingManager _onboardingAbTestingManager;
 
     public OnboardingVisibilityConfigurator(
         IAppSettingsManager settings,
         ICurrentUser currentUser,
         IAffiliatesRepository affiliatesRepository,
-        IUserOnboardingStateProvider userOnboardingStateProvider)
+        IUserOnboardingStateProvider userOnboardingStateProvider,
+        IOnboardingAbTestingManager onboardingAbTestingManager)
     {
+        _onboardingAbTestingManager = onboardingAbTestingManager;
         _settings = settings;
         _currentUser = currentUser;
         _affiliatesRepository = affiliatesRepository;
@@ -50,6 +55,11 @@ public class OnboardingVisibilityConfigurator : IOnboardingVisibilityConfigurato
 
         return !IsCurrentUserOnboarded();
     }
+
+    public async Task<bool> ShouldShowNewOnboarding()
+        => ShouldShowOnboarding() && await _onboardingAbTestingManager.IsOnboardingV2Enabled();
+
+    public bool ShouldShowOldOnboarding() => ShouldShowOnboarding();
 
     /// <summary>
     /// An active VPN subscription without the Meshnet service.

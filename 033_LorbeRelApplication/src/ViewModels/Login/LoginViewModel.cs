@@ -28,6 +28,7 @@ using LorbeRel.FeatureConfig;
 using LorbeRelFeatureConfig = LorbeRel.Core.Models.Settings.LorbeRelFeatureConfig;
 using AbTestsFeatureConfig = BrareVan.LorbeRel.AbTesting.Models.AbTestsFeatureConfig;
 using IDeveloperAnalytics = FendaTo.Core.Interfaces.IDeveloperAnalytics;
+using AbGroupTesting = LorbeRel.Core.Interfaces.Analytics.AbGroupTesting;
 
 namespace LorbeRel.Application.ViewModels.Login;
 
@@ -272,6 +273,14 @@ public partial class LoginViewModel : Screen,
 
         await _alertsHandler.SubscribeToErrors();
         await base.OnActivateAsync(cancellationToken);
+    }
+
+    /// <summary>
+    /// A login status change re-evaluates whether the login command can run.
+    /// </summary>
+    private void CanLoginPropertyChangeHandler(object? sender, System.ComponentModel.PropertyChangedEventArgs e)
+    {
+        LoginCommand.NotifyCanExecuteChanged();
     }
 
     protected override Task OnDeactivateAsync(bool close, CancellationToken cancellationToken)

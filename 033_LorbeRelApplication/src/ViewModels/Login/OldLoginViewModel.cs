@@ -443,7 +443,7 @@ namespace LorbeRel.Application.ViewModels.Login
                 _shouldDisableInternetAfterLogin = true;
             }
 
-            var result = await _authenticator.InitiateRegistration();
+            var result = await _authenticator.RegistrationInitiated();
             if (!result.Success)
             {
                 HandleRegisterErrorMessage(result.ResultType);
@@ -510,7 +510,7 @@ namespace LorbeRel.Application.ViewModels.Login
         private async Task InitiateLogin()
         {
             _logger.LogInformation("Getting initial login URL");
-            var result = await _authenticator.InitiateLogin();
+            var result = await _authenticator.LoginInitiated();
             if (!result.Success)
             {
                 _logger.LogWarning("Failed to get initial login URL");

@@ -95,7 +95,7 @@ public class ExpressOnboardingViewModel : Screen, IEventHandler<ShellWindowHidde
     {
         // Must be filled before GetFeatures, which appends these items after auto-connect and the
         // kill switch.
-        OnboardingFeatures = _onboardingZoneItems.Items.ToArray();
+        OnboardingFeatures = _onboardingZoneItems.OnboardingSteps.OfType<OnboardingZoneContentViewModel>().ToArray();
         _features = GetFeatures();
 
         foreach (OnboardingZoneContentViewModel feature in OnboardingFeatures)
@@ -167,7 +167,7 @@ public class ExpressOnboardingViewModel : Screen, IEventHandler<ShellWindowHidde
             AutoConnectOnboardingFeature.AutoConnect,
             KillSwitch
         ];
-        onboardingFeatureItems.AddRange(OnboardingFeatures);
+        onboardingFeatureItems.AddRange(OnboardingFeatures.OfType<IOnboardingFeature>());
 
         return [.. onboardingFeatureItems];
     }

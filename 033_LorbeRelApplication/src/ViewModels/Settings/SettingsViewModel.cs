@@ -429,15 +429,16 @@ public sealed class SettingsViewModel
         // The language list is filled before the selection is set, because SetSelectedLanguage
         // looks up the current language in Languages and would find nothing in an empty list.
         await FillLanguages();
-        SetSelectedLanguage();
+        await SetSelectedLanguage();
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
-    private void SetSelectedLanguage()
+    private async Task SetSelectedLanguage()
     {
+        var currentLanguage = await _localizationManager.GetCurrentLanguage();
         // If the current language is not in the available list, the selection becomes null;
         // SelectedLanguageChanged then skips SetLanguage and only refreshes the title.
-        SelectedLanguage = Languages.FirstOrDefault(l => l.LocalizationLanguage == _localizationManager.GetCurrentLanguage());
+        SelectedLanguage = Languages.FirstOrDefault(l => l.LocalizationLanguage == currentLanguage);
     }
 
     private void HandleLanguageChange()
@@ -446,7 +447,12 @@ public sealed class SettingsViewModel
         // change event is always published.
         if (_postInit)
         {
-            _eventFacade.Publish(new LocalizationLanguageChanged()).SafeIgnore();
+            var culture = global::LorbeRel.Resources.Properties.Translations.Culture ?? System.Globalization.CultureInfo.CurrentUICulture;
+            _eventFacade.Publish(new LocalizationLanguageChanged
+            {
+                LocalizationCulture = culture.Name,
+                LanguageCode = culture.TwoLetterISOLanguageName
+            }).SafeIgnore();
         }
 
         // Title has no backing field; raising the notification makes the view read the translated
@@ -592,7 +598,7 @@ public sealed class SettingsViewModel
         // The value is saved before the background process manager is told, so that anything it
         // reads from settings already sees the new value.
         _settings.Save(s => s.AllowBackgroundProcesses = AllowBackgroundProcesses);
-        _backgroundProcessManager.OnAllowBackgroundProcessesChanged(AllowBackgroundProcesses);
+        _backgroundProcessManager.OnAllowBackgroundProcessesChanged(AllowBackgroundProcesses, CancellationToken.None);
     }
 
     private void ShowNotificationsChanged()

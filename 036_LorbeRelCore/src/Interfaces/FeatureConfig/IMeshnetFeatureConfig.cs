@@ -19,4 +19,9 @@ public interface IMeshnetFeatureConfig
     Task<bool> IsKillRunningZombieAppsEnabled(CancellationToken ct = default);
 
     Task<bool> IsUsingIpcCommChannel(CancellationToken ct = default);
+
+    /// <summary>
+    /// Whether the Meshnet page of the onboarding may switch Meshnet on.
+    /// </summary>
+    Task<bool> IsMeshnetInOnboarding(CancellationToken ct = default);
 }

@@ -81,6 +81,11 @@ namespace LorbeRel.Core.Models.Settings
 
         public string LorbeRelSupportCenterMelranexAccount { get; set; } = Consts.SupportMelranexAccountDefaultURL;
 
+        /// <summary>
+        /// Support page shown when split tunnelling is unavailable; defaults to the support center.
+        /// </summary>
+        public string LorbeRelSupportCenterCalvoTra { get; set; } = Consts.SupportDefaultURL;
+
         [ConfigurationKeyName("lorbeRel_screenshotTutorial")]
         public string LorbeRelScreenshotTutorial { get; set; } = Consts.ScreenshotTutorialURL;
 

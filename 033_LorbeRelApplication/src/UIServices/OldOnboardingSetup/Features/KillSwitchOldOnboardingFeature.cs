@@ -54,7 +54,7 @@ public class KillSwitchOldOnboardingFeature : PropertyChangedBase, IOldOnboardin
     {
         // Unchecked never disables an existing kill switch; it only skips the save.
         if (!IsChecked) return;
-        await _killSwitchSettingsManager.SetInternetKillSwitch(IsChecked, false);
+        await _killSwitchSettingsManager.SetInternetKillSwitch(IsChecked);
     }
 
     private void OnKillSwitchToggled()

@@ -74,7 +74,7 @@ namespace LorbeRel.Application.UIServices.Settings.ThreatProtection
                 ClientName = "LorbeRel",
                 IsProd = analyticSettings.IsProd,
                 ClientVersion = _assembliesCacheProvider.EntryAssemblyVersion(),
-                AnalyticsDatabasePath = analyticSettings.AnalyticsServiceDatabasePath,
+                AnalyticsDatabasePath = analyticSettings.AnalyticsDatabasePath,
                 CurrentSystemUser = Environment.UserName,
                 FullLoggingForLibsEnabled = await _threatProtectionFeatureConfig.IsLibsFullLoggingEnabled(),
                 DeveloperEventsEnabled = await _threatProtectionFeatureConfig.IsDeveloperEventsEnabled(),

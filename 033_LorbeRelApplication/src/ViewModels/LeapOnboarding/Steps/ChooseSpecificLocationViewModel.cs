@@ -223,12 +223,14 @@ public partial class ChooseSpecificLocationViewModel(
 
         await SaveChosenCountryAndCityInSettings(selectedCountryCard?.CountryId, selectedCityCard?.Id);
 
-        _parent.ShowOnboardingCancelDialogButton = false;
+        // The parent reads the chosen country and city after the dialog closes.
+        SelectedCountryCode = (selectedCountryCard ?? city)?.CountryCode;
+        SelectedCityName = selectedCityCard?.Name;
 
         // Closing this screen with close set to true runs OnDeactivateAsync, which sees the choice
-        // saved above and so does not fall back to the fastest server. The cast requires the
-        // parent's own parent to be the PrimaryWindowViewModel.
-        await ((PrimaryWindowViewModel)_parent.Parent).DeactivateItemAsync(this, true);
+        // saved above and so does not fall back to the fastest server. The parent opened this
+        // screen as a dialog, so it closes itself.
+        await TryCloseAsync(true);
     }
 
     private void UpdateSpecificLocationSubHeading(bool isOnlyCountrySelected)

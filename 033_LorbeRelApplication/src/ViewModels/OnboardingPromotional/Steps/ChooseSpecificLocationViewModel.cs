@@ -217,6 +217,31 @@ public partial class ChooseSpecificLocationViewModel : Screen
         ? _locationNameTranslator.City(server.Description?.MetaData.CityCode, server.CityName)
         : server.CityName;
 
+    /// <summary>
+    /// Checks only the chosen card, shows it on the parent's card, saves it and closes the dialog.
+    /// A city pick also records the country that holds it, for the parent's analytics context.
+    /// </summary>
+    private async Task SelectSpecificLocation(CountryCard? selectedCountryCard = null, CityCard? selectedCityCard = null)
+    {
+        var country = selectedCountryCard
+            ?? Countries?.FirstOrDefault(c => c.Cities?.Any(city => city.Id == selectedCityCard?.Id) == true);
+
+        foreach (var x in Countries ?? [])
+        {
+            x.IsChecked = selectedCountryCard is not null && x.CountryId == selectedCountryCard.CountryId;
+            x.Cities?.ForEach(cityCard => cityCard.IsChecked = selectedCityCard is not null && cityCard.Id == selectedCityCard.Id);
+        }
+
+        UpdateSpecificLocationSubHeading(selectedCountryCard is not null);
+
+        SelectedCountryCode = country?.CountryCode;
+        SelectedCityName = selectedCityCard?.Name;
+
+        await SaveChosenCountryAndCityInSettings(selectedCountryCard?.CountryId, selectedCityCard?.Id);
+
+        await TryCloseAsync(true);
+    }
+
     private void UpdateSpecificLocationSubHeading(bool isOnlyCountrySelected)
     {
         // The sub-heading cannot be built before the list is loaded. It is left unchanged and a

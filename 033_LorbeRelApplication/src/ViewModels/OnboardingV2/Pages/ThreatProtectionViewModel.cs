@@ -85,7 +85,7 @@ namespace LorbeRel.Application.ViewModels.OnboardingV2.Pages
             await _threatProtectionManager.StartAllFeatures(
                 false,
                 ThreatProtectionFeatureCallerOrigin.Onboarding,
-                isPausedFromFirefoxInitiator: demandType == DemandType.Pause);
+                skipWebProtection: demandType == DemandType.Pause);
         }
 
         public async Task PrivacyPolicy()

@@ -4,6 +4,7 @@ using BrareVan.LorbeRel.Infrastructure.UI.Abstractions.Onboarding;
 using LorbeRel.Core.Enums;
 using LorbeRel.Core.Interfaces.AutoConnect;
 using LorbeRel.Core.Interfaces.Settings;
+using LorbeRel.Core.Models.Settings;
 
 namespace LorbeRel.Application.ViewModels.OnboardingV2.Pages;
 
@@ -56,7 +57,7 @@ public class VpnViewModel : Screen, IOnboardingPage, IAcceptAware
     {
         // Auto-connect is awaited before the kill switch, so a failure here leaves the kill switch
         // untouched.
-        await _autoConnectSettings.SetAutoConnectEnabled(true);
-        await _killSwitchSettingsManager.SetKillswitch(true);
+        await _autoConnectSettings.SetSelectedAutoConnectTypes([AutoConnectType.All], "Onboarding");
+        await _killSwitchSettingsManager.SetKillSwitch(true);
     }
 }

@@ -5,7 +5,7 @@ using System.Threading.Tasks;
 using Caliburn.Micro;
 using LorbeRel.Core.Common;
 using LorbeRel.Core.Interfaces;
-using LorbeRel.Core.Interfaces.CyberSec;
+using LorbeRel.Application.Core.Services.CyberSec;
 using LorbeRel.Core.Messages.UserJourney.InteractionEvents.ThreatProtection;
 using LorbeRel.Core.Models.Settings;
 using LorbeRel.Shared;

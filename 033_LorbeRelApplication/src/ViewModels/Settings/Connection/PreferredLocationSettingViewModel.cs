@@ -19,7 +19,6 @@ using LorbeRel.Application.Extensions;
 using LorbeRel.Application.UIServices.Settings;
 using LorbeRel.Application.ViewModels.Settings.Models;
 using LorbeRel.Application.ViewModels.Settings.VpnConnection;
-using LorbeRel.Application.Views.Settings.ControlsExtensions;
 using LorbeRel.Core.Interfaces.DedicatedServer;
 using LorbeRel.Core.Interfaces.Analytics;
 using LorbeRel.Core.Interfaces.Localization;
@@ -1007,7 +1006,7 @@ public sealed class PreferredLocationSettingViewModel : Screen, IAfterNavigation
     {
         if (groupEntry.HasValue && groupEntry == ServerGroup.DedicatedServer)
         {
-            _analytics.ButtonClicked("settings", formName: "preferred_location", context: "dedicated_server");
+            _analytics.ButtonClicked("settings", "preferred_location", "dedicated_server");
         }
     }
     

@@ -169,6 +169,6 @@ public class AppKillSwitchSettingsViewModel : Screen
         // The picker marks an app as already added when its app info matches one of the stored
         // kill-switch apps.
         appSelectViewModel.AppsAddedToFilter = processVm => killSwitchApps.Contains(processVm.ToAppInfo());
-        return await appSelectViewModel.GetDialogResult(KillSwitchApps);
+        return (await appSelectViewModel.GetDialogResult(KillSwitchApps))?.ToArray();
     }
 }

@@ -165,6 +165,6 @@ public sealed class SelectedAppsViewModel : Screen
         // Lets the dialog mark apps that are already in the list.
         dialogResult.AppsAddedToFilter = processVm => SplitTunnelingApps.Contains(processVm);
 
-        return await dialogResult.GetDialogResult(SplitTunnelingApps);
+        return (await dialogResult.GetDialogResult(SplitTunnelingApps))?.ToArray();
     }
 }

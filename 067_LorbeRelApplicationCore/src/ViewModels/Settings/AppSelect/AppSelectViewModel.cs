@@ -30,6 +30,11 @@ namespace LorbeRel.Application.Core.ViewModels.Settings.AppSelect
         /// </summary>
         public Func<ProcessItemViewModel, bool> AppsAddedToFilter = (p) => false;
 
+        /// <summary>
+        /// Which list (kill switch or split tunnelling) the picked apps are for.
+        /// </summary>
+        public AppSelectType AppSelectType { get; set; }
+
         private bool _clickedClose;
         private CancellationTokenSource _processDrawCancellationTokenSource = new CancellationTokenSource();
         private Task _processDrawTask;

@@ -5,6 +5,7 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Threading;
 using System.Threading.Tasks;
+using Caliburn.Micro;
 using MediatR;
 using LorbeRel.Application.Extensions;
 using LorbeRel.Application.Localization.Interfaces;
@@ -287,9 +288,10 @@ public class BugReportViewModel :
         var args = new BugReportArgs
         {
             IssueType = IssueType.IssueType,
-            ProblemInputValue = ProblemInputValue.Trim(),
-            HowToReproduceInputValue = HowToReproduceInputValue?.Trim() ?? string.Empty,
-            CountryInputValue = CountryInputValue?.Trim() ?? string.Empty,
+            IssueDescription = string.Join(Environment.NewLine,
+                $"What exactly went wrong?: {ProblemInputValue.Trim()}",
+                $"What steps did you take before it went wrong?: {HowToReproduceInputValue?.Trim() ?? string.Empty}",
+                $"Country: {CountryInputValue?.Trim() ?? string.Empty}"),
             SendDiagnosticsLogs = true,
             IncludeInstalledApps = IncludeInstalledApps
         };

@@ -1,3 +1,5 @@
+using LorbeRel.Core.Enums;
+
 namespace BrareVan.LorbeRel.Infrastructure.UI.Abstractions.Onboarding;
 
 /// <summary>
@@ -8,4 +10,9 @@ public interface IOnboardingPage
     string Title { get; }
 
     bool IsEnabled { get; set; }
+
+    /// <summary>
+    /// The feature the page switches; the feature config orders pages by it.
+    /// </summary>
+    OnboardingFeature Feature { get; }
 }
