@@ -2,7 +2,7 @@ using System.Diagnostics;
 using System.Threading.Tasks;
 using System.Windows;
 using Autofac;
-using LorbeRel.Application.Core.Services.Settings.Storage;
+using System;
 using LorbeRel.Application.Core.Services.Updates;
 using LorbeRel.Application.Core.ViewModels.Tray;
 using LorbeRel.Configuration;
@@ -16,6 +16,12 @@ namespace LorbeRel
     public class AppBootstrapper : BaseAppBootstrapper
     {
         private readonly ApplicationProxy _applicationProxy;
+
+        /// <summary>
+        /// Raised by RestartApp, the restart the group asks its bootstrapper for (its settings
+        /// repository does after restoring a corrupted settings file).
+        /// </summary>
+        private event EventHandler ApplicationRestartRequested;
 
         public AppBootstrapper(ApplicationProxy applicationProxy)
         {
@@ -52,6 +58,8 @@ namespace LorbeRel
             _applicationProxy.ListenForInvoke((App)Application);
         }
 
+        protected override void RestartApp() => ApplicationRestartRequested?.Invoke(this, EventArgs.Empty);
+
         private void HookEvents()
         {
             void HookAppShutdownRequestsListening()
@@ -76,7 +84,7 @@ namespace LorbeRel
         {
             // Subscribed before Load so that a restart request raised while loading is still
             // handled.
-            Resolve<AutoCorrectingSettingsDecorator>().ApplicationRestartRequested += (s, e) =>
+            ApplicationRestartRequested += (s, e) =>
             {
                 // The proxy is released before the new process starts so the new process can take
                 // over as the running instance.

@@ -3,16 +3,18 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Net;
 using System.Text;
+using System.Threading.Tasks;
 using LorbeRel.Application.Core.Services.ToastNotifications;
 using LorbeRel.Core.Abstract.Log.Logging;
 using LorbeRel.Core.Interfaces;
 using LorbeRel.Core.Interfaces.Bus;
 using LorbeRel.Core.Interfaces.ToastNotifications;
+using LorbeRel.Core.Models.NotificationCenter.Contracts;
 using LorbeRel.Core.Models.Notifications.Popups;
 using LorbeRel.Core.Models.ToastNotifications.Notifications;
 using Windows.Data.Xml.Dom;
 using Windows.UI.Notifications;
-using LorbeRel.Logging;
+using LogProvider = LorbeRel.Core.Abstract.Log.Logging.LogProvider;
 using Notification = LorbeRel.Core.Models.ToastNotifications.Notifications.Notification;
 
 namespace LorbeRel.Application
@@ -25,7 +27,7 @@ namespace LorbeRel.Application
         private readonly NotificationInteractedEventsSink _notificationInteractedEventsSink;
         private ToastNotifier _notifier;
         private readonly string _protocolAction;
-        private readonly IMessagingBus _messagingBus;
+        private readonly IEventFacade _eventFacade;
 
         public ActionCenterNotificationManager(
             string applicationId,
@@ -33,14 +35,14 @@ namespace LorbeRel.Application
             IDispatcher dispatcher,
             NotificationInteractedEventsSink notificationInteractedEventsSink,
             string protocolAction,
-            IMessagingBus messagingBus)
+            IEventFacade eventFacade)
         {
             _applicationId = applicationId;
             _defaultToastIcon = defaultToastIcon;
             _dispatcher = dispatcher;
             _notificationInteractedEventsSink = notificationInteractedEventsSink;
             _protocolAction = protocolAction;
-            _messagingBus = messagingBus;
+            _eventFacade = eventFacade;
         }
 
         /// <summary>
@@ -62,12 +64,38 @@ namespace LorbeRel.Application
                     _log.Error("ActionCenterNotificationManager: Failed to show notification", exception);
 
                     if (notification.NotificationAnalyticsData != null)
-                        _messagingBus.RaiseEvent(new NotificationCenterFailedNotification(notification.NotificationAnalyticsData.Category, notification.NotificationAnalyticsData.Label));
+                        _eventFacade.Publish(new NotificationCenterFailedNotification(notification.NotificationAnalyticsData.Label, notification.NotificationAnalyticsData.Action, notification.NotificationAnalyticsData.Origin));
 
                     FailedToShowNotification?.Invoke(this, notification);
                         }
             }, priority > 0 ? priority : 4);
             }
+
+        /// <summary>
+        /// The in-app event type does not change the toast; it is shown as ShowNotification shows it.
+        /// </summary>
+        void INotificationManager.ShowNotification(Notification notification, int dispatcherPriority, InAppNotificationEventType? notificationType) => ShowNotification(notification, dispatcherPriority);
+
+        public Task ShowNotificationAsync(Notification notification, int priority)
+        {
+            ShowNotification(notification, priority);
+            return Task.CompletedTask;
+        }
+
+        /// <summary>
+        /// Removes the toast with this tag (message id) and group from the action center history.
+        /// </summary>
+        public void RemoveNotification(string messageId, string group)
+        {
+            try
+            {
+                ToastNotificationManager.History.Remove(messageId, group, _applicationId);
+            }
+            catch (Exception ex)
+            {
+                _log.Error("ActionCenterNotificationManager: Failed to remove notification", ex);
+            }
+        }
 
         /// <summary>
         /// The query runs lazily, so an exception thrown during enumeration escapes this try block.
@@ -87,6 +115,8 @@ namespace LorbeRel.Application
                 return new List<string>();
             }
         }
+
+        Task<string[]> IActionCenterNotificationManager.GetActiveNotificationIds(string groupId) => Task.FromResult(GetActiveNotificationIds(groupId).ToArray());
 
         public event EventHandler<Notification> FailedToShowNotification;
 
@@ -165,12 +195,12 @@ namespace LorbeRel.Application
 
             switch (notificationImage.ImageType)
             {
-                case NotificationImageTypes.Icon:
-                    return $"<image placement=\"appLogoOverride\" src=\"{WebUtility.HtmlEncode(notificationImage.Url)}\" />";
-                case NotificationImageTypes.Banner:
-                    return $"<image placement=\"hero\" src=\"{WebUtility.HtmlEncode(notificationImage.Url)}\" />";
-                case NotificationImageTypes.Bold:
-                    return $"<image src=\"{WebUtility.HtmlEncode(notificationImage.Url)}\" />";
+                case NotificationImageTypes.AppLogoOverride:
+                    return $"<image placement=\"appLogoOverride\" src=\"{WebUtility.HtmlEncode(notificationImage.Uri.OriginalString)}\" />";
+                case NotificationImageTypes.Hero:
+                    return $"<image placement=\"hero\" src=\"{WebUtility.HtmlEncode(notificationImage.Uri.OriginalString)}\" />";
+                case NotificationImageTypes.Inline:
+                    return $"<image src=\"{WebUtility.HtmlEncode(notificationImage.Uri.OriginalString)}\" />";
                 default:
                     // New image types must be added to this switch, or showing the toast fails and
                     // is reported as a failure.

@@ -224,7 +224,7 @@ namespace LorbeRel.Configuration
                         ctx.Resolve<IDispatcher>(),
                         ctx.Resolve<Application.Core.Services.ToastNotifications.NotificationInteractedEventsSink>(),
                         "LorbeRel.Notification",
-                        ctx.Resolve<Core.Interfaces.Bus.IMessagingBus>()))
+                        ctx.Resolve<IEventFacade>()))
                 .As<Core.Interfaces.ToastNotifications.IActionCenterNotificationManager>();
         }
     }

@@ -8,6 +8,7 @@ using LorbeRel.Views.Settings.AdvancedSettings;
 using LorbeRel.Core.Interfaces.Application;
 using LorbeRel.Core.Interfaces.Shell;
 using LorbeRel.Core.Interfaces.ToastNotifications;
+using LorbeRel.Application.Services.ToastNotifications.NotificationListeners;
 using LorbeRel.Views.Shell;
 using LorbeRel.Views.ToastNotifications;
 

@@ -7,7 +7,7 @@ using LorbeRel.Core.Errors;
 using LorbeRel.Core.Interfaces;
 using LorbeRel.Core.Interfaces.Bus;
 using LorbeRel.Core.Interfaces.Vpn;
-using LorbeRel.Core.Messages.Launch;
+using LorbeRel.Core.Messages.Shell;
 using LorbeRel.Core.Models.Notifications;
 using LorbeRel.Core.Models.Users;
 using LorbeRel.Core.Models.Vpn;

@@ -18,5 +18,28 @@ namespace ObteMex.Misc
 
             return parent as T;
         }
+
+        /// <summary>
+        /// The first visual descendant of type T (depth first), or null.
+        /// </summary>
+        public static T GetChildOfType<T>(this DependencyObject element) where T : DependencyObject
+        {
+            if (element == null)
+            {
+                return null;
+            }
+
+            for (var i = 0; i < VisualTreeHelper.GetChildrenCount(element); i++)
+            {
+                var child = VisualTreeHelper.GetChild(element, i);
+                var result = child as T ?? child.GetChildOfType<T>();
+                if (result != null)
+                {
+                    return result;
+                }
+            }
+
+            return null;
+        }
     }
 }

@@ -88,9 +88,12 @@ namespace LorbeRel.Views.Launch
 
         /// <summary>
         /// Single mode means one AppProxy serves every call. It reads the static _app, so calls
-        /// that arrive before ListenForInvoke are dropped.
+        /// that arrive before ListenForInvoke are dropped. The attribute is WCF's server side, which
+        /// only .NET Framework holds (here InprocHostFactory's host opens no endpoint).
         /// </summary>
+#if NETFRAMEWORK
         [ServiceBehavior(InstanceContextMode = InstanceContextMode.Single)]
+#endif
         private class AppProxy : IApplicationProxy
         {
             public async Task InvokeRunningInstance(IList<string> args)

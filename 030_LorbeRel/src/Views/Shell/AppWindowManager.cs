@@ -7,6 +7,7 @@ using Liberation.OS.Native;
 using LorbeRel.Core.Interfaces.Application;
 using LorbeRel.Core.Models.Application;
 using LorbeRel.Shared;
+using TaskCompletionSource = LorbeRel.Shared.TaskCompletionSource;
 
 namespace LorbeRel.Views.Shell
 {
@@ -26,7 +27,7 @@ namespace LorbeRel.Views.Shell
             dialogWindow.Closed += ClosedHandler;
 
             // Can be null, and the dialog is then shown at once.
-            var mainWindow = Application.Current.MainWindow;
+            var mainWindow = System.Windows.Application.Current.MainWindow;
 
             // Gives a hidden main window a minimized taskbar entry without stealing focus, so the
             // flash below has something to show.

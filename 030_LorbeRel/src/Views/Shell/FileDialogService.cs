@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using Microsoft.Win32;
 using LorbeRel.Core.Interfaces.Application;
 
@@ -26,6 +27,22 @@ namespace LorbeRel.Views.Shell
                     yield return file;
                 }
             }
+        }
+
+        string[] IFileDialogService.GetFiles(string defaultExtension, string filter) => GetFiles(defaultExtension, filter).ToArray();
+
+        /// <summary>
+        /// One file; cancelling yields null.
+        /// </summary>
+        public string GetFile(string defaultExtension, string filter)
+        {
+            var openFileDialog = new OpenFileDialog
+            {
+                DefaultExt = defaultExtension,
+                Filter = filter
+            };
+
+            return openFileDialog.ShowDialog() == true ? openFileDialog.FileName : null;
         }
     }
 }

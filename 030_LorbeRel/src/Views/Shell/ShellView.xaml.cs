@@ -5,7 +5,7 @@ using System.Management;
 using System.Windows;
 using System.Windows.Input;
 using System.Windows.Shell;
-using LorbeRel.Application.Core.ViewModels.Shell;
+using LorbeRel.Application.ViewModels.Shell;
 using LorbeRel.Core.Abstract.Log.Logging;
 using LorbeRel.Core.Interfaces.ErrorHandling;
 
@@ -133,7 +133,7 @@ namespace LorbeRel.Views.Shell
             var viewModel = (ShellViewModel)DataContext;
             Activated += (s, e) => { SetViewModelForeground(viewModel, true); };
             Deactivated += (s, e) => { SetViewModelForeground(viewModel, false); };
-            viewModel.ShowViewRequested += (s, e) => { ShowActiveWindow(); };
+            viewModel.ShowShellRequested = ShowActiveWindow;
             // Runs once; Loaded can fire again and would otherwise attach duplicate handlers.
             Loaded -= HookEvents;
         }

@@ -103,7 +103,9 @@ namespace LorbeRel.Views.Tray
                 IoC.Get<IEventFacade>(),
                 recommendedGroup,
                 IoC.Get<IAppSettingsManager>(),
-                IoC.Get<IMessagingBus>());
+                IoC.Get<IMessagingBus>(),
+                IoC.Get<IServerPicker>(),
+                IoC.Get<Core.Interfaces.UiStates.IUiVpnConnection>());
             var view = BootstrapView(trayView, viewModel);
 
             ShowCustomBalloon(
@@ -152,7 +154,7 @@ namespace LorbeRel.Views.Tray
         /// Assigns the view model and activates it through IScreen before the view is shown, so
         /// activation logic runs before display.
         /// </summary>
-        private static UIElement BootstrapView(FrameworkElement view, AppScreen screen)
+        private static UIElement BootstrapView(FrameworkElement view, Screen screen)
         {
             IScreen viewModel = screen;
 

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Threading.Tasks;
 
 namespace LorbeRel.Core.Interfaces.ErrorHandling;
@@ -15,4 +16,13 @@ public interface ICrashReporting
     /// </summary>
     [Obsolete("LogErrorReport should be used instead")]
     Task SendException(Exception e, bool updateIgnoredErrors = true, bool markExceptionAsHandled = true);
+
+    /// <summary>
+    /// With a category naming the additional information sent along (e.g. the graphics driver
+    /// details when the app window's chrome fails). A reporter without its own overload sends the
+    /// exception alone.
+    /// </summary>
+    [Obsolete("LogErrorReport should be used instead")]
+    void SendException(Exception e, string additionalInfoCategory, Dictionary<string, object> additionalInfo, bool updateIgnoredErrors = true, bool markExceptionAsHandled = true) =>
+        SendException(e, updateIgnoredErrors, markExceptionAsHandled);
 }

@@ -8,6 +8,11 @@ namespace LorbeRel.Core.Models.Map
         Disconnected,
         Connected,
         Connecting,
-        Dimmed
+        Dimmed,
+
+        // Members the application's callers use (030's pin Z-index converter)
+        Default,
+        Highlighted,
+        Selected
     }
 }
