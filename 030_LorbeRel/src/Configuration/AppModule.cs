@@ -50,6 +50,9 @@ namespace LorbeRel.Configuration
             builder.RegisterType<ExternalArgsInitializeStrategy>()
                 .SingleInstance();
 
+            builder.RegisterType<ConnectToServerCommand>()
+                .SingleInstance();
+
             // The lambda captures the module instance, so the resolver gets the URL parsed in Load
             // rather than one parsed at resolve time.
             builder.Register(ctx => new UpdateUrlResolver(_startupArgs.UpdateUrl))
