@@ -2,7 +2,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using Microsoft.Extensions.Logging;
 using LorbeRel.Application.Extensions;
-using LorbeRel.Application.ViewModels.Shell;
 
 namespace LorbeRel.Application.UIServices.Shell.Startup.Handlers;
 
@@ -22,7 +21,7 @@ internal partial class MainScreenHandler
         }
         else
         {
-            await _dispatcher.InvokeAsync(() => _navigationService.NavigateTo(nameof(MainScreenTabViewModel)));
+            await _dispatcher.InvokeAsync(() => _navigationService.NavigateTo("MainScreenTabViewModel"));
         }
 
         _log.LogInformation("Finished Executing {name}", GetType().Name);

@@ -2,7 +2,6 @@ using Autofac;
 using LorbeRel.Application.ViewModels.BreachScanner;
 using LorbeRel.Application.ViewModels.BreachScanner.BreachScannerTabs;
 using LorbeRel.Shared.Extensions.Autofac;
-using BreachScannerContainerViewModel = LorbeRel.Application.Core.ViewModels.BreachScanner.BreachScannerContainerViewModel;
 using BreachScannerTabViewModel = LorbeRel.Application.Core.ViewModels.BreachScanner.BreachScannerTabViewModel;
 
 namespace LorbeRel.Configuration.Ioc.UI.ViewModels
@@ -17,7 +16,6 @@ namespace LorbeRel.Configuration.Ioc.UI.ViewModels
             // Singletons keep one instance for the container's lifetime, so each tab's state lasts
             // across navigation rather than resetting on every resolve.
             builder.Singletons()
-                .Add<BreachScannerContainerViewModel>(null, true, true, false)
                 .Add<BreachScannerDeprecatedViewModel>(null, true, true, false)
                 .Add<BreachScannerViewModel>(null, true, true, false)
                 .Add<BreachScannerTabViewModel>(null, false, false, false)

@@ -12,7 +12,6 @@ using LorbeRel.Application.ViewModels.Meshnet.SecuritySuite;
 using LorbeRel.Application.ViewModels.Meshnet.Utilities;
 using LorbeRel.Application.ViewModels.MeshnetShared;
 using LorbeRel.Shared.Extensions.Autofac;
-using MeshnetPopupHandler = LorbeRel.Application.Core.Services.MeshNet.MeshnetPopupHandler;
 using MeshnetViewModel = LorbeRel.Application.ViewModels.DashboardOld.Meshnet.MeshnetViewModel;
 
 namespace LorbeRel.Configuration.Ioc.UI.ViewModels;
@@ -35,11 +34,8 @@ internal class MeshnetModule : Module
         // arguments differ between entries, so copy them as they are when moving a type between
         // groups.
         builder.Singletons()
-            .Add<MeshnetPopupHandler>(null, true, false, false)
-            .Add<MeshnetMainWindowConductorViewModel>()
             .Add<MeshnetViewModel>(null, true, true, true)
             .Add<MeshnetDevicesViewModel>(null, true, true, true)
-            .Add<MeshnetTurnedOnViewModel>()
             .Add<MeshnetIntroScreenViewModel>()
             .Add<MeshnetDocumentationUrlsHandler, IMeshnetDocumentationUrlsHandler>(null, false, false, false)
             .Add<MeshnetLinkedDevicesMainViewModel>()
