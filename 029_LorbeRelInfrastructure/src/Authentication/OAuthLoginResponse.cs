@@ -5,5 +5,13 @@ namespace LorbeRel.Infrastructure.Authentication
     /// </summary>
     public class OAuthLoginResponse
     {
+        /// <summary>
+        /// The sign-in page the browser is sent to; empty when the request failed.
+        /// </summary>
+        public string Url { get; set; } = string.Empty;
+
+        public LorbeRel.Core.Models.Authentication.ApiResultType ResultType { get; set; }
+
+        public bool Success => ResultType == LorbeRel.Core.Models.Authentication.ApiResultType.Success;
     }
 }

@@ -6,4 +6,9 @@ public interface IDesktopNotificationHelper
     /// Callers check this before showing a toast.
     /// </summary>
     bool CanShowToastNotification { get; }
+
+    /// <summary>
+    /// Registers the protocol that toast actions launch the app with.
+    /// </summary>
+    void RegisterProtocol(string protocol);
 }

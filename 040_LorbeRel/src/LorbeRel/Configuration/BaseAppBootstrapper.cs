@@ -9,7 +9,7 @@ using System.Windows.Threading;
 using Autofac;
 using LorbeRel.Application.Core.Errors;
 using LorbeRel.Application.Core.Services.Expiration;
-using LorbeRel.Application.Core.Services.RecentsServers;
+using LorbeRel.Core.Messages.RecentsServers;
 using LorbeRel.Application.Core.Services.Servers;
 using LorbeRel.Application.Core.Services.Shell;
 using LorbeRel.Application.Core.Services.ToastNotifications;
@@ -38,6 +38,7 @@ using LorbeRel.Core.Interfaces.Startup;
 using LorbeRel.Core.Interfaces.UiStates;
 using LorbeRel.Core.Interfaces.Vpn;
 using LorbeRel.Core.Messages.Status;
+using LorbeRel.Core.Messages.Connection;
 using LorbeRel.Core.Models.Handlers;
 using LorbeRel.Core.Models.IP;
 using LorbeRel.Core.Models.Notifications.Ip;
@@ -56,6 +57,7 @@ using LorbeRel.Logging.Abstractions;
 using LorbeRel.Startup.Executors;
 using LorbeRel.Startup.Executors.Startup;
 using LorbeRel.Startup.Exceptions;
+using ContractsServiceStatus = LorbeRel.Core.Contracts.Models.Resiliency.ServiceStatus;
 using UnhandledExceptionArgs = LorbeRel.Core.Contracts.Models.Startup.UnhandledExceptionArgs;
 using ToastArgsInitializeStrategy = LorbeRel.Application.Services.ToastNotifications.ToastArgsInitializeStrategy;
 using TrayIconViewModel = LorbeRel.Application.ViewModels.Tray.TrayIconViewModel;
@@ -174,7 +176,8 @@ namespace LorbeRel.Configuration
             await HookEventsForNotifyingUserChangedSubscribers();
             HookEventServiceHealthChecker();
             HookEventsForRecents();
-            Resolve<ConnectionErrors>().Observe();
+            // ConnectionErrors handles VpnManagerErrorOccurred itself; resolved so it exists from startup.
+            Resolve<ConnectionErrors>();
         }
 
         private void RegisterUnhandledExceptionReporting()
@@ -209,101 +212,46 @@ namespace LorbeRel.Configuration
             var p2pTrafficStatusObserver = Resolve<P2PTrafficStatusObserver>();
             var ispInformationProvider = Resolve<IIspInformationProvider>();
 
-            var connection = Resolve<IVpnConnection>();
-            connection.StatusChanged += (s, e) =>
+            var eventFacade = Resolve<IEventFacade>();
+            // The tray header, the tray icon and the expired-membership observer handle the VPN
+            // status notifications themselves; the observer, ISP and jump list updates are here.
+            eventFacade.Subscribe<VpnConnectionStatusChanged>(async (e, ct) =>
             {
-                tray.ShowVpnStatus(e.ServerDescription, e.State);
-                trayIconViewModel.ShowVpnStatus(e.ServerDescription.Name, e.State);
-            };
-            // A separate async handler, so an await here cannot delay the tray updates in the
-            // first handler.
-            connection.StatusChanged += async (s, e) =>
-            {
-                await expiredMembershipObserver.UpdateVpnState(e.State);
-
                 p2pTrafficStatusObserver.UpdateVpnState(e.State);
 
-                // ISP details are refreshed only when the tunnel settles as connected or disabled,
+                // ISP details are refreshed only when the tunnel settles as connected or disconnected,
                 // since those are the states where the external IP has changed.
-                if (e.State is VpnState.Connected or VpnState.Disabled)
+                if (e.State is VpnState.Connected or VpnState.Disconnected)
                 {
-                    await ispInformationProvider.UpdateIspInformation();
-                }
-            };
-
-            var uiVpnConnection = Resolve<IUiVpnConnection>();
-            var appSettings = Resolve<IAppSettingsManager>();
-            uiVpnConnection.StateChanged += (s, e) =>
-            {
-                if (e.State.HasServerValue())
-                {
-                    jumplistManager.UpdateServerStates(e.State.ServerDescription.Name, e.State.State);
+                    await ispInformationProvider.UpdateIspInformation(true);
                 }
 
-                if (e.State.HasGroupValue())
+                if (e.ServerDescription is not null)
                 {
-                    jumplistManager.UpdateGroupStates(e.State.Group, e.State.State);
+                    jumplistManager.UpdateServerStates(e.ServerDescription.ServerConnectRelatedInfo.Name, e.State);
                 }
-
-                // Multi-hop and single-hop connections are never stored as recents.
-                if (e.State.State == VpnState.Connected &&
-                    e.State.ConnectionType is not (
-                     UiConnectionType.MultiHop or
-                     UiConnectionType.SingleHop))
-                {
-                    // Branch order matters. Quick connect, or a snooze resume whose preference was
-                    // not valid, wins over any group. P2P and group-less connections fall through
-                    // to country or server.
-                    if (e.State.ConnectionType == UiConnectionType.QuickConnect ||
-                        appSettings.Get().ConnectAfterSnoozeFlag && !appSettings.Get().WasSnoozeResumePreferenceValid)
-                    {
-                        new RecentQuickConnect(appSettings).Save();
-                    }
-                    else if (e.State.ConnectionType == UiConnectionType.Group)
-                    {
-                        new RecentGroupCountry(appSettings, e.State.Group).Save();
-                    }
-                    else if (e.State.ConnectionType != UiConnectionType.P2p && e.State.Group is not null)
-                    {
-                        new RecentGroup(appSettings, e.State.Group).Save();
-                    }
-                    else if (e.State.ConnectionType == UiConnectionType.Country)
-                    {
-                        appSettings.AddRecent(new StoredRecent(e.State.ServerDescription.Name, e.State.ServerDescription.Id, RecentType.Country));
-                    }
-                    else
-                    {
-                        appSettings.AddRecent(new StoredRecent(e.State.ServerDescription.Name, e.State.ServerDescription.Id, RecentType.Server));
-                    }
-
-                    // Reset after any recent is saved, so the snooze branch applies to at most one
-                    // connection.
-                    appSettings.Save(settings => settings.WasSnoozeResumePreferenceValid = true);
-                    appSettings.Save(settings => settings.ConnectAfterSnoozeFlag = false);
-                }
-            };
+            });
+            // Recents are stored by RecentsManager, a VpnConnectionStateChanged handler.
         }
 
         private void HookEventVpnConnectionIpResolving()
         {
-            var messagingBus = Resolve<IMessagingBus>();
-            var ispInformationProvider = Resolve<IIspInformationProvider>();
+            var eventFacade = Resolve<IEventFacade>();
             var connectionStatusViewModel = Resolve<VpnStatesStatusViewModel>();
 
-            ispInformationProvider.ExternalIpResolved += (IpResolvedEventArgs e) =>
+            // IspInformationProvider raises IpChangedMessagingBusEvent on the bus itself with each
+            // IpInsightsChanged; a failed lookup announces nothing.
+            eventFacade.Subscribe<IpInsightsChanged>((e, ct) =>
             {
                 connectionStatusViewModel.UpdateIp(e.IpInsightsInformation);
-
-                messagingBus.RaiseEvent(new IpChangedMessagingBusEvent(e.IpInsightsInformation));
-            };
-
-            ispInformationProvider.ExternalIpResolveFailed += () => { connectionStatusViewModel.UpdateIpFailed(); };
+                return Task.CompletedTask;
+            });
         }
 
         private void HookEventServiceHealthChecker()
         {
-            Resolve<IServiceHealthChecker>()
-                .ServiceStatusChanged += OnServiceStatusChanged;
+            Resolve<IEventFacade>()
+                .Subscribe<ServiceRunningStatus>(OnServiceStatusChanged);
         }
 
         /// <summary>
@@ -311,30 +259,18 @@ namespace LorbeRel.Configuration
         /// restarted only when silent start is available. A failure to start or restart is logged,
         /// and the UI message is still published.
         /// </summary>
-        private void OnServiceStatusChanged(object sender, ServiceStatusChangedEventArgs eventArgs)
+        private Task OnServiceStatusChanged(ServiceRunningStatus eventArgs, CancellationToken ct)
         {
             var messagingBus = Resolve<IMessagingBus>();
-            var eventFacade = Resolve<IEventFacade>();
             var serviceController = Resolve<IServiceController>();
             var serviceStatus = eventArgs.Status;
-            messagingBus.RaiseEvent(new ServiceStatusChangedMessagingBusEvent(serviceStatus));
+            messagingBus.RaiseEvent(new ServiceStatusChangedMessagingBusEvent(
+                Enum.TryParse(serviceStatus.ToString(), out ServiceStatus busStatus) ? busStatus : ServiceStatus.Undefined));
 
+            // A stopped service is started by SilentServiceStarter, an IOnServiceStatusChange.
             switch (serviceStatus)
             {
-                case ServiceStatus.Stopped:
-                    if (serviceController.SilentStartAvailable())
-                    {
-                        try
-                        {
-                            serviceController.StartService();
-                        }
-                        catch (LorbeRelCoreException e)
-                        {
-                            _log.Error("Failed to start service", e);
-                        }
-                    }
-                    break;
-                case ServiceStatus.Error:
+                case ContractsServiceStatus.Error:
                     if (serviceController.SilentStartAvailable())
                     {
                         try
@@ -349,25 +285,18 @@ namespace LorbeRel.Configuration
                     break;
             }
 
-            // Not awaited: the handler returns before the message is delivered on the UI thread.
-            eventFacade.PublishOnUIThreadAsync(new ServiceRunningStatusMessage(serviceStatus));
+            // ServiceHealthChecker itself publishes the status to the UI as ServiceRunningStatus.
+            return Task.CompletedTask;
         }
 
         private void HookEventVpnServiceConnected()
         {
-            var tray = Resolve<TrayIconViewModel>();
-            var shell = Resolve<ShellViewModel>();
-
             Resolve<P2PTrafficStatusObserver>().P2PTrafficRerouted += async (_, _) =>
             {
-                // The tray notification is shown only when the shell is not in the foreground. The
-                // in-app alert is always shown.
-                if (!shell.IsInForeground)
-                {
-                    tray.ShowP2PNotification();
-                }
-
-                await shell.ShowP2PTrafficAlert();
+                // The in-app alert is always shown; the current tray icon view model has no tray
+                // notification of its own.
+                await Resolve<Caliburn.Micro.IWindowManager>()
+                    .ShowDialogAsync(Resolve<LorbeRel.Application.Core.ViewModels.P2P.P2PModalViewModel>());
             };
         }
 
@@ -382,30 +311,20 @@ namespace LorbeRel.Configuration
 
         private void HookEventsForRecents()
         {
-            var appSettings = Resolve<IAppSettingsManager>();
-            var sidePanelViewModel = Resolve<SidePanelServersViewModel>();
-            var trayRecents = Resolve<RecentsViewModel>();
+            var eventFacade = Resolve<IEventFacade>();
             var messagingBus = Resolve<IMessagingBus>();
 
-            appSettings.VpnProtocolChanged += async (s, e) =>
+            eventFacade.Subscribe<ConnectionProtocolChanged>(async (e, ct) =>
             {
-                messagingBus.RaiseEvent(new UpdateServersEvent());
-            };
+                await messagingBus.RaiseEvent(new UpdateServersEvent());
+            }, synchronizationContext: null);
 
-            appSettings.RecentAdded += async (s, e) =>
+            // RecentsManager publishes RecentsUpdated on every change; the tray and side-panel
+            // recents handle it themselves, and the jump list is rebuilt here.
+            eventFacade.Subscribe<RecentsUpdated>(async (e, ct) =>
             {
-                // Recents are rebuilt from the container for every consumer on each change, not
-                // shared. On add the jump list is updated, and on remove it is rebuilt.
-                await trayRecents.OnServerGroupChanged(CoreModule.CreateRecents(Container));
-                await sidePanelViewModel.OnServerGroupChanged(CoreModule.CreateRecents(Container));
-                await Resolve<IJumpListManager>().OnServerGroupChanged(CoreModule.CreateRecents(Container));
-            };
-            appSettings.RecentRemoved += async (s, e) =>
-            {
-                await trayRecents.OnServerGroupChanged(CoreModule.CreateRecents(Container));
-                await sidePanelViewModel.OnServerGroupChanged(CoreModule.CreateRecents(Container));
-                await Resolve<IJumpListManager>().RebuildRecents(CoreModule.CreateRecents(Container));
-            };
+                await Resolve<IJumpListManager>().RebuildRecents(e.Recents);
+            }, synchronizationContext: null);
         }
 
         /// <summary>
@@ -421,7 +340,7 @@ namespace LorbeRel.Configuration
             }
             catch (Exception e)
             {
-                Resolve<ICrashReporting>().SendException(e, wasScheduled: true, isErrorReport: true);
+                await Resolve<ICrashReporting>().SendException(e);
             }
         }
     }

@@ -33,7 +33,6 @@ using LorbeRel.Infrastructure.Map;
 using LorbeRel.Infrastructure.Processes;
 using LorbeRel.Infrastructure.ServiceInfo;
 using LorbeRel.Infrastructure.Servers.Api;
-using LorbeRel.Infrastructure.SplitTunneling;
 using LorbeRel.Infrastructure.Settings;
 using LorbeRel.Infrastructure.Shell;
 using LorbeRel.Infrastructure.UpSell;
