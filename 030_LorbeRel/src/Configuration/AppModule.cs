@@ -50,6 +50,9 @@ namespace LorbeRel.Configuration
             builder.RegisterType<ExternalArgsInitializeStrategy>()
                 .SingleInstance();
 
+            builder.RegisterType<ConnectToServerCommand>()
+                .SingleInstance();
+
             // The lambda captures the module instance, so the resolver gets the URL parsed in Load
             // rather than one parsed at resolve time.
             builder.Register(ctx => new UpdateUrlResolver(_startupArgs.UpdateUrl))
@@ -224,7 +227,7 @@ namespace LorbeRel.Configuration
                         ctx.Resolve<IDispatcher>(),
                         ctx.Resolve<Application.Core.Services.ToastNotifications.NotificationInteractedEventsSink>(),
                         "LorbeRel.Notification",
-                        ctx.Resolve<Core.Interfaces.Bus.IMessagingBus>()))
+                        ctx.Resolve<IEventFacade>()))
                 .As<Core.Interfaces.ToastNotifications.IActionCenterNotificationManager>();
         }
     }
