@@ -12,7 +12,7 @@ namespace LorbeRel.Infrastructure.Settings;
 /// </summary>
 public class SettingsKeyValueAccessor : IKeyValueAccessor
 {
-    private const string FileName = "settings-values.json";
+    internal const string FileName = "settings-values.json";
 
     private readonly string _filePath;
     private readonly IJsonSerializer _serializer;

@@ -2,7 +2,7 @@ using System.Diagnostics.CodeAnalysis;
 using Autofac;
 using LorbeRel.Application.Handlers;
 using LorbeRel.Core.Interfaces.NotificationCenter;
-using LorbeRel.Infrastructure.InAppNotifications;
+using LorbeRel.Infrastructure.LocalDatabase.InAppNotificationStorage;
 using LorbeRel.Infrastructure.NotificationCenter;
 using LorbeRel.Infrastructure.NotificationCenter.History;
 using LorbeRel.Infrastructure.NotificationCenter.NotificationCenterTagProviders;
