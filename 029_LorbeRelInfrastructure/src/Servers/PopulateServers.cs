@@ -6,6 +6,7 @@ using LorbeRel.Core.Abstract.Log.Logging;
 using LorbeRel.Core.Concurrency;
 using LorbeRel.Core.Interfaces.Servers;
 using LorbeRel.Core.Models.Servers;
+using LorbeRel.Core.Models.Servers.Helpers;
 
 namespace LorbeRel.Infrastructure.Servers;
 
@@ -18,16 +19,16 @@ namespace LorbeRel.Infrastructure.Servers;
 public class PopulateServers : ICachedServers
 {
     private readonly CachedServers _cachedServers;
-    private readonly FileBackedServers _fileBackedServers;
+    private readonly IServersFile _serversFile;
     private readonly VpnServers _vpnServers;
     private readonly AsyncLock _lock = new();
     private readonly ILog _log = LogProvider.GetCurrentClassLogger();
     private bool _populated;
 
-    public PopulateServers(CachedServers cachedServers, FileBackedServers fileBackedServers, VpnServers vpnServers)
+    public PopulateServers(CachedServers cachedServers, IServersFile serversFile, VpnServers vpnServers)
     {
         _cachedServers = cachedServers;
-        _fileBackedServers = fileBackedServers;
+        _serversFile = serversFile;
         _vpnServers = vpnServers;
     }
 
@@ -71,7 +72,8 @@ public class PopulateServers : ICachedServers
             _populated = true;
             try
             {
-                var servers = (await _fileBackedServers.ReadServers().ConfigureAwait(false))
+                var payload = await _serversFile.Read().ConfigureAwait(false);
+                var servers = (payload == null ? [] : ConverterV2ToServersArray.Convert(payload))
                     .Select(_vpnServers.Map)
                     .ToArray();
                 if (servers.Length == 0)
