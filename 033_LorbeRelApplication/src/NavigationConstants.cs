@@ -9,5 +9,9 @@ namespace LorbeRel.Application
         public const string FileSharingUrlToken = "fileSharing";
         public const string FileSharingContainer = "container";
         public const string SupportCenterUrlToken = "supportCenter";
+        /// <summary>
+        /// The settings tab holding the connection options, as the settings navigator names it.
+        /// </summary>
+        public const string ConnectionTab = "connection";
     }
 }

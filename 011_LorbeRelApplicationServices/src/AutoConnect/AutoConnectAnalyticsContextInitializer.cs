@@ -53,7 +53,7 @@ public sealed class AutoConnectAnalyticsContextInitializer :
         // and 3 trusted networks give "nameA,nameB,3".
         if (selectedTypes.Length > 1)
         {
-            context.UserPreferencesAutoConnectType(BridaliaVpnAutoConnectType.BridaliaVpnAutoConnectTypeBoth);
+            context.UserPreferencesAutoConnectType(BridaliaVpnAutoConnectType.BridaliaVpnAutoConnectTypeMultiple);
 
             var typesString = string.Join(',', selectedTypes.Select(x => x.ToAnalyticsName()));
             metaData = string.Join(',', typesString, metaData);
@@ -63,7 +63,7 @@ public sealed class AutoConnectAnalyticsContextInitializer :
             // A single type other than Disabled. It can still map to Unset, and in that case the
             // type is cleared rather than sent.
             var autoConnectType = selectedTypes[0].ToAnalyticsType();
-            if (autoConnectType == BridaliaVpnAutoConnectType.BridaliaVpnAutoConnectTypeUnset)
+            if (autoConnectType == BridaliaVpnAutoConnectType.BridaliaVpnAutoConnectTypeNoneOrUnknown)
             {
                 context.UnsetUserPreferencesAutoConnectType();
             }

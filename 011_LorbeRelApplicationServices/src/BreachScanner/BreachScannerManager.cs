@@ -190,6 +190,13 @@ namespace LorbeRel.Application.Services.BreachScanner
             return subscription.FirstOrDefault()?.Enabled ?? false;
         }
         
+        /// <summary>
+        /// Breach monitoring comes with the VPN subscription, so it is available while that
+        /// subscription is active.
+        /// </summary>
+        public Task<bool> IsAvailable()
+            => Task.FromResult(_currentUser.ServiceIsAvailable(LorbeRel.Core.Models.Users.Contracts.ServiceType.Vpn));
+
         public void ShowUnsubscribedUserModal()
         {
             _logger.LogInformation("User is not subscribed, not allowing to enable Dark Web Monitor");

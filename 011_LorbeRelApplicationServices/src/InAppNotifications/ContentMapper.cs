@@ -9,6 +9,8 @@ using LorbeRel.Core.Interfaces.NotificationCenter;
 using LorbeRel.Core.Models.InAppNotifications.DynamicContent;
 using LorbeRel.Shared;
 using ContentV2 = LorbeRel.Core.Models.NotificationCenter.Contracts.ContentV2;
+using ContentType = LorbeRel.Core.Models.NotificationCenter.Contracts.ContentV2.ContentType;
+using StyleType = LorbeRel.Core.Models.InAppNotifications.DynamicContent.StyleType;
 
 /// <summary>
 /// Builds a Content from ContentV2 items in Order sequence; validation failures surface as
@@ -80,7 +82,7 @@ public class ContentMapper : IInAppNotificationsContentMapper
         {
             Text = contentWithStyle.Text,
             Indent = contentWithStyle.Indent,
-            Style = contentWithStyle.Style,
+            Style = contentWithStyle.Style == ContentV2.StyleType.Checkmark ? StyleType.Checkmark : StyleType.Bullet,
             MarkdownItems = MapMarkdownItems(item as ContentV2.ContentWithMarkdown)
         },
         ContentV2.ContentWithImage contentWithImage => new IconAndTextItem

@@ -1,7 +1,6 @@
 using Microsoft.Extensions.Logging;
 using BrareVan.Communication.InProcess;
 using BrareVan.LorbeRel.Notifications.Contracts;
-using BrareVan.LorbeRel.Security.Contracts.DeepLink.Messages;
 using BrareVan.LorbeRel.Security.Contracts.TrustPass;
 using BrareVan.LorbeRel.Shell.Abstractions;
 using System;
@@ -237,7 +236,7 @@ public class InAppNotificationManager :
                 await NavigateTo(action.Parameters).ConfigureAwait(false);
                 break;
             case InAppNotificationActionType.Message:
-                await Command(action.Message).ConfigureAwait(false);
+                await Command(CreateActionMessage(action.Parameters)).ConfigureAwait(false);
                 break;
             default:
                 if (action.Parameters.StartsWith("lorberel://"))
@@ -352,6 +351,18 @@ public class InAppNotificationManager :
         var assembly = paramArray.Length > 1 ? paramArray[1] : PublishedActionMessageAssembly;
 
         return (fullPathClassName, assembly);
+    }
+
+    /// <summary>
+    /// A Message action names the message type in Parameters ("Class,Assembly"); the group builds
+    /// LorbeRel.Core into this assembly, so a type the named assembly does not give is looked up here.
+    /// </summary>
+    private static object? CreateActionMessage(string parameters)
+    {
+        var (fullPathClassName, assembly) = GetFullPathClassNameAndAssembly(parameters);
+        var messageType = Type.GetType($"{fullPathClassName}, {assembly}") ?? Type.GetType(fullPathClassName);
+
+        return messageType is null ? null : Activator.CreateInstance(messageType);
     }
     
     /// <summary>

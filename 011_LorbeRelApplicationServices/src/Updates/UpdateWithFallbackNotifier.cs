@@ -50,7 +50,7 @@ public class UpdateWithFallbackNotifier : IAppUpdateNotifier, IUpdateServiceStat
         if (await ShouldNotify(source))
         {
             _logger.LogInformation("Update check. Update found! Source: {Source}", source);
-            await _eventFacade.PublishOnUIThreadAsync(new Core.Messages.Updates.UpdateFound(title, description, path));
+            await _eventFacade.PublishOnUIThreadAsync(new LorbeRel.Core.Messages.Updates.UpdateFound(title, description, path));
             return true;
         }
 
@@ -96,7 +96,7 @@ public class UpdateWithFallbackNotifier : IAppUpdateNotifier, IUpdateServiceStat
     {
         if (await ShouldNotify(source))
         {
-            await _eventFacade.PublishOnUIThreadAsync(new Core.Messages.Updates.UpdateDownloaded(title, description,
+            await _eventFacade.PublishOnUIThreadAsync(new LorbeRel.Core.Messages.Updates.UpdateDownloaded(title, description,
                 path, source));
         }
     }

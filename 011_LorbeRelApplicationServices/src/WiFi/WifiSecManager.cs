@@ -146,8 +146,8 @@ public class WifiSecManager : IWifiSecManager, IEventHandler<EnableAutoConnect>
                 { Consts.ActionPublishUiThreadMessage, typeof(EnableAutoConnect).AssemblyQualifiedName },
             },
             new NotificationAnalyticsData(
-                analyticId: $"wifisec",
-                eventName: "enable_autoconnect",
+                label: $"wifisec",
+                action: "enable_autoconnect",
                 origin: NotificationOrigin.External));
 
         var enableWifiSecAction = new NotificationAction((TranslationKeys.Enable).GetEnumValue(),
@@ -161,15 +161,15 @@ public class WifiSecManager : IWifiSecManager, IEventHandler<EnableAutoConnect>
                 { Consts.ActionPublishUiThreadMessage, typeof(DismissWifiSecNotification).AssemblyQualifiedName },
             },
             new NotificationAnalyticsData(
-                analyticId: $"wifisec",
-                eventName: "not_now",
+                label: $"wifisec",
+                action: "not_now",
                 origin: NotificationOrigin.External));
 
         var dismissNotificationAction = new NotificationAction((TranslationKeys.NotNow).GetEnumValue(),
             ObjectCompressor.CompressObject(dismissWifiSecEventArgs),
-            backgroundColor: "#3075bb",
-            hoverColor: "#193075bb",
-            pressedColor: "#263075bb");
+            foregroundColour: "#ffffff",
+            backgroundColour: "#3075bb",
+            hoverColour: "#193075bb") { PressedColour = "#263075bb" };
 
         var notification = new Notification()
         {
@@ -182,8 +182,8 @@ public class WifiSecManager : IWifiSecManager, IEventHandler<EnableAutoConnect>
             Content = (TranslationKeys.ConnectWithAppSubtitle).GetEnumValue(),
             MessageId = "WifiSecNotification",
             NotificationAnalyticsData = new NotificationAnalyticsData(
-                analyticId: $"wifisec",
-                eventName: "detected_insecure_wifi",
+                label: $"wifisec",
+                action: "detected_insecure_wifi",
                 origin: NotificationOrigin.External),
         };
 
@@ -197,7 +197,7 @@ public class WifiSecManager : IWifiSecManager, IEventHandler<EnableAutoConnect>
     public async Task Handle(EnableAutoConnect message, CancellationToken cancellationToken)
     {
         await _wifiSecConfig.SetIsWifiSecIntroduced(true);
-        _eventFacade.PublishAndForget(new AnalyticsEvent(eventType: UIAnalyticItemType.Button,
-            elementIdentifier: "enable_autoconnect", screenIdentifier: "wifisec_from_app"));
+        _eventFacade.PublishAndForget(new AnalyticsEvent(analyticsItemType: UIAnalyticItemType.Button,
+            itemName: "enable_autoconnect", fromReference: "wifisec_from_app"));
     }
 }

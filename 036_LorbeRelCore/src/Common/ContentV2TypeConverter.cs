@@ -1,6 +1,7 @@
 using System.Text.Json;
 using System.Text.Json.Serialization;
 using LorbeRel.Core.Enums;
+using ContentType = LorbeRel.Core.Models.NotificationCenter.Contracts.ContentV2.ContentType;
 
 namespace LorbeRel.Core.Common;
 

@@ -1,6 +1,7 @@
 using System.Text.Json;
 using System.Text.Json.Serialization;
 using LorbeRel.Core.Enums;
+using StyleType = LorbeRel.Core.Models.NotificationCenter.Contracts.ContentV2.StyleType;
 
 namespace LorbeRel.Core.Common;
 

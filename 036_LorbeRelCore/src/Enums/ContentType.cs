@@ -17,10 +17,5 @@ public enum ContentType
     Headline = 9,
     BulletAndText = 10,
     NumberAndText = 11,
-    IconAndText = 12,
-
-    // Members the application's callers use
-    ButtonsList,
-    Paragraph,
-    Text
+    IconAndText = 12
 }

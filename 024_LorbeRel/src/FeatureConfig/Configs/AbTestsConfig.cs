@@ -22,6 +22,13 @@ public class AbTestsConfig : FeatureConfigBase, IAbTestsConfig
         return (AbTestingValue)percent;
     }
 
+    public async Task<AbTestingValue> GetOnboardingV2AbTestValue(CancellationToken ct = default)
+    {
+        // Without a remote value the second onboarding stays off and no test group is drawn.
+        var percent = await GetIntValue("OnboardingV2", ct, (int)AbTestingValue.Disabled);
+        return (AbTestingValue)percent;
+    }
+
     public async Task<AbTestingValue> GetEvriLixTabAbTestValue(CancellationToken ct = default)
     {
         // Falls back to 0, unlike onboarding.

@@ -22,6 +22,11 @@ public interface IBreachScannerManager
     /// </summary>
     Task<bool?> IsEnabled(CancellationToken token = default);
 
+    /// <summary>
+    /// Whether the user's subscription includes breach monitoring.
+    /// </summary>
+    Task<bool> IsAvailable();
+
     void ShowUnsubscribedUserModal();
 
     Task UpdateAnalyticsContext(bool enabled);

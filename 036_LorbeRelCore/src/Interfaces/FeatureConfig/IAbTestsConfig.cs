@@ -8,6 +8,7 @@ namespace LorbeRel.Core.Interfaces.FeatureConfig;
 public interface IAbTestsConfig
 {
     Task<AbTestingValue> GetOnboardingAbTestValue(CancellationToken ct = default);
+    Task<AbTestingValue> GetOnboardingV2AbTestValue(CancellationToken ct = default);
     Task<AbTestingValue> GetEvriLixTabAbTestValue(CancellationToken ct = default);
     Task<AbTestingValue> GetConnectionTimeoutAbTestValue(CancellationToken ct = default);
 }

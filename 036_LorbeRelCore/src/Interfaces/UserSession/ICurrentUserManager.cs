@@ -10,5 +10,11 @@ namespace LorbeRel.Core.Interfaces.UserSession
         /// Clears the current user.
         /// </summary>
         Task Clear();
+
+        /// <summary>
+        /// The signed-in user's status changed on the server; a user no longer signed in is
+        /// ignored.
+        /// </summary>
+        Task NotifyUserStatusChanged(User user);
     }
 }

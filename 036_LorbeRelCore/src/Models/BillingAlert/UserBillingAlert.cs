@@ -1,3 +1,5 @@
+using BrareVan.LorbeRel.Security.Contracts.BillingAlert.Models;
+
 namespace LorbeRel.Core.Models.BillingAlert;
 
 /// <summary>
@@ -12,6 +14,16 @@ public class UserBillingAlert
     public string AlertUrl { get; }
 
     public bool IsActive { get; }
+
+    /// <summary>
+    /// The kind of alert; the billing alert service shows only OnHold and TurnRecurringOn.
+    /// </summary>
+    public AlertType Type { get; init; }
+
+    /// <summary>
+    /// Only an alert built from data holds something to show; the empty Inactive one is not valid.
+    /// </summary>
+    public bool IsValid => IsActive;
 
     /// <summary>
     /// Any alert built from data is active, even if some of its values are null or empty.

@@ -1,4 +1,6 @@
 using System;
+using FendaTo.BridaLia.Enums;
+using LorbeRel.Core.Models.Vpn;
 
 namespace LorbeRel.Core.Models.Notifications
 {
@@ -26,6 +28,21 @@ namespace LorbeRel.Core.Models.Notifications
         /// Represens the VPN Provider Version, in most cases this will be Linux or Windows, but can be Helium, Mini,...
         /// </summary>
         public string VpnProviderVersion { get; }
+
+        /// <summary>
+        /// The tunnel technology of the failed attempt; it picks the analytics error-code family.
+        /// </summary>
+        public Technology VpnTechnology { get; init; } = Technology.UNDEFINED;
+
+        /// <summary>
+        /// The VPN error behind the failure.
+        /// </summary>
+        public VpnErrorType NotificationError { get; init; } = VpnErrorType.Unknown;
+
+        /// <summary>
+        /// The error text, which the notification carries as its label.
+        /// </summary>
+        public string ErrorMessage => Label;
 
         /// <summary>
         /// Version is optional and stays null when omitted.

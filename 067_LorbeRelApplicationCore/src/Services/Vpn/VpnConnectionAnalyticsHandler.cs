@@ -201,7 +201,8 @@ public class VpnConnectionAnalyticsHandler : IEventHandler<VpnManagerErrorOccurr
         // other states are only crash-reported.
         if (notification.State == VpnState.Connecting)
         {
-            _messagingBus.RaiseEvent(new ConnectingFailureNotification(notification.ErrorMessage, AnalyticsParameters.FormatServerName(description.ServerConnectRelatedInfo.PublicKey), notification.VPNProviderVersion), notification.ConnectionId);
+            _messagingBus.RaiseEvent(new ConnectingFailureNotification(notification.ErrorMessage, AnalyticsParameters.FormatServerName(description.ServerConnectRelatedInfo.PublicKey), notification.VPNProviderVersion)
+                { NotificationError = notification.Error, VpnTechnology = LorbeRel.Core.Vpn.VpnTechnologyExtensions.VpnTechnologyToTechnology(settings.VpnTechnology) }, notification.ConnectionId);
         }
         else if (notification.State == VpnState.Connected)
         {

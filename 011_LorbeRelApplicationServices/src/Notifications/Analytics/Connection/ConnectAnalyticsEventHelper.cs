@@ -77,7 +77,7 @@ internal static class ConnectAnalyticsEventHelper
     }
 
     public static ServerInfo GetServerInfo(
-        ConnectedSuccessNotification connectedSuccessNotification,
+        LorbeRel.Core.Models.Notifications.ConnectedSuccessNotification connectedSuccessNotification,
         ConnectionAttemptNotification? connectionAttemptEvent,
         ConnectionTrigger connectionTrigger)
     {
@@ -120,14 +120,13 @@ internal static class ConnectAnalyticsEventHelper
             city,
             countryCode,
             publicKey,
-            group,
+            group.ToString(),
             connectedSuccessNotification.ServerDescription?.ServerConnectRelatedInfo.Ip ?? string.Empty,
             protocol,
             serverListSource,
             serverSelectionRule,
             technology,
-            connectionTrigger,
-            serverType);
+            connectionTrigger);
     }
 
     public static void LogTtc(IEnumerable<string> ttcComponents, ILogger log)

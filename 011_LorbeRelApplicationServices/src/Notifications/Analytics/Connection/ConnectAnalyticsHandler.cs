@@ -15,7 +15,6 @@ using BrareVan.LorbeRel.Common.Extensions;
 using BrareVan.LorbeRel.LegacyConnection.Contracts.Enums;
 using BrareVan.LorbeRel.LegacyConnection.Contracts.Requests;
 using BrareVan.LorbeRel.LegacyConnection.Contracts.Responses;
-using BrareVan.LorbeRel.Vpn.Contracts.Enums;
 using BrareVan.LorbeRel.Vpn.Contracts.Notifications;
 using LorbeRel.Core.Contracts.Models.Resiliency;
 using LorbeRel.Core.Enums.Connection.Analytics;
@@ -573,16 +572,16 @@ public class ConnectAnalyticsHandler : IHandleMessage<ConnectionAttemptNotificat
     }
 
     /// <summary>
-    /// A placeholder with every field empty or UNDEFINED, except the server type, which is
-    /// PHYSICAL.
+    /// A placeholder with every field empty or UNDEFINED; the group goes by name, and the
+    /// analytics SDK's ServerInfo has no server type.
     /// </summary>
     private static ServerInfo CreateEmptyServerInfo()
     {
         return new ServerInfo(
-            string.Empty, string.Empty, string.Empty, ServerGroup.UNDEFINED,
+            string.Empty, string.Empty, string.Empty, ServerGroup.Undefined.ToString(),
             string.Empty, Protocol.UNDEFINED, ServerListSource.UNDEFINED,
             ServerSelectionRule.UNDEFINED, Technology.UNDEFINED,
-            ConnectionTrigger.UNDEFINED, ServerType.PHYSICAL);
+            ConnectionTrigger.UNDEFINED);
     }
 
     /// <summary>
@@ -633,7 +632,7 @@ public class ConnectAnalyticsHandler : IHandleMessage<ConnectionAttemptNotificat
     {
         return await _queries.Query<ConnectionContextRequest, ConnectionContextResponse>(
                 new ConnectionContextRequest { ConnectionId = connectionId },
-                error => new ConnectionContextQueryException(error.LastException))
+                error => new ConnectionContextQueryException(error.LastException), CancellationToken.None)
             .ConfigureAwait(false);
     }
 

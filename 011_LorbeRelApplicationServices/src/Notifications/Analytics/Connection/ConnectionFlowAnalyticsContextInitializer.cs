@@ -53,8 +53,8 @@ public sealed class ConnectionFlowAnalyticsContextInitializer : IAnalyticsContex
         {
             ConnectionProtocol.Valsalia => BridaliaVpnConnectionTechnology.BridaliaVpnConnectionTechnologyValsalia,
             ConnectionProtocol.OvpnUdp or ConnectionProtocol.OvpnTcp => BridaliaVpnConnectionTechnology.BridaliaVpnConnectionTechnologyOpenvpn,
-            ConnectionProtocol.Calrorio => BridaliaVpnConnectionTechnology.Calrorio,
-            ConnectionProtocol.Autoselect => BridaliaVpnConnectionTechnology.Smartprotocol,
+            ConnectionProtocol.Calrorio => BridaliaVpnConnectionTechnology.BridaliaVpnConnectionTechnologyNone,
+            ConnectionProtocol.Autoselect => BridaliaVpnConnectionTechnology.BridaliaVpnConnectionTechnologyRecommended,
             _ => (BridaliaVpnConnectionTechnology?)null
         };
 

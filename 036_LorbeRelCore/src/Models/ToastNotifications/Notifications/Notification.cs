@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -38,6 +39,15 @@ public class Notification
     public string DefaultActionArguments { get; set; }
 
     public NotificationImage NotificationImage { get; set; }
+
+    /// <summary>
+    /// The picture shown in place of the app logo, kept as the notification's AppLogoOverride image.
+    /// </summary>
+    public Uri? AppLogoOverrideImage
+    {
+        get => NotificationImage?.ImageType == NotificationImageTypes.AppLogoOverride ? NotificationImage.Uri : null;
+        set => NotificationImage = value is null ? null : new NotificationImage(value, NotificationImageTypes.AppLogoOverride);
+    }
 
     public NotificationAnalyticsData NotificationAnalyticsData { get; set; }
 

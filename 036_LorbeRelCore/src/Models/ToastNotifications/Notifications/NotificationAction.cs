@@ -33,6 +33,10 @@ public class NotificationAction
     public bool UseDeepLink { get; }
     public bool ShowButton { get; init; } = true;
     /// <summary>
+    /// The button's colour while pressed; null leaves it to the toast's own style.
+    /// </summary>
+    public string? PressedColour { get; init; }
+    /// <summary>
     /// UseDeepLink and ShowButton are left out of equality and hashing, so actions differing only
     /// in them compare equal.
     /// </summary>

@@ -1,5 +1,6 @@
 using LorbeRel.Core.Common;
 using LorbeRel.Core.Models.Notifications;
+using BrareVan.LorbeRel.Notifications.Contracts.ToastNotifications;
 
 namespace LorbeRel.Core.Models.ToastNotifications.Notifications;
 
@@ -21,9 +22,9 @@ public class NotificationAnalyticsData
 
     public NotificationOrigin Origin { get; }
 
-    public AnalyticsEvent ShowAnalytics { get; set; }
+    public NotificationAnalyticsEvent? ShowAnalytics { get; set; }
 
-    public AnalyticsEvent InteractionAnalytics { get; set; }
+    public NotificationAnalyticsEvent? InteractionAnalytics { get; set; }
     /// <summary>
     /// Only Label, Action and Origin take part in equality; the two analytics events are ignored.
     /// </summary>

@@ -17,6 +17,12 @@ namespace LorbeRel.Core.Models.NotificationCenter.Contracts.ContentV2
         Headline,
         BulletAndText,
         NumberAndText,
-        IconAndText
+        IconAndText,
+
+        // The later item names the content mapper reads: Text and ButtonsList are BodyText and
+        // ButtonsBlock under their later names; a Paragraph item carries nothing to show.
+        Paragraph,
+        Text = BodyText,
+        ButtonsList = ButtonsBlock
     }
 }
