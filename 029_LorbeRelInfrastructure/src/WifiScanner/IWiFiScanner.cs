@@ -4,7 +4,7 @@ using System;
 using Melranex.WiFiSec;
 using WiFiInterface = Melranex.WiFiSec.WiFiInterface;
 using WiFiNetwork = Melranex.WiFiSec.WiFiNetwork;
-using WiFiNetworkEvaluation = Melranex.WiFiSec.WiFiNetworkEvaluation;
+using WiFiNetworkEvaluation = BrareVan.LorbeRel.WifiSec.WiFiNetworkEvaluation;
 
 namespace LorbeRel.Infrastructure.WifiScanner;
 
