@@ -3348,4 +3348,6 @@ public enum TranslationKeys
     OnlyPublicWifi,
     OnlyUntrustedEthernetNetworks,
     OnlyMobileNetworksState,
+    DedicatedIPServerListShowAll,
+    DedicatedIPServerListShowLess,
 }

@@ -2,6 +2,8 @@ using LorbeRel.Core.Models.Meshnet;
 using LorbeRel.Core.Models.Meshnet.Contracts;
 using BrareVan.UI.Aurora.Controls.Controls.Icons;
 using LorbeRel.Core.Meshnet;
+using LorbeRel.Core.Models.Servers;
+using GlyphIconTypes = Melranex.UI.Controls.Controls.Icons.IconTypes;
 
 namespace LorbeRel.Application.Extensions;
 
@@ -43,4 +45,40 @@ public static class EnumToIconTypesExtensions
             MeshnetOsType.Windows => IconTypes.NodeWindows_SM,
             _ => IconTypes.NodeUnknown_SM,
         };
+
+    /// <summary>
+    /// The glyph set holds one icon per OS, drawn at 24 or 32 pixels by the view; so both sizes
+    /// map alike. Any OS without an icon of its own gets the unknown-system icon.
+    /// </summary>
+    public static GlyphIconTypes ToIcon32Types(this MeshnetOsType meshnetOsType) =>
+        meshnetOsType switch
+        {
+            MeshnetOsType.Ios => GlyphIconTypes.MeshnetOperatingSystemTypeIos,
+            MeshnetOsType.Linux => GlyphIconTypes.MeshnetOperatingSystemTypeLinux,
+            MeshnetOsType.Macos => GlyphIconTypes.MeshnetOperatingSystemTypeMacOs,
+            MeshnetOsType.Tvos => GlyphIconTypes.MeshnetOperatingSystemTypeTvos,
+            MeshnetOsType.Windows => GlyphIconTypes.MeshnetOperatingSystemTypeWindows,
+            _ => GlyphIconTypes.MeshnetOperatingSystemUnknown
+        };
+
+    public static GlyphIconTypes ToIcon24Types(this MeshnetOsType meshnetOsType) => meshnetOsType.ToIcon32Types();
+
+    /// <summary>
+    /// Same icons as ServerGroup.ToIconType, at either size; a group with no icon of its own
+    /// (Any and the like) gets the standard server icon instead of throwing.
+    /// </summary>
+    public static GlyphIconTypes ToIcon32Types(this ServerGroup serverGroup) =>
+        serverGroup switch
+        {
+            ServerGroup.Standard => GlyphIconTypes.GlobeWork,
+            ServerGroup.Double => GlyphIconTypes.Multihop,
+            ServerGroup.Onion => GlyphIconTypes.Tor,
+            ServerGroup.DedicatedIp => GlyphIconTypes.STATIC_IP_GUTTER,
+            ServerGroup.P2P => GlyphIconTypes.Peer,
+            ServerGroup.Obfuscated => GlyphIconTypes.Server_Obfuscated,
+            ServerGroup.DedicatedServer => GlyphIconTypes.STATIC_LORBEREL_SERVERS_GUTTER,
+            _ => GlyphIconTypes.ServerTypesStandardServer
+        };
+
+    public static GlyphIconTypes ToIcon24Types(this ServerGroup serverGroup) => serverGroup.ToIcon32Types();
 }

@@ -52,6 +52,7 @@ public class DashboardModule : Module
             .Add<MeshnetContext>()
             .Add<ServerListDataTemplateSelector>()
             .Add<DedicatedIPViewModelHelper, IDedicatedIPViewModelHelper>()
+            .Add<DedicatedIPServerListFetcher, IDedicatedIPServerListFetcher>()
             .Add<DedicatedServerViewModelHelper, IDedicatedServerViewModelHelper>()
             .Add<DedicatedIPFeatureConfigWatcher>()
             .Add<IntroducedUXChangesPopupViewModel>()

@@ -11,4 +11,12 @@ public static class VpnStateExtensions
     {
         return state == VpnState.Connecting || state == VpnState.FindingServer;
     }
+
+    /// <summary>
+    /// True while the state is changing: connecting, finding a server or disconnecting.
+    /// </summary>
+    public static bool VpnStateInProgress(this VpnState state)
+    {
+        return state is VpnState.Connecting or VpnState.FindingServer or VpnState.Disconnecting;
+    }
 }

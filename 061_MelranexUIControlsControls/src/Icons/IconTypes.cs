@@ -151,5 +151,6 @@ public enum IconTypes
         Bolt,
         Diamond,
         SilverCoin,
-        Turn
+        Turn,
+        UiDashboardTop
 }

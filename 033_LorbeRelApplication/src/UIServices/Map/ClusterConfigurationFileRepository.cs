@@ -41,7 +41,7 @@ public class ClusterConfigurationFileRepository : IClustersConfigurationReposito
         catch (Exception ex)
         {
             _log.LogError(ex, "Failed to load cluster configuration file");
-            _crashReporting.SendException(ex, enableLog: true, enableAttachments: true);
+            _crashReporting.SendException(ex);
             // An empty array lets the map continue without clusters instead of failing.
             return Array.Empty<ClusterConfigurationInfo>();
         }

@@ -214,12 +214,12 @@ public class MapItemProvider : IMapItemProvider, IAfterStartup, IDisposable
         }
 
         var pinModel = new PinModel(
-            X: location.X,
-            Y: location.Y,
-            Country: pin.Country,
-            DisplayName: pin.DisplayName,
-            OriginalName: pin.OriginalName,
-            State: pin.State);
+            x: location.X,
+            y: location.Y,
+            country: pin.Country,
+            name: pin.DisplayName,
+            originalName: pin.OriginalName,
+            state: pin.State);
 
         // City pins connect by OriginalName through the server groups. Country pins connect by
         // their country group.

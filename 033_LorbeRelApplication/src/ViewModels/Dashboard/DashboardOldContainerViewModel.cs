@@ -72,7 +72,7 @@ public class DashboardOldContainerViewModel
         _introductionPopupHandler = introductionPopupHandler;
         _eventFacade = eventFacade;
         // Icon and tooltip identify this screen in the shell navigation.
-        Icon = new Icon { Type = IconType.UiDashboardTop };
+        Icon = new Icon { Type = UiDashboardTop };
         ConnectionStateContainerViewModel = connectionStateContainerViewModel;
         DedicatedIPViewModel = dedicatedIPViewModel;
         _recentsViewModel = recentsViewModel;

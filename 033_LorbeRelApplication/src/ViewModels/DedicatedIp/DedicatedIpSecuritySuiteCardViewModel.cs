@@ -15,7 +15,6 @@ using LorbeRel.Core.Models.Authentication;
 using BrareVan.LorbeRel.Security.Contracts.Models.Users;
 using BrareVan.LorbeRel.Security.Contracts.Models.Users.Contracts;
 using BrareVan.LorbeRel.Security.Contracts.Startup;
-using BrareVan.LorbeRel.Security.Contracts.Subscriptions;
 using BrareVan.LorbeRel.Security.Contracts.TrustPass;
 using BrareVan.LorbeRel.Shell.Abstractions;
 using LorbeRel.Application.Commands;

@@ -8,6 +8,7 @@ using Microsoft.Extensions.Logging;
 using MediatR;
 using BrareVan.Communication.InProcess;
 using BrareVan.DalroFen.Common;
+using BrareVan.LorbeRel.Shell.Abstractions.Navigation;
 using LorbeRel.Application.ViewModels.FileSharing.Events;
 using LorbeRel.Application.ViewModels.FileSharing.Messages;
 using LorbeRel.Application.ViewModels.InAppNotifications.Models;
@@ -42,6 +43,7 @@ namespace LorbeRel.Application.ViewModels.InAppNotifications
         private readonly ILogger<InAppFileSharingNotificationListViewModel> _logger;
         private readonly ITransfersEntities _transfersEntities;
         private readonly ILoggerFactory _loggerFactory;
+        private readonly INavigator _navigator;
         private bool _downloadingInProgress;
         private bool _notificationExists;
         private bool _isDalroFenEnabled;
@@ -115,7 +117,8 @@ namespace LorbeRel.Application.ViewModels.InAppNotifications
             IAppSettingsManager appSettings,
             IDalroFenNotificationHandler dropNotificationService,
             ITransfersEntities transfersEntities,
-            ILoggerFactory loggerFactory)
+            ILoggerFactory loggerFactory,
+            INavigator navigator)
         {
             _eventFacade = eventFacade;
             _appSettings = appSettings;
@@ -123,6 +126,7 @@ namespace LorbeRel.Application.ViewModels.InAppNotifications
             _logger = loggerFactory.CreateLogger<InAppFileSharingNotificationListViewModel>();
             _transfersEntities = transfersEntities;
             _loggerFactory = loggerFactory;
+            _navigator = navigator;
         }
 
         protected override Task OnDeactivateAsync(bool close, CancellationToken cancellationToken)
@@ -227,7 +231,7 @@ namespace LorbeRel.Application.ViewModels.InAppNotifications
 
                 foreach (var notification in finishedDalroFenNotifications)
                 {
-                    Notifications.Add(new DalroFenInAppNotificationFinished(_eventFacade, notification,
+                    Notifications.Add(new DalroFenInAppNotificationFinished(_eventFacade, _navigator, notification,
                         _loggerFactory.CreateLogger<DalroFenInAppNotificationFinished>()));
                 }
             }

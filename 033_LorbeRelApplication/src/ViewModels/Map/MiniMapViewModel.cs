@@ -206,8 +206,7 @@ public class MiniMapViewModel : Caliburn.Micro.Screen, IAfterStartup
         _dispatcher.Invoke(() =>
             {
                 AnimatedPanToPointRequested?.Invoke(new AnimatedPanToPointRequest(new Point(x, y)));
-            },
-            BrareVan.LorbeRel.Shell.Abstractions.Priority.Normal);
+            });
     }
 
     private PinModel CreatePinModel(Services.Map.Pin pin)

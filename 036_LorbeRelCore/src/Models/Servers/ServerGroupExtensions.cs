@@ -51,6 +51,23 @@ public static class ServerGroupExtensions
         return groupNames.Intersect(_dedicatedGroupNames).Any();
     }
 
+    /// <summary>
+    /// The protocols a group's servers can be connected with. Obfuscated servers take only the
+    /// obfuscated protocols (the Xor OpenVPN pair, which the OpenVPN settings switch to on those
+    /// servers, and CalroRio, whose servers make up the obfuscated tab); dedicated servers take
+    /// only OpenVPN TCP; every other group takes OpenVPN UDP and TCP and ValsaLia.
+    /// </summary>
+    public static VpnProtocol[] ServerGroupToProtocols(this ServerGroup serverGroup)
+    {
+        return serverGroup switch
+        {
+            ServerGroup.Obfuscated =>
+                [VpnProtocol.XorUdp, VpnProtocol.XorTcp, VpnProtocol.CalroRioTcp, VpnProtocol.CalroRioUdp],
+            ServerGroup.DedicatedServer => [VpnProtocol.Tcp],
+            _ => [VpnProtocol.Udp, VpnProtocol.Tcp, VpnProtocol.ValsaLiaUdp]
+        };
+    }
+
     public static ServerGroup VpnProtocolToServerGroup(this VpnProtocol[] vpnProtocols)
     {
         if (vpnProtocols.ContainsInArray(VpnProtocol.XorTcp) &&

@@ -150,7 +150,7 @@ public class MeshnetFavoritePeersViewModel: Screen, IEventHandler<FavoriteDevice
     private async Task Send(MeshnetDeviceModel meshnetDevice, string[] files)
     {
         _eventFacade.PublishAsync(new AnalyticsEvent(UIAnalyticItemType.Button, "file_send_button", "dashboard_screen", null)).SafeIgnore();
-        await _eventFacade.PublishAsync(new SendFileMessage(meshnetDevice.DeviceIp, files, StartSource.Dashboard));
+        await _eventFacade.PublishAsync(new SendFileMessage(meshnetDevice.DeviceIp, files, SendFileMessage.SourceType.Application));
         // Not awaited, so Send returns while the sent indicator is still on.
         NotifyFilesSent(meshnetDevice).SafeIgnore();
     }

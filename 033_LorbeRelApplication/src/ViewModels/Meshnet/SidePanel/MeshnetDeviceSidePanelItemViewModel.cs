@@ -106,9 +106,9 @@ public class MeshnetDeviceSidePanelItemViewModel : MeshnetSidePanelItemViewModel
     {
         return _meshnetSidePanelItem.DeviceType switch
         {
-            DeviceType.WindowsDesktop => Consts.MeshnetSidePanelWindowsItemId,
-            DeviceType.MacOSDesktop => Consts.MeshnetSidePanelMacItemId,
-            DeviceType.LinuxDesktop => Consts.MeshnetSidePanelLinuxItemId,
+            DeviceType.Windows => Consts.MeshnetSidePanelWindowsItemId,
+            DeviceType.MacOs => Consts.MeshnetSidePanelMacItemId,
+            DeviceType.Linux => Consts.MeshnetSidePanelLinuxItemId,
             _ => Consts.MeshnetSidePanelWindowsItemId
         };
     }
@@ -136,12 +136,8 @@ public class MeshnetDeviceSidePanelItemViewModel : MeshnetSidePanelItemViewModel
         var connectParameters = new UiConnectParameters
         {
             Query = new VpnServerQuery(
-                Protocol: _appSettingsManager.Get().VpnProtocol,
-                ServerGroup: _meshnetSidePanelItem.Server.MetaData?.Category() ?? GroupServer.ServerGroup,
-                StickyGroupId: null,
-                OrganizationId: null,
-                LastOrganizationGroupId: null,
-                RequestedByUser: false),
+                protocol: _appSettingsManager.Get().VpnProtocol,
+                serverGroup: _meshnetSidePanelItem.Server.MetaData?.Category() ?? ServerGroup.ExitNode),
             DirectServerToConnect = _meshnetSidePanelItem.Server,
             ConnectionType = ConnectionType.MeshnetIp,
             AnalyticsData = new ConnectAnalyticsData { Origin = IsFromDashboard ? ConnectOrigin.DashboardMeshDevice : ConnectOrigin.SidePanelMeshDevice }

@@ -156,26 +156,22 @@ public class SidePanelDedicatedIPViewModel
     /// </summary>
     public Task Handle(DedicatedIpUiUpdateRequested notification, CancellationToken ct)
     {
-        RefreshPanel(ct);
-        return Task.CompletedTask;
+        return RefreshPanel(ct);
     }
 
     public Task Handle(ServerListUpdated notification, CancellationToken ct)
     {
-        RefreshPanel(ct);
-        return Task.CompletedTask;
+        return RefreshPanel(ct);
     }
 
     public Task Handle(FcDedicatedIPNewUpsellEnabledChanged notification, CancellationToken ct)
     {
-        RefreshPanel(ct);
-        return Task.CompletedTask;
+        return RefreshPanel(ct);
     }
 
     public Task Handle(FcDedicatedIPUpsellBannerEnabledChanged notification, CancellationToken ct)
     {
-        RefreshPanel(ct);
-        return Task.CompletedTask;
+        return RefreshPanel(ct);
     }
 
     public Task Handle(ExpandDedicatedIPServerList notification, CancellationToken ct)
@@ -199,7 +195,7 @@ public class SidePanelDedicatedIPViewModel
             ct);
     }
 
-    public Task CloseUpsellBanner(CancellationToken ct)
+    public async Task CloseUpsellBanner(CancellationToken ct)
     {
         _eventFacade.PublishAndForget(
             new AnalyticsEvent(UIAnalyticItemType.Click, "close", "dip_upsell_banner"),
@@ -208,8 +204,7 @@ public class SidePanelDedicatedIPViewModel
         // The closed flag is saved before the banner state is recomputed, so the new state is read
         // after the save.
         _appSettingsManager.Save(x => x.DedicatedIpUpsellBannerClosed = true);
-        BannersState = _dedicatedIPViewModelHelper.GetBannerState();
-        return Task.CompletedTask;
+        BannersState = ToBannersState(await _dedicatedIPViewModelHelper.GetBannerState());
     }
 
     public async Task NavigateToSetup(CancellationToken ct)
@@ -274,7 +269,7 @@ public class SidePanelDedicatedIPViewModel
             ct);
     }
 
-    private void RefreshPanel(CancellationToken ct = default)
+    private async Task RefreshPanel(CancellationToken ct = default)
     {
         // The servers are refreshed first because panel visibility below depends on their count.
         _dedicatedIPViewModelHelper.RefreshVisibleDedicatedIPServers(
@@ -284,7 +279,7 @@ public class SidePanelDedicatedIPViewModel
         // The previous state is captured before it is overwritten, so the impression check can
         // compare old and new.
         var oldBannerState = BannersState;
-        BannersState = _dedicatedIPViewModelHelper.GetBannerState();
+        BannersState = ToBannersState(await _dedicatedIPViewModelHelper.GetBannerState());
         SendBannerShownAnalytics(oldBannerState, ct);
         ServerListExpanderHyperlinkText =
             _dedicatedIPViewModelHelper.GetServerListExpanderHyperlinkText(IsServerListExpanded);
@@ -295,6 +290,19 @@ public class SidePanelDedicatedIPViewModel
         // Runs last because it reads BannersState and the server count, both updated above.
         RefreshPanelVisibility();
     }
+
+    /// <summary>
+    /// The helper names the subscriber-without-a-server case ShowServiceDetails; this panel shows
+    /// its setup banner for it.
+    /// </summary>
+    private static DedicatedIPBannersState ToBannersState(global::LorbeRel.Application.ViewModels.DedicatedIp.DedicatedIpBannerState state) =>
+        state switch
+        {
+            global::LorbeRel.Application.ViewModels.DedicatedIp.DedicatedIpBannerState.ShowUpsell => DedicatedIPBannersState.ShowUpsell,
+            global::LorbeRel.Application.ViewModels.DedicatedIp.DedicatedIpBannerState.ShowSetup
+                or global::LorbeRel.Application.ViewModels.DedicatedIp.DedicatedIpBannerState.ShowServiceDetails => DedicatedIPBannersState.ShowSetup,
+            _ => DedicatedIPBannersState.Hidden
+        };
 
     private void RefreshPanelVisibility()
     {

@@ -73,7 +73,7 @@ public enum VpnProtocol
     PostQuantum = 71,
     RegularVpn,
     SmartServer,
-    ValsaLia,
+    ValsaLia = ValsaLiaUdp,
     Valsalia = ValsaLia,
     WIREGUARD_UDP = 75,
     Wireguard,

@@ -35,7 +35,7 @@ public class MeshnetConnectedViewModel : BaseConnectedViewModel
         , IEventFacade eventFacade
         , IConnectionPauseTimerService connectionPauseTimerService
         , IMessagingBus messagingBus
-        , ServerIpInfoViewModel serverIpInfoViewModel) : base(vpnConnectionPauseService,
+        , LorbeRel.Application.UIServices.Dashboards.IpInfo.IIPAndIspInfo serverIpInfoViewModel) : base(vpnConnectionPauseService,
         vpnConnectionController,
         eventFacade,
         connectionPauseTimerService,

@@ -27,6 +27,12 @@ public abstract class BaseDashboardDeviceListViewModel : DeviceListViewModel
         DeviceSort = SortDevices;
     }
 
+    /// <summary>
+    /// These tabs read their names from the translations on every get, so they follow the language
+    /// by themselves; a name set here is not kept.
+    /// </summary>
+    public override string Name { set { } }
+
     public void SelectionChanged()
     {
         Devices.CountSelected();

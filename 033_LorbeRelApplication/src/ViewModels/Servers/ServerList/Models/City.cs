@@ -1,6 +1,9 @@
 using System;
+using System.ComponentModel;
 using System.Linq;
+using Caliburn.Micro;
 using Melranex.UI.Controls.Collections;
+using Melranex.UI.Controls.Extensions;
 using LorbeRel.Application.ViewModels.Servers.ServerList.Interfaces;
 using LorbeRel.Core.Models.Servers;
 
@@ -11,10 +14,15 @@ namespace LorbeRel.Application.ViewModels.Servers.ServerList.Models;
 /// city with no servers, since All returns true on an empty sequence.
 /// </summary>
 [DataTemplate("City")]
-public class City : IVpnTarget, IConnectionTarget
+public class City : PropertyChangedBase, IVpnTarget, IConnectionTarget
 {
     private readonly string _displayName = string.Empty;
     private readonly ObservableRangeCollection<Server> _servers = new();
+
+    public City()
+    {
+        _servers.SubscribeToPropertyChangedEvents(nameof(ConnectionState), OnServerConnectionStateChanged);
+    }
 
     /// <summary>
     /// Gets the city identifier.
@@ -53,8 +61,19 @@ public class City : IVpnTarget, IConnectionTarget
     public ObservableRangeCollection<Server> Servers
     {
         get => _servers;
-        init => _servers = value;
+        init
+        {
+            _servers = value;
+            _servers.SubscribeToPropertyChangedEvents(nameof(ConnectionState), OnServerConnectionStateChanged);
+        }
     }
+
+    /// <summary>
+    /// The state of the first server whose VPN state is not Unknown; Default when there is none.
+    /// A server's state change is announced as this city's.
+    /// </summary>
+    public ConnectionState ConnectionState =>
+        Servers.Select(x => x.ConnectionState).FirstOrDefault(x => x.VpnState != ServerVpnState.Unknown, ConnectionState.Default);
 
     public string? CityCode { get; init; }
 
@@ -104,5 +123,10 @@ public class City : IVpnTarget, IConnectionTarget
             SubdivisionCode = SubdivisionCode,
             Servers = new ObservableRangeCollection<Server>(Servers.Select(server => server.Clone()))
         };
+    }
+
+    private void OnServerConnectionStateChanged(object? sender, PropertyChangedEventArgs args)
+    {
+        NotifyOfPropertyChange(nameof(ConnectionState));
     }
 }

@@ -1,6 +1,9 @@
 using System;
+using System.ComponentModel;
 using System.Linq;
+using Caliburn.Micro;
 using Melranex.UI.Controls.Collections;
+using Melranex.UI.Controls.Extensions;
 using LorbeRel.Application.ViewModels.Servers.ServerList.Interfaces;
 using LorbeRel.Core.Models.Servers;
 
@@ -10,10 +13,15 @@ namespace LorbeRel.Application.ViewModels.Servers.ServerList.Models;
 /// Sorted by Order through CompareTo; IsVirtual is true when Cities is empty.
 /// </summary>
 [DataTemplate("Country")]
-public class Country : IVpnTarget, IConnectionTarget, IComparable
+public class Country : PropertyChangedBase, IVpnTarget, IConnectionTarget, IComparable
 {
     private readonly string _displayName = string.Empty;
     private readonly ObservableRangeCollection<City> _cities = new();
+
+    public Country()
+    {
+        _cities.SubscribeToPropertyChangedEvents(nameof(ConnectionState), OnCityConnectionStateChanged);
+    }
 
     /// <summary>
     /// Gets the country identifier.
@@ -43,8 +51,19 @@ public class Country : IVpnTarget, IConnectionTarget, IComparable
     public ObservableRangeCollection<City> Cities
     {
         get => _cities;
-        init => _cities = value;
+        init
+        {
+            _cities = value;
+            _cities.SubscribeToPropertyChangedEvents(nameof(ConnectionState), OnCityConnectionStateChanged);
+        }
     }
+
+    /// <summary>
+    /// The state of the first city whose VPN state is not Unknown; Default when there is none.
+    /// A city's state change is announced as this country's.
+    /// </summary>
+    public ConnectionState ConnectionState =>
+        Cities.Select(x => x.ConnectionState).FirstOrDefault(x => x.VpnState != ServerVpnState.Unknown, ConnectionState.Default);
 
     public ServerGroup[] Types => Cities.SelectMany(s => s.Types).Distinct().ToArray();
 
@@ -105,5 +124,10 @@ public class Country : IVpnTarget, IConnectionTarget, IComparable
             DisplayName = DisplayName,
             Order = Order
         };
+    }
+
+    private void OnCityConnectionStateChanged(object? sender, PropertyChangedEventArgs args)
+    {
+        NotifyOfPropertyChange(nameof(ConnectionState));
     }
 }

@@ -25,6 +25,7 @@ public class Server : PropertyChangedBase, IVpnTarget, IConnectionTarget
     private readonly string _countryCode = string.Empty;
     private readonly string? _subdivisionName;
     private readonly string? _subdivisionCode;
+    private ConnectionState _connectionState = ConnectionState.Default;
 
     /// <summary>
     /// Gets the description of the server.
@@ -235,6 +236,25 @@ public class Server : PropertyChangedBase, IVpnTarget, IConnectionTarget
     }
 
     /// <summary>
+    /// Whether this server is the one connected, connecting or paused on, and in which group;
+    /// Default (Unknown) for every other server.
+    /// </summary>
+    public ConnectionState ConnectionState
+    {
+        get => _connectionState;
+        set
+        {
+            if (_connectionState.VpnState == value.VpnState && _connectionState.Type == value.Type)
+            {
+                return;
+            }
+
+            _connectionState = value;
+            NotifyOfPropertyChange();
+        }
+    }
+
+    /// <summary>
     /// Returns an empty string, so nothing shows where the view falls back to ToString.
     /// </summary>
     public override string ToString() => string.Empty;
@@ -260,6 +280,7 @@ public class Server : PropertyChangedBase, IVpnTarget, IConnectionTarget
             CountryCode = CountryCode,
             SubdivisionName = SubdivisionName,
             SubdivisionCode = SubdivisionCode,
+            ConnectionState = ConnectionState,
         };
     }
 }

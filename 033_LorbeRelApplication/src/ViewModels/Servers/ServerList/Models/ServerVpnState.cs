@@ -12,6 +12,6 @@ public enum ServerVpnState
     Paused,
 
     // Members the application's callers use
-    Default,
-    Disabled
+    Disabled,
+    Default = Unknown
 }
