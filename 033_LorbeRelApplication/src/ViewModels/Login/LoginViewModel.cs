@@ -7,7 +7,6 @@ using Microsoft.Extensions.Options;
 using BrareVan.Communication.InProcess;
 using FendaTo.Core.Interfaces;
 using BrareVan.LorbeRel.Common.Extensions;
-using BrareVan.LorbeRel.Security.Contracts.Enums.Login;
 using BrareVan.LorbeRel.Security.Contracts.Messages.Login;
 using BrareVan.LorbeRel.Shell.Abstractions.Dispatchers;
 using BrareVan.LorbeRel.Shell.Abstractions.Navigation.Arguments;

@@ -6,7 +6,6 @@ using Microsoft.Extensions.Logging;
 using Melranex.UI.Controls.Controls.Navigation;
 using BrareVan.LorbeRel.Security.Contracts.BillingAlert;
 using BrareVan.LorbeRel.Security.Contracts.BillingAlert.Models;
-using BrareVan.LorbeRel.Security.Contracts.BillingAlert.Messages;
 using BrareVan.LorbeRel.Security.Contracts.Models.Authentication;
 using LorbeRel.Core.Models.Authentication;
 using BrareVan.LorbeRel.Security.Contracts.Models.Users;

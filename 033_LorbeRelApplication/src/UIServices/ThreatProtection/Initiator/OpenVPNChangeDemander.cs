@@ -71,7 +71,7 @@ namespace LorbeRel.Application.UIServices.ThreatProtection.Initiator
                 // A null connection query counts as supporting the lynx protocol. Groups that
                 // support it get the TCP variant, which switches to automatic; groups that don't
                 // get the UDP variant, which also pins UDP.
-                return currentVpnConnectionState.ConnectionParameters?.Query.ServerGroup.ServerGroupToProtocols().Contains(global::LorbeRel.Core.Models.Vpn.VpnProtocol.Valsalia) ?? true
+                return currentVpnConnectionState.ConnectionParameters?.Query.ServerGroup.ServerGroupToProtocols().Contains(global::LorbeRel.Core.Models.Vpn.VpnProtocol.ValsaLiaUdp) ?? true
                     ? DemandType.OpenVpnTcpToValsaLia
                     : DemandType.OpenVpnUdpToValsaLia;
             }
@@ -79,7 +79,7 @@ namespace LorbeRel.Application.UIServices.ThreatProtection.Initiator
             if (settings.ConnectionProtocol == ConnectionProtocol.Manual
                 && currentVpnProtocolIsOpenVpn)
             {
-                return currentVpnConnectionState.ConnectionParameters?.Query.ServerGroup.ServerGroupToProtocols().Contains(global::LorbeRel.Core.Models.Vpn.VpnProtocol.Valsalia) ?? true
+                return currentVpnConnectionState.ConnectionParameters?.Query.ServerGroup.ServerGroupToProtocols().Contains(global::LorbeRel.Core.Models.Vpn.VpnProtocol.ValsaLiaUdp) ?? true
                     ? DemandType.OpenVpnTcpToAutomaticValsaLia
                     : DemandType.OpenVpnUdpToAutomaticValsaLia;
             }
