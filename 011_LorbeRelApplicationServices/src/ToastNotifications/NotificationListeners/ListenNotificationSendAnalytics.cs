@@ -90,6 +90,8 @@ public class ListenNotificationSendAnalytics : ListenNotificationInteractedBase
             ItemType.SettingsAskToConnectTrustedWiFi => UIItemType.SettingsAskToConnectTrustedWiFi,
             ItemType.SettingsAskToConnectUntrustedWiFi => UIItemType.SettingsAskToConnectUntrustedWiFi,
             ItemType.SettingsAskToConnectCellularData => UIItemType.SettingsAskToConnectCellularData,
+            ItemType.PushNotification => UIItemType.Notification,
+            ItemType.ClickTarget => UIItemType.Button,
             _ => throw new ArgumentOutOfRangeException(nameof(itemType), itemType, null)
         };
     }
