@@ -1,4 +1,5 @@
 using BrareVan.LorbeRel.Security.Contracts.BillingAlert.Models;
+using LorbeRel.Core.Messages.Expiration;
 
 namespace LorbeRel.Core.Models.BillingAlert;
 
@@ -19,6 +20,11 @@ public class UserBillingAlert
     /// The kind of alert; the billing alert service shows only OnHold and TurnRecurringOn.
     /// </summary>
     public AlertType Type { get; init; }
+
+    /// <summary>
+    /// What is wrong with the payment card; My Account shows its banner only for CardMissingInfo.
+    /// </summary>
+    public CreditCardInfoType Reason { get; init; }
 
     /// <summary>
     /// Only an alert built from data holds something to show; the empty Inactive one is not valid.
