@@ -6,6 +6,9 @@ using BrareVan.LorbeRel.Infrastructure.UI.Abstractions.Dialog.Common;
 using BrareVan.LorbeRel.Infrastructure.UI.Abstractions.Navigation;
 using BrareVan.LorbeRel.Infrastructure.UI.Abstractions.Update;
 using BrareVan.LorbeRel.Shell.Abstractions;
+using BrareVan.LorbeRel.Shell.Abstractions.Dispatchers;
+using BrareVan.LorbeRel.Shell.Dispatchers;
+using BrareVan.LorbeRel.Shell.Startup;
 using LorbeRel.Application.Commands;
 using LorbeRel.Application.Handlers;
 using LorbeRel.Application.Lifetime;
@@ -65,6 +68,8 @@ public class ShellViewModelModule : Module
             .Add<CommonDialogProvider, ICommonDialogProvider>(null, false, false, false)
             .Add<ShellUpdateService, IShellUpdateService>(null, true, false, false)
             .Add<ShellEventFacade, IShellEventFacade>(null, false, false, false)
+            .Add<ShellDispatcher, IDispatcher>(null, false, false, false)
+            .Add<HandlerCompletionWaiter>(null, true, false, false)
             .Add<IntroductionPopupHandler, IIntroductionPopupHandler>(null, true, true, false);
 
         // Registered with default lifetime and exposed under every interface it implements.

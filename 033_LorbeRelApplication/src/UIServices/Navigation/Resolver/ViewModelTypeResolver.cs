@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Concurrent;
 using System.Linq;
+using System.Reflection;
 using Caliburn.Micro;
 
 namespace LorbeRel.Application.UIServices.Navigation.Resolver;
@@ -25,9 +26,24 @@ internal class ViewModelTypeResolver : IViewModelTypeResolver
 
     private static Type Find(string name)
     {
-        var screens = typeof(ViewModelTypeResolver).Assembly
-            .GetTypes()
-            .Where(t => t is { IsClass: true, IsAbstract: false } && typeof(Screen).IsAssignableFrom(t));
+        Type?[] types;
+        try
+        {
+            types = typeof(ViewModelTypeResolver).Assembly.GetTypes();
+        }
+        catch (ReflectionTypeLoadException e)
+        {
+            // Types that failed to load are skipped; the loaded ones can still be navigated to.
+            types = e.Types;
+        }
+
+        var screens = types
+            .OfType<Type>()
+            .Where(t => t is { IsClass: true, IsAbstract: false } && typeof(Screen).IsAssignableFrom(t))
+            // Where two generations share a short name, the current screen (outside the older
+            // LorbeRel.Application.Core namespaces) is taken.
+            .OrderBy(t => t.Namespace?.StartsWith("LorbeRel.Application.Core", StringComparison.Ordinal) == true ? 1 : 0)
+            .ToList();
 
         // The full name may be given as well as the short class name.
         return screens.FirstOrDefault(t => t.FullName == name)

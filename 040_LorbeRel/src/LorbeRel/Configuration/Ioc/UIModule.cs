@@ -153,6 +153,7 @@ namespace LorbeRel.Configuration.Ioc
                 .Add<SidePanelViewModel>()
                 .Add<ServersViewModel>()
                 .Add<MapContainerViewModel, IMainScreenTab>(null, false, true, false)
+                .Add<MainScreenNavigationViewModel>(null, false, true, false)
                 .Add<MainScreenTabViewModel, IMainScreen<Screen>>(null, false, true, false);
 
             // The countries parameter comes from a registration named "Countries". If no

@@ -10,6 +10,11 @@ public interface IDispatcher
 {
     void Invoke(Action action);
 
+    /// <summary>
+    /// Runs the action on the UI thread at the given priority and waits for it.
+    /// </summary>
+    void Invoke(Action action, Priority priority);
+
     void BeginInvoke(Action action);
 
     Task InvokeAsync(Action action);
