@@ -9,5 +9,9 @@ namespace LorbeRel.Application
         public const string FileSharingUrlToken = "fileSharing";
         public const string FileSharingContainer = "container";
         public const string SupportCenterUrlToken = "supportCenter";
+        /// <summary>
+        /// The connection settings tab, reached under "/Main/settings/".
+        /// </summary>
+        public const string ConnectionTab = "connection";
     }
 }

@@ -13,6 +13,7 @@ using LorbeRel.Application.Commands;
 using LorbeRel.Application.Handlers;
 using LorbeRel.Application.Lifetime;
 using LorbeRel.Application.Services.Updates.Handlers.Notifications;
+using LorbeRel.Application.UIServices.Certificates;
 using LorbeRel.Application.UIServices.LeapOnboarding;
 using LorbeRel.Application.UIServices.Navigation;
 using LorbeRel.Application.UIServices.Navigation.Disposal;
@@ -23,6 +24,7 @@ using LorbeRel.Application.UIServices.Shell.Startup;
 using LorbeRel.Application.UIServices.Shell.Startup.Handlers;
 using LorbeRel.Application.UIServices.Shell.Startup.Internal;
 using LorbeRel.Application.UIServices.Shell.Startup.Internal.Extensions;
+using LorbeRel.Application.ViewModels.Connection.TitleBar;
 using LorbeRel.Application.ViewModels.Dashboard;
 using LorbeRel.Application.ViewModels.Deprecation;
 using LorbeRel.Application.ViewModels.Shell;
@@ -70,6 +72,9 @@ public class ShellViewModelModule : Module
             .Add<ShellEventFacade, IShellEventFacade>(null, false, false, false)
             .Add<ShellDispatcher, IDispatcher>(null, false, false, false)
             .Add<HandlerCompletionWaiter>(null, true, false, false)
+            .Add<TitleBarContentAdapter>(null, false, true, false)
+            .Add<TitleBarConnectionStateViewModel, ITitleBarContentProvider>(null, false, false, false)
+            .Add<UntrustedCertificateWarningService>(null, true, true, false)
             .Add<IntroductionPopupHandler, IIntroductionPopupHandler>(null, true, true, false);
 
         // Registered with default lifetime and exposed under every interface it implements.
