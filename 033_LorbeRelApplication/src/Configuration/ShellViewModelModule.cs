@@ -6,10 +6,14 @@ using BrareVan.LorbeRel.Infrastructure.UI.Abstractions.Dialog.Common;
 using BrareVan.LorbeRel.Infrastructure.UI.Abstractions.Navigation;
 using BrareVan.LorbeRel.Infrastructure.UI.Abstractions.Update;
 using BrareVan.LorbeRel.Shell.Abstractions;
+using BrareVan.LorbeRel.Shell.Abstractions.Dispatchers;
+using BrareVan.LorbeRel.Shell.Dispatchers;
+using BrareVan.LorbeRel.Shell.Startup;
 using LorbeRel.Application.Commands;
 using LorbeRel.Application.Handlers;
 using LorbeRel.Application.Lifetime;
 using LorbeRel.Application.Services.Updates.Handlers.Notifications;
+using LorbeRel.Application.UIServices.Certificates;
 using LorbeRel.Application.UIServices.LeapOnboarding;
 using LorbeRel.Application.UIServices.Navigation;
 using LorbeRel.Application.UIServices.Navigation.Disposal;
@@ -20,6 +24,7 @@ using LorbeRel.Application.UIServices.Shell.Startup;
 using LorbeRel.Application.UIServices.Shell.Startup.Handlers;
 using LorbeRel.Application.UIServices.Shell.Startup.Internal;
 using LorbeRel.Application.UIServices.Shell.Startup.Internal.Extensions;
+using LorbeRel.Application.ViewModels.Connection.TitleBar;
 using LorbeRel.Application.ViewModels.Dashboard;
 using LorbeRel.Application.ViewModels.Deprecation;
 using LorbeRel.Application.ViewModels.Shell;
@@ -65,6 +70,11 @@ public class ShellViewModelModule : Module
             .Add<CommonDialogProvider, ICommonDialogProvider>(null, false, false, false)
             .Add<ShellUpdateService, IShellUpdateService>(null, true, false, false)
             .Add<ShellEventFacade, IShellEventFacade>(null, false, false, false)
+            .Add<ShellDispatcher, IDispatcher>(null, false, false, false)
+            .Add<HandlerCompletionWaiter>(null, true, false, false)
+            .Add<TitleBarContentAdapter>(null, false, true, false)
+            .Add<TitleBarConnectionStateViewModel, ITitleBarContentProvider>(null, false, false, false)
+            .Add<UntrustedCertificateWarningService>(null, true, true, false)
             .Add<IntroductionPopupHandler, IIntroductionPopupHandler>(null, true, true, false);
 
         // Registered with default lifetime and exposed under every interface it implements.
