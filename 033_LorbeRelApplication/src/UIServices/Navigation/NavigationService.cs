@@ -141,8 +141,17 @@ internal class NavigationService : INavigationService, INavigator
             return;
         }
 
-        // Otherwise the segment names a view model.
-        await NavigateTo(segments[0]);
+        // Otherwise the segment names a view model ("Updating" is UpdatingViewModel); a name no
+        // screen has is left to the main screen, which matches it against its tabs.
+        try
+        {
+            await NavigateTo(segments[0]);
+        }
+        catch (InvalidOperationException e)
+        {
+            _log.LogInformation("{Uri} names no screen ({Message}); handing it to the main screen", uri.Value, e.Message);
+            await NavigateToMain(uri, ct);
+        }
     }
 
     private async Task NavigateToMain(NavigationUri uri, CancellationToken ct)
@@ -159,7 +168,10 @@ internal class NavigationService : INavigationService, INavigator
             .FirstOrDefault();
         var target = tab != null ? new NavigationUri("/" + MainZoneKey + "/" + tab) : uri;
 
-        if (target.Segments.Length > 1 || IsRegisteredTab(target))
+        // Anything beyond "/Main" itself is a tab for the main screen to open.
+        var targetSegments = target.Segments;
+        if (targetSegments.Length > 1
+            || (targetSegments.Length == 1 && !string.Equals(targetSegments[0], MainZoneKey, StringComparison.OrdinalIgnoreCase)))
         {
             await _eventFacade.PublishAsync(new NavigationRequested { Source = nameof(NavigationService), Uri = target }, ct);
         }

@@ -7,8 +7,9 @@ using Caliburn.Micro;
 namespace LorbeRel.Application.UIServices.Navigation.Resolver;
 
 /// <summary>
-/// Maps a view name (the view model's class name, as NavigationServiceExtensions passes it) to the
-/// Caliburn screen type of that name in this assembly. Lookups are cached.
+/// Maps a view name (the view model's class name, as NavigationServiceExtensions passes it, or that
+/// name without its "ViewModel" suffix) to the Caliburn screen type in this assembly. Lookups are
+/// cached.
 /// </summary>
 internal class ViewModelTypeResolver : IViewModelTypeResolver
 {
@@ -48,6 +49,7 @@ internal class ViewModelTypeResolver : IViewModelTypeResolver
         // The full name may be given as well as the short class name.
         return screens.FirstOrDefault(t => t.FullName == name)
             ?? screens.FirstOrDefault(t => t.Name == name)
+            ?? screens.FirstOrDefault(t => t.Name == name + "ViewModel")
             ?? throw new InvalidOperationException($"No view model is named \"{name}\"");
     }
 }
