@@ -228,7 +228,7 @@ namespace LorbeRel.Configuration
 
                 if (e.ServerDescription is not null)
                 {
-                    jumplistManager.UpdateServerStates(e.ServerDescription.ServerConnectRelatedInfo.Name, e.State);
+                    jumplistManager.UpdateServerStates(e.ServerDescription.ServerConnectRelatedInfo?.Name, e.State);
                 }
             });
             // Recents are stored by RecentsManager, a VpnConnectionStateChanged handler.
