@@ -8,9 +8,9 @@ using LorbeRel.Core.Contracts.Interfaces.Startup;
 namespace BrareVan.LorbeRel.Security.Contracts.DataConsent;
 
 /// <summary>
-/// The user's data consent as the service holds it: asked for once after init and kept current
-/// by the service's ConsentChanged events. Until the service has answered, analytics are not
-/// allowed.
+/// The user's data consent as the service holds it: asked for when created (and again after init)
+/// and kept current by the service's ConsentChanged events. Until the service has answered,
+/// analytics are not allowed.
 /// </summary>
 public class DataConsentService : IDataConsentService, IConsentReader, IAfterInit, IDisposable
 {
@@ -24,14 +24,16 @@ public class DataConsentService : IDataConsentService, IConsentReader, IAfterIni
         _events = events;
         _query = query;
         _logger = logger;
+        _events.Subscribe<ConsentChanged>(HandleConsentChange);
+        _ = Refresh();
     }
 
     public DataConsent Consent => _consent;
 
-    public async Task OnAfterInit()
-    {
-        _events.Subscribe<ConsentChanged>(HandleConsentChange);
+    public Task OnAfterInit() => Refresh();
 
+    private async Task Refresh()
+    {
         try
         {
             var response = await _query.Query<GetDataConsent, DataConsentResponse>(new GetDataConsent()).ConfigureAwait(false);
