@@ -14,10 +14,7 @@ namespace LorbeRel.Configuration.Ioc
             // one instance for the container's lifetime.
             builder.Singletons().Add<NotifyUserLoggedInCommand>()
                 .Add<LogoutHandler>();
-
-            // LogoutStartupFlowInitiator is transient, so each resolve gets a new instance.
-            builder.Transients()
-                .Add<LogoutStartupFlowInitiator>();
+            // The logout flow after UserUnauthenthicated is run by StartupViewProcessor, which handles that event itself.
         }
     }
 }
