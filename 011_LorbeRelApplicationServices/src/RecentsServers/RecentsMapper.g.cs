@@ -26,6 +26,10 @@ namespace LorbeRel.Application.Services.RecentsServers
                 global::LorbeRel.Core.Models.UiStates.ConnectionType.Double => global::LorbeRel.Core.Models.RecentsServers.RecentType.Double,
                 global::LorbeRel.Core.Models.UiStates.ConnectionType.Peer2Peer => global::LorbeRel.Core.Models.RecentsServers.RecentType.Peer2Peer,
                 global::LorbeRel.Core.Models.UiStates.ConnectionType.Onion => global::LorbeRel.Core.Models.RecentsServers.RecentType.Onion,
+                // t2: the map lacked the country/city/quick-connect arms, so storing any ordinary connection as a recent threw
+                global::LorbeRel.Core.Models.UiStates.ConnectionType.Country or global::LorbeRel.Core.Models.UiStates.ConnectionType.CountryBased => global::LorbeRel.Core.Models.RecentsServers.RecentType.Country,
+                global::LorbeRel.Core.Models.UiStates.ConnectionType.City or global::LorbeRel.Core.Models.UiStates.ConnectionType.CityBased => global::LorbeRel.Core.Models.RecentsServers.RecentType.City,
+                global::LorbeRel.Core.Models.UiStates.ConnectionType.QuickConnect => global::LorbeRel.Core.Models.RecentsServers.RecentType.QuickConnect,
                 _ => throw new global::System.ArgumentOutOfRangeException(nameof(connectionType), connectionType, "The value of enum ConnectionType is not supported")
             };
         }
@@ -44,6 +48,10 @@ namespace LorbeRel.Application.Services.RecentsServers
                 global::LorbeRel.Core.Models.RecentsServers.RecentType.Meshnet => global::LorbeRel.Core.Models.UiStates.ConnectionType.Meshnet,
                 global::LorbeRel.Core.Models.RecentsServers.RecentType.MeshnetExit => global::LorbeRel.Core.Models.UiStates.ConnectionType.MeshnetExit,
                 global::LorbeRel.Core.Models.RecentsServers.RecentType.Recent => global::LorbeRel.Core.Models.UiStates.ConnectionType.Recent,
+                // t2: same gap the other way: every country recent (the popular countries too) threw when the recents were read
+                global::LorbeRel.Core.Models.RecentsServers.RecentType.Country => global::LorbeRel.Core.Models.UiStates.ConnectionType.Country,
+                global::LorbeRel.Core.Models.RecentsServers.RecentType.City => global::LorbeRel.Core.Models.UiStates.ConnectionType.City,
+                global::LorbeRel.Core.Models.RecentsServers.RecentType.QuickConnect => global::LorbeRel.Core.Models.UiStates.ConnectionType.QuickConnect,
                 _ => throw new global::System.ArgumentOutOfRangeException(nameof(recentType), recentType, "The value of enum RecentType is not supported")
             };
         }

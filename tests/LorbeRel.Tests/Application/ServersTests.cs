@@ -38,7 +38,7 @@ public class ServersTests
             new MetaData(country, countryId, country[..2].ToLowerInvariant(), new[] { ServerGroup.Standard }, load, new Coordinates(0, 0),
                 city, cityId, "1", new[] { VpnProtocol.Udp, VpnProtocol.Tcp }));
 
-    private static readonly ServerDescription[] List =
+    public static readonly ServerDescription[] List =
     {
         Server(1, "Germany #12", 81, "Germany", 1, "Berlin"),
         Server(2, "Germany #120", 81, "Germany", 2, "Frankfurt", load: 100),
