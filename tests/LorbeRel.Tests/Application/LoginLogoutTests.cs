@@ -1,0 +1,168 @@
+using System.Reflection;
+using System.Security.Cryptography;
+using System.Text;
+using Autofac;
+using BrareVan.LorbeRel.Infrastructure.Serialization;
+using LorbeRel.Application.Services.Settings;
+using LorbeRel.Configuration.Ioc.Infrastructure;
+using LorbeRel.Core.Interfaces.Authentication;
+using LorbeRel.Core.Interfaces.FileInteraction;
+using LorbeRel.Core.Interfaces.Settings;
+using LorbeRel.Core.Models.Authentication;
+using LorbeRel.Core.Models.Authentication.Contracts;
+using LorbeRel.Core.Models.Functional;
+using LorbeRel.Core.Models.OAuth.Contracts;
+using LorbeRel.Core.Models.Settings;
+using LorbeRel.Core.Models.Users.Contracts;
+using LorbeRel.Infrastructure.Api;
+using LorbeRel.Infrastructure.Authentication;
+using LorbeRel.Infrastructure.Settings;
+using Microsoft.Extensions.Logging;
+using Microsoft.Extensions.Logging.Abstractions;
+
+namespace LorbeRel.Tests.Application;
+
+public class LoginLogoutTests
+{
+    /// <summary>The account API server: one account (id 7) whose VPN subscription ended yesterday.</summary>
+    public class AccountServer : DispatchProxy
+    {
+        private readonly HashSet<string> _validTokens = new();
+        public string? Challenge, Verifier, LoggedOutToken;
+        public readonly List<string> Renewals = new();
+
+        public static AccountServer Create() => (AccountServer)(object)Create<IBareLorbeRelApiClient, AccountServer>();
+
+        private AccessToken Issue(string token)
+        {
+            _validTokens.Add(token);
+            return new AccessToken { UserId = 7, Token = token, RenewToken = "renew-1", ExpiresAt = DateTime.UtcNow.AddHours(1) };
+        }
+
+        protected override object? Invoke(MethodInfo? method, object?[]? a)
+        {
+            string Arg(int i) => (string)a![i]!;
+            switch (method!.Name)
+            {
+                case "StartAuthenticateOAuth":
+                    Challenge = Arg(2);
+                    return Task.FromResult(Result.Ok(new LoginContract { RedirectUri = "https://login.example/start", Attempt = "attempt-1" }));
+                case "GetOAuthToken":
+                    Verifier = Arg(1);
+                    return Task.FromResult(Arg(0) == "attempt-1" && Arg(2) == "exchange-1"
+                        ? Result.Ok(Issue("access-1")) : Result.Fail<AccessToken>("bad attempt"));
+                case "RenewToken":
+                    Renewals.Add(Arg(0));
+                    return Task.FromResult(LoggedOutToken == null && Arg(0) == "renew-1" ? Issue("access-2") : null);
+                case "GetCurrentUser":
+                    return Task.FromResult(_validTokens.Contains(Arg(0))
+                        ? Result.Ok(new LorbeRel.Core.Models.Users.Contracts.User { Id = 7, Username = "user7" })
+                        : Result.Fail<LorbeRel.Core.Models.Users.Contracts.User>("unauthorized", 401));
+                case "GetServicesCredentials":
+                    return Task.FromResult(Result.Ok(new ServicesCredentials("u7", "p7", "")));
+                case "GetUserServices":
+                    IList<UserService> services = new List<UserService>
+                    {
+                        new() { CreatedAt = DateTime.UtcNow.AddDays(-30), ExpiresAt = DateTime.UtcNow.AddDays(-1), Service = new LorbeRel.Core.Models.Users.Contracts.Service { Name = "VPN", Type = ServiceType.Vpn } },
+                    };
+                    return Task.FromResult(Result.Ok(services));
+                case "Logout":
+                    LoggedOutToken = Arg(0);
+                    _validTokens.Clear();
+                    return Task.FromResult(Result.Ok());
+                default:
+                    throw new NotSupportedException(method.Name);
+            }
+        }
+    }
+
+    internal sealed class TempPaths(string root) : IDirectoryPathProvider
+    {
+        public string GetProgramDataPath() => root;
+        public string GetServiceVersionPath() => root;
+    }
+
+    /// <summary>The app settings as 040 stacks them (cached repository over the settings file), read afresh from the folder.</summary>
+    internal static AppSettingsManager StoredSettings(string root) => new(StoredRepository(root));
+
+    internal static CachedSettingsRepository StoredRepository(string root)
+    {
+        var paths = new TempPaths(root);
+        return new CachedSettingsRepository(
+            new ServiceRemoteSettingsProvider(new SettingsKeyValueAccessor(paths, new JsonSerializer()), paths));
+    }
+
+    /// <summary>The settings file is written in the background; a fresh read waits (at most 5 s) until it shows the change.</summary>
+    internal static async Task<SettingsDto> StoredOnceWritten(string root, Func<SettingsDto, bool> written)
+    {
+        for (var i = 0; i < 250; i++)
+        {
+            var settings = StoredSettings(root).Get();
+            if (written(settings)) return settings;
+            await Task.Delay(20);
+        }
+
+        return StoredSettings(root).Get();
+    }
+
+    private static IContainer StartApp(AccountServer server, string root)
+    {
+        var builder = new ContainerBuilder();
+        builder.RegisterModule(new AuthenticationModule());
+        builder.RegisterInstance((IBareLorbeRelApiClient)(object)server);
+        builder.RegisterInstance(StoredSettings(root)).As<IAppSettingsManager>();
+        builder.RegisterGeneric(typeof(NullLogger<>)).As(typeof(ILogger<>));
+        return builder.Build();
+    }
+
+    /// <summary>
+    /// Job 1: sign-in through the browser flow keeps its session across a restart (renew token in
+    /// the settings), the expired account stays expired, and logout ends the session for good.
+    /// </summary>
+    [Fact]
+    public async Task SignInSurvivesARestartKeepsTheAccountExpiredAndLogoutEndsIt()
+    {
+        var root = Directory.CreateTempSubdirectory("lorberel-login-").FullName;
+        var server = AccountServer.Create();
+
+        using (var app = StartApp(server, root))
+        {
+            var authenticator = app.Resolve<IAuthenticator>();
+            Assert.Equal("https://login.example/start", (await authenticator.LoginInitiated()).Url);
+
+            // The browser comes back through the deep link with the exchange token.
+            var flow = app.Resolve<IOAuthFlowHandler>();
+            flow.SetExchangeToken("exchange-1");
+            var token = await flow.GetCurrentAttemptAccessToken(default);
+            Assert.True(token.Success);
+            var challenge = Convert.ToBase64String(SHA256.HashData(Encoding.ASCII.GetBytes(server.Verifier!)))
+                .TrimEnd('=').Replace('+', '-').Replace('/', '_');
+            Assert.Equal(server.Challenge, challenge);
+            await app.Resolve<IUserTokenProvider>().OverrideTokenAsync(token.Value);
+
+            var user = (await authenticator.GetCurrentUser()).User;
+            Assert.Equal(7, user.Id);
+            Assert.False(user.IsSubscriptionActive());
+            Assert.True(user.IsVpnSubscriptionExpired());
+        }
+
+        await StoredOnceWritten(root, s => s.RenewalToken == "renew-1");
+        using (var app = StartApp(server, root))
+        {
+            var authenticator = app.Resolve<IAuthenticator>();
+            var user = (await authenticator.GetCurrentUser()).User;
+            Assert.Equal((7, false), (user.Id, user.IsSubscriptionActive()));
+            Assert.Equal(new[] { "renew-1" }, server.Renewals);
+
+            Assert.Equal("true", await authenticator.UnAuthenticate());
+            Assert.Equal("access-2", server.LoggedOutToken);
+            Assert.Equal(ApiResultType.TokenError, (await authenticator.GetCurrentUser()).ResultType);
+        }
+
+        Assert.Null((await StoredOnceWritten(root, s => s.RenewalToken == null)).RenewalToken);
+        using (var app = StartApp(server, root))
+        {
+            Assert.Equal(ApiResultType.TokenError, (await app.Resolve<IAuthenticator>().GetCurrentUser()).ResultType);
+        }
+    }
+}

@@ -1,0 +1,82 @@
+using System.Reflection;
+using BrareVan.Communication.InProcess;
+using Liberation.Configuration;
+using LorbeRel.Application.Services.Settings;
+using LorbeRel.Application.UIServices.Login;
+using LorbeRel.Application.UIServices.Settings;
+using LorbeRel.Application.UIServices.Shell.Startup.Handlers;
+using LorbeRel.Core.Interfaces.Settings;
+using LorbeRel.Core.Models.Settings;
+using LorbeRel.Infrastructure.Files;
+using Microsoft.Extensions.Configuration;
+using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.Logging.Abstractions;
+using Microsoft.Extensions.Options;
+
+namespace LorbeRel.Tests.Application;
+
+public class SettingsTests
+{
+    /// <summary>The client service's IPC pipe (042's ServiceSettingsManager in the app): records each call, answers defaults.</summary>
+    public class ServicePipe : DispatchProxy
+    {
+        public readonly List<string> Calls = new();
+
+        public static ServicePipe Create() => (ServicePipe)(object)Create<IServiceSettingsManager, ServicePipe>();
+
+        public IServiceSettingsManager Client => (IServiceSettingsManager)(object)this;
+
+        protected override object? Invoke(MethodInfo? method, object?[]? args)
+        {
+            Calls.Add($"{method!.Name}({string.Join(",", args!.Select(a => a is IEnumerable<string> list ? string.Join("|", list) : a))})");
+            return method.ReturnType == typeof(Task<bool>) ? Task.FromResult(false) : Task.CompletedTask;
+        }
+    }
+
+    private static KillSwitchSettingsManager KillSwitch(ServicePipe service, IAppSettingsManager settings, bool internetKillSwitchOn)
+    {
+        // The internet kill switch state is the service's "InternetKillSwitch" section, bound as the app binds it.
+        var services = new ServiceCollection()
+            .AddSingleton<IConfiguration>(new ConfigurationBuilder().AddInMemoryCollection(
+                new Dictionary<string, string?> { ["InternetKillSwitch:IsEnabled"] = internetKillSwitchOn.ToString() }).Build())
+            .AddConfigForInternetKillSwitchConfig()
+            .BuildServiceProvider();
+        // No part holds an ISettings store (nothing is written on this path); the app kill switch facade is not reached either.
+        var store = new InternetKillSwitchConfigStore(null!, services.GetRequiredService<IOptionsMonitor<InternetKillSwitchConfig>>());
+        var assemblies = new SandboxAssembliesCacheProvider();
+        assemblies.Initialize(typeof(SettingsTests).Assembly, "/opt/lorberel/LorbeRel.exe");
+        return new KillSwitchSettingsManager(service.Client, null!, store, new FileIO(), settings, assemblies,
+            new InProcessEventFacade(), NullLogger<KillSwitchSettingsManager>.Instance);
+    }
+
+    /// <summary>
+    /// Job 2: the full kill switch is lifted for sign-in and put back by the start after sign-in
+    /// (only then), and the LAN setting is stored and sent to the service again after its restart.
+    /// </summary>
+    [Fact]
+    public async Task KillSwitchComesBackAfterSignInAndLanSettingIsReappliedFromStorage()
+    {
+        var root = Directory.CreateTempSubdirectory("lorberel-settings-").FullName;
+        var settings = LoginLogoutTests.StoredSettings(root);
+        settings.Save(s => s.InternetKillSwitchInFullMode = true);
+        var service = ServicePipe.Create();
+        var killSwitch = KillSwitch(service, settings, internetKillSwitchOn: true);
+        var restoreAtStart = new KillSwitchReEnableHandler(NullLogger<KillSwitchReEnableHandler>.Instance, killSwitch);
+
+        await new KillSwitchAuthState(killSwitch, NullLogger<KillSwitchAuthState>.Instance).DisableKillSwitch();
+        Assert.True(await restoreAtStart.Execute(default));
+        Assert.True(await restoreAtStart.Execute(default));
+        Assert.Equal(new[]
+        {
+            "SetInternetKillSwitch(False,/opt/lorberel/LorbeRel.exe)",
+            "SetInternetKillSwitch(True,/opt/lorberel/LorbeRel.exe)",
+        }, service.Calls);
+
+        service.Calls.Clear();
+        await new LocalNetworkBlockSettingsManager(settings, service.Client).SetLocalNetworkBlock(true);
+        var stored = await LoginLogoutTests.StoredOnceWritten(root, s => s.LocalNetworkBlock);
+        Assert.True(stored.LocalNetworkBlock);
+        await new LocalNetworkBlockSettingsManager(LoginLogoutTests.StoredSettings(root), service.Client).ApplyStoredSettings();
+        Assert.Equal(new[] { "SetLocalNetworkBlock(True)", "SetLocalNetworkBlock(True)" }, service.Calls);
+    }
+}
