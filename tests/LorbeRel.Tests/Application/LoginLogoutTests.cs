@@ -2,6 +2,16 @@ using System.Reflection;
 using System.Security.Cryptography;
 using System.Text;
 using Autofac;
+using BrareVan.Communication.InProcess;
+using BrareVan.LorbeRel.Security.Contracts.Authentication;
+using BrareVan.LorbeRel.Security.Contracts.Models.Users;
+using BrareVan.LorbeRel.Vpn.Contracts.Interfaces;
+using LorbeRel.Application.Services.Authentication;
+using LorbeRel.Core.Interfaces.UserSession;
+using LorbeRel.Core.Messages.Settings;
+using LorbeRel.Core.Models.Errors;
+using LorbeRel.Core.Models.Notifications.Login;
+using Melranex.Communication.Pipes.PubSub;
 using BrareVan.LorbeRel.Infrastructure.Serialization;
 using LorbeRel.Application.Services.Settings;
 using LorbeRel.Configuration.Ioc.Infrastructure;
@@ -73,6 +83,29 @@ public class LoginLogoutTests
                 default:
                     throw new NotSupportedException(method.Name);
             }
+        }
+    }
+
+    /// <summary>
+    /// Parts no built class provides (the signed-in user holder and its manager, the authorizer)
+    /// and the client service's pipes: record each call, answer the given answer or a default.
+    /// </summary>
+    public class Stand<T> : DispatchProxy
+    {
+        public readonly List<string> Calls = new();
+        public readonly Dictionary<string, object?> Answers = new();
+
+        public static Stand<T> Create() => (Stand<T>)(object)Create<T, Stand<T>>()!;
+
+        public T Object => (T)(object)this;
+
+        protected override object? Invoke(MethodInfo? method, object?[]? args)
+        {
+            Calls.Add(method!.Name);
+            if (Answers.TryGetValue(method.Name, out var answer)) return answer;
+            var type = method.ReturnType;
+            if (type == typeof(Task)) return Task.CompletedTask;
+            return type.IsValueType && type != typeof(void) ? Activator.CreateInstance(type) : null;
         }
     }
 
@@ -164,5 +197,36 @@ public class LoginLogoutTests
         {
             Assert.Equal(ApiResultType.TokenError, (await app.Resolve<IAuthenticator>().GetCurrentUser()).ResultType);
         }
+    }
+
+    /// <summary>
+    /// Logging out from the settings screen is the user's own logout: the session and its stored
+    /// renew token are gone, and no login error screen follows.
+    /// </summary>
+    [Fact]
+    public async Task LogoutFromSettingsClearsTheSessionWithoutALoginError()
+    {
+        var root = Directory.CreateTempSubdirectory("lorberel-logout-").FullName;
+        using var app = StartApp(AccountServer.Create(), root);
+        var tokens = app.Resolve<IUserTokenProvider>();
+        await tokens.OverrideTokenAsync(new AccessToken { Token = "access-1", RenewToken = "renew-1", ExpiresAt = DateTime.UtcNow.AddHours(1) });
+        var signedIn = Stand<ICurrentUser>.Create();
+        signedIn.Answers["IsLoggedIn"] = true;
+        var userManager = Stand<ICurrentUserManager>.Create();
+        var events = new InProcessEventFacade();
+        var seen = new List<string>();
+        events.Subscribe<UserUnauthenthicated>((_, _) => { seen.Add("signed out"); return Task.CompletedTask; });
+        events.Subscribe<LoginScreenError>((_, _) => { seen.Add("login error"); return Task.CompletedTask; });
+        var logout = new LogoutHandler(userManager.Object, tokens, Stand<IVpnConnectionStateService>.Create().Object, events,
+            signedIn.Object, Stand<ILorbeRelAuthorizer>.Create().Object, Stand<IEventTarget>.Create().Object,
+            NullLogger<LogoutHandler>.Instance);
+
+        await logout.Handle(new LogoutRequested(LogoutOrigin.AppSettingsLogout), default);
+        await logout.WaitForFullyLoggedOut();
+
+        Assert.Equal(new[] { "signed out" }, seen);
+        Assert.Equal(new[] { "Clear" }, userManager.Calls);
+        Assert.Null(await tokens.GetCurrentTokenAsync());
+        Assert.Null((await StoredOnceWritten(root, s => s.RenewalToken == null)).RenewalToken);
     }
 }
