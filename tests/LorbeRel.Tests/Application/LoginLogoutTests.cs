@@ -125,14 +125,21 @@ public class LoginLogoutTests
             new ServiceRemoteSettingsProvider(new SettingsKeyValueAccessor(paths, new JsonSerializer()), paths));
     }
 
-    /// <summary>The settings file is written in the background; a fresh read waits (at most 5 s) until it shows the change.</summary>
+    /// <summary>
+    /// The settings file is written in the background, and a read at the moment of a write makes
+    /// that write fail, so the file is read only once it has been still for 200 ms (at most 5 s).
+    /// </summary>
     internal static async Task<SettingsDto> StoredOnceWritten(string root, Func<SettingsDto, bool> written)
     {
-        for (var i = 0; i < 250; i++)
+        var file = Path.Combine(root, "settings-values.json");
+        for (var i = 0; i < 50; i++)
         {
-            var settings = StoredSettings(root).Get();
-            if (written(settings)) return settings;
-            await Task.Delay(20);
+            await Task.Delay(100);
+            if (File.Exists(file) && DateTime.UtcNow - File.GetLastWriteTimeUtc(file) > TimeSpan.FromMilliseconds(200)
+                && written(StoredSettings(root).Get()))
+            {
+                break;
+            }
         }
 
         return StoredSettings(root).Get();

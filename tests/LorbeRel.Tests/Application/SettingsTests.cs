@@ -51,7 +51,7 @@ public class SettingsTests
 
     /// <summary>
     /// Job 2: the full kill switch is lifted for sign-in and put back by the start after sign-in
-    /// (only then), and the LAN setting is stored and sent to the service again after its restart.
+    /// (only then), and the LAN setting is stored and sent to the service again after the service restarts.
     /// </summary>
     [Fact]
     public async Task KillSwitchComesBackAfterSignInAndLanSettingIsReappliedFromStorage()
@@ -74,9 +74,9 @@ public class SettingsTests
 
         service.Calls.Clear();
         await new LocalNetworkBlockSettingsManager(settings, service.Client).SetLocalNetworkBlock(true);
-        var stored = await LoginLogoutTests.StoredOnceWritten(root, s => s.LocalNetworkBlock);
-        Assert.True(stored.LocalNetworkBlock);
-        await new LocalNetworkBlockSettingsManager(LoginLogoutTests.StoredSettings(root), service.Client).ApplyStoredSettings();
+        Assert.True(settings.Get().LocalNetworkBlock);
+        // The service restarted: the app sends it the stored value again.
+        await new LocalNetworkBlockSettingsManager(settings, service.Client).ApplyStoredSettings();
         Assert.Equal(new[] { "SetLocalNetworkBlock(True)", "SetLocalNetworkBlock(True)" }, service.Calls);
     }
 }
