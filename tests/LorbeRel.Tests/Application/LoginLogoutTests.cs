@@ -1,0 +1,239 @@
+using System.Reflection;
+using System.Security.Cryptography;
+using System.Text;
+using Autofac;
+using BrareVan.Communication.InProcess;
+using BrareVan.LorbeRel.Security.Contracts.Authentication;
+using BrareVan.LorbeRel.Security.Contracts.Models.Users;
+using BrareVan.LorbeRel.Vpn.Contracts.Interfaces;
+using LorbeRel.Application.Services.Authentication;
+using LorbeRel.Core.Interfaces.UserSession;
+using LorbeRel.Core.Messages.Settings;
+using LorbeRel.Core.Models.Errors;
+using LorbeRel.Core.Models.Notifications.Login;
+using Melranex.Communication.Pipes.PubSub;
+using BrareVan.LorbeRel.Infrastructure.Serialization;
+using LorbeRel.Application.Services.Settings;
+using LorbeRel.Configuration.Ioc.Infrastructure;
+using LorbeRel.Core.Interfaces.Authentication;
+using LorbeRel.Core.Interfaces.FileInteraction;
+using LorbeRel.Core.Interfaces.Settings;
+using LorbeRel.Core.Models.Authentication;
+using LorbeRel.Core.Models.Authentication.Contracts;
+using LorbeRel.Core.Models.Functional;
+using LorbeRel.Core.Models.OAuth.Contracts;
+using LorbeRel.Core.Models.Settings;
+using LorbeRel.Core.Models.Users.Contracts;
+using LorbeRel.Infrastructure.Api;
+using LorbeRel.Infrastructure.Authentication;
+using LorbeRel.Infrastructure.Settings;
+using Microsoft.Extensions.Logging;
+using Microsoft.Extensions.Logging.Abstractions;
+
+namespace LorbeRel.Tests.Application;
+
+public class LoginLogoutTests
+{
+    /// <summary>The account API server: one account (id 7) whose VPN subscription ended yesterday.</summary>
+    public class AccountServer : DispatchProxy
+    {
+        private readonly HashSet<string> _validTokens = new();
+        public string? Challenge, Verifier, LoggedOutToken;
+        public readonly List<string> Renewals = new();
+
+        public static AccountServer Create() => (AccountServer)(object)Create<IBareLorbeRelApiClient, AccountServer>();
+
+        private AccessToken Issue(string token)
+        {
+            _validTokens.Add(token);
+            return new AccessToken { UserId = 7, Token = token, RenewToken = "renew-1", ExpiresAt = DateTime.UtcNow.AddHours(1) };
+        }
+
+        protected override object? Invoke(MethodInfo? method, object?[]? a)
+        {
+            string Arg(int i) => (string)a![i]!;
+            switch (method!.Name)
+            {
+                case "StartAuthenticateOAuth":
+                    Challenge = Arg(2);
+                    return Task.FromResult(Result.Ok(new LoginContract { RedirectUri = "https://login.example/start", Attempt = "attempt-1" }));
+                case "GetOAuthToken":
+                    Verifier = Arg(1);
+                    return Task.FromResult(Arg(0) == "attempt-1" && Arg(2) == "exchange-1"
+                        ? Result.Ok(Issue("access-1")) : Result.Fail<AccessToken>("bad attempt"));
+                case "RenewToken":
+                    Renewals.Add(Arg(0));
+                    return Task.FromResult(LoggedOutToken == null && Arg(0) == "renew-1" ? Issue("access-2") : null);
+                case "GetCurrentUser":
+                    return Task.FromResult(_validTokens.Contains(Arg(0))
+                        ? Result.Ok(new LorbeRel.Core.Models.Users.Contracts.User { Id = 7, Username = "user7" })
+                        : Result.Fail<LorbeRel.Core.Models.Users.Contracts.User>("unauthorized", 401));
+                case "GetServicesCredentials":
+                    return Task.FromResult(Result.Ok(new ServicesCredentials("u7", "p7", "")));
+                case "GetUserServices":
+                    IList<UserService> services = new List<UserService>
+                    {
+                        new() { CreatedAt = DateTime.UtcNow.AddDays(-30), ExpiresAt = DateTime.UtcNow.AddDays(-1), Service = new LorbeRel.Core.Models.Users.Contracts.Service { Name = "VPN", Type = ServiceType.Vpn } },
+                    };
+                    return Task.FromResult(Result.Ok(services));
+                case "Logout":
+                    LoggedOutToken = Arg(0);
+                    _validTokens.Clear();
+                    return Task.FromResult(Result.Ok());
+                default:
+                    throw new NotSupportedException(method.Name);
+            }
+        }
+    }
+
+    /// <summary>
+    /// Parts no built class provides (the signed-in user holder and its manager, the authorizer)
+    /// and the client service's pipes: record each call, answer the given answer or a default.
+    /// </summary>
+    public class Stand<T> : DispatchProxy
+    {
+        public readonly List<string> Calls = new();
+        public readonly Dictionary<string, object?> Answers = new();
+
+        public static Stand<T> Create() => (Stand<T>)(object)Create<T, Stand<T>>()!;
+
+        public T Object => (T)(object)this;
+
+        protected override object? Invoke(MethodInfo? method, object?[]? args)
+        {
+            Calls.Add(method!.Name);
+            if (Answers.TryGetValue(method.Name, out var answer)) return answer;
+            var type = method.ReturnType;
+            if (type == typeof(Task)) return Task.CompletedTask;
+            return type.IsValueType && type != typeof(void) ? Activator.CreateInstance(type) : null;
+        }
+    }
+
+    internal sealed class TempPaths(string root) : IDirectoryPathProvider
+    {
+        public string GetProgramDataPath() => root;
+        public string GetServiceVersionPath() => root;
+    }
+
+    /// <summary>The app settings as 040 stacks them (cached repository over the settings file), read afresh from the folder.</summary>
+    internal static AppSettingsManager StoredSettings(string root) => new(StoredRepository(root));
+
+    internal static CachedSettingsRepository StoredRepository(string root)
+    {
+        var paths = new TempPaths(root);
+        return new CachedSettingsRepository(
+            new ServiceRemoteSettingsProvider(new SettingsKeyValueAccessor(paths, new JsonSerializer()), paths));
+    }
+
+    /// <summary>
+    /// The settings file is written in the background, and a read at the moment of a write makes
+    /// that write fail, so the file is read only once it has been still for 200 ms (at most 5 s).
+    /// </summary>
+    internal static async Task<SettingsDto> StoredOnceWritten(string root, Func<SettingsDto, bool> written)
+    {
+        var file = Path.Combine(root, "settings-values.json");
+        for (var i = 0; i < 50; i++)
+        {
+            await Task.Delay(100);
+            if (File.Exists(file) && DateTime.UtcNow - File.GetLastWriteTimeUtc(file) > TimeSpan.FromMilliseconds(200)
+                && written(StoredSettings(root).Get()))
+            {
+                break;
+            }
+        }
+
+        return StoredSettings(root).Get();
+    }
+
+    private static IContainer StartApp(AccountServer server, string root)
+    {
+        var builder = new ContainerBuilder();
+        builder.RegisterModule(new AuthenticationModule());
+        builder.RegisterInstance((IBareLorbeRelApiClient)(object)server);
+        builder.RegisterInstance(StoredSettings(root)).As<IAppSettingsManager>();
+        builder.RegisterGeneric(typeof(NullLogger<>)).As(typeof(ILogger<>));
+        return builder.Build();
+    }
+
+    /// <summary>
+    /// Job 1: sign-in through the browser flow keeps its session across a restart (renew token in
+    /// the settings), the expired account stays expired, and logout ends the session for good.
+    /// </summary>
+    [Fact]
+    public async Task SignInSurvivesARestartKeepsTheAccountExpiredAndLogoutEndsIt()
+    {
+        var root = Directory.CreateTempSubdirectory("lorberel-login-").FullName;
+        var server = AccountServer.Create();
+
+        using (var app = StartApp(server, root))
+        {
+            var authenticator = app.Resolve<IAuthenticator>();
+            Assert.Equal("https://login.example/start", (await authenticator.LoginInitiated()).Url);
+
+            // The browser comes back through the deep link with the exchange token.
+            var flow = app.Resolve<IOAuthFlowHandler>();
+            flow.SetExchangeToken("exchange-1");
+            var token = await flow.GetCurrentAttemptAccessToken(default);
+            Assert.True(token.Success);
+            var challenge = Convert.ToBase64String(SHA256.HashData(Encoding.ASCII.GetBytes(server.Verifier!)))
+                .TrimEnd('=').Replace('+', '-').Replace('/', '_');
+            Assert.Equal(server.Challenge, challenge);
+            await app.Resolve<IUserTokenProvider>().OverrideTokenAsync(token.Value);
+
+            var user = (await authenticator.GetCurrentUser()).User;
+            Assert.Equal(7, user.Id);
+            Assert.False(user.IsSubscriptionActive());
+            Assert.True(user.IsVpnSubscriptionExpired());
+        }
+
+        await StoredOnceWritten(root, s => s.RenewalToken == "renew-1");
+        using (var app = StartApp(server, root))
+        {
+            var authenticator = app.Resolve<IAuthenticator>();
+            var user = (await authenticator.GetCurrentUser()).User;
+            Assert.Equal((7, false), (user.Id, user.IsSubscriptionActive()));
+            Assert.Equal(new[] { "renew-1" }, server.Renewals);
+
+            Assert.Equal("true", await authenticator.UnAuthenticate());
+            Assert.Equal("access-2", server.LoggedOutToken);
+            Assert.Equal(ApiResultType.TokenError, (await authenticator.GetCurrentUser()).ResultType);
+        }
+
+        Assert.Null((await StoredOnceWritten(root, s => s.RenewalToken == null)).RenewalToken);
+        using (var app = StartApp(server, root))
+        {
+            Assert.Equal(ApiResultType.TokenError, (await app.Resolve<IAuthenticator>().GetCurrentUser()).ResultType);
+        }
+    }
+
+    /// <summary>
+    /// Logging out from the settings screen is the user's own logout: the session and its stored
+    /// renew token are gone, and no login error screen follows.
+    /// </summary>
+    [Fact]
+    public async Task LogoutFromSettingsClearsTheSessionWithoutALoginError()
+    {
+        var root = Directory.CreateTempSubdirectory("lorberel-logout-").FullName;
+        using var app = StartApp(AccountServer.Create(), root);
+        var tokens = app.Resolve<IUserTokenProvider>();
+        await tokens.OverrideTokenAsync(new AccessToken { Token = "access-1", RenewToken = "renew-1", ExpiresAt = DateTime.UtcNow.AddHours(1) });
+        var signedIn = Stand<ICurrentUser>.Create();
+        signedIn.Answers["IsLoggedIn"] = true;
+        var userManager = Stand<ICurrentUserManager>.Create();
+        var events = new InProcessEventFacade();
+        var seen = new List<string>();
+        events.Subscribe<UserUnauthenthicated>((_, _) => { seen.Add("signed out"); return Task.CompletedTask; });
+        events.Subscribe<LoginScreenError>((_, _) => { seen.Add("login error"); return Task.CompletedTask; });
+        var logout = new LogoutHandler(userManager.Object, tokens, Stand<IVpnConnectionStateService>.Create().Object, events,
+            signedIn.Object, Stand<ILorbeRelAuthorizer>.Create().Object, Stand<IEventTarget>.Create().Object,
+            NullLogger<LogoutHandler>.Instance);
+
+        await logout.Handle(new LogoutRequested(LogoutOrigin.AppSettingsLogout), default);
+        await logout.WaitForFullyLoggedOut();
+
+        Assert.Equal(new[] { "signed out" }, seen);
+        Assert.Equal(new[] { "Clear" }, userManager.Calls);
+        Assert.Null(await tokens.GetCurrentTokenAsync());
+        Assert.Null((await StoredOnceWritten(root, s => s.RenewalToken == null)).RenewalToken);
+    }
+}
