@@ -235,7 +235,10 @@ public class MeshnetDeviceRepository : IMeshnetDeviceRepository
     private MeshnetReturnStatus Status(Result result)
     {
         LogFailure(result.Success, result.Error, "Meshnet request");
-        return result.Success ? MeshnetReturnStatus.Success : MeshnetReturnStatus.Failure;
+        // Fault mended: a refusal was answered as Failure, but the Meshnet services and error informer
+        // (MeshnetValidatedExecution, MeshnetErrorInformer) treat only UnspecifiedFailure as failed, so a
+        // refused change was reported as done and announced.
+        return result.Success ? MeshnetReturnStatus.Success : MeshnetReturnStatus.UnspecifiedFailure;
     }
 
     private MeshnetReturnStatusWithError WithError(Result result) =>

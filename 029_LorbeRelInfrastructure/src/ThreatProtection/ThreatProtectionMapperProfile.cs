@@ -26,8 +26,14 @@ namespace LorbeRel.Infrastructure.ThreatProtection
         public ThreatProtectionMapperProfile()
         {
             // Settings only go outward: core settings to the gRPC request and to the pipe DTO.
-            CreateMap<ThreatProtectionSettings, ThreatProtectionSettingsRequest>();
-            CreateMap<ThreatProtectionSettings, TpThreatProtectionSettingsDto>();
+            // Fault mended: the app's WebMonitoring* values were never mapped (the service's fields are
+            // named UrlMonitoring*), so the service got no URL monitoring endpoint or refresh interval.
+            CreateMap<ThreatProtectionSettings, ThreatProtectionSettingsRequest>()
+                .ForMember(d => d.UrlMonitoringEndpoint, o => o.MapFrom(s => s.WebMonitoringEndpoint))
+                .ForMember(d => d.UrlMonitoringRefreshInterval, o => o.MapFrom(s => s.WebMonitoringRefreshInterval));
+            CreateMap<ThreatProtectionSettings, TpThreatProtectionSettingsDto>()
+                .ForMember(d => d.UrlMonitoringEndpoint, o => o.MapFrom(s => s.WebMonitoringEndpoint))
+                .ForMember(d => d.UrlMonitoringRefreshInterval, o => o.MapFrom(s => s.WebMonitoringRefreshInterval));
 
             // from grpc protocol
             CreateMap<FileAction, Core.Models.ThreatProtection.FileAction>();

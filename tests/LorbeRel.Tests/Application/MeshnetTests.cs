@@ -1,0 +1,68 @@
+using BrareVan.Communication.InProcess;
+using FendaTo.Core.Interfaces;
+using LorbeRel.Application.UIServices.Meshnet;
+using LorbeRel.Core.Interfaces.Meshnet;
+using LorbeRel.Core.Interfaces.Meshnet.Service;
+using LorbeRel.Core.Meshnet;
+using LorbeRel.Core.Messages.Meshnet;
+using LorbeRel.Core.Models.Functional;
+using LorbeRel.Core.Models.Meshnet.Contracts;
+using LorbeRel.Infrastructure.Meshnet;
+using Microsoft.Extensions.Logging.Abstractions;
+
+namespace LorbeRel.Tests.Application;
+
+public class MeshnetTests
+{
+    private readonly List<object?> _published = new();
+
+    /// <summary>The device service over the real repository; the Meshnet API (remote) answers from a mesh map with one peer.</summary>
+    private (MeshnetServiceDevices Devices, MeshnetDeviceRepository Repository) Build(bool apiAcceptsPermissions)
+    {
+        var api = InterfaceFake.Of<IMeshnetApiClient>((name, _) => name switch
+        {
+            nameof(IMeshnetApiClient.GetPeers) => Result.Ok(new MeshnetMap
+            {
+                Hostname = "this-pc", Addresses = new[] { "100.64.0.1" },
+                Peers = new[] { new MeshnetMapPeer { Identifier = "peer-1", Hostname = "phone", Addresses = new[] { "100.64.0.2" } } },
+            }),
+            nameof(IMeshnetApiClient.PermissionIncomingConnection) => apiAcceptsPermissions ? Result.Ok() : Result.Fail("refused", 400),
+            _ => null,
+        });
+        var repository = new MeshnetDeviceRepository(api, InterfaceFake.Of<IPersistentMeshnetKeysProvider>(), NullLogger<MeshnetDeviceRepository>.Instance);
+        var events = InterfaceFake.Of<IEventFacade>((name, args) => { _published.Add(args.FirstOrDefault()); return null; });
+        var manager = InterfaceFake.Of<IMeshnetManager>((name, _) => name.StartsWith("Reapply") ? MeshnetReturnStatus.Success : null);
+        var devices = new MeshnetServiceDevices(repository, manager, events, InterfaceFake.Of<IMeshnetServiceRefresher>(),
+            NullLogger<MeshnetServiceDevices>.Instance, InterfaceFake.Of<IDeveloperAnalytics>());
+        return (devices, repository);
+    }
+
+    [Fact]
+    public async Task AllowingIncomingConnectionsOnAListedDeviceUpdatesItAndTheAllowedPeers()
+    {
+        var (devices, repository) = Build(apiAcceptsPermissions: true);
+
+        var phone = Assert.Single(await devices.Devices());
+        var status = await devices.PermissionIncomingConnection(phone, true);
+
+        Assert.Equal(MeshnetReturnStatus.Success, status);
+        Assert.Equal(("phone", "100.64.0.2"), (phone.MagicDns, phone.DeviceIp));
+        Assert.True((await devices.GetDeviceByIp("100.64.0.2")).AllowIncomingConnections);
+        Assert.Equal(new[] { "100.64.0.2" }, repository.PeersAllowingIncomingConnections().Select(a => a.ToString()));
+        Assert.Single(_published.OfType<MeshnetPeersUpdated>());
+    }
+
+    [Fact]
+    public async Task APermissionTheApiRefusesIsReportedAsAnErrorAndNotAnnounced()
+    {
+        var (devices, repository) = Build(apiAcceptsPermissions: false);
+
+        var phone = Assert.Single(await devices.Devices());
+        var status = await devices.PermissionIncomingConnection(phone, true);
+
+        Assert.Equal(MeshnetReturnStatus.Error, status);
+        Assert.False(phone.AllowIncomingConnections);
+        Assert.Empty(repository.PeersAllowingIncomingConnections());
+        Assert.Empty(_published.OfType<MeshnetPeersUpdated>());
+    }
+}

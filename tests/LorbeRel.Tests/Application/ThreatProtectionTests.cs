@@ -1,0 +1,72 @@
+using System.Reflection;
+using Autofac;
+using LorbeRel.Configuration.Ioc;
+using LorbeRel.Core.Models.Settings;
+using LorbeRel.Infrastructure.ThreatProtection.Interfaces;
+using LorbeRel.Tests.Ipc;
+using Melranex.Communication.Ipc.Annotations.Utilities;
+using Melranex.Communication.Pipes.PubSub;
+using ThreatProtectionService.Configuration;
+using ThreatProtectionService.Core.Interfaces.Settings;
+
+namespace LorbeRel.Tests.Application;
+
+public class ThreatProtectionTests
+{
+    [Fact]
+    public async Task SettingsTheAppSendsReachTheThreatProtectionServiceOverItsPipe()
+    {
+        using var service = ContainerProvider.BuildContainer();
+        service.Resolve<ThreatProtectionService.Service>();
+        await IpcTestWait.For(() => ChannelUtilities.Exists($"V2\\{ContainerProvider.Channel}"));
+
+        var builder = new ContainerBuilder();
+        builder.RegisterModule<AutoMapperModule>();
+        builder.RegisterModule<GrpcClientModule>();
+        builder.RegisterInstance(InterfaceFake.Of<IQuery>()); // the service's query pipe: no 040 module registers one
+        using var app = builder.Build();
+
+        await app.Resolve<IThreatProtectionSettingsIpcClient>().SetThreatProtectionSettings(new ThreatProtectionSettings
+        {
+            ThreatProtectionFolderPath = "/tmp/tp-app", WebMonitoringEndpoint = "http://127.0.0.1:2/", IsProd = true,
+        });
+
+        var applied = service.Resolve<IThreatProtectionSettings>().Get();
+        Assert.Equal(("/tmp/tp-app", "http://127.0.0.1:2/", true), (applied.ThreatProtectionFolderPath, applied.UrlMonitoringEndpoint, applied.IsProd));
+    }
+}
+
+/// <summary>An interface whose members answer their return type's default, or what <c>answer</c> gives by member name.</summary>
+public class InterfaceFake : DispatchProxy
+{
+    private Func<string, object?[], object?> _answer = (_, _) => null;
+
+    public static T Of<T>(Func<string, object?[], object?>? answer = null) where T : class
+    {
+        var fake = Create<T, InterfaceFake>();
+        if (answer != null)
+        {
+            ((InterfaceFake)(object)fake)._answer = answer;
+        }
+        return fake;
+    }
+
+    protected override object? Invoke(MethodInfo? method, object?[]? args)
+    {
+        var result = _answer(method!.Name, args ?? Array.Empty<object?>());
+        var type = method.ReturnType;
+        if (result != null || type == typeof(void))
+        {
+            return result is not Task && type.IsGenericType && type.GetGenericTypeDefinition() == typeof(Task<>)
+                ? typeof(Task).GetMethod(nameof(Task.FromResult))!.MakeGenericMethod(type.GetGenericArguments()[0]).Invoke(null, new[] { result })
+                : result;
+        }
+        if (type == typeof(Task)) return Task.CompletedTask;
+        if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(Task<>))
+        {
+            var inner = type.GetGenericArguments()[0];
+            return typeof(Task).GetMethod(nameof(Task.FromResult))!.MakeGenericMethod(inner).Invoke(null, new[] { inner.IsValueType ? Activator.CreateInstance(inner) : null });
+        }
+        return type.IsValueType ? Activator.CreateInstance(type) : null;
+    }
+}
