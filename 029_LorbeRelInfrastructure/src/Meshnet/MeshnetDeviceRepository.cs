@@ -241,10 +241,15 @@ public class MeshnetDeviceRepository : IMeshnetDeviceRepository
         return result.Success ? MeshnetReturnStatus.Success : MeshnetReturnStatus.UnspecifiedFailure;
     }
 
-    private MeshnetReturnStatusWithError WithError(Result result) =>
-        result.Success
+    // Fault mended: a refusal with an error code went out as Failure, which the invite dialogs do not
+    // handle (they show the error for Error, by its code), so a refused or expired invite left them loading.
+    private MeshnetReturnStatusWithError WithError(Result result)
+    {
+        LogFailure(result.Success, result.Error, "Meshnet request");
+        return result.Success
             ? MeshnetReturnStatusWithError.Success()
-            : new MeshnetReturnStatusWithError(result.Error, Status(result), result.ErrorCode);
+            : new MeshnetReturnStatusWithError(result.Error, MeshnetReturnStatus.Error, result.ErrorCode);
+    }
 
     private void LogFailure(bool success, string error, string what)
     {

@@ -8,6 +8,13 @@ using LorbeRel.Core.Messages.Meshnet;
 using LorbeRel.Core.Models.Functional;
 using LorbeRel.Core.Models.Meshnet.Contracts;
 using LorbeRel.Infrastructure.Meshnet;
+using Caliburn.Micro;
+using LorbeRel.Application.Commands;
+using LorbeRel.Application.UIServices.Meshnet.Service;
+using LorbeRel.Application.UIServices.Navigation.Dialog;
+using LorbeRel.Application.ViewModels.Meshnet.InviteModals.AcceptInviteModal;
+using LorbeRel.Core.Interfaces.FeatureConfig;
+using LorbeRel.Core.Interfaces.InAppNotifications;
 using Microsoft.Extensions.Logging.Abstractions;
 
 namespace LorbeRel.Tests.Application;
@@ -64,5 +71,27 @@ public class MeshnetTests
         Assert.False(phone.AllowIncomingConnections);
         Assert.Empty(repository.PeersAllowingIncomingConnections());
         Assert.Empty(_published.OfType<MeshnetPeersUpdated>());
+    }
+
+    [Fact]
+    public async Task AcceptingAnExpiredInviteShowsTheExpiredInviteDialog()
+    {
+        var api = InterfaceFake.Of<IMeshnetApiClient>((name, _) =>
+            name == nameof(IMeshnetApiClient.AcceptInvite) ? Result.Fail("invite expired", 101111) : null);
+        var repository = new MeshnetDeviceRepository(api, InterfaceFake.Of<IPersistentMeshnetKeysProvider>(), NullLogger<MeshnetDeviceRepository>.Instance);
+        var events = InterfaceFake.Of<IEventFacade>((_, args) => { _published.Add(args.FirstOrDefault()); return null; });
+        var invites = new MeshnetServiceInvites(repository, InterfaceFake.Of<IMeshnetServiceRefresher>(), InterfaceFake.Of<IInAppNotificationService>(),
+            events, NullLogger<MeshnetServiceInvites>.Instance, InterfaceFake.Of<IDeveloperAnalytics>());
+        var shown = new List<object?>();
+        var dialogs = InterfaceFake.Of<IDialogService>((name, args) => { if (name == "ShowModal") shown.Add(args[0]); return null; });
+        var dialog = new MeshnetAcceptInviteModalViewModel(events, "friend@example.com", "token-1", invites, InterfaceFake.Of<ISharedFeatureConfig>(),
+            dialogs, NullLogger<MeshnetAcceptInviteModalViewModel>.Instance, InterfaceFake.Of<ICommandFactory>());
+        await ((IActivate)dialog).ActivateAsync();
+
+        await dialog.AcceptInvitation();
+
+        Assert.IsType<MeshnetExpiredInviteModalViewModel>(Assert.Single(shown));
+        Assert.False(dialog.IsLoading);
+        Assert.Single(_published.OfType<RefreshMeshnetInvitationList>());
     }
 }
