@@ -46,6 +46,9 @@ public class RemoteConfigSettingsManager(IOptionsMonitor<AppSettings> appSetting
     public Task<int> RecommendedServersTimeout()
         => Task.FromResult(_remoteConfig.CurrentValue.RecommendedServersTimeoutSeconds);
 
+    public Task<int> GetGrpcRetryCount()
+        => Task.FromResult(_remoteConfig.CurrentValue.GrpcRetryCount);
+
     public Task<string> GetCheckoutUcpUrl()
         => GetValueWithLocalizationParameter(_remoteConfig.CurrentValue.CheckoutUcp, Consts.DefaultCheckoutUcpUrl);
 

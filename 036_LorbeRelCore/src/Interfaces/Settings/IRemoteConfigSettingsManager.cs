@@ -22,6 +22,8 @@ namespace LorbeRel.Core.Interfaces.Settings
 
         Task<int> RecommendedServersTimeout();
 
+        Task<int> GetGrpcRetryCount();
+
         Task<string> GetApplyticsAddress();
 
         Task<string> GetCheckoutUcpUrl();

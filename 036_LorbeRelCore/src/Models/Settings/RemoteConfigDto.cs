@@ -312,6 +312,12 @@ namespace LorbeRel.Core.Models.Settings
         public int RecommendedServersTimeoutSeconds { get; set; } = 3;
 
         /// <summary>
+        /// Defaults to 0 (no retry), as the settings manager's grpcRetryCount key did.
+        /// </summary>
+        [ConfigurationKeyName("grpcRetryCount")]
+        public int GrpcRetryCount { get; set; }
+
+        /// <summary>
         /// This defaults to 20. As a uint, a negative value fails binding, while zero is accepted.
         /// </summary>
         public uint FendatoWorkerBatchSize { get; set; } = 20;

@@ -25,6 +25,7 @@ internal class ApiModule : Module
         builder.Singletons()
             .Add<RandomEncryptionSession, IRandomEncryptionSession>()
             .Add<FileDownloader>()
-            .Add<NotificationCenterApiClient, INotificationCenterApiClient>();
+            .Add<NotificationCenterApiClient, INotificationCenterApiClient>()
+            .Add<BareLorbeRelApiClient, IBareLorbeRelApiClient>();
     }
 }

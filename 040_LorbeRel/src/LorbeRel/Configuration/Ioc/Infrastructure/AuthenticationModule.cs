@@ -17,6 +17,7 @@ namespace LorbeRel.Configuration.Ioc.Infrastructure
                 .Add<PersistentUserTokenProvider, IUserTokenProvider>()
                 .Add<AuthenticatedLorbeRelApiClient, IAuthenticatedLorbeRelApiClient>()
                 .Add<MFAInformationProvider, IMfaInformationProvider>()
+                .Add<BrareVan.LorbeRel.Security.Tokens.TokenService, BrareVan.LorbeRel.Security.Contracts.Tokens.ITokenService>()
                 ;
         }
     }

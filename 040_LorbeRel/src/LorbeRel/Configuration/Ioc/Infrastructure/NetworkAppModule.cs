@@ -17,6 +17,7 @@ internal class NetworkAppModule : Module
     {
         builder.Singletons()
             .Add<ProbingInternetConnectivityService, IProbingInternetConnectivityService>()
+            .Add<LorbeRel.Infrastructure.Windows.Dns.DnsResolver, LorbeRel.Core.Interfaces.IDnsResolver>()
             .Add<NetworkInterfaceFacade, INetworkInterfaceFacade>()
             .Add<NetworkAdapterInformationGetter, INetworkAdapterInformationGetter>()
             .Add<EthernetScanner, IEthernetScanner>();

@@ -14,7 +14,7 @@ namespace LorbeRel.Configuration.Ioc.Infrastructure
             builder.Singletons()
                 .Add<VpnConnectionSettingsProvider, IVpnConnectionSettingsProvider>()
                 .Add<VpnConnectionCommunicationManager, IVpnConnectionCommunicationManager>()
-                .Add<VpnService, IVpnService>()
+                // VpnService/IVpnService dropped: VpnService is the abstract base of OpenVpnService/ValsaLiaService, and no IVpnService exists in any generation.
                 .Add<VpnConnectionService, IVpnConnectionService>(null, true);
 
             // A new crash reporter is built on every resolve rather than shared.
