@@ -39,7 +39,8 @@ namespace LorbeRel.Infrastructure.Api;
 /// in its Authorization header (bearer), a 401 comes back as a failed "Unauthorized" result, other
 /// failures as a failed result with the status code; the bare-valued calls (RenewToken,
 /// GetIpInsight, ChangePassword, SendUpSellEmailInvite) keep the older client's behaviour. The
-/// server list comes from the server provider (v2 list), as the file-backed servers read it.
+/// server list comes from the server provider (v2 list), as the file-backed servers read it; the
+/// provider is resolved on the first server-list call only, so sign-in does not wait on it.
 /// No part holds the Meshnet endpoints and its request contracts hold no fields, so the Meshnet
 /// calls fail without a request, as MeshnetApiClient does.
 /// </summary>
@@ -48,10 +49,18 @@ public class BareLorbeRelApiClient : IBareLorbeRelApiClient
     private const string Unauthorized = "Unauthorized";
     private const string MeshnetNotAvailable = "The Meshnet API is not available";
 
-    private readonly HttpClient _client;
-    private readonly IServerProvider _serverProvider;
+    /// <summary>
+    /// Enums travel as their names (the breach scanner's "pending"/"verified"), read case-insensitively.
+    /// </summary>
+    private static readonly System.Text.Json.JsonSerializerOptions SystemTextJsonOptions = new()
+    {
+        Converters = { new System.Text.Json.Serialization.JsonStringEnumConverter() }
+    };
 
-    public BareLorbeRelApiClient(IServerProvider serverProvider)
+    private readonly HttpClient _client;
+    private readonly Lazy<IServerProvider> _serverProvider;
+
+    public BareLorbeRelApiClient(Lazy<IServerProvider> serverProvider)
         : this(serverProvider, new HttpClientBuilder()
             .WithFixedBaseAddress(Consts.DefaultBaseUrl)
             .WithHeaderConfig(c =>
@@ -63,7 +72,7 @@ public class BareLorbeRelApiClient : IBareLorbeRelApiClient
     {
     }
 
-    public BareLorbeRelApiClient(IServerProvider serverProvider, HttpClient client)
+    internal BareLorbeRelApiClient(Lazy<IServerProvider> serverProvider, HttpClient client)
     {
         _serverProvider = serverProvider;
         _client = client;
@@ -71,7 +80,7 @@ public class BareLorbeRelApiClient : IBareLorbeRelApiClient
     }
 
     public async Task<Server[]> Servers(CancellationToken token) =>
-        ConverterV2ToServersArray.Convert(await _serverProvider.GetServerList(token, int.MaxValue).ConfigureAwait(false));
+        ConverterV2ToServersArray.Convert(await _serverProvider.Value.GetServerList(token, int.MaxValue).ConfigureAwait(false));
 
     public Task<Result<LoginContract>> StartAuthenticateOAuth(string preferredFlow, string redirectFlow, string challenge, CancellationToken cancellationToken) =>
         Send<LoginContract>(HttpMethod.Post, "v1/users/oauth/login", null,
@@ -352,7 +361,7 @@ public class BareLorbeRelApiClient : IBareLorbeRelApiClient
         if (body != null)
         {
             string json = UsesSystemTextJson(body.GetType())
-                ? System.Text.Json.JsonSerializer.Serialize(body, body.GetType())
+                ? System.Text.Json.JsonSerializer.Serialize(body, body.GetType(), SystemTextJsonOptions)
                 : JsonConvert.SerializeObject(body);
             request.Content = new StringContent(json, Encoding.UTF8, "application/json");
         }
@@ -373,7 +382,7 @@ public class BareLorbeRelApiClient : IBareLorbeRelApiClient
         }
 
         return UsesSystemTextJson(typeof(T))
-            ? System.Text.Json.JsonSerializer.Deserialize<T>(json)
+            ? System.Text.Json.JsonSerializer.Deserialize<T>(json, SystemTextJsonOptions)
             : JsonConvert.DeserializeObject<T>(json);
     }
 
