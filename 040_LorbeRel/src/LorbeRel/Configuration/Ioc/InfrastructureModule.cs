@@ -119,6 +119,7 @@ public class InfrastructureModule : Module
             .Add<NativeLibrariesCollector, INativeLibrariesCollector>()
             .Add<GcMemoryUsageProvider, IGcMemoryUsageProvider>()
             .Add<ProcessDiagnosticsLogger>(eagerStart: true)
+            .Add<LorbeRel.Infrastructure.Messaging.Logging.LoggerQueue, LorbeRel.Core.Interfaces.Logging.ILoggerQueue>()
             .Add<AppHealthStatisticsProvider, IAppHealthStatisticsProvider>(eagerStart: true, registerInterface: true)
             .Add<LocalizationManager, ILocalizationManager>()
             .Add<LocalizedUrlProvider, ILocalizedUrlProvider>()

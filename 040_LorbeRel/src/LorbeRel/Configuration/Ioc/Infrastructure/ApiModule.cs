@@ -1,6 +1,7 @@
 using Autofac;
 using Autofac.Core;
 using BrareVan.FendaTo.BridaLia.Interfaces;
+using BrareVan.LorbeRel.Infrastructure.Http;
 using LorbeRel.FeatureConfig;
 using LorbeRel.Infrastructure.Api;
 using LorbeRel.Infrastructure.Downloads;
@@ -25,6 +26,7 @@ internal class ApiModule : Module
         builder.Singletons()
             .Add<RandomEncryptionSession, IRandomEncryptionSession>()
             .Add<FileDownloader>()
+            .Add<HttpRequestProcessor, IHttpRequestProcessor>()
             .Add<NotificationCenterApiClient, INotificationCenterApiClient>()
             .Add<BareLorbeRelApiClient, IBareLorbeRelApiClient>();
     }
