@@ -64,7 +64,9 @@ namespace LorbeRel
         {
             void HookAppShutdownRequestsListening()
             {
-                Resolve<TrayPopupAppControlsViewModel>().ShutdownAppRequested += (s, e) =>
+                // The current tray controls quit through ILifeCycleManager.ShutdownApp, which raises
+                // this event; they no longer have a ShutdownAppRequested event of their own.
+                Resolve<Core.Interfaces.Application.ILifeCycleManager>().ApplicationShutdownRequested += (s, e) =>
                 {
                     _applicationProxy.Dispose();
                     ShutdownApp();
@@ -102,7 +104,7 @@ namespace LorbeRel
         /// </summary>
         private async void ShutdownApp()
         {
-            await Resolve<INotificationCenterClient>().DisconnectAsync();
+            await Resolve<INotificationCenterClient>().DisconnectMqtt();
             Application.Shutdown();
         }
     }

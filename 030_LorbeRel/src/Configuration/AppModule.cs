@@ -205,9 +205,10 @@ namespace LorbeRel.Configuration
             builder.RegisterType<Application.Core.Services.Shell.NavigationHistory>()
                 .SingleInstance();
 
-            builder.RegisterType<Application.Core.Services.Servers.FilteredServers>()
-                .As<Core.Interfaces.Servers.IFilteredConnectable>()
-                .SingleInstance();
+            // Dropped: no part declares IFilteredConnectable and nothing resolves it; 067's FilteredServers is kept out of the group.
+            //builder.RegisterType<Application.Core.Services.Servers.FilteredServers>()
+            //    .As<Core.Interfaces.Servers.IFilteredConnectable>()
+            //    .SingleInstance();
 
             builder.RegisterType<Application.Core.Services.UiStates.UiVpnConnection>()
                 .As<Core.Interfaces.UiStates.IUiVpnConnection>()

@@ -4,11 +4,12 @@ using System.Windows.Controls.Primitives;
 using Caliburn.Micro;
 using Hardcodet.Wpf.TaskbarNotification;
 using LorbeRel.Application.Core.Services.Application;
-using LorbeRel.Application.Core.Services.ToastNotifications;
+using LorbeRel.Application.Services.ToastNotifications;
 using LorbeRel.Application.Core.ViewModels.Expiration;
 using LorbeRel.Application.Core.ViewModels.ServerUnavailable;
 using LorbeRel.Application.Core.ViewModels.ToastNotifications;
 using LorbeRel.Application.Core.ViewModels.Tray;
+using LorbeRel.Application.ViewModels.Tray;
 using LorbeRel.Core.Interfaces;
 using LorbeRel.Core.Interfaces.Bus;
 using LorbeRel.Core.Interfaces.Servers;
@@ -45,10 +46,13 @@ namespace LorbeRel.Views.Tray
             var viewModel = (TrayIconViewModel) DataContext;
 
             viewModel.TrayNotificationRequested += ShowBalloon;
-            viewModel.ExpirationPopupRequested += OnExpirationPopupRequested;
-            viewModel.ReconnectPopupRequested += OnReconnectPopupRequested;
-            viewModel.PopupCloseRequested += CloseBalloon;
-            viewModel.TrayToastNotificationRequested += OnTrayToastNotificationRequested;
+            // The current tray view model raises no expiration, reconnect, popup-close or toast
+            // events: the current generation sends those as notifications (e.g. 011's
+            // ServerUnavailableHandler), which reach the tray through TrayNotificationRequested.
+            //viewModel.ExpirationPopupRequested += OnExpirationPopupRequested;
+            //viewModel.ReconnectPopupRequested += OnReconnectPopupRequested;
+            //viewModel.PopupCloseRequested += CloseBalloon;
+            //viewModel.TrayToastNotificationRequested += OnTrayToastNotificationRequested;
 
             TrayBalloonTipClicked += (s, _) => viewModel.OpenApp();
 

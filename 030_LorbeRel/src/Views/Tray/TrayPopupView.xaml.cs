@@ -25,7 +25,9 @@ namespace LorbeRel.Views.Tray
         /// </summary>
         private void OnLoaded(object sender, RoutedEventArgs e)
         {
-            ((TrayPopupViewModel) DataContext).CloseRequested += RaiseCloseRequested;
+            // The current TrayPopupViewModel (033) raises no CloseRequested; the close button still
+            // closes the popup.
+            //((TrayPopupViewModel) DataContext).CloseRequested += RaiseCloseRequested;
 
             Loaded -= OnLoaded;
         }

@@ -1,9 +1,10 @@
-using LorbeRel.Application.Core.Services.ToastNotifications;
+using LorbeRel.Application.Services.ToastNotifications;
 using LorbeRel.Core.Models.ToastNotifications.Notifications;
 using LorbeRel.Application.Core.ViewModels.Tray;
 using LorbeRel.Logging;
 using LorbeRel.Logging.Abstractions;
 using LorbeRel.Core;
+using LorbeRel.Core.Common;
 using System.Threading.Tasks;
 
 namespace LorbeRel.Application.Core.ViewModels.ToastNotifications
@@ -34,7 +35,8 @@ namespace LorbeRel.Application.Core.ViewModels.ToastNotifications
         public async Task ExecuteAction(NotificationAction action)
         {
             _log.Info($"ToastArgsInitializeStrategy args: {action.Arguments}");
-            await _toastArgsInitializeStrategy.ProcessToastArgs(action.Arguments);
+            // The current strategy's public entry takes the protocol-prefixed form a toast starts the app with.
+            await _toastArgsInitializeStrategy.Execute($"{Consts.NotificationCenterProtocolAction}:{action.Arguments}");
             // Set before Close so that code reacting to the close can tell a user action apart
             // from a timeout or dismissal.
             ClosingAfterInteraction = true;
