@@ -49,26 +49,11 @@ public class BareLorbeRelApiClient : IBareLorbeRelApiClient
     private const string Unauthorized = "Unauthorized";
     private const string MeshnetNotAvailable = "The Meshnet API is not available";
 
-    /// <summary>
-    /// Enums travel as their names (the breach scanner's "pending"/"verified"), read case-insensitively.
-    /// </summary>
-    private static readonly System.Text.Json.JsonSerializerOptions SystemTextJsonOptions = new()
-    {
-        Converters = { new System.Text.Json.Serialization.JsonStringEnumConverter() }
-    };
-
     private readonly HttpClient _client;
     private readonly Lazy<IServerProvider> _serverProvider;
 
     public BareLorbeRelApiClient(Lazy<IServerProvider> serverProvider)
-        : this(serverProvider, new HttpClientBuilder()
-            .WithFixedBaseAddress(Consts.DefaultBaseUrl)
-            .WithHeaderConfig(c =>
-            {
-                c.Version = typeof(BareLorbeRelApiClient).Assembly.GetName().Version?.ToString() ?? string.Empty;
-                c.IsApp = true;
-            })
-            .Build())
+        : this(serverProvider, ApiJson.CreateApiClient())
     {
     }
 
@@ -360,36 +345,15 @@ public class BareLorbeRelApiClient : IBareLorbeRelApiClient
 
         if (body != null)
         {
-            string json = UsesSystemTextJson(body.GetType())
-                ? System.Text.Json.JsonSerializer.Serialize(body, body.GetType(), SystemTextJsonOptions)
-                : JsonConvert.SerializeObject(body);
-            request.Content = new StringContent(json, Encoding.UTF8, "application/json");
+            request.Content = new StringContent(ApiJson.Serialize(body), Encoding.UTF8, "application/json");
         }
 
         return request;
     }
 
-    /// <summary>
-    /// The contracts are annotated for one of two serializers: those with System.Text.Json names
-    /// are read with it, the rest with Json.NET. An empty body is the type's default.
-    /// </summary>
     private static async Task<T> ReadJson<T>(HttpContent content)
     {
-        string json = await content.ReadAsStringAsync().ConfigureAwait(false);
-        if (string.IsNullOrWhiteSpace(json))
-        {
-            return default;
-        }
-
-        return UsesSystemTextJson(typeof(T))
-            ? System.Text.Json.JsonSerializer.Deserialize<T>(json, SystemTextJsonOptions)
-            : JsonConvert.DeserializeObject<T>(json);
-    }
-
-    private static bool UsesSystemTextJson(Type type)
-    {
-        Type element = type.IsArray ? type.GetElementType() : type.IsGenericType ? type.GetGenericArguments()[0] : type;
-        return element.GetProperties().Any(p => p.IsDefined(typeof(System.Text.Json.Serialization.JsonPropertyNameAttribute), true));
+        return ApiJson.Deserialize<T>(await content.ReadAsStringAsync().ConfigureAwait(false));
     }
 
     private static async Task<Error> ReadError(HttpResponseMessage response)

@@ -15,6 +15,7 @@ using LorbeRel.Core.Common;
 using LorbeRel.Core.Extensions;
 using LorbeRel.Core.Interfaces.Authentication;
 using LorbeRel.Core.Models.Errors;
+using LorbeRel.Infrastructure.Api;
 using Newtonsoft.Json;
 
 namespace BrareVan.LorbeRel.Infrastructure.Http;
@@ -27,19 +28,7 @@ namespace BrareVan.LorbeRel.Infrastructure.Http;
 /// </summary>
 public sealed class HttpRequestProcessor : IHttpRequestProcessor
 {
-    private static readonly System.Text.Json.JsonSerializerOptions SystemTextJsonOptions = new()
-    {
-        Converters = { new System.Text.Json.Serialization.JsonStringEnumConverter() }
-    };
-
-    private readonly HttpClient _client = new HttpClientBuilder()
-        .WithFixedBaseAddress(Consts.DefaultBaseUrl)
-        .WithHeaderConfig(c =>
-        {
-            c.Version = typeof(HttpRequestProcessor).Assembly.GetName().Version?.ToString() ?? string.Empty;
-            c.IsApp = true;
-        })
-        .Build();
+    private readonly HttpClient _client = ApiJson.CreateApiClient();
 
     // Lazy: the token provider is resolved on the first authorized request only.
     private readonly Lazy<IUserTokenProvider> _userTokenProvider;
@@ -83,10 +72,7 @@ public sealed class HttpRequestProcessor : IHttpRequestProcessor
 
             if (command.Body != null)
             {
-                string json = UsesSystemTextJson(command.Body.GetType())
-                    ? System.Text.Json.JsonSerializer.Serialize(command.Body, command.Body.GetType(), SystemTextJsonOptions)
-                    : JsonConvert.SerializeObject(command.Body);
-                request.Content = new StringContent(json, Encoding.UTF8, "application/json");
+                request.Content = new StringContent(ApiJson.Serialize(command.Body), Encoding.UTF8, "application/json");
             }
 
             using var response = await _client.SendAsync(request, timeout.Token).ConfigureAwait(false);
@@ -104,7 +90,7 @@ public sealed class HttpRequestProcessor : IHttpRequestProcessor
                 StatusCode = response.StatusCode,
                 ErrorType = response.IsSuccessStatusCode ? ErrorType.None : ToErrorType(response.StatusCode),
                 ErrorResponse = !response.IsSuccessStatusCode && command.ReadsErrorResponse ? ReadErrorResponse(body) : null,
-                Data = parse ? Deserialize<T>(body) : default,
+                Data = parse ? ApiJson.Deserialize<T>(body) : default,
                 Properties = properties
             };
         }
@@ -152,34 +138,12 @@ public sealed class HttpRequestProcessor : IHttpRequestProcessor
     {
         try
         {
-            ErrorMessage? message = Deserialize<Error>(body)?.Message;
+            ErrorMessage? message = ApiJson.Deserialize<Error>(body)?.Message;
             return message == null ? null : new ErrorResponse { Code = message.Code, Message = message.Message ?? string.Empty };
         }
         catch (Exception e) when (e is JsonException or System.Text.Json.JsonException)
         {
             return null;
         }
-    }
-
-    /// <summary>
-    /// As in BareLorbeRelApiClient: contracts with System.Text.Json names are read with it, the rest
-    /// with Json.NET; an empty body is the type's default.
-    /// </summary>
-    private static T? Deserialize<T>(string json)
-    {
-        if (string.IsNullOrWhiteSpace(json))
-        {
-            return default;
-        }
-
-        return UsesSystemTextJson(typeof(T))
-            ? System.Text.Json.JsonSerializer.Deserialize<T>(json, SystemTextJsonOptions)
-            : JsonConvert.DeserializeObject<T>(json);
-    }
-
-    private static bool UsesSystemTextJson(Type type)
-    {
-        Type element = type.IsArray ? type.GetElementType()! : type.IsGenericType ? type.GetGenericArguments()[0] : type;
-        return element.GetProperties().Any(p => p.IsDefined(typeof(System.Text.Json.Serialization.JsonPropertyNameAttribute), true));
     }
 }
