@@ -1,5 +1,3 @@
-using System.Threading.Tasks;
-using BrareVan.LorbeRel.Infrastructure.UI.Abstractions.Notifications;
 using LorbeRel.Core.Interfaces.Settings;
 
 namespace LorbeRel.Infrastructure.NotificationCenter.NotificationCenterTagProviders;
@@ -8,18 +6,10 @@ namespace LorbeRel.Infrastructure.NotificationCenter.NotificationCenterTagProvid
 /// The auto-connect topic: "autoconnect-on" while it is on, "autoconnect-off" while it is off, read from the saved settings on
 /// every subscription sync.
 /// </summary>
-public class AutoConnectTagProvider : INotificationSubscriptionTopicProvider
+public class AutoConnectTagProvider : SwitchTagProvider
 {
-    private readonly IAppSettingsManager _appSettingsManager;
-
     public AutoConnectTagProvider(IAppSettingsManager appSettingsManager)
+        : base(appSettingsManager, "autoconnect", s => s.AutoConnect)
     {
-        _appSettingsManager = appSettingsManager;
-    }
-
-    public Task<string[]> GetTopics()
-    {
-        var settings = _appSettingsManager.Get();
-        return Task.FromResult(new[] { settings.AutoConnect ? "autoconnect-on" : "autoconnect-off" });
     }
 }

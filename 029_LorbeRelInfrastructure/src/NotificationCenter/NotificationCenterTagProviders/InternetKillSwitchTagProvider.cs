@@ -1,5 +1,3 @@
-using System.Threading.Tasks;
-using BrareVan.LorbeRel.Infrastructure.UI.Abstractions.Notifications;
 using LorbeRel.Core.Interfaces.Settings;
 
 namespace LorbeRel.Infrastructure.NotificationCenter.NotificationCenterTagProviders;
@@ -8,18 +6,10 @@ namespace LorbeRel.Infrastructure.NotificationCenter.NotificationCenterTagProvid
 /// The internet kill switch topic: "internet-killswitch-on" while it is on, "internet-killswitch-off" while it is off, read from the saved settings on
 /// every subscription sync.
 /// </summary>
-public class InternetKillSwitchTagProvider : INotificationSubscriptionTopicProvider
+public class InternetKillSwitchTagProvider : SwitchTagProvider
 {
-    private readonly IAppSettingsManager _appSettingsManager;
-
     public InternetKillSwitchTagProvider(IAppSettingsManager appSettingsManager)
+        : base(appSettingsManager, "internet-killswitch", s => s.InternetKillSwitch)
     {
-        _appSettingsManager = appSettingsManager;
-    }
-
-    public Task<string[]> GetTopics()
-    {
-        var settings = _appSettingsManager.Get();
-        return Task.FromResult(new[] { settings.InternetKillSwitch ? "internet-killswitch-on" : "internet-killswitch-off" });
     }
 }

@@ -1,5 +1,3 @@
-using System.Threading.Tasks;
-using BrareVan.LorbeRel.Infrastructure.UI.Abstractions.Notifications;
 using LorbeRel.Core.Interfaces.Settings;
 
 namespace LorbeRel.Infrastructure.NotificationCenter.NotificationCenterTagProviders;
@@ -8,18 +6,10 @@ namespace LorbeRel.Infrastructure.NotificationCenter.NotificationCenterTagProvid
 /// The split tunneling topic: "split-tunneling-on" while it is on, "split-tunneling-off" while it is off, read from the saved settings on
 /// every subscription sync.
 /// </summary>
-public class SplitTunnelingTagProvider : INotificationSubscriptionTopicProvider
+public class SplitTunnelingTagProvider : SwitchTagProvider
 {
-    private readonly IAppSettingsManager _appSettingsManager;
-
     public SplitTunnelingTagProvider(IAppSettingsManager appSettingsManager)
+        : base(appSettingsManager, "split-tunneling", s => s.IsSplitTunnelingEnabled)
     {
-        _appSettingsManager = appSettingsManager;
-    }
-
-    public Task<string[]> GetTopics()
-    {
-        var settings = _appSettingsManager.Get();
-        return Task.FromResult(new[] { settings.IsSplitTunnelingEnabled ? "split-tunneling-on" : "split-tunneling-off" });
     }
 }
