@@ -56,6 +56,8 @@ namespace LorbeRel
                 // day.
                 LorbeRelLogConfiguration.Configure(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "LorbeRel", "logs/app-${shortdate}.nwl"));
                 LorbeRelLogConfiguration.RegisterAppDomainUnhandledExceptionLogging();
+                // The modules and services read the app's version and folder from this cache.
+                Liberation.Configuration.SandboxAssembliesCache.Initialize(typeof(App).Assembly, Environment.ProcessPath);
                 ConfigureViewLocator();
                 var app = new App();
                 ApplicationEventsLogger.RegisterApplicationsEventsLogging(app);
