@@ -9,7 +9,7 @@ using LorbeRel.Core.Interfaces;
 using LorbeRel.Core.Interfaces.AutoConnect;
 using LorbeRel.Core.Interfaces.Bus;
 using LorbeRel.Core.Interfaces.FeatureConfig;
-using LorbeRel.Core.Interfaces.TrustedWifi;
+using LorbeRel.Application.Services.TrustedWifi;
 using LorbeRel.Core.Interfaces.UiStates;
 using LorbeRel.Core.Messages.Status;
 using LorbeRel.Core.Models.Notifications;

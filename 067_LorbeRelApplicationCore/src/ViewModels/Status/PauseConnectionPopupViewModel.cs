@@ -1,9 +1,8 @@
 using Caliburn.Micro;
 using LorbeRel.Core.Interfaces;
 using LorbeRel.Core.Interfaces.AutoConnect;
-using LorbeRel.Core.Interfaces.TrustedWifi;
+using LorbeRel.Application.Services.TrustedWifi;
 using LorbeRel.Core.Messages.Status;
-using LorbeRel.Core.Models.Internet;
 using LorbeRel.EventFacade.Infrastructure;
 using System;
 using System.Threading.Tasks;

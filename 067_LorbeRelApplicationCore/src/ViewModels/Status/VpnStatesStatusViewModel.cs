@@ -12,7 +12,7 @@ using LorbeRel.Core.Interfaces.CurrentNetwork;
 using LorbeRel.Core.Interfaces.FeatureConfig;
 using LorbeRel.Core.Interfaces.IP;
 using LorbeRel.Core.Interfaces.Messaging;
-using LorbeRel.Core.Interfaces.TrustedWifi;
+using LorbeRel.Application.Services.TrustedWifi;
 using LorbeRel.Core.Interfaces.UiStates;
 using LorbeRel.Core.Messages.Status;
 using LorbeRel.Core.Messages.UiStates;

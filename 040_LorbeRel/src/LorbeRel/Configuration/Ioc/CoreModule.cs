@@ -36,6 +36,7 @@ public class CoreModule : Autofac.Module
             .Add<NotificationsModule>()
             .Add<MessagingBusModule>()
             .Add<LeapOnboardingModule>()
+            .Add<PeriodicTasksModule>()
         );
 
         // No lifetime is set, so Autofac's default of a new instance per dependency applies to

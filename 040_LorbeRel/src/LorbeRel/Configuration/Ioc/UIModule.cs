@@ -170,6 +170,10 @@ namespace LorbeRel.Configuration.Ioc
             builder.RegisterType<SettingsTabViewModel>().As<SettingsNavigator>().SingleInstance();
             // Only the ITranslationProvider service is registered, not the concrete type.
             builder.RegisterType<TranslationProvider>().As<ITranslationProvider>().SingleInstance();
+            // The current screens (033) take the localization library's ITranslationProvider, which
+            // 033's weak-event TranslationProvider implements.
+            builder.RegisterType<LorbeRel.Application.UIServices.Localization.TranslationProvider>()
+                .As<LorbeRel.Application.Localization.Interfaces.ITranslationProvider>().SingleInstance();
 
             builder.RegisterType<SearchBarViewModel>()
                 .SingleInstance();

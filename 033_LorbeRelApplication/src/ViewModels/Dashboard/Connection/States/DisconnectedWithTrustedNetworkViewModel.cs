@@ -2,8 +2,7 @@ using LorbeRel.Application.Messages.AutoConnect;
 using LorbeRel.Application.UIServices.Dashboards.IpInfo;
 using LorbeRel.Core.Interfaces;
 using LorbeRel.Core.Interfaces.Connection;
-using LorbeRel.Core.Interfaces.TrustedWifi;
-using LorbeRel.Core.Models.Internet;
+using LorbeRel.Application.Services.TrustedWifi;
 using LorbeRel.Shared;
 
 namespace LorbeRel.Application.ViewModels.Dashboard.Connection.States;

@@ -31,5 +31,12 @@ internal class AutoConnectModule : Module
 
         builder.Singletons()
             .Add<UiConnectionParametersBuilder, IUiConnectionParametersBuilder>();
+
+        // The connect gate the connector asks, the auto-connect settings changer (also a handler of
+        // the auto-connect turn-off requests) and the protocol prompt it shows.
+        builder.Singletons()
+            .Add<LorbeRel.Application.Core.Services.AutoConnect.ConnectionPermissionChecker, IConnectionPermissionChecker>()
+            .Add<AutoConnectSettingManager, IAutoConnectSettingManager>(null, true)
+            .Add<LorbeRel.Application.UIServices.MessageBoxes.AutoConnectProtocolPromptService, IAutoConnectProtocolPromptService>();
     }
 }

@@ -25,6 +25,15 @@ internal class NetworkModule : Module
         builder.Singletons()
             .Add<WiFiObserver>(null, true);
 
+        // The current network (after startup it relays the scanner's changes), the adapter scanner,
+        // the internet/API reachability checks, the Wi-Fi scanner and the Wi-Fi capability access.
+        builder.Singletons()
+            .Add<LorbeRel.Application.Services.CurrentNetwork.CurrentNetwork, LorbeRel.Core.Interfaces.CurrentNetwork.ICurrentNetwork>(null, true)
+            .Add<LorbeRel.Infrastructure.Network.NetworkScanner, LorbeRel.Core.Interfaces.Network.INetworkScanner>()
+            .Add<LorbeRel.Infrastructure.Network.InternetConnectivityService, LorbeRel.Core.Interfaces.Network.IInternetConnectivityService>()
+            .Add<LorbeRel.Infrastructure.WifiScanner.WiFiScanner, LorbeRel.Infrastructure.WifiScanner.IWiFiScanner>()
+            .Add<LorbeRel.Infrastructure.AppCapabilities.WiFiCapabilityFacade, LorbeRel.Infrastructure.AppCapabilities.IWiFiCapabilityFacade>(null, true);
+
         // Registrations from NetworkAppModule are added at this point, between the Wi-Fi services
         // and the adapter lookups.
         builder.RegisterModule<NetworkAppModule>();
