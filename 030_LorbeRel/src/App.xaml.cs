@@ -77,7 +77,8 @@ namespace LorbeRel
         private static void ConfigureViewLocator()
         {
             // For example, LorbeRel.Application.Core.ViewModels.Login.LoginViewModel resolves to
-            // LorbeRel.Views.Login.LoginView.
+            // LorbeRel.Views.Login.LoginView, and the current generation's
+            // LorbeRel.Application.ViewModels.Shell.ShellViewModel to LorbeRel.Views.Shell.ShellView.
             var mapping = new Caliburn.Micro.TypeMappingConfiguration
             {
                 DefaultSubNamespaceForViews = "LorbeRel.Views",
@@ -85,6 +86,8 @@ namespace LorbeRel
             };
             Caliburn.Micro.ViewLocator.ConfigureTypeMappings(mapping);
             Caliburn.Micro.ViewModelLocator.ConfigureTypeMappings(mapping);
+            Caliburn.Micro.ViewLocator.AddSubNamespaceMapping("LorbeRel.Application.ViewModels", "LorbeRel.Views");
+            Caliburn.Micro.ViewModelLocator.AddSubNamespaceMapping("LorbeRel.Views", "LorbeRel.Application.ViewModels");
         }
 
         private static void CreateProfileOptimization()

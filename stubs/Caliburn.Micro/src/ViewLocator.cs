@@ -13,13 +13,28 @@ namespace Caliburn.Micro
     {
         private static TypeMappingConfiguration _config = new();
 
-        public static void ConfigureTypeMappings(TypeMappingConfiguration config) => _config = config;
+        private static readonly List<(string Source, string Target)> SubNamespaceMappings = new();
+
+        /// <summary>
+        /// Replaces the configuration and drops the mappings added after the previous one.
+        /// </summary>
+        public static void ConfigureTypeMappings(TypeMappingConfiguration config)
+        {
+            _config = config;
+            SubNamespaceMappings.Clear();
+        }
+
+        /// <summary>
+        /// Adds a mapping tried after the configured ones: a view model whose namespace contains
+        /// nsSource finds its view with nsSource replaced by nsTarget, sub-namespaces kept.
+        /// </summary>
+        public static void AddSubNamespaceMapping(string nsSource, string nsTarget) => SubNamespaceMappings.Add((nsSource, nsTarget));
 
         public static Type? LocateTypeForModelType(Type modelType)
         {
             var name = modelType.Name;
             var viewName = name.EndsWith("ViewModel", StringComparison.Ordinal) ? name[..^"Model".Length] : name + "View";
-            foreach (var ns in TypeNames.MapNamespace(modelType.Namespace ?? string.Empty, _config.DefaultSubNamespaceForViewModels, _config.DefaultSubNamespaceForViews, ".ViewModels", ".Views"))
+            foreach (var ns in TypeNames.MapNamespace(modelType.Namespace ?? string.Empty, _config.DefaultSubNamespaceForViewModels, _config.DefaultSubNamespaceForViews, ".ViewModels", ".Views", SubNamespaceMappings))
             {
                 var type = TypeNames.Find(string.IsNullOrEmpty(ns) ? viewName : ns + "." + viewName, modelType.Assembly);
                 if (type != null)
@@ -58,9 +73,9 @@ namespace Caliburn.Micro
 
         /// <summary>
         /// The namespaces to try, in order: the configured root swapped, the conventional
-        /// sub-namespace swapped, and the namespace itself.
+        /// sub-namespace swapped, the namespace itself, then each added sub-namespace mapping.
         /// </summary>
-        public static IEnumerable<string> MapNamespace(string ns, string fromRoot, string toRoot, string fromPart, string toPart)
+        public static IEnumerable<string> MapNamespace(string ns, string fromRoot, string toRoot, string fromPart, string toPart, IEnumerable<(string Source, string Target)> added)
         {
             if (!string.IsNullOrEmpty(fromRoot) && (ns == fromRoot || ns.StartsWith(fromRoot + ".", StringComparison.Ordinal)))
             {
@@ -75,6 +90,15 @@ namespace Caliburn.Micro
             }
 
             yield return ns;
+
+            foreach (var (source, target) in added)
+            {
+                var at = ("." + ns + ".").IndexOf("." + source + ".", StringComparison.Ordinal);
+                if (at >= 0)
+                {
+                    yield return (dotted[..at] + "." + target + dotted[(at + 1 + source.Length)..]).TrimStart('.');
+                }
+            }
         }
 
         public static Type? Find(string fullName, Assembly first)

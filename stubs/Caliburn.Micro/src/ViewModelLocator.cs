@@ -10,13 +10,28 @@ namespace Caliburn.Micro
     {
         private static TypeMappingConfiguration _config = new();
 
-        public static void ConfigureTypeMappings(TypeMappingConfiguration config) => _config = config;
+        private static readonly List<(string Source, string Target)> SubNamespaceMappings = new();
+
+        /// <summary>
+        /// Replaces the configuration and drops the mappings added after the previous one.
+        /// </summary>
+        public static void ConfigureTypeMappings(TypeMappingConfiguration config)
+        {
+            _config = config;
+            SubNamespaceMappings.Clear();
+        }
+
+        /// <summary>
+        /// Adds a mapping tried after the configured ones: a view whose namespace contains nsSource
+        /// finds its view model with nsSource replaced by nsTarget, sub-namespaces kept.
+        /// </summary>
+        public static void AddSubNamespaceMapping(string nsSource, string nsTarget) => SubNamespaceMappings.Add((nsSource, nsTarget));
 
         public static Type? LocateTypeForViewType(Type viewType)
         {
             var name = viewType.Name;
             var modelName = name.EndsWith("View", StringComparison.Ordinal) ? name + "Model" : name + "ViewModel";
-            foreach (var ns in TypeNames.MapNamespace(viewType.Namespace ?? string.Empty, _config.DefaultSubNamespaceForViews, _config.DefaultSubNamespaceForViewModels, ".Views", ".ViewModels"))
+            foreach (var ns in TypeNames.MapNamespace(viewType.Namespace ?? string.Empty, _config.DefaultSubNamespaceForViews, _config.DefaultSubNamespaceForViewModels, ".Views", ".ViewModels", SubNamespaceMappings))
             {
                 var type = TypeNames.Find(string.IsNullOrEmpty(ns) ? modelName : ns + "." + modelName, viewType.Assembly);
                 if (type != null)
