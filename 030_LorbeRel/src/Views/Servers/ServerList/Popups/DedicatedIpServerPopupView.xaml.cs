@@ -1,0 +1,18 @@
+using System.Windows.Controls;
+
+namespace LorbeRel.Views.Servers.ServerList.Popups
+{
+    /// <summary>
+    /// Interaction logic for DedicatedIpServerPopupView.xaml
+    /// </summary>
+    public partial class DedicatedIpServerPopupView : UserControl
+    {
+        /// <summary>
+        /// The view of DedicatedIpServerPopupViewModel; bound by Caliburn.Micro convention.
+        /// </summary>
+        public DedicatedIpServerPopupView()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,18 @@
+using System.Windows.Controls;
+
+namespace LorbeRel.Views.SidePanel
+{
+    /// <summary>
+    /// Interaction logic for SpecialtyServerPopupView.xaml
+    /// </summary>
+    public partial class SpecialtyServerPopupView : UserControl
+    {
+        /// <summary>
+        /// The view of SpecialtyServerPopupViewModel; bound by Caliburn.Micro convention.
+        /// </summary>
+        public SpecialtyServerPopupView()
+        {
+            InitializeComponent();
+        }
+    }
+}
