@@ -32,6 +32,7 @@ internal class AnalyticsModule : Module
         builder.Singletons()
             .Add<AnalyticsSettingsProvider, IAnalyticsSettingsProvider>()
             .Add<BridaLiaDeveloperEvents, IBridaLiaDeveloperEvents>()
+            .Add<BridaLiaDeveloperAnalytics, FendaTo.Core.Interfaces.IDeveloperAnalytics>()
             .Add<BridaLiaAnalytics>()
             .Add<PurchasesAnalyticsRefresher>()
             .Add<AppAnalyticsInitializer>()

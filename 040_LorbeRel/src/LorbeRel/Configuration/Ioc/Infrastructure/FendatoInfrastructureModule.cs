@@ -17,7 +17,7 @@ internal class FendatoInfrastructureModule : Module
             .Singletons()
             .Add<BridaLiaLoggingInit>()
             .Add<BridaLiaUiEvents>()
-            .Add<BridaLiaContext>()
+            .Add<BridaLiaContext>(asImplementedInterfaces: true, asSelf: true)
             .Add<BridaLiaUserContextSetter>()
             .Add<BridaLiaDeviceContextSetter>();
     }

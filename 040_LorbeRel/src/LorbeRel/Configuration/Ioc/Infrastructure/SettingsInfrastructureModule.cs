@@ -9,6 +9,20 @@ using LorbeRel.Application.UIServices.Settings;
 using UpdateChannelInitializer = LorbeRel.Application.Services.Settings.UpdateChannelInitializer;
 using UpdateChannelProvider = LorbeRel.Application.Services.Settings.UpdateChannelProvider;
 using LorbeRel.Infrastructure.Windows.Affiliates;
+using System.Collections.Generic;
+using System.IO;
+using Autofac.Extensions.DependencyInjection;
+using BrareVan.Infrastructure.Settings.Sqlite;
+using LorbeRel.Application.Configuration;
+using LorbeRel.Application.UIServices.EducationalMessage;
+using LorbeRel.Core.Common;
+using LorbeRel.Core.Models.Settings;
+using Microsoft.Extensions.Configuration;
+using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.Logging;
+using NLog.Extensions.Logging;
+using IJsonSerializer = BrareVan.LorbeRel.Infrastructure.Serialization.IJsonSerializer;
+using JsonSerializer = BrareVan.LorbeRel.Infrastructure.Serialization.JsonSerializer;
 
 namespace LorbeRel.Configuration.Ioc.Infrastructure;
 
@@ -38,6 +52,81 @@ internal class SettingsInfrastructureModule : Module
             .Add<ConsentStatusProvider, IConsentStatusProvider>(true)
             .Add<ErrorHandlerSettings, IErrorHandlerSettings>()
             .Add<CorruptedSettingsAnalyticsHandler>(true)
-            .Add<VpnStatsArgsInitializer>(true);
+            .Add<VpnStatsArgsInitializer>(true)
+            .Add<JsonSerializer, IJsonSerializer>()
+            .Add<ConnectionFlowMigrationStatus>()
+            .Add<ConnectionPreferencesMigrationStatus>()
+            .Add<ConnectionConfigFacade, IConnectionConfigFacade>();
+
+        RegisterConfiguration(builder);
+    }
+
+    /// <summary>
+    /// The current settings classes are read through Microsoft.Extensions options bound to the
+    /// app's configuration (ConfigurationManagerFactory) and written through their stores (the
+    /// AddConfigFor* extensions); ILogger&lt;T&gt; writes to the NLog outputs the app configured
+    /// at launch. They are registered on a service collection joined into this container.
+    /// </summary>
+    private static void RegisterConfiguration(ContainerBuilder builder)
+    {
+        var services = new ServiceCollection();
+        services.AddLogging(logging => logging.ClearProviders().SetMinimumLevel(LogLevel.Trace).AddNLog());
+        services.AddSingleton<IConfiguration>(_ => ConfigurationManagerFactory.Create());
+        services.AddSingleton<BrareVan.Infrastructure.Settings.ISettings>(provider => new SqliteSettings(SettingsDatabases(), provider.GetRequiredService<IConfiguration>()));
+
+        // Sections of the settings classes; feature and remote configs are read from the root,
+        // where their files are layered.
+        services.AddOptions<AppSettings>().BindConfiguration("App");
+        services.AddOptions<CustomDnsConfig>().BindConfiguration(CustomDnsConfig.SectionKey);
+        services.AddOptions<LorbeRel.Core.Meshnet.MeshnetSettings>().BindConfiguration(LorbeRel.Core.Meshnet.MeshnetSettings.SectionName);
+        services.AddOptions<LorbeRel.Core.Contracts.Models.Config.CertificatesConfig>().BindConfiguration(LorbeRel.Core.Contracts.Models.Config.CertificatesConfig.SectionName);
+        services.AddOptions<LorbeRelFeatureConfig>().BindConfiguration("");
+        services.AddOptions<RemoteConfigDto>().BindConfiguration("");
+        services.AddOptions<ConnectionFeatureConfig>().BindConfiguration("");
+        services.AddOptions<LorbeRel.Service.Contracts.Models.Settings.ConnectionFeatureConfig>().BindConfiguration("");
+        services.AddOptions<LorbeRel.Application.ViewModels.Login.LoginFeatureConfig>().BindConfiguration("");
+        services.AddOptions<SharedFeatureConfig>().BindConfiguration("");
+        services.AddOptions<MeshnetFeatureConfig>().BindConfiguration("");
+        services.AddOptions<FendatoEventFeatureConfig>().BindConfiguration("");
+        services.AddOptions<ExceptionsReportingFeatureConfig>().BindConfiguration("");
+        services.AddOptions<BrareVan.LorbeRel.AbTesting.Models.AbTestsFeatureConfig>().BindConfiguration("");
+        services.AddOptions<BrareVan.LorbeRel.Monitor.Models.MonitorFeatureConfig>().BindConfiguration("");
+
+        services
+            .AddConfigForCloseAppDuringScanConfig()
+            .AddConfigForConnectionDetailsConfig()
+            .AddConfigForConnectionFlowConfig()
+            .AddConfigForConnectionPreferencesConfig()
+            .AddConfigForConnectionRatingConfig()
+            .AddConfigForDedicatedIpUpsellConfig()
+            .AddConfigForInternetKillSwitchConfig()
+            .AddConfigForMeshnetUserConfig()
+            .AddConfigForRecentServersConfig()
+            .AddConfigForSplitTunnelingConfig()
+            .AddConfigForSurveyStateConfig()
+            .AddConfigForWifiSecConfig()
+            .AddConfigForEducationalMessageConfig();
+
+        builder.Populate(services);
+    }
+
+    /// <summary>
+    /// The database of each settings key, the ones ConfigurationManagerFactory reads: "local" (and
+    /// Meshnet's "meshnet") the user's settings.db, "service" the service's, the connection keys the
+    /// connection config file.
+    /// </summary>
+    private static IReadOnlyDictionary<string, string> SettingsDatabases()
+    {
+        var local = Path.Combine(ApplicationPaths.LocalAppData, "settings.db");
+        var connection = ApplicationPaths.ServiceConfig.ConnectionConfigFile;
+        return new Dictionary<string, string>
+        {
+            ["local"] = local,
+            ["meshnet"] = local,
+            ["service"] = ApplicationPaths.ServiceConfig.FilePath,
+            [ConnectionFlowConfig.SectionKey] = connection,
+            [ConnectionPreferencesConfig.SectionKey] = connection,
+            [CustomDnsConfig.SectionKey] = connection,
+        };
     }
 }
