@@ -122,6 +122,7 @@ public class InfrastructureModule : Module
             .Add<LorbeRel.Infrastructure.Messaging.Logging.LoggerQueue, LorbeRel.Core.Interfaces.Logging.ILoggerQueue>()
             .Add<AppHealthStatisticsProvider, IAppHealthStatisticsProvider>(eagerStart: true, registerInterface: true)
             .Add<LocalizationManager, ILocalizationManager>()
+            .Add<LanguageRepository, ILanguageRepository>()
             .Add<LocalizedUrlProvider, ILocalizedUrlProvider>()
             .Add<ApiExternalIpProvider, IIpProvider>()
             .Add<ServerAnalyticsSender, IServerAnalyticsSender>()

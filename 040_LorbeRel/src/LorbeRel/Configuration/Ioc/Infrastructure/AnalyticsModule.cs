@@ -33,7 +33,7 @@ internal class AnalyticsModule : Module
             .Add<AnalyticsSettingsProvider, IAnalyticsSettingsProvider>()
             .Add<BridaLiaDeveloperEvents, IBridaLiaDeveloperEvents>()
             .Add<BridaLiaDeveloperAnalytics, FendaTo.Core.Interfaces.IDeveloperAnalytics>()
-            .Add<BridaLiaAnalytics>()
+            .Add<BridaLiaAnalytics>(asImplementedInterfaces: true, asSelf: true)
             .Add<PurchasesAnalyticsRefresher>()
             .Add<AppAnalyticsInitializer>()
             .Add<NetworkAdapterContextInitializer>(null, true, true)
