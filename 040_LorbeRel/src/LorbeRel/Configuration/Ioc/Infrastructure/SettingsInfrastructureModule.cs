@@ -56,7 +56,9 @@ internal class SettingsInfrastructureModule : Module
             .Add<JsonSerializer, IJsonSerializer>()
             .Add<ConnectionFlowMigrationStatus>()
             .Add<ConnectionPreferencesMigrationStatus>()
-            .Add<ConnectionConfigFacade, IConnectionConfigFacade>();
+            .Add<ConnectionConfigFacade, IConnectionConfigFacade>()
+            .Add<AppKillSwitchMigrationStatus>()
+            .Add<AppKillSwitchConfigFacade, IAppKillSwitchConfigFacade>();
 
         RegisterConfiguration(builder);
     }
@@ -93,6 +95,7 @@ internal class SettingsInfrastructureModule : Module
         services.AddOptions<BrareVan.LorbeRel.Monitor.Models.MonitorFeatureConfig>().BindConfiguration("");
 
         services
+            .AddConfigForAppKillSwitchConfig()
             .AddConfigForCloseAppDuringScanConfig()
             .AddConfigForConnectionDetailsConfig()
             .AddConfigForConnectionFlowConfig()
