@@ -65,6 +65,22 @@ using LorbeRel.Infrastructure.Windows.SplitTunneling;
 using LorbeRel.Infrastructure.Windows.ServiceInfo;
 using ServiceSettingsManager = LorbeRel.Infrastructure.Windows.Settings.WCFService.ServiceSettingsManager;
 using SettingsServiceClient = LorbeRel.Infrastructure.Windows.Settings.WCFService.SettingsServiceClient;
+using SettingsProxyContractsMapper = LorbeRel.Infrastructure.Windows.Settings.WCFService.SettingsProxyContractsMapper;
+using Melranex.Communication.Ipc.Discovery;
+using Melranex.Communication.Pipes.PubSub;
+using BrareVan.LorbeRel.Infrastructure.States.Processes;
+using BrareVan.LorbeRel.Security.Contracts.TrustPass;
+using BrareVan.LorbeRel.Vpn.Contracts.Interfaces;
+using BrareVan.LorbeRel.Vpn.Services;
+using LorbeRel.Application.Services.ToastNotifications;
+using LorbeRel.Core.Interfaces.Meshnet;
+using LorbeRel.Core.Interfaces.ToastNotifications;
+using LorbeRel.Core.Interfaces.TrustPass;
+using LorbeRel.Core.Interfaces.Vpn;
+using LorbeRel.Infrastructure.TrustPass;
+using LorbeRel.Infrastructure.Windows.Meshnet;
+using LorbeRel.Infrastructure.Windows.Vpn.WCFService;
+using LorbeRel.Shared.Net48.Ipc;
 
 namespace LorbeRel.Configuration.Ioc;
 
@@ -89,7 +105,11 @@ public class InfrastructureModule : Module
             .Add<ApiModule>()
             .Add<WindowsInfrastructureModule>()
             .Add<ServersInfrastructureModule>()
-            .Add<SecurityModule>();
+            .Add<SecurityModule>()
+            .Add<IpcDiscoveryModule>()
+            .Add<NotificationsInfrastructureModule>()
+            .Add<VpnConnectionInfrastructureModule>()
+            .Add<Core.VpnConnectionModule>();
 
         // Messaging handlers are discovered only in the assemblies listed in
         // MessagingAssemblies.App, so a handler in any other assembly is never wired up. Handlers
@@ -155,12 +175,22 @@ public class InfrastructureModule : Module
             .Add<AutoConnectStateNotifier>(eagerStart: true)
             .Add<SettingsProxyContractsMapper>()
             .Add<QuestionnaireEligibilityValidator, IQuestionnaireEligibilityValidator>()
-            .Add<BlockedDomainRemoteProvider, IBlockedDomainProvider>(eagerStart: true)
+            .Add<BlockedDomainRemoteProvider, IBlockedDomainProvider>(asImplementedInterfaces: true, asSelf: true, eagerStart: true)
             .Add<AppStartupScheduler, IAppStartupScheduler>()
             .Add<LockScreenDetector, ILockScreenDetector>()
             .Add<BlockedDnsRequestTracingService>(eagerStart: true)
             .Add<VpnServerQueryHelper>(eagerStart: true)
-            .Add<AppStartup, IAppStartup>();
+            .Add<AppStartup, IAppStartup>()
+            // ipc: the pipe commands/events/queries hub, process states, the service clients
+            .Add<InProcessPipeHub>(asImplementedInterfaces: true)
+            .Add<PidStateMonitoring, IPidStateMonitoring>()
+            .Add<MeshnetServiceClient, IMeshnetServiceClient>()
+            .Add<GrpcCaller, IGrpcCaller>()
+            .Add<VpnServiceRemote, IVpnServiceRemote>()
+            .Add<VpnConnectionStateService, IVpnConnectionStateService>()
+            .Add<InstanceCreator, IInstanceCreator>()
+            .Add<TrustPassUrlProvider, ITrustPassUrlProvider>()
+            .Add<UrlWithTrustPassLauncher, IUrlWithTrustPassLauncher>();
 
         RegisterVpnServices(builder);
     }

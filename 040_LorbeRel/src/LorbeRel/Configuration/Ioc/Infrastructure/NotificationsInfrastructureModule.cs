@@ -26,7 +26,7 @@ internal class NotificationsInfrastructureModule : Module
         builder.Singletons()
             .Add<UniqueMachineUserIdGenerator, IUniqueMachineUserIdGenerator>()
             .Add<NotificationCenterHistory, INotificationCenterHistory>()
-            .Add<NotificationCenterClient>(singleInstance: true)
+            .Add<NotificationCenterClient, INotificationCenterClient>(asSelf: true, singleInstance: true)
             .Add<NotificationsCleanup>(singleInstance: true)
             .Add<NotificationCenterPeriodicTaskDurationProvider, INotificationCenterPeriodicTaskDurationProvider>()
             .Add<InAppNotificationRepository, IInAppNotificationRepository>();
