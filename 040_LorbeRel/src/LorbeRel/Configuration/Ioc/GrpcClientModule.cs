@@ -5,6 +5,14 @@ using LorbeRel.Infrastructure.ThreatProtection.Clients.Ipc;
 using LorbeRel.Infrastructure.ThreatProtection.Interfaces;
 using LorbeRel.Shared.Extensions.Autofac;
 using System;
+using LorbeRel.Core;
+using LorbeRel.Core.Interfaces.FeatureConfig;
+using LorbeRel.Core.Models.VpnProxy;
+using LorbeRel.FeatureConfig;
+using LorbeRel.ServiceProxy.Settings;
+using LorbeRel.ServiceProxy.Vpn;
+using LorbeRel.Shared.Net48.Ipc;
+using Liberation.ServiceModel.Client;
 using IServiceChannelClient = LorbeRel.Core.Interfaces.ThreatProtection.IServiceChannelClient;
 using IServiceChannelIpcClient = LorbeRel.Core.Interfaces.ThreatProtection.IServiceChannelIpcClient;
 
@@ -40,7 +48,16 @@ public class GrpcClientModule : Module
             .Add<UtilitiesClient, LorbeRel.Core.Interfaces.ThreatProtection.IUtilitiesClient>()
 
             .Add<ServiceChannelIpcClient, IServiceChannelIpcClient>()
-            .Add<ServiceChannelClient, IServiceChannelClient>();
+            .Add<ServiceChannelClient, IServiceChannelClient>()
+
+            // ipc: the channel factory of the older service endpoints and the gRPC switch
+            .Add<InprocChannelFactory>()
+            .Add<GrpcFeatureFlag, IGrpcFeatureFlag>();
+
+        // ipc: the VPN service's gRPC clients, on the service's named pipe
+        builder.RegisterNamedClient<IVpnConnectionManagerGrpc>(IpcServerNames.ServiceGrpc);
+        builder.RegisterNamedClient<ISettingsGrpc>(IpcServerNames.ServiceGrpc);
+        builder.RegisterNamedClient<IClientCommunicationProtocol>(IpcServerNames.ServiceGrpc);
 
         // Registered as single instances, so these values are fixed for the process lifetime.
         // Timeout is 12000 ms (12 s); a vulnerability retrieval is tried 3 times at 20 s

@@ -109,7 +109,8 @@ public class InfrastructureModule : Module
             .Add<IpcDiscoveryModule>()
             .Add<NotificationsInfrastructureModule>()
             .Add<VpnConnectionInfrastructureModule>()
-            .Add<Core.VpnConnectionModule>();
+            .Add<Core.VpnConnectionModule>()
+            .Add<MediatorModule>();
 
         // Messaging handlers are discovered only in the assemblies listed in
         // MessagingAssemblies.App, so a handler in any other assembly is never wired up. Handlers

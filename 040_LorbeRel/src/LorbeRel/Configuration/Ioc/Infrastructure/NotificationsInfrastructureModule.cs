@@ -27,6 +27,7 @@ internal class NotificationsInfrastructureModule : Module
             .Add<UniqueMachineUserIdGenerator, IUniqueMachineUserIdGenerator>()
             .Add<NotificationCenterHistory, INotificationCenterHistory>()
             .Add<NotificationCenterClient, INotificationCenterClient>(asSelf: true, singleInstance: true)
+            .Add<global::LorbeRel.Application.Notifications.NotificationTagAdapter, global::BrareVan.LorbeRel.Mqtt.Contracts.IMqttSubscriptionTagProvider>()
             .Add<NotificationsCleanup>(singleInstance: true)
             .Add<NotificationCenterPeriodicTaskDurationProvider, INotificationCenterPeriodicTaskDurationProvider>()
             .Add<InAppNotificationRepository, IInAppNotificationRepository>();
