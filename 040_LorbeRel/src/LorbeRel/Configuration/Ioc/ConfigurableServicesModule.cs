@@ -49,7 +49,7 @@ public class ConfigurableServicesModule : Autofac.Module
             .Add<SequentialTaskFactory>()
             .Add<ServiceStatusNotifier, IServiceStatusNotifier>()
             .Add<ServiceStatusChangedPublisher>()
-            .Add<ServiceHealthChecker>()
+            .Add<ServiceHealthChecker>(asImplementedInterfaces: true, asSelf: true)
             .Add<ServicePopupReasonRecorder, IServicePopupReasonRecorder>()
             .Add<ServiceStateSnapshotReader, IServiceStateSnapshotReader>()
             .Add<ServicePopupAnalytics, IServicePopupAnalytics>()

@@ -191,7 +191,12 @@ public class InfrastructureModule : Module
             .Add<VpnConnectionStateService, IVpnConnectionStateService>()
             .Add<InstanceCreator, IInstanceCreator>()
             .Add<TrustPassUrlProvider, ITrustPassUrlProvider>()
-            .Add<UrlWithTrustPassLauncher, IUrlWithTrustPassLauncher>();
+            .Add<UrlWithTrustPassLauncher, IUrlWithTrustPassLauncher>()
+            .Add<LorbeRel.Application.Core.Services.Connection.ConnectionSuccessCounter, LorbeRel.Core.Interfaces.Connection.IConnectionSuccessCounter>();
+
+        // ipc: each consumer gets its own delayed task (VpnConnectionTimeoutHandler's timer)
+        builder.Transients()
+            .Add<LorbeRel.Application.Core.Extensions.DispatcherTimerDelayedTask, LorbeRel.Core.DelayedTasks.IDelayedTask>();
 
         RegisterVpnServices(builder);
     }

@@ -1,5 +1,8 @@
+using System;
 using Autofac;
 using LorbeRel.Core.Interfaces.Vpn;
+using LorbeRel.Core.Vpn;
+using LorbeRel.Infrastructure.Windows.Vpn.WCFService;
 using LorbeRel.Infrastructure.Vpn;
 using LorbeRel.Shared.AutoFac;
 
@@ -15,7 +18,19 @@ namespace LorbeRel.Configuration.Ioc.Infrastructure
                 .Add<VpnConnectionSettingsProvider, IVpnConnectionSettingsProvider>()
                 .Add<VpnConnectionCommunicationManager, IVpnConnectionCommunicationManager>()
                 // VpnService/IVpnService dropped: VpnService is the abstract base of OpenVpnService/ValsaLiaService, and no IVpnService exists in any generation.
-                .Add<VpnConnectionService, IVpnConnectionService>(null, true);
+                .Add<VpnConnectionService, IVpnConnectionService>(null, true)
+                // ipc: the service's VPN endpoint and the VPN technology's service VpnConnectionService picks
+                .Add<WcfVpnService, IWcfVpnService>()
+                .Add<OpenVpnService>()
+                .Add<ValsaLiaService>();
+
+            builder.Register<Func<VpnTechnology, VpnService>>(c =>
+            {
+                var context = c.Resolve<IComponentContext>();
+                return technology => technology == VpnTechnology.ValsaLia
+                    ? context.Resolve<ValsaLiaService>()
+                    : context.Resolve<OpenVpnService>();
+            });
 
             // A new crash reporter is built on every resolve rather than shared.
             builder.Transients()
