@@ -26,7 +26,8 @@ internal class NotificationsInfrastructureModule : Module
         builder.Singletons()
             .Add<UniqueMachineUserIdGenerator, IUniqueMachineUserIdGenerator>()
             .Add<NotificationCenterHistory, INotificationCenterHistory>()
-            .Add<NotificationCenterClient>(singleInstance: true)
+            .Add<NotificationCenterClient, INotificationCenterClient>(asSelf: true, singleInstance: true)
+            .Add<global::LorbeRel.Application.Notifications.NotificationTagAdapter, global::BrareVan.LorbeRel.Mqtt.Contracts.IMqttSubscriptionTagProvider>()
             .Add<NotificationsCleanup>(singleInstance: true)
             .Add<NotificationCenterPeriodicTaskDurationProvider, INotificationCenterPeriodicTaskDurationProvider>()
             .Add<InAppNotificationRepository, IInAppNotificationRepository>();
