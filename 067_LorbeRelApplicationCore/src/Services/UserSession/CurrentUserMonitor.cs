@@ -10,7 +10,7 @@ namespace LorbeRel.Application.Core.Services.UserSession
     /// Pushes any authenticated user from onboarding or from the periodic sync into the current
     /// user manager, so both sources keep one shared notion of who is signed in.
     /// </summary>
-    public class CurrentUserMonitor : IBeforeStartup, IAppEvent
+    public class CurrentUserMonitor : LorbeRel.Core.Contracts.Interfaces.Startup.IBeforeStartup, IAppEvent
     {
         private readonly ICurrentUserManager _currentUserManager;
         private readonly Onboarding _onboarding;

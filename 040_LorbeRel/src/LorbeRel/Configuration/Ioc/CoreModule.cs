@@ -61,5 +61,31 @@ public class CoreModule : Autofac.Module
         builder.Transients(c => c
             .Add<RealDateTimeProvider, IDateTimeProvider>()
         );
+
+        RegisterUserSession(builder);
+    }
+
+    /// <summary>
+    /// The signed-in user of both generations: the current user manager sets ICurrentUser and runs
+    /// the IOnUserChange steps; the onboarding and the periodic synchronizer raise UserChanged, which
+    /// the start hands to UserChangedEventsSink (IListenUserChanged, CurrentUser among them) and
+    /// CurrentUserMonitor hands to the manager. AppStartStrategy starts the synchronizer itself, so it
+    /// is not an IAfterStartup here.
+    /// </summary>
+    private static void RegisterUserSession(ContainerBuilder builder)
+    {
+        builder.RegisterType<global::LorbeRel.Core.Models.Users.CurrentUser>()
+            .AsSelf().As<global::LorbeRel.Core.Interfaces.UserSession.IListenUserChanged>().SingleInstance();
+        builder.Singletons(c => c
+            .Add<global::BrareVan.LorbeRel.Security.Contracts.Models.Users.SignedInUser, global::BrareVan.LorbeRel.Security.Contracts.Models.Users.ICurrentUser>()
+            .Add<global::BrareVan.LorbeRel.Security.Contracts.DedicatedIp.UserDedicatedIpProvider, global::BrareVan.LorbeRel.Security.Contracts.DedicatedIp.IUserDedicatedIpProvider>()
+            .Add<global::LorbeRel.Application.Services.UserSession.CurrentUserManager, global::LorbeRel.Core.Interfaces.UserSession.ICurrentUserManager>()
+            .Add<global::BrareVan.LorbeRel.Infrastructure.States.StateRegistry, global::BrareVan.LorbeRel.Infrastructure.States.IStateRegistry>()
+            .Add<global::LorbeRel.Application.Core.Services.UserSession.UserChangedEventsSink>()
+            .Add<global::LorbeRel.Application.Core.Services.UserSession.UserDataSynchronizer>()
+            .Add<global::LorbeRel.Application.Core.Services.UserSession.CurrentUserMonitor, global::LorbeRel.Core.Contracts.Interfaces.Startup.IBeforeStartup>()
+            .Add<global::BrareVan.LorbeRel.Vpn.Contracts.Interfaces.StayConnectedToVpnManager, global::BrareVan.LorbeRel.Vpn.Contracts.Interfaces.IStayConnectedToVpnManager>()
+            .Add<global::LorbeRel.Application.UIServices.MessageBoxes.StayConnectedToVpnPromptService, global::BrareVan.LorbeRel.Infrastructure.UI.Abstractions.Interfaces.IStayConnectedToVpnPromptService>()
+        );
     }
 }
