@@ -79,8 +79,8 @@ public class ConnectionCompatibilityService : IConnectionCompatibilityService
         }
 
         var protocols = serverGroup.ServerGroupToProtocols();
-        var settingsConnectionProtocol = _settingsManager.GetConnectionProtocol();
-        var settingsVpnProtocol = _settingsManager.GetVpnProtocol();
+        var settingsConnectionProtocol = _settingsManager.Get().ConnectionProtocol;
+        var settingsVpnProtocol = _settingsManager.Get().VpnProtocol;
 
         // Meshnet needs a group that offers MeshnetUdp. If the user agrees to turn Meshnet off,
         // the connection goes ahead without the later protocol checks.
@@ -93,7 +93,7 @@ public class ConnectionCompatibilityService : IConnectionCompatibilityService
 
             // Refusing any prompt also turns off auto-connect, so it does not retry into the same
             // dialog.
-            _eventFacade.Publish(new AutoConnectTurnOffRequested()).SafeIgnore();
+            ((BrareVan.Communication.InProcess.IEventFacade)_eventFacade).PublishAndForget(new AutoConnectTurnOffRequested("Meshnet temporary disable declined"));
             return false;
         }
 
@@ -115,7 +115,7 @@ public class ConnectionCompatibilityService : IConnectionCompatibilityService
         {
             if (!await ChangeProtocolForConnection())
             {
-                _eventFacade.Publish(new AutoConnectTurnOffRequested()).SafeIgnore();
+                ((BrareVan.Communication.InProcess.IEventFacade)_eventFacade).PublishAndForget(new AutoConnectTurnOffRequested("Connection protocol change declined"));
                 return false;
             }
         }
@@ -125,7 +125,7 @@ public class ConnectionCompatibilityService : IConnectionCompatibilityService
 
     public VpnProtocol ResolveConnectionProtocol(ServerGroup serverGroup)
     {
-        var settingsVpnProtocol = _settingsManager.GetVpnProtocol();
+        var settingsVpnProtocol = _settingsManager.Get().VpnProtocol;
         var availableProtocols = serverGroup.ServerGroupToProtocols();
 
         if (ValidateObfuscatedConfiguration(serverGroup, settingsVpnProtocol))
@@ -154,22 +154,24 @@ public class ConnectionCompatibilityService : IConnectionCompatibilityService
         return settingsVpnProtocol;
     }
 
-    /// <summary>
-    /// Returns false when the user chooses to untrust the current Wi-Fi, which stops this
-    /// connection.
-    /// </summary>
-    public async Task<bool> ResolveUntrustWifi()
-    {
-        var untrustCurrentWifi = await _mediator.Send(new ShowUntrustCurrentWifi());
-
-        if (untrustCurrentWifi)
-        {
-            _eventFacade.Publish(new UntrustCurrentWifi()).SafeIgnore();
-            return false;
-        }
-
-        return true;
-    }
+    // user: left commented: nothing calls it, and no part holds the ShowUntrustCurrentWifi request
+    // or the UntrustCurrentWifi message of that older untrusted Wi-Fi prompt.
+    // /// <summary>
+    // /// Returns false when the user chooses to untrust the current Wi-Fi, which stops this
+    // /// connection.
+    // /// </summary>
+    // public async Task<bool> ResolveUntrustWifi()
+    // {
+    //     var untrustCurrentWifi = await _mediator.Send(new ShowUntrustCurrentWifi());
+    //
+    //     if (untrustCurrentWifi)
+    //     {
+    //         _eventFacade.Publish(new UntrustCurrentWifi()).SafeIgnore();
+    //         return false;
+    //     }
+    //
+    //     return true;
+    // }
 
     private void LogConnectionProtocolChange(VpnProtocol from, VpnProtocol to)
     {

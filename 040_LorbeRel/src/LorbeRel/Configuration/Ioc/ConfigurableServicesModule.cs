@@ -46,7 +46,7 @@ public class ConfigurableServicesModule : Autofac.Module
        // Singletons share one instance for the container's lifetime, so state in these services is
        // shared by every consumer.
        builder.Singletons(c => c
-            .Add<SequentialTaskFactory>()
+            .Add<SequentialTaskFactory>(asImplementedInterfaces: true, asSelf: true)
             .Add<ServiceStatusNotifier, IServiceStatusNotifier>()
             .Add<ServiceStatusChangedPublisher>()
             .Add<ServiceHealthChecker>()

@@ -1,0 +1,71 @@
+using System.Threading;
+using System.Threading.Tasks;
+using BrareVan.Communication.InProcess;
+using BrareVan.LorbeRel.Vpn.Contracts.Requests;
+using LorbeRel.Core.Interfaces.UiStates;
+using LorbeRel.Core.Models.Analytics;
+using LorbeRel.Core.Models.UiStates;
+
+namespace BrareVan.LorbeRel.Vpn.Contracts.Interfaces;
+
+#nullable enable
+/// <summary>
+/// Connects, disconnects and reconnects the VPN on the user's behalf through the app's VPN
+/// connection (IUiVpnConnection, which runs the compatibility checks and connect analytics), and
+/// carries out the same three requests when they arrive over the in-process event bus.
+/// </summary>
+public sealed class VpnConnectionController : IVpnConnectionController,
+    IEventHandler<LegacyConnectionRequested>,
+    IEventHandler<LegacyDisconnectRequested>,
+    IEventHandler<LegacyReconnectRequested>
+{
+    private const string ReconnectCalledFrom = "reconnect";
+
+    private readonly IUiVpnConnection _vpnConnection;
+
+    public VpnConnectionController(IUiVpnConnection vpnConnection)
+    {
+        _vpnConnection = vpnConnection;
+    }
+
+    public Task Connect(UiConnectParameters parameters) => _vpnConnection.Connect(parameters);
+
+    public Task QuickConnectAsync(string calledFrom) => _vpnConnection.QuickConnectAsync(calledFrom);
+
+    /// <summary>
+    /// The analytics data names who asked; the app's VPN connection takes none, so it is not sent on.
+    /// </summary>
+    public Task Disconnect(DisconnectAnalyticsData? analyticsData = null) => _vpnConnection.Disconnect();
+
+    /// <summary>
+    /// Disconnects and connects again with the parameters of the last connection (on the same server
+    /// when the request asks for it); with no earlier connection it connects to the recommended
+    /// server.
+    /// </summary>
+    public async Task Reconnect(VpnReconnectRequested request)
+    {
+        var state = await _vpnConnection.State();
+        var parameters = state.ConnectionParameters?.Clone() as UiConnectParameters;
+        if (parameters != null && request.ReusePreviousServer && state.ServerDescription != null)
+        {
+            parameters.DirectServerToConnect = state.ServerDescription;
+        }
+
+        await Disconnect(request.DisconnectAnalyticsData);
+
+        if (parameters == null)
+        {
+            await QuickConnectAsync(ReconnectCalledFrom);
+            return;
+        }
+
+        await Connect(parameters);
+    }
+
+    public Task Handle(LegacyConnectionRequested @event, CancellationToken cancellationToken) => Connect(@event.Parameters);
+
+    public Task Handle(LegacyDisconnectRequested @event, CancellationToken cancellationToken) => Disconnect(@event.AnalyticsData);
+
+    public Task Handle(LegacyReconnectRequested @event, CancellationToken cancellationToken) => Reconnect(@event.Request);
+}
+#nullable restore
