@@ -63,6 +63,26 @@ public class CoreModule : Autofac.Module
         );
 
         RegisterUserSession(builder);
+        RegisterSignIn(builder);
+    }
+
+    /// <summary>
+    /// The sign-in screen's services over the authorizer and the sign-in page opener; the handlers
+    /// among them also take their login and network events.
+    /// </summary>
+    private static void RegisterSignIn(ContainerBuilder builder)
+    {
+        builder.Singletons(c => c
+            .Add<global::LorbeRel.Application.UIServices.Login.AuthenticationFlowService>(asImplementedInterfaces: true)
+            .Add<global::LorbeRel.Application.UIServices.Login.UserLoginService>(asImplementedInterfaces: true)
+            .Add<global::LorbeRel.Application.UIServices.Login.LoginStateHandler>(asImplementedInterfaces: true)
+            .Add<global::LorbeRel.Application.UIServices.Login.KillSwitchAuthState>(asImplementedInterfaces: true)
+            .Add<global::LorbeRel.Application.UIServices.Login.LoginTroubleshootingModalPresenter>(asImplementedInterfaces: true)
+            .Add<global::LorbeRel.Application.UIServices.Login.LoginNetworkPoller>(asImplementedInterfaces: true)
+            .Add<global::LorbeRel.Application.UIServices.Login.LoginNetworkStateHandler>(asImplementedInterfaces: true)
+            .Add<global::LorbeRel.Application.UIServices.Login.NoNetRecoveryWaiter>(asImplementedInterfaces: true)
+            .Add<global::LorbeRel.Application.ViewModels.Login.Notifications.LoginAlertsHandler>(asImplementedInterfaces: true)
+        );
     }
 
     /// <summary>
