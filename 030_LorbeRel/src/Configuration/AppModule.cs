@@ -72,7 +72,7 @@ namespace LorbeRel.Configuration
                     .RegisterType<TrayPopupView>()
                     .SingleInstance();
 
-                builder.RegisterType<TrayPopupAppControlsViewModel>()
+                builder.RegisterType<LorbeRel.Application.ViewModels.Tray.TrayPopupAppControlsViewModel>()
                     .SingleInstance();
 
                 builder.RegisterType<TraySubHeaderBarView>()

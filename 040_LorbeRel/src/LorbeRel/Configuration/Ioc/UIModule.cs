@@ -26,18 +26,18 @@ using LorbeRel.Application.Core.ViewModels.Search;
 using LorbeRel.Application.Core.ViewModels.ServerUnavailable;
 using LorbeRel.Application.Core.ViewModels.Settings;
 using LorbeRel.Application.Core.ViewModels.Settings.AdvancedSettings;
-using LorbeRel.Application.Core.ViewModels.Settings.AllowIncomingConnectionsBlock;
+using LorbeRel.Application.ViewModels.Settings.AllowIncomingConnectionsBlock;
 using LorbeRel.Application.Core.ViewModels.Settings.AppSelect;
 using LorbeRel.Application.Core.ViewModels.Settings.AutoConnect;
 using LorbeRel.Application.Core.ViewModels.Settings.BreachScanner;
 using LorbeRel.Application.Core.ViewModels.Settings.BreachScanner.BreachScannerTabs;
 using LorbeRel.Application.Core.ViewModels.Settings.CrossSellVpnApplication;
 using LorbeRel.Application.ViewModels.Settings.KillSwitch;
-using LorbeRel.Application.Core.ViewModels.Settings.LocalNetworkBlock;
-using LorbeRel.Application.ViewModels.Settings.Logout;
+using LorbeRel.Application.ViewModels.Settings.LocalNetworkBlock;
+using LogoutViewModel = LorbeRel.Application.ViewModels.Settings.General.LogoutViewModel;
 using LorbeRel.Application.ViewModels.Settings.MFA;
 using LorbeRel.Application.Core.ViewModels.Settings.ReferAFriend;
-using SplitTunnelingViewModel = LorbeRel.Application.ViewModels.Settings.SplitTunneling.SplitTunnelingViewModel;
+using SplitTunnelingViewModel = LorbeRel.Application.ViewModels.Settings.VpnConnection.SplitTunnelingViewModel;
 using LorbeRel.Application.Core.ViewModels.Settings.ThreatProtection;
 using LorbeRel.Application.Core.ViewModels.Settings.ThreatProtection.Controls;
 using LorbeRel.Application.Core.ViewModels.Settings.ThreatProtection.Pages;
@@ -115,6 +115,15 @@ using FileActivityViewModel = LorbeRel.Application.ViewModels.ThreatProtection.F
 using TrustedWifiBoxViewModel = LorbeRel.Application.ViewModels.Settings.Connection.TrustedWifiViewModel;
 using MeshnetAcceptInviteModalContainerViewModel = LorbeRel.Application.ViewModels.Meshnet.InviteModals.AcceptInviteModal.MeshnetAcceptInviteModalViewModel;
 using MeshnetTrafficRoutingListViewModel = LorbeRel.Application.ViewModels.Meshnet.Lists.TrafficRouting.MeshnetMyTrafficRoutingListViewModel;
+using MeshnetDevicesViewModel = LorbeRel.Application.ViewModels.Meshnet.MeshnetDevicesViewModel;
+using ServerListViewModel = LorbeRel.Application.ViewModels.Servers.ServerList.ServerListViewModel;
+using LanguageButtonViewModel = LorbeRel.Application.ViewModels.LanguageControl.LanguageButtonViewModel;
+using LorbeRel.Application.UIServices.Login;
+using LorbeRel.Application.ViewModels.Login.Notifications;
+using LorbeRel.Application.ViewModels.SidePanel.Connection;
+using LorbeRel.Core.Interfaces.ThreatProtection;
+using ConnectionStates = LorbeRel.Application.ViewModels.Connection.States;
+using DashboardStates = LorbeRel.Application.ViewModels.Dashboard.Connection.States;
 
 namespace LorbeRel.Configuration.Ioc
 {
@@ -255,6 +264,14 @@ namespace LorbeRel.Configuration.Ioc
                 .SingleInstance();
 
             builder.RegisterType<SidePanelElementsViewModel>().SingleInstance();
+
+            // The quick-connect box's parts, and the server list screen.
+            builder.Singletons()
+                .Add<ConnectionIconViewModel>()
+                .Add<ConnectionStatusViewModel>()
+                .Add<PauseConnectionViewModel>()
+                .Add<AutoConnectionViewModel>()
+                .Add<ServerListViewModel>();
         }
 
         private void RegisterSettingsViewModel(ContainerBuilder builder)
@@ -307,6 +324,7 @@ namespace LorbeRel.Configuration.Ioc
                 .Add<WebActivityViewModel>()
                 .Add<FileActivityViewModel>()
                 .Add<DisclaimerViewModel>()
+                .Add<LorbeRel.Application.ViewModels.ThreatProtection.Pages.ThreatProtectionDeprecatedScreenViewModel>(null, true, true, false)
                 .Add<SecurityScoreContainerViewModel, IMainScreenTab>(null, false, true, false)
                 .Add<SecurityScoreConductorViewModel>()
                 .Add<SecurityScoreWizardConductorViewModel>()
@@ -322,11 +340,19 @@ namespace LorbeRel.Configuration.Ioc
                 .Add<DarkWebMonitorViewModel, ISecurityFeatureViewModel>(null, false, true, false)
                 .Add<DarkWebMonitorWizardViewModel, IWizardPageViewModel>(null, false, true, false);
             
+            // What the Threat Protection tab checks and starts before it shows.
+            builder.Singletons()
+                .Add<LorbeRel.Application.UIServices.ThreatProtection.ThreatProtectionAvailabilityCheck, IThreatProtectionAvailabilityCheck>()
+                .Add<LorbeRel.Application.UIServices.ThreatProtection.ThreatProtectionPrelauncher, IThreatProtectionPrelauncher>();
+
             builder.Singletons()
                 .Add<InternetKillSwitchSettingsViewModel>()
                 .Add<LocalNetworkBlockSettingsViewModel>()
                 .Add<AllowIncomingConnectionViewModel>()
-                .Add<TrustedWifiBoxViewModel>();
+                .Add<TrustedWifiBoxViewModel>()
+                .Add<LorbeRel.Application.ViewModels.Settings.Connection.DnsSettingViewModel>()
+                .Add<AppKillSwitchSettingsViewModel>()
+                .Add<LorbeRel.Application.ViewModels.Settings.AppVersionViewModel>();
             // Built by hand because the first argument is a composite made from two named Current
             // registrations, "CurrentCategories" and "CurrentCountries". Any change to the
             // AutoConnectSettingViewModel constructor must be mirrored here, or the build fails.
@@ -394,6 +420,27 @@ namespace LorbeRel.Configuration.Ioc
             // Settable properties are injected after construction. With
             // PropertyWiringOptions.None, circular dependencies through those properties are not
             // allowed, and values already set are overwritten.
+            // The popup's connection card: a conductor over one singleton per connection state. It
+            // is also an after-startup step, so it follows the state from the start.
+            builder.Singletons()
+                .Add<LorbeRel.Application.ViewModels.Connection.ConnectionStateContainerViewModel, LorbeRel.Core.Contracts.Interfaces.Startup.IAfterStartup>(null, false, true, false)
+                .Add<DashboardStates.DisconnectedViewModel>()
+                .Add<DashboardStates.DisconnectedWithTrustedNetworkViewModel>()
+                .Add<DashboardStates.PausedFromSpecialtyViewModel>()
+                .Add<ConnectionStates.Disconnected.PausedFromStandardViewModel>()
+                .Add<ConnectionStates.Connecting.FindingServerViewModel>()
+                .Add<ConnectionStates.Connecting.FindingServerOnAutoConnectViewModel>()
+                .Add<ConnectionStates.Connecting.ConnectingToStandardViewModel>()
+                .Add<ConnectionStates.Connecting.ConnectingToSpecialtyViewModel>()
+                .Add<ConnectionStates.Connecting.ConnectingToMeshnetViewModel>()
+                .Add<ConnectionStates.Connecting.AutoConnectingToStandardViewModel>()
+                .Add<ConnectionStates.Connecting.AutoConnectingToSpecialtyViewModel>()
+                .Add<ConnectionStates.Connected.ConnectedToStandardViewModel>()
+                .Add<ConnectionStates.Connected.ConnectedToSpecialtyViewModel>()
+                .Add<ConnectionStates.Connected.ConnectedToMeshnetViewModel>()
+                .Add<ConnectionStates.Connected.AutoConnectedToStandardViewModel>()
+                .Add<ConnectionStates.Connected.AutoConnectedToSpecialtyViewModel>();
+
             builder.RegisterType<TrayPopupViewModel>()
                 .PropertiesAutowired(PropertyWiringOptions.None)
                 .SingleInstance();
@@ -409,6 +456,17 @@ namespace LorbeRel.Configuration.Ioc
             builder.Singletons()
                 .Add<LoginViewModel>(null, false, true, false)
                 .Add<LoadingViewModel>();
+
+            // The login screen's services. LoginStateHandler is also its own event handler, so the
+            // same instance serves the screen and the events.
+            builder.Singletons()
+                .Add<AuthenticationFlowService, IAuthenticationFlowService>()
+                .Add<KillSwitchAuthState, IKillSwitchAuthState>()
+                .Add<LoginStateHandler, ILoginStateHandler>(null, false, true, false)
+                .Add<LoginTroubleshootingModalPresenter, ILoginTroubleshootingModalPresenter>()
+                .Add<LoginAlertsHandler, ILoginAlertsHandler>();
+            builder.Transients()
+                .Add<LanguageButtonViewModel>(null, false, true, false);
         }
         
         private void RegisterHeadersViewModels(ContainerBuilder builder)
@@ -420,6 +478,8 @@ namespace LorbeRel.Configuration.Ioc
         private void RegisterInAppNotificationsViewModels(ContainerBuilder builder)
         {
             builder.Singletons().Add<InAppNotificationDetailsResolver>(null, false, false, true);
+            builder.Singletons()
+                .Add<LorbeRel.Application.ViewModels.InAppNotifications.InAppNotificationImageFallbackProvider, IInAppNotificationImageFallbackProvider>();
         }
 
         private void RegisterPasswordChangeViewModels(ContainerBuilder builder)
@@ -461,8 +521,21 @@ namespace LorbeRel.Configuration.Ioc
                 .Add<MeshnetTabContainerViewModel>()
                 .Add<MeshnetMyDevicesListViewModel>()
                 .Add<MeshnetExternalDevicesListViewModel>()
-                .Add<MeshnetAcceptInviteModalContainerViewModel>()
-                .Add<MeshnetTrafficRoutingListViewModel>();
+                .Add<MeshnetTrafficRoutingListViewModel>()
+                .Add<MeshnetDevicesViewModel>(null, true, true, true);
+
+            // One accept-invite dialog per invite: its email and inviteToken come from the
+            // ShowMeshnetAcceptInviteModal that asks for it (resolve with those named parameters).
+            builder.Register((c, p) => new MeshnetAcceptInviteModalContainerViewModel(
+                    c.Resolve<BrareVan.Communication.InProcess.IEventFacade>(),
+                    p.Named<string>("email"),
+                    p.Named<string>("inviteToken"),
+                    c.Resolve<LorbeRel.Core.Interfaces.Meshnet.Service.IMeshnetServiceInvites>(),
+                    c.Resolve<LorbeRel.Core.Interfaces.FeatureConfig.ISharedFeatureConfig>(),
+                    c.Resolve<LorbeRel.Application.UIServices.Navigation.Dialog.IDialogService>(),
+                    c.Resolve<Microsoft.Extensions.Logging.ILogger<MeshnetAcceptInviteModalContainerViewModel>>(),
+                    c.Resolve<LorbeRel.Application.Commands.ICommandFactory>()))
+                .AsSelf();
         }
     }
 }
