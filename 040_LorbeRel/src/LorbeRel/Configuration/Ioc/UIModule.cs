@@ -272,6 +272,19 @@ namespace LorbeRel.Configuration.Ioc
                 .Add<PauseConnectionViewModel>()
                 .Add<AutoConnectionViewModel>()
                 .Add<ServerListViewModel>();
+
+            // The server list's sources, in list order: VPN servers, then Meshnet devices. Each is
+            // also its own event handler, so the one instance serves the list and the events.
+            builder.Singletons()
+                .Add<LorbeRel.Application.ViewModels.Servers.ServerList.ServerListProvider, LorbeRel.Application.ViewModels.Servers.ServerList.Interfaces.IConnectionTargetProvider>(null, false, true, false)
+                .Add<LorbeRel.Application.ViewModels.Servers.ServerList.MeshnetDeviceListProvider, LorbeRel.Application.ViewModels.Servers.ServerList.Interfaces.IConnectionTargetProvider>(null, false, true, false)
+                .Add<LorbeRel.Application.ViewModels.Servers.ServerList.MeshnetContext, LorbeRel.Application.ViewModels.Servers.ServerList.Interfaces.IMeshnetContext>(null, false, true, false)
+                .Add<LorbeRel.Application.ViewModels.Servers.ServerList.VpnUiConnectionParametersBuilder, LorbeRel.Application.ViewModels.Servers.ServerList.Interfaces.IUiConnectionParametersBuilder<LorbeRel.Application.ViewModels.Servers.ServerList.Interfaces.IVpnTarget>>()
+                .Add<LorbeRel.Application.ViewModels.Servers.ServerList.CountryAliasProvider, LorbeRel.Application.ViewModels.Servers.ServerList.ICountryAliasProvider>()
+                .Add<LorbeRel.Application.ViewModels.Servers.ServerList.ServerListDataTemplateSelector>()
+                .Add<LorbeRel.Application.ViewModels.Settings.DedicatedIpUpsellViewModel>();
+            // The grouped items of one list, built for the list that takes them.
+            builder.RegisterType<LorbeRel.Application.ViewModels.Servers.ServerList.ConnectionTargetGroupedObservableCollection>();
         }
 
         private void RegisterSettingsViewModel(ContainerBuilder builder)
@@ -352,6 +365,10 @@ namespace LorbeRel.Configuration.Ioc
                 .Add<TrustedWifiBoxViewModel>()
                 .Add<LorbeRel.Application.ViewModels.Settings.Connection.DnsSettingViewModel>()
                 .Add<AppKillSwitchSettingsViewModel>()
+                .Add<LorbeRel.Application.Services.KillSwitch.KillSwitchCompatibilityService, LorbeRel.Core.Interfaces.KillSwitch.IKillSwitchCompatibilityService>()
+                .Add<LorbeRel.Application.UIServices.Settings.AddAppsModalManager>()
+                .Add<LorbeRel.Application.ViewModels.Settings.VpnConnection.AddAppsModalViewModel>()
+                .Add<LorbeRel.Application.ViewModels.Settings.SplitTunneling.SplitTunnelingAnalyticsContextService, LorbeRel.Core.Contracts.Interfaces.Startup.IBeforeStartup>(null, false, true, false)
                 .Add<LorbeRel.Application.ViewModels.Settings.AppVersionViewModel>();
             // Built by hand because the first argument is a composite made from two named Current
             // registrations, "CurrentCategories" and "CurrentCountries". Any change to the
@@ -522,7 +539,11 @@ namespace LorbeRel.Configuration.Ioc
                 .Add<MeshnetMyDevicesListViewModel>()
                 .Add<MeshnetExternalDevicesListViewModel>()
                 .Add<MeshnetTrafficRoutingListViewModel>()
-                .Add<MeshnetDevicesViewModel>(null, true, true, true);
+                .Add<MeshnetDevicesViewModel>(null, true, true, true)
+                .Add<LorbeRel.Application.ViewModels.Meshnet.Lists.MeshnetDeviceModelList>()
+                .Add<LorbeRel.Application.ViewModels.Meshnet.Utilities.MeshnetDocumentationUrlsHandler, LorbeRel.Application.ViewModels.Meshnet.Utilities.IMeshnetDocumentationUrlsHandler>(null, false, false, false)
+                .Add<LorbeRel.Application.ViewModels.Meshnet.MeshnetDeviceHandler, LorbeRel.Application.ViewModels.Meshnet.IMeshnetDeviceHandler>(null, false, false, false)
+                .Add<LorbeRel.Application.ViewModels.Meshnet.Utilities.MeshnetTrafficRoutingValidator, LorbeRel.Application.ViewModels.Meshnet.Utilities.IMeshnetTrafficRoutingValidator>(null, false, false, false);
 
             // One accept-invite dialog per invite: its email and inviteToken come from the
             // ShowMeshnetAcceptInviteModal that asks for it (resolve with those named parameters).
