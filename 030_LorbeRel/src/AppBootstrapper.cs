@@ -3,7 +3,6 @@ using System.Threading.Tasks;
 using System.Windows;
 using Autofac;
 using System;
-using LorbeRel.Application.Core.Services.Updates;
 using LorbeRel.Application.Core.ViewModels.Tray;
 using LorbeRel.Configuration;
 using LorbeRel.Core.Interfaces.NotificationCenter;
@@ -65,14 +64,10 @@ namespace LorbeRel
             void HookAppShutdownRequestsListening()
             {
                 // The current tray controls quit through ILifeCycleManager.ShutdownApp, which raises
-                // this event; they no longer have a ShutdownAppRequested event of their own.
+                // this event; they no longer have a ShutdownAppRequested event of their own. Updates
+                // go through the update service (UpdaterModule), whose restarts also come through
+                // ILifeCycleManager, so the older in-app ApplicationUpdateManager is not hooked.
                 Resolve<Core.Interfaces.Application.ILifeCycleManager>().ApplicationShutdownRequested += (s, e) =>
-                {
-                    _applicationProxy.Dispose();
-                    ShutdownApp();
-                };
-
-                Resolve<ApplicationUpdateManager>().ApplicationShutdownRequested += (s, e) =>
                 {
                     _applicationProxy.Dispose();
                     ShutdownApp();

@@ -50,6 +50,10 @@ namespace LorbeRel.Configuration
             builder.RegisterType<ExternalArgsInitializeStrategy>()
                 .SingleInstance();
 
+            // The post-window part of the start, run once by BaseAppBootstrapper.
+            builder.RegisterType<AppStartStrategy>()
+                .SingleInstance();
+
             builder.RegisterType<ConnectToServerCommand>()
                 .SingleInstance();
 

@@ -11,6 +11,7 @@ using LorbeRel.Core.Interfaces.ToastNotifications;
 using LorbeRel.Application.Services.ToastNotifications.NotificationListeners;
 using LorbeRel.Views.Shell;
 using LorbeRel.Views.ToastNotifications;
+using ConnectionErrors = LorbeRel.Application.Handlers.ConnectionErrors;
 
 namespace LorbeRel.Configuration
 {
@@ -63,6 +64,11 @@ namespace LorbeRel.Configuration
                 .SingleInstance();
 
             builder.RegisterType<ConnectionErrors>()
+                .SingleInstance();
+
+            // The text ConnectionErrors shows for a VPN manager error.
+            builder.RegisterType<BrareVan.LorbeRel.Vpn.Helpers.OpenVpnErrorFormatter>()
+                .As<BrareVan.LorbeRel.Vpn.Contracts.Interfaces.IOpenVpnErrorFormatter>()
                 .SingleInstance();
 
             // Both listeners are registered as IListenNotificationInteracted and auto-activated,

@@ -1,7 +1,6 @@
 using System;
 using System.Threading.Tasks;
 using LorbeRel.Application.Core.Services.AutoConnect;
-using LorbeRel.Application.Core.Services.Updates;
 using LorbeRel.Core.Abstract.Log.Logging;
 using LorbeRel.Core.Errors;
 using LorbeRel.Core.Interfaces;
@@ -17,29 +16,27 @@ using ILog = LorbeRel.Core.Abstract.Log.Logging.ILog;
 namespace LorbeRel.Launch
 {
     /// <summary>
-    /// Runs for each set of launch arguments; the two flags carry state between calls.
+    /// Runs for each set of launch arguments; the flag carries state between calls. Update checks
+    /// and the after-update notice run through the update service's startup steps (UpdaterModule).
     /// </summary>
     public class ExternalArgsInitializeStrategy
     {
         private readonly StartupArgsParser _argsParser;
         private readonly IVpnConnection _vpnConnection;
         private readonly ConnectToServerCommand _connectToServerCommand;
-        private readonly ApplicationUpdateManager _applicationUpdateManager;
         private readonly CurrentUser _currentUser;
         private readonly IEventFacade _events;
         private readonly IMessagingBus _messagingBus;
-        private bool _updateManagerStarted;
         private bool _initialized;
 
         private readonly ILog _log = LogProvider.GetCurrentClassLogger();
 
         public ExternalArgsInitializeStrategy(StartupArgsParser argsParser, IVpnConnection vpnConnection,
-            ApplicationUpdateManager applicationUpdateManager, ConnectToServerCommand connectToServerCommand, CurrentUser currentUser,
+            ConnectToServerCommand connectToServerCommand, CurrentUser currentUser,
             IEventFacade events, IMessagingBus messagingBus)
         {
             _argsParser = argsParser;
             _vpnConnection = vpnConnection;
-            _applicationUpdateManager = applicationUpdateManager;
             _connectToServerCommand = connectToServerCommand;
             _currentUser = currentUser;
             _events = events;
@@ -67,20 +64,6 @@ namespace LorbeRel.Launch
             {
                 await Connect(startupArgs);
             }
-
-            // Starts once, using the StartedFromUpdate flag of the first call to reach here. The
-            // flag is set only after Start completes, so a failed Start is retried on the next
-            // call.
-            if (!_updateManagerStarted)
-            {
-                await StartUpdateManager(startupArgs.StartedFromUpdate);
-                _updateManagerStarted = true;
-            }
-        }
-
-        private async Task StartUpdateManager(bool startedFromUpdate)
-        {
-            await _applicationUpdateManager.Start(startedFromUpdate);
         }
 
         /// <summary>

@@ -52,8 +52,9 @@ public class ShellViewModelModule : Module
     {
         // The boolean arguments to Add are passed positionally; their meaning lives in the
         // Singletons extension, so keep each flag in its position when adding entries.
+        // ShellViewModel is registered by 040's UIModule and NavigationService by
+        // NavigationServicesModule (one instance for INavigationService and INavigator).
         builder.Singletons()
-            .Add<ShellViewModel, IShellViewModel>(null, true, true, false)
             .Add<MainZone, IZone>(null, true, false, false)
             .Add<TrayZone, IZone>(null, true, false, false)
             .Add<OldOnboardingZone, IZone>(null, true, false, false)
@@ -64,7 +65,6 @@ public class ShellViewModelModule : Module
             .Add<LayoutManager, ILayoutManager>(null, true, false, false)
             .Add<StartupViewProcessor>(null, true, false, false)
             .Add<HandlerProvider, IHandlerProvider>(null, false, false, false)
-            .Add<NavigationService, INavigationService>(null, false, false, false)
             .Add<CommandFactory, ICommandFactory>(null, false, false, false)
             .Add<DialogProvider, IDialogProvider>(null, false, false, false)
             .Add<CommonDialogProvider, ICommonDialogProvider>(null, false, false, false)

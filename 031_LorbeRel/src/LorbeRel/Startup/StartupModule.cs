@@ -8,6 +8,7 @@ using LorbeRel.Shared.Extensions.Autofac;
 using LorbeRel.Startup.Exceptions;
 using LorbeRel.Startup.Exceptions.Reporting;
 using LorbeRel.Startup.Executors;
+using LorbeRel.Startup.Executors.Startup;
 using BrareVan.LorbeRel.Security.Contracts.Models.Authentication;
 using LorbeRel.Core.Models.Authentication;
 using BrareVan.LorbeRel.Security.Contracts.Startup;
@@ -45,6 +46,12 @@ public class StartupModule : Module
             (step, arguments, token) => step.OnServiceStatusChanged(arguments, token));
         // Processor and handlers are transient, so each resolution gets fresh instances.
         builder.Transients().Add<UnhandledExceptionProcessor>();
+        // The stage executors the start (BaseAppBootstrapper) runs by class, once per stage.
+        builder.Transients()
+            .Add<BeforeInitExecutor>()
+            .Add<BeforeStartupExecutor>()
+            .Add<BeforeDisplayRootViewExecutor>()
+            .Add<AfterStartupExecutor>();
         AddBaseExceptionHandlers(builder);
     }
 

@@ -9,6 +9,8 @@ using LorbeRel.Application.Core.Services.UserSession;
 using LorbeRel.Application.ViewModels.Shell;
 using CachedServers = LorbeRel.Application.Services.Servers.CachedServers;
 using AppUptimeTracker = LorbeRel.Application.Services.Application.AppUptimeTracker;
+using IAutoConnectPreferencesHandler = LorbeRel.Application.Services.AutoConnect.IAutoConnectPreferencesHandler;
+using MeshnetPreferencesHandler = LorbeRel.Application.Services.Meshnet.IMeshnetPreferencesHandler;
 using LorbeRel.Core.Errors;
 using LorbeRel.Core.Interfaces.Resiliency;
 using LorbeRel.Core.Interfaces.Settings;
@@ -26,8 +28,6 @@ namespace LorbeRel.Configuration
     public class AppStartStrategy
     {
         private readonly ShellViewModel _shellViewModel;
-        private readonly ServicePreferencesHandler _servicePreferencesHandler;
-        private readonly LocalCyberSecDnsHostsUpdateTimer _cyberSecDnsHosts;
         private readonly UserDataSynchronizer _userDataSynchronizer;
         private readonly IVpnConnection _vpnConnection;
         private readonly IAppStartupManager _appStartupManager;
@@ -39,10 +39,8 @@ namespace LorbeRel.Configuration
 
         public AppStartStrategy(
             ShellViewModel shellViewModel,
-            LocalCyberSecDnsHostsUpdateTimer cyberSecDnsHosts,
             CachedServers cachedServers,
             IVpnConnection vpnConnection,
-            ServicePreferencesHandler servicePreferencesHandler,
             UserDataSynchronizer userDataSynchronizer,
             IAppStartupManager appStartupManager,
             IAutoConnectPreferencesHandler autoConnectPreferencesHandler,
@@ -51,9 +49,7 @@ namespace LorbeRel.Configuration
             MeshnetPreferencesHandler meshnetPreferencesHandler)
         {
             _shellViewModel = shellViewModel;
-            _cyberSecDnsHosts = cyberSecDnsHosts;
             _cachedServers = cachedServers;
-            _servicePreferencesHandler = servicePreferencesHandler;
             _userDataSynchronizer = userDataSynchronizer;
             _appStartupManager = appStartupManager;
             _vpnConnection = vpnConnection;
@@ -78,19 +74,18 @@ namespace LorbeRel.Configuration
             // failed and was swallowed.
             await SynchronizeConnectionStatus();
 
+            // The stored preferences reach the service through the current ServicePreferencesHandler,
+            // a service-status step, and the CyberSec hosts timer is an after-startup step.
             await AuthenticateFromStorage();
-
-            await _servicePreferencesHandler.OnAfterStartup();
         }
 
         /// <summary>
-        /// Nothing here is asynchronous: both services are started synchronously and an already
+        /// Nothing here is asynchronous: the synchronizer is started synchronously and an already
         /// completed task is returned, so the await in Execute does not yield.
         /// </summary>
         private Task AuthenticateFromStorage()
         {
             _userDataSynchronizer.OnAfterStartup();
-            _cyberSecDnsHosts.OnAfterStartup();
 
             return Task.CompletedTask;
         }

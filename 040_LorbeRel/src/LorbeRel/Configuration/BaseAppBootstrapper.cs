@@ -20,6 +20,7 @@ using LorbeRel.Application.Core.ViewModels.SidePanel;
 using LorbeRel.Application.Core.ViewModels.Status;
 using LorbeRel.Application.Core.ViewModels.Tray;
 using CachedServers = LorbeRel.Application.Services.Servers.CachedServers;
+using ConnectionErrors = LorbeRel.Application.Handlers.ConnectionErrors;
 using LorbeRel.Configuration.Ioc;
 using LorbeRel.Configuration.Ioc.AutofacBootstrapping;
 using LorbeRel.Core.Common;
@@ -95,7 +96,13 @@ namespace LorbeRel.Configuration
             builder.RegisterModule(new CoreModule());
             builder.RegisterModule(new CommandModule());
             builder.RegisterModule(new UIModule());
+            // The current shell's zones, layout, startup view handlers, commands and dialogs, and
+            // its navigation services (NavigationService serves INavigationService and INavigator).
+            builder.RegisterModule(new LorbeRel.Application.Configuration.ShellViewModelModule());
+            builder.RegisterModule(new LorbeRel.Application.Configuration.NavigationServicesModule());
             builder.RegisterModule(new ConfigurableServicesModule());
+            // Meshnet services, with the Meshnet preferences handler AppStartStrategy holds.
+            builder.RegisterModule(new Ioc.Services.MeshnetModule());
             builder.RegisterModule(new AutoMapperModule());
             builder.RegisterModule(new UpdaterModule());
             builder.RegisterModule(new Startup.StartupModule());

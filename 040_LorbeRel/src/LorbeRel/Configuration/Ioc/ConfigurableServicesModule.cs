@@ -62,7 +62,7 @@ public class ConfigurableServicesModule : Autofac.Module
         // Entries marked lazy: true are registered with a lazy flag, unlike their neighbours;
         // changing that flag changes how the helper registers them.
         builder.Singletons(c => c
-            .Add<ServicePreferencesHandler>()
+            .Add<ServicePreferencesHandler>(asImplementedInterfaces: true, asSelf: true)
             .Add<AutoConnectPreferencesHandler, IAutoConnectPreferencesHandler>()
             .Add<AppUptimeTracker>()
             .Add<ConnectionNotificationHandler>()
@@ -92,7 +92,7 @@ public class ConfigurableServicesModule : Autofac.Module
         builder.Singletons(c => c
             .Add<DedicatedIpHandler>(lazy: true)
             .Add<ConnectionAnalyticsVerifier, IConnectionAnalyticsVerifier>()
-            .Add<IspInformationProvider>()
+            .Add<IspInformationProvider>(asImplementedInterfaces: true, asSelf: true)
             .Add<UserLocationProvider>()
             .Add<IpInfoAnalytics>()
             .Add<MessageBoxesHandler, IMessageBoxesHandler>()

@@ -173,7 +173,7 @@ public class InfrastructureModule : Module
     private static void RegisterVpnServices(ContainerBuilder builder)
     {
         builder.Singletons()
-            .Add<AppStartupManager>(eagerStart: true)
+            .Add<AppStartupManager, IAppStartupManager>(asSelf: true, eagerStart: true)
             .Add<BackgroundProcessManager>(eagerStart: true)
             .AddInstance<Win32ServiceManager>(new Win32ServiceManager("lorberel-service"));
     }

@@ -149,6 +149,9 @@ namespace LorbeRel.Configuration.Ioc
                 .As<IShellViewModel>()
                 .SingleInstance();
 
+            // The one-shot gate the shell releases once it is shown.
+            builder.RegisterType<LorbeRel.Application.Services.Application.AppReadyWaiter>().As<IAppReadyWaiter>().SingleInstance();
+
             builder.Singletons()
                 .Add<SidePanelViewModel>()
                 .Add<ServersViewModel>()
@@ -214,11 +217,11 @@ namespace LorbeRel.Configuration.Ioc
             RegisterInAppNotificationsViewModels(builder);
             RegisterMeshnetViewModels(builder);
 
-            // Registered both as itself and as IListenUserChanged. A consumer of every
-            // IListenUserChanged receives this same singleton among the others.
+            // Registered both as itself and as IOnUserChange. A consumer of every
+            // IOnUserChange receives this same singleton among the others.
             builder.RegisterType<StatusBoxContainerViewModel>()
                 .AsSelf()
-                .As<IListenUserChanged>()
+                .As<IOnUserChange>()
                 .SingleInstance();
 
             builder.Singletons()
@@ -247,8 +250,8 @@ namespace LorbeRel.Configuration.Ioc
         private void RegisterServersViewModels(ContainerBuilder builder)
         {
             // As with the status box container, the same instance also joins the
-            // IListenUserChanged set.
-            builder.RegisterType<SidePanelServersViewModel>().AsSelf().As<IListenUserChanged>().SingleInstance();
+            // IOnUserChange set.
+            builder.RegisterType<SidePanelServersViewModel>().AsSelf().As<IOnUserChange>().SingleInstance();
 
             builder.RegisterType<SidePanelConnectToFastestViewModel>()
                 .WithResolvedParameter("standardServers", typeof(Current<IServerGroup>), "CurrentStandardServers")
@@ -259,8 +262,8 @@ namespace LorbeRel.Configuration.Ioc
 
         private void RegisterSettingsViewModel(ContainerBuilder builder)
         {
-            // One singleton serves three roles: itself, a user-change listener and a settings tab.
-            builder.RegisterType<MyAccountViewModel>().AsSelf().As<IListenUserChanged>().As<ITabScreen>().SingleInstance();
+            // One singleton serves three roles: itself, a user-change listener and a settings breadcrumb screen.
+            builder.RegisterType<MyAccountViewModel>().AsSelf().As<IOnUserChange>().As<ISettingsBreadcrumb>().SingleInstance();
             
             builder.Singletons()
                 .Add<AdvancedSettingsViewModel, ISettingsTab>(null, false, true, false)
@@ -293,7 +296,7 @@ namespace LorbeRel.Configuration.Ioc
             // constructor value.
             builder.RegisterType<SettingsViewModel>()
                 .WithParameter("appVersion", SandboxAssembliesCache.EntryAssemblyVersion())
-                .As<ITabScreen>().AsSelf().SingleInstance();
+                .As<ISettingsBreadcrumb>().AsSelf().SingleInstance();
             
             // Types added as ISecurityFeatureViewModel or IWizardPageViewModel join sets of that
             // interface. A consumer of the whole set gets every member registered here.

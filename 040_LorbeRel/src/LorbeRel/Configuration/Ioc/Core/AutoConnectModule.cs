@@ -31,5 +31,8 @@ internal class AutoConnectModule : Module
 
         builder.Singletons()
             .Add<UiConnectionParametersBuilder, IUiConnectionParametersBuilder>();
+
+        builder.Singletons()
+            .Add<AutoConnectOnUntrustedWifiMessageBoxes, IAutoConnectOnUntrustedWifiMessageBoxes>();
     }
 }

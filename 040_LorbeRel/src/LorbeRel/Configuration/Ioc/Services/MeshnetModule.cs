@@ -33,7 +33,6 @@ internal class MeshnetModule : Module
             .Add<MeshnetMultiWindowsUsersDemander, IMeshnetStartDemander>(null, false, false, false)
             .Add<MeshnetStateController, IMeshnetStateController>(null, true, false, false)
             .Add<MeshnetAvailabilityChecker, IMeshnetAvailabilityChecker>(null, false, false, false)
-            .Add<LocalCyberSecDnsHostsUpdateTimer>(null, true, false, false)
             .Add<DalroFenService, IDalroFenServiceApp>(null, true, false, false)
             .Add<DalroFenNotificationIntermediateHandler>(null, true, false, false)
             .Add<DalroFenNotificationHandler, IDalroFenNotificationHandler>(null, true, false, false)
