@@ -1,6 +1,7 @@
 using System;
 using System.Threading.Tasks;
 using LorbeRel.Application.Core.Services.AutoConnect;
+using LorbeRel.Application.Core.Services.Updates;
 using LorbeRel.Core.Abstract.Log.Logging;
 using LorbeRel.Core.Errors;
 using LorbeRel.Core.Interfaces;
@@ -16,8 +17,9 @@ using ILog = LorbeRel.Core.Abstract.Log.Logging.ILog;
 namespace LorbeRel.Launch
 {
     /// <summary>
-    /// Runs for each set of launch arguments; the flag carries state between calls. Update checks
-    /// and the after-update notice run through the update service's startup steps (UpdaterModule).
+    /// Runs for each set of launch arguments; the two flags carry state between calls.
+    /// Of the two, only _initialized is left: update checks and the after-update notice moved to
+    /// the update service's startup steps (UpdaterModule).
     /// </summary>
     public class ExternalArgsInitializeStrategy
     {
@@ -64,6 +66,8 @@ namespace LorbeRel.Launch
             {
                 await Connect(startupArgs);
             }
+
+            // The older in-app ApplicationUpdateManager is no longer started here (see above).
         }
 
         /// <summary>
