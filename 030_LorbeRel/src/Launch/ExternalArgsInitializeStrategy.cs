@@ -18,28 +18,27 @@ namespace LorbeRel.Launch
 {
     /// <summary>
     /// Runs for each set of launch arguments; the two flags carry state between calls.
+    /// Of the two, only _initialized is left: update checks and the after-update notice moved to
+    /// the update service's startup steps (UpdaterModule).
     /// </summary>
     public class ExternalArgsInitializeStrategy
     {
         private readonly StartupArgsParser _argsParser;
         private readonly IVpnConnection _vpnConnection;
         private readonly ConnectToServerCommand _connectToServerCommand;
-        private readonly ApplicationUpdateManager _applicationUpdateManager;
         private readonly CurrentUser _currentUser;
         private readonly IEventFacade _events;
         private readonly IMessagingBus _messagingBus;
-        private bool _updateManagerStarted;
         private bool _initialized;
 
         private readonly ILog _log = LogProvider.GetCurrentClassLogger();
 
         public ExternalArgsInitializeStrategy(StartupArgsParser argsParser, IVpnConnection vpnConnection,
-            ApplicationUpdateManager applicationUpdateManager, ConnectToServerCommand connectToServerCommand, CurrentUser currentUser,
+            ConnectToServerCommand connectToServerCommand, CurrentUser currentUser,
             IEventFacade events, IMessagingBus messagingBus)
         {
             _argsParser = argsParser;
             _vpnConnection = vpnConnection;
-            _applicationUpdateManager = applicationUpdateManager;
             _connectToServerCommand = connectToServerCommand;
             _currentUser = currentUser;
             _events = events;
@@ -68,19 +67,7 @@ namespace LorbeRel.Launch
                 await Connect(startupArgs);
             }
 
-            // Starts once, using the StartedFromUpdate flag of the first call to reach here. The
-            // flag is set only after Start completes, so a failed Start is retried on the next
-            // call.
-            if (!_updateManagerStarted)
-            {
-                await StartUpdateManager(startupArgs.StartedFromUpdate);
-                _updateManagerStarted = true;
-            }
-        }
-
-        private async Task StartUpdateManager(bool startedFromUpdate)
-        {
-            await _applicationUpdateManager.Start(startedFromUpdate);
+            // The older in-app ApplicationUpdateManager is no longer started here (see above).
         }
 
         /// <summary>

@@ -38,5 +38,8 @@ internal class AutoConnectModule : Module
             .Add<LorbeRel.Application.Core.Services.AutoConnect.ConnectionPermissionChecker, IConnectionPermissionChecker>()
             .Add<AutoConnectSettingManager, IAutoConnectSettingManager>(null, true)
             .Add<LorbeRel.Application.UIServices.MessageBoxes.AutoConnectProtocolPromptService, IAutoConnectProtocolPromptService>();
+
+        builder.Singletons()
+            .Add<AutoConnectOnUntrustedWifiMessageBoxes, IAutoConnectOnUntrustedWifiMessageBoxes>();
     }
 }
