@@ -87,9 +87,9 @@ public class CoreModule : Autofac.Module
 
     /// <summary>
     /// The signed-in user of both generations: the current user manager sets ICurrentUser and runs
-    /// the IOnUserChange steps; the onboarding and the periodic synchronizer raise UserChanged, which
-    /// the start hands to UserChangedEventsSink (IListenUserChanged, CurrentUser among them) and
-    /// CurrentUserMonitor hands to the manager. AppStartStrategy starts the synchronizer itself, so it
+    /// the IOnUserChange steps (one of them hands the user on to UserChangedEventsSink); the onboarding
+    /// and the periodic synchronizer raise UserChanged, which the start hands to UserChangedEventsSink
+    /// (IListenUserChanged, CurrentUser among them) and CurrentUserMonitor hands to the manager. AppStartStrategy starts the synchronizer itself, so it
     /// is not an IAfterStartup here.
     /// </summary>
     private static void RegisterUserSession(ContainerBuilder builder)
@@ -104,6 +104,7 @@ public class CoreModule : Autofac.Module
             .Add<global::LorbeRel.Application.Core.Services.UserSession.UserChangedEventsSink>()
             .Add<global::LorbeRel.Application.Core.Services.UserSession.UserDataSynchronizer>()
             .Add<global::LorbeRel.Application.Core.Services.UserSession.CurrentUserMonitor, global::LorbeRel.Core.Contracts.Interfaces.Startup.IBeforeStartup>()
+            .Add<global::LorbeRel.Application.Core.Services.UserSession.UserChangedEventsSinkStep, global::LorbeRel.Core.Interfaces.Startup.IOnUserChange>()
             .Add<global::BrareVan.LorbeRel.Vpn.Contracts.Interfaces.StayConnectedToVpnManager, global::BrareVan.LorbeRel.Vpn.Contracts.Interfaces.IStayConnectedToVpnManager>()
             .Add<global::LorbeRel.Application.UIServices.MessageBoxes.StayConnectedToVpnPromptService, global::BrareVan.LorbeRel.Infrastructure.UI.Abstractions.Interfaces.IStayConnectedToVpnPromptService>()
             .Add<global::BrareVan.LorbeRel.Security.Contracts.Authentication.LorbeRelAuthorizer, global::BrareVan.LorbeRel.Security.Contracts.Authentication.ILorbeRelAuthorizer>()
