@@ -285,6 +285,13 @@ namespace LorbeRel.Configuration.Ioc
                 .Add<LorbeRel.Application.ViewModels.Settings.DedicatedIpUpsellViewModel>();
             // The grouped items of one list, built for the list that takes them.
             builder.RegisterType<LorbeRel.Application.ViewModels.Servers.ServerList.ConnectionTargetGroupedObservableCollection>();
+            builder.Singletons()
+                .Add<LorbeRel.Application.UIServices.Connection.State.ConnectionStateService, LorbeRel.Application.UIServices.Connection.State.IConnectionStateService>(null, false, true, false)
+                .Add<LorbeRel.Application.UIServices.Connection.State.ConnectionStateResolver, LorbeRel.Application.UIServices.Connection.State.IConnectionStateResolver>()
+                .Add<LorbeRel.Application.UIServices.Connection.ConnectionPauseTimerService, LorbeRel.Core.Interfaces.Connection.IConnectionPauseTimerService>(null, false, true, false)
+                .Add<LorbeRel.Application.UIServices.Dashboards.IpInfo.IPAndIspInfo, LorbeRel.Application.UIServices.Dashboards.IpInfo.IIPAndIspInfo, LorbeRel.Core.Contracts.Interfaces.Startup.IAfterStartup>(null, false, true, false)
+                .Add<LorbeRel.Application.UIServices.Settings.PreferredLocationQueryHelper, LorbeRel.Application.UIServices.Settings.IPreferredLocationQueryHelper>()
+                .Add<LorbeRel.Application.ViewModels.DedicatedIp.Helpers.DedicatedIPViewModelHelper, LorbeRel.Application.ViewModels.DedicatedIp.Helpers.IDedicatedIPViewModelHelper>();
         }
 
         private void RegisterSettingsViewModel(ContainerBuilder builder)
@@ -356,7 +363,25 @@ namespace LorbeRel.Configuration.Ioc
             // What the Threat Protection tab checks and starts before it shows.
             builder.Singletons()
                 .Add<LorbeRel.Application.UIServices.ThreatProtection.ThreatProtectionAvailabilityCheck, IThreatProtectionAvailabilityCheck>()
-                .Add<LorbeRel.Application.UIServices.ThreatProtection.ThreatProtectionPrelauncher, IThreatProtectionPrelauncher>();
+                .Add<LorbeRel.Application.UIServices.ThreatProtection.ThreatProtectionPrelauncher, IThreatProtectionPrelauncher>()
+                .Add<LorbeRel.Application.UIServices.ThreatProtection.ThreatProtectionStateController, IThreatProtectionInitiator, IThreatProtectionStateSynchronizer>()
+                .Add<LorbeRel.Application.UIServices.ThreatProtection.Pause.ThreatProtectionPauseHelper, LorbeRel.Application.UIServices.ThreatProtection.Pause.IThreatProtectionPauseHelper>()
+                .Add<LorbeRel.Application.UIServices.ThreatProtection.FileProtection.FileProtectionManager, IFileProtectionManager>(null, false, true, false)
+                .Add<LorbeRel.Application.UIServices.ThreatProtection.Web.WebProtectionManager, IWebProtectionManager>(null, false, true, false)
+                .Add<LorbeRel.Application.UIServices.ThreatProtection.FileProtection.FileProtectionService, LorbeRel.Core.Interfaces.ThreatProtection.MalwareDetection.IFileProtectionService>()
+                .Add<LorbeRel.Infrastructure.ThreatProtection.ThreatProtectionAssemblyVersionGetter, IThreatProtectionAssemblyVersionGetter>()
+                .Add<LorbeRel.Infrastructure.ThreatProtection.ThreatProtectionServiceRunner, IThreatProtectionServiceRunner>(null, false, true, false)
+                .Add<LorbeRel.Infrastructure.ThreatProtection.ThreatProtectionProxyClient, LorbeRel.Infrastructure.ThreatProtection.Interfaces.IThreatProtectionProxyClient>();
+
+            // The Threat Protection screens' sub-pages.
+            builder.Singletons()
+                .Add<LorbeRel.Application.ViewModels.ThreatProtection.Features.Files.ThreatProtectionFilesScreenDisabledViewModel>(null, true, true, false)
+                .Add<LorbeRel.Application.ViewModels.ThreatProtection.Features.Files.ThreatProtectionFilesScreenDisabledSettingsViewModel>(null, true, true, false)
+                .Add<LorbeRel.Application.ViewModels.ThreatProtection.Features.Web.ThreatProtectionWebScreenDisabledViewModel>(null, true, true, false)
+                .Add<LorbeRel.Application.ViewModels.ThreatProtection.Features.Web.ThreatProtectionWebScreenEnabledViewModel>(null, true, true, false)
+                .Add<LorbeRel.Application.ViewModels.ThreatProtection.Features.Web.ThreatProtectionWebScreenDisabledSettingsViewModel>(null, true, true, false)
+                .Add<LorbeRel.Application.ViewModels.ThreatProtection.Features.VulnerabilityDetection.ThreatProtectionVulnerabilityScreenDisabledViewModel>(null, true, true, false)
+                .Add<LorbeRel.Application.ViewModels.ThreatProtection.ThreatProtectionReportAProblemViewModel>();
 
             builder.Singletons()
                 .Add<InternetKillSwitchSettingsViewModel>()
@@ -481,7 +506,10 @@ namespace LorbeRel.Configuration.Ioc
                 .Add<KillSwitchAuthState, IKillSwitchAuthState>()
                 .Add<LoginStateHandler, ILoginStateHandler>(null, false, true, false)
                 .Add<LoginTroubleshootingModalPresenter, ILoginTroubleshootingModalPresenter>()
-                .Add<LoginAlertsHandler, ILoginAlertsHandler>();
+                .Add<LoginAlertsHandler, ILoginAlertsHandler>()
+                .Add<LorbeRel.Application.ViewModels.Login.LoginTroubleshootingModalViewModel>()
+                .Add<LorbeRel.Application.UIServices.ErrorsRepository.AuthenticationErrorsRepository, LorbeRel.Application.UIServices.ErrorsRepository.IAuthenticationErrorsRepository>(null, false, true, false)
+                .Add<LorbeRel.Application.Services.Authentication.LogoutHandler, LorbeRel.Application.Services.Authentication.ILogoutHandler, LorbeRel.Core.Contracts.Interfaces.Startup.IAfterInit>(null, false, true, false);
             builder.Transients()
                 .Add<LanguageButtonViewModel>(null, false, true, false);
         }
@@ -496,7 +524,9 @@ namespace LorbeRel.Configuration.Ioc
         {
             builder.Singletons().Add<InAppNotificationDetailsResolver>(null, false, false, true);
             builder.Singletons()
-                .Add<LorbeRel.Application.ViewModels.InAppNotifications.InAppNotificationImageFallbackProvider, IInAppNotificationImageFallbackProvider>();
+                .Add<LorbeRel.Application.ViewModels.InAppNotifications.InAppNotificationImageFallbackProvider, IInAppNotificationImageFallbackProvider>()
+                .Add<LorbeRel.Application.Core.Services.Resources.ResourceFinder, LorbeRel.Application.Core.Services.Resources.IResourceFinder>()
+                .Add<LorbeRel.Infrastructure.LocalDatabase.InAppNotificationStorage.InAppNotificationRepository, IInAppNotificationRepository>();
         }
 
         private void RegisterPasswordChangeViewModels(ContainerBuilder builder)
@@ -543,6 +573,7 @@ namespace LorbeRel.Configuration.Ioc
                 .Add<LorbeRel.Application.ViewModels.Meshnet.Lists.MeshnetDeviceModelList>()
                 .Add<LorbeRel.Application.ViewModels.Meshnet.Utilities.MeshnetDocumentationUrlsHandler, LorbeRel.Application.ViewModels.Meshnet.Utilities.IMeshnetDocumentationUrlsHandler>(null, false, false, false)
                 .Add<LorbeRel.Application.ViewModels.Meshnet.MeshnetDeviceHandler, LorbeRel.Application.ViewModels.Meshnet.IMeshnetDeviceHandler>(null, false, false, false)
+                .Add<LorbeRel.Application.ViewModels.Meshnet.DeviceManagement.DeviceNicknameValidator, LorbeRel.Application.ViewModels.Meshnet.DeviceManagement.IDeviceNicknameValidator>(null, false, false, false)
                 .Add<LorbeRel.Application.ViewModels.Meshnet.Utilities.MeshnetTrafficRoutingValidator, LorbeRel.Application.ViewModels.Meshnet.Utilities.IMeshnetTrafficRoutingValidator>(null, false, false, false);
 
             // One accept-invite dialog per invite: its email and inviteToken come from the
