@@ -291,7 +291,8 @@ namespace LorbeRel.Configuration.Ioc
                 .Add<LorbeRel.Application.UIServices.Connection.ConnectionPauseTimerService, LorbeRel.Core.Interfaces.Connection.IConnectionPauseTimerService>(null, false, true, false)
                 .Add<LorbeRel.Application.UIServices.Dashboards.IpInfo.IPAndIspInfo, LorbeRel.Application.UIServices.Dashboards.IpInfo.IIPAndIspInfo, LorbeRel.Core.Contracts.Interfaces.Startup.IAfterStartup>(null, false, true, false)
                 .Add<LorbeRel.Application.UIServices.Settings.PreferredLocationQueryHelper, LorbeRel.Application.UIServices.Settings.IPreferredLocationQueryHelper>()
-                .Add<LorbeRel.Application.ViewModels.DedicatedIp.Helpers.DedicatedIPViewModelHelper, LorbeRel.Application.ViewModels.DedicatedIp.Helpers.IDedicatedIPViewModelHelper>();
+                .Add<LorbeRel.Application.ViewModels.DedicatedIp.Helpers.DedicatedIPViewModelHelper, LorbeRel.Application.ViewModels.DedicatedIp.Helpers.IDedicatedIPViewModelHelper>()
+                .Add<LorbeRel.Application.ViewModels.Servers.ServerList.DedicatedIPServerListFetcher, LorbeRel.Application.ViewModels.Servers.ServerList.IDedicatedIPServerListFetcher>();
         }
 
         private void RegisterSettingsViewModel(ContainerBuilder builder)
@@ -371,7 +372,23 @@ namespace LorbeRel.Configuration.Ioc
                 .Add<LorbeRel.Application.UIServices.ThreatProtection.FileProtection.FileProtectionService, LorbeRel.Core.Interfaces.ThreatProtection.MalwareDetection.IFileProtectionService>()
                 .Add<LorbeRel.Infrastructure.ThreatProtection.ThreatProtectionAssemblyVersionGetter, IThreatProtectionAssemblyVersionGetter>()
                 .Add<LorbeRel.Infrastructure.ThreatProtection.ThreatProtectionServiceRunner, IThreatProtectionServiceRunner>(null, false, true, false)
-                .Add<LorbeRel.Infrastructure.ThreatProtection.ThreatProtectionProxyClient, LorbeRel.Infrastructure.ThreatProtection.Interfaces.IThreatProtectionProxyClient>();
+                .Add<LorbeRel.Infrastructure.ThreatProtection.ThreatProtectionProxyClient, LorbeRel.Infrastructure.ThreatProtection.Interfaces.IThreatProtectionProxyClient>()
+                .Add<LorbeRel.Application.UIServices.ThreatProtection.ThreatProtectionFeature, IThreatProtectionFeature>(null, false, true, false)
+                .Add<LorbeRel.Application.UIServices.ThreatProtection.Initiator.ThreatProtectionDemandResolver, IThreatProtectionDemandResolver>()
+                .Add<LorbeRel.Application.UIServices.ThreatProtection.ThreatProtectionAvailabilityHelper, IThreatProtectionAvailabilityHelper>()
+                .Add<LorbeRel.Application.UIServices.ThreatProtection.ThreatProtectionFeatureManagerHelper, IThreatProtectionFeatureManagerHelper>()
+                .Add<LorbeRel.Application.UIServices.ThreatProtection.ThreatProtectionReferrersPopupsManager, IThreatProtectionReferrersPopupsManager>(null, false, true, false)
+                .Add<LorbeRel.Application.UIServices.ThreatProtection.ThreatProtectionUserSettingsHelper, IThreatProtectionUserSettingsHelper>()
+                .Add<LorbeRel.Application.UIServices.ThreatProtection.ThreatProtectionAnalyticsSettingsManager, IThreatProtectionAnalyticsSettingsManager>(null, false, true, false)
+                .Add<LorbeRel.Application.UIServices.ThreatProtection.Web.WebProtectionCategoriesManager, IWebProtectionCategoriesManager>()
+                .Add<LorbeRel.Application.UIServices.ThreatProtection.FileProtection.FileProtectionCategoriesManager, IFileProtectionCategoriesManager>()
+                .Add<LorbeRel.Infrastructure.ThreatProtection.ThreatProtectionWFPProxyManager, IThreatProtectionWFPProxyManager>()
+                .Add<LorbeRel.Infrastructure.ThreatProtection.Clients.Tcp.FileProtectionTcpClient, LorbeRel.Infrastructure.ThreatProtection.Interfaces.IFileProtectionTcpClient>()
+                .Add<LorbeRel.Infrastructure.Windows.WindowsNative.ServiceStopWaiter, LorbeRel.Infrastructure.Windows.WindowsNative.IServiceStopWaiter>();
+            // One pause countdown per protection feature (web, files), each publishing its own message.
+            builder.RegisterGeneric(typeof(LorbeRel.Application.UIServices.Timers.ThreatProtectionTimerService<>))
+                .As(typeof(IThreatProtectionTimerService<>))
+                .SingleInstance();
 
             // The Threat Protection screens' sub-pages.
             builder.Singletons()
@@ -508,6 +525,8 @@ namespace LorbeRel.Configuration.Ioc
                 .Add<LoginTroubleshootingModalPresenter, ILoginTroubleshootingModalPresenter>()
                 .Add<LoginAlertsHandler, ILoginAlertsHandler>()
                 .Add<LorbeRel.Application.ViewModels.Login.LoginTroubleshootingModalViewModel>()
+                .Add<NoNetRecoveryWaiter, INoNetRecoveryWaiter>(null, false, true, false)
+                .Add<LorbeRel.Infrastructure.TrustPass.TrustPassUrlProvider, LorbeRel.Core.Interfaces.TrustPass.ITrustPassUrlProvider>()
                 .Add<LorbeRel.Application.UIServices.ErrorsRepository.AuthenticationErrorsRepository, LorbeRel.Application.UIServices.ErrorsRepository.IAuthenticationErrorsRepository>(null, false, true, false)
                 .Add<LorbeRel.Application.Services.Authentication.LogoutHandler, LorbeRel.Application.Services.Authentication.ILogoutHandler, LorbeRel.Core.Contracts.Interfaces.Startup.IAfterInit>(null, false, true, false);
             builder.Transients()
