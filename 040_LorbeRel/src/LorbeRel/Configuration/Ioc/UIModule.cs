@@ -292,6 +292,14 @@ namespace LorbeRel.Configuration.Ioc
                 .Add<LorbeRel.Application.ViewModels.Settings.DedicatedIpUpsellViewModel>();
             // The grouped items of one list, built for the list that takes them.
             builder.RegisterType<LorbeRel.Application.ViewModels.Servers.ServerList.ConnectionTargetGroupedObservableCollection>();
+            builder.Singletons()
+                .Add<LorbeRel.Application.UIServices.Connection.State.ConnectionStateService, LorbeRel.Application.UIServices.Connection.State.IConnectionStateService>(null, false, true, false)
+                .Add<LorbeRel.Application.UIServices.Connection.State.ConnectionStateResolver, LorbeRel.Application.UIServices.Connection.State.IConnectionStateResolver>()
+                .Add<LorbeRel.Application.UIServices.Connection.ConnectionPauseTimerService, LorbeRel.Core.Interfaces.Connection.IConnectionPauseTimerService>(null, false, true, false)
+                .Add<LorbeRel.Application.UIServices.Dashboards.IpInfo.IPAndIspInfo, LorbeRel.Application.UIServices.Dashboards.IpInfo.IIPAndIspInfo, LorbeRel.Core.Contracts.Interfaces.Startup.IAfterStartup>(null, false, true, false)
+                .Add<LorbeRel.Application.UIServices.Settings.PreferredLocationQueryHelper, LorbeRel.Application.UIServices.Settings.IPreferredLocationQueryHelper>()
+                .Add<LorbeRel.Application.ViewModels.DedicatedIp.Helpers.DedicatedIPViewModelHelper, LorbeRel.Application.ViewModels.DedicatedIp.Helpers.IDedicatedIPViewModelHelper>()
+                .Add<LorbeRel.Application.ViewModels.Servers.ServerList.DedicatedIPServerListFetcher, LorbeRel.Application.ViewModels.Servers.ServerList.IDedicatedIPServerListFetcher>();
         }
 
         private void RegisterSettingsViewModel(ContainerBuilder builder)
@@ -363,7 +371,41 @@ namespace LorbeRel.Configuration.Ioc
             // What the Threat Protection tab checks and starts before it shows.
             builder.Singletons()
                 .Add<LorbeRel.Application.UIServices.ThreatProtection.ThreatProtectionAvailabilityCheck, IThreatProtectionAvailabilityCheck>()
-                .Add<LorbeRel.Application.UIServices.ThreatProtection.ThreatProtectionPrelauncher, IThreatProtectionPrelauncher>();
+                .Add<LorbeRel.Application.UIServices.ThreatProtection.ThreatProtectionPrelauncher, IThreatProtectionPrelauncher>()
+                .Add<LorbeRel.Application.UIServices.ThreatProtection.ThreatProtectionStateController, IThreatProtectionInitiator, IThreatProtectionStateSynchronizer>()
+                .Add<LorbeRel.Application.UIServices.ThreatProtection.Pause.ThreatProtectionPauseHelper, LorbeRel.Application.UIServices.ThreatProtection.Pause.IThreatProtectionPauseHelper>()
+                .Add<LorbeRel.Application.UIServices.ThreatProtection.FileProtection.FileProtectionManager, IFileProtectionManager>(null, false, true, false)
+                .Add<LorbeRel.Application.UIServices.ThreatProtection.Web.WebProtectionManager, IWebProtectionManager>(null, false, true, false)
+                .Add<LorbeRel.Application.UIServices.ThreatProtection.FileProtection.FileProtectionService, LorbeRel.Core.Interfaces.ThreatProtection.MalwareDetection.IFileProtectionService>()
+                .Add<LorbeRel.Infrastructure.ThreatProtection.ThreatProtectionAssemblyVersionGetter, IThreatProtectionAssemblyVersionGetter>()
+                .Add<LorbeRel.Infrastructure.ThreatProtection.ThreatProtectionServiceRunner, IThreatProtectionServiceRunner>(null, false, true, false)
+                .Add<LorbeRel.Infrastructure.ThreatProtection.ThreatProtectionProxyClient, LorbeRel.Infrastructure.ThreatProtection.Interfaces.IThreatProtectionProxyClient>()
+                .Add<LorbeRel.Application.UIServices.ThreatProtection.ThreatProtectionFeature, IThreatProtectionFeature>(null, false, true, false)
+                .Add<LorbeRel.Application.UIServices.ThreatProtection.Initiator.ThreatProtectionDemandResolver, IThreatProtectionDemandResolver>()
+                .Add<LorbeRel.Application.UIServices.ThreatProtection.ThreatProtectionAvailabilityHelper, IThreatProtectionAvailabilityHelper>()
+                .Add<LorbeRel.Application.UIServices.ThreatProtection.ThreatProtectionFeatureManagerHelper, IThreatProtectionFeatureManagerHelper>()
+                .Add<LorbeRel.Application.UIServices.ThreatProtection.ThreatProtectionReferrersPopupsManager, IThreatProtectionReferrersPopupsManager>(null, false, true, false)
+                .Add<LorbeRel.Application.UIServices.ThreatProtection.ThreatProtectionUserSettingsHelper, IThreatProtectionUserSettingsHelper>()
+                .Add<LorbeRel.Application.UIServices.ThreatProtection.ThreatProtectionAnalyticsSettingsManager, IThreatProtectionAnalyticsSettingsManager>(null, false, true, false)
+                .Add<LorbeRel.Application.UIServices.ThreatProtection.Web.WebProtectionCategoriesManager, IWebProtectionCategoriesManager>()
+                .Add<LorbeRel.Application.UIServices.ThreatProtection.FileProtection.FileProtectionCategoriesManager, IFileProtectionCategoriesManager>()
+                .Add<LorbeRel.Infrastructure.ThreatProtection.ThreatProtectionWFPProxyManager, IThreatProtectionWFPProxyManager>()
+                .Add<LorbeRel.Infrastructure.ThreatProtection.Clients.Tcp.FileProtectionTcpClient, LorbeRel.Infrastructure.ThreatProtection.Interfaces.IFileProtectionTcpClient>()
+                .Add<LorbeRel.Infrastructure.Windows.WindowsNative.ServiceStopWaiter, LorbeRel.Infrastructure.Windows.WindowsNative.IServiceStopWaiter>();
+            // One pause countdown per protection feature (web, files), each publishing its own message.
+            builder.RegisterGeneric(typeof(LorbeRel.Application.UIServices.Timers.ThreatProtectionTimerService<>))
+                .As(typeof(IThreatProtectionTimerService<>))
+                .SingleInstance();
+
+            // The Threat Protection screens' sub-pages.
+            builder.Singletons()
+                .Add<LorbeRel.Application.ViewModels.ThreatProtection.Features.Files.ThreatProtectionFilesScreenDisabledViewModel>(null, true, true, false)
+                .Add<LorbeRel.Application.ViewModels.ThreatProtection.Features.Files.ThreatProtectionFilesScreenDisabledSettingsViewModel>(null, true, true, false)
+                .Add<LorbeRel.Application.ViewModels.ThreatProtection.Features.Web.ThreatProtectionWebScreenDisabledViewModel>(null, true, true, false)
+                .Add<LorbeRel.Application.ViewModels.ThreatProtection.Features.Web.ThreatProtectionWebScreenEnabledViewModel>(null, true, true, false)
+                .Add<LorbeRel.Application.ViewModels.ThreatProtection.Features.Web.ThreatProtectionWebScreenDisabledSettingsViewModel>(null, true, true, false)
+                .Add<LorbeRel.Application.ViewModels.ThreatProtection.Features.VulnerabilityDetection.ThreatProtectionVulnerabilityScreenDisabledViewModel>(null, true, true, false)
+                .Add<LorbeRel.Application.ViewModels.ThreatProtection.ThreatProtectionReportAProblemViewModel>();
 
             builder.Singletons()
                 .Add<InternetKillSwitchSettingsViewModel>()
@@ -488,7 +530,12 @@ namespace LorbeRel.Configuration.Ioc
                 .Add<KillSwitchAuthState, IKillSwitchAuthState>()
                 .Add<LoginStateHandler, ILoginStateHandler>(null, false, true, false)
                 .Add<LoginTroubleshootingModalPresenter, ILoginTroubleshootingModalPresenter>()
-                .Add<LoginAlertsHandler, ILoginAlertsHandler>();
+                .Add<LoginAlertsHandler, ILoginAlertsHandler>()
+                .Add<LorbeRel.Application.ViewModels.Login.LoginTroubleshootingModalViewModel>()
+                .Add<NoNetRecoveryWaiter, INoNetRecoveryWaiter>(null, false, true, false)
+                .Add<LorbeRel.Infrastructure.TrustPass.TrustPassUrlProvider, LorbeRel.Core.Interfaces.TrustPass.ITrustPassUrlProvider>()
+                .Add<LorbeRel.Application.UIServices.ErrorsRepository.AuthenticationErrorsRepository, LorbeRel.Application.UIServices.ErrorsRepository.IAuthenticationErrorsRepository>(null, false, true, false)
+                .Add<LorbeRel.Application.Services.Authentication.LogoutHandler, LorbeRel.Application.Services.Authentication.ILogoutHandler, LorbeRel.Core.Contracts.Interfaces.Startup.IAfterInit>(null, false, true, false);
             builder.Transients()
                 .Add<LanguageButtonViewModel>(null, false, true, false);
         }
@@ -503,7 +550,9 @@ namespace LorbeRel.Configuration.Ioc
         {
             builder.Singletons().Add<InAppNotificationDetailsResolver>(null, false, false, true);
             builder.Singletons()
-                .Add<LorbeRel.Application.ViewModels.InAppNotifications.InAppNotificationImageFallbackProvider, IInAppNotificationImageFallbackProvider>();
+                .Add<LorbeRel.Application.ViewModels.InAppNotifications.InAppNotificationImageFallbackProvider, IInAppNotificationImageFallbackProvider>()
+                .Add<LorbeRel.Application.Core.Services.Resources.ResourceFinder, LorbeRel.Application.Core.Services.Resources.IResourceFinder>()
+                .Add<LorbeRel.Infrastructure.LocalDatabase.InAppNotificationStorage.InAppNotificationRepository, IInAppNotificationRepository>();
         }
 
         private void RegisterPasswordChangeViewModels(ContainerBuilder builder)
@@ -550,6 +599,7 @@ namespace LorbeRel.Configuration.Ioc
                 .Add<LorbeRel.Application.ViewModels.Meshnet.Lists.MeshnetDeviceModelList>()
                 .Add<LorbeRel.Application.ViewModels.Meshnet.Utilities.MeshnetDocumentationUrlsHandler, LorbeRel.Application.ViewModels.Meshnet.Utilities.IMeshnetDocumentationUrlsHandler>(null, false, false, false)
                 .Add<LorbeRel.Application.ViewModels.Meshnet.MeshnetDeviceHandler, LorbeRel.Application.ViewModels.Meshnet.IMeshnetDeviceHandler>(null, false, false, false)
+                .Add<LorbeRel.Application.ViewModels.Meshnet.DeviceManagement.DeviceNicknameValidator, LorbeRel.Application.ViewModels.Meshnet.DeviceManagement.IDeviceNicknameValidator>(null, false, false, false)
                 .Add<LorbeRel.Application.ViewModels.Meshnet.Utilities.MeshnetTrafficRoutingValidator, LorbeRel.Application.ViewModels.Meshnet.Utilities.IMeshnetTrafficRoutingValidator>(null, false, false, false);
 
             // One accept-invite dialog per invite: its email and inviteToken come from the
