@@ -49,6 +49,7 @@ public class StartupModule : Module
         // The stage executors the start (BaseAppBootstrapper) runs by class, once per stage.
         builder.Transients()
             .Add<BeforeInitExecutor>()
+            .Add<AfterInitExecutor>()
             .Add<BeforeStartupExecutor>()
             .Add<BeforeDisplayRootViewExecutor>()
             .Add<AfterStartupExecutor>();

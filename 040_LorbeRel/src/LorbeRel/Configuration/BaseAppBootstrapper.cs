@@ -140,6 +140,7 @@ namespace LorbeRel.Configuration
 
             // Init services must finish before the server cache is read and the shell is shown.
             await initServices;
+            await Resolve<AfterInitExecutor>().Execute();
 
             // The server cache is filled from the file before the root view is displayed, so the
             // shell opens with servers already loaded.
