@@ -111,7 +111,6 @@ public class CoreModule : Autofac.Module
             .Add<global::BrareVan.LorbeRel.Security.Contracts.Authentication.LorbeRelAuthorizer, global::BrareVan.LorbeRel.Security.Contracts.Authentication.ILorbeRelAuthorizer>()
             .Add<global::BrareVan.LorbeRel.Security.Contracts.Authentication.IdentityResolver, global::BrareVan.LorbeRel.Security.Contracts.Authentication.IIdentityResolver>()
             .Add<global::LorbeRel.Application.Core.Services.Connection.ConnectionCompatibilityService, global::LorbeRel.Core.Interfaces.Connection.IConnectionCompatibilityService>()
-            .Add<global::LorbeRel.Application.Core.Services.AutoConnect.ConnectionPermissionChecker, global::LorbeRel.Core.Interfaces.AutoConnect.IConnectionPermissionChecker>()
             // Also the handler of the Legacy{Connection,Disconnect,Reconnect}Requested requests.
             .Add<global::BrareVan.LorbeRel.Vpn.Contracts.Interfaces.VpnConnectionController, global::BrareVan.LorbeRel.Vpn.Contracts.Interfaces.IVpnConnectionController>(asImplementedInterfaces: true)
         );
