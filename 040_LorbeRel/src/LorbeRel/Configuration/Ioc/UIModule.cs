@@ -384,7 +384,12 @@ namespace LorbeRel.Configuration.Ioc
                 .Add<LorbeRel.Application.UIServices.ThreatProtection.FileProtection.FileProtectionCategoriesManager, IFileProtectionCategoriesManager>()
                 .Add<LorbeRel.Infrastructure.ThreatProtection.ThreatProtectionWFPProxyManager, IThreatProtectionWFPProxyManager>()
                 .Add<LorbeRel.Infrastructure.ThreatProtection.Clients.Tcp.FileProtectionTcpClient, LorbeRel.Infrastructure.ThreatProtection.Interfaces.IFileProtectionTcpClient>()
-                .Add<LorbeRel.Infrastructure.Windows.WindowsNative.ServiceStopWaiter, LorbeRel.Infrastructure.Windows.WindowsNative.IServiceStopWaiter>();
+                .Add<LorbeRel.Infrastructure.Windows.WindowsNative.ServiceStopWaiter, LorbeRel.Infrastructure.Windows.WindowsNative.IServiceStopWaiter>()
+                .Add<LorbeRel.Application.UIServices.Settings.ThreatProtection.ThreatProtectionSettingsProvider, LorbeRel.Core.Interfaces.Settings.ThreatProtection.IThreatProtectionSettingsProvider>()
+                .Add<LorbeRel.Application.UIServices.ThreatProtection.FileProtection.FileProtectionEventHandler, IFileProtectionEventHandler>()
+                .Add<LorbeRel.Application.UIServices.ThreatProtection.ThreatProtectionWarmUpController, IThreatProtectionWarmUpController>(null, false, true, false)
+                .Add<LorbeRel.Infrastructure.ThreatProtection.Clients.FileActivityStreamExceptionHandler, LorbeRel.Infrastructure.ThreatProtection.Interfaces.IFileActivityStreamExceptionHandler>()
+                .Add<LorbeRel.Infrastructure.ThreatProtection.Clients.Tcp.ThreatProtectionSettingsTcpClient, LorbeRel.Infrastructure.ThreatProtection.Interfaces.IThreatProtectionSettingsTcpClient>();
             // One pause countdown per protection feature (web, files), each publishing its own message.
             builder.RegisterGeneric(typeof(LorbeRel.Application.UIServices.Timers.ThreatProtectionTimerService<>))
                 .As(typeof(IThreatProtectionTimerService<>))
@@ -526,6 +531,7 @@ namespace LorbeRel.Configuration.Ioc
                 .Add<LoginAlertsHandler, ILoginAlertsHandler>()
                 .Add<LorbeRel.Application.ViewModels.Login.LoginTroubleshootingModalViewModel>()
                 .Add<NoNetRecoveryWaiter, INoNetRecoveryWaiter>(null, false, true, false)
+                .Add<LoginNetworkPoller, ILoginNetworkPoller>()
                 .Add<LorbeRel.Infrastructure.TrustPass.TrustPassUrlProvider, LorbeRel.Core.Interfaces.TrustPass.ITrustPassUrlProvider>()
                 .Add<LorbeRel.Application.UIServices.ErrorsRepository.AuthenticationErrorsRepository, LorbeRel.Application.UIServices.ErrorsRepository.IAuthenticationErrorsRepository>(null, false, true, false)
                 .Add<LorbeRel.Application.Services.Authentication.LogoutHandler, LorbeRel.Application.Services.Authentication.ILogoutHandler, LorbeRel.Core.Contracts.Interfaces.Startup.IAfterInit>(null, false, true, false);
