@@ -389,7 +389,13 @@ namespace LorbeRel.Configuration.Ioc
                 .Add<LorbeRel.Application.UIServices.ThreatProtection.FileProtection.FileProtectionEventHandler, IFileProtectionEventHandler>()
                 .Add<LorbeRel.Application.UIServices.ThreatProtection.ThreatProtectionWarmUpController, IThreatProtectionWarmUpController>(null, false, true, false)
                 .Add<LorbeRel.Infrastructure.ThreatProtection.Clients.FileActivityStreamExceptionHandler, LorbeRel.Infrastructure.ThreatProtection.Interfaces.IFileActivityStreamExceptionHandler>()
-                .Add<LorbeRel.Infrastructure.ThreatProtection.Clients.Tcp.ThreatProtectionSettingsTcpClient, LorbeRel.Infrastructure.ThreatProtection.Interfaces.IThreatProtectionSettingsTcpClient>();
+                .Add<LorbeRel.Infrastructure.ThreatProtection.Clients.Tcp.ThreatProtectionSettingsTcpClient, LorbeRel.Infrastructure.ThreatProtection.Interfaces.IThreatProtectionSettingsTcpClient>()
+                .Add<LorbeRel.Infrastructure.ThreatProtection.ThreatProtectionUrlProvider, LorbeRel.Core.Interfaces.ThreatProtection.IThreatProtectionUrlProvider>();
+            // One channel to the protection service behind all of its client factories, at the
+            // address its gRPC server listens on (037 GrpcServer: localhost, port 16421).
+            builder.Register(c => new LorbeRel.Infrastructure.ThreatProtection.ThreatProtectionClientFactory("localhost", 16421))
+                .AsImplementedInterfaces()
+                .SingleInstance();
             // One pause countdown per protection feature (web, files), each publishing its own message.
             builder.RegisterGeneric(typeof(LorbeRel.Application.UIServices.Timers.ThreatProtectionTimerService<>))
                 .As(typeof(IThreatProtectionTimerService<>))
