@@ -13,7 +13,7 @@ namespace LorbeRel.Configuration.Ioc
             // NotifyUserLoggedInCommand and LogoutHandler are singletons, so every resolve shares
             // one instance for the container's lifetime.
             builder.Singletons().Add<NotifyUserLoggedInCommand>()
-                .Add<LogoutHandler>();
+                .Add<LogoutHandler, ILogoutHandler, LorbeRel.Core.Contracts.Interfaces.Startup.IAfterInit>(null, false, true);
             // The logout flow after UserUnauthenthicated is run by StartupViewProcessor, which handles that event itself.
         }
     }

@@ -545,9 +545,7 @@ namespace LorbeRel.Configuration.Ioc
                 .Add<LorbeRel.Application.ViewModels.Login.LoginTroubleshootingModalViewModel>()
                 .Add<NoNetRecoveryWaiter, INoNetRecoveryWaiter>(null, false, true, false)
                 .Add<LoginNetworkPoller, ILoginNetworkPoller>()
-                .Add<LorbeRel.Infrastructure.TrustPass.TrustPassUrlProvider, LorbeRel.Core.Interfaces.TrustPass.ITrustPassUrlProvider>()
-                .Add<LorbeRel.Application.UIServices.ErrorsRepository.AuthenticationErrorsRepository, LorbeRel.Application.UIServices.ErrorsRepository.IAuthenticationErrorsRepository>(null, false, true, false)
-                .Add<LorbeRel.Application.Services.Authentication.LogoutHandler, LorbeRel.Application.Services.Authentication.ILogoutHandler, LorbeRel.Core.Contracts.Interfaces.Startup.IAfterInit>(null, false, true, false);
+                .Add<LorbeRel.Application.UIServices.ErrorsRepository.AuthenticationErrorsRepository, LorbeRel.Application.UIServices.ErrorsRepository.IAuthenticationErrorsRepository>(null, false, true, false);
             builder.Transients()
                 .Add<LanguageButtonViewModel>(null, false, true, false);
         }
@@ -563,8 +561,7 @@ namespace LorbeRel.Configuration.Ioc
             builder.Singletons().Add<InAppNotificationDetailsResolver>(null, false, false, true);
             builder.Singletons()
                 .Add<LorbeRel.Application.ViewModels.InAppNotifications.InAppNotificationImageFallbackProvider, IInAppNotificationImageFallbackProvider>()
-                .Add<LorbeRel.Application.Core.Services.Resources.ResourceFinder, LorbeRel.Application.Core.Services.Resources.IResourceFinder>()
-                .Add<LorbeRel.Infrastructure.LocalDatabase.InAppNotificationStorage.InAppNotificationRepository, IInAppNotificationRepository>();
+                .Add<LorbeRel.Application.Core.Services.Resources.ResourceFinder, LorbeRel.Application.Core.Services.Resources.IResourceFinder>();
         }
 
         private void RegisterPasswordChangeViewModels(ContainerBuilder builder)
