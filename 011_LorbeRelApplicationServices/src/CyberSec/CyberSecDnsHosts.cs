@@ -4,6 +4,7 @@ using System.Threading.Tasks;
 using LorbeRel.Core.Errors;
 using LorbeRel.Core.Interfaces.Settings;
 using LorbeRel.Resources.Properties;
+using ICyberSecDnsHostsWithFallback = BrareVan.LorbeRel.ThreatProtection.Abstractions.Models.CyberSec.ICyberSecDnsHostsWithFallback;
 
 namespace LorbeRel.Application.Services.CyberSec
 {

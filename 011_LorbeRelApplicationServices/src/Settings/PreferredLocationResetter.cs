@@ -43,7 +43,7 @@ namespace LorbeRel.Application.Services.Settings
         private readonly INavigator _navigator;
         private readonly IUserDedicatedServerFacade _userDedicatedServerFacade;
         private readonly IUserDedicatedIpProvider _userDedicatedIpProvider;
-        private readonly IUiConnectionParametersBuilder _uiConnectionParametersBuilder;
+        private readonly BrareVan.LorbeRel.Vpn.Contracts.Interfaces.IUiConnectionParametersBuilder _uiConnectionParametersBuilder;
         private readonly IOptionsMonitor<ConnectionFeatureConfig> _featureConfig;
         private readonly IVpnServerQueryHelper _vpnServerQueryHelper;
         private readonly IVpnConnectionStateService _vpnConnectionStateService;
@@ -62,7 +62,7 @@ namespace LorbeRel.Application.Services.Settings
             IVpnServerQueryHelper vpnServerQueryHelper,
             IEventFacade eventFacade,
             IUserDedicatedIpProvider userDedicatedIpProvider,
-            IUiConnectionParametersBuilder uiConnectionParametersBuilder)
+            BrareVan.LorbeRel.Vpn.Contracts.Interfaces.IUiConnectionParametersBuilder uiConnectionParametersBuilder)
         {
             _preferredLocationPersistedSettings = preferredLocationPersistedSettings;
             _navigator = navigator;

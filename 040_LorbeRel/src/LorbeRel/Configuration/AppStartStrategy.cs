@@ -16,6 +16,7 @@ using LorbeRel.Core.Interfaces.Resiliency;
 using LorbeRel.Core.Interfaces.Settings;
 using LorbeRel.Core.Interfaces.Vpn;
 using LorbeRel.Core.Interfaces.WiFI;
+using IWiFiObserver = LorbeRel.Application.Services.WiFi.IWiFiObserver;
 using WcfServiceModel = System.ServiceModel;
 
 namespace LorbeRel.Configuration

@@ -181,7 +181,11 @@ public class InfrastructureModule : Module
             .Add<AppStartupScheduler, IAppStartupScheduler>()
             .Add<LockScreenDetector, ILockScreenDetector>()
             .Add<BlockedDnsRequestTracingService>(eagerStart: true)
-            .Add<VpnServerQueryHelper>(eagerStart: true)
+            .Add<VpnServerQueryHelper, IVpnServerQueryHelper>(asSelf: true, eagerStart: true)
+            // r2: the trusted-certificate register, loaded from the Certificates folder beside the app
+            .Add<LorbeRel.Infrastructure.Certificates.CertificatesRepository, LorbeRel.Core.Interfaces.Repositories.ICertificatesRepository>(
+                r => r.WithParameter("certificatesDir", System.IO.Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "Certificates")))
+            .Add<LorbeRel.Infrastructure.Settings.DedicatedIpUpsellBannerSetting, LorbeRel.Core.Interfaces.Settings.IDedicatedIpUpsellBannerSetting>()
             .Add<AppStartup, IAppStartup>()
             // ipc: the pipe commands/events/queries hub, process states, the service clients
             .Add<InProcessPipeHub>(asImplementedInterfaces: true)

@@ -16,7 +16,7 @@ internal class FendatoInfrastructureModule : Module
         builder
             .Singletons()
             .Add<BridaLiaLoggingInit>()
-            .Add<BridaLiaUiEvents>()
+            .Add<BridaLiaUiEvents>(asImplementedInterfaces: true, asSelf: true)
             .Add<BridaLiaContext>(asImplementedInterfaces: true, asSelf: true)
             .Add<BridaLiaUserContextSetter>()
             .Add<BridaLiaDeviceContextSetter>();

@@ -74,6 +74,8 @@ internal class SettingsInfrastructureModule : Module
         var services = new ServiceCollection();
         services.AddLogging(logging => logging.ClearProviders().SetMinimumLevel(LogLevel.Trace).AddNLog());
         services.AddSingleton<IConfiguration>(_ => ConfigurationManagerFactory.Create());
+        // r2: the HttpClient factory the internet reachability probe takes (as the service's HttpInfrastructureModule adds it)
+        services.AddHttpClient();
         services.AddSingleton<BrareVan.Infrastructure.Settings.ISettings>(provider => new SqliteSettings(SettingsDatabases(), provider.GetRequiredService<IConfiguration>()));
 
         // Sections of the settings classes; feature and remote configs are read from the root,
