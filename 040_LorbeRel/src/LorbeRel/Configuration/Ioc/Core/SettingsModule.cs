@@ -26,6 +26,7 @@ internal class SettingsModule : Module
             .Add<AllowIncomingConnectionsSettingsManager, IAllowIncomingConnectionsSettingsManager>()
             .Add<PreferredLocationResetter>(null, true)
             .Add<ConnectionSettingsManager, IConnectionSettingsManager>(null, true)
+            .Add<MeshnetSettingsManager, IMeshnetSettingsManager>()
             .Add<PreferredLocationPersistedSettings>(null, true);
     }
 }

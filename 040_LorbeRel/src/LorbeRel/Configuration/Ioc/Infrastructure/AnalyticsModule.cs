@@ -33,6 +33,7 @@ internal class AnalyticsModule : Module
             .Add<AnalyticsSettingsProvider, IAnalyticsSettingsProvider>()
             .Add<BridaLiaDeveloperEvents, IBridaLiaDeveloperEvents>()
             .Add<BridaLiaDeveloperAnalytics, FendaTo.Core.Interfaces.IDeveloperAnalytics>()
+            .Add<LorbeRel.Infrastructure.Analytics.ThreatProtectionAnalytics, LorbeRel.Core.Interfaces.Analytics.IThreatProtectionAnalytics>()
             .Add<BridaLiaAnalytics>(asImplementedInterfaces: true, asSelf: true)
             .Add<PurchasesAnalyticsRefresher>()
             .Add<AppAnalyticsInitializer>()
