@@ -217,6 +217,9 @@ namespace LorbeRel.Configuration
             builder.RegisterType<Application.Core.Services.UiStates.UiVpnConnection>()
                 .As<Core.Interfaces.UiStates.IUiVpnConnection>()
                 .SingleInstance();
+            builder.RegisterType<Application.Core.Services.Connection.ConnectionAnalyticService>()
+                .As<Core.Interfaces.Connection.IConnectionAnalyticService>()
+                .SingleInstance();
 
             builder.RegisterType<Views.ToastNotifications.DesktopNotificationHelper>()
                 .As<Core.Interfaces.NotificationCenter.IDesktopNotificationHelper>()

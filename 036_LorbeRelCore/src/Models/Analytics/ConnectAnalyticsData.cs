@@ -27,6 +27,11 @@ public class ConnectAnalyticsData
     public ConnectOrigin Origin { get; set; }
 
     /// <summary>
+    /// The UI source ConnectionAnalyticService reports a connect intent for; Unknown reports none.
+    /// </summary>
+    public LorbeRel.Core.Models.UiStates.ConnectionAnalyticType ConnectionAnalyticType { get; set; }
+
+    /// <summary>
     /// Starts empty rather than null, so it can be enumerated without a check.
     /// </summary>
     public VpnProtocol[] RetrySequence { get; set; } = [];

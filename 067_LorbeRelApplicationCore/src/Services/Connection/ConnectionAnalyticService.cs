@@ -134,7 +134,7 @@ public class ConnectionAnalyticService : IConnectionAnalyticService
                 break;
 
             case ConnectionAnalyticType.MeshnetSendTrafficToDevice:
-                _messagingBus.RaiseEvent(new MeshnetConnectionToDeviceAttemptNotification()).SafeIgnore();
+                _messagingBus.RaiseEvent(new MeshnetConnectionToDeviceAttemptNotification(DateTime.UtcNow)).SafeIgnore();
                 // Meshnet traffic sends only its own attempt notification and returns, so it never
                 // raises a click or a snooze resume.
                 return;
