@@ -86,29 +86,6 @@ public class LoginLogoutTests
         }
     }
 
-    /// <summary>
-    /// Parts no built class provides (the signed-in user holder and its manager, the authorizer)
-    /// and the client service's pipes: record each call, answer the given answer or a default.
-    /// </summary>
-    public class Stand<T> : DispatchProxy
-    {
-        public readonly List<string> Calls = new();
-        public readonly Dictionary<string, object?> Answers = new();
-
-        public static Stand<T> Create() => (Stand<T>)(object)Create<T, Stand<T>>()!;
-
-        public T Object => (T)(object)this;
-
-        protected override object? Invoke(MethodInfo? method, object?[]? args)
-        {
-            Calls.Add(method!.Name);
-            if (Answers.TryGetValue(method.Name, out var answer)) return answer;
-            var type = method.ReturnType;
-            if (type == typeof(Task)) return Task.CompletedTask;
-            return type.IsValueType && type != typeof(void) ? Activator.CreateInstance(type) : null;
-        }
-    }
-
     internal sealed class TempPaths(string root) : IDirectoryPathProvider
     {
         public string GetProgramDataPath() => root;
@@ -217,22 +194,24 @@ public class LoginLogoutTests
         using var app = StartApp(AccountServer.Create(), root);
         var tokens = app.Resolve<IUserTokenProvider>();
         await tokens.OverrideTokenAsync(new AccessToken { Token = "access-1", RenewToken = "renew-1", ExpiresAt = DateTime.UtcNow.AddHours(1) });
-        var signedIn = Stand<ICurrentUser>.Create();
-        signedIn.Answers["IsLoggedIn"] = true;
-        var userManager = Stand<ICurrentUserManager>.Create();
+        var signedIn = new SignedInUser();
+        var userManager = new LorbeRel.Application.Services.UserSession.CurrentUserManager(app.Resolve<ILifetimeScope>(), signedIn,
+            new BrareVan.LorbeRel.Infrastructure.States.StateRegistry(NullLogger<BrareVan.LorbeRel.Infrastructure.States.StateRegistry>.Instance),
+            NullLogger<LorbeRel.Application.Services.UserSession.CurrentUserManager>.Instance);
+        await userManager.SetUser(new LorbeRel.Core.Models.Authentication.User(7, new Credentials("user", new System.Security.SecureString()), "user"));
         var events = new InProcessEventFacade();
         var seen = new List<string>();
         events.Subscribe<UserUnauthenthicated>((_, _) => { seen.Add("signed out"); return Task.CompletedTask; });
         events.Subscribe<LoginScreenError>((_, _) => { seen.Add("login error"); return Task.CompletedTask; });
-        var logout = new LogoutHandler(userManager.Object, tokens, Stand<IVpnConnectionStateService>.Create().Object, events,
-            signedIn.Object, Stand<ILorbeRelAuthorizer>.Create().Object, Stand<IEventTarget>.Create().Object,
+        var logout = new LogoutHandler(userManager, tokens, new BrareVan.LorbeRel.Vpn.Services.VpnConnectionStateService(events), events,
+            signedIn, new LorbeRelAuthorizer(tokens, app.Resolve<BrareVan.LorbeRel.Security.Contracts.Tokens.ITokenService>()), new InProcessPipeHub(),
             NullLogger<LogoutHandler>.Instance);
 
         await logout.Handle(new LogoutRequested(LogoutOrigin.AppSettingsLogout), default);
         await logout.WaitForFullyLoggedOut();
 
         Assert.Equal(new[] { "signed out" }, seen);
-        Assert.Equal(new[] { "Clear" }, userManager.Calls);
+        Assert.False(signedIn.IsLoggedIn());
         Assert.Null(await tokens.GetCurrentTokenAsync());
         Assert.Null((await StoredOnceWritten(root, s => s.RenewalToken == null)).RenewalToken);
     }
