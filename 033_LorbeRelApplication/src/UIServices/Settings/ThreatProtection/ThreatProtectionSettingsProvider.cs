@@ -6,6 +6,7 @@ using BrareVan.LorbeRel.Security.Contracts.Models.Users;
 using LorbeRel.Core.Interfaces.FeatureConfig;
 using LorbeRel.Core.Interfaces.Settings;
 using LorbeRel.Core.Interfaces.Settings.Analytics;
+using IAnalyticsSettingsProvider = LorbeRel.Service.Contracts.Models.Settings.Analytics.IAnalyticsSettingsProvider;
 using LorbeRel.Core.Interfaces.Settings.ThreatProtection;
 using LorbeRel.Core.Interfaces.ThreatProtection;
 using LorbeRel.Core.Models.Settings;

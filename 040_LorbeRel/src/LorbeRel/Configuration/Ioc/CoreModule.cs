@@ -108,6 +108,9 @@ public class CoreModule : Autofac.Module
             .Add<global::LorbeRel.Application.Core.Services.UserSession.UserChangedEventsSinkStep, global::LorbeRel.Core.Interfaces.Startup.IOnUserChange>()
             .Add<global::BrareVan.LorbeRel.Vpn.Contracts.Interfaces.StayConnectedToVpnManager, global::BrareVan.LorbeRel.Vpn.Contracts.Interfaces.IStayConnectedToVpnManager>()
             .Add<global::LorbeRel.Application.UIServices.MessageBoxes.StayConnectedToVpnPromptService, global::BrareVan.LorbeRel.Infrastructure.UI.Abstractions.Interfaces.IStayConnectedToVpnPromptService>()
+            // r3: the VPN pause over the UI connection, and the transport of the UDP flavour of the WireGuard-based protocol
+            .Add<global::BrareVan.LorbeRel.Vpn.Contracts.Interfaces.VpnConnectionPauseService, global::BrareVan.LorbeRel.Vpn.Contracts.Interfaces.IVpnConnectionPauseService>()
+            .Add<global::BrareVan.LorbeRel.Vpn.Services.CalroRio.CalroRioTransportRotator, global::BrareVan.LorbeRel.Vpn.Services.CalroRio.ICalroRioTransportRotator>()
             .Add<global::BrareVan.LorbeRel.Security.Contracts.Authentication.LorbeRelAuthorizer, global::BrareVan.LorbeRel.Security.Contracts.Authentication.ILorbeRelAuthorizer>()
             .Add<global::BrareVan.LorbeRel.Security.Contracts.Authentication.IdentityResolver, global::BrareVan.LorbeRel.Security.Contracts.Authentication.IIdentityResolver>()
             .Add<global::LorbeRel.Application.Core.Services.Connection.ConnectionCompatibilityService, global::LorbeRel.Core.Interfaces.Connection.IConnectionCompatibilityService>()

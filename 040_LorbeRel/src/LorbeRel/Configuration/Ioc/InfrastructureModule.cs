@@ -187,6 +187,10 @@ public class InfrastructureModule : Module
             .Add<InProcessPipeHub>(asImplementedInterfaces: true)
             .Add<PidStateMonitoring, IPidStateMonitoring>()
             .Add<MeshnetServiceClient, IMeshnetServiceClient>()
+            // r3: the Meshnet devices and manager over the API and the service client, and the tunnel adapter state
+            .Add<LorbeRel.Infrastructure.Meshnet.MeshnetDeviceRepository, IMeshnetDeviceRepository>()
+            .Add<LorbeRel.Infrastructure.Meshnet.MeshnetManager, LorbeRel.Core.Interfaces.Meshnet.IMeshnetManager>()
+            .Add<LorbeRel.Infrastructure.NetworkAdapter.NetworkAdaptersClient, LorbeRel.Core.Interfaces.Network.INetworkAdaptersClient>()
             .Add<GrpcCaller, IGrpcCaller>()
             .Add<VpnServiceRemote, IVpnServiceRemote>()
             .Add<VpnConnectionStateService, IVpnConnectionStateService>()

@@ -165,6 +165,7 @@ namespace LorbeRel.Configuration.Ioc
                 .Add<SidePanelViewModel>()
                 .Add<ServersViewModel>()
                 .Add<MapContainerViewModel, IMainScreenTab>(null, false, true, false)
+                .Add<LorbeRel.Application.ViewModels.Upsell.SailyBannerViewModel>(null, false, true, false)
                 .Add<MainScreenNavigationViewModel>(null, false, true, false)
                 .Add<MainScreenTabViewModel, IMainScreen<Screen>>(null, false, true, false);
 
@@ -397,6 +398,9 @@ namespace LorbeRel.Configuration.Ioc
                 .Add<LorbeRel.Application.UIServices.ThreatProtection.ThreatProtectionWarmUpController, IThreatProtectionWarmUpController>(null, false, true, false)
                 .Add<LorbeRel.Infrastructure.ThreatProtection.Clients.FileActivityStreamExceptionHandler, LorbeRel.Infrastructure.ThreatProtection.Interfaces.IFileActivityStreamExceptionHandler>()
                 .Add<LorbeRel.Infrastructure.ThreatProtection.Clients.Tcp.ThreatProtectionSettingsTcpClient, LorbeRel.Infrastructure.ThreatProtection.Interfaces.IThreatProtectionSettingsTcpClient>()
+                .Add<LorbeRel.Infrastructure.ThreatProtection.Clients.Tcp.WinServiceManagerTcpClient, LorbeRel.Infrastructure.ThreatProtection.Interfaces.IWinServiceManagerTcpClient>()
+                .Add<LorbeRel.Infrastructure.ThreatProtection.ThreatProtectionWFPProxyClient, LorbeRel.Infrastructure.ThreatProtection.Interfaces.IThreatProtectionWFPProxyClient>()
+                .Add<LorbeRel.Application.UIServices.MessageBoxes.LiteReconnectPromptService, BrareVan.LorbeRel.ThreatProtection.Abstractions.TPLite.ILiteReconnectPromptService>()
                 .Add<LorbeRel.Infrastructure.ThreatProtection.ThreatProtectionUrlProvider, LorbeRel.Core.Interfaces.ThreatProtection.IThreatProtectionUrlProvider>();
             // One channel to the protection service behind all of its client factories, at the
             // address its gRPC server listens on (037 GrpcServer: localhost, port 16421).
