@@ -107,6 +107,7 @@ public class InfrastructureModule : Module
             .Add<ServersInfrastructureModule>()
             .Add<SecurityModule>()
             .Add<IpcDiscoveryModule>()
+            .Add<LorbeRel.Configuration.Ioc.Infrastructure.ResiliencyModule>() // r3: the URL rotator the Threat Protection URL provider takes
             .Add<NotificationsInfrastructureModule>()
             .Add<VpnConnectionInfrastructureModule>()
             .Add<Core.VpnConnectionModule>()
@@ -188,6 +189,8 @@ public class InfrastructureModule : Module
             .Add<PidStateMonitoring, IPidStateMonitoring>()
             .Add<MeshnetServiceClient, IMeshnetServiceClient>()
             // r3: the Meshnet devices and manager over the API and the service client, and the tunnel adapter state
+            .Add<LorbeRel.Infrastructure.Meshnet.MeshnetApiClient, IMeshnetApiClient>()
+            .Add<LorbeRel.Infrastructure.Meshnet.PersistentMeshnetKeysProvider, IPersistentMeshnetKeysProvider>()
             .Add<LorbeRel.Infrastructure.Meshnet.MeshnetDeviceRepository, IMeshnetDeviceRepository>()
             .Add<LorbeRel.Infrastructure.Meshnet.MeshnetManager, LorbeRel.Core.Interfaces.Meshnet.IMeshnetManager>()
             .Add<LorbeRel.Infrastructure.NetworkAdapter.NetworkAdaptersClient, LorbeRel.Core.Interfaces.Network.INetworkAdaptersClient>()
