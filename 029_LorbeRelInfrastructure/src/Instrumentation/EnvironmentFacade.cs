@@ -11,7 +11,7 @@ public class EnvironmentFacade : IEnvironmentFacade
 {
     private readonly ILogger _logger;
 
-    public EnvironmentFacade(ILogger logger)
+    public EnvironmentFacade(ILogger<EnvironmentFacade> logger)
     {
         _logger = logger;
     }

@@ -14,6 +14,11 @@ namespace LorbeRel.Configuration.Ioc.Core
                 .Add<ThemeControllerWrapper, IThemeControllerAdapter>()
                 .Add<ThemePreferenceProvider, IThemePreferenceProvider>()
                 .Add<ThemeManager>();
+            // The subscription dialogs of the connection compatibility check take 067's theme
+            // interface, which only 067's manager implements; it is not run as a startup step.
+            builder.Singletons()
+                .Add<LorbeRel.Application.Core.Services.Theming.ThemeControllerWrapper, LorbeRel.Application.Core.Services.Theming.IThemeControllerAdapter>()
+                .Add<LorbeRel.Application.Core.Services.Theming.ThemeManager, LorbeRel.Application.Core.Services.Theming.IThemeManager>();
         }
     }
 }
