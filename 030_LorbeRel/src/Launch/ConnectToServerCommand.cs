@@ -22,10 +22,10 @@ namespace LorbeRel.Launch
 
         private readonly IServers _servers;
         private readonly IServerGroups _groups;
-        private readonly IRecents _recents;
+        private readonly IRecentsManager _recents;
         private readonly IUiVpnConnection _uiVpnConnection;
 
-        public ConnectToServerCommand(IServers servers, IServerGroups groups, IRecents recents, IUiVpnConnection uiVpnConnection)
+        public ConnectToServerCommand(IServers servers, IServerGroups groups, IRecentsManager recents, IUiVpnConnection uiVpnConnection)
         {
             _servers = servers;
             _groups = groups;
@@ -63,14 +63,15 @@ namespace LorbeRel.Launch
 
         /// <summary>
         /// Quick connect, or the latest recent connection for the jump list's recent entry (quick
-        /// connect when there is none).
+        /// connect when there is none). The recents are the current manager's (011 RecentsManager,
+        /// latest first); 067's older Recents, which built IRecent entries, is kept out.
         /// </summary>
         public async Task Connect(bool isJumplistAttempt, bool isAutoConnectAttempt = false, bool isJumpListRecent = false)
         {
-            var recent = isJumpListRecent ? (await _recents.Get()).FirstOrDefault() : null;
-            if (recent != null)
+            var recent = isJumpListRecent ? (await _recents.GetRecents()).FirstOrDefault() : null;
+            if (recent?.UiConnectParameters != null)
             {
-                await recent.Connect();
+                await _uiVpnConnection.Connect(recent.UiConnectParameters);
                 return;
             }
 
