@@ -76,6 +76,8 @@ public class ConfigurableServicesModule : Autofac.Module
         builder.RegisterType<FeedbackFormFlow>().AsImplementedInterfaces().SingleInstance();
         builder.RegisterType<SurveyPresenter>().AsImplementedInterfaces().SingleInstance();
         builder.RegisterType<SurveyToastPresenter>().AsImplementedInterfaces().SingleInstance();
+        // One queue for the notification areas (login errors, connection rating, surveys).
+        builder.RegisterType<BrareVan.UI.Aurora.Controls.Notifications.NotificationManager>().As<BrareVan.UI.Aurora.Controls.Notifications.INotificationManager>().SingleInstance();
         builder.RegisterType<SurveyFlow>().AsImplementedInterfaces().SingleInstance();
         // Fully qualified because the class name matches its namespace's last segment, which would
         // make a bare SurveyEngine ambiguous.

@@ -113,6 +113,7 @@ public class CoreModule : Autofac.Module
             .Add<global::BrareVan.LorbeRel.Vpn.Services.CalroRio.CalroRioTransportRotator, global::BrareVan.LorbeRel.Vpn.Services.CalroRio.ICalroRioTransportRotator>()
             .Add<global::BrareVan.LorbeRel.Security.Contracts.Authentication.LorbeRelAuthorizer, global::BrareVan.LorbeRel.Security.Contracts.Authentication.ILorbeRelAuthorizer>()
             .Add<global::BrareVan.LorbeRel.Security.Contracts.Authentication.IdentityResolver, global::BrareVan.LorbeRel.Security.Contracts.Authentication.IIdentityResolver>()
+            .Add<global::BrareVan.LorbeRel.Security.Contracts.Authentication.UserDataRetriever, global::BrareVan.LorbeRel.Security.Contracts.Authentication.IUserDataRetriever>()
             .Add<global::LorbeRel.Application.Core.Services.Connection.ConnectionCompatibilityService, global::LorbeRel.Core.Interfaces.Connection.IConnectionCompatibilityService>()
             // Also the handler of the Legacy{Connection,Disconnect,Reconnect}Requested requests.
             .Add<global::BrareVan.LorbeRel.Vpn.Contracts.Interfaces.VpnConnectionController, global::BrareVan.LorbeRel.Vpn.Contracts.Interfaces.IVpnConnectionController>(asImplementedInterfaces: true)
