@@ -184,6 +184,34 @@ public class LoginLogoutTests
     }
 
     /// <summary>
+    /// The login screen's sign-in (UserLoginService as 040 registers it): the stored session is
+    /// authorized (its run-out access token renewed), the account's user is read and announced.
+    /// </summary>
+    [Fact]
+    public async Task LoginScreenSignInReadsAndAnnouncesTheAccountsUser()
+    {
+        var root = Directory.CreateTempSubdirectory("lorberel-signin-").FullName;
+        using var app = StartApp(AccountServer.Create(), root);
+        var tokens = app.Resolve<IUserTokenProvider>();
+        await tokens.OverrideTokenAsync(new AccessToken { Token = "access-1", RenewToken = "renew-1", ExpiresAt = DateTime.UtcNow.AddHours(-1) });
+        var events = new InProcessEventFacade();
+        var announced = new List<int>();
+        events.Subscribe<BrareVan.LorbeRel.Security.Messages.Login.UserLoggedIn>((e, _) => { announced.Add(e.User.Id); return Task.CompletedTask; });
+        var authorizer = new LorbeRelAuthorizer(tokens, app.Resolve<BrareVan.LorbeRel.Security.Contracts.Tokens.ITokenService>());
+        var signedIn = new SignedInUser();
+        var userManager = new LorbeRel.Application.Services.UserSession.CurrentUserManager(app.Resolve<ILifetimeScope>(), signedIn,
+            new BrareVan.LorbeRel.Infrastructure.States.StateRegistry(NullLogger<BrareVan.LorbeRel.Infrastructure.States.StateRegistry>.Instance),
+            NullLogger<LorbeRel.Application.Services.UserSession.CurrentUserManager>.Instance);
+        var logout = new LogoutHandler(userManager, tokens, new BrareVan.LorbeRel.Vpn.Services.VpnConnectionStateService(events), events,
+            signedIn, authorizer, new InProcessPipeHub(), NullLogger<LogoutHandler>.Instance);
+        var login = new LorbeRel.Application.UIServices.Login.UserLoginService(events, authorizer,
+            new UserDataRetriever(app.Resolve<IAuthenticator>()), NullLogger<LorbeRel.Application.UIServices.Login.UserLoginService>.Instance, logout);
+
+        Assert.Equal(LorbeRel.Application.UIServices.Login.LoginAttemptResult.Success, await login.AttemptUserLogin());
+        Assert.Equal(new[] { 7 }, announced);
+    }
+
+    /// <summary>
     /// Logging out from the settings screen is the user's own logout: the session and its stored
     /// renew token are gone, and no login error screen follows.
     /// </summary>

@@ -1,8 +1,9 @@
 // Stand-in for the Aurora UI library's notification manager (BrareVan.UI.Aurora.Controls), which
 // is not available here, nor are its notification area controls that draw the notices. It keeps
 // the contract's queue and timing for real: one notice shown per area at a time, ExpirationTime
-// counted while a notice waits in the queue, GracePeriod once it is shown, and the life callbacks
-// (OnShown, OnClose). OnClick and OnCloseClick come from the area's controls, so nothing calls
+// counted from Show (a notice still queued then is dropped, one shown then closes: the login
+// errors go after 8 seconds), GracePeriod once it is shown, and the life callbacks (OnShown,
+// OnClose). OnClick and OnCloseClick come from the area's controls, so nothing calls
 // them here; no view draws the shown notice.
 using System;
 using System.Collections.Generic;
@@ -36,7 +37,7 @@ public sealed class NotificationManager : INotificationManager
         lock (_gate)
         {
             _queue.Add(entry);
-            entry.Timer = StartTimer(message.ExpirationTime, () => Expire(entry));
+            entry.Expiry = StartTimer(message.ExpirationTime, () => Expire(entry));
         }
 
         return ShowNext();
@@ -58,9 +59,8 @@ public sealed class NotificationManager : INotificationManager
                 }
 
                 _queue.Remove(entry);
-                entry.Timer?.Dispose();
                 _shown[entry.Message.AreaName] = entry;
-                entry.Timer = StartTimer(entry.Message.GracePeriod, () => Close(entry));
+                entry.Grace = StartTimer(entry.Message.GracePeriod, () => Close(entry));
                 shown.Add(entry);
             }
         }
@@ -83,7 +83,7 @@ public sealed class NotificationManager : INotificationManager
         {
             foreach (var queued in _queue.Where(e => e.Message.Id == id).ToList())
             {
-                queued.Timer?.Dispose();
+                queued.Expiry?.Dispose();
                 _queue.Remove(queued);
             }
 
@@ -98,12 +98,14 @@ public sealed class NotificationManager : INotificationManager
     {
         lock (_gate)
         {
-            // A notice shown before its expiration is past this point: its grace period rules.
             if (_queue.Remove(entry))
             {
-                entry.Timer?.Dispose();
+                entry.Expiry?.Dispose();
+                return;
             }
         }
+
+        Close(entry);
     }
 
     private void Close(Entry entry)
@@ -116,7 +118,8 @@ public sealed class NotificationManager : INotificationManager
             }
 
             _shown.Remove(entry.Message.AreaName);
-            entry.Timer?.Dispose();
+            entry.Expiry?.Dispose();
+            entry.Grace?.Dispose();
         }
 
         entry.Message.OnClose?.Invoke();
@@ -133,6 +136,8 @@ public sealed class NotificationManager : INotificationManager
 
         public INotificationMessage Message { get; }
 
-        public ITimer? Timer { get; set; }
+        public ITimer? Expiry { get; set; }
+
+        public ITimer? Grace { get; set; }
     }
 }
