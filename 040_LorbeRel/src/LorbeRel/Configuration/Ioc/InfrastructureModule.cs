@@ -191,6 +191,8 @@ public class InfrastructureModule : Module
             // ipc: the pipe commands/events/queries hub, process states, the service clients
             .Add<InProcessPipeHub>(asImplementedInterfaces: true)
             .Add<PidStateMonitoring, IPidStateMonitoring>()
+            // ipc: the before-init step that starts pipe discovery (the service's pipe, found by it)
+            .Add<LorbeRel.Infrastructure.gRPC.PipeDiscoveryInitializer, LorbeRel.Core.Interfaces.Startup.IBeforeInit>()
             .Add<MeshnetServiceClient, IMeshnetServiceClient>()
             // r3: the Meshnet devices and manager over the API and the service client, and the tunnel adapter state
             .Add<LorbeRel.Infrastructure.Meshnet.MeshnetApiClient, IMeshnetApiClient>()

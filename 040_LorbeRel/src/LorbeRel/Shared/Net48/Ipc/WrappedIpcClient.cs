@@ -16,12 +16,20 @@ namespace LorbeRel.Shared.Net48.Ipc
         private static readonly MethodInfo SwallowTaskOfTMethod =
             typeof(WrappedIpcClient<T>).GetMethod(nameof(SwallowTaskOfT), BindingFlags.NonPublic | BindingFlags.Static)!;
 
-        private readonly T _client;
+        private readonly Func<T> _client;
         private readonly bool _bubbleServerException;
 
         public WrappedIpcClient(T client, bool bubbleServerException)
+            : this(() => client, bubbleServerException)
         {
-            _client = client;
+        }
+
+        /// <summary>
+        /// ipc: the client of each call is asked for at the call (a named client's pipe can change).
+        /// </summary>
+        public WrappedIpcClient(Func<T> clientOfCall, bool bubbleServerException)
+        {
+            _client = clientOfCall;
             _bubbleServerException = bubbleServerException;
         }
 
@@ -33,7 +41,7 @@ namespace LorbeRel.Shared.Net48.Ipc
                 .First(m => m.Name == binder.Name && m.GetParameters().Length == args.Length);
             try
             {
-                result = method.Invoke(_client, args);
+                result = method.Invoke(_client(), args);
             }
             catch (TargetInvocationException e) when (e.InnerException is MelranexClientGrpcException && !_bubbleServerException)
             {
