@@ -1,20 +1,26 @@
+using LorbeRel.Core.Attributes;
+
 namespace LorbeRel.Core.Models.ThreatProtection
 {
+    /// <summary>
+    /// ThreatProtectionCategory names the service's web filter category a member stands for (the
+    /// names the service's ReferrerDetectedTrackers maps); a name no member carries reads as None.
+    /// </summary>
     public enum BlockableCategory
     {
         None,
         Invalid,
         Malware,
-        WebMalware,
-        Trackers,
-        TrackingUrls,
-        Ads,
+        [ThreatProtectionCategory("malware")] WebMalware,
+        [ThreatProtectionCategory("tracking")] Trackers,
+        [ThreatProtectionCategory("urlstripping")] TrackingUrls,
+        [ThreatProtectionCategory("adblock")] Ads,
         CookieConsentHider,
-        CookiesConsentHider,
+        [ThreatProtectionCategory("cookies")] CookiesConsentHider,
         UrlTrimmer,
-        TlsWarning,
-        PreemptiveScan,
-        ScamDetection,
+        [ThreatProtectionCategory("tlsnotifications")] TlsWarning,
+        [ThreatProtectionCategory("preemptivescan")] PreemptiveScan,
+        [ThreatProtectionCategory("scamdetection")] ScamDetection,
         FilesProtection,
         FilesDeepScan,
 

@@ -378,6 +378,8 @@ namespace LorbeRel.Configuration.Ioc
                 .Add<LorbeRel.Application.UIServices.ThreatProtection.FileProtection.FileProtectionManager, IFileProtectionManager>(null, false, true, false)
                 .Add<LorbeRel.Application.UIServices.ThreatProtection.Web.WebProtectionManager, IWebProtectionManager>(null, false, true, false)
                 .Add<LorbeRel.Application.UIServices.ThreatProtection.FileProtection.FileProtectionService, LorbeRel.Core.Interfaces.ThreatProtection.MalwareDetection.IFileProtectionService>()
+                .Add<LorbeRel.Application.Core.Services.ThreatProtection.UrlProtection.UrlProtectionService, IWebProtectionService>()
+                .Add<LorbeRel.Application.UIServices.ThreatProtection.VulnerabilityDetection.VulnerabilityDetectionManager, IVulnerabilityDetectionManager>()
                 .Add<LorbeRel.Infrastructure.ThreatProtection.ThreatProtectionAssemblyVersionGetter, IThreatProtectionAssemblyVersionGetter>()
                 .Add<LorbeRel.Infrastructure.ThreatProtection.ThreatProtectionServiceRunner, IThreatProtectionServiceRunner>(null, false, true, false)
                 .Add<LorbeRel.Infrastructure.ThreatProtection.ThreatProtectionProxyClient, LorbeRel.Infrastructure.ThreatProtection.Interfaces.IThreatProtectionProxyClient>()

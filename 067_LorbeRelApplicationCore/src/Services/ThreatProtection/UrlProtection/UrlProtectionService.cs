@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
@@ -12,11 +13,13 @@ namespace LorbeRel.Application.Core.Services.ThreatProtection.UrlProtection
     // Found before 067's same-named TranslationKeysExtensions, so GetValue and GetTranslation bind to 036's.
     using LorbeRel.Core.Extensions;
 
-    public class UrlProtectionService : IUrlProtectionService
+    // tp: the current IWebProtectionService is served by this class (the registrations' web
+    // protection client is the IUrlProtectionClient it calls).
+    public class UrlProtectionService : IUrlProtectionService, IWebProtectionService
     {
         private readonly IUrlProtectionClient _urlProtectionClient;
 
-        public UrlProtectionService(IUrlProtectionClient urlProtectionClient)
+        public UrlProtectionService(IWebProtectionClient urlProtectionClient)
         {
             _urlProtectionClient = urlProtectionClient;
         }
@@ -46,9 +49,9 @@ namespace LorbeRel.Application.Core.Services.ThreatProtection.UrlProtection
             {
                 Id = l.Id,
                 Title = l.Category.GetEnumValueByDescription<BlockableCategory, ThreatProtectionCategory>()
-                    .GetTranslation(TranslationType.Title),
+                    .GetTranslation(BlockableProtectionCategoryTextType.Title),
                 TitleSettings = l.Category.GetEnumValueByDescription<BlockableCategory, ThreatProtectionCategory>()
-                    .GetTranslation(TranslationType.TitleSettings),
+                    .GetTranslation(BlockableProtectionCategoryTextType.TitleSettings),
                 Description = l.Category.GetEnumValueByDescription<BlockableCategory, ThreatProtectionCategory>().GetTranslation(),
                 Enabled = l.Enabled,
                 CanBeEnabled = true,
@@ -68,13 +71,13 @@ namespace LorbeRel.Application.Core.Services.ThreatProtection.UrlProtection
         {
             var referrers = await _urlProtectionClient.GetReferrers();
 
-            // Any filter state other than Allowlist counts as blocked. The result is lazy, so the
+            // Any filter state other than Allowed (the pipe's) or Allowlist counts as blocked. The result is lazy, so the
             // mapping runs again on every enumeration.
             return referrers.Select(item => new Referrer
             {
                 Id = item.ReferrerId,
                 Name = item.ReferrerName,
-                IsBlocked = item.FilterState != FilterState.Allowlist,
+                IsBlocked = item.FilterState is not (FilterState.Allowed or FilterState.Allowlist),
                 BlockedCount = item.BlockedCount,
                 AllowedItemsCount = item.AllowedCount
             });
@@ -126,6 +129,43 @@ namespace LorbeRel.Application.Core.Services.ThreatProtection.UrlProtection
             await _urlProtectionClient.RemoveFromHistory(referrer.Id);
         }
 
+        // tp: the members of the current IWebProtectionService this older service lacked.
+        private (int Id, FilterState State, int Blocked, int Allowed, int StatsBlocked, DateTimeOffset Time)[]? _lastReferrersState;
+
+        public Task SetCategoryEnabled(int categoryId, bool enabled) => SetUrlCategoryEnabled(categoryId, enabled);
+
+        public Task AllowReferrer(int referrerId) => _urlProtectionClient.SetReferrerAllowedState(referrerId, true);
+
+        public Task BlockReferrer(int referrerId) => _urlProtectionClient.SetReferrerAllowedState(referrerId, false);
+
+        public Task RemoveReferrerFromHistory(int referrerId) => _urlProtectionClient.RemoveFromHistory(referrerId);
+
+        /// <summary>
+        /// The service's pipe has no "changed" query, so the referrers it reports (ids, filters,
+        /// counts, last seen) are compared with those of the previous call; the first call counts
+        /// as updated.
+        /// </summary>
+        public async Task<bool> WasReferrersListUpdated()
+        {
+            var state = (await _urlProtectionClient.GetReferrers())
+                .Select(r => (r.ReferrerId, r.FilterState, r.BlockedCount, r.AllowedCount, r.StatsBlockCount, r.Timestamp))
+                .ToArray();
+            var updated = _lastReferrersState is null || !state.SequenceEqual(_lastReferrersState);
+            _lastReferrersState = state;
+            return updated;
+        }
+
+        /// <summary>
+        /// The service's URL protection pipe (IUrlProtectionIpc) reports no library version: an
+        /// empty one, which the service's database compatibility check leaves alone.
+        /// </summary>
+        public Task<string> GetLibmanglerVersion() => Task.FromResult(string.Empty);
+
+        /// <summary>
+        /// The service's URL protection pipe takes no language, so nothing is sent.
+        /// </summary>
+        public Task SetLanguage(string culture) => Task.CompletedTask;
+
         /// <summary>
         /// Existing trackers are cleared before the fresh details are added, so calling this again
         /// replaces the list instead of appending to it.
@@ -144,7 +184,7 @@ namespace LorbeRel.Application.Core.Services.ThreatProtection.UrlProtection
                     {
                         Id = url.UrlId,
                         Url = url.Url,
-                        IsAllowlisted = url.FilterState == FilterState.Allowlist,
+                        IsAllowlisted = url.FilterState is FilterState.Allowed or FilterState.Allowlist,
                         ThreatCategory = groupedUrlsByCategory.Category.GetEnumValueByDescription<BlockableCategory, ThreatProtectionCategory>(),
                         ReferrerId = referrer.Id,
                         TimeStamp = url.Timestamp
