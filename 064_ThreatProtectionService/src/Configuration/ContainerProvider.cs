@@ -53,6 +53,7 @@ public static class ContainerProvider
         // IPC: discovery, the services this process serves, and the router that serves them on Channel.
         builder.RegisterModule<IpcDiscoveryModule>();
         builder.RegisterGrpcServiceType<SettingsIpc>();
+        builder.RegisterGrpcServiceType<UrlProtectionIpc>();
         builder.Register(c => new MelranexGrpcServerRouter(Channel, Capability, c.Resolve<IEnumerable<IGrpcServiceBuilder>>()))
             .SingleInstance();
         builder.RegisterType<IpcRouteLogger>().As<IIpcRouteLogger>().SingleInstance();

@@ -34,6 +34,27 @@ public class ThreatProtectionTests
         var applied = service.Resolve<IThreatProtectionSettings>().Get();
         Assert.Equal(("/tmp/tp-app", "http://127.0.0.1:2/", true), (applied.ThreatProtectionFolderPath, applied.UrlMonitoringEndpoint, applied.IsProd));
     }
+
+    [Fact]
+    public async Task WebProtectionScreensReadTheServicesUrlProtectionOverItsPipe()
+    {
+        using var service = ContainerProvider.BuildContainer();
+        service.Resolve<ThreatProtectionService.Service>();
+        await IpcTestWait.For(() => ChannelUtilities.Exists($"V2\\{ContainerProvider.Channel}"));
+
+        var builder = new ContainerBuilder();
+        builder.RegisterModule<AutoMapperModule>();
+        builder.RegisterModule<GrpcClientModule>();
+        builder.RegisterInstance(InterfaceFake.Of<IQuery>());
+        builder.RegisterType<LorbeRel.Application.Core.Services.ThreatProtection.UrlProtection.UrlProtectionService>()
+            .As<LorbeRel.Core.Interfaces.ThreatProtection.IWebProtectionService>(); // as 040 UIModule registers it
+        using var app = builder.Build();
+        var web = app.Resolve<LorbeRel.Core.Interfaces.ThreatProtection.IWebProtectionService>();
+
+        // The service's web filter library is a stand-in that can't start: protection is off, with no sites yet.
+        Assert.Equal((false, 0, 0, true, false), (await web.IsStarted(), (await web.GetReferrers()).Count(),
+            (await web.GetThreatCategories()).Length, await web.WasReferrersListUpdated(), await web.WasReferrersListUpdated()));
+    }
 }
 
 /// <summary>An interface whose members answer their return type's default, or what <c>answer</c> gives by member name.</summary>
