@@ -71,8 +71,8 @@ namespace LorbeRel.Application.Core.Services.ThreatProtection.UrlProtection
         {
             var referrers = await _urlProtectionClient.GetReferrers();
 
-            // Any filter state other than Allowed (the pipe's) or Allowlist counts as blocked. The result is lazy, so the
-            // mapping runs again on every enumeration.
+            // Any filter state other than Allowed (the pipe's) or Allowlist counts as blocked. The
+            // result is lazy, so the mapping runs again on every enumeration.
             return referrers.Select(item => new Referrer
             {
                 Id = item.ReferrerId,
