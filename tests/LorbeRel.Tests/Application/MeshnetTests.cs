@@ -16,6 +16,15 @@ using LorbeRel.Application.ViewModels.Meshnet.InviteModals.AcceptInviteModal;
 using LorbeRel.Core.Interfaces.FeatureConfig;
 using LorbeRel.Core.Interfaces.InAppNotifications;
 using Microsoft.Extensions.Logging.Abstractions;
+using Autofac;
+using BrareVan.Communication.InProcess.Autofac;
+using LorbeRel.Application.Localization.Interfaces;
+using LorbeRel.Application.UIServices.Meshnet.LinkedDevices;
+using LorbeRel.Application.ViewModels.Meshnet.Lists.LinkDevices;
+using LorbeRel.Application.ViewModels.Meshnet.Utilities;
+using LorbeRel.Configuration.Ioc.Services;
+using LorbeRel.Core.Models.Meshnet;
+using Microsoft.Extensions.Logging;
 
 namespace LorbeRel.Tests.Application;
 
@@ -93,5 +102,29 @@ public class MeshnetTests
         Assert.IsType<MeshnetExpiredInviteModalViewModel>(Assert.Single(shown));
         Assert.False(dialog.IsLoading);
         Assert.Single(_published.OfType<RefreshMeshnetInvitationList>());
+    }
+
+    [Fact]
+    public async Task ViewingAReceivedInviteOpensItsAcceptDialog()
+    {
+        // The bus and the Meshnet module's handlers as the app registers them; the accept dialog as UIModule
+        // gives it (built per invite from the named email and inviteToken), over faked services.
+        var shown = new List<object?>();
+        var builder = new ContainerBuilder();
+        builder.RegisterModule(new InProcessMessagingModule(new InProcessMessagingConfiguration()));
+        builder.RegisterModule(new MeshnetModule());
+        builder.RegisterType<MeshnetAcceptInviteModalViewModel>();
+        builder.RegisterInstance(InterfaceFake.Of<IDialogService>((name, args) => { if (name == "ShowModal") shown.Add(args[0]); return null; }));
+        builder.RegisterInstance(InterfaceFake.Of<IMeshnetServiceInvites>());
+        builder.RegisterInstance(InterfaceFake.Of<ISharedFeatureConfig>());
+        builder.RegisterInstance(InterfaceFake.Of<ICommandFactory>());
+        builder.RegisterGeneric(typeof(NullLogger<>)).As(typeof(ILogger<>));
+        await using var container = builder.Build();
+        var received = new MeshnetReceivedInvitationsListViewModel(InterfaceFake.Of<ITranslationProvider>(), container.Resolve<IEventFacade>(),
+            InterfaceFake.Of<ILinkedDevicesService>(), InterfaceFake.Of<IMeshnetDocumentationUrlsHandler>(), NullLogger<MeshnetReceivedInvitationsListViewModel>.Instance);
+
+        await received.ViewInvite(new MeshnetInvitation("friend@example.com", "token-1", "2030-01-01"));
+
+        Assert.Equal("friend@example.com", Assert.IsType<MeshnetAcceptInviteModalViewModel>(Assert.Single(shown)).Email);
     }
 }

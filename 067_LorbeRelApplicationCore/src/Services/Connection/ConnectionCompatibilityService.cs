@@ -49,6 +49,7 @@ public class ConnectionCompatibilityService : IConnectionCompatibilityService
     private readonly IMediator _mediator;
     private readonly IThemeManager _themeManager;
     private readonly IAppDeprecationService _appDeprecationService;
+    private readonly global::LorbeRel.Application.UIServices.Navigation.Dialog.IDialogService _dialogService;
 
     public ConnectionCompatibilityService(IEventFacade eventFacade,
         IAppSettingsManager settingsManager,
@@ -56,7 +57,8 @@ public class ConnectionCompatibilityService : IConnectionCompatibilityService
         IConnectionPermissionChecker connectionPermissionChecker,
         IMediator mediator,
         IThemeManager themeManager,
-        IAppDeprecationService appDeprecationService)
+        IAppDeprecationService appDeprecationService,
+        global::LorbeRel.Application.UIServices.Navigation.Dialog.IDialogService dialogService)
     {
         _eventFacade = eventFacade;
         _settingsManager = settingsManager;
@@ -65,6 +67,7 @@ public class ConnectionCompatibilityService : IConnectionCompatibilityService
         _mediator = mediator;
         _themeManager = themeManager;
         _appDeprecationService = appDeprecationService;
+        _dialogService = dialogService;
     }
 
     /// <summary>
@@ -258,7 +261,7 @@ public class ConnectionCompatibilityService : IConnectionCompatibilityService
             await ShowShellView();
             await _eventFacade.PublishOnUIThreadAsync(new MapRequestMessage());
 
-            _eventFacade.PublishOnUIThreadAsync(new ShowPopupWindowMessage(new NeverSubscribedUserViewModel(_eventFacade, _themeManager), true)).SafeIgnore();
+            _dialogService.ShowModal(new NeverSubscribedUserViewModel(_eventFacade, _themeManager)).SafeIgnore();
             return false;
         }
 
@@ -267,7 +270,7 @@ public class ConnectionCompatibilityService : IConnectionCompatibilityService
             await ShowShellView();
             await _eventFacade.PublishOnUIThreadAsync(new MapRequestMessage());
 
-            _eventFacade.PublishOnUIThreadAsync(new ShowPopupWindowMessage(new NotSubscribedUserViewModel(_eventFacade, _themeManager, _connectionPermissionChecker.GetUsersEmail()), true)).SafeIgnore();
+            _dialogService.ShowModal(new NotSubscribedUserViewModel(_eventFacade, _themeManager, _connectionPermissionChecker.GetUsersEmail())).SafeIgnore();
             return false;
         }
 

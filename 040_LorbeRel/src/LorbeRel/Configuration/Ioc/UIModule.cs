@@ -627,6 +627,10 @@ namespace LorbeRel.Configuration.Ioc
                     c.Resolve<Microsoft.Extensions.Logging.ILogger<MeshnetAcceptInviteModalContainerViewModel>>(),
                     c.Resolve<LorbeRel.Application.Commands.ICommandFactory>()))
                 .AsSelf();
+
+            // One invite-a-device dialog per ShowMeshnetInviteModal (the Meshnet popup handler resolves it).
+            builder.RegisterType<LorbeRel.Application.ViewModels.Meshnet.InviteModals.InviteDeviceModal.MeshnetInviteDeviceModalViewModel>()
+                .AsSelf();
         }
     }
 }

@@ -39,6 +39,7 @@ namespace LorbeRel.Application.Core.ViewModels.Settings.AppSelect
         private CancellationTokenSource _processDrawCancellationTokenSource = new CancellationTokenSource();
         private Task _processDrawTask;
         private readonly IEventFacade _eventFacade;
+        private readonly global::LorbeRel.Application.UIServices.Navigation.Dialog.IDialogService _dialogService;
         private bool _showAllProcesses;
         private bool _showLoader = true;
 
@@ -49,16 +50,19 @@ namespace LorbeRel.Application.Core.ViewModels.Settings.AppSelect
         /// <param name="fileDialogService">Service used to display file dialog.</param>
         /// <param name="fileIO">Service used to check if file exists.</param>
         /// <param name="eventFacade">Service used to invoke events.</param>
+        /// <param name="dialogService">Shows this picker as a modal dialog.</param>
         public AppSelectViewModel(
             IProcessInformationService processInformationService,
             IFileDialogService fileDialogService,
             IFileIO fileIO,
-            IEventFacade eventFacade)
+            IEventFacade eventFacade,
+            global::LorbeRel.Application.UIServices.Navigation.Dialog.IDialogService dialogService)
         {
             _processInformationService = processInformationService;
             _fileDialogService = fileDialogService;
             _fileIO = fileIO;
             _eventFacade = eventFacade;
+            _dialogService = dialogService;
         }
 
         /// <summary>
@@ -96,7 +100,8 @@ namespace LorbeRel.Application.Core.ViewModels.Settings.AppSelect
         /// <returns>A <see cref="Task"/> which represents the asynchronous operation.</returns>
         public virtual async Task<IList<ProcessItemViewModel>> GetDialogResult(IEnumerable<ProcessItemViewModel> alreadySelectedApps)
         {
-            await _eventFacade.PublishOnUIThreadAsync(new ShowPopupWindowMessage(this, true));
+            // The modal returns once the picker has closed, so the result below is the user's.
+            await _dialogService.ShowModal(this);
             // Null means the user cancelled. Otherwise the result is the selected rows whose files
             // still exist, plus earlier picks the user did not untick, merged with path-based
             // equality.

@@ -44,6 +44,7 @@ internal class MeshnetModule : Module
             .Add<MeshnetPeersHandler>(null, true, true, false)
             .Add<MeshnetNavigationHandler>(null, true, false, false)
             .Add<FileSharingNavigationHandler>(null, true, false, false)
+            .Add<MeshnetPopupHandler>(null, true, false, false)
             .Add<MeshnetTrafficRoutingConnector>(null, true, true, false)
             .Add<DeepLinkOriginValidator, IDeepLinkOriginValidator>(null, false, false, false);
     }

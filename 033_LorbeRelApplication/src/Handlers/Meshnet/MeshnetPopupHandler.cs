@@ -1,0 +1,62 @@
+using Autofac;
+using Microsoft.Extensions.Logging;
+using BrareVan.Communication.InProcess;
+using BrareVan.LorbeRel.Common.Extensions;
+using LorbeRel.Application.UIServices.Navigation.Dialog;
+using LorbeRel.Application.ViewModels.Meshnet.InviteModals.AcceptInviteModal;
+using LorbeRel.Application.ViewModels.Meshnet.InviteModals.InviteDeviceModal;
+using LorbeRel.Core.Messages.Meshnet;
+
+namespace LorbeRel.Application.Handlers.Meshnet;
+
+/// <summary>
+/// Opens the Meshnet invite dialogs as modals: the invite-a-device dialog for ShowMeshnetInviteModal
+/// and the accept dialog of one received invite for ShowMeshnetAcceptInviteModal. The modal is not
+/// awaited, so the publisher goes on while the dialog is open.
+/// </summary>
+public class MeshnetPopupHandler : IUiEventHandler<ShowMeshnetInviteModal>, IUiEventHandler<ShowMeshnetAcceptInviteModal>
+{
+    private readonly ILifetimeScope _scope;
+    private readonly IDialogService _dialogService;
+    private readonly ILogger<MeshnetPopupHandler> _logger;
+    private MeshnetInviteDeviceModalViewModel _inviteModal;
+    private MeshnetAcceptInviteModalViewModel _acceptInviteModal;
+
+    public MeshnetPopupHandler(ILifetimeScope scope, IDialogService dialogService, ILogger<MeshnetPopupHandler> logger)
+    {
+        _scope = scope;
+        _dialogService = dialogService;
+        _logger = logger;
+    }
+
+    /// <summary>
+    /// If the invite dialog is already open, the request is ignored rather than opening a second one.
+    /// </summary>
+    public Task Handle(ShowMeshnetInviteModal message, CancellationToken cancellationToken)
+    {
+        if (_inviteModal is { IsActive: true })
+        {
+            return Task.CompletedTask;
+        }
+
+        _inviteModal = _scope.Resolve<MeshnetInviteDeviceModalViewModel>();
+        _dialogService.ShowModal(_inviteModal).SafeIgnore(_logger);
+        return Task.CompletedTask;
+    }
+
+    /// <summary>
+    /// An open accept dialog is closed and replaced, so the newest invite's email and token are shown.
+    /// </summary>
+    public async Task Handle(ShowMeshnetAcceptInviteModal message, CancellationToken cancellationToken)
+    {
+        if (_acceptInviteModal is { IsActive: true })
+        {
+            await _acceptInviteModal.TryCloseAsync();
+        }
+
+        _acceptInviteModal = _scope.Resolve<MeshnetAcceptInviteModalViewModel>(
+            new NamedParameter("email", message.Email),
+            new NamedParameter("inviteToken", message.InviteToken));
+        _dialogService.ShowModal(_acceptInviteModal).SafeIgnore(_logger);
+    }
+}
