@@ -3,6 +3,7 @@ using Microsoft.Extensions.Logging;
 using BrareVan.Communication.InProcess;
 using BrareVan.LorbeRel.Common.Extensions;
 using LorbeRel.Application.UIServices.Navigation.Dialog;
+using LorbeRel.Application.ViewModels.Meshnet.InviteModals;
 using LorbeRel.Application.ViewModels.Meshnet.InviteModals.AcceptInviteModal;
 using LorbeRel.Application.ViewModels.Meshnet.InviteModals.InviteDeviceModal;
 using LorbeRel.Core.Messages.Meshnet;
@@ -10,11 +11,13 @@ using LorbeRel.Core.Messages.Meshnet;
 namespace LorbeRel.Application.Handlers.Meshnet;
 
 /// <summary>
-/// Opens the Meshnet invite dialogs as modals: the invite-a-device dialog for ShowMeshnetInviteModal
-/// and the accept dialog of one received invite for ShowMeshnetAcceptInviteModal. The modal is not
-/// awaited, so the publisher goes on while the dialog is open.
+/// Opens the Meshnet invite dialogs as modals: the invite-a-device dialog for ShowMeshnetInviteModal,
+/// the accept dialog of one received invite for ShowMeshnetAcceptInviteModal and the linking
+/// learn-more dialog for ShowMeshnetInviteLearnMoreModal. The modal is not awaited, so the publisher
+/// goes on while the dialog is open.
 /// </summary>
-public class MeshnetPopupHandler : IUiEventHandler<ShowMeshnetInviteModal>, IUiEventHandler<ShowMeshnetAcceptInviteModal>
+public class MeshnetPopupHandler : IUiEventHandler<ShowMeshnetInviteModal>, IUiEventHandler<ShowMeshnetAcceptInviteModal>,
+    IUiEventHandler<ShowMeshnetInviteLearnMoreModal>
 {
     private readonly ILifetimeScope _scope;
     private readonly IDialogService _dialogService;
@@ -58,5 +61,11 @@ public class MeshnetPopupHandler : IUiEventHandler<ShowMeshnetInviteModal>, IUiE
             new NamedParameter("email", message.Email),
             new NamedParameter("inviteToken", message.InviteToken));
         _dialogService.ShowModal(_acceptInviteModal).SafeIgnore(_logger);
+    }
+
+    public Task Handle(ShowMeshnetInviteLearnMoreModal message, CancellationToken cancellationToken)
+    {
+        _dialogService.ShowModal(_scope.Resolve<MeshnetLearnMoreModalViewModel>()).SafeIgnore(_logger);
+        return Task.CompletedTask;
     }
 }

@@ -628,8 +628,11 @@ namespace LorbeRel.Configuration.Ioc
                     c.Resolve<LorbeRel.Application.Commands.ICommandFactory>()))
                 .AsSelf();
 
-            // One invite-a-device dialog per ShowMeshnetInviteModal (the Meshnet popup handler resolves it).
+            // A new invite-a-device dialog per ShowMeshnetInviteModal and a new learn-more dialog per
+            // ShowMeshnetInviteLearnMoreModal; the Meshnet popup handler resolves them.
             builder.RegisterType<LorbeRel.Application.ViewModels.Meshnet.InviteModals.InviteDeviceModal.MeshnetInviteDeviceModalViewModel>()
+                .AsSelf();
+            builder.RegisterType<LorbeRel.Application.ViewModels.Meshnet.InviteModals.MeshnetLearnMoreModalViewModel>()
                 .AsSelf();
         }
     }

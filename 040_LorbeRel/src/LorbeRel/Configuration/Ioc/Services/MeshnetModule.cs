@@ -6,6 +6,7 @@ using LorbeRel.Application.Services.Meshnet;
 using LorbeRel.Application.UIServices.Meshnet;
 using LorbeRel.Application.UIServices.Meshnet.Demander;
 using LorbeRel.Application.UIServices.Meshnet.ErrorInformer;
+using LorbeRel.Application.UIServices.Meshnet.LinkedDevices;
 using LorbeRel.Application.UIServices.Meshnet.Service;
 using LorbeRel.Application.UIServices.DalroFen;
 using LorbeRel.Core.Interfaces.Meshnet;
@@ -40,6 +41,7 @@ internal class MeshnetModule : Module
             .Add<MeshnetErrorInformer, IMeshnetErrorInformer>(null, true, false, false)
             .Add<MeshnetServiceRefresher, IMeshnetServiceRefresher>(null, false, false, false)
             .Add<MeshnetServiceInvites, IMeshnetServiceInvites>(null, false, false, false)
+            .Add<LinkedDevicesService, ILinkedDevicesService>(null, true, false, false)
             .Add<MeshnetServiceDevices, IMeshnetServiceDevices>(null, false, false, false)
             .Add<MeshnetPeersHandler>(null, true, true, false)
             .Add<MeshnetNavigationHandler>(null, true, false, false)
