@@ -279,7 +279,7 @@ public class ConnectionCompatibilityService : IConnectionCompatibilityService
 
     private async Task ShowShellView()
     {
-        await _eventFacade.PublishOnUIThreadAsync(new CloseTrayMessage());
-        await _eventFacade.PublishOnUIThreadAsync(new ShowShellMessage());
+        await _eventFacade.PublishOnUIThreadAsync(new global::LorbeRel.Core.Messages.Tray.CloseTray());
+        await _eventFacade.PublishOnUIThreadAsync(new global::LorbeRel.Core.Messages.Tray.ShowShell());
     }
 }
