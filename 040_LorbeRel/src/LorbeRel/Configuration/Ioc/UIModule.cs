@@ -629,6 +629,13 @@ namespace LorbeRel.Configuration.Ioc
                     c.Resolve<Microsoft.Extensions.Logging.ILogger<MeshnetAcceptInviteModalContainerViewModel>>(),
                     c.Resolve<LorbeRel.Application.Commands.ICommandFactory>()))
                 .AsSelf();
+
+            // A new invite-a-device dialog per ShowMeshnetInviteModal and a new learn-more dialog per
+            // ShowMeshnetInviteLearnMoreModal; the Meshnet popup handler resolves them.
+            builder.RegisterType<LorbeRel.Application.ViewModels.Meshnet.InviteModals.InviteDeviceModal.MeshnetInviteDeviceModalViewModel>()
+                .AsSelf();
+            builder.RegisterType<LorbeRel.Application.ViewModels.Meshnet.InviteModals.MeshnetLearnMoreModalViewModel>()
+                .AsSelf();
         }
     }
 }
