@@ -27,6 +27,7 @@ public class NavigationServicesModule : Module
             .Add<ViewModelTypeResolver, IViewModelTypeResolver>()
             .Add<DialogService>(asImplementedInterfaces: true, singleInstance: true)
             .Add<CustomDialogService>(singleInstance: true)
+            .Add<ModalDialogShowRequestedHandler>(asImplementedInterfaces: true)
             .Add<ViewModelInstanceCreator, IViewModelInstanceCreator>();
     }
 }
