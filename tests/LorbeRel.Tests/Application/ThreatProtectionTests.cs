@@ -68,9 +68,13 @@ public class ThreatProtectionTests
         builder.RegisterModule(new LorbeRel.Application.Configuration.NavigationServicesModule());
         builder.RegisterGeneric(typeof(Microsoft.Extensions.Logging.Abstractions.NullLogger<>)).As(typeof(Microsoft.Extensions.Logging.ILogger<>));
         builder.RegisterInstance(InterfaceFake.Of<LorbeRel.Application.UIServices.Navigation.Dialog.IDialogService>((name, args) => { shown.Add(args[0]); return null; }));
-        builder.Register(c => InterfaceFake.Of<LorbeRel.Core.Interfaces.IEventFacade>((name, args) => name.StartsWith("Publish")
-            ? typeof(BrareVan.Communication.InProcess.IEventFacade).GetMethod("Publish")!.MakeGenericMethod(args[0]!.GetType()).Invoke(c.Resolve<BrareVan.Communication.InProcess.IEventFacade>(), new[] { args[0], CancellationToken.None })
-            : null)).SingleInstance();
+        builder.Register(c =>
+        {
+            var bus = c.Resolve<BrareVan.Communication.InProcess.IEventFacade>(); // the app's facade hands typed events to this bus
+            return InterfaceFake.Of<LorbeRel.Core.Interfaces.IEventFacade>((name, args) => name.StartsWith("Publish")
+                ? typeof(BrareVan.Communication.InProcess.IEventFacade).GetMethod("Publish")!.MakeGenericMethod(args[0]!.GetType()).Invoke(bus, new[] { args[0], CancellationToken.None })
+                : null);
+        }).SingleInstance();
         using var app = builder.Build();
         var events = app.Resolve<LorbeRel.Core.Interfaces.IEventFacade>();
         var availability = new LorbeRel.Application.UIServices.ThreatProtection.ThreatProtectionAvailabilityCheck(user,
