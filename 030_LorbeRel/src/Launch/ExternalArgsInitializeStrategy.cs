@@ -7,8 +7,10 @@ using LorbeRel.Core.Errors;
 using LorbeRel.Core.Interfaces;
 using LorbeRel.Core.Interfaces.Bus;
 using LorbeRel.Core.Interfaces.Vpn;
+using LorbeRel.Core.Messages.DeepLink;
 using LorbeRel.Core.Messages.Shell;
 using LorbeRel.Core.Models.Notifications;
+using LorbeRel.Core.Models.Payments;
 using LorbeRel.Core.Models.Users;
 using LorbeRel.Core.Models.Vpn;
 using LorbeRel.Shared;
@@ -59,6 +61,14 @@ namespace LorbeRel.Launch
             else
             {
                 _initialized = true;
+            }
+
+            // Scheme links other than the payment ones (the browser's return from sign-in, ...) go
+            // to the deep link handlers, as links from notifications do.
+            if (startupArgs.Payment == PaymentArg.None && args.Length > 0 && args[0].StartsWithIgnoringCase(Application.Services.Common.DeepLinksConsts.DeepLinkProtocol)
+                && Uri.TryCreate(args[0], UriKind.Absolute, out var deepLink))
+            {
+                _events.PublishAndForget(new DeepLinkCalled(deepLink));
             }
 
             // Connect and disconnect requests are ignored while no user is logged in.

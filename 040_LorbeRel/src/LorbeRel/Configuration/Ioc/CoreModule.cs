@@ -81,6 +81,7 @@ public class CoreModule : Autofac.Module
             .Add<global::LorbeRel.Application.UIServices.Login.LoginTroubleshootingModalPresenter>(asImplementedInterfaces: true)
             .Add<global::LorbeRel.Application.UIServices.Login.LoginNetworkPoller>(asImplementedInterfaces: true)
             .Add<global::LorbeRel.Application.UIServices.Login.LoginNetworkStateHandler>(asImplementedInterfaces: true)
+            .Add<global::LorbeRel.Application.UIServices.Login.DeepLinkLoginHandler>(asImplementedInterfaces: true)
             .Add<global::LorbeRel.Application.UIServices.Login.NoNetRecoveryWaiter>(asImplementedInterfaces: true)
             .Add<global::LorbeRel.Application.ViewModels.Login.Notifications.LoginAlertsHandler>(asImplementedInterfaces: true)
         );
