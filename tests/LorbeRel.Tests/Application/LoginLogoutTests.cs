@@ -3,6 +3,7 @@ using System.Security.Cryptography;
 using System.Text;
 using Autofac;
 using BrareVan.Communication.InProcess;
+using BrareVan.Communication.InProcess.Autofac;
 using BrareVan.LorbeRel.Security.Contracts.Authentication;
 using BrareVan.LorbeRel.Security.Contracts.Models.Users;
 using BrareVan.LorbeRel.Vpn.Contracts.Interfaces;
@@ -209,6 +210,37 @@ public class LoginLogoutTests
 
         Assert.Equal(LorbeRel.Application.UIServices.Login.LoginAttemptResult.Success, await login.AttemptUserLogin());
         Assert.Equal(new[] { 7 }, announced);
+    }
+
+    /// <summary>
+    /// The browser comes back from the sign-in page through the login deep link: its exchange token
+    /// completes the attempt the login screen started, and the user is signed in and announced.
+    /// </summary>
+    [Fact]
+    public async Task LoginDeepLinkFromTheBrowserSignsTheUserIn()
+    {
+        var root = Directory.CreateTempSubdirectory("lorberel-deeplink-").FullName;
+        using var app = StartApp(AccountServer.Create(), root);
+        await app.Resolve<IAuthenticator>().LoginInitiated();
+        await using var scope = app.BeginLifetimeScope(b =>
+        {
+            b.RegisterModule(new InProcessMessagingModule(new InProcessMessagingConfiguration()));
+            foreach (var type in new[] { typeof(SignedInUser), typeof(BrareVan.LorbeRel.Infrastructure.States.StateRegistry),
+                typeof(LorbeRel.Application.Services.UserSession.CurrentUserManager), typeof(BrareVan.LorbeRel.Vpn.Services.VpnConnectionStateService),
+                typeof(InProcessPipeHub), typeof(LorbeRelAuthorizer), typeof(UserDataRetriever), typeof(LogoutHandler),
+                typeof(LorbeRel.Application.UIServices.Login.UserLoginService), typeof(LorbeRel.Application.UIServices.Login.DeepLinkLoginHandler) })
+            {
+                b.RegisterType(type).AsImplementedInterfaces().SingleInstance();
+            }
+        });
+        var events = scope.Resolve<IEventFacade>();
+        var announced = new List<int>();
+        events.Subscribe<BrareVan.LorbeRel.Security.Messages.Login.UserLoggedIn>((e, _) => { announced.Add(e.User.Id); return Task.CompletedTask; });
+
+        await events.PublishAsync(new LorbeRel.Core.Messages.DeepLink.DeepLinkCalled(new Uri("lorberel://login?action=login&status=success&exchange_token=exchange-1")));
+
+        Assert.Equal(new[] { 7 }, announced);
+        Assert.Equal("access-1", await app.Resolve<IUserTokenProvider>().GetCurrentTokenAsync());
     }
 
     /// <summary>

@@ -33,6 +33,7 @@ public class AuthAnalyticsHandler : IEventHandler<SignUpAttempted>,
     IEventHandler<ExchangeTokenResolutionFailure>,
     IEventHandler<AccountAuthenticationFailure>,
     IEventHandler<DeepLinkStatusEmptyOrNull>,
+    IEventHandler<DeepLinkUrlExpiredIssue>,
     IEventHandler<FailedToGetCurrentUserData>
 {
     private readonly IBridaLiaAnalytics _melranexAnalytics;
