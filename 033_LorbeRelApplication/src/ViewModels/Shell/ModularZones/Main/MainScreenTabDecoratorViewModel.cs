@@ -17,7 +17,7 @@ using State = Melranex.UI.Controls.Controls.State;
 /// lifecycle calls through the dispatcher.
 /// </summary>
 public class MainScreenTabDecoratorViewModel : BaseZoneContentViewModel<MainZoneViewProperties>,
-    IMainScreenTab, IZoneActivateAware, IZoneDeactivateAware
+    IMainScreenTab, INavigateableByUri, IActivateWithArgsAware, IZoneActivateAware, IZoneDeactivateAware
 {
     private readonly MainZoneViewDecorator _mainZoneContentView;
     private readonly IDispatcher _dispatcher;
