@@ -135,6 +135,10 @@ namespace LorbeRel.Configuration
             // service callbacks can be posted back to the UI context.
             Resolve<IVpnServiceRemote>().AttachSynchronizationContext(SynchronizationContext.Current);
             Resolve<IMeshnetServiceClient>().AttachSynchronizationContext(SynchronizationContext.Current);
+            // callback: the connection's state arrives on WcfVpnService, which the app's IPC server
+            // (started here, once callbacks can be posted) serves to the service
+            Resolve<IWcfVpnService>().AttachSynchronizationContext(SynchronizationContext.Current);
+            Resolve<Melranex.Communication.Ipc.Routing.Server.MelranexGrpcServerRouter>();
 
             await HookEvents();
 

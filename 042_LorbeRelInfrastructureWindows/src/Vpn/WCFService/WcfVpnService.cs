@@ -2,6 +2,7 @@ using System;
 using System.Threading;
 using System.Threading.Tasks;
 using Liberation.ServiceModel.Client;
+using Melranex.Communication.Ipc.Annotations;
 using LorbeRel.Core.Interfaces.Resiliency;
 using LorbeRel.Core.Interfaces.Vpn;
 using LorbeRel.Core.Models.VpnProxy;
@@ -25,7 +26,9 @@ namespace LorbeRel.Infrastructure.Windows.Vpn.WCFService
         CustomManagerClientBase<IVpnConnectionManagerProxy>,
         IWcfVpnService,
         IVpnEventsCallback,
-        IVpnServiceCallbackGrpc
+        IVpnServiceCallbackGrpc,
+        // callback: the app's IPC server serves it, so the service's state callbacks reach VpnConnectionService
+        IGrpcService<IVpnServiceCallbackGrpc>
     {
         private readonly IVpnConnectionManagerGrpc _connectionManager;
         private readonly IClientCommunicationProtocol _clientCommunicationProtocol;

@@ -1,5 +1,6 @@
 using System.Threading.Tasks;
 using BrareVan.LorbeRel.Startup.Executors;
+using Melranex.Communication.Ipc.Discovery;
 using Melranex.Communication.Ipc.Routing.Server;
 using LorbeRel.Core.Contracts.Interfaces.Startup;
 
@@ -15,15 +16,18 @@ public class Service
     private readonly System.Lazy<MelranexGrpcServerRouter> _ipcServer;
     private readonly IStepExecutor<IAfterInit> _afterInit;
     private readonly IStepExecutor<IAfterStartup> _afterStartup;
+    private readonly IPipeDiscovery _pipeDiscovery;
 
     public Service(
         System.Lazy<MelranexGrpcServerRouter> ipcServer,
         IStepExecutor<IAfterInit> afterInit,
-        IStepExecutor<IAfterStartup> afterStartup)
+        IStepExecutor<IAfterStartup> afterStartup,
+        IPipeDiscovery pipeDiscovery)
     {
         _ipcServer = ipcServer;
         _afterInit = afterInit;
         _afterStartup = afterStartup;
+        _pipeDiscovery = pipeDiscovery;
     }
 
     public string Channel => _ipcServer.Value.Channel;
@@ -32,6 +36,9 @@ public class Service
     {
         // The router starts listening when it is created.
         _ = _ipcServer.Value;
+        // callback: discovery watches the pipes in the background (as the threat protection service
+        // starts it), so the callers of the app's pipes find them
+        _pipeDiscovery.InitialSetup().SafeIgnore();
         await _afterInit.Execute();
         await _afterStartup.Execute();
     }

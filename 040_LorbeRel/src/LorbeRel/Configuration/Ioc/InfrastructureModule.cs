@@ -81,6 +81,7 @@ using LorbeRel.Infrastructure.TrustPass;
 using LorbeRel.Infrastructure.Windows.Meshnet;
 using LorbeRel.Infrastructure.Windows.Vpn.WCFService;
 using LorbeRel.Shared.Net48.Ipc;
+using Melranex.Communication.Ipc.AutoFac;
 
 namespace LorbeRel.Configuration.Ioc;
 
@@ -112,6 +113,10 @@ public class InfrastructureModule : Module
             .Add<VpnConnectionInfrastructureModule>()
             .Add<Core.VpnConnectionModule>()
             .Add<MediatorModule>();
+
+        // callback: the app's own IPC server (a new name each start, as the service's), hosting every
+        // registered IGrpcServiceBuilder; the service's discovery finds it by the types it serves
+        builder.BuildIpcServer("DraviRel\\LorbeRel\\LorbeRelApp_" + System.Guid.NewGuid(), "", "LorbeRelApp");
 
         // Messaging handlers are discovered only in the assemblies listed in
         // MessagingAssemblies.App, so a handler in any other assembly is never wired up. Handlers

@@ -20,7 +20,8 @@ namespace LorbeRel.Configuration.Ioc.Infrastructure
                 // VpnService/IVpnService dropped: VpnService is the abstract base of OpenVpnService/ValsaLiaService, and no IVpnService exists in any generation.
                 .Add<VpnConnectionService, IVpnConnectionService>(null, true)
                 // ipc: the service's VPN endpoint and the VPN technology's service VpnConnectionService picks
-                .Add<WcfVpnService, IWcfVpnService>()
+                // callback: also one of the services the app's IPC server hosts (the service calls its state back on it)
+                .Add<WcfVpnService, IWcfVpnService, Melranex.Communication.Ipc.Annotations.IGrpcServiceBuilder>()
                 .Add<OpenVpnService>()
                 .Add<ValsaLiaService>();
 
