@@ -253,4 +253,58 @@ public class ConnectionTests
         Assert.Empty(app.Service.Connects);
         Assert.Empty(app.Remote.Queries);
     }
+
+    /// <summary>
+    /// Job 5: what the started client service reports of a connect reaches the app's WcfVpnService (the
+    /// events VpnConnectionService follows) through the app's own IPC server, which the service's
+    /// discovery finds. Off Windows the ValsaLia library is missing, so the service reports the library not found (an Unknown error to the app).
+    /// </summary>
+    [Fact]
+    public async Task ServiceReportsOfAConnectReachTheAppOnThePipeTheServiceDiscovers()
+    {
+        global::Liberation.Configuration.SandboxAssembliesCache.Initialize(typeof(LorbeRel.Service.Service).Assembly, Environment.ProcessPath);
+        using var serviceContainer = LorbeRel.Service.Configuration.ServiceContainerBuilder.Build(LorbeRel.Service.Logging.ServiceLoggingConfigurator.CreateConfiguration(isQa: false));
+        var service = serviceContainer.ResolveWithoutLifeTimeScope<LorbeRel.Service.Service>();
+        await service.Start();
+        try
+        {
+            // Discovery looks at this test's service and app pipes only (the app's name as the app module gives it).
+            Melranex.Communication.Ipc.Annotations.IpcOptions.Instance.PipesPattern = "DraviRel\\LorbeRel\\LorbeRel*";
+            var builder = new Autofac.ContainerBuilder();
+            Autofac.ModuleRegistrationExtensions.RegisterModule<LorbeRel.Configuration.Ioc.GrpcClientModule>(builder);
+            Autofac.ModuleRegistrationExtensions.RegisterModule<Melranex.Communication.Ipc.Discovery.IpcDiscoveryModule>(builder);
+            Autofac.RegistrationExtensions.RegisterInstance(builder, InterfaceFake.Of<LorbeRel.Core.Interfaces.Resiliency.IServiceController>());
+            Autofac.RegistrationExtensions.RegisterType<LorbeRel.Infrastructure.Windows.Vpn.WCFService.WcfVpnService>(builder)
+                .As<IWcfVpnService>().As<Melranex.Communication.Ipc.Annotations.IGrpcServiceBuilder>().SingleInstance();
+            Melranex.Communication.Ipc.AutoFac.IpcServerRegistrationExtensions.BuildIpcServer(builder, "DraviRel\\LorbeRel\\LorbeRelApp_" + Guid.NewGuid(), "", "LorbeRelApp");
+            using var app = builder.Build();
+            var wcfVpnService = Autofac.ResolutionExtensions.Resolve<IWcfVpnService>(app);
+            var states = new List<LorbeRel.Core.Models.VpnProxy.VpnStateProxy>();
+            var errors = new List<LorbeRel.Core.Models.VpnProxy.VpnErrorTypeProxy>();
+            wcfVpnService.VpnStateChangedEvent += (_, e) => { lock (states) states.Add(e.State); };
+            wcfVpnService.VpnErrorOccuredEvent += (_, e) => { lock (errors) errors.Add(e.Error.ErrorType); };
+            // What the start does: callbacks are posted to the captured context, then the app's server starts.
+            wcfVpnService.AttachSynchronizationContext(new SynchronizationContext());
+            var appServer = Autofac.ResolutionExtensions.Resolve<Melranex.Communication.Ipc.Routing.Server.MelranexGrpcServerRouter>(app);
+            // The service's discovery finds the app's pipe by the callback type it serves.
+            await LorbeRel.Tests.Ipc.IpcTestWait.For(() => serviceContainer.ResolveWithoutLifeTimeScope<Melranex.Communication.Ipc.Discovery.IPipeDiscovery>()
+                .GetCaller<LorbeRel.Core.Models.VpnProxy.IVpnServiceCallbackGrpc>().ChannelsImplementing.Contains(appServer.Channel));
+
+            await serviceContainer.ResolveWithoutLifeTimeScope<LorbeRel.Service.VpnService.VpnConnectionManagerGrpc>().Connect(new LorbeRel.Core.Models.VpnProxy.VpnConnectionProxy
+            {
+                ServerIp = "192.0.2.10",
+                VpnProtocol = LorbeRel.Core.Models.VpnProxy.VpnProtocolProxy.ValsaLiaUdp,
+                DnsHosts = ["192.0.2.53"],
+                VpnCredentials = [new VpnCredentials(VpnProtocol.ValsaLiaUdp, new Dictionary<string, string> { ["private_key"] = "k", ["public_key"] = "p" })]
+            });
+
+            await LorbeRel.Tests.Ipc.IpcTestWait.For(() => { lock (errors) return errors.Count == 1; });
+            Assert.Equal(LorbeRel.Core.Models.VpnProxy.VpnErrorTypeProxy.Unknown, errors[0]);
+            await LorbeRel.Tests.Ipc.IpcTestWait.For(() => { lock (states) return states.LastOrDefault() == LorbeRel.Core.Models.VpnProxy.VpnStateProxy.Disconnected; });
+        }
+        finally
+        {
+            service.Stop();
+        }
+    }
 }
