@@ -57,7 +57,7 @@ public static class RegisterIpcLoggerToInternalLogging
 
     private static void SetDefaultLorbeRelOptions()
     {
-        IpcOptions.Instance.PipesPattern = "Melranex*";
+        IpcOptions.Instance.PipesPattern = "DraviRel*";
     }
 
     /// <summary>
