@@ -111,7 +111,7 @@ namespace LorbeRel.Infrastructure.Windows.Vpn.WCFService
 
         public async Task Disconnect(bool useGrpc)
         {
-            async Task GrpcCall() => await _connectionManager.GetCurrentConnection();
+            async Task GrpcCall() => await _connectionManager.Disconnect();
             async Task WcfCall() => await Invoke(p => p.Disconnect().Wrap());
             bool unidirectionalGrpcEnabled = await _clientCommunicationProtocol.UsesGrpc();
             await GrpcWithFallback.ExecuteAsync(GrpcCall, WcfCall, unidirectionalGrpcEnabled);
