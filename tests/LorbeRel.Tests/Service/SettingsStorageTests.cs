@@ -8,6 +8,7 @@ using LorbeRel.Core.Interfaces.Vpn;
 using LorbeRel.Core.Interfaces.WindowsRegistry;
 using LorbeRel.Core.Models.Settings;
 using LorbeRel.Core.SplitTunneling;
+using LorbeRel.Service.Contracts.Exceptions;
 using LorbeRel.Service.Contracts.Interfaces.Security;
 using LorbeRel.Service.Contracts.Interfaces.Whitelist;
 using LorbeRel.Service.FeatureConfig;
@@ -105,6 +106,29 @@ public class SettingsStorageTests
             Assert.Equal(ServiceSplitTunnelingMode.VpnDisabledForApps, splitTunneling.Mode);
             var app = Assert.Single(splitTunneling.Apps);
             Assert.Equal(("browser", @"C:\Apps\browser.exe"), (app.Name, app.Path));
+        }
+        finally
+        {
+            Directory.Delete(root, true);
+        }
+    }
+
+    /// <summary>A damaged settings file: loading (the service's start) and saving end in the service's own exception.</summary>
+    [Fact]
+    public void ADamagedSettingsFileEndsInTheServicesOwnException()
+    {
+        var root = Directory.CreateTempSubdirectory("lorberel-settings-").FullName;
+        try
+        {
+            var storage = new ServiceSettingsStorage(new TempPaths(root), null!);
+            storage.Save(storage.Load());
+            var file = Path.Combine(root, "lorberel-service.config");
+            File.WriteAllText(file, File.ReadAllText(file).Replace("<serviceSettings", "<serviceSettings damaged=\"1\""));
+
+            var loading = Assert.Throws<LorbeRelServiceException>(() => new SettingsManager(storage));
+            Assert.Equal("ErrorLoadingSettings", loading.Message);
+            Assert.IsAssignableFrom<System.Configuration.ConfigurationException>(loading.InnerException);
+            Assert.Equal("ErrorLoadingSettings", Assert.Throws<LorbeRelServiceException>(() => storage.Save(new())).Message);
         }
         finally
         {

@@ -1,7 +1,9 @@
 using System.Threading.Tasks;
 using Microsoft.Extensions.Options;
+using LorbeRel.Application.Localization;
 using LorbeRel.Core.Contracts.Interfaces.Startup;
 using LorbeRel.Core.Models.Settings;
+using LorbeRel.Resources.Properties;
 
 namespace LorbeRel.Application.UIServices.Localization;
 
@@ -24,6 +26,9 @@ public class LocalizationManagerInitializer : IBeforeDisplayRootView
     /// </summary>
     public Task OnBeforeDisplayRootView()
     {
+        // TranslationKeys lookups read 023's Translations resource through this reader.
+        TranslationManagerProvider.GetSingletonManager().AddReader(
+            new ResxTranslationReader(Translations.ResourceManager.BaseName, typeof(Translations).Assembly));
         return _options.Value.WasAppFirstRun
             ? _localizationManager.SyncAppToUserDeviceLanguage()
             : _localizationManager.SynchronizeSavedLanguageWithAvailableLanguages();

@@ -133,7 +133,7 @@ public class InfrastructureModule : Module
         // Transient services are built again on every resolve. Both initializers start eagerly, so
         // each one runs once when the container is built.
         builder.Transients()
-            .Add<LocalizationManagerInitializer>(eagerStart: true)
+            .Add<LocalizationManagerInitializer>(eagerStart: true, registerInterface: true)
             .Add<UserDeviceSettingsProvider, IUserDeviceSettingsProvider>()
             .Add<ServiceSettingsManagerInitializer>(eagerStart: true);
 
