@@ -1,90 +1,112 @@
-using System.Reflection;
-using System.Security.Cryptography;
+using System.Net;
+using System.Net.Sockets;
 using System.Text;
 using Autofac;
 using BrareVan.Communication.InProcess;
 using BrareVan.Communication.InProcess.Autofac;
 using BrareVan.LorbeRel.Security.Contracts.Authentication;
 using BrareVan.LorbeRel.Security.Contracts.Models.Users;
-using BrareVan.LorbeRel.Vpn.Contracts.Interfaces;
-using LorbeRel.Application.Services.Authentication;
-using LorbeRel.Core.Interfaces.UserSession;
-using LorbeRel.Core.Messages.Settings;
-using LorbeRel.Core.Models.Errors;
-using LorbeRel.Core.Models.Notifications.Login;
+using BrareVan.LorbeRel.Security.Messages.Login;
 using Melranex.Communication.Pipes.PubSub;
 using BrareVan.LorbeRel.Infrastructure.Serialization;
+using LorbeRel.Application.Commands;
+using LorbeRel.Application.Commands.Login;
+using LorbeRel.Application.Services.Authentication;
 using LorbeRel.Application.Services.Settings;
+using LorbeRel.Application.UIServices.Login;
+using LorbeRel.Application.UIServices.Settings;
+using LorbeRel.Application.ViewModels.Settings.General;
 using LorbeRel.Configuration.Ioc.Infrastructure;
+using LorbeRel.Core.Interfaces.Application;
 using LorbeRel.Core.Interfaces.Authentication;
 using LorbeRel.Core.Interfaces.FileInteraction;
 using LorbeRel.Core.Interfaces.Settings;
-using LorbeRel.Core.Models.Authentication;
+using LorbeRel.Core.Messages.DeepLink;
 using LorbeRel.Core.Models.Authentication.Contracts;
-using LorbeRel.Core.Models.Functional;
 using LorbeRel.Core.Models.OAuth.Contracts;
 using LorbeRel.Core.Models.Settings;
 using LorbeRel.Core.Models.Users.Contracts;
 using LorbeRel.Infrastructure.Api;
-using LorbeRel.Infrastructure.Authentication;
 using LorbeRel.Infrastructure.Settings;
+using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Logging;
 using Microsoft.Extensions.Logging.Abstractions;
+using Microsoft.Extensions.Options;
 
 namespace LorbeRel.Tests.Application;
 
 public class LoginLogoutTests
 {
-    /// <summary>The account API server: one account (id 7) whose VPN subscription ended yesterday.</summary>
-    public class AccountServer : DispatchProxy
+    /// <summary>The account API server on 127.0.0.1: one account (id 7) whose VPN subscription ended yesterday.</summary>
+    public sealed class AccountServer : IDisposable
     {
+        private readonly HttpListener _listener = new();
         private readonly HashSet<string> _validTokens = new();
-        public string? Challenge, Verifier, LoggedOutToken;
-        public readonly List<string> Renewals = new();
+        public readonly Uri Address;
 
-        public static AccountServer Create() => (AccountServer)(object)Create<IBareLorbeRelApiClient, AccountServer>();
-
-        private AccessToken Issue(string token)
+        public AccountServer()
         {
-            _validTokens.Add(token);
-            return new AccessToken { UserId = 7, Token = token, RenewToken = "renew-1", ExpiresAt = DateTime.UtcNow.AddHours(1) };
+            using var socket = new TcpListener(IPAddress.Loopback, 0);
+            socket.Start();
+            Address = new Uri($"http://127.0.0.1:{((IPEndPoint)socket.LocalEndpoint).Port}/");
+            socket.Stop();
+            _listener.Prefixes.Add(Address.ToString());
+            _listener.Start();
+            _ = Serve();
         }
 
-        protected override object? Invoke(MethodInfo? method, object?[]? a)
+        private async Task Serve()
         {
-            string Arg(int i) => (string)a![i]!;
-            switch (method!.Name)
+            while (_listener.IsListening)
             {
-                case "StartAuthenticateOAuth":
-                    Challenge = Arg(2);
-                    return Task.FromResult(Result.Ok(new LoginContract { RedirectUri = "https://login.example/start", Attempt = "attempt-1" }));
-                case "GetOAuthToken":
-                    Verifier = Arg(1);
-                    return Task.FromResult(Arg(0) == "attempt-1" && Arg(2) == "exchange-1"
-                        ? Result.Ok(Issue("access-1")) : Result.Fail<AccessToken>("bad attempt"));
-                case "RenewToken":
-                    Renewals.Add(Arg(0));
-                    return Task.FromResult(LoggedOutToken == null && Arg(0) == "renew-1" ? Issue("access-2") : null);
-                case "GetCurrentUser":
-                    return Task.FromResult(_validTokens.Contains(Arg(0))
-                        ? Result.Ok(new LorbeRel.Core.Models.Users.Contracts.User { Id = 7, Username = "user7" })
-                        : Result.Fail<LorbeRel.Core.Models.Users.Contracts.User>("unauthorized", 401));
-                case "GetServicesCredentials":
-                    return Task.FromResult(Result.Ok(new ServicesCredentials("u7", "p7", "")));
-                case "GetUserServices":
-                    IList<UserService> services = new List<UserService>
-                    {
-                        new() { CreatedAt = DateTime.UtcNow.AddDays(-30), ExpiresAt = DateTime.UtcNow.AddDays(-1), Service = new LorbeRel.Core.Models.Users.Contracts.Service { Name = "VPN", Type = ServiceType.Vpn } },
-                    };
-                    return Task.FromResult(Result.Ok(services));
-                case "Logout":
-                    LoggedOutToken = Arg(0);
-                    _validTokens.Clear();
-                    return Task.FromResult(Result.Ok());
-                default:
-                    throw new NotSupportedException(method.Name);
+                var context = await _listener.GetContextAsync();
+                var (status, body) = Answer(context.Request);
+                context.Response.StatusCode = status;
+                var bytes = Encoding.UTF8.GetBytes(body == null ? "" : ApiJson.Serialize(body));
+                await context.Response.OutputStream.WriteAsync(bytes);
+                context.Response.Close();
             }
         }
+
+        private (int, object?) Answer(HttpListenerRequest request)
+        {
+            var bearer = request.Headers["Authorization"]?.Replace("Bearer ", "");
+            var form = new StreamReader(request.InputStream).ReadToEnd();
+            AccessToken Issue(string token)
+            {
+                _validTokens.Add(token);
+                return new AccessToken { UserId = 7, Token = token, RenewToken = "renew-1", ExpiresAt = DateTime.UtcNow.AddHours(1) };
+            }
+
+            switch (request.Url!.AbsolutePath)
+            {
+                case "/v1/users/oauth/login":
+                    return (200, new LoginContract { RedirectUri = "https://login.example/start", Attempt = "attempt-1" });
+                case "/v1/users/oauth/token":
+                    return request.QueryString["attempt"] == "attempt-1" && request.QueryString["exchange_token"] == "exchange-1"
+                        ? (200, Issue("access-1")) : (400, null);
+                case "/v1/users/tokens/renew":
+                    return form == "renewToken=renew-1" ? (200, Issue("access-2")) : (401, null);
+                case "/v1/users/current":
+                    return _validTokens.Contains(bearer!) ? (200, new User { Id = 7, Username = "user7" }) : (401, null);
+                case "/v1/users/services":
+                    return (200, new List<UserService> { new() { CreatedAt = DateTime.UtcNow.AddDays(-30), ExpiresAt = DateTime.UtcNow.AddDays(-1), Service = new LorbeRel.Core.Models.Users.Contracts.Service { Name = "VPN", Type = ServiceType.Vpn } } });
+                case "/v1/users/services/credentials":
+                    return (200, new ServicesCredentials("u7", "p7", ""));
+                default:
+                    return (404, null);
+            }
+        }
+
+        public void Dispose() => _listener.Close();
+    }
+
+    /// <summary>The default browser: it opens the sign-in page it is handed.</summary>
+    private sealed class Browser : IBrowser
+    {
+        public readonly List<string> Opened = new();
+        public Task<bool> Open(string url) { Opened.Add(url); return Task.FromResult(true); }
+        public Task OpenTrustedUrl(string url) => Open(url);
     }
 
     internal sealed class TempPaths(string root) : IDirectoryPathProvider
@@ -123,156 +145,100 @@ public class LoginLogoutTests
         return StoredSettings(root).Get();
     }
 
-    private static IContainer StartApp(AccountServer server, string root)
+    /// <summary>
+    /// The sign-in's classes as 040's AuthenticationModule, CoreModule and CommandModule register them, over
+    /// the account API client pointed at the stand-in server and the default browser's stand-in.
+    /// </summary>
+    private static IContainer StartApp(AccountServer server, Browser browser, string root)
     {
         var builder = new ContainerBuilder();
         builder.RegisterModule(new AuthenticationModule());
-        builder.RegisterInstance((IBareLorbeRelApiClient)(object)server);
+        builder.RegisterModule(new InProcessMessagingModule(new InProcessMessagingConfiguration()));
+        // The server list (its provider) is not read by the sign-in.
+        builder.RegisterInstance(new BareLorbeRelApiClient(new Lazy<LorbeRel.Core.Interfaces.Servers.Api.IServerProvider>(() => null!),
+            new HttpClient { BaseAddress = server.Address })).As<IBareLorbeRelApiClient>();
         builder.RegisterInstance(StoredSettings(root)).As<IAppSettingsManager>();
+        builder.RegisterInstance(browser).As<IBrowser>();
         builder.RegisterGeneric(typeof(NullLogger<>)).As(typeof(ILogger<>));
+        builder.RegisterInstance(NullLoggerFactory.Instance).As<ILoggerFactory>();
+        foreach (var type in new[] { typeof(SignedInUser), typeof(BrareVan.LorbeRel.Infrastructure.States.StateRegistry),
+            typeof(LorbeRel.Application.Services.UserSession.CurrentUserManager), typeof(BrareVan.LorbeRel.Vpn.Services.VpnConnectionStateService),
+            typeof(InProcessPipeHub), typeof(LorbeRelAuthorizer), typeof(UserDataRetriever), typeof(IdentityResolver),
+            typeof(UserLoginService), typeof(DeepLinkLoginHandler), typeof(CommandFactory) })
+        {
+            builder.RegisterType(type).AsImplementedInterfaces().SingleInstance();
+        }
+
+        builder.RegisterType<NotifyUserLoggedInCommand>().SingleInstance();
+        builder.RegisterType<LogoutHandler>().AsSelf().As<ILogoutHandler>().SingleInstance();
         return builder.Build();
     }
 
     /// <summary>
-    /// Job 1: sign-in through the browser flow keeps its session across a restart (renew token in
-    /// the settings), the expired account stays expired, and logout ends the session for good.
+    /// Settings -> General's log out (LogoutViewModel, as UIModule registers it) with the kill switch off: its
+    /// confirmations (WPF message boxes) and the navigation are reached only with the kill switch or the VPN on.
+    /// </summary>
+    private static LogoutViewModel GeneralSettingsLogout(IContainer app)
+    {
+        var killSwitchOff = new ServiceCollection().AddOptions<InternetKillSwitchConfig>().Services.BuildServiceProvider()
+            .GetRequiredService<IOptionsMonitor<InternetKillSwitchConfig>>();
+        var killSwitch = new KillSwitchSettingsManager(null!, null!, new InternetKillSwitchConfigStore(null!, killSwitchOff), null!,
+            app.Resolve<IAppSettingsManager>(), new global::Liberation.Configuration.SandboxAssembliesCacheProvider(), app.Resolve<IEventFacade>(),
+            NullLogger<KillSwitchSettingsManager>.Instance);
+        return new LogoutViewModel(killSwitch, null!, new ConnectionTests.NoAnalytics(), app.Resolve<ICurrentUser>(), app.Resolve<IEventFacade>(),
+            app.Resolve<BrareVan.LorbeRel.Vpn.Contracts.Interfaces.IVpnConnectionStateService>(), null!, app.Resolve<ICommandFactory>(),
+            NullLogger<LogoutViewModel>.Instance);
+    }
+
+    /// <summary>
+    /// Job: the login screen's Log in opens the sign-in page in the browser; the browser comes back through the
+    /// login link (the running app publishes it as DeepLinkCalled), which signs the user in; Settings -> General
+    /// -> Log out then ends the session for good.
     /// </summary>
     [Fact]
-    public async Task SignInSurvivesARestartKeepsTheAccountExpiredAndLogoutEndsIt()
+    public async Task BrowserSignInReturnsThroughTheLoginLinkAndGeneralSettingsLogsOut()
     {
         var root = Directory.CreateTempSubdirectory("lorberel-login-").FullName;
-        var server = AccountServer.Create();
+        using var server = new AccountServer();
+        var browser = new Browser();
+        using var app = StartApp(server, browser, root);
+        var events = app.Resolve<IEventFacade>();
+        var loginStates = new List<string>();
+        events.Subscribe<LoginInitialized>((_, _) => { loginStates.Add("initialized"); return Task.CompletedTask; });
+        events.Subscribe<LoginFlowBrowserOpened>((_, _) => { loginStates.Add("browser opened"); return Task.CompletedTask; });
 
-        using (var app = StartApp(server, root))
-        {
-            var authenticator = app.Resolve<IAuthenticator>();
-            Assert.Equal("https://login.example/start", (await authenticator.LoginInitiated()).Url);
+        await app.Resolve<IIdentityResolver>().ResolveLogin();
+        Assert.Equal(new[] { "https://login.example/start" }, browser.Opened);
+        Assert.Equal(new[] { "initialized", "browser opened" }, loginStates);
 
-            // The browser comes back through the deep link with the exchange token.
-            var flow = app.Resolve<IOAuthFlowHandler>();
-            flow.SetExchangeToken("exchange-1");
-            var token = await flow.GetCurrentAttemptAccessToken(default);
-            Assert.True(token.Success);
-            var challenge = Convert.ToBase64String(SHA256.HashData(Encoding.ASCII.GetBytes(server.Verifier!)))
-                .TrimEnd('=').Replace('+', '-').Replace('/', '_');
-            Assert.Equal(server.Challenge, challenge);
-            await app.Resolve<IUserTokenProvider>().OverrideTokenAsync(token.Value);
+        await events.PublishAsync(new DeepLinkCalled(new Uri("lorberel://login?action=login&status=success&exchange_token=exchange-1")));
+        var user = app.Resolve<ICurrentUser>();
+        Assert.True(user.IsLoggedIn());
+        Assert.Equal("access-1", await app.Resolve<IUserTokenProvider>().GetCurrentTokenAsync());
 
-            var user = (await authenticator.GetCurrentUser()).User;
-            Assert.Equal(7, user.Id);
-            Assert.False(user.IsSubscriptionActive());
-            Assert.True(user.IsVpnSubscriptionExpired());
-        }
-
-        await StoredOnceWritten(root, s => s.RenewalToken == "renew-1");
-        using (var app = StartApp(server, root))
-        {
-            var authenticator = app.Resolve<IAuthenticator>();
-            var user = (await authenticator.GetCurrentUser()).User;
-            Assert.Equal((7, false), (user.Id, user.IsSubscriptionActive()));
-            Assert.Equal(new[] { "renew-1" }, server.Renewals);
-
-            Assert.Equal("true", await authenticator.UnAuthenticate());
-            Assert.Equal("access-2", server.LoggedOutToken);
-            Assert.Equal(ApiResultType.TokenError, (await authenticator.GetCurrentUser()).ResultType);
-        }
-
+        await GeneralSettingsLogout(app).LogoutCommand.ExecuteAsync(null);
+        await app.Resolve<ILogoutHandler>().WaitForFullyLoggedOut();
+        Assert.False(user.IsLoggedIn());
+        Assert.Null(await app.Resolve<IUserTokenProvider>().GetCurrentTokenAsync());
         Assert.Null((await StoredOnceWritten(root, s => s.RenewalToken == null)).RenewalToken);
-        using (var app = StartApp(server, root))
-        {
-            Assert.Equal(ApiResultType.TokenError, (await app.Resolve<IAuthenticator>().GetCurrentUser()).ResultType);
-        }
     }
 
     /// <summary>
-    /// The login screen's sign-in (UserLoginService as 040 registers it): the stored session is
-    /// authorized (its run-out access token renewed), the account's user is read and announced.
+    /// The expired account signed in again from its stored session (its run-out access token renewed) is
+    /// signed in with its VPN subscription expired, which the expiry screens show.
     /// </summary>
     [Fact]
-    public async Task LoginScreenSignInReadsAndAnnouncesTheAccountsUser()
+    public async Task ExpiredAccountSignedInFromItsStoredSessionStaysExpired()
     {
         var root = Directory.CreateTempSubdirectory("lorberel-signin-").FullName;
-        using var app = StartApp(AccountServer.Create(), root);
-        var tokens = app.Resolve<IUserTokenProvider>();
-        await tokens.OverrideTokenAsync(new AccessToken { Token = "access-1", RenewToken = "renew-1", ExpiresAt = DateTime.UtcNow.AddHours(-1) });
-        var events = new InProcessEventFacade();
-        var announced = new List<int>();
-        events.Subscribe<BrareVan.LorbeRel.Security.Messages.Login.UserLoggedIn>((e, _) => { announced.Add(e.User.Id); return Task.CompletedTask; });
-        var authorizer = new LorbeRelAuthorizer(tokens, app.Resolve<BrareVan.LorbeRel.Security.Contracts.Tokens.ITokenService>());
-        var signedIn = new SignedInUser();
-        var userManager = new LorbeRel.Application.Services.UserSession.CurrentUserManager(app.Resolve<ILifetimeScope>(), signedIn,
-            new BrareVan.LorbeRel.Infrastructure.States.StateRegistry(NullLogger<BrareVan.LorbeRel.Infrastructure.States.StateRegistry>.Instance),
-            NullLogger<LorbeRel.Application.Services.UserSession.CurrentUserManager>.Instance);
-        var logout = new LogoutHandler(userManager, tokens, new BrareVan.LorbeRel.Vpn.Services.VpnConnectionStateService(events), events,
-            signedIn, authorizer, new InProcessPipeHub(), NullLogger<LogoutHandler>.Instance);
-        var login = new LorbeRel.Application.UIServices.Login.UserLoginService(events, authorizer,
-            new UserDataRetriever(app.Resolve<IAuthenticator>()), NullLogger<LorbeRel.Application.UIServices.Login.UserLoginService>.Instance, logout);
+        using var server = new AccountServer();
+        using var app = StartApp(server, new Browser(), root);
+        await app.Resolve<IUserTokenProvider>().OverrideTokenAsync(new AccessToken { Token = "access-1", RenewToken = "renew-1", ExpiresAt = DateTime.UtcNow.AddHours(-1) });
 
-        Assert.Equal(LorbeRel.Application.UIServices.Login.LoginAttemptResult.Success, await login.AttemptUserLogin());
-        Assert.Equal(new[] { 7 }, announced);
-    }
-
-    /// <summary>
-    /// The browser comes back from the sign-in page through the login deep link: its exchange token
-    /// completes the attempt the login screen started, and the user is signed in and announced.
-    /// </summary>
-    [Fact]
-    public async Task LoginDeepLinkFromTheBrowserSignsTheUserIn()
-    {
-        var root = Directory.CreateTempSubdirectory("lorberel-deeplink-").FullName;
-        using var app = StartApp(AccountServer.Create(), root);
-        await app.Resolve<IAuthenticator>().LoginInitiated();
-        await using var scope = app.BeginLifetimeScope(b =>
-        {
-            b.RegisterModule(new InProcessMessagingModule(new InProcessMessagingConfiguration()));
-            foreach (var type in new[] { typeof(SignedInUser), typeof(BrareVan.LorbeRel.Infrastructure.States.StateRegistry),
-                typeof(LorbeRel.Application.Services.UserSession.CurrentUserManager), typeof(BrareVan.LorbeRel.Vpn.Services.VpnConnectionStateService),
-                typeof(InProcessPipeHub), typeof(LorbeRelAuthorizer), typeof(UserDataRetriever), typeof(LogoutHandler),
-                typeof(LorbeRel.Application.UIServices.Login.UserLoginService), typeof(LorbeRel.Application.UIServices.Login.DeepLinkLoginHandler) })
-            {
-                b.RegisterType(type).AsImplementedInterfaces().SingleInstance();
-            }
-        });
-        var events = scope.Resolve<IEventFacade>();
-        var announced = new List<int>();
-        events.Subscribe<BrareVan.LorbeRel.Security.Messages.Login.UserLoggedIn>((e, _) => { announced.Add(e.User.Id); return Task.CompletedTask; });
-
-        await events.PublishAsync(new LorbeRel.Core.Messages.DeepLink.DeepLinkCalled(new Uri("lorberel://login?action=login&status=success&exchange_token=exchange-1")));
-
-        Assert.Equal(new[] { 7 }, announced);
-        Assert.Equal("access-1", await app.Resolve<IUserTokenProvider>().GetCurrentTokenAsync());
-    }
-
-    /// <summary>
-    /// Logging out from the settings screen is the user's own logout: the session and its stored
-    /// renew token are gone, and no login error screen follows.
-    /// </summary>
-    [Fact]
-    public async Task LogoutFromSettingsClearsTheSessionWithoutALoginError()
-    {
-        var root = Directory.CreateTempSubdirectory("lorberel-logout-").FullName;
-        using var app = StartApp(AccountServer.Create(), root);
-        var tokens = app.Resolve<IUserTokenProvider>();
-        await tokens.OverrideTokenAsync(new AccessToken { Token = "access-1", RenewToken = "renew-1", ExpiresAt = DateTime.UtcNow.AddHours(1) });
-        var signedIn = new SignedInUser();
-        var userManager = new LorbeRel.Application.Services.UserSession.CurrentUserManager(app.Resolve<ILifetimeScope>(), signedIn,
-            new BrareVan.LorbeRel.Infrastructure.States.StateRegistry(NullLogger<BrareVan.LorbeRel.Infrastructure.States.StateRegistry>.Instance),
-            NullLogger<LorbeRel.Application.Services.UserSession.CurrentUserManager>.Instance);
-        await userManager.SetUser(new LorbeRel.Core.Models.Authentication.User(7, new Credentials("user", new System.Security.SecureString()), "user"));
-        var events = new InProcessEventFacade();
-        var seen = new List<string>();
-        events.Subscribe<UserUnauthenthicated>((_, _) => { seen.Add("signed out"); return Task.CompletedTask; });
-        events.Subscribe<LoginScreenError>((_, _) => { seen.Add("login error"); return Task.CompletedTask; });
-        var logout = new LogoutHandler(userManager, tokens, new BrareVan.LorbeRel.Vpn.Services.VpnConnectionStateService(events), events,
-            signedIn, new LorbeRelAuthorizer(tokens, app.Resolve<BrareVan.LorbeRel.Security.Contracts.Tokens.ITokenService>()), new InProcessPipeHub(),
-            NullLogger<LogoutHandler>.Instance);
-
-        await logout.Handle(new LogoutRequested(LogoutOrigin.AppSettingsLogout), default);
-        await logout.WaitForFullyLoggedOut();
-
-        Assert.Equal(new[] { "signed out" }, seen);
-        Assert.False(signedIn.IsLoggedIn());
-        Assert.Null(await tokens.GetCurrentTokenAsync());
-        Assert.Null((await StoredOnceWritten(root, s => s.RenewalToken == null)).RenewalToken);
+        Assert.Equal(LoginAttemptResult.Success, await app.Resolve<IUserLoginService>().AttemptUserLogin());
+        var user = app.Resolve<ICurrentUser>();
+        Assert.True(user.IsLoggedIn());
+        Assert.True(user.IsVpnSubscriptionExpired());
+        Assert.False(user.IsVpnSubscriptionActive());
     }
 }

@@ -11,7 +11,7 @@ namespace LorbeRel.Views.Launch
 {
     /// <summary>
     /// Keeps one running instance per unique name. Later launches forward their arguments to the
-    /// first one over an in-process WCF endpoint, then report that they are not first.
+    /// first one over the endpoint the first one hosts on this machine, then report that they are not first.
     /// </summary>
     public class ApplicationProxy : IDisposable
     {
@@ -89,7 +89,7 @@ namespace LorbeRel.Views.Launch
         /// <summary>
         /// Single mode means one AppProxy serves every call. It reads the static _app, so calls
         /// that arrive before ListenForInvoke are dropped. The attribute is WCF's server side, which
-        /// only .NET Framework holds (here InprocHostFactory's host opens no endpoint).
+        /// only .NET Framework holds (here InprocHostFactory serves the one instance it creates).
         /// </summary>
 #if NETFRAMEWORK
         [ServiceBehavior(InstanceContextMode = InstanceContextMode.Single)]
@@ -107,7 +107,7 @@ namespace LorbeRel.Views.Launch
         }
 
         [ServiceContract]
-        private interface IApplicationProxy
+        public interface IApplicationProxy
         {
             /// <summary>
             /// One-way, so the sender does not wait for the running instance to handle the

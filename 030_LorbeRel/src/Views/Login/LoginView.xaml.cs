@@ -3,8 +3,7 @@ namespace LorbeRel.Views.Login
     public partial class LoginView
     {
         /// <summary>
-        /// By Caliburn.Micro convention, the button named ShowSignUpScreen invokes the view model
-        /// method of the same name.
+        /// The create-account button runs the view model's RegisterCommand (the browser sign-up).
         /// </summary>
         public LoginView()
         {

@@ -313,6 +313,17 @@ namespace LorbeRel.Configuration.Ioc
                 .Add<CustomDnsSettingViewModel>()
                 .Add<KillSwitchSettingsViewModel>();
             
+            // The General tab (log out among its parts) and the parts it hosts.
+            builder.Singletons()
+                .Add<LorbeRel.Application.ViewModels.Settings.General.GeneralSettingsViewModel, ISettingsTab>(null, false, true, false)
+                .Add<LorbeRel.Application.ViewModels.Expiration.CreditCardExpirationViewModel>()
+                .Add<LorbeRel.Application.ViewModels.Settings.General.AppLanguageViewModel>()
+                .Add<LorbeRel.Application.ViewModels.Settings.General.BackgroundProcessViewModel>()
+                .Add<LorbeRel.Application.ViewModels.Settings.General.MeshnetSettingsViewModel>()
+                .Add<LorbeRel.Application.ViewModels.Settings.General.AppThemeViewModel>()
+                .Add<LorbeRel.Application.ViewModels.Settings.General.DiagnosticsViewModel>()
+                .Add<BrareVan.LorbeRel.Security.UI.DataConsent.ViewModels.DataConsentSettingsViewModel>();
+
             RegisterBreachScannerViewModels(builder);
 
             builder.Singletons()

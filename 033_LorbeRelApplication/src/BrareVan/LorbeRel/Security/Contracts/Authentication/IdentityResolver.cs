@@ -1,4 +1,7 @@
 using System.Threading.Tasks;
+using BrareVan.Communication.InProcess;
+using BrareVan.LorbeRel.Security.Contracts.Messages.Login;
+using BrareVan.LorbeRel.Security.Messages.Login;
 using LorbeRel.Core.Interfaces.Application;
 using LorbeRel.Core.Interfaces.Authentication;
 using LorbeRel.Core.Models.Authentication;
@@ -9,34 +12,58 @@ namespace BrareVan.LorbeRel.Security.Contracts.Authentication;
 #nullable enable
 /// <summary>
 /// Starts a sign-in or sign-up attempt with the account API and opens the page it returns in the
-/// browser; the browser's callback completes the attempt.
+/// browser; the browser's callback completes the attempt. A sign-in tells the login screen's state
+/// (LoginStateHandler) that it started, and then that the browser opened or could not be opened.
 /// </summary>
 public sealed class IdentityResolver : IIdentityResolver
 {
     private readonly IAuthenticator _authenticator;
     private readonly IBrowser _browser;
+    private readonly IEventFacade _eventFacade;
     private readonly ILogger<IdentityResolver> _logger;
 
-    public IdentityResolver(IAuthenticator authenticator, IBrowser browser, ILogger<IdentityResolver> logger)
+    public IdentityResolver(IAuthenticator authenticator, IBrowser browser, IEventFacade eventFacade, ILogger<IdentityResolver> logger)
     {
         _authenticator = authenticator;
         _browser = browser;
+        _eventFacade = eventFacade;
         _logger = logger;
     }
 
-    public async Task ResolveLogin() => await Open(await _authenticator.LoginInitiated().ConfigureAwait(false));
+    public async Task ResolveLogin()
+    {
+        await _eventFacade.PublishAsync(new LoginInitialized()).ConfigureAwait(false);
+        var result = await _authenticator.LoginInitiated().ConfigureAwait(false);
+        if (!HasPage(result))
+        {
+            await _eventFacade.PublishAsync(new LoginFlowBrowserIssue()).ConfigureAwait(false);
+            return;
+        }
 
-    public async Task ResolveRegister() => await Open(await _authenticator.RegistrationInitiated().ConfigureAwait(false));
+        var opened = await _browser.Open(result.Url).ConfigureAwait(false);
+        await (opened
+            ? _eventFacade.PublishAsync(new LoginFlowBrowserOpened())
+            : _eventFacade.PublishAsync(new LoginFlowBrowserIssue())).ConfigureAwait(false);
+    }
 
-    private async Task Open(LoginResult result)
+    public async Task ResolveRegister()
+    {
+        var result = await _authenticator.RegistrationInitiated().ConfigureAwait(false);
+        if (HasPage(result))
+        {
+            await _browser.OpenTrustedUrl(result.Url);
+        }
+    }
+
+    private bool HasPage(LoginResult result)
     {
         if (!result.Success || string.IsNullOrEmpty(result.Url))
         {
             _logger.LogWarning("The account API gave no sign-in page: {Result}", result.ResultType);
-            return;
+            return false;
         }
 
-        await _browser.OpenTrustedUrl(result.Url);
+        return true;
     }
 }
 #nullable restore

@@ -1,32 +1,31 @@
 using System;
+using ServiceWire.NamedPipes;
 
 namespace Liberation.ServiceModel.Server
 {
     /// <summary>
-    /// A service host that the service's restart-on-demand management closes as a group; the hosts it
-    /// held were WCF hosts, which this build does not serve (the IPC server serves the services now).
-    /// Disposing closes the host once. The app's single-instance host (InprocHostFactory) is one too.
+    /// A service host that the service's restart-on-demand management closes as a group, and the
+    /// app's single-instance host (InprocHostFactory). Open starts listening on the host's pipe;
+    /// disposing closes the host once.
     /// </summary>
     public class SafeServiceHost : IDisposable
     {
-        private readonly IDisposable? _host;
+        private readonly NpHost? _host;
         private bool _disposed;
 
-        public SafeServiceHost(IDisposable? host)
+        public SafeServiceHost(NpHost? host)
         {
             _host = host;
         }
 
-        /// <summary>
-        /// Opens nothing: no WCF server is served on this .NET, so the host has no endpoint to open
-        /// (see InprocHostFactory). It only refuses a disposed host.
-        /// </summary>
         public void Open(TimeSpan timeout)
         {
             if (_disposed)
             {
                 throw new ObjectDisposedException(nameof(SafeServiceHost));
             }
+
+            _host?.Open();
         }
 
         public void Dispose()
