@@ -147,7 +147,8 @@ public class LoginLogoutTests
 
     /// <summary>
     /// The sign-in's classes as 040's AuthenticationModule, CoreModule and CommandModule register them, over
-    /// the account API client pointed at the stand-in server and the default browser's stand-in.
+    /// the account API client pointed at the stand-in server, the default browser's stand-in and the kill
+    /// switch settings with the kill switch off (the service-side settings are not reached then).
     /// </summary>
     private static IContainer StartApp(AccountServer server, Browser browser, string root)
     {
@@ -161,10 +162,18 @@ public class LoginLogoutTests
         builder.RegisterInstance(browser).As<IBrowser>();
         builder.RegisterGeneric(typeof(NullLogger<>)).As(typeof(ILogger<>));
         builder.RegisterInstance(NullLoggerFactory.Instance).As<ILoggerFactory>();
+        builder.RegisterInstance(InterfaceFake.Of<FendaTo.Core.Interfaces.IDeveloperAnalytics>());
+        builder.RegisterInstance(InterfaceFake.Of<LorbeRel.Core.Interfaces.Analytics.IBridaLiaAnalytics>());
+        var killSwitchOff = new ServiceCollection().AddOptions<InternetKillSwitchConfig>().Services.BuildServiceProvider()
+            .GetRequiredService<IOptionsMonitor<InternetKillSwitchConfig>>();
+        builder.Register(c => new KillSwitchSettingsManager(null!, null!, new InternetKillSwitchConfigStore(null!, killSwitchOff), null!,
+            c.Resolve<IAppSettingsManager>(), new global::Liberation.Configuration.SandboxAssembliesCacheProvider(), c.Resolve<IEventFacade>(),
+            NullLogger<KillSwitchSettingsManager>.Instance)).As<IKillSwitchSettingsManager>().SingleInstance();
         foreach (var type in new[] { typeof(SignedInUser), typeof(BrareVan.LorbeRel.Infrastructure.States.StateRegistry),
             typeof(LorbeRel.Application.Services.UserSession.CurrentUserManager), typeof(BrareVan.LorbeRel.Vpn.Services.VpnConnectionStateService),
             typeof(InProcessPipeHub), typeof(LorbeRelAuthorizer), typeof(UserDataRetriever), typeof(IdentityResolver),
-            typeof(UserLoginService), typeof(DeepLinkLoginHandler), typeof(CommandFactory) })
+            typeof(UserLoginService), typeof(DeepLinkLoginHandler), typeof(CommandFactory), typeof(KillSwitchAuthState),
+            typeof(AuthenticationFlowService) })
         {
             builder.RegisterType(type).AsImplementedInterfaces().SingleInstance();
         }
@@ -175,17 +184,12 @@ public class LoginLogoutTests
     }
 
     /// <summary>
-    /// Settings -> General's log out (LogoutViewModel, as UIModule registers it) with the kill switch off: its
-    /// confirmations (WPF message boxes) and the navigation are reached only with the kill switch or the VPN on.
+    /// Settings -> General's log out (LogoutViewModel) with the kill switch off: its confirmations (WPF
+    /// message boxes) and the navigation are reached only with the kill switch or the VPN on.
     /// </summary>
     private static LogoutViewModel GeneralSettingsLogout(IContainer app)
     {
-        var killSwitchOff = new ServiceCollection().AddOptions<InternetKillSwitchConfig>().Services.BuildServiceProvider()
-            .GetRequiredService<IOptionsMonitor<InternetKillSwitchConfig>>();
-        var killSwitch = new KillSwitchSettingsManager(null!, null!, new InternetKillSwitchConfigStore(null!, killSwitchOff), null!,
-            app.Resolve<IAppSettingsManager>(), new global::Liberation.Configuration.SandboxAssembliesCacheProvider(), app.Resolve<IEventFacade>(),
-            NullLogger<KillSwitchSettingsManager>.Instance);
-        return new LogoutViewModel(killSwitch, null!, new ConnectionTests.NoAnalytics(), app.Resolve<ICurrentUser>(), app.Resolve<IEventFacade>(),
+        return new LogoutViewModel(app.Resolve<IKillSwitchSettingsManager>(), null!, new ConnectionTests.NoAnalytics(), app.Resolve<ICurrentUser>(), app.Resolve<IEventFacade>(),
             app.Resolve<BrareVan.LorbeRel.Vpn.Contracts.Interfaces.IVpnConnectionStateService>(), null!, app.Resolve<ICommandFactory>(),
             NullLogger<LogoutViewModel>.Instance);
     }
@@ -207,7 +211,7 @@ public class LoginLogoutTests
         events.Subscribe<LoginInitialized>((_, _) => { loginStates.Add("initialized"); return Task.CompletedTask; });
         events.Subscribe<LoginFlowBrowserOpened>((_, _) => { loginStates.Add("browser opened"); return Task.CompletedTask; });
 
-        await app.Resolve<IIdentityResolver>().ResolveLogin();
+        await app.Resolve<IAuthenticationFlowService>().OpenLoginBrowser(default);
         Assert.Equal(new[] { "https://login.example/start" }, browser.Opened);
         Assert.Equal(new[] { "initialized", "browser opened" }, loginStates);
 
