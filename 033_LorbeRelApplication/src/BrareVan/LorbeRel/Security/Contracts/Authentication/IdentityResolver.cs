@@ -30,20 +30,23 @@ public sealed class IdentityResolver : IIdentityResolver
         _logger = logger;
     }
 
+    /// <summary>
+    /// Stays on the caller's (the login screen's) thread, where LoginStateHandler's timer and status live.
+    /// </summary>
     public async Task ResolveLogin()
     {
-        await _eventFacade.PublishAsync(new LoginInitialized()).ConfigureAwait(false);
-        var result = await _authenticator.LoginInitiated().ConfigureAwait(false);
+        await _eventFacade.PublishAsync(new LoginInitialized());
+        var result = await _authenticator.LoginInitiated();
         if (!HasPage(result))
         {
-            await _eventFacade.PublishAsync(new LoginFlowBrowserIssue()).ConfigureAwait(false);
+            await _eventFacade.PublishAsync(new LoginFlowBrowserIssue());
             return;
         }
 
-        var opened = await _browser.Open(result.Url).ConfigureAwait(false);
+        var opened = await _browser.Open(result.Url);
         await (opened
             ? _eventFacade.PublishAsync(new LoginFlowBrowserOpened())
-            : _eventFacade.PublishAsync(new LoginFlowBrowserIssue())).ConfigureAwait(false);
+            : _eventFacade.PublishAsync(new LoginFlowBrowserIssue()));
     }
 
     public async Task ResolveRegister()
