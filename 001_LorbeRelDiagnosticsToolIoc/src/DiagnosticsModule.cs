@@ -5,6 +5,7 @@ using System.Reflection;
 using Autofac;
 using Liberation.CredentialManager.Credential;
 using Liberation.Diagnostics;
+using Liberation.Diagnostics.Core;
 using Liberation.Diagnostics.Diagnostics;
 using Liberation.HelpDesk;
 using Liberation.HelpDesk.Zendesk;
@@ -101,14 +102,18 @@ namespace LorbeRel.DiagnosticsTool.Ioc
             builder.RegisterType<LorbeRelDiagnostics>()
                 .WithParameter("appLogsFolder", ApplicationPaths.LocalAppDataLogs)
                 .WithParameter("serviceLogsFolder", ServiceLogsFolder())
-                .WithParameter("serviceUserSettingsFolder", ServiceUserSettingsFolder())
                 .WithParameter("userTempFolder", TempFolder())
                 .WithParameter("systemTempFolder", SystemTempFolder())
                 .WithParameter("diagnosticsFolder", DiagnosticsFolder())
                 .WithParameter("lorbeRelLocalDataFolder", ApplicationPaths.LocalAppData)
                 .WithParameter("updaterLogsFolder", UpdaterLogsFolder())
-                .WithParameter("recordsFolder", RecordsFolder())
                 .SingleInstance();
+            // LorbeRelDiagnostics takes further folders through the settings it archives with:
+            // the service's settings and records folders are listed in the archive.
+            builder.RegisterInstance(new DiagnosticsSettings
+            {
+                FoldersPaths = new[] { ServiceUserSettingsFolder(), RecordsFolder() }
+            });
             // One HttpClient is created at registration and shared by the single ZendeskApi
             // instance, so it lives as long as the container.
             builder.RegisterType<ZendeskApi>()
@@ -120,7 +125,7 @@ namespace LorbeRel.DiagnosticsTool.Ioc
                 .SingleInstance();
             builder.Singletons()
                 .Add<HelpDeskClient, IHelpDeskClient>()
-                .Add<SendDiagnosticsStrategy>();
+                .Add<SendDiagnosticsStrategy>(c => c.WithParameter("dumpsFolder", DumpsFolder()));
         }
         private static void RegisterNetworkFlush(ContainerBuilder builder)
         {

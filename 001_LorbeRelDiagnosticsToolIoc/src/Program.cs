@@ -16,7 +16,7 @@ namespace LorbeRel.DiagnosticsTool.Ioc
         [STAThread]
         public static void Main()
         {
-            var app = new Application { ShutdownMode = ShutdownMode.OnExplicitShutdown };
+            var app = new System.Windows.Application { ShutdownMode = ShutdownMode.OnExplicitShutdown };
             var builder = new ContainerBuilder();
             builder.RegisterModule<DiagnosticsModule>();
             builder.RegisterModule<DiagnosticsToolModelsModule>();

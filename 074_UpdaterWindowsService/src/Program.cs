@@ -81,7 +81,8 @@ namespace UpdaterWindowsService
                 new ProductsToInstallManager(new RegistryManager(crashReporter), fileIo));
 
             return new UpdaterServiceHost(server, centerServer, new SessionManager(), crashReporter, httpClient,
-                setupDownloader, new InnoUpdateInstaller(certificateVerificator), installManager);
+                setupDownloader, new InnoUpdateInstaller(certificateVerificator), installManager,
+                new ProductUpdateCleanupManager(fileIo, certificateVerificator));
         }
     }
 }

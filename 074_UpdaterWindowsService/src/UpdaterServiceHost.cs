@@ -38,6 +38,7 @@ namespace UpdaterWindowsService
         private readonly ISetupDownloader _setupDownloader;
         private readonly IUpdateInstaller _updateInstaller;
         private readonly MelranexProductInstallManager _installManager;
+        private readonly ProductUpdateCleanupManager _cleanupManager;
         private readonly ConcurrentDictionary<string, Product> _products = new ConcurrentDictionary<string, Product>();
 
         public UpdaterServiceHost(
@@ -48,7 +49,8 @@ namespace UpdaterWindowsService
             HttpClient httpClient,
             ISetupDownloader setupDownloader,
             IUpdateInstaller updateInstaller,
-            MelranexProductInstallManager installManager)
+            MelranexProductInstallManager installManager,
+            ProductUpdateCleanupManager cleanupManager)
         {
             _server = server;
             _centerServer = centerServer;
@@ -58,6 +60,7 @@ namespace UpdaterWindowsService
             _setupDownloader = setupDownloader;
             _updateInstaller = updateInstaller;
             _installManager = installManager;
+            _cleanupManager = cleanupManager;
         }
 
         public void Start()
@@ -110,7 +113,7 @@ namespace UpdaterWindowsService
 
         private async Task UpdateProduct(Product product, CheckForProductUpdatesMessage message)
         {
-            var notifier = new ProductNotifier(product, InteractionType.Interactive, _sessionManager, _crashReporter);
+            var notifier = new ProductNotifier(product, message.IsManual ? InteractionType.Interactive : InteractionType.Silent, _sessionManager, _crashReporter);
             try
             {
                 var updater = new FlareUpdater(product.FeedUrl, product.Name, _httpClient);
@@ -138,6 +141,8 @@ namespace UpdaterWindowsService
                 var setupPath = Path.Combine(folder, Path.GetFileName(url.LocalPath));
                 await _setupDownloader.DownloadAsync(url, setupPath);
                 updateInfo.FilePath = setupPath;
+                // The new setup is the newest one there, so the cleanup keeps it.
+                _cleanupManager.Cleanup(_products.Values);
 
                 var ready = await notifier.UpdatesReady(updateInfo);
                 if (ready is null || ready.InstallAction == InstallAction.Cancel)

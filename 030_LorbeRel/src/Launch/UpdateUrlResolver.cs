@@ -12,11 +12,16 @@ namespace LorbeRel.Launch
         }
 
         /// <summary>
-        /// Always returns this fixed feed address.
+        /// The update feed used when the app is started without --update-url; a setting.
+        /// </summary>
+        public static string DefaultUrl { get; set; } = "https://downloads.updates.example/apps/windows/meta/LorbeRel/latest/update.xml";
+
+        /// <summary>
+        /// The --update-url argument, or the default feed when it is missing or empty.
         /// </summary>
         public string Resolve()
         {
-            return "https://downloads.updates.example/apps/windows/meta/LorbeRel/latest/update.xml";
+            return !string.IsNullOrEmpty(_url) ? _url : DefaultUrl;
         }
     }
 }

@@ -9,6 +9,7 @@ using Liberation.Diagnostics.Diagnostics;
 using Liberation.HelpDesk;
 using Liberation.HelpDesk.Contracts;
 using Liberation.HelpDesk.Contracts.Errors;
+using LorbeRel.DiagnosticsTool.Logic.Dumps;
 
 namespace LorbeRel.DiagnosticsTool.Logic.Diagnostics;
 
@@ -17,25 +18,33 @@ public class SendDiagnosticsStrategy
     private readonly ILogger<SendDiagnosticsStrategy> _logger;
     private readonly LorbeRelDiagnostics _diagnostics;
     private readonly IHelpDeskClient _helpDeskClient;
+    private readonly DumpCompressionManager _dumpCompressor;
+    private readonly string _dumpsFolder;
 
     public SendDiagnosticsStrategy(
         LorbeRelDiagnostics diagnostics,
         IHelpDeskClient helpDeskClient,
+        DumpCompressionManager dumpCompressor,
+        string dumpsFolder,
         ILogger<SendDiagnosticsStrategy> logger)
     {
         _diagnostics = diagnostics;
         _helpDeskClient = helpDeskClient;
+        _dumpCompressor = dumpCompressor;
+        _dumpsFolder = dumpsFolder;
         _logger = logger;
     }
 
     /// <summary>
-    /// Returns the help-desk ticket id; the archive is kept on disk in every case.
+    /// Returns the help-desk ticket id; the archive is kept on disk in every case. The crash dumps
+    /// in the dumps folder go with it, each compressed beside its dump.
     /// </summary>
     public async Task<int> Execute(DiagnosticsSettings settings, CancellationToken token)
     {
         var diagnosticsZip = await _diagnostics.CreateArchive(settings);
         // The stream stays open until the method returns, so the upload can read it.
         using var diagnosticsZipStream = File.OpenRead(diagnosticsZip);
+        var dumps = await CompressDumps(token);
 
         try
         {
@@ -54,6 +63,7 @@ public class SendDiagnosticsStrategy
                     }
                 }
             };
+            request.Attachments.AddRange(dumps);
 
             var ticketId = await _helpDeskClient.SendTicket(request);
             _logger.LogInformation("Diagnostics has been sent successfully. Ticket id is {ticketId}", ticketId);
@@ -75,6 +85,23 @@ public class SendDiagnosticsStrategy
             _logger.LogInformation("Finished obtaining diagnostics. Diagnostics archive can be found here:");
             _logger.LogInformation(diagnosticsZip);
         }
+    }
+
+    /// <summary>
+    /// The dumps Windows Error Reporting wrote to the dumps folder (the dump screens turn it on),
+    /// compressed as the dump screens compress them; the upload disposes each stream.
+    /// </summary>
+    private async Task<List<Attachment>> CompressDumps(CancellationToken token)
+    {
+        var dumps = new List<Attachment>();
+        foreach (var dump in Directory.Exists(_dumpsFolder) ? Directory.GetFiles(_dumpsFolder, "*.dmp") : [])
+        {
+            var zip = Path.ChangeExtension(dump, "zip");
+            await _dumpCompressor.CompressAsync(dump, zip, token);
+            dumps.Add(new Attachment { Name = Path.GetFileName(zip), Data = File.OpenRead(zip) });
+        }
+
+        return dumps;
     }
 
     private static void NavigateToLogsDirectory(string logsDestination)

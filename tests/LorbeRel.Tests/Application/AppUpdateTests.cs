@@ -1,90 +1,154 @@
-using System.Reflection;
+using System.Diagnostics;
+using System.Runtime.InteropServices;
 using Autofac;
 using BrareVan.Communication.InProcess;
+using System.Reflection;
 using BrareVan.Communication.InProcess.Autofac;
+using BrareVan.Communication.InProcess.EventHandlers;
 using BrareVan.LorbeRel.Infrastructure.UI.Abstractions.Update;
 using Liberation.Configuration;
+using LorbeRel.Application.Commands;
 using LorbeRel.Application.Services.Updates.Handlers.Notifications;
+using LorbeRel.Application.UIServices.Navigation.Dialog;
+using LorbeRel.Application.ViewModels.Deprecation;
+using LorbeRel.Application.ViewModels.Settings.General;
+using BrareVan.LorbeRel.Shell.Abstractions.Navigation;
 using LorbeRel.Configuration.Ioc;
+using LorbeRel.Configuration.Ioc.Services;
 using LorbeRel.Core.Interfaces.FeatureConfig;
 using LorbeRel.Core.Interfaces.FileInteraction;
 using LorbeRel.Core.Interfaces.Settings;
 using LorbeRel.Core.Interfaces.Updates;
-using LorbeRel.Core.Models.Settings;
-using LorbeRel.Core.PeriodicTasks;
+using LorbeRel.Core.Messages.Updates;
+using LorbeRel.Core.Models.Updates;
 using LorbeRel.FeatureConfig.Configs;
-using LorbeRel.Infrastructure.Windows.Updater.Connection;
-using LorbeRel.Tests.Service;
-using LorbeRel.Tests.Updater;
-using Melranex.Communication.Ipc.Core;
-using Melranex.Communication.UpdateService.Interfaces;
+using LorbeRel.Infrastructure.Parallel;
+using LorbeRel.Launch;
+using LorbeRel.Shared.Extensions.Autofac;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Logging;
 using Microsoft.Extensions.Logging.Abstractions;
 using Microsoft.Extensions.Options;
-using UpdaterWindowsService.Internals;
 
 namespace LorbeRel.Tests.Application;
 
+/// <summary>
+/// Settings -> General's update info against the updater service in its own process, found as the
+/// app finds it, with a feed on 127.0.0.1.
+/// </summary>
 public class AppUpdateTests
 {
-    /// <summary>Finds the updater's pipe (on Windows by the service's process name): here the test updater's channel.</summary>
-    private sealed class UpdaterPipe(UpdaterRun run) : IUpdateServiceConnectionFactory
-    {
-        private readonly UpdateServiceConnectionFactory _real = new(NullLogger<UpdateServiceConnectionFactory>.Instance);
-        public IUpdateServiceIpcClient CreateClient() => run.Client;
-        public Task<RpcSession> CreateSession(IUpdateServiceIpcClient client) => _real.CreateSession(client);
-        public IProductIpcServer CreateServer(RpcSession session) => _real.CreateServer(session);
-    }
-
-    /// <summary>The update feed address, given to the app on its command line.</summary>
-    private sealed class FeedAt(string url) : IUpdateUrlResolver
-    {
-        public string Resolve() => url;
-    }
-
-    /// <summary>The ten-minute heartbeat timer: never ticks within a test.</summary>
-    public class NoTicks : DispatchProxy
-    {
-        protected override object? Invoke(MethodInfo? method, object?[]? args) => SettingsStorageTests.Inert<IPeriodicTask>.Create();
-    }
+    private static readonly TimeSpan Wait = TimeSpan.FromSeconds(20);
 
     /// <summary>
-    /// Job 3: the shell's "check for updates" goes through the update checker and handler to the
-    /// updater service over its pipe; the service's "no update" answer comes back to the shell.
+    /// The service runs under its executable's name (UpdaterRun's host, whose admission stands in
+    /// for Windows code signing); the app accepts the updater's pipe only from that process.
     /// </summary>
-    [Fact]
-    public async Task ManualUpdateCheckReachesTheUpdaterAndItsAnswerComesBackToTheShell()
+    private sealed class UpdaterProcess : IDisposable
     {
-        using var run = new UpdaterRun(FileCertificateVerificator.Create(), []);
+        private readonly Process _process;
+
+        public UpdaterProcess(string feedVersion)
+        {
+            var exe = Path.Combine(Directory.CreateTempSubdirectory("updater-exe").FullName, "UpdaterWindowsService");
+            File.CreateSymbolicLink(exe, Environment.GetEnvironmentVariable("DOTNET_HOST_PATH")
+                ?? Path.GetFullPath(Path.Combine(RuntimeEnvironment.GetRuntimeDirectory(), "../../../dotnet")));
+            _process = Process.Start(new ProcessStartInfo(exe,
+                ["exec", typeof(AppUpdateTests).Assembly.Location, @"DraviRel\LanroRen\UpdTest" + Guid.NewGuid().ToString("N"), feedVersion])
+            {
+                RedirectStandardInput = true,
+                RedirectStandardOutput = true
+            })!;
+            FeedUrl = _process.StandardOutput.ReadLine()!;
+        }
+
+        public string FeedUrl { get; }
+
+        public void Dispose()
+        {
+            _process.StandardInput.Close();
+            _process.WaitForExit();
+        }
+    }
+
+    /// <summary>The app's update path as the start's modules register it; the app's version is 1.0.0.0.</summary>
+    private static IContainer App(string feedUrl)
+    {
         var root = Directory.CreateTempSubdirectory("lorberel-update-").FullName;
-        // The running build is newer than the feed's 2.0.0.
         var assemblies = new SandboxAssembliesCacheProvider();
-        assemblies.Initialize(typeof(object).Assembly, "/opt/lorberel/LorbeRel.exe");
+        assemblies.Initialize(typeof(AppUpdateTests).Assembly, "/opt/lorberel/LorbeRel.exe");
         var featureConfig = new ServiceCollection().AddOptions().BuildServiceProvider()
             .GetRequiredService<IOptionsMonitor<LorbeRel.Core.Models.Settings.LorbeRelFeatureConfig>>();
 
         var builder = new ContainerBuilder();
         builder.RegisterModule(new InProcessMessagingModule(new InProcessMessagingConfiguration()));
+        RegisterScannedHandlers(builder, typeof(CheckForUpdates), typeof(NoUpdatesFound), typeof(NoUpdateWasFound), typeof(UpdateWasFound), typeof(LorbeRel.Core.Messages.Updates.UpdateFound));
         builder.RegisterModule(new UpdaterModule());
-        builder.RegisterType<ShellUpdateService>().AsImplementedInterfaces().SingleInstance();
-        builder.RegisterInstance(new UpdaterPipe(run)).As<IUpdateServiceConnectionFactory>();
-        builder.RegisterInstance(new FeedAt(run.FeedUrl)).As<IUpdateUrlResolver>();
-        builder.RegisterInstance(DispatchProxy.Create<IPeriodicTaskFactory, NoTicks>());
+        builder.RegisterModule(new PeriodicTasksModule());
+        builder.Singletons().Add<SequentialTaskFactory>(asImplementedInterfaces: true, asSelf: true);
+        builder.Singletons().Add<ShellUpdateService, IShellUpdateService>(null, true, false, false);
+        builder.Singletons().Add<CommandFactory, ICommandFactory>(null, false, false, false);
+        // The app's start: LorbeRel.exe --update-url <feed>.
+        builder.Register(_ => new UpdateUrlResolver(new StartupArgsParser().Parse("--update-url", feedUrl).UpdateUrl)).As<IUpdateUrlResolver>().SingleInstance();
+        builder.Singletons().Add<AppDeprecatedViewModel>();
+        // Dialogs and navigation are windows; the browser is an outside program.
+        builder.RegisterInstance(InterfaceFake.Of<IDialogService>());
+        builder.RegisterInstance(InterfaceFake.Of<INavigator>());
+        builder.RegisterInstance(InterfaceFake.Of<LorbeRel.Core.Interfaces.Application.IBrowser>());
         builder.RegisterInstance(LoginLogoutTests.StoredSettings(root)).As<IAppSettingsManager>();
         builder.RegisterInstance(LoginLogoutTests.StoredRepository(root)).As<ISettingsRepository>();
         builder.RegisterInstance(assemblies).As<ISandboxAssembliesCacheProvider>();
         builder.RegisterInstance(new FeatureConfigFacade(featureConfig)).As<IFeatureConfigFacade>();
         builder.RegisterInstance(new LoginLogoutTests.TempPaths(root)).As<IDirectoryPathProvider>();
+        builder.RegisterInstance(NullLoggerFactory.Instance).As<ILoggerFactory>();
         builder.RegisterGeneric(typeof(NullLogger<>)).As(typeof(ILogger<>));
-        await using var app = builder.Build();
+        return builder.Build();
+    }
 
-        var shell = app.Resolve<IShellUpdateService>();
-        var noUpdate = new TaskCompletionSource();
-        shell.NoUpdateFound += (_, _) => noUpdate.TrySetResult();
+    /// <summary>
+    /// The messaging module's handler scan over the app's assemblies (MessagingAssemblies.App), for
+    /// the events of this path: the whole scan meets constructors naming WPF types here.
+    /// </summary>
+    private static void RegisterScannedHandlers(ContainerBuilder builder, params Type[] events)
+    {
+        bool Handles(Type type) => events.Any(e =>
+        {
+            try { return HandlerTypes.HandlesResolved(type, e); }
+            catch (FileNotFoundException) { return false; }
+        });
+        var types = MessagingAssemblies.App.SelectMany(a =>
+        {
+            try { return a.GetTypes(); }
+            catch (ReflectionTypeLoadException e) { return e.Types.OfType<Type>().ToArray(); }
+        });
+        builder.RegisterTypes(types.Where(t => !t.IsAbstract && Handles(t)).ToArray())
+            .AsSelf().WithMetadata(HandlerTypes.ScannedMetadataKey, true).PreserveExistingDefaults();
+    }
 
-        await shell.ForceUpdateCheck();
+    [Fact]
+    public async Task CheckForUpdatesInGeneralFindsTheFeedsNewerVersion()
+    {
+        using var updater = new UpdaterProcess("2.0.0");
+        await using var app = App(updater.FeedUrl);
+        var found = new TaskCompletionSource();
+        app.Resolve<IEventFacade>().Subscribe<UpdateWasFound>((_, _) => Task.FromResult(found.TrySetResult()));
 
-        await noUpdate.Task.WaitAsync(TimeSpan.FromSeconds(15));
+        app.Resolve<UpdateInfoViewModel>().CheckForUpdatesCommand.Execute(null);
+
+        await found.Task.WaitAsync(Wait);
+    }
+
+    [Fact]
+    public async Task AFeedWithTheSameVersionEndsInTheNoUpdateNotice()
+    {
+        using var updater = new UpdaterProcess("1.0.0.0");
+        await using var app = App(updater.FeedUrl);
+        var updateInfo = app.Resolve<UpdateInfoViewModel>();
+        var notice = new TaskCompletionSource();
+        updateInfo.PropertyChanged += (_, _) => { if (updateInfo.IsNoUpdateFound) notice.TrySetResult(); };
+
+        updateInfo.CheckForUpdatesCommand.Execute(null);
+
+        await notice.Task.WaitAsync(Wait);
     }
 }

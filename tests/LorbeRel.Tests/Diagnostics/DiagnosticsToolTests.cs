@@ -1,6 +1,7 @@
 using System.IO.Compression;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Text;
 using Autofac;
 using Liberation.Diagnostics.Core;
@@ -8,69 +9,70 @@ using Liberation.Diagnostics.Diagnostics;
 using Liberation.HelpDesk.Contracts.Errors;
 using LorbeRel.DiagnosticsTool.Ioc;
 using LorbeRel.DiagnosticsTool.Logic.Diagnostics;
-using LorbeRel.DiagnosticsTool.Logic.Dumps;
 using Microsoft.Extensions.Logging;
 using Microsoft.Extensions.Logging.Abstractions;
 
 namespace LorbeRel.Tests.Diagnostics;
 
 /// <summary>
-/// The tool's classes as DiagnosticsModule joins them; a loopback HttpListener is the help desk.
+/// The tool's send flow (what DiagnosticsViewModel runs at the start, whose dialogs are windows) as
+/// DiagnosticsModule joins it; a loopback HttpListener is the help desk.
 /// </summary>
 public class DiagnosticsToolTests
 {
     private readonly string _root = Directory.CreateTempSubdirectory("diagnostics-tool").FullName;
 
+    /// <summary>The module's dumps folder: Dumps beside the folder the tool sits in.</summary>
+    private static readonly string Dumps = Directory.CreateDirectory(Path.Combine(
+        Path.GetDirectoryName(Path.GetDirectoryName(Assembly.GetEntryAssembly()!.Location))!, "Dumps\\")).FullName;
+
     [Fact]
-    public async Task SendsTheAppAndServiceLogsAsAHelpDeskTicket()
+    public async Task StartSendsATicketHoldingTheLogsAndTheCompressedDumps()
     {
-        byte[]? upload = null;
+        var uploads = new Dictionary<string, byte[]>();
         using var desk = HelpDesk(async (context, body) =>
         {
             if (context.Request.Url!.AbsolutePath.EndsWith("uploads.json"))
             {
-                upload = body;
+                uploads[context.Request.QueryString["filename"]!] = body;
                 return """{"upload":{"token":"t1"}}""";
             }
             return """{"request":{"id":42}}""";
         });
+        var dump = Path.Combine(Dumps, $"LorbeRel.exe.{Guid.NewGuid():N}.dmp");
+        File.WriteAllText(dump, "dump");
 
-        var ticket = await Send();
+        try
+        {
+            Assert.Equal(42, await Send());
+        }
+        finally
+        {
+            File.Delete(dump);
+            File.Delete(Path.ChangeExtension(dump, "zip"));
+        }
 
-        Assert.Equal(42, ticket);
-        using var zip = new ZipArchive(new MemoryStream(upload!));
+        using var zip = new ZipArchive(new MemoryStream(uploads["DiagnosticsArchive.zip"]));
         Assert.Contains(zip.Entries, e => e.Name == "app-2026-01-01.log");
         Assert.Contains(zip.Entries, e => e.Name == "service-2026-01-01.log");
+        using var reader = new StreamReader(new GZipStream(new MemoryStream(uploads[Path.GetFileName(Path.ChangeExtension(dump, "zip"))]), CompressionMode.Decompress));
+        Assert.Equal("dump", reader.ReadToEnd());
     }
 
+    /// <summary>
+    /// The help desk refuses the connection: the send ends in the tool's own error path (the
+    /// exception DiagnosticsViewModel ends the flow on), with the archive kept for sending by hand.
+    /// </summary>
     [Fact]
-    public async Task AFailedSendIsRethrown()
+    public async Task ARefusingHelpDeskEndsInTheToolsErrorPath()
     {
-        using var desk = HelpDesk((context, _) =>
-        {
-            context.Response.StatusCode = 500;
-            return Task.FromResult("{}");
-        });
+        var closed = new TcpListener(IPAddress.Loopback, 0);
+        closed.Start();
+        DiagnosticsTool.Ioc.Properties.Resources.HelpDeskBaseUrl = $"http://127.0.0.1:{((IPEndPoint)closed.LocalEndpoint).Port}";
+        closed.Stop();
 
         await Assert.ThrowsAsync<HelpDeskFailedException>(Send);
-    }
-
-    [Fact]
-    public async Task TheAppDumpIsFoundAndCompressedBesideIt()
-    {
-        using var container = Container();
-        var dumps = Path.Combine(_root, "Dumps");
-        var dump = container.Resolve<DumpManager>().GetDumpFileAsync("LorbeRel.exe", dumps, CancellationToken.None);
-        File.WriteAllText(Path.Combine(dumps, "Other.exe.1.dmp"), "other");
-        File.WriteAllText(Path.Combine(dumps, "LorbeRel.exe.7.dmp"), "dump");
-
-        var path = (await dump.WaitAsync(TimeSpan.FromSeconds(10))).Path;
-        var zip = Path.ChangeExtension(path, "zip");
-        await container.Resolve<DumpCompressionManager>().CompressAsync(path, zip, CancellationToken.None);
-
-        Assert.EndsWith("LorbeRel.exe.7.dmp", path);
-        using var reader = new StreamReader(new GZipStream(File.OpenRead(zip), CompressionMode.Decompress));
-        Assert.Equal("dump", reader.ReadToEnd());
+        Assert.Single(Directory.GetFiles(Path.Combine(_root, "out"), "*.zip"));
     }
 
     private async Task<int> Send()
@@ -81,7 +83,7 @@ public class DiagnosticsToolTests
         HttpClient.DefaultProxy = new WebProxy("http://127.0.0.1:9", BypassOnLocal: true);
         try
         {
-            return await container.Resolve<SendDiagnosticsStrategy>().Execute(new DiagnosticsSettings(), CancellationToken.None);
+            return await container.Resolve<SendDiagnosticsStrategy>().Execute(container.Resolve<DiagnosticsSettings>(), CancellationToken.None);
         }
         finally
         {

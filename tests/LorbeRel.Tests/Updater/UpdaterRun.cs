@@ -9,6 +9,7 @@ using UpdaterWindowsService;
 using UpdaterWindowsService.CrashReporting;
 using UpdaterWindowsService.Grpc;
 using UpdaterWindowsService.Interfaces.Internals;
+using UpdaterWindowsService.Internals;
 
 namespace LorbeRel.Tests.Updater;
 
@@ -25,7 +26,7 @@ internal class AdmittingUpdateServiceIpcServer : UpdateServiceIpcServer
 
 /// <summary>
 /// The updater service as its start joins it, a product registered with it over IPC, and an
-/// update feed on 127.0.0.1 offering version 2.0.0 whose setup is the given bytes.
+/// update feed on 127.0.0.1 offering a version (2.0.0 unless given) whose setup is the given bytes.
 /// </summary>
 internal sealed class UpdaterRun : IDisposable
 {
@@ -37,7 +38,7 @@ internal sealed class UpdaterRun : IDisposable
     public UpdateServiceIpcClient Client { get; }
     public ProductIpcServer Product { get; private set; } = null!;
 
-    public UpdaterRun(ICertificateVerificator verificator, byte[] setup)
+    public UpdaterRun(ICertificateVerificator verificator, byte[] setup, string version = "2.0.0", string? channel = null)
     {
         var socket = new TcpListener(IPAddress.Loopback, 0);
         socket.Start();
@@ -46,7 +47,7 @@ internal sealed class UpdaterRun : IDisposable
         SetupUrl = $"{baseUrl}setup{Guid.NewGuid():N}.exe";
         var feed = Encoding.UTF8.GetBytes($"""
             <feed><channel><title>T</title><description>D</description><releases>
-              <release><title>Two</title><description>2</description><version>2.0.0</version><update url="{SetupUrl}" /></release>
+              <release><title>Two</title><description>2</description><version>{version}</version><update url="{SetupUrl}" /></release>
             </releases></channel></feed>
             """);
         _listener.Prefixes.Add(baseUrl);
@@ -61,9 +62,9 @@ internal sealed class UpdaterRun : IDisposable
             }
         });
 
-        var channel = "UpdTest" + Guid.NewGuid().ToString("N");
+        channel ??= "UpdTest" + Guid.NewGuid().ToString("N");
         _host = Program.CreateHost(new AdmittingUpdateServiceIpcServer(channel),
-            new UpdateServiceBrareVanCenterIpcServer(channel + "c", null!), verificator, new BugsnagReporter(""));
+            new UpdateServiceBrareVanCenterIpcServer("UpdTestCenter" + Guid.NewGuid().ToString("N"), null!), verificator, new BugsnagReporter(""));
         _host.Start();
         Client = new UpdateServiceIpcClient(channel);
         FeedUrl = baseUrl + "feed.xml";
@@ -90,5 +91,20 @@ internal sealed class UpdaterRun : IDisposable
         _host.Dispose();
         _listener.Close();
         Directory.Delete(Folder, true);
+    }
+}
+
+/// <summary>
+/// Runs an UpdaterRun in a process of its own, as the app finds the service: by its pipe and its
+/// process name. Arguments: CHANNEL FEED-VERSION; prints the feed's address, stops when its input
+/// closes.
+/// </summary>
+internal static class UpdaterServiceProcess
+{
+    public static void Main(string[] args)
+    {
+        using var run = new UpdaterRun(FileCertificateVerificator.Create(), [], args[1], args[0]);
+        Console.WriteLine(run.FeedUrl);
+        Console.In.ReadToEnd();
     }
 }

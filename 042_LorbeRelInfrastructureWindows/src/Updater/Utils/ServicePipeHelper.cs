@@ -11,7 +11,7 @@ namespace LorbeRel.Infrastructure.Windows.Updater.Utils;
 public static class ServicePipeHelper
 {
     private const string UpdaterPipePattern = @"DraviRel\\LanroRen\\.+";
-    private const string UpdaterServiceName = @"LanroRenService";
+    private const string UpdaterServiceName = @"UpdaterWindowsService";
     
     public static string? GetPipeName()
     {

@@ -2,6 +2,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using Caliburn.Micro;
 using Liberation.Diagnostics.Core;
+using Liberation.HelpDesk.Contracts.Errors;
 using LorbeRel.DiagnosticsTool.Logic.Diagnostics;
 using LorbeRel.DiagnosticsTool.UI;
 
@@ -9,13 +10,15 @@ namespace LorbeRel.DiagnosticsTool.ViewModels;
 
 /// <summary>
 /// Asks with the warning dialog, sends the diagnostics archive as a help-desk ticket and shows the
-/// ticket number in the report-sent popup.
+/// ticket number in the report-sent popup. A send the help desk refuses ends without the popup:
+/// the strategy has logged it and opened the archive's folder for sending it by hand.
 /// </summary>
 public class DiagnosticsViewModel(
     IWindowManager windowManager,
     DiagnosticsWarningViewModel warning,
     ReportSentPopupViewModel reportSentPopup,
-    SendDiagnosticsStrategy sendDiagnostics) : Screen
+    SendDiagnosticsStrategy sendDiagnostics,
+    DiagnosticsSettings settings) : Screen
 {
     public async Task SendDiagnostics()
     {
@@ -24,8 +27,16 @@ public class DiagnosticsViewModel(
             return;
         }
 
-        var settings = new DiagnosticsSettings { IncludeInstalledApps = warning.IncludeInstalledApps };
-        reportSentPopup.TicketNumber = await sendDiagnostics.Execute(settings, CancellationToken.None);
+        settings.IncludeInstalledApps = warning.IncludeInstalledApps;
+        try
+        {
+            reportSentPopup.TicketNumber = await sendDiagnostics.Execute(settings, CancellationToken.None);
+        }
+        catch (HelpDeskFailedException)
+        {
+            return;
+        }
+
         await windowManager.ShowDialogAsync(reportSentPopup);
     }
 }

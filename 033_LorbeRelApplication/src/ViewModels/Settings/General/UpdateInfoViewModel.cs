@@ -4,6 +4,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using Caliburn.Micro;
 using BrareVan.Communication.InProcess;
+using BrareVan.LorbeRel.Infrastructure.UI.Abstractions.Update;
 using BrareVan.LorbeRel.Shell.Abstractions.Settings;
 using LorbeRel.Application.Commands;
 using LorbeRel.Application.UIServices.Update;
@@ -14,7 +15,8 @@ namespace LorbeRel.Application.ViewModels.Settings.General;
 
 /// <summary>
 /// Drives the update bar: shows it after an update event, hides it after relaunch, and mirrors its
-/// state on the settings and account icons.
+/// state on the settings and account icons. Its check for updates goes through the shell's update
+/// service, whose "no update found" shows the notice.
 /// </summary>
 public class UpdateInfoViewModel : Screen,
     IAvailabilityState,
@@ -26,22 +28,48 @@ public class UpdateInfoViewModel : Screen,
     private readonly IUpdateInfoDialogManager _updateInfoDialogManager;
     private readonly ISettingsIcon _settingsIcon;
     private readonly IAccountIconState _accountIconState;
+    private readonly IShellUpdateService _shellUpdateService;
     private UpdateInfoType _updateInfoType;
     private bool _isAvailable;
+    private bool _isNoUpdateFound;
 
     public UpdateInfoViewModel(
         IUpdateInfoDialogManager updateInfoDialogManager,
         ISettingsIcon settingsIcon,
         IAccountIconState accountIconState,
-        ICommandFactory commandFactory)
+        ICommandFactory commandFactory,
+        IShellUpdateService shellUpdateService)
     {
         _updateInfoDialogManager = updateInfoDialogManager;
         _settingsIcon = settingsIcon;
         _accountIconState = accountIconState;
+        _shellUpdateService = shellUpdateService;
         UpdateClickedCommand = commandFactory.Create(nameof(UpdateClickedCommand), UpdateClicked);
+        CheckForUpdatesCommand = commandFactory.Create(nameof(CheckForUpdatesCommand), CheckForUpdates);
+        _shellUpdateService.NoUpdateFound += (_, _) => IsNoUpdateFound = true;
     }
 
     public System.Windows.Input.ICommand UpdateClickedCommand { get; }
+
+    public System.Windows.Input.ICommand CheckForUpdatesCommand { get; }
+
+    /// <summary>
+    /// The notice that the last check found no newer version.
+    /// </summary>
+    public bool IsNoUpdateFound
+    {
+        get => _isNoUpdateFound;
+        set
+        {
+            if (_isNoUpdateFound == value)
+            {
+                return;
+            }
+
+            _isNoUpdateFound = value;
+            NotifyOfPropertyChange();
+        }
+    }
 
     public bool IsAvailable
     {
@@ -58,6 +86,12 @@ public class UpdateInfoViewModel : Screen,
             OnIsUpdateInfoBarVisibleChanged();
             NotifyOfPropertyChange();
         }
+    }
+
+    public Task CheckForUpdates(CancellationToken ct)
+    {
+        IsNoUpdateFound = false;
+        return _shellUpdateService.ForceUpdateCheck();
     }
 
     public Task UpdateClicked(CancellationToken ct)

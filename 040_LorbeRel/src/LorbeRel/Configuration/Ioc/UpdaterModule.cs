@@ -60,7 +60,13 @@ public class UpdaterModule : Module
             .Add<AppUpdateChecker, IAppUpdateChecker>(null, false, false, false)
 
             .Add<DeprecatedUpdateStateProvider, IDeprecatedUpdateStateProvider>(null, false, false, false)
-            .Add<UpdateInfoDialogManager>(null, true, false, false);
+            .Add<UpdateInfoDialogManager>(null, true, false, false)
+
+            // h-updates: General settings' update info, one instance for the page and the update
+            // events it handles, and the icons it marks
+            .Add<LorbeRel.Application.ViewModels.Settings.General.UpdateInfoViewModel>()
+            .Add<LorbeRel.Application.ViewModels.Settings.General.SettingsIcon, BrareVan.LorbeRel.Shell.Abstractions.Settings.ISettingsIcon>()
+            .Add<LorbeRel.Application.ViewModels.Settings.Account.AccountIconState, BrareVan.LorbeRel.Shell.Abstractions.Settings.IAccountIconState>();
 
         // Entries under Transients() are expected to give a new instance per resolve, so nothing
         // stored on these handlers or facades outlives the component that asked for it.
