@@ -70,6 +70,10 @@ public class UpdaterServiceTests
         };
         var installed = new TaskCompletionSource<UpdateInstallResultMessage>();
         run.Product.OnUpdatesInstalled = Into(installed);
+        // An older setup in the product's folder: the cleanup after the download removes it.
+        var older = Path.Combine(run.Folder, "setup-older.exe");
+        File.WriteAllText(older, "older");
+        File.SetLastWriteTimeUtc(older, DateTime.UtcNow.AddDays(-1));
 
         await run.CheckForUpdates();
 
@@ -77,6 +81,7 @@ public class UpdaterServiceTests
         Assert.Equal((true, 0), (result.InstallSuccess, result.ExitCode));
         Assert.Equal("/VERYSILENT /SUPPRESSMSGBOXES /NOCLOSEAPPLICATIONS /NOCANCEL /NORESTART /RESTARTEXITCODE=3010 /BGUPDATE=true",
             File.ReadAllText(argsFile).Trim());
+        Assert.False(File.Exists(older));
         File.Delete(argsFile);
     }
 }
