@@ -55,6 +55,9 @@ public class DiagnosticsToolTests
         using var zip = new ZipArchive(new MemoryStream(uploads["DiagnosticsArchive.zip"]));
         Assert.Contains(zip.Entries, e => e.Name == "app-2026-01-01.log");
         Assert.Contains(zip.Entries, e => e.Name == "service-2026-01-01.log");
+        // The service's settings and records folders are listed.
+        var log = new StreamReader(zip.GetEntry("DiagnosticsLog.txt")!.Open()).ReadToEnd();
+        Assert.Contains("records =====", log);
         using var reader = new StreamReader(new GZipStream(new MemoryStream(uploads[Path.GetFileName(Path.ChangeExtension(dump, "zip"))]), CompressionMode.Decompress));
         Assert.Equal("dump", reader.ReadToEnd());
     }
