@@ -47,8 +47,8 @@ namespace Caliburn.Micro
         }
 
         /// <summary>
-        /// Reuses a view the model already holds (except windows, which are made anew), else creates
-        /// the located view; a model without a view gets a TextBlock saying so.
+        /// Reuses a view the model already holds (except windows, which are made anew), else takes
+        /// the located view from IoC or creates it; a model without a view gets a TextBlock saying so.
         /// </summary>
         public static UIElement LocateForModel(object model, DependencyObject? displayLocation, object? context)
         {
@@ -63,7 +63,7 @@ namespace Caliburn.Micro
                 return new TextBlock { Text = $"Cannot find view for {model.GetType()}." };
             }
 
-            return (UIElement)Activator.CreateInstance(viewType)!;
+            return IoC.GetAllInstances(viewType).FirstOrDefault() as UIElement ?? (UIElement)Activator.CreateInstance(viewType)!;
         }
     }
 

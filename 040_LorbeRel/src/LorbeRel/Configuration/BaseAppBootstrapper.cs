@@ -96,6 +96,9 @@ namespace LorbeRel.Configuration
             builder.RegisterModule(new CoreModule());
             builder.RegisterModule(new CommandModule());
             builder.RegisterModule(new UIModule());
+            // The notification bell's list and details, one instance each (the message scan would
+            // build a new one per message).
+            builder.RegisterModule(new Ioc.UI.ViewModels.InAppNotificationsModule());
             // The current shell's zones, layout, startup view handlers, commands and dialogs, and
             // its navigation services (NavigationService serves INavigationService and INavigator).
             builder.RegisterModule(new LorbeRel.Application.Configuration.ShellViewModelModule());

@@ -135,7 +135,7 @@ public class InfrastructureModule : Module
         builder.Transients()
             .Add<LocalizationManagerInitializer>(eagerStart: true)
             .Add<UserDeviceSettingsProvider, IUserDeviceSettingsProvider>()
-            .Add<ServiceSettingsManagerInitializer>(eagerStart: true);
+            .Add<ServiceSettingsManagerInitializer>(eagerStart: true, asImplementedInterfaces: true);
 
         // Each singleton is shared by every consumer for the life of the container. Entries marked
         // eagerStart are built as soon as the container is ready, even if nothing asks for them,

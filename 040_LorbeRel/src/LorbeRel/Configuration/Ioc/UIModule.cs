@@ -168,6 +168,12 @@ namespace LorbeRel.Configuration.Ioc
                 .Add<LorbeRel.Application.ViewModels.Upsell.SailyBannerViewModel>(null, false, true, false)
                 .Add<MainScreenNavigationViewModel>(null, false, true, false)
                 .Add<MainScreenTabViewModel, IMainScreen<Screen>>(null, false, true, false);
+            // The map tab's side panel and the card-expiry alert; each hosting screen conducts a
+            // card-expiry warning of its own.
+            builder.Singletons()
+                .Add<LorbeRel.Application.ViewModels.Dashboard.ServerPanelViewModel>()
+                .Add<LorbeRel.Application.UIServices.Expiration.CreditCardExpirationAlertController, LorbeRel.Application.UIServices.Expiration.ICreditCardExpirationAlertController>();
+            builder.Transients().Add<LorbeRel.Application.ViewModels.Expiration.CreditCardExpirationViewModel>();
 
             // The countries parameter comes from a registration named "Countries". If no
             // registration has that name, resolving MapViewModel fails at runtime, not at build
@@ -540,17 +546,9 @@ namespace LorbeRel.Configuration.Ioc
                 .Add<LoginViewModel>(null, false, true, false)
                 .Add<LoadingViewModel>();
 
-            // The login screen's services. LoginStateHandler is also its own event handler, so the
-            // same instance serves the screen and the events.
+            // The login screen's services are CoreModule's (RegisterSignIn), one instance each.
             builder.Singletons()
-                .Add<AuthenticationFlowService, IAuthenticationFlowService>()
-                .Add<KillSwitchAuthState, IKillSwitchAuthState>()
-                .Add<LoginStateHandler, ILoginStateHandler>(null, false, true, false)
-                .Add<LoginTroubleshootingModalPresenter, ILoginTroubleshootingModalPresenter>()
-                .Add<LoginAlertsHandler, ILoginAlertsHandler>()
                 .Add<LorbeRel.Application.ViewModels.Login.LoginTroubleshootingModalViewModel>()
-                .Add<NoNetRecoveryWaiter, INoNetRecoveryWaiter>(null, false, true, false)
-                .Add<LoginNetworkPoller, ILoginNetworkPoller>()
                 .Add<LorbeRel.Application.UIServices.ErrorsRepository.AuthenticationErrorsRepository, LorbeRel.Application.UIServices.ErrorsRepository.IAuthenticationErrorsRepository>(null, false, true, false);
             builder.Transients()
                 .Add<LanguageButtonViewModel>(null, false, true, false);

@@ -37,6 +37,8 @@ internal class CrashReportingModule : Module
             .AddContext<IBareBugsnagReporter>(c => new BareBugsnagReporter(ConstResources.BugsnagApiKey))
             .Add<AdditionalInfoCollector, IAdditionalInfoCollector>()
             .Add<BugsnagCrashReporting, ICrashReportingClient>(null, true)
+            .Add<BugsnagCrashReportingLimiter, ICrashReportingLimiter>()
+            .Add<BugsnagCrashCounter, ICrashCounter>()
             .Add<FendaToExceptionReportFilter>()
             .Add<FendaToCrashReportingV2>()
             .Add<ExceptionMessageSanitizer, IExceptionMessageSanitizer>()

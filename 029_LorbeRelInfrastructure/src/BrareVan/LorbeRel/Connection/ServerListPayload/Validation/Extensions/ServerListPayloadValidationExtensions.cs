@@ -7,16 +7,11 @@ namespace BrareVan.LorbeRel.Connection.ServerListPayload.Validation.Extensions;
 public static class ServerListPayloadValidationExtensions
 {
     /// <summary>
-    /// A usable server list has servers, and every group and location a server names is in the
-    /// list's own tables.
+    /// A usable server list names, for every server, only groups and locations in the list's own
+    /// tables.
     /// </summary>
     public static Result Validate(this Payload payload)
     {
-        if (payload.Servers.Length == 0)
-        {
-            return Result.Fail("The server list has no servers.");
-        }
-
         var groupIds = payload.Groups.Select(g => g.Id).ToHashSet();
         var locationIds = payload.Locations.Select(l => l.Id).ToHashSet();
         var broken = payload.Servers.FirstOrDefault(s =>
