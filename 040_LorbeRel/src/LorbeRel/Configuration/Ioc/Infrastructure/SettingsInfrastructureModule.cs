@@ -58,7 +58,11 @@ internal class SettingsInfrastructureModule : Module
             .Add<ConnectionPreferencesMigrationStatus>()
             .Add<ConnectionConfigFacade, IConnectionConfigFacade>()
             .Add<AppKillSwitchMigrationStatus>()
-            .Add<AppKillSwitchConfigFacade, IAppKillSwitchConfigFacade>();
+            .Add<AppKillSwitchConfigFacade, IAppKillSwitchConfigFacade>()
+            // The app's facts (version, channel, OS) the notification topics and reports name, as the
+            // service registers its own; the channel is read when it is first resolved.
+            .AddContext<IStaticAppSettings>(c => new StaticAppSettings(
+                c.Resolve<IUpdateChannelProvider>().Get(), LorbeRel.Core.Enums.CurrentRunningApplication.WindowsApp));
 
         RegisterConfiguration(builder);
     }
