@@ -38,12 +38,16 @@ public class Service
     private readonly IIpcRouteLogger _ipcRouteLogger;
     private readonly Melranex.Communication.Ipc.Discovery.IPipeDiscovery _pipeDiscovery;
     private readonly Melranex.Communication.Ipc.Discovery.PipeCaller<ThreatProtection.Contracts.Ipc.IFileProtectionEventsIpc> _client;
+    private readonly ThreatProtectionService.Core.Interfaces.FileMonitor.IFileProtectionEventsStore _fileProtectionEvents;
+    private readonly System.Threading.CancellationTokenSource _stopping = new();
 
     public Service(ILogger logger, IEnumerable<ThreatProtectionService.Core.Interfaces.IThreatProtectionService> threatProtectionServices,
                   ThreatProtectionService.Core.Interfaces.CrashReporting.ICrashReporting crashReporting, IIpcRouteLogger ipcRouteLogger,
                   Melranex.Communication.Ipc.Discovery.IPipeDiscovery pipeDiscovery,
-                  Melranex.Communication.Ipc.Routing.Server.MelranexGrpcServerRouter router)
+                  Melranex.Communication.Ipc.Routing.Server.MelranexGrpcServerRouter router,
+                  ThreatProtectionService.Core.Interfaces.FileMonitor.IFileProtectionEventsStore fileProtectionEvents)
     {
+        _fileProtectionEvents = fileProtectionEvents;
         _logger = logger;
         _threatProtectionServices = threatProtectionServices;
         _crashReporting = crashReporting;
@@ -51,6 +55,7 @@ public class Service
         _pipeDiscovery = pipeDiscovery;
 
         _client = _pipeDiscovery.GetCaller<ThreatProtection.Contracts.Ipc.IFileProtectionEventsIpc>();
+        Task.Run(SendFileProtectionEvents);
     }
 
     private Task OnPipeRemoved(string pipename, string capability)
@@ -108,12 +113,31 @@ public class Service
     }
 
     /// <summary>
+    /// Sends each file activity event of file protection to the app (every pipe that serves IFileProtectionEventsIpc).
+    /// </summary>
+    private async Task SendFileProtectionEvents()
+    {
+        try
+        {
+            foreach (var fileEvent in _fileProtectionEvents.ListenEvents(_stopping.Token))
+            {
+                var dto = new ThreatProtection.Contracts.Ipc.Models.FileActivityEventDto { FileActivityType = fileEvent.FileActivityType, Name = fileEvent.Name };
+                await _client.InvokeAll(app => app.Send(dto));
+            }
+        }
+        catch (OperationCanceledException)
+        {
+        }
+    }
+
+    /// <summary>
     /// Can be reached from several paths (console exit, pipe removal, Terminate). Nothing here
     /// prevents a second run, so each feature's Stop may be called more than once.
     /// </summary>
     private void OnStop(string from)
     {
         _logger.Info($"Threat Protection Service OnStop started from: {from}");
+        _stopping.Cancel();
         Console.WriteLine("Stopping Threat Protection...");
         // Each service is stopped in its own try/catch, so one failure does not keep the rest from
         // stopping.

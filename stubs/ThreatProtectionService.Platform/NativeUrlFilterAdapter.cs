@@ -1,6 +1,8 @@
-// Stand-in for the native web filter library (libmangler) behind ThreatProtection.Wrapper, which is not
-// built here: starting it fails as a missing library does, and it holds no stats or filters.
+// The web filter adapter over 072's Libmangler, the binding of the native web filter library (libmangler). The
+// native library isn't built here, so each call fails as a missing library does (DllNotFoundException).
+using ThreatProtection.Wrapper.UrlMonitor;
 using ThreatProtectionService.Core.Enums;
+using ThreatProtectionService.Core.Interfaces.Settings;
 using ThreatProtectionService.Core.Interfaces.UrlMonitor;
 using ThreatProtectionService.Core.Models.UrlMonitor;
 
@@ -8,23 +10,42 @@ namespace ThreatProtectionService.Platform
 {
     public class NativeUrlFilterAdapter : IUrlProtectionAdapter
     {
-        public void Init() => throw new DllNotFoundException("libmangler is not available on this machine");
-        public void Start() => throw new DllNotFoundException("libmangler is not available on this machine");
-        public void Stop() { }
-        public void Shutdown() { }
-        public void SetToken(string token) { }
-        public void SetEndpoint(string apiEndpoint) { }
-        public Referrer[] GetReferrers(DateTime sinceDateTime) => [];
-        public ReferrerInfo[] GetReferrerInfo(int refId, DateTime sinceDateTime) => [];
-        public UrlCategory[] GetCategories() => [];
-        public void SetCategoryEnable(int categoryId, bool enabled) { }
-        public void SetReferrerUrlFilter(int referrerId, int urlId, ReferrerFilterState state) { }
-        public void SetReferrerAllUrlsFilter(int referrerId, ReferrerFilterState state) { }
-        public void SetReferrerFilter(int referrerId, ReferrerFilterState state) { }
-        public void ClearFilters() { }
-        public void ClearFilters(int referrerId) { }
-        public void ClearStats() { }
-        public void ClearStats(int referrerId) { }
-        public string Version() => string.Empty;
+        private readonly Libmangler _libmangler;
+        private readonly IThreatProtectionSettings _settings;
+
+        public NativeUrlFilterAdapter(Libmangler libmangler, IThreatProtectionSettings settings)
+        {
+            _libmangler = libmangler;
+            _settings = settings;
+        }
+
+        /// <summary>
+        /// No certificate is handed over: the certificate layer (073's CertificateStore) is kept out, and no part
+        /// names the proxy port (0).
+        /// </summary>
+        public void Init()
+        {
+            var settings = _settings.Get();
+            _libmangler.Init(string.Empty, string.Empty, settings.ThreatProtectionFolderPath, settings.UrlMonitoringRefreshInterval,
+                settings.AnalyticsDatabasePath, settings.ClientVersion, settings.ClientName, settings.IsProd, 0);
+        }
+
+        public void Start() => _libmangler.Start();
+        public void Stop() => _libmangler.Stop();
+        public void Shutdown() => _libmangler.Shutdown();
+        public void SetToken(string token) => _libmangler.SetToken(token);
+        public void SetEndpoint(string apiEndpoint) => _libmangler.SetEndpoint(apiEndpoint);
+        public Referrer[] GetReferrers(DateTime sinceDateTime) => _libmangler.GetReferrers(sinceDateTime);
+        public ReferrerInfo[] GetReferrerInfo(int refId, DateTime sinceDateTime) => _libmangler.GetReferrerInfo(refId, sinceDateTime);
+        public UrlCategory[] GetCategories() => _libmangler.GetCategories();
+        public void SetCategoryEnable(int categoryId, bool enabled) => _libmangler.SetCategoryEnable(categoryId, enabled);
+        public void SetReferrerUrlFilter(int referrerId, int urlId, ReferrerFilterState state) => _libmangler.SetReferrerUrlFilter(referrerId, urlId, state);
+        public void SetReferrerAllUrlsFilter(int referrerId, ReferrerFilterState state) => _libmangler.SetReferrerAllUrlsFilter(referrerId, state);
+        public void SetReferrerFilter(int referrerId, ReferrerFilterState state) => _libmangler.SetReferrerFilter(referrerId, state);
+        public void ClearFilters() => _libmangler.ClearFilters();
+        public void ClearFilters(int referrerId) => _libmangler.ClearFilters(referrerId);
+        public void ClearStats() => _libmangler.ClearStats();
+        public void ClearStats(int referrerId) => _libmangler.ClearStats(referrerId);
+        public string Version() => _libmangler.Version();
     }
 }

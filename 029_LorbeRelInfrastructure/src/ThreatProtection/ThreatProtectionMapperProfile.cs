@@ -70,6 +70,11 @@ namespace LorbeRel.Infrastructure.ThreatProtection
             // Pipe details are mapped by name, without the Guid and timestamp conversions used for
             // the gRPC type.
             CreateMap<TpFileActivityDetails, Core.Models.ThreatProtection.FileActivityDetails>();
+            // The history the service's pipe query answers with.
+            CreateMap<global::ThreatProtection.Contracts.FileProtection.FileActivityDetails, Core.Models.ThreatProtection.FileActivityDetails>();
+            CreateMap<global::ThreatProtection.Contracts.FileProtection.ScanResult, Core.Models.ThreatProtection.ScanResult>();
+            CreateMap<global::ThreatProtection.Contracts.FileProtection.ScanDetails, Core.Models.ThreatProtection.ScanDetails>()
+                .ForMember(x => x.LocalizedMessage, opt => opt.Ignore());
             // The same GUID rule applies: a malformed Id throws during mapping.
             CreateMap<FileInScanDto, Core.Models.ThreatProtection.FileInScanInfo>()
                 .ForMember(dest => dest.Id, opt => opt.MapFrom(source => Guid.Parse(source.Id)));

@@ -15,11 +15,15 @@ using ThreatProtectionService.Api.Ipc;
 using ThreatProtectionService.Core.Helpers;
 using ThreatProtectionService.Core.Interfaces;
 using ThreatProtectionService.Core.Interfaces.CrashReporting;
+using ThreatProtectionService.Core.Interfaces.FileActivity;
+using ThreatProtectionService.Core.Interfaces.FileMonitor;
 using ThreatProtectionService.Core.Interfaces.Settings;
 using ThreatProtectionService.Core.Interfaces.UrlMonitor;
 using ThreatProtectionService.Domain.Services;
+using ThreatProtectionService.Domain.Services.FileProtection;
 using ThreatProtectionService.Domain.Services.UrlProtection;
 using ThreatProtectionService.Infrastructure.CrashReporting;
+using ThreatProtectionService.Infrastructure.FileActivity;
 using ThreatProtectionService.Infrastructure.Logging;
 using ThreatProtectionService.Infrastructure.Settings;
 using ThreatProtectionService.Platform;
@@ -42,6 +46,9 @@ public static class ContainerProvider
         services.AddLogging(logging => logging.AddNLog());
         services.AddOptions();
         services.AddMediatR(cfg => cfg.RegisterServicesFromAssemblyContaining<SetTokenMessageHandler>());
+        // The file history's folder is the one the app's settings name.
+        services.AddOptions<ThreatProtection.Contracts.ThreatProtectionSettings>()
+            .Configure<IThreatProtectionSettings>((options, settings) => options.ThreatProtectionFolderPath = settings.Get().ThreatProtectionFolderPath);
 
         var builder = new ContainerBuilder();
         builder.Populate(services);
@@ -54,12 +61,20 @@ public static class ContainerProvider
         builder.RegisterModule<IpcDiscoveryModule>();
         builder.RegisterGrpcServiceType<SettingsIpc>();
         builder.RegisterGrpcServiceType<UrlProtectionIpc>();
+        // The pipe commands, queries and events (stand-in hub; its IPC face is served here too), and the pipe APIs on it.
+        builder.RegisterType<InProcessPipeHub>().AsImplementedInterfaces().SingleInstance();
+        builder.RegisterType<ThreatProtectionService.Api.Ipc.Settings>().SingleInstance().AutoActivate();
+        builder.RegisterType<FileProtectionIpc>().SingleInstance().AutoActivate();
         builder.Register(c => new MelranexGrpcServerRouter(Channel, Capability, c.Resolve<IEnumerable<IGrpcServiceBuilder>>()))
             .SingleInstance();
         builder.RegisterType<IpcRouteLogger>().As<IIpcRouteLogger>().SingleInstance();
 
         // Feature services: each IThreatProtectionService is stopped by Service on exit.
         builder.RegisterType<UrlProtection>().As<IUrlProtection>().As<IThreatProtectionService>().SingleInstance();
+        builder.RegisterType<FileProtection>().As<IFileProtection>().As<IThreatProtectionService>().SingleInstance();
+        builder.RegisterType<FileProtectionFeature>().As<IFileProtectionFeature>().SingleInstance();
+        builder.RegisterType<FileProtectionEventsStore>().As<IFileProtectionEventsStore>().SingleInstance();
+        builder.RegisterType<FileActivityRepository>().As<IFileActivityRepository>().SingleInstance();
         builder.RegisterType<ThreatProtectionSettingsStore>().As<IThreatProtectionSettings>().As<IThreatProtectionSettingsStore>()
             .SingleInstance();
 
@@ -67,11 +82,12 @@ public static class ContainerProvider
         builder.RegisterType<AdditionalReportingInfoGatherer>().As<IAdditionalReportingInfoGatherer>();
         builder.RegisterType<HealthStatisticsProvider>().As<IHealthStatisticsProvider>();
 
-        // Stand-ins (stubs/ThreatProtectionService.Platform) for the native filter library, the Windows
-        // Firefox session check and the app's query pipe.
+        // The native web filter library's binding (072) under its adapter, and stand-ins (stubs/ThreatProtectionService.Platform)
+        // for the native file scanner and the Windows Firefox session check.
+        builder.RegisterType<ThreatProtection.Wrapper.UrlMonitor.Libmangler>().AsSelf().SingleInstance();
         builder.RegisterType<NativeUrlFilterAdapter>().As<IUrlProtectionAdapter>().SingleInstance();
+        builder.RegisterType<ThreatProtectionService.PrineVan.FileProtection.FileScanner>().AsSelf().SingleInstance();
         builder.RegisterType<FirefoxCloseDetector>().As<IFirefoxCloseDetector>();
-        builder.RegisterType<UnconnectedQuerySource>().As<IQuerySource>();
 
         builder.RegisterType<Service>().SingleInstance();
         return builder.Build();

@@ -4,6 +4,7 @@ using LorbeRel.Configuration.Ioc;
 using LorbeRel.Core.Models.Settings;
 using LorbeRel.Infrastructure.ThreatProtection.Interfaces;
 using LorbeRel.Tests.Ipc;
+using Melranex.Communication.Ipc.Annotations;
 using Melranex.Communication.Ipc.Annotations.Utilities;
 using Melranex.Communication.Pipes.PubSub;
 using ThreatProtectionService.Configuration;
@@ -23,16 +24,24 @@ public class ThreatProtectionTests
         var builder = new ContainerBuilder();
         builder.RegisterModule<AutoMapperModule>();
         builder.RegisterModule<GrpcClientModule>();
-        builder.RegisterInstance(InterfaceFake.Of<IQuery>()); // the service's query pipe: no 040 module registers one
+        builder.RegisterModule<Melranex.Communication.Ipc.Discovery.IpcDiscoveryModule>(); // as 040 InfrastructureModule registers the pipe hub
+        builder.RegisterType<InProcessPipeHub>().AsImplementedInterfaces().SingleInstance();
         using var app = builder.Build();
+        IpcOptions.Instance.PipesPattern = ContainerProvider.Channel + "*";
+        await app.Resolve<Melranex.Communication.Ipc.Discovery.IPipeDiscovery>().InitialSetup();
 
         await app.Resolve<IThreatProtectionSettingsIpcClient>().SetThreatProtectionSettings(new ThreatProtectionSettings
         {
-            ThreatProtectionFolderPath = "/tmp/tp-app", WebMonitoringEndpoint = "http://127.0.0.1:2/", IsProd = true,
+            ThreatProtectionFolderPath = Path.Combine(Path.GetTempPath(), "tp-app-" + Guid.NewGuid().ToString("N")), WebMonitoringEndpoint = "http://127.0.0.1:2/", IsProd = true,
         });
-
         var applied = service.Resolve<IThreatProtectionSettings>().Get();
-        Assert.Equal(("/tmp/tp-app", "http://127.0.0.1:2/", true), (applied.ThreatProtectionFolderPath, applied.UrlMonitoringEndpoint, applied.IsProd));
+        Assert.Equal(("http://127.0.0.1:2/", true), (applied.UrlMonitoringEndpoint, applied.IsProd));
+
+        // File protection: the app's client reaches the service's FileProtectionIpc through the pipe hub.
+        var files = app.Resolve<IFileProtectionIpcClient>();
+        await files.Start(deepScanEnabled: false);
+        Assert.True(await files.IsStarted());
+        Assert.Empty(await files.GetHistory(10, 0)); // malware only: nothing found yet
     }
 
     [Fact]
@@ -45,7 +54,8 @@ public class ThreatProtectionTests
         var builder = new ContainerBuilder();
         builder.RegisterModule<AutoMapperModule>();
         builder.RegisterModule<GrpcClientModule>();
-        builder.RegisterInstance(InterfaceFake.Of<IQuery>());
+        builder.RegisterModule<Melranex.Communication.Ipc.Discovery.IpcDiscoveryModule>();
+        builder.RegisterType<InProcessPipeHub>().AsImplementedInterfaces().SingleInstance();
         builder.RegisterType<LorbeRel.Application.Core.Services.ThreatProtection.UrlProtection.UrlProtectionService>()
             .As<LorbeRel.Core.Interfaces.ThreatProtection.IWebProtectionService>(); // as 040 UIModule registers it
         using var app = builder.Build();

@@ -3,6 +3,8 @@ using LorbeRel.Tests.Ipc;
 using Melranex.Communication.Ipc.Annotations;
 using Melranex.Communication.Ipc.Annotations.Utilities;
 using Melranex.Communication.Ipc.Discovery;
+using Melranex.Communication.Ipc.Discovery.PubSub;
+using ThreatProtection.Contracts.FileProtection;
 using Melranex.Communication.Ipc.Routing.Server;
 using Melranex.Communication.Ipc.Routing.Utils;
 using ThreatProtection.Contracts.Ipc;
@@ -61,10 +63,18 @@ public class ServiceIpcTests(ServiceContainerFixture service) : IClassFixture<Se
 
         var discovery = service.Container.Resolve<IPipeDiscovery>();
         await discovery.InitialSetup();
-        await discovery.GetCaller<IFileProtectionEventsIpc>().InvokeAll(
-            events => events.Send(new FileActivityEventDto { FileActivityType = FileActivityTypeDto.FileHistoryUpdated, Name = "eicar.com" }));
+        await IpcTestWait.For(() => discovery.GetCaller<IFileProtectionEventsIpc>().ChannelExists);
+        var folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "tp-scan-" + Guid.NewGuid().ToString("N"))).FullName;
+        File.WriteAllText(Path.Combine(folder, "eicar.com"), "x");
+        await (await Client<ISettingsIpc>()).SetThreatProtectionSettings(new ThreatProtectionSettingsDto { ThreatProtectionFolderPath = folder });
 
-        Assert.Equal("eicar.com", (await received.Task.WaitAsync(TimeSpan.FromSeconds(10))).Name);
+        // The app's system scan command through the service's pipe hub: the scanner finds nothing, the file is recorded
+        // and its event goes to the app.
+        await (await Client<IPipeHubReceiver>()).ReceiveCommand(typeof(FileProtectionCommands.StartSystemScan).FullName!,
+            Newtonsoft.Json.JsonConvert.SerializeObject(new FileProtectionCommands.StartSystemScan { ScanPath = folder }));
+
+        var scanned = await received.Task.WaitAsync(TimeSpan.FromSeconds(10));
+        Assert.Equal((FileActivityTypeDto.ScanCompleted, Path.Combine(folder, "eicar.com")), (scanned.FileActivityType, scanned.Name));
     }
 
     /// <summary>The app's side of the event pipe.</summary>

@@ -7,8 +7,8 @@ namespace LorbeRel.FeatureConfig.Configs
 {
     /// <summary>
     /// Threat protection switches from the remote feature config, each read under its own name.
-    /// Everything defaults to off except the monitored extensions ("*", all files) and the Loki
-    /// engine, as the earlier flag-based config had them.
+    /// Everything defaults to off except the monitored extensions ("*", all files), the Loki
+    /// engine, and the IPC channel (the service's pipe, the one channel the service serves).
     /// </summary>
     public class ThreatProtectionFeatureConfig : FeatureConfigBase, IThreatProtectionFeatureConfig
     {
@@ -20,7 +20,7 @@ namespace LorbeRel.FeatureConfig.Configs
         public Task<bool> IsThreatProtectionDeprecated(CancellationToken ct = default) => IsEnabled("ThreatProtectionDeprecated", ct);
         public Task<string> MonitoringExtensions(CancellationToken ct = default) => GetStringValue("MonitoringExtensions", ct, "*");
         public Task<bool> IsThreatProtectionEnabledByAPI(CancellationToken ct = default) => IsEnabled("EnableThreatProtectionByAPI", ct);
-        public Task<bool> IsUsingIpcCommChannel(CancellationToken ct = default) => IsEnabled("ThreatProtectionIsUsingIpcCommChannel", ct);
+        public Task<bool> IsUsingIpcCommChannel(CancellationToken ct = default) => IsEnabled("ThreatProtectionIsUsingIpcCommChannel", ct, true);
         public Task<bool> UseLibmanglerLoki(CancellationToken ct = default) => IsEnabled("UseLibmanglerLoki", ct, true);
         public Task<bool> IsLibsFullLoggingEnabled(CancellationToken ct = default) => IsEnabled("ThreatProtectionLibsFullLoggingEnabled", ct);
         public Task<bool> IsDeveloperEventsEnabled(CancellationToken ct = default) => IsEnabled("ThreatProtectionDeveloperEventsEnabled", ct);

@@ -37,7 +37,7 @@ namespace LorbeRel.Application.ViewModels.ThreatProtection.StartScreen;
 /// Main-window tab that conducts one breadcrumb at a time: the dashboard, or the retired-feature
 /// notice when the availability check says the feature is deprecated.
 /// </summary>
-public class ThreatProtectionContainerViewModel : Conductor<IBreadcrumb>.Collection.OneActive, IMainScreenTab,
+public class ThreatProtectionContainerViewModel : Conductor<IBreadcrumb>.Collection.OneActive, IMainScreenTab, IBreadcrumbHost,
     IUiEventHandler<ShowWebProtectionScreen>, IUiEventHandler<ShowFileProtectionScreen>, IUiEventHandler<ShowVulnerabilityDetectionScreen>,
     IEventHandler<ThreatProtectionAvailabilityChanged>, IUiEventHandler<ThreatProtectionUiStateChanged>
 {

@@ -397,6 +397,8 @@ namespace LorbeRel.Configuration.Ioc
                 .Add<LorbeRel.Infrastructure.Windows.WindowsNative.ServiceStopWaiter, LorbeRel.Infrastructure.Windows.WindowsNative.IServiceStopWaiter>()
                 .Add<LorbeRel.Application.UIServices.Settings.ThreatProtection.ThreatProtectionSettingsProvider, LorbeRel.Core.Interfaces.Settings.ThreatProtection.IThreatProtectionSettingsProvider>()
                 .Add<LorbeRel.Application.UIServices.ThreatProtection.FileProtection.FileProtectionEventHandler, IFileProtectionEventHandler>()
+                // The service's file activity events arrive here (the app's IPC server serves it).
+                .Add<LorbeRel.Infrastructure.Windows.ThreatProtection.Server.FileActivityEventsIpcServer>(asImplementedInterfaces: true)
                 .Add<LorbeRel.Application.UIServices.ThreatProtection.ThreatProtectionWarmUpController, IThreatProtectionWarmUpController>(null, false, true, false)
                 .Add<LorbeRel.Infrastructure.ThreatProtection.Clients.FileActivityStreamExceptionHandler, LorbeRel.Infrastructure.ThreatProtection.Interfaces.IFileActivityStreamExceptionHandler>()
                 .Add<LorbeRel.Infrastructure.ThreatProtection.Clients.Tcp.ThreatProtectionSettingsTcpClient, LorbeRel.Infrastructure.ThreatProtection.Interfaces.IThreatProtectionSettingsTcpClient>()

@@ -1,13 +1,19 @@
 // Stand-in for the pipe transport behind these interfaces, which no part holds: commands, events
-// and queries reach the handlers registered in this process only. A command or query that no
-// handler here takes fails with PipeInvalidOperationException, as when nothing on the other side
-// of the pipe handles it (callers with a gRPC fallback, such as ServiceChannelStatusClient, then use it).
+// and queries reach the handlers registered in this process; a command or query that none of them
+// takes goes to the other processes' hubs that pipe discovery finds (IPipeHubReceiver, which each
+// process's IPC server serves from its hub). One that no handler anywhere takes fails with
+// PipeInvalidOperationException, as when nothing on the other side of the pipe handles it (callers
+// with a gRPC fallback, such as ServiceChannelStatusClient, then use it). Events stay in this process.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
+using Melranex.Communication.Ipc.Annotations;
+using Melranex.Communication.Ipc.Discovery;
+using Melranex.Communication.Ipc.Discovery.PubSub;
+using Newtonsoft.Json;
 
 namespace Melranex.Communication.Pipes.PubSub;
 
@@ -17,7 +23,8 @@ namespace Melranex.Communication.Pipes.PubSub;
 /// cancellation as a cancelled PipeOperationException; with toException the caller gets the
 /// exception it makes from the PipeError instead.
 /// </summary>
-public sealed class InProcessPipeHub : ICommandSource, ICommandTarget, IEventSource, IEventTarget, IQuery
+public sealed class InProcessPipeHub : ICommandSource, ICommandTarget, IEventSource, IEventTarget, IQuery,
+    IPipeHubReceiver, IGrpcService<IPipeHubReceiver>
 {
     /// <summary>
     /// How long a query of a deferred type waits for its handler when the caller gives no timeout.
@@ -30,12 +37,24 @@ public sealed class InProcessPipeHub : ICommandSource, ICommandTarget, IEventSou
     private readonly ConcurrentDictionary<(Type Query, Type Result), Func<object, CancellationToken, Task<object>>> _queries = new();
     private readonly ConcurrentDictionary<(Type Query, Type Result), TaskCompletionSource<bool>> _deferred = new();
     private readonly Dictionary<Type, List<Delegate>> _subscribers = new();
+    private readonly IPipeDiscovery _discovery;
+
+    public InProcessPipeHub()
+    {
+    }
+
+    public InProcessPipeHub(IPipeDiscovery discovery) => _discovery = discovery;
 
     public Task Command<TCommand>(TCommand command, Func<PipeError, Exception> toException, CancellationToken ct) =>
         Run(async token =>
         {
             if (!_commands.TryGetValue(typeof(TCommand), out var handler))
             {
+                if (await AskPeers(peer => peer.ReceiveCommand(typeof(TCommand).FullName, JsonConvert.SerializeObject(command))).ConfigureAwait(false) != null)
+                {
+                    return true;
+                }
+
                 throw new PipeInvalidOperationException($"No handler of the command {typeof(TCommand).Name} in this process");
             }
 
@@ -153,6 +172,12 @@ public sealed class InProcessPipeHub : ICommandSource, ICommandTarget, IEventSou
             var key = (queryType, typeof(TResult));
             if (!_queries.TryGetValue(key, out var handler))
             {
+                var remote = await AskPeers(peer => peer.ReceiveQuery(queryType.FullName, typeof(TResult).FullName, JsonConvert.SerializeObject(query))).ConfigureAwait(false);
+                if (remote != null)
+                {
+                    return JsonConvert.DeserializeObject<TResult>(remote);
+                }
+
                 if (!_deferred.TryGetValue(key, out var waiting))
                 {
                     throw new PipeInvalidOperationException($"No handler of the query {queryType.Name} in this process");
@@ -168,6 +193,53 @@ public sealed class InProcessPipeHub : ICommandSource, ICommandTarget, IEventSou
             var answer = await handler(query, token).ConfigureAwait(false);
             return answer is TResult result ? result : default;
         }, timeout, toException, ct);
+
+    /// <summary>
+    /// A command from another process's hub: run by the handler here, if one takes it.
+    /// </summary>
+    async Task<string> IPipeHubReceiver.ReceiveCommand(string commandType, string json)
+    {
+        var handler = _commands.FirstOrDefault(c => c.Key.FullName == commandType);
+        if (handler.Value == null)
+        {
+            return null;
+        }
+
+        await handler.Value(JsonConvert.DeserializeObject(json, handler.Key), CancellationToken.None).ConfigureAwait(false);
+        return string.Empty;
+    }
+
+    /// <summary>
+    /// A query from another process's hub: answered by the handler here, if one takes it.
+    /// </summary>
+    async Task<string> IPipeHubReceiver.ReceiveQuery(string queryType, string resultType, string json)
+    {
+        var handler = _queries.FirstOrDefault(q => q.Key.Query.FullName == queryType && q.Key.Result.FullName == resultType);
+        if (handler.Value == null)
+        {
+            return null;
+        }
+
+        var answer = await handler.Value(JsonConvert.DeserializeObject(json, handler.Key.Query), CancellationToken.None).ConfigureAwait(false);
+        return JsonConvert.SerializeObject(answer);
+    }
+
+    /// <summary>
+    /// The first answer of the other processes' hubs (this one's own answers null: it has no handler).
+    /// </summary>
+    private async Task<string> AskPeers(Func<IPipeHubReceiver, Task<string>> call)
+    {
+        foreach (var peer in _discovery?.GetImplementationsOf<IPipeHubReceiver>() ?? Array.Empty<IPipeHubReceiver>())
+        {
+            var answer = await call(peer).ConfigureAwait(false);
+            if (answer != null)
+            {
+                return answer;
+            }
+        }
+
+        return null;
+    }
 
     private void AddSubscriber(Type eventType, Delegate handler)
     {
