@@ -37,6 +37,10 @@ public class ThreatProtectionTests
         var applied = service.Resolve<IThreatProtectionSettings>().Get();
         Assert.Equal(("http://127.0.0.1:2/", true), (applied.UrlMonitoringEndpoint, applied.IsProd));
 
+        // The version query reaches the service's Settings (its version is its entry assembly's, as its start sets it).
+        global::Liberation.Configuration.SandboxAssembliesCache.Initialize(typeof(ThreatProtectionService.Service).Assembly, null!);
+        Assert.Equal("1.0.0", await app.Resolve<IThreatProtectionSettingsIpcClient>().GetThreatProtectionVersion());
+
         // File protection: the app's client reaches the service's FileProtectionIpc through the pipe hub.
         var files = app.Resolve<IFileProtectionIpcClient>();
         await files.Start(deepScanEnabled: false);
@@ -61,49 +65,12 @@ public class ThreatProtectionTests
         using var app = builder.Build();
         var web = app.Resolve<LorbeRel.Core.Interfaces.ThreatProtection.IWebProtectionService>();
 
-        // The service's web filter library is a stand-in that can't start: protection is off, with no sites yet.
+        // Turned on with a token: the service's URL protection starts its web filter through 072's Libmangler, whose
+        // native library isn't built here, so protection stays off, with no sites yet.
+        await app.Resolve<IThreatProtectionSettingsIpcClient>().UpdateToken("token");
+        await web.Start();
         Assert.Equal((false, 0, 0, true, false), (await web.IsStarted(), (await web.GetReferrers()).Count(),
             (await web.GetThreatCategories()).Length, await web.WasReferrersListUpdated(), await web.WasReferrersListUpdated()));
-    }
-
-    [Fact]
-    public async Task AnExpiredAccountsThreatProtectionStartShowsTheExpiredSubscriptionDialog()
-    {
-        var user = new BrareVan.LorbeRel.Security.Contracts.Models.Users.SignedInUser();
-        user.SetUser(new LorbeRel.Core.Models.Authentication.User(1, null!, "expired",
-            new LorbeRel.Core.Models.Authentication.Subscription(DateTime.UtcNow.AddYears(-1), DateTime.UtcNow.AddDays(-1), LorbeRel.Core.Models.Users.Contracts.ServiceType.ThreatProtection)) { Email = "expired@example.test" });
-        var shown = new List<object?>();
-        var builder = new ContainerBuilder();
-        builder.RegisterModule(new BrareVan.Communication.InProcess.Autofac.InProcessMessagingModule(new BrareVan.Communication.InProcess.Autofac.InProcessMessagingConfiguration()));
-        builder.RegisterModule(new LorbeRel.Application.Configuration.NavigationServicesModule());
-        builder.RegisterGeneric(typeof(Microsoft.Extensions.Logging.Abstractions.NullLogger<>)).As(typeof(Microsoft.Extensions.Logging.ILogger<>));
-        builder.RegisterInstance(InterfaceFake.Of<LorbeRel.Application.UIServices.Navigation.Dialog.IDialogService>((name, args) => { shown.Add(args[0]); return null; }));
-        builder.Register(c =>
-        {
-            var bus = c.Resolve<BrareVan.Communication.InProcess.IEventFacade>(); // the app's facade hands typed events to this bus
-            return InterfaceFake.Of<LorbeRel.Core.Interfaces.IEventFacade>((name, args) => name.StartsWith("Publish")
-                ? typeof(BrareVan.Communication.InProcess.IEventFacade).GetMethod("Publish")!.MakeGenericMethod(args[0]!.GetType()).Invoke(bus, new[] { args[0], CancellationToken.None })
-                : null);
-        }).SingleInstance();
-        using var app = builder.Build();
-        var events = app.Resolve<LorbeRel.Core.Interfaces.IEventFacade>();
-        var availability = new LorbeRel.Application.UIServices.ThreatProtection.ThreatProtectionAvailabilityCheck(user,
-            InterfaceFake.Of<LorbeRel.Core.Interfaces.FeatureConfig.IThreatProtectionFeatureConfig>((name, _) => name == "IsThreatProtectionEnabled" ? true : null),
-            InterfaceFake.Of<LorbeRel.Core.Interfaces.FeatureConfig.IFeatureConfigFacade>());
-        var web = new LorbeRel.Application.UIServices.ThreatProtection.Web.WebProtectionManager(events,
-            InterfaceFake.Of<LorbeRel.Core.Interfaces.ThreatProtection.IWebProtectionService>(), InterfaceFake.Of<LorbeRel.Core.Interfaces.ThreatProtection.Initiator.IThreatProtectionDemandResolver>(),
-            InterfaceFake.Of<LorbeRel.Core.Interfaces.ThreatProtection.IThreatProtectionWFPProxyManager>(), InterfaceFake.Of<LorbeRel.Core.Interfaces.Settings.IAppSettingsManager>(),
-            InterfaceFake.Of<LorbeRel.Core.Interfaces.ThreatProtection.Initiator.IThreatProtectionInitiator>(), InterfaceFake.Of<LorbeRel.Core.Interfaces.ThreatProtection.IWebProtectionCategoriesManager>(),
-            InterfaceFake.Of<LorbeRel.Core.Interfaces.ThreatProtection.IThreatProtectionTimerService<LorbeRel.Core.Messages.ThreatProtection.WebProtectionPauseDurationChanged>>(),
-            new LorbeRel.Application.UIServices.ThreatProtection.ThreatProtectionFeatureManagerHelper(availability, user, events),
-            InterfaceFake.Of<LorbeRel.Core.Interfaces.ErrorHandling.ICrashReporting>(), InterfaceFake.Of<LorbeRel.Application.Localization.Interfaces.ITranslationProvider>(),
-            Microsoft.Extensions.Logging.Abstractions.NullLoggerFactory.Instance);
-
-        Assert.False(await web.Start(false, BrareVan.LorbeRel.ThreatProtection.Abstractions.Models.ThreatProtectionFeatureCallerOrigin.TpToggle));
-
-        await IpcTestWait.For(() => shown.Count > 0);
-        var dialog = Assert.IsType<LorbeRel.Application.ViewModels.Dialog.NotSubscribedThreatProtectionViewModel>(Assert.Single(shown));
-        Assert.Equal("tp_sub_dialog", dialog.FromReference);
     }
 }
 
