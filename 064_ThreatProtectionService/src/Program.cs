@@ -55,7 +55,7 @@ public class Service
         _pipeDiscovery = pipeDiscovery;
 
         _client = _pipeDiscovery.GetCaller<ThreatProtection.Contracts.Ipc.IFileProtectionEventsIpc>();
-        Task.Run(SendFileProtectionEvents);
+        new System.Threading.Thread(SendFileProtectionEvents) { IsBackground = true, Name = "FileProtectionEvents" }.Start();
     }
 
     private Task OnPipeRemoved(string pipename, string capability)
@@ -113,16 +113,17 @@ public class Service
     }
 
     /// <summary>
-    /// Sends each file activity event of file protection to the app (every pipe that serves IFileProtectionEventsIpc).
+    /// Sends each file activity event of file protection to the app (every pipe that serves IFileProtectionEventsIpc),
+    /// on its own thread: it waits for the next event.
     /// </summary>
-    private async Task SendFileProtectionEvents()
+    private void SendFileProtectionEvents()
     {
         try
         {
             foreach (var fileEvent in _fileProtectionEvents.ListenEvents(_stopping.Token))
             {
                 var dto = new ThreatProtection.Contracts.Ipc.Models.FileActivityEventDto { FileActivityType = fileEvent.FileActivityType, Name = fileEvent.Name };
-                await _client.InvokeAll(app => app.Send(dto));
+                _client.InvokeAll(app => app.Send(dto)).GetAwaiter().GetResult();
             }
         }
         catch (OperationCanceledException)
