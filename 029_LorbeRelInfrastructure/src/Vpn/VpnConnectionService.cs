@@ -73,7 +73,8 @@ namespace LorbeRel.Infrastructure.Vpn
             IAppDeprecationService appDeprecationService,
             IMessagingBus messagingBus,
             IGrpcFeatureFlag grpcFeatureFlag,
-            IVpnConnectionManagerGrpc connectionManager
+            IVpnConnectionManagerGrpc connectionManager,
+            BrareVan.Communication.InProcess.IEventFacade eventFacade
         )
         {
             _settings = settings;
@@ -91,6 +92,15 @@ namespace LorbeRel.Infrastructure.Vpn
             _vpnWcfService.VpnStateChangedEvent += RaiseVpnServiceOnVpnStateChanged;
             _vpnWcfService.VpnErrorOccuredEvent += RaiseVpnServiceOnVpnErrorOccured;
             _vpnWcfService.VpnReconnectOnErrorOccurredEvent += RaiseVpnReconnectOnErrorOccurred;
+
+            // The app's handlers (VpnConnection, the timeout, analytics and reauthentication
+            // handlers, the auto-connector, the error notices) take these events as bus messages.
+            StatusChanged += (_, e) => eventFacade.Publish(new LorbeRel.Core.Messages.Connection.VpnConnectionServiceStatusChanged(
+                e.Server.Describe(), e.State, e.VpnConnectionDuration, e.ConnectionId, e.VPNProviderVersion)).SafeIgnore();
+            ErrorOccured += (_, e) => eventFacade.Publish(new LorbeRel.Core.Messages.Connection.VpnManagerErrorOccurred(e.Error, e.ErrorMessage, e.VpnType,
+                e.Server.Describe(), e.State, e.VpnConnectionDuration, e.ConnectionId, e.VPNProviderVersion, e.InnerError, e.Log, e.LeakFixInProgress)).SafeIgnore();
+            VpnReconnectOnErrorOccurred += (_, e) => eventFacade.Publish(new LorbeRel.Core.Messages.Connection.VpnReconnectOnErrorOccurred(e.ErrorText,
+                Enum.TryParse(e.VpnReconnectErrorType.ToString(), out LorbeRel.Core.Models.Vpn.VpnReconnectErrorType type) ? type : LorbeRel.Core.Models.Vpn.VpnReconnectErrorType.Unknown)).SafeIgnore();
         }
 
         /// <summary>

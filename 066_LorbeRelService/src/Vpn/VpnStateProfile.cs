@@ -10,13 +10,10 @@ namespace LorbeRel.Service.Vpn
     {
         public VpnStateProfile()
         {
-            // Connecting, Disconnecting and both checking states all reach the client as
-            // Connected; other states map by name.
+            // Both checking states reach the client as Connected; other states map by name.
             CreateMap<VPN.VpnState, VpnStateProxy>()
                 .ConvertUsingEnumMapping(opt => opt
                     .MapByName()// requires using AutoMapper.Extensions.EnumMapping;
-                    .MapValue(VPN.VpnState.Connecting, VpnStateProxy.Connected)
-                    .MapValue(VPN.VpnState.Disconnecting, VpnStateProxy.Connected)
                     .MapValue(VPN.VpnState.CheckingNetwork, VpnStateProxy.Connected)
                     .MapValue(VPN.VpnState.CheckingIp, VpnStateProxy.Connected));
 

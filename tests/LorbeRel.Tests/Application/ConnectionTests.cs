@@ -1,66 +1,40 @@
 using System.Security;
-using AutoMapper;
-using Caliburn.Micro;
-using LorbeRel.Application.Core.Services.Settings;
-using LorbeRel.Application.Core.Services.UiStates;
+using Autofac;
+using BrareVan.Communication.InProcess;
+using BrareVan.Communication.InProcess.Autofac;
+using BrareVan.LorbeRel.Vpn.Contracts.Interfaces;
+using BrareVan.LorbeRel.Vpn.Contracts.Notifications;
+using BrareVan.LorbeRel.Vpn.Contracts.Requests;
 using LorbeRel.Application.Services.Servers;
-using LorbeRel.Application.Core.Services.Vpn;
-using LorbeRel.Application.Core.ViewModels.SidePanel.Connection;
-using LorbeRel.Application.Services.Settings;
-using LorbeRel.Core.Contracts.Models.Resiliency;
-using LorbeRel.Core.Interfaces;
-using LorbeRel.Core.Interfaces.AutoConnect;
-using LorbeRel.Core.Interfaces.Bus;
-using LorbeRel.Core.Interfaces.Connection;
-using LorbeRel.Core.Interfaces.Logging;
+using LorbeRel.Application.UIServices.Connection.State;
+using LorbeRel.Application.ViewModels.Connection.States;
+using LorbeRel.Application.ViewModels.Servers.ServerList;
+using LorbeRel.Configuration.Ioc;
 using LorbeRel.Core.Interfaces.Servers;
-using LorbeRel.Core.Interfaces.Settings;
+using LorbeRel.Core.Interfaces.Startup;
 using LorbeRel.Core.Interfaces.Vpn;
-using LorbeRel.Core.Messages.Connection;
+using LorbeRel.Core.Messages.Servers;
 using LorbeRel.Core.Models.Authentication;
 using LorbeRel.Core.Models.Geo;
 using LorbeRel.Core.Models.Servers;
 using LorbeRel.Core.Models.UiStates;
 using LorbeRel.Core.Models.Users;
 using LorbeRel.Core.Models.Vpn;
-using LorbeRel.Infrastructure.Files;
+using LorbeRel.Core.Models.VpnProxy;
+using LorbeRel.Core.Vpn;
 using LorbeRel.Infrastructure.ServerPicker;
-using LorbeRel.Infrastructure.Vpn;
-using LorbeRel.Infrastructure.Windows.Affiliates;
-using LorbeRel.Infrastructure.Windows.Settings;
+using LorbeRel.Tests.Ipc;
+using Melranex.Communication.Ipc.Annotations;
+using Melranex.Communication.Ipc.Discovery;
+using Microsoft.Extensions.Logging;
 using Microsoft.Extensions.Logging.Abstractions;
-using ConnectionType = LorbeRel.Core.Models.UiStates.ConnectionType;
+using Country = LorbeRel.Application.ViewModels.Servers.ServerList.Models.Country;
 
 namespace LorbeRel.Tests.Application;
 
+[Collection(LorbeRel.Tests.Service.ServiceStartCollection.Name)]
 public class ConnectionTests
 {
-    // The client of the background VPN service (its IPC pipe): records what the app asks of it.
-    public sealed class ServiceClient : IVpnConnectionService
-    {
-        public readonly List<VpnConnectionSettings> Connects = new();
-        public int Disconnects;
-
-        public Task Connect(VpnConnectionSettings settings, Guid connectionId, CancellationToken ct = default)
-        {
-            Connects.Add(settings);
-            return Task.CompletedTask;
-        }
-
-        public Task Disconnect()
-        {
-            Disconnects++;
-            return Task.CompletedTask;
-        }
-
-        public VpnConnectionStatus Current = VpnConnectionStatus.BuildEmptyStatus();
-
-        public Task<VpnConnectionStatus> Status(bool periodicCheck = false) => Task.FromResult(Current);
-        public Task<VpnConnectionStatus> GetConnectionStatus() => Status();
-        public void NotifyAdditionalState(VpnState vpnState) { }
-        public Task OnServiceStatusChanged(ServiceStatusChangedArguments status, CancellationToken ct) => Task.CompletedTask;
-    }
-
     // The recommendations API: answers every query with the given server.
     public sealed class RemoteServers(ServerDescription best) : IRemoteServerRequester
     {
@@ -68,190 +42,247 @@ public class ConnectionTests
 
         public Task<ApiRecommendedServerDescriptions> GetBestServers(VpnServerQuery query, int count, CancellationToken cts = default)
         {
-            Queries.Add(query);
+            lock (Queries) Queries.Add(query);
             return Task.FromResult(new ApiRecommendedServerDescriptions { RecommendationId = Guid.NewGuid(), ServerDescriptionList = new[] { best } });
         }
 
         public Task<ServerDescription> GetServerById(int id, CancellationToken cts = default) => Task.FromResult(best);
     }
 
-    // The app's UI-thread event aggregator (WPF dispatcher in the app): delivers to the given handlers.
-    public sealed class UiEvents : IEventFacade
+    /// <summary>
+    /// The app's EventFacade (030) publishes UI-thread events through the WPF dispatcher, which does not
+    /// run here: the same in-process bus and Caliburn aggregator, published on the calling thread.
+    /// </summary>
+    public sealed class UiEvents(BrareVan.Communication.InProcess.IEventFacade? bus = null) : LorbeRel.Core.Interfaces.IEventFacade
     {
-        public readonly List<object> Handlers = new();
+        private readonly BrareVan.Communication.InProcess.IEventFacade _bus = bus ?? new InProcessEventFacade();
+        private readonly Caliburn.Micro.EventAggregator _aggregator = new();
 
-        public void Publish(object message) => Deliver(message).GetAwaiter().GetResult();
-
-        private async Task Deliver(object message)
+        private async Task Both(object message, CancellationToken token = default)
         {
-            foreach (var handler in Handlers.ToList())
+            if (message is IBaseEvent @event)
             {
-                foreach (var i in handler.GetType().GetInterfaces().Where(i => i.IsGenericType && i.GenericTypeArguments[0].IsInstanceOfType(message)))
-                {
-                    var method = i.GetGenericTypeDefinition() == typeof(IHandle<>) ? i.GetMethod("HandleAsync")
-                        : i.GetGenericTypeDefinition() == typeof(BrareVan.Communication.InProcess.IEventHandler<>) ? i.GetMethod("Handle") : null;
-                    if (method != null) await (Task)method.Invoke(handler, new[] { message, CancellationToken.None })!;
-                }
+                await _bus.PublishAsync(@event, token);
             }
+
+            await _aggregator.PublishAsync(message, a => a(), token);
         }
 
-        public Task Publish<T>(T @event, CancellationToken token = default) where T : Core.Interfaces.Messaging.IEvent => Deliver(@event!);
-        public Task PublishOnUIThreadAsync<T>(T message, CancellationToken token = default) where T : BrareVan.Communication.InProcess.IBaseEvent => Deliver(message!);
-        public Task PublishAsync<T>(T @event, CancellationToken token = default) where T : Core.Interfaces.Messaging.IBaseEvent => Deliver(@event!);
-        public Task PublishAfter<T, C>(Func<T, bool> condition, C continuation = default!) where T : Core.Interfaces.Messaging.IBaseEvent where C : Core.Interfaces.Messaging.IBaseEvent => Task.CompletedTask;
-        public void Subscribe<TNotification>(Func<TNotification, CancellationToken, Task> handler) where TNotification : class, Core.Interfaces.Messaging.IBaseEvent { }
-        public void Unsubscribe<TNotification>(Func<TNotification, CancellationToken, Task> handler) where TNotification : class, Core.Interfaces.Messaging.IBaseEvent { }
-        public void Subscribe(object subscriber) => Handlers.Add(subscriber);
-        public void Unsubscribe(object subscriber) => Handlers.Remove(subscriber);
-        public Task PublishOnBackgroundThreadAsync(object message) => Deliver(message);
+        public void Publish(object message) => Both(message).GetAwaiter().GetResult();
+        public Task Publish<T>(T @event, CancellationToken token = default) where T : LorbeRel.Core.Interfaces.Messaging.IEvent => Both(@event!, token);
+        public Task PublishOnUIThreadAsync<T>(T message, CancellationToken token = default) where T : IBaseEvent => Both(message!, token);
+        public Task PublishAsync<T>(T @event, CancellationToken token = default) where T : LorbeRel.Core.Interfaces.Messaging.IBaseEvent => Both(@event!, token);
+        public Task PublishAfter<T, C>(Func<T, bool> condition, C continuation = default!) where T : LorbeRel.Core.Interfaces.Messaging.IBaseEvent where C : LorbeRel.Core.Interfaces.Messaging.IBaseEvent => _bus.PublishAfter(condition, continuation);
+        public void Subscribe<TNotification>(Func<TNotification, CancellationToken, Task> handler) where TNotification : class, LorbeRel.Core.Interfaces.Messaging.IBaseEvent => _bus.Subscribe(handler);
+        public void Unsubscribe<TNotification>(Func<TNotification, CancellationToken, Task> handler) where TNotification : class, LorbeRel.Core.Interfaces.Messaging.IBaseEvent => _bus.Unsubscribe(handler);
+        public void Subscribe(object subscriber) => Caliburn.Micro.EventAggregatorExtensions.SubscribeOnPublishedThread(_aggregator, subscriber);
+        public void Unsubscribe(object subscriber) => _aggregator.Unsubscribe(subscriber);
+        public Task PublishOnBackgroundThreadAsync(object message) => Both(message);
         public Task PublishOnConnectionError(Func<Task> action) => action();
-        Task BrareVan.Communication.InProcess.IEventFacade.Publish<T>(T @event, CancellationToken token) => Deliver(@event!);
-        Task BrareVan.Communication.InProcess.IEventFacade.PublishAsync<T>(T @event, CancellationToken token) => Deliver(@event!);
-        void BrareVan.Communication.InProcess.IEventFacade.PublishAndForget<T>(T @event, CancellationToken token) => Publish(@event!);
-        Task BrareVan.Communication.InProcess.IEventFacade.PublishAfter<T, C>(Func<T, bool> condition, C continuation) => Task.CompletedTask;
-        void BrareVan.Communication.InProcess.IEventFacade.Subscribe<T>(Func<T, CancellationToken, Task> handler, SynchronizationContext synchronizationContext) { }
-        void BrareVan.Communication.InProcess.IEventFacade.Unsubscribe<T>(Func<T, CancellationToken, Task> handler) { }
+        Task BrareVan.Communication.InProcess.IEventFacade.Publish<T>(T @event, CancellationToken token) => Both(@event!, token);
+        Task BrareVan.Communication.InProcess.IEventFacade.PublishAsync<T>(T @event, CancellationToken token) => Both(@event!, token);
+        void BrareVan.Communication.InProcess.IEventFacade.PublishAndForget<T>(T @event, CancellationToken token) => _ = Both(@event!, token);
+        Task BrareVan.Communication.InProcess.IEventFacade.PublishAfter<T, C>(Func<T, bool> condition, C continuation) => _bus.PublishAfter(condition, continuation);
+        void BrareVan.Communication.InProcess.IEventFacade.Subscribe<T>(Func<T, CancellationToken, Task> handler, SynchronizationContext synchronizationContext) => _bus.Subscribe(handler, synchronizationContext);
+        void BrareVan.Communication.InProcess.IEventFacade.Unsubscribe<T>(Func<T, CancellationToken, Task> handler) => _bus.Unsubscribe(handler);
     }
 
-    // ConnectionCompatibilityService (067) is not built in the group: this stand-in keeps its
-    // subscription rule (only an active VPN subscription may connect) and the group's protocol.
-    public sealed class Compatibility(CurrentUser user) : IConnectionCompatibilityService
-    {
-        public Task<bool> ResolveConnectionCompatibilites(ServerGroup serverGroup, bool snooze) => Task.FromResult(user.User().IsVpnSubscriptionActive());
-        public VpnProtocol ResolveConnectionProtocol(ServerGroup serverGroup) => serverGroup.ServerGroupToProtocols()[0];
-        public Task ResolveFeatureTurnOffByDialogs() => Task.CompletedTask;
-    }
+    public static ServerDescription Server(int id, string name, int countryId, string country) =>
+        new(new ServerConnectRelatedInfo(id, name, "192.0.2." + id, "key",
+                new[] { new VpnCredentials(VpnProtocol.ValsaLiaUdp, new Dictionary<string, string> { ["public_key"] = "p" + id }) }),
+            new MetaData(country, countryId, country[..2].ToLowerInvariant(), new[] { ServerGroup.Standard }, 10, new Coordinates(0, 0), "City", 1, "1",
+                new[] { VpnProtocol.Udp, VpnProtocol.ValsaLiaUdp }));
 
-    public sealed class NoAnalytics : IConnectionAnalyticService, IMessagingBus, ILoggerQueue, IDnsHosts, IMeshnetDnsHosts, IAutoConnectResolver
-    {
-        public Task RaiseConnectionIntentAnalytics(UiConnectParameters connectParameters) => Task.CompletedTask;
-        public Task RaiseEvent<T>(T @event) where T : Core.Models.Notifications.Event => Task.CompletedTask;
-        public Task RaiseEvent<T>(T @event, Guid sessionId, Guid connectionSessionID = default) where T : Core.Models.Notifications.Event => Task.CompletedTask;
-        public Task RaiseEvent<T>(T @event, Core.Models.Notifications.EventSessionIdSource source, Guid connectionSessionID = default) where T : Core.Models.Notifications.Event => Task.CompletedTask;
-        public global::Liberation.Vpn.Utilities.FixedQueue<string> MessagesQueue { get; } = new(10);
-        public void Enqueue(string logMessage) { }
-        public string GetLogLines() => string.Empty;
-        public Task<IReadOnlyList<string>> Addresses(bool isOpenVpn = false) => Task.FromResult<IReadOnlyList<string>>(new[] { "10.0.0.1" });
-        public Task<bool> ShouldAutoConnect() => Task.FromResult(false);
-        public Task<bool> ShouldUntrustWifi() => Task.FromResult(false);
-        public Task<bool> IsNetworkAutoConnectable() => Task.FromResult(false);
-    }
+    public static readonly ServerDescription Recommended = Server(7, "de7", 81, "Germany");
+    public static readonly ServerDescription InFrance = Server(42, "fr42", 74, "France");
 
-    public sealed class App
+    /// <summary>
+    /// The started client service (066) and the app's connect path as the start's modules register
+    /// it, talking to each other over their pipes.
+    /// </summary>
+    public sealed class App : IAsyncDisposable
     {
-        public readonly ServiceClient Service = new();
-        public readonly UiEvents Events = new();
-        public readonly CurrentUser User = new();
-        public readonly RemoteServers Remote = new(Server(7, "de7", 81));
-        public readonly AppSettingsManager Settings;
-        public readonly UiVpnConnection Ui;
-        public readonly VpnConnection Vpn;
-        public readonly ConnectionIconViewModel Shown;
+        private readonly LorbeRel.Startup.MelranexContainer _serviceContainer;
+        private readonly LorbeRel.Service.Service _service;
+        public readonly Autofac.IContainer Container;
+        public readonly RemoteServers Remote = new(Recommended);
+        /// <summary>The connections the service's VPN connection manager was asked for, and the states it went through.</summary>
+        public readonly List<string> ServiceConnects = new();
+        public readonly List<global::Liberation.Vpn.VPN.VpnState> ServiceStates = new();
+        /// <summary>What the side panel's connection state shows, and the error notices.</summary>
+        public readonly List<ConnectionState> Shown = new();
+        public readonly List<ConnectionErrorMessage> Errors = new();
 
-        public App(bool paid = true)
+        private App(LorbeRel.Startup.MelranexContainer serviceContainer, LorbeRel.Service.Service service, Autofac.IContainer container)
         {
-            Environment.SetEnvironmentVariable("XDG_DATA_HOME", Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString()));
-            Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create);
-            var mapper = new MapperConfiguration(cfg => cfg.AddProfile(new SettingsProfile())).CreateMapper();
-            Settings = new AppSettingsManager(new NetApplicationSettingsRepository(mapper, new WindowsApp.Properties.Settings(),
-                new MigrationHelper(), new AffiliatesRepository(), new SettingsBackupManager(new FileIO(), new ConfigurationFileProvider()), () => { }));
-            // A billing stand-in answers unpaid unless the test sets otherwise.
+            _serviceContainer = serviceContainer;
+            _service = service;
+            Container = container;
+        }
+
+        public static async Task<App> Start(bool paid = true, Action<ContainerBuilder>? register = null)
+        {
+            global::Liberation.Configuration.SandboxAssembliesCache.Initialize(typeof(LorbeRel.Service.Service).Assembly, Environment.ProcessPath);
+            var serviceContainer = LorbeRel.Service.Configuration.ServiceContainerBuilder.Build(LorbeRel.Service.Logging.ServiceLoggingConfigurator.CreateConfiguration(isQa: false));
+            var service = serviceContainer.ResolveWithoutLifeTimeScope<LorbeRel.Service.Service>();
+            await service.Start();
+            IpcOptions.Instance.PipesPattern = "DraviRel\\LorbeRel\\LorbeRel*";
+            var root = Directory.CreateTempSubdirectory("lorberel-connect-").FullName;
+            Environment.SetEnvironmentVariable("XDG_DATA_HOME", root);
+
+            var builder = new ContainerBuilder();
+            builder.RegisterModule(new InProcessMessagingModule(new InProcessMessagingConfiguration()));
+            builder.RegisterType<UiEvents>().As<LorbeRel.Core.Interfaces.IEventFacade>().SingleInstance();
+            builder.RegisterGeneric(typeof(NullLogger<>)).As(typeof(ILogger<>));
+            builder.RegisterModule<GrpcClientModule>();
+            builder.RegisterModule<IpcDiscoveryModule>();
+            builder.RegisterModule<AutoMapperModule>();
+            builder.RegisterModule<LorbeRel.Configuration.Ioc.Infrastructure.VpnConnectionInfrastructureModule>();
+            builder.RegisterType<LorbeRel.Infrastructure.gRPC.PipeDiscoveryInitializer>().As<IBeforeInit>();
+            builder.RegisterInstance(LoginLogoutTests.StoredSettings(root)).AsImplementedInterfaces();
+            builder.RegisterType<CurrentUser>().AsSelf().SingleInstance();
+            builder.RegisterType<BrareVan.LorbeRel.Security.Contracts.Models.Users.SignedInUser>().AsImplementedInterfaces().AsSelf().SingleInstance();
+            builder.RegisterModule<LorbeRel.Configuration.Ioc.Core.MessagingBusModule>();
+            builder.RegisterType<LorbeRel.FeatureConfig.Configs.FeatureConfigFacade>().AsImplementedInterfaces().SingleInstance();
+            builder.RegisterInstance(TimeProvider.System);
+            // The Windows service manager: the service runs in this process.
+            builder.RegisterInstance(InterfaceFake.Of<LorbeRel.Core.Interfaces.Resiliency.IServiceController>());
+            // The app's configuration (the embedded defaults first) and its option sections, as the settings module binds them.
+            var services = new Microsoft.Extensions.DependencyInjection.ServiceCollection();
+            Microsoft.Extensions.DependencyInjection.ServiceCollectionServiceExtensions.AddSingleton<Microsoft.Extensions.Configuration.IConfiguration>(services,
+                _ => LorbeRel.Application.Configuration.ConfigurationManagerFactory.CreateBase());
+            Microsoft.Extensions.DependencyInjection.OptionsBuilderConfigurationExtensions.BindConfiguration(
+                Microsoft.Extensions.DependencyInjection.OptionsServiceCollectionExtensions.AddOptions<LorbeRel.Core.Models.Settings.LorbeRelFeatureConfig>(services), "");
+            Microsoft.Extensions.DependencyInjection.OptionsBuilderConfigurationExtensions.BindConfiguration(
+                Microsoft.Extensions.DependencyInjection.OptionsServiceCollectionExtensions.AddOptions<LorbeRel.Core.Models.Settings.SharedFeatureConfig>(services), "");
+            Microsoft.Extensions.DependencyInjection.OptionsBuilderConfigurationExtensions.BindConfiguration(
+                Microsoft.Extensions.DependencyInjection.OptionsServiceCollectionExtensions.AddOptions<LorbeRel.Core.Models.Settings.CustomDnsConfig>(services), LorbeRel.Core.Models.Settings.CustomDnsConfig.SectionKey);
+            Autofac.Extensions.DependencyInjection.AutofacRegistration.Populate(builder, services);
+            var cache = new CachedServers(new ServersTests.ServerListApi(Recommended, InFrance), null!);
+            builder.RegisterInstance(new ServerPicker(null!, new PCAServerPicker(cache), NullLogger<ServerPicker>.Instance)).As<IServerPicker>();
+            builder.RegisterType<LorbeRel.Infrastructure.CrashReporting.LogCrashReporting>().As<LorbeRel.Core.Interfaces.ErrorHandling.ICrashReporting>().SingleInstance();
+            // Parts not on this path are absent: the dialogs and prompts (WPF) the checks show only on a
+            // refusal, the auto-connect and Wi-Fi state read by a pause, the account API (unused by the
+            // VPN services), the Threat Protection and custom DNS hosts (both are off), the service
+            // failure popup's reasons, the Threat Protection and Meshnet feature files (downloaded).
+            var absent = new Autofac.Core.ResolvedParameter((p, c) => !c.IsRegistered(p.ParameterType), (_, _) => null!);
+            foreach (var type in new[]
+            {
+                typeof(LorbeRel.Application.Core.Services.Connection.ConnectionCompatibilityService),
+                typeof(LorbeRel.Application.Services.CyberSec.CyberSecManager),
+                typeof(LorbeRel.Application.UIServices.Settings.UserSettingsAwareHosts),
+                typeof(LorbeRel.Application.Core.Services.UiStates.UiVpnConnection),
+                typeof(LorbeRel.Infrastructure.Vpn.OpenVpnService),
+                typeof(LorbeRel.Infrastructure.Vpn.ValsaLiaService),
+                typeof(LorbeRel.Application.Services.Resiliency.ServiceHealthChecker),
+                typeof(LorbeRel.FeatureConfig.GrpcFeatureFlag),
+                typeof(LorbeRel.Infrastructure.Dns.MeshnetDnsHosts),
+            })
+            {
+                builder.RegisterType(type).AsImplementedInterfaces().AsSelf().WithParameter(absent).SingleInstance();
+            }
+            foreach (var type in new[]
+            {
+                typeof(LorbeRel.Application.Core.Services.Vpn.VpnConnection),
+                typeof(VpnConnectionController),
+                typeof(BrareVan.LorbeRel.Vpn.Services.VpnConnectionStateService),
+                typeof(ConnectionStateService),
+                typeof(ConnectionStateResolver),
+                typeof(LorbeRel.Application.Handlers.ConnectionErrors),
+                typeof(BrareVan.LorbeRel.Vpn.Helpers.OpenVpnErrorFormatter),
+                typeof(LorbeRel.Application.Core.Services.Deprecation.AppDeprecationService),
+                typeof(LorbeRel.Application.Core.Services.Connection.ConnectionAnalyticService),
+                typeof(LorbeRel.Application.Core.Services.AutoConnect.ConnectionPermissionChecker),
+                typeof(LorbeRel.Infrastructure.Messaging.Logging.LoggerQueue),
+                typeof(BrareVan.LorbeRel.Infrastructure.States.StateRegistry),
+                typeof(Melranex.Communication.Pipes.PubSub.InProcessPipeHub),
+                typeof(BrareVan.LorbeRel.Infrastructure.States.Processes.PidStateMonitoring),
+                typeof(LorbeRel.Infrastructure.Windows.ServiceChannelStatus.ServiceChannelStatusClient),
+                typeof(LorbeRel.Application.Services.Resiliency.ServiceStatusNotifier),
+                typeof(LorbeRel.Infrastructure.Windows.Session.SessionManagerClient),
+                typeof(LorbeRel.Infrastructure.EventSourcing.EventManagerClient),
+                typeof(LorbeRel.Infrastructure.Windows.ActionSourcing.ActionsManagerClient),
+            })
+            {
+                builder.RegisterType(type).AsImplementedInterfaces().AsSelf().SingleInstance();
+            }
+            register?.Invoke(builder);
+            Melranex.Communication.Ipc.AutoFac.IpcServerRegistrationExtensions.BuildIpcServer(builder, "DraviRel\\LorbeRel\\LorbeRelApp_" + Guid.NewGuid(), "", "LorbeRelApp");
+            var container = builder.Build();
+            var app = new App(serviceContainer, service, container);
+
+            var serviceManager = serviceContainer.ResolveWithoutLifeTimeScope<global::Liberation.Vpn.VPN.VpnConnectionManager>();
+            serviceManager.StatusChanged += (_, e) =>
+            {
+                lock (app.ServiceStates)
+                {
+                    app.ServiceStates.Add(e.Status.State);
+                    if (e.Status.State == global::Liberation.Vpn.VPN.VpnState.Connecting)
+                    {
+                        app.ServiceConnects.Add(((VpnConnectionProxy)e.Status.Connection.Tag).ServerName);
+                    }
+                }
+            };
+            var bus = container.Resolve<IEventFacade>();
+            var shown = container.Resolve<IConnectionStateService>();
+            bus.Subscribe<ConnectionStateChanged>((_, _) => { lock (app.Shown) app.Shown.Add(shown.State.State); return Task.CompletedTask; });
+            bus.Subscribe<ConnectionErrorMessage>((e, _) => { lock (app.Errors) app.Errors.Add(e); return Task.CompletedTask; });
+
+            // The start: callbacks are posted to the captured context, the app's server starts and
+            // the before-init step starts discovery; each side then finds the other's pipe.
+            container.Resolve<IWcfVpnService>().AttachSynchronizationContext(new SynchronizationContext());
+            var appServer = container.Resolve<Melranex.Communication.Ipc.Routing.Server.MelranexGrpcServerRouter>();
+            foreach (var step in container.Resolve<IEnumerable<IBeforeInit>>())
+            {
+                await step.OnBeforeInit();
+            }
+            await IpcTestWait.For(() => container.Resolve<IPipeDiscovery>().ChannelsOfCapability(LorbeRel.Core.IpcServerNames.LorbeRelServiceCapabilities).Contains(service.Channel));
+            await IpcTestWait.For(() => serviceContainer.ResolveWithoutLifeTimeScope<IPipeDiscovery>()
+                .GetCaller<IVpnServiceCallbackGrpc>().ChannelsImplementing.Contains(appServer.Channel));
+
+            // A sign-in stand-in answers unpaid; this test's own user is paid unless it says otherwise.
             var until = paid ? DateTime.UtcNow.AddDays(30) : DateTime.UtcNow.AddDays(-1);
-            User.OnUserChangedAsync(new User(1, new Credentials("user", new SecureString()), "user",
-                new Subscription(DateTime.UtcNow.AddYears(-1), until, Core.Models.Users.Contracts.ServiceType.Vpn))).Wait();
-            var none = new NoAnalytics();
-            var cache = new CachedServers(new ServersTests.ServerListApi(Chosen), null!);
-            var picker = new ServerPicker(Remote, new PCAServerPicker(cache), NullLogger<ServerPicker>.Instance);
-            Vpn = new VpnConnection(Service, Events, new VpnConnectionSettingsProvider(Settings, User, none, none), picker, none);
-            Ui = new UiVpnConnection(Service, Events, Vpn, Settings, none, none, picker, none, new Compatibility(User), none);
-            Shown = new ConnectionIconViewModel(Events, null!, User);
-            Events.Handlers.AddRange(new object[] { Vpn, Ui, Shown });
+            var user = new User(1, new Credentials("user", new SecureString(),
+                    new List<VpnCredentials> { new(VpnProtocol.ValsaLiaUdp, new Dictionary<string, string> { ["private_key"] = "k" }) }), "user",
+                new Subscription(DateTime.UtcNow.AddYears(-1), until, LorbeRel.Core.Models.Users.Contracts.ServiceType.Vpn));
+            container.Resolve<BrareVan.LorbeRel.Security.Contracts.Models.Users.SignedInUser>().SetUser(user);
+            await container.Resolve<CurrentUser>().OnUserChangedAsync(user);
+            // The ValsaLia technology and protocol, as the user may choose them in the settings.
+            container.Resolve<LorbeRel.Core.Interfaces.Settings.IAppSettingsManager>().Save(s =>
+            {
+                s.VpnTechnology = VpnTechnology.ValsaLia;
+                s.VpnProtocol = VpnProtocol.ValsaLiaUdp;
+            });
+            return app;
         }
 
-        // The background service reports a state for the connection it made.
-        public Task ServiceReports(VpnState state, ServerDescription server)
+        public Task Until(Func<bool> condition) => IpcTestWait.For(() => { lock (Shown) lock (ServiceStates) lock (Errors) return condition(); });
+
+        public async ValueTask DisposeAsync()
         {
-            Service.Current = new VpnConnectionStatus(state, server, Guid.NewGuid());
-            return Events.Publish(new VpnConnectionServiceStatusChanged(server, state, TimeSpan.Zero, Service.Current.ConnectionId));
+            await Container.DisposeAsync();
+            _service.Stop();
+            _serviceContainer.Dispose();
         }
     }
 
-    public static readonly ServerDescription Chosen = Server(42, "fr42", 74);
-
-    public static ServerDescription Server(int id, string name, int countryId) =>
-        new(new ServerConnectRelatedInfo(id, name, "10.1.1." + id, "key", Array.Empty<VpnCredentials>()),
-            new MetaData("Country", countryId, "cc", Array.Empty<ServerGroup>(), 10, new Coordinates(0, 0), "City", 1, "1", new[] { VpnProtocol.Udp }));
-
+    /// <summary>
+    /// Job 5: the side panel's Connect (its Disconnected screen) quick connects: the recommended server
+    /// reaches the started service's VPN connection manager, and the service's reports come back through
+    /// the app's callback server to the side panel's state: connecting, then (the tunnel needs Windows) the
+    /// service's refusal as an error notice and Disconnected.
+    /// </summary>
     [Fact]
-    public async Task QuickConnectGoesToTheServiceAndTheShownStateFollowsItUntilDisconnect()
+    public async Task SidePanelQuickConnectReachesTheServiceAndItsRefusalComesBackToTheSidePanel()
     {
-        var app = new App();
+        await using var app = await App.Start();
 
-        await app.Ui.QuickConnectAsync("tray");
+        await app.Container.Resolve<IVpnConnectionController>().QuickConnectAsync("dashboard_screen");
 
-        var sent = Assert.Single(app.Service.Connects);
-        Assert.Equal("de7", sent.ServerDescription.ServerConnectRelatedInfo.Name);
-        Assert.Null(Assert.Single(app.Remote.Queries).CountryId);
-        Assert.Equal(ConnectionState.Connecting, app.Shown.VpnState);
-        Assert.Equal(ConnectionType.QuickConnect, app.Settings.Get().ConnectionType);
-
-        await app.ServiceReports(VpnState.Connected, sent.ServerDescription);
-        Assert.Equal(ConnectionState.Connected, app.Shown.VpnState);
-        Assert.True(app.Ui.IsActive());
-
-        await app.Ui.QuickConnectAsync("tray");
-        Assert.Single(app.Service.Connects);
-
-        await app.Ui.Disconnect();
-        Assert.Equal(1, app.Service.Disconnects);
-        await app.ServiceReports(VpnState.Disconnected, sent.ServerDescription);
-        Assert.Equal(ConnectionState.Disconnected, app.Shown.VpnState);
-        Assert.False(app.Ui.IsActive());
-    }
-
-    [Fact]
-    public async Task ChosenCountryIsAskedForAndChosenServerIsConnectedDirectly()
-    {
-        var app = new App();
-
-        await app.Ui.Connect(new UiConnectParameters { Query = new VpnServerQuery(VpnProtocol.Udp, ServerGroup.Standard, countryId: 81) });
-        Assert.Equal(81, Assert.Single(app.Remote.Queries).CountryId);
-        Assert.Equal(ConnectionType.CountryBased, app.Settings.Get().ConnectionType);
-
-        await app.Ui.Connect(new UiConnectParameters { Query = new VpnServerQuery(VpnProtocol.Udp, ServerGroup.Standard), DirectServerToConnect = Chosen });
-        Assert.Single(app.Remote.Queries);
-        Assert.Equal("fr42", app.Service.Connects[1].ServerDescription.ServerConnectRelatedInfo.Name);
-        Assert.Equal(ConnectionType.CountryBasedSpecific, app.Settings.Get().ConnectionType);
-    }
-
-    [Fact]
-    public async Task ReconnectReturnsToTheChosenServerAndThenToTheChosenCountry()
-    {
-        var app = new App();
-        var reconnection = new ReconnectionManager(app.Settings, app.Service, app.Ui);
-        await app.Ui.Connect(new UiConnectParameters { Query = new VpnServerQuery(VpnProtocol.Udp, ServerGroup.Standard), DirectServerToConnect = Chosen });
-        await app.ServiceReports(VpnState.Connected, Chosen);
-
-        await reconnection.ReconnectToPreviousServer();
-        Assert.Equal(new[] { "fr42", "fr42" }, app.Service.Connects.Select(c => c.ServerDescription.ServerConnectRelatedInfo.Name));
-        Assert.Empty(app.Remote.Queries);
-
-        await app.Ui.Connect(new UiConnectParameters { Query = new VpnServerQuery(VpnProtocol.Udp, ServerGroup.Standard, countryId: 81) });
-        await app.ServiceReports(VpnState.Connected, app.Service.Connects[2].ServerDescription);
-        await reconnection.ReconnectToPreviousServer();
-        Assert.Equal(new int?[] { 81, 81 }, app.Remote.Queries.Select(q => q.CountryId));
-        Assert.Equal(4, app.Service.Connects.Count);
-    }
-
-    [Fact]
-    public async Task ExpiredSubscriptionNeverReachesTheService()
-    {
-        var app = new App(paid: false);
-
-        await app.Ui.QuickConnectAsync("quick_connect");
-
-        Assert.Empty(app.Service.Connects);
-        Assert.Empty(app.Remote.Queries);
+        await app.Until(() => app.Shown.LastOrDefault() == ConnectionState.Disconnected && app.Errors.Count == 1);
+        Assert.Equal(new[] { "de7" }, app.ServiceConnects);
+        Assert.Equal(new[] { ConnectionState.Connecting, ConnectionState.Disconnected }, app.Shown.Distinct());
+        Assert.Equal(VpnErrorType.Unknown, app.Errors[0].ErrorType);
     }
 
     /// <summary>

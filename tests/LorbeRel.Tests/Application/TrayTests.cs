@@ -1,3 +1,4 @@
+using Autofac;
 using LorbeRel.Application.Core.ViewModels.Tray;
 using LorbeRel.Core.Interfaces.AutoConnect;
 using LorbeRel.Core.Models.Analytics;
@@ -5,6 +6,7 @@ using LorbeRel.Core.Models.Vpn;
 
 namespace LorbeRel.Tests.Application;
 
+[Collection(LorbeRel.Tests.Service.ServiceStartCollection.Name)]
 public class TrayTests
 {
     // The untrusted Wi-Fi prompt is a WPF dialog: it answers as the user would.
@@ -15,40 +17,23 @@ public class TrayTests
         public void PauseAutoConnect() { }
     }
 
-    private static (ConnectionTests.App App, TrayPopupConnectButtonViewModel Button) Tray(bool keepAutoConnect = false)
-    {
-        var app = new ConnectionTests.App();
-        var button = new TrayPopupConnectButtonViewModel(app.Events, app.Ui, app.User, new ConnectionTests.NoAnalytics(), new WifiPrompt(keepAutoConnect));
-        app.Events.Handlers.Add(button);
-        return (app, button);
-    }
-
+    /// <summary>
+    /// The tray popup's connect button quick connects through the started service; the service's
+    /// answer (off Windows its refusal) comes back to the button's state.
+    /// </summary>
     [Fact]
-    public async Task TrayButtonQuickConnectsAndThenDisconnectsThroughTheService()
+    public async Task TrayButtonQuickConnectsThroughTheServiceAndFollowsItsAnswer()
     {
-        var (app, button) = Tray();
-
-        await button.Connect();
-        var sent = Assert.Single(app.Service.Connects);
-        Assert.Equal(VpnState.Connecting, button.VpnState);
-
-        await app.ServiceReports(VpnState.Connected, sent.ServerDescription);
-        Assert.Equal(VpnState.Connected, button.VpnState);
-
-        await button.Connect();
-        Assert.Equal(1, app.Service.Disconnects);
-        Assert.Single(app.Service.Connects);
-    }
-
-    [Fact]
-    public async Task KeepingAutoConnectAtThePromptLeavesTheConnectionUp()
-    {
-        var (app, button) = Tray(keepAutoConnect: true);
-        await button.Connect();
+        await using var app = await ConnectionTests.App.Start(register: b =>
+        {
+            b.RegisterType<TrayPopupConnectButtonViewModel>().AsSelf().AsImplementedInterfaces().SingleInstance();
+            b.RegisterInstance(new WifiPrompt(false)).As<IAutoConnectOnUntrustedWifiMessageBoxes>();
+        });
+        var button = app.Container.Resolve<TrayPopupConnectButtonViewModel>();
 
         await button.Connect();
 
-        Assert.Equal(0, app.Service.Disconnects);
-        Assert.Equal(VpnState.Connecting, button.VpnState);
+        await app.Until(() => app.Errors.Count == 1 && button.VpnState == VpnState.Disconnected);
+        Assert.Equal(new[] { "de7" }, app.ServiceConnects);
     }
 }

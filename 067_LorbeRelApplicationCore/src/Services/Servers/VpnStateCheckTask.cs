@@ -2,7 +2,7 @@ using ServiceStatus = LorbeRel.Core.Contracts.Models.Resiliency.ServiceStatus;
 using System;
 using System.Threading.Tasks;
 using LorbeRel.Core.Interfaces.Resiliency;
-using LorbeRel.Core.Interfaces.Startup;
+using LorbeRel.Core.Contracts.Interfaces.Startup;
 using LorbeRel.Core.Interfaces.Vpn;
 using LorbeRel.Core.Models.Resiliency;
 using LorbeRel.Core.Models.Vpn;

@@ -1,4 +1,7 @@
+using System.Windows;
 using System.Windows.Controls;
+using LorbeRel.Application.ViewModels.Servers.ServerList.Interfaces;
+using LorbeRel.Application.ViewModels.Servers.ServerList.Popups;
 
 namespace LorbeRel.Views.Servers.ServerList.Popups
 {
@@ -14,5 +17,11 @@ namespace LorbeRel.Views.Servers.ServerList.Popups
         {
             InitializeComponent();
         }
+
+        /// <summary>
+        /// A city (or Fastest) row picks its entry.
+        /// </summary>
+        private void CityClicked(object sender, RoutedEventArgs e) =>
+            ((CountryServerPopupViewModel)DataContext).SelectionChanged((IConnectionTarget)((FrameworkElement)sender).DataContext);
     }
 }

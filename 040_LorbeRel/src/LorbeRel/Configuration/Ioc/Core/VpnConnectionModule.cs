@@ -18,7 +18,9 @@ namespace LorbeRel.Configuration.Ioc.Core
                 .Add<VpnConnectionReauthenticationHandler>(null, true)
                 .Add<ConnectAnalyticsHandler>(null, true)
                 .Add<VpnConnectionAnalyticsHandler>(null, true)
-                .Add<VpnConnectionTimeoutHandler>(null, true);
+                .Add<VpnConnectionTimeoutHandler>(null, true)
+                // The periodic sync of the app's connection state with the service's, started after init.
+                .Add<LorbeRel.Application.Core.Services.Servers.VpnStateCheckTask>(null, true);
         }
     }
 }

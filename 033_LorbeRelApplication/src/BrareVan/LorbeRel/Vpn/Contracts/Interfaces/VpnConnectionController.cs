@@ -1,10 +1,15 @@
+using System;
 using System.Threading;
 using System.Threading.Tasks;
 using BrareVan.Communication.InProcess;
 using BrareVan.LorbeRel.Vpn.Contracts.Requests;
+using LorbeRel.Core.Interfaces.Bus;
 using LorbeRel.Core.Interfaces.UiStates;
+using LorbeRel.Core.Messages.Connection;
 using LorbeRel.Core.Models.Analytics;
+using LorbeRel.Core.Models.Notifications.Connection;
 using LorbeRel.Core.Models.UiStates;
+using LorbeRel.Core.Models.Vpn;
 
 namespace BrareVan.LorbeRel.Vpn.Contracts.Interfaces;
 
@@ -22,10 +27,14 @@ public sealed class VpnConnectionController : IVpnConnectionController,
     private const string ReconnectCalledFrom = "reconnect";
 
     private readonly IUiVpnConnection _vpnConnection;
+    private readonly IMessagingBus _messagingBus;
+    private readonly IEventFacade _eventFacade;
 
-    public VpnConnectionController(IUiVpnConnection vpnConnection)
+    public VpnConnectionController(IUiVpnConnection vpnConnection, IMessagingBus messagingBus, IEventFacade eventFacade)
     {
         _vpnConnection = vpnConnection;
+        _messagingBus = messagingBus;
+        _eventFacade = eventFacade;
     }
 
     public Task Connect(UiConnectParameters parameters) => _vpnConnection.Connect(parameters);
@@ -33,9 +42,18 @@ public sealed class VpnConnectionController : IVpnConnectionController,
     public Task QuickConnectAsync(string calledFrom) => _vpnConnection.QuickConnectAsync(calledFrom);
 
     /// <summary>
-    /// The analytics data names who asked; the app's VPN connection takes none, so it is not sent on.
+    /// The analytics data, when given, is reported as the user's disconnect intent (an adapter failure
+    /// marks it as automatic) before the app's VPN connection disconnects.
     /// </summary>
-    public Task Disconnect(DisconnectAnalyticsData? analyticsData = null) => _vpnConnection.Disconnect();
+    public Task Disconnect(DisconnectAnalyticsData? analyticsData = null)
+    {
+        if (analyticsData != null)
+        {
+            _messagingBus.RaiseEvent(new UiDisconnectIntentNotification(analyticsData.TelioAdapterFailure)).SafeIgnore();
+        }
+
+        return _vpnConnection.Disconnect();
+    }
 
     /// <summary>
     /// Disconnects and connects again with the parameters of the last connection (on the same server
@@ -51,7 +69,31 @@ public sealed class VpnConnectionController : IVpnConnectionController,
             parameters.DirectServerToConnect = state.ServerDescription;
         }
 
-        await Disconnect(request.DisconnectAnalyticsData);
+        // The connect starts once the service reports the connection down (quick connect does
+        // nothing while a connection is active).
+        var disconnected = new TaskCompletionSource<bool>(TaskCreationOptions.RunContinuationsAsynchronously);
+        Func<VpnConnectionStatusChanged, CancellationToken, Task> onStatus = (e, _) =>
+        {
+            if (e.State == VpnState.Disconnected)
+            {
+                disconnected.TrySetResult(true);
+            }
+
+            return Task.CompletedTask;
+        };
+        _eventFacade.Subscribe(onStatus);
+        try
+        {
+            await Disconnect(request.DisconnectAnalyticsData);
+            if (_vpnConnection.IsActive())
+            {
+                await disconnected.Task;
+            }
+        }
+        finally
+        {
+            _eventFacade.Unsubscribe(onStatus);
+        }
 
         if (parameters == null)
         {
