@@ -36,14 +36,22 @@ namespace LorbeRel.Tests.Application;
 public class ConnectionTests
 {
     // The recommendations API: answers every query with the given server.
+    // The recommendations API: answers every query with the given server (once Answer is set, when
+    // the test holds it back).
     public sealed class RemoteServers(ServerDescription best) : IRemoteServerRequester
     {
         public readonly List<VpnServerQuery> Queries = new();
+        public TaskCompletionSource? Answer;
 
-        public Task<ApiRecommendedServerDescriptions> GetBestServers(VpnServerQuery query, int count, CancellationToken cts = default)
+        public async Task<ApiRecommendedServerDescriptions> GetBestServers(VpnServerQuery query, int count, CancellationToken cts = default)
         {
             lock (Queries) Queries.Add(query);
-            return Task.FromResult(new ApiRecommendedServerDescriptions { RecommendationId = Guid.NewGuid(), ServerDescriptionList = new[] { best } });
+            if (Answer != null)
+            {
+                await Answer.Task.WaitAsync(cts);
+            }
+
+            return new ApiRecommendedServerDescriptions { RecommendationId = Guid.NewGuid(), ServerDescriptionList = new[] { best } };
         }
 
         public Task<ServerDescription> GetServerById(int id, CancellationToken cts = default) => Task.FromResult(best);
@@ -105,7 +113,7 @@ public class ConnectionTests
         private readonly LorbeRel.Startup.MelranexContainer _serviceContainer;
         private readonly LorbeRel.Service.Service _service;
         public readonly Autofac.IContainer Container;
-        public readonly RemoteServers Remote = new(Recommended);
+        public readonly RemoteServers Remote;
         /// <summary>The connections the service's VPN connection manager was asked for, and the states it went through.</summary>
         public readonly List<string> ServiceConnects = new();
         public readonly List<global::Liberation.Vpn.VPN.VpnState> ServiceStates = new();
@@ -113,8 +121,9 @@ public class ConnectionTests
         public readonly List<ConnectionState> Shown = new();
         public readonly List<ConnectionErrorMessage> Errors = new();
 
-        private App(LorbeRel.Startup.MelranexContainer serviceContainer, LorbeRel.Service.Service service, Autofac.IContainer container)
+        private App(LorbeRel.Startup.MelranexContainer serviceContainer, LorbeRel.Service.Service service, Autofac.IContainer container, RemoteServers remote)
         {
+            Remote = remote;
             _serviceContainer = serviceContainer;
             _service = service;
             Container = container;
@@ -159,12 +168,15 @@ public class ConnectionTests
                 Microsoft.Extensions.DependencyInjection.OptionsServiceCollectionExtensions.AddOptions<LorbeRel.Core.Models.Settings.CustomDnsConfig>(services), LorbeRel.Core.Models.Settings.CustomDnsConfig.SectionKey);
             Autofac.Extensions.DependencyInjection.AutofacRegistration.Populate(builder, services);
             var cache = new CachedServers(new ServersTests.ServerListApi(Recommended, InFrance), null!);
-            builder.RegisterInstance(new ServerPicker(null!, new PCAServerPicker(cache), NullLogger<ServerPicker>.Instance)).As<IServerPicker>();
+            var remote = new RemoteServers(Recommended);
+            builder.RegisterInstance(new ServerPicker(remote, new PCAServerPicker(cache), NullLogger<ServerPicker>.Instance)).As<IServerPicker>();
             builder.RegisterType<LorbeRel.Infrastructure.CrashReporting.LogCrashReporting>().As<LorbeRel.Core.Interfaces.ErrorHandling.ICrashReporting>().SingleInstance();
             // Parts not on this path are absent: the dialogs and prompts (WPF) the checks show only on a
             // refusal, the auto-connect and Wi-Fi state read by a pause, the account API (unused by the
             // VPN services), the Threat Protection and custom DNS hosts (both are off), the service
-            // failure popup's reasons, the Threat Protection and Meshnet feature files (downloaded).
+            // failure popup's reasons, the Threat Protection and Meshnet feature files (downloaded), the
+            // address look-up of the disconnected screen, the connection flow settings (a server row's
+            // query needs none of them).
             var absent = new Autofac.Core.ResolvedParameter((p, c) => !c.IsRegistered(p.ParameterType), (_, _) => null!);
             foreach (var type in new[]
             {
@@ -177,6 +189,8 @@ public class ConnectionTests
                 typeof(LorbeRel.Application.Services.Resiliency.ServiceHealthChecker),
                 typeof(LorbeRel.FeatureConfig.GrpcFeatureFlag),
                 typeof(LorbeRel.Infrastructure.Dns.MeshnetDnsHosts),
+                typeof(LorbeRel.Application.ViewModels.Dashboard.Connection.States.DisconnectedViewModel),
+                typeof(VpnUiConnectionParametersBuilder),
             })
             {
                 builder.RegisterType(type).AsImplementedInterfaces().AsSelf().WithParameter(absent).SingleInstance();
@@ -202,6 +216,10 @@ public class ConnectionTests
                 typeof(LorbeRel.Infrastructure.Windows.Session.SessionManagerClient),
                 typeof(LorbeRel.Infrastructure.EventSourcing.EventManagerClient),
                 typeof(LorbeRel.Infrastructure.Windows.ActionSourcing.ActionsManagerClient),
+                typeof(ServerListProvider),
+                typeof(ServerStore),
+                typeof(CountryAliasProvider),
+                typeof(BrareVan.LorbeRel.Security.Contracts.DedicatedIp.UserDedicatedIpProvider),
             })
             {
                 builder.RegisterType(type).AsImplementedInterfaces().AsSelf().SingleInstance();
@@ -209,7 +227,7 @@ public class ConnectionTests
             register?.Invoke(builder);
             Melranex.Communication.Ipc.AutoFac.IpcServerRegistrationExtensions.BuildIpcServer(builder, "DraviRel\\LorbeRel\\LorbeRelApp_" + Guid.NewGuid(), "", "LorbeRelApp");
             var container = builder.Build();
-            var app = new App(serviceContainer, service, container);
+            var app = new App(serviceContainer, service, container, remote);
 
             var serviceManager = serviceContainer.ResolveWithoutLifeTimeScope<global::Liberation.Vpn.VPN.VpnConnectionManager>();
             serviceManager.StatusChanged += (_, e) =>
@@ -277,12 +295,75 @@ public class ConnectionTests
     {
         await using var app = await App.Start();
 
-        await app.Container.Resolve<IVpnConnectionController>().QuickConnectAsync("dashboard_screen");
+        await app.Container.Resolve<LorbeRel.Application.ViewModels.Dashboard.Connection.States.DisconnectedViewModel>().Connect();
 
         await app.Until(() => app.Shown.LastOrDefault() == ConnectionState.Disconnected && app.Errors.Count == 1);
         Assert.Equal(new[] { "de7" }, app.ServiceConnects);
         Assert.Equal(new[] { ConnectionState.Connecting, ConnectionState.Disconnected }, app.Shown.Distinct());
         Assert.Equal(VpnErrorType.Unknown, app.Errors[0].ErrorType);
+    }
+
+    /// <summary>
+    /// Job 5: a server row of the side panel's list connects to that server (the list's provider, as
+    /// its connect command calls it), without asking for a recommendation.
+    /// </summary>
+    [Fact]
+    public async Task ServerRowConnectsToItsServer()
+    {
+        await using var app = await App.Start();
+        var list = app.Container.Resolve<ServerListProvider>();
+        await list.Handle(new UpdateServers(), CancellationToken.None);
+        var row = list.Source.OfType<LorbeRel.Application.ViewModels.Servers.ServerList.Models.Server>()
+            .Single(s => s.Description.ServerConnectRelatedInfo.Name == "fr42");
+
+        await list.Connect(row, LorbeRel.Core.Models.Analytics.ConnectionSource.SidePanel);
+
+        await app.Until(() => app.Errors.Count == 1 && app.Shown.LastOrDefault() == ConnectionState.Disconnected);
+        Assert.Equal(new[] { "fr42" }, app.ServiceConnects);
+        Assert.Empty(app.Remote.Queries);
+    }
+
+    /// <summary>
+    /// Job 5: the connecting screen's Cancel (a disconnect request) stops a connect that is still
+    /// finding its server, so the service is never asked; the connected screen's Reconnect connects
+    /// again with the last connection's parameters, and the service's answer comes back again.
+    /// </summary>
+    [Fact]
+    public async Task CancelStopsAConnectAndReconnectConnectsAgain()
+    {
+        await using var app = await App.Start();
+        var bus = app.Container.Resolve<IEventFacade>();
+        app.Remote.Answer = new TaskCompletionSource();
+
+        var connecting = app.Container.Resolve<IVpnConnectionController>().QuickConnectAsync("dashboard_screen");
+        await app.Until(() => app.Remote.Queries.Count == 1);
+        await bus.PublishAsync(new LegacyDisconnectRequested(new LorbeRel.Core.Models.Analytics.DisconnectAnalyticsData { Origin = DisconnectOrigin.Internal }));
+        await connecting;
+        Assert.Empty(app.ServiceConnects);
+        Assert.Equal(ConnectionState.Disconnected, app.Container.Resolve<IConnectionStateService>().State.State);
+
+        app.Remote.Answer.SetResult();
+        await bus.PublishAsync(new LegacyReconnectRequested(VpnReconnectRequested.Default));
+
+        await app.Until(() => app.Errors.Count == 1 && app.Shown.LastOrDefault() == ConnectionState.Disconnected);
+        Assert.Equal(new[] { "de7" }, app.ServiceConnects);
+        Assert.Equal(2, app.Remote.Queries.Count);
+    }
+
+    /// <summary>
+    /// An expired subscription stays expired: the app's client of the service refuses the connect
+    /// itself (the service is never asked) and reports the connection Disconnected.
+    /// </summary>
+    [Fact]
+    public async Task ExpiredSubscriptionNeverReachesTheService()
+    {
+        await using var app = await App.Start(paid: false);
+        var connection = app.Container.Resolve<IVpnConnection>();
+
+        await connection.Connect(new VpnServerQuery(VpnProtocol.ValsaLiaUdp, ServerGroup.Standard), InFrance);
+
+        await app.Until(() => connection.Status.State == VpnState.Disconnected);
+        Assert.Empty(app.ServiceConnects);
     }
 
     /// <summary>
