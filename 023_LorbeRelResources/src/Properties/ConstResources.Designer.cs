@@ -323,6 +323,12 @@ namespace LorbeRel.Resources.Properties {
             }
         }
         
+        public static string DownloadsBaseUrl {
+            get {
+                return ResourceManager.GetString("DownloadsBaseUrl", resourceCulture);
+            }
+        }
+        
         public static string EnsSessionLimitLearnMoreUrl {
             get {
                 return ResourceManager.GetString("EnsSessionLimitLearnMoreUrl", resourceCulture);

@@ -1,33 +1,23 @@
-using AutoMapper;
-using LorbeRel.Core.Models.Settings;
-using LorbeRel.Infrastructure.Files;
-using LorbeRel.Infrastructure.Windows.Affiliates;
-using LorbeRel.Infrastructure.Windows.Settings;
-
 namespace LorbeRel.Tests.Application;
 
 public class SettingsRepositoryTests
 {
+    /// <summary>
+    /// Job 2: the app's settings (029's CachedSettingsRepository over settings-values.json, the
+    /// repository 040 registers) are read back by a fresh repository, as after the app restarts.
+    /// </summary>
     [Fact]
-    public void SavedSettingsLoadBackFromTheStoredFile()
+    public async Task SavedSettingsLoadBackAfterTheAppRestarts()
     {
-        // user.config goes under LocalApplicationData; here that is a fresh folder
-        Environment.SetEnvironmentVariable("XDG_DATA_HOME", Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString()));
-        Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create);
-        var mapper = new MapperConfiguration(cfg => cfg.AddProfile(new SettingsProfile())).CreateMapper();
-        NetApplicationSettingsRepository Repository(WindowsApp.Properties.Settings settings) => new(
-            mapper, settings, new MigrationHelper(), new AffiliatesRepository(),
-            new SettingsBackupManager(new FileIO(), new ConfigurationFileProvider()), () => { });
+        var root = Directory.CreateTempSubdirectory("lorberel-settings-").FullName;
+        var repository = LoginLogoutTests.StoredRepository(root);
+        var saved = repository.Load();
+        saved.IsSplitTunnelingEnabled = true;
+        saved.InternetKillSwitchInFullMode = true;
+        repository.Save(saved);
 
-        var saved = Repository(new WindowsApp.Properties.Settings()).Load();
-        saved.KillSwitch = true;
-        saved.AutoConnect = true;
-        saved.CustomDnsHosts = new List<string> { "9.9.9.9", "not-an-ip" };
-        Repository(new WindowsApp.Properties.Settings()).Save(saved);
-
-        var loaded = Repository(new WindowsApp.Properties.Settings()).Load();
-        Assert.True(loaded.KillSwitch);
-        Assert.True(loaded.AutoConnect);
-        Assert.Equal(new[] { "9.9.9.9" }, loaded.CustomDnsHosts);
+        var loaded = await LoginLogoutTests.StoredOnceWritten(root, s => s.IsSplitTunnelingEnabled);
+        Assert.True(loaded.IsSplitTunnelingEnabled);
+        Assert.True(loaded.InternetKillSwitchInFullMode);
     }
 }

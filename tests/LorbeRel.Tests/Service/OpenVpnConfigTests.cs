@@ -1,19 +1,18 @@
+using System.Globalization;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
+using System.Resources;
 using System.Text;
-using AutoMapper;
 using Liberation.Configuration;
-using LorbeRel.Core.Common;
+using LorbeRel.Core.Interfaces.Vpn;
 using LorbeRel.Core.Models.Vpn;
 using LorbeRel.Core.Models.VpnProxy;
-using LorbeRel.Infrastructure.Downloads;
-using LorbeRel.Service.Contracts.Configuration;
+using LorbeRel.Resources.Properties;
+using LorbeRel.Service.Configuration;
+using LorbeRel.Service.Logging;
 using LorbeRel.Service.OpenVpn.ConfigTemplate.Common;
-using LorbeRel.Service.Vpn;
 using LorbeRel.Service.Vpn.Configs;
-using Microsoft.Extensions.Configuration;
-using Microsoft.Extensions.DependencyInjection;
-using Microsoft.Extensions.Options;
 
 namespace LorbeRel.Tests.Service;
 
@@ -29,49 +28,66 @@ public class OpenVpnConfigTests
         </xsl:stylesheet>
         """;
 
+    /// <summary>The downloads address as a resource setting pointing at the test's own server; the other settings as shipped.</summary>
+    private sealed class DownloadsBaseUrlResources(string address, ResourceManager shipped) : ResourceManager
+    {
+        public override string? GetString(string name, CultureInfo? culture) =>
+            name == nameof(ConstResources.DownloadsBaseUrl) ? address : shipped.GetString(name, culture);
+    }
+
     /// <summary>
-    /// Job 4: the config for a server and protocol is rendered from the remote template (downloaded
-    /// once from the address the settings give), which is then kept in the per-protocol file and the
-    /// cache; a fresh cache reads the file without going to the server.
+    /// Job 4: the config for a server and protocol is rendered from the template the downloads address
+    /// serves (downloaded once, then kept in the per-protocol file and the cache); with the server down
+    /// and no file, from the template bundled beside the service.
     /// </summary>
     [Fact]
-    public async Task ConfigIsBuiltFromTheRemoteTemplateThenFromItsFileAndCache()
+    public async Task ConfigIsBuiltFromTheServedTemplateAndFromTheBundledOneWhenTheServerIsDown()
     {
+        SandboxAssembliesCache.Initialize(typeof(LorbeRel.Service.Service).Assembly, Environment.ProcessPath);
         var templateFile = TemplatePathByVpnProtocol.Value(VpnProtocol.Udp);
         var previousTemplate = File.Exists(templateFile) ? File.ReadAllBytes(templateFile) : null;
         File.Delete(templateFile);
+        var bundled = Path.Combine(AppContext.BaseDirectory, "configs", "templates", "template.xslt");
+        var resourceManagerField = typeof(ConstResources).GetField("resourceMan", BindingFlags.NonPublic | BindingFlags.Static)!;
+        var shipped = ConstResources.ResourceManager;
         var address = $"http://127.0.0.1:{FreePort()}/";
-        var settings = new ConfigurationBuilder().AddInMemoryCollection(new Dictionary<string, string> { ["DownloadsBaseAddress"] = address }).Build();
-        var httpClientFactory = new ServiceCollection()
-            .AddHttpClient(Options.DefaultName, client => client.BaseAddress = new Uri(settings["DownloadsBaseAddress"]))
-            .Services.BuildServiceProvider().GetRequiredService<IHttpClientFactory>();
-        var mapper = new ProxyContractsMapper(new MapperConfiguration(c => c.AddProfile<VpnProtocolProfile>()).CreateMapper());
         var connection = new VpnConnectionProxy { ServerIp = "192.0.2.10", VpnProtocol = VpnProtocolProxy.Udp };
         var requests = new List<string>();
         try
         {
-            using var listener = new HttpListener();
-            listener.Prefixes.Add(address);
-            listener.Start();
-            var serving = Serve(listener, requests);
+            resourceManagerField.SetValue(null, new DownloadsBaseUrlResources(address, shipped));
+            using (var listener = new HttpListener())
+            {
+                listener.Prefixes.Add(address);
+                listener.Start();
+                var serving = Serve(listener, requests);
 
-            var config = new OpenVpnConfig(new FileDownloader(httpClientFactory), new Cache(), mapper, new SandboxAssembliesCacheProvider());
-            var first = await File.ReadAllTextAsync(await config.Build(connection));
-            var second = await File.ReadAllTextAsync(await config.Build(connection));
-            listener.Stop();
-            await serving;
+                using var container = ServiceContainerBuilder.Build(ServiceLoggingConfigurator.CreateConfiguration(isQa: false));
+                var config = OpenVpnConfigOf(container);
+                var first = await File.ReadAllTextAsync(await config.Build(connection));
+                var second = await File.ReadAllTextAsync(await config.Build(connection));
+                listener.Stop();
+                await serving;
 
-            var fromFile = await File.ReadAllTextAsync(await new OpenVpnConfig(new FileDownloader(httpClientFactory), new Cache(), mapper, new SandboxAssembliesCacheProvider()).Build(connection));
+                Assert.Equal("/configs/templates/ovpn/1.0/template.xslt", Assert.Single(requests));
+                Assert.Contains("proto udp", first);
+                Assert.Contains("remote 192.0.2.10 1194", first);
+                Assert.Equal(first, second);
+                Assert.Equal(Template, await File.ReadAllTextAsync(templateFile));
+            }
 
-            Assert.Equal("/configs/templates/ovpn/1.0/template.xslt", Assert.Single(requests));
-            Assert.Contains("proto udp", first);
-            Assert.Contains("remote 192.0.2.10 1194", first);
-            Assert.Equal(first, second);
-            Assert.Equal(first, fromFile);
-            Assert.Equal(Template, await File.ReadAllTextAsync(templateFile));
+            File.Delete(templateFile);
+            Directory.CreateDirectory(Path.GetDirectoryName(bundled)!);
+            File.WriteAllText(bundled, Template.Replace("proto ", "bundled proto "));
+            using var restarted = ServiceContainerBuilder.Build(ServiceLoggingConfigurator.CreateConfiguration(isQa: false));
+            var fromBundled = await File.ReadAllTextAsync(await OpenVpnConfigOf(restarted).Build(connection));
+            Assert.Contains("bundled proto udp", fromBundled);
+            Assert.Contains("remote 192.0.2.10 1194", fromBundled);
         }
         finally
         {
+            resourceManagerField.SetValue(null, shipped);
+            File.Delete(bundled);
             if (previousTemplate != null)
             {
                 File.WriteAllBytes(templateFile, previousTemplate);
@@ -82,6 +98,10 @@ public class OpenVpnConfigTests
             }
         }
     }
+
+    /// <summary>The OpenVPN config as the service's modules register it.</summary>
+    private static OpenVpnConfig OpenVpnConfigOf(LorbeRel.Startup.MelranexContainer container) =>
+        container.ResolveWithoutLifeTimeScope<IEnumerable<IVpnConfig>>().OfType<OpenVpnConfig>().Single();
 
     private static async Task Serve(HttpListener listener, List<string> requests)
     {

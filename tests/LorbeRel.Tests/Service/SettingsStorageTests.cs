@@ -1,38 +1,26 @@
-using System.Reflection;
 using Liberation.Configuration;
-using Liberation.PacketDivert;
-using LorbeRel.Core.Interfaces.ErrorHandling;
-using LorbeRel.Core.Interfaces.FileInteraction;
-using LorbeRel.Core.Interfaces.Files;
-using LorbeRel.Core.Interfaces.Vpn;
-using LorbeRel.Core.Interfaces.WindowsRegistry;
 using LorbeRel.Core.Models.Settings;
 using LorbeRel.Core.SplitTunneling;
-using LorbeRel.Service.Contracts.Interfaces.Security;
-using LorbeRel.Service.Contracts.Interfaces.Whitelist;
-using LorbeRel.Service.FeatureConfig;
-using LorbeRel.Service.InternetKillSwitch;
-using LorbeRel.Service.KillSwitch;
-using LorbeRel.Service.LocalNetworking;
+using LorbeRel.Service.Configuration;
+using LorbeRel.Service.Logging;
 using LorbeRel.Service.Settings;
-using LorbeRel.Service.Settings.Storage;
-using LorbeRel.Service.SettingsService;
-using LorbeRel.Service.SplitTunneling;
 using LorbeRel.ServiceProxy.Settings;
 using LorbeRel.ServiceProxy.SplitTunneling;
-using Microsoft.Extensions.Logging.Abstractions;
+using LorbeRel.Tests.Ipc;
+using Melranex.Communication.Ipc.Annotations.Utilities;
+using Melranex.Communication.Ipc.Routing.Utils;
 
 namespace LorbeRel.Tests.Service;
 
 [Collection(ServiceStartCollection.Name)]
 public class SettingsStorageTests
 {
-    /// <summary>Windows-side dependencies (driver, registry, leak guard): every call answers a default (empty for arrays).</summary>
-    public class Inert<T> : DispatchProxy
+    /// <summary>Outside dependencies of other tests' doubles: every call answers a default (empty for arrays).</summary>
+    public class Inert<T> : System.Reflection.DispatchProxy
     {
-        public static T Create() => DispatchProxy.Create<T, Inert<T>>();
+        public static T Create() => System.Reflection.DispatchProxy.Create<T, Inert<T>>();
 
-        protected override object? Invoke(MethodInfo? targetMethod, object?[]? args)
+        protected override object? Invoke(System.Reflection.MethodInfo? targetMethod, object?[]? args)
         {
             var type = targetMethod!.ReturnType;
             if (type == typeof(Task)) return Task.CompletedTask;
@@ -47,68 +35,77 @@ public class SettingsStorageTests
         }
     }
 
-    private sealed class TempPaths(string root) : IDirectoryPathProvider
-    {
-        public string GetProgramDataPath() => root;
-        public string GetServiceVersionPath() => root;
-    }
-
-    /// <summary>Job 2: kill switch and split tunnelling set over IPC are stored and read back after a restart.</summary>
+    /// <summary>
+    /// Job 2: kill switch, LAN and split tunnelling settings set over the started service's pipe are
+    /// kept in its settings file and read back by the service after it restarts.
+    /// </summary>
     [Fact]
-    public async Task SettingsSetByTheClientAreReadBackByAFreshStorage()
+    public async Task SettingsSetOverThePipeAreReadBackAfterTheServiceRestarts()
     {
-        var root = Directory.CreateTempSubdirectory("lorberel-settings-").FullName;
+        SandboxAssembliesCache.Initialize(typeof(LorbeRel.Service.Service).Assembly, Environment.ProcessPath);
+        // The service's settings file (beside it); the other service tests find it as it was.
+        var file = Path.Combine(AppContext.BaseDirectory, "lorberel-service.config");
+        var previous = File.Exists(file) ? File.ReadAllBytes(file) : null;
         try
         {
-            var paths = new TempPaths(root);
-            var settings = new SettingsManager(new ServiceSettingsStorage(paths, null!));
-            var crashReporting = Inert<ICrashReporting>.Create();
-            var packetDivert = Inert<IPacketDivertManager>.Create();
-            ISettingsGrpc settingsGrpc = new WinServiceSettingsGrpc(
-                new KillSwitchSettingsManager(settings, NullLogger<KillSwitchSettingsManager>.Instance),
-                new InternetKillSwitchSettingsManager(settings, Inert<IInternetKillSwitchManager>.Create(),
-                    Inert<IWhitelistedAppsProvider>.Create(), Array.Empty<IVpnConfig>()),
-                new LocalNetworkBlockSettingsManager(
-                    new LocalNetworkBlocker(packetDivert, crashReporting, NullLogger<LocalNetworkBlocker>.Instance),
-                    settings, NullLogger<LocalNetworkBlockSettingsManager>.Instance),
-                settings,
-                new FeatureConfigChannelUpdater([]),
-                Inert<ILeakGuard>.Create(),
-                Inert<IRegistryFacade>.Create());
-            ISplitTunnelingGrpc splitTunnelingGrpc = new SplitTunnelingGrpc(new SplitTunnelingService(
-                settings,
-                new SplitTunnelingSettingsProvider(new SandboxAssembliesCacheProvider(), Inert<IFileIO>.Create(),
-                    NullLogger<SplitTunnelingSettingsProvider>.Instance),
-                packetDivert, crashReporting, NullLogger<SplitTunnelingService>.Instance));
-
-            await settingsGrpc.SetInternetKillSwitch(new InternetKillSwitchSettingsProxy
-            {
-                Enabled = true,
-                WhitelistApps = [@"C:\Apps\client.exe"]
-            });
-            await settingsGrpc.SetLocalNetworkBlock(true);
-            await splitTunnelingGrpc.SetSplitTunnelingSettings(new SplitTunnelingSettingsProxy
-            {
-                SplitTunnelingEnabled = true,
-                ServiceSplitTunnelingMode = ServiceSplitTunnelingMode.VpnDisabledForApps,
-                Apps = [new SplitTunnelingApplicationProxy(@"C:\Apps\browser.exe", "browser", "Browser", string.Empty, string.Empty, AppType.Native)]
-            });
-
-            var restarted = new SettingsManager(new ServiceSettingsStorage(paths, null!));
-
-            var killSwitch = restarted.GetInternetKillSwitchSettings();
-            Assert.True(killSwitch.IsEnabled);
-            Assert.Equal(@"C:\Apps\client.exe", Assert.Single(killSwitch.WhitelistedApps).Path);
-            Assert.True(restarted.GetLocalNetworkBlockSettings());
-            var splitTunneling = restarted.GetSplitTunnelingSettings();
-            Assert.True(splitTunneling.IsEnabled);
-            Assert.Equal(ServiceSplitTunnelingMode.VpnDisabledForApps, splitTunneling.Mode);
-            var app = Assert.Single(splitTunneling.Apps);
-            Assert.Equal(("browser", @"C:\Apps\browser.exe"), (app.Name, app.Path));
+            await SetOverThePipeAndRestart();
         }
         finally
         {
-            Directory.Delete(root, true);
+            if (previous != null)
+            {
+                File.WriteAllBytes(file, previous);
+            }
+            else
+            {
+                File.Delete(file);
+            }
         }
+    }
+
+    private static async Task SetOverThePipeAndRestart()
+    {
+        using (var first = ServiceContainerBuilder.Build(ServiceLoggingConfigurator.CreateConfiguration(isQa: false)))
+        {
+            var service = first.ResolveWithoutLifeTimeScope<LorbeRel.Service.Service>();
+            await service.Start();
+            try
+            {
+                await IpcTestWait.For(() => ChannelUtilities.Exists(service.Channel));
+                var settings = ClientUtilities.ChainedIpcClient<ISettingsGrpc>(service.Channel);
+                await settings.SetKillSwitch(new KillSwitchSettingsProxy
+                {
+                    Enabled = true,
+                    Applications = [new KillSwitchApplicationProxy("browser", @"C:\Apps\browser.exe", AppType.Native, string.Empty)]
+                });
+                await settings.SetInternetKillSwitch(new InternetKillSwitchSettingsProxy { Enabled = true, WhitelistApps = [@"C:\Apps\client.exe"] });
+                await settings.SetLocalNetworkBlock(true);
+                await ClientUtilities.ChainedIpcClient<ISplitTunnelingGrpc>(service.Channel).SetSplitTunnelingSettings(new SplitTunnelingSettingsProxy
+                {
+                    SplitTunnelingEnabled = true,
+                    ServiceSplitTunnelingMode = ServiceSplitTunnelingMode.VpnDisabledForApps,
+                    Apps = [new SplitTunnelingApplicationProxy(@"C:\Apps\browser.exe", "browser", "Browser", string.Empty, string.Empty, AppType.Native)]
+                });
+            }
+            finally
+            {
+                service.Stop();
+            }
+        }
+
+        using var restarted = ServiceContainerBuilder.Build(ServiceLoggingConfigurator.CreateConfiguration(isQa: false));
+        var stored = restarted.ResolveWithoutLifeTimeScope<ISettingsManager>();
+        var killSwitch = stored.GetKillSwitchSettings();
+        Assert.True(killSwitch.IsEnabled);
+        Assert.Equal(@"C:\Apps\browser.exe", Assert.Single(killSwitch.Apps).Path);
+        var internetKillSwitch = stored.GetInternetKillSwitchSettings();
+        Assert.True(internetKillSwitch.IsEnabled);
+        Assert.Equal(@"C:\Apps\client.exe", Assert.Single(internetKillSwitch.WhitelistedApps).Path);
+        Assert.True(stored.GetLocalNetworkBlockSettings());
+        var splitTunneling = stored.GetSplitTunnelingSettings();
+        Assert.True(splitTunneling.IsEnabled);
+        Assert.Equal(ServiceSplitTunnelingMode.VpnDisabledForApps, splitTunneling.Mode);
+        var app = Assert.Single(splitTunneling.Apps);
+        Assert.Equal(("browser", @"C:\Apps\browser.exe"), (app.Name, app.Path));
     }
 }

@@ -33,5 +33,8 @@ namespace LorbeRel.ServiceProxy.Settings
         Task SetMeshnetWindowsMultiUserTurnOffEnabled(bool meshnetWindowsMultiUserTurnOffEnabled);
         Task SetPostQuantumCryptographyEnabled(bool postQuantumCryptographyEnabled);
         Task RemoveAppStartScheduledTask();
+        Task SetKillSwitch(KillSwitchSettingsProxy settings);
+        Task SetCanSendAnonymousData(bool canSendAnonymousData);
+        Task SetDeviceId(string deviceId);
     }
 }

@@ -92,6 +92,8 @@ public class KillSwitchSettingsManager : IKillSwitchSettingsManager
 
         if (isSet)
         {
+            // The screen and the sign-in lift read the state from this store.
+            await _internetKillSwitchConfigStore.SetIsEnabled(enable);
             // The change event goes out only on success, so listeners never see a state that
             // failed to apply.
             await _eventFacade.Publish(new InternetKillSwitchChanged());
@@ -105,6 +107,7 @@ public class KillSwitchSettingsManager : IKillSwitchSettingsManager
     public async Task SetKillSwitch(bool enabled)
     {
         await _appKillSwitchConfig.SetIsEnabled(enabled);
+        await _settingsManager.SetKillSwitch(enabled, await GetKillSwitchApps());
         await _eventFacade.Publish(new AppKillSwitchChanged());
     }
 
@@ -220,6 +223,7 @@ public class KillSwitchSettingsManager : IKillSwitchSettingsManager
         // Every app-list write goes through here, so AppKillSwitchChanged always follows a save
         // and the analytics context is refreshed.
         await _appKillSwitchConfig.SetApps(apps.SelectToArray(KillSwitchApp.FromAppInfo));
+        await _settingsManager.SetKillSwitch(await IsAppKillSwitchEnabled(), apps);
         await _eventFacade.Publish(new AppKillSwitchChanged());
     }
 }

@@ -21,14 +21,21 @@ using LorbeRel.Core.Models.Settings;
 using LorbeRel.Resources;
 using LorbeRel.Application.Core.ViewModels.Shell;
 using UpdateInfoBarVisibilityChanged = LorbeRel.Application.ViewModels.Settings.General.UpdateInfoBarVisibilityChanged;
+using BrareVan.LorbeRel.Infrastructure.UI.Abstractions.Lifecycle;
+using BrareVan.LorbeRel.Infrastructure.UI.Abstractions.Navigation;
+using BrareVan.LorbeRel.Shell.Abstractions.Settings;
+using BrareVan.LorbeRel.Shell.Abstractions.Navigation.Uri;
+using LorbeRel.Application.ViewModels.Shell.ModularZones.Main;
 
 namespace LorbeRel.Application.ViewModels.Settings;
 
 /// <summary>
 /// Conducts the settings tabs with one active at a time. It also appears as a footer entry in the
-/// main menu. An update flag changes its icon, and OpenSettings requests can jump to a given tab.
+/// main menu. An update flag changes its icon, and OpenSettings requests can jump to a given tab,
+/// as can "/Main/settings/&lt;tab key&gt;" addresses and the settings navigator's tab keys.
 /// </summary>
-public class SettingsOverviewViewModel : Conductor<ISettingsTab>.Collection.OneActive, IMainScreenTab, IUiEventHandler<UpdateInfoBarVisibilityChanged>, IUiEventHandler<OpenSettings>
+public class SettingsOverviewViewModel : Conductor<ISettingsTab>.Collection.OneActive, IMainScreenTab, IUiEventHandler<UpdateInfoBarVisibilityChanged>, IUiEventHandler<OpenSettings>,
+    INavigateableByUri, IActivateWithArgsAware, ISettingsActivator
 {
     private readonly IEnumerable<ISettingsTab> _settingsTabs;
     private readonly ILogger<SettingsOverviewViewModel> _logger;
@@ -76,6 +83,8 @@ public class SettingsOverviewViewModel : Conductor<ISettingsTab>.Collection.OneA
     public string ToolTipText { get => _toolTipText; set => Set(ref _toolTipText, value); }
 
     public Task OnNavigationRequested() => Task.CompletedTask;
+
+    public NavigationOptions NavigationOptions { get; } = (NavigationUri)"/Main/settings";
 
     public Task OnTabInitializingAsync() => Task.CompletedTask;
 
@@ -195,6 +204,46 @@ public class SettingsOverviewViewModel : Conductor<ISettingsTab>.Collection.OneA
             _requestedTabToActivate = tab;
         }
     }
+
+    /// <summary>
+    /// "/Main/settings/connection?action=ShowDnsSettings" opens the connection tab with that action.
+    /// </summary>
+    public async Task OnActivateWith(NavigationRequest? navigationRequest, CancellationToken ct)
+    {
+        var uri = navigationRequest?.Uri ?? default;
+        var action = uri.Query.Split('&').Select(p => p.Split('=', 2))
+            .Where(p => p.Length == 2 && p[0] == "action").Select(p => p[1]).FirstOrDefault();
+        var tab = ResolveSettingsTab(uri.Segments.Skip(2).FirstOrDefault());
+        if (tab is not null)
+        {
+            ApplyAction(tab, action);
+            await ActivateOrQueue(tab, ct);
+        }
+    }
+
+    public async Task ActivateTabByKey(string? key)
+    {
+        var tab = ResolveSettingsTab(key);
+        if (tab is not null)
+        {
+            await ActivateOrQueue(tab, CancellationToken.None);
+        }
+    }
+
+    /// <summary>
+    /// The tab keys the settings navigator and the settings addresses use; an unknown or missing key
+    /// opens the first tab.
+    /// </summary>
+    private ISettingsTab? ResolveSettingsTab(string? key)
+        => key switch
+        {
+            "general" or "meshnet" => FindViewModel(TranslationKeys.SideMenuSettingGeneral),
+            "connection" or "autoconnect" or "vpn_connection" => FindViewModel(TranslationKeys.SideMenuConnectionSettingHeader),
+            "ks" => FindViewModel(TranslationKeys.KillSwitch),
+            "split_tunneling" => FindViewModel(TranslationKeys.SplitTunnelling),
+            "account" => FindViewModel(TranslationKeys.SideMenuSettingAccount),
+            _ => _defaultTab
+        };
 
     /// <summary>
     /// Returns the first tab whose Title equals the key, or null.

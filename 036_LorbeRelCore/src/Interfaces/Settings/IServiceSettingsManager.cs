@@ -22,6 +22,11 @@ namespace LorbeRel.Core.Interfaces.Settings
         Task SetLocalNetworkBlock(bool enable);
 
         /// <summary>
+        /// The app kill switch: the service ends the listed apps when the tunnel goes down.
+        /// </summary>
+        Task SetKillSwitch(bool enable, IList<AppInfo> apps);
+
+        /// <summary>
         /// Pause and unpause calls come in pairs for each kill switch.
         /// </summary>
         Task PauseInternetKillSwitch();

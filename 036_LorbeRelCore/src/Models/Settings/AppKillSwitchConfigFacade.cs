@@ -5,8 +5,8 @@ using LorbeRel.Shared;
 namespace LorbeRel.Core.Models.Settings;
 
 /// <summary>
-/// Reads come from the new store once its migration has run and from the legacy settings before
-/// that; writes always go to the new store.
+/// Reads and writes go to the new store once its migration has run and to the legacy settings
+/// before that, so a value written is the one read back.
 /// </summary>
 public sealed class AppKillSwitchConfigFacade : IAppKillSwitchConfigFacade
 {
@@ -54,9 +54,27 @@ public sealed class AppKillSwitchConfigFacade : IAppKillSwitchConfigFacade
         return _appSettingsManager.Get().KillSwitchApps.SelectToArray(KillSwitchApp.FromAppInfo);
     }
 
-    public Task SetIsEnabled(bool value) => _store.SetIsEnabled(value);
+    public async Task SetIsEnabled(bool value)
+    {
+        if (await IsMigrated())
+        {
+            await _store.SetIsEnabled(value);
+            return;
+        }
 
-    public Task SetApps(KillSwitchApp[] value) => _store.SetApps(value);
+        _appSettingsManager.Save(s => s.KillSwitch = value);
+    }
+
+    public async Task SetApps(KillSwitchApp[] value)
+    {
+        if (await IsMigrated())
+        {
+            await _store.SetApps(value);
+            return;
+        }
+
+        _appSettingsManager.Save(s => s.KillSwitchApps = value.Select(app => app.ToAppInfo()).ToList());
+    }
 
     /// <summary>
     /// The migration status is checked on every call, so reads switch to the new store as soon as

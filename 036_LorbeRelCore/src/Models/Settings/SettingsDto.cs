@@ -60,7 +60,7 @@ public class SettingsDto
     public bool SuccessfullyConnectedToVPN { get; set; }
     public string LocalizationCulture { get; set; }
     public bool IsSplitTunnelingEnabled { get; set; }
-    public SplitTunnelingMode SplitTunnelingMode { get; set; }
+    public SplitTunnelingMode SplitTunnelingMode { get; set; } = SplitTunnelingMode.VpnDisabledForApps;
     public List<AppInfo> SplitTunnelingApps { get; set; } = new();
     public bool ThreatProtectionEnabled { get; set; }
     public bool FileProtectionEnabled { get; set; }

@@ -32,12 +32,17 @@ namespace LorbeRel.Infrastructure.Windows.Settings.WCFService
 
         public async Task SetKillSwitch(KillSwitchSettingsProxy killSwitchSettingsProxy)
         {
-            // The gRPC settings service has no SetKillSwitch, so this goes over the channel only.
             // A new channel is created per call and handed to SafeExecute, which owns it for the
             // call; every fallback uses the same endpoint name, so a rename must be applied to all
             // of them.
-            var channel = _channelFactory.Create<ISettingsProxy>("lorberel-service/SettingsManager");
-            await SafeExecute(async () => await channel.Proxy.SetKillSwitch(killSwitchSettingsProxy), channel);
+            await GrpcWithFallback.ExecuteAsync(
+                () => SafeExecuteGrpc(() => _settingsGrpc.SetKillSwitch(killSwitchSettingsProxy)),
+                async () =>
+                {
+                    var channel = _channelFactory.Create<ISettingsProxy>("lorberel-service/SettingsManager");
+                    await SafeExecute(async () => await channel.Proxy.SetKillSwitch(killSwitchSettingsProxy), channel);
+                },
+                await _grpcFeatureFlag.GetIsUnidirectionalGrpcEnabled());
         }
 
         /// <summary>

@@ -1,4 +1,6 @@
+using System.Windows;
 using System.Windows.Controls;
+using LorbeRel.Application.ViewModels.Settings.Connection;
 
 namespace LorbeRel.Views.Settings.Connection
 {
@@ -13,6 +15,14 @@ namespace LorbeRel.Views.Settings.Connection
         public DnsSettingView()
         {
             InitializeComponent();
+        }
+
+        /// <summary>
+        /// Saves the host slot the button sits under.
+        /// </summary>
+        private void OnSaveDnsHostsClick(object sender, RoutedEventArgs e)
+        {
+            ((DnsSettingViewModel)DataContext).SaveDnsHosts((DnsViewModel)((FrameworkElement)sender).DataContext);
         }
     }
 }

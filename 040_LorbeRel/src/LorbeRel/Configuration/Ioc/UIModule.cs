@@ -311,7 +311,18 @@ namespace LorbeRel.Configuration.Ioc
             builder.Singletons()
                 .Add<AdvancedSettingsViewModel, ISettingsTab>(null, false, true, false)
                 .Add<CustomDnsSettingViewModel>()
-                .Add<KillSwitchSettingsViewModel>();
+                .Add<KillSwitchSettingsViewModel, ISettingsTab>(null, false, true, false)
+                .Add<LorbeRel.Application.ViewModels.Settings.SplitTunneling.SplitTunnelingSettingsViewModel, ISettingsTab>(null, false, true, false)
+                .Add<LorbeRel.Application.ViewModels.Settings.SplitTunneling.SelectedAppsViewModel>()
+                .Add<LorbeRel.Application.ViewModels.Settings.SplitTunneling.SplitTunnelingViewModel>();
+
+            // The settings screen: a footer tab of the main screen (reached by "/Main/settings/...")
+            // and the tab activator of the settings navigator.
+            builder.RegisterType<LorbeRel.Application.ViewModels.Settings.SettingsOverviewViewModel>()
+                .AsSelf()
+                .As<IMainScreenTab>()
+                .As<BrareVan.LorbeRel.Shell.Abstractions.Settings.ISettingsActivator>()
+                .SingleInstance();
             
             RegisterBreachScannerViewModels(builder);
 

@@ -5,6 +5,7 @@ using LorbeRel.Logging;
 using LorbeRel.Logging.Abstractions;
 using System;
 using System.Threading.Tasks;
+using IAfterInit = LorbeRel.Core.Contracts.Interfaces.Startup.IAfterInit;
 
 namespace LorbeRel.Service.OpenVpn.ConfigTemplate.Update
 {

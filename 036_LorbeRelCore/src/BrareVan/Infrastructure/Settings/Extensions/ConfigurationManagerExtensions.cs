@@ -27,11 +27,9 @@ public static class ConfigurationManagerExtensions
         using var resource = assembly.GetManifestResourceStream(resourceName)
             ?? throw new FileNotFoundException($"Resource {resourceName} not found in {assembly.GetName().Name}");
 
-        // The source reads its stream once, so it gets its own copy.
-        var copy = new MemoryStream();
-        resource.CopyTo(copy);
-        copy.Position = 0;
-        manager.AddJsonStream(copy);
+        // A stream source can be loaded only once, and a settings write reloads the configuration:
+        // the JSON is read once into key/value pairs, which a reload keeps.
+        manager.AddInMemoryCollection(new ConfigurationBuilder().AddJsonStream(resource).Build().AsEnumerable());
         return manager;
     }
 }

@@ -11,6 +11,13 @@ using LorbeRel.Service.Vpn;
 using LorbeRel.Service.Vpn.Configs;
 using LorbeRel.Service.VpnService;
 using LorbeRel.Shared.Extensions.Autofac;
+using LorbeRel.Core.Common;
+using LorbeRel.Core.Models.Vpn;
+using LorbeRel.Core.PeriodicTasks;
+using LorbeRel.Infrastructure.Downloads;
+using LorbeRel.Service.OpenVpn.ConfigTemplate;
+using LorbeRel.Service.OpenVpn.ConfigTemplate.Common;
+using LorbeRel.Service.OpenVpn.ConfigTemplate.Update;
 using IAfterInit = LorbeRel.Core.Contracts.Interfaces.Startup.IAfterInit;
 using IBeforeShutdown = LorbeRel.Core.Interfaces.Startup.IBeforeShutdown;
 
@@ -53,7 +60,20 @@ internal class ConnectionModule : Module
             })
             .SingleInstance();
 
+        // The weekly refresh of the downloaded OpenVPN templates (TCP and UDP), each downloaded,
+        // kept in its file and cached as OpenVpnConfig reads them.
+        builder.Register(c => new OpenVpnConfigTemplatesUpdateTimer(
+                c.Resolve<IPeriodicTaskFactory>(),
+                [Template(c, VpnProtocol.Tcp), Template(c, VpnProtocol.Udp)]))
+            .As<IAfterInit>()
+            .SingleInstance();
+
         builder.GrpcServices()
             .Add<VpnConnectionManagerGrpc>();
     }
+
+    private static FileBackedCachedOpenVpnConfigTemplate Template(IComponentContext c, VpnProtocol protocol) =>
+        new(c.Resolve<Cache>(),
+            new FileBackedOpenVpnConfigTemplate(protocol, new RemoteOpenVpnConfigTemplate(c.Resolve<FileDownloader>(), protocol)),
+            new TemplateCacheKeyByVpnProtocol(protocol));
 }
