@@ -79,10 +79,13 @@ public class SettingsTests
             {
                 ["service"] = Path.Combine(Root, "service.db"),
                 [CustomDnsConfig.SectionKey] = Path.Combine(Root, "connection.db"),
+                [ConnectionFlowConfig.SectionKey] = Path.Combine(Root, "connection.db"),
+                [ConnectionPreferencesConfig.SectionKey] = Path.Combine(Root, "connection.db"),
             }, configuration));
             services.AddOptions<LorbeRelFeatureConfig>().BindConfiguration("");
             services.AddOptions<RemoteConfigDto>().BindConfiguration("");
-            services.AddConfigForAppKillSwitchConfig().AddConfigForInternetKillSwitchConfig();
+            services.AddConfigForAppKillSwitchConfig().AddConfigForInternetKillSwitchConfig()
+                .AddConfigForConnectionFlowConfig().AddConfigForConnectionPreferencesConfig();
 
             var builder = new ContainerBuilder();
             builder.Populate(services);
@@ -106,6 +109,13 @@ public class SettingsTests
             builder.RegisterType<SplitTunnelingManager>().As<ISplitTunnelingManager>().SingleInstance();
             builder.RegisterType<KillSwitchSettingsManager>().As<IKillSwitchSettingsManager>().SingleInstance();
             builder.RegisterType<DnsSettingsManager>().As<IDnsSettingsManager>().SingleInstance();
+            builder.RegisterType<ConnectionFlowMigrationStatus>();
+            builder.RegisterType<ConnectionPreferencesMigrationStatus>();
+            builder.RegisterType<ConnectionConfigFacade>().As<IConnectionConfigFacade>().SingleInstance();
+            builder.RegisterType<LorbeRel.Application.Services.AutoConnect.AutoConnectPersistedSettings>().As<LorbeRel.Core.Interfaces.AutoConnect.IAutoConnectPersistedSettings>().SingleInstance();
+            builder.RegisterType<LorbeRel.Application.Services.PreferredLocation.PreferredLocationPersistedSettings>().AsImplementedInterfaces().SingleInstance();
+            builder.RegisterType<LorbeRel.Application.Services.AutoConnect.AutoConnectSettingManager>().As<LorbeRel.Core.Interfaces.AutoConnect.IAutoConnectSettingManager>().SingleInstance();
+            builder.RegisterType<AutoConnectSettingViewModel>().SingleInstance();
             // The settings screens, as UIModule registers them.
             builder.RegisterType<AppVersionViewModel>().SingleInstance();
             builder.RegisterType<AppKillSwitchSettingsViewModel>().SingleInstance();
@@ -127,6 +137,10 @@ public class SettingsTests
             builder.RegisterInstance(InterfaceFake.Of<LorbeRel.Application.Localization.Interfaces.ITranslationProvider>());
             builder.RegisterInstance(InterfaceFake.Of<BridaLia.Package.Interfaces.IBridaLiaContext>());
             builder.RegisterInstance(InterfaceFake.Of<BrareVan.LorbeRel.Vpn.Contracts.Interfaces.IVpnConnectionStateService>());
+            builder.RegisterInstance(InterfaceFake.Of<LorbeRel.Core.Interfaces.AutoConnect.IAutoConnector>());
+            builder.RegisterInstance(InterfaceFake.Of<LorbeRel.Core.Interfaces.AutoConnect.IAutoConnectResolver>());
+            builder.RegisterInstance(InterfaceFake.Of<BrareVan.LorbeRel.Vpn.Contracts.Interfaces.IAutoConnectProtocolPromptService>());
+            builder.RegisterInstance(InterfaceFake.Of<IProtocolSetter>());
             Container = builder.Build();
 
             foreach (var step in Container.Resolve<IEnumerable<IBeforeInit>>())
@@ -212,6 +226,21 @@ public class SettingsTests
         Assert.True(await restoreAtStart.Execute(default));
         Assert.False(app.ServiceSettings.GetInternetKillSwitchSettings().IsEnabled);
         Assert.False(killSwitch.IsInternetKillSwitchEnabled());
+    }
+
+    /// <summary>
+    /// Job 2: an auto-connect type picked on the Connection tab is stored and read back from the
+    /// settings file, as after the app restarts.
+    /// </summary>
+    [Fact]
+    public async Task AnAutoConnectTypePickedIsReadBackAfterTheAppRestarts()
+    {
+        using var app = new App();
+
+        await app.Container.Resolve<AutoConnectSettingViewModel>().AutoConnectTypeChanged(AutoConnectType.UntrustedWiFi);
+
+        var stored = await LoginLogoutTests.StoredOnceWritten(app.Root, s => s.SelectedAutoConnectTypes.Contains(AutoConnectType.UntrustedWiFi));
+        Assert.Equal(new[] { AutoConnectType.UntrustedWiFi }, stored.SelectedAutoConnectTypes);
     }
 
     /// <summary>

@@ -124,7 +124,8 @@ public sealed class ConnectionConfigFacade : IConnectionConfigFacade
                 ?? new VpnServerQueryBuilder().OfServerGroup(ServerGroup.Standard).Build();
         }
 
-        return _appSettingsManager.Get().PreferredLocationQuery;
+        return _appSettingsManager.Get().PreferredLocationQuery
+            ?? new VpnServerQueryBuilder().OfServerGroup(ServerGroup.Standard).Build();
     }
 
     public async Task<bool> GetIsFastestChosenForPreferredLocation()
@@ -202,8 +203,19 @@ public sealed class ConnectionConfigFacade : IConnectionConfigFacade
 
     public Task SetPostQuantumCryptographyEnabled(bool value) => _store.SetPostQuantumCryptographyEnabled(value);
 
-    public Task SetSelectedAutoConnectTypes(AutoConnectType[] value) =>
-        _connectionPreferencesStore.SetSelectedAutoConnectTypes(value);
+    /// <summary>
+    /// Before migration the choice is kept in the legacy settings, where it is read.
+    /// </summary>
+    public async Task SetSelectedAutoConnectTypes(AutoConnectType[] value)
+    {
+        if (await IsConnectionPreferencesMigrated())
+        {
+            await _connectionPreferencesStore.SetSelectedAutoConnectTypes(value);
+            return;
+        }
+
+        _appSettingsManager.Save(s => s.SelectedAutoConnectTypes = value);
+    }
 
     public Task SetPreferredLocationQuery(VpnServerQuery value) =>
         _connectionPreferencesStore.SetPreferredLocationQuery(value);
