@@ -1,9 +1,12 @@
 using Liberation.Configuration;
 using LorbeRel.Core.Models.Settings;
 using LorbeRel.Core.SplitTunneling;
+using LorbeRel.Core.Interfaces.FileInteraction;
 using LorbeRel.Service.Configuration;
+using LorbeRel.Service.Contracts.Exceptions;
 using LorbeRel.Service.Logging;
 using LorbeRel.Service.Settings;
+using LorbeRel.Service.Settings.Storage;
 using LorbeRel.ServiceProxy.Settings;
 using LorbeRel.ServiceProxy.SplitTunneling;
 using LorbeRel.Tests.Ipc;
@@ -33,6 +36,12 @@ public class SettingsStorageTests
             if (type.IsArray) return Array.CreateInstance(type.GetElementType()!, 0);
             return type.IsValueType && type != typeof(void) ? Activator.CreateInstance(type) : null;
         }
+    }
+
+    private sealed class TempPaths(string root) : IDirectoryPathProvider
+    {
+        public string GetProgramDataPath() => root;
+        public string GetServiceVersionPath() => root;
     }
 
     /// <summary>
@@ -107,5 +116,28 @@ public class SettingsStorageTests
         Assert.Equal(ServiceSplitTunnelingMode.VpnDisabledForApps, splitTunneling.Mode);
         var app = Assert.Single(splitTunneling.Apps);
         Assert.Equal(("browser", @"C:\Apps\browser.exe"), (app.Name, app.Path));
+    }
+
+    /// <summary>A damaged settings file: loading (the service's start) and saving end in the service's own exception.</summary>
+    [Fact]
+    public void ADamagedSettingsFileEndsInTheServicesOwnException()
+    {
+        var root = Directory.CreateTempSubdirectory("lorberel-settings-").FullName;
+        try
+        {
+            var storage = new ServiceSettingsStorage(new TempPaths(root), null!);
+            storage.Save(storage.Load());
+            var file = Path.Combine(root, "lorberel-service.config");
+            File.WriteAllText(file, File.ReadAllText(file).Replace("<serviceSettings", "<serviceSettings damaged=\"1\""));
+
+            var loading = Assert.Throws<LorbeRelServiceException>(() => new SettingsManager(storage));
+            Assert.Equal("ErrorLoadingSettings", loading.Message);
+            Assert.IsAssignableFrom<System.Configuration.ConfigurationException>(loading.InnerException);
+            Assert.Equal("ErrorLoadingSettings", Assert.Throws<LorbeRelServiceException>(() => storage.Save(new())).Message);
+        }
+        finally
+        {
+            Directory.Delete(root, true);
+        }
     }
 }
