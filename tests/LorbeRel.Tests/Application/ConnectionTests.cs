@@ -265,18 +265,20 @@ public class ConnectionTests
         global::Liberation.Configuration.SandboxAssembliesCache.Initialize(typeof(LorbeRel.Service.Service).Assembly, Environment.ProcessPath);
         using var serviceContainer = LorbeRel.Service.Configuration.ServiceContainerBuilder.Build(LorbeRel.Service.Logging.ServiceLoggingConfigurator.CreateConfiguration(isQa: false));
         var service = serviceContainer.ResolveWithoutLifeTimeScope<LorbeRel.Service.Service>();
+        // Discovery looks at this test's app pipe only (the app's name as the app module gives it), from its first look:
+        // another process's pipe that does not answer holds each look for the client's connect timeout.
+        var appChannel = "DraviRel\\LorbeRel\\LorbeRelApp_" + Guid.NewGuid();
+        Melranex.Communication.Ipc.Annotations.IpcOptions.Instance.PipesPattern = appChannel;
         await service.Start();
         try
         {
-            // Discovery looks at this test's service and app pipes only (the app's name as the app module gives it).
-            Melranex.Communication.Ipc.Annotations.IpcOptions.Instance.PipesPattern = "DraviRel\\LorbeRel\\LorbeRel*";
             var builder = new Autofac.ContainerBuilder();
             Autofac.ModuleRegistrationExtensions.RegisterModule<LorbeRel.Configuration.Ioc.GrpcClientModule>(builder);
             Autofac.ModuleRegistrationExtensions.RegisterModule<Melranex.Communication.Ipc.Discovery.IpcDiscoveryModule>(builder);
             Autofac.RegistrationExtensions.RegisterInstance(builder, InterfaceFake.Of<LorbeRel.Core.Interfaces.Resiliency.IServiceController>());
             Autofac.RegistrationExtensions.RegisterType<LorbeRel.Infrastructure.Windows.Vpn.WCFService.WcfVpnService>(builder)
                 .As<IWcfVpnService>().As<Melranex.Communication.Ipc.Annotations.IGrpcServiceBuilder>().SingleInstance();
-            Melranex.Communication.Ipc.AutoFac.IpcServerRegistrationExtensions.BuildIpcServer(builder, "DraviRel\\LorbeRel\\LorbeRelApp_" + Guid.NewGuid(), "", "LorbeRelApp");
+            Melranex.Communication.Ipc.AutoFac.IpcServerRegistrationExtensions.BuildIpcServer(builder, appChannel, "", "LorbeRelApp");
             using var app = builder.Build();
             var wcfVpnService = Autofac.ResolutionExtensions.Resolve<IWcfVpnService>(app);
             var states = new List<LorbeRel.Core.Models.VpnProxy.VpnStateProxy>();
