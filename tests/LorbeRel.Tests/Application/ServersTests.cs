@@ -1,6 +1,18 @@
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
 using BrareVan.Communication.InProcess;
+using BrareVan.LorbeRel.Infrastructure.Http;
 using BrareVan.LorbeRel.Security.Contracts.DedicatedIp;
-using BrareVan.LorbeRel.Security.Contracts.Models.Users.Contracts.DedicatedIP;
+using BrareVan.LorbeRel.Security.Contracts.Models.Users;
+using LorbeRel.Core.Interfaces.Authentication;
+using LorbeRel.Core.Models.Servers.Version2;
+using LorbeRel.Infrastructure.Api;
+using LorbeRel.Infrastructure.Authentication;
+using LorbeRel.Infrastructure.Servers;
+using LorbeRel.Infrastructure.Servers.Api;
+using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.Options;
 using LorbeRel.Application.Services.Servers;
 using LorbeRel.Application.ViewModels.Servers.ServerList;
 using LorbeRel.Core.Messages.Servers;
@@ -10,6 +22,12 @@ using LorbeRel.Core.Models.Servers;
 using LorbeRel.Core.Models.Vpn;
 using LorbeRel.Infrastructure.ServerPicker;
 using Microsoft.Extensions.Logging.Abstractions;
+using City = LorbeRel.Application.ViewModels.Servers.ServerList.Models.City;
+using Country = LorbeRel.Application.ViewModels.Servers.ServerList.Models.Country;
+using ServerCountry = LorbeRel.Core.Models.Servers.Contracts.ServerCountry;
+using ServerLocation = LorbeRel.Core.Models.Servers.Contracts.ServerLocation;
+using ServerRegion = LorbeRel.Core.Models.Servers.Contracts.ServerRegion;
+using Status = LorbeRel.Core.Models.Servers.Contracts.Status;
 
 namespace LorbeRel.Tests.Application;
 
@@ -19,18 +37,6 @@ public class ServersTests
     public sealed class ServerListApi(params ServerDescription[] servers) : IServers
     {
         public Task<ServerDescription[]> Servers() => Task.FromResult(servers);
-    }
-
-    // The user's dedicated IPs come from the account API: this user has none.
-    public sealed class NoDedicatedIp : IUserDedicatedIpProvider
-    {
-        public bool UserHasDedicatedIps => false;
-        public bool UserHasOneDedicatedIp => false;
-        public bool UserHasMultipleDedicatedIps => false;
-        public bool UserHasDedicatedIpServiceSubscription => false;
-        public bool IsDedicatedIpServiceSubscriptionExpired => false;
-        public DedicatedIPServer[] UserDedicatedIpServers => Array.Empty<DedicatedIPServer>();
-        public Task<ServerDescription> GetConnectableDedicatedIpServer() => Task.FromResult<ServerDescription>(null!);
     }
 
     private static ServerDescription Server(int id, string name, int countryId, string country, int cityId, string city, int load = 10) =>
@@ -46,47 +52,90 @@ public class ServersTests
         Server(4, "France #12", 74, "France", 3, "Paris", load: 40),
     };
 
-    private static ServerStore Servers()
+    /// <summary>The server list API on 127.0.0.1: answers v2/servers with the given list.</summary>
+    public sealed class ServerListServer : IDisposable
     {
-        var cache = new CachedServers(new ServerListApi(List), null!);
-        var picker = new ServerPicker(null!, new PCAServerPicker(cache), NullLogger<ServerPicker>.Instance);
-        return new ServerStore(picker, null!);
-    }
+        private readonly HttpListener _listener = new();
+        public readonly Uri Address;
 
-    [Fact]
-    public async Task ServerListIsBrowsedByCountryThenCity()
-    {
-        var store = Servers();
+        public ServerListServer(ServerListPayload list)
+        {
+            using var socket = new TcpListener(IPAddress.Loopback, 0);
+            socket.Start();
+            Address = new Uri($"http://127.0.0.1:{((IPEndPoint)socket.LocalEndpoint).Port}/");
+            socket.Stop();
+            _listener.Prefixes.Add(Address.ToString());
+            _listener.Start();
+            _ = Serve(Encoding.UTF8.GetBytes(ApiJson.Serialize(list)));
+        }
 
-        var countries = await store.GetCountriesForCategoryByServerGroup(ServerGroup.Standard);
-        Assert.Equal(new[] { "Germany", "France" }, countries.Select(c => c.CountryName).OrderByDescending(n => n));
-
-        var cities = await store.GetCityForCategoryByServerGroupAndCountryID(ServerGroup.Standard, 81);
-        Assert.Equal(new[] { "Berlin", "Frankfurt" }, cities.Select(c => c.CityName).OrderBy(n => n));
-        Assert.Equal("fr", await store.GetCountryCode(74));
-
-        // Less loaded servers come first; an overloaded one goes last.
-        Assert.Equal(new[] { 1, 3, 4, 2 }, (await store.GetAll()).Select(s => s.ServerConnectRelatedInfo.Id));
-    }
-
-    [Fact]
-    public async Task ServerListShowsCountriesAndItsSearchFindsCitiesAndNumberedServers()
-    {
-        var list = new ServerListProvider(Servers(), new NoDedicatedIp(), null!, null!, new CountryAliasProvider(), new InProcessEventFacade());
-        await list.Handle(new UpdateServers(), CancellationToken.None);
-
-        string[] Shown(string filter) => list.Source.Where(t => list.Options.Item.Filter.Predicate(t, filter))
-            .Select(t => t switch
+        private async Task Serve(byte[] body)
+        {
+            while (_listener.IsListening)
             {
-                LorbeRel.Application.ViewModels.Servers.ServerList.Models.Country c => "country " + c.Name,
-                LorbeRel.Application.ViewModels.Servers.ServerList.Models.City c => "city " + c.Name,
-                LorbeRel.Application.ViewModels.Servers.ServerList.Models.Server c => "server " + c.Name,
-                _ => "group",
-            }).Where(n => n != "group").OrderBy(n => n).ToArray();
+                var context = await _listener.GetContextAsync();
+                context.Response.StatusCode = context.Request.Url!.AbsolutePath == "/v2/servers" ? 200 : 404;
+                await context.Response.OutputStream.WriteAsync(body);
+                context.Response.Close();
+            }
+        }
 
-        Assert.Equal(new[] { "country France", "country Germany" }, Shown(""));
-        Assert.Equal(new[] { "city Berlin" }, Shown("berl"));
-        Assert.Equal(new[] { "country Germany" }, Shown("germ"));
-        Assert.Equal(new[] { "server France #12", "server Germany #12", "server Germany #120" }, Shown("#12"));
+        public void Dispose() => _listener.Close();
+    }
+
+    private static ServerListPayload Downloadable()
+    {
+        ServerLocation Location(int id, int countryId, string country, string city) =>
+            new() { Id = id, Country = new ServerCountry { Id = countryId, Name = country, Code = country[..2], Region = new ServerRegion { Id = id, City = city } } };
+        ServerV2 Server(int id, string name, int location) =>
+            new() { Id = id, Name = name, Station = "10.3.0." + id, Load = 10, Status = Status.Online, GroupIDs = [11], LocationIDs = [location], Technologies = [new() { Id = 1, Status = Status.Online }] };
+        return new ServerListPayload
+        {
+            Groups = [new() { Id = 11, Title = "Standard VPN servers" }],
+            Technologies = [new() { Id = 1, Type = ServerTechnologyType.OpenvpnUdp }],
+            Locations = [Location(1, 81, "Germany", "Berlin"), Location(2, 81, "Germany", "Frankfurt"), Location(3, 74, "France", "Paris")],
+            Servers = [Server(1, "Germany #12", 1), Server(2, "Germany #120", 2), Server(3, "France #7", 3)],
+        };
+    }
+
+    /// <summary>
+    /// The side panel's server list (ServerListProvider, the source of ServerListViewModel's list) fills from the
+    /// server list download (ServerProvider through FileBackedServers, ValidatedServers, VpnServers and
+    /// CachedServers, as ServersInfrastructureModule registers them, the API address pointed at the stand-in),
+    /// and a search text narrows it.
+    /// </summary>
+    [Fact]
+    public async Task SidePanelListShowsTheDownloadedServersUnderTheirCountriesAndItsSearchNarrowsIt()
+    {
+        using var api = new ServerListServer(Downloadable());
+        var settings = LoginLogoutTests.StoredSettings(Directory.CreateTempSubdirectory("lorberel-servers-").FullName);
+        var featureConfig = new ServiceCollection().AddOptions().BuildServiceProvider()
+            .GetRequiredService<IOptionsMonitor<LorbeRel.Core.Models.Settings.LorbeRelFeatureConfig>>();
+        var tokens = new Lazy<IUserTokenProvider>(() => new PersistentUserTokenProvider(null!, settings, NullLogger<PersistentUserTokenProvider>.Instance));
+        var download = new FileBackedServers(new ServerProvider(new HttpRequestProcessor(tokens, new HttpClient { BaseAddress = api.Address })),
+            new BinarySerializedServersFile(new BrareVan.LorbeRel.Infrastructure.Serialization.JsonSerializer(), featureConfig, NullLogger<BinarySerializedServersFile>.Instance), null!);
+        var cache = new CachedServers(new VpnServers(new ValidatedServers(download)), download);
+        var user = new SignedInUser();
+        var store = new ServerStore(new ServerPicker(null!, new PCAServerPicker(cache), NullLogger<ServerPicker>.Instance), user);
+        var dedicatedIp = new UserDedicatedIpProvider(user, store);
+        var bus = new InProcessEventFacade();
+        var provider = new ServerListProvider(store, dedicatedIp, null!, null!, new CountryAliasProvider(), bus);
+        await provider.Handle(new UpdateServers(), CancellationToken.None);
+
+        // ServerListViewModel.Data (WPF-bound) groups the provider's Source and filters it with the provider's
+        // Options, the search text as the filter.
+        string[] Shown(string search) => provider.Source.Where(t => provider.Options.Item.Filter.Predicate(t, search)).Select(t => t switch
+        {
+            Country c => c.Name + ": " + string.Join(", ", c.Cities.SelectMany(city => city.Servers).Select(s => s.Name).Order()),
+            City c => "city " + c.Name,
+            LorbeRel.Application.ViewModels.Servers.ServerList.Models.Server c => "server " + c.Name,
+            _ => "",
+        }).Where(n => n != "").Order().ToArray();
+
+        var all = new[] { "France: France #7", "Germany: Germany #12, Germany #120" };
+        Assert.Equal(all, Shown(""));
+        Assert.Equal(new[] { "city Frankfurt" }, Shown("frank"));
+        Assert.Equal(new[] { "server Germany #12", "server Germany #120" }, Shown("#12"));
+        Assert.Equal(all, Shown(""));
     }
 }

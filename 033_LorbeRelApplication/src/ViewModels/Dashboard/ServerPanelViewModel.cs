@@ -1,5 +1,6 @@
 using Caliburn.Micro;
 using LorbeRel.Application.ViewModels.Connection;
+using LorbeRel.Application.ViewModels.Search;
 using LorbeRel.Application.ViewModels.Servers.DedicatedIP;
 using LorbeRel.Application.ViewModels.Servers.Recents;
 using LorbeRel.Application.ViewModels.Servers.ServerList;
@@ -7,13 +8,15 @@ using LorbeRel.Application.ViewModels.Servers.ServerList;
 namespace LorbeRel.Application.ViewModels.Dashboard;
 
 /// <summary>
-/// Side panel grouping connection state, dedicated IP, recents and server list.
+/// Side panel grouping connection state, dedicated IP, recents, the search bar and server list.
 /// </summary>
 public class ServerPanelViewModel : Screen
 {
     public ConnectionStateContainerViewModel ConnectionStateContainerViewModel { get; }
 
     public SidePanelDedicatedIPViewModel DedicatedIPViewModel { get; }
+
+    public SearchBarViewModel SearchBar { get; }
 
     private RecentsViewModel _recentsViewModel;
     public RecentsViewModel RecentsViewModel
@@ -51,9 +54,11 @@ public class ServerPanelViewModel : Screen
         ConnectionStateContainerViewModel connectionStateContainerViewModel,
         SidePanelDedicatedIPViewModel dedicatedIPViewModel,
         RecentsViewModel recentsViewModel,
-        ServerListViewModel serverListViewModel
+        ServerListViewModel serverListViewModel,
+        SearchBarViewModel searchBar
     )
     {
+        SearchBar = searchBar;
         ConnectionStateContainerViewModel = connectionStateContainerViewModel;
         DedicatedIPViewModel = dedicatedIPViewModel;
         // Assigned through the setters, which raise change notifications even though no view is
@@ -67,5 +72,6 @@ public class ServerPanelViewModel : Screen
         DedicatedIPViewModel.ConductWith(this);
         RecentsViewModel.ConductWith(this);
         ServerListViewModel.ConductWith(this);
+        SearchBar.ConductWith(this);
     }
 }

@@ -20,6 +20,7 @@ using LorbeRel.Application.ViewModels.Servers.ServerList.Grouping;
 using LorbeRel.Application.ViewModels.Servers.ServerList.Interfaces;
 using LorbeRel.Application.ViewModels.Servers.ServerList.Models;
 using LorbeRel.Application.ViewModels.Servers.ServerList.Popups;
+using LorbeRel.Core.Messages.Search;
 using LorbeRel.Core.Models.Analytics;
 using LorbeRel.Core.Models.Servers;
 using LorbeRel.Shared;
@@ -150,11 +151,21 @@ namespace LorbeRel.Application.ViewModels.Servers.ServerList
         /// </summary>
         public async Task Handle(CloseServersPopup message, CancellationToken cancellationToken) => await DeactivateItemAsync(ActiveItem, close: true, cancellationToken: cancellationToken);
 
+        /// <summary>
+        /// The side panel's search bar publishes its text; the list shows what matches it.
+        /// </summary>
+        public Task Handle(SearchValueChanged message, CancellationToken cancellationToken)
+        {
+            Data.Filter = message.SearchValue;
+            return Task.CompletedTask;
+        }
+
         protected override Task OnActivateAsync(CancellationToken cancellationToken)
         {
             // Subscribed on activation and unsubscribed in OnDeactivateAsync. Every activation
             // must be paired with a deactivation, or the handler is registered more than once.
             _eventFacade.Subscribe<CloseServersPopup>(Handle);
+            _eventFacade.Subscribe<SearchValueChanged>(Handle);
             DedicatedIpUpsellViewModel.UpdateVisibleStatus();
             return Task.CompletedTask;
         }
@@ -234,6 +245,7 @@ namespace LorbeRel.Application.ViewModels.Servers.ServerList
             // Must mirror the Subscribe in OnActivateAsync. Otherwise a deactivated list would
             // keep closing popups.
             _eventFacade.Unsubscribe<CloseServersPopup>(Handle);
+            _eventFacade.Unsubscribe<SearchValueChanged>(Handle);
             return base.OnDeactivateAsync(close, cancellationToken);
         }
     }

@@ -28,14 +28,20 @@ namespace BrareVan.LorbeRel.Infrastructure.Http;
 /// </summary>
 public sealed class HttpRequestProcessor : IHttpRequestProcessor
 {
-    private readonly HttpClient _client = ApiJson.CreateApiClient();
+    private readonly HttpClient _client;
 
     // Lazy: the token provider is resolved on the first authorized request only.
     private readonly Lazy<IUserTokenProvider> _userTokenProvider;
 
     public HttpRequestProcessor(Lazy<IUserTokenProvider> userTokenProvider)
+        : this(userTokenProvider, ApiJson.CreateApiClient())
+    {
+    }
+
+    internal HttpRequestProcessor(Lazy<IUserTokenProvider> userTokenProvider, HttpClient client)
     {
         _userTokenProvider = userTokenProvider;
+        _client = client;
         _client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
     }
 
