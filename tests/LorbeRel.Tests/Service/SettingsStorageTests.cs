@@ -18,26 +18,6 @@ namespace LorbeRel.Tests.Service;
 [Collection(ServiceStartCollection.Name)]
 public class SettingsStorageTests
 {
-    /// <summary>Outside dependencies of other tests' doubles: every call answers a default (empty for arrays).</summary>
-    public class Inert<T> : System.Reflection.DispatchProxy
-    {
-        public static T Create() => System.Reflection.DispatchProxy.Create<T, Inert<T>>();
-
-        protected override object? Invoke(System.Reflection.MethodInfo? targetMethod, object?[]? args)
-        {
-            var type = targetMethod!.ReturnType;
-            if (type == typeof(Task)) return Task.CompletedTask;
-            if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(Task<>))
-            {
-                var result = type.GetGenericArguments()[0];
-                return typeof(Task).GetMethod(nameof(Task.FromResult))!.MakeGenericMethod(result)
-                    .Invoke(null, new[] { result.IsValueType ? Activator.CreateInstance(result) : null });
-            }
-            if (type.IsArray) return Array.CreateInstance(type.GetElementType()!, 0);
-            return type.IsValueType && type != typeof(void) ? Activator.CreateInstance(type) : null;
-        }
-    }
-
     private sealed class TempPaths(string root) : IDirectoryPathProvider
     {
         public string GetProgramDataPath() => root;
