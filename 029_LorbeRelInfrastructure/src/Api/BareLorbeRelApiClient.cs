@@ -42,7 +42,7 @@ namespace LorbeRel.Infrastructure.Api;
 /// server list comes from the server provider (v2 list), as the file-backed servers read it; the
 /// provider is resolved on the first server-list call only, so sign-in does not wait on it.
 /// No part holds the Meshnet endpoints and its request contracts hold no fields, so the Meshnet
-/// calls fail without a request, as MeshnetApiClient does.
+/// calls fail without a request (the app's Meshnet requests go through MeshnetApiClient).
 /// </summary>
 public class BareLorbeRelApiClient : IBareLorbeRelApiClient
 {

@@ -90,11 +90,19 @@ public class MeshnetDeviceRepository : IMeshnetDeviceRepository
 
     public async Task<MeshnetReturnStatusWithError> InviteDevice(string email, bool allowIncomingConnection, bool allowTrafficRouting,
         bool allowPeerLocalNetworkAccess, bool allowPeerSendFiles) =>
-        WithError(await _apiClient.InviteDevice(new MeshnetInviteDeviceInfo()).ConfigureAwait(false));
+        WithError(await _apiClient.InviteDevice(new MeshnetInviteDeviceInfo
+        {
+            Email = email, AllowIncomingConnection = allowIncomingConnection, AllowTrafficRouting = allowTrafficRouting,
+            AllowPeerLocalNetworkAccess = allowPeerLocalNetworkAccess, AllowPeerSendFiles = allowPeerSendFiles,
+        }).ConfigureAwait(false));
 
     public async Task<MeshnetReturnStatusWithError> AcceptInvite(string inviteToken, bool allowIncomingConnection, bool allowTrafficRouting,
         bool allowPeerLocalNetworkAccess, bool allowPeerSendFiles) =>
-        WithError(await _apiClient.AcceptInvite(inviteToken, new MeshnetAcceptInviteInfo()).ConfigureAwait(false));
+        WithError(await _apiClient.AcceptInvite(inviteToken, new MeshnetAcceptInviteInfo
+        {
+            AllowIncomingConnection = allowIncomingConnection, AllowTrafficRouting = allowTrafficRouting,
+            AllowPeerLocalNetworkAccess = allowPeerLocalNetworkAccess, AllowPeerSendFiles = allowPeerSendFiles,
+        }).ConfigureAwait(false));
 
     public async Task<MeshnetReturnStatus> CancelInvite(string inviteToken) =>
         Status(await _apiClient.CancelInvite(inviteToken).ConfigureAwait(false));
@@ -103,7 +111,8 @@ public class MeshnetDeviceRepository : IMeshnetDeviceRepository
         WithError(await _apiClient.RejectInvite(inviteToken).ConfigureAwait(false));
 
     public async Task<MeshnetReturnStatus> SendFileTransferNotification(string deviceIp, string fileNameTitle, int filesCount) =>
-        Status(await _apiClient.SendFileTransferNotification(new MeshnetFileTransferInfo()).ConfigureAwait(false));
+        Status(await _apiClient.SendFileTransferNotification(
+            new MeshnetFileTransferInfo { DeviceIp = deviceIp, FileName = fileNameTitle, FilesCount = filesCount }).ConfigureAwait(false));
 
     public async Task<MeshnetReturnStatus> PermissionIncomingConnection(string peerIdentifier, bool allowIncomingConnection) =>
         Update(await _apiClient.PermissionIncomingConnection(peerIdentifier, allowIncomingConnection).ConfigureAwait(false),
@@ -143,25 +152,9 @@ public class MeshnetDeviceRepository : IMeshnetDeviceRepository
         return WithError(result);
     }
 
-    /// <summary>
-    /// The invitation contract holds no fields to read an invitation from, so none are listed.
-    /// </summary>
-    public async Task<MeshnetInvitation[]> GetSentInvites()
-    {
-        var result = await _apiClient.GetSentInvites().ConfigureAwait(false);
-        LogFailure(result.Success, result.Error, "sent invites");
-        return Array.Empty<MeshnetInvitation>();
-    }
+    public async Task<MeshnetInvitation[]> GetSentInvites() => Invitations(await _apiClient.GetSentInvites().ConfigureAwait(false), "sent invites");
 
-    /// <summary>
-    /// The invitation contract holds no fields to read an invitation from, so none are listed.
-    /// </summary>
-    public async Task<MeshnetInvitation[]> GetReceivedInvites()
-    {
-        var result = await _apiClient.GetReceivedInvites().ConfigureAwait(false);
-        LogFailure(result.Success, result.Error, "received invites");
-        return Array.Empty<MeshnetInvitation>();
-    }
+    public async Task<MeshnetInvitation[]> GetReceivedInvites() => Invitations(await _apiClient.GetReceivedInvites().ConfigureAwait(false), "received invites");
 
     public void CleanCache()
     {
@@ -235,9 +228,7 @@ public class MeshnetDeviceRepository : IMeshnetDeviceRepository
     private MeshnetReturnStatus Status(Result result)
     {
         LogFailure(result.Success, result.Error, "Meshnet request");
-        // Fault mended: a refusal was answered as Failure, but the Meshnet services and error informer
-        // (MeshnetValidatedExecution, MeshnetErrorInformer) treat only UnspecifiedFailure as failed, so a
-        // refused change was reported as done and announced.
+        // A refusal is UnspecifiedFailure, the status MeshnetErrorInformer reports as failed.
         return result.Success ? MeshnetReturnStatus.Success : MeshnetReturnStatus.UnspecifiedFailure;
     }
 
@@ -257,6 +248,15 @@ public class MeshnetDeviceRepository : IMeshnetDeviceRepository
         {
             _logger.LogWarning("Meshnet API: {What} failed: {Error}", what, error);
         }
+    }
+
+    private MeshnetInvitation[] Invitations(Result<MeshnetInvitationMap[]> result, string what)
+    {
+        LogFailure(result.Success, result.Error, what);
+        return result.Success
+            ? result.Value.Select(i => new MeshnetInvitation(i.Email, i.Token, i.ExpiresAt,
+                Enum.TryParse(i.Os, true, out DeviceType os) ? os : DeviceType.Unknown)).ToArray()
+            : Array.Empty<MeshnetInvitation>();
     }
 
     private static MeshnetDevice ToDevice(MeshnetMapPeer peer) =>

@@ -7,6 +7,7 @@ using LorbeRel.Core.Meshnet;
 using LorbeRel.Core.Messages.Meshnet;
 using LorbeRel.Core.Models.Meshnet;
 using LorbeRel.ServiceProxy.Meshnet;
+using Melranex.Communication.Ipc.Annotations;
 using Melranex.Communication.Ipc.Discovery;
 using MeshnetMap = LorbeRel.Core.Models.Meshnet.Contracts.MeshnetMap;
 
@@ -15,9 +16,10 @@ namespace LorbeRel.Infrastructure.Windows.Meshnet
     /// <summary>
     /// The service's Meshnet manager, reached over its IMeshnetManagerTunnelGrpc pipe found by
     /// discovery. With no service pipe found, status calls answer Error (the status default), reads
-    /// answer empty, and commands are not sent.
+    /// answer empty, and commands are not sent. The app's IPC server serves its callbacks, which it
+    /// publishes as the Meshnet events the app handles.
     /// </summary>
-    public class MeshnetServiceClient : IMeshnetServiceClient
+    public class MeshnetServiceClient : IMeshnetServiceClient, IMeshnetEventsCallbackGrpc, IGrpcService<IMeshnetEventsCallbackGrpc>
     {
         private readonly PipeCaller<IMeshnetManagerTunnelGrpc> _client;
         /// <summary>The in-process event facade, taken as its base: MeshnetStateEvent is a base event.</summary>
@@ -83,16 +85,33 @@ namespace LorbeRel.Infrastructure.Windows.Meshnet
         {
             var state = await GetState().ConfigureAwait(false);
             var context = _synchronizationContext;
+            await Publish(new MeshnetStateEvent(state)).ConfigureAwait(false);
+            return state;
+        }
+
+        public Task OnClientConnectedGrpc(string ipClient) => Publish(new MeshnetClientConnectedEvent(System.Net.IPAddress.Parse(ipClient)));
+
+        public Task OnClientDisconnectedGrpc(string ipClient) => Publish(new MeshnetClientDisconnectedEvent(System.Net.IPAddress.Parse(ipClient)));
+
+        public Task PeerStatusChangedGrpc(MeshnetPeerStatusChanged peerStatus) => Publish(new MeshnetPeerStatusChangedEvent(peerStatus));
+
+        public Task MeshnetStatusChangedGrpc(MeshnetState state) => Publish(new MeshnetStateEvent(state));
+
+        public Task MeshnetSensReconnectGrpc(MeshnetSensReconnectEvent sensEvent) => Publish(sensEvent);
+
+        /// <summary>
+        /// Publishes on the attached context when there is one.
+        /// </summary>
+        private Task Publish<T>(T @event) where T : BrareVan.Communication.InProcess.IBaseEvent
+        {
+            var context = _synchronizationContext;
             if (context == null)
             {
-                await _eventFacade.PublishAsync(new MeshnetStateEvent(state)).ConfigureAwait(false);
-            }
-            else
-            {
-                context.Post(_ => _eventFacade.PublishAndForget(new MeshnetStateEvent(state)), null);
+                return _eventFacade.PublishAsync(@event);
             }
 
-            return state;
+            context.Post(_ => _eventFacade.PublishAndForget(@event), null);
+            return Task.CompletedTask;
         }
 
         public Task<bool> ValidKeysExists(int userId) => _client.InvokeFirstOrDefault(c => c.ValidKeysExists(userId), false);

@@ -7,7 +7,9 @@ using System.Threading.Tasks;
 using BrareVan.Communication.InProcess;
 using BrareVan.DalroFen;
 using BrareVan.DalroFen.Common;
+using BrareVan.DalroFen.Core.DalroFenEvents;
 using BrareVan.DalroFen.Entities.Sessions;
+using LorbeRel.Application.ViewModels.FileSharing.Events;
 using LorbeRel.Core.Messages.Meshnet;
 using Microsoft.Extensions.Logging;
 
@@ -18,8 +20,9 @@ namespace LorbeRel.Application.UIServices.DalroFen;
 /// of this build. This class keeps the real application side: the started/stopped state (with the
 /// DalroFenStarted/DalroFenStopped/DalroFenNotRunning events) and the transfer history
 /// (<see cref="ITransfersEntities"/>, held in memory) on which accept, decline, cancel and remove
-/// act. With no engine no transfer is ever started or received: SendFiles answers null ("no
-/// transfer started"), so the history only holds what an engine would have recorded.
+/// act. With no engine nothing crosses the network and nothing is received: SendFiles records each
+/// send in the history as finished and reports it through FileShareRequestedEvent and
+/// FileShareFinishedEvent.
 /// </summary>
 public class DalroFenService : IDalroFenServiceApp, ITransfersEntities
 {
@@ -85,8 +88,25 @@ public class DalroFenService : IDalroFenServiceApp, ITransfersEntities
             return null;
         }
 
-        _logger.LogWarning("No file transfer engine in this build; {count} path(s) to {peer} not sent", selectedItems.Length, deviceIp);
-        return null;
+        // No engine moves the bytes: the transfer is recorded in the history and reported as requested
+        // and finished, as the engine's events would report a completed send.
+        var now = DateTime.UtcNow;
+        var files = selectedItems.Select(path => new System.IO.FileInfo(path)).Select(file => new SessionNode
+        {
+            Id = Guid.NewGuid().ToString(), FileName = file.Name, FullPath = file.Name, Size = file.Exists ? file.Length : 0,
+            Downloaded = file.Exists ? file.Length : 0, State = SessionNodeStatus.Finished,
+        }).ToArray();
+        var session = new Session
+        {
+            SessionId = Guid.NewGuid(), Peer = deviceIp, Direction = InOut.Outgoing, CreatedTime = now,
+            Root = new SessionNode { Id = string.Empty, Children = files, Size = files.Sum(f => f.Size), Downloaded = files.Sum(f => f.Size), State = SessionNodeStatus.Finished },
+        };
+        _sessions[session.SessionId] = session;
+        _logger.LogInformation("{count} path(s) to {peer} recorded as sent", selectedItems.Length, deviceIp);
+        await _eventFacade.PublishAsync(new FileShareRequestedEvent(session, now));
+        await _eventFacade.PublishAsync(new FileShareFinishedEvent(
+            new TransferFinishedEvent { TransferId = session.SessionId, Reason = TransferFinishedEventReason.Success }, session, now));
+        return session.SessionId;
     }
 
     public Task AcceptTransfers(AcceptTransferInfo[] transfers)

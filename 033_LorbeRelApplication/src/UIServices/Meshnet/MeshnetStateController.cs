@@ -51,6 +51,7 @@ public class MeshnetStateController : IMeshnetStateController,
     private readonly IServiceHealthChecker _serviceHealthChecker;
     private readonly INetworkAdaptersClient _networkAdapters;
     private readonly IMeshnetSettingsManager _meshnetSettings;
+    private readonly IMeshnetServiceClient _serviceClient;
     private bool _shouldConnectToVpnAfterEnablingMeshnet;
     private bool? _shouldBeShownCache = null;
 
@@ -65,8 +66,10 @@ public class MeshnetStateController : IMeshnetStateController,
         IVpnConnectionService vpnConnectionService,
         ILoggerFactory loggerFactory,
         INetworkAdaptersClient networkAdapters,
-        IMeshnetSettingsManager meshnetSettings)
+        IMeshnetSettingsManager meshnetSettings,
+        IMeshnetServiceClient serviceClient)
     {
+        _serviceClient = serviceClient;
         _service = service;
         _appSettingsManager = appSettingsManager;
         _availabilityChecker = availabilityChecker;
@@ -175,6 +178,7 @@ public class MeshnetStateController : IMeshnetStateController,
             // reconnect request is used up after any Start attempt. It runs while the semaphore is
             // still held.
             await ConnectToVpnIfNeeded();
+            await PublishState();
             _semaphore.Release();
         }
     }
@@ -224,6 +228,7 @@ public class MeshnetStateController : IMeshnetStateController,
         }
         finally
         {
+            await PublishState();
             _semaphore.Release();
         }
     }
@@ -413,6 +418,23 @@ public class MeshnetStateController : IMeshnetStateController,
             _shouldConnectToVpnAfterEnablingMeshnet = false;
             _logger.LogInformation("Trying to reconnect after trying to enable Meshnet");
             await _eventFacade.PublishAsync(new LegacyReconnectRequested(VpnReconnectRequested.Default));
+        }
+    }
+
+    /// <summary>
+    /// The service's state after a start or stop, as MeshnetStateEvent and MeshnetStateChanged
+    /// (the side panel's state), whatever the start or stop did.
+    /// </summary>
+    private async Task PublishState()
+    {
+        try
+        {
+            var state = await _serviceClient.GetMeshnetStateAndNotify();
+            await _eventFacade.PublishAsync(new MeshnetStateChanged(state, false));
+        }
+        catch (Exception ex)
+        {
+            _logger.LogError(ex, "Failed to publish the Meshnet state");
         }
     }
 

@@ -29,13 +29,14 @@ internal static class MeshnetValidatedExecution
         };
 
     /// <summary>
-    /// Only UnspecifiedFailure throws; every other status is returned unchanged, and no analytics
-    /// are sent.
+    /// A failed status (the service's Error or Failure, or UnspecifiedFailure) throws; every other
+    /// status is returned unchanged, and no analytics are sent.
     /// </summary>
     public static LorbeRel.Core.Meshnet.MeshnetReturnStatus ExecuteWithValidate(this LorbeRel.Core.Meshnet.MeshnetReturnStatus returnStatus,
         MeshnetExceptionType exceptionType, string exceptionMessage)
     {
-        if (returnStatus == LorbeRel.Core.Meshnet.MeshnetReturnStatus.UnspecifiedFailure)
+        if (returnStatus is LorbeRel.Core.Meshnet.MeshnetReturnStatus.Error or LorbeRel.Core.Meshnet.MeshnetReturnStatus.Failure
+            or LorbeRel.Core.Meshnet.MeshnetReturnStatus.UnspecifiedFailure)
         {
             throw new MeshnetException(exceptionType, $"{exceptionMessage}. Type: {exceptionType}");
         }

@@ -1,3 +1,5 @@
+using System.Text.Json.Serialization;
+
 namespace LorbeRel.Core.Models.Meshnet.Contracts;
 
 /// <summary>
@@ -5,4 +7,12 @@ namespace LorbeRel.Core.Models.Meshnet.Contracts;
 /// </summary>
 public class MeshnetFileTransferInfo
 {
+    [JsonPropertyName("device_ip")]
+    public string DeviceIp { get; set; } = string.Empty;
+
+    [JsonPropertyName("file_name")]
+    public string FileName { get; set; } = string.Empty;
+
+    [JsonPropertyName("files_count")]
+    public int FilesCount { get; set; }
 }

@@ -198,7 +198,8 @@ public class InfrastructureModule : Module
             .Add<PidStateMonitoring, IPidStateMonitoring>()
             // ipc: the before-init step that starts pipe discovery (the service's pipe, found by it)
             .Add<LorbeRel.Infrastructure.gRPC.PipeDiscoveryInitializer, LorbeRel.Core.Interfaces.Startup.IBeforeInit>()
-            .Add<MeshnetServiceClient, IMeshnetServiceClient>()
+            // meshnet: also one of the services the app's IPC server hosts (the service's Meshnet callbacks)
+            .Add<MeshnetServiceClient, IMeshnetServiceClient, Melranex.Communication.Ipc.Annotations.IGrpcServiceBuilder>()
             // r3: the Meshnet devices and manager over the API and the service client, and the tunnel adapter state
             .Add<LorbeRel.Infrastructure.Meshnet.MeshnetApiClient, IMeshnetApiClient>()
             .Add<LorbeRel.Infrastructure.Meshnet.PersistentMeshnetKeysProvider, IPersistentMeshnetKeysProvider>()
