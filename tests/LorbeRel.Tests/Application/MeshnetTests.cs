@@ -188,13 +188,9 @@ public class MeshnetTests
     [Fact]
     public async Task APeerStatusCallbackFromTheServiceMarksTheListedDeviceOnline()
     {
-        global::Liberation.Configuration.SandboxAssembliesCache.Initialize(typeof(LorbeRel.Service.Service).Assembly, Environment.ProcessPath);
-        using var serviceContainer = LorbeRel.Service.Configuration.ServiceContainerBuilder.Build(LorbeRel.Service.Logging.ServiceLoggingConfigurator.CreateConfiguration(isQa: false));
-        var service = serviceContainer.ResolveWithoutLifeTimeScope<LorbeRel.Service.Service>();
-        await service.Start();
+        var (serviceContainer, service) = await StartService();
         try
         {
-            Melranex.Communication.Ipc.Annotations.IpcOptions.Instance.PipesPattern = "DraviRel\\LorbeRel\\LorbeRel*";
             using var api = new MeshnetApi();
             await using var app = await App(api, new List<object>());
             var updates = new List<MeshnetPeersUpdated>();
@@ -214,7 +210,51 @@ public class MeshnetTests
         finally
         {
             service.Stop();
+            serviceContainer.Dispose();
         }
+    }
+
+    /// <summary>
+    /// Turning Meshnet on registers this machine with the API and asks the started service to enable it; off Windows the
+    /// service's telio library is missing, so it answers Failure, and the turn-on reports an error and leaves Meshnet off.
+    /// </summary>
+    [Fact]
+    public async Task TurningMeshnetOnRegistersTheMachineAndReportsTheServicesRefusal()
+    {
+        var (serviceContainer, service) = await StartService();
+        try
+        {
+            using var api = new MeshnetApi();
+            await using var app = await App(api, new List<object>());
+            var discovery = app.Resolve<Melranex.Communication.Ipc.Discovery.IPipeDiscovery>();
+            await discovery.InitialSetup();
+            await IpcTestWait.For(() => discovery.GetCaller<LorbeRel.ServiceProxy.Meshnet.IMeshnetManagerTunnelGrpc>().ChannelsImplementing.Contains(service.Channel));
+            var meshnet = app.Resolve<LorbeRel.Core.Interfaces.Meshnet.IMeshnetService>();
+
+            var result = await meshnet.TurnOnMeshnet();
+
+            var register = Assert.Single(api.Sent("/v1/meshnet/machines"));
+            Assert.Equal(("POST", "Bearer token-7"), (register.Method, register.Authorization));
+            Assert.Equal(MeshnetReturnStatus.Error, result.TurnOnStatus);
+            Assert.Contains("Failed to create meshnet adapter", result.ErrorMessage);
+            Assert.Equal(LorbeRel.Core.Models.Meshnet.MeshnetState.Disabled, await meshnet.GetMeshnetState());
+        }
+        finally
+        {
+            service.Stop();
+            serviceContainer.Dispose();
+        }
+    }
+
+    private static async Task<(LorbeRel.Startup.MelranexContainer Container, LorbeRel.Service.Service Service)> StartService()
+    {
+        global::Liberation.Configuration.SandboxAssembliesCache.Initialize(typeof(LorbeRel.Service.Service).Assembly, Environment.ProcessPath);
+        var container = LorbeRel.Service.Configuration.ServiceContainerBuilder.Build(LorbeRel.Service.Logging.ServiceLoggingConfigurator.CreateConfiguration(isQa: false));
+        var service = container.ResolveWithoutLifeTimeScope<LorbeRel.Service.Service>();
+        await service.Start();
+        // Discovery looks at this test's service and app pipes only (the app's name as the app module gives it).
+        Melranex.Communication.Ipc.Annotations.IpcOptions.Instance.PipesPattern = "DraviRel\\LorbeRel\\LorbeRel*";
+        return (container, service);
     }
 
     [Fact]
