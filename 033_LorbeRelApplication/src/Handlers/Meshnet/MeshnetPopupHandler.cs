@@ -3,9 +3,12 @@ using Microsoft.Extensions.Logging;
 using BrareVan.Communication.InProcess;
 using BrareVan.LorbeRel.Common.Extensions;
 using LorbeRel.Application.UIServices.Navigation.Dialog;
+using LorbeRel.Application.ViewModels.Meshnet;
 using LorbeRel.Application.ViewModels.Meshnet.InviteModals;
 using LorbeRel.Application.ViewModels.Meshnet.InviteModals.AcceptInviteModal;
 using LorbeRel.Application.ViewModels.Meshnet.InviteModals.InviteDeviceModal;
+using LorbeRel.Application.ViewModels.Meshnet.LinkDevices;
+using LorbeRel.Application.ViewModels.Meshnet.Messages;
 using LorbeRel.Core.Messages.Meshnet;
 
 namespace LorbeRel.Application.Handlers.Meshnet;
@@ -13,11 +16,13 @@ namespace LorbeRel.Application.Handlers.Meshnet;
 /// <summary>
 /// Opens the Meshnet invite dialogs as modals: the invite-a-device dialog for ShowMeshnetInviteModal,
 /// the accept dialog of one received invite for ShowMeshnetAcceptInviteModal and the linking
-/// learn-more dialog for ShowMeshnetInviteLearnMoreModal. The modal is not awaited, so the publisher
+/// learn-more dialog for ShowMeshnetInviteLearnMoreModal, and (with no Meshnet window to host them)
+/// the details of one device for ShowMeshnetDeviceDetails and the linked-devices page for
+/// ShowMeshnetLinkDeviceWindow. The modal is not awaited, so the publisher
 /// goes on while the dialog is open.
 /// </summary>
 public class MeshnetPopupHandler : IUiEventHandler<ShowMeshnetInviteModal>, IUiEventHandler<ShowMeshnetAcceptInviteModal>,
-    IUiEventHandler<ShowMeshnetInviteLearnMoreModal>
+    IUiEventHandler<ShowMeshnetInviteLearnMoreModal>, IUiEventHandler<ShowMeshnetDeviceDetails>, IUiEventHandler<ShowMeshnetLinkDeviceWindow>
 {
     private readonly ILifetimeScope _scope;
     private readonly IDialogService _dialogService;
@@ -66,6 +71,20 @@ public class MeshnetPopupHandler : IUiEventHandler<ShowMeshnetInviteModal>, IUiE
     public Task Handle(ShowMeshnetInviteLearnMoreModal message, CancellationToken cancellationToken)
     {
         _dialogService.ShowModal(_scope.Resolve<MeshnetLearnMoreModalViewModel>()).SafeIgnore(_logger);
+        return Task.CompletedTask;
+    }
+
+    public Task Handle(ShowMeshnetDeviceDetails message, CancellationToken cancellationToken)
+    {
+        var details = _scope.Resolve<MeshnetDeviceDetailsViewModel>();
+        details.SetDevice(message.Device);
+        _dialogService.ShowModal(details).SafeIgnore(_logger);
+        return Task.CompletedTask;
+    }
+
+    public Task Handle(ShowMeshnetLinkDeviceWindow message, CancellationToken cancellationToken)
+    {
+        _dialogService.ShowModal(_scope.Resolve<MeshnetLinkedDevicesMainViewModel>()).SafeIgnore(_logger);
         return Task.CompletedTask;
     }
 }

@@ -609,13 +609,7 @@ namespace LorbeRel.Configuration.Ioc
                 .Add<MeshnetTabContainerViewModel>()
                 .Add<MeshnetMyDevicesListViewModel>()
                 .Add<MeshnetExternalDevicesListViewModel>()
-                .Add<MeshnetTrafficRoutingListViewModel>()
-                .Add<MeshnetDevicesViewModel>(null, true, true, true)
-                .Add<LorbeRel.Application.ViewModels.Meshnet.Lists.MeshnetDeviceModelList>()
-                .Add<LorbeRel.Application.ViewModels.Meshnet.Utilities.MeshnetDocumentationUrlsHandler, LorbeRel.Application.ViewModels.Meshnet.Utilities.IMeshnetDocumentationUrlsHandler>(null, false, false, false)
-                .Add<LorbeRel.Application.ViewModels.Meshnet.MeshnetDeviceHandler, LorbeRel.Application.ViewModels.Meshnet.IMeshnetDeviceHandler>(null, false, false, false)
-                .Add<LorbeRel.Application.ViewModels.Meshnet.DeviceManagement.DeviceNicknameValidator, LorbeRel.Application.ViewModels.Meshnet.DeviceManagement.IDeviceNicknameValidator>(null, false, false, false)
-                .Add<LorbeRel.Application.ViewModels.Meshnet.Utilities.MeshnetTrafficRoutingValidator, LorbeRel.Application.ViewModels.Meshnet.Utilities.IMeshnetTrafficRoutingValidator>(null, false, false, false);
+                .Add<MeshnetTrafficRoutingListViewModel>();
 
             // One accept-invite dialog per invite: its email and inviteToken come from the
             // ShowMeshnetAcceptInviteModal that asks for it (resolve with those named parameters).
@@ -636,6 +630,9 @@ namespace LorbeRel.Configuration.Ioc
                 .AsSelf();
             builder.RegisterType<LorbeRel.Application.ViewModels.Meshnet.InviteModals.MeshnetLearnMoreModalViewModel>()
                 .AsSelf();
+
+            // meshnet: the Meshnet screens' view models (device details, linked devices, invite lists, toggles)
+            builder.RegisterModule<LorbeRel.Configuration.Ioc.UI.ViewModels.MeshnetModule>();
         }
     }
 }

@@ -49,7 +49,6 @@ internal class MeshnetModule : Module
             .Add<MeshnetReceivedInvitationsListViewModel>()
             .Add<FileSharingDialogHandler>(null, true, false, false)
             .Add<FileSharingService>()
-            .Add<LinkedDevicesService, ILinkedDevicesService>()
             .Add<MeshnetTrafficRoutingValidator, IMeshnetTrafficRoutingValidator>(null, false, false, false)
             .Add<MeshnetDeviceHandler, IMeshnetDeviceHandler>(null, false, false, false)
             .Add<DeviceNicknameValidator, IDeviceNicknameValidator>(null, false, false, false)
