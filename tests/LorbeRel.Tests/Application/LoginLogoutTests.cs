@@ -189,7 +189,7 @@ public class LoginLogoutTests
     /// </summary>
     private static LogoutViewModel GeneralSettingsLogout(IContainer app)
     {
-        return new LogoutViewModel(app.Resolve<IKillSwitchSettingsManager>(), null!, new ConnectionTests.NoAnalytics(), app.Resolve<ICurrentUser>(), app.Resolve<IEventFacade>(),
+        return new LogoutViewModel(app.Resolve<IKillSwitchSettingsManager>(), null!, InterfaceFake.Of<LorbeRel.Core.Interfaces.Bus.IMessagingBus>(), app.Resolve<ICurrentUser>(), app.Resolve<IEventFacade>(),
             app.Resolve<BrareVan.LorbeRel.Vpn.Contracts.Interfaces.IVpnConnectionStateService>(), null!, app.Resolve<ICommandFactory>(),
             NullLogger<LogoutViewModel>.Instance);
     }
