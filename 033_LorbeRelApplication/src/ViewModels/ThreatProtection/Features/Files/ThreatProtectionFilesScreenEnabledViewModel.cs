@@ -6,6 +6,7 @@ using LorbeRel.Application.ViewModels.ThreatProtection.Files;
 using LorbeRel.Core.Interfaces.Messaging;
 using LorbeRel.Core.Interfaces.ThreatProtection.MalwareDetection;
 using LorbeRel.Core.Messages.ThreatProtection;
+using LorbeRel.Core.Models.Notifications.ThreatProtection;
 
 namespace LorbeRel.Application.ViewModels.ThreatProtection.Features.Files;
 
@@ -15,7 +16,8 @@ namespace LorbeRel.Application.ViewModels.ThreatProtection.Features.Files;
 /// </summary>
 public class ThreatProtectionFilesScreenEnabledViewModel : Screen,
     IUiEventHandler<ThreatProtectionUpdateFileHistoryMessage>,
-    IUiEventHandler<ThreatProtectionUpdateFileNowScanningMessage>
+    IUiEventHandler<ThreatProtectionUpdateFileNowScanningMessage>,
+    IUiEventHandler<FileActivityDetected>
 {
     /// <summary>
     /// How many history rows one load reads.
@@ -58,6 +60,11 @@ public class ThreatProtectionFilesScreenEnabledViewModel : Screen,
     {
         await LoadNowScanning();
         await LoadHistory();
+    }
+
+    public async Task Handle(FileActivityDetected message, CancellationToken cancellationToken)
+    {
+        await Refresh();
     }
 
     public async Task Handle(ThreatProtectionUpdateFileNowScanningMessage message, CancellationToken cancellationToken)
