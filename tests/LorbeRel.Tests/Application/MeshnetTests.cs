@@ -107,7 +107,7 @@ public class MeshnetTests
         builder.RegisterInstance(LoginLogoutTests.StoredSettings(root)).As<LorbeRel.Core.Interfaces.Settings.IAppSettingsManager>();
         builder.RegisterType<BrareVan.LorbeRel.Security.Contracts.Models.Users.SignedInUser>().As<BrareVan.LorbeRel.Security.Contracts.Models.Users.ICurrentUser>().SingleInstance();
         builder.RegisterType<LorbeRel.Infrastructure.NetworkAdapter.NetworkAdaptersClient>().As<LorbeRel.Core.Interfaces.Network.INetworkAdaptersClient>().SingleInstance();
-        builder.RegisterInstance(new ConnectionTests.ServiceClient()).As<LorbeRel.Core.Interfaces.Vpn.IVpnConnectionService>();
+        builder.RegisterInstance(new ServiceClient()).As<LorbeRel.Core.Interfaces.Vpn.IVpnConnectionService>();
         builder.Register(_ => new PersistentUserTokenProvider(new BareLorbeRelApiClient(new Lazy<LorbeRel.Core.Interfaces.Servers.Api.IServerProvider>(() => null!),
             new HttpClient { BaseAddress = api.Address }), LoginLogoutTests.StoredSettings(root), NullLogger<PersistentUserTokenProvider>.Instance)).As<IUserTokenProvider>().SingleInstance();
         builder.RegisterType<LorbeRel.Application.UIServices.Meshnet.FileShare.FileSharingService>().SingleInstance();
@@ -276,5 +276,17 @@ public class MeshnetTests
         var sent = Assert.Single(app.Resolve<BrareVan.DalroFen.Common.ITransfersEntities>().GetSentSessions("100.64.0.2"));
         Assert.Equal(("notes.txt", 5L), (Assert.Single(sent.GetFiles()).FileName, sent.Size));
         Assert.Equal((sent.SessionId, BrareVan.DalroFen.Entities.Sessions.SessionNodeStatus.Finished), (Assert.Single(finished).Session.SessionId, sent.State));
+    }
+
+    // The app's VPN connection client, off the Meshnet path's tunnel: no connection, empty status.
+    private sealed class ServiceClient : LorbeRel.Core.Interfaces.Vpn.IVpnConnectionService
+    {
+        public Task Connect(LorbeRel.Core.Models.Vpn.VpnConnectionSettings settings, Guid connectionId, CancellationToken ct = default) => Task.CompletedTask;
+        public Task Disconnect() => Task.CompletedTask;
+        public Task<LorbeRel.Core.Models.Vpn.VpnConnectionStatus> Status(bool periodicCheck = false) =>
+            Task.FromResult(LorbeRel.Core.Models.Vpn.VpnConnectionStatus.BuildEmptyStatus());
+        public Task<LorbeRel.Core.Models.Vpn.VpnConnectionStatus> GetConnectionStatus() => Status();
+        public void NotifyAdditionalState(LorbeRel.Core.Models.Vpn.VpnState vpnState) { }
+        public Task OnServiceStatusChanged(LorbeRel.Core.Contracts.Models.Resiliency.ServiceStatusChangedArguments status, CancellationToken ct) => Task.CompletedTask;
     }
 }
