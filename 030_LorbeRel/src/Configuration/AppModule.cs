@@ -62,6 +62,10 @@ namespace LorbeRel.Configuration
             builder.Register(ctx => new UpdateUrlResolver(_startupArgs.UpdateUrl))
                 .As<IUpdateUrlResolver>()
                 .SingleInstance();
+
+            builder.Register(ctx => new StartupArgumentsAccessor(_startupArgs, System.Environment.GetCommandLineArgs()))
+                .As<LorbeRel.Core.Contracts.Interfaces.Startup.IStartupArgumentsAccessor>()
+                .SingleInstance();
         }
 
         private static void RegisterViews(ContainerBuilder builder)
@@ -189,6 +193,10 @@ namespace LorbeRel.Configuration
 
             builder.RegisterType<MessageBoxService>()
                 .As<Core.Interfaces.Application.IMessageBoxService>()
+                .SingleInstance();
+
+            builder.RegisterType<ShellWindowController>()
+                .As<BrareVan.LorbeRel.Shell.Abstractions.IShellWindowController>()
                 .SingleInstance();
 
             builder.RegisterType<FileDialogService>()

@@ -1,9 +1,10 @@
 using CommandLine;
+using LorbeRel.Core.Contracts.Interfaces.Startup;
 using LorbeRel.Core.Models.Payments;
 
 namespace LorbeRel.Launch
 {
-    public class StartupArgs
+    public class StartupArgs : IStartupArgs
     {
         private string _serverIdArg;
         private int? _serverId;
@@ -60,6 +61,17 @@ namespace LorbeRel.Launch
         public bool JumplistRecent { get; set; }
 
         public PaymentArg Payment { get; set; } = PaymentArg.None;
+
+        // The launch options of IStartupArgs that no command-line option sets keep their defaults.
+        public string RecentName { get; set; }
+        public string DeepLink { get; set; }
+        public bool WasRestarted { get; set; }
+        public bool SkipOnboarding { get; set; }
+        public bool ScheduledStart { get; set; }
+        public bool AcceptDataConsent { get; set; }
+        public bool AutoStart { get; set; }
+        public bool SkipTpInfoPopup { get; set; }
+        public bool EnableVpnStats { get; set; }
 
         /// <summary>
         /// Setting a value also updates ServerIdArg so it appears when formatted back to a command

@@ -54,7 +54,7 @@ public class AutoConnectSecurityFeature : IAutoConnectSecurityFeature, IEventHan
 
     public void TurnOn()
     {
-        _autoConnectSettings.SetAutoConnectOnStartupStatus(true);
+        _autoConnectOnStartupManager.ToggleQuickConnect(true);
         // Fire-and-forget so TurnOn stays synchronous; a failed publish is swallowed and the score
         // may go stale until the next change.
         _ = _eventFacade.Publish(new FeatureScoreChanged()).SafeIgnore();
@@ -66,17 +66,14 @@ public class AutoConnectSecurityFeature : IAutoConnectSecurityFeature, IEventHan
     /// </summary>
     public async Task ToggleFeatureStatus(bool enable)
     {
-        _autoConnectSettings.SetAutoConnectOnStartupStatus(enable);
+        _autoConnectOnStartupManager.ToggleQuickConnect(enable);
         await _eventFacade.Publish(new FeatureScoreChanged());
     }
 
     public async Task Handle(AutoConnectStateChanged notification, CancellationToken cancellationToken)
     {
-        // Recalculate the score first, then read fresh state for the interface message.
+        // Recalculate the score first; the interface re-reads the state on the message.
         await _eventFacade.Publish(new FeatureScoreChanged(), cancellationToken);
-
-        bool isEnabled = await IsEnabled();
-        bool isBlocked = await IsBlocked();
-        await _eventFacade.PublishOnUIThreadAsync(new AutoConnectFeatureChangedMessage(isEnabled, isBlocked), nameof(Handle), 57);
+        await _eventFacade.PublishOnUIThreadAsync(new AutoConnectFeatureChangedMessage(), nameof(Handle), 57);
     }
 }

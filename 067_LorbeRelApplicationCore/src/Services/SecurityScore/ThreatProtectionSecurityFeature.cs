@@ -69,7 +69,7 @@ public class ThreatProtectionSecurityFeature : IThreatProtectionSecurityFeature
 
     public Task<bool> IsEnabled()
     {
-        return Task.FromResult(_threatProtectionInitiator.FeatureState == ThreatProtectionState.On);
+        return Task.FromResult(_threatProtectionInitiator.State == ThreatProtectionServiceState.Enabled);
     }
 
     public bool IsThreatProtectionIntroShowed()
@@ -107,20 +107,20 @@ public class ThreatProtectionSecurityFeature : IThreatProtectionSecurityFeature
 
         // want to wait for setting turn on otherwise we will never reach UpdateSecureState task
         // and Turn on feature button will be disabled
-        await _threatProtectionInitiator.Start(userDemands, true);
+        await _threatProtectionInitiator.Start();
         // The score refresh is fire-and-forget, so the caller gets the resulting state without
         // waiting for score listeners.
         _eventFacade.Publish(new FeatureScoreChanged()).SafeIgnore();
         
         // The state is read after Start has completed, so a start that did not take effect is
         // reported as false.
-        return _threatProtectionInitiator.FeatureState == ThreatProtectionState.On;
+        return _threatProtectionInitiator.State == ThreatProtectionServiceState.Enabled;
     }
 
     public async Task TurnOff()
     {
         // Awaited so the state has settled before score listeners are told to recompute.
-        await _threatProtectionInitiator.Stop(true);
+        await _threatProtectionInitiator.Stop();
         _eventFacade.Publish(new FeatureScoreChanged()).SafeIgnore();
     }
 }

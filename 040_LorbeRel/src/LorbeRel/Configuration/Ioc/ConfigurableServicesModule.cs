@@ -95,7 +95,7 @@ public class ConfigurableServicesModule : Autofac.Module
             .Add<DedicatedIpHandler>(lazy: true)
             .Add<ConnectionAnalyticsVerifier, IConnectionAnalyticsVerifier>()
             .Add<IspInformationProvider>(asImplementedInterfaces: true, asSelf: true)
-            .Add<UserLocationProvider>()
+            .Add<UserLocationProvider>(asImplementedInterfaces: true)
             .Add<IpInfoAnalytics>()
             .Add<MessageBoxesHandler, IMessageBoxesHandler>()
             .Add<LogCleanUpService>(lazy: true)

@@ -37,6 +37,7 @@ public class CoreModule : Autofac.Module
             .Add<MessagingBusModule>()
             .Add<LeapOnboardingModule>()
             .Add<PeriodicTasksModule>()
+            .Add<SecurityScoreModule>()
         );
 
         // No lifetime is set, so Autofac's default of a new instance per dependency applies to
@@ -55,6 +56,7 @@ public class CoreModule : Autofac.Module
                 .Add<FileIO, IFileIO>()
                 .Add<DirectoryPathProvider, IDirectoryPathProvider>()
                 .Add<AppDeprecationService, IAppDeprecationService>()
+                .Add<global::LorbeRel.Application.Services.Notifications.Analytics.AuthAttemptRepository, global::LorbeRel.Application.Services.Notifications.Analytics.IAuthAttemptRepository>()
             );
 
         // A new provider per resolve; it is transient even though the system clock above is

@@ -16,6 +16,7 @@ internal class LeapOnboardingModule : Module
         builder.Singletons()
             .Add<UserOnboardingStateProvider, IUserOnboardingStateProvider>()
             .Add<PromotionOnboardingAvailabilityProvider, IPromotionOnboardingAvailabilityProvider>()
-            .Add<OnboardingCompletionState>();
+            .Add<OnboardingCompletionState>()
+            .Add<global::LorbeRel.Application.Services.Onboarding.BestServerProvider, global::LorbeRel.Application.Services.Onboarding.IBestServerProvider>();
     }
 }

@@ -3,6 +3,8 @@ using LorbeRel.Core.Interfaces.SecurityScore;
 using LorbeRel.Shared.Extensions.Autofac;
 using Autofac;
 using SecurityScoreInAppNotifications = LorbeRel.Application.Core.Services.SecurityScore.SecurityScoreInAppNotifications;
+using AutoConnectSecurityFeature = LorbeRel.Application.Core.Services.SecurityScore.AutoConnectSecurityFeature;
+using ThreatProtectionSecurityFeature = LorbeRel.Application.Core.Services.SecurityScore.ThreatProtectionSecurityFeature;
 
 namespace LorbeRel.Configuration.Ioc.Core
 {
@@ -16,12 +18,14 @@ namespace LorbeRel.Configuration.Ioc.Core
                 .Add<SecurityScoreCalculation, ISecurityScore>(autoActivate: false)
                 .Add<SecurityScoreWizard, ISecurityScoreWizard>(singleInstance: false, autoActivate: false)
                 .Add<SecurityScoreInAppNotifications>(autoActivate: false)
-                .Add<ConnectToVPNSecurityFeature>(autoActivate: false)
-                .Add<MFASecurityFeature>(autoActivate: false)
-                .Add<InternetKillSwitchSecurityFeature>(autoActivate: false)
-                .Add<DarkWebMonitorSecurityFeature>(autoActivate: false)
-                .Add<WebProtectionSecurityFeature>(autoActivate: false)
-                .Add<FileProtectionSecurityFeature>(autoActivate: false);
+                .Add<ConnectToVPNSecurityFeature>(asImplementedInterfaces: true, autoActivate: false)
+                .Add<MFASecurityFeature>(asImplementedInterfaces: true, autoActivate: false)
+                .Add<InternetKillSwitchSecurityFeature>(asImplementedInterfaces: true, autoActivate: false)
+                .Add<DarkWebMonitorSecurityFeature>(asImplementedInterfaces: true, autoActivate: false)
+                .Add<WebProtectionSecurityFeature>(asImplementedInterfaces: true, autoActivate: false)
+                .Add<FileProtectionSecurityFeature>(asImplementedInterfaces: true, autoActivate: false)
+                .Add<AutoConnectSecurityFeature>(asImplementedInterfaces: true, autoActivate: false)
+                .Add<ThreatProtectionSecurityFeature>(asImplementedInterfaces: true, autoActivate: false);
             // The navigator is registered separately under Transients(), not with the singleton
             // group above.
             builder.Transients()
