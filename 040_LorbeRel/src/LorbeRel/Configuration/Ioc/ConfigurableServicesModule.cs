@@ -96,7 +96,7 @@ public class ConfigurableServicesModule : Autofac.Module
             .Add<ConnectionAnalyticsVerifier, IConnectionAnalyticsVerifier>()
             .Add<IspInformationProvider>(asImplementedInterfaces: true, asSelf: true)
             .Add<UserLocationProvider>(asImplementedInterfaces: true)
-            .Add<IpInfoAnalytics>()
+            .Add<IpInfoAnalytics>(asImplementedInterfaces: true)
             .Add<MessageBoxesHandler, IMessageBoxesHandler>()
             .Add<LogCleanUpService>(lazy: true)
             .Add<UserDedicatedServerFacade, IUserDedicatedServerFacade>()

@@ -57,6 +57,8 @@ public class CoreModule : Autofac.Module
                 .Add<DirectoryPathProvider, IDirectoryPathProvider>()
                 .Add<AppDeprecationService, IAppDeprecationService>()
                 .Add<global::LorbeRel.Application.Services.Notifications.Analytics.AuthAttemptRepository, global::LorbeRel.Application.Services.Notifications.Analytics.IAuthAttemptRepository>()
+                .Add<global::LorbeRel.Application.Services.KillSwitch.KillSwitchSuspendService, global::LorbeRel.Core.Interfaces.KillSwitch.IKillSwitchSuspendService>()
+                .Add<global::LorbeRel.Application.Services.BreachScanner.BreachScannerManager, global::LorbeRel.Core.Interfaces.BreachScanner.IBreachScannerManager>()
             );
 
         // A new provider per resolve; it is transient even though the system clock above is

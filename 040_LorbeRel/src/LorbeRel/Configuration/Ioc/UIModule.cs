@@ -402,6 +402,7 @@ namespace LorbeRel.Configuration.Ioc
                 .Add<LorbeRel.Infrastructure.ThreatProtection.ThreatProtectionProxyClient, LorbeRel.Infrastructure.ThreatProtection.Interfaces.IThreatProtectionProxyClient>()
                 .Add<LorbeRel.Application.UIServices.ThreatProtection.ThreatProtectionFeature, IThreatProtectionFeature>(null, false, true, false)
                 .Add<LorbeRel.Application.UIServices.ThreatProtection.Initiator.ThreatProtectionDemandResolver, IThreatProtectionDemandResolver>()
+                .Add<LorbeRel.Application.Core.Services.ThreatProtection.Initiator.AntivirusWarningResolver, IAntivirusWarningResolver>()
                 .Add<LorbeRel.Application.UIServices.ThreatProtection.ThreatProtectionAvailabilityHelper, IThreatProtectionAvailabilityHelper>()
                 .Add<LorbeRel.Application.UIServices.ThreatProtection.ThreatProtectionFeatureManagerHelper, IThreatProtectionFeatureManagerHelper>()
                 .Add<LorbeRel.Application.UIServices.ThreatProtection.ThreatProtectionReferrersPopupsManager, IThreatProtectionReferrersPopupsManager>(null, false, true, false)
