@@ -24,7 +24,7 @@ public class StartTests
     [Fact]
     public async Task FreshStartReadsTheBundledServerSnapshot()
     {
-        Environment.SetEnvironmentVariable("XDG_DATA_HOME", Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString()));
+        Environment.SetEnvironmentVariable("XDG_DATA_HOME", Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString())).FullName);
         // The start's step executors and server list modules, with the task factory, serializer,
         // logging and feature config as ConfigurableServicesModule and SettingsInfrastructureModule
         // register them.
