@@ -40,7 +40,7 @@ public class NotificationsTests
     [Fact]
     public async Task APromotionFromTheNotificationCenterIsListedInTheInAppNotificationList()
     {
-        Environment.SetEnvironmentVariable("XDG_DATA_HOME", Environment.GetEnvironmentVariable("XDG_DATA_HOME") ?? Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString()));
+        Environment.SetEnvironmentVariable("XDG_DATA_HOME", Environment.GetEnvironmentVariable("XDG_DATA_HOME") ?? Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString())).FullName);
         var builder = new ContainerBuilder();
         builder.RegisterModule<AutoMapperModule>();
         using var mappers = builder.Build();
