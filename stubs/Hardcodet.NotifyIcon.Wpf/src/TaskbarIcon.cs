@@ -6,6 +6,7 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
+using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Threading;
 
@@ -150,6 +151,16 @@ namespace Hardcodet.Wpf.TaskbarNotification
             popup.IsOpen = false;
             popup.Child = null;
             SetValue(CustomBalloonPropertyKey, null);
+        }
+
+        /// <summary>A left click opens the tray popup, as the real icon's default activation does.</summary>
+        protected override void OnMouseLeftButtonUp(MouseButtonEventArgs e)
+        {
+            base.OnMouseLeftButtonUp(e);
+            if (TrayPopupResolved != null)
+            {
+                TrayPopupResolved.IsOpen = true;
+            }
         }
 
         private void OnTrayPopupChanged(UIElement popupContent)

@@ -1,4 +1,8 @@
 using System.Reflection;
+using Autofac;
+using LorbeRel.Configuration.Ioc.Infrastructure;
+using LorbeRel.Core.Contracts.Interfaces.Startup;
+using LorbeRel.Core.Interfaces.Settings;
 using BrareVan.Communication.InProcess;
 using BrareVan.LorbeRel.Vpn.Contracts.Notifications;
 using BrareVan.LorbeRel.Security.Contracts.Models.Users;
@@ -24,21 +28,6 @@ namespace LorbeRel.Tests.Application;
 
 public class TrayRecentsTests
 {
-    // The recents and connection settings live in the app's Windows settings store.
-    public sealed class StoredRecents : IRecentServersConfigStore
-    {
-        private StoredRecent[] _recents = [];
-        public RecentServersConfig Cached => new() { Recents = _recents };
-        public Task<StoredRecent[]> GetRecents() => Task.FromResult(_recents);
-        public Task SetRecents(StoredRecent[] value) => Task.FromResult(_recents = value);
-    }
-
-    public class ConnectionSettings : DispatchProxy
-    {
-        protected override object? Invoke(MethodInfo? method, object?[]? args) =>
-            method!.Name == nameof(IConnectionConfigFacade.GetConnectionProtocol) ? Task.FromResult(default(ConnectionProtocol)) : throw new NotSupportedException(method.Name);
-    }
-
     // Developer analytics go to a remote collector; the dispatcher is WPF's.
     public sealed class Analytics : IDeveloperAnalytics
     {
@@ -56,47 +45,50 @@ public class TrayRecentsTests
         public Task InvokeAsync(Func<Task> callback, int priority = 0) => callback();
     }
 
-    // The account and the VPN connection controller have no implementation in the group yet:
-    // a signed-in account, and a controller that records what it is asked to connect to.
-    public class SignedIn : DispatchProxy
+    // The settings as the start's SettingsInfrastructureModule registers them (the recents store over the
+    // user's settings database), and the connection settings facade over them; a new container is a new run.
+    private static IContainer Settings(ConnectionTests.App app)
     {
-        protected override object? Invoke(MethodInfo? method, object?[]? args) =>
-            method!.Name == "get_User" ? new User(1, new Credentials("user", new System.Security.SecureString()), "user") : throw new NotSupportedException(method.Name);
+        global::Liberation.Configuration.SandboxAssembliesCache.Initialize(typeof(SettingsInfrastructureModule).Assembly, Environment.ProcessPath);
+        var builder = new ContainerBuilder();
+        typeof(SettingsInfrastructureModule).GetMethod("RegisterConfiguration", BindingFlags.NonPublic | BindingFlags.Static)!.Invoke(null, new object[] { builder });
+        builder.RegisterType<ConnectionFlowMigrationStatus>().SingleInstance();
+        builder.RegisterType<ConnectionPreferencesMigrationStatus>().SingleInstance();
+        builder.RegisterType<ConnectionConfigFacade>().As<IConnectionConfigFacade>().SingleInstance();
+        builder.RegisterInstance(app.Settings).As<IAppSettingsManager>();
+        return builder.Build();
     }
 
-    public sealed class Controller : IVpnConnectionController
-    {
-        public readonly List<UiConnectParameters> Connects = new();
-        public Task Connect(UiConnectParameters parameters) { Connects.Add(parameters); return Task.CompletedTask; }
-        public Task QuickConnectAsync(string calledFrom) => Task.CompletedTask;
-        public Task Disconnect(DisconnectAnalyticsData? analyticsData = null) => Task.CompletedTask;
-        public Task Reconnect(VpnReconnectRequested request) => Task.CompletedTask;
-    }
+    private static RecentsManager Recents(IContainer settings, InProcessEventFacade events, CachedServers cache, ServerPicker picker) =>
+        new(null!, events, picker, new ServerStore(picker, null!), cache, new Analytics(), settings.Resolve<IRecentServersConfigStore>(),
+            settings.Resolve<IConnectionConfigFacade>(), NullLogger<RecentsManager>.Instance);
 
     [Fact]
-    public async Task TrayRecentsListTheLastConnectionAndConnectAgainFromIt()
+    public async Task ARecentFromTheLastRunShowsInTheTrayAfterARestartAndConnects()
     {
+        var app = new ConnectionTests.App();
         var events = new InProcessEventFacade();
         var cache = new CachedServers(new ServersTests.ServerListApi(ServersTests.List), null!);
         var picker = new ServerPicker(null!, new PCAServerPicker(cache), NullLogger<ServerPicker>.Instance);
-        var recents = new RecentsManager(null!, events, picker, new ServerStore(picker, null!), cache, new Analytics(), new StoredRecents(),
-            DispatchProxy.Create<IConnectionConfigFacade, ConnectionSettings>(), NullLogger<RecentsManager>.Instance);
-        var controller = new Controller();
-        var tray = new TrayRecentsViewModel(new RecentsViewModel(DispatchProxy.Create<ICurrentUser, SignedIn>(), new ConnectionTests.UiEvents(), controller, recents, new Inline()));
-        var paris = ServersTests.List[3];
+        using (var firstRun = Settings(app))
+        {
+            await Recents(firstRun, events, cache, picker).Handle(new VpnConnectionStateChanged(new VpnConnectionState(VpnState.Connected, ServersTests.List[3],
+                new UiConnectParameters { Query = new VpnServerQuery(VpnProtocol.Udp, ServerGroup.Standard, countryId: 74), ConnectionType = ConnectionType.CountryBased },
+                Guid.NewGuid())), CancellationToken.None);
+        }
 
-        await recents.Handle(new VpnConnectionStateChanged(new VpnConnectionState(VpnState.Connected, paris,
-            new UiConnectParameters { Query = new VpnServerQuery(VpnProtocol.Udp, ServerGroup.Standard, countryId: 74), ConnectionType = ConnectionType.CountryBased },
-            Guid.NewGuid())), CancellationToken.None);
+        using var restarted = Settings(app);
+        var recents = Recents(restarted, events, cache, picker);
+        await ((IAfterStartup)recents).OnAfterStartup();
+        var user = new SignedInUser();
+        user.SetUser(app.User.User());
+        var tray = new TrayRecentsViewModel(new RecentsViewModel(user, app.Events, new VpnConnectionController(app.Ui), recents, new Inline()));
         await ((IActivate)tray).ActivateAsync(CancellationToken.None);
 
         var france = tray.Recents.Recents.First();
         Assert.Equal("France", france.Name);
-
         await france.Connect();
-        var sent = Assert.Single(controller.Connects);
-        Assert.Equal(74, sent.Query.CountryId);
-        Assert.Equal(ServerGroup.Standard, sent.Query.ServerGroup);
-        Assert.Equal(ConnectionType.Country, sent.ConnectionType);
+        Assert.Single(app.Service.Connects);
+        Assert.Contains(app.Remote.Queries, q => q.CountryId == 74 && q.ServerGroup == ServerGroup.Standard);
     }
 }

@@ -25,9 +25,7 @@ namespace LorbeRel.Views.Tray
         /// </summary>
         private void OnLoaded(object sender, RoutedEventArgs e)
         {
-            // The current TrayPopupViewModel (033) raises no CloseRequested; the close button still
-            // closes the popup.
-            //((TrayPopupViewModel) DataContext).CloseRequested += RaiseCloseRequested;
+            ((LorbeRel.Application.ViewModels.Tray.TrayPopupViewModel) DataContext).CloseRequested += RaiseCloseRequested;
 
             Loaded -= OnLoaded;
         }

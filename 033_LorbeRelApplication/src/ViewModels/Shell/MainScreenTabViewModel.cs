@@ -46,7 +46,8 @@ public class
     IAlwaysActivateWith<TabActivationArgs>,
     IMainScreen<Screen>,
     IEventHandler<DisplayDashboard>,
-    IUiEventHandler<NavigationRequested>
+    IUiEventHandler<NavigationRequested>,
+    IUiEventHandler<LorbeRel.Core.Messages.Map.MapRequestMessage>
 {
     private readonly SemaphoreSlim _semaphore = new(1, 1);
 
@@ -148,6 +149,15 @@ public class
         if (dashboardTab?.Available ?? false)
         {
             await ActivateItemAsync(dashboardTab, cancellationToken);
+        }
+    }
+
+    public async Task Handle(LorbeRel.Core.Messages.Map.MapRequestMessage message, CancellationToken ct)
+    {
+        var mapTab = Items.OfType<MapContainerViewModel>().FirstOrDefault();
+        if (mapTab?.Available ?? false)
+        {
+            await ActivateItemAsync(mapTab, ct);
         }
     }
 

@@ -1,4 +1,7 @@
 using System.Collections.ObjectModel;
+using System;
+using System.Threading;
+using System.Threading.Tasks;
 using Caliburn.Micro;
 using LorbeRel.Application.ViewModels.Connection;
 using LorbeRel.Application.ViewModels.Shell.ModularZones.Tray;
@@ -9,8 +12,11 @@ namespace LorbeRel.Application.ViewModels.Tray;
 /// Keeps every child active together while the popup is active, so each section gets activation and
 /// deactivation along with the popup.
 /// </summary>
-public class TrayPopupViewModel : Conductor<TrayZoneContentViewModel>.Collection.AllActive
+public class TrayPopupViewModel : Conductor<TrayZoneContentViewModel>.Collection.AllActive,
+    LorbeRel.Core.Interfaces.Messaging.IUiEventHandler<LorbeRel.Core.Messages.Tray.CloseTray>
 {
+    public event EventHandler CloseRequested;
+
     public ReadOnlyObservableCollection<TrayZoneContentViewModel> TrayZoneItems { get; }
 
     public ConnectionStateContainerViewModel ConnectionStateContainerViewModel { get; }
@@ -41,5 +47,14 @@ public class TrayPopupViewModel : Conductor<TrayZoneContentViewModel>.Collection
         {
             trayZoneItem.ConductWith(this);
         }
+    }
+
+    /// <summary>
+    /// Close tray by external class
+    /// </summary>
+    public Task Handle(LorbeRel.Core.Messages.Tray.CloseTray message, CancellationToken cancellationToken)
+    {
+        CloseRequested?.Invoke(this, EventArgs.Empty);
+        return Task.CompletedTask;
     }
 }

@@ -47,7 +47,7 @@ public class CoreModule : Autofac.Module
         // default.
         builder.Singletons(c => c
                 .Add<CyberSecManager, ICyberSecManager>(lazy: false)
-                .Add<RecentsManager, IRecentsManager>()
+                .Add<RecentsManager, IRecentsManager, global::LorbeRel.Core.Contracts.Interfaces.Startup.IAfterStartup>()
                 .Add<LocationNamesResource>(c => c.WithAutowiring())
                 .Add<LocationNameTranslator, ILocationNameTranslator>()
                 .Add<ServerDisplayNameFormatter, IServerDisplayNameFormatter>()

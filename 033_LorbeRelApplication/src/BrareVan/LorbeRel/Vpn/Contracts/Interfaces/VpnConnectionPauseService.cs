@@ -1,4 +1,5 @@
 using System;
+using System.Threading;
 using System.Threading.Tasks;
 using LorbeRel.Core.Interfaces.UiStates;
 
@@ -8,7 +9,8 @@ namespace BrareVan.LorbeRel.Vpn.Contracts.Interfaces;
 /// Pauses the VPN connection for a while through the UI connection, which disconnects, keeps one
 /// resume timer and reconnects when it runs out (or on Resume); AbortPause drops the timer.
 /// </summary>
-public class VpnConnectionPauseService : IVpnConnectionPauseService
+public class VpnConnectionPauseService : IVpnConnectionPauseService,
+    global::LorbeRel.Core.Interfaces.Messaging.IEventHandler<Requests.AbortPauseRequested>
 {
     private readonly IUiVpnConnection _uiVpnConnection;
 
@@ -36,4 +38,6 @@ public class VpnConnectionPauseService : IVpnConnectionPauseService
         _uiVpnConnection.AbortPause();
         return Task.CompletedTask;
     }
+
+    public Task Handle(Requests.AbortPauseRequested request, CancellationToken cancellationToken) => AbortPause();
 }
