@@ -168,6 +168,12 @@ namespace LorbeRel.Configuration.Ioc
                 .Add<LorbeRel.Application.ViewModels.Upsell.SailyBannerViewModel>(null, false, true, false)
                 .Add<MainScreenNavigationViewModel>(null, false, true, false)
                 .Add<MainScreenTabViewModel, IMainScreen<Screen>>(null, false, true, false);
+            // The map tab's side panel and the card-expiry alert; each hosting screen conducts a
+            // card-expiry warning of its own.
+            builder.Singletons()
+                .Add<LorbeRel.Application.ViewModels.Dashboard.ServerPanelViewModel>()
+                .Add<LorbeRel.Application.UIServices.Expiration.CreditCardExpirationAlertController, LorbeRel.Application.UIServices.Expiration.ICreditCardExpirationAlertController>();
+            builder.Transients().Add<LorbeRel.Application.ViewModels.Expiration.CreditCardExpirationViewModel>();
 
             // The countries parameter comes from a registration named "Countries". If no
             // registration has that name, resolving MapViewModel fails at runtime, not at build
@@ -311,7 +317,18 @@ namespace LorbeRel.Configuration.Ioc
             builder.Singletons()
                 .Add<AdvancedSettingsViewModel, ISettingsTab>(null, false, true, false)
                 .Add<CustomDnsSettingViewModel>()
-                .Add<KillSwitchSettingsViewModel>();
+                .Add<KillSwitchSettingsViewModel, ISettingsTab>(null, false, true, false)
+                .Add<LorbeRel.Application.ViewModels.Settings.SplitTunneling.SplitTunnelingSettingsViewModel, ISettingsTab>(null, false, true, false)
+                .Add<LorbeRel.Application.ViewModels.Settings.SplitTunneling.SelectedAppsViewModel>()
+                .Add<LorbeRel.Application.ViewModels.Settings.SplitTunneling.SplitTunnelingViewModel>();
+
+            // The settings screen: a footer tab of the main screen (reached by "/Main/settings/...")
+            // and the tab activator of the settings navigator.
+            builder.RegisterType<LorbeRel.Application.ViewModels.Settings.SettingsOverviewViewModel>()
+                .AsSelf()
+                .As<IMainScreenTab>()
+                .As<BrareVan.LorbeRel.Shell.Abstractions.Settings.ISettingsActivator>()
+                .SingleInstance();
             
             // The General tab (log out among its parts) and the parts it hosts.
             builder.Singletons()
@@ -408,6 +425,8 @@ namespace LorbeRel.Configuration.Ioc
                 .Add<LorbeRel.Infrastructure.Windows.WindowsNative.ServiceStopWaiter, LorbeRel.Infrastructure.Windows.WindowsNative.IServiceStopWaiter>()
                 .Add<LorbeRel.Application.UIServices.Settings.ThreatProtection.ThreatProtectionSettingsProvider, LorbeRel.Core.Interfaces.Settings.ThreatProtection.IThreatProtectionSettingsProvider>()
                 .Add<LorbeRel.Application.UIServices.ThreatProtection.FileProtection.FileProtectionEventHandler, IFileProtectionEventHandler>()
+                // The service's file activity events arrive here (the app's IPC server serves it).
+                .Add<LorbeRel.Infrastructure.Windows.ThreatProtection.Server.FileActivityEventsIpcServer>(asImplementedInterfaces: true)
                 .Add<LorbeRel.Application.UIServices.ThreatProtection.ThreatProtectionWarmUpController, IThreatProtectionWarmUpController>(null, false, true, false)
                 .Add<LorbeRel.Infrastructure.ThreatProtection.Clients.FileActivityStreamExceptionHandler, LorbeRel.Infrastructure.ThreatProtection.Interfaces.IFileActivityStreamExceptionHandler>()
                 .Add<LorbeRel.Infrastructure.ThreatProtection.Clients.Tcp.ThreatProtectionSettingsTcpClient, LorbeRel.Infrastructure.ThreatProtection.Interfaces.IThreatProtectionSettingsTcpClient>()
@@ -551,17 +570,9 @@ namespace LorbeRel.Configuration.Ioc
                 .Add<LoginViewModel>(null, false, true, false)
                 .Add<LoadingViewModel>();
 
-            // The login screen's services. LoginStateHandler is also its own event handler, so the
-            // same instance serves the screen and the events.
+            // The login screen's services are CoreModule's (RegisterSignIn), one instance each.
             builder.Singletons()
-                .Add<AuthenticationFlowService, IAuthenticationFlowService>()
-                .Add<KillSwitchAuthState, IKillSwitchAuthState>()
-                .Add<LoginStateHandler, ILoginStateHandler>(null, false, true, false)
-                .Add<LoginTroubleshootingModalPresenter, ILoginTroubleshootingModalPresenter>()
-                .Add<LoginAlertsHandler, ILoginAlertsHandler>()
                 .Add<LorbeRel.Application.ViewModels.Login.LoginTroubleshootingModalViewModel>()
-                .Add<NoNetRecoveryWaiter, INoNetRecoveryWaiter>(null, false, true, false)
-                .Add<LoginNetworkPoller, ILoginNetworkPoller>()
                 .Add<LorbeRel.Application.UIServices.ErrorsRepository.AuthenticationErrorsRepository, LorbeRel.Application.UIServices.ErrorsRepository.IAuthenticationErrorsRepository>(null, false, true, false);
             builder.Transients()
                 .Add<LanguageButtonViewModel>(null, false, true, false);
