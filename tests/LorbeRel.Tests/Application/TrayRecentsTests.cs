@@ -26,6 +26,7 @@ using Microsoft.Extensions.Logging.Abstractions;
 
 namespace LorbeRel.Tests.Application;
 
+[Collection(LorbeRel.Tests.Service.ServiceStartCollection.Name)]
 public class TrayRecentsTests
 {
     // Developer analytics go to a remote collector; the dispatcher is WPF's.
@@ -47,7 +48,7 @@ public class TrayRecentsTests
 
     // The settings as the start's SettingsInfrastructureModule registers them (the recents store over the
     // user's settings database), and the connection settings facade over them; a new container is a new run.
-    private static IContainer Settings(ConnectionTests.App app)
+    private static IContainer Settings(IAppSettingsManager appSettings)
     {
         global::Liberation.Configuration.SandboxAssembliesCache.Initialize(typeof(SettingsInfrastructureModule).Assembly, Environment.ProcessPath);
         var builder = new ContainerBuilder();
@@ -55,7 +56,7 @@ public class TrayRecentsTests
         builder.RegisterType<ConnectionFlowMigrationStatus>().SingleInstance();
         builder.RegisterType<ConnectionPreferencesMigrationStatus>().SingleInstance();
         builder.RegisterType<ConnectionConfigFacade>().As<IConnectionConfigFacade>().SingleInstance();
-        builder.RegisterInstance(app.Settings).As<IAppSettingsManager>();
+        builder.RegisterInstance(appSettings).As<IAppSettingsManager>();
         return builder.Build();
     }
 
@@ -66,29 +67,29 @@ public class TrayRecentsTests
     [Fact]
     public async Task ARecentFromTheLastRunShowsInTheTrayAfterARestartAndConnects()
     {
-        var app = new ConnectionTests.App();
+        await using var app = await ConnectionTests.App.Start();
+        var appSettings = app.Container.Resolve<IAppSettingsManager>();
         var events = new InProcessEventFacade();
         var cache = new CachedServers(new ServersTests.ServerListApi(ServersTests.List), null!);
         var picker = new ServerPicker(null!, new PCAServerPicker(cache), NullLogger<ServerPicker>.Instance);
-        using (var firstRun = Settings(app))
+        using (var firstRun = Settings(appSettings))
         {
             await Recents(firstRun, events, cache, picker).Handle(new VpnConnectionStateChanged(new VpnConnectionState(VpnState.Connected, ServersTests.List[3],
                 new UiConnectParameters { Query = new VpnServerQuery(VpnProtocol.Udp, ServerGroup.Standard, countryId: 74), ConnectionType = ConnectionType.CountryBased },
                 Guid.NewGuid())), CancellationToken.None);
         }
 
-        using var restarted = Settings(app);
+        using var restarted = Settings(appSettings);
         var recents = Recents(restarted, events, cache, picker);
         await ((IAfterStartup)recents).OnAfterStartup();
-        var user = new SignedInUser();
-        user.SetUser(app.User.User());
-        var tray = new TrayRecentsViewModel(new RecentsViewModel(user, app.Events, new VpnConnectionController(app.Ui), recents, new Inline()));
+        var tray = new TrayRecentsViewModel(new RecentsViewModel(app.Container.Resolve<ICurrentUser>(), app.Container.Resolve<LorbeRel.Core.Interfaces.IEventFacade>(),
+            app.Container.Resolve<IVpnConnectionController>(), recents, new Inline()));
         await ((IActivate)tray).ActivateAsync(CancellationToken.None);
 
         var france = tray.Recents.Recents.First();
         Assert.Equal("France", france.Name);
         await france.Connect();
-        Assert.Single(app.Service.Connects);
-        Assert.Contains(app.Remote.Queries, q => q.CountryId == 74 && q.ServerGroup == ServerGroup.Standard);
+        await app.Until(() => app.ServiceConnects.Count == 1);
+        lock (app.Remote.Queries) Assert.Contains(app.Remote.Queries, q => q.CountryId == 74 && q.ServerGroup == ServerGroup.Standard);
     }
 }
