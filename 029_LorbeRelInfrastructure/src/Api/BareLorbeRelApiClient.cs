@@ -335,7 +335,7 @@ public class BareLorbeRelApiClient : IBareLorbeRelApiClient
         return Result.Ok(content);
     }
 
-    private static HttpRequestMessage CreateRequest(HttpMethod method, string path, string authenticationToken, object body)
+    internal static HttpRequestMessage CreateRequest(HttpMethod method, string path, string authenticationToken, object body)
     {
         var request = new HttpRequestMessage(method, path);
         if (!string.IsNullOrEmpty(authenticationToken))
