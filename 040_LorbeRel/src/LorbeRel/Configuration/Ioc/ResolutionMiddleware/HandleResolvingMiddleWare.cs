@@ -39,11 +39,11 @@ namespace LorbeRel.Configuration.Ioc.ResolutionMiddleware
         }
 
         /// <summary>
-        /// The Sharing phase runs around the lifetime lookup, so this code also runs when a shared
-        /// instance is returned.
+        /// The Activation phase runs once for each instance created (a registration's pipeline
+        /// takes no Sharing-phase middleware), so a shared instance is subscribed once.
         /// </summary>
         public PipelinePhase Phase =>
-            PipelinePhase.Sharing;
+            PipelinePhase.Activation;
 
         private bool IsIHandle(object instance) =>
             instance.GetType()
