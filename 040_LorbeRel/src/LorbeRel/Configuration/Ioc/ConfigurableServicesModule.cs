@@ -95,6 +95,8 @@ public class ConfigurableServicesModule : Autofac.Module
             .Add<DedicatedIpHandler>(lazy: true)
             .Add<ConnectionAnalyticsVerifier, IConnectionAnalyticsVerifier>()
             .Add<IspInformationProvider>(asImplementedInterfaces: true, asSelf: true)
+            // the start resolves it twice (state updates, reroute notice): one instance
+            .Add<LorbeRel.Infrastructure.P2PTrafficStatusObserver>()
             .Add<UserLocationProvider>(asImplementedInterfaces: true)
             .Add<IpInfoAnalytics>(asImplementedInterfaces: true)
             .Add<MessageBoxesHandler, IMessageBoxesHandler>()
