@@ -3,6 +3,7 @@ using Autofac.Extensions.DependencyInjection;
 using BrareVan.Communication.InProcess;
 using BrareVan.Communication.InProcess.Autofac;
 using BrareVan.Infrastructure.Settings;
+using BrareVan.Infrastructure.Settings.Options;
 using BrareVan.Infrastructure.Settings.Sqlite;
 using BrareVan.Infrastructure.Settings.Sqlite.Extensions;
 using Liberation.Configuration;
@@ -16,6 +17,7 @@ using LorbeRel.Application.ViewModels.Settings.Connection;
 using LorbeRel.Application.ViewModels.Settings.KillSwitch;
 using LorbeRel.Application.ViewModels.Settings.SplitTunneling;
 using LorbeRel.Configuration.Ioc;
+using LorbeRel.Configuration.Ioc.Infrastructure;
 using LorbeRel.Core.Common;
 using LorbeRel.Core.Interfaces.FeatureConfig;
 using LorbeRel.Core.Interfaces.Files;
@@ -258,5 +260,34 @@ public class SettingsTests
 
         await IpcTestWait.For(() => manager.GetDnsHostList().Result.Contains("9.9.9.9"));
         Assert.DoesNotContain("not-an-ip", await manager.GetDnsHostList());
+    }
+    /// <summary>
+    /// Job 2: a General-tab value set through the registered IWriteableOptions&lt;AppSettings&gt;
+    /// (SettingsInfrastructureModule's configuration) is read back at once and by a new container over
+    /// the user's settings database, as after the app restarts.
+    /// </summary>
+    [Fact]
+    public async Task AnAppSettingSetThroughTheWriteableOptionsIsReadBackAfterARestart()
+    {
+        Environment.SetEnvironmentVariable("XDG_DATA_HOME", Environment.GetEnvironmentVariable("XDG_DATA_HOME") ?? Directory.CreateTempSubdirectory("lorberel-local-").FullName);
+        SandboxAssembliesCache.Initialize(typeof(SettingsInfrastructureModule).Assembly, Environment.ProcessPath);
+        static IContainer Run()
+        {
+            var builder = new ContainerBuilder();
+            typeof(SettingsInfrastructureModule).GetMethod("RegisterConfiguration", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static)!.Invoke(null, new object[] { builder });
+            return builder.Build();
+        }
+
+        bool minimized;
+        using (var firstRun = Run())
+        {
+            var options = firstRun.Resolve<IWriteableOptions<AppSettings>>();
+            minimized = !options.CurrentValue.StartMinimized;
+            await options.Set(s => s.StartMinimized, minimized);
+            Assert.Equal(minimized, options.CurrentValue.StartMinimized);
+        }
+
+        using var restarted = Run();
+        Assert.Equal(minimized, restarted.Resolve<IWriteableOptions<AppSettings>>().CurrentValue.StartMinimized);
     }
 }

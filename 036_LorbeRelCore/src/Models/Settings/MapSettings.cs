@@ -1,7 +1,9 @@
 using LorbeRel.Core.Models.Geo;
+using BrareVan.Infrastructure.Settings;
 
 namespace LorbeRel.Core.Models.Settings;
 
+[ConfigDto(Key = "local", Prefix = "Map")]
 public class MapSettings
 {
     /// <summary>

@@ -116,6 +116,10 @@ internal class SettingsInfrastructureModule : Module
             .AddConfigForWifiSecConfig()
             .AddConfigForEducationalMessageConfig();
 
+        // The settings screens and the map write their options through the store their ConfigDto names.
+        services.AddOptions<MapSettings>().BindConfiguration("Map");
+        services.AddSingleton(typeof(BrareVan.Infrastructure.Settings.Options.IWriteableOptions<>), typeof(BrareVan.Infrastructure.Settings.Options.WriteableOptions<>));
+
         builder.Populate(services);
     }
 
