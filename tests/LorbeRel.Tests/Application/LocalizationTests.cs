@@ -29,9 +29,9 @@ public class LocalizationTests
     public async Task TheStartGivesTranslationKeysTheirText()
     {
         var root = Directory.CreateTempSubdirectory("lorberel-localization-").FullName;
-        // The feature config as the service's feature config file gives it (no language disabled).
-        var configuration = new ConfigurationBuilder().AddInMemoryCollection(
-            new Dictionary<string, string?> { ["DisabledLanguages"] = "" }).Build();
+        // The app's configuration with its embedded defaults (no downloaded feature config yet).
+        Liberation.Configuration.SandboxAssembliesCache.Initialize(typeof(LocalizationManagerInitializer).Assembly, Environment.ProcessPath);
+        var configuration = LorbeRel.Application.Configuration.ConfigurationManagerFactory.CreateBase();
         var services = new ServiceCollection();
         services.AddSingleton<IConfiguration>(configuration);
         services.AddOptions<AppSettings>().BindConfiguration("App");

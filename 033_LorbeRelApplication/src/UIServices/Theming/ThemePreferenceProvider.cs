@@ -1,6 +1,6 @@
 using System;
 using Liberation.OS.WindowsRegistry;
-using IRegistryManager = LorbeRel.Core.Interfaces.WindowsRegistry.IRegistryManager;
+using IRegistryManager = Liberation.OS.WindowsRegistry.IRegistryManager;
 
 namespace LorbeRel.Application.UIServices.Theming;
 

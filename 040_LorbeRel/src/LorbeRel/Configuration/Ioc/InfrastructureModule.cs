@@ -230,7 +230,7 @@ public class InfrastructureModule : Module
     {
         builder.Singletons()
             .Add<AppStartupManager, IAppStartupManager>(asSelf: true, eagerStart: true)
-            .Add<BackgroundProcessManager>(eagerStart: true)
+            .Add<BackgroundProcessManager>(asImplementedInterfaces: true, eagerStart: true)
             .AddInstance<Win32ServiceManager>(new Win32ServiceManager("lorberel-service"));
     }
 

@@ -124,6 +124,9 @@ using LorbeRel.Application.ViewModels.SidePanel.Connection;
 using LorbeRel.Core.Interfaces.ThreatProtection;
 using ConnectionStates = LorbeRel.Application.ViewModels.Connection.States;
 using DashboardStates = LorbeRel.Application.ViewModels.Dashboard.Connection.States;
+// The settings screen's theme and data parts, the ones its view model (033) takes.
+using AppThemeViewModel = LorbeRel.Application.ViewModels.Settings.AppThemeViewModel;
+using AnonymousDataControlViewModel = LorbeRel.Application.ViewModels.Settings.AnonymousDataControlViewModel;
 
 namespace LorbeRel.Configuration.Ioc
 {

@@ -13,7 +13,7 @@ namespace LorbeRel.Configuration.Ioc.Core
             builder.Singletons()
                 .Add<ThemeControllerWrapper, IThemeControllerAdapter>()
                 .Add<ThemePreferenceProvider, IThemePreferenceProvider>()
-                .Add<ThemeManager>();
+                .Add<ThemeManager>(asImplementedInterfaces: true);
             // The subscription dialogs of the connection compatibility check take 067's theme
             // interface, which only 067's manager implements; it is not run as a startup step.
             builder.Singletons()

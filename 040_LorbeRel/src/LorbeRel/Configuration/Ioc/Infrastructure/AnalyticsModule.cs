@@ -61,6 +61,11 @@ internal class AnalyticsModule : Module
             .Add<RouteReapplyAbInitializer>()
             .Add<AutomationDataContextProvider>(null, true, true);
 
+        // The settings screen's anonymous data toggle.
+        builder.Singletons()
+            .Add<LorbeRel.Application.Services.Analytics.UserDataPermissionController, IUserDataPermissionController>()
+            .Add<AppAnalytics, IAppAnalytics>();
+
         // Autofac applies the decorator to every resolution of IBridaLiaAnalytics, so consumers
         // get SanitizingBridaLiaAnalytics wrapping the registered implementation. Nothing
         // asking for that interface reaches the undecorated instance.

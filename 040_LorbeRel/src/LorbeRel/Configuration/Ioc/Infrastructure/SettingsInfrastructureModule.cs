@@ -84,7 +84,6 @@ internal class SettingsInfrastructureModule : Module
 
         // Sections of the settings classes; feature and remote configs are read from the root,
         // where their files are layered.
-        services.AddOptions<AppSettings>().BindConfiguration("App");
         services.AddOptions<CustomDnsConfig>().BindConfiguration(CustomDnsConfig.SectionKey);
         services.AddOptions<LorbeRel.Core.Meshnet.MeshnetSettings>().BindConfiguration(LorbeRel.Core.Meshnet.MeshnetSettings.SectionName);
         services.AddOptions<LorbeRel.Core.Contracts.Models.Config.CertificatesConfig>().BindConfiguration(LorbeRel.Core.Contracts.Models.Config.CertificatesConfig.SectionName);
@@ -114,7 +113,8 @@ internal class SettingsInfrastructureModule : Module
             .AddConfigForSplitTunnelingConfig()
             .AddConfigForSurveyStateConfig()
             .AddConfigForWifiSecConfig()
-            .AddConfigForEducationalMessageConfig();
+            .AddConfigForEducationalMessageConfig()
+            .AddConfigForAppSettings();
 
         // The settings screens and the map write their options through the store their ConfigDto names.
         services.AddOptions<MapSettings>().BindConfiguration("Map");
