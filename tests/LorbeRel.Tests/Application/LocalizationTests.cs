@@ -30,7 +30,7 @@ public class LocalizationTests
     {
         var root = Directory.CreateTempSubdirectory("lorberel-localization-").FullName;
         // The app's configuration with its embedded defaults (no downloaded feature config yet).
-        Liberation.Configuration.SandboxAssembliesCache.Initialize(typeof(LocalizationManagerInitializer).Assembly, Environment.ProcessPath);
+        global::Liberation.Configuration.SandboxAssembliesCache.Initialize(typeof(LocalizationManagerInitializer).Assembly, Environment.ProcessPath);
         var configuration = LorbeRel.Application.Configuration.ConfigurationManagerFactory.CreateBase();
         var services = new ServiceCollection();
         services.AddSingleton<IConfiguration>(configuration);

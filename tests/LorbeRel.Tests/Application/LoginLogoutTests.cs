@@ -16,11 +16,14 @@ using LorbeRel.Application.Services.Settings;
 using LorbeRel.Application.UIServices.Login;
 using LorbeRel.Application.UIServices.Settings;
 using LorbeRel.Application.ViewModels.Settings.General;
+using ISettingsTab = LorbeRel.Application.ViewModels.Settings.ISettingsTab;
 using LorbeRel.Configuration.Ioc.Infrastructure;
 using LorbeRel.Core.Interfaces.Application;
 using LorbeRel.Core.Interfaces.Authentication;
 using LorbeRel.Core.Interfaces.FileInteraction;
 using LorbeRel.Core.Interfaces.Settings;
+using LorbeRel.Core.Interfaces.Startup;
+using LorbeRel.Shared.Extensions.Autofac;
 using LorbeRel.Core.Messages.DeepLink;
 using LorbeRel.Core.Models.Authentication.Contracts;
 using LorbeRel.Core.Models.OAuth.Contracts;
@@ -153,6 +156,7 @@ public class LoginLogoutTests
     private static IContainer StartApp(AccountServer server, Browser browser, string root)
     {
         var builder = new ContainerBuilder();
+        RegisterGeneralSettings(builder);
         builder.RegisterModule(new AuthenticationModule());
         builder.RegisterModule(new InProcessMessagingModule(new InProcessMessagingConfiguration()));
         // The server list (its provider) is not read by the sign-in.
@@ -184,14 +188,58 @@ public class LoginLogoutTests
     }
 
     /// <summary>
-    /// Settings -> General's log out (LogoutViewModel) with the kill switch off: its confirmations (WPF
-    /// message boxes) and the navigation are reached only with the kill switch or the VPN on.
+    /// Settings -> General as the start registers it: the tab (UIModule, a settings tab), its parts (UIModule,
+    /// UpdaterModule, InfrastructureModule's BackgroundProcessManager) and the app's options and settings
+    /// stores (SettingsInfrastructureModule). Stood in: what opens windows or dialogs (message boxes, navigator,
+    /// dialogs, theme, translations), Windows' start-up entry, the diagnostics program, and the parts off the
+    /// log-out path that need the service, the updater or Meshnet. Log out with the kill switch and the VPN
+    /// off asks nothing.
     /// </summary>
-    private static LogoutViewModel GeneralSettingsLogout(IContainer app)
+    private static void RegisterGeneralSettings(ContainerBuilder builder)
     {
-        return new LogoutViewModel(app.Resolve<IKillSwitchSettingsManager>(), null!, InterfaceFake.Of<LorbeRel.Core.Interfaces.Bus.IMessagingBus>(), app.Resolve<ICurrentUser>(), app.Resolve<IEventFacade>(),
-            app.Resolve<BrareVan.LorbeRel.Vpn.Contracts.Interfaces.IVpnConnectionStateService>(), null!, app.Resolve<ICommandFactory>(),
-            NullLogger<LogoutViewModel>.Instance);
+        Environment.SetEnvironmentVariable("XDG_DATA_HOME", Environment.GetEnvironmentVariable("XDG_DATA_HOME") ?? Directory.CreateTempSubdirectory("lorberel-local-").FullName);
+        global::Liberation.Configuration.SandboxAssembliesCache.Initialize(typeof(SettingsInfrastructureModule).Assembly, Environment.ProcessPath);
+        typeof(SettingsInfrastructureModule).GetMethod("RegisterConfiguration", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static)!.Invoke(null, new object[] { builder });
+        builder.Singletons()
+            .Add<GeneralSettingsViewModel, ISettingsTab>(null, false, true, false)
+            .Add<LorbeRel.Application.ViewModels.Expiration.CreditCardExpirationViewModel>()
+            .Add<AppLanguageViewModel>()
+            .Add<BackgroundProcessViewModel>()
+            .Add<MeshnetSettingsViewModel>()
+            .Add<AppThemeViewModel>()
+            .Add<DiagnosticsViewModel>()
+            .Add<BrareVan.LorbeRel.Security.UI.DataConsent.ViewModels.DataConsentSettingsViewModel>()
+            .Add<LogoutViewModel, IOnUserChange>(null, false, true, false)
+            .Add<LorbeRel.Application.ViewModels.Settings.AppVersionViewModel>()
+            .Add<LorbeRel.Application.UIServices.Expiration.CreditCardExpirationAlertController, LorbeRel.Application.UIServices.Expiration.ICreditCardExpirationAlertController>()
+            .Add<UpdateInfoViewModel>()
+            .Add<LorbeRel.Application.UIServices.Update.UpdateInfoDialogManager>(null, true, false, false)
+            .Add<SettingsIcon, BrareVan.LorbeRel.Shell.Abstractions.Settings.ISettingsIcon>()
+            .Add<LorbeRel.Application.ViewModels.Settings.Account.AccountIconState, BrareVan.LorbeRel.Shell.Abstractions.Settings.IAccountIconState>()
+            .Add<LorbeRel.Application.Services.Updates.Handlers.Notifications.ShellUpdateService>(null, true, false, false)
+            .Add<LorbeRel.Application.Services.BackgroundProcess.BackgroundProcessManager>(asImplementedInterfaces: true)
+            .Add<LorbeRel.Infrastructure.Settings.AppStartupManager, IAppStartupManager>()
+            .Add<LorbeRel.Application.UIServices.Localization.LocalizationManager, LorbeRel.Application.UIServices.Localization.ILocalizationManager>()
+            .Add<LorbeRel.Application.UIServices.Localization.LanguageRepository, LorbeRel.Application.UIServices.Localization.ILanguageRepository>()
+            .Add<LorbeRel.Infrastructure.WindowsSettings.UserDeviceSettingsProvider, LorbeRel.Core.Localization.IUserDeviceSettingsProvider>()
+            .Add<LorbeRel.FeatureConfig.Configs.FeatureConfigFacade, LorbeRel.Core.Interfaces.FeatureConfig.IFeatureConfigFacade>()
+            .Add<FendaTo.BridaLia.BridaLiaUiEvents, FendaTo.BridaLia.Interfaces.IBridaLiaUiEvents>()
+            .Add<LorbeRel.Application.UIServices.Settings.MeshnetSettingsManager, IMeshnetSettingsManager>();
+        // The app's event facade over the in-process bus, as 030's AppServicesModule registers it.
+        builder.RegisterType<LorbeRel.Application.EventFacade>().As<LorbeRel.Core.Interfaces.IEventFacade>().SingleInstance();
+        builder.RegisterInstance(new global::Liberation.Configuration.SandboxAssembliesCacheProvider()).As<global::Liberation.Configuration.ISandboxAssembliesCacheProvider>();
+        builder.RegisterInstance(InterfaceFake.Of<LorbeRel.Core.Interfaces.MessageBoxes.IMessageBoxesHandler>());
+        builder.RegisterInstance(InterfaceFake.Of<BrareVan.LorbeRel.Shell.Abstractions.Navigation.INavigator>());
+        builder.RegisterInstance(InterfaceFake.Of<LorbeRel.Application.UIServices.Navigation.Dialog.IDialogService>());
+        builder.RegisterInstance(InterfaceFake.Of<BrareVan.LorbeRel.Infrastructure.UI.Abstractions.Themes.IThemeManager>());
+        builder.RegisterInstance(InterfaceFake.Of<LorbeRel.Application.Localization.Interfaces.ITranslationProvider>());
+        builder.RegisterInstance(InterfaceFake.Of<global::Liberation.OS.Startup.IAppStartup>());
+        builder.RegisterInstance(InterfaceFake.Of<IDiagnosticsLauncher>());
+        builder.RegisterInstance(InterfaceFake.Of<LorbeRel.Core.Interfaces.Bus.IMessagingBus>());
+        builder.RegisterInstance(InterfaceFake.Of<IServiceSettingsManager>());
+        builder.RegisterInstance(InterfaceFake.Of<LorbeRel.Core.Updates.IAppUpdateChecker>());
+        builder.RegisterInstance(InterfaceFake.Of<LorbeRel.Core.Interfaces.Meshnet.IMeshnetService>());
+        builder.RegisterInstance(InterfaceFake.Of<LorbeRel.Core.Interfaces.Meshnet.IMeshnetAvailabilityChecker>());
     }
 
     /// <summary>
@@ -220,7 +268,11 @@ public class LoginLogoutTests
         Assert.True(user.IsLoggedIn());
         Assert.Equal("access-1", await app.Resolve<IUserTokenProvider>().GetCurrentTokenAsync());
 
-        await GeneralSettingsLogout(app).LogoutCommand.ExecuteAsync(null);
+        var general = Assert.IsType<GeneralSettingsViewModel>(Assert.Single(app.Resolve<IEnumerable<ISettingsTab>>()));
+        Assert.Same(app.Resolve<LogoutViewModel>(), general.Logout);
+        await ((Caliburn.Micro.IActivate)general.Logout).ActivateAsync();
+        Assert.Equal("user7", general.Logout.CurrentUserViewModel.Username);
+        await general.Logout.LogoutCommand.ExecuteAsync(null);
         await app.Resolve<ILogoutHandler>().WaitForFullyLoggedOut();
         Assert.False(user.IsLoggedIn());
         Assert.Null(await app.Resolve<IUserTokenProvider>().GetCurrentTokenAsync());
