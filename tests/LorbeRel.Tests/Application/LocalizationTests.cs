@@ -19,6 +19,8 @@ using Microsoft.Extensions.Logging.Abstractions;
 
 namespace LorbeRel.Tests.Application;
 
+// The app's entry assembly (SandboxAssembliesCache) is set here, so this runs apart from the started services.
+[Collection(LorbeRel.Tests.Service.ServiceStartCollection.Name)]
 public class LocalizationTests
 {
     /// <summary>

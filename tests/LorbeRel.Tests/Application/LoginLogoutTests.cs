@@ -38,6 +38,8 @@ using Microsoft.Extensions.Options;
 
 namespace LorbeRel.Tests.Application;
 
+// The app's entry assembly (SandboxAssembliesCache) is set here, so this runs apart from the started services.
+[Collection(LorbeRel.Tests.Service.ServiceStartCollection.Name)]
 public class LoginLogoutTests
 {
     /// <summary>The account API server on 127.0.0.1: one account (id 7) whose VPN subscription ended yesterday.</summary>
