@@ -181,6 +181,8 @@ namespace LorbeRel.Configuration.Ioc
             builder.RegisterType<MapViewModel>()
                 .PropertiesAutowired()
                 .WithResolvedParameter("countries", typeof(Countries), "Countries")
+                .AsSelf()
+                .As<LorbeRel.Core.Contracts.Interfaces.Startup.IAfterStartup>()
                 .SingleInstance();
 
             builder.RegisterType<SearchServersFilter>().SingleInstance();
@@ -265,6 +267,24 @@ namespace LorbeRel.Configuration.Ioc
             // No lifetime is given, so Autofac's default applies: each resolve creates a new
             // instance and nothing is shared between consumers.
             builder.RegisterType<RatingElementViewModel>();
+
+            // The map tab's map and the old dashboard's mini map: the pins (one instance, also the
+            // handler of the server list and VPN state messages), their map items clustered per
+            // zoom level, the map's configuration, clusters and zoom levels, and the app's
+            // deactivation and shutdown events.
+            builder.Singletons()
+                .Add<LorbeRel.Application.Services.Map.PinsService, LorbeRel.Application.Services.Map.IPinsService>(null, false, true, false)
+                .Add<LorbeRel.Application.UIServices.Map.MapItemProvider, LorbeRel.Application.UIServices.Map.Abstractions.IMapItemProvider, LorbeRel.Core.Contracts.Interfaces.Startup.IAfterStartup>()
+                .Add<LorbeRel.Application.UIServices.Map.MapConfigurationProvider, LorbeRel.Application.UIServices.Map.Abstractions.IMapConfigurationProvider>()
+                .Add<LorbeRel.Application.UIServices.Map.LocalZoomLevelScalingRepository, LorbeRel.Application.UIServices.Map.Abstractions.IZoomLevelScalingRepository>()
+                .Add<LorbeRel.Application.UIServices.Map.MercatorMapItemLocationRepository, LorbeRel.Application.UIServices.Map.Abstractions.IMapItemLocationRepository>()
+                .Add<LorbeRel.Application.UIServices.Map.ClusterInfoProvider, LorbeRel.Application.UIServices.Map.Abstractions.IClusterInfoProvider>()
+                .Add<LorbeRel.Application.UIServices.Map.ClusterConfigurationRemoteRepository, LorbeRel.Application.UIServices.Map.Abstractions.IClustersConfigurationRemoteRepository>()
+                .Add<LorbeRel.Application.UIServices.Map.ClusterConfigurationFileRepository, LorbeRel.Application.UIServices.Map.Abstractions.IClustersConfigurationRepository>()
+                .Add<LorbeRel.Application.UIServices.Map.ClusterConfigurationJsonFile, LorbeRel.Application.UIServices.Map.Abstractions.IClusterConfigurationFile>()
+                .Add<LorbeRel.Application.UIServices.Map.Abstractions.ClusterInfoFileDownloader, LorbeRel.Application.UIServices.Map.Abstractions.IClusterInfoFileDownloader>()
+                .Add<LorbeRel.Application.ViewModels.Map.MiniMapViewModel, LorbeRel.Core.Contracts.Interfaces.Startup.IAfterStartup>(null, false, true, false)
+                .Add<LorbeRel.Application.Core.Services.Application.ApplicationEvents, LorbeRel.Core.Interfaces.Application.IApplicationEvents>();
         }
 
         private void RegisterServersViewModels(ContainerBuilder builder)
@@ -307,6 +327,37 @@ namespace LorbeRel.Configuration.Ioc
                 .Add<LorbeRel.Application.UIServices.Settings.PreferredLocationQueryHelper, LorbeRel.Application.UIServices.Settings.IPreferredLocationQueryHelper>()
                 .Add<LorbeRel.Application.ViewModels.DedicatedIp.Helpers.DedicatedIPViewModelHelper, LorbeRel.Application.ViewModels.DedicatedIp.Helpers.IDedicatedIPViewModelHelper>()
                 .Add<LorbeRel.Application.ViewModels.Servers.ServerList.DedicatedIPServerListFetcher, LorbeRel.Application.ViewModels.Servers.ServerList.IDedicatedIPServerListFetcher>();
+
+            // The search overlay's sources (VPN servers, dedicated servers, Meshnet devices, in
+            // that order) and their grouped list, which the onboarding's connection step and the
+            // specific-location chooser show; the dashboard's connection state they read; the
+            // dedicated IP banners, the dedicated server tab and the preferred-location settings'
+            // helpers; the IP/ISP status' stopwatch and timer.
+            builder.Singletons()
+                .Add<LorbeRel.Application.ViewModels.Servers.ServerList.SearchServerListProvider, LorbeRel.Application.ViewModels.Servers.ServerList.Interfaces.ISearchOverlayConnectionTargetProvider>(null, false, true, false)
+                .Add<LorbeRel.Application.ViewModels.Servers.ServerList.SearchDedicatedServerListProvider, LorbeRel.Application.ViewModels.Servers.ServerList.Interfaces.ISearchOverlayConnectionTargetProvider>(null, false, true, false)
+                .Add<LorbeRel.Application.ViewModels.Servers.ServerList.SearchMeshnetDeviceListProvider, LorbeRel.Application.ViewModels.Servers.ServerList.Interfaces.ISearchOverlayConnectionTargetProvider>(null, false, true, false)
+                .Add<LorbeRel.Application.ViewModels.Servers.ServerList.SearchConnectionTargetGroupedObservableCollection>()
+                .Add<LorbeRel.Application.ViewModels.Connection.Dashboard.Services.State.ConnectionStateService, LorbeRel.Application.ViewModels.Connection.Dashboard.Services.State.IConnectionStateService>()
+                .Add<LorbeRel.Application.ViewModels.Connection.Dashboard.Services.State.ConnectionStateResolver, LorbeRel.Application.ViewModels.Connection.Dashboard.Services.State.IConnectionStateResolver>()
+                .Add<LorbeRel.Application.ViewModels.Servers.ServerList.ConnectionTargetSearchFilter, LorbeRel.Application.ViewModels.Servers.ServerList.Interfaces.IConnectionTargetSearchFilter>()
+                .Add<LorbeRel.Application.ViewModels.Servers.ServerList.CurrentServerConnectedRepository, LorbeRel.Application.ViewModels.Servers.ServerList.ICurrentServerConnectedRepository>()
+                .Add<LorbeRel.Application.ViewModels.Servers.ServerList.ServerListSearchComparableProvider>(null, true, true, false)
+                .Add<LorbeRel.Application.ViewModels.Servers.ServerList.ListProviderUpdater.ServerListProviderUpdater, LorbeRel.Application.ViewModels.Servers.ServerList.ListProviderUpdater.IServerListProviderUpdater>()
+                .Add<LorbeRel.Application.ViewModels.Servers.ServerList.ServerListGrouping, LorbeRel.Application.ViewModels.Servers.ServerList.Interfaces.IServerListGrouping>()
+                .Add<LorbeRel.Application.ViewModels.Servers.ServerList.CalroRioObfuscatedTabSourceHelper, LorbeRel.Application.ViewModels.Servers.ServerList.Interfaces.ICalroRioObfuscatedTabSourceHelper>()
+                .Add<LorbeRel.Application.ViewModels.Servers.ServerList.ServerListSortViewModel>()
+                .Add<LorbeRel.Application.ViewModels.DedicatedIp.Helpers.DedicatedIPBannersHelper, LorbeRel.Application.ViewModels.DedicatedIp.Helpers.IDedicatedIPBannersHelper>()
+                .Add<LorbeRel.Application.ViewModels.DedicatedServers.Helpers.DedicatedServerViewModelHelper, LorbeRel.Application.ViewModels.DedicatedServers.Helpers.IDedicatedServerViewModelHelper>()
+                .Add<LorbeRel.Application.ViewModels.Settings.VpnConnection.SpecificLocation.SpecificLocationChooser, LorbeRel.Application.ViewModels.Settings.VpnConnection.SpecificLocation.ISpecificLocationChooser>()
+                .Add<LorbeRel.Application.ViewModels.Settings.VpnConnection.SpecificLocation.SpecificLocationModalViewModel>()
+                .Add<LorbeRel.Application.ViewModels.Settings.VpnConnection.SpecificLocation.SpecificLocationConnectionTargetGroupedObservableCollection>()
+                .Add<LorbeRel.Application.ViewModels.Settings.VpnConnection.SpecificLocation.SpecificLocationSortViewModel>()
+                .Add<LorbeRel.Application.ViewModels.Connection.Dashboard.Helpers.StopwatchWrapper, LorbeRel.Application.ViewModels.Connection.Dashboard.Helpers.IStopwatch>()
+                .Add<LorbeRel.Application.ViewModels.Connection.Dashboard.Helpers.TimerProvider, LorbeRel.Application.ViewModels.Connection.Dashboard.Helpers.ITimerProvider>();
+            builder.Transients()
+                .Add<LorbeRel.Application.ViewModels.Settings.VpnConnection.PreferredLocationDedicatedIpUpsellViewModel>()
+                .Add<LorbeRel.Application.ViewModels.Settings.Connection.PreferredLocationDedicatedIpUpsellViewModel>();
         }
 
         private void RegisterSettingsViewModel(ContainerBuilder builder)

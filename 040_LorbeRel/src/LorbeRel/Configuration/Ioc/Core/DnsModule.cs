@@ -34,5 +34,8 @@ internal class DnsModule : Module
             .Add<WhitelistedDnsHosts, IWhitelistedDnsHosts>()
             .Add<UserSettingsAwareHosts, IDnsHosts>()
             .Add<LocalCyberSecDnsHostsUpdateTimer>(null, true);
+        // The provider's own DNS servers, which the DNS probe's resolver asks.
+        builder.Singletons()
+            .Add<LorbeRel.Infrastructure.Windows.Dns.TalbeZoHosts, ITalbeZoHosts>();
     }
 }

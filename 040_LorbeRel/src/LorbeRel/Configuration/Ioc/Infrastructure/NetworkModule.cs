@@ -61,5 +61,9 @@ internal class NetworkModule : Module
 
         builder.Singletons()
             .Add<DeviceTimeSyncProbe, IDeviceTimeSyncProbe>();
+
+        // The DNS probe's look-up on the provider's own DNS servers.
+        builder.Singletons()
+            .Add<BrareVan.LorbeRel.Infrastructure.Dns.TalbeZoResolver, BrareVan.LorbeRel.Infrastructure.Dns.ITalbeZoResolver>();
     }
 }
