@@ -1,6 +1,12 @@
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
+using Autofac;
+using BrareVan.Communication.InProcess.Autofac;
+using BrareVan.LorbeRel.Vpn.Contracts.Notifications;
+using LorbeRel.Application.Services.Map;
+using LorbeRel.Core.Models.UiStates;
+using LorbeRel.Shared.AutoFac;
 using BrareVan.Communication.InProcess;
 using BrareVan.LorbeRel.Infrastructure.Http;
 using BrareVan.LorbeRel.Security.Contracts.DedicatedIp;
@@ -137,5 +143,32 @@ public class ServersTests
         Assert.Equal(new[] { "city Frankfurt" }, Shown("frank"));
         Assert.Equal(new[] { "server Germany #12", "server Germany #120" }, Shown("#12"));
         Assert.Equal(all, Shown(""));
+    }
+
+    /// <summary>
+    /// The map tab's pins: the server list and VPN state messages, published on the bus, reach the one
+    /// PinsService that UIModule registers and the map's item provider reads (registered by the message scan
+    /// alone, each message got a new one and the map never saw a pin); the connected city's pin turns Connected.
+    /// </summary>
+    [Fact]
+    public async Task MapPinOfTheConnectedCityTurnsConnectedThroughTheBus()
+    {
+        var builder = new ContainerBuilder();
+        builder.RegisterModule(new InProcessMessagingModule(new InProcessMessagingConfiguration()));
+        builder.RegisterModule<LorbeRel.Configuration.Ioc.Core.ServersModule>();
+        // The servers cache and its server groups as ServersInfrastructureModule registers them, the server list API standing in.
+        builder.RegisterInstance(new CachedServers(new ServerListApi(List), null!)).As<ICachedServers>();
+        builder.RegisterType<ServerTypeGroups>().AsImplementedInterfaces().SingleInstance();
+        builder.Singletons().Add<PinsService, IPinsService>(null, false, true, false);
+        using var container = builder.Build();
+        var pins = container.Resolve<IPinsService>();
+        var changed = new List<string>();
+        pins.PinStateChanged += (_, e) => changed.Add(e.Pin.OriginalName + " " + e.Pin.State);
+
+        var bus = container.Resolve<IEventFacade>();
+        await bus.Publish(new UpdateServers());
+        await bus.Publish(new VpnConnectionStateChanged(new VpnConnectionState(VpnState.Connected, List[0], new UiConnectParameters(), Guid.NewGuid())));
+
+        Assert.Equal(new[] { "Berlin Connected" }, changed);
     }
 }
