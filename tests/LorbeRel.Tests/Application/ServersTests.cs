@@ -159,7 +159,9 @@ public class ServersTests
         // The servers cache and its server groups as ServersInfrastructureModule registers them, the server list API standing in.
         builder.RegisterInstance(new CachedServers(new ServerListApi(List), null!)).As<ICachedServers>();
         builder.RegisterType<ServerTypeGroups>().AsImplementedInterfaces().SingleInstance();
-        builder.Singletons().Add<PinsService, IPinsService>(null, false, true, false);
+        builder.Singletons()
+            .Add<BrareVan.LorbeRel.Vpn.Services.VpnConnectionStateService, BrareVan.LorbeRel.Vpn.Contracts.Interfaces.IVpnConnectionStateService>()
+            .Add<PinsService, IPinsService>(null, false, true, false);
         using var container = builder.Build();
         var pins = container.Resolve<IPinsService>();
         var changed = new List<string>();
