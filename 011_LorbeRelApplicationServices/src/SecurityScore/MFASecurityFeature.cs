@@ -24,7 +24,7 @@ namespace LorbeRel.Application.Services.SecurityScore
         private readonly IMfaInformationProvider _mfaInformationProvider;
         private readonly IEventFacade _eventFacade;
         private readonly IBrowser _browser;
-        private readonly IMFAUrlProvider _mfaUrlProvider;
+        private readonly IMfaUrlProvider _mfaUrlProvider;
         private readonly IFeatureConfigFacade _featureConfig;
         
         private MultifactorAuthenticationStatus _currentMfaStatus;
@@ -36,7 +36,7 @@ namespace LorbeRel.Application.Services.SecurityScore
         }
 
         public MFASecurityFeature(IMfaInformationProvider mfaInformationProvider, IEventFacade eventFacade,
-            IBrowser browser, IMFAUrlProvider mfaUrlProvider, IFeatureConfigFacade featureConfig)
+            IBrowser browser, IMfaUrlProvider mfaUrlProvider, IFeatureConfigFacade featureConfig)
         {
             _mfaInformationProvider = mfaInformationProvider;
             _eventFacade = eventFacade;
@@ -73,7 +73,7 @@ namespace LorbeRel.Application.Services.SecurityScore
 
         public async Task OpenMFALink(MFADeepLinkType deepLinkType)
         {
-            await _browser.Open((await _mfaUrlProvider.GetMFAUrl(deepLinkType)).ToString());
+            await _browser.Open((await _mfaUrlProvider.GetMfaUrl(deepLinkType)).ToString());
         }
 
         public async Task Handle(MfaStatusChanged notification, CancellationToken cancellationToken)

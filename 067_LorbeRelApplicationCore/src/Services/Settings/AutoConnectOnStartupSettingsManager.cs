@@ -1,6 +1,7 @@
 using System;
 using LorbeRel.Core.Interfaces;
 using LorbeRel.Core.Interfaces.AutoConnect;
+using LorbeRel.Core.Interfaces.Bus;
 using LorbeRel.Core.Interfaces.Settings;
 using LorbeRel.Core.Models.Notifications.Settings;
 using LorbeRel.Core.Models.Settings;
@@ -8,17 +9,23 @@ using LorbeRel.Shared;
 
 namespace LorbeRel.Application.Core.Services.Settings
 {
+    /// <summary>
+    /// The connect-on-startup flag and the selected auto-connect types are read from and saved to
+    /// the app settings, where the persisted auto-connect settings of this generation kept them.
+    /// </summary>
     public class AutoConnectOnStartupSettingsManager : IAutoConnectOnStartupManager
     {
-        private readonly IAutoConnectPersistedSettings _autoConnectSettings;
+        private readonly IAppSettingsManager _settingsManager;
         private readonly IEventFacade _eventFacade;
+        private readonly IMessagingBus _messagingBus;
 
         public event EventHandler? AutoConnectSettingsChanged;
 
-        public AutoConnectOnStartupSettingsManager(IAutoConnectPersistedSettings autoConnectSettings, IEventFacade eventFacade)
+        public AutoConnectOnStartupSettingsManager(IAutoConnectPersistedSettings autoConnectSettings, IAppSettingsManager settingsManager, IEventFacade eventFacade, IMessagingBus messagingBus)
         {
-            _autoConnectSettings = autoConnectSettings;
+            _settingsManager = settingsManager;
             _eventFacade = eventFacade;
+            _messagingBus = messagingBus;
 
             // Re-raises the persisted settings' change event from this manager, keeping the
             // original sender.
@@ -36,9 +43,13 @@ namespace LorbeRel.Application.Core.Services.Settings
         {
             try
             {
-                _autoConnectSettings.SetAutoConnectOnStartupStatus(value);
-                _eventFacade.Publish(new LorbeRel.Core.Models.Notifications.Settings.AutoConnectSettingsChanged(
-                    "452xamh658", value)).SafeIgnore();
+                // The state-changed event (the security score's) only on a real toggle.
+                if (QuickConnectEnabledOnStartup() != value)
+                {
+                    _eventFacade.Publish(new AutoConnectStateChanged());
+                }
+                _settingsManager.Save(x => x.AutoConnect = value);
+                _messagingBus.RaiseEvent(new AutoConnectSettingsChangedNotification("452xamh658", value)).SafeIgnore();
                 return true;
             }
             catch
@@ -49,7 +60,7 @@ namespace LorbeRel.Application.Core.Services.Settings
 
         public bool AreAllAutoConnectTypesSelected()
         {
-            var autoConnectTypes = _autoConnectSettings.SelectedAutoConnectTypes();
+            var autoConnectTypes = _settingsManager.Get().SelectedAutoConnectTypes;
             // One enum name is excluded from the count, for example five names means four
             // selectable types. Selecting all of them is then an exact count match.
             var autoConnectTypesLength = Enum.GetNames(typeof(AutoConnectType)).Length - 1;
@@ -58,7 +69,7 @@ namespace LorbeRel.Application.Core.Services.Settings
 
         public bool QuickConnectEnabledOnStartup()
         {
-            return _autoConnectSettings.IsAutoConnectOnStartupEnabled();
+            return _settingsManager.Get().AutoConnect;
         }
     }
 }

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Management;
 using LorbeRel.Core.Models.ThreatProtection.Initiator;
@@ -16,6 +17,12 @@ namespace LorbeRel.Infrastructure.AntivirusDetector
         public virtual IReadOnlyList<AntivirusInfo> GetAntivirusListFromSystem()
         {
             var antiviruses = new List<AntivirusInfo>();
+            // Security Center is Windows' own: elsewhere no antivirus is reported.
+            if (!OperatingSystem.IsWindows())
+            {
+                return antiviruses;
+            }
+
             using var searcher = new ManagementObjectSearcher(SecurityCenterScope, AntivirusQuery);
             foreach (var product in searcher.Get())
             {

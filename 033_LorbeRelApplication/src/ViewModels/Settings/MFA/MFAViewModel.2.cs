@@ -33,7 +33,7 @@ namespace LorbeRel.Application.ViewModels.Settings.MFA
     {
         private readonly IBrowser _browser;
         private readonly IMfaInformationProvider _mfaInformationProvider;
-        private readonly IMFAUrlProvider _mfaUrlProvider;
+        private readonly IMfaUrlProvider _mfaUrlProvider;
         private readonly IMessagingBus _messagingBus;
         private readonly IFeatureConfigFacade _featureConfig;
         private readonly IEventFacade _eventFacade;
@@ -42,7 +42,7 @@ namespace LorbeRel.Application.ViewModels.Settings.MFA
 
         public MFAViewModel(
             IBrowser browser,
-            IMFAUrlProvider mfaUrlProvider,
+            IMfaUrlProvider mfaUrlProvider,
             IMfaInformationProvider mfaInformationProvider,
             IMessagingBus messagingBus,
             IFeatureConfigFacade featureConfig,
@@ -126,7 +126,7 @@ namespace LorbeRel.Application.ViewModels.Settings.MFA
             // state to change.
             if (status is MultifactorAuthenticationStatus.Enabled or MultifactorAuthenticationStatus.Disabled)
             {
-                var url = await _mfaUrlProvider.GetMFAUrl(MFADeepLinkType.Settings);
+                var url = await _mfaUrlProvider.GetMfaUrl(MFADeepLinkType.Settings);
 
                 if (url == null)
                 {

@@ -16,6 +16,10 @@ public class SecurityModule : Module
         builder.RegisterModule<AuthenticationModule>();
 
         builder.Singletons()
-            .Add<ValidAccessTokenProvider, IValidAccessTokenProvider>();
+            .Add<ValidAccessTokenProvider, IValidAccessTokenProvider>()
+            // The account's MFA status (also the analytics context, a user-change step and the
+            // handler of MfaStatusUpdated) and the MFA page it opens.
+            .Add<global::LorbeRel.Application.Services.Mfa.MfaService, global::BrareVan.LorbeRel.Security.Contracts.Models.Authentication.IMfaService>(asImplementedInterfaces: true)
+            .Add<global::LorbeRel.Application.Services.Mfa.MfaUrlProvider, global::LorbeRel.Core.Interfaces.IMfaUrlProvider>();
     }
 }

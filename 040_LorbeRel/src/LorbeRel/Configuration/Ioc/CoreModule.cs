@@ -69,6 +69,16 @@ public class CoreModule : Autofac.Module
 
         RegisterUserSession(builder);
         RegisterSignIn(builder);
+
+        // security: the password manager's install check and links the breach scanner and the dark web
+        // monitor screens take (one manager each generation), and the UCP dark web monitor's state
+        // (its manager, the indicator it drives)
+        builder.Singletons(c => c
+            .Add<global::LorbeRel.Application.Services.BreachScanner.RalreRaManager, global::LorbeRel.Core.Interfaces.BreachScanner.IRalreRaManager>()
+            .Add<global::LorbeRel.Application.Services.DarkWebMonitor.RalreRaManager, global::LorbeRel.Core.Interfaces.DarkWebMonitor.IRalreRaManager>()
+            .Add<global::LorbeRel.Application.Services.UcpDarkWebMonitor.DarkWebMonitorManager, global::LorbeRel.Core.Interfaces.UcpDarkWebMonitor.IDarkWebMonitorManager>()
+            .Add<global::LorbeRel.Application.Services.UcpDarkWebMonitor.DarkWebMonitorIndicatorResolver, global::LorbeRel.Core.Interfaces.UcpDarkWebMonitor.IDarkWebMonitorIndicatorResolver>()
+        );
     }
 
     /// <summary>

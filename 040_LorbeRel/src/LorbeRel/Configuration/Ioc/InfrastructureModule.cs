@@ -219,6 +219,16 @@ public class InfrastructureModule : Module
             .Add<LorbeRel.Application.Core.Extensions.DispatcherTimerDelayedTask, LorbeRel.Core.DelayedTasks.IDelayedTask>();
 
         RegisterVpnServices(builder);
+
+        // security: the breach scanner's subscriptions and breaches from the account API, the antivirus
+        // detector the Threat Protection warning asks (Windows Security Center), and the UCP dark web
+        // monitor's API client and adapter
+        builder.Singletons()
+            .Add<LorbeRel.Infrastructure.BreachScanner.BreachScannerInfoProvider, LorbeRel.Core.Interfaces.BreachScanner.IBreachScannerInfoProvider>()
+            .Add<LorbeRel.Infrastructure.AntivirusDetector.AntivirusListProvider>()
+            .Add<LorbeRel.Infrastructure.ThreatProtection.ThreatProtectionAntivirusDetector, LorbeRel.Infrastructure.ThreatProtection.Interfaces.IThreatProtectionAntivirusDetector>()
+            .Add<LorbeRel.Infrastructure.Api.UcpDarkWebMonitorApiClient, LorbeRel.Core.Interfaces.UcpDarkWebMonitor.IUcpDarkWebMonitorApiClient>()
+            .Add<LorbeRel.Infrastructure.UcpDarkWebMonitor.DarkWebMonitorApiAdapter, LorbeRel.Core.Interfaces.UcpDarkWebMonitor.IDarkWebMonitorApiAdapter>();
     }
 
     /// <summary>

@@ -30,7 +30,7 @@ using LorbeRel.Application.ViewModels.Settings.AllowIncomingConnectionsBlock;
 using LorbeRel.Application.Core.ViewModels.Settings.AppSelect;
 using LorbeRel.Application.Core.ViewModels.Settings.AutoConnect;
 using LorbeRel.Application.Core.ViewModels.Settings.BreachScanner;
-using LorbeRel.Application.Core.ViewModels.Settings.BreachScanner.BreachScannerTabs;
+using LorbeRel.Application.Core.ViewModels.BreachScanner.BreachScannerTabs;
 using LorbeRel.Application.Core.ViewModels.Settings.CrossSellVpnApplication;
 using LorbeRel.Application.ViewModels.Settings.KillSwitch;
 using LorbeRel.Application.ViewModels.Settings.LocalNetworkBlock;
