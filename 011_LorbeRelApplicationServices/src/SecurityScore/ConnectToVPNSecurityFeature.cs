@@ -16,7 +16,7 @@ namespace LorbeRel.Application.Services.SecurityScore
     /// Security score feature with the highest weight (8): counts as enabled only while connected
     /// through a server that is not an exit node.
     /// </summary>
-    public class ConnectToVPNSecurityFeature : IConnectToVPNSecurityFeature
+    public class ConnectToVPNSecurityFeature : IConnectToVPNSecurityFeature, BrareVan.Communication.InProcess.IEventHandler<VpnConnectionStateChanged>
     {
         private readonly IVpnConnectionController _connection;
         private readonly IEventFacade _eventFacade;

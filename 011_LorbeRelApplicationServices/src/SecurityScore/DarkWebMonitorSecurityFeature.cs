@@ -17,7 +17,7 @@ namespace LorbeRel.Application.Services.SecurityScore
     /// Breach monitoring feature, weight 2; caches the last known subscription state so score
     /// recalculation does not query the scanner every time.
     /// </summary>
-    public class DarkWebMonitorSecurityFeature : IDarkWebMonitorSecurityFeature
+    public class DarkWebMonitorSecurityFeature : IDarkWebMonitorSecurityFeature, BrareVan.Communication.InProcess.IEventHandler<BreachScannerStateChanged>, BrareVan.Communication.InProcess.IEventHandler<BreachScannerUserChanged>
     {
         private readonly IBreachScannerManager _breachScannerManager;
         private readonly IEventFacade _eventFacade;

@@ -15,7 +15,7 @@ namespace LorbeRel.Application.Services.SecurityScore
     /// File protection feature, weight 3; availability and state come from the threat protection
     /// components.
     /// </summary>
-    public class FileProtectionSecurityFeature : IFileProtectionSecurityFeature
+    public class FileProtectionSecurityFeature : IFileProtectionSecurityFeature, BrareVan.Communication.InProcess.IEventHandler<FileProtectionStateChanged>, BrareVan.Communication.InProcess.IEventHandler<ThreatProtectionAvailabilityChanged>
     {
         private readonly IThreatProtectionAvailabilityCheck _threatProtectionAvailability;
         private readonly IFileProtectionManager _fileProtectionManager;

@@ -12,7 +12,7 @@ namespace LorbeRel.Application.Services.SecurityScore
     /// <summary>
     /// Kill switch feature, weight 2; always available, state read synchronously from settings.
     /// </summary>
-    public class InternetKillSwitchSecurityFeature : IInternetKillSwitchSecurityFeature
+    public class InternetKillSwitchSecurityFeature : IInternetKillSwitchSecurityFeature, BrareVan.Communication.InProcess.IEventHandler<InternetKillSwitchSettingsChanged>
     {
         private readonly IKillSwitchSettingsManager _killSwitchSettingsManager;
         private readonly IEventFacade _eventFacade;

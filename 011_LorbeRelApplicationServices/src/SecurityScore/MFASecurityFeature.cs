@@ -19,7 +19,7 @@ namespace LorbeRel.Application.Services.SecurityScore
     /// Multi-factor sign-in feature, weight 2; state lives in a cached status set by notifications
     /// or the property setter.
     /// </summary>
-    public class MFASecurityFeature : IMFASecurityFeature
+    public class MFASecurityFeature : IMFASecurityFeature, BrareVan.Communication.InProcess.IEventHandler<MfaStatusChanged>
     {
         private readonly IMfaInformationProvider _mfaInformationProvider;
         private readonly IEventFacade _eventFacade;

@@ -14,7 +14,7 @@ namespace LorbeRel.Application.Services.SecurityScore
     /// Combines all registered security features into a 0 to 100 score weighted by each feature's
     /// Weight.
     /// </summary>
-    public class SecurityScoreCalculation : ISecurityScore
+    public class SecurityScoreCalculation : ISecurityScore, BrareVan.Communication.InProcess.IEventHandler<FeatureScoreChanged>
     {
         private readonly IEventFacade _eventFacade;
         private readonly IEnumerable<ISecurityFeature> _securityFeatures;

@@ -656,6 +656,23 @@ namespace LorbeRel.Configuration.Ioc
 
             // meshnet: the Meshnet screens' view models (device details, linked devices, invite lists, toggles)
             builder.RegisterModule<LorbeRel.Configuration.Ioc.UI.ViewModels.MeshnetModule>();
+
+            // security: the UCP dark web monitor's screens (its host and pages, and the dashboard card
+            // the older dashboard hosts), one instance each so the one shown gets the monitor's
+            // messages; as themselves only (no main-screen tab joins)
+            builder.Singletons()
+                .Add<LorbeRel.Application.ViewModels.UcpDarkWebMonitor.HostViewModel>()
+                .Add<LorbeRel.Application.ViewModels.UcpDarkWebMonitor.DeprecatedViewModel>()
+                .Add<LorbeRel.Application.ViewModels.UcpDarkWebMonitor.UnsubscribedViewModel>()
+                .Add<LorbeRel.Application.ViewModels.UcpDarkWebMonitor.DisabledViewModel>()
+                .Add<LorbeRel.Application.ViewModels.UcpDarkWebMonitor.EnabledViewModel>()
+                .Add<LorbeRel.Application.ViewModels.UcpDarkWebMonitor.LeaksViewModel>()
+                .Add<LorbeRel.Application.ViewModels.UcpDarkWebMonitor.NoLeaksViewModel>()
+                .Add<LorbeRel.Application.ViewModels.UcpDarkWebMonitor.Dashboard.DashboardHostViewModel>()
+                .Add<LorbeRel.Application.ViewModels.UcpDarkWebMonitor.Dashboard.DisabledViewModel>()
+                .Add<LorbeRel.Application.ViewModels.UcpDarkWebMonitor.Dashboard.EnabledViewModel>()
+                .Add<LorbeRel.Application.ViewModels.UcpDarkWebMonitor.Dashboard.LeaksFoundViewModel>()
+                .Add<LorbeRel.Application.ViewModels.UcpDarkWebMonitor.Dashboard.NoLeaksFoundViewModel>();
         }
     }
 }

@@ -1,0 +1,145 @@
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using Autofac;
+using BrareVan.Communication.InProcess.Autofac;
+using BrareVan.LorbeRel.Security.Contracts.Models.Users;
+using LorbeRel.Application.Services.BreachScanner;
+using LorbeRel.Application.Services.SecurityScore;
+using LorbeRel.Configuration.Ioc.Infrastructure;
+using LorbeRel.Core.Interfaces.Authentication;
+using LorbeRel.Core.Interfaces.BreachScanner;
+using LorbeRel.Core.Interfaces.SecurityScore;
+using LorbeRel.Core.Interfaces.Settings;
+using LorbeRel.Core.Models.Authentication.Contracts;
+using LorbeRel.Core.Models.BreachScanner;
+using LorbeRel.Core.Models.Users.Contracts;
+using LorbeRel.Infrastructure.Api;
+using LorbeRel.Infrastructure.Authentication;
+using LorbeRel.Infrastructure.BreachScanner;
+using Microsoft.Extensions.Logging;
+using Microsoft.Extensions.Logging.Abstractions;
+
+namespace LorbeRel.Tests.Application;
+
+public class SecurityScoreTests
+{
+    /// <summary>
+    /// The account API on 127.0.0.1: user 7 (user7@example.com) with a running VPN service, a breach scanner
+    /// subscription of that email (id 3, off) and one of another email (id 9), and breaches of both; it keeps
+    /// each subscription change and records the requests.
+    /// </summary>
+    private sealed class AccountApi : IDisposable
+    {
+        private readonly HttpListener _listener = new();
+        private bool _enabled;
+        public readonly Uri Address;
+        public readonly List<(string Method, string Path, string Body, string? Authorization)> Requests = new();
+
+        public AccountApi()
+        {
+            using var socket = new TcpListener(IPAddress.Loopback, 0);
+            socket.Start();
+            Address = new Uri($"http://127.0.0.1:{((IPEndPoint)socket.LocalEndpoint).Port}/");
+            socket.Stop();
+            _listener.Prefixes.Add(Address.ToString());
+            _listener.Start();
+            _ = Serve();
+        }
+
+        private async Task Serve()
+        {
+            while (_listener.IsListening)
+            {
+                var context = await _listener.GetContextAsync();
+                var request = context.Request;
+                var body = await new StreamReader(request.InputStream).ReadToEndAsync();
+                lock (Requests) Requests.Add((request.HttpMethod, request.Url!.AbsolutePath, body, request.Headers["Authorization"]));
+                object? answer = (request.HttpMethod, request.Url!.AbsolutePath) switch
+                {
+                    ("GET", "/v1/users/current") => new User { Id = 7, Username = "user7", Email = "user7@example.com" },
+                    ("GET", "/v1/users/services") => new List<UserService> { new() { CreatedAt = DateTime.UtcNow.AddDays(-30), ExpiresAt = DateTime.UtcNow.AddDays(30),
+                        Service = new LorbeRel.Core.Models.Users.Contracts.Service { Name = "VPN", Type = ServiceType.Vpn } } },
+                    ("GET", "/v1/breach-scanner/subscriptions") => new[] { Subscription(3, "user7@example.com", _enabled), Subscription(9, "other@example.com", true) },
+                    ("PATCH", "/v1/breach-scanner/subscriptions/3") => Subscription(3, "user7@example.com", _enabled = body.Contains("\"enabled\":true")),
+                    ("GET", "/v1/breach-scanner/breaches") => new[] { Breach(11, 3, false), Breach(12, 3, true), Breach(13, 9, false) },
+                    _ => null,
+                };
+                context.Response.StatusCode = answer == null ? 404 : 200;
+                await context.Response.OutputStream.WriteAsync(Encoding.UTF8.GetBytes(answer == null ? "" : ApiJson.Serialize(answer)));
+                context.Response.Close();
+            }
+        }
+
+        private static BreachScannerSubscriptions Subscription(int id, string email, bool enabled) =>
+            new() { ID = id, UserID = 7, Email = email, Enabled = enabled, CreatedDate = DateTime.UtcNow, UpdateDate = DateTime.UtcNow };
+
+        private static BreachScannerBreaches Breach(int source, int subscription, bool acknowledged) =>
+            new() { SourceID = source, SubscriptionID = subscription, Name = "shop" + source, Description = "", Acknowledged = acknowledged, Leaks = new[] { "password" } };
+
+        public (string Method, string Path, string Body, string? Authorization)[] Sent(string path)
+        {
+            lock (Requests) return Requests.Where(r => r.Path == path).ToArray();
+        }
+
+        public void Dispose() => _listener.Close();
+    }
+
+    /// <summary>
+    /// Job: the security score tab's dark web monitor row (DarkWebMonitorSecurityFeature) reads the breach
+    /// scanner subscription of the signed-in user from the account API through the breach scanner manager;
+    /// turning it on enables that subscription there, and the score recalculates through the event bus. The
+    /// breach scanner screen's leaks are that subscription's unacknowledged breaches. The classes as
+    /// AuthenticationModule, InfrastructureModule, CoreModule and SecurityScoreModule register them (the score
+    /// over this one row: the other rows need the VPN and Threat Protection services); the feature flags, crash
+    /// reporting and analytics context stand in.
+    /// </summary>
+    [Fact]
+    public async Task TheDarkWebMonitorRowTurnsOnTheUsersBreachScannerSubscriptionAndTheScoreFollows()
+    {
+        using var api = new AccountApi();
+        var root = Directory.CreateTempSubdirectory("lorberel-score-").FullName;
+        var builder = new ContainerBuilder();
+        builder.RegisterModule(new AuthenticationModule());
+        builder.RegisterModule(new InProcessMessagingModule(new InProcessMessagingConfiguration()));
+        builder.RegisterInstance(new BareLorbeRelApiClient(new Lazy<LorbeRel.Core.Interfaces.Servers.Api.IServerProvider>(() => null!),
+            new HttpClient { BaseAddress = api.Address })).As<IBareLorbeRelApiClient>();
+        builder.RegisterInstance(LoginLogoutTests.StoredSettings(root)).As<IAppSettingsManager>();
+        builder.RegisterType<SignedInUser>().As<ICurrentUser>().SingleInstance();
+        builder.RegisterType<BreachScannerInfoProvider>().As<IBreachScannerInfoProvider>().SingleInstance();
+        builder.RegisterType<BreachScannerManager>().As<IBreachScannerManager>().SingleInstance();
+        builder.RegisterType<DarkWebMonitorSecurityFeature>().AsImplementedInterfaces().SingleInstance();
+        builder.RegisterType<SecurityScoreCalculation>().As<ISecurityScore>().SingleInstance();
+        builder.Register(c => new ConnectionTests.UiEvents(c.Resolve<BrareVan.Communication.InProcess.IEventFacade>())).As<LorbeRel.Core.Interfaces.IEventFacade>().SingleInstance();
+        builder.RegisterInstance(InterfaceFake.Of<LorbeRel.Core.Interfaces.FeatureConfig.IFeatureConfigFacade>((name, _) => name == "IsBreachScannerEnabled" ? true : null));
+        builder.RegisterInstance(InterfaceFake.Of<LorbeRel.Core.Interfaces.ErrorHandling.ICrashReporting>());
+        builder.RegisterInstance(InterfaceFake.Of<BridaLia.Package.Interfaces.IBridaLiaContext>());
+        builder.RegisterInstance(InterfaceFake.Of<LorbeRel.Core.Interfaces.Application.IBrowser>());
+        builder.RegisterInstance(InterfaceFake.Of<IRemoteConfigSettingsManager>());
+        builder.RegisterGeneric(typeof(NullLogger<>)).As(typeof(ILogger<>));
+        builder.RegisterInstance<ILoggerFactory>(NullLoggerFactory.Instance);
+        await using var app = builder.Build();
+        await app.Resolve<IUserTokenProvider>().OverrideTokenAsync(new AccessToken { UserId = 7, Token = "token-7", RenewToken = "renew-7", ExpiresAt = DateTime.UtcNow.AddHours(1) });
+        app.Resolve<ICurrentUser>().SetUser((await app.Resolve<IAuthenticatedLorbeRelApiClient>().GetCurrentUser()).Value);
+
+        var row = app.Resolve<IDarkWebMonitorSecurityFeature>();
+        Assert.True(await row.IsAvailable());
+        Assert.False(await row.IsEnabled());
+
+        await row.ToggleFeatureStatus(true);
+
+        var patch = Assert.Single(api.Sent("/v1/breach-scanner/subscriptions/3"));
+        Assert.Equal(("PATCH", "Bearer token-7"), (patch.Method, patch.Authorization));
+        Assert.Contains("\"enabled\":true", patch.Body);
+        Assert.True(await row.IsEnabled());
+        Assert.True(app.Resolve<IAppSettingsManager>().Get().BreachScannerEnabled);
+        var score = app.Resolve<ISecurityScore>();
+        for (var i = 0; i < 50 && score.Score != 100; i++) await Task.Delay(100);
+        Assert.Equal(100, score.Score);
+
+        var scanner = app.Resolve<IBreachScannerManager>();
+        var breaches = await scanner.GetBreaches();
+        Assert.Equal(new[] { 11, 12 }, breaches!.Select(b => b.SourceID));
+        Assert.Equal(1, scanner.ActiveBreachesCount);
+    }
+}
