@@ -19,7 +19,7 @@ namespace LorbeRel.Application.Core.ViewModels.SecurityScore
     /// Security score tab in the main screen. It shows the score and updates whenever a
     /// score-changed message arrives.
     /// </summary>
-    public class SecurityScoreContainerViewModel : Screen, IMainScreenTab, IHandle<SecurityScoreChangedMessage>
+    public class SecurityScoreContainerViewModel : Screen, IMainScreenTab, IHandle<SecurityScoreChanged>
     {
         private readonly IFeatureConfigFacade _featureConfig;
         private readonly ISecurityScore _securityScore;
@@ -83,7 +83,7 @@ namespace LorbeRel.Application.Core.ViewModels.SecurityScore
 
         public string ToolTipText => TranslationKeys.Sidebar_SecurityScore_Tooltip.GetValue();
 
-        public async Task HandleAsync(SecurityScoreChangedMessage message, CancellationToken cancellationToken)
+        public async Task HandleAsync(SecurityScoreChanged message, CancellationToken cancellationToken)
         {
             SecurityScoreSetup(message.SecurityScore);
             

@@ -673,6 +673,14 @@ namespace LorbeRel.Configuration.Ioc
                 .Add<LorbeRel.Application.ViewModels.UcpDarkWebMonitor.Dashboard.EnabledViewModel>()
                 .Add<LorbeRel.Application.ViewModels.UcpDarkWebMonitor.Dashboard.LeaksFoundViewModel>()
                 .Add<LorbeRel.Application.ViewModels.UcpDarkWebMonitor.Dashboard.NoLeaksFoundViewModel>();
+
+            // security: the security score tab's dashboard and header, as 040's UI SecurityScoreModule
+            // registers them (its other entries are registered above), and the MFA row of Settings' my
+            // account: one instance each, so the one shown gets the score and MFA status messages
+            builder.Singletons()
+                .Add<LorbeRel.Application.ViewModels.SecurityScore.SecurityScoreDashboardViewModel>()
+                .Add<LorbeRel.Application.ViewModels.SecurityScore.Overview.SecurityScoreHeaderViewModel>()
+                .Add<LorbeRel.Application.ViewModels.Settings.MFA.MfaViewModel>();
         }
     }
 }
