@@ -19,12 +19,12 @@ namespace LorbeRel.Application.Services.SecurityScore
     /// Multi-factor sign-in feature, weight 2; state lives in a cached status set by notifications
     /// or the property setter.
     /// </summary>
-    public class MFASecurityFeature : IMFASecurityFeature
+    public class MFASecurityFeature : IMFASecurityFeature, BrareVan.Communication.InProcess.IEventHandler<MfaStatusChanged>
     {
         private readonly IMfaInformationProvider _mfaInformationProvider;
         private readonly IEventFacade _eventFacade;
         private readonly IBrowser _browser;
-        private readonly IMFAUrlProvider _mfaUrlProvider;
+        private readonly IMfaUrlProvider _mfaUrlProvider;
         private readonly IFeatureConfigFacade _featureConfig;
         
         private MultifactorAuthenticationStatus _currentMfaStatus;
@@ -36,7 +36,7 @@ namespace LorbeRel.Application.Services.SecurityScore
         }
 
         public MFASecurityFeature(IMfaInformationProvider mfaInformationProvider, IEventFacade eventFacade,
-            IBrowser browser, IMFAUrlProvider mfaUrlProvider, IFeatureConfigFacade featureConfig)
+            IBrowser browser, IMfaUrlProvider mfaUrlProvider, IFeatureConfigFacade featureConfig)
         {
             _mfaInformationProvider = mfaInformationProvider;
             _eventFacade = eventFacade;
@@ -73,7 +73,7 @@ namespace LorbeRel.Application.Services.SecurityScore
 
         public async Task OpenMFALink(MFADeepLinkType deepLinkType)
         {
-            await _browser.Open((await _mfaUrlProvider.GetMFAUrl(deepLinkType)).ToString());
+            await _browser.Open((await _mfaUrlProvider.GetMfaUrl(deepLinkType)).ToString());
         }
 
         public async Task Handle(MfaStatusChanged notification, CancellationToken cancellationToken)

@@ -30,7 +30,7 @@ using LorbeRel.Application.ViewModels.Settings.AllowIncomingConnectionsBlock;
 using LorbeRel.Application.Core.ViewModels.Settings.AppSelect;
 using LorbeRel.Application.Core.ViewModels.Settings.AutoConnect;
 using LorbeRel.Application.Core.ViewModels.Settings.BreachScanner;
-using LorbeRel.Application.Core.ViewModels.Settings.BreachScanner.BreachScannerTabs;
+using LorbeRel.Application.Core.ViewModels.BreachScanner.BreachScannerTabs;
 using LorbeRel.Application.Core.ViewModels.Settings.CrossSellVpnApplication;
 using LorbeRel.Application.ViewModels.Settings.KillSwitch;
 using LorbeRel.Application.ViewModels.Settings.LocalNetworkBlock;
@@ -710,6 +710,31 @@ namespace LorbeRel.Configuration.Ioc
 
             // meshnet: the Meshnet screens' view models (device details, linked devices, invite lists, toggles)
             builder.RegisterModule<LorbeRel.Configuration.Ioc.UI.ViewModels.MeshnetModule>();
+
+            // security: the UCP dark web monitor's screens (its host and pages, and the dashboard card
+            // the older dashboard hosts), one instance each so the one shown gets the monitor's
+            // messages; as themselves only (no main-screen tab joins)
+            builder.Singletons()
+                .Add<LorbeRel.Application.ViewModels.UcpDarkWebMonitor.HostViewModel>()
+                .Add<LorbeRel.Application.ViewModels.UcpDarkWebMonitor.DeprecatedViewModel>()
+                .Add<LorbeRel.Application.ViewModels.UcpDarkWebMonitor.UnsubscribedViewModel>()
+                .Add<LorbeRel.Application.ViewModels.UcpDarkWebMonitor.DisabledViewModel>()
+                .Add<LorbeRel.Application.ViewModels.UcpDarkWebMonitor.EnabledViewModel>()
+                .Add<LorbeRel.Application.ViewModels.UcpDarkWebMonitor.LeaksViewModel>()
+                .Add<LorbeRel.Application.ViewModels.UcpDarkWebMonitor.NoLeaksViewModel>()
+                .Add<LorbeRel.Application.ViewModels.UcpDarkWebMonitor.Dashboard.DashboardHostViewModel>()
+                .Add<LorbeRel.Application.ViewModels.UcpDarkWebMonitor.Dashboard.DisabledViewModel>()
+                .Add<LorbeRel.Application.ViewModels.UcpDarkWebMonitor.Dashboard.EnabledViewModel>()
+                .Add<LorbeRel.Application.ViewModels.UcpDarkWebMonitor.Dashboard.LeaksFoundViewModel>()
+                .Add<LorbeRel.Application.ViewModels.UcpDarkWebMonitor.Dashboard.NoLeaksFoundViewModel>();
+
+            // security: the security score tab's dashboard and header, as 040's UI SecurityScoreModule
+            // registers them (its other entries are registered above), and the MFA row of Settings' my
+            // account: one instance each, so the one shown gets the score and MFA status messages
+            builder.Singletons()
+                .Add<LorbeRel.Application.ViewModels.SecurityScore.SecurityScoreDashboardViewModel>()
+                .Add<LorbeRel.Application.ViewModels.SecurityScore.Overview.SecurityScoreHeaderViewModel>()
+                .Add<LorbeRel.Application.ViewModels.Settings.MFA.MfaViewModel>();
         }
     }
 }
