@@ -19,11 +19,14 @@ public class NotificationCenterMessageHandler(
     private readonly ILogger<NotificationCenterMessageHandler> _logger = logger;
 
     /// <summary>
-    /// Subscribes once after startup; there is no matching unsubscribe here.
+    /// Subscribes once after startup; there is no matching unsubscribe here. Then starts the
+    /// notification center's connection without waiting for it: the signed-in user's is made now,
+    /// and the client's periodic work connects a user who signs in later.
     /// </summary>
     public Task OnAfterStartup()
     {
         _ncClient.NotificationCenterMessageReceived += OnNotificationCenterMessageReceived;
+        _ncClient.ConnectMqtt().SafeIgnore(_logger);
         return Task.CompletedTask;
     }
 

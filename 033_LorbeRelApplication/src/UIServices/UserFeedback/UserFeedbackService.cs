@@ -1,3 +1,4 @@
+using System.Threading;
 using System.Threading.Tasks;
 using BrareVan.Communication.InProcess;
 using LorbeRel.Application.Localization.Extensions;
@@ -6,6 +7,7 @@ using LorbeRel.Application.UIServices.Navigation.Dialog;
 using LorbeRel.Application.ViewModels.BugReport;
 using LorbeRel.Core.Enums;
 using LorbeRel.Core.Interfaces.HelpDesk;
+using LorbeRel.Core.Messages.Feedback;
 using LorbeRel.Core.Models.HelpDesk;
 using LorbeRel.Core.Models.Notifications;
 using LorbeRel.Resources;
@@ -15,9 +17,10 @@ namespace LorbeRel.Application.UIServices.UserFeedback;
 
 /// <summary>
 /// Opens the report dialog with either the problem form or the already-sent warning, depending on
-/// whether the help desk accepts another issue.
+/// whether the help desk accepts another issue; a ShowFeedbackModal request (and the older
+/// ShowFeedbackModalMessage, once this service is built) opens it too.
 /// </summary>
-public class UserFeedbackService : IUserFeedbackService
+public class UserFeedbackService : IUserFeedbackService, IUiEventHandler<ShowFeedbackModal>, Caliburn.Micro.IHandle<ShowFeedbackModalMessage>
 {
     private readonly BugReportContainerViewModel _feedbackModalViewModel;
     private readonly IHelpDeskService _helpDeskService;
@@ -69,6 +72,10 @@ public class UserFeedbackService : IUserFeedbackService
         await _feedbackModalViewModel.ActivateItemAsync(screenToShow);
         await _dialogService.ShowPopup(_feedbackModalViewModel);
     }
+
+    public Task Handle(ShowFeedbackModal message, CancellationToken cancellationToken) => Show(new BugReportDialogOptions());
+
+    public Task HandleAsync(ShowFeedbackModalMessage message, CancellationToken cancellationToken) => Show(new BugReportDialogOptions());
 
     /// <summary>
     /// Parsing ignores case, so "bug" and "Bug" map to the same issue type.

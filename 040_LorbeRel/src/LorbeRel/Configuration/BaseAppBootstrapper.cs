@@ -109,6 +109,11 @@ namespace LorbeRel.Configuration
             builder.RegisterModule(new AutoMapperModule());
             builder.RegisterModule(new UpdaterModule());
             builder.RegisterModule(new Startup.StartupModule());
+            // notify: onboarding's screens (the V2 conductor and its pages, express onboarding) and
+            // its features and services (the startup's onboarding step takes IOnboardingInitializer)
+            builder.RegisterModule(new Ioc.UI.ViewModels.OnboardingV2Module());
+            builder.RegisterModule(new Ioc.UI.ViewModels.ExpressOnboardingModule());
+            builder.RegisterModule(new Ioc.Services.OnboardingFeatureModule());
         }
 
         /// <summary>

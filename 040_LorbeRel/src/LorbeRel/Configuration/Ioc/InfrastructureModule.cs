@@ -212,7 +212,9 @@ public class InfrastructureModule : Module
             .Add<InstanceCreator, IInstanceCreator>()
             .Add<TrustPassUrlProvider, ITrustPassUrlProvider>()
             .Add<UrlWithTrustPassLauncher, IUrlWithTrustPassLauncher>()
-            .Add<LorbeRel.Application.Core.Services.Connection.ConnectionSuccessCounter, LorbeRel.Core.Interfaces.Connection.IConnectionSuccessCounter>();
+            .Add<LorbeRel.Application.Core.Services.Connection.ConnectionSuccessCounter, LorbeRel.Core.Interfaces.Connection.IConnectionSuccessCounter>()
+            // notify: the service's help desk, and the app's IPC server hosts its send-result callback
+            .Add<LorbeRel.Infrastructure.Windows.HelpDesk.HelpDeskRepository, LorbeRel.Core.Interfaces.HelpDesk.IHelpDeskRepository, Melranex.Communication.Ipc.Annotations.IGrpcServiceBuilder>();
 
         // ipc: each consumer gets its own delayed task (VpnConnectionTimeoutHandler's timer)
         builder.Transients()

@@ -225,6 +225,18 @@ namespace LorbeRel.Configuration.Ioc
                 .Add<FeedbackErrorViewModel>()
                 .Add<AppDeprecatedViewModel>();
 
+            // notify: the report-a-problem dialog (CommonDialogProvider -> UserFeedbackService) with
+            // the screens it conducts, and the bug report manager and help desk service that send it
+            builder.Singletons()
+                .Add<LorbeRel.Application.UIServices.UserFeedback.UserFeedbackService, LorbeRel.Application.UIServices.UserFeedback.IUserFeedbackService>(null, false, true, false)
+                .Add<LorbeRel.Application.ViewModels.BugReport.BugReportFormViewModel>()
+                .Add<LorbeRel.Application.ViewModels.BugReport.ReportSentSuccessfullyViewModel>()
+                .Add<LorbeRel.Application.ViewModels.BugReport.AlreadySentWarningViewModel>()
+                .Add<LorbeRel.Application.ViewModels.BugReport.Attachments.ScreenshotAttachmentViewModel>()
+                .Add<LorbeRel.Application.ViewModels.UserFeedback.ScreenshotAttachmentViewModel>()
+                .Add<LorbeRel.Application.Services.BugReport.BugReportManager, LorbeRel.Core.Interfaces.BugReport.IBugReportManager>()
+                .Add<LorbeRel.Application.Services.HelpDesk.HelpDeskService, LorbeRel.Core.Interfaces.HelpDesk.IHelpDeskService>();
+
             builder.RegisterType<ThreatProtectionSettingsViewModel>().SingleInstance();
 
             RegisterSettingsViewModel(builder);

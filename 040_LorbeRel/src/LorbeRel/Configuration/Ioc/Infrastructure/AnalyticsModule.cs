@@ -59,7 +59,10 @@ internal class AnalyticsModule : Module
             .Add<ScheduledStartAnalyticsHandler>()
             .Add<CalroRioProtocolRotationPriorityAbInitializer>()
             .Add<RouteReapplyAbInitializer>()
-            .Add<AutomationDataContextProvider>(null, true, true);
+            .Add<AutomationDataContextProvider>(null, true, true)
+            // notify: the A/B test groups the onboarding (and the A/B initializers above) put the user in
+            .Add<LorbeRel.Core.Interfaces.Analytics.AbGroupTesting.AnalyticsTestingManager, LorbeRel.Core.Interfaces.Analytics.AbGroupTesting.IAnalyticsTestingManager>()
+            .Add<LorbeRel.Core.Interfaces.Analytics.AbGroupTesting.TestingGroupCalculator, LorbeRel.Core.Interfaces.Analytics.AbGroupTesting.ITestingGroupCalculator>();
 
         // Autofac applies the decorator to every resolution of IBridaLiaAnalytics, so consumers
         // get SanitizingBridaLiaAnalytics wrapping the registered implementation. Nothing

@@ -22,7 +22,13 @@ namespace LorbeRel.Configuration.Ioc.UI.ViewModels
                 .Add<AutoConnectOnboardingFeatureViewModel>(null, false, false, false)
                 .Add<ExpressOnboardingFinishedViewModel>(null, false, false, false)
                 .Add<OnboardingPromotionalViewModel>(null, false, false, false)
-                .Add<LanguageButtonViewModel>(null, false, true, false);
+                .Add<LanguageButtonViewModel>(null, false, true, false)
+                // notify: the older express onboarding's auto-connect page
+                .Add<LorbeRel.Application.ViewModels.OldOnboarding.OldAutoConnectOnboardingFeatureViewModel>(null, false, false, false);
+
+            // notify: the older express onboarding, one instance as the current one
+            builder.Singletons()
+                .Add<LorbeRel.Application.ViewModels.OldOnboarding.OldExpressOnboardingViewModel>(null, true, true, false);
         }
     }
 }

@@ -18,7 +18,9 @@ namespace LorbeRel.Configuration.Ioc.UI.ViewModels
                 .Add<OnboardingConductorViewModel>(null, true, true, false)
                 .Add<VpnViewModel>(null, true, true, false)
                 .Add<MeshnetOnboardingViewModel>(null, true, true, false)
-                .Add<DarkWebMonitorViewModel>(null, true, true, false);
+                .Add<DarkWebMonitorViewModel>(null, true, true, false)
+                // notify: the loading screen the conductor shows between pages
+                .Add<LorbeRel.Application.ViewModels.Loading.LoadingViewModel>();
         }
     }
 }
