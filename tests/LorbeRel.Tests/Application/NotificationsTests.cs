@@ -15,7 +15,6 @@ using FeatureConfig.Core.Model;
 using LorbeRel.Application.Services.NotificationCenter;
 using LorbeRel.Application.ViewModels.InAppNotifications;
 using LorbeRel.Configuration.Ioc;
-using LorbeRel.Configuration.Ioc.Core;
 using LorbeRel.Configuration.Ioc.Infrastructure;
 using LorbeRel.Configuration.Ioc.Services;
 using LorbeRel.Core.Contracts.Interfaces.Startup;
@@ -59,7 +58,7 @@ public class NotificationsTests
     /// the signed-in user to the broker the API's opt-in names (the API and the broker stand in on
     /// 127.0.0.1) and subscribes to the user's topic; a promotion the broker sends there is listed in the
     /// in-app notification list. The notification classes are the ones NotificationsInfrastructureModule,
-    /// NotificationsModule and InAppNotificationsModule register.
+    /// NotificationsModule and InAppNotificationsModule register, with their lifetimes.
     /// </summary>
     [Fact]
     public async Task APromotionFromTheNotificationCenterIsListedInTheInAppNotificationList()
@@ -119,7 +118,24 @@ public class NotificationsTests
         builder.RegisterModule<AutoMapperModule>();
         builder.RegisterModule<PeriodicTasksModule>();
         builder.RegisterModule<NotificationsInfrastructureModule>();
-        builder.RegisterModule<NotificationsModule>();
+        // NotificationsModule's in-app path, one instance each as it registers them: the message handler
+        // (the notification center's after-startup step), the promotion processor and presenter, the
+        // in-app notification service and the manager that stores the list's state changes (its
+        // browser, trust-pass, pipe-command and navigation parts, a click's, are absent here).
+        var absent = new Autofac.Core.ResolvedParameter((p, c) => !c.IsRegistered(p.ParameterType), (_, _) => null!);
+        foreach (var type in new[]
+        {
+            typeof(NotificationCenterMessageHandler), typeof(PromotionalInAppNotificationProcessor),
+            typeof(LorbeRel.Application.Services.InAppNotifications.InAppNotificationPresenter),
+            typeof(LorbeRel.Application.Services.InAppNotifications.InAppNotificationService),
+            typeof(LorbeRel.Application.Services.InAppNotifications.ContentMapper),
+            typeof(LorbeRel.Application.Services.InAppNotifications.ContentValidator),
+            typeof(LorbeRel.Application.Services.InAppNotifications.NotificationsHttpClient),
+            typeof(LorbeRel.Application.Services.InAppNotifications.InAppNotificationManager),
+        })
+        {
+            builder.RegisterType(type).AsImplementedInterfaces().AsSelf().WithParameter(absent).SingleInstance();
+        }
         // The list as InAppNotificationsModule registers it (the module also names the details
         // screens, whose types name WPF's).
         builder.RegisterType<InAppNotificationListViewModel>().AsSelf().SingleInstance();
@@ -141,12 +157,6 @@ public class NotificationsTests
         builder.Register(c => new HttpRequestProcessor(new Lazy<IUserTokenProvider>(() =>
                 new PersistentUserTokenProvider(null!, settings, NullLogger<PersistentUserTokenProvider>.Instance)), new HttpClient { BaseAddress = new Uri(apiAddress) }))
             .As<IHttpRequestProcessor>().SingleInstance();
-        // The list's state changes are stored by InAppNotificationManager; its browser, trust-pass,
-        // pipe-command and navigation parts (a click's) are not on this path and are absent.
-        var absent = new Autofac.Core.ResolvedParameter((p, c) => !c.IsRegistered(p.ParameterType), (_, _) => null!);
-        builder.RegisterType<LorbeRel.Application.Services.InAppNotifications.InAppNotificationManager>().AsSelf().AsImplementedInterfaces().WithParameter(absent).SingleInstance();
-        // Windows' action center, which shows the push notices.
-        builder.RegisterInstance(InterfaceFake.Of<LorbeRel.Core.Interfaces.ToastNotifications.IActionCenterNotificationManager>());
         await using var container = builder.Build();
 
         var user = new User(7, new Credentials("user", new SecureString(), new List<LorbeRel.Core.Models.Vpn.VpnCredentials>()), "user");
