@@ -109,6 +109,9 @@ namespace LorbeRel.Configuration
             builder.RegisterModule(new AutoMapperModule());
             builder.RegisterModule(new UpdaterModule());
             builder.RegisterModule(new Startup.StartupModule());
+            // tpmisc: the Threat Protection screens, cards and dialogs, one instance each (the
+            // message scan would build a new one per message).
+            builder.RegisterModule(new Ioc.UI.ViewModels.ThreatProtectionModule());
         }
 
         /// <summary>

@@ -371,17 +371,12 @@ namespace LorbeRel.Configuration.Ioc
             
             // Types added as ISecurityFeatureViewModel or IWizardPageViewModel join sets of that
             // interface. A consumer of the whole set gets every member registered here.
+            // The Threat Protection tab and its screens are ThreatProtectionModule's.
             builder.Singletons()
-                .Add<LorbeRel.Application.ViewModels.ThreatProtection.StartScreen.ThreatProtectionContainerViewModel, IMainScreenTab>(null, false, true, false)
-                .Add<ThreatProtectionConductorViewModel>()
-                .Add<ThreatProtectionViewModel>()
                 .Add<ThreatProtectionOnboardingViewModel>()
                 .Add<DisclaimerScreenViewModel>()
                 .Add<DeprecatedScreenViewModel>()
-                .Add<WebActivityViewModel>()
-                .Add<FileActivityViewModel>()
                 .Add<DisclaimerViewModel>()
-                .Add<LorbeRel.Application.ViewModels.ThreatProtection.Pages.ThreatProtectionDeprecatedScreenViewModel>(null, true, true, false)
                 .Add<SecurityScoreContainerViewModel, IMainScreenTab>(null, false, true, false)
                 .Add<SecurityScoreConductorViewModel>()
                 .Add<SecurityScoreWizardConductorViewModel>()
@@ -445,16 +440,6 @@ namespace LorbeRel.Configuration.Ioc
                 .As(typeof(IThreatProtectionTimerService<>))
                 .SingleInstance();
 
-            // The Threat Protection screens' sub-pages.
-            builder.Singletons()
-                .Add<LorbeRel.Application.ViewModels.ThreatProtection.Features.Files.ThreatProtectionFilesScreenDisabledViewModel>(null, true, true, false)
-                .Add<LorbeRel.Application.ViewModels.ThreatProtection.Features.Files.ThreatProtectionFilesScreenDisabledSettingsViewModel>(null, true, true, false)
-                .Add<LorbeRel.Application.ViewModels.ThreatProtection.Features.Web.ThreatProtectionWebScreenDisabledViewModel>(null, true, true, false)
-                .Add<LorbeRel.Application.ViewModels.ThreatProtection.Features.Web.ThreatProtectionWebScreenEnabledViewModel>(null, true, true, false)
-                .Add<LorbeRel.Application.ViewModels.ThreatProtection.Features.Web.ThreatProtectionWebScreenDisabledSettingsViewModel>(null, true, true, false)
-                .Add<LorbeRel.Application.ViewModels.ThreatProtection.Features.VulnerabilityDetection.ThreatProtectionVulnerabilityScreenDisabledViewModel>(null, true, true, false)
-                .Add<LorbeRel.Application.ViewModels.ThreatProtection.ThreatProtectionReportAProblemViewModel>();
-
             builder.Singletons()
                 .Add<InternetKillSwitchSettingsViewModel>()
                 .Add<LocalNetworkBlockSettingsViewModel>()
@@ -477,6 +462,24 @@ namespace LorbeRel.Configuration.Ioc
                     i.Resolve<Microsoft.Extensions.Logging.ILogger<AutoConnectSettingViewModel>>()))
                 .AsSelf()
                 .SingleInstance();
+
+            // tpmisc: starting all Threat Protection features at once (the info bar's turn-on), the
+            // Firefox restart that waits for web protection to come up, and the older dashboard's
+            // Threat Protection and Meshnet cards with their states.
+            builder.Singletons()
+                .Add<LorbeRel.Application.UIServices.ThreatProtection.ThreatProtectionManager, BrareVan.LorbeRel.ThreatProtection.Abstractions.IThreatProtectionManager>(null, false, true, false)
+                .Add<LorbeRel.Application.UIServices.ThreatProtection.FirefoxManager, IFirefoxManager>(null, false, true, false)
+                .Add<LorbeRel.Application.UIServices.Dashboards.DashboardThreatProtectionStateManager, LorbeRel.Application.UIServices.Dashboards.IDashboardThreatProtectionStateManager>()
+                .Add<LorbeRel.Application.ViewModels.DashboardOld.ThreatProtection.ThreatProtectionViewModel>()
+                .Add<LorbeRel.Application.ViewModels.DashboardOld.ThreatProtection.FeatureMetricsViewModel>()
+                .Add<LorbeRel.Application.ViewModels.DashboardOld.ThreatProtection.FeatureListViewModel>()
+                .Add<LorbeRel.Application.ViewModels.DashboardOld.Meshnet.FeatureListViewModel>()
+                // what a standalone Threat Protection subscription turns off on a first start, and
+                // the start demands (OpenVPN protocol, Firefox restart) the demand resolver asks
+                .Add<LorbeRel.Application.UIServices.ThreatProtection.ThreatProtectionSubscriptionHelper, BrareVan.LorbeRel.ThreatProtection.Abstractions.IThreatProtectionSubscriptionHelper>()
+                .Add<BrareVan.LorbeRel.ThreatProtection.UI.Services.StateMachine.ThreatProtectionStateMachine, BrareVan.LorbeRel.ThreatProtection.UI.Services.StateMachine.IThreatProtectionStateMachine>(null, false, true, false)
+                .Add<LorbeRel.Application.UIServices.ThreatProtection.Initiator.FirefoxClosedDemander>(asImplementedInterfaces: true)
+                .Add<LorbeRel.Application.UIServices.ThreatProtection.Initiator.OpenVPNChangeDemander>(asImplementedInterfaces: true);
         }
         
         private void RegisterBreachScannerViewModels(ContainerBuilder builder)

@@ -14,4 +14,9 @@ public interface IThreatProtectionManager
     /// Starts every feature, then turns on all web protection categories.
     /// </summary>
     Task<bool> StartAndEnableAllSettings(bool demandsRequired, ThreatProtectionFeatureCallerOrigin caller);
+
+    /// <summary>
+    /// False when a feature could not be stopped.
+    /// </summary>
+    Task<bool> StopAllFeatures(ThreatProtectionFeatureCallerOrigin caller);
 }
