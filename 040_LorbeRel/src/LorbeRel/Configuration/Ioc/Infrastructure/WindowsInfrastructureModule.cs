@@ -53,5 +53,13 @@ internal class WindowsInfrastructureModule : Module
 
         builder.Singletons()
             .Add<OsInfoRetriever, IOsInfoRetriever>();
+
+        // tpmisc: Authenticode checks of a file against the expected certificate (refused where
+        // Windows can't check them) and a file's signer and checksum, for the Firefox relaunch and
+        // the interactive update's installer.
+        builder.Singletons()
+            .Add<LorbeRel.Infrastructure.Windows.Certificates.FileSigningValidatorAdapter, LorbeRel.Infrastructure.Windows.Certificates.IFileSigningValidator>()
+            .Add<LorbeRel.Infrastructure.Windows.Certificates.FileSigningManager, LorbeRel.Infrastructure.Windows.Certificates.IFileSigningManager>()
+            .Add<LorbeRel.Infrastructure.Windows.Certificates.FileSigningValidatorWrapper, LorbeRel.Core.Interfaces.Certificates.IFileSigningValidatorWrapper>();
     }
 }
