@@ -83,5 +83,12 @@ public class UpdaterModule : Module
             .Add<UpdaterAnalyticsHandler>(null, true, false, false)
 
             .Add<UiNotifier>(null, true, false, false);
+
+        // tpmisc: the older sandbox updater, kept for the installer the deprecated-app screen runs
+        // (InstallUpdate); one instance, since it subscribes to its communicator's events once.
+        builder.Singletons()
+            .Add<SandboxUpdatedCommunicator, LorbeRel.Core.Interfaces.Application.ISandboxUpdaterCommunicator<LorbeRel.Application.Services.Updates.Models.SandboxUpdateEventArgs>>(null, false, false, false)
+            .Add<UpdateWithFallbackNotifier, IAppUpdateNotifier>(null, false, false, false)
+            .Add<SandboxUpdater>(null, true, true, false);
     }
 }
