@@ -59,7 +59,9 @@ internal class AnalyticsModule : Module
             .Add<ScheduledStartAnalyticsHandler>()
             .Add<CalroRioProtocolRotationPriorityAbInitializer>()
             .Add<RouteReapplyAbInitializer>()
-            .Add<AutomationDataContextProvider>(null, true, true);
+            .Add<AutomationDataContextProvider>(null, true, true)
+            // tpmisc: the service-quality events (app start, heartbeat) the start and heartbeat send
+            .Add<ServiceQualityEvents, IBridaLiaServiceQualityEvents>();
 
         // Autofac applies the decorator to every resolution of IBridaLiaAnalytics, so consumers
         // get SanitizingBridaLiaAnalytics wrapping the registered implementation. Nothing
