@@ -77,6 +77,11 @@ public class ShellViewModelModule : Module
             .Add<UntrustedCertificateWarningService>(null, true, true, false)
             .Add<IntroductionPopupHandler, IIntroductionPopupHandler>(null, true, true, false);
 
+        // tpmisc: scopes over the app's container and its modules' providers (the feature
+        // disclaimers are looked up through it).
+        builder.Singletons()
+            .Add<AppServiceProvider, IAppServiceProvider>(null, false, false, false);
+
         // Registered with default lifetime and exposed under every interface it implements.
         builder.RegisterType<ModuleLogFlusher>().AsImplementedInterfaces();
 
