@@ -114,6 +114,9 @@ namespace LorbeRel.Configuration
             builder.RegisterModule(new Ioc.UI.ViewModels.OnboardingV2Module());
             builder.RegisterModule(new Ioc.UI.ViewModels.ExpressOnboardingModule());
             builder.RegisterModule(new Ioc.Services.OnboardingFeatureModule());
+            // tpmisc: the Threat Protection screens, cards and dialogs, one instance each (the
+            // message scan would build a new one per message).
+            builder.RegisterModule(new Ioc.UI.ViewModels.ThreatProtectionModule());
         }
 
         /// <summary>
