@@ -212,7 +212,9 @@ public class InfrastructureModule : Module
             .Add<InstanceCreator, IInstanceCreator>()
             .Add<TrustPassUrlProvider, ITrustPassUrlProvider>()
             .Add<UrlWithTrustPassLauncher, IUrlWithTrustPassLauncher>()
-            .Add<LorbeRel.Application.Core.Services.Connection.ConnectionSuccessCounter, LorbeRel.Core.Interfaces.Connection.IConnectionSuccessCounter>();
+            .Add<LorbeRel.Application.Core.Services.Connection.ConnectionSuccessCounter, LorbeRel.Core.Interfaces.Connection.IConnectionSuccessCounter>()
+            // meshnet: the leak guard the post-quantum demander turns on (MeshnetInfrastructureModule's line; the module's other lines are above)
+            .Add<LorbeRel.Infrastructure.Meshnet.MeshnetLeakGuardManager, IMeshnetLeakGuardManager>();
 
         // ipc: each consumer gets its own delayed task (VpnConnectionTimeoutHandler's timer)
         builder.Transients()
