@@ -656,6 +656,9 @@ namespace LorbeRel.Configuration.Ioc
 
             // meshnet: the Meshnet screens' view models (device details, linked devices, invite lists, toggles)
             builder.RegisterModule<LorbeRel.Configuration.Ioc.UI.ViewModels.MeshnetModule>();
+
+            // file sharing: its tab container, transfer, history and review screens (registered by nothing before)
+            builder.RegisterModule<LorbeRel.Configuration.Ioc.UI.ViewModels.FileSharingModule>();
         }
     }
 }

@@ -48,6 +48,14 @@ internal class MeshnetModule : Module
             .Add<FileSharingNavigationHandler>(null, true, false, false)
             .Add<MeshnetPopupHandler>(null, true, false, false)
             .Add<MeshnetTrafficRoutingConnector>(null, true, true, false)
-            .Add<DeepLinkOriginValidator, IDeepLinkOriginValidator>(null, false, false, false);
+            .Add<DeepLinkOriginValidator, IDeepLinkOriginValidator>(null, false, false, false)
+            // meshnet: the side panel's exit-node items (its [RegisterService(Singleton)] has no
+            // reader), the dashboard's favourite peers, and the two handlers that count routing
+            // peers and unfinished transfers across messages
+            .Add<MeshnetSidePanelItemsBuilder, IMeshnetSidePanelItemsBuilder>()
+            .Add<LorbeRel.Application.Services.DashboardOld.FavoritePeersRepository, LorbeRel.Core.Interfaces.DashboardOld.IFavoritePeersRepository>()
+            .Add<LorbeRel.Application.UIServices.Dashboards.FavoriteMeshnetPeersManger, LorbeRel.Application.UIServices.Dashboards.IFavoriteMeshnetPeersManger>()
+            .Add<LorbeRel.Application.UIServices.Meshnet.TrafficRouting.TrafficRoutingStatuses>()
+            .Add<FileSharingTabBadgeHandler>();
     }
 }

@@ -53,6 +53,26 @@ internal class MeshnetModule : Module
             .Add<MeshnetDeviceHandler, IMeshnetDeviceHandler>(null, false, false, false)
             .Add<DeviceNicknameValidator, IDeviceNicknameValidator>(null, false, false, false)
             .Add<MeshnetSecuritySuiteCardViewModel>()
-            .Add<MeshnetDashboardSecuritySuiteCardViewModel>();
+            .Add<MeshnetDashboardSecuritySuiteCardViewModel>()
+            // meshnet: the file sharing and traffic routing screens, the dashboard's favourite
+            // peers and the onboarding steps; one instance each, so the handlers that update
+            // them reach the instance on screen
+            .Add<LorbeRel.Application.ViewModels.Meshnet.FileSharing.MeshnetFileSharingMainViewModel>()
+            .Add<LorbeRel.Application.ViewModels.Meshnet.FileSharing.MeshnetFileSharingTabContainerViewModel>()
+            .Add<LorbeRel.Application.ViewModels.Meshnet.Lists.FileSharing.MeshnetMyFileSharingListViewModel>()
+            .Add<LorbeRel.Application.ViewModels.Meshnet.Lists.FileSharing.MeshnetExternalFileSharingListViewModel>()
+            .Add<LorbeRel.Application.ViewModels.Meshnet.TrafficRouting.MeshnetTrafficRoutingMainViewModel>()
+            .Add<LorbeRel.Application.ViewModels.Meshnet.TrafficRouting.MeshnetTrafficRoutingTabContainerViewModel>()
+            .Add<LorbeRel.Application.ViewModels.Meshnet.Lists.TrafficRouting.MeshnetExternalTrafficRoutingListViewModel>()
+            .Add<LorbeRel.Application.ViewModels.DashboardOld.Meshnet.FeatureListViewModel>()
+            .Add<LorbeRel.Application.ViewModels.DashboardOld.Meshnet.MeshnetFavoritePeersViewModel>()
+            .Add<LorbeRel.Application.ViewModels.DashboardOld.Meshnet.PeerListWindow.FavoriteDevicesViewModel>()
+            .Add<LorbeRel.Application.ViewModels.DashboardOld.Meshnet.PeerListWindow.FavoriteDevicesTabContainerViewModel>()
+            .Add<LorbeRel.Application.ViewModels.DashboardOld.Meshnet.PeerListWindow.AllDevicesListViewModel>()
+            .Add<LorbeRel.Application.ViewModels.DashboardOld.Meshnet.PeerListWindow.PersonalDevicesListViewModel>()
+            .Add<LorbeRel.Application.ViewModels.DashboardOld.Meshnet.PeerListWindow.ExternalDevicesListViewModel>()
+            .Add<LorbeRel.Application.Core.ViewModels.Meshnet.Onboarding.MeshnetOnboardingDevicesExplanationScreenViewModel>()
+            .Add<LorbeRel.Application.Core.ViewModels.Meshnet.Onboarding.MeshnetOnboardingAddressesExplanationScreenViewModel>()
+            .Add<LorbeRel.Application.Core.ViewModels.Meshnet.Onboarding.MeshnetOnboardingTrafficRoutingScreenViewModel>();
     }
 }
