@@ -75,7 +75,15 @@ namespace LorbeRel.Infrastructure.Windows.Meshnet
         public Task<string> GetSavedUniqueMachineIdentifier() =>
             _client.InvokeFirstOrDefault(c => c.GetSavedUniqueMachineIdentifier(), string.Empty);
 
-        public Task<MeshnetState> GetState() => _client.InvokeFirstOrDefault(c => c.GetMeshnetState(), MeshnetState.Off);
+        public async Task<MeshnetState> GetState() => ForApp(await _client.InvokeFirstOrDefault(c => c.GetMeshnetState(), MeshnetState.Off));
+
+        /// <summary>
+        /// The service reports Meshnet on combined with the VPN's state; the app reads each of those as Enabled.
+        /// </summary>
+        private static MeshnetState ForApp(MeshnetState state) =>
+            state is MeshnetState.VPNDisabledMeshnetEnabled or MeshnetState.VPNConnectingMeshnetEnabled or MeshnetState.VPNConnectedMeshnetEnabled
+                ? MeshnetState.Enabled
+                : state;
 
         /// <summary>
         /// Reads the state and publishes it as a MeshnetStateEvent, on the attached context when
@@ -95,7 +103,7 @@ namespace LorbeRel.Infrastructure.Windows.Meshnet
 
         public Task PeerStatusChangedGrpc(MeshnetPeerStatusChanged peerStatus) => Publish(new MeshnetPeerStatusChangedEvent(peerStatus));
 
-        public Task MeshnetStatusChangedGrpc(MeshnetState state) => Publish(new MeshnetStateEvent(state));
+        public Task MeshnetStatusChangedGrpc(MeshnetState state) => Publish(new MeshnetStateEvent(ForApp(state)));
 
         public Task MeshnetSensReconnectGrpc(MeshnetSensReconnectEvent sensEvent) => Publish(sensEvent);
 

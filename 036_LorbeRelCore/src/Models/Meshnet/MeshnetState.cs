@@ -16,9 +16,7 @@ public enum MeshnetState
     CONNECTING,
     Connected,
     ConnectedOff,
-    Disabled,
     Disconnected,
-    Enabled,
     Error,
     ExpiryNearby,
     InProgress,
@@ -38,5 +36,10 @@ public enum MeshnetState
 
     // The file-sharing dashboard's names for On and Off
     Started = On,
-    Stopped = Off
+    Stopped = Off,
+
+    // The service's and the side panel's names for Off and On (the service reports Disabled, and
+    // the app's service client reads its three VPN...MeshnetEnabled states as Enabled)
+    Disabled = Off,
+    Enabled = On
 }

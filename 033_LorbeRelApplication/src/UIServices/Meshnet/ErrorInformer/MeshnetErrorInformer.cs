@@ -50,8 +50,9 @@ public class MeshnetErrorInformer : IMeshnetErrorInformer, IEventHandler<Connect
     /// <inheritdoc/>
     public bool ValidateIfSuccess(LorbeRel.Core.Meshnet.MeshnetReturnStatus returnStatus, LorbeRel.Core.Meshnet.MeshnetErrorType errorType, bool shouldShowMessageBox = true)
     {
-        // Every status other than UnspecifiedFailure counts as success.
-        if (returnStatus != LorbeRel.Core.Meshnet.MeshnetReturnStatus.UnspecifiedFailure)
+        // Every status other than a failure (the service's Error or Failure, or UnspecifiedFailure) counts as success.
+        if (returnStatus is not (LorbeRel.Core.Meshnet.MeshnetReturnStatus.Error or LorbeRel.Core.Meshnet.MeshnetReturnStatus.Failure
+            or LorbeRel.Core.Meshnet.MeshnetReturnStatus.UnspecifiedFailure))
         {
             return true;
         }
