@@ -213,8 +213,9 @@ public class InfrastructureModule : Module
             .Add<TrustPassUrlProvider, ITrustPassUrlProvider>()
             .Add<UrlWithTrustPassLauncher, IUrlWithTrustPassLauncher>()
             .Add<LorbeRel.Application.Core.Services.Connection.ConnectionSuccessCounter, LorbeRel.Core.Interfaces.Connection.IConnectionSuccessCounter>()
-            // meshnet: the leak guard the post-quantum demander turns on (MeshnetInfrastructureModule's line; the module's other lines are above)
-            .Add<LorbeRel.Infrastructure.Meshnet.MeshnetLeakGuardManager, IMeshnetLeakGuardManager>();
+            // meshnet: the leak guard the post-quantum demander turns on (MeshnetInfrastructureModule's line; the module's other lines are above) and the reconnect demander's temporary leak block
+            .Add<LorbeRel.Infrastructure.Meshnet.MeshnetLeakGuardManager, IMeshnetLeakGuardManager>()
+            .Add<LorbeRel.Infrastructure.Meshnet.TemporaryLeakProtectionManager, ITemporaryLeakProtectionManager>();
 
         // ipc: each consumer gets its own delayed task (VpnConnectionTimeoutHandler's timer)
         builder.Transients()

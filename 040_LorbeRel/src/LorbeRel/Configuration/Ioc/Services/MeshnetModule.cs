@@ -56,6 +56,9 @@ internal class MeshnetModule : Module
             .Add<LorbeRel.Application.Services.DashboardOld.FavoritePeersRepository, LorbeRel.Core.Interfaces.DashboardOld.IFavoritePeersRepository>()
             .Add<LorbeRel.Application.UIServices.Dashboards.FavoriteMeshnetPeersManger, LorbeRel.Application.UIServices.Dashboards.IFavoriteMeshnetPeersManger>()
             .Add<LorbeRel.Application.UIServices.Meshnet.TrafficRouting.TrafficRoutingStatuses>()
-            .Add<FileSharingTabBadgeHandler>();
+            .Add<FileSharingTabBadgeHandler>()
+            // meshnet: the first start demand (reconnect a ValsaLia connection), also marked
+            // [RegisterService(Singleton)]
+            .Add<MeshnetReconnectToVpnAndValsaLiaProtocolDemander, IMeshnetStartDemander>();
     }
 }
