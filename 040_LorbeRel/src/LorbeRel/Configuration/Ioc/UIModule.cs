@@ -539,7 +539,6 @@ namespace LorbeRel.Configuration.Ioc
                 .Add<LorbeRel.Application.ViewModels.DashboardOld.ThreatProtection.ThreatProtectionViewModel>()
                 .Add<LorbeRel.Application.ViewModels.DashboardOld.ThreatProtection.FeatureMetricsViewModel>()
                 .Add<LorbeRel.Application.ViewModels.DashboardOld.ThreatProtection.FeatureListViewModel>()
-                .Add<LorbeRel.Application.ViewModels.DashboardOld.Meshnet.FeatureListViewModel>()
                 // what a standalone Threat Protection subscription turns off on a first start, and
                 // the start demands (OpenVPN protocol, Firefox restart) the demand resolver asks
                 .Add<LorbeRel.Application.UIServices.ThreatProtection.ThreatProtectionSubscriptionHelper, BrareVan.LorbeRel.ThreatProtection.Abstractions.IThreatProtectionSubscriptionHelper>()
@@ -750,6 +749,9 @@ namespace LorbeRel.Configuration.Ioc
                 .Add<LorbeRel.Application.ViewModels.SecurityScore.SecurityScoreDashboardViewModel>()
                 .Add<LorbeRel.Application.ViewModels.SecurityScore.Overview.SecurityScoreHeaderViewModel>()
                 .Add<LorbeRel.Application.ViewModels.Settings.MFA.MfaViewModel>();
+
+            // file sharing: its tab container, transfer, history and review screens (registered by nothing before)
+            builder.RegisterModule<LorbeRel.Configuration.Ioc.UI.ViewModels.FileSharingModule>();
         }
     }
 }
