@@ -373,6 +373,10 @@ namespace LorbeRel.Configuration.Ioc
             builder.Transients()
                 .Add<LorbeRel.Application.ViewModels.Settings.VpnConnection.PreferredLocationDedicatedIpUpsellViewModel>()
                 .Add<LorbeRel.Application.ViewModels.Settings.Connection.PreferredLocationDedicatedIpUpsellViewModel>();
+            // status: the side panel's server list (an IOnUserChange step) maps list elements back
+            // to their rows through this.
+            builder.Singletons()
+                .Add<LorbeRel.Application.ViewModels.Common.Lists.DataContextService, LorbeRel.Application.ViewModels.Common.Lists.IDataContextService>();
         }
 
         private void RegisterSettingsViewModel(ContainerBuilder builder)

@@ -41,5 +41,10 @@ internal class ServersModule : Module
             .As<ICitiesServerGroups>()
             .AsSelf()
             .SingleInstance();
+
+        // status: the P2P reroute dialog (P2PModalViewModel) lists the P2P group's servers.
+        builder.Singletons()
+            .Add<LorbeRel.Application.Core.Services.Servers.P2PServers>()
+            .Add<Current<LorbeRel.Application.Core.Services.Servers.P2PServers>>();
     }
 }
