@@ -7,13 +7,14 @@ using System.Text;
 using Autofac;
 using BrareVan.Communication.InProcess.Autofac;
 using BrareVan.LorbeRel.Infrastructure.Http;
-using Caliburn.Micro;
 using FeatureConfig;
 using FeatureConfig.Abstractions;
 using FeatureConfig.Abstractions.Contracts;
 using FeatureConfig.Core.Model;
 using LorbeRel.Application.Services.NotificationCenter;
 using LorbeRel.Application.ViewModels.InAppNotifications;
+using LorbeRel.Application.ViewModels.Shell.Enums;
+using LorbeRel.Shared.Extensions.Autofac;
 using LorbeRel.Configuration.Ioc;
 using LorbeRel.Configuration.Ioc.Infrastructure;
 using LorbeRel.Configuration.Ioc.Services;
@@ -56,9 +57,10 @@ public class NotificationsTests
     /// <summary>
     /// The notification center's start (NotificationCenterMessageHandler's after-startup step) connects
     /// the signed-in user to the broker the API's opt-in names (the API and the broker stand in on
-    /// 127.0.0.1) and subscribes to the user's topic; a promotion the broker sends there is listed in the
-    /// in-app notification list. The notification classes are the ones NotificationsInfrastructureModule,
-    /// NotificationsModule and InAppNotificationsModule register, with their lifetimes.
+    /// 127.0.0.1) and subscribes to the user's topic; a promotion the broker sends there lights the bell
+    /// and is listed in the in-app notification list the bell opens. The notification classes are the
+    /// ones NotificationsInfrastructureModule, NotificationsModule and InAppNotificationsModule register,
+    /// with their lifetimes.
     /// </summary>
     [Fact]
     public async Task APromotionFromTheNotificationCenterIsListedInTheInAppNotificationList()
@@ -139,6 +141,11 @@ public class NotificationsTests
         // The list as InAppNotificationsModule registers it (the module also names the details
         // screens, whose types name WPF's).
         builder.RegisterType<InAppNotificationListViewModel>().AsSelf().SingleInstance();
+        // The bell the main screens hold, one instance as InAppNotificationsModule registers it (its
+        // downloads list and transfers, file sharing's, are absent here), with ShellViewModelModule's
+        // command factory.
+        builder.RegisterType<InAppNotificationsContainerViewModel>().AsSelf().WithParameter(absent).SingleInstance();
+        builder.Singletons().Add<LorbeRel.Application.Commands.CommandFactory, LorbeRel.Application.Commands.ICommandFactory>(null, false, false, false);
         builder.RegisterType<InAppNotificationImageFallbackProvider>().As<LorbeRel.Application.Core.ViewModels.InAppNotifications.IInAppNotificationImageFallbackProvider>().SingleInstance();
         builder.RegisterInstance(settings).AsImplementedInterfaces();
         builder.RegisterInstance(new LorbeRel.Infrastructure.Settings.StaticAppSettings("stable", LorbeRel.Core.Enums.CurrentRunningApplication.WindowsApp))
@@ -180,10 +187,15 @@ public class NotificationsTests
         var service = container.Resolve<IInAppNotificationService>();
         await IpcTestWait.For(() => service.GetNotification(messageId) != null);
 
-        var list = container.Resolve<InAppNotificationListViewModel>();
-        await ((IActivate)list).ActivateAsync();
+        // The bell lights for it; opening the list from the bell lists it and turns the bell to the open panel.
+        var bell = container.Resolve<InAppNotificationsContainerViewModel>();
+        await IpcTestWait.For(() => bell.NotificationsState == NotificationButtonState.NewNotificationsAvailable);
+        await bell.NotificationsCommand.ExecuteAsync(null);
 
+        var list = container.Resolve<InAppNotificationListViewModel>();
+        Assert.Same(list, bell.InAppNotifications);
         Assert.Contains(list.Notifications, n => n.NotificationData.MessageId == messageId);
+        Assert.Equal(NotificationButtonState.NotificationsPanelOpen, bell.NotificationsState);
         await container.Resolve<INotificationCenterClient>().DisconnectMqtt();
         await broker.StopAsync();
     }
