@@ -6,11 +6,11 @@ using BrareVan.LorbeRel.ThreatProtection.Abstractions;
 using BrareVan.LorbeRel.ThreatProtection.Abstractions.Messages.Onboarding;
 using System.Threading.Tasks;
 using LorbeRel.Shared;
-using BrareVan.LorbeRel.ThreatProtection.UI.Services.Initiator;
+using LorbeRel.Core.Interfaces.ThreatProtection.Initiator;
 using System;
 using Caliburn.Micro;
 using BrareVan.LorbeRel.ThreatProtection.Abstractions.Models;
-using BrareVan.LorbeRel.ThreatProtection.Abstractions.Models.Initiator;
+using LorbeRel.Core.Models.ThreatProtection.Initiator;
 
 namespace LorbeRel.Application.UIServices.OnboardingSetup.Features;
 

@@ -79,6 +79,12 @@ public class CoreModule : Autofac.Module
             .Add<global::LorbeRel.Application.Services.UcpDarkWebMonitor.DarkWebMonitorManager, global::LorbeRel.Core.Interfaces.UcpDarkWebMonitor.IDarkWebMonitorManager>()
             .Add<global::LorbeRel.Application.Services.UcpDarkWebMonitor.DarkWebMonitorIndicatorResolver, global::LorbeRel.Core.Interfaces.UcpDarkWebMonitor.IDarkWebMonitorIndicatorResolver>()
         );
+
+        // account: the multi-email dark web monitor's manager (its subscriptions cache, and a
+        // user-change step that tells its screens of the user's subscription)
+        builder.Singletons(c => c
+            .Add<global::LorbeRel.Application.Services.DarkWebMonitor.DarkWebMonitorManager>(asImplementedInterfaces: true)
+        );
     }
 
     /// <summary>

@@ -234,6 +234,15 @@ public class InfrastructureModule : Module
             .Add<LorbeRel.Infrastructure.ThreatProtection.ThreatProtectionAntivirusDetector, LorbeRel.Infrastructure.ThreatProtection.Interfaces.IThreatProtectionAntivirusDetector>()
             .Add<LorbeRel.Infrastructure.Api.UcpDarkWebMonitorApiClient, LorbeRel.Core.Interfaces.UcpDarkWebMonitor.IUcpDarkWebMonitorApiClient>()
             .Add<LorbeRel.Infrastructure.UcpDarkWebMonitor.DarkWebMonitorApiAdapter, LorbeRel.Core.Interfaces.UcpDarkWebMonitor.IDarkWebMonitorApiAdapter>();
+
+        // account: the multi-email dark web monitor's subscriptions and breaches from the account API
+        builder.Singletons()
+            .Add<LorbeRel.Infrastructure.DarkWebMonitor.DarkWebMonitorInfoProvider, LorbeRel.Core.Interfaces.DarkWebMonitor.IDarkWebMonitorInfoProvider>()
+            // account: refer-a-friend's link from the account API and its share addresses
+            .Add<LorbeRel.Infrastructure.Referrals.ReferralInfoProvider, LorbeRel.Core.Interfaces.Referrals.IReferralInfoProvider>()
+            .Add<LorbeRel.Infrastructure.Referrals.SocialMediaLinkProvider, LorbeRel.Core.Interfaces.SocialMedia.ISocialMediaLinkProvider>()
+            // account: my account's billing alert from the account API's user alerts
+            .Add<LorbeRel.Infrastructure.BillingAlert.BillingAlertProvider, LorbeRel.Core.Interfaces.BillingAlert.IBillingAlertProvider>();
     }
 
     /// <summary>

@@ -752,6 +752,27 @@ namespace LorbeRel.Configuration.Ioc
 
             // file sharing: its tab container, transfer, history and review screens (registered by nothing before)
             builder.RegisterModule<LorbeRel.Configuration.Ioc.UI.ViewModels.FileSharingModule>();
+
+            // account: the multi-email dark web monitor's screens and popup handler, as
+            // DarkWebMonitorModule lists them, one instance each so the one shown gets the manager's
+            // messages; as themselves only, like the UCP copies above (no main-screen tab joins)
+            builder.Singletons()
+                .Add<LorbeRel.Application.ViewModels.DarkWebMonitor.HostViewModel>()
+                .Add<LorbeRel.Application.ViewModels.DarkWebMonitor.DeprecatedViewModel>()
+                .Add<LorbeRel.Application.ViewModels.DarkWebMonitor.UnsubscribedViewModel>()
+                .Add<LorbeRel.Application.ViewModels.DarkWebMonitor.MainViewModel>()
+                .Add<LorbeRel.Application.ViewModels.DarkWebMonitor.EnabledViewModel>()
+                .Add<LorbeRel.Application.ViewModels.DarkWebMonitor.DisabledViewModel>()
+                .Add<LorbeRel.Application.UIServices.DarkWebMonitor.DarkWebMonitorPopupHandler>()
+                .Add<LorbeRel.Application.ViewModels.DarkWebMonitor.TabViewModel>()
+                .Add<LorbeRel.Application.ViewModels.DarkWebMonitor.Tabs.LeaksViewModel>()
+                .Add<LorbeRel.Application.ViewModels.DarkWebMonitor.Tabs.ArchiveViewModel>();
+
+            // account: my account's cross-sell panel and its QR code dialog (the copies its
+            // MyAccountViewModel takes)
+            builder.Singletons()
+                .Add<LorbeRel.Application.ViewModels.Settings.CrossSellVpnApplication.CrossSellVpnApplicationViewModel>()
+                .Add<LorbeRel.Application.ViewModels.Settings.CrossSellVpnApplication.QrCodeViewModel>();
         }
     }
 }
