@@ -3,6 +3,7 @@ using System.Threading.Tasks;
 using LorbeRel.Core.Contracts.Interfaces.Startup;
 using LorbeRel.Core.Interfaces.Settings;
 using LorbeRel.Core.PeriodicTasks;
+using ICyberSecDnsHostsWithFallback = BrareVan.LorbeRel.ThreatProtection.Abstractions.Models.CyberSec.ICyberSecDnsHostsWithFallback;
 
 namespace LorbeRel.Application.Services.CyberSec;
 
