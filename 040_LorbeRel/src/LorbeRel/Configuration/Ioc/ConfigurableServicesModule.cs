@@ -37,7 +37,7 @@ public class ConfigurableServicesModule : Autofac.Module
         // Transients give every resolve a new instance, so these handlers keep no state between
         // uses.
         builder.Transients(c => c
-            .Add<SilentServiceRestartChecker>()
+            .Add<SilentServiceRestartChecker, ISilentServiceRestartChecker>()
             .Add<SilentServiceStarter>()
             .Add<ServiceStatusModalHandler>()
             .Add<ServiceUserChangedHandler>()

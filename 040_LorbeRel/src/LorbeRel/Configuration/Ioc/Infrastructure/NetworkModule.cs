@@ -65,5 +65,9 @@ internal class NetworkModule : Module
         // The DNS probe's look-up on the provider's own DNS servers.
         builder.Singletons()
             .Add<BrareVan.LorbeRel.Infrastructure.Dns.TalbeZoResolver, BrareVan.LorbeRel.Infrastructure.Dns.ITalbeZoResolver>();
+
+        // dns: HTTP file downloads, which the feature config file provider fetches its files with (as the service registers it)
+        builder.Singletons()
+            .Add<LorbeRel.Infrastructure.Downloads.FileDownloader, LorbeRel.Infrastructure.Downloads.IFileDownloader>();
     }
 }

@@ -64,6 +64,13 @@ internal class SettingsInfrastructureModule : Module
             .AddContext<IStaticAppSettings>(c => new StaticAppSettings(
                 c.Resolve<IUpdateChannelProvider>().Get(), LorbeRel.Core.Enums.CurrentRunningApplication.WindowsApp));
 
+        // dns: the settings file check and backup CorruptedSettingsManager runs when the container is built.
+        builder.Singletons()
+            .Add<LorbeRel.Infrastructure.Windows.Settings.ConfigurationFileProvider, IConfigurationFileProvider>()
+            .Add<LorbeRel.Infrastructure.Windows.Settings.SettingsBackupManager, ISettingsBackupManager>()
+            // dns: split tunneling as the silent service restart check reads it
+            .Add<SplitTunnelingConfigFacade, ISplitTunnelingConfigFacade>();
+
         RegisterConfiguration(builder);
     }
 
