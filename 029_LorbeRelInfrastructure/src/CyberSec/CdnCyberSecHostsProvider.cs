@@ -5,6 +5,7 @@ using System.Text.Json;
 using System.Threading;
 using System.Threading.Tasks;
 using LorbeRel.Core.Interfaces.CyberSec;
+using LorbeRel.Resources.Properties;
 using IHttpClientFactory = System.Net.Http.IHttpClientFactory;
 
 namespace LorbeRel.Infrastructure.CyberSec;
@@ -17,9 +18,9 @@ namespace LorbeRel.Infrastructure.CyberSec;
 public class CdnCyberSecHostsProvider : ICyberSecHostsProvider
 {
     /// <summary>
-    /// Placeholder address on the CDN the feature configs come from.
+    /// On the downloads address, the setting the service's downloads read too.
     /// </summary>
-    public const string HostsUrl = "https://downloads.cdn.example/configs/cybersec/dns-hosts.json";
+    public static string HostsUrl => ConstResources.DownloadsBaseUrl + "configs/cybersec/dns-hosts.json";
 
     private readonly IHttpClientFactory _httpClientFactory;
 

@@ -29,7 +29,7 @@ public class OpenVpnConfigTests
         """;
 
     /// <summary>The downloads address as a resource setting pointing at the test's own server; the other settings as shipped.</summary>
-    private sealed class DownloadsBaseUrlResources(string address, ResourceManager shipped) : ResourceManager
+    internal sealed class DownloadsBaseUrlResources(string address, ResourceManager shipped) : ResourceManager
     {
         public override string? GetString(string name, CultureInfo? culture) =>
             name == nameof(ConstResources.DownloadsBaseUrl) ? address : shipped.GetString(name, culture);
