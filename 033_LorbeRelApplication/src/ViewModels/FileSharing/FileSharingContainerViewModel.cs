@@ -57,7 +57,9 @@ namespace LorbeRel.Application.ViewModels.FileSharing
         IEventHandler<MeshnetStateEvent>,
         IEventHandler<MeshnetDownloadsLocationChanged>,
         ISubscribedUiEventHandler<ShouldMeshnetBeShownChanged>,
-        ITabClickAware
+        ITabClickAware,
+        LorbeRel.Application.Core.ViewModels.Shell.IMainScreenTab,
+        LorbeRel.Application.ViewModels.Shell.ModularZones.Main.INavigateableByUri
     {
         private readonly IEventFacade _eventFacade;
         private readonly ITransfersEntities _transferEntities;
@@ -112,6 +114,18 @@ namespace LorbeRel.Application.ViewModels.FileSharing
 
         private bool _isAvailable = true;
         public Icon Icon { get; }
+
+        // The main screen's tab (after Meshnet's weight 2), reached by the "fileSharing" route.
+        public BrareVan.LorbeRel.Infrastructure.UI.Abstractions.Navigation.NavigationOptions NavigationOptions { get; } = (NavigationUri)"/Main/fileSharing";
+        public int Weight => 3;
+        public bool Available => IsAvailable;
+        public string AutomationId => "FileSharingMenuItem";
+        public System.Windows.Controls.Dock Docking => System.Windows.Controls.Dock.Top;
+        public bool IsButton => false;
+        public global::Melranex.UI.Controls.Controls.Icons.IconTypes IconType => Icon.Type;
+        public global::Melranex.UI.Controls.Controls.State State => Icon.State;
+        public string ToolTipText => TooltipText;
+        public Task OnTabInitializingAsync() => OnAvailabilityChange(CancellationToken.None);
 
         /// <summary>
         /// Setters on the state properties skip notification when the value is unchanged, so
@@ -236,7 +250,7 @@ namespace LorbeRel.Application.ViewModels.FileSharing
         /// and the transfer page without being rebuilt. The activity-start analytics event is sent
         /// only when the transfer page is shown.
         /// </summary>
-        private async Task OnNavigationRequested()
+        public async Task OnNavigationRequested()
         {
             if (await _meshnetAvailabilityChecker.IsMeshnetDeprecated())
             {

@@ -1,4 +1,7 @@
+using System.Windows;
 using System.Windows.Controls;
+using LorbeRel.Application.ViewModels.Meshnet.Lists.LinkDevices;
+using LorbeRel.Core.Models.Meshnet;
 
 namespace LorbeRel.Views.Meshnet.Lists.LinkDevices
 {
@@ -14,5 +17,11 @@ namespace LorbeRel.Views.Meshnet.Lists.LinkDevices
         {
             InitializeComponent();
         }
+
+        /// <summary>
+        /// A received invite's row opens its accept dialog.
+        /// </summary>
+        private async void ViewInviteClicked(object sender, RoutedEventArgs e) =>
+            await ((MeshnetReceivedInvitationsListViewModel)DataContext).ViewInvite((MeshnetInvitation)((FrameworkElement)sender).DataContext);
     }
 }
