@@ -5,9 +5,11 @@ namespace LorbeRel.Infrastructure.Meshnet;
 
 /// <summary>
 /// Forwards the request to the background service client unchanged; this class holds no state and
-/// does not track whether leak guard is already on.
+/// does not track whether leak guard is already on. The service offers its temporary leak block
+/// (with no apps added) as this call, so it also serves as the temporary leak protection the
+/// reconnect demander turns on.
 /// </summary>
-public class MeshnetLeakGuardManager : IMeshnetLeakGuardManager
+public class MeshnetLeakGuardManager : IMeshnetLeakGuardManager, ITemporaryLeakProtectionManager
 {
     private readonly IMeshnetServiceClient _serviceClient;
 
@@ -20,4 +22,6 @@ public class MeshnetLeakGuardManager : IMeshnetLeakGuardManager
     {
         return _serviceClient.EnableMeshnetLeakGuard();
     }
+
+    public Task EnableTemporaryLeakProtection() => EnableMeshnetLeakGuard();
 }

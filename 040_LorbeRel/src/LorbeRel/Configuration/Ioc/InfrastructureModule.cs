@@ -216,8 +216,7 @@ public class InfrastructureModule : Module
             // notify: the service's help desk, and the app's IPC server hosts its send-result callback
             .Add<LorbeRel.Infrastructure.Windows.HelpDesk.HelpDeskRepository, LorbeRel.Core.Interfaces.HelpDesk.IHelpDeskRepository, Melranex.Communication.Ipc.Annotations.IGrpcServiceBuilder>()
             // meshnet: the leak guard the post-quantum demander turns on (MeshnetInfrastructureModule's line; the module's other lines are above) and the reconnect demander's temporary leak block
-            .Add<LorbeRel.Infrastructure.Meshnet.MeshnetLeakGuardManager, IMeshnetLeakGuardManager>()
-            .Add<LorbeRel.Infrastructure.Meshnet.TemporaryLeakProtectionManager, ITemporaryLeakProtectionManager>();
+            .Add<LorbeRel.Infrastructure.Meshnet.MeshnetLeakGuardManager, IMeshnetLeakGuardManager, ITemporaryLeakProtectionManager>();
 
         // ipc: each consumer gets its own delayed task (VpnConnectionTimeoutHandler's timer)
         builder.Transients()
