@@ -12,6 +12,7 @@ using ThreatProtectionService.Core.Interfaces.Settings;
 
 namespace LorbeRel.Tests.Application;
 
+[Collection(LorbeRel.Tests.Service.ServiceStartCollection.Name)]
 public class ThreatProtectionTests
 {
     [Fact]

@@ -11,6 +11,7 @@ public interface IGreeterIpc
     Task<string> Greet(string name);
 }
 
+[Collection(LorbeRel.Tests.Service.ServiceStartCollection.Name)]
 public class ChainedRoutingTests
 {
     private class Greeter : IGreeterIpc

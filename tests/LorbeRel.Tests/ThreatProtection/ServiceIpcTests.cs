@@ -33,6 +33,7 @@ public sealed class ServiceContainerFixture : IDisposable
     public void Dispose() => Container.Dispose();
 }
 
+[Collection(LorbeRel.Tests.Service.ServiceStartCollection.Name)]
 public class ServiceIpcTests(ServiceContainerFixture service) : IClassFixture<ServiceContainerFixture>
 {
     private static async Task<T> Client<T>() where T : class
