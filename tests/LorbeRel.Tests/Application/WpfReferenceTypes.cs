@@ -1,0 +1,47 @@
+using System.Reflection;
+using System.Runtime.CompilerServices;
+using System.Runtime.Loader;
+using Mono.Cecil;
+
+namespace LorbeRel.Tests.Application;
+
+/// <summary>
+/// WPF's assemblies don't load on Linux, so the client's classes that name WPF types (and the
+/// modules that register them) can't load here. The Windows targeting pack's reference assemblies
+/// are served instead, with their reference-only marker removed, in a load context of their own
+/// (the runtime's own WindowsBase facade holds that name in the default one): WPF's types then
+/// load, so the client's real container can be built, and any call into WPF throws.
+/// </summary>
+internal sealed class WpfReferenceTypes(string folder) : AssemblyLoadContext("wpf-reference")
+{
+    [ModuleInitializer]
+    internal static void Serve()
+    {
+        var packs = Path.Combine(Environment.GetEnvironmentVariable("NUGET_PACKAGES") ?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".nuget", "packages"), "microsoft.windowsdesktop.app.ref");
+        if (!Directory.Exists(packs))
+            return;
+        var wpf = new WpfReferenceTypes(Path.Combine(Directory.GetDirectories(packs).Max()!, "ref", "net10.0"));
+        Default.Resolving += (_, name) => wpf.Find(name.Name!) == null ? null : wpf.LoadFromAssemblyName(name);
+    }
+
+    private string? Find(string name)
+    {
+        var file = Path.Combine(folder, name + ".dll");
+        return File.Exists(file) && !File.Exists(Path.Combine(Path.GetDirectoryName(typeof(object).Assembly.Location)!, name + ".dll")) || name == "WindowsBase" ? file : null;
+    }
+
+    protected override Assembly? Load(AssemblyName name)
+    {
+        var file = Find(name.Name!);
+        if (file == null)
+            return null;
+        using var assembly = AssemblyDefinition.ReadAssembly(file);
+        var marker = assembly.CustomAttributes.FirstOrDefault(a => a.AttributeType.Name == nameof(ReferenceAssemblyAttribute));
+        if (marker != null)
+            assembly.CustomAttributes.Remove(marker);
+        var image = new MemoryStream();
+        assembly.Write(image);
+        image.Position = 0;
+        return LoadFromStream(image);
+    }
+}
