@@ -1,48 +1,32 @@
 using Autofac;
-using Autofac.Extensions.DependencyInjection;
-using BrareVan.Communication.InProcess;
+using Autofac.Core;
 using BrareVan.Communication.InProcess.Autofac;
-using BrareVan.Infrastructure.Settings;
 using BrareVan.Infrastructure.Settings.Options;
-using BrareVan.Infrastructure.Settings.Sqlite;
-using BrareVan.Infrastructure.Settings.Sqlite.Extensions;
+using BrareVan.LorbeRel.Shell.Abstractions.Settings;
 using Liberation.Configuration;
-using LorbeRel.Application.Commands;
-using LorbeRel.Application.Configuration;
+using LorbeRel.Application.Core.ViewModels.Shell;
 using LorbeRel.Application.UIServices.Login;
-using LorbeRel.Application.UIServices.Settings;
 using LorbeRel.Application.UIServices.Shell.Startup.Handlers;
 using LorbeRel.Application.ViewModels.Settings;
 using LorbeRel.Application.ViewModels.Settings.Connection;
+using LorbeRel.Application.ViewModels.Settings.General;
 using LorbeRel.Application.ViewModels.Settings.KillSwitch;
 using LorbeRel.Application.ViewModels.Settings.SplitTunneling;
-using LorbeRel.Configuration.Ioc;
-using LorbeRel.Configuration.Ioc.Infrastructure;
-using LorbeRel.Core.Common;
-using LorbeRel.Core.Interfaces.FeatureConfig;
-using LorbeRel.Core.Interfaces.Files;
+using LorbeRel.Core;
+using LorbeRel.Core.Interfaces.AutoConnect;
 using LorbeRel.Core.Interfaces.Settings;
 using LorbeRel.Core.Interfaces.SplitTunneling;
-using LorbeRel.Core;
 using LorbeRel.Core.Interfaces.Startup;
 using LorbeRel.Core.Models.Settings;
 using LorbeRel.Core.SplitTunneling;
-using LorbeRel.Infrastructure.Files;
 using LorbeRel.Infrastructure.gRPC;
-using LorbeRel.Infrastructure.Windows.Settings.WCFService;
-using LorbeRel.Infrastructure.Windows.SplitTunneling;
 using LorbeRel.Service.Configuration;
 using LorbeRel.Service.Logging;
 using LorbeRel.Tests.Ipc;
 using Melranex.Communication.Ipc.Annotations;
 using Melranex.Communication.Ipc.Annotations.Utilities;
 using Melranex.Communication.Ipc.Discovery;
-using Microsoft.Extensions.Configuration;
-using Microsoft.Extensions.DependencyInjection;
-using Microsoft.Extensions.Logging;
-using Microsoft.Extensions.Logging.Abstractions;
 using IServiceSettings = LorbeRel.Service.Settings.ISettingsManager;
-using ISettings = BrareVan.Infrastructure.Settings.ISettings;
 
 namespace LorbeRel.Tests.Application;
 
@@ -50,17 +34,24 @@ namespace LorbeRel.Tests.Application;
 public class SettingsTests
 {
     /// <summary>
-    /// The started client service (066) and the app's settings path as the start's modules register it
-    /// (GrpcClientModule, InfrastructureModule's service clients, SettingsModule's managers, the
-    /// settings stores of SettingsInfrastructureModule, UIModule's settings screens); Windows-only and
-    /// outside parts (dialogs, browser, analytics SDK) answer defaults.
+    /// The client's real container, with the analytics SDK's native library (its context setters) and
+    /// Windows' Wi-Fi capability API (WinRT) answering nothing. WPF's application does not run here
+    /// (ShellSynchronizationContext reads its Application.Current): the bus runs its UI-thread handlers
+    /// on the publishing thread.
     /// </summary>
+    private static IContainer Client() => ClientContainer.Build(b =>
+    {
+        b.RegisterInstance(InterfaceFake.Of<BridaLia.Package.Interfaces.IBridaLiaContext>());
+        b.RegisterInstance(InterfaceFake.Of<LorbeRel.Infrastructure.AppCapabilities.IWiFiCapabilityFacade>());
+        b.RegisterBuildCallback(c => c.Resolve<InProcessMessagingConfiguration>().SynchronizationContextAccessor = () => null!);
+    });
+
+    /// <summary>The started client service (066) on its pipe and the client's real container, which has found it.</summary>
     private sealed class App : IDisposable
     {
         public readonly LorbeRel.Startup.MelranexContainer ServiceContainer;
         public readonly LorbeRel.Service.Service Service;
         public readonly IContainer Container;
-        public readonly string Root = Directory.CreateTempSubdirectory("lorberel-settings-").FullName;
 
         public App()
         {
@@ -70,90 +61,11 @@ public class SettingsTests
             Service.Start().GetAwaiter().GetResult();
             // As in the other pipe tests, discovery looks at this test's service pipe only.
             IpcOptions.Instance.PipesPattern = Service.Channel + "*";
-
-            // The app's configuration layers, with this test's "service" settings database in place
-            // of the program data one.
-            var configuration = ConfigurationManagerFactory.CreateBase();
-            configuration.AddSqlite(Path.Combine(Root, "service.db"));
-            var services = new ServiceCollection();
-            services.AddSingleton<IConfiguration>(configuration);
-            services.AddSingleton<ISettings>(new SqliteSettings(new Dictionary<string, string>
-            {
-                ["service"] = Path.Combine(Root, "service.db"),
-                [CustomDnsConfig.SectionKey] = Path.Combine(Root, "connection.db"),
-                [ConnectionFlowConfig.SectionKey] = Path.Combine(Root, "connection.db"),
-                [ConnectionPreferencesConfig.SectionKey] = Path.Combine(Root, "connection.db"),
-            }, configuration));
-            services.AddOptions<LorbeRelFeatureConfig>().BindConfiguration("");
-            services.AddOptions<RemoteConfigDto>().BindConfiguration("");
-            services.AddConfigForAppKillSwitchConfig().AddConfigForInternetKillSwitchConfig()
-                .AddConfigForConnectionFlowConfig().AddConfigForConnectionPreferencesConfig();
-
-            var builder = new ContainerBuilder();
-            builder.Populate(services);
-            builder.RegisterModule(new InProcessMessagingModule(new InProcessMessagingConfiguration()));
-            builder.RegisterModule<GrpcClientModule>();
-            builder.RegisterModule<IpcDiscoveryModule>();
-            builder.RegisterGeneric(typeof(NullLogger<>)).As(typeof(ILogger<>));
-            builder.RegisterInstance(NullLoggerFactory.Instance).As<ILoggerFactory>();
-            builder.RegisterType<PipeDiscoveryInitializer>().As<IBeforeInit>();
-            builder.RegisterType<LorbeRel.FeatureConfig.Configs.FeatureConfigFacade>().As<IFeatureConfigFacade>();
-            builder.RegisterInstance(LoginLogoutTests.StoredSettings(Root)).As<IAppSettingsManager>();
-            builder.RegisterInstance(new SettingsProxyContractsMapper());
-            builder.RegisterInstance(new SandboxAssembliesCacheProvider()).As<ISandboxAssembliesCacheProvider>();
-            builder.RegisterType<FileIO>().As<IFileIO>();
-            builder.RegisterType<CommandFactory>().As<ICommandFactory>();
-            builder.RegisterType<AppKillSwitchMigrationStatus>();
-            builder.RegisterType<AppKillSwitchConfigFacade>().As<IAppKillSwitchConfigFacade>().SingleInstance();
-            builder.RegisterType<SettingsServiceClient>().SingleInstance();
-            builder.RegisterType<ServiceSettingsManager>().As<IServiceSettingsManager>().SingleInstance();
-            builder.RegisterType<SplitTunnelingClient>().SingleInstance();
-            builder.RegisterType<SplitTunnelingManager>().As<ISplitTunnelingManager>().SingleInstance();
-            builder.RegisterType<KillSwitchSettingsManager>().As<IKillSwitchSettingsManager>().SingleInstance();
-            builder.RegisterType<DnsSettingsManager>().As<IDnsSettingsManager>().SingleInstance();
-            builder.RegisterType<ConnectionFlowMigrationStatus>();
-            builder.RegisterType<ConnectionPreferencesMigrationStatus>();
-            builder.RegisterType<ConnectionConfigFacade>().As<IConnectionConfigFacade>().SingleInstance();
-            builder.RegisterType<LorbeRel.Application.Services.AutoConnect.AutoConnectPersistedSettings>().As<LorbeRel.Core.Interfaces.AutoConnect.IAutoConnectPersistedSettings>().SingleInstance();
-            builder.RegisterType<LorbeRel.Application.Services.PreferredLocation.PreferredLocationPersistedSettings>().AsImplementedInterfaces().SingleInstance();
-            builder.RegisterType<LorbeRel.Application.Services.AutoConnect.AutoConnectSettingManager>().As<LorbeRel.Core.Interfaces.AutoConnect.IAutoConnectSettingManager>().SingleInstance();
-            builder.RegisterType<AutoConnectSettingViewModel>().SingleInstance();
-            // The settings screens, as UIModule registers them.
-            builder.RegisterType<AppVersionViewModel>().SingleInstance();
-            builder.RegisterType<AppKillSwitchSettingsViewModel>().SingleInstance();
-            builder.RegisterType<InternetKillSwitchSettingsViewModel>().SingleInstance();
-            builder.RegisterType<KillSwitchSettingsViewModel>().As<ISettingsTab>().AsSelf().SingleInstance();
-            builder.RegisterType<SplitTunnelingAnalyticsContextService>().SingleInstance();
-            builder.RegisterType<SelectedAppsViewModel>().SingleInstance();
-            builder.RegisterType<SplitTunnelingViewModel>().SingleInstance();
-            builder.RegisterType<SplitTunnelingSettingsViewModel>().As<ISettingsTab>().AsSelf().SingleInstance();
-            builder.RegisterType<LorbeRel.Application.Core.ViewModels.Settings.AppSelect.AppSelectViewModel>();
-            builder.RegisterType<DnsSettingViewModel>().SingleInstance();
-            builder.RegisterInstance(InterfaceFake.Of<IThreatProtectionFeatureConfig>());
-            builder.RegisterInstance(InterfaceFake.Of<IMeshnetFeatureConfig>());
-            builder.RegisterInstance(InterfaceFake.Of<LorbeRel.Core.Interfaces.ErrorHandling.ICrashReporting>());
-            builder.RegisterInstance(InterfaceFake.Of<LorbeRel.Core.Interfaces.KillSwitch.IKillSwitchCompatibilityService>());
-            builder.RegisterInstance(InterfaceFake.Of<LorbeRel.Core.Interfaces.MessageBoxes.IMessageBoxesHandler>());
-            builder.RegisterInstance(InterfaceFake.Of<BrareVan.LorbeRel.Shell.Abstractions.Navigation.INavigator>());
-            builder.RegisterInstance(InterfaceFake.Of<LorbeRel.Core.Interfaces.Application.IBrowser>());
-            builder.RegisterInstance(InterfaceFake.Of<LorbeRel.Application.Localization.Interfaces.ITranslationProvider>());
-            builder.RegisterInstance(InterfaceFake.Of<BridaLia.Package.Interfaces.IBridaLiaContext>());
-            builder.RegisterInstance(InterfaceFake.Of<BrareVan.LorbeRel.Vpn.Contracts.Interfaces.IVpnConnectionStateService>());
-            builder.RegisterInstance(InterfaceFake.Of<LorbeRel.Core.Interfaces.AutoConnect.IAutoConnector>());
-            builder.RegisterInstance(InterfaceFake.Of<LorbeRel.Core.Interfaces.AutoConnect.IAutoConnectResolver>());
-            builder.RegisterInstance(InterfaceFake.Of<BrareVan.LorbeRel.Vpn.Contracts.Interfaces.IAutoConnectProtocolPromptService>());
-            builder.RegisterInstance(InterfaceFake.Of<IProtocolSetter>());
-            Container = builder.Build();
-
-            foreach (var step in Container.Resolve<IEnumerable<IBeforeInit>>())
-            {
-                step.OnBeforeInit().GetAwaiter().GetResult();
-            }
+            Container = Client();
+            Container.Resolve<IEnumerable<IBeforeInit>>().OfType<PipeDiscoveryInitializer>().Single().OnBeforeInit().GetAwaiter().GetResult();
             IpcTestWait.For(() => Container.Resolve<IPipeDiscovery>().ChannelsOfCapability(IpcServerNames.LorbeRelServiceCapabilities).Contains(Service.Channel))
                 .GetAwaiter().GetResult();
         }
-
-        public IServiceSettings ServiceSettings => ServiceContainer.ResolveWithoutLifeTimeScope<IServiceSettings>();
 
         public void Dispose()
         {
@@ -164,25 +76,35 @@ public class SettingsTests
     }
 
     /// <summary>
-    /// Job 2: the kill switch and split tunnelling tabs are the settings screen's tabs (the screen
-    /// itself, a main-screen tab, names WPF types and does not load here) and the split tunnelling tab
-    /// opens and shows the service's status (off Windows its driver does not answer); the app kill switch with its apps and a split-tunnelling app set
-    /// through the tabs' managers reach the started service.
+    /// Job 2: Settings is the main screen's footer tab and the settings navigator's tab activator, with
+    /// the General, Connection, Kill switch and Split tunnelling tabs. Each tab (and so the screen)
+    /// takes the translation provider, which listens through WPF's WeakEventManager: here only the
+    /// registrations are checked.
     /// </summary>
     [Fact]
-    public async Task SettingsTabsOpenAndKillSwitchAndSplitTunnellingReachTheService()
+    public void SettingsIsAMainScreenTabWithItsTabs()
     {
-        using var app = new App();
-        var tabs = app.Container.Resolve<IEnumerable<ISettingsTab>>().OrderBy(t => t.Order).ToList();
-        Assert.Equal(new[] { typeof(KillSwitchSettingsViewModel), typeof(SplitTunnelingSettingsViewModel) }, tabs.Select(t => t.GetType()));
-        var splitTunnellingTab = (SplitTunnelingSettingsViewModel)tabs[1];
-        await ((Caliburn.Micro.IActivate)splitTunnellingTab).ActivateAsync();
-        await splitTunnellingTab.SplitTunnelingViewModel.CheckIfSplitTunnelingFaulty();
-        Assert.Equal(SplitTunnelingStatus.DriverNotInstalled, splitTunnellingTab.SplitTunnelingViewModel.SplitTunnelingStatus);
+        using var c = ClientContainer.Build();
+        Type[] Implementations<T>() => c.ComponentRegistry.RegistrationsFor(new TypedService(typeof(T))).Select(r => r.Activator.LimitType).ToArray();
 
-        var browser = Path.Combine(app.Root, "browser.exe");
+        Assert.Contains(typeof(SettingsOverviewViewModel), Implementations<IMainScreenTab>());
+        Assert.Equal(typeof(SettingsOverviewViewModel), Assert.Single(Implementations<ISettingsActivator>()));
+        Assert.Equal(new[] { typeof(ConnectionSettingsViewModel), typeof(GeneralSettingsViewModel), typeof(KillSwitchSettingsViewModel), typeof(SplitTunnelingSettingsViewModel) },
+            Implementations<ISettingsTab>().OrderBy(t => t.Name));
+    }
+
+    /// <summary>
+    /// Job 2: the app kill switch with its apps and a split-tunnelling app, set through the tabs'
+    /// managers, reach the started service, and the service as it starts again reads them back from its
+    /// settings file.
+    /// </summary>
+    [Fact]
+    public Task KillSwitchAndSplitTunnellingAreReadBackAfterTheServiceRestarts() => LorbeRel.Tests.Service.SettingsStorageTests.KeepingTheServiceSettingsFile(async _ =>
+    {
+        var browser = Path.Combine(Directory.CreateTempSubdirectory("lorberel-settings-").FullName, "browser.exe");
         File.WriteAllText(browser, string.Empty);
         var apps = new[] { new AppInfo("browser", "Browser", browser, string.Empty, string.Empty, AppType.Native) };
+        using var app = new App();
         var killSwitch = app.Container.Resolve<IKillSwitchSettingsManager>();
         await killSwitch.SetKillSwitchApps(apps);
         await killSwitch.SetKillSwitch(true);
@@ -190,16 +112,18 @@ public class SettingsTests
         await splitTunnelling.SetApps(apps);
         await splitTunnelling.SetSplitTunnelingEnabled(true);
 
-        var stored = app.ServiceSettings.GetKillSwitchSettings();
-        Assert.True(stored.IsEnabled);
-        Assert.Equal(browser, Assert.Single(stored.Apps).Path);
-        var split = app.ServiceSettings.GetSplitTunnelingSettings();
-        Assert.True(split.IsEnabled);
-        Assert.Equal(browser, Assert.Single(split.Apps).Path);
+        using (var restarted = ServiceContainerBuilder.Build(ServiceLoggingConfigurator.CreateConfiguration(isQa: false)))
+        {
+            var stored = restarted.ResolveWithoutLifeTimeScope<IServiceSettings>();
+            Assert.True(stored.GetKillSwitchSettings().IsEnabled);
+            Assert.Equal(browser, Assert.Single(stored.GetKillSwitchSettings().Apps).Path);
+            Assert.True(stored.GetSplitTunnelingSettings().IsEnabled);
+            Assert.Equal(browser, Assert.Single(stored.GetSplitTunnelingSettings().Apps).Path);
+        }
 
         await killSwitch.SetKillSwitch(false);
         await splitTunnelling.SetSplitTunnelingEnabled(false);
-    }
+    });
 
     /// <summary>
     /// Job 2: the full kill switch reaches the service and its state is read back where the screen and
@@ -210,39 +134,51 @@ public class SettingsTests
     public async Task InternetKillSwitchIsReadBackAndComesBackAfterSignIn()
     {
         using var app = new App();
+        var fullMode = app.Container.Resolve<IAppSettingsManager>().Get().InternetKillSwitchInFullMode;
         app.Container.Resolve<IAppSettingsManager>().Save(s => s.InternetKillSwitchInFullMode = true);
         var killSwitch = app.Container.Resolve<IKillSwitchSettingsManager>();
-        var restoreAtStart = new KillSwitchReEnableHandler(NullLogger<KillSwitchReEnableHandler>.Instance, killSwitch);
+        var restoreAtStart = app.Container.Resolve<KillSwitchReEnableHandler>();
+        var service = app.ServiceContainer.ResolveWithoutLifeTimeScope<IServiceSettings>();
 
         Assert.True(await killSwitch.SetInternetKillSwitch(true));
         Assert.True(killSwitch.IsInternetKillSwitchEnabled());
         Assert.True(await killSwitch.GetInternetKillSwitchEnabled());
-        Assert.True(app.ServiceSettings.GetInternetKillSwitchSettings().IsEnabled);
+        Assert.True(service.GetInternetKillSwitchSettings().IsEnabled);
 
-        await new KillSwitchAuthState(killSwitch, NullLogger<KillSwitchAuthState>.Instance).DisableKillSwitch();
-        Assert.False(app.ServiceSettings.GetInternetKillSwitchSettings().IsEnabled);
+        await app.Container.Resolve<IKillSwitchAuthState>().DisableKillSwitch();
+        Assert.False(service.GetInternetKillSwitchSettings().IsEnabled);
         Assert.True(await restoreAtStart.Execute(default));
-        Assert.True(app.ServiceSettings.GetInternetKillSwitchSettings().IsEnabled);
+        Assert.True(service.GetInternetKillSwitchSettings().IsEnabled);
 
         Assert.True(await killSwitch.SetInternetKillSwitch(false));
         Assert.True(await restoreAtStart.Execute(default));
-        Assert.False(app.ServiceSettings.GetInternetKillSwitchSettings().IsEnabled);
+        Assert.False(service.GetInternetKillSwitchSettings().IsEnabled);
         Assert.False(killSwitch.IsInternetKillSwitchEnabled());
+        app.Container.Resolve<IAppSettingsManager>().Save(s => s.InternetKillSwitchInFullMode = fullMode);
     }
 
     /// <summary>
-    /// Job 2: an auto-connect type picked on the Connection tab is stored and read back from the
-    /// settings file, as after the app restarts.
+    /// Job 2: an auto-connect type picked on the Connection tab is kept in the app's settings file
+    /// and read back after the app restarts (auto-connect does not go to the service).
     /// </summary>
     [Fact]
     public async Task AnAutoConnectTypePickedIsReadBackAfterTheAppRestarts()
     {
-        using var app = new App();
+        AutoConnectType[] previous;
+        using (var app = Client())
+        {
+            previous = await app.Resolve<IAutoConnectSettingManager>().GetCurrentAutoConnectTypes();
+            await app.Resolve<IAutoConnectSettingManager>().SetMultipleAutoConnectType([AutoConnectType.Off], "test");
+            await app.Resolve<AutoConnectSettingViewModel>().AutoConnectTypeChanged(AutoConnectType.UntrustedWiFi);
+        }
 
-        await app.Container.Resolve<AutoConnectSettingViewModel>().AutoConnectTypeChanged(AutoConnectType.UntrustedWiFi);
-
-        var stored = await LoginLogoutTests.StoredOnceWritten(app.Root, s => s.SelectedAutoConnectTypes.Contains(AutoConnectType.UntrustedWiFi));
-        Assert.Equal(new[] { AutoConnectType.UntrustedWiFi }, stored.SelectedAutoConnectTypes);
+        await IpcTestWait.For(() =>
+        {
+            using var restarted = Client();
+            return restarted.Resolve<IAutoConnectSettingManager>().GetCurrentAutoConnectTypes().Result.SequenceEqual(new[] { AutoConnectType.UntrustedWiFi });
+        });
+        using var last = Client();
+        await last.Resolve<IAutoConnectSettingManager>().SetMultipleAutoConnectType(previous, "test");
     }
 
     /// <summary>
@@ -251,43 +187,35 @@ public class SettingsTests
     [Fact]
     public async Task ACustomDnsEntryThatIsNotAnAddressIsRefused()
     {
-        using var app = new App();
-        var dns = app.Container.Resolve<DnsSettingViewModel>();
-        var manager = app.Container.Resolve<IDnsSettingsManager>();
+        using var app = Client();
+        var dns = app.Resolve<DnsSettingViewModel>();
+        var manager = app.Resolve<IDnsSettingsManager>();
+        var address = $"10.9.{Random.Shared.Next(256)}.{Random.Shared.Next(1, 255)}";
 
         dns.SaveDnsHosts(new DnsViewModel("not-an-ip", true, false, 0));
-        dns.SaveDnsHosts(new DnsViewModel("9.9.9.9", true, false, 1));
+        dns.SaveDnsHosts(new DnsViewModel(address, true, false, 1));
 
-        await IpcTestWait.For(() => manager.GetDnsHostList().Result.Contains("9.9.9.9"));
+        await IpcTestWait.For(() => manager.GetDnsHostList().Result.Contains(address));
         Assert.DoesNotContain("not-an-ip", await manager.GetDnsHostList());
     }
+
     /// <summary>
-    /// Job 2: a General-tab value set through the registered IWriteableOptions&lt;AppSettings&gt;
-    /// (SettingsInfrastructureModule's configuration) is read back at once and by a new container over
-    /// the user's settings database, as after the app restarts.
+    /// Job 2: a General-tab value set through the registered IWriteableOptions&lt;AppSettings&gt; is read
+    /// back at once and by the app after it restarts (the user's settings database).
     /// </summary>
     [Fact]
     public async Task AnAppSettingSetThroughTheWriteableOptionsIsReadBackAfterARestart()
     {
-        Environment.SetEnvironmentVariable("XDG_DATA_HOME", Environment.GetEnvironmentVariable("XDG_DATA_HOME") ?? Directory.CreateTempSubdirectory("lorberel-local-").FullName);
-        SandboxAssembliesCache.Initialize(typeof(SettingsInfrastructureModule).Assembly, Environment.ProcessPath);
-        static IContainer Run()
-        {
-            var builder = new ContainerBuilder();
-            typeof(SettingsInfrastructureModule).GetMethod("RegisterConfiguration", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static)!.Invoke(null, new object[] { builder });
-            return builder.Build();
-        }
-
         bool minimized;
-        using (var firstRun = Run())
+        using (var app = Client())
         {
-            var options = firstRun.Resolve<IWriteableOptions<AppSettings>>();
+            var options = app.Resolve<IWriteableOptions<AppSettings>>();
             minimized = !options.CurrentValue.StartMinimized;
             await options.Set(s => s.StartMinimized, minimized);
             Assert.Equal(minimized, options.CurrentValue.StartMinimized);
         }
 
-        using var restarted = Run();
+        using var restarted = Client();
         Assert.Equal(minimized, restarted.Resolve<IWriteableOptions<AppSettings>>().CurrentValue.StartMinimized);
     }
 }
