@@ -1,3 +1,4 @@
+// Stand-in for the DalroFen file-transfer library (outside code no part holds).
 using System;
 
 namespace BrareVan.DalroFen.Common;

@@ -1,3 +1,4 @@
+// Stand-in for the DalroFen file-transfer library (outside code no part holds).
 namespace BrareVan.DalroFen.Entities.Sessions;
 
 public enum TransferFinishedEventReason
