@@ -77,6 +77,7 @@ public class MeshnetTests
     {
         var app = ClientContainer.Build(b =>
         {
+            // The API address (Consts.DefaultBaseUrl, a constant): the Meshnet API client's own constructor takes it.
             b.Register(c => new MeshnetApiClient(c.Resolve<Lazy<IUserTokenProvider>>(), new HttpClient { BaseAddress = api.Address })).As<IMeshnetApiClient>().SingleInstance();
             // WPF's UI thread (ShellSynchronizationContext reads WPF's Application.Current): the handlers run inline.
             b.RegisterBuildCallback(c => c.Resolve<InProcessMessagingConfiguration>().SynchronizationContextAccessor = () => null!);
