@@ -39,9 +39,29 @@ internal sealed class WpfReferenceTypes(string folder) : AssemblyLoadContext("wp
         var marker = assembly.CustomAttributes.FirstOrDefault(a => a.AttributeType.Name == nameof(ReferenceAssemblyAttribute));
         if (marker != null)
             assembly.CustomAttributes.Remove(marker);
+        // WPF's weak events (the translation provider listens through them) register nothing here.
+        foreach (var manager in assembly.MainModule.Types.Where(t => t.FullName is "System.Windows.WeakEventManager" or "System.Windows.WeakEventManager`2"))
+            foreach (var method in manager.Methods.Where(m => m.HasBody))
+                ReturnDefault(method);
         var image = new MemoryStream();
         assembly.Write(image);
         image.Position = 0;
         return LoadFromStream(image);
+    }
+
+    private static void ReturnDefault(MethodDefinition method)
+    {
+        method.Body.Instructions.Clear();
+        method.Body.ExceptionHandlers.Clear();
+        var il = method.Body.GetILProcessor();
+        if (method.ReturnType.MetadataType != MetadataType.Void)
+        {
+            var result = new Mono.Cecil.Cil.VariableDefinition(method.ReturnType);
+            method.Body.Variables.Add(result);
+            il.Emit(Mono.Cecil.Cil.OpCodes.Ldloca, result);
+            il.Emit(Mono.Cecil.Cil.OpCodes.Initobj, method.ReturnType);
+            il.Emit(Mono.Cecil.Cil.OpCodes.Ldloc, result);
+        }
+        il.Emit(Mono.Cecil.Cil.OpCodes.Ret);
     }
 }
