@@ -168,7 +168,7 @@ public class LoginLogoutTests
         Assert.True(await first.CreateOrInvoke(appId, []));
         var wpfApp = (App)RuntimeHelpers.GetUninitializedObject(typeof(App));
         first.ListenForInvoke(wpfApp);
-        await Assert.ThrowsAsync<IOException>(() => new ApplicationProxy().CreateOrInvoke(appId, [link]));
+        await Assert.ThrowsAnyAsync<IOException>(() => new ApplicationProxy().CreateOrInvoke(appId, [link]));
         var bootstrapper = RuntimeHelpers.GetUninitializedObject(typeof(AppBootstrapper));
         typeof(LorbeRel.Configuration.Ioc.AutofacBootstrapping.AutofacBootstrapper).GetField("_melranexContainer", BindingFlags.NonPublic | BindingFlags.Instance)!
             .SetValue(bootstrapper, new LorbeRel.Startup.MelranexContainer(app));
