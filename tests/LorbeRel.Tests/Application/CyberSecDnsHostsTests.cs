@@ -3,32 +3,26 @@ using System.Net.Sockets;
 using System.Reflection;
 using System.Text;
 using Autofac;
-using Autofac.Extensions.DependencyInjection;
 using LorbeRel.Application.Services.CyberSec;
-using LorbeRel.Configuration.Ioc.Core;
-using LorbeRel.Configuration.Ioc.Services;
 using LorbeRel.Core.Interfaces.Settings;
 using LorbeRel.Infrastructure.CyberSec;
-using LorbeRel.Infrastructure.Parallel;
 using LorbeRel.Resources.Properties;
-using LorbeRel.Shared.Extensions.Autofac;
 using LorbeRel.Tests.Service;
-using Microsoft.Extensions.DependencyInjection;
 
 namespace LorbeRel.Tests.Application;
 
+[Collection(LorbeRel.Tests.Service.ServiceStartCollection.Name)]
 public class CyberSecDnsHostsTests
 {
     /// <summary>
-    /// The CyberSec DNS hosts as DnsModule registers them (the after-startup refresh timer and the
-    /// hosts the VPN's DNS takes share one remote-with-fallback source): with no saved hosts they are
+    /// The CyberSec DNS hosts in the app's container (DnsModule's: the after-startup refresh timer and
+    /// the hosts the VPN's DNS takes share one remote-with-fallback source): with no saved hosts they are
     /// fetched from the downloads address (a stand-in on 127.0.0.1) and saved; with the remote down,
     /// from the hosts file beside the app.
     /// </summary>
     [Fact]
     public async Task HostsComeFromTheRemoteAndFromTheBundledFileWhenTheRemoteIsDown()
     {
-        var root = Directory.CreateTempSubdirectory("lorberel-cybersec-").FullName;
         var bundled = Path.Combine(AppContext.BaseDirectory, ProgramFilesCyberSecHostsProvider.HostsFileName);
         var resourceManagerField = typeof(ConstResources).GetField("resourceMan", BindingFlags.NonPublic | BindingFlags.Static)!;
         var shipped = ConstResources.ResourceManager;
@@ -39,17 +33,11 @@ public class CyberSecDnsHostsTests
         try
         {
             resourceManagerField.SetValue(null, new OpenVpnConfigTests.DownloadsBaseUrlResources(address, shipped));
-            var builder = new ContainerBuilder();
-            builder.RegisterModule(new DnsModule());
-            builder.RegisterModule(new PeriodicTasksModule());
-            builder.Singletons().Add<SequentialTaskFactory>(asImplementedInterfaces: true, asSelf: true);
-            builder.RegisterInstance(LoginLogoutTests.StoredSettings(root)).As<IAppSettingsManager>();
-            var services = new ServiceCollection();
-            services.AddLogging();
-            services.AddHttpClient();
-            builder.Populate(services);
-            await using var container = builder.Build(Autofac.Builder.ContainerBuildOptions.IgnoreStartableComponents);
-            Assert.Single(container.Resolve<IEnumerable<LorbeRel.Core.Contracts.Interfaces.Startup.IAfterStartup>>().OfType<LocalCyberSecDnsHostsUpdateTimer>());
+            var root = Directory.CreateTempSubdirectory("lorberel-cybersec-").FullName;
+            Environment.SetEnvironmentVariable("XDG_DATA_HOME", root);
+            using var container = ClientContainer.Build();
+            Assert.Single(container.ComponentRegistry.RegistrationsFor(new Autofac.Core.TypedService(typeof(LorbeRel.Core.Contracts.Interfaces.Startup.IAfterStartup))),
+                r => r.Activator.LimitType == typeof(LocalCyberSecDnsHostsUpdateTimer));
             var hosts = container.Resolve<ICyberSecDnsHosts>();
             var settings = container.Resolve<IAppSettingsManager>();
 

@@ -1,46 +1,31 @@
-using System.Security.Cryptography;
-using System.Text;
-using FeatureConfig;
-using FeatureConfig.Abstractions;
-using FeatureConfig.Abstractions.Contracts;
-using FeatureConfig.Core.Model;
+using Autofac;
 using LorbeRel.Core.Common;
-using LorbeRelFeatureConfig = LorbeRel.FeatureConfig.LorbeRelFeatureConfig;
+using LorbeRel.Core.Interfaces.FeatureConfig;
 
 namespace LorbeRel.Tests.Application;
 
+[Collection(LorbeRel.Tests.Service.ServiceStartCollection.Name)]
 public class FeatureConfigFacadeTests
 {
-    private sealed class ConfigFile : IFileProvider
-    {
-        private readonly Dictionary<string, string> _content = new();
-
-        public ConfigFile(string name, string json)
-        {
-            _content[$"{name}.json"] = json;
-            _content[$"{name}.sha1"] = Convert.ToHexString(SHA1.HashData(Encoding.UTF8.GetBytes(json)));
-        }
-
-        public Task<FileDownloadResult> GetAsync(string fileName, CancellationToken ct)
-            => Task.FromResult(new FileDownloadResult(_content[fileName], DateTimeOffset.UtcNow));
-    }
-
+    /// <summary>
+    /// The app's feature config (ILorbeRelFeatureConfig over the lorberel-app file, as
+    /// FeatureConfigModule registers it) answers a flag from the file kept from the last download
+    /// (the CDN is not reached here), and the default for a flag the file doesn't name.
+    /// </summary>
     [Fact]
     public async Task AnswersAFlagFromTheConfigFileAndTheDefaultForAnUnknownOne()
     {
-        var file = new ConfigFile("App", $$"""{"Version":1,"Configs":[{"Feature":"{{FeatureConfigConsts.ServiceRestartCheckEnabled}}","Type":"bool","Settings":[{"Value":true,"Weight":1}]}]}""");
-        var config = new FeatureConfigFactoryBuilder()
-            .WithFileProvider(file)
-            .WithAppEnvironment("default", new Version(1, 0))
-            .WithFileBackedCache(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString()))
-            .WithConfigSettings(new ConfigSettings { RefreshTimeSpan = TimeSpan.FromHours(1) })
-            .Build()
-            .Create("App");
-        await config.Synchronize();
-        var facade = new LorbeRelFeatureConfig(config);
+        var root = Directory.CreateTempSubdirectory("lorberel-featureconfig-").FullName;
+        Environment.SetEnvironmentVariable("XDG_DATA_HOME", root);
+        var cache = Directory.CreateDirectory(Path.Combine(root, "LorbeRel", "FeatureConfig")).FullName;
+        File.WriteAllText(Path.Combine(cache, "lorberel-app.json"),
+            $$"""{"Version":1,"Configs":[{"Feature":"{{FeatureConfigConsts.ServiceRestartCheckEnabled}}","Type":"bool","Settings":[{"Value":true,"Weight":1}]}]}""");
+        using var app = ClientContainer.Build();
 
-        Assert.True(await facade.IsRestartFlowAllowed());
-        Assert.True(await facade.GetFeatureConfigBoolValue("unknown", default, true));
-        Assert.False(await facade.GetFeatureConfigBoolValue("unknown"));
+        var config = app.Resolve<ILorbeRelFeatureConfig>();
+
+        Assert.True(await config.GetFeatureConfigBoolValue(FeatureConfigConsts.ServiceRestartCheckEnabled));
+        Assert.True(await config.GetFeatureConfigBoolValue("unknown", default, true));
+        Assert.False(await config.GetFeatureConfigBoolValue("unknown"));
     }
 }

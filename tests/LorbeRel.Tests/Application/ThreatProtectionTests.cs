@@ -1,12 +1,10 @@
 using System.Reflection;
 using Autofac;
-using LorbeRel.Configuration.Ioc;
 using LorbeRel.Core.Models.Settings;
 using LorbeRel.Infrastructure.ThreatProtection.Interfaces;
 using LorbeRel.Tests.Ipc;
 using Melranex.Communication.Ipc.Annotations;
 using Melranex.Communication.Ipc.Annotations.Utilities;
-using Melranex.Communication.Pipes.PubSub;
 using ThreatProtectionService.Configuration;
 using ThreatProtectionService.Core.Interfaces.Settings;
 
@@ -15,6 +13,7 @@ namespace LorbeRel.Tests.Application;
 [Collection(LorbeRel.Tests.Service.ServiceStartCollection.Name)]
 public class ThreatProtectionTests
 {
+    /// <summary>The app's Threat Protection clients, from the app's container, against the started service.</summary>
     [Fact]
     public async Task SettingsTheAppSendsReachTheThreatProtectionServiceOverItsPipe()
     {
@@ -22,12 +21,8 @@ public class ThreatProtectionTests
         service.Resolve<ThreatProtectionService.Service>();
         await IpcTestWait.For(() => ChannelUtilities.Exists($"V2\\{ContainerProvider.Channel}"));
 
-        var builder = new ContainerBuilder();
-        builder.RegisterModule<AutoMapperModule>();
-        builder.RegisterModule<GrpcClientModule>();
-        builder.RegisterModule<Melranex.Communication.Ipc.Discovery.IpcDiscoveryModule>(); // as 040 InfrastructureModule registers the pipe hub
-        builder.RegisterType<InProcessPipeHub>().AsImplementedInterfaces().SingleInstance();
-        using var app = builder.Build();
+        Environment.SetEnvironmentVariable("XDG_DATA_HOME", Directory.CreateTempSubdirectory("lorberel-tp-").FullName);
+        using var app = ClientContainer.Build();
         IpcOptions.Instance.PipesPattern = ContainerProvider.Channel + "*";
         await app.Resolve<Melranex.Communication.Ipc.Discovery.IPipeDiscovery>().InitialSetup();
 
@@ -56,14 +51,8 @@ public class ThreatProtectionTests
         service.Resolve<ThreatProtectionService.Service>();
         await IpcTestWait.For(() => ChannelUtilities.Exists($"V2\\{ContainerProvider.Channel}"));
 
-        var builder = new ContainerBuilder();
-        builder.RegisterModule<AutoMapperModule>();
-        builder.RegisterModule<GrpcClientModule>();
-        builder.RegisterModule<Melranex.Communication.Ipc.Discovery.IpcDiscoveryModule>();
-        builder.RegisterType<InProcessPipeHub>().AsImplementedInterfaces().SingleInstance();
-        builder.RegisterType<LorbeRel.Application.Core.Services.ThreatProtection.UrlProtection.UrlProtectionService>()
-            .As<LorbeRel.Core.Interfaces.ThreatProtection.IWebProtectionService>(); // as 040 UIModule registers it
-        using var app = builder.Build();
+        Environment.SetEnvironmentVariable("XDG_DATA_HOME", Directory.CreateTempSubdirectory("lorberel-tp-").FullName);
+        using var app = ClientContainer.Build();
         var web = app.Resolve<LorbeRel.Core.Interfaces.ThreatProtection.IWebProtectionService>();
 
         // Turned on with a token: the service's URL protection starts its web filter through 072's Libmangler, whose
@@ -75,7 +64,10 @@ public class ThreatProtectionTests
     }
 }
 
-/// <summary>An interface whose members answer their return type's default, or what <c>answer</c> gives by member name.</summary>
+/// <summary>
+/// An interface whose members answer their return type's default, or what <c>answer</c> gives by member name:
+/// for outside hosts only (the browser, Windows' dialogs), never for a class the project holds.
+/// </summary>
 public class InterfaceFake : DispatchProxy
 {
     private Func<string, object?[], object?> _answer = (_, _) => null;

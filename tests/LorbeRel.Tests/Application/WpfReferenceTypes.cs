@@ -10,7 +10,8 @@ namespace LorbeRel.Tests.Application;
 /// modules that register them) can't load here. The Windows targeting pack's reference assemblies
 /// are served instead, with their reference-only marker removed, in a load context of their own
 /// (the runtime's own WindowsBase facade holds that name in the default one): WPF's types then
-/// load, so the client's real container can be built, and any call into WPF throws.
+/// load, so the client's real container can be built, and any call into WPF throws (but
+/// Application.Current, which is null: no WPF application runs here).
 /// </summary>
 internal sealed class WpfReferenceTypes(string folder) : AssemblyLoadContext("wpf-reference")
 {
@@ -39,6 +40,13 @@ internal sealed class WpfReferenceTypes(string folder) : AssemblyLoadContext("wp
         var marker = assembly.CustomAttributes.FirstOrDefault(a => a.AttributeType.Name == nameof(ReferenceAssemblyAttribute));
         if (marker != null)
             assembly.CustomAttributes.Remove(marker);
+        // No WPF application runs in the tests: Application.Current answers null, as WPF's does before one starts.
+        if (assembly.MainModule.GetType("System.Windows.Application")?.Methods.Single(m => m.Name == "get_Current") is { } current)
+        {
+            current.Body.Instructions.Clear();
+            current.Body.GetILProcessor().Emit(Mono.Cecil.Cil.OpCodes.Ldnull);
+            current.Body.GetILProcessor().Emit(Mono.Cecil.Cil.OpCodes.Ret);
+        }
         var image = new MemoryStream();
         assembly.Write(image);
         image.Position = 0;
