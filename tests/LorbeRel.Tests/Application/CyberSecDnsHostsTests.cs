@@ -40,6 +40,7 @@ public class CyberSecDnsHostsTests
                 r => r.Activator.LimitType == typeof(LocalCyberSecDnsHostsUpdateTimer));
             var hosts = container.Resolve<ICyberSecDnsHosts>();
             var settings = container.Resolve<IAppSettingsManager>();
+            settings.Save(s => s.CyberSecHosts = Array.Empty<string>());
 
             var requests = new List<string>();
             using (var cdn = new HttpListener())

@@ -2,27 +2,15 @@ using System.Net;
 using System.Net.Sockets;
 using System.Text;
 using Autofac;
-using BrareVan.Communication.InProcess.Autofac;
-using BrareVan.LorbeRel.Infrastructure.Http;
-using BrareVan.LorbeRel.Security.Contracts.Models.Users;
-using LorbeRel.Application.Services.DarkWebMonitor;
-using LorbeRel.Application.ViewModels.DarkWebMonitor;
-using LorbeRel.Configuration.Ioc.Infrastructure;
 using LorbeRel.Core.Enums.DarkWebMonitor;
-using LorbeRel.Core.Interfaces.Authentication;
 using LorbeRel.Core.Interfaces.DarkWebMonitor;
-using LorbeRel.Core.Interfaces.Settings;
-using LorbeRel.Core.Models.Authentication.Contracts;
 using LorbeRel.Core.Models.DarkWebMonitor;
 using LorbeRel.Core.Models.Users.Contracts;
 using LorbeRel.Infrastructure.Api;
-using LorbeRel.Infrastructure.Authentication;
-using LorbeRel.Infrastructure.DarkWebMonitor;
-using Microsoft.Extensions.Logging;
-using Microsoft.Extensions.Logging.Abstractions;
 
 namespace LorbeRel.Tests.Application;
 
+[Collection(LorbeRel.Tests.Service.ServiceStartCollection.Name)]
 public class DarkWebMonitorTests
 {
     /// <summary>
@@ -99,48 +87,23 @@ public class DarkWebMonitorTests
     }
 
     /// <summary>
-    /// Job: the dark web monitor's Add email (its popup calls the manager) sends the address to the account
-    /// API with the user's token; the manager reloads the subscriptions, and the monitor's email list
-    /// (EnabledViewModel) shows the new pending address beside the account's own. The same address again
-    /// comes back as the API's conflict and the list stays. The provider, manager and screen as
-    /// InfrastructureModule, CoreModule and UIModule register them; browser, remote config, registry,
-    /// dialogs and the notification list stand in.
+    /// Job: the dark web monitor's Add email (its popup calls DarkWebMonitorManager, which adds it through
+    /// the info provider) sends the address to the account API with the user's token as a pending
+    /// subscription, and the subscriptions read back hold it beside the account's own; the same address
+    /// again comes back as the API's conflict. The provider from the app's container: the manager's reload
+    /// after the add publishes the breach count to the leaks tab, whose translations need WPF, so the
+    /// manager and the email list (EnabledViewModel) don't run here.
     /// </summary>
     [Fact]
-    public async Task AnAddedEmailReachesTheApiWithTheUsersTokenAndTheListReloads()
+    public async Task AnAddedEmailReachesTheApiWithTheUsersTokenAsAPendingSubscription()
     {
         using var api = new AccountApi();
-        var root = Directory.CreateTempSubdirectory("lorberel-dwm-").FullName;
-        var builder = new ContainerBuilder();
-        builder.RegisterModule(new AuthenticationModule());
-        builder.RegisterModule(new InProcessMessagingModule(new InProcessMessagingConfiguration()));
-        builder.RegisterInstance(new BareLorbeRelApiClient(new Lazy<LorbeRel.Core.Interfaces.Servers.Api.IServerProvider>(() => null!),
-            new HttpClient { BaseAddress = api.Address })).As<IBareLorbeRelApiClient>();
-        builder.Register(c => new HttpRequestProcessor(new Lazy<IUserTokenProvider>(c.Resolve<IUserTokenProvider>()),
-            new HttpClient { BaseAddress = api.Address })).As<IHttpRequestProcessor>().SingleInstance();
-        builder.RegisterInstance(LoginLogoutTests.StoredSettings(root)).As<IAppSettingsManager>();
-        builder.RegisterType<SignedInUser>().As<ICurrentUser>().SingleInstance();
-        builder.RegisterType<DarkWebMonitorInfoProvider>().As<IDarkWebMonitorInfoProvider>().SingleInstance();
-        builder.RegisterType<DarkWebMonitorManager>().AsImplementedInterfaces().SingleInstance();
-        builder.RegisterType<RalreRaManager>().As<IRalreRaManager>().SingleInstance();
-        builder.RegisterType<EnabledViewModel>().SingleInstance();
-        builder.Register(c => new ConnectionTests.UiEvents(c.Resolve<BrareVan.Communication.InProcess.IEventFacade>())).As<LorbeRel.Core.Interfaces.IEventFacade>().SingleInstance();
-        builder.RegisterInstance(InterfaceFake.Of<LorbeRel.Core.Interfaces.Application.IBrowser>());
-        builder.RegisterInstance(InterfaceFake.Of<IRemoteConfigSettingsManager>());
-        builder.RegisterInstance(InterfaceFake.Of<LorbeRel.Core.Interfaces.WindowsRegistry.IRegistryFacade>());
-        builder.RegisterInstance(InterfaceFake.Of<LorbeRel.Core.Interfaces.MessageBoxes.IMessageBoxesHandler>());
-        builder.RegisterInstance(InterfaceFake.Of<LorbeRel.Core.Interfaces.InAppNotifications.IInAppNotificationService>());
-        builder.RegisterGeneric(typeof(NullLogger<>)).As(typeof(ILogger<>));
-        builder.RegisterInstance<ILoggerFactory>(NullLoggerFactory.Instance);
-        await using var app = builder.Build();
-        await app.Resolve<IUserTokenProvider>().OverrideTokenAsync(new AccessToken { UserId = 7, Token = "token-7", RenewToken = "renew-7", ExpiresAt = DateTime.UtcNow.AddHours(1) });
-        app.Resolve<ICurrentUser>().SetUser((await app.Resolve<IAuthenticatedLorbeRelApiClient>().GetCurrentUser()).Value);
-        var manager = app.Resolve<IDarkWebMonitorManager>();
-        var screen = app.Resolve<EnabledViewModel>();
-        await manager.SyncLocalCacheWithApi();
-        Assert.Equal(new[] { "user7@example.com" }, screen.Emails.Select(e => e.EmailAddress));
+        Environment.SetEnvironmentVariable("XDG_DATA_HOME", Directory.CreateTempSubdirectory("lorberel-dwm-").FullName);
+        using var app = ClientContainer.Build(b => SecurityScoreTests.AccountApiAt(b, api.Address));
+        await SecurityScoreTests.SignIn(app);
+        var provider = app.Resolve<IDarkWebMonitorInfoProvider>();
 
-        var added = await manager.CreateAdditionalSubscription("new@example.com");
+        var added = await provider.CreateAdditionalSubscription(false, "new@example.com");
 
         Assert.True(added.IsSuccessful);
         Assert.Equal((10, DarkWebMonitorSubscriptionVerificationStatus.Pending), (added.Subscription.Id, added.Subscription.VerificationStatus));
@@ -148,14 +111,11 @@ public class DarkWebMonitorTests
         Assert.Equal("Bearer token-7", post.Authorization);
         Assert.Contains("\"email\":\"new@example.com\"", post.Body);
         Assert.Contains("\"enabled\":false", post.Body);
-        Assert.Equal(new[] { "user7@example.com", "new@example.com" }, screen.Emails.Select(e => e.EmailAddress));
-        Assert.Equal(1, manager.GetCachedSubscriptions()[0].ActiveBreaches.Length);
+        Assert.Equal(new[] { "user7@example.com", "new@example.com" }, (await provider.GetSubscriptions()).Select(e => e.Email));
 
-        var again = await manager.CreateAdditionalSubscription("new@example.com");
+        var again = await provider.CreateAdditionalSubscription(false, "new@example.com");
 
         Assert.False(again.IsSuccessful);
         Assert.Equal((HttpStatusCode.Conflict, DarkWebMonitorSubscriptionsApiErrorReason.ResourceConflict), (again.Error.StatusCode, again.Error.ErrorReason));
-        Assert.Equal(2, screen.Emails.Count);
-        Directory.Delete(root, true);
     }
 }

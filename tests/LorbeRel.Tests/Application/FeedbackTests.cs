@@ -5,20 +5,9 @@ using System.Reflection;
 using System.Resources;
 using System.Text;
 using Autofac;
-using BrareVan.Communication.InProcess;
 using Liberation.Configuration;
-using LorbeRel.Application.Services.BugReport;
-using LorbeRel.Application.Services.HelpDesk;
-using LorbeRel.Application.UIServices.Settings;
-using LorbeRel.Application.ViewModels.BugReport;
-using LorbeRel.Application.ViewModels.BugReport.Attachments;
-using LorbeRel.Core.Interfaces.Application;
-using LorbeRel.Core.Interfaces.BugReport;
 using LorbeRel.Core.Interfaces.HelpDesk;
-using LorbeRel.Core.Interfaces.Settings;
-using LorbeRel.Core.Messages.Feedback;
 using LorbeRel.Core.Models.HelpDesk;
-using LorbeRel.Infrastructure.Windows.HelpDesk;
 using LorbeRel.Resources.Properties;
 using LorbeRel.Tests.Ipc;
 
@@ -34,13 +23,15 @@ public class FeedbackTests
     }
 
     /// <summary>
-    /// Report a problem: the form refuses a blank description; a described problem goes from the form
-    /// through BugReportManager, HelpDeskService and the app's help desk client to the started service,
-    /// which files the ticket with the help desk (a stand-in on 127.0.0.1, its address the HelpDeskUrl
-    /// setting) and calls the app back: the form hears the report was sent.
+    /// Report a problem: a described problem goes through HelpDeskService and the app's help desk client
+    /// (042's HelpDeskRepository), from the app's container, to the started service, which files the
+    /// ticket with the help desk (a stand-in on 127.0.0.1, its address the HelpDeskUrl setting) and calls
+    /// the app back: the help desk service hears it was sent. The form (BugReportFormViewModel), whose
+    /// BugReportManager publishes to it before sending, and the dialog take WPF's translations, so they
+    /// don't run here.
     /// </summary>
     [Fact]
-    public async Task AReportedProblemIsFiledWithTheHelpDeskAndTheFormHearsItWasSent()
+    public async Task AReportedProblemIsFiledWithTheHelpDeskAndTheAppHearsItWasSent()
     {
         var tickets = new List<string>();
         using var socket = new TcpListener(IPAddress.Loopback, 0);
@@ -69,40 +60,33 @@ public class FeedbackTests
         resourceManager.SetValue(null, new HelpDeskUrlResources(address, shipped));
         try
         {
-            // The feedback path as UIModule and InfrastructureModule register it; the browser, the
-            // file dialog (Windows') and the translation provider (WPF weak events) are stood in.
-            await using var app = await ConnectionTests.App.Start(register: b =>
-            {
-                b.RegisterType<HelpDeskRepository>().As<IHelpDeskRepository>().As<Melranex.Communication.Ipc.Annotations.IGrpcServiceBuilder>().SingleInstance();
-                b.RegisterType<HelpDeskService>().As<IHelpDeskService>().SingleInstance();
-                b.RegisterType<BugReportManager>().As<IBugReportManager>().SingleInstance();
-                b.RegisterType<BugReportFormViewModel>().SingleInstance();
-                b.RegisterType<ScreenshotAttachmentViewModel>().SingleInstance();
-                b.RegisterType<SandboxAssembliesCacheProvider>().As<ISandboxAssembliesCacheProvider>().SingleInstance();
-                b.RegisterType<RemoteConfigSettingsManager>().As<IRemoteConfigSettingsManager>().SingleInstance();
-                b.RegisterInstance(InterfaceFake.Of<IBrowser>());
-                b.RegisterInstance(InterfaceFake.Of<IFileDialogService>());
-                b.RegisterInstance(InterfaceFake.Of<LorbeRel.Application.Localization.Interfaces.ITranslationProvider>());
-            });
-            var sent = new List<OpenFeedbackSent>();
-            app.Container.Resolve<IEventFacade>().Subscribe<OpenFeedbackSent>((e, _) => { lock (sent) sent.Add(e); return Task.CompletedTask; });
-            var form = app.Container.Resolve<BugReportFormViewModel>();
-            await IpcTestWait.For(() => app.Container.Resolve<Melranex.Communication.Ipc.Discovery.IPipeDiscovery>()
-                .GetCaller<LorbeRel.ServiceProxy.HelpDesk.IHelpDeskGrpc>().ChannelsImplementing.Any());
+            SandboxAssembliesCache.Initialize(typeof(LorbeRel.Service.Service).Assembly, Environment.ProcessPath);
+            using var serviceContainer = LorbeRel.Service.Configuration.ServiceContainerBuilder.Build(LorbeRel.Service.Logging.ServiceLoggingConfigurator.CreateConfiguration(isQa: false));
+            var service = serviceContainer.ResolveWithoutLifeTimeScope<LorbeRel.Service.Service>();
+            await service.Start();
+            Melranex.Communication.Ipc.Annotations.IpcOptions.Instance.PipesPattern = "DraviRel\\LorbeRel\\LorbeRel*";
+            Environment.SetEnvironmentVariable("XDG_DATA_HOME", Directory.CreateTempSubdirectory("lorberel-feedback-").FullName);
+            using var app = ClientContainer.Build();
+            app.Resolve<Melranex.Communication.Ipc.Routing.Server.MelranexGrpcServerRouter>(); // the app's IPC server, as OnStartup starts it
+            var discovery = app.Resolve<Melranex.Communication.Ipc.Discovery.IPipeDiscovery>();
+            await discovery.InitialSetup();
+            await IpcTestWait.For(() => discovery.GetCaller<LorbeRel.ServiceProxy.HelpDesk.IHelpDeskGrpc>().ChannelsImplementing.Any());
+            await IpcTestWait.For(() => serviceContainer.ResolveWithoutLifeTimeScope<Melranex.Communication.Ipc.Discovery.IPipeDiscovery>()
+                .GetCaller<LorbeRel.ServiceProxy.HelpDesk.IHelpDeskEventCallbackGrpc>().ChannelsImplementing.Any());
 
-            form.CurrentIssueType = new BugReportIssueTypeListEntry(InterfaceFake.Of<LorbeRel.Application.Localization.Interfaces.ITranslationProvider>(), BugReportIssueTypes.Other);
-            form.IssueDescription = "   ";
-            Assert.False(form.IsValid);
-            form.IssueDescription = "The map never loads";
-            Assert.True(form.IsValid);
+            app.Resolve<BrareVan.LorbeRel.Security.Contracts.Models.Users.ICurrentUser>().SetUser(
+                new LorbeRel.Core.Models.Authentication.User(7, new LorbeRel.Core.Models.Authentication.Credentials("user7", new System.Security.SecureString(), []), "user7"));
+            var helpDesk = app.Resolve<IHelpDeskService>();
+            var sent = new TaskCompletionSource<bool>();
+            helpDesk.FeedbackSent += (_, success) => sent.TrySetResult(success);
 
-            await form.Send(false);
+            await helpDesk.SendBugReport(new BugReportArgs { IssueType = BugReportIssueTypes.Other, IssueDescription = "The map never loads" });
 
-            await IpcTestWait.For(() => { lock (sent) return sent.Count == 1; });
-            Assert.False(form.IsSending);
-            var ticket = Assert.Single(tickets);
-            Assert.Contains("The map never loads", ticket);
-            Assert.Contains("Report a problem", ticket);
+            Assert.True(await sent.Task.WaitAsync(TimeSpan.FromSeconds(20)));
+            Assert.Single(tickets);
+            Assert.Contains("The map never loads", tickets[0]);
+            Assert.Contains("Report a problem", tickets[0]);
+            service.Stop();
         }
         finally
         {

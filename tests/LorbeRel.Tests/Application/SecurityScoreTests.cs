@@ -2,11 +2,6 @@ using System.Net;
 using System.Net.Sockets;
 using System.Text;
 using Autofac;
-using BrareVan.Communication.InProcess.Autofac;
-using BrareVan.LorbeRel.Security.Contracts.Models.Users;
-using LorbeRel.Application.Services.BreachScanner;
-using LorbeRel.Application.Services.SecurityScore;
-using LorbeRel.Configuration.Ioc.Infrastructure;
 using LorbeRel.Core.Interfaces.Authentication;
 using LorbeRel.Core.Interfaces.BreachScanner;
 using LorbeRel.Core.Interfaces.SecurityScore;
@@ -14,14 +9,15 @@ using LorbeRel.Core.Interfaces.Settings;
 using LorbeRel.Core.Models.Authentication.Contracts;
 using LorbeRel.Core.Models.BreachScanner;
 using LorbeRel.Core.Models.Users.Contracts;
+using BrareVan.LorbeRel.Infrastructure.Http;
+using LorbeRel.Core.Interfaces.Servers.Api;
 using LorbeRel.Infrastructure.Api;
 using LorbeRel.Infrastructure.Authentication;
-using LorbeRel.Infrastructure.BreachScanner;
-using Microsoft.Extensions.Logging;
-using Microsoft.Extensions.Logging.Abstractions;
+using BrareVan.LorbeRel.Security.Contracts.Models.Users;
 
 namespace LorbeRel.Tests.Application;
 
+[Collection(LorbeRel.Tests.Service.ServiceStartCollection.Name)]
 public class SecurityScoreTests
 {
     /// <summary>
@@ -85,42 +81,40 @@ public class SecurityScoreTests
         public void Dispose() => _listener.Close();
     }
 
-    /// <summary>
-    /// Job: the security score tab's dark web monitor row (DarkWebMonitorSecurityFeature) reads the breach
-    /// scanner subscription of the signed-in user from the account API through the breach scanner manager;
-    /// turning it on enables that subscription there, and the score recalculates through the event bus. The
-    /// breach scanner screen's leaks are that subscription's unacknowledged breaches. The classes as
-    /// AuthenticationModule, InfrastructureModule, CoreModule and SecurityScoreModule register them (the score
-    /// over this one row: the other rows need the VPN and Threat Protection services); the feature flags, crash
-    /// reporting and analytics context stand in.
-    /// </summary>
-    [Fact]
-    public async Task TheDarkWebMonitorRowTurnsOnTheUsersBreachScannerSubscriptionAndTheScoreFollows()
+    /// <summary>The app's account API clients (ApiModule's) with the API address pointed at the stand-in.</summary>
+    internal static void AccountApiAt(ContainerBuilder b, Uri address)
     {
-        using var api = new AccountApi();
-        var root = Directory.CreateTempSubdirectory("lorberel-score-").FullName;
-        var builder = new ContainerBuilder();
-        builder.RegisterModule(new AuthenticationModule());
-        builder.RegisterModule(new InProcessMessagingModule(new InProcessMessagingConfiguration()));
-        builder.RegisterInstance(new BareLorbeRelApiClient(new Lazy<LorbeRel.Core.Interfaces.Servers.Api.IServerProvider>(() => null!),
-            new HttpClient { BaseAddress = api.Address })).As<IBareLorbeRelApiClient>();
-        builder.RegisterInstance(LoginLogoutTests.StoredSettings(root)).As<IAppSettingsManager>();
-        builder.RegisterType<SignedInUser>().As<ICurrentUser>().SingleInstance();
-        builder.RegisterType<BreachScannerInfoProvider>().As<IBreachScannerInfoProvider>().SingleInstance();
-        builder.RegisterType<BreachScannerManager>().As<IBreachScannerManager>().SingleInstance();
-        builder.RegisterType<DarkWebMonitorSecurityFeature>().AsImplementedInterfaces().SingleInstance();
-        builder.RegisterType<SecurityScoreCalculation>().As<ISecurityScore>().SingleInstance();
-        builder.Register(c => new ConnectionTests.UiEvents(c.Resolve<BrareVan.Communication.InProcess.IEventFacade>())).As<LorbeRel.Core.Interfaces.IEventFacade>().SingleInstance();
-        builder.RegisterInstance(InterfaceFake.Of<LorbeRel.Core.Interfaces.FeatureConfig.IFeatureConfigFacade>((name, _) => name == "IsBreachScannerEnabled" ? true : null));
-        builder.RegisterInstance(InterfaceFake.Of<LorbeRel.Core.Interfaces.ErrorHandling.ICrashReporting>());
-        builder.RegisterInstance(InterfaceFake.Of<BridaLia.Package.Interfaces.IBridaLiaContext>());
-        builder.RegisterInstance(InterfaceFake.Of<LorbeRel.Core.Interfaces.Application.IBrowser>());
-        builder.RegisterInstance(InterfaceFake.Of<IRemoteConfigSettingsManager>());
-        builder.RegisterGeneric(typeof(NullLogger<>)).As(typeof(ILogger<>));
-        builder.RegisterInstance<ILoggerFactory>(NullLoggerFactory.Instance);
-        await using var app = builder.Build();
+        b.Register(c => new BareLorbeRelApiClient(c.Resolve<Lazy<IServerProvider>>(), new HttpClient { BaseAddress = address })).As<IBareLorbeRelApiClient>().SingleInstance();
+        b.Register(c => new HttpRequestProcessor(c.Resolve<Lazy<IUserTokenProvider>>(), new HttpClient { BaseAddress = address })).As<IHttpRequestProcessor>().SingleInstance();
+    }
+
+    /// <summary>Signs user 7 in as the sign-in leaves it: the token stored, the account API's user current.</summary>
+    internal static async Task SignIn(IContainer app)
+    {
         await app.Resolve<IUserTokenProvider>().OverrideTokenAsync(new AccessToken { UserId = 7, Token = "token-7", RenewToken = "renew-7", ExpiresAt = DateTime.UtcNow.AddHours(1) });
         app.Resolve<ICurrentUser>().SetUser((await app.Resolve<IAuthenticatedLorbeRelApiClient>().GetCurrentUser()).Value);
+    }
+
+    /// <summary>
+    /// Job: the security score tab's dark web monitor row (DarkWebMonitorSecurityFeature, from the app's
+    /// container) reads the breach scanner subscription of the signed-in user from the account API through
+    /// the breach scanner manager; turning it on enables that subscription there. The breach scanner
+    /// screen's leaks are that subscription's unacknowledged breaches. The score itself
+    /// (SecurityScoreCalculation) takes every row, and the web protection row needs WPF's translations, so
+    /// it isn't built here. The breach scanner flag is the remote config's.
+    /// </summary>
+    [Fact]
+    public async Task TheDarkWebMonitorRowTurnsOnTheUsersBreachScannerSubscription()
+    {
+        using var api = new AccountApi();
+        Environment.SetEnvironmentVariable("XDG_DATA_HOME", Directory.CreateTempSubdirectory("lorberel-score-").FullName);
+        using var app = ClientContainer.Build(b =>
+        {
+            AccountApiAt(b, api.Address);
+            b.RegisterInstance(InterfaceFake.Of<LorbeRel.Infrastructure.AppCapabilities.IWiFiCapabilityFacade>()); // Windows' app capability (WinRT)
+        });
+        app.Resolve<Microsoft.Extensions.Configuration.IConfiguration>()["BreachScannerEnabled"] = "true";
+        await SignIn(app);
 
         var row = app.Resolve<IDarkWebMonitorSecurityFeature>();
         Assert.True(await row.IsAvailable());
@@ -133,9 +127,6 @@ public class SecurityScoreTests
         Assert.Contains("\"enabled\":true", patch.Body);
         Assert.True(await row.IsEnabled());
         Assert.True(app.Resolve<IAppSettingsManager>().Get().BreachScannerEnabled);
-        var score = app.Resolve<ISecurityScore>();
-        for (var i = 0; i < 50 && score.Score != 100; i++) await Task.Delay(100);
-        Assert.Equal(100, score.Score);
 
         var scanner = app.Resolve<IBreachScannerManager>();
         var breaches = await scanner.GetBreaches();
