@@ -2,51 +2,30 @@ using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
 using System.Security;
-using System.Security.Cryptography;
 using System.Text;
 using Autofac;
-using BrareVan.Communication.InProcess.Autofac;
-using BrareVan.LorbeRel.Infrastructure.Http;
-using FeatureConfig;
-using FeatureConfig.Abstractions;
-using FeatureConfig.Abstractions.Contracts;
-using FeatureConfig.Core.Model;
+using Autofac.Core;
+using Autofac.Core.Resolving;
 using LorbeRel.Application.Services.NotificationCenter;
 using LorbeRel.Application.ViewModels.InAppNotifications;
 using LorbeRel.Application.ViewModels.Shell.Enums;
-using LorbeRel.Shared.Extensions.Autofac;
-using LorbeRel.Configuration.Ioc;
-using LorbeRel.Configuration.Ioc.Infrastructure;
-using LorbeRel.Configuration.Ioc.Services;
 using LorbeRel.Core.Contracts.Interfaces.Startup;
-using LorbeRel.Core.Interfaces.Authentication;
 using LorbeRel.Core.Interfaces.InAppNotifications;
 using LorbeRel.Core.Interfaces.NotificationCenter;
 using LorbeRel.Core.Models.Authentication;
 using LorbeRel.Core.Models.NotificationCenter.Contracts;
 using LorbeRel.Core.Models.Users;
 using LorbeRel.Infrastructure.Api;
-using LorbeRel.Infrastructure.Authentication;
 using LorbeRel.Tests.Ipc;
-using Microsoft.Extensions.Logging.Abstractions;
 using MQTTnet;
 using MQTTnet.Protocol;
 using MQTTnet.Server;
-using LorbeRelFeatureConfig = LorbeRel.FeatureConfig.LorbeRelFeatureConfig;
 
 namespace LorbeRel.Tests.Application;
 
+[Collection(LorbeRel.Tests.Service.ServiceStartCollection.Name)]
 public class NotificationsTests
 {
-    /// <summary>The feature config files on the CDN: each one empty.</summary>
-    private sealed class ConfigFiles : IFileProvider
-    {
-        private const string Empty = """{"Version":1,"Configs":[]}""";
-
-        public Task<FileDownloadResult> GetAsync(string fileName, CancellationToken ct) => Task.FromResult(new FileDownloadResult(
-            fileName.EndsWith(".sha1") ? Convert.ToHexString(SHA1.HashData(Encoding.UTF8.GetBytes(Empty))) : Empty, DateTimeOffset.UtcNow));
-    }
-
     private static int FreePort()
     {
         using var socket = new TcpListener(IPAddress.Loopback, 0);
@@ -58,9 +37,7 @@ public class NotificationsTests
     /// The notification center's start (NotificationCenterMessageHandler's after-startup step) connects
     /// the signed-in user to the broker the API's opt-in names (the API and the broker stand in on
     /// 127.0.0.1) and subscribes to the user's topic; a promotion the broker sends there lights the bell
-    /// and is listed in the in-app notification list the bell opens. The notification classes are the
-    /// ones NotificationsInfrastructureModule, NotificationsModule and InAppNotificationsModule register,
-    /// with their lifetimes.
+    /// and is listed in the in-app notification list the bell opens. The classes from the app's container.
     /// </summary>
     [Fact]
     public async Task APromotionFromTheNotificationCenterIsListedInTheInAppNotificationList()
@@ -106,70 +83,23 @@ public class NotificationsTests
             }
         });
 
-        var settings = LoginLogoutTests.StoredSettings(root);
-        var featureConfig = new FeatureConfigFactoryBuilder().WithFileProvider(new ConfigFiles()).WithAppEnvironment("default", new Version(1, 0))
-            .WithFileBackedCache(Path.Combine(root, "FeatureConfig")).WithConfigSettings(new ConfigSettings { RefreshTimeSpan = TimeSpan.FromHours(1) })
-            .Build().Create(FeatureConfigModule.AppConfigName);
-        await featureConfig.Synchronize();
-
-        global::Liberation.Configuration.SandboxAssembliesCache.Initialize(typeof(SettingsInfrastructureModule).Assembly, Environment.ProcessPath);
-        var builder = new ContainerBuilder();
-        typeof(SettingsInfrastructureModule).GetMethod("RegisterConfiguration", BindingFlags.NonPublic | BindingFlags.Static)!.Invoke(null, new object[] { builder });
-        builder.RegisterModule(new InProcessMessagingModule(new InProcessMessagingConfiguration()));
-        builder.RegisterType<ConnectionTests.UiEvents>().As<LorbeRel.Core.Interfaces.IEventFacade>().SingleInstance();
-        builder.RegisterModule<AutoMapperModule>();
-        builder.RegisterModule<PeriodicTasksModule>();
-        builder.RegisterModule<NotificationsInfrastructureModule>();
-        // NotificationsModule's in-app path, one instance each as it registers them: the message handler
-        // (the notification center's after-startup step), the promotion processor and presenter, the
-        // in-app notification service and the manager that stores the list's state changes (its
-        // browser, trust-pass, pipe-command and navigation parts, a click's, are absent here).
-        var absent = new Autofac.Core.ResolvedParameter((p, c) => !c.IsRegistered(p.ParameterType), (_, _) => null!);
-        foreach (var type in new[]
+        // The app runs as LorbeRel.exe: the bell's icon fallback reads its WPF resources.
+        var testHost = Assembly.GetEntryAssembly();
+        Assembly.SetEntryAssembly(typeof(LorbeRel.App).Assembly);
+        using var container = ClientContainer.Build(b =>
         {
-            typeof(NotificationCenterMessageHandler), typeof(PromotionalInAppNotificationProcessor),
-            typeof(LorbeRel.Application.Services.InAppNotifications.InAppNotificationPresenter),
-            typeof(LorbeRel.Application.Services.InAppNotifications.InAppNotificationService),
-            typeof(LorbeRel.Application.Services.InAppNotifications.ContentMapper),
-            typeof(LorbeRel.Application.Services.InAppNotifications.ContentValidator),
-            typeof(LorbeRel.Application.Services.InAppNotifications.NotificationsHttpClient),
-            typeof(LorbeRel.Application.Services.InAppNotifications.InAppNotificationManager),
-        })
-        {
-            builder.RegisterType(type).AsImplementedInterfaces().AsSelf().WithParameter(absent).SingleInstance();
-        }
-        // The list as InAppNotificationsModule registers it (the module also names the details
-        // screens, whose types name WPF's).
-        builder.RegisterType<InAppNotificationListViewModel>().AsSelf().SingleInstance();
-        // The bell the main screens hold, one instance as InAppNotificationsModule registers it (its
-        // downloads list and transfers, file sharing's, are absent here), with ShellViewModelModule's
-        // command factory.
-        builder.RegisterType<InAppNotificationsContainerViewModel>().AsSelf().WithParameter(absent).SingleInstance();
-        builder.Singletons().Add<LorbeRel.Application.Commands.CommandFactory, LorbeRel.Application.Commands.ICommandFactory>(null, false, false, false);
-        builder.RegisterType<InAppNotificationImageFallbackProvider>().As<LorbeRel.Application.Core.ViewModels.InAppNotifications.IInAppNotificationImageFallbackProvider>().SingleInstance();
-        builder.RegisterInstance(settings).AsImplementedInterfaces();
-        builder.RegisterInstance(new LorbeRel.Infrastructure.Settings.StaticAppSettings("stable", LorbeRel.Core.Enums.CurrentRunningApplication.WindowsApp))
-            .As<LorbeRel.Core.Interfaces.Settings.IStaticAppSettings>();
-        builder.RegisterInstance(new LorbeRelFeatureConfig(featureConfig)).AsImplementedInterfaces();
-        builder.RegisterType<CurrentUser>().AsSelf().SingleInstance();
-        builder.RegisterType<BrareVan.LorbeRel.Security.Contracts.Models.Users.SignedInUser>().AsImplementedInterfaces().AsSelf().SingleInstance();
-        builder.RegisterType<global::Liberation.OS.OsInfoRetriever>().As<global::Liberation.OS.IOsInfoRetriever>().SingleInstance();
-        builder.RegisterType<LorbeRel.Infrastructure.Parallel.SequentialTaskFactory>().AsImplementedInterfaces().SingleInstance();
-        builder.RegisterType<LorbeRel.Infrastructure.Browser.UrlValidator>().As<LorbeRel.Core.Interfaces.Application.IUrlValidator>().SingleInstance();
-        builder.RegisterType<LorbeRel.Core.Common.RealDateTimeProvider>().As<LorbeRel.Core.Interfaces.DateTimeProvider.IDateTimeProvider>().SingleInstance();
-        // The app executable's WPF resources the icon fallback looks in (here the entry assembly is the test host).
-        builder.RegisterInstance(InterfaceFake.Of<LorbeRel.Application.Core.Services.Resources.IResourceFinder>());
-        builder.RegisterType<NotificationCenterApiClient>().As<INotificationCenterApiClient>().SingleInstance();
-        // The API address, pointed at the stand-in.
-        builder.Register(c => new HttpRequestProcessor(new Lazy<IUserTokenProvider>(() =>
-                new PersistentUserTokenProvider(null!, settings, NullLogger<PersistentUserTokenProvider>.Instance)), new HttpClient { BaseAddress = new Uri(apiAddress) }))
-            .As<IHttpRequestProcessor>().SingleInstance();
-        await using var container = builder.Build();
+            SecurityScoreTests.AccountApiAt(b, new Uri(apiAddress));
+            b.RegisterInstance(InterfaceFake.Of<LorbeRel.Infrastructure.AppCapabilities.IWiFiCapabilityFacade>()); // Windows' app capability (WinRT)
+            b.RegisterInstance(InterfaceFake.Of<LorbeRel.Core.Interfaces.Analytics.IBridaLiaAnalytics>()); // over the native analytics library (moosebridalia)
+            b.RegisterInstance(InterfaceFake.Of<LorbeRel.Core.Interfaces.ToastNotifications.IActionCenterNotificationManager>()); // Windows' action center (WinRT)
+        });
 
         var user = new User(7, new Credentials("user", new SecureString(), new List<LorbeRel.Core.Models.Vpn.VpnCredentials>()), "user");
-        container.Resolve<BrareVan.LorbeRel.Security.Contracts.Models.Users.SignedInUser>().SetUser(user);
+        container.Resolve<BrareVan.LorbeRel.Security.Contracts.Models.Users.ICurrentUser>().SetUser(user);
         await container.Resolve<CurrentUser>().OnUserChangedAsync(user);
-        await container.Resolve<IEnumerable<IAfterStartup>>().OfType<NotificationCenterMessageHandler>().Single().OnAfterStartup();
+        // The start's after-startup step (the other steps, theming's among them, need Windows).
+        var step = container.ComponentRegistry.RegistrationsFor(new TypedService(typeof(IAfterStartup))).Single(r => r.Activator.LimitType == typeof(NotificationCenterMessageHandler));
+        await ((IAfterStartup)container.ResolveComponent(new ResolveRequest(new TypedService(typeof(IAfterStartup)), new ServiceRegistration(step.ResolvePipeline, step), []))).OnAfterStartup();
         var userTopic = container.Resolve<IUniqueMachineUserIdGenerator>().GetUniqueAppUserId(user);
         await IpcTestWait.For(() => { lock (subscribed) return subscribed.Contains(userTopic); });
 
@@ -198,5 +128,6 @@ public class NotificationsTests
         Assert.Equal(NotificationButtonState.NotificationsPanelOpen, bell.NotificationsState);
         await container.Resolve<INotificationCenterClient>().DisconnectMqtt();
         await broker.StopAsync();
+        Assembly.SetEntryAssembly(testHost);
     }
 }
