@@ -10,7 +10,8 @@ namespace LorbeRel.Tests.Application;
 /// modules that register them) can't load here. The Windows targeting pack's reference assemblies
 /// are served instead, with their reference-only marker removed, in a load context of their own
 /// (the runtime's own WindowsBase facade holds that name in the default one): WPF's types then
-/// load, so the client's real container can be built, and any call into WPF throws.
+/// load, so the client's real container can be built, and any call into WPF throws, but for
+/// Application.Current (null: no WPF application runs here) and the weak event managers (inert).
 /// </summary>
 internal sealed class WpfReferenceTypes(string folder) : AssemblyLoadContext("wpf-reference")
 {
@@ -39,10 +40,11 @@ internal sealed class WpfReferenceTypes(string folder) : AssemblyLoadContext("wp
         var marker = assembly.CustomAttributes.FirstOrDefault(a => a.AttributeType.Name == nameof(ReferenceAssemblyAttribute));
         if (marker != null)
             assembly.CustomAttributes.Remove(marker);
-        // WPF's weak events (the translation provider listens through them) register nothing here.
-        foreach (var manager in assembly.MainModule.Types.Where(t => t.FullName is "System.Windows.WeakEventManager" or "System.Windows.WeakEventManager`2"))
-            foreach (var method in manager.Methods.Where(m => m.HasBody))
-                ReturnDefault(method);
+        // No WPF application runs in the tests: Application.Current answers null, as WPF's does before
+        // one starts. WPF's weak events (the translation provider listens through them) register nothing.
+        foreach (var method in assembly.MainModule.Types.Where(t => t.FullName is "System.Windows.WeakEventManager" or "System.Windows.WeakEventManager`2").SelectMany(t => t.Methods)
+            .Concat(assembly.MainModule.GetType("System.Windows.Application")?.Methods.Where(m => m.Name == "get_Current") ?? []).Where(m => m.HasBody))
+            ReturnDefault(method);
         var image = new MemoryStream();
         assembly.Write(image);
         image.Position = 0;
