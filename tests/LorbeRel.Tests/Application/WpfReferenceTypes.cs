@@ -11,7 +11,8 @@ namespace LorbeRel.Tests.Application;
 /// are served instead, with their reference-only marker removed, in a load context of their own
 /// (the runtime's own WindowsBase facade holds that name in the default one): WPF's types then
 /// load, so the client's real container can be built, and any call into WPF throws, but for
-/// Application.Current (null: no WPF application runs here) and the weak event managers (inert).
+/// Application.Current (null: no WPF application runs here), the weak event managers and Windows'
+/// system events (inert).
 /// </summary>
 internal sealed class WpfReferenceTypes(string folder) : AssemblyLoadContext("wpf-reference")
 {
@@ -27,6 +28,10 @@ internal sealed class WpfReferenceTypes(string folder) : AssemblyLoadContext("wp
 
     private string? Find(string name)
     {
+        // Windows' system events (the theme manager follows the OS theme through them): the package's
+        // own build for other systems, made inert below (the pack's reference copy doesn't load).
+        if (name == "Microsoft.Win32.SystemEvents")
+            return Path.Combine(folder, "..", "..", "..", "..", "microsoft.win32.systemevents", "11.0.0", "lib", "net10.0", name + ".dll");
         var file = Path.Combine(folder, name + ".dll");
         return File.Exists(file) && !File.Exists(Path.Combine(Path.GetDirectoryName(typeof(object).Assembly.Location)!, name + ".dll")) || name == "WindowsBase" ? file : null;
     }
@@ -41,8 +46,9 @@ internal sealed class WpfReferenceTypes(string folder) : AssemblyLoadContext("wp
         if (marker != null)
             assembly.CustomAttributes.Remove(marker);
         // No WPF application runs in the tests: Application.Current answers null, as WPF's does before
-        // one starts. WPF's weak events (the translation provider listens through them) register nothing.
-        foreach (var method in assembly.MainModule.Types.Where(t => t.FullName is "System.Windows.WeakEventManager" or "System.Windows.WeakEventManager`2").SelectMany(t => t.Methods)
+        // one starts. WPF's weak events (the translation provider listens through them) and Windows'
+        // system events register nothing.
+        foreach (var method in assembly.MainModule.Types.Where(t => t.FullName is "System.Windows.WeakEventManager" or "System.Windows.WeakEventManager`2" or "Microsoft.Win32.SystemEvents").SelectMany(t => t.Methods)
             .Concat(assembly.MainModule.GetType("System.Windows.Application")?.Methods.Where(m => m.Name == "get_Current") ?? []).Where(m => m.HasBody))
             ReturnDefault(method);
         var image = new MemoryStream();
