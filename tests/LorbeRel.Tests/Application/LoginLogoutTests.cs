@@ -10,6 +10,7 @@ using BrareVan.LorbeRel.Security.Contracts.Models.Users;
 using LorbeRel.Application.Services.Authentication;
 using LorbeRel.Application.Services.Settings;
 using LorbeRel.Application.UIServices.Login;
+using LorbeRel.Application.ViewModels.Settings;
 using LorbeRel.Application.ViewModels.Settings.General;
 using LorbeRel.Core.Interfaces.Authentication;
 using LorbeRel.Core.Interfaces.FileInteraction;
@@ -151,8 +152,8 @@ public class LoginLogoutTests
     /// second app, whose ApplicationProxy.CreateOrInvoke hands it over the pipe to the first one's proxy,
     /// which calls App.InvokeRunningInstance on WPF's dispatcher: that call fails here and breaks the
     /// pipe, so the test makes it (on the container's bootstrapper), and the link goes through
-    /// ExternalArgsInitializeStrategy, DeepLinkLoginHandler and UserLoginService. Settings -> General
-    /// (whose tab takes WPF's translation provider) hosts the registered LogoutViewModel, whose Log out
+    /// ExternalArgsInitializeStrategy, DeepLinkLoginHandler and UserLoginService. The General tab, one of
+    /// the settings tabs the container hands the settings screen, hosts the LogoutViewModel whose Log out
     /// signs the user out.
     /// </summary>
     [Fact]
@@ -179,7 +180,7 @@ public class LoginLogoutTests
         await LorbeRel.Tests.Ipc.IpcTestWait.For(user.IsLoggedIn);
         Assert.Equal("access-1", await app.Resolve<IUserTokenProvider>().GetCurrentTokenAsync());
 
-        var logout = app.Resolve<LogoutViewModel>();
+        var logout = app.Resolve<IEnumerable<ISettingsTab>>().OfType<GeneralSettingsViewModel>().Single().Logout;
         await ((Caliburn.Micro.IActivate)logout).ActivateAsync();
         Assert.Equal("user7", logout.CurrentUserViewModel.Username);
         await logout.LogoutCommand.ExecuteAsync(null);

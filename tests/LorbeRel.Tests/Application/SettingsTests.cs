@@ -2,7 +2,6 @@ using Autofac;
 using Autofac.Core;
 using BrareVan.Communication.InProcess.Autofac;
 using BrareVan.Infrastructure.Settings.Options;
-using BrareVan.LorbeRel.Shell.Abstractions.Settings;
 using Liberation.Configuration;
 using LorbeRel.Application.Core.ViewModels.Shell;
 using LorbeRel.Application.UIServices.Login;
@@ -17,6 +16,7 @@ using LorbeRel.Core.Interfaces.AutoConnect;
 using LorbeRel.Core.Interfaces.Settings;
 using LorbeRel.Core.Interfaces.SplitTunneling;
 using LorbeRel.Core.Interfaces.Startup;
+using LorbeRel.Core.Messages.Settings;
 using LorbeRel.Core.Models.Settings;
 using LorbeRel.Core.SplitTunneling;
 using LorbeRel.Infrastructure.gRPC;
@@ -76,21 +76,25 @@ public class SettingsTests
     }
 
     /// <summary>
-    /// Job 2: Settings is the main screen's footer tab and the settings navigator's tab activator, with
-    /// the General, Connection, Kill switch and Split tunnelling tabs. Each tab (and so the screen)
-    /// takes the translation provider, which listens through WPF's WeakEventManager: here only the
-    /// registrations are checked.
+    /// Job 2: Settings opens on the tab an OpenSettings names: the settings navigator hands its key to
+    /// the settings screen (the activator, queued while the screen is shut), and the main screen,
+    /// handling the same message, activates the settings screen, which shows the container's tabs in
+    /// order with the named one open. The main screen itself subscribes to WPF's application here, so
+    /// the test activates the settings screen (a registered main-screen tab) as the main screen does.
     /// </summary>
     [Fact]
-    public void SettingsIsAMainScreenTabWithItsTabs()
+    public async Task OpenSettingsOpensTheSettingsScreenOnTheNamedTab()
     {
         using var c = ClientContainer.Build();
-        Type[] Implementations<T>() => c.ComponentRegistry.RegistrationsFor(new TypedService(typeof(T))).Select(r => r.Activator.LimitType).ToArray();
+        Assert.Contains(c.ComponentRegistry.RegistrationsFor(new TypedService(typeof(IMainScreenTab))), r => r.Activator.LimitType == typeof(SettingsOverviewViewModel));
+        var settings = c.Resolve<SettingsOverviewViewModel>();
 
-        Assert.Contains(typeof(SettingsOverviewViewModel), Implementations<IMainScreenTab>());
-        Assert.Equal(typeof(SettingsOverviewViewModel), Assert.Single(Implementations<ISettingsActivator>()));
-        Assert.Equal(new[] { typeof(ConnectionSettingsViewModel), typeof(GeneralSettingsViewModel), typeof(KillSwitchSettingsViewModel), typeof(SplitTunnelingSettingsViewModel) },
-            Implementations<ISettingsTab>().OrderBy(t => t.Name));
+        await c.Resolve<SettingsNavigator>().Handle(new OpenSettings(SettingType.Connection, string.Empty), default);
+        await ((Caliburn.Micro.IActivate)settings).ActivateAsync();
+
+        Assert.Equal(new[] { typeof(GeneralSettingsViewModel), typeof(ConnectionSettingsViewModel), typeof(KillSwitchSettingsViewModel), typeof(SplitTunnelingSettingsViewModel) },
+            settings.Items.Select(t => t.GetType()));
+        Assert.IsType<ConnectionSettingsViewModel>(settings.ActiveItem);
     }
 
     /// <summary>
