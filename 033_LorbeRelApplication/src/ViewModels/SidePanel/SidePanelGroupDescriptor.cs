@@ -23,9 +23,9 @@ namespace LorbeRel.Application.ViewModels.SidePanel
         {
             _group = group;
             // The handler is kept in a field so Dispose can unregister the same delegate instance.
-            _languageChangedHandler = (o, e) => Name = group.GetValue(null);
+            _languageChangedHandler = (o, e) => Name = group.GetValue();
             _translationProvider = translationProvider;
-            Name = group.GetValue(null);
+            Name = group.GetValue();
             // Registration holds this object from the translation provider until Dispose is
             // called.
             _translationProvider.ExecuteOnLanguageChanged(_languageChangedHandler);
