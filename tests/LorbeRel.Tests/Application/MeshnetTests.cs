@@ -1,16 +1,28 @@
 using System.Net;
 using System.Net.Sockets;
+using System.Security;
 using System.Text;
 using Autofac;
-using BrareVan.Communication.InProcess.Autofac;
+using BrareVan.Communication.InProcess;
+using BrareVan.DalroFen.Entities.Sessions;
 using Caliburn.Micro;
+using LorbeRel.Application.UIServices.DalroFen;
+using LorbeRel.Application.ViewModels.FileSharing;
 using LorbeRel.Application.ViewModels.Meshnet.InviteModals.AcceptInviteModal;
 using LorbeRel.Application.ViewModels.Meshnet.InviteModals.InviteDeviceModal;
+using LorbeRel.Application.ViewModels.Meshnet.Lists;
+using LorbeRel.Application.ViewModels.Meshnet.SidePanel;
+using LorbeRel.Application.ViewModels.SidePanel;
 using LorbeRel.Core.Interfaces.Authentication;
 using LorbeRel.Core.Interfaces.Meshnet;
 using LorbeRel.Core.Interfaces.Meshnet.Service;
 using LorbeRel.Core.Meshnet;
+using LorbeRel.Core.Messages.Meshnet;
+using LorbeRel.Core.Models.Authentication;
 using LorbeRel.Core.Models.Authentication.Contracts;
+using LorbeRel.Core.Models.Meshnet;
+using LorbeRel.Core.Models.Users;
+using ServiceType = LorbeRel.Core.Models.Users.Contracts.ServiceType;
 using LorbeRel.Infrastructure.Meshnet;
 using LorbeRel.Tests.Ipc;
 using LorbeRel.Tests.Service;
@@ -20,7 +32,7 @@ namespace LorbeRel.Tests.Application;
 [Collection(ServiceStartCollection.Name)]
 public class MeshnetTests
 {
-    /// <summary>The Meshnet API on 127.0.0.1: a mesh map with one peer (phone, 100.64.0.2) and one received invite; it records each request.</summary>
+    /// <summary>The API on 127.0.0.1: a mesh map with one peer (phone, 100.64.0.2, which lets this machine route through it), one received invite and the server list; it records each request.</summary>
     private sealed class MeshnetApi : IDisposable
     {
         private readonly HttpListener _listener = new();
@@ -49,9 +61,10 @@ public class MeshnetTests
                 {
                     "/v1/meshnet/machines/map" => """
                         {"identifier":"this-pc-id","hostname":"this-pc","ip_addresses":["100.64.0.1"],
-                         "peers":[{"identifier":"peer-1","hostname":"phone","os":"android","ip_addresses":["100.64.0.2"]}]}
+                         "peers":[{"identifier":"peer-1","hostname":"phone","os":"android","ip_addresses":["100.64.0.2"],"public_key":"phone-key","peer_allows_traffic_routing":true}]}
                         """,
                     "/v1/meshnet/invitations/received" => """[{"email":"friend@example.com","token":"token-1","expires_at":"2030-01-01","os":"windows"}]""",
+                    "/v2/servers" => LorbeRel.Infrastructure.Api.ApiJson.Serialize(ServersTests.Downloadable()),
                     _ => "{}",
                 };
                 var bytes = Encoding.UTF8.GetBytes(answer);
@@ -70,19 +83,23 @@ public class MeshnetTests
     }
 
     /// <summary>
-    /// The client's container as its start builds it, with the Meshnet API client's address pointed at the stand-in
-    /// API, signed in with token-7.
+    /// The client's container as its start builds it (its data folder a new one), with the API clients' address pointed
+    /// at the stand-in API, signed in with token-7 as a user with VPN and Meshnet subscriptions.
     /// </summary>
     private static async Task<IContainer> App(MeshnetApi api)
     {
+        Environment.SetEnvironmentVariable("XDG_DATA_HOME", Directory.CreateTempSubdirectory("lorberel-meshnet-").FullName);
         var app = ClientContainer.Build(b =>
         {
+            SecurityScoreTests.AccountApiAt(b, api.Address);
+            b.RegisterInstance(InterfaceFake.Of<LorbeRel.Core.Interfaces.ToastNotifications.IActionCenterNotificationManager>()); // Windows' action center (WinRT)
             // The API address (Consts.DefaultBaseUrl, a constant): the Meshnet API client's own constructor takes it.
             b.Register(c => new MeshnetApiClient(c.Resolve<Lazy<IUserTokenProvider>>(), new HttpClient { BaseAddress = api.Address })).As<IMeshnetApiClient>().SingleInstance();
-            // WPF's UI thread (ShellSynchronizationContext reads WPF's Application.Current): the handlers run inline.
-            b.RegisterBuildCallback(c => c.Resolve<InProcessMessagingConfiguration>().SynchronizationContextAccessor = () => null!);
         });
         await app.Resolve<IUserTokenProvider>().OverrideTokenAsync(new AccessToken { UserId = 7, Token = "token-7", RenewToken = "renew-7", ExpiresAt = DateTime.UtcNow.AddHours(1) });
+        await app.Resolve<CurrentUser>().OnUserChangedAsync(new User(7, new Credentials("user", new SecureString()), "user",
+            new Subscription(DateTime.UtcNow.AddYears(-1), DateTime.UtcNow.AddDays(30), ServiceType.Vpn),
+            new Subscription(DateTime.UtcNow.AddYears(-1), DateTime.UtcNow.AddDays(30), ServiceType.Meshnet)));
         return app;
     }
 
@@ -131,30 +148,54 @@ public class MeshnetTests
     }
 
     /// <summary>
-    /// A peer's status change the started service reports reaches the app's Meshnet service client on the app's IPC server,
-    /// and the peers handler marks the listed device online. (Its MeshnetPeersUpdated goes to the device list view models,
-    /// whose translation provider needs WPF, so that publish fails here.)
+    /// Once Meshnet is reported enabled (MeshnetStateChanged, as MeshnetStateController publishes the service's state), the
+    /// side panel lists the API's peer; a peer's status change the started service reports reaches the app's Meshnet service
+    /// client on the app's IPC server, and the peers handler's MeshnetPeersUpdated updates the side panel's row (online: it
+    /// can route through it) and the device list. A file sent to that peer (file sharing started, as the turn-on starts
+    /// it) shows in the transfer history, refreshed by FileShareRequested/FileShareFinished.
     /// </summary>
     [Fact]
-    public async Task APeerStatusCallbackFromTheServiceMarksTheListedDeviceOnline()
+    public async Task APeerStatusCallbackFromTheServiceUpdatesTheSidePanelAndAFileSentToThePeerShowsInTheHistory()
     {
         using var api = new MeshnetApi();
         await using var app = await App(api);
+        var sidePanel = app.Resolve<SidePanelServersViewModel>();
         var appServer = app.Resolve<Melranex.Communication.Ipc.Routing.Server.MelranexGrpcServerRouter>();
         var (serviceContainer, service) = await StartService(_ => appServer.Channel);
+        var testHost = System.Reflection.Assembly.GetEntryAssembly();
         try
         {
-            var phone = Assert.Single(await app.Resolve<IMeshnetServiceDevices>().Devices());
+            await app.Resolve<IEventFacade>().PublishAsync(new MeshnetStateChanged(MeshnetState.Enabled, false));
+            await IpcTestWait.For(() => sidePanel.Elements.OfType<MeshnetDeviceSidePanelItemViewModel>().Any());
+            var row = sidePanel.Elements.OfType<MeshnetDeviceSidePanelItemViewModel>().First();
+            Assert.Equal(("phone", "100.64.0.2", false), (row.Name, row.Ip, row.IsTrafficRoutingPossible));
+
             await IpcTestWait.For(() => serviceContainer.ResolveWithoutLifeTimeScope<Melranex.Communication.Ipc.Discovery.IPipeDiscovery>()
                 .GetCaller<LorbeRel.ServiceProxy.Meshnet.IMeshnetEventsCallbackGrpc>().ChannelsImplementing.Contains(appServer.Channel));
-
             serviceContainer.ResolveWithoutLifeTimeScope<LorbeRel.Service.Contracts.Interfaces.Meshnet.IMeshnetManagerService>()
                 .MeshnetPeerStatusChanged(new BrareVan.LorbeRel.LegacyConnection.Common.Meshnet.MeshnetPeerStatusArgs(global::Liberation.Vpn.VPN.VpnState.Connected, "phone"));
 
-            await IpcTestWait.For(() => phone.IsOnline);
+            await IpcTestWait.For(() => sidePanel.Elements.OfType<MeshnetDeviceSidePanelItemViewModel>().Any(d => d.Ip == "100.64.0.2" && d.IsTrafficRoutingPossible));
+            var devices = app.Resolve<MeshnetDeviceModelList>();
+            await IpcTestWait.For(() => devices.FirstWithIp("100.64.0.2") is { IsOnline: true });
+
+            // The app runs as LorbeRel.exe: the in-app notifications (a DalroFenStarted handler) read its WPF resources.
+            System.Reflection.Assembly.SetEntryAssembly(typeof(LorbeRel.App).Assembly);
+            await app.Resolve<IMeshnetService>().SetAndTurnOnDalroFen(true);
+            var history = app.Resolve<FileSharingHistoryViewModel>();
+            await ((IActivate)history).ActivateAsync();
+            var file = Path.Combine(Directory.CreateTempSubdirectory("lorberel-send-").FullName, "notes.txt");
+            await File.WriteAllTextAsync(file, "hello");
+            // As FileSharingService sends a SendFileMessage once it has opened the history (the main window's shell,
+            // WPF: its ApplicationEvents reads WPF's Application.Current).
+            Assert.NotNull(await app.Resolve<IDalroFenServiceApp>().SendFiles("100.64.0.2", [file]));
+
+            var sent = Assert.Single(history.Data);
+            Assert.Equal(("100.64.0.2", "notes.txt", InOut.Outgoing, SessionNodeStatus.Finished, 5L), (sent.Peer, sent.FullPath, sent.Direction, sent.TransferStatus, sent.Size));
         }
         finally
         {
+            System.Reflection.Assembly.SetEntryAssembly(testHost);
             service.Stop();
             serviceContainer.Dispose();
         }
@@ -175,7 +216,7 @@ public class MeshnetTests
             var discovery = app.Resolve<Melranex.Communication.Ipc.Discovery.IPipeDiscovery>();
             await discovery.InitialSetup();
             await IpcTestWait.For(() => discovery.GetCaller<LorbeRel.ServiceProxy.Meshnet.IMeshnetManagerTunnelGrpc>().ChannelsImplementing.Contains(service.Channel));
-            var meshnet = app.Resolve<LorbeRel.Core.Interfaces.Meshnet.IMeshnetService>();
+            var meshnet = app.Resolve<IMeshnetService>();
             var result = await meshnet.TurnOnMeshnet();
 
             var register = Assert.Single(api.Sent("/v1/meshnet/machines"));

@@ -89,7 +89,7 @@ public class ServersTests
         public void Dispose() => _listener.Close();
     }
 
-    private static ServerListPayload Downloadable()
+    internal static ServerListPayload Downloadable()
     {
         ServerLocation Location(int id, int countryId, string country, string city) =>
             new() { Id = id, Country = new ServerCountry { Id = countryId, Name = country, Code = country[..2], Region = new ServerRegion { Id = id, City = city } } };
