@@ -1,53 +1,173 @@
 using Autofac;
-using Autofac.Builder;
-using Autofac.Extensions.DependencyInjection;
-using BrareVan.LorbeRel.Infrastructure.Serialization;
-using LorbeRel.Configuration.Ioc.Infrastructure;
-using LorbeRel.Core.Models.Settings;
-using LorbeRel.Infrastructure.Parallel;
+using Autofac.Core;
+using Autofac.Core.Registration;
+using Autofac.Core.Resolving.Pipeline;
+using BrareVan.Communication.InProcess.EventHandlers;
+using BrareVan.LorbeRel.Startup.Executors;
+using LorbeRel.Application.Services.Servers;
+using LorbeRel.Application.Services.ToastNotifications;
+using LorbeRel.Core.Contracts.Interfaces.Startup;
+using LorbeRel.Core.Interfaces.Application;
+using LorbeRel.Core.Interfaces.Bus;
+using LorbeRel.Core.Interfaces.Settings;
+using LorbeRel.Core.Models.Authentication;
+using LorbeRel.Infrastructure.AppCapabilities;
 using LorbeRel.Infrastructure.Servers;
-using LorbeRel.Resources.Properties;
-using LorbeRel.Shared.Extensions.Autofac;
-using LorbeRel.Startup;
+using LorbeRel.Launch;
 using LorbeRel.Startup.Executors.Startup;
-using Microsoft.Extensions.DependencyInjection;
+using Windows.Devices.WiFi;
+using Windows.Security.Authorization.AppCapabilityAccess;
 
 namespace LorbeRel.Tests.Application;
 
+[Collection(LorbeRel.Tests.Service.ServiceStartCollection.Name)]
 public class StartTests
 {
     /// <summary>
-    /// The client's start on a fresh machine (no servers file yet): its before-startup step copies
-    /// the bundled server snapshot (shipped beside the app) into the servers file, which the start
-    /// then reads before it shows the shell; the status box reads its texts from the resources.
+    /// The client's start (BaseAppBootstrapper and AppBootstrapper's OnStartup) on a fresh machine, on
+    /// its real container: the steps that need no WPF run as the start runs them (the before-startup
+    /// step copies the bundled server snapshot into the servers file, which fills the server cache),
+    /// then the launch arguments and the settings load; every other class and step the start resolves
+    /// builds, or fails only where WPF or Windows' desktop runtime would run.
     /// </summary>
     [Fact]
-    public async Task FreshStartReadsTheBundledServerSnapshot()
+    public async Task FreshStartRunsItsStepsAndReadsTheBundledServerSnapshot()
     {
         Environment.SetEnvironmentVariable("XDG_DATA_HOME", Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString())).FullName);
-        // The start's step executors and server list modules, with the task factory, serializer,
-        // logging and feature config as ConfigurableServicesModule and SettingsInfrastructureModule
-        // register them.
-        var builder = new ContainerBuilder();
-        builder.RegisterModule(new StartupModule());
-        builder.RegisterModule(new ServersInfrastructureModule());
-        builder.Singletons().Add<SequentialTaskFactory>(asImplementedInterfaces: true, asSelf: true);
-        builder.Singletons().Add<JsonSerializer, IJsonSerializer>();
-        var services = new ServiceCollection();
-        services.AddLogging();
-        services.AddOptions<LorbeRelFeatureConfig>();
-        builder.Populate(services);
-        await using var container = builder.Build(ContainerBuildOptions.IgnoreStartableComponents);
-        var serversFile = container.Resolve<IServersFile>();
+        using var c = Start();
+        var serversFile = c.Resolve<IServersFile>();
         var storeFile = await serversFile.GetStoreFileName();
         Directory.CreateDirectory(Path.GetDirectoryName(storeFile)!);
         File.Delete(storeFile);
 
-        await container.Resolve<BeforeStartupExecutor>().Execute();
-        var servers = await new FileBackedServers(null, serversFile, null).ReadServers();
+        // Each stage's steps, as its executor runs them.
+        c.Resolve<BeforeInitExecutor>();
+        await RunHere(c.Resolve<IEnumerable<LorbeRel.Core.Interfaces.Startup.IBeforeInit>>(), step => step.OnBeforeInit());
+        c.Resolve<BeforeStartupExecutor>();
+        await RunHere(c.Resolve<IEnumerable<IBeforeStartup>>(), step => step.OnBeforeStartup());
+        await RunHere(c.Resolve<IEnumerable<IRequireInitAfterCreate>>(), service => service.Start(CancellationToken.None));
+        c.Resolve<AfterInitExecutor>();
+        await RunHere(c.Resolve<IEnumerable<IAfterInit>>(), step => step.OnAfterInit());
+        var servers = await new FileBackedServers(null, serversFile, c.Resolve<IMessagingBus>()).ReadServers();
+        await c.Resolve<CachedServers>().OverrideCacheAsync(servers.Select(c.Resolve<VpnServers>().Map).ToArray());
+        await c.Resolve<ToastArgsInitializeStrategy>().Execute(null!);
+        await c.Resolve<ExternalArgsInitializeStrategy>().Execute([]);
+        c.Resolve<ISettingsRepository>().Load();
 
         Assert.True(File.Exists(storeFile));
         Assert.Empty(servers);
-        Assert.Equal(nameof(Translations.IpsInsightsLoading), Translations.IpsInsightsLoading);
+        Assert.Empty(new[]
+        {
+            typeof(LorbeRel.Startup.Exceptions.UnhandledExceptionProcessor), typeof(LorbeRel.Infrastructure.CrashReporting.IBareBugsnagReporter),
+            typeof(LorbeRel.Core.Interfaces.NotificationCenter.IDesktopNotificationHelper), typeof(LorbeRel.Core.Interfaces.Vpn.IVpnServiceRemote),
+            typeof(LorbeRel.Core.Interfaces.Meshnet.IMeshnetServiceClient), typeof(LorbeRel.Core.Interfaces.Vpn.IWcfVpnService),
+            typeof(Melranex.Communication.Ipc.Routing.Server.MelranexGrpcServerRouter), typeof(LorbeRel.Application.Core.Errors.ErrorsObserver),
+            typeof(LorbeRel.Application.Core.Services.Expiration.ExpiredMembershipObserver), typeof(LorbeRel.Core.Interfaces.Shell.IJumpListManager),
+            typeof(LorbeRel.Application.Core.ViewModels.Tray.TrayPopupSubHeaderBarViewModel), typeof(LorbeRel.Application.ViewModels.Tray.TrayIconViewModel),
+            typeof(LorbeRel.Infrastructure.P2PTrafficStatusObserver), typeof(LorbeRel.Core.Interfaces.IP.IIspInformationProvider),
+            typeof(LorbeRel.Application.Core.ViewModels.Status.VpnStatesStatusViewModel), typeof(LorbeRel.Application.Core.Services.UserSession.UserChangedEventsSink),
+            typeof(LorbeRel.Application.Core.Services.Shell.Onboarding), typeof(LorbeRel.Application.Core.Services.UserSession.UserDataSynchronizer),
+            typeof(LorbeRel.Application.Handlers.ConnectionErrors), typeof(LorbeRel.Core.Interfaces.Resiliency.IServiceController),
+            typeof(Caliburn.Micro.IWindowManager), typeof(LorbeRel.Application.Core.ViewModels.P2P.P2PModalViewModel),
+            typeof(BeforeDisplayRootViewExecutor), typeof(LorbeRel.Application.ViewModels.Shell.ShellViewModel),
+            typeof(IEnumerable<LorbeRel.Application.Core.ViewModels.Shell.IMainScreenTab>), typeof(LorbeRel.Configuration.AppStartStrategy),
+            typeof(IServiceSettingsManager), typeof(LorbeRel.Core.Interfaces.ErrorHandling.ICrashReporting), typeof(AfterStartupExecutor),
+            typeof(ILifeCycleManager), typeof(LorbeRel.Core.Interfaces.NotificationCenter.INotificationCenterClient),
+            typeof(IStepExecutor<LorbeRel.Core.Interfaces.Startup.IOnUserChange, User>),
+            typeof(IStepExecutor<BrareVan.LorbeRel.Security.Contracts.Startup.IOnUserStatusChange, User>),
+            typeof(IStepExecutor<IOnServiceStatusChange, LorbeRel.Core.Contracts.Models.Resiliency.ServiceStatusChangedArguments>),
+        }.Select(type => Failure(() => c.Resolve(type))).OfType<string>());
+    }
+
+    /// <summary>
+    /// The bus resolves every handler of a message before it calls any, so every handler class the
+    /// message scan registers builds as the bus resolves it (or fails only where WPF or Windows'
+    /// desktop runtime would run).
+    /// </summary>
+    [Fact]
+    public void EveryScannedMessageHandlerBuilds()
+    {
+        using var c = Start();
+        var registrations = c.ComponentRegistry.Registrations.ToArray();
+        var failures = registrations.Where(r => r.Metadata.ContainsKey(HandlerTypes.ScannedMetadataKey)).DistinctBy(r => r.Activator.LimitType)
+            .Select(scanned => registrations.FirstOrDefault(r => r.Activator.LimitType == scanned.Activator.LimitType && !r.Metadata.ContainsKey(HandlerTypes.ScannedMetadataKey)) ?? scanned)
+            .Select(r => Failure(() => c.ResolveService((Autofac.Core.Service)r.Services.OfType<IServiceWithType>().First())))
+            .OfType<string>();
+
+        Assert.Empty(failures);
+    }
+
+    private static IContainer Start()
+    {
+        // The app's compiled WPF resources are read from the entry assembly, App.Main's.
+        System.Reflection.Assembly.SetEntryAssembly(typeof(LorbeRel.App).Assembly);
+        return ClientContainer.Build(b => b.RegisterModule(new NoWiFiCapability()));
+    }
+
+    /// <summary>
+    /// Null when it builds, or when it fails only where Windows would run it.
+    /// </summary>
+    private static string? Failure(Func<object> build)
+    {
+        try
+        {
+            build();
+            return null;
+        }
+        catch (DependencyResolutionException e) when (NeedsWindows(e.GetBaseException()))
+        {
+            return null;
+        }
+        catch (DependencyResolutionException e)
+        {
+            return e.Message;
+        }
+    }
+
+    /// <summary>
+    /// Runs the steps; one that fails only where Windows would run it is left.
+    /// </summary>
+    private static async Task RunHere<T>(IEnumerable<T> steps, Func<T, Task> run)
+    {
+        foreach (var step in steps)
+        {
+            try
+            {
+                await run(step);
+            }
+            catch (Exception e) when (NeedsWindows(e.GetBaseException()))
+            {
+            }
+        }
+    }
+
+    /// <summary>
+    /// WPF (no WPF application runs here), Windows' desktop runtime assemblies (they don't load
+    /// here) and native libraries that are not built for this machine.
+    /// </summary>
+    private static bool NeedsWindows(Exception cause) =>
+        cause is BadImageFormatException or DllNotFoundException
+        || cause is NullReferenceException && cause.TargetSite?.DeclaringType?.Namespace == "System.Windows";
+
+    /// <summary>
+    /// Windows' app capability API (WinRT) is not on this machine: the Wi-Fi capability facade over
+    /// it is stood in for wherever the modules register it, answering as the facade does where the
+    /// API is missing.
+    /// </summary>
+    private sealed class NoWiFiCapability : Module, IWiFiCapabilityFacade, IAfterStartup
+    {
+        public Task<AppCapabilityAccessStatus> CheckAccess() => Task.FromResult(AppCapabilityAccessStatus.Allowed);
+
+        public Task<WiFiAccessStatus> RequestAccessAsync() => Task.FromResult(WiFiAccessStatus.DeniedBySystem);
+
+        public Task OnAfterStartup() => Task.CompletedTask;
+
+        protected override void AttachToComponentRegistration(IComponentRegistryBuilder registry, IComponentRegistration registration)
+        {
+            if (registration.Activator.LimitType == typeof(WiFiCapabilityFacade))
+            {
+                registration.PipelineBuilding += (_, pipeline) => pipeline.Use(PipelinePhase.Activation, MiddlewareInsertionMode.StartOfPhase, (context, _) => context.Instance = this);
+            }
+        }
     }
 }

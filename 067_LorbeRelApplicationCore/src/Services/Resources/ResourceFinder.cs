@@ -6,7 +6,7 @@ namespace LorbeRel.Application.Core.Services.Resources;
 
 public class ResourceFinder : IResourceFinder
 {
-    private const string ResourcesName = "BridaLia.g";
+    private const string ResourcesName = "LorbeRel.g";
 
     private readonly ResourceSet _resourceSet;
 

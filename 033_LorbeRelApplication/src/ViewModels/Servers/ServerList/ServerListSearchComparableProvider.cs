@@ -33,6 +33,15 @@ public class ServerListSearchComparableProvider : IAfterInit, IServerListSearchC
     public ServerListSortType OnionOverVpnGroupSortType { get; set; }
 
     /// <summary>
+    /// Reads the sort choices from the local store under the ServerListSort prefix, where
+    /// ServerListSortViewModel writes them.
+    /// </summary>
+    public ServerListSearchComparableProvider(ISettings settings)
+    {
+        _settings = settings.Create(SettingsKey, new SettingsPrefix(ServerListSortConfig.SectionKey));
+    }
+
+    /// <summary>
     /// Reads the saved sort choice for each group. ServerListSortViewModel.InitializeAsync later
     /// sets the same properties again from its own settings instance.
     /// </summary>

@@ -84,6 +84,10 @@ public class CoreModule : Autofac.Module
         // user-change step that tells its screens of the user's subscription)
         builder.Singletons(c => c
             .Add<global::LorbeRel.Application.Services.DarkWebMonitor.DarkWebMonitorManager>(asImplementedInterfaces: true)
+            // account: the periodic product status check while a user is signed in (a user-change
+            // step, and the handler of the statuses its checker announces)
+            .Add<global::LorbeRel.Application.Services.UserProducts.UserProductStatusChecker, global::LorbeRel.Application.Services.UserProducts.IUserProductStatusChecker>()
+            .Add<global::LorbeRel.Application.Services.UserProducts.UserProductStatusInitiator>(asImplementedInterfaces: true)
         );
     }
 

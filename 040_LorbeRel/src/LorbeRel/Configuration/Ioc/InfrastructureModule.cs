@@ -241,7 +241,9 @@ public class InfrastructureModule : Module
             .Add<LorbeRel.Infrastructure.Referrals.ReferralInfoProvider, LorbeRel.Core.Interfaces.Referrals.IReferralInfoProvider>()
             .Add<LorbeRel.Infrastructure.Referrals.SocialMediaLinkProvider, LorbeRel.Core.Interfaces.SocialMedia.ISocialMediaLinkProvider>()
             // account: my account's billing alert from the account API's user alerts
-            .Add<LorbeRel.Infrastructure.BillingAlert.BillingAlertProvider, LorbeRel.Core.Interfaces.BillingAlert.IBillingAlertProvider>();
+            .Add<LorbeRel.Infrastructure.BillingAlert.BillingAlertProvider, LorbeRel.Core.Interfaces.BillingAlert.IBillingAlertProvider>()
+            // account: the user's product statuses the periodic product check reads
+            .Add<LorbeRel.Infrastructure.UserProducts.UserProductsStatusProvider, BrareVan.LorbeRel.Security.Contracts.UserProduct.IUserProductsStatusProvider>();
     }
 
     /// <summary>

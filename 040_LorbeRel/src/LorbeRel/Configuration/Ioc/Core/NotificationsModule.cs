@@ -22,6 +22,8 @@ internal class NotificationsModule : Module
     {
         builder.Singletons()
             .Add<NotificationInteractedEventsSink>()
+            // 030's action center manager (AppModule) takes 067's sink of the same name.
+            .Add<LorbeRel.Application.Core.Services.ToastNotifications.NotificationInteractedEventsSink>()
             .Add<ListenNotificationSendAnalytics, IListenNotificationInteracted>()
             .Add<InAppNotificationService, IInAppNotificationService>()
             .Add<ToastArgsInitializeStrategy>(null, true, true)
