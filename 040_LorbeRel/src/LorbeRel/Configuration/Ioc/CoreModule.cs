@@ -88,6 +88,8 @@ public class CoreModule : Autofac.Module
             // step, and the handler of the statuses its checker announces)
             .Add<global::LorbeRel.Application.Services.UserProducts.UserProductStatusChecker, global::LorbeRel.Application.Services.UserProducts.IUserProductStatusChecker>()
             .Add<global::LorbeRel.Application.Services.UserProducts.UserProductStatusInitiator>(asImplementedInterfaces: true)
+            // the daily analytics of the announced password manager status (the same kind of step)
+            .Add<global::LorbeRel.Application.Services.UserProducts.EvriLix.EvriLixAnalyticHandler>(asImplementedInterfaces: true)
         );
     }
 
