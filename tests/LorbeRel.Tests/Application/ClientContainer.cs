@@ -2,6 +2,13 @@ using System.Reflection;
 using System.Runtime.CompilerServices;
 using Autofac;
 using Autofac.Builder;
+using Autofac.Core;
+using Autofac.Core.Registration;
+using Autofac.Core.Resolving.Pipeline;
+using LorbeRel.Core.Contracts.Interfaces.Startup;
+using LorbeRel.Infrastructure.AppCapabilities;
+using Windows.Devices.WiFi;
+using Windows.Security.Authorization.AppCapabilityAccess;
 using LorbeRel.Configuration.Ioc.AutofacBootstrapping;
 
 namespace LorbeRel.Tests.Application;
@@ -23,11 +30,34 @@ internal static class ClientContainer
         // The bootstrapper is a Caliburn (WPF) application object: only its ConfigureContainer runs here.
         var bootstrapper = RuntimeHelpers.GetUninitializedObject(typeof(LorbeRel.AppBootstrapper));
         typeof(LorbeRel.AppBootstrapper).GetMethod("ConfigureContainer", BindingFlags.Instance | BindingFlags.NonPublic)!.Invoke(bootstrapper, [builder]);
-        // Windows' Wi-Fi capability API (WinRT: its objects' finalizers need Windows' COM) answers nothing here.
-        builder.RegisterInstance(InterfaceFake.Of<LorbeRel.Infrastructure.AppCapabilities.IWiFiCapabilityFacade>());
+        // Windows' WinRT APIs (their objects' finalizers need Windows' COM): the Wi-Fi capability and the action center.
+        builder.RegisterModule(new NoWiFiCapability());
+        builder.RegisterInstance(InterfaceFake.Of<LorbeRel.Core.Interfaces.ToastNotifications.IActionCenterNotificationManager>());
         // No WPF application (Application.Current) runs here: the bus runs its UI-thread handlers on the publishing thread.
         builder.RegisterBuildCallback(c => c.Resolve<BrareVan.Communication.InProcess.Autofac.InProcessMessagingConfiguration>().SynchronizationContextAccessor = () => null!);
         outsideHosts?.Invoke(builder);
         return builder.Build(ContainerBuildOptions.IgnoreStartableComponents);
+    }
+
+    /// <summary>
+    /// Windows' app capability API (WinRT) is not on this machine: the Wi-Fi capability facade over
+    /// it is stood in for wherever the modules register it, answering as the facade does where the
+    /// API is missing.
+    /// </summary>
+    private sealed class NoWiFiCapability : Autofac.Module, IWiFiCapabilityFacade, IAfterStartup
+    {
+        public Task<AppCapabilityAccessStatus> CheckAccess() => Task.FromResult(AppCapabilityAccessStatus.Allowed);
+
+        public Task<WiFiAccessStatus> RequestAccessAsync() => Task.FromResult(WiFiAccessStatus.DeniedBySystem);
+
+        public Task OnAfterStartup() => Task.CompletedTask;
+
+        protected override void AttachToComponentRegistration(IComponentRegistryBuilder registry, IComponentRegistration registration)
+        {
+            if (registration.Activator.LimitType == typeof(WiFiCapabilityFacade))
+            {
+                registration.PipelineBuilding += (_, pipeline) => pipeline.Use(PipelinePhase.Activation, MiddlewareInsertionMode.StartOfPhase, (context, _) => context.Instance = this);
+            }
+        }
     }
 }

@@ -1,7 +1,5 @@
 using Autofac;
 using Autofac.Core;
-using Autofac.Core.Registration;
-using Autofac.Core.Resolving.Pipeline;
 using BrareVan.Communication.InProcess.EventHandlers;
 using BrareVan.LorbeRel.Startup.Executors;
 using LorbeRel.Application.Services.Servers;
@@ -11,12 +9,9 @@ using LorbeRel.Core.Interfaces.Application;
 using LorbeRel.Core.Interfaces.Bus;
 using LorbeRel.Core.Interfaces.Settings;
 using LorbeRel.Core.Models.Authentication;
-using LorbeRel.Infrastructure.AppCapabilities;
 using LorbeRel.Infrastructure.Servers;
 using LorbeRel.Launch;
 using LorbeRel.Startup.Executors.Startup;
-using Windows.Devices.WiFi;
-using Windows.Security.Authorization.AppCapabilityAccess;
 
 namespace LorbeRel.Tests.Application;
 
@@ -101,7 +96,7 @@ public class StartTests
     {
         // The app's compiled WPF resources are read from the entry assembly, App.Main's.
         System.Reflection.Assembly.SetEntryAssembly(typeof(LorbeRel.App).Assembly);
-        return ClientContainer.Build(b => b.RegisterModule(new NoWiFiCapability()));
+        return ClientContainer.Build();
     }
 
     /// <summary>
@@ -142,32 +137,29 @@ public class StartTests
     }
 
     /// <summary>
-    /// WPF (no WPF application runs here), Windows' desktop runtime assemblies (they don't load
-    /// here) and native libraries that are not built for this machine.
+    /// WPF (no WPF application runs here: a method that reads its Application.Current gets null),
+    /// Windows' desktop runtime assemblies (they don't load here) and native libraries that are not
+    /// built for this machine.
     /// </summary>
     private static bool NeedsWindows(Exception cause) =>
         cause is BadImageFormatException or DllNotFoundException
-        || cause is NullReferenceException && cause.TargetSite?.DeclaringType?.Namespace == "System.Windows";
+        || cause is NullReferenceException && (cause.TargetSite?.DeclaringType?.Namespace?.StartsWith("System.Windows") == true || ReadsWpfApplication(cause.TargetSite));
 
-    /// <summary>
-    /// Windows' app capability API (WinRT) is not on this machine: the Wi-Fi capability facade over
-    /// it is stood in for wherever the modules register it, answering as the facade does where the
-    /// API is missing.
-    /// </summary>
-    private sealed class NoWiFiCapability : Module, IWiFiCapabilityFacade, IAfterStartup
+    private static bool ReadsWpfApplication(System.Reflection.MethodBase? method)
     {
-        public Task<AppCapabilityAccessStatus> CheckAccess() => Task.FromResult(AppCapabilityAccessStatus.Allowed);
-
-        public Task<WiFiAccessStatus> RequestAccessAsync() => Task.FromResult(WiFiAccessStatus.DeniedBySystem);
-
-        public Task OnAfterStartup() => Task.CompletedTask;
-
-        protected override void AttachToComponentRegistration(IComponentRegistryBuilder registry, IComponentRegistration registration)
+        var il = method?.GetMethodBody()?.GetILAsByteArray() ?? [];
+        for (var i = 0; i + 4 < il.Length; i++)
         {
-            if (registration.Activator.LimitType == typeof(WiFiCapabilityFacade))
+            try
             {
-                registration.PipelineBuilding += (_, pipeline) => pipeline.Use(PipelinePhase.Activation, MiddlewareInsertionMode.StartOfPhase, (context, _) => context.Instance = this);
+                // call System.Windows.Application::get_Current
+                if (il[i] == 0x28 && method!.Module.ResolveMethod(BitConverter.ToInt32(il, i + 1)) is { Name: "get_Current", DeclaringType.FullName: "System.Windows.Application" })
+                    return true;
+            }
+            catch (ArgumentException)
+            {
             }
         }
+        return false;
     }
 }
