@@ -233,6 +233,8 @@ namespace LorbeRel.Configuration
                 .As<Core.Interfaces.NotificationCenter.IDesktopNotificationHelper>()
                 .SingleInstance();
 
+            builder.RegisterType<Application.Core.Services.ToastNotifications.NotificationInteractedEventsSink>().SingleInstance();
+
             // The factory runs on every resolve, because no lifetime is set, and each resulting
             // manager creates its own ToastNotifier lazily. The application id string must match
             // the id that toasts are shown and queried under.

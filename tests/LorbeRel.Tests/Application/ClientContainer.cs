@@ -23,6 +23,10 @@ internal static class ClientContainer
         var bootstrapper = RuntimeHelpers.GetUninitializedObject(typeof(LorbeRel.AppBootstrapper));
         typeof(LorbeRel.AppBootstrapper).GetMethod("ConfigureContainer", BindingFlags.Instance | BindingFlags.NonPublic)!.Invoke(bootstrapper, [builder]);
         outsideHosts?.Invoke(builder);
-        return builder.Build(ContainerBuildOptions.IgnoreStartableComponents);
+        var container = builder.Build(ContainerBuildOptions.IgnoreStartableComponents);
+        // WPF's application does not run here (ShellSynchronizationContext.Current is null until it
+        // exists): the bus runs its UI-thread handlers on the publishing thread.
+        container.Resolve<BrareVan.Communication.InProcess.Autofac.InProcessMessagingConfiguration>().SynchronizationContextAccessor = () => null!;
+        return container;
     }
 }

@@ -2,32 +2,17 @@ using System.Net;
 using System.Net.Sockets;
 using System.Text;
 using Autofac;
-using BrareVan.Communication.InProcess.Autofac;
-using BrareVan.LorbeRel.Vpn.Contracts.Notifications;
-using LorbeRel.Application.Services.Map;
-using LorbeRel.Core.Models.UiStates;
-using LorbeRel.Shared.AutoFac;
-using BrareVan.Communication.InProcess;
 using BrareVan.LorbeRel.Infrastructure.Http;
-using BrareVan.LorbeRel.Security.Contracts.DedicatedIp;
-using BrareVan.LorbeRel.Security.Contracts.Models.Users;
-using LorbeRel.Core.Interfaces.Authentication;
-using LorbeRel.Core.Models.Servers.Version2;
-using LorbeRel.Infrastructure.Api;
-using LorbeRel.Infrastructure.Authentication;
-using LorbeRel.Infrastructure.Servers;
-using LorbeRel.Infrastructure.Servers.Api;
-using Microsoft.Extensions.DependencyInjection;
-using Microsoft.Extensions.Options;
-using LorbeRel.Application.Services.Servers;
+using BrareVan.LorbeRel.Vpn.Contracts.Notifications;
 using LorbeRel.Application.ViewModels.Servers.ServerList;
+using LorbeRel.Core.Interfaces.Authentication;
 using LorbeRel.Core.Messages.Servers;
-using LorbeRel.Core.Interfaces.Servers;
-using LorbeRel.Core.Models.Geo;
 using LorbeRel.Core.Models.Servers;
+using LorbeRel.Core.Models.Servers.Helpers;
+using LorbeRel.Core.Models.Servers.Version2;
+using LorbeRel.Core.Models.UiStates;
 using LorbeRel.Core.Models.Vpn;
-using LorbeRel.Infrastructure.ServerPicker;
-using Microsoft.Extensions.Logging.Abstractions;
+using LorbeRel.Infrastructure.Api;
 using City = LorbeRel.Application.ViewModels.Servers.ServerList.Models.City;
 using Country = LorbeRel.Application.ViewModels.Servers.ServerList.Models.Country;
 using ServerCountry = LorbeRel.Core.Models.Servers.Contracts.ServerCountry;
@@ -37,34 +22,23 @@ using Status = LorbeRel.Core.Models.Servers.Contracts.Status;
 
 namespace LorbeRel.Tests.Application;
 
+[Collection(LorbeRel.Tests.Service.ServiceStartCollection.Name)]
 public class ServersTests
 {
-    // The server list API: answers with the given servers.
-    public sealed class ServerListApi(params ServerDescription[] servers) : IServers
-    {
-        public Task<ServerDescription[]> Servers() => Task.FromResult(servers);
-    }
-
-    private static ServerDescription Server(int id, string name, int countryId, string country, int cityId, string city, int load = 10) =>
-        new(new ServerConnectRelatedInfo(id, name, "10.2.0." + id, "key", Array.Empty<VpnCredentials>()),
-            new MetaData(country, countryId, country[..2].ToLowerInvariant(), new[] { ServerGroup.Standard }, load, new Coordinates(0, 0),
-                city, cityId, "1", new[] { VpnProtocol.Udp, VpnProtocol.Tcp }));
-
-    public static readonly ServerDescription[] List =
-    {
-        Server(1, "Germany #12", 81, "Germany", 1, "Berlin"),
-        Server(2, "Germany #120", 81, "Germany", 2, "Frankfurt", load: 100),
-        Server(3, "Germany #7", 81, "Germany", 1, "Berlin"),
-        Server(4, "France #12", 74, "France", 3, "Paris", load: 40),
-    };
-
-    /// <summary>The server list API on 127.0.0.1: answers v2/servers with the given list.</summary>
-    public sealed class ServerListServer : IDisposable
+    /// <summary>
+    /// The servers API on 127.0.0.1: v2/servers answers the list; v1/servers/recommendations the listed
+    /// servers of the asked country (the first of them all without one), once Answer is set when a test
+    /// holds it back; v1/servers by id that server. Requests keeps each request's path and query.
+    /// </summary>
+    public sealed class ServersApi : IDisposable
     {
         private readonly HttpListener _listener = new();
+        private readonly ServerListPayload _list = List();
         public readonly Uri Address;
+        public readonly List<string> Requests = new();
+        public TaskCompletionSource? Answer;
 
-        public ServerListServer(ServerListPayload list)
+        public ServersApi()
         {
             using var socket = new TcpListener(IPAddress.Loopback, 0);
             socket.Start();
@@ -72,16 +46,56 @@ public class ServersTests
             socket.Stop();
             _listener.Prefixes.Add(Address.ToString());
             _listener.Start();
-            _ = Serve(Encoding.UTF8.GetBytes(ApiJson.Serialize(list)));
+            _ = Serve();
         }
 
-        private async Task Serve(byte[] body)
+        /// <summary>The app's API client, as ApiModule registers it, on this server's address.</summary>
+        public void Register(ContainerBuilder builder) =>
+            builder.Register(c => new HttpRequestProcessor(c.Resolve<Lazy<IUserTokenProvider>>(), new HttpClient { BaseAddress = Address }))
+                .As<IHttpRequestProcessor>().SingleInstance();
+
+        private static ServerListPayload List()
+        {
+            ServerLocation Location(int id, int countryId, string country, string city) =>
+                new() { Id = id, Country = new ServerCountry { Id = countryId, Name = country, Code = country[..2], Region = new ServerRegion { Id = id, City = city } } };
+            ServerV2 Server(int id, string name, int location) => new()
+            {
+                Id = id, Name = name, Station = "192.0.2." + id, Load = 10, Status = Status.Online, GroupIDs = [(int)ServerGroup.Standard], LocationIDs = [location],
+                Technologies = [new() { Id = 35, Status = Status.Online, Metadata = [new() { Name = "public_key", Value = "p" + id }] }],
+            };
+            return new ServerListPayload
+            {
+                Groups = [new() { Id = (int)ServerGroup.Standard, Title = "Standard VPN servers" }],
+                Technologies = [new() { Id = 35, Type = ServerTechnologyType.ValsaLiaUdp }],
+                Locations = [Location(1, 81, "Germany", "Berlin"), Location(2, 81, "Germany", "Frankfurt"), Location(3, 74, "France", "Paris")],
+                Servers = [Server(7, "Germany #7", 1), Server(12, "Germany #12", 1), Server(120, "Germany #120", 2), Server(42, "France #42", 3)],
+            };
+        }
+
+        private async Task Serve()
         {
             while (_listener.IsListening)
             {
                 var context = await _listener.GetContextAsync();
-                context.Response.StatusCode = context.Request.Url!.AbsolutePath == "/v2/servers" ? 200 : 404;
-                await context.Response.OutputStream.WriteAsync(body);
+                var request = context.Request;
+                lock (Requests) Requests.Add(WebUtility.UrlDecode(request.Url!.PathAndQuery));
+                var servers = ConverterV2ToServersArray.Convert(_list);
+                object? body = request.Url.AbsolutePath switch
+                {
+                    "/v2/servers" => _list,
+                    "/v1/servers/recommendations" => request.QueryString["filters[country_id]"] is { } country
+                        ? servers.Where(s => s.Locations[0].Country.Id.ToString() == country).ToArray()
+                        : servers.Take(1).ToArray(),
+                    "/v1/servers" => servers.Where(s => s.Id.ToString() == request.QueryString["filters[servers.id]"]).ToArray(),
+                    _ => null,
+                };
+                if (request.Url.AbsolutePath == "/v1/servers/recommendations" && Answer != null)
+                {
+                    await Answer.Task;
+                }
+
+                context.Response.StatusCode = body == null ? 404 : 200;
+                await context.Response.OutputStream.WriteAsync(Encoding.UTF8.GetBytes(body == null ? "" : ApiJson.Serialize(body)));
                 context.Response.Close();
             }
         }
@@ -89,43 +103,20 @@ public class ServersTests
         public void Dispose() => _listener.Close();
     }
 
-    private static ServerListPayload Downloadable()
-    {
-        ServerLocation Location(int id, int countryId, string country, string city) =>
-            new() { Id = id, Country = new ServerCountry { Id = countryId, Name = country, Code = country[..2], Region = new ServerRegion { Id = id, City = city } } };
-        ServerV2 Server(int id, string name, int location) =>
-            new() { Id = id, Name = name, Station = "10.3.0." + id, Load = 10, Status = Status.Online, GroupIDs = [11], LocationIDs = [location], Technologies = [new() { Id = 1, Status = Status.Online }] };
-        return new ServerListPayload
-        {
-            Groups = [new() { Id = 11, Title = "Standard VPN servers" }],
-            Technologies = [new() { Id = 1, Type = ServerTechnologyType.OpenvpnUdp }],
-            Locations = [Location(1, 81, "Germany", "Berlin"), Location(2, 81, "Germany", "Frankfurt"), Location(3, 74, "France", "Paris")],
-            Servers = [Server(1, "Germany #12", 1), Server(2, "Germany #120", 2), Server(3, "France #7", 3)],
-        };
-    }
-
     /// <summary>
-    /// The side panel's server list (ServerListProvider, the source of ServerListViewModel's list) fills from the
-    /// server list download (ServerProvider through FileBackedServers, ValidatedServers, VpnServers and
-    /// CachedServers, as ServersInfrastructureModule registers them, the API address pointed at the stand-in),
-    /// and a search text narrows it.
+    /// The side panel's server list (ServerListProvider, the source of ServerListViewModel's list, whose
+    /// grouped collection needs WPF's Application) fills on UpdateServers from the server cache as the
+    /// start's modules register it, which downloads the list from the API address (a stand-in), and a
+    /// search text narrows it.
     /// </summary>
     [Fact]
     public async Task SidePanelListShowsTheDownloadedServersUnderTheirCountriesAndItsSearchNarrowsIt()
     {
-        using var api = new ServerListServer(Downloadable());
-        var settings = LoginLogoutTests.StoredSettings(Directory.CreateTempSubdirectory("lorberel-servers-").FullName);
-        var featureConfig = new ServiceCollection().AddOptions().BuildServiceProvider()
-            .GetRequiredService<IOptionsMonitor<LorbeRel.Core.Models.Settings.LorbeRelFeatureConfig>>();
-        var tokens = new Lazy<IUserTokenProvider>(() => new PersistentUserTokenProvider(null!, settings, NullLogger<PersistentUserTokenProvider>.Instance));
-        var download = new FileBackedServers(new ServerProvider(new HttpRequestProcessor(tokens, new HttpClient { BaseAddress = api.Address })),
-            new BinarySerializedServersFile(new BrareVan.LorbeRel.Infrastructure.Serialization.JsonSerializer(), featureConfig, NullLogger<BinarySerializedServersFile>.Instance), null!);
-        var cache = new CachedServers(new VpnServers(new ValidatedServers(download)), download);
-        var user = new SignedInUser();
-        var store = new ServerStore(new ServerPicker(null!, new PCAServerPicker(cache), NullLogger<ServerPicker>.Instance), user);
-        var dedicatedIp = new UserDedicatedIpProvider(user, store);
-        var bus = new InProcessEventFacade();
-        var provider = new ServerListProvider(store, dedicatedIp, null!, null!, new CountryAliasProvider(), bus);
+        Environment.SetEnvironmentVariable("XDG_DATA_HOME", Directory.CreateTempSubdirectory("lorberel-servers-").FullName);
+        using var api = new ServersApi();
+        await using var container = ClientContainer.Build(api.Register);
+        var provider = container.Resolve<ServerListProvider>();
+        // UpdateServers on the bus also goes to the search overlay's list (its TranslationProvider needs WPF): the list's own handler runs.
         await provider.Handle(new UpdateServers(), CancellationToken.None);
 
         // ServerListViewModel.Data (WPF-bound) groups the provider's Source and filters it with the provider's
@@ -138,7 +129,7 @@ public class ServersTests
             _ => "",
         }).Where(n => n != "").Order().ToArray();
 
-        var all = new[] { "France: France #7", "Germany: Germany #12, Germany #120" };
+        var all = new[] { "France: France #42", "Germany: Germany #12, Germany #120, Germany #7" };
         Assert.Equal(all, Shown(""));
         Assert.Equal(new[] { "city Frankfurt" }, Shown("frank"));
         Assert.Equal(new[] { "server Germany #12", "server Germany #120" }, Shown("#12"));
@@ -146,30 +137,25 @@ public class ServersTests
     }
 
     /// <summary>
-    /// The map tab's pins: the server list and VPN state messages, published on the bus, reach the one
-    /// PinsService that UIModule registers and the map's item provider reads (registered by the message scan
-    /// alone, each message got a new one and the map never saw a pin); the connected city's pin turns Connected.
+    /// The map tab's pins: the one PinsService that UIModule registers and the map's item provider reads
+    /// takes the server list (downloaded from the API stand-in) and the VPN state; the connected city's
+    /// pin turns Connected.
     /// </summary>
     [Fact]
     public async Task MapPinOfTheConnectedCityTurnsConnectedThroughTheBus()
     {
-        var builder = new ContainerBuilder();
-        builder.RegisterModule(new InProcessMessagingModule(new InProcessMessagingConfiguration()));
-        builder.RegisterModule<LorbeRel.Configuration.Ioc.Core.ServersModule>();
-        // The servers cache and its server groups as ServersInfrastructureModule registers them, the server list API standing in.
-        builder.RegisterInstance(new CachedServers(new ServerListApi(List), null!)).As<ICachedServers>();
-        builder.RegisterType<ServerTypeGroups>().AsImplementedInterfaces().SingleInstance();
-        builder.Singletons()
-            .Add<BrareVan.LorbeRel.Vpn.Services.VpnConnectionStateService, BrareVan.LorbeRel.Vpn.Contracts.Interfaces.IVpnConnectionStateService>()
-            .Add<PinsService, IPinsService>(null, false, true, false);
-        using var container = builder.Build();
-        var pins = container.Resolve<IPinsService>();
+        Environment.SetEnvironmentVariable("XDG_DATA_HOME", Directory.CreateTempSubdirectory("lorberel-servers-").FullName);
+        using var api = new ServersApi();
+        await using var container = ClientContainer.Build(api.Register);
+        var pins = container.Resolve<LorbeRel.Application.Services.Map.IPinsService>();
         var changed = new List<string>();
         pins.PinStateChanged += (_, e) => changed.Add(e.Pin.OriginalName + " " + e.Pin.State);
 
-        var bus = container.Resolve<IEventFacade>();
-        await bus.Publish(new UpdateServers());
-        await bus.Publish(new VpnConnectionStateChanged(new VpnConnectionState(VpnState.Connected, List[0], new UiConnectParameters(), Guid.NewGuid())));
+        // Both messages' other handlers on the bus need WPF or Windows: the pins' own handlers run.
+        await ((BrareVan.Communication.InProcess.IUiEventHandler<UpdateServers>)pins).Handle(new UpdateServers(), CancellationToken.None);
+        var berlin = (await container.Resolve<LorbeRel.Core.Interfaces.Servers.ICachedServers>().Servers()).First(s => s.MetaData.CityName == "Berlin");
+        await ((BrareVan.Communication.InProcess.IEventHandler<VpnConnectionStateChanged>)pins).Handle(
+            new VpnConnectionStateChanged(new VpnConnectionState(VpnState.Connected, berlin, new UiConnectParameters(), Guid.NewGuid())), CancellationToken.None);
 
         Assert.Equal(new[] { "Berlin Connected" }, changed);
     }

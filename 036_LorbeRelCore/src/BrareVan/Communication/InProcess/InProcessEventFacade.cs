@@ -231,10 +231,13 @@ public class InProcessEventFacade : IEventFacade
             .ToList();
 
         // A scanned default registration is used only where no other registration builds the class.
+        // It is resolved as the class itself where it is registered so: an interface it shares with
+        // other classes resolves to the last of them.
         return registrations
             .GroupBy(r => r.Activator.LimitType)
             .Select(g => g.FirstOrDefault(r => !r.Metadata.ContainsKey(HandlerTypes.ScannedMetadataKey)) ?? g.First())
-            .Select(r => r.Services.FirstOrDefault(s => s is IServiceWithType))
+            .Select(r => r.Services.FirstOrDefault(s => s is IServiceWithType t && t.ServiceType == r.Activator.LimitType)
+                ?? r.Services.FirstOrDefault(s => s is IServiceWithType))
             .Where(s => s != null)
             .ToArray();
     }
