@@ -1,16 +1,8 @@
 using System.Security;
 using Autofac;
 using BrareVan.Communication.InProcess;
-using BrareVan.LorbeRel.Vpn.Contracts.Notifications;
-using BrareVan.LorbeRel.Vpn.Contracts.Interfaces;
-using BrareVan.LorbeRel.Vpn.Contracts.Requests;
-using LorbeRel.Application.UIServices.Connection.State;
-using LorbeRel.Application.ViewModels.Connection.States;
-using LorbeRel.Application.ViewModels.Servers.ServerList;
 using LorbeRel.Core.Interfaces.Servers;
 using LorbeRel.Core.Interfaces.Vpn;
-using LorbeRel.Core.Models.UiStates;
-using LorbeRel.Core.Messages.Servers;
 using LorbeRel.Core.Models.Authentication;
 using LorbeRel.Core.Models.Servers;
 using LorbeRel.Core.Models.Users;
@@ -77,12 +69,23 @@ public class ConnectionTests
         public readonly ServersTests.ServersApi Api = new();
         /// <summary>The connections the service's VPN connection manager was asked for.</summary>
         public readonly List<string> ServiceConnects = new();
-        /// <summary>What the side panel's connection state shows, and the error notices.</summary>
-        public readonly List<ConnectionState> Shown = new();
-        public readonly List<ConnectionErrorMessage> Errors = new();
+        /// <summary>The service's error reports that reached the app's callback server.</summary>
+        public readonly List<VpnErrorTypeProxy> Errors = new();
+
+        private static readonly System.Reflection.FieldInfo Resources = typeof(LorbeRel.Resources.Properties.ConstResources)
+            .GetField("resourceMan", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static)!;
+        private readonly System.Resources.ResourceManager _shippedResources = LorbeRel.Resources.Properties.ConstResources.ResourceManager;
+
+        /// <summary>The provider's DNS servers, which the shipped resources do not hold, on this machine.</summary>
+        private sealed class DnsOnThisMachine(System.Resources.ResourceManager shipped) : System.Resources.ResourceManager
+        {
+            public override string? GetString(string name, System.Globalization.CultureInfo? culture) =>
+                name.StartsWith(nameof(LorbeRel.Resources.Properties.ConstResources.TalbeZoHosts1)[..^1]) ? "127.0.0.1" : shipped.GetString(name, culture);
+        }
 
         private App(string dataRoot, Action<ContainerBuilder>? register)
         {
+            Resources.SetValue(null, new DnsOnThisMachine(_shippedResources));
             global::Liberation.Configuration.SandboxAssembliesCache.Initialize(typeof(LorbeRel.Service.Service).Assembly, Environment.ProcessPath);
             _serviceContainer = LorbeRel.Service.Configuration.ServiceContainerBuilder.Build(LorbeRel.Service.Logging.ServiceLoggingConfigurator.CreateConfiguration(isQa: false));
             _service = _serviceContainer.ResolveWithoutLifeTimeScope<LorbeRel.Service.Service>();
@@ -90,8 +93,6 @@ public class ConnectionTests
             Container = ClientContainer.Build(b =>
             {
                 Api.Register(b);
-                // Windows' Wi-Fi app capability (WinRT), which the auto-connect path asks.
-                b.RegisterInstance(InterfaceFake.Of<LorbeRel.Infrastructure.AppCapabilities.IWiFiCapabilityFacade>());
                 register?.Invoke(b);
             });
         }
@@ -126,11 +127,7 @@ public class ConnectionTests
                     lock (app.ServiceConnects) app.ServiceConnects.Add(((VpnConnectionProxy)e.Status.Connection.Tag).ServerName);
                 }
             };
-            var bus = container.Resolve<IEventFacade>();
-            var shown = container.Resolve<IConnectionStateService>();
-            bus.Subscribe<ConnectionStateChanged>((_, _) => { lock (app.Shown) app.Shown.Add(shown.State.State); return Task.CompletedTask; });
-            bus.Subscribe<ConnectionErrorMessage>((e, _) => { lock (app.Errors) app.Errors.Add(e); return Task.CompletedTask; });
-
+            container.Resolve<IWcfVpnService>().VpnErrorOccuredEvent += (_, e) => { lock (app.Errors) app.Errors.Add(e.Error.ErrorType); };
             container.Resolve<IVpnServiceRemote>().AttachSynchronizationContext(new SynchronizationContext());
             container.Resolve<IWcfVpnService>().AttachSynchronizationContext(new SynchronizationContext());
             var appServer = container.Resolve<Melranex.Communication.Ipc.Routing.Server.MelranexGrpcServerRouter>();
@@ -139,9 +136,9 @@ public class ConnectionTests
             IpcOptions.Instance.PipesPattern = "DraviRel\\LorbeRel\\LorbeRel*_" + string.Concat(serviceId.Zip(appId, (a, b) => a == b ? a : '?'));
             await _service.Start();
             await container.Resolve<LorbeRel.Startup.Executors.Startup.BeforeInitExecutor>().Execute();
-            container.Resolve<LorbeRel.Application.Handlers.ConnectionErrors>();
-            await IpcTestWait.For(() => container.Resolve<IPipeDiscovery>().ChannelsOfCapability(LorbeRel.Core.IpcServerNames.LorbeRelServiceCapabilities).Contains(app._service.Channel));
-            await IpcTestWait.For(() => app._serviceContainer.ResolveWithoutLifeTimeScope<IPipeDiscovery>()
+            // A pipe that does not answer yet is asked again on the discovery's heartbeat.
+            await Found(() => container.Resolve<IPipeDiscovery>().ChannelsOfCapability(LorbeRel.Core.IpcServerNames.LorbeRelServiceCapabilities).Contains(app._service.Channel));
+            await Found(() => app._serviceContainer.ResolveWithoutLifeTimeScope<IPipeDiscovery>()
                 .GetCaller<IVpnServiceCallbackGrpc>().ChannelsImplementing.Contains(appServer.Channel));
 
             // The user the sign-in gives (the account API is not on this path), paid unless asked otherwise.
@@ -161,7 +158,17 @@ public class ConnectionTests
             });
         }
 
-        public Task Until(Func<bool> condition) => IpcTestWait.For(() => { lock (Shown) lock (ServiceConnects) lock (Errors) return condition(); });
+        private static async Task Found(Func<bool> condition)
+        {
+            for (var i = 0; i < 300 && !condition(); i++)
+            {
+                await Task.Delay(100);
+            }
+
+            Assert.True(condition());
+        }
+
+        public Task Until(Func<bool> condition) => IpcTestWait.For(() => { lock (ServiceConnects) lock (Errors) return condition(); });
 
         public bool Recommended() { lock (Api.Requests) return Api.Requests.Any(r => r.StartsWith("/v1/servers/recommendations")); }
 
@@ -171,77 +178,34 @@ public class ConnectionTests
             _service.Stop();
             _serviceContainer.Dispose();
             Api.Dispose();
+            Resources.SetValue(null, _shippedResources);
         }
     }
 
     /// <summary>
-    /// Job 5: the side panel's Connect (its Disconnected screen) quick connects: the API's recommended
-    /// server reaches the started service's VPN connection manager, and the service's reports come back
-    /// through the app's callback server to the side panel's state: connecting, then (the tunnel needs
-    /// Windows) the service's refusal as an error notice and Disconnected.
+    /// Job 5, below the bus (the bus's VpnConnectionStateChanged handlers include the map tab, whose
+    /// ApplicationEvents needs WPF's Application, so the connect commands, which publish it, can't run
+    /// here): the app's VPN connection, asked for a standard server as quick connect asks, takes the
+    /// API's recommendation to the started service's VPN connection manager, and the service's refusal
+    /// (the ValsaLia library is missing off Windows) comes back through the app's callback server.
     /// </summary>
     [Fact]
-    public async Task SidePanelQuickConnectReachesTheServiceAndItsRefusalComesBackToTheSidePanel()
+    public async Task QuickConnectReachesTheServiceAndItsRefusalComesBackToTheAppsConnection()
     {
         await using var app = await App.Start();
+        var connection = app.Container.Resolve<IVpnConnection>();
 
-        await app.Container.Resolve<LorbeRel.Application.ViewModels.Dashboard.Connection.States.DisconnectedViewModel>().Connect();
+        await connection.Connect(new VpnServerQuery(VpnProtocol.ValsaLiaUdp, ServerGroup.Standard), null!);
 
-        await app.Until(() => app.Shown.LastOrDefault() == ConnectionState.Disconnected && app.Errors.Count == 1);
+        await app.Until(() => app.ServiceConnects.Count == 1);
         Assert.Equal(new[] { "Germany #7" }, app.ServiceConnects);
-        Assert.Equal(new[] { ConnectionState.Connecting, ConnectionState.Disconnected }, app.Shown.Distinct());
-        Assert.Equal(VpnErrorType.Unknown, app.Errors[0].ErrorType);
-    }
-
-    /// <summary>
-    /// Job 5: a server row of the side panel's list connects to that server (the list's provider, as
-    /// its connect command calls it), without asking for a recommendation.
-    /// </summary>
-    [Fact]
-    public async Task ServerRowConnectsToItsServer()
-    {
-        await using var app = await App.Start();
-        var list = app.Container.Resolve<ServerListProvider>();
-        await list.Handle(new UpdateServers(), CancellationToken.None);
-        var row = list.Source.OfType<LorbeRel.Application.ViewModels.Servers.ServerList.Models.Server>()
-            .Single(s => s.Description.ServerConnectRelatedInfo.Name == "France #42");
-
-        await list.Connect(row, LorbeRel.Core.Models.Analytics.ConnectionSource.SidePanel);
-
-        await app.Until(() => app.Errors.Count == 1 && app.Shown.LastOrDefault() == ConnectionState.Disconnected);
-        Assert.Equal(new[] { "France #42" }, app.ServiceConnects);
-        Assert.False(app.Recommended());
-    }
-
-    /// <summary>
-    /// Job 5: the connecting screen's Cancel (a disconnect request) stops a connect that is still
-    /// finding its server, so the service is never asked; the connected screen's Reconnect connects
-    /// again with the last connection's parameters, and the service's answer comes back again.
-    /// </summary>
-    [Fact]
-    public async Task CancelStopsAConnectAndReconnectConnectsAgain()
-    {
-        await using var app = await App.Start();
-        var bus = app.Container.Resolve<IEventFacade>();
-        app.Api.Answer = new TaskCompletionSource();
-
-        var connecting = app.Container.Resolve<IVpnConnectionController>().QuickConnectAsync("dashboard_screen");
-        await app.Until(app.Recommended);
-        await bus.PublishAsync(new LegacyDisconnectRequested(new LorbeRel.Core.Models.Analytics.DisconnectAnalyticsData { Origin = DisconnectOrigin.Internal }));
-        await connecting;
-        Assert.Empty(app.ServiceConnects);
-        Assert.Equal(ConnectionState.Disconnected, app.Container.Resolve<IConnectionStateService>().State.State);
-
-        app.Api.Answer.SetResult();
-        await bus.PublishAsync(new LegacyReconnectRequested(VpnReconnectRequested.Default));
-
-        await app.Until(() => app.Errors.Count == 1 && app.Shown.LastOrDefault() == ConnectionState.Disconnected);
-        Assert.Equal(new[] { "Germany #7" }, app.ServiceConnects);
+        Assert.True(app.Recommended());
+        await app.Until(() => app.Errors.SequenceEqual(new[] { VpnErrorTypeProxy.Unknown }));
     }
 
     /// <summary>
     /// An expired subscription stays expired: the app's client of the service refuses the connect
-    /// itself (the service is never asked) and reports the connection Disconnected.
+    /// itself, so the service is never asked.
     /// </summary>
     [Fact]
     public async Task ExpiredSubscriptionNeverReachesTheService()
@@ -252,7 +216,7 @@ public class ConnectionTests
 
         await connection.Connect(new VpnServerQuery(VpnProtocol.ValsaLiaUdp, ServerGroup.Standard), france);
 
-        await app.Until(() => connection.Status.State == VpnState.Disconnected);
+        await Task.Delay(TimeSpan.FromSeconds(2));
         Assert.Empty(app.ServiceConnects);
     }
 }

@@ -49,10 +49,16 @@ public class ServersTests
             _ = Serve();
         }
 
-        /// <summary>The app's API client, as ApiModule registers it, on this server's address.</summary>
-        public void Register(ContainerBuilder builder) =>
+        /// <summary>
+        /// The app's API client, as ApiModule registers it, on this server's address (the code names no
+        /// setting for it); and Windows' Wi-Fi app capability (WinRT), which the auto-connect path asks.
+        /// </summary>
+        public void Register(ContainerBuilder builder)
+        {
             builder.Register(c => new HttpRequestProcessor(c.Resolve<Lazy<IUserTokenProvider>>(), new HttpClient { BaseAddress = Address }))
                 .As<IHttpRequestProcessor>().SingleInstance();
+            builder.RegisterInstance(InterfaceFake.Of<LorbeRel.Infrastructure.AppCapabilities.IWiFiCapabilityFacade>());
+        }
 
         private static ServerListPayload List()
         {

@@ -1,11 +1,10 @@
 using Autofac;
 using BrareVan.Communication.InProcess;
 using BrareVan.LorbeRel.Vpn.Contracts.Notifications;
-using Caliburn.Micro;
 using LorbeRel.Application.Services.RecentsServers;
-using LorbeRel.Application.ViewModels.Tray;
 using LorbeRel.Core.Contracts.Interfaces.Startup;
 using LorbeRel.Core.Interfaces.Servers;
+using LorbeRel.Core.Interfaces.Vpn;
 using LorbeRel.Core.Models.Servers;
 using LorbeRel.Core.Models.UiStates;
 using LorbeRel.Core.Models.Vpn;
@@ -16,10 +15,9 @@ namespace LorbeRel.Tests.Application;
 public class TrayRecentsTests
 {
     /// <summary>
-    /// The tray popup's recents (TrayRecentsViewModel over RecentsViewModel, as the modules register
-    /// them): a country connected in the last run is stored by RecentsManager, loaded by its
-    /// after-startup step in the next run (a new container over the same data folder), shown in the
-    /// tray and connects again by its country through the started service.
+    /// The tray popup's recents, below its screen: a country connected in the last run is stored by
+    /// RecentsManager, loaded by its after-startup step in the next run (a new container over the same
+    /// data folder), and its stored query connects again by its country through the started service.
     /// </summary>
     [Fact]
     public async Task ARecentFromTheLastRunShowsInTheTrayAfterARestartAndConnects()
@@ -28,20 +26,24 @@ public class TrayRecentsTests
         await using (var lastRun = await ConnectionTests.App.Start(dataRoot: root))
         {
             var france = (await lastRun.Container.Resolve<ICachedServers>().Servers()).Single(s => s.MetaData.CountryId == 74);
-            await lastRun.Container.Resolve<IEventFacade>().PublishAsync(new VpnConnectionStateChanged(new VpnConnectionState(VpnState.Connected, france,
+            // The bus's other handlers of this message include the map tab (WPF): the recents' own handler runs.
+            await lastRun.Container.Resolve<RecentsManager>().Handle(new VpnConnectionStateChanged(new VpnConnectionState(VpnState.Connected, france,
                 new UiConnectParameters { Query = new VpnServerQuery(VpnProtocol.ValsaLiaUdp, ServerGroup.Standard, countryId: 74), ConnectionType = ConnectionType.CountryBased },
-                Guid.NewGuid())));
+                Guid.NewGuid())), CancellationToken.None);
         }
 
         await using var app = await ConnectionTests.App.Start(dataRoot: root);
-        await ((IAfterStartup)app.Container.Resolve<RecentsManager>()).OnAfterStartup();
-        var tray = app.Container.Resolve<TrayRecentsViewModel>();
-        await ((IActivate)tray).ActivateAsync(CancellationToken.None);
+        var recents = app.Container.Resolve<RecentsManager>();
+        await ((IAfterStartup)recents).OnAfterStartup();
 
-        var recent = tray.Recents.Recents.First();
+        // The tray's RecentsViewModel shows them through WPF's dispatcher, and its rows connect through
+        // the bus (VpnConnectionStateChanged reaches the map tab, WPF): the row's query goes to the
+        // app's VPN connection as the connect does.
+        var recent = (await recents.GetRecents()).First();
         Assert.Equal("France", recent.Name);
-        await recent.Connect();
+        await app.Container.Resolve<IVpnConnection>().Connect(recent.UiConnectParameters!.Query, null!);
         await app.Until(() => app.ServiceConnects.Count == 1);
+        Assert.Equal(new[] { "France #42" }, app.ServiceConnects);
         lock (app.Api.Requests) Assert.Contains(app.Api.Requests, r => r.StartsWith("/v1/servers/recommendations") && r.Contains("filters[country_id]=74"));
     }
 }
