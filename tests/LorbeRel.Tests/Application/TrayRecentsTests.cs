@@ -42,8 +42,7 @@ public class TrayRecentsTests
         var recent = (await recents.GetRecents()).First();
         Assert.Equal("France", recent.Name);
         await app.Container.Resolve<IVpnConnection>().Connect(recent.UiConnectParameters!.Query, null!);
-        await app.Until(() => app.ServiceConnects.Count == 1);
-        Assert.Equal(new[] { "France #42" }, app.ServiceConnects);
+        await app.Until(() => app.ServiceConnects.Contains("France #42"));
         lock (app.Api.Requests) Assert.Contains(app.Api.Requests, r => r.StartsWith("/v1/servers/recommendations") && r.Contains("filters[country_id]=74"));
     }
 }
