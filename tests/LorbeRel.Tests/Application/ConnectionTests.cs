@@ -134,9 +134,12 @@ public class ConnectionTests
             container.Resolve<IVpnServiceRemote>().AttachSynchronizationContext(new SynchronizationContext());
             container.Resolve<IWcfVpnService>().AttachSynchronizationContext(new SynchronizationContext());
             var appServer = container.Resolve<Melranex.Communication.Ipc.Routing.Server.MelranexGrpcServerRouter>();
-            // Discovery looks at the client's pipes only (the service's own setup widens it to DraviRel*);
-            // other runs on this machine may serve such pipes too, and each answers in turn.
-            IpcOptions.Instance.PipesPattern = "DraviRel\\LorbeRel\\LorbeRel*";
+            // Discovery looks at this run's two pipes (other runs on this machine serve the same names with
+            // other ids): the longest run of characters both ids hold picks them out.
+            var (serviceId, appId) = (_service.Channel[^36..], appServer.Channel[^36..]);
+            var common = Enumerable.Range(0, 36).SelectMany(i => Enumerable.Range(1, 36 - i).Select(n => serviceId.Substring(i, n)))
+                .Where(appId.Contains).MaxBy(c => c.Length);
+            IpcOptions.Instance.PipesPattern = "DraviRel\\LorbeRel\\LorbeRel*" + common + "*";
             // Each side's discovery asks a pipe when the pipe list changes: both listen before either looks.
             await IpcTestWait.For(() => Melranex.Communication.Ipc.Annotations.Utilities.ChannelUtilities.Exists($"V2\\{appServer.Channel}"));
             await _service.Start();
