@@ -14,6 +14,9 @@ using LorbeRel.Core.Interfaces.Servers.Api;
 using LorbeRel.Infrastructure.Api;
 using LorbeRel.Infrastructure.Authentication;
 using BrareVan.LorbeRel.Security.Contracts.Models.Users;
+using LorbeRel.Tests.Ipc;
+using Melranex.Communication.Ipc.Annotations;
+using Melranex.Communication.Ipc.Annotations.Utilities;
 
 namespace LorbeRel.Tests.Application;
 
@@ -98,25 +101,32 @@ public class SecurityScoreTests
     /// <summary>
     /// Job: the security score tab's dark web monitor row (DarkWebMonitorSecurityFeature, from the app's
     /// container) reads the breach scanner subscription of the signed-in user from the account API through
-    /// the breach scanner manager; turning it on enables that subscription there. The breach scanner
-    /// screen's leaks are that subscription's unacknowledged breaches. The score itself
-    /// (SecurityScoreCalculation) takes every row, and the web protection row needs WPF's translations, so
-    /// it isn't built here. The breach scanner flag is the remote config's.
+    /// the breach scanner manager; turning it on enables that subscription there and the score
+    /// (SecurityScoreCalculation) sums the rows again, the Threat Protection rows asking the started
+    /// service. The breach scanner screen's leaks are that subscription's unacknowledged breaches. The
+    /// score's announce to the tab fails here (its wizard's progress ring builds a WPF Point). The breach
+    /// scanner flag is the remote config's.
     /// </summary>
     [Fact]
     public async Task TheDarkWebMonitorRowTurnsOnTheUsersBreachScannerSubscription()
     {
         using var api = new AccountApi();
+        using var threatProtection = ThreatProtectionService.Configuration.ContainerProvider.BuildContainer();
+        threatProtection.Resolve<ThreatProtectionService.Service>();
+        await IpcTestWait.For(() => ChannelUtilities.Exists($"V2\\{ThreatProtectionService.Configuration.ContainerProvider.Channel}"));
         Environment.SetEnvironmentVariable("XDG_DATA_HOME", Directory.CreateTempSubdirectory("lorberel-score-").FullName);
         using var app = ClientContainer.Build(b =>
         {
             AccountApiAt(b, api.Address);
-            b.RegisterInstance(InterfaceFake.Of<LorbeRel.Infrastructure.AppCapabilities.IWiFiCapabilityFacade>()); // Windows' app capability (WinRT)
+            b.RegisterInstance(InterfaceFake.Of<BridaLia.Package.Interfaces.IBridaLiaContext>()); // over the native analytics library (moosebridalia)
         });
         app.Resolve<Microsoft.Extensions.Configuration.IConfiguration>()["BreachScannerEnabled"] = "true";
+        IpcOptions.Instance.PipesPattern = ThreatProtectionService.Configuration.ContainerProvider.Channel + "*";
+        await app.Resolve<Melranex.Communication.Ipc.Discovery.IPipeDiscovery>().InitialSetup();
         await SignIn(app);
 
         var row = app.Resolve<IDarkWebMonitorSecurityFeature>();
+        var score = app.Resolve<ISecurityScore>();
         Assert.True(await row.IsAvailable());
         Assert.False(await row.IsEnabled());
 
@@ -127,6 +137,9 @@ public class SecurityScoreTests
         Assert.Contains("\"enabled\":true", patch.Body);
         Assert.True(await row.IsEnabled());
         Assert.True(app.Resolve<IAppSettingsManager>().Get().BreachScannerEnabled);
+        // The toggle's FeatureScoreChanged: of the available rows (VPN 8, kill switch 2, dark web monitor 2,
+        // auto-connect 1) only the dark web monitor is on: 100 * 2 / 13.
+        await IpcTestWait.For(() => score.Score == 15);
 
         var scanner = app.Resolve<IBreachScannerManager>();
         var breaches = await scanner.GetBreaches();
