@@ -259,7 +259,8 @@ public class DarkWebMonitorManager(
     private async Task<bool> UpdateSubscriptions()
     {
         var subscriptions = await _darkWebMonitorInfoProvider.GetSubscriptions();
-        if (subscriptions.IsEmpty() || subscriptions.Equals(_subscriptions))
+        // Compared by content: each fetch is a new array.
+        if (subscriptions.IsEmpty() || System.Text.Json.JsonSerializer.Serialize(subscriptions) == System.Text.Json.JsonSerializer.Serialize(_subscriptions))
         {
             return false;
         }

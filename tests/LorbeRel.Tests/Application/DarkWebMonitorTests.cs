@@ -89,21 +89,23 @@ public class DarkWebMonitorTests
     /// <summary>
     /// Job: the dark web monitor's Add email (its popup calls DarkWebMonitorManager, which adds it through
     /// the info provider) sends the address to the account API with the user's token as a pending
-    /// subscription, and the subscriptions read back hold it beside the account's own; the same address
-    /// again comes back as the API's conflict. The provider from the app's container: the manager's reload
-    /// after the add publishes the breach count to the leaks tab, whose translations need WPF, so the
-    /// manager and the email list (EnabledViewModel) don't run here.
+    /// subscription; the manager reloads the subscriptions and the email list (EnabledViewModel) shows it
+    /// beside the account's own (the tab, HostViewModel, reloads them again on the breach count, which
+    /// publishes nothing when unchanged); the same address again comes back as the API's conflict. The manager and
+    /// the list from the app's container; the popup itself is shown through WPF's window manager, so it
+    /// doesn't run here.
     /// </summary>
     [Fact]
-    public async Task AnAddedEmailReachesTheApiWithTheUsersTokenAsAPendingSubscription()
+    public async Task AnAddedEmailReachesTheApiWithTheUsersTokenAndIsListed()
     {
         using var api = new AccountApi();
         Environment.SetEnvironmentVariable("XDG_DATA_HOME", Directory.CreateTempSubdirectory("lorberel-dwm-").FullName);
         using var app = ClientContainer.Build(b => SecurityScoreTests.AccountApiAt(b, api.Address));
         await SecurityScoreTests.SignIn(app);
-        var provider = app.Resolve<IDarkWebMonitorInfoProvider>();
+        var list = app.Resolve<LorbeRel.Application.ViewModels.DarkWebMonitor.EnabledViewModel>();
+        var manager = app.Resolve<IDarkWebMonitorManager>();
 
-        var added = await provider.CreateAdditionalSubscription(false, "new@example.com");
+        var added = await manager.CreateAdditionalSubscription("new@example.com").WaitAsync(TimeSpan.FromSeconds(20));
 
         Assert.True(added.IsSuccessful);
         Assert.Equal((10, DarkWebMonitorSubscriptionVerificationStatus.Pending), (added.Subscription.Id, added.Subscription.VerificationStatus));
@@ -111,9 +113,9 @@ public class DarkWebMonitorTests
         Assert.Equal("Bearer token-7", post.Authorization);
         Assert.Contains("\"email\":\"new@example.com\"", post.Body);
         Assert.Contains("\"enabled\":false", post.Body);
-        Assert.Equal(new[] { "user7@example.com", "new@example.com" }, (await provider.GetSubscriptions()).Select(e => e.Email));
+        Assert.Equal(new[] { ("user7@example.com", 1, false), ("new@example.com", 0, true) }, list.Emails.Select(e => (e.EmailAddress, e.NumberOfLeaks, e.IsUnVerified)));
 
-        var again = await provider.CreateAdditionalSubscription(false, "new@example.com");
+        var again = await manager.CreateAdditionalSubscription("new@example.com");
 
         Assert.False(again.IsSuccessful);
         Assert.Equal((HttpStatusCode.Conflict, DarkWebMonitorSubscriptionsApiErrorReason.ResourceConflict), (again.Error.StatusCode, again.Error.ErrorReason));
