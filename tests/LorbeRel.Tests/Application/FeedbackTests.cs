@@ -6,7 +6,6 @@ using System.Resources;
 using System.Text;
 using Autofac;
 using Liberation.Configuration;
-using LorbeRel.Core.Interfaces.HelpDesk;
 using LorbeRel.Core.Models.HelpDesk;
 using LorbeRel.Resources.Properties;
 using LorbeRel.Tests.Ipc;
@@ -23,15 +22,14 @@ public class FeedbackTests
     }
 
     /// <summary>
-    /// Report a problem: a described problem goes through HelpDeskService and the app's help desk client
-    /// (042's HelpDeskRepository), from the app's container, to the started service, which files the
-    /// ticket with the help desk (a stand-in on 127.0.0.1, its address the HelpDeskUrl setting) and calls
-    /// the app back: the help desk service hears it was sent. The form (BugReportFormViewModel), whose
-    /// BugReportManager publishes to it before sending, and the dialog take WPF's translations, so they
-    /// don't run here.
+    /// Report a problem: the dialog (BugReportContainerViewModel) sends the form's described problem
+    /// through BugReportManager, HelpDeskService and the app's help desk client (042's HelpDeskRepository),
+    /// from the app's container, to the started service, which files the ticket with the help desk (a
+    /// stand-in on 127.0.0.1, its address the HelpDeskUrl setting) and calls the app back: the dialog shows
+    /// the sent screen. The dialog's window is WPF's, so it isn't shown here.
     /// </summary>
     [Fact]
-    public async Task AReportedProblemIsFiledWithTheHelpDeskAndTheAppHearsItWasSent()
+    public async Task AReportedProblemIsFiledWithTheHelpDeskAndTheDialogShowsItWasSent()
     {
         var tickets = new List<string>();
         using var socket = new TcpListener(IPAddress.Loopback, 0);
@@ -76,13 +74,20 @@ public class FeedbackTests
 
             app.Resolve<BrareVan.LorbeRel.Security.Contracts.Models.Users.ICurrentUser>().SetUser(
                 new LorbeRel.Core.Models.Authentication.User(7, new LorbeRel.Core.Models.Authentication.Credentials("user7", new System.Security.SecureString(), []), "user7"));
-            var helpDesk = app.Resolve<IHelpDeskService>();
-            var sent = new TaskCompletionSource<bool>();
-            helpDesk.FeedbackSent += (_, success) => sent.TrySetResult(success);
+            // The dialog as UserFeedbackService opens it: the form activated in it (its showing is WPF's window).
+            var dialog = app.Resolve<LorbeRel.Application.ViewModels.BugReport.BugReportContainerViewModel>();
+            var form = app.Resolve<LorbeRel.Application.ViewModels.BugReport.BugReportFormViewModel>();
+            await dialog.ActivateItemAsync(form);
+            await ((Caliburn.Micro.IActivate)dialog).ActivateAsync();
+            form.CurrentIssueType = form.IssueTypes.Single(t => t.IssueType == BugReportIssueTypes.Other);
+            form.IssueDescription = " ";
+            Assert.False(dialog.AccentButtonEnabled); // a blank description isn't sent
+            form.IssueDescription = "The map never loads";
+            await IpcTestWait.For(() => dialog.AccentButtonEnabled);
 
-            await helpDesk.SendBugReport(new BugReportArgs { IssueType = BugReportIssueTypes.Other, IssueDescription = "The map never loads" });
+            await dialog.Send();
 
-            Assert.True(await sent.Task.WaitAsync(TimeSpan.FromSeconds(20)));
+            await IpcTestWait.For(() => dialog.ActiveItem is LorbeRel.Application.ViewModels.BugReport.ReportSentSuccessfullyViewModel);
             Assert.Single(tickets);
             Assert.Contains("The map never loads", tickets[0]);
             Assert.Contains("Report a problem", tickets[0]);
