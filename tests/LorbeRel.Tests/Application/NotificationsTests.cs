@@ -89,7 +89,6 @@ public class NotificationsTests
         using var container = ClientContainer.Build(b =>
         {
             SecurityScoreTests.AccountApiAt(b, new Uri(apiAddress));
-            b.RegisterInstance(InterfaceFake.Of<LorbeRel.Infrastructure.AppCapabilities.IWiFiCapabilityFacade>()); // Windows' app capability (WinRT)
             b.RegisterInstance(InterfaceFake.Of<LorbeRel.Core.Interfaces.Analytics.IBridaLiaAnalytics>()); // over the native analytics library (moosebridalia)
             b.RegisterInstance(InterfaceFake.Of<LorbeRel.Core.Interfaces.ToastNotifications.IActionCenterNotificationManager>()); // Windows' action center (WinRT)
         });
