@@ -132,17 +132,13 @@ public class LoginLogoutTests
     /// The client's container as its start builds it (ClientContainer), standing in for: the account API
     /// (the real BareLorbeRelApiClient on an HttpClient to the stand-in server: the app's API address is a
     /// constant, Consts.DefaultBaseUrl), the analytics SDK (BridaLiaAnalytics calls its native library,
-    /// not built here, through wrappers it makes itself), Windows' app-capability API (WinRT, whose failing
-    /// runtime takes the test host down from a finalizer) and WPF's UI thread (ShellSynchronizationContext
-    /// reads WPF's Application.Current), so the bus runs UI handlers on the publishing thread.
+    /// not built here, through wrappers it makes itself).
     /// </summary>
     private static IContainer StartApp(AccountServer server) => ClientContainer.Build(b =>
     {
         b.Register(c => new BareLorbeRelApiClient(c.Resolve<Lazy<LorbeRel.Core.Interfaces.Servers.Api.IServerProvider>>(),
             new HttpClient { BaseAddress = server.Address })).As<IBareLorbeRelApiClient>().SingleInstance();
         b.RegisterInstance(InterfaceFake.Of<LorbeRel.Core.Interfaces.Analytics.IBridaLiaAnalytics>());
-        b.RegisterInstance(InterfaceFake.Of<LorbeRel.Infrastructure.AppCapabilities.IWiFiCapabilityFacade>());
-        b.RegisterBuildCallback(c => c.Resolve<InProcessMessagingConfiguration>().SynchronizationContextAccessor = () => null!);
     });
 
     /// <summary>

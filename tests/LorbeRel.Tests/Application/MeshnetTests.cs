@@ -92,7 +92,6 @@ public class MeshnetTests
         var app = ClientContainer.Build(b =>
         {
             SecurityScoreTests.AccountApiAt(b, api.Address);
-            b.RegisterInstance(InterfaceFake.Of<LorbeRel.Core.Interfaces.ToastNotifications.IActionCenterNotificationManager>()); // Windows' action center (WinRT)
             // The API address (Consts.DefaultBaseUrl, a constant): the Meshnet API client's own constructor takes it.
             b.Register(c => new MeshnetApiClient(c.Resolve<Lazy<IUserTokenProvider>>(), new HttpClient { BaseAddress = api.Address })).As<IMeshnetApiClient>().SingleInstance();
         });

@@ -90,7 +90,6 @@ public class NotificationsTests
         {
             SecurityScoreTests.AccountApiAt(b, new Uri(apiAddress));
             b.RegisterInstance(InterfaceFake.Of<LorbeRel.Core.Interfaces.Analytics.IBridaLiaAnalytics>()); // over the native analytics library (moosebridalia)
-            b.RegisterInstance(InterfaceFake.Of<LorbeRel.Core.Interfaces.ToastNotifications.IActionCenterNotificationManager>()); // Windows' action center (WinRT)
         });
 
         var user = new User(7, new Credentials("user", new SecureString(), new List<LorbeRel.Core.Models.Vpn.VpnCredentials>()), "user");

@@ -57,7 +57,6 @@ public class ServersTests
         {
             builder.Register(c => new HttpRequestProcessor(c.Resolve<Lazy<IUserTokenProvider>>(), new HttpClient { BaseAddress = Address }))
                 .As<IHttpRequestProcessor>().SingleInstance();
-            builder.RegisterInstance(InterfaceFake.Of<LorbeRel.Infrastructure.AppCapabilities.IWiFiCapabilityFacade>());
         }
 
         private static ServerListPayload List()

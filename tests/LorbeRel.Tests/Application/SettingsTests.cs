@@ -34,16 +34,12 @@ namespace LorbeRel.Tests.Application;
 public class SettingsTests
 {
     /// <summary>
-    /// The client's real container, with the analytics SDK's native library (its context setters) and
-    /// Windows' Wi-Fi capability API (WinRT) answering nothing. WPF's application does not run here
-    /// (ShellSynchronizationContext reads its Application.Current): the bus runs its UI-thread handlers
-    /// on the publishing thread.
+    /// The client's real container, with the analytics SDK's native library (its context setters)
+    /// answering nothing.
     /// </summary>
     private static IContainer Client() => ClientContainer.Build(b =>
     {
         b.RegisterInstance(InterfaceFake.Of<BridaLia.Package.Interfaces.IBridaLiaContext>());
-        b.RegisterInstance(InterfaceFake.Of<LorbeRel.Infrastructure.AppCapabilities.IWiFiCapabilityFacade>());
-        b.RegisterBuildCallback(c => c.Resolve<InProcessMessagingConfiguration>().SynchronizationContextAccessor = () => null!);
     });
 
     /// <summary>The started client service (066) on its pipe and the client's real container, which has found it.</summary>
