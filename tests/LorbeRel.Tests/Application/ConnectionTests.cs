@@ -1,6 +1,5 @@
 using System.Security;
 using Autofac;
-using BrareVan.Communication.InProcess;
 using LorbeRel.Core.Interfaces.Servers;
 using LorbeRel.Core.Interfaces.Vpn;
 using LorbeRel.Core.Models.Authentication;
@@ -18,44 +17,6 @@ namespace LorbeRel.Tests.Application;
 [Collection(LorbeRel.Tests.Service.ServiceStartCollection.Name)]
 public class ConnectionTests
 {
-    /// <summary>
-    /// Used by other test files only (not by these tests). The app's EventFacade (030) publishes UI-thread events through the WPF dispatcher, which does not
-    /// run here: the same in-process bus and Caliburn aggregator, published on the calling thread.
-    /// </summary>
-    public sealed class UiEvents(BrareVan.Communication.InProcess.IEventFacade? bus = null) : LorbeRel.Core.Interfaces.IEventFacade
-    {
-        private readonly BrareVan.Communication.InProcess.IEventFacade _bus = bus ?? new InProcessEventFacade();
-        private readonly Caliburn.Micro.EventAggregator _aggregator = new();
-
-        private async Task Both(object message, CancellationToken token = default)
-        {
-            if (message is IBaseEvent @event)
-            {
-                await _bus.PublishAsync(@event, token);
-            }
-
-            await _aggregator.PublishAsync(message, a => a(), token);
-        }
-
-        public void Publish(object message) => Both(message).GetAwaiter().GetResult();
-        public Task Publish<T>(T @event, CancellationToken token = default) where T : LorbeRel.Core.Interfaces.Messaging.IEvent => Both(@event!, token);
-        public Task PublishOnUIThreadAsync<T>(T message, CancellationToken token = default) where T : IBaseEvent => Both(message!, token);
-        public Task PublishAsync<T>(T @event, CancellationToken token = default) where T : LorbeRel.Core.Interfaces.Messaging.IBaseEvent => Both(@event!, token);
-        public Task PublishAfter<T, C>(Func<T, bool> condition, C continuation = default!) where T : LorbeRel.Core.Interfaces.Messaging.IBaseEvent where C : LorbeRel.Core.Interfaces.Messaging.IBaseEvent => _bus.PublishAfter(condition, continuation);
-        public void Subscribe<TNotification>(Func<TNotification, CancellationToken, Task> handler) where TNotification : class, LorbeRel.Core.Interfaces.Messaging.IBaseEvent => _bus.Subscribe(handler);
-        public void Unsubscribe<TNotification>(Func<TNotification, CancellationToken, Task> handler) where TNotification : class, LorbeRel.Core.Interfaces.Messaging.IBaseEvent => _bus.Unsubscribe(handler);
-        public void Subscribe(object subscriber) => Caliburn.Micro.EventAggregatorExtensions.SubscribeOnPublishedThread(_aggregator, subscriber);
-        public void Unsubscribe(object subscriber) => _aggregator.Unsubscribe(subscriber);
-        public Task PublishOnBackgroundThreadAsync(object message) => Both(message);
-        public Task PublishOnConnectionError(Func<Task> action) => action();
-        Task BrareVan.Communication.InProcess.IEventFacade.Publish<T>(T @event, CancellationToken token) => Both(@event!, token);
-        Task BrareVan.Communication.InProcess.IEventFacade.PublishAsync<T>(T @event, CancellationToken token) => Both(@event!, token);
-        void BrareVan.Communication.InProcess.IEventFacade.PublishAndForget<T>(T @event, CancellationToken token) => _ = Both(@event!, token);
-        Task BrareVan.Communication.InProcess.IEventFacade.PublishAfter<T, C>(Func<T, bool> condition, C continuation) => _bus.PublishAfter(condition, continuation);
-        void BrareVan.Communication.InProcess.IEventFacade.Subscribe<T>(Func<T, CancellationToken, Task> handler, SynchronizationContext synchronizationContext) => _bus.Subscribe(handler, synchronizationContext);
-        void BrareVan.Communication.InProcess.IEventFacade.Unsubscribe<T>(Func<T, CancellationToken, Task> handler) => _bus.Unsubscribe(handler);
-    }
-
     /// <summary>
     /// The started client service (066) and the client's real container (ClientContainer, the servers
     /// API a stand-in on 127.0.0.1), after the start's steps that join them: the before-init steps

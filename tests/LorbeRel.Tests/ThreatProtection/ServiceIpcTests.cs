@@ -3,7 +3,7 @@ using LorbeRel.Tests.Ipc;
 using Melranex.Communication.Ipc.Annotations;
 using Melranex.Communication.Ipc.Annotations.Utilities;
 using Melranex.Communication.Ipc.Discovery;
-using Melranex.Communication.Ipc.Discovery.PubSub;
+using Melranex.Communication.Pipes.PubSub;
 using ThreatProtection.Contracts.FileProtection;
 using Melranex.Communication.Ipc.Routing.Server;
 using Melranex.Communication.Ipc.Routing.Utils;
@@ -12,14 +12,8 @@ using ThreatProtection.Contracts.Ipc.Models;
 using ThreatProtectionService.Configuration;
 using ThreatProtectionService.Core.Interfaces.Settings;
 using ThreatProtectionService.Core.Interfaces.FileActivity;
-using BrareVan.Communication.InProcess;
-using BrareVan.Communication.InProcess.Autofac;
 using LorbeRel.Application.ViewModels.ThreatProtection.Features.Files;
-using LorbeRel.Configuration.Ioc;
-using LorbeRel.Shared.Extensions.Autofac;
 using LorbeRel.Tests.Application;
-using Melranex.Communication.Ipc.AutoFac;
-using Melranex.Communication.Pipes.PubSub;
 
 namespace LorbeRel.Tests.ThreatProtection;
 
@@ -71,46 +65,25 @@ public class ServiceIpcTests(ServiceContainerFixture service) : IClassFixture<Se
         var found = new FileActivityDetails { Id = Guid.NewGuid(), FilePath = Path.Combine(folder, "found.exe"), Threat = ThreatType.Malware, ScanDate = DateTime.UtcNow };
         service.Container.Resolve<IFileActivityRepository>().Add(found);
 
-        // The app as its modules register the path: its IPC server hosting 042's FileActivityEventsIpcServer, 033's
-        // event handler on the in-process bus, and the activity list (not opened).
-        var appChannel = ContainerProvider.Channel + "-app-" + Guid.NewGuid().ToString("N");
-        var builder = new ContainerBuilder();
-        builder.RegisterModule(new InProcessMessagingModule(new InProcessMessagingConfiguration()));
-        builder.RegisterType<ConnectionTests.UiEvents>().As<LorbeRel.Core.Interfaces.IEventFacade>().SingleInstance();
-        builder.RegisterModule<AutoMapperModule>();
-        builder.RegisterModule<GrpcClientModule>();
-        builder.RegisterModule<IpcDiscoveryModule>();
-        builder.RegisterType<InProcessPipeHub>().AsImplementedInterfaces().SingleInstance();
-        // The feature config file server is outside: its switches read their defaults (the pipe channel on).
-        var featureConfig = new global::FeatureConfig.FeatureConfigFactoryBuilder().WithFileProvider(InterfaceFake.Of<global::FeatureConfig.Abstractions.IFileProvider>())
-            .WithAppEnvironment("default", new Version(1, 0)).WithFileBackedCache(Path.Combine(folder, "fc")).Build().Create(LorbeRel.Configuration.Ioc.FeatureConfigModule.ThreatProtectionConfigName);
-        builder.RegisterInstance(new LorbeRel.FeatureConfig.Configs.ThreatProtectionFeatureConfig(featureConfig)).AsImplementedInterfaces();
-        // Parts off this path are absent: the VPN and Meshnet switches, the TCP file protection client (the pipe is on).
-        var absent = new Autofac.Core.ResolvedParameter((p, c) => !c.IsRegistered(p.ParameterType), (_, _) => null!);
-        builder.RegisterType<LorbeRel.FeatureConfig.GrpcFeatureFlag>().AsImplementedInterfaces().WithParameter(absent);
-        builder.RegisterType<LorbeRel.Infrastructure.ThreatProtection.Clients.FileProtectionClient>().AsImplementedInterfaces().WithParameter(absent).SingleInstance();
-        builder.Singletons()
-            .Add<LorbeRel.Application.UIServices.ThreatProtection.FileProtection.FileProtectionService, LorbeRel.Core.Interfaces.ThreatProtection.MalwareDetection.IFileProtectionService>()
-            .Add<LorbeRel.Application.UIServices.ThreatProtection.FileProtection.FileProtectionEventHandler, LorbeRel.Core.Interfaces.ThreatProtection.IFileProtectionEventHandler>()
-            .Add<LorbeRel.Infrastructure.Windows.ThreatProtection.Server.FileActivityEventsIpcServer>(asImplementedInterfaces: true)
-            .Add<ThreatProtectionFilesScreenEnabledViewModel>(registerType: true, registerInterface: true);
-        builder.BuildIpcServer(appChannel, "", "LorbeRelApp");
-        using var app = builder.Build();
-        app.Resolve<MelranexGrpcServerRouter>();
+        // The app as its start builds it (its IPC server hosts FileActivityEventsIpcServer); both sides' discovery looks
+        // at this run's DraviRel pipes, the app's default pattern.
+        Environment.SetEnvironmentVariable("XDG_DATA_HOME", Directory.CreateTempSubdirectory("lorberel-tp-").FullName);
+        using var app = ClientContainer.Build();
+        var appServer = app.Resolve<MelranexGrpcServerRouter>();
         var list = app.Resolve<ThreatProtectionFilesScreenEnabledViewModel>();
         var reloaded = new TaskCompletionSource();
         list.History.CollectionChanged += (_, _) => { if (list.History.Count > 0) reloaded.TrySetResult(); };
 
-        IpcOptions.Instance.PipesPattern = ContainerProvider.Channel + "*";
+        IpcOptions.Instance.PipesPattern = "DraviRel*";
+        await IpcTestWait.For(() => ChannelUtilities.Exists($"V2\\{appServer.Channel}"));
         var discovery = service.Container.Resolve<IPipeDiscovery>();
         await discovery.InitialSetup();
-        await IpcTestWait.For(() => discovery.GetCaller<IFileProtectionEventsIpc>().ChannelExists);
+        await IpcTestWait.For(() => discovery.GetCaller<IFileProtectionEventsIpc>().ChannelsImplementing.Contains(appServer.Channel));
         await app.Resolve<IPipeDiscovery>().InitialSetup();
 
-        // The app's system scan command through the service's pipe hub: the scanner finds nothing, the file is recorded
-        // and its event goes to the app, whose list reloads from the service.
-        await (await Client<IPipeHubReceiver>()).ReceiveCommand(typeof(FileProtectionCommands.StartSystemScan).FullName!,
-            Newtonsoft.Json.JsonConvert.SerializeObject(new FileProtectionCommands.StartSystemScan { ScanPath = folder }));
+        // A system scan command over the app's pipe hub: the scanner finds nothing, the file is recorded and its
+        // event goes to the app, whose list reloads from the service.
+        await app.Resolve<ICommandSource>().Command(new FileProtectionCommands.StartSystemScan { ScanPath = folder });
 
         await reloaded.Task.WaitAsync(TimeSpan.FromSeconds(20));
         service.Container.Resolve<IFileActivityRepository>().DeleteById(found.Id);
