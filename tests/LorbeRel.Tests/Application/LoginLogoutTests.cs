@@ -92,42 +92,6 @@ public class LoginLogoutTests
         public void Dispose() => _listener.Close();
     }
 
-    internal sealed class TempPaths(string root) : IDirectoryPathProvider
-    {
-        public string GetProgramDataPath() => root;
-        public string GetServiceVersionPath() => root;
-    }
-
-    /// <summary>The app settings as 040 stacks them (cached repository over the settings file), read afresh from the folder.</summary>
-    internal static AppSettingsManager StoredSettings(string root) => new(StoredRepository(root));
-
-    internal static CachedSettingsRepository StoredRepository(string root)
-    {
-        var paths = new TempPaths(root);
-        return new CachedSettingsRepository(
-            new ServiceRemoteSettingsProvider(new SettingsKeyValueAccessor(paths, new JsonSerializer()), paths));
-    }
-
-    /// <summary>
-    /// The settings file is written in the background, and a read at the moment of a write makes
-    /// that write fail, so the file is read only once it has been still for 200 ms (at most 5 s).
-    /// </summary>
-    internal static async Task<SettingsDto> StoredOnceWritten(string root, Func<SettingsDto, bool> written)
-    {
-        var file = Path.Combine(root, "settings-values.json");
-        for (var i = 0; i < 50; i++)
-        {
-            await Task.Delay(100);
-            if (File.Exists(file) && DateTime.UtcNow - File.GetLastWriteTimeUtc(file) > TimeSpan.FromMilliseconds(200)
-                && written(StoredSettings(root).Get()))
-            {
-                break;
-            }
-        }
-
-        return StoredSettings(root).Get();
-    }
-
     /// <summary>
     /// The client's container as its start builds it (ClientContainer), standing in for: the account API
     /// (the real BareLorbeRelApiClient on an HttpClient to the stand-in server: the app's API address is a
