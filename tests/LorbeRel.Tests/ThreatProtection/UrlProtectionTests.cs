@@ -14,7 +14,7 @@ public class UrlProtectionTests
     public async Task Started_protection_reports_url_category_and_blocks_malicious_url()
     {
         var filter = new FakeWebFilter();
-        var protection = new UrlProtection(filter, new Settings(), LogManager.CreateNullLogger());
+        var protection = new UrlProtection(filter, Settings(), LogManager.CreateNullLogger());
         protection.SetToken("token");
         await protection.Start();
 
@@ -31,7 +31,7 @@ public class UrlProtectionTests
     public async Task Start_without_token_leaves_protection_off_and_ignores_filters()
     {
         var filter = new FakeWebFilter();
-        var protection = new UrlProtection(filter, new Settings(), LogManager.CreateNullLogger());
+        var protection = new UrlProtection(filter, Settings(), LogManager.CreateNullLogger());
         await protection.Start();
         protection.SetReferrerUrlFilter(3, 7, ReferrerFilterState.Blocked);
 
@@ -40,13 +40,12 @@ public class UrlProtectionTests
         Assert.Null(filter.UrlFilter);
     }
 
-    private sealed class Settings : IThreatProtectionSettings
+    /// <summary>The service's settings store, holding what the app sent.</summary>
+    private static ThreatProtectionService.Infrastructure.Settings.ThreatProtectionSettingsStore Settings()
     {
-        public ThreatProtectionSettings Get() => new()
-        {
-            ThreatProtectionFolderPath = Path.Combine(Path.GetTempPath(), "tp-tests"),
-            UrlMonitoringEndpoint = "http://127.0.0.1:1/"
-        };
+        var store = new ThreatProtectionService.Infrastructure.Settings.ThreatProtectionSettingsStore();
+        store.Update(new ThreatProtectionSettings { ThreatProtectionFolderPath = Path.Combine(Path.GetTempPath(), "tp-tests"), UrlMonitoringEndpoint = "http://127.0.0.1:1/" });
+        return store;
     }
 
     /// <summary>Stands in for the native web filter library below the adapter interface.</summary>
