@@ -124,10 +124,9 @@ public class ServersTests
     }
 
     /// <summary>
-    /// The side panel's server list (ServerListProvider, the source of ServerListViewModel's list, whose
-    /// grouped collection needs WPF's Application) fills on UpdateServers from the server cache as the
-    /// start's modules register it, which downloads the list from the API address (a stand-in), and a
-    /// search text narrows it.
+    /// The side panel's server list (ServerListViewModel; its panel's connection box's pause timer needs WPF's Application)
+    /// fills on UpdateServers from the server cache as the start's modules register it, which downloads the
+    /// list from the API address (a stand-in), and the panel's search bar (SearchBarViewModel) narrows it.
     /// </summary>
     [Fact]
     public async Task SidePanelListShowsTheDownloadedServersUnderTheirCountriesAndItsSearchNarrowsIt()
@@ -135,21 +134,26 @@ public class ServersTests
         Environment.SetEnvironmentVariable("XDG_DATA_HOME", Directory.CreateTempSubdirectory("lorberel-servers-").FullName);
         using var api = new ServersApi();
         await using var container = ClientContainer.Build(api.Register);
-        var provider = container.Resolve<ServerListProvider>();
-        // UpdateServers on the bus also goes to the search overlay's list (its TranslationProvider needs WPF): the list's own handler runs.
-        await provider.Handle(new UpdateServers(), CancellationToken.None);
+        var list = container.Resolve<ServerListViewModel>();
+        var searchBar = container.Resolve<LorbeRel.Application.ViewModels.Search.SearchBarViewModel>();
+        await ((Caliburn.Micro.IActivate)list).ActivateAsync();
+        // UpdateServers' first handler on the bus, the search overlay's list (SearchServerListProvider), merges on
+        // WPF's Dispatcher (ShellDispatcher), so the publish stops there: the list's own provider gets it here.
+        await container.Resolve<ServerListProvider>().Handle(new UpdateServers(), CancellationToken.None);
 
-        // ServerListViewModel.Data (WPF-bound) groups the provider's Source and filters it with the provider's
-        // Options, the search text as the filter.
-        string[] Shown(string search) => provider.Source.Where(t => provider.Options.Item.Filter.Predicate(t, search)).Select(t => t switch
+        string[] Shown(string search)
         {
-            Country c => c.Name + ": " + string.Join(", ", c.Cities.SelectMany(city => city.Servers).Select(s => s.Name).Order()),
-            City c => "city " + c.Name,
-            LorbeRel.Application.ViewModels.Servers.ServerList.Models.Server c => "server " + c.Name,
-            _ => "",
-        }).Where(n => n != "").Order().ToArray();
+            searchBar.SearchValue = search;
+            return list.Data.SelectMany(g => g).Select(t => t switch
+            {
+                Country c => c.Name + ": " + string.Join(", ", c.Cities.SelectMany(city => city.Servers).Select(s => s.Name).Order()),
+                City c => "city " + c.Name,
+                LorbeRel.Application.ViewModels.Servers.ServerList.Models.Server c => "server " + c.Name,
+                var other => other.GetType().Name,
+            }).Order().ToArray();
+        }
 
-        var all = new[] { "France: France #42", "Germany: Germany #12, Germany #120, Germany #7" };
+        var all = new[] { "France: France #42", "Germany: Germany #12, Germany #120, Germany #7", "SpecialtyGroup" };
         Assert.Equal(all, Shown(""));
         Assert.Equal(new[] { "city Frankfurt" }, Shown("frank"));
         Assert.Equal(new[] { "server Germany #12", "server Germany #120" }, Shown("#12"));
@@ -171,7 +175,8 @@ public class ServersTests
         var changed = new List<string>();
         pins.PinStateChanged += (_, e) => changed.Add(e.Pin.OriginalName + " " + e.Pin.State);
 
-        // Both messages' other handlers on the bus need WPF or Windows: the pins' own handlers run.
+        // On the bus UpdateServers first reaches the search overlay's list (WPF's Dispatcher) and the VPN state the
+        // map's view model (WPF's Application): the pins' own handlers run.
         await ((BrareVan.Communication.InProcess.IUiEventHandler<UpdateServers>)pins).Handle(new UpdateServers(), CancellationToken.None);
         var berlin = (await container.Resolve<LorbeRel.Core.Interfaces.Servers.ICachedServers>().Servers()).First(s => s.MetaData.CityName == "Berlin");
         await ((BrareVan.Communication.InProcess.IEventHandler<VpnConnectionStateChanged>)pins).Handle(
