@@ -166,7 +166,7 @@ public class ServersTests
     /// pin turns Connected.
     /// </summary>
     [Fact]
-    public async Task MapPinOfTheConnectedCityTurnsConnectedThroughTheBus()
+    public async Task MapPinOfTheConnectedCityTurnsConnected()
     {
         Environment.SetEnvironmentVariable("XDG_DATA_HOME", Directory.CreateTempSubdirectory("lorberel-servers-").FullName);
         using var api = new ServersApi();
