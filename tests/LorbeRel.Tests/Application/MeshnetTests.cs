@@ -102,6 +102,19 @@ public class MeshnetTests
         return app;
     }
 
+    /// <summary>The main screen's tabs hold the Meshnet tab, which the "meshnet" route (/Main/meshnet) opens.</summary>
+    [Fact]
+    public void TheMainScreenHasTheMeshnetTabOnTheMeshnetRoute()
+    {
+        using var app = ClientContainer.Build(_ => { });
+        // All the tabs can't be resolved here (the map tab's ApplicationEvents needs a running WPF application).
+        Assert.Contains(app.ComponentRegistry.RegistrationsFor(new Autofac.Core.TypedService(typeof(LorbeRel.Application.Core.ViewModels.Shell.IMainScreenTab))),
+            r => r.Activator.LimitType == typeof(LorbeRel.Application.Core.ViewModels.Meshnet.MeshnetMainWindowContainerViewModel));
+        var tab = app.Resolve<LorbeRel.Application.Core.ViewModels.Meshnet.MeshnetMainWindowContainerViewModel>();
+        var uri = (BrareVan.LorbeRel.Shell.Abstractions.Navigation.Uri.NavigationUri)"/Main/meshnet";
+        Assert.True(tab.NavigationOptions.Uri.IsMatch(ref uri));
+    }
+
     [Fact]
     public async Task AnInviteWithAnEmailAndPermissionsReachesTheApiAndAnEmptyEmailIsRefused()
     {

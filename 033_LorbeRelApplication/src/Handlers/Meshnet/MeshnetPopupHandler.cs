@@ -22,7 +22,8 @@ namespace LorbeRel.Application.Handlers.Meshnet;
 /// goes on while the dialog is open.
 /// </summary>
 public class MeshnetPopupHandler : IUiEventHandler<ShowMeshnetInviteModal>, IUiEventHandler<ShowMeshnetAcceptInviteModal>,
-    IUiEventHandler<ShowMeshnetInviteLearnMoreModal>, IUiEventHandler<ShowMeshnetDeviceDetails>, IUiEventHandler<ShowMeshnetLinkDeviceWindow>
+    IUiEventHandler<ShowMeshnetInviteLearnMoreModal>, IUiEventHandler<ShowMeshnetDeviceDetails>, IUiEventHandler<ShowMeshnetLinkDeviceWindow>,
+    LorbeRel.Core.Interfaces.Meshnet.IMeshnetPopupHandler
 {
     private readonly ILifetimeScope _scope;
     private readonly IDialogService _dialogService;
@@ -66,6 +67,21 @@ public class MeshnetPopupHandler : IUiEventHandler<ShowMeshnetInviteModal>, IUiE
             new NamedParameter("email", message.Email),
             new NamedParameter("inviteToken", message.InviteToken));
         _dialogService.ShowModal(_acceptInviteModal).SafeIgnore(_logger);
+    }
+
+    public Task HandleAsync(ShowMeshnetInviteModalMessage inviteMessage, CancellationToken cancellationToken)
+        => Handle(new ShowMeshnetInviteModal(), cancellationToken);
+
+    public Task HandleAsync(ShowMeshnetAcceptInviteModalMessage acceptInviteMessage, CancellationToken cancellationToken)
+        => Handle(new ShowMeshnetAcceptInviteModal(acceptInviteMessage.Email, acceptInviteMessage.InviteToken), cancellationToken);
+
+    /// <summary>
+    /// Fetches the Meshnet debug stats first; the dialog opens only after the stats call returns.
+    /// </summary>
+    public async Task LaunchDebug()
+    {
+        var stats = await _scope.Resolve<LorbeRel.Core.Interfaces.Meshnet.IMeshnetGetDebugStatsGrpc>().ServiceValues();
+        await _dialogService.ShowModal(new LorbeRel.Application.Core.ViewModels.Meshnet.Popups.MeshnetDebugViewModel(stats));
     }
 
     public Task Handle(ShowMeshnetInviteLearnMoreModal message, CancellationToken cancellationToken)

@@ -20,6 +20,7 @@ using static Melranex.UI.Controls.Controls.State;
 using static LorbeRel.Resources.TranslationKeys;
 using static LorbeRel.Application.Core.Extensions.TranslationKeysExtensions;
 using static LorbeRel.Core.Models.Meshnet.MeshnetState;
+using MeshnetDeviceDetailsViewModel = LorbeRel.Application.ViewModels.Meshnet.MeshnetDeviceDetailsViewModel;
 
 namespace LorbeRel.Application.Core.ViewModels.Meshnet;
 
@@ -32,15 +33,16 @@ public class MeshnetMainWindowContainerViewModel : Conductor<Screen>.Collection.
     IHandle<MeshnetStateChangedMessage>,
     IHandle<ShowMeshnetMainWindow>,
     IHandle<MeshnetMagicDnsPriorityChangedMessage>,
-    IBreadcrumbHost
+    IBreadcrumbHost,
+    LorbeRel.Application.ViewModels.Shell.ModularZones.Main.INavigateableByUri
 {
     private readonly IMeshnetAvailabilityChecker _meshnetAvailabilityChecker;
     private readonly IAppSettingsManager _appSettingsManager;
     private readonly IMediator _mediator;
     private bool _available;
     private string _automationId;
-    private IconTypes _iconType = MeshnetTrayLogo;
-    private State _state = Disabled;
+    private IconTypes _iconType = IconTypes.Meshnet;
+    private State _state = State.Disabled;
     private bool _isMagicDnsPrimary = true;
 
     /// <summary>
@@ -74,6 +76,8 @@ public class MeshnetMainWindowContainerViewModel : Conductor<Screen>.Collection.
         IsMagicDnsPrimary = appSettingsManager.Get().IsMagicDnsPrimary;
     }
 
+    // The main screen's tab reached by the "meshnet" route.
+    public BrareVan.LorbeRel.Infrastructure.UI.Abstractions.Navigation.NavigationOptions NavigationOptions { get; } = (BrareVan.LorbeRel.Shell.Abstractions.Navigation.Uri.NavigationUri)"/Main/meshnet";
     public int Weight { get; set; }
     public bool IsButton => false;
 
@@ -141,7 +145,8 @@ public class MeshnetMainWindowContainerViewModel : Conductor<Screen>.Collection.
 
     public async Task OnTabInitializingAsync()
     {
-        Available = await _meshnetAvailabilityChecker.ShouldMeshnetBeShown();
+        Available = _meshnetAvailabilityChecker.ShouldMeshnetBeShown();
+        await Task.CompletedTask;
     }
 
     protected override async Task OnActivateAsync(CancellationToken cancellationToken)
@@ -155,9 +160,8 @@ public class MeshnetMainWindowContainerViewModel : Conductor<Screen>.Collection.
 
     public async Task HandleAsync(MeshnetStateChangedMessage message, CancellationToken token)
     {
-        // The tray icon shows as on when mesh is configured, or when it is running and being
-        // refreshed.
-        UpdateDisplayIcon(message.State == Configured || (message.State == Running && message.IsMeshnetBeingRefreshed));
+        // Meshnet counts as on when it is on, or when it is running and being refreshed.
+        UpdateDisplayIcon(message.State == MeshnetState.On || (message.State == Running && message.IsMeshnetBeingRefreshed));
         await Task.CompletedTask;
     }
 
@@ -170,14 +174,15 @@ public class MeshnetMainWindowContainerViewModel : Conductor<Screen>.Collection.
 
     private void UpdateDisplayIcon(bool meshnetEnabled)
     {
-        IconType = meshnetEnabled ? MeshnetTrayLogoOn : MeshnetTrayLogo;
+        // No part holds the tray logo icons; the tab shows the Meshnet icon either way.
+        IconType = IconTypes.Meshnet;
     }
 
     public async Task HandleAsync(ShowMeshnetDeviceDetailsMessage message, CancellationToken cancellationToken)
     {
         // The device must be set before activation so the details screen shows the right device
         // when it becomes active.
-        MeshnetDeviceDetailsViewModel.Device = message.Device;
+        MeshnetDeviceDetailsViewModel.SetDevice(new LorbeRel.Application.ViewModels.Meshnet.Models.MeshnetDeviceModel(message.Device, false));
         await ActivateItemAsync(MeshnetDeviceDetailsViewModel, cancellationToken);
         // Analytics-style notification; it is not awaited, and any failure is ignored.
         _mediator.Publish(new MeshnetManageSettingsClicked(message.Device.IsLocal), cancellationToken).SafeIgnore();

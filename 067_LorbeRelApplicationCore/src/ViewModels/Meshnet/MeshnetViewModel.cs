@@ -24,6 +24,8 @@ using LorbeRel.Core.Models.Settings;
 using LorbeRel.Resources;
 using LorbeRel.Shared;
 using LorbeRel.EventFacade.Infrastructure;
+using MeshnetDeviceDetailsViewModel = LorbeRel.Application.ViewModels.Meshnet.MeshnetDeviceDetailsViewModel;
+using MeshnetTabContainerViewModel = LorbeRel.Application.ViewModels.Meshnet.MeshnetTabContainerViewModel;
 
 namespace LorbeRel.Application.Core.ViewModels.Meshnet
 {
@@ -36,6 +38,7 @@ namespace LorbeRel.Application.Core.ViewModels.Meshnet
         IHandle<ShowMeshnetAcceptInviteModalAfterEnablingMeshnetMessage>,
         IHandle<MeshnetStateChangedMessage>,
         IHandle<EnableMeshnetMessage>,
+        LorbeRel.Core.Interfaces.Messaging.IEventHandler<MeshnetPeersUpdated>,
         IDisposable
     {
         /// <summary>
@@ -98,7 +101,6 @@ namespace LorbeRel.Application.Core.ViewModels.Meshnet
             meshnetDeviceDetailsViewModel.ConductWith(this);
             // The lambda has no handle kept, so this subscription is never removed. Dispose only
             // unsubscribes from the event facade.
-            _meshnetService.ServiceEvents.CurrentMeshUserUpdated += async (s, e) => await OnCurrentMeshUserUpdated(s, e);
             _meshnetOnboardingScreenContainerViewModel.OnboardingFinished += async (s, e) => await OnOnboardingFinished(s, e);
 
             // The screen starts as Disabled until a state message or the user's toggle changes it.
@@ -207,7 +209,7 @@ namespace LorbeRel.Application.Core.ViewModels.Meshnet
             if (Status == MeshnetToggleState.Enabled)
             {
                 await _eventFacade.Publish(new MeshnetTurnOffClicked());
-                await _meshnetStateController.Stop(true);
+                await _meshnetStateController.Stop("Toggled off by user", true);
             }
             else
             {
@@ -220,7 +222,7 @@ namespace LorbeRel.Application.Core.ViewModels.Meshnet
                     // OnOnboardingFinished.
                     await _meshnetOnboardingScreenContainerViewModel.ShowFirstPage();
                     // Fire and forget, so the popup may still be opening when this method returns.
-                    _eventFacade.PublishOnUIThreadAsync(new ShowPopupWindowMessage(_meshnetOnboardingScreenContainerViewModel, askToCloseIfOpened: true)).SafeIgnore();
+                    _eventFacade.PublishOnUIThreadAsync(new ShowPopupWindowMessage(_meshnetOnboardingScreenContainerViewModel)).SafeIgnore();
                 }
                 else
                 {
@@ -279,6 +281,9 @@ namespace LorbeRel.Application.Core.ViewModels.Meshnet
             _showMeshnetAcceptInviteWindowAfterEnablingMeshnet = false;
             _acceptInviteInformation = (string.Empty, string.Empty);
         }
+
+        // The service publishes MeshnetPeersUpdated where it once raised the current-user update too.
+        public Task Handle(MeshnetPeersUpdated message, CancellationToken cancellationToken) => OnCurrentMeshUserUpdated(this, EventArgs.Empty);
 
         private async Task OnCurrentMeshUserUpdated(object sender, EventArgs e)
         {

@@ -697,6 +697,10 @@ namespace LorbeRel.Configuration.Ioc
         private void RegisterMeshnetViewModels(ContainerBuilder builder)
         {
             builder.Singletons()
+                .Add<MeshnetMainWindowContainerViewModel, IMainScreenTab>(null, false, true, false)
+                .Add<MeshnetConductorViewModel>()
+                .Add<LorbeRel.Application.Core.ViewModels.Meshnet.MeshnetViewModel>()
+                .Add<LorbeRel.Application.Core.ViewModels.Meshnet.Lists.MeshnetTrafficRoutingListViewModel>()
                 .Add<MeshnetViewModel>()
                 .Add<MeshnetOnboardingWelcomeScreenViewModel>()
                 .Add<MeshnetOnboardingScreenContainerViewModel>()

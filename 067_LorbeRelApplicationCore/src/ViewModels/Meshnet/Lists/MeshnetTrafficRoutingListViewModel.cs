@@ -3,14 +3,16 @@ using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.Linq;
 using System.Net;
+using System.Threading;
 using System.Threading.Tasks;
 using AutoMapper;
 using LorbeRel.Application.Core.Extensions;
-using LorbeRel.Application.Core.ViewModels.Meshnet.Models;
 using LorbeRel.Core.Interfaces;
 using LorbeRel.Core.Interfaces.FeatureConfig;
 using LorbeRel.Core.Interfaces.Meshnet;
 using LorbeRel.Core.Interfaces.Meshnet.Service;
+using LorbeRel.Core.Interfaces.Messaging;
+using LorbeRel.Core.Messages.Meshnet;
 using LorbeRel.Core.Interfaces.MessageBoxes;
 using LorbeRel.Core.Interfaces.Settings;
 using LorbeRel.Core.Interfaces.UiStates;
@@ -19,6 +21,7 @@ using LorbeRel.Core.Models.Meshnet;
 using LorbeRel.Logging;
 using LorbeRel.Logging.Abstractions;
 using LorbeRel.Shared;
+using MeshnetDeviceModel = LorbeRel.Application.ViewModels.Meshnet.Models.MeshnetDeviceModel;
 
 namespace LorbeRel.Application.Core.ViewModels.Meshnet.Lists
 {
@@ -26,7 +29,9 @@ namespace LorbeRel.Application.Core.ViewModels.Meshnet.Lists
     /// Keeps the list of peers routing traffic through this device in step with mesh service
     /// events; the list holds at most one entry per device IP.
     /// </summary>
-    public class MeshnetTrafficRoutingListViewModel : MeshnetListViewModelBase
+    public class MeshnetTrafficRoutingListViewModel : MeshnetListViewModelBase,
+        IEventHandler<MeshnetAddRoutingPeerEvent>, IEventHandler<MeshnetRemoveRoutingPeerEvent>,
+        IEventHandler<MeshnetStateEvent>, IEventHandler<MeshnetPeersUpdated>
     {
         private readonly ILog _log = LogProvider.GetCurrentClassLogger();
         private readonly IMeshnetServiceDevices _meshnetServiceDevices;
@@ -50,27 +55,40 @@ namespace LorbeRel.Application.Core.ViewModels.Meshnet.Lists
             // Subscribed before any peer event can arrive so IsListEmpty tracks every add, remove,
             // replace and clear.
             ListItemModels.CollectionChanged += ListItemModelsOnCollectionChanged;
-            meshnetService.ServiceEvents.RoutingPeerAdded += AddClient;
-            meshnetService.ServiceEvents.RoutingPeerRemoved += RemoveClient;
-            meshnetService.ServiceEvents.MeshnetTurnedOff += ClearTrafficRoutingList;
-            meshnetService.ServiceEvents.MeshPeersUpdated += OnMeshPeersUpdated;
         }
 
         /// <summary>
-        /// async void because it is an event handler; an exception thrown by the device fetch is
-        /// not observed by the caller.
+        /// The bus event carries only the peer's IP, so the device is looked up among the
+        /// service's devices; an IP no device has adds nothing.
         /// </summary>
-        private async void OnMeshPeersUpdated(object sender, EventArgs e)
+        public async Task Handle(MeshnetAddRoutingPeerEvent message, CancellationToken cancellationToken)
         {
-            await UpdateTrafficRoutingListDeviceModels();
+            var device = (await _meshnetServiceDevices.Devices()).FirstOrDefault(d => d.DeviceIp == message.IPAddress.ToString());
+            if (device != null)
+                AddClient(this, device);
         }
+
+        public Task Handle(MeshnetRemoveRoutingPeerEvent message, CancellationToken cancellationToken)
+        {
+            RemoveClient(this, message.IPAddress);
+            return Task.CompletedTask;
+        }
+
+        public Task Handle(MeshnetStateEvent message, CancellationToken cancellationToken)
+        {
+            if (message.State == MeshnetState.Off)
+                ClearTrafficRoutingList(this, EventArgs.Empty);
+            return Task.CompletedTask;
+        }
+
+        public Task Handle(MeshnetPeersUpdated message, CancellationToken cancellationToken) => UpdateTrafficRoutingListDeviceModels();
 
         private async Task UpdateTrafficRoutingListDeviceModels()
         {
             // Every device is fetched and wrapped, but only entries already in the list can be
             // replaced below, so a device missing from the list is never added here.
             var updatedDevices = (await _meshnetServiceDevices.Devices())
-                .Select(d => new MeshnetDeviceModel(d, _eventFacade, ShowLocalNetworkAccess))
+                .Select(d => new MeshnetDeviceModel(d, ShowLocalNetworkAccess, false))
                 .ToArray();
 
             UpdateDevicesIfNeeded(updatedDevices);
@@ -105,7 +123,7 @@ namespace LorbeRel.Application.Core.ViewModels.Meshnet.Lists
         private void AddClient(object sender, MeshnetDevice device)
         {
             if (ListItemModels.All(listItemModel => listItemModel.DeviceIp != device.DeviceIp))
-                ListItemModels.Add(new MeshnetDeviceModel(device, _eventFacade, ShowLocalNetworkAccess));
+                ListItemModels.Add(new MeshnetDeviceModel(device, ShowLocalNetworkAccess, false));
 
             RemoveDuplicatedIps();
         }
