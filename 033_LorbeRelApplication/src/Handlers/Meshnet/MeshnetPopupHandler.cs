@@ -16,7 +16,7 @@ namespace LorbeRel.Application.Handlers.Meshnet;
 /// <summary>
 /// Opens the Meshnet invite dialogs as modals: the invite-a-device dialog for ShowMeshnetInviteModal,
 /// the accept dialog of one received invite for ShowMeshnetAcceptInviteModal and the linking
-/// learn-more dialog for ShowMeshnetInviteLearnMoreModal, and (with no Meshnet window to host them)
+/// learn-more dialog for ShowMeshnetInviteLearnMoreModal, and
 /// the details of one device for ShowMeshnetDeviceDetails and the linked-devices page for
 /// ShowMeshnetLinkDeviceWindow. The modal is not awaited, so the publisher
 /// goes on while the dialog is open.
