@@ -1,12 +1,10 @@
 using System.Net;
-using System.Net.Sockets;
-using System.Text;
+using LorbeRel.Infrastructure.Api;
 using Autofac;
 using LorbeRel.Core.Enums.DarkWebMonitor;
 using LorbeRel.Core.Interfaces.DarkWebMonitor;
 using LorbeRel.Core.Models.DarkWebMonitor;
 using LorbeRel.Core.Models.Users.Contracts;
-using LorbeRel.Infrastructure.Api;
 
 namespace LorbeRel.Tests.Application;
 
@@ -20,48 +18,29 @@ public class DarkWebMonitorTests
     /// </summary>
     private sealed class AccountApi : IDisposable
     {
-        private readonly HttpListener _listener = new();
+        private readonly ApiStandIn _server;
         private readonly List<DarkWebMonitorSubscriptionCoreModel> _subscriptions = new()
         {
             new() { ID = 3, UserID = 7, Email = "user7@example.com", Enabled = true, VerificationStatusContract = null },
         };
-        public readonly Uri Address;
-        public readonly List<(string Method, string Path, string Body, string? Authorization)> Requests = new();
+        public Uri Address => _server.Address;
 
-        public AccountApi()
-        {
-            using var socket = new TcpListener(IPAddress.Loopback, 0);
-            socket.Start();
-            Address = new Uri($"http://127.0.0.1:{((IPEndPoint)socket.LocalEndpoint).Port}/");
-            socket.Stop();
-            _listener.Prefixes.Add(Address.ToString());
-            _listener.Start();
-            _ = Serve();
-        }
+        public AccountApi() => _server = new ApiStandIn(Answer);
 
-        private async Task Serve()
+        private (int, object?) Answer(HttpListenerRequest request, string body)
         {
-            while (_listener.IsListening)
+            var status = 200;
+            object? answer = (request.HttpMethod, request.Url!.AbsolutePath) switch
             {
-                var context = await _listener.GetContextAsync();
-                var request = context.Request;
-                var body = await new StreamReader(request.InputStream).ReadToEndAsync();
-                lock (Requests) Requests.Add((request.HttpMethod, request.Url!.AbsolutePath, body, request.Headers["Authorization"]));
-                var status = 200;
-                object? answer = (request.HttpMethod, request.Url!.AbsolutePath) switch
-                {
-                    ("GET", "/v1/users/current") => new User { Id = 7, Username = "user7", Email = "user7@example.com" },
-                    ("GET", "/v1/users/services") => new List<UserService> { new() { CreatedAt = DateTime.UtcNow.AddDays(-30), ExpiresAt = DateTime.UtcNow.AddDays(30),
-                        Service = new LorbeRel.Core.Models.Users.Contracts.Service { Name = "VPN", Type = ServiceType.Vpn } } },
-                    ("GET", "/v1/breach-scanner/subscriptions") => _subscriptions.ToArray(),
-                    ("GET", "/v1/breach-scanner/breaches") => new[] { new DarkWebMonitorBreachCoreModel { SourceID = 11, SubscriptionID = 3, Name = "shop", Description = "", CompromisedData = new[] { "password" } } },
-                    ("POST", "/v1/breach-scanner/subscriptions") => Add(body, ref status),
-                    _ => null,
-                };
-                context.Response.StatusCode = answer == null ? 404 : status;
-                await context.Response.OutputStream.WriteAsync(Encoding.UTF8.GetBytes(answer == null ? "" : ApiJson.Serialize(answer)));
-                context.Response.Close();
-            }
+                ("GET", "/v1/users/current") => new User { Id = 7, Username = "user7", Email = "user7@example.com" },
+                ("GET", "/v1/users/services") => new List<UserService> { new() { CreatedAt = DateTime.UtcNow.AddDays(-30), ExpiresAt = DateTime.UtcNow.AddDays(30),
+                    Service = new LorbeRel.Core.Models.Users.Contracts.Service { Name = "VPN", Type = ServiceType.Vpn } } },
+                ("GET", "/v1/breach-scanner/subscriptions") => _subscriptions.ToArray(),
+                ("GET", "/v1/breach-scanner/breaches") => new[] { new DarkWebMonitorBreachCoreModel { SourceID = 11, SubscriptionID = 3, Name = "shop", Description = "", CompromisedData = new[] { "password" } } },
+                ("POST", "/v1/breach-scanner/subscriptions") => Add(body, ref status),
+                _ => null,
+            };
+            return (answer == null ? 404 : status, answer);
         }
 
         private object Add(string body, ref int status)
@@ -78,12 +57,10 @@ public class DarkWebMonitorTests
             return added;
         }
 
-        public (string Method, string Path, string Body, string? Authorization)[] Sent(string method, string path)
-        {
-            lock (Requests) return Requests.Where(r => r.Method == method && r.Path == path).ToArray();
-        }
+        public (string Method, string Path, string Body, string? Authorization)[] Sent(string method, string path) =>
+            _server.Sent(path).Where(r => r.Method == method).ToArray();
 
-        public void Dispose() => _listener.Close();
+        public void Dispose() => _server.Dispose();
     }
 
     /// <summary>

@@ -1,8 +1,6 @@
 using System.Net;
-using System.Net.Sockets;
 using System.Reflection;
 using System.Runtime.CompilerServices;
-using System.Text;
 using Autofac;
 using BrareVan.Communication.InProcess.Autofac;
 using BrareVan.LorbeRel.Infrastructure.Serialization;
@@ -31,38 +29,15 @@ public class LoginLogoutTests
     /// <summary>The account API server on 127.0.0.1: one account (id 7) whose VPN subscription ended yesterday.</summary>
     public sealed class AccountServer : IDisposable
     {
-        private readonly HttpListener _listener = new();
+        private readonly ApiStandIn _server;
         private readonly HashSet<string> _validTokens = new();
-        public readonly Uri Address;
+        public Uri Address => _server.Address;
 
-        public AccountServer()
-        {
-            using var socket = new TcpListener(IPAddress.Loopback, 0);
-            socket.Start();
-            Address = new Uri($"http://127.0.0.1:{((IPEndPoint)socket.LocalEndpoint).Port}/");
-            socket.Stop();
-            _listener.Prefixes.Add(Address.ToString());
-            _listener.Start();
-            _ = Serve();
-        }
+        public AccountServer() => _server = new ApiStandIn(Answer);
 
-        private async Task Serve()
-        {
-            while (_listener.IsListening)
-            {
-                var context = await _listener.GetContextAsync();
-                var (status, body) = Answer(context.Request);
-                context.Response.StatusCode = status;
-                var bytes = Encoding.UTF8.GetBytes(body == null ? "" : ApiJson.Serialize(body));
-                await context.Response.OutputStream.WriteAsync(bytes);
-                context.Response.Close();
-            }
-        }
-
-        private (int, object?) Answer(HttpListenerRequest request)
+        private (int, object?) Answer(HttpListenerRequest request, string form)
         {
             var bearer = request.Headers["Authorization"]?.Replace("Bearer ", "");
-            var form = new StreamReader(request.InputStream).ReadToEnd();
             AccessToken Issue(string token)
             {
                 _validTokens.Add(token);
@@ -89,7 +64,7 @@ public class LoginLogoutTests
             }
         }
 
-        public void Dispose() => _listener.Close();
+        public void Dispose() => _server.Dispose();
     }
 
     /// <summary>

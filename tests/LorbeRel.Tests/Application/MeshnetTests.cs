@@ -1,7 +1,5 @@
 using System.Net;
-using System.Net.Sockets;
 using System.Security;
-using System.Text;
 using Autofac;
 using BrareVan.Communication.InProcess;
 using BrareVan.DalroFen.Entities.Sessions;
@@ -35,51 +33,22 @@ public class MeshnetTests
     /// <summary>The API on 127.0.0.1: a mesh map with one peer (phone, 100.64.0.2, which lets this machine route through it), one received invite and the server list; it records each request.</summary>
     private sealed class MeshnetApi : IDisposable
     {
-        private readonly HttpListener _listener = new();
-        public readonly Uri Address;
-        public readonly List<(string Method, string Path, string Body, string? Authorization)> Requests = new();
-
-        public MeshnetApi()
+        private readonly ApiStandIn _server = new((request, _) => (200, request.Url!.AbsolutePath switch
         {
-            using var socket = new TcpListener(IPAddress.Loopback, 0);
-            socket.Start();
-            Address = new Uri($"http://127.0.0.1:{((IPEndPoint)socket.LocalEndpoint).Port}/");
-            socket.Stop();
-            _listener.Prefixes.Add(Address.ToString());
-            _listener.Start();
-            _ = Serve();
-        }
+            "/v1/meshnet/machines/map" => """
+                {"identifier":"this-pc-id","hostname":"this-pc","ip_addresses":["100.64.0.1"],
+                 "peers":[{"identifier":"peer-1","hostname":"phone","os":"android","ip_addresses":["100.64.0.2"],"public_key":"phone-key","peer_allows_traffic_routing":true}]}
+                """,
+            "/v1/meshnet/invitations/received" => """[{"email":"friend@example.com","token":"token-1","expires_at":"2030-01-01","os":"windows"}]""",
+            "/v2/servers" => ServersTests.Downloadable(),
+            _ => "{}",
+        }));
 
-        private async Task Serve()
-        {
-            while (_listener.IsListening)
-            {
-                var context = await _listener.GetContextAsync();
-                var body = await new StreamReader(context.Request.InputStream).ReadToEndAsync();
-                lock (Requests) Requests.Add((context.Request.HttpMethod, context.Request.Url!.AbsolutePath, body, context.Request.Headers["Authorization"]));
-                var answer = context.Request.Url!.AbsolutePath switch
-                {
-                    "/v1/meshnet/machines/map" => """
-                        {"identifier":"this-pc-id","hostname":"this-pc","ip_addresses":["100.64.0.1"],
-                         "peers":[{"identifier":"peer-1","hostname":"phone","os":"android","ip_addresses":["100.64.0.2"],"public_key":"phone-key","peer_allows_traffic_routing":true}]}
-                        """,
-                    "/v1/meshnet/invitations/received" => """[{"email":"friend@example.com","token":"token-1","expires_at":"2030-01-01","os":"windows"}]""",
-                    "/v2/servers" => LorbeRel.Infrastructure.Api.ApiJson.Serialize(ServersTests.Downloadable()),
-                    _ => "{}",
-                };
-                var bytes = Encoding.UTF8.GetBytes(answer);
-                context.Response.ContentType = "application/json";
-                await context.Response.OutputStream.WriteAsync(bytes);
-                context.Response.Close();
-            }
-        }
+        public Uri Address => _server.Address;
 
-        public (string Method, string Path, string Body, string? Authorization)[] Sent(string path)
-        {
-            lock (Requests) return Requests.Where(r => r.Path == path).ToArray();
-        }
+        public (string Method, string Path, string Body, string? Authorization)[] Sent(string path) => _server.Sent(path);
 
-        public void Dispose() => _listener.Close();
+        public void Dispose() => _server.Dispose();
     }
 
     /// <summary>

@@ -1,6 +1,5 @@
 using System.Net;
-using System.Net.Sockets;
-using System.Text;
+using LorbeRel.Infrastructure.Api;
 using Autofac;
 using LorbeRel.Core.Interfaces.Authentication;
 using LorbeRel.Core.Interfaces.BreachScanner;
@@ -11,7 +10,6 @@ using LorbeRel.Core.Models.BreachScanner;
 using LorbeRel.Core.Models.Users.Contracts;
 using BrareVan.LorbeRel.Infrastructure.Http;
 using LorbeRel.Core.Interfaces.Servers.Api;
-using LorbeRel.Infrastructure.Api;
 using LorbeRel.Infrastructure.Authentication;
 using BrareVan.LorbeRel.Security.Contracts.Models.Users;
 using LorbeRel.Tests.Ipc;
@@ -30,44 +28,25 @@ public class SecurityScoreTests
     /// </summary>
     private sealed class AccountApi : IDisposable
     {
-        private readonly HttpListener _listener = new();
+        private readonly ApiStandIn _server;
         private bool _enabled;
-        public readonly Uri Address;
-        public readonly List<(string Method, string Path, string Body, string? Authorization)> Requests = new();
+        public Uri Address => _server.Address;
 
-        public AccountApi()
-        {
-            using var socket = new TcpListener(IPAddress.Loopback, 0);
-            socket.Start();
-            Address = new Uri($"http://127.0.0.1:{((IPEndPoint)socket.LocalEndpoint).Port}/");
-            socket.Stop();
-            _listener.Prefixes.Add(Address.ToString());
-            _listener.Start();
-            _ = Serve();
-        }
+        public AccountApi() => _server = new ApiStandIn(Answer);
 
-        private async Task Serve()
+        private (int, object?) Answer(HttpListenerRequest request, string body)
         {
-            while (_listener.IsListening)
+            object? answer = (request.HttpMethod, request.Url!.AbsolutePath) switch
             {
-                var context = await _listener.GetContextAsync();
-                var request = context.Request;
-                var body = await new StreamReader(request.InputStream).ReadToEndAsync();
-                lock (Requests) Requests.Add((request.HttpMethod, request.Url!.AbsolutePath, body, request.Headers["Authorization"]));
-                object? answer = (request.HttpMethod, request.Url!.AbsolutePath) switch
-                {
-                    ("GET", "/v1/users/current") => new User { Id = 7, Username = "user7", Email = "user7@example.com" },
-                    ("GET", "/v1/users/services") => new List<UserService> { new() { CreatedAt = DateTime.UtcNow.AddDays(-30), ExpiresAt = DateTime.UtcNow.AddDays(30),
-                        Service = new LorbeRel.Core.Models.Users.Contracts.Service { Name = "VPN", Type = ServiceType.Vpn } } },
-                    ("GET", "/v1/breach-scanner/subscriptions") => new[] { Subscription(3, "user7@example.com", _enabled), Subscription(9, "other@example.com", true) },
-                    ("PATCH", "/v1/breach-scanner/subscriptions/3") => Subscription(3, "user7@example.com", _enabled = body.Contains("\"enabled\":true")),
-                    ("GET", "/v1/breach-scanner/breaches") => new[] { Breach(11, 3, false), Breach(12, 3, true), Breach(13, 9, false) },
-                    _ => null,
-                };
-                context.Response.StatusCode = answer == null ? 404 : 200;
-                await context.Response.OutputStream.WriteAsync(Encoding.UTF8.GetBytes(answer == null ? "" : ApiJson.Serialize(answer)));
-                context.Response.Close();
-            }
+                ("GET", "/v1/users/current") => new User { Id = 7, Username = "user7", Email = "user7@example.com" },
+                ("GET", "/v1/users/services") => new List<UserService> { new() { CreatedAt = DateTime.UtcNow.AddDays(-30), ExpiresAt = DateTime.UtcNow.AddDays(30),
+                    Service = new LorbeRel.Core.Models.Users.Contracts.Service { Name = "VPN", Type = ServiceType.Vpn } } },
+                ("GET", "/v1/breach-scanner/subscriptions") => new[] { Subscription(3, "user7@example.com", _enabled), Subscription(9, "other@example.com", true) },
+                ("PATCH", "/v1/breach-scanner/subscriptions/3") => Subscription(3, "user7@example.com", _enabled = body.Contains("\"enabled\":true")),
+                ("GET", "/v1/breach-scanner/breaches") => new[] { Breach(11, 3, false), Breach(12, 3, true), Breach(13, 9, false) },
+                _ => null,
+            };
+            return (answer == null ? 404 : 200, answer);
         }
 
         private static BreachScannerSubscriptions Subscription(int id, string email, bool enabled) =>
@@ -76,12 +55,9 @@ public class SecurityScoreTests
         private static BreachScannerBreaches Breach(int source, int subscription, bool acknowledged) =>
             new() { SourceID = source, SubscriptionID = subscription, Name = "shop" + source, Description = "", Acknowledged = acknowledged, Leaks = new[] { "password" } };
 
-        public (string Method, string Path, string Body, string? Authorization)[] Sent(string path)
-        {
-            lock (Requests) return Requests.Where(r => r.Path == path).ToArray();
-        }
+        public (string Method, string Path, string Body, string? Authorization)[] Sent(string path) => _server.Sent(path);
 
-        public void Dispose() => _listener.Close();
+        public void Dispose() => _server.Dispose();
     }
 
     /// <summary>The app's account API clients (ApiModule's) with the API address pointed at the stand-in.</summary>

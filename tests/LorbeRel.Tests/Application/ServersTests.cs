@@ -1,6 +1,5 @@
 using System.Net;
-using System.Net.Sockets;
-using System.Text;
+using LorbeRel.Infrastructure.Api;
 using Autofac;
 using BrareVan.LorbeRel.Infrastructure.Http;
 using BrareVan.LorbeRel.Vpn.Contracts.Notifications;
@@ -12,7 +11,6 @@ using LorbeRel.Core.Models.Servers.Helpers;
 using LorbeRel.Core.Models.Servers.Version2;
 using LorbeRel.Core.Models.UiStates;
 using LorbeRel.Core.Models.Vpn;
-using LorbeRel.Infrastructure.Api;
 using City = LorbeRel.Application.ViewModels.Servers.ServerList.Models.City;
 using Country = LorbeRel.Application.ViewModels.Servers.ServerList.Models.Country;
 using ServerCountry = LorbeRel.Core.Models.Servers.Contracts.ServerCountry;
@@ -32,26 +30,17 @@ public class ServersTests
     /// </summary>
     public sealed class ServersApi : IDisposable
     {
-        private readonly HttpListener _listener = new();
+        private readonly ApiStandIn _server;
         private readonly ServerListPayload _list = List();
-        public readonly Uri Address;
         public readonly List<string> Requests = new();
         public TaskCompletionSource? Answer;
+        public Uri Address => _server.Address;
 
-        public ServersApi()
-        {
-            using var socket = new TcpListener(IPAddress.Loopback, 0);
-            socket.Start();
-            Address = new Uri($"http://127.0.0.1:{((IPEndPoint)socket.LocalEndpoint).Port}/");
-            socket.Stop();
-            _listener.Prefixes.Add(Address.ToString());
-            _listener.Start();
-            _ = Serve();
-        }
+        public ServersApi() => _server = new ApiStandIn(Serve);
 
         /// <summary>
         /// The app's API client, as ApiModule registers it, on this server's address (the code names no
-        /// setting for it); and Windows' Wi-Fi app capability (WinRT), which the auto-connect path asks.
+        /// setting for it).
         /// </summary>
         public void Register(ContainerBuilder builder)
         {
@@ -77,35 +66,28 @@ public class ServersTests
             };
         }
 
-        private async Task Serve()
+        private async Task<(int, object?)> Serve(HttpListenerRequest request, string _)
         {
-            while (_listener.IsListening)
+            lock (Requests) Requests.Add(WebUtility.UrlDecode(request.Url!.PathAndQuery));
+            var servers = ConverterV2ToServersArray.Convert(_list);
+            object? body = request.Url.AbsolutePath switch
             {
-                var context = await _listener.GetContextAsync();
-                var request = context.Request;
-                lock (Requests) Requests.Add(WebUtility.UrlDecode(request.Url!.PathAndQuery));
-                var servers = ConverterV2ToServersArray.Convert(_list);
-                object? body = request.Url.AbsolutePath switch
-                {
-                    "/v2/servers" => _list,
-                    "/v1/servers/recommendations" => request.QueryString["filters[country_id]"] is { } country
-                        ? servers.Where(s => s.Locations[0].Country.Id.ToString() == country).ToArray()
-                        : servers.Take(1).ToArray(),
-                    "/v1/servers" => servers.Where(s => s.Id.ToString() == request.QueryString["filters[servers.id]"]).ToArray(),
-                    _ => null,
-                };
-                if (request.Url.AbsolutePath == "/v1/servers/recommendations" && Answer != null)
-                {
-                    await Answer.Task;
-                }
-
-                context.Response.StatusCode = body == null ? 404 : 200;
-                await context.Response.OutputStream.WriteAsync(Encoding.UTF8.GetBytes(body == null ? "" : ApiJson.Serialize(body)));
-                context.Response.Close();
+                "/v2/servers" => _list,
+                "/v1/servers/recommendations" => request.QueryString["filters[country_id]"] is { } country
+                    ? servers.Where(s => s.Locations[0].Country.Id.ToString() == country).ToArray()
+                    : servers.Take(1).ToArray(),
+                "/v1/servers" => servers.Where(s => s.Id.ToString() == request.QueryString["filters[servers.id]"]).ToArray(),
+                _ => null,
+            };
+            if (request.Url.AbsolutePath == "/v1/servers/recommendations" && Answer != null)
+            {
+                await Answer.Task;
             }
+
+            return (body == null ? 404 : 200, body);
         }
 
-        public void Dispose() => _listener.Close();
+        public void Dispose() => _server.Dispose();
     }
 
     internal static ServerListPayload Downloadable()
