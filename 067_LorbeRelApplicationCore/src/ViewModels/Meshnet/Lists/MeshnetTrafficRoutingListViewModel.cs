@@ -35,7 +35,6 @@ namespace LorbeRel.Application.Core.ViewModels.Meshnet.Lists
     {
         private readonly ILog _log = LogProvider.GetCurrentClassLogger();
         private readonly IMeshnetServiceDevices _meshnetServiceDevices;
-        private readonly IEventFacade _eventFacade;
 
         public MeshnetTrafficRoutingListViewModel(IMeshnetService meshnetService,
             IMeshnetServiceDevices meshnetServiceDevices,
@@ -50,7 +49,6 @@ namespace LorbeRel.Application.Core.ViewModels.Meshnet.Lists
             : base(meshnetServiceDevices, eventFacade, appSettingsManager, mapper, meshnetErrorInformer, vpnConnection, uiVpnConnection, messageBoxesHandler, sharedFeatureConfig)
         {
             _meshnetServiceDevices = meshnetServiceDevices;
-            _eventFacade = eventFacade;
 
             // Subscribed before any peer event can arrive so IsListEmpty tracks every add, remove,
             // replace and clear.
