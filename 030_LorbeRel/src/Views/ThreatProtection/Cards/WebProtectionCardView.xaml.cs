@@ -1,4 +1,8 @@
+using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Controls.Primitives;
+using LorbeRel.Application.ViewModels.ThreatProtection.Cards;
+using Melranex.UI.Controls.Controls.Buttons;
 
 namespace LorbeRel.Views.ThreatProtection.Cards
 {
@@ -14,5 +18,13 @@ namespace LorbeRel.Views.ThreatProtection.Cards
         {
             InitializeComponent();
         }
+
+        /// <summary>
+        /// A pause entry picked from the list, as the card's drop-down button reports it: the view model pauses for
+        /// its minutes (Pause), or turns protection off for the entry without an end (0).
+        /// </summary>
+        private async void PauseEntryClicked(object sender, RoutedEventArgs e) =>
+            await ((WebProtectionCardViewModel)DataContext).OnItemClicked(
+                new ItemClickedRoutedEventArgs(ButtonBase.ClickEvent, ((FrameworkElement)sender).DataContext));
     }
 }

@@ -12,11 +12,13 @@ namespace LorbeRel.Views.ThreatProtection.StartScreen
         /// <summary>
         /// The view of ThreatProtectionContainerViewModel; bound by Caliburn.Micro convention. It is the plain
         /// breadcrumbs host of its view model: each navigation request becomes the active page, shown in ActiveItem.
+        /// The view is kept for its view model, so each visit (Loaded) reports the breadcrumbs ready again.
         /// </summary>
         public ThreatProtectionContainerView()
         {
             InitializeComponent();
             DataContextChanged += OnDataContextChanged;
+            Loaded += (_, _) => (DataContext as IBreadcrumbHost)?.SetReady();
         }
 
         private void OnDataContextChanged(object sender, DependencyPropertyChangedEventArgs e)

@@ -1,4 +1,7 @@
+using System.Windows;
 using System.Windows.Controls;
+using LorbeRel.Application.ViewModels.ThreatProtection.Features.Web;
+using LorbeRel.Core.Models.ThreatProtection;
 
 namespace LorbeRel.Views.ThreatProtection.Features.Web
 {
@@ -14,5 +17,11 @@ namespace LorbeRel.Views.ThreatProtection.Features.Web
         {
             InitializeComponent();
         }
+
+        /// <summary>
+        /// A category row's box has just set the row's Enabled; the view model sends it on.
+        /// </summary>
+        private async void CategoryClicked(object sender, RoutedEventArgs e) =>
+            await ((ThreatProtectionWebScreenSettingsViewModel)DataContext).ChangeStatus((ThreatCategory)((FrameworkElement)sender).DataContext);
     }
 }
