@@ -1,5 +1,6 @@
 // The web filter adapter over 072's Libmangler, the binding of the native web filter library (libmangler). The
-// native library isn't built here, so each call fails as a missing library does (DllNotFoundException).
+// native library isn't built here, so each call fails as a missing library does (DllNotFoundException), except
+// in the tests, whose output folder holds its stand-in (stubs/libmangler).
 using ThreatProtection.Wrapper.UrlMonitor;
 using ThreatProtectionService.Core.Enums;
 using ThreatProtectionService.Core.Interfaces.Settings;
@@ -19,14 +20,17 @@ namespace ThreatProtectionService.Platform
             _settings = settings;
         }
 
+        /// <summary>The issuer of the web filter's certificate, as the app's and the service's certificate stores name it.</summary>
+        public const string CertificateIssuer = "LorbeRel S.A. ThreatProtection";
+
         /// <summary>
-        /// No certificate is handed over: the certificate layer (073's CertificateStore) is kept out, and no part
-        /// names the proxy port (0).
+        /// The library gets the certificate it generates (072's GenerateCertificate); no part names the proxy port (0).
         /// </summary>
         public void Init()
         {
             var settings = _settings.Get();
-            _libmangler.Init(string.Empty, string.Empty, settings.ThreatProtectionFolderPath, settings.UrlMonitoringRefreshInterval,
+            var certificate = _libmangler.GenerateCertificate(CertificateIssuer);
+            _libmangler.Init(certificate.Public, certificate.Private, settings.ThreatProtectionFolderPath, settings.UrlMonitoringRefreshInterval,
                 settings.AnalyticsDatabasePath, settings.ClientVersion, settings.ClientName, settings.IsProd, 0);
         }
 

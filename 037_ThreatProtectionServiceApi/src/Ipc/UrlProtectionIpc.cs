@@ -65,6 +65,8 @@ public class UrlProtectionIpc : IUrlProtectionIpc, IGrpcService<IUrlProtectionIp
 
     public Task<CommandResponseDto> ClearStats() => Execute(() => _urlProtection.ClearStats());
 
+    public Task<string> GetLibmanglerVersion() => Task.FromResult(_urlProtection.NsamwVersion());
+
     private Task<CommandResponseDto> Execute(Action action) => Execute(() =>
     {
         action();

@@ -53,7 +53,7 @@ public static class ContainerProvider
         var builder = new ContainerBuilder();
         builder.Populate(services);
         builder.Register(_ => LogManager.GetLogger("ThreatProtectionService")).As<NLog.ILogger>();
-        builder.Register(_ => new MapperConfiguration(cfg => cfg.AddMaps(typeof(SettingsIpc).Assembly)).CreateMapper())
+        builder.Register(_ => new MapperConfiguration(cfg => cfg.AddMaps(typeof(SettingsIpc).Assembly, typeof(ThreatProtection.Wrapper.UrlMonitor.Libmangler).Assembly)).CreateMapper())
             .As<IMapper>().SingleInstance();
         builder.AddFendaToForBridaLia();
 

@@ -1,5 +1,8 @@
 using System.Reflection;
 using Autofac;
+using LorbeRel.Application.ViewModels.ThreatProtection.Features.Web;
+using LorbeRel.Core.Interfaces.ThreatProtection;
+using LorbeRel.Core.Models.ThreatProtection;
 using LorbeRel.Core.Models.Settings;
 using LorbeRel.Infrastructure.ThreatProtection.Interfaces;
 using LorbeRel.Tests.Ipc;
@@ -7,6 +10,7 @@ using Melranex.Communication.Ipc.Annotations;
 using Melranex.Communication.Ipc.Annotations.Utilities;
 using ThreatProtectionService.Configuration;
 using ThreatProtectionService.Core.Interfaces.Settings;
+using ThreatProtectionService.Core.Interfaces.UrlMonitor;
 
 namespace LorbeRel.Tests.Application;
 
@@ -44,23 +48,43 @@ public class ThreatProtectionTests
         Assert.Empty(await files.GetHistory(10, 0)); // malware only: nothing found yet
     }
 
+    /// <summary>
+    /// Web protection started from the app (token and settings sent, the service's web filter library a stand-in), then a
+    /// category switched off on the web page's settings, as its row's check box does.
+    /// </summary>
     [Fact]
-    public async Task WebProtectionScreensReadTheServicesUrlProtectionOverItsPipe()
+    public async Task ACategorySwitchedOffOnTheWebPageReachesTheServicesWebFilter()
     {
         using var service = ContainerProvider.BuildContainer();
         service.Resolve<ThreatProtectionService.Service>();
         await IpcTestWait.For(() => ChannelUtilities.Exists($"V2\\{ContainerProvider.Channel}"));
 
         Environment.SetEnvironmentVariable("XDG_DATA_HOME", Directory.CreateTempSubdirectory("lorberel-tp-").FullName);
-        using var app = ClientContainer.Build();
-        var web = app.Resolve<LorbeRel.Core.Interfaces.ThreatProtection.IWebProtectionService>();
+        using var app = ClientContainer.Build(b =>
+        {
+            // the analytics SDK over its native library (moosebridalia): the screen-shown event and the categories' context
+            b.RegisterInstance(InterfaceFake.Of<FendaTo.BridaLia.Interfaces.IBridaLiaUiEvents>());
+            b.RegisterInstance(InterfaceFake.Of<BridaLia.Package.Interfaces.IBridaLiaContext>());
+        });
+        var settings = app.Resolve<IThreatProtectionSettingsIpcClient>();
+        await settings.SetThreatProtectionSettings(new ThreatProtectionSettings
+        {
+            ThreatProtectionFolderPath = Directory.CreateTempSubdirectory("tp-app-").FullName, WebMonitoringEndpoint = "http://127.0.0.1:2/",
+        });
+        await settings.UpdateToken("token");
+        var web = app.Resolve<IWebProtectionService>();
+        Assert.True(await web.Start());
+        Assert.Equal("1.4.2", await web.GetLibmanglerVersion());
 
-        // Turned on with a token: the service's URL protection starts its web filter through 072's Libmangler, whose
-        // native library isn't built here, so protection stays off, with no sites yet.
-        await app.Resolve<IThreatProtectionSettingsIpcClient>().UpdateToken("token");
-        await web.Start();
-        Assert.Equal((false, 0, 0, true, false), (await web.IsStarted(), (await web.GetReferrers()).Count(),
-            (await web.GetThreatCategories()).Length, await web.WasReferrersListUpdated(), await web.WasReferrersListUpdated()));
+        var page = app.Resolve<ThreatProtectionWebScreenViewModel>();
+        await ((Caliburn.Micro.IActivate)page).ActivateAsync();
+        var ads = page.SettingsScreen.ThreatCategories.Single(c => c.Category == BlockableCategory.Ads);
+        ads.Enabled = false; // the row's check box (bound to Enabled), whose click sends the row
+        await page.SettingsScreen.ChangeStatus(ads);
+
+        Assert.False(page.SettingsScreen.ThreatCategories.Single(c => c.Category == BlockableCategory.Ads).Enabled);
+        Assert.False(service.Resolve<IUrlProtection>().GetCategories().Single(c => c.Category == "adblock").Enabled);
+        await web.Stop();
     }
 }
 

@@ -45,5 +45,7 @@ namespace ThreatProtectionService.Core.Interfaces.UrlMonitor
         void ClearHistory(int referrerId);
 
         void ClearStats();
+
+        string NsamwVersion();
     }
 }

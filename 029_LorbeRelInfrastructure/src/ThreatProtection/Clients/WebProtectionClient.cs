@@ -43,5 +43,7 @@ namespace LorbeRel.Infrastructure.ThreatProtection.Clients
         public Task ClearStats() => _ipcClient.ClearStats();
 
         public Task RemoveFromHistory(int referrerId) => _ipcClient.RemoveFromHistory(referrerId);
+
+        public Task<string> GetLibmanglerVersion() => _ipcClient.GetLibmanglerVersion();
     }
 }

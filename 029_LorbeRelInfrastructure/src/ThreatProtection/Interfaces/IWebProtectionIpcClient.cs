@@ -6,5 +6,6 @@ namespace LorbeRel.Infrastructure.ThreatProtection.Interfaces
     /// </summary>
     public interface IWebProtectionIpcClient : IUrlProtectionIpcClient
     {
+        Task<string> GetLibmanglerVersion();
     }
 }

@@ -6,5 +6,6 @@ namespace LorbeRel.Core.Interfaces.ThreatProtection
     /// </summary>
     public interface IWebProtectionClient : IUrlProtectionClient
     {
+        Task<string> GetLibmanglerVersion();
     }
 }

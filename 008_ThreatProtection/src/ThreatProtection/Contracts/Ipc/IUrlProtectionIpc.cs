@@ -29,5 +29,8 @@ namespace ThreatProtection.Contracts.Ipc
         Task<CommandResponseDto> RemoveFromHistory(int referrerId);
         Task<CommandResponseDto> ClearHistory();
         Task<CommandResponseDto> ClearStats();
+
+        /// <summary>The web filter library's version.</summary>
+        Task<string> GetLibmanglerVersion();
     }
 }

@@ -97,6 +97,11 @@ namespace LorbeRel.Infrastructure.ThreatProtection.Clients.Ipc
             return Command(c => c.RemoveFromHistory(referrerId));
         }
 
+        public Task<string> GetLibmanglerVersion()
+        {
+            return Call(c => c.GetLibmanglerVersion());
+        }
+
         private static FilterStateDto ToFilter(bool isAllowed)
         {
             return isAllowed ? FilterStateDto.Allowed : FilterStateDto.Blocked;

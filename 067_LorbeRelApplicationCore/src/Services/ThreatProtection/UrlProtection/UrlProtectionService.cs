@@ -17,7 +17,7 @@ namespace LorbeRel.Application.Core.Services.ThreatProtection.UrlProtection
     // protection client is the IUrlProtectionClient it calls).
     public class UrlProtectionService : IUrlProtectionService, IWebProtectionService
     {
-        private readonly IUrlProtectionClient _urlProtectionClient;
+        private readonly IWebProtectionClient _urlProtectionClient;
 
         public UrlProtectionService(IWebProtectionClient urlProtectionClient)
         {
@@ -156,10 +156,9 @@ namespace LorbeRel.Application.Core.Services.ThreatProtection.UrlProtection
         }
 
         /// <summary>
-        /// The service's URL protection pipe (IUrlProtectionIpc) reports no library version: an
-        /// empty one, which the service's database compatibility check leaves alone.
+        /// The web filter library's version, as the service's URL protection pipe reports it.
         /// </summary>
-        public Task<string> GetLibmanglerVersion() => Task.FromResult(string.Empty);
+        public Task<string> GetLibmanglerVersion() => _urlProtectionClient.GetLibmanglerVersion();
 
         /// <summary>
         /// The service's URL protection pipe takes no language, so nothing is sent.
