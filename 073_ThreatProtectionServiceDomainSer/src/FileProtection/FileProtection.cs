@@ -10,8 +10,9 @@ using ThreatProtectionService.PrineVan.FileProtection;
 namespace ThreatProtectionService.Domain.Services.FileProtection
 {
     /// <summary>
-    /// File protection over the native scanner: a system scan scans every file under its path, records each in the
-    /// history and raises a ScanCompleted event for it. Quarantine holds only what the scanner quarantined.
+    /// File protection over the native scanner: a system scan scans every file under its path (folders it can't read
+    /// are passed over), records each in the history and raises a ScanCompleted event for it. Quarantine holds only
+    /// what the scanner quarantined.
     /// </summary>
     public class FileProtection : IFileProtection, IThreatProtectionService
     {
@@ -74,7 +75,7 @@ namespace ThreatProtectionService.Domain.Services.FileProtection
             var scanId = Guid.NewGuid();
             Task.Run(() =>
             {
-                foreach (var file in Directory.EnumerateFiles(scanPath, "*", SearchOption.AllDirectories))
+                foreach (var file in Directory.EnumerateFiles(scanPath, "*", new EnumerationOptions { RecurseSubdirectories = true }))
                 {
                     if (scan.IsCancellationRequested)
                     {
