@@ -8,6 +8,12 @@ using LorbeRel.Core.Messages.Updates;
 using LorbeRel.Core.Interfaces.Updates;
 using LorbeRel.Core.Models.Updates;
 using LorbeRel.Launch;
+using LorbeRel.Application.ViewModels.Deprecation;
+using LorbeRel.Core.Messages.Dialog;
+using LorbeRel.Application.ViewModels.Dialog;
+using LorbeRel.Core.Interfaces.Authentication;
+using LorbeRel.Core.Interfaces.Deprecation;
+using LorbeRel.Core.Models.Authentication.Contracts;
 
 namespace LorbeRel.Tests.Application;
 
@@ -55,11 +61,18 @@ public class AppUpdateTests
     /// The app's container, started as LorbeRel.exe --update-url &lt;feed&gt; (AppModule reads the feed from
     /// the command line, which a test host can't be given).
     /// </summary>
-    private static IContainer App(string feedUrl)
+    private static IContainer App(string feedUrl, Caliburn.Micro.IWindowManager? windows = null)
     {
         Environment.SetEnvironmentVariable("XDG_DATA_HOME", Directory.CreateTempSubdirectory("lorberel-update-").FullName);
-        return ClientContainer.Build(b => b.Register(_ => new UpdateUrlResolver(new StartupArgsParser().Parse("--update-url", feedUrl).UpdateUrl))
-            .As<IUpdateUrlResolver>().SingleInstance());
+        return ClientContainer.Build(b =>
+        {
+            b.Register(_ => new UpdateUrlResolver(new StartupArgsParser().Parse("--update-url", feedUrl).UpdateUrl))
+                .As<IUpdateUrlResolver>().SingleInstance();
+            if (windows != null)
+            {
+                b.RegisterInstance(windows);
+            }
+        });
     }
 
     [Fact]
@@ -87,5 +100,62 @@ public class AppUpdateTests
         updateInfo.CheckForUpdatesCommand.Execute(null);
 
         await notice.Task.WaitAsync(Wait);
+    }
+
+    /// <summary>
+    /// The deprecated-app screen, the modal the deprecation check asks for (its remote flag is the
+    /// CDN's, so the test asks as the check does), shows the update the updater service finds: its
+    /// Update checks, and the found update keeps the deprecation update started (a check finding
+    /// none stops it) as the screen leaves its checking state.
+    /// </summary>
+    [Fact]
+    public async Task TheDeprecatedAppScreensUpdateFindsTheFeedsNewerVersion()
+    {
+        using var updater = new UpdaterProcess("2.0.0");
+        var windows = new WindowsStandIn();
+        using var app = App(updater.FeedUrl, windows);
+        await app.Resolve<LorbeRel.Core.Interfaces.IEventFacade>().Publish(new ModalDialogShowRequested(LorbeRel.Core.Enums.DialogService.AppDeprecatedViewModel));
+        var screen = Assert.IsType<AppDeprecatedViewModel>(await windows.Dialog.Task.WaitAsync(Wait));
+        var done = new TaskCompletionSource();
+        screen.PropertyChanged += (_, _) => { if (!screen.IsCheckingForUpdate) done.TrySetResult(); };
+
+        await screen.Update();
+
+        await done.Task.WaitAsync(Wait);
+        Assert.True(app.Resolve<IDeprecatedUpdateStateProvider>().IsUpdateInitiatedFromDeprecation());
+    }
+
+    /// <summary>Caliburn's window manager, whose windows are WPF's: takes the first dialog shown.</summary>
+    private sealed class WindowsStandIn : Caliburn.Micro.IWindowManager
+    {
+        public TaskCompletionSource<object> Dialog { get; } = new();
+
+        public Task<bool?> ShowDialogAsync(object rootModel, object? context = null, IDictionary<string, object>? settings = null)
+        {
+            Dialog.TrySetResult(rootModel);
+            return Task.FromResult<bool?>(true);
+        }
+
+        public Task ShowWindowAsync(object rootModel, object? context = null, IDictionary<string, object>? settings = null) => Task.CompletedTask;
+
+        public Task ShowPopupAsync(object rootModel, object? context = null, IDictionary<string, object>? settings = null) => Task.CompletedTask;
+    }
+
+    /// <summary>
+    /// An account whose VPN subscription ran out, signed in from its stored session: the
+    /// expired-membership observer (a user-change step) finds it expired and the renew-subscription
+    /// modal opens.
+    /// </summary>
+    [Fact]
+    public async Task AnExpiredAccountSignedInIsShownTheRenewSubscriptionNotice()
+    {
+        using var server = new LoginLogoutTests.AccountServer();
+        var windows = new WindowsStandIn();
+        using var app = LoginLogoutTests.StartApp(server, b => b.RegisterInstance(windows).As<Caliburn.Micro.IWindowManager>());
+        await app.Resolve<IUserTokenProvider>().OverrideTokenAsync(new AccessToken { Token = "access-1", RenewToken = "renew-1", ExpiresAt = DateTime.UtcNow.AddHours(-1) });
+
+        await app.Resolve<LorbeRel.Application.UIServices.Login.IUserLoginService>().AttemptUserLogin();
+
+        Assert.IsType<NotSubscribedUserViewModel>(await windows.Dialog.Task.WaitAsync(Wait));
     }
 }

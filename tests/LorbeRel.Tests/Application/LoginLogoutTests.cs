@@ -73,8 +73,9 @@ public class LoginLogoutTests
     /// constant, Consts.DefaultBaseUrl), the analytics SDK (BridaLiaAnalytics calls its native library,
     /// not built here, through wrappers it makes itself).
     /// </summary>
-    private static IContainer StartApp(AccountServer server) => ClientContainer.Build(b =>
+    internal static IContainer StartApp(AccountServer server, Action<ContainerBuilder>? outsideHosts = null) => ClientContainer.Build(b =>
     {
+        outsideHosts?.Invoke(b);
         b.Register(c => new BareLorbeRelApiClient(c.Resolve<Lazy<LorbeRel.Core.Interfaces.Servers.Api.IServerProvider>>(),
             new HttpClient { BaseAddress = server.Address })).As<IBareLorbeRelApiClient>().SingleInstance();
         b.RegisterInstance(InterfaceFake.Of<LorbeRel.Core.Interfaces.Analytics.IBridaLiaAnalytics>());

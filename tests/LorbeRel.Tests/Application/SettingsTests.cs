@@ -1,3 +1,4 @@
+using LorbeRel.Application.ViewModels.Settings.Account;
 using Autofac;
 using Autofac.Core;
 using BrareVan.Communication.InProcess.Autofac;
@@ -85,12 +86,12 @@ public class SettingsTests
         Assert.Contains(c.ComponentRegistry.RegistrationsFor(new TypedService(typeof(IMainScreenTab))), r => r.Activator.LimitType == typeof(SettingsOverviewViewModel));
         var settings = c.Resolve<SettingsOverviewViewModel>();
 
-        await c.Resolve<SettingsNavigator>().Handle(new OpenSettings(SettingType.Connection, string.Empty), default);
+        await c.Resolve<SettingsNavigator>().Handle(new OpenSettings(SettingType.Account, string.Empty), default);
         await ((Caliburn.Micro.IActivate)settings).ActivateAsync();
 
-        Assert.Equal(new[] { typeof(GeneralSettingsViewModel), typeof(ConnectionSettingsViewModel), typeof(KillSwitchSettingsViewModel), typeof(SplitTunnelingSettingsViewModel) },
+        Assert.Equal(new[] { typeof(GeneralSettingsViewModel), typeof(AccountSettingsViewModel), typeof(ConnectionSettingsViewModel), typeof(KillSwitchSettingsViewModel), typeof(SplitTunnelingSettingsViewModel) },
             settings.Items.Select(t => t.GetType()));
-        Assert.IsType<ConnectionSettingsViewModel>(settings.ActiveItem);
+        Assert.IsType<AccountSettingsViewModel>(settings.ActiveItem);
     }
 
     /// <summary>

@@ -9,14 +9,16 @@ using Liberation.Diagnostics.Diagnostics;
 using Liberation.HelpDesk.Contracts.Errors;
 using LorbeRel.DiagnosticsTool.Ioc;
 using LorbeRel.DiagnosticsTool.Logic.Diagnostics;
-using Microsoft.Extensions.Logging;
-using Microsoft.Extensions.Logging.Abstractions;
+using Caliburn.Micro;
+using LorbeRel.DiagnosticsTool.ViewModels;
 
 namespace LorbeRel.Tests.Diagnostics;
 
 /// <summary>
-/// The tool's send flow (what DiagnosticsViewModel runs at the start, whose dialogs are windows) as
-/// DiagnosticsModule joins it; a loopback HttpListener is the help desk.
+/// The tool's screens from Program's container: the diagnostics tab's send flow (what
+/// DiagnosticsViewModel runs after its warning dialog; its report-sent popup's model holds a WPF
+/// timer, so the flow is run from the strategy here) with a loopback HttpListener as the help
+/// desk, and a dump tab's start.
 /// </summary>
 public class DiagnosticsToolTests
 {
@@ -78,6 +80,20 @@ public class DiagnosticsToolTests
         Assert.Single(Directory.GetFiles(Path.Combine(_root, "out"), "*.zip"));
     }
 
+    /// <summary>
+    /// The app dump tab's Create dump turns on Windows' crash dumps for the app first: Windows'
+    /// registry, which this machine hasn't. Every tab of the shell has a view the locator finds.
+    /// </summary>
+    [Fact]
+    public async Task TheAppDumpTabStartsAtWindowsCrashDumpSettings()
+    {
+        using var container = Container();
+
+        var noRegistry = await Assert.ThrowsAnyAsync<Exception>(container.Resolve<AppDumpViewModel>().CreateDump);
+        Assert.Contains(nameof(LorbeRel.DiagnosticsTool.Logic.Dumps.DumpRegistry.IsDumpsEnabled), noRegistry.StackTrace);
+        Assert.All(typeof(ShellViewModel).GetConstructors()[0].GetParameters(), p => Assert.NotNull(ViewLocator.LocateTypeForModelType(p.ParameterType)));
+    }
+
     private async Task<int> Send()
     {
         using var container = Container();
@@ -100,9 +116,7 @@ public class DiagnosticsToolTests
         File.WriteAllText(Path.Combine(Folder("app"), "app-2026-01-01.log"), "app");
         File.WriteAllText(Path.Combine(Folder("service"), "service-2026-01-01.log"), "service");
 
-        var builder = new ContainerBuilder();
-        builder.RegisterModule<DiagnosticsModule>();
-        builder.RegisterGeneric(typeof(NullLogger<>)).As(typeof(ILogger<>));
+        var builder = Program.CreateContainerBuilder();
         // The module's folders are this machine's; the test's own take their place.
         builder.RegisterType<LorbeRelDiagnostics>()
             .WithParameter("appLogsFolder", Folder("app"))

@@ -11,10 +11,10 @@ using LorbeRel.Core.Models.Settings;
 namespace LorbeRel.Application.UIServices.LeapOnboarding;
 
 /// <summary>
-/// Releases the onboarding wait when completion is announced, and otherwise records completion in
-/// settings if the signal fails.
+/// Releases the onboarding wait when completion is announced (the onboarding screens publish 036's
+/// message, not this namespace's copy), and otherwise records completion in settings if the signal fails.
 /// </summary>
-public class OnboardingCompletionState : IEventHandler<LeapOnboardingCompleted>
+public class OnboardingCompletionState : IEventHandler<global::LorbeRel.Core.Models.Notifications.LeapOnboarding.LeapOnboardingCompleted>
 {
     /// <summary>
     /// The id is static, so every instance waits on and releases the same wait.
@@ -35,7 +35,7 @@ public class OnboardingCompletionState : IEventHandler<LeapOnboardingCompleted>
         _settings = settings;
     }
 
-    public Task Handle(LeapOnboardingCompleted notification, CancellationToken cancellationToken)
+    public Task Handle(global::LorbeRel.Core.Models.Notifications.LeapOnboarding.LeapOnboardingCompleted notification, CancellationToken cancellationToken)
     {
         try
         {

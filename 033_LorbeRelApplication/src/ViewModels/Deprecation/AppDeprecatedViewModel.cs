@@ -15,7 +15,7 @@ using LorbeRel.Core.Models.Notifications;
 using LorbeRel.Core.Models.Notifications.Deprecation;
 using LorbeRel.Core.Models.Updates;
 using LorbeRel.Core.Interfaces.Application;
-using UpdateFound = LorbeRel.Core.Models.Updates.UpdateFound;
+using UpdateFound = LorbeRel.Core.Messages.Updates.UpdateFound;
 
 namespace LorbeRel.Application.ViewModels.Deprecation;
 

@@ -29,7 +29,7 @@ using LorbeRel.Core.Models.Notifications.Other;
 using LorbeRel.Core.Models.Settings;
 using LorbeRel.Core.Models.Updates;
 using LorbeRel.Resources;
-using UpdateDownloaded = LorbeRel.Core.Models.Updates.UpdateDownloaded;
+using UpdateDownloaded = LorbeRel.Core.Messages.Updates.UpdateDownloaded;
 
 /// <summary>
 /// Conducts one active screen at a time and turns UI and bus events into shell actions.

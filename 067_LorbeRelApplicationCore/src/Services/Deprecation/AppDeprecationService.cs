@@ -3,6 +3,8 @@ using System.Threading.Tasks;
 using LorbeRel.Core.Interfaces;
 using LorbeRel.Core.Interfaces.Deprecation;
 using LorbeRel.Core.Interfaces.FeatureConfig;
+using LorbeRel.Core.Messages.Dialog;
+using DialogService = LorbeRel.Core.Enums.DialogService;
 
 namespace LorbeRel.Application.Core.Services.Deprecation
 {
@@ -19,7 +21,7 @@ namespace LorbeRel.Application.Core.Services.Deprecation
 
         /// <summary>
         /// Returns false when the feature config does not mark the app retired. Otherwise it asks
-        /// the UI thread for the deprecated screen and returns true without waiting for that
+        /// for the deprecated screen as a modal dialog and returns true without waiting for that
         /// publish.
         /// </summary>
         public async Task<bool> DeprecationCheck()
@@ -30,7 +32,7 @@ namespace LorbeRel.Application.Core.Services.Deprecation
                 return false;
             }
 
-            _eventFacade.PublishOnUIThreadAsync(new ShowAppDeprecatedScreenMessage());
+            _eventFacade.Publish(new ModalDialogShowRequested(DialogService.AppDeprecatedViewModel));
             return true;
         }
     }

@@ -3,7 +3,9 @@ using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;
 using BrareVan.Communication.InProcess;
+using BrareVan.LorbeRel.Infrastructure.UI.Abstractions.Interfaces;
 using BrareVan.LorbeRel.Infrastructure.UI.Abstractions.Update;
+using LorbeRel.Application.Services.Notifications;
 using LorbeRel.Core.Messages.Updates;
 using LorbeRel.Core.Updates;
 
@@ -11,7 +13,8 @@ namespace LorbeRel.Application.Services.Updates.Handlers.Notifications
 {
     public class ShellUpdateService : IShellUpdateService,
         IEventHandler<NoUpdateWasFound>,
-        IEventHandler<UpdaterRequiredUserInput>
+        IEventHandler<UpdaterRequiredUserInput>,
+        IEventHandler<UpdateInfoDialogClicked>
     {
         private readonly IAppUpdateChecker _appUpdateChecker;
         private readonly IEventFacade _eventFacade;
@@ -52,6 +55,14 @@ namespace LorbeRel.Application.Services.Updates.Handlers.Notifications
 
             return _eventFacade.PublishAsync(userAction, ct);
         }
+
+        /// <summary>
+        /// The update dialog's accept runs its action (the dialog names it by the same type names).
+        /// </summary>
+        public Task Handle(UpdateInfoDialogClicked notification, CancellationToken cancellationToken)
+            => notification.Result == ConfirmationDialogResult.Accept
+                ? ExecuteUserAction(notification.ActionName, cancellationToken)
+                : Task.CompletedTask;
 
         public Task Handle(NoUpdateWasFound notification, CancellationToken cancellationToken)
         {

@@ -133,6 +133,8 @@ public class CoreModule : Autofac.Module
             .Add<global::LorbeRel.Application.Core.Services.UserSession.UserDataSynchronizer>()
             .Add<global::LorbeRel.Application.Core.Services.UserSession.CurrentUserMonitor, global::LorbeRel.Core.Contracts.Interfaces.Startup.IBeforeStartup>()
             .Add<global::LorbeRel.Application.Core.Services.UserSession.UserChangedEventsSinkStep, global::LorbeRel.Core.Interfaces.Startup.IOnUserChange>()
+            // The start's observer of the user's subscription: one instance, told of each user as a user-change step.
+            .Add<global::LorbeRel.Application.Core.Services.Expiration.ExpiredMembershipObserver, global::LorbeRel.Core.Interfaces.Startup.IOnUserChange>(asSelf: true)
             .Add<global::BrareVan.LorbeRel.Vpn.Contracts.Interfaces.StayConnectedToVpnManager, global::BrareVan.LorbeRel.Vpn.Contracts.Interfaces.IStayConnectedToVpnManager>()
             .Add<global::LorbeRel.Application.UIServices.MessageBoxes.StayConnectedToVpnPromptService, global::BrareVan.LorbeRel.Infrastructure.UI.Abstractions.Interfaces.IStayConnectedToVpnPromptService>()
             // r3: the VPN pause over the UI connection, and the transport of the UDP flavour of the WireGuard-based protocol

@@ -228,7 +228,9 @@ namespace LorbeRel.Configuration.Ioc
                 .Add<FeedbackSentViewModel>()
                 .Add<AlreadySentWarningViewModel>()
                 .Add<FeedbackErrorViewModel>()
-                .Add<AppDeprecatedViewModel>();
+                // The current deprecated-app screen (033's: the deprecation modal shows it, the shell
+                // checks for it), one instance, so the update events reach the screen shown.
+                .Add<LorbeRel.Application.ViewModels.Deprecation.AppDeprecatedViewModel>();
 
             // notify: the report-a-problem dialog (CommonDialogProvider -> UserFeedbackService) with
             // the screens it conducts, and the bug report manager and help desk service that send it
@@ -410,6 +412,18 @@ namespace LorbeRel.Configuration.Ioc
                 .Add<LorbeRel.Application.ViewModels.Settings.General.AppThemeViewModel>()
                 .Add<LorbeRel.Application.ViewModels.Settings.General.DiagnosticsViewModel>()
                 .Add<BrareVan.LorbeRel.Security.UI.DataConsent.ViewModels.DataConsentSettingsViewModel>();
+
+            // My account: the Account tab (the "account" settings key) and the parts it hosts, the
+            // user's parts told of the user as user-change steps.
+            builder.Singletons()
+                .Add<LorbeRel.Application.ViewModels.Settings.Account.AccountSettingsViewModel, ISettingsTab>(null, false, true, false)
+                .Add<LorbeRel.Application.ViewModels.Settings.Account.MfaViewModel>()
+                .Add<LorbeRel.Application.ViewModels.Settings.Account.QrCodeViewModel>()
+                .Add<LorbeRel.Application.ViewModels.Settings.Account.SubscriptionActionViewModel, IOnUserChange>(null, false, true, false)
+                .Add<LorbeRel.Application.ViewModels.Settings.Account.BillingAlertViewModel, IOnUserChange>(null, false, true, false)
+                .Add<LorbeRel.Application.ViewModels.Settings.Account.UserActionViewModel, IOnUserChange>(null, false, true, false)
+                .Add<LorbeRel.Application.Services.Settings.BillingAlertService, BrareVan.LorbeRel.Shell.Abstractions.IBillingAlertService>()
+                .Add<LorbeRel.Application.Services.Settings.BillingAlertUtmDecorator, BrareVan.LorbeRel.Security.Contracts.BillingAlert.Models.IBillingAlertUtmDecorator>();
 
             RegisterBreachScannerViewModels(builder);
 

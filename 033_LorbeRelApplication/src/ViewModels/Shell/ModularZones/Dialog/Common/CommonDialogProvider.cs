@@ -1,4 +1,7 @@
+using System.Threading;
 using System.Threading.Tasks;
+using BrareVan.LorbeRel.Security.Contracts.Models.Users;
+using LorbeRel.Core.Models.Notifications.Popups;
 using LorbeRel.Application.UIServices.Navigation.Dialog;
 using LorbeRel.Application.UIServices.UserFeedback;
 using LorbeRel.Application.ViewModels.Dialog;
@@ -10,21 +13,26 @@ namespace LorbeRel.Application.ViewModels.Shell.ModularZones.Dialog.Common;
 
 /// <summary>
 /// Turns a dialog options object into the matching modal or form, chosen by the options' runtime
-/// type.
+/// type. The expired-membership observer's never-subscribed and expired findings show their modals.
 /// </summary>
-internal class CommonDialogProvider : ICommonDialogProvider
+internal class CommonDialogProvider : ICommonDialogProvider,
+    IEventHandler<NeverSubscribedAccountDetected>,
+    IEventHandler<ExpiredAccountDetected>
 {
     private readonly IDialogService _dialogService;
     private readonly IEventFacade _eventFacade;
     private readonly IUserFeedbackService _userFeedbackService;
     private readonly ILogger<CommonDialogProvider> _logger;
+    private readonly ICurrentUser _currentUser;
 
     public CommonDialogProvider(
         IDialogService dialogService,
         IEventFacade eventFacade,
         IUserFeedbackService userFeedbackService,
-        ILogger<CommonDialogProvider> logger)
+        ILogger<CommonDialogProvider> logger,
+        ICurrentUser currentUser)
     {
+        _currentUser = currentUser;
         _dialogService = dialogService;
         _eventFacade = eventFacade;
         _userFeedbackService = userFeedbackService;
@@ -52,6 +60,12 @@ internal class CommonDialogProvider : ICommonDialogProvider
             _ => LogAndShowNothing(dialogOptions)
         };
     }
+
+    public Task Handle(NeverSubscribedAccountDetected @event, CancellationToken cancellationToken)
+        => Show(new NeverSubscribedDialogOptions());
+
+    public Task Handle(ExpiredAccountDetected @event, CancellationToken cancellationToken)
+        => Show(new NotSubscribedDialogOptions { Email = _currentUser.User.Email });
 
     /// <summary>
     /// Returns a completed task so callers can await any options type without a null check or an
