@@ -4,6 +4,7 @@ using LorbeRel.Core.Extensions;
 using LorbeRel.Core.Interfaces.Settings;
 using LorbeRel.Core.Interfaces.Vpn;
 using LorbeRel.Core.Models.Servers;
+using LorbeRel.Core.Models.Settings;
 using LorbeRel.Core.Models.Users;
 using LorbeRel.Core.Models.Vpn;
 
@@ -11,28 +12,28 @@ namespace LorbeRel.Infrastructure.Vpn
 {
     public class VpnConnectionSettingsProvider : IVpnConnectionSettingsProvider
     {
-        private readonly IAppSettingsManager _appSettingsManager;
+        private readonly IConnectionConfigFacade _connectionConfig;
         private readonly CurrentUser _currentUser;
         private readonly IDnsHosts _dnsHosts;
         private readonly IMeshnetDnsHosts _meshnetDnsHosts;
 
-        public VpnConnectionSettingsProvider(IAppSettingsManager appSettingsManager, CurrentUser currentUser,
+        public VpnConnectionSettingsProvider(IConnectionConfigFacade connectionConfig, CurrentUser currentUser,
             IDnsHosts dnsHosts, IMeshnetDnsHosts meshnetDnsHosts)
         {
-            _appSettingsManager = appSettingsManager;
+            _connectionConfig = connectionConfig;
             _currentUser = currentUser;
             _dnsHosts = dnsHosts;
             _meshnetDnsHosts = meshnetDnsHosts;
         }
 
         /// <summary>
-        /// When no protocol is passed, the one saved in app settings is used, so the Value reads
-        /// below never see null.
+        /// When no protocol is passed, the one the settings' protocol choice stored is used, so the
+        /// Value reads below never see null.
         /// </summary>
         public async Task<VpnConnectionSettings> CreateVpnConnectionSettings(ServerDescription serverDescription,
             VpnProtocol? vpnProtocol = null)
         {
-            vpnProtocol ??= _appSettingsManager.Get().VpnProtocol;
+            vpnProtocol ??= await _connectionConfig.GetVpnProtocol();
             // Copied to a list first so adding the user's credentials never changes the server
             // description's own collection.
             var vpnCredentials = serverDescription.ServerConnectRelatedInfo.VpnCredentials.ToList();

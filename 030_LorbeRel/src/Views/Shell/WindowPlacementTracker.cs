@@ -16,6 +16,7 @@ namespace LorbeRel.Views.Shell
     public class WindowPlacementTracker
     {
         private readonly IAppSettingsManager _settings;
+        private readonly IAppSettingsStore _appSettings;
         private readonly ILog _log = LogProvider.GetCurrentClassLogger();
         private const int SW_SHOWNORMAL = 1;
         private const int SW_SHOWMINIMIZED = 2;
@@ -26,9 +27,10 @@ namespace LorbeRel.Views.Shell
         [DllImport("user32.dll")]
         private static extern bool GetWindowPlacement(IntPtr hWnd, [In, Out] WindowPlacement lpwndpl);
 
-        public WindowPlacementTracker(IAppSettingsManager settings)
+        public WindowPlacementTracker(IAppSettingsManager settings, IAppSettingsStore appSettings)
         {
             _settings = settings;
+            _appSettings = appSettings;
         }
 
         public void StartTracking(Window window)
@@ -51,7 +53,8 @@ namespace LorbeRel.Views.Shell
         private void SetWindowPlacement(object sender, EventArgs eventArgs)
         {
             var window = (Window)sender;
-            if (_settings.Get().StartMinimized)
+            // Start minimized is the General tab's setting (App:StartMinimized).
+            if (_appSettings.Cached.StartMinimized)
             {
                 window.WindowState = WindowState.Minimized;
                 // ShellView cancels closing and hides instead, so a minimized start leaves the

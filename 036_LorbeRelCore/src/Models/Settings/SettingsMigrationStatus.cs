@@ -64,4 +64,23 @@ public abstract class SettingsMigrationStatus
             return false;
         }
     }
+
+    /// <summary>
+    /// Records the migration as run, creating the database and its Migrations table when missing.
+    /// </summary>
+    public async Task MarkAsRun()
+    {
+        Directory.CreateDirectory(Path.GetDirectoryName(_databasePath)!);
+        await using var connection = new SqliteConnection(new SqliteConnectionStringBuilder { DataSource = _databasePath }.ToString());
+        await connection.OpenAsync().ConfigureAwait(false);
+
+        await using var create = connection.CreateCommand();
+        create.CommandText = "CREATE TABLE IF NOT EXISTS Migrations (Id TEXT NOT NULL PRIMARY KEY)";
+        await create.ExecuteNonQueryAsync().ConfigureAwait(false);
+
+        await using var insert = connection.CreateCommand();
+        insert.CommandText = "INSERT OR IGNORE INTO Migrations (Id) VALUES ($id)";
+        insert.Parameters.AddWithValue("$id", _migrationId);
+        await insert.ExecuteNonQueryAsync().ConfigureAwait(false);
+    }
 }

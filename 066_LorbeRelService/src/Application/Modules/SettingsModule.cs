@@ -32,7 +32,7 @@ internal sealed class SettingsModule : Module
         // constructors therefore run at startup, before anything requests them.
         builder.Singletons()
             .Add<KillSwitchSettingsManager>(autoActivate: false)
-            .Add<LocalNetworkBlockSettingsManager>()
+            .Add<LocalNetworkBlockSettingsManager>(asImplementedInterfaces: true, asSelf: true)
             .Add<InternetKillSwitchSettingsManager, IInternetKillSwitchSettingsManager>()
             .Add<SettingsManager, ISettingsManager>(asSelf: true, autoActivate: false)
             .Add<ServiceRemoteConfigSettings, IServiceRemoteConfigSettings>(asImplementedInterfaces: true)

@@ -276,20 +276,20 @@ public sealed class AutoConnectSettingViewModel : Screen,
 
     private void SetAll(bool value) => AutoConnectAll = AutoConnectOnUntrustedWifi = AutoConnectOnEthernet = AutoConnectOnMobileNetworks = value;
 
+    private static readonly AutoConnectType[] NetworkTypes = [AutoConnectType.UntrustedWiFi, AutoConnectType.Ethernet, AutoConnectType.MobileNetwork];
+
     /// <summary>
-    /// Counts every enum name except one, assumed to be Default. With four names (Default plus
-    /// three types) a list of length 3 counts as all selected. This compares lengths only, so
-    /// duplicates in the list would also pass.
+    /// All selected when each of the three network types is in the list.
     /// </summary>
     private static bool AreAllAutoConnectTypesSelected(AutoConnectType[] autoConnectTypes)
-        => autoConnectTypes.Length == Enum.GetNames(typeof(AutoConnectType)).Length - 1;
+        => NetworkTypes.All(autoConnectTypes.Contains);
 
     private static string? AddStringForAutoConnect(string? oldText, string addString)
         => !string.IsNullOrEmpty(oldText) ? $"{oldText}, {addString}" : addString;
 
     /// <summary>
     /// When AutoConnectAll is true, the list is replaced by Default alone. When it is false and at
-    /// least one type is off, every non-Default type is stored. When all three types are already
+    /// least one type is off, the three network types are stored. When all three types are already
     /// on, nothing is written.
     /// </summary>
     private async Task AutoConnectTypeChangeAll(string reason)
@@ -303,14 +303,7 @@ public sealed class AutoConnectSettingViewModel : Screen,
                 }
             case false when !AutoConnectOnUntrustedWifi || !AutoConnectOnEthernet || !AutoConnectOnMobileNetworks:
                 {
-                    // Takes all enum values except Default, so a new enum member is included here
-                    // without any other change.
-                    var autoConnectTypes = ((AutoConnectType[])Enum.GetValues(typeof(AutoConnectType)))
-                        .Cast<AutoConnectType>()
-                        .Where(x => x != AutoConnectType.Default)
-                        .ToArray();
-
-                    await _autoConnectSettingManager.SetMultipleAutoConnectType(autoConnectTypes, reason);
+                    await _autoConnectSettingManager.SetMultipleAutoConnectType(NetworkTypes, reason);
                     break;
                 }
         }

@@ -9,7 +9,7 @@ using LorbeRel.Core.Interfaces.Settings;
 using LorbeRel.Core.Models.Settings;
 using BrareVan.Infrastructure.Logging.Extensions;
 using BrareVan.Infrastructure.Settings.Options;
-using BrareVan.LorbeRel.Security.UI.DataConsent.ViewModels;
+using DataConsentSettingsViewModel = LorbeRel.Application.ViewModels.Settings.AnonymousDataControlViewModel;
 using LorbeRel.Resources;
 using LorbeRel.Application.Localization.Extensions;
 using static Melranex.UI.Controls.Controls.Icons.IconTypes;

@@ -64,6 +64,11 @@ public class ConfigurableServicesModule : Autofac.Module
         builder.Singletons(c => c
             .Add<ServicePreferencesHandler>(asImplementedInterfaces: true, asSelf: true)
             .Add<AutoConnectPreferencesHandler, IAutoConnectPreferencesHandler>()
+            // The user-change and service-status step that runs auto-connect (with Meshnet's and the
+            // restart handlers) once a user is signed in and the service is ready.
+            .Add<MeshnetAutoConnectSynchronizer>(asImplementedInterfaces: true)
+            .Add<VpnConnectionAfterRestartService, IVpnConnectionAfterRestartService>()
+            .Add<LastVpnStateResumer, ILastVpnStateResumer>()
             .Add<AppUptimeTracker>()
             .Add<ConnectionNotificationHandler>()
             .Add<TelioCriticalEventHandler>(lazy: true)

@@ -408,8 +408,7 @@ namespace LorbeRel.Configuration.Ioc
                 .Add<LorbeRel.Application.ViewModels.Settings.General.BackgroundProcessViewModel>()
                 .Add<LorbeRel.Application.ViewModels.Settings.General.MeshnetSettingsViewModel>()
                 .Add<LorbeRel.Application.ViewModels.Settings.General.AppThemeViewModel>()
-                .Add<LorbeRel.Application.ViewModels.Settings.General.DiagnosticsViewModel>()
-                .Add<BrareVan.LorbeRel.Security.UI.DataConsent.ViewModels.DataConsentSettingsViewModel>();
+                .Add<LorbeRel.Application.ViewModels.Settings.General.DiagnosticsViewModel>();
 
             RegisterBreachScannerViewModels(builder);
 

@@ -1,8 +1,8 @@
 namespace BrareVan.LorbeRel.Startup.Ordering;
 
 /// <summary>
-/// Marks a startup step that must run in its registration order rather than in parallel.
+/// Marks a startup step that runs in order of its Weight, highest first, rather than in parallel.
 /// </summary>
-public interface IOrderedStep
+public interface IOrderedStep : global::LorbeRel.Core.Contracts.Interfaces.Startup.ISequentialAppEvent
 {
 }

@@ -57,6 +57,8 @@ internal class SettingsInfrastructureModule : Module
             .Add<ConnectionFlowMigrationStatus>()
             .Add<ConnectionPreferencesMigrationStatus>()
             .Add<ConnectionConfigFacade, IConnectionConfigFacade>()
+            // Before startup it moves the legacy connection settings to the stores the facade writes.
+            .Add<LorbeRel.Infrastructure.Settings.Migrations.ConnectionSettingsMigration, LorbeRel.Core.Contracts.Interfaces.Startup.IBeforeStartup>()
             .Add<AppKillSwitchMigrationStatus>()
             .Add<AppKillSwitchConfigFacade, IAppKillSwitchConfigFacade>()
             // The app's facts (version, channel, OS) the notification topics and reports name, as the

@@ -31,12 +31,15 @@ internal class ConnectionModule : Module
 {
     protected override void Load(ContainerBuilder builder)
     {
+        // One template cache for the connects (OpenVpnConfig) and the weekly refresh, so a refresh
+        // invalidates the template the next connect reads.
+        var templateCache = new Cache();
         builder.Singletons()
             .Add<VpnConnectionManager>(asImplementedInterfaces: true, asSelf: true)
             .Add<VpnManagerCreator, IVpnManagerCreator>()
             .Add<VpnManagerProvider, IVpnManagerProvider>()
             .Add<VpnConfigProvider, IVpnConfigProvider>()
-            .Add<OpenVpnConfig, IVpnConfig>()
+            .Add<OpenVpnConfig, IVpnConfig>(r => r.WithParameter(TypedParameter.From(templateCache)))
             .Add<ValsaLiaConfig, IVpnConfig>()
             .Add<ValsaLiaConfigProvider>()
             .Add<VpnCredentialsProvider>()
@@ -60,11 +63,12 @@ internal class ConnectionModule : Module
             })
             .SingleInstance();
 
-        // The weekly refresh of the downloaded OpenVPN templates (TCP and UDP), each downloaded,
-        // kept in its file and cached as OpenVpnConfig reads them.
+        // The weekly refresh of the downloaded OpenVPN templates (the plain and the XOR one, as
+        // OpenVpnConfig keys and files them), each downloaded, kept in its file and invalidated in
+        // the cache OpenVpnConfig reads.
         builder.Register(c => new OpenVpnConfigTemplatesUpdateTimer(
                 c.Resolve<IPeriodicTaskFactory>(),
-                [Template(c, VpnProtocol.Tcp), Template(c, VpnProtocol.Udp)]))
+                [Template(c, templateCache, VpnProtocol.Udp), Template(c, templateCache, VpnProtocol.XorUdp)]))
             .As<IAfterInit>()
             .SingleInstance();
 
@@ -72,8 +76,8 @@ internal class ConnectionModule : Module
             .Add<VpnConnectionManagerGrpc>();
     }
 
-    private static FileBackedCachedOpenVpnConfigTemplate Template(IComponentContext c, VpnProtocol protocol) =>
-        new(c.Resolve<Cache>(),
+    private static FileBackedCachedOpenVpnConfigTemplate Template(IComponentContext c, Cache cache, VpnProtocol protocol) =>
+        new(cache,
             new FileBackedOpenVpnConfigTemplate(protocol, new RemoteOpenVpnConfigTemplate(c.Resolve<FileDownloader>(), protocol)),
             new TemplateCacheKeyByVpnProtocol(protocol));
 }
