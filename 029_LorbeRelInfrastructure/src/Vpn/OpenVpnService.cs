@@ -48,7 +48,7 @@ namespace LorbeRel.Infrastructure.Vpn
             _servers = servers;
         }
 
-        public override async Task Connect(ServerDescription connectable, Guid connectionId, IWcfVpnService vpnService, IVpnConnectionManagerGrpc grpcVpnService, bool useGrpc)
+        public override async Task Connect(ServerDescription connectable, Guid connectionId, IWcfVpnService vpnService, IVpnConnectionManagerGrpc grpcVpnService, bool useGrpc, VpnProtocol? protocol = null)
         {
             try
             {
@@ -81,7 +81,7 @@ namespace LorbeRel.Infrastructure.Vpn
                     ServerName = describedConnectable.ServerConnectRelatedInfo.Name,
                     UserName = _currentUser.User().VpnCredentials.Username,
                     Password = _currentUser.User().VpnCredentials.Password.ToUnsecureString(),
-                    VpnProtocol = MapVpnProtocol(ChooseVpnProtocol(connectable, userSettings.VpnProtocol)),
+                    VpnProtocol = MapVpnProtocol(ChooseVpnProtocol(connectable, protocol ?? userSettings.VpnProtocol)),
                     ConnectionId = connectionId
                 };
 

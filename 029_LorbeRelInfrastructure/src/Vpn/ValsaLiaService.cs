@@ -59,7 +59,7 @@ namespace LorbeRel.Infrastructure.Vpn
             _messagingBus = messagingBus;
         }
 
-        public override async Task Connect(ServerDescription server, Guid connectionId, IWcfVpnService vpnService, IVpnConnectionManagerGrpc connectionManager, bool useGrpc)
+        public override async Task Connect(ServerDescription server, Guid connectionId, IWcfVpnService vpnService, IVpnConnectionManagerGrpc connectionManager, bool useGrpc, VpnProtocol? protocol = null)
         {
             try
             {
@@ -134,7 +134,7 @@ namespace LorbeRel.Infrastructure.Vpn
                     ServerName = describedServer.ServerConnectRelatedInfo.Name,
                     UserName = _currentUser.User().VpnCredentials.Username,
                     Password = _currentUser.User().VpnCredentials.Password.ToUnsecureString(),
-                    VpnProtocol = MapVpnProtocol(ChooseVpnProtocol(server, userSettings.VpnProtocol)),
+                    VpnProtocol = MapVpnProtocol(ChooseVpnProtocol(server, protocol ?? userSettings.VpnProtocol)),
                     ConnectionId = connectionId,
                     VpnCredentials = credentials.ToArray(),
                     ExitNode = server.ServerConnectRelatedInfo.IsExitNode

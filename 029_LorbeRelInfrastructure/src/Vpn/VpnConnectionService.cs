@@ -167,7 +167,7 @@ namespace LorbeRel.Infrastructure.Vpn
             // Only core exceptions become an error event; any other exception reaches the caller.
             try
             {
-                await _vpnService.Connect(vpnConnectionSettings.ServerDescription, connectionId, _vpnWcfService, _connectionManager, await _grpcFeatureFlag.GetIsBidirectionalGrpcEnabled());
+                await _vpnService.Connect(vpnConnectionSettings.ServerDescription, connectionId, _vpnWcfService, _connectionManager, await _grpcFeatureFlag.GetIsBidirectionalGrpcEnabled(), vpnConnectionSettings.VpnProtocol);
             }
             catch (LorbeRelCoreException lorbeRelCoreException)
             {

@@ -35,7 +35,10 @@ namespace LorbeRel.Infrastructure.Vpn
             _crashReporting = crashReporting;
         }
 
-        public abstract Task Connect(ServerDescription server, Guid connectionId, IWcfVpnService vpnService, IVpnConnectionManagerGrpc connectionManager, bool useGrpc);
+        /// <summary>
+        /// protocol is the one the connect settings chose; without it the stored app setting is used.
+        /// </summary>
+        public abstract Task Connect(ServerDescription server, Guid connectionId, IWcfVpnService vpnService, IVpnConnectionManagerGrpc connectionManager, bool useGrpc, VpnProtocol? protocol = null);
 
         public virtual async Task Disconnect(IWcfVpnService vpnService, IVpnConnectionManagerGrpc connectionManager, bool useGrpc)
         {

@@ -125,6 +125,7 @@ public class ConnectionTests
                 s.VpnTechnology = VpnTechnology.ValsaLia;
                 s.VpnProtocol = VpnProtocol.ValsaLiaUdp;
             });
+            await container.Resolve<LorbeRel.Core.Models.Settings.IConnectionConfigFacade>().SetVpnProtocol(VpnProtocol.ValsaLiaUdp);
         }
 
         private static async Task Found(Func<bool> condition)

@@ -55,12 +55,14 @@ public class ServersTests
             ServerV2 Server(int id, string name, int location) => new()
             {
                 Id = id, Name = name, Station = "192.0.2." + id, Load = 10, Status = Status.Online, GroupIDs = [(int)ServerGroup.Standard], LocationIDs = [location],
-                Technologies = [new() { Id = 35, Status = Status.Online, Metadata = [new() { Name = "public_key", Value = "p" + id }] }],
+                Technologies = [new() { Id = 35, Status = Status.Online, Metadata = [new() { Name = "public_key", Value = "p" + id }] },
+                    new() { Id = 3, Status = Status.Online }, new() { Id = 5, Status = Status.Online }],
             };
             return new ServerListPayload
             {
                 Groups = [new() { Id = (int)ServerGroup.Standard, Title = "Standard VPN servers" }],
-                Technologies = [new() { Id = 35, Type = ServerTechnologyType.ValsaLiaUdp }],
+                Technologies = [new() { Id = 35, Type = ServerTechnologyType.ValsaLiaUdp }, new() { Id = 3, Type = ServerTechnologyType.OpenvpnUdp },
+                    new() { Id = 5, Type = ServerTechnologyType.OpenvpnTcp }],
                 Locations = [Location(1, 81, "Germany", "Berlin"), Location(2, 81, "Germany", "Frankfurt"), Location(3, 74, "France", "Paris")],
                 Servers = [Server(7, "Germany #7", 1), Server(12, "Germany #12", 1), Server(120, "Germany #120", 2), Server(42, "France #42", 3)],
             };

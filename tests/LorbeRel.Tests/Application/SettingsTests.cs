@@ -11,6 +11,13 @@ using LorbeRel.Application.ViewModels.Settings.Connection;
 using LorbeRel.Application.ViewModels.Settings.General;
 using LorbeRel.Application.ViewModels.Settings.KillSwitch;
 using LorbeRel.Application.ViewModels.Settings.SplitTunneling;
+using LorbeRel.Application.Services.TrustedWifi;
+using IBeforeStartup = LorbeRel.Core.Contracts.Interfaces.Startup.IBeforeStartup;
+using LorbeRel.Core.Interfaces.Network;
+using LorbeRel.Core.Interfaces.Vpn;
+using LorbeRel.Core.Models.Servers;
+using LorbeRel.Core.Models.VpnProxy;
+using LorbeRel.Infrastructure.Settings.Migrations;
 using LorbeRel.Core;
 using LorbeRel.Core.Interfaces.AutoConnect;
 using LorbeRel.Core.Interfaces.Settings;
@@ -179,6 +186,76 @@ public class SettingsTests
         });
         using var last = Client();
         await last.Resolve<IAutoConnectSettingManager>().SetMultipleAutoConnectType(previous, "test");
+    }
+
+    /// <summary>
+    /// Job 2: the Connection tab's "all networks" box stores the three network types, and the
+    /// resolver then connects on this machine's wired network (no trusted Wi-Fi covers it); with
+    /// auto-connect off it does not.
+    /// </summary>
+    [Fact]
+    public async Task AnAutoConnectChoiceMakesTheResolverConnectOnAnUntrustedNetwork()
+    {
+        using var app = Client();
+        var manager = app.Resolve<IAutoConnectSettingManager>();
+        var previous = await manager.GetCurrentAutoConnectTypes();
+        await manager.SetMultipleAutoConnectType([AutoConnectType.Off], "test");
+        // The network as the start's CurrentNetwork step reads it.
+        app.Resolve<INetworkScanner>().CheckNetworkAdapters(false);
+        var resolver = app.Resolve<IAutoConnectResolver>();
+        Assert.False(await resolver.ShouldAutoConnect());
+
+        var tab = app.Resolve<ConnectionSettingsViewModel>().AutoConnectSetting;
+        await tab.AutoConnectTypeChanged(AutoConnectType.Default);
+
+        Assert.True(tab.AutoConnectAll);
+        Assert.True(await resolver.ShouldAutoConnect());
+        await manager.SetMultipleAutoConnectType(previous, "test");
+    }
+
+    /// <summary>
+    /// Job 2: an OpenVPN protocol picked in the Connection tab's protocol list (after the start's
+    /// connection settings migration) is the protocol of the connect the started service receives
+    /// for a query that names none, as the preferred location's quick connect builds it. The service
+    /// refuses it (no OpenVPN template ships) and its refusal brings the connect back to the app.
+    /// </summary>
+    [Fact]
+    public async Task AProtocolChosenOnTheConnectionTabReachesTheConnectTheServiceReceives()
+    {
+        await using var app = await ConnectionTests.App.Start(register: b => b.RegisterInstance(InterfaceFake.Of<BridaLia.Package.Interfaces.IBridaLiaContext>()));
+        var received = new List<VpnProtocolProxy>();
+        app.Container.Resolve<IWcfVpnService>().VpnErrorOccuredEvent += (_, e) => { lock (received) received.Add(e.Connection.VpnProtocol); };
+        await app.Container.Resolve<IEnumerable<IBeforeStartup>>().OfType<ConnectionSettingsMigration>().Single().OnBeforeStartup();
+        var picker = app.Container.Resolve<ConnectionSettingsViewModel>().ProtocolSelection;
+        await ((Caliburn.Micro.IActivate)picker).ActivateAsync();
+        var choice = picker.SelectedProtocol.ConnectionProtocol == ConnectionProtocol.OpenVPN_TCP ? ConnectionProtocol.OpenVPN_UDP : ConnectionProtocol.OpenVPN_TCP;
+
+        await picker.ChangeProtocolCommand.ExecuteAsync(picker.AvailableProtocols.First(p => p.ConnectionProtocol == choice));
+        await Record.ExceptionAsync(() => app.Container.Resolve<IVpnConnection>().Connect(new VpnServerQueryBuilder().OfServerGroup(ServerGroup.Standard).Build(), null!));
+
+        Assert.Equal(choice, picker.SelectedProtocol.ConnectionProtocol);
+        await IpcTestWait.For(() => { lock (received) return received.Contains(choice == ConnectionProtocol.OpenVPN_TCP ? VpnProtocolProxy.Tcp : VpnProtocolProxy.Udp); });
+    }
+
+    /// <summary>
+    /// Job 2: a trusted Wi-Fi network is read back into the Connection tab's list after the start's
+    /// connection settings migration, and the list item's untrust removes it. The network is trusted
+    /// through the manager the tab's "trust this Wi-Fi" calls: the Wi-Fi API stand-in reports no
+    /// network to trust, and the confirmation is a WPF dialog.
+    /// </summary>
+    [Fact]
+    public async Task ATrustedNetworkIsReadBackIntoTheConnectionTab()
+    {
+        using var app = Client();
+        await app.Resolve<IEnumerable<IBeforeStartup>>().OfType<ConnectionSettingsMigration>().Single().OnBeforeStartup();
+        var ssid = $"test-wifi-{Guid.NewGuid():N}";
+        await app.Resolve<ITrustedWifiManager>().TrustWifi(new(ssid));
+
+        var tab = app.Resolve<ConnectionSettingsViewModel>().TrustedWifiSettings;
+        await ((Caliburn.Micro.IActivate)tab).ActivateAsync();
+        await tab.UntrustSelectedWifiCommand.ExecuteAsync(Assert.Single(tab.TrustedNetworks, n => n.SSID == ssid));
+
+        Assert.DoesNotContain(await app.Resolve<ITrustedWifiManager>().GetTrustedWifiNetworks(), w => w.SSID == ssid);
     }
 
     /// <summary>
