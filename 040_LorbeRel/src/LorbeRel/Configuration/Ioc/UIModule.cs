@@ -410,8 +410,7 @@ namespace LorbeRel.Configuration.Ioc
                 .Add<LorbeRel.Application.ViewModels.Settings.General.BackgroundProcessViewModel>()
                 .Add<LorbeRel.Application.ViewModels.Settings.General.MeshnetSettingsViewModel>()
                 .Add<LorbeRel.Application.ViewModels.Settings.General.AppThemeViewModel>()
-                .Add<LorbeRel.Application.ViewModels.Settings.General.DiagnosticsViewModel>()
-                .Add<BrareVan.LorbeRel.Security.UI.DataConsent.ViewModels.DataConsentSettingsViewModel>();
+                .Add<LorbeRel.Application.ViewModels.Settings.General.DiagnosticsViewModel>();
 
             // My account: the Account tab (the "account" settings key) and the parts it hosts, the
             // user's parts told of the user as user-change steps.
