@@ -6,13 +6,15 @@ using LorbeRel.Core.Models.NotificationCenter;
 using LorbeRel.Core.Models.NotificationCenter.Contracts;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading;
 using System.Threading.Tasks;
+using LorbeRel.Core.Models.Authentication;
 
 namespace LorbeRel.Application.Services.NotificationCenter;
 public class NotificationCenterMessageHandler(
     INotificationCenterClient ncClient,
     IEnumerable<INotificationProcessor> notificationProcessors,
-    ILogger<NotificationCenterMessageHandler> logger) : IAfterStartup
+    ILogger<NotificationCenterMessageHandler> logger) : IAfterStartup, LorbeRel.Core.Interfaces.Startup.IOnUserChange
 {
     private readonly INotificationCenterClient _ncClient = ncClient;
     private readonly IEnumerable<INotificationProcessor> _notificationProcessors = notificationProcessors;
@@ -20,14 +22,26 @@ public class NotificationCenterMessageHandler(
 
     /// <summary>
     /// Subscribes once after startup; there is no matching unsubscribe here. Then starts the
-    /// notification center's connection without waiting for it: the signed-in user's is made now,
-    /// and the client's periodic work connects a user who signs in later.
+    /// notification center's connection without waiting for it: the signed-in user's is made now;
+    /// a later sign-in, user change or logout reconnects at OnUserChanged.
     /// </summary>
     public Task OnAfterStartup()
     {
         _ncClient.NotificationCenterMessageReceived += OnNotificationCenterMessageReceived;
         _ncClient.ConnectMqtt().SafeIgnore(_logger);
         return Task.CompletedTask;
+    }
+
+    /// <summary>
+    /// The previous user's credentials and connection are dropped; a signed-in user is connected.
+    /// </summary>
+    public async Task OnUserChanged(User user, CancellationToken cancellationToken)
+    {
+        await _ncClient.TryRevokeToken();
+        if (user.IsLoggedIn())
+        {
+            await _ncClient.ConnectMqtt();
+        }
     }
 
     private void OnNotificationCenterMessageReceived(object? sender, NotificationCenterMessageReceivedArgs e)

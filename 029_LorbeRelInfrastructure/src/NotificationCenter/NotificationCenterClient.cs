@@ -36,7 +36,7 @@ public class NotificationCenterClient : INotificationCenterClient, IDisposable
     private readonly INotificationCenterApiClient _apiClient;
     private readonly IUniqueMachineUserIdGenerator _userIdGenerator;
     private readonly IMqttSubscriptionTagProvider _tagProvider;
-    private readonly CurrentUser _currentUser;
+    private readonly BrareVan.LorbeRel.Security.Contracts.Models.Users.ICurrentUser _currentUser;
     private readonly ILogger<NotificationCenterClient> _logger;
     private readonly MqttClientFactory _factory = new();
     private readonly IMqttClient _client;
@@ -52,7 +52,7 @@ public class NotificationCenterClient : INotificationCenterClient, IDisposable
         IUniqueMachineUserIdGenerator userIdGenerator,
         INotificationCenterHistory history,
         IMqttSubscriptionTagProvider tagProvider,
-        CurrentUser currentUser,
+        BrareVan.LorbeRel.Security.Contracts.Models.Users.ICurrentUser currentUser,
         INotificationCenterPeriodicTaskDurationProvider durationProvider,
         IPeriodicTaskFactory periodicTaskFactory,
         ILogger<NotificationCenterClient> logger)
@@ -217,7 +217,7 @@ public class NotificationCenterClient : INotificationCenterClient, IDisposable
 
         try
         {
-            var user = _currentUser.User();
+            var user = _currentUser.User;
             if (!user.IsLoggedIn())
             {
                 return false;

@@ -64,7 +64,7 @@ public class DarkWebMonitorTests
     }
 
     /// <summary>
-    /// Job: the dark web monitor's Add email (its popup calls DarkWebMonitorManager, which adds it through
+    /// Job: the main screen's dark web monitor tab (HostViewModel) opens on its main page; its Add email (its popup calls DarkWebMonitorManager, which adds it through
     /// the info provider) sends the address to the account API with the user's token as a pending
     /// subscription; the manager reloads the subscriptions and the email list (EnabledViewModel) shows it
     /// beside the account's own (the tab, HostViewModel, reloads them again on the breach count, which
@@ -78,7 +78,19 @@ public class DarkWebMonitorTests
         using var api = new AccountApi();
         Environment.SetEnvironmentVariable("XDG_DATA_HOME", Directory.CreateTempSubdirectory("lorberel-dwm-").FullName);
         using var app = ClientContainer.Build(b => SecurityScoreTests.AccountApiAt(b, api.Address));
+        app.Resolve<Microsoft.Extensions.Configuration.IConfiguration>()["DarkWebMonitorEnabled"] = "true";
         await SecurityScoreTests.SignIn(app);
+        // The main screen's dark web monitor tab (of its tabs, as the main screen takes them; the map tab's need
+        // WPF) opens its main page (the breadcrumbs ready, as its view makes them).
+        var tabs = new Autofac.Core.TypedService(typeof(LorbeRel.Application.Core.ViewModels.Shell.IMainScreenTab));
+        var host = app.ComponentRegistry.RegistrationsFor(tabs).Single(r => r.Activator.LimitType == typeof(LorbeRel.Application.ViewModels.DarkWebMonitor.HostViewModel));
+        var tab = (LorbeRel.Application.ViewModels.DarkWebMonitor.HostViewModel)app.ResolveComponent(
+            new Autofac.ResolveRequest(tabs, new Autofac.Core.ServiceRegistration(host.ResolvePipeline, host), []));
+        await tab.OnTabInitializingAsync();
+        Assert.True(tab.Available);
+        tab.SetReady();
+        await tab.OnNavigationRequested();
+        Assert.Same(tab.MainViewModel, tab.ActiveCrumb);
         var list = app.Resolve<LorbeRel.Application.ViewModels.DarkWebMonitor.EnabledViewModel>();
         var manager = app.Resolve<IDarkWebMonitorManager>();
 

@@ -22,11 +22,13 @@ public class FeedbackTests
     }
 
     /// <summary>
-    /// Report a problem: the dialog (BugReportContainerViewModel) sends the form's described problem
+    /// Report a problem: the dialog (BugReportContainerViewModel, as UserFeedbackService shows it) refuses a
+    /// blank description and sends the form's described problem
     /// through BugReportManager, HelpDeskService and the app's help desk client (042's HelpDeskRepository),
     /// from the app's container, to the started service, which files the ticket with the help desk (a
     /// stand-in on 127.0.0.1, its address the HelpDeskUrl setting) and calls the app back: the dialog shows
-    /// the sent screen. The dialog's window is WPF's, so it isn't shown here.
+    /// the sent screen; a second report within the hour shows the already-sent screen. The dialog's window
+    /// is WPF's, so it isn't shown here.
     /// </summary>
     [Fact]
     public async Task AReportedProblemIsFiledWithTheHelpDeskAndTheDialogShowsItWasSent()
@@ -74,16 +76,22 @@ public class FeedbackTests
 
             app.Resolve<BrareVan.LorbeRel.Security.Contracts.Models.Users.ICurrentUser>().SetUser(
                 new LorbeRel.Core.Models.Authentication.User(7, new LorbeRel.Core.Models.Authentication.Credentials("user7", new System.Security.SecureString(), []), "user7"));
-            // The dialog as UserFeedbackService opens it: the form activated in it (its showing is WPF's window).
+            // Report a problem (UserFeedbackService.Show, as the main screen's entry and the Threat Protection
+            // screen open it): the dialog gets the form; its popup window is WPF's, so Show stops there and the
+            // dialog is activated here as the popup does.
+            var feedback = app.Resolve<LorbeRel.Application.UIServices.UserFeedback.UserFeedbackService>();
             var dialog = app.Resolve<LorbeRel.Application.ViewModels.BugReport.BugReportContainerViewModel>();
-            var form = app.Resolve<LorbeRel.Application.ViewModels.BugReport.BugReportFormViewModel>();
-            await dialog.ActivateItemAsync(form);
+            await Assert.ThrowsAnyAsync<Exception>(() => feedback.Show(new BrareVan.LorbeRel.Infrastructure.UI.Abstractions.Dialog.Common.BugReportDialogOptions()));
+            var form = Assert.IsType<LorbeRel.Application.ViewModels.BugReport.BugReportFormViewModel>(dialog.ActiveItem);
             await ((Caliburn.Micro.IActivate)dialog).ActivateAsync();
+            var changed = new List<string?>();
+            dialog.PropertyChanged += (_, e) => { lock (changed) changed.Add(e.PropertyName); };
             form.CurrentIssueType = form.IssueTypes.Single(t => t.IssueType == BugReportIssueTypes.Other);
             form.IssueDescription = " ";
             Assert.False(dialog.AccentButtonEnabled); // a blank description isn't sent
             form.IssueDescription = "The map never loads";
             await IpcTestWait.For(() => dialog.AccentButtonEnabled);
+            lock (changed) Assert.Contains(nameof(dialog.AccentButtonEnabled), changed); // the Send button follows
 
             await dialog.Send();
 
@@ -91,6 +99,11 @@ public class FeedbackTests
             Assert.Single(tickets);
             Assert.Contains("The map never loads", tickets[0]);
             Assert.Contains("Report a problem", tickets[0]);
+
+            // The popup closed, a second report within the hour opens on the already-sent screen.
+            await ((Caliburn.Micro.IDeactivate)dialog).DeactivateAsync(true);
+            await Assert.ThrowsAnyAsync<Exception>(() => feedback.Show(new BrareVan.LorbeRel.Infrastructure.UI.Abstractions.Dialog.Common.BugReportDialogOptions()));
+            Assert.IsType<LorbeRel.Application.ViewModels.BugReport.AlreadySentWarningViewModel>(dialog.ActiveItem);
             service.Stop();
         }
         finally

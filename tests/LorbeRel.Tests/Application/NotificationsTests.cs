@@ -34,8 +34,8 @@ public class NotificationsTests
     }
 
     /// <summary>
-    /// The notification center's start (NotificationCenterMessageHandler's after-startup step) connects
-    /// the signed-in user to the broker the API's opt-in names (the API and the broker stand in on
+    /// The notification center (NotificationCenterMessageHandler, an after-startup and user-change step)
+    /// connects a user who signs in after the start to the broker the API's opt-in names (the API and the broker stand in on
     /// 127.0.0.1) and subscribes to the user's topic; a promotion the broker sends there lights the bell
     /// and is listed in the in-app notification list the bell opens. The classes from the app's container.
     /// </summary>
@@ -92,12 +92,13 @@ public class NotificationsTests
             b.RegisterInstance(InterfaceFake.Of<LorbeRel.Core.Interfaces.Analytics.IBridaLiaAnalytics>()); // over the native analytics library (moosebridalia)
         });
 
-        var user = new User(7, new Credentials("user", new SecureString(), new List<LorbeRel.Core.Models.Vpn.VpnCredentials>()), "user");
-        container.Resolve<BrareVan.LorbeRel.Security.Contracts.Models.Users.ICurrentUser>().SetUser(user);
-        await container.Resolve<CurrentUser>().OnUserChangedAsync(user);
-        // The start's after-startup step (the other steps, theming's among them, need Windows).
+        // The start's after-startup step (the other steps, theming's among them, need Windows), before
+        // anyone is signed in (the start restores the user in a task of its own).
         var step = container.ComponentRegistry.RegistrationsFor(new TypedService(typeof(IAfterStartup))).Single(r => r.Activator.LimitType == typeof(NotificationCenterMessageHandler));
         await ((IAfterStartup)container.ResolveComponent(new ResolveRequest(new TypedService(typeof(IAfterStartup)), new ServiceRegistration(step.ResolvePipeline, step), []))).OnAfterStartup();
+        // Then the user signs in (the sign-in's user change).
+        var user = new User(7, new Credentials("user", new SecureString(), new List<LorbeRel.Core.Models.Vpn.VpnCredentials>()), "user");
+        await container.Resolve<LorbeRel.Core.Interfaces.UserSession.ICurrentUserManager>().SetUser(user);
         var userTopic = container.Resolve<IUniqueMachineUserIdGenerator>().GetUniqueAppUserId(user);
         await IpcTestWait.For(() => { lock (subscribed) return subscribed.Contains(userTopic); });
 
@@ -127,5 +128,30 @@ public class NotificationsTests
         await container.Resolve<INotificationCenterClient>().DisconnectMqtt();
         await broker.StopAsync();
         Assembly.SetEntryAssembly(testHost);
+    }
+
+    /// <summary>
+    /// A clicked toast starts the app with its arguments: the protocol the app's action center manager
+    /// writes into the toast (AppModule gives it), then the compressed action arguments. The start hands
+    /// them to ToastArgsInitializeStrategy, whose listeners open the toast's URL (the browser a stand-in).
+    /// </summary>
+    [Fact]
+    public async Task AClickedToastsArgumentsReachTheAppsHandler()
+    {
+        Environment.SetEnvironmentVariable("XDG_DATA_HOME", Directory.CreateTempSubdirectory("lorberel-toast-").FullName);
+        var opened = new List<string>();
+        using var container = ClientContainer.Build(b =>
+        {
+            b.RegisterInstance(InterfaceFake.Of<LorbeRel.Core.Interfaces.Application.IBrowser>((_, args) => { lock (opened) opened.Add((string)args[0]!); return Task.FromResult(true); }));
+            b.RegisterInstance(InterfaceFake.Of<LorbeRel.Core.Interfaces.Analytics.IBridaLiaAnalytics>()); // over the native analytics library (moosebridalia)
+        });
+        var toasts = container.Resolve<IEnumerable<LorbeRel.Core.Interfaces.ToastNotifications.IActionCenterNotificationManager>>().OfType<LorbeRel.Application.ActionCenterNotificationManager>().Single();
+        var protocol = (string)typeof(LorbeRel.Application.ActionCenterNotificationManager).GetField("_protocolAction", BindingFlags.NonPublic | BindingFlags.Instance)!.GetValue(toasts)!;
+        var action = LorbeRel.Core.Tools.ObjectCompressor.CompressObject(new LorbeRel.Core.Models.ToastNotifications.Notifications.NotificationActionArgs("promo",
+            new Dictionary<string, string> { [LorbeRel.Core.Common.Consts.DeeplinkActionOpenUrl] = "https://example.com/offer" }));
+
+        await container.Resolve<LorbeRel.Application.Services.ToastNotifications.ToastArgsInitializeStrategy>().Execute($"{protocol}:{action}");
+
+        Assert.Equal(new[] { "https://example.com/offer" }, opened);
     }
 }

@@ -75,11 +75,13 @@ public class SecurityScoreTests
     }
 
     /// <summary>
-    /// Job: the security score tab's dark web monitor row (DarkWebMonitorSecurityFeature, from the app's
-    /// container) reads the breach scanner subscription of the signed-in user from the account API through
+    /// Job: the security score tab's dark web monitor row (DarkWebMonitorViewModel over
+    /// DarkWebMonitorSecurityFeature, from the app's container) reads the breach scanner subscription of the signed-in user from the account API through
     /// the breach scanner manager; turning it on enables that subscription there and the score
     /// (SecurityScoreCalculation) sums the rows again, the Threat Protection rows asking the started
-    /// service. The breach scanner screen's leaks are that subscription's unacknowledged breaches. The
+    /// service. The breach scanner screen (which the row's More options opens in the tab's dashboard, built
+    /// with the tab's wizard and so stopping at WPF here) lists that subscription's unacknowledged
+    /// breaches. The
     /// score's announce to the tab fails here (its wizard's progress ring builds a WPF Point). The breach
     /// scanner flag is the remote config's.
     /// </summary>
@@ -95,23 +97,27 @@ public class SecurityScoreTests
         {
             AccountApiAt(b, api.Address);
             b.RegisterInstance(InterfaceFake.Of<BridaLia.Package.Interfaces.IBridaLiaContext>()); // over the native analytics library (moosebridalia)
+            b.RegisterInstance(InterfaceFake.Of<LorbeRel.Core.Interfaces.Analytics.IBridaLiaAnalytics>()); // the row's clicks, over the same library
         });
         app.Resolve<Microsoft.Extensions.Configuration.IConfiguration>()["BreachScannerEnabled"] = "true";
         IpcOptions.Instance.PipesPattern = ThreatProtectionService.Configuration.ContainerProvider.Channel + "*";
         await app.Resolve<Melranex.Communication.Ipc.Discovery.IPipeDiscovery>().InitialSetup();
         await SignIn(app);
 
-        var row = app.Resolve<IDarkWebMonitorSecurityFeature>();
+        // The security score tab's dark web monitor row, as its score page lists the rows.
+        var row = app.Resolve<IEnumerable<LorbeRel.Application.Core.ViewModels.SecurityScore.ISecurityFeatureViewModel>>()
+            .OfType<LorbeRel.Application.Core.ViewModels.SecurityScore.Features.DarkWebMonitorViewModel>().Single();
         var score = app.Resolve<ISecurityScore>();
-        Assert.True(await row.IsAvailable());
-        Assert.False(await row.IsEnabled());
+        await ((Caliburn.Micro.IActivate)row).ActivateAsync();
+        Assert.True(row.FeatureIsAvailable);
+        await IpcTestWait.For(() => row.DarkWebMonitorThreeState == false);
 
-        await row.ToggleFeatureStatus(true);
+        await row.ToggleFeature();
 
         var patch = Assert.Single(api.Sent("/v1/breach-scanner/subscriptions/3"));
         Assert.Equal(("PATCH", "Bearer token-7"), (patch.Method, patch.Authorization));
         Assert.Contains("\"enabled\":true", patch.Body);
-        Assert.True(await row.IsEnabled());
+        Assert.True(await app.Resolve<IDarkWebMonitorSecurityFeature>().IsEnabled());
         Assert.True(app.Resolve<IAppSettingsManager>().Get().BreachScannerEnabled);
         // The toggle's FeatureScoreChanged: of the available rows (VPN 8, kill switch 2, dark web monitor 2,
         // auto-connect 1) only the dark web monitor is on: 100 * 2 / 13.

@@ -1,4 +1,7 @@
+using System.Windows;
 using System.Windows.Controls;
+using LorbeRel.Application.ViewModels.InAppNotifications.Models;
+using LorbeRel.Core.Models.InAppNotifications;
 
 namespace LorbeRel.Views.InAppNotifications
 {
@@ -14,5 +17,11 @@ namespace LorbeRel.Views.InAppNotifications
         {
             InitializeComponent();
         }
+
+        /// <summary>
+        /// An entry's action opens or acts on it, as clicked in the list.
+        /// </summary>
+        private async void NotificationActionClicked(object sender, RoutedEventArgs e) =>
+            await ((InteractiveInAppNotification)((FrameworkElement)sender).DataContext).ExecuteNotificationAction(InAppInteractiveNotificationClickedSource.List);
     }
 }

@@ -64,7 +64,11 @@ public class BugReportContainerViewModel
     public bool IsDiagnosticsChecked { get; set; }
     public bool IsSecondaryButtonVisible { get; set; } = true;
     public bool IsSending { get; set; }
-    public bool AccentButtonEnabled { get; set; } = true;
+    private bool _accentButtonEnabled = true;
+    /// <summary>
+    /// The Send button's state: raises its change, so the view refuses a blank description.
+    /// </summary>
+    public bool AccentButtonEnabled { get => _accentButtonEnabled; set => Set(ref _accentButtonEnabled, value); }
     /// <summary>
     /// Falls back to false when no screen is active, so the accent button stays disabled instead of
     /// throwing.

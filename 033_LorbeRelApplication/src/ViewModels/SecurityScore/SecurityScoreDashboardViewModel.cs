@@ -26,7 +26,8 @@ namespace LorbeRel.Application.ViewModels.SecurityScore;
 public class SecurityScoreDashboardViewModel : Screen,
     IBreadcrumbHost,
     IMainScreenTab,
-    IUiEventHandler<SecurityScoreChanged>
+    IUiEventHandler<SecurityScoreChanged>,
+    IUiEventHandler<LorbeRel.Core.Messages.BreachScanner.DisplayBreachScannerTabMessage>
 {
     /// <summary>
     /// Completed once by SetReady; calling SetReady again throws, because a result can be set only
@@ -34,6 +35,7 @@ public class SecurityScoreDashboardViewModel : Screen,
     /// </summary>
     private readonly TaskCompletionSource _breadcrumbsIsReady = new TaskCompletionSource();
     private readonly SecurityScoreViewModel _securityScoreViewModel;
+    private readonly LorbeRel.Application.ViewModels.BreachScanner.BreachScannerViewModel _breachScannerViewModel;
     private readonly IEventFacade _eventFacade;
     private readonly IFeatureConfigFacade _featureConfig;
     private readonly ISecurityScore _securityScore;
@@ -161,8 +163,10 @@ public class SecurityScoreDashboardViewModel : Screen,
         IFeatureConfigFacade featureConfig,
         ISecurityScore securityScore,
         ICurrentUser currentUser,
-        IEventFacade eventFacade)
+        IEventFacade eventFacade,
+        LorbeRel.Application.ViewModels.BreachScanner.BreachScannerViewModel breachScannerViewModel)
     {
+        _breachScannerViewModel = breachScannerViewModel;
         _featureConfig = featureConfig;
         _securityScore = securityScore;
         _currentUser = currentUser;
@@ -208,6 +212,18 @@ public class SecurityScoreDashboardViewModel : Screen,
     {
         SecurityScoreSetup(message.SecurityScore);
 
+        return Task.CompletedTask;
+    }
+
+    /// <summary>
+    /// The dark web monitor row's More options: the breach scanner screen opens in this tab, below
+    /// the score page in the breadcrumbs.
+    /// </summary>
+    public Task Handle(LorbeRel.Core.Messages.BreachScanner.DisplayBreachScannerTabMessage message, System.Threading.CancellationToken cancellationToken)
+    {
+        _breachScannerViewModel.ParentCrumb = _securityScoreViewModel;
+        NavigationRequested?.Invoke(this, _breachScannerViewModel);
+        ActiveCrumb = _breachScannerViewModel;
         return Task.CompletedTask;
     }
 

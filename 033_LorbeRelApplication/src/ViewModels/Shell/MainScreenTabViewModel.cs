@@ -103,11 +103,18 @@ public class
 
     /// <summary>
     /// FocusApp is published before every tab switch, including the default tab and navigation, so
-    /// the window comes forward whenever a tab is opened.
+    /// the window comes forward whenever a tab is opened. A button entry (report a problem) is not
+    /// shown as a tab: its navigation runs and the current tab stays.
     /// </summary>
     public override async Task ActivateItemAsync(IMainScreenTab item, CancellationToken ct = default)
     {
         await _eventFacade.PublishAsync(new FocusApp(), ct);
+        if (item is { IsButton: true })
+        {
+            await item.OnNavigationRequested();
+            return;
+        }
+
         await base.ActivateItemAsync(item, ct);
     }
 

@@ -12,14 +12,16 @@ namespace LorbeRel.Core.Models.HelpDesk
 
         // Members the application's callers use
         AdapterStopped,
-        AlreadySent,
         Error,
         FeedbackForm,
         FormSent,
         Full,
         Generic,
-        Issue,
         Short,
-        ThreatProtection
+        ThreatProtection,
+
+        // The report dialog's names of the form it sends (BugReport) and of its already-sent screen
+        AlreadySent = AlreadySentWarning,
+        Issue = BugReport
     }
 }

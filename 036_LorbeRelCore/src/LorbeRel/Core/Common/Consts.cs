@@ -101,8 +101,8 @@ public static class Consts
     public const string DeeplinkExecuteInApp = "executeInApp";
     public const string ActionPublishUiThreadMessage = "publishUiThreadMessage";
     public const string ActionPublishBackendThreadMessage = "publishBackendThreadMessage";
-    /// <summary>The protocol the toast activator registers; a toast's arguments start with it and ':'.</summary>
-    public const string NotificationCenterProtocolAction = "lorberel-notification";
+    /// <summary>The protocol the toast activator registers; a toast's arguments start with it and ':' (030's AppModule hands the action center manager the same name).</summary>
+    public const string NotificationCenterProtocolAction = "LorbeRel.Notification";
     public const string OrderPageDefaultURL = "https://account.example/plans/";
     public const string MeshnetAddDeviceSidePanelItemId = "MeshnetAddDevice";
     public const string MeshnetSidePanelWindowsItemId = "MeshnetWindowsDevice";

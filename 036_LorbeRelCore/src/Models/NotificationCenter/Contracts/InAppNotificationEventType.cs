@@ -66,11 +66,8 @@ public enum InAppNotificationEventType
     MeshInvite,
     Meshnet,
     MeshnetDeviceDeleted,
-    MeshnetDeviceRemovedFromAccount,
     MeshnetInvitationPending,
-    MeshnetInviteDevice,
     MeshnetInviteDeviceAccepted,
-    MeshnetLivePeerUpdate,
     NONE,
     ONBOARDING,
     Operational,
@@ -85,5 +82,10 @@ public enum InAppNotificationEventType
     ThreatProtectionBlocked,
     UCPDarkWebMonitor,
     UserProductUpdate,
-    UserServiceUpdate
+    UserServiceUpdate,
+
+    // The Meshnet processors' names of the wire members above, which the notification center sends
+    MeshnetDeviceRemovedFromAccount = MeshnetMachineDeleted,
+    MeshnetInviteDevice = MeshnetInvitation,
+    MeshnetLivePeerUpdate = MeshnetNetworkUpdate
 }

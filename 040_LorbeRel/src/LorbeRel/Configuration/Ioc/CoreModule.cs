@@ -58,7 +58,10 @@ public class CoreModule : Autofac.Module
                 .Add<AppDeprecationService, IAppDeprecationService>()
                 .Add<global::LorbeRel.Application.Services.Notifications.Analytics.AuthAttemptRepository, global::LorbeRel.Application.Services.Notifications.Analytics.IAuthAttemptRepository>()
                 .Add<global::LorbeRel.Application.Services.KillSwitch.KillSwitchSuspendService, global::LorbeRel.Core.Interfaces.KillSwitch.IKillSwitchSuspendService>()
-                .Add<global::LorbeRel.Application.Services.BreachScanner.BreachScannerManager, global::LorbeRel.Core.Interfaces.BreachScanner.IBreachScannerManager>()
+                // also a user-change and user-status step: the breach scanner row follows the user
+                .Add<global::LorbeRel.Application.Services.BreachScanner.BreachScannerManager, global::LorbeRel.Core.Interfaces.BreachScanner.IBreachScannerManager>(r => r
+                    .As<global::LorbeRel.Core.Interfaces.Startup.IOnUserChange>()
+                    .As<global::BrareVan.LorbeRel.Security.Contracts.Startup.IOnUserStatusChange>())
             );
 
         // A new provider per resolve; it is transient even though the system clock above is

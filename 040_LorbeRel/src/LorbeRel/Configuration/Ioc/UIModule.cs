@@ -231,9 +231,11 @@ namespace LorbeRel.Configuration.Ioc
                 .Add<AppDeprecatedViewModel>();
 
             // notify: the report-a-problem dialog (CommonDialogProvider -> UserFeedbackService) with
-            // the screens it conducts, and the bug report manager and help desk service that send it
+            // the screens it conducts, and the bug report manager and help desk service that send it;
+            // the service is built with the container, so the main screen's report-a-problem entry
+            // (FeedbackMainScreenButton's ShowFeedbackModalMessage) finds it subscribed
             builder.Singletons()
-                .Add<LorbeRel.Application.UIServices.UserFeedback.UserFeedbackService, LorbeRel.Application.UIServices.UserFeedback.IUserFeedbackService>(null, false, true, false)
+                .Add<LorbeRel.Application.UIServices.UserFeedback.UserFeedbackService, LorbeRel.Application.UIServices.UserFeedback.IUserFeedbackService>(null, false, true, true)
                 .Add<LorbeRel.Application.ViewModels.BugReport.BugReportFormViewModel>()
                 .Add<LorbeRel.Application.ViewModels.BugReport.ReportSentSuccessfullyViewModel>()
                 .Add<LorbeRel.Application.ViewModels.BugReport.AlreadySentWarningViewModel>()
@@ -763,9 +765,10 @@ namespace LorbeRel.Configuration.Ioc
 
             // account: the multi-email dark web monitor's screens and popup handler, as
             // DarkWebMonitorModule lists them, one instance each so the one shown gets the manager's
-            // messages; as themselves only, like the UCP copies above (no main-screen tab joins)
+            // messages; its host is also a main-screen tab (DarkWebMonitorModule registers it under
+            // its interfaces), the others are themselves only
             builder.Singletons()
-                .Add<LorbeRel.Application.ViewModels.DarkWebMonitor.HostViewModel>()
+                .Add<LorbeRel.Application.ViewModels.DarkWebMonitor.HostViewModel, IMainScreenTab>(null, false, true, false)
                 .Add<LorbeRel.Application.ViewModels.DarkWebMonitor.DeprecatedViewModel>()
                 .Add<LorbeRel.Application.ViewModels.DarkWebMonitor.UnsubscribedViewModel>()
                 .Add<LorbeRel.Application.ViewModels.DarkWebMonitor.MainViewModel>()

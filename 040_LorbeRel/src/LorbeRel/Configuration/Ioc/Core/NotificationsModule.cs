@@ -57,7 +57,7 @@ internal class NotificationsModule : Module
 
     private static void RegisterNotificationProcessors(ContainerBuilder builder)
     {
-        // The five processors share INotificationProcessor. Consumers must resolve IEnumerable of
+        // The processors share INotificationProcessor. Consumers must resolve IEnumerable of
         // it to get all of them, because a single resolve returns only the last registered
         // processor.
         builder.Singletons()
@@ -66,6 +66,19 @@ internal class NotificationsModule : Module
             .Add<UserServiceUpdateNotificationProcessor, INotificationProcessor>()
             .Add<DedicatedServerUpdateNotificationProcessor, INotificationProcessor>()
             .Add<UserProductUpdateNotificationProcessor, INotificationProcessor>()
+            // the dark web monitor (both generations), Meshnet and logout messages, with the
+            // two generations' notification builders and the multi-email one's processing helper
+            .Add<DarkWebMonitorInAppNotificationProcessor, INotificationProcessor>()
+            .Add<DarkWebMonitorPushNotificationProcessor, INotificationProcessor>()
+            .Add<LorbeRel.Application.Services.NotificationCenter.UcpDarkWebMonitor.DarkWebMonitorInAppNotificationProcessor, INotificationProcessor>()
+            .Add<LorbeRel.Application.Services.NotificationCenter.UcpDarkWebMonitor.DarkWebMonitorPushNotificationProcessor, INotificationProcessor>()
+            .Add<MeshnetLivePeerUpdateNotificationProcessor, INotificationProcessor>()
+            .Add<MeshnetDeletedDeviceNotificationProcessor, INotificationProcessor>()
+            .Add<MeshnetInviteDeviceNotificationProcessor, INotificationProcessor>()
+            .Add<UserLogoutNotificationProcessor, INotificationProcessor>()
+            .Add<DarkWebMonitorNotificationProcessingHelper, IDarkWebMonitorNotificationProcessingHelper>()
+            .Add<LorbeRel.Application.UIServices.DarkWebMonitor.DarkWebMonitorInAppNotificationBuilder, LorbeRel.Core.Interfaces.DarkWebMonitor.IDarkWebMonitorInAppNotificationBuilder>()
+            .Add<LorbeRel.Application.UIServices.UcpDarkWebMonitor.DarkWebMonitorInAppNotificationBuilder, LorbeRel.Core.Interfaces.UcpDarkWebMonitor.IDarkWebMonitorInAppNotificationBuilder>()
             .Add<UserJourneyInAppNotificationHandler>(null, true, true)
             .Add<InAppNotificationPresenter, IInAppNotificationPresenter>()
             .Add<PushNotificationPresenter, IPushNotificationPresenter>()

@@ -25,7 +25,9 @@ namespace LorbeRel.Configuration.Ioc.Core
                 .Add<WebProtectionSecurityFeature>(asImplementedInterfaces: true, autoActivate: false)
                 .Add<FileProtectionSecurityFeature>(asImplementedInterfaces: true, autoActivate: false)
                 .Add<AutoConnectSecurityFeature>(asImplementedInterfaces: true, autoActivate: false)
-                .Add<ThreatProtectionSecurityFeature>(asImplementedInterfaces: true, autoActivate: false);
+                // The Threat Protection row's and wizard page's feature only: the web and file
+                // protection features above count Threat Protection in the score.
+                .Add<ThreatProtectionSecurityFeature, IThreatProtectionSecurityFeature>(autoActivate: false);
             // The navigator is registered separately under Transients(), not with the singleton
             // group above.
             builder.Transients()
