@@ -3,6 +3,7 @@ using System.Collections.Concurrent;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
+using Liberation.Diagnostics.Diagnostics;
 using Liberation.HelpDesk;
 using Liberation.HelpDesk.Contracts;
 using LorbeRel.Core.Models.HelpDesk;
@@ -11,10 +12,11 @@ using Microsoft.Extensions.Logging;
 namespace LorbeRel.Service.HelpDesk
 {
     /// <summary>
-    /// Sends the app's feedback as a help desk ticket, with the attached files read from disk. A
+    /// Sends the app's feedback as a help desk ticket, with the attached files read from disk and,
+    /// when the report asks for diagnostics, the diagnostics archive made with its settings. A
     /// form type that was sent successfully can be sent again only after an hour.
     /// </summary>
-    public class HelpDeskManager(IHelpDeskClient helpDeskClient, ILogger<HelpDeskManager> logger)
+    public class HelpDeskManager(IHelpDeskClient helpDeskClient, LorbeRelDiagnostics diagnostics, ILogger<HelpDeskManager> logger)
     {
         private static readonly TimeSpan ResendInterval = TimeSpan.FromHours(1);
         private readonly ConcurrentDictionary<FeedbackFormTypes, DateTime> _lastSent = new();
@@ -32,6 +34,12 @@ namespace LorbeRel.Service.HelpDesk
 
             try
             {
+                if (args.SendDiagnosticsLogs && args.DiagnosticsSettings != null)
+                {
+                    var archive = await diagnostics.CreateArchive(args.DiagnosticsSettings);
+                    streams.Add(new Liberation.HelpDesk.Contracts.Attachment { Name = Path.GetFileName(archive), Data = File.OpenRead(archive) });
+                }
+
                 var request = new TicketRequest
                 {
                     Subject = args.Subject,

@@ -27,13 +27,14 @@ public class FeedbackTests
     /// through BugReportManager, HelpDeskService and the app's help desk client (042's HelpDeskRepository),
     /// from the app's container, to the started service, which files the ticket with the help desk (a
     /// stand-in on 127.0.0.1, its address the HelpDeskUrl setting) and calls the app back: the dialog shows
-    /// the sent screen; a second report within the hour shows the already-sent screen. The dialog's window
+    /// the sent screen (the ticket carries the diagnostics archive); a second report within the hour shows the already-sent screen. The dialog's window
     /// is WPF's, so it isn't shown here.
     /// </summary>
     [Fact]
     public async Task AReportedProblemIsFiledWithTheHelpDeskAndTheDialogShowsItWasSent()
     {
         var tickets = new List<string>();
+        var uploads = new List<string>();
         using var socket = new TcpListener(IPAddress.Loopback, 0);
         socket.Start();
         var address = $"http://127.0.0.1:{((IPEndPoint)socket.LocalEndpoint).Port}/";
@@ -47,11 +48,16 @@ public class FeedbackTests
             {
                 var context = await desk.GetContextAsync();
                 var body = await new StreamReader(context.Request.InputStream).ReadToEndAsync();
+                var upload = context.Request.Url!.AbsolutePath == "/api/v2/uploads.json";
                 if (context.Request.Url!.AbsolutePath == "/api/v2/requests.json")
                 {
                     lock (tickets) tickets.Add(body);
                 }
-                await context.Response.OutputStream.WriteAsync(Encoding.UTF8.GetBytes("""{"request":{"id":42}}"""));
+                else if (upload)
+                {
+                    lock (uploads) uploads.Add(context.Request.QueryString["filename"]!);
+                }
+                await context.Response.OutputStream.WriteAsync(Encoding.UTF8.GetBytes(upload ? """{"upload":{"token":"t1"}}""" : """{"request":{"id":42}}"""));
                 context.Response.Close();
             }
         });
@@ -99,6 +105,7 @@ public class FeedbackTests
             Assert.Single(tickets);
             Assert.Contains("The map never loads", tickets[0]);
             Assert.Contains("Report a problem", tickets[0]);
+            Assert.Contains(uploads, u => u.EndsWith("-logs.zip")); // include diagnostics (on by default): the archive
 
             // The popup closed, a second report within the hour opens on the already-sent screen.
             await ((Caliburn.Micro.IDeactivate)dialog).DeactivateAsync(true);

@@ -1,4 +1,8 @@
+using System;
+using System.IO;
 using Autofac;
+using Liberation.Diagnostics.Diagnostics;
+using LorbeRel.Core.Common;
 using Liberation.HelpDesk;
 using Liberation.HelpDesk.Zendesk;
 using BrareVan.LorbeRel.Http.Resiliency;
@@ -7,6 +11,7 @@ using LorbeRel.Infrastructure.Windows.HttpHandlers;
 using LorbeRel.Resources.Properties;
 using LorbeRel.Service.Extensions;
 using LorbeRel.Service.HelpDesk;
+using LorbeRel.Service.Logging;
 using LorbeRel.Shared.Extensions.Autofac;
 
 namespace LorbeRel.Service.Application.Modules;
@@ -21,6 +26,18 @@ internal class HelpDeskModule : Module
         builder.Singletons()
             .Add<HelpDeskManager>()
             .Add<HelpDeskClient, IHelpDeskClient>();
+
+        // The diagnostics archive a report carries when it asks for diagnostics, over the folders
+        // the diagnostics tool reads (the archive in Diagnostics in the service's folder).
+        builder.RegisterType<LorbeRelDiagnostics>()
+            .WithParameter("appLogsFolder", ApplicationPaths.LocalAppDataLogs)
+            .WithParameter("serviceLogsFolder", ServiceLogsPaths.ApplicationDataPath)
+            .WithParameter("userTempFolder", Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Temp"))
+            .WithParameter("systemTempFolder", Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Windows), "Temp"))
+            .WithParameter("diagnosticsFolder", Path.Combine(AppContext.BaseDirectory, "Diagnostics\\"))
+            .WithParameter("lorbeRelLocalDataFolder", ApplicationPaths.LocalAppData)
+            .WithParameter("updaterLogsFolder", Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), @"PelmeVik\logs"))
+            .SingleInstance();
 
         // The HTTP client is built inside the factory, so it is created on first resolve and kept
         // because of SingleInstance.
