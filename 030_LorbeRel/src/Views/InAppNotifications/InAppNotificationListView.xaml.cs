@@ -19,9 +19,10 @@ namespace LorbeRel.Views.InAppNotifications
         }
 
         /// <summary>
-        /// An entry's action opens or acts on it, as clicked in the list.
+        /// An entry's action opens or acts on it, as clicked in the list the header's bell opens (the
+        /// in-app notification manager takes the header's clicks).
         /// </summary>
         private async void NotificationActionClicked(object sender, RoutedEventArgs e) =>
-            await ((InteractiveInAppNotification)((FrameworkElement)sender).DataContext).ExecuteNotificationAction(InAppInteractiveNotificationClickedSource.List);
+            await ((InteractiveInAppNotification)((FrameworkElement)sender).DataContext).ExecuteNotificationAction(InAppInteractiveNotificationClickedSource.Header);
     }
 }
