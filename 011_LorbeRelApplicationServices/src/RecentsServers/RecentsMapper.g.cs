@@ -30,6 +30,12 @@ namespace LorbeRel.Application.Services.RecentsServers
                 global::LorbeRel.Core.Models.UiStates.ConnectionType.Country or global::LorbeRel.Core.Models.UiStates.ConnectionType.CountryBased => global::LorbeRel.Core.Models.RecentsServers.RecentType.Country,
                 global::LorbeRel.Core.Models.UiStates.ConnectionType.City or global::LorbeRel.Core.Models.UiStates.ConnectionType.CityBased => global::LorbeRel.Core.Models.RecentsServers.RecentType.City,
                 global::LorbeRel.Core.Models.UiStates.ConnectionType.QuickConnect => global::LorbeRel.Core.Models.RecentsServers.RecentType.QuickConnect,
+                // h35: the server and group arms (list server rows, specialty groups) threw as well
+                global::LorbeRel.Core.Models.UiStates.ConnectionType.Server => global::LorbeRel.Core.Models.RecentsServers.RecentType.Server,
+                global::LorbeRel.Core.Models.UiStates.ConnectionType.Category => global::LorbeRel.Core.Models.RecentsServers.RecentType.Category,
+                global::LorbeRel.Core.Models.UiStates.ConnectionType.CategoryCountry => global::LorbeRel.Core.Models.RecentsServers.RecentType.CategoryCountry,
+                global::LorbeRel.Core.Models.UiStates.ConnectionType.CategoryCity => global::LorbeRel.Core.Models.RecentsServers.RecentType.CategoryCity,
+                global::LorbeRel.Core.Models.UiStates.ConnectionType.CategoryServer => global::LorbeRel.Core.Models.RecentsServers.RecentType.CategoryServer,
                 _ => throw new global::System.ArgumentOutOfRangeException(nameof(connectionType), connectionType, "The value of enum ConnectionType is not supported")
             };
         }
@@ -52,6 +58,12 @@ namespace LorbeRel.Application.Services.RecentsServers
                 global::LorbeRel.Core.Models.RecentsServers.RecentType.Country => global::LorbeRel.Core.Models.UiStates.ConnectionType.Country,
                 global::LorbeRel.Core.Models.RecentsServers.RecentType.City => global::LorbeRel.Core.Models.UiStates.ConnectionType.City,
                 global::LorbeRel.Core.Models.RecentsServers.RecentType.QuickConnect => global::LorbeRel.Core.Models.UiStates.ConnectionType.QuickConnect,
+                // h35: and back
+                global::LorbeRel.Core.Models.RecentsServers.RecentType.Server => global::LorbeRel.Core.Models.UiStates.ConnectionType.Server,
+                global::LorbeRel.Core.Models.RecentsServers.RecentType.Category => global::LorbeRel.Core.Models.UiStates.ConnectionType.Category,
+                global::LorbeRel.Core.Models.RecentsServers.RecentType.CategoryCountry => global::LorbeRel.Core.Models.UiStates.ConnectionType.CategoryCountry,
+                global::LorbeRel.Core.Models.RecentsServers.RecentType.CategoryCity => global::LorbeRel.Core.Models.UiStates.ConnectionType.CategoryCity,
+                global::LorbeRel.Core.Models.RecentsServers.RecentType.CategoryServer => global::LorbeRel.Core.Models.UiStates.ConnectionType.CategoryServer,
                 _ => throw new global::System.ArgumentOutOfRangeException(nameof(recentType), recentType, "The value of enum RecentType is not supported")
             };
         }

@@ -111,7 +111,7 @@ namespace LorbeRel.Infrastructure.Vpn
         {
             // The service is not queried unless it is running; callers get the default status
             // instead.
-            if (_serviceHealthChecker.LastServiceStatus != ServiceStatus.Running)
+            if (!_serviceHealthChecker.LastServiceStatus.IsRunning())
             {
                 return _defaultConnectionStatus;
             }
@@ -205,7 +205,7 @@ namespace LorbeRel.Infrastructure.Vpn
 
         public async Task<VpnConnectionStatus> Status(bool periodicCheck = false)
         {
-            if (_serviceHealthChecker.LastServiceStatus != ServiceStatus.Running)
+            if (!_serviceHealthChecker.LastServiceStatus.IsRunning())
             {
                 return _defaultConnectionStatus;
             }

@@ -15,7 +15,7 @@ using LorbeRel.Resources;
 using LorbeRel.Core.Interfaces.Vpn;
 using LorbeRel.Core.Models;
 using LorbeRel.Application.Core.Errors;
-using ConnectionErrorMessage = LorbeRel.Application.Core.Errors.ConnectionErrorMessage;
+using ConnectionErrorMessage = BrareVan.LorbeRel.Vpn.Contracts.Notifications.ConnectionErrorMessage;
 using LorbeRel.Core.Models.ToastNotifications.Notifications;
 using LorbeRel.Application.Localization.Extensions;
 

@@ -93,7 +93,8 @@ namespace Caliburn.Micro
             switch (element)
             {
                 case TextBox:
-                    Set(element, TextBox.TextProperty, path, property.CanWrite);
+                    // As Caliburn's convention does, a text box updates its property on each change.
+                    Set(element, TextBox.TextProperty, path, property.CanWrite, UpdateSourceTrigger.PropertyChanged);
                     break;
                 case ToggleButton:
                     Set(element, ToggleButton.IsCheckedProperty, path, property.CanWrite);
@@ -131,7 +132,7 @@ namespace Caliburn.Micro
             }
         }
 
-        private static void Set(FrameworkElement element, DependencyProperty property, string path, bool twoWay)
+        private static void Set(FrameworkElement element, DependencyProperty property, string path, bool twoWay, UpdateSourceTrigger trigger = UpdateSourceTrigger.Default)
         {
             // A binding written in the view's XAML wins over the convention.
             if (BindingOperations.GetBindingBase(element, property) != null)
@@ -139,7 +140,7 @@ namespace Caliburn.Micro
                 return;
             }
 
-            element.SetBinding(property, new Binding(path) { Mode = twoWay ? BindingMode.TwoWay : BindingMode.OneWay });
+            element.SetBinding(property, new Binding(path) { Mode = twoWay ? BindingMode.TwoWay : BindingMode.OneWay, UpdateSourceTrigger = trigger });
         }
 
         private static bool IsModel(Type type) =>

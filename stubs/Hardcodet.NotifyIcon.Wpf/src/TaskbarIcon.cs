@@ -1,7 +1,7 @@
 // Stand-in for Hardcodet.NotifyIcon.Wpf (not served on NuGet): only the members the client calls.
-// The Windows shell tray icon (Shell_NotifyIcon and its message window) is not rebuilt: this
-// element holds the icon, tooltip, popup and context menu, and shows the tray popup and the
-// balloons as WPF popups.
+// The icon in Windows' notification area is Windows Forms' NotifyIcon (the app's own icon, the
+// tooltip text); this element holds the tooltip, popup and context menu, and shows the tray popup
+// and the balloons as WPF popups.
 using System;
 using System.Windows;
 using System.Windows.Controls;
@@ -9,6 +9,7 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Threading;
+using SystemColors = System.Windows.SystemColors;
 
 namespace Hardcodet.Wpf.TaskbarNotification
 {
@@ -22,7 +23,8 @@ namespace Hardcodet.Wpf.TaskbarNotification
             DependencyProperty.Register(nameof(IconSource), typeof(ImageSource), typeof(TaskbarIcon));
 
         public static readonly DependencyProperty ToolTipTextProperty =
-            DependencyProperty.Register(nameof(ToolTipText), typeof(string), typeof(TaskbarIcon));
+            DependencyProperty.Register(nameof(ToolTipText), typeof(string), typeof(TaskbarIcon),
+                new PropertyMetadata(null, (d, e) => ((TaskbarIcon) d).SetNotifyIconText()));
 
         public static readonly DependencyProperty TrayPopupProperty =
             DependencyProperty.Register(nameof(TrayPopup), typeof(UIElement), typeof(TaskbarIcon),
@@ -45,6 +47,45 @@ namespace Hardcodet.Wpf.TaskbarNotification
                 typeof(RoutedEventHandler), typeof(TaskbarIcon));
 
         private DispatcherTimer _balloonCloseTimer;
+
+        private System.Windows.Forms.NotifyIcon _notifyIcon;
+
+        /// <summary>
+        /// Once loaded, the icon shows in the notification area until the app's dispatcher shuts
+        /// down: a left click opens the tray popup, a right click the context menu.
+        /// </summary>
+        public TaskbarIcon()
+        {
+            Loaded += (s, e) =>
+            {
+                if (_notifyIcon != null) return;
+                _notifyIcon = new System.Windows.Forms.NotifyIcon
+                {
+                    Icon = System.Drawing.Icon.ExtractAssociatedIcon(Environment.ProcessPath!) ?? System.Drawing.SystemIcons.Application
+                };
+                SetNotifyIconText();
+                _notifyIcon.MouseUp += (_, click) =>
+                {
+                    if (click.Button == System.Windows.Forms.MouseButtons.Left) OpenTrayPopup();
+                    else if (click.Button == System.Windows.Forms.MouseButtons.Right && ContextMenu != null)
+                    {
+                        ContextMenu.DataContext ??= DataContext;
+                        ContextMenu.Placement = PlacementMode.MousePoint;
+                        ContextMenu.IsOpen = true;
+                    }
+                };
+                _notifyIcon.Visible = true;
+                Dispatcher.ShutdownStarted += (_, _) => _notifyIcon.Dispose();
+            };
+        }
+
+        /// <summary>Windows keeps at most 127 characters of a tray icon's text.</summary>
+        private void SetNotifyIconText()
+        {
+            if (_notifyIcon == null) return;
+            var text = ToolTipText ?? string.Empty;
+            _notifyIcon.Text = text.Length > 127 ? text[..127] : text;
+        }
 
         public ImageSource IconSource
         {
@@ -157,6 +198,11 @@ namespace Hardcodet.Wpf.TaskbarNotification
         protected override void OnMouseLeftButtonUp(MouseButtonEventArgs e)
         {
             base.OnMouseLeftButtonUp(e);
+            OpenTrayPopup();
+        }
+
+        private void OpenTrayPopup()
+        {
             if (TrayPopupResolved != null)
             {
                 TrayPopupResolved.IsOpen = true;
@@ -188,7 +234,7 @@ namespace Hardcodet.Wpf.TaskbarNotification
             {
                 Child = popupContent,
                 AllowsTransparency = true,
-                Placement = PlacementMode.AbsolutePoint,
+                Placement = PlacementMode.Mouse,
                 StaysOpen = false
             });
         }

@@ -1,6 +1,15 @@
 using System.Security;
 using Autofac;
+using LorbeRel.Application.ViewModels.Dashboard.Connection.States;
+using BrareVan.LorbeRel.Vpn.Contracts.Requests;
+using LorbeRel.Application.Extensions;
+using LorbeRel.Application.ViewModels.Servers.ServerList;
+using LorbeRel.Application.ViewModels.Servers.ServerList.CommandParameters;
 using LorbeRel.Core.Interfaces.Servers;
+using LorbeRel.Core.Messages.Servers;
+using LorbeRel.Core.Models.Analytics;
+using LorbeRel.Core.Models.Notifications.Connection;
+using Country = LorbeRel.Application.ViewModels.Servers.ServerList.Models.Country;
 using LorbeRel.Core.Interfaces.Vpn;
 using LorbeRel.Core.Models.Authentication;
 using LorbeRel.Core.Models.Servers;
@@ -119,11 +128,13 @@ public class ConnectionTests
             // TranslationProvider): the user is handed to its two holders as the manager and its sink step do.
             ((BrareVan.LorbeRel.Security.Contracts.Models.Users.SignedInUser)container.Resolve<BrareVan.LorbeRel.Security.Contracts.Models.Users.ICurrentUser>()).SetUser(user);
             await container.Resolve<CurrentUser>().OnUserChangedAsync(user);
-            // The ValsaLia technology and protocol, as the user may choose them in the settings.
+            // The ValsaLia technology and protocol, as the user may choose them in the settings, and Meshnet
+            // off (the settings file is this machine's, which other runs share).
             container.Resolve<LorbeRel.Core.Interfaces.Settings.IAppSettingsManager>().Save(s =>
             {
                 s.VpnTechnology = VpnTechnology.ValsaLia;
                 s.VpnProtocol = VpnProtocol.ValsaLiaUdp;
+                s.IsMeshnetEnabled = false;
             });
         }
 
@@ -153,24 +164,57 @@ public class ConnectionTests
     }
 
     /// <summary>
-    /// Job 5, below the bus (the bus's VpnConnectionStateChanged handlers include the map tab, whose
-    /// ApplicationEvents needs WPF's Application, so the connect commands, which publish it, can't run
-    /// here): the app's VPN connection, asked for a standard server as quick connect asks, takes the
-    /// API's recommendation to the started service's VPN connection manager, and the service's refusal
-    /// (the ValsaLia library is missing off Windows) comes back through the app's callback server.
+    /// The side panel's connection screen (ConnectionStateContainerViewModel, whose Connected screens take
+    /// the pause timer, WPF's Application): its Disconnected screen's Connect quick-connects to the API's
+    /// recommendation through the started service, whose refusal (the ValsaLia library is missing off
+    /// Windows) comes back as an error notice. The states the service reports stop on the bus at the map
+    /// tab (MapContainerViewModel, whose map takes ApplicationEvents, WPF's Application).
     /// </summary>
     [Fact]
-    public async Task QuickConnectReachesTheServiceAndItsRefusalComesBackToTheAppsConnection()
+    public async Task DisconnectedScreensConnectReachesTheServiceWhoseRefusalShowsAnErrorNotice()
     {
-        await using var app = await App.Start();
-        var connection = app.Container.Resolve<IVpnConnection>();
+        var notices = new List<string>();
+        await using var app = await App.Start(register: b => b.RegisterInstance(Notices(notices)));
 
-        await connection.Connect(new VpnServerQuery(VpnProtocol.ValsaLiaUdp, ServerGroup.Standard), null!);
+        await app.Container.Resolve<DisconnectedViewModel>().Connect();
 
         await app.Until(() => app.ServiceConnects.Contains("Germany #7"));
         Assert.True(app.Recommended());
-        await app.Until(() => app.Errors.SequenceEqual(new[] { VpnErrorTypeProxy.Unknown }));
+        await app.Until(() => { lock (notices) return notices.Any(n => n.Contains("telio")); });
     }
+
+    /// <summary>
+    /// A country row of the side panel's server list (its ConnectCommand, with the parameter its view
+    /// passes) connects to that country through the service; the Connected screen's Reconnect (what its
+    /// command publishes: the screen takes the pause timer, WPF) connects there again.
+    /// </summary>
+    [Fact]
+    public async Task ACountryRowConnectsToItsCountryAndReconnectConnectsThereAgain()
+    {
+        await using var app = await App.Start();
+        var list = app.Container.Resolve<ServerListViewModel>();
+        await ((Caliburn.Micro.IActivate)list).ActivateAsync();
+        // As in ServersTests: UpdateServers stops on the bus at the search overlay's list (WPF's Dispatcher).
+        await app.Container.Resolve<ServerListProvider>().Handle(new UpdateServers(), CancellationToken.None);
+        var france = list.Data.SelectMany(g => g).OfType<Country>().Single(c => c.Name == "France");
+
+        await list.ConnectCommand.ExecuteAsync(new ConnectCommandParameters(france, ConnectionSource.SidePanel));
+        await app.Until(() => app.ServiceConnects.Contains("France #42"));
+
+        await app.Container.Resolve<BrareVan.Communication.InProcess.IEventFacade>().PublishAsync(new LegacyReconnectRequested(new VpnReconnectRequested
+        {
+            DisconnectAnalyticsData = new DisconnectAnalyticsData { Origin = LorbeRel.Core.Models.UiStates.DisconnectOrigin.Reconnect, AnalyticsItemName = ConnectionSource.SidePanel.ConnectionSourceToString() },
+        }));
+        await app.Until(() => app.ServiceConnects.Count(s => s == "France #42") == 2);
+    }
+
+    /// <summary>The action center (Windows' toasts): the notices' text.</summary>
+    internal static LorbeRel.Core.Interfaces.ToastNotifications.IActionCenterNotificationManager Notices(List<string> notices) =>
+        InterfaceFake.Of<LorbeRel.Core.Interfaces.ToastNotifications.IActionCenterNotificationManager>((name, args) =>
+        {
+            if (name == "ShowNotificationAsync") lock (notices) notices.Add(((LorbeRel.Core.Models.ToastNotifications.Notifications.Notification)args[0]!).Content);
+            return null;
+        });
 
     /// <summary>
     /// An expired subscription stays expired: the app's client of the service refuses the connect

@@ -346,6 +346,8 @@ public class ConnectionStateContainerViewModel : Conductor<Screen>.Collection.On
                 case UiConnectionType.QuickConnect:
                 case UiConnectionType.Recent:
                 case UiConnectionType.Favorite:
+                case UiConnectionType.City:
+                case UiConnectionType.Server:
                     return (ConnectionType.Standard, false);
                 // This guarded case must stay above the unguarded CountryCodeAndGroup case. If it
                 // is moved below, a Country group would be classed as specialty.
@@ -355,6 +357,8 @@ public class ConnectionStateContainerViewModel : Conductor<Screen>.Collection.On
                 case UiConnectionType.SpecificGroup:
                 case UiConnectionType.QuickConnectOfGroup:
                 case UiConnectionType.Political:
+                case UiConnectionType.CategoryCity:
+                case UiConnectionType.CategoryServer:
                     return (ConnectionType.Specialty, false);
                 case UiConnectionType.Meshnet:
                     return (ConnectionType.Meshnet, false);

@@ -30,6 +30,7 @@ using ConnectionType = LorbeRel.Core.Models.UiStates.ConnectionType;
 using VpnConnectionStatusChanged = LorbeRel.Core.Messages.Connection.VpnConnectionStatusChanged;
 using LorbeRel.EventFacade.Infrastructure;
 using PauseTimerStopRequested = BrareVan.LorbeRel.Vpn.Contracts.Notifications.PauseTimerStopRequested;
+using ConnectionErrorMessage = BrareVan.LorbeRel.Vpn.Contracts.Notifications.ConnectionErrorMessage;
 
 namespace LorbeRel.Application.Core.Services.UiStates
 {
@@ -453,9 +454,8 @@ namespace LorbeRel.Application.Core.Services.UiStates
         private void RaiseStateChanged(UiConnectionStateChanged notification)
         {
             // The same notification goes to in-process handlers and to the UI thread, so both
-            // views of the state stay in step.
+            // views of the state stay in step (the facade's Publish reaches both).
             _eventFacade.Publish(notification).SafeIgnore();
-            _eventFacade.PublishOnUIThreadAsync(notification).SafeIgnore();
         }
 
         public Task Handle(VpnConnectionStatusChanged notification, CancellationToken token)

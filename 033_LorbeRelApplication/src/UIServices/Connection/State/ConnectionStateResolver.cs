@@ -16,10 +16,10 @@ public class ConnectionStateResolver : IConnectionStateResolver
     {
         var state = parameters.LastState ?? DefaultUnknownState;
 
-        // An Empty VPN state keeps the previous status, and any state not listed here throws.
+        // An Empty or Disconnecting VPN state keeps the previous status, and any state not listed here throws.
         state = parameters.NewVpnState?.State switch
         {
-            VpnState.Empty => state,
+            VpnState.Empty or VpnState.Disconnecting => state,
             VpnState.Disconnected => ToDisconnectedState(parameters),
             VpnState.Connecting => ToConnectingState(parameters),
             VpnState.Connected => ToConnectedState(parameters),

@@ -16,7 +16,7 @@ using LorbeRel.Resources;
 using BrareVan.LorbeRel.Vpn.Contracts.Notifications;
 using System.Threading;
 using System.Threading.Tasks;
-using ConnectionErrorMessage = LorbeRel.Application.Core.Errors.ConnectionErrorMessage;
+using ConnectionErrorMessage = BrareVan.LorbeRel.Vpn.Contracts.Notifications.ConnectionErrorMessage;
 
 /// <summary>
 /// A class that handles errors from meshnet layer and informs user.

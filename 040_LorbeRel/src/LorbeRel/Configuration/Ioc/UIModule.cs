@@ -601,6 +601,9 @@ namespace LorbeRel.Configuration.Ioc
             builder.Singletons()
                 .Add<ThreatProtectionTrayViewModel>()
                 .Add<RecentsViewModel>()
+                // h35: the popup's recents and dedicated IP sections, one instance each (the message scan would build a new one per message)
+                .Add<TrayRecentsViewModel>()
+                .Add<TrayDedicatedIPViewModel>()
                 .Add<TrayPopupSubHeaderBarViewModel>();
 
             // Settable properties are injected after construction. With

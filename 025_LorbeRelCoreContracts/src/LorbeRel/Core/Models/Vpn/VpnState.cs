@@ -25,7 +25,7 @@ public enum VpnState
     Pausing,
     Pending,
     Reconnecting,
-    TryingToConnect,
-    Waiting,
+    TryingToConnect = FindingServer,
+    Waiting = 19,
     Unknown
 }
