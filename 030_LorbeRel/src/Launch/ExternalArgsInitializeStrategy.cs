@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Threading.Tasks;
 using LorbeRel.Application.Core.Services.AutoConnect;
 using LorbeRel.Application.Core.Services.Updates;
@@ -69,6 +70,12 @@ namespace LorbeRel.Launch
                 && Uri.TryCreate(args[0], UriKind.Absolute, out var deepLink))
             {
                 _events.PublishAndForget(new DeepLinkCalled(deepLink));
+            }
+
+            // The Explorer verb's files go to the device whose IP comes first.
+            if (startupArgs.MeshnetSendFile?.ToArray() is [var deviceIp, .. var files] && files.Length > 0)
+            {
+                _events.PublishAndForget(new Application.ViewModels.FileSharing.Messages.SendFileMessage(deviceIp, files, Application.ViewModels.FileSharing.Messages.SendFileMessage.SourceType.Cli));
             }
 
             // Connect and disconnect requests are ignored while no user is logged in.

@@ -60,6 +60,12 @@ namespace LorbeRel.Launch
         [Option("jumplist-recent", Default = false, Required = false, Hidden = true)]
         public bool JumplistRecent { get; set; }
 
+        /// <summary>
+        /// The Explorer "Send with Meshnet" verb's device IP and path (FileSharingContextMenu).
+        /// </summary>
+        [Option("meshnet-send-file", Required = false, Hidden = true)]
+        public System.Collections.Generic.IEnumerable<string> MeshnetSendFile { get; set; }
+
         public PaymentArg Payment { get; set; } = PaymentArg.None;
 
         // The launch options of IStartupArgs that no command-line option sets keep their defaults.

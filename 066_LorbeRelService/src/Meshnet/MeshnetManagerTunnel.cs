@@ -60,7 +60,7 @@ public class MeshnetManagerTunnel : IGrpcService<IMeshnetManagerTunnelGrpc>, IMe
     public Task<byte[]> GetPrivateKey(int activeUserId) => _meshnetManagerService.GetPrivateKey(activeUserId);
 
     public async Task<MeshnetReturnStatus> EnableMeshnet(int activeUserId, string meshnetDeviceIp, bool needToDelayStartup, string currentWindowsUsers) =>
-        await _meshnetManagerService.EnableMeshnet(activeUserId, meshnetDeviceIp, needToDelayStartup, currentWindowsUsers);
+        StatusChanged(await _meshnetManagerService.EnableMeshnet(activeUserId, meshnetDeviceIp, needToDelayStartup, currentWindowsUsers));
 
     /// <summary>
     /// The meshnet leak guard is the temporary leak block with no apps added to the whitelist.
@@ -70,7 +70,7 @@ public class MeshnetManagerTunnel : IGrpcService<IMeshnetManagerTunnelGrpc>, IMe
     public Task<MeshnetReturnStatus> StartNat() =>
         _meshnetManagerService.StartNat();
 
-    public Task<MeshnetReturnStatus> DisableMeshnet() => _meshnetManagerService.DisableMeshnet();
+    public async Task<MeshnetReturnStatus> DisableMeshnet() => StatusChanged(await _meshnetManagerService.DisableMeshnet());
 
     public Task<string> GetMachineUUID(MeshnetMachineUuidVersion version) => _meshnetManagerService.GetMachineUUID(version);
 
@@ -119,6 +119,20 @@ public class MeshnetManagerTunnel : IGrpcService<IMeshnetManagerTunnelGrpc>, IMe
     private async Task ClientDisconnected(IPAddress clientIPAddress) =>
         await _client.InvokeFirst(client =>
             client.OnClientDisconnectedGrpc(clientIPAddress.ToString()));
+
+    /// <summary>
+    /// After an enable or disable the client hears the state the service is then in; the call is not
+    /// awaited, so the caller gets its status at once.
+    /// </summary>
+    private MeshnetReturnStatus StatusChanged(MeshnetReturnStatus status)
+    {
+        _ = Task.Run(async () =>
+        {
+            var state = await GetMeshnetState();
+            await _client.InvokeFirst(client => client.MeshnetStatusChangedGrpc(state));
+        });
+        return status;
+    }
 
     private async Task PeerStatusChanged(MeshnetPeerStatusArgs peerStatus) =>
         await _client.InvokeFirst(client =>

@@ -5,6 +5,8 @@ using BrareVan.Communication.InProcess;
 using BrareVan.DalroFen.Entities.Sessions;
 using Caliburn.Micro;
 using LorbeRel.Application.UIServices.DalroFen;
+using LorbeRel.Application.Core.ViewModels.Meshnet;
+using LorbeRel.Application.Core.ViewModels.Meshnet.Enums;
 using LorbeRel.Application.ViewModels.FileSharing;
 using LorbeRel.Application.ViewModels.Meshnet.InviteModals.AcceptInviteModal;
 using LorbeRel.Application.ViewModels.Meshnet.InviteModals.InviteDeviceModal;
@@ -14,6 +16,9 @@ using LorbeRel.Application.ViewModels.SidePanel;
 using LorbeRel.Core.Interfaces.Authentication;
 using LorbeRel.Core.Interfaces.Meshnet;
 using LorbeRel.Core.Interfaces.Meshnet.Service;
+using LorbeRel.Core.Interfaces.Resiliency;
+using LorbeRel.Core.Interfaces.Settings;
+using LorbeRel.Core.Contracts.Models.Resiliency;
 using LorbeRel.Core.Meshnet;
 using LorbeRel.Core.Messages.Meshnet;
 using LorbeRel.Core.Models.Authentication;
@@ -30,7 +35,7 @@ namespace LorbeRel.Tests.Application;
 [Collection(ServiceStartCollection.Name)]
 public class MeshnetTests
 {
-    /// <summary>The API on 127.0.0.1: a mesh map with one peer (phone, 100.64.0.2, which lets this machine route through it), one received invite and the server list; it records each request.</summary>
+    /// <summary>The API on 127.0.0.1: a mesh map with one peer (phone, 100.64.0.2, which lets this machine route through it), one received and one sent invite and the server list; it records each request.</summary>
     private sealed class MeshnetApi : IDisposable
     {
         private readonly ApiStandIn _server = new((request, _) => (200, request.Url!.AbsolutePath switch
@@ -40,6 +45,7 @@ public class MeshnetTests
                  "peers":[{"identifier":"peer-1","hostname":"phone","os":"android","ip_addresses":["100.64.0.2"],"public_key":"phone-key","peer_allows_traffic_routing":true}]}
                 """,
             "/v1/meshnet/invitations/received" => """[{"email":"friend@example.com","token":"token-1","expires_at":"2030-01-01","os":"windows"}]""",
+            "/v1/meshnet/invitations/sent" => """[{"email":"guest@example.com","token":"token-2","expires_at":"2030-01-01","os":"android"}]""",
             "/v2/servers" => ServersTests.Downloadable(),
             _ => "{}",
         }));
@@ -52,14 +58,46 @@ public class MeshnetTests
     }
 
     /// <summary>
-    /// The client's container as its start builds it (its data folder a new one), with the API clients' address pointed
-    /// at the stand-in API, signed in with token-7 as a user with VPN and Meshnet subscriptions.
+    /// WPF's windows (Caliburn's window manager, which shows the dialogs) on this machine: each dialog shown is recorded
+    /// and activated as the window manager activates it; a message box is answered with its first button, as the user's click.
     /// </summary>
-    private static async Task<IContainer> App(MeshnetApi api)
+    private sealed class Windows : IWindowManager
+    {
+        public List<object> Shown { get; } = [];
+
+        public async Task<bool?> ShowDialogAsync(object rootModel, object? context = null, IDictionary<string, object>? settings = null)
+        {
+            lock (Shown) Shown.Add(rootModel);
+            await ((IActivate)rootModel).ActivateAsync();
+            if (rootModel is LorbeRel.Application.ViewModels.MessageBoxes.Dialogs.BaseMessageBoxViewModel box)
+            {
+                await box.OnPrimaryButtonClicked();
+            }
+            return true;
+        }
+
+        public Task ShowWindowAsync(object rootModel, object? context = null, IDictionary<string, object>? settings = null) => ShowDialogAsync(rootModel);
+
+        public Task ShowPopupAsync(object rootModel, object? context = null, IDictionary<string, object>? settings = null) => ShowDialogAsync(rootModel);
+    }
+
+    /// <summary>
+    /// The client's container as its start builds it (its data folder a new one), with the API clients' address pointed
+    /// at the stand-in API (and WPF's windows at <paramref name="windows"/> where given; the analytics SDK's native library
+    /// stood in for), signed in with token-7 as a user with VPN and Meshnet subscriptions.
+    /// </summary>
+    private static async Task<IContainer> App(MeshnetApi api, Windows? windows = null)
     {
         Environment.SetEnvironmentVariable("XDG_DATA_HOME", Directory.CreateTempSubdirectory("lorberel-meshnet-").FullName);
         var app = ClientContainer.Build(b =>
         {
+            if (windows != null)
+            {
+                b.RegisterInstance<IWindowManager>(windows);
+            }
+            // over the native analytics library (moosebridalia)
+            b.RegisterInstance(InterfaceFake.Of<LorbeRel.Core.Interfaces.Analytics.IBridaLiaAnalytics>());
+            b.RegisterInstance(InterfaceFake.Of<BridaLia.Package.Interfaces.IBridaLiaContext>());
             SecurityScoreTests.AccountApiAt(b, api.Address);
             // The API address (Consts.DefaultBaseUrl, a constant): the Meshnet API client's own constructor takes it.
             b.Register(c => new MeshnetApiClient(c.Resolve<Lazy<IUserTokenProvider>>(), new HttpClient { BaseAddress = api.Address })).As<IMeshnetApiClient>().SingleInstance();
@@ -69,6 +107,14 @@ public class MeshnetTests
             new Subscription(DateTime.UtcNow.AddYears(-1), DateTime.UtcNow.AddDays(30), ServiceType.Vpn),
             new Subscription(DateTime.UtcNow.AddYears(-1), DateTime.UtcNow.AddDays(30), ServiceType.Meshnet)));
         return app;
+    }
+
+    /// <summary>The Meshnet tab shown (activated as the main screen activates its tab): its conductor shows the Meshnet screen.</summary>
+    private static async Task<MeshnetViewModel> MeshnetTab(IContainer app)
+    {
+        var tab = app.Resolve<MeshnetMainWindowContainerViewModel>();
+        await ((IActivate)tab).ActivateAsync();
+        return Assert.IsType<MeshnetViewModel>(tab.Conductor.ActiveItem);
     }
 
     /// <summary>The main screen's tabs hold the Meshnet tab, which the "meshnet" route (/Main/meshnet) opens.</summary>
@@ -84,12 +130,18 @@ public class MeshnetTests
         Assert.True(tab.NavigationOptions.Uri.IsMatch(ref uri));
     }
 
+    /// <summary>The tab's Invite opens the invite dialog (MeshnetPopupHandler, through WPF's windows), which sends the invite.</summary>
     [Fact]
-    public async Task AnInviteWithAnEmailAndPermissionsReachesTheApiAndAnEmptyEmailIsRefused()
+    public async Task TheTabsInviteOpensTheDialogWhoseInviteReachesTheApiAndAnEmptyEmailIsRefused()
     {
         using var api = new MeshnetApi();
-        await using var app = await App(api);
-        var invite = app.Resolve<MeshnetInviteDeviceModalViewModel>();
+        var windows = new Windows();
+        await using var app = await App(api, windows);
+        var meshnet = await MeshnetTab(app);
+
+        await meshnet.InviteDevice();
+
+        var invite = Assert.IsType<MeshnetInviteDeviceModalViewModel>(Assert.Single(windows.Shown));
 
         invite.Email = "";
         await invite.InviteDevice(CancellationToken.None);
@@ -129,11 +181,38 @@ public class MeshnetTests
     }
 
     /// <summary>
+    /// The linked-devices page (as the server list's Meshnet group opens it) shows its received invites first; on its
+    /// sent tab a sent invite's revoke (the row the list shows once Meshnet is on, as the API lists it), confirmed in
+    /// its prompt, posts the invite's token to the API's revoke path.
+    /// </summary>
+    [Fact]
+    public async Task ASentInvitesConfirmedRevokeReachesTheApiWithItsToken()
+    {
+        using var api = new MeshnetApi();
+        var windows = new Windows();
+        await using var app = await App(api, windows);
+        var page = app.Resolve<LorbeRel.Application.ViewModels.Meshnet.LinkDevices.MeshnetLinkedDevicesMainViewModel>();
+        await ((IActivate)page).ActivateAsync();
+        var tabs = page.LinkedDevicesTabContainer;
+        Assert.IsType<LorbeRel.Application.ViewModels.Meshnet.Lists.LinkDevices.MeshnetReceivedInvitationsListViewModel>(tabs.ActiveItem);
+        await tabs.ActivateItemAsync(tabs.Items[1]); // the view's tab choice
+        var sent = Assert.IsType<LorbeRel.Application.ViewModels.Meshnet.Lists.LinkDevices.MeshnetSentInvitationsListViewModel>(tabs.ActiveItem);
+        var row = Assert.Single(await app.Resolve<IMeshnetServiceInvites>().GetSentInvites());
+
+        await sent.CancelInviteCommand.ExecuteAsync(row);
+
+        Assert.IsType<LorbeRel.Application.ViewModels.MessageBoxes.Dialogs.ConfirmationDialogViewModel>(Assert.Single(windows.Shown));
+        var revoke = Assert.Single(api.Sent("/v1/meshnet/invitations/token-2/revoke"));
+        Assert.Equal(("POST", "Bearer token-7"), (revoke.Method, revoke.Authorization));
+    }
+
+    /// <summary>
     /// Once Meshnet is reported enabled (MeshnetStateChanged, as MeshnetStateController publishes the service's state), the
-    /// side panel lists the API's peer; a peer's status change the started service reports reaches the app's Meshnet service
-    /// client on the app's IPC server, and the peers handler's MeshnetPeersUpdated updates the side panel's row (online: it
-    /// can route through it) and the device list. A file sent to that peer (file sharing started, as the turn-on starts
-    /// it) shows in the transfer history, refreshed by FileShareRequested/FileShareFinished.
+    /// Meshnet tab's toggle shows it on and the side panel lists the API's peer; a peer's status change the started service
+    /// reports reaches the app's Meshnet service client on the app's IPC server, and the peers handler's MeshnetPeersUpdated
+    /// updates the side panel's row (online: it can route through it) and the device list the tab shows. A file sent to
+    /// that peer (file sharing started, as the turn-on starts it) shows in the transfer history, refreshed by
+    /// FileShareRequested/FileShareFinished.
     /// </summary>
     [Fact]
     public async Task APeerStatusCallbackFromTheServiceUpdatesTheSidePanelAndAFileSentToThePeerShowsInTheHistory()
@@ -141,12 +220,15 @@ public class MeshnetTests
         using var api = new MeshnetApi();
         await using var app = await App(api);
         var sidePanel = app.Resolve<SidePanelServersViewModel>();
+        var meshnet = await MeshnetTab(app);
+        var devices = Assert.IsAssignableFrom<DeviceListViewModel>(meshnet.MeshnetTabContainerViewModel.ActiveItem).Devices;
         var appServer = app.Resolve<Melranex.Communication.Ipc.Routing.Server.MelranexGrpcServerRouter>();
         var (serviceContainer, service) = await StartService(_ => appServer.Channel);
         var testHost = System.Reflection.Assembly.GetEntryAssembly();
         try
         {
             await app.Resolve<IEventFacade>().PublishAsync(new MeshnetStateChanged(MeshnetState.Enabled, false));
+            Assert.Equal(MeshnetToggleState.Enabled, meshnet.Status);
             await IpcTestWait.For(() => sidePanel.Elements.OfType<MeshnetDeviceSidePanelItemViewModel>().Any());
             var row = sidePanel.Elements.OfType<MeshnetDeviceSidePanelItemViewModel>().First();
             Assert.Equal(("phone", "100.64.0.2", false), (row.Name, row.Ip, row.IsTrafficRoutingPossible));
@@ -157,7 +239,6 @@ public class MeshnetTests
                 .MeshnetPeerStatusChanged(new BrareVan.LorbeRel.LegacyConnection.Common.Meshnet.MeshnetPeerStatusArgs(global::Liberation.Vpn.VPN.VpnState.Connected, "phone"));
 
             await IpcTestWait.For(() => sidePanel.Elements.OfType<MeshnetDeviceSidePanelItemViewModel>().Any(d => d.Ip == "100.64.0.2" && d.IsTrafficRoutingPossible));
-            var devices = app.Resolve<MeshnetDeviceModelList>();
             await IpcTestWait.For(() => devices.FirstWithIp("100.64.0.2") is { IsOnline: true });
 
             // The app runs as LorbeRel.exe: the in-app notifications (a DalroFenStarted handler) read its WPF resources.
@@ -183,31 +264,40 @@ public class MeshnetTests
     }
 
     /// <summary>
-    /// Turning Meshnet on registers this machine with the API and asks the started service to enable it; off Windows the
-    /// service's telio library is missing, so it answers Failure, and the turn-on reports an error and leaves Meshnet off.
+    /// The tab's toggle (onboarding done, the service's channels found ready) asks the controller to turn Meshnet on: it
+    /// registers this machine with the API and asks the started service to enable it; off Windows the service's telio
+    /// library is missing, so it answers Failure, and the state the controller then publishes (Disabled) comes back to the
+    /// toggle, which returns the device list to its first tab.
     /// </summary>
     [Fact]
-    public async Task TurningMeshnetOnRegistersTheMachineAndReportsTheServicesRefusal()
+    public async Task TheTabsToggleAsksTheServiceAndItsRefusalComesBackToTheToggle()
     {
         var (serviceContainer, service) = await StartService(s => s.Channel);
+        var testHost = System.Reflection.Assembly.GetEntryAssembly();
         try
         {
+            // The app runs as LorbeRel.exe: the in-app notifications (a MeshnetStateEvent handler) read its WPF resources.
+            System.Reflection.Assembly.SetEntryAssembly(typeof(LorbeRel.App).Assembly);
             using var api = new MeshnetApi();
             await using var app = await App(api);
             var discovery = app.Resolve<Melranex.Communication.Ipc.Discovery.IPipeDiscovery>();
             await discovery.InitialSetup();
             await IpcTestWait.For(() => discovery.GetCaller<LorbeRel.ServiceProxy.Meshnet.IMeshnetManagerTunnelGrpc>().ChannelsImplementing.Contains(service.Channel));
-            var meshnet = app.Resolve<IMeshnetService>();
-            var result = await meshnet.TurnOnMeshnet();
+            // As the health checker's poll finds the service's channels (its Windows service controller isn't here).
+            await app.Resolve<IServiceHealthChecker>().UpdateServiceStatus(ServiceStatus.AllChannelsReady, ServiceStatusTrigger.FallbackPoll);
+            app.Resolve<IAppSettingsManager>().Save(s => s.MeshnetOnboardingCompleted = true);
+            var meshnet = await MeshnetTab(app);
+            meshnet.MeshnetTabContainerViewModel.SelectedIndex = 1;
+
+            await meshnet.ToggleMeshnet();
 
             var register = Assert.Single(api.Sent("/v1/meshnet/machines"));
             Assert.Equal(("POST", "Bearer token-7"), (register.Method, register.Authorization));
-            Assert.Equal(MeshnetReturnStatus.Error, result.TurnOnStatus);
-            Assert.Contains("Failed to create meshnet adapter", result.ErrorMessage);
-            Assert.Equal(LorbeRel.Core.Models.Meshnet.MeshnetState.Disabled, await meshnet.GetMeshnetState());
+            Assert.Equal((MeshnetToggleState.Disabled, 0), (meshnet.Status, meshnet.MeshnetTabContainerViewModel.SelectedIndex));
         }
         finally
         {
+            System.Reflection.Assembly.SetEntryAssembly(testHost);
             service.Stop();
             serviceContainer.Dispose();
         }

@@ -18,12 +18,15 @@ namespace LorbeRel.Application.Handlers.Meshnet;
 /// the accept dialog of one received invite for ShowMeshnetAcceptInviteModal and the linking
 /// learn-more dialog for ShowMeshnetInviteLearnMoreModal, and
 /// the details of one device for ShowMeshnetDeviceDetails and the linked-devices page for
-/// ShowMeshnetLinkDeviceWindow. The modal is not awaited, so the publisher
+/// ShowMeshnetLinkDeviceWindow. The older screens' messages (ShowMeshnetInviteModalMessage,
+/// ShowMeshnetAcceptInviteModalMessage, and ShowPopupWindowMessage with the Meshnet onboarding)
+/// reach it on the event aggregator. The modal is not awaited, so the publisher
 /// goes on while the dialog is open.
 /// </summary>
 public class MeshnetPopupHandler : IUiEventHandler<ShowMeshnetInviteModal>, IUiEventHandler<ShowMeshnetAcceptInviteModal>,
     IUiEventHandler<ShowMeshnetInviteLearnMoreModal>, IUiEventHandler<ShowMeshnetDeviceDetails>, IUiEventHandler<ShowMeshnetLinkDeviceWindow>,
-    LorbeRel.Core.Interfaces.Meshnet.IMeshnetPopupHandler
+    LorbeRel.Core.Interfaces.Meshnet.IMeshnetPopupHandler, Caliburn.Micro.IHandle<ShowMeshnetInviteModalMessage>,
+    Caliburn.Micro.IHandle<ShowMeshnetAcceptInviteModalMessage>, Caliburn.Micro.IHandle<LorbeRel.Application.Core.Messages.Popups.ShowPopupWindowMessage>
 {
     private readonly ILifetimeScope _scope;
     private readonly IDialogService _dialogService;
@@ -74,6 +77,12 @@ public class MeshnetPopupHandler : IUiEventHandler<ShowMeshnetInviteModal>, IUiE
 
     public Task HandleAsync(ShowMeshnetAcceptInviteModalMessage acceptInviteMessage, CancellationToken cancellationToken)
         => Handle(new ShowMeshnetAcceptInviteModal(acceptInviteMessage.Email, acceptInviteMessage.InviteToken), cancellationToken);
+
+    public Task HandleAsync(LorbeRel.Application.Core.Messages.Popups.ShowPopupWindowMessage message, CancellationToken cancellationToken)
+    {
+        _dialogService.ShowModal(message.PopupWindow).SafeIgnore(_logger);
+        return Task.CompletedTask;
+    }
 
     /// <summary>
     /// Fetches the Meshnet debug stats first; the dialog opens only after the stats call returns.

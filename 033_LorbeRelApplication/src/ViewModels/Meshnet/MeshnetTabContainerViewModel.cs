@@ -45,8 +45,9 @@ namespace LorbeRel.Application.ViewModels.Meshnet
         protected override async Task OnActivateAsync(CancellationToken cancellationToken)
         {
             // Every activation returns to the first tab. If the index was already 0, no change is
-            // raised and no analytics event is sent.
+            // raised and no analytics event is sent. The selected tab is the one shown.
             SetDefaultTabSelectedIndex();
+            await ActivateItemAsync(Items[SelectedIndex], cancellationToken);
             await base.OnActivateAsync(cancellationToken);
         }
 

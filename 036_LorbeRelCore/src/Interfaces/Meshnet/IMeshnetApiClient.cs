@@ -16,8 +16,8 @@ public interface IMeshnetApiClient
     Task<Result> DeleteLocalMachine(string peerIdentifier, CancellationToken cancellationToken = default);
     Task<Result> InviteDevice(MeshnetInviteDeviceInfo inviteDeviceInfo, CancellationToken cancellationToken = default);
     Task<Result> AcceptInvite(string inviteToken, MeshnetAcceptInviteInfo acceptInviteInfo, CancellationToken cancellationToken = default);
-    Task<Result> CancelInvite(string email, CancellationToken cancellationToken = default);
-    Task<Result> RejectInvite(string email, CancellationToken cancellationToken = default);
+    Task<Result> CancelInvite(string inviteToken, CancellationToken cancellationToken = default);
+    Task<Result> RejectInvite(string inviteToken, CancellationToken cancellationToken = default);
     Task<Result> SendFileTransferNotification(MeshnetFileTransferInfo transferInfo, CancellationToken cancellationToken = default);
     /// <summary>
     /// The permission calls take a peer identifier and a single allow flag; false revokes the

@@ -36,7 +36,7 @@ namespace LorbeRel.Application.Core.ViewModels.Meshnet
     public class MeshnetViewModel : ThemeAwareScreen,
         IHandle<MeshnetMagicDnsPriorityChangedMessage>,
         IHandle<ShowMeshnetAcceptInviteModalAfterEnablingMeshnetMessage>,
-        IHandle<MeshnetStateChangedMessage>,
+        LorbeRel.Core.Interfaces.Messaging.IEventHandler<MeshnetStateChanged>,
         IHandle<EnableMeshnetMessage>,
         LorbeRel.Core.Interfaces.Messaging.IEventHandler<MeshnetPeersUpdated>,
         IDisposable
@@ -298,7 +298,7 @@ namespace LorbeRel.Application.Core.ViewModels.Meshnet
                                            && _inAppNotificationService.GetNotifications().Any(notification => notification.InAppNotificationType == InAppNotificationEventType.MeshnetInvitationPending);
         }
 
-        public async Task HandleAsync(MeshnetStateChangedMessage message, CancellationToken cancellationToken)
+        public async Task Handle(MeshnetStateChanged message, CancellationToken cancellationToken)
         {
             switch (message.State)
             {

@@ -64,9 +64,10 @@ public class MeshnetLinkedDevicesTabContainerViewModel : Conductor<Screen>.Colle
     protected override Task OnInitializeAsync(CancellationToken cancellationToken)
     {
         // The order here sets the tab indexes: received invitations become index 0 and sent
-        // invitations index 1, matching SelectedIndex and the cases in RaiseMeshnetTabEvents.
+        // invitations index 1, matching SelectedIndex and the cases in RaiseMeshnetTabEvents. The
+        // selected tab is the one shown.
         Items.AddRange([_receivedInvitations, _sentInvitations]);
-        return Task.CompletedTask;
+        return ActivateItemAsync(Items[SelectedIndex], cancellationToken);
     }
 
     private void OnPropertyChanged(object? sender, PropertyChangedEventArgs e)

@@ -63,6 +63,8 @@ public class GrpcClientModule : Module
         builder.RegisterNamedClient<LorbeRel.ServiceProxy.NetworkAdapter.INetworkAdapterTypeInformationGrpc>(IpcServerNames.ServiceGrpc);
         // dns: the service's version, which the app/service version check reads
         builder.RegisterNamedClient<LorbeRel.ServiceProxy.ServiceInfo.IServiceVersionInformationGrpc>(IpcServerNames.ServiceGrpc);
+        // meshnet: the service's Meshnet debug stats, which the Meshnet screen's debug popup shows
+        builder.RegisterNamedClient<LorbeRel.Core.Interfaces.Meshnet.IMeshnetGetDebugStatsGrpc>(IpcServerNames.ServiceGrpc);
 
         // Registered as single instances, so these values are fixed for the process lifetime.
         // Timeout is 12000 ms (12 s); a vulnerability retrieval is tried 3 times at 20 s
