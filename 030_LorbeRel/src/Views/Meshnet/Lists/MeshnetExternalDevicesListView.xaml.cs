@@ -1,4 +1,7 @@
+using System.Windows;
 using System.Windows.Controls;
+using LorbeRel.Application.ViewModels.Meshnet.Lists;
+using LorbeRel.Application.ViewModels.Meshnet.Models;
 
 namespace LorbeRel.Views.Meshnet.Lists
 {
@@ -14,5 +17,11 @@ namespace LorbeRel.Views.Meshnet.Lists
         {
             InitializeComponent();
         }
+
+        /// <summary>
+        /// A device's row opens its details.
+        /// </summary>
+        private async void DeviceDetailsClicked(object sender, RoutedEventArgs e) =>
+            await ((DeviceListViewModel)DataContext).SetupDeviceDetails((MeshnetDeviceModel)((FrameworkElement)sender).DataContext);
     }
 }
