@@ -212,7 +212,9 @@ public class MeshnetTests
     /// reports reaches the app's Meshnet service client on the app's IPC server, and the peers handler's MeshnetPeersUpdated
     /// updates the side panel's row (online: it can route through it) and the device list the tab shows. A file sent to
     /// that peer (file sharing started, as the turn-on starts it) shows in the transfer history, refreshed by
-    /// FileShareRequested/FileShareFinished.
+    /// FileShareRequested/FileShareFinished. Meshnet turned off in the service (as its shutdown's deinitializer does), the
+    /// service calls the app back with its state, which the server list's Meshnet group (on, as the controller's
+    /// MeshnetStateEvent reported it) then shows.
     /// </summary>
     [Fact]
     public async Task APeerStatusCallbackFromTheServiceUpdatesTheSidePanelAndAFileSentToThePeerShowsInTheHistory()
@@ -254,6 +256,11 @@ public class MeshnetTests
 
             var sent = Assert.Single(history.Data);
             Assert.Equal(("100.64.0.2", "notes.txt", InOut.Outgoing, SessionNodeStatus.Finished, 5L), (sent.Peer, sent.FullPath, sent.Direction, sent.TransferStatus, sent.Size));
+
+            var meshnetGroup = app.Resolve<LorbeRel.Application.ViewModels.Servers.ServerList.Interfaces.IMeshnetContext>();
+            await app.Resolve<IEventFacade>().PublishAsync(new MeshnetStateEvent(MeshnetState.Enabled));
+            await serviceContainer.ResolveWithoutLifeTimeScope<LorbeRel.Service.Meshnet.MeshnetManagerTunnel>().DisableMeshnet();
+            await IpcTestWait.For(() => meshnetGroup.State == MeshnetState.Disabled);
         }
         finally
         {
