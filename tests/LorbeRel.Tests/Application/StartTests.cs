@@ -92,6 +92,21 @@ public class StartTests
         Assert.Empty(failures);
     }
 
+    /// <summary>
+    /// Every screen, conductor and dialog the container registers has a view Caliburn's view locator
+    /// finds, with the mapping App.Main configures (else the screen shows "Cannot find view").
+    /// </summary>
+    [Fact]
+    public void EveryRegisteredScreenHasAView()
+    {
+        using var c = Start();
+        typeof(LorbeRel.App).GetMethod("ConfigureViewLocator", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic)!.Invoke(null, null);
+        var missing = c.ComponentRegistry.Registrations.Select(r => r.Activator.LimitType).Distinct()
+            .Where(type => typeof(Caliburn.Micro.IViewAware).IsAssignableFrom(type) && Caliburn.Micro.ViewLocator.LocateTypeForModelType(type) == null);
+
+        Assert.Empty(missing);
+    }
+
     private static IContainer Start()
     {
         // The app's compiled WPF resources are read from the entry assembly, App.Main's.

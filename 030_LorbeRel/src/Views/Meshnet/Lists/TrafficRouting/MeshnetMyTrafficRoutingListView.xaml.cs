@@ -1,0 +1,44 @@
+using System.Windows;
+using System.Windows.Controls;
+using LorbeRel.Application.ViewModels.Meshnet.Lists.TrafficRouting;
+using LorbeRel.Application.ViewModels.Meshnet.Models;
+
+namespace LorbeRel.Views.Meshnet.Lists.TrafficRouting
+{
+    /// <summary>
+    /// The view of MeshnetMyTrafficRoutingListViewModel; bound by Caliburn.Micro convention. Its buttons call the model's
+    /// methods that take their row or a cancellation token.
+    /// </summary>
+    public partial class MeshnetMyTrafficRoutingListView : UserControl
+    {
+        public MeshnetMyTrafficRoutingListView()
+        {
+            InitializeComponent();
+        }
+
+        private async void UnlinkDevice_Click(object sender, RoutedEventArgs e)
+        {
+            await ((MeshnetMyTrafficRoutingListViewModel)DataContext).UnlinkDevice((MeshnetDeviceModel)((FrameworkElement)sender).DataContext);
+        }
+
+        private async void RenameDevice_Click(object sender, RoutedEventArgs e)
+        {
+            await ((MeshnetMyTrafficRoutingListViewModel)DataContext).RenameDevice((MeshnetDeviceModel)((FrameworkElement)sender).DataContext);
+        }
+
+        private async void StartRouting_Click(object sender, RoutedEventArgs e)
+        {
+            await ((MeshnetMyTrafficRoutingListViewModel)DataContext).StartRouting((MeshnetDeviceModel)((FrameworkElement)sender).DataContext);
+        }
+
+        private async void StopRouting_Click(object sender, RoutedEventArgs e)
+        {
+            await ((MeshnetMyTrafficRoutingListViewModel)DataContext).StopRouting((MeshnetDeviceModel)((FrameworkElement)sender).DataContext);
+        }
+
+        private async void SetupDeviceDetails_Click(object sender, RoutedEventArgs e)
+        {
+            await ((MeshnetMyTrafficRoutingListViewModel)DataContext).SetupDeviceDetails((MeshnetDeviceModel)((FrameworkElement)sender).DataContext);
+        }
+    }
+}
