@@ -1,6 +1,4 @@
-using System.Windows;
 using System.Windows.Controls;
-using Melranex.UI.Controls.Controls.Navigation;
 
 namespace LorbeRel.Views.DarkWebMonitor
 {
@@ -13,29 +11,7 @@ namespace LorbeRel.Views.DarkWebMonitor
         public HostView()
         {
             InitializeComponent();
-            DataContextChanged += OnDataContextChanged;
-            // The model waits for a fresh SetReady after each deactivation, so the view tells it
-            // again each time it is shown.
-            Loaded += (_, _) => (DataContext as IBreadcrumbHost)?.SetReady();
-        }
-
-        private void OnDataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
-        {
-            if (e.OldValue is IBreadcrumbHost oldHost)
-            {
-                oldHost.NavigationRequested -= OnNavigationRequested;
-            }
-
-            if (e.NewValue is IBreadcrumbHost host)
-            {
-                host.NavigationRequested += OnNavigationRequested;
-                host.SetReady();
-            }
-        }
-
-        private static void OnNavigationRequested(object sender, IBreadcrumb target)
-        {
-            ((IBreadcrumbHost)sender).ActiveCrumb = target;
+            BreadcrumbHostView.Attach(this, readyOnEachShowing: true);
         }
     }
 }

@@ -1,6 +1,4 @@
-using System.Windows;
 using System.Windows.Controls;
-using Melranex.UI.Controls.Controls.Navigation;
 
 namespace LorbeRel.Views.Meshnet
 {
@@ -13,26 +11,7 @@ namespace LorbeRel.Views.Meshnet
         public MeshnetMainWindowContainerView()
         {
             InitializeComponent();
-            DataContextChanged += OnDataContextChanged;
-        }
-
-        private void OnDataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
-        {
-            if (e.OldValue is IBreadcrumbHost oldHost)
-            {
-                oldHost.NavigationRequested -= OnNavigationRequested;
-            }
-
-            if (e.NewValue is IBreadcrumbHost host)
-            {
-                host.NavigationRequested += OnNavigationRequested;
-                host.SetReady();
-            }
-        }
-
-        private static void OnNavigationRequested(object sender, IBreadcrumb target)
-        {
-            ((IBreadcrumbHost)sender).ActiveCrumb = target;
+            BreadcrumbHostView.Attach(this);
         }
     }
 }
