@@ -1,5 +1,10 @@
 using System.Security;
 using Autofac;
+using BrareVan.LorbeRel.Vpn.Contracts.Interfaces;
+using LorbeRel.Application.Services.Resiliency;
+using LorbeRel.Core.Contracts.Models.Resiliency;
+using LorbeRel.Core.Messages.Connection;
+using LorbeRel.Core.Models.UiStates;
 using LorbeRel.Core.Interfaces.Servers;
 using LorbeRel.Core.Interfaces.Vpn;
 using LorbeRel.Core.Models.Authentication;
@@ -188,5 +193,30 @@ public class ConnectionTests
 
         await Task.Delay(TimeSpan.FromSeconds(2));
         Assert.DoesNotContain("France #42", app.ServiceConnects);
+    }
+
+    /// <summary>
+    /// Job 5 across a service restart: a connection the app made (here the service's report that it
+    /// is up, as the app's callback server brings it, since the service refuses the tunnel off
+    /// Windows) is made again with the same parameters when the restart reconnect hears the service
+    /// stop and come back ready. The service status step (MeshnetAutoConnectSynchronizer) that calls
+    /// it runs Meshnet's handler first, whose file-sharing message reaches WPF view models here.
+    /// </summary>
+    [Fact]
+    public async Task AConnectionUpWhenTheServiceRestartsIsMadeAgainOnceTheServiceIsReady()
+    {
+        await using var app = await App.Start(register: b => b.RegisterInstance(InterfaceFake.Of<BridaLia.Package.Interfaces.IBridaLiaContext>()));
+        var restartReconnect = app.Container.Resolve<IVpnConnectionAfterRestartService>();
+        // Meshnet on asks (a WPF dialog) before a standard server's connect.
+        app.Container.Resolve<LorbeRel.Core.Interfaces.Settings.IAppSettingsManager>().Save(s => s.IsMeshnetEnabled = false);
+        await app.Container.Resolve<IVpnConnectionController>().Connect(new UiConnectParameters { Query = new VpnServerQuery(VpnProtocol.ValsaLiaUdp, ServerGroup.Standard) });
+        await app.Until(() => app.ServiceConnects.Count == 1 && app.Errors.Count == 1);
+        var germany = (await app.Container.Resolve<ICachedServers>().Servers()).Single(s => s.ServerConnectRelatedInfo.Name == "Germany #7");
+        await app.Container.Resolve<BrareVan.Communication.InProcess.IEventFacade>().Publish(new VpnConnectionServiceStatusChanged(germany, VpnState.Connected, TimeSpan.Zero, Guid.Empty));
+
+        await restartReconnect.OnServiceStatusChanged(new ServiceStatusChangedArguments(ServiceStatus.Stopped), default);
+        await restartReconnect.OnServiceStatusChanged(new ServiceStatusChangedArguments(ServiceStatus.AllChannelsReady), default);
+
+        await app.Until(() => app.ServiceConnects.SequenceEqual(new[] { "Germany #7", "Germany #7" }));
     }
 }
