@@ -151,11 +151,21 @@ public class AppUpdateTests
     {
         using var server = new LoginLogoutTests.AccountServer();
         var windows = new WindowsStandIn();
+        // The app runs as LorbeRel.exe: the Meshnet step of the user change reaches the bell, whose icon fallback reads its WPF resources.
+        var testHost = System.Reflection.Assembly.GetEntryAssembly();
+        System.Reflection.Assembly.SetEntryAssembly(typeof(LorbeRel.App).Assembly);
         using var app = LoginLogoutTests.StartApp(server, b => b.RegisterInstance(windows).As<Caliburn.Micro.IWindowManager>());
         await app.Resolve<IUserTokenProvider>().OverrideTokenAsync(new AccessToken { Token = "access-1", RenewToken = "renew-1", ExpiresAt = DateTime.UtcNow.AddHours(-1) });
 
         await app.Resolve<LorbeRel.Application.UIServices.Login.IUserLoginService>().AttemptUserLogin();
 
-        Assert.IsType<NotSubscribedUserViewModel>(await windows.Dialog.Task.WaitAsync(Wait));
+        try
+        {
+            Assert.IsType<NotSubscribedUserViewModel>(await windows.Dialog.Task.WaitAsync(Wait));
+        }
+        finally
+        {
+            System.Reflection.Assembly.SetEntryAssembly(testHost);
+        }
     }
 }
