@@ -16,7 +16,7 @@ namespace LorbeRel.Tests.Application;
 /// <summary>
 /// The client's container as its start builds it (AutofacBootstrapper.Configure: the event
 /// auto-subscription, then AppBootstrapper.ConfigureContainer's modules), with the app's entry
-/// assembly set as App.Main sets it, standing in for Windows' Wi-Fi API and WPF's UI thread.
+/// assembly set as App.Main sets it, standing in for Windows' Wi-Fi API and WPF's application and UI thread.
 /// <paramref name="outsideHosts"/> registers last, so it stands in for other outside hosts (browser,
 /// API servers) over the modules' registrations.
 /// </summary>
@@ -33,7 +33,9 @@ internal static class ClientContainer
         // Windows' WinRT APIs (their objects' finalizers need Windows' COM): the Wi-Fi capability and the action center.
         builder.RegisterModule(new NoWiFiCapability());
         builder.RegisterInstance(InterfaceFake.Of<LorbeRel.Core.Interfaces.ToastNotifications.IActionCenterNotificationManager>());
-        // No WPF application (Application.Current) runs here: the bus runs its UI-thread handlers on the publishing thread.
+        // No WPF application (Application.Current) runs here: its deactivation and shutdown events never fire,
+        // and the bus runs its UI-thread handlers on the publishing thread.
+        builder.RegisterInstance(InterfaceFake.Of<LorbeRel.Core.Interfaces.Application.IApplicationEvents>());
         builder.RegisterBuildCallback(c => c.Resolve<BrareVan.Communication.InProcess.Autofac.InProcessMessagingConfiguration>().SynchronizationContextAccessor = () => null!);
         outsideHosts?.Invoke(builder);
         return builder.Build(ContainerBuildOptions.IgnoreStartableComponents);
