@@ -169,7 +169,7 @@ public class ConnectionTests
     /// the pause timer, WPF's Application): its Disconnected screen's Connect quick-connects to the API's
     /// recommendation through the started service, whose refusal (the ValsaLia library is missing off
     /// Windows) comes back as an error notice. The states the service reports stop on the bus at the map
-    /// tab (MapContainerViewModel, whose map takes ApplicationEvents, WPF's Application).
+    /// tab (MapContainerViewModel: its map reads Windows' double-click time, its side panel takes the pause timer).
     /// </summary>
     [Fact]
     public async Task DisconnectedScreensConnectReachesTheServiceWhoseRefusalShowsAnErrorNotice()

@@ -160,7 +160,7 @@ public class ServersTests
         pins.PinStateChanged += (_, e) => changed.Add(e.Pin.OriginalName + " " + e.Pin.State);
 
         // On the bus UpdateServers first reaches the search overlay's list (WPF's Dispatcher) and the VPN state the
-        // map's view model (WPF's Application): the pins' own handlers run.
+        // map's view model (Windows' double-click time): the pins' own handlers run.
         await ((BrareVan.Communication.InProcess.IUiEventHandler<UpdateServers>)pins).Handle(new UpdateServers(), CancellationToken.None);
         var berlin = (await container.Resolve<LorbeRel.Core.Interfaces.Servers.ICachedServers>().Servers()).First(s => s.MetaData.CityName == "Berlin");
         await ((BrareVan.Communication.InProcess.IEventHandler<VpnConnectionStateChanged>)pins).Handle(
