@@ -192,7 +192,8 @@ public class SettingsTests
     /// <summary>
     /// Job 2: the Connection tab's "all networks" box stores the three network types, and the
     /// resolver then connects on this machine's wired network (no trusted Wi-Fi covers it); with
-    /// auto-connect off it does not.
+    /// auto-connect off it does not. The security score's auto-connect row reads the same choice (its
+    /// connect-on-startup switch is blocked while all networks are chosen).
     /// </summary>
     [Fact]
     public async Task AnAutoConnectChoiceMakesTheResolverConnectOnAnUntrustedNetwork()
@@ -204,13 +205,16 @@ public class SettingsTests
         // The network as the start's CurrentNetwork step reads it.
         app.Resolve<INetworkScanner>().CheckNetworkAdapters(false);
         var resolver = app.Resolve<IAutoConnectResolver>();
+        var scoreRow = app.Resolve<LorbeRel.Core.Interfaces.SecurityScore.IAutoConnectSecurityFeature>();
         Assert.False(await resolver.ShouldAutoConnect());
+        Assert.False(await scoreRow.IsBlocked());
 
         var tab = app.Resolve<ConnectionSettingsViewModel>().AutoConnectSetting;
         await tab.AutoConnectTypeChanged(AutoConnectType.Default);
 
         Assert.True(tab.AutoConnectAll);
         Assert.True(await resolver.ShouldAutoConnect());
+        Assert.True(await scoreRow.IsBlocked());
         await manager.SetMultipleAutoConnectType(previous, "test");
     }
 

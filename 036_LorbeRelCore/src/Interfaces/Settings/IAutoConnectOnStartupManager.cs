@@ -8,7 +8,7 @@ namespace LorbeRel.Core.Interfaces.Settings
         /// Returns a bool after the quick-connect setting changes.
         /// </summary>
         bool ToggleQuickConnect(bool value);
-        bool AreAllAutoConnectTypesSelected();
+        Task<bool> AreAllAutoConnectTypesSelected();
         event EventHandler AutoConnectSettingsChanged;
         bool QuickConnectEnabledOnStartup();
     }

@@ -49,7 +49,7 @@ public class AutoConnectSecurityFeature : IAutoConnectSecurityFeature, IEventHan
     {
         // Blocked when every auto-connect type is already selected; this state goes out to the
         // interface with the enabled flag.
-        return Task.FromResult(_autoConnectOnStartupManager.AreAllAutoConnectTypesSelected());
+        return _autoConnectOnStartupManager.AreAllAutoConnectTypesSelected();
     }
 
     public void TurnOn()

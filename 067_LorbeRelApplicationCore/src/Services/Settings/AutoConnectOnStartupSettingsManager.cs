@@ -10,11 +10,13 @@ using LorbeRel.Shared;
 namespace LorbeRel.Application.Core.Services.Settings
 {
     /// <summary>
-    /// The connect-on-startup flag and the selected auto-connect types are read from and saved to
-    /// the app settings, where the persisted auto-connect settings of this generation kept them.
+    /// The connect-on-startup flag is read from and saved to the app settings, where the persisted
+    /// auto-connect settings of this generation kept it; the selected auto-connect types are read
+    /// from the persisted auto-connect settings, where the Connection tab saves them.
     /// </summary>
     public class AutoConnectOnStartupSettingsManager : IAutoConnectOnStartupManager
     {
+        private readonly IAutoConnectPersistedSettings _autoConnectSettings;
         private readonly IAppSettingsManager _settingsManager;
         private readonly IEventFacade _eventFacade;
         private readonly IMessagingBus _messagingBus;
@@ -23,6 +25,7 @@ namespace LorbeRel.Application.Core.Services.Settings
 
         public AutoConnectOnStartupSettingsManager(IAutoConnectPersistedSettings autoConnectSettings, IAppSettingsManager settingsManager, IEventFacade eventFacade, IMessagingBus messagingBus)
         {
+            _autoConnectSettings = autoConnectSettings;
             _settingsManager = settingsManager;
             _eventFacade = eventFacade;
             _messagingBus = messagingBus;
@@ -58,13 +61,11 @@ namespace LorbeRel.Application.Core.Services.Settings
             }
         }
 
-        public bool AreAllAutoConnectTypesSelected()
+        public async Task<bool> AreAllAutoConnectTypesSelected()
         {
-            var autoConnectTypes = _settingsManager.Get().SelectedAutoConnectTypes;
-            // One enum name is excluded from the count, for example five names means four
-            // selectable types. Selecting all of them is then an exact count match.
-            var autoConnectTypesLength = Enum.GetNames(typeof(AutoConnectType)).Length - 1;
-            return autoConnectTypes.Length == autoConnectTypesLength;
+            var autoConnectTypes = await _autoConnectSettings.GetSelectedAutoConnectTypes();
+            // All selected when each of the three network types is in the list.
+            return new[] { AutoConnectType.UntrustedWiFi, AutoConnectType.Ethernet, AutoConnectType.MobileNetwork }.All(autoConnectTypes.Contains);
         }
 
         public bool QuickConnectEnabledOnStartup()

@@ -12,22 +12,29 @@ namespace LorbeRel.Application.Core.ViewModels.Settings.Connection
         {
             _autoConnectOnStartupManager = autoConnectOnStartupManager;
             // The handler is never unsubscribed, so the manager keeps this view model alive.
-            _autoConnectOnStartupManager.AutoConnectSettingsChanged += (sender, args) => 
+            _autoConnectOnStartupManager.AutoConnectSettingsChanged += async (sender, args) => 
             {
-                NotifyOfPropertyChange(nameof(ToggleIsEnabled));
+                await UpdateToggleIsEnabled();
             };
         }
 
-        protected override Task OnActivateAsync(System.Threading.CancellationToken cancellationToken)
+        protected override async Task OnActivateAsync(System.Threading.CancellationToken cancellationToken)
         {
             UpdateUI();
-            return base.OnActivateAsync(cancellationToken);
+            await UpdateToggleIsEnabled();
+            await base.OnActivateAsync(cancellationToken);
         }
 
         /// <summary>
-        /// Reads the manager on every access and is refreshed through the change event.
+        /// Read from the manager on activation and refreshed through the change event.
         /// </summary>
-        public bool ToggleIsEnabled => _autoConnectOnStartupManager.AreAllAutoConnectTypesSelected();
+        public bool ToggleIsEnabled { get; private set; }
+
+        private async Task UpdateToggleIsEnabled()
+        {
+            ToggleIsEnabled = await _autoConnectOnStartupManager.AreAllAutoConnectTypesSelected();
+            NotifyOfPropertyChange(nameof(ToggleIsEnabled));
+        }
 
         public bool QuickConnectEnabled
         {
