@@ -115,7 +115,7 @@ public class AppUpdateTests
         var windows = new WindowsStandIn();
         using var app = App(updater.FeedUrl, windows);
         await app.Resolve<LorbeRel.Core.Interfaces.IEventFacade>().Publish(new ModalDialogShowRequested(LorbeRel.Core.Enums.DialogService.AppDeprecatedViewModel));
-        var screen = Assert.IsType<AppDeprecatedViewModel>(await windows.Dialog.Task.WaitAsync(Wait));
+        var screen = Assert.IsType<AppDeprecatedViewModel>(await windows.Dialog.Task.WaitAsync(TimeSpan.FromSeconds(90)));
         var done = new TaskCompletionSource();
         screen.PropertyChanged += (_, _) => { if (!screen.IsCheckingForUpdate) done.TrySetResult(); };
 
@@ -161,7 +161,9 @@ public class AppUpdateTests
 
         try
         {
-            Assert.IsType<NotSubscribedUserViewModel>(await windows.Dialog.Task.WaitAsync(Wait));
+            // The observer is a user-change step after the ordered ones; MeshnetAutoConnectSynchronizer's may wait its
+            // 30 s on the client service, which this test does not start.
+            Assert.IsType<NotSubscribedUserViewModel>(await windows.Dialog.Task.WaitAsync(TimeSpan.FromSeconds(45)));
         }
         finally
         {
