@@ -23,6 +23,12 @@ public sealed class InAppNotificationRepository : IInAppNotificationRepository
     private readonly IMapper _mapper;
     private readonly Lazy<LiteDatabase> _database;
 
+    /// <summary>
+    /// Each use of the shared-mode database, and its disposal, runs alone: disposing it while another
+    /// thread holds it open releases the file's mutex from a thread that does not own it.
+    /// </summary>
+    private readonly object _lock = new();
+
     public InAppNotificationRepository(IMapper mapper)
     {
         _mapper = mapper;
@@ -48,52 +54,78 @@ public sealed class InAppNotificationRepository : IInAppNotificationRepository
             item.Id = Guid.NewGuid();
         }
 
-        Collection.Insert(item);
+        lock (_lock)
+        {
+            Collection.Insert(item);
+        }
         return _mapper.Map<InAppNotificationData>(item);
     }
 
-    public InAppNotificationData[] Get(InAppNotificationDataFilter filter) =>
-        Matching(filter)
-            .OrderByDescending(item => item.Created)
-            .Skip(filter.Skip)
-            .Take(filter.Limit > 0 ? filter.Limit : int.MaxValue)
-            .Select(_mapper.Map<InAppNotificationData>)
-            .ToArray();
+    public InAppNotificationData[] Get(InAppNotificationDataFilter filter)
+    {
+        lock (_lock)
+        {
+            return Matching(filter)
+                .OrderByDescending(item => item.Created)
+                .Skip(filter.Skip)
+                .Take(filter.Limit > 0 ? filter.Limit : int.MaxValue)
+                .Select(_mapper.Map<InAppNotificationData>)
+                .ToArray();
+        }
+    }
 
     public InAppNotificationData GetByMessageId(InAppNotificationDataFilter filter)
     {
-        var item = Matching(filter).FirstOrDefault(stored => stored.MessageId == filter.MessageId);
+        InAppNotificationDataDto item;
+        lock (_lock)
+        {
+            item = Matching(filter).FirstOrDefault(stored => stored.MessageId == filter.MessageId);
+        }
         return item == null ? null : _mapper.Map<InAppNotificationData>(item);
     }
 
-    public void Update(InAppNotificationData inAppNotificationData) =>
-        Collection.Update(_mapper.Map<InAppNotificationDataDto>(inAppNotificationData));
+    public void Update(InAppNotificationData inAppNotificationData)
+    {
+        lock (_lock) Collection.Update(_mapper.Map<InAppNotificationDataDto>(inAppNotificationData));
+    }
 
-    public void DeleteById(Guid id) => Collection.Delete(id);
+    public void DeleteById(Guid id)
+    {
+        lock (_lock) Collection.Delete(id);
+    }
 
-    public void DeleteAll() => Collection.DeleteAll();
+    public void DeleteAll()
+    {
+        lock (_lock) Collection.DeleteAll();
+    }
 
     public void DisposeDatabase() => Dispose();
 
     public void DropObsoleteRows()
     {
         var now = DateTime.UtcNow;
-        var obsolete = Collection.FindAll()
-            .Where(item => item.AppNotification != null && item.AppNotification.Expiry.ToUniversalTime() < now)
-            .Select(item => item.Id)
-            .ToArray();
-
-        foreach (var id in obsolete)
+        lock (_lock)
         {
-            Collection.Delete(id);
+            var obsolete = Collection.FindAll()
+                .Where(item => item.AppNotification != null && item.AppNotification.Expiry.ToUniversalTime() < now)
+                .Select(item => item.Id)
+                .ToArray();
+
+            foreach (var id in obsolete)
+            {
+                Collection.Delete(id);
+            }
         }
     }
 
     public void Dispose()
     {
-        if (_database.IsValueCreated)
+        lock (_lock)
         {
-            _database.Value.Dispose();
+            if (_database.IsValueCreated)
+            {
+                _database.Value.Dispose();
+            }
         }
     }
 
