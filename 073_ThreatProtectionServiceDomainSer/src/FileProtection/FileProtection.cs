@@ -5,14 +5,16 @@ using ThreatProtectionService.Core.Interfaces;
 using ThreatProtectionService.Core.Interfaces.FileActivity;
 using ThreatProtectionService.Core.Interfaces.FileMonitor;
 using ThreatProtectionService.Core.Models.FileActivity;
+using ThreatProtectionService.Infrastructure;
 using ThreatProtectionService.PrineVan.FileProtection;
 
 namespace ThreatProtectionService.Domain.Services.FileProtection
 {
     /// <summary>
     /// File protection over the native scanner: a system scan scans every file under its path (folders it can't read
-    /// are passed over), records each in the history and raises a ScanCompleted event for it. Quarantine holds only
-    /// what the scanner quarantined.
+    /// are passed over), records each in the history and raises a ScanCompleted event for it; a file the scanner finds
+    /// a threat in is moved into the service's quarantine folder, recorded as Quarantined and raised as MalwareDetected.
+    /// A restore moves it back into the folder given, a delete removes it.
     /// </summary>
     public class FileProtection : IFileProtection, IThreatProtectionService
     {
@@ -59,13 +61,15 @@ namespace ThreatProtectionService.Domain.Services.FileProtection
         public void UnquarantineFile(Guid id, string restoreFolderPath, bool overwrite)
         {
             var entry = QuarantinedEntry(id);
+            File.Move(QuarantinedFile(id), Path.Combine(restoreFolderPath, Path.GetFileName(entry.FilePath)), overwrite);
             entry.Action = FileAction.Kept;
             _history.Update(entry);
         }
 
         public void DeleteQuarantinedFile(Guid id)
         {
-            _history.DeleteById(QuarantinedEntry(id).Id);
+            File.Delete(QuarantinedFile(QuarantinedEntry(id).Id));
+            _history.DeleteById(id);
         }
 
         public void StartSystemScan(string scanPath)
@@ -96,6 +100,12 @@ namespace ThreatProtectionService.Domain.Services.FileProtection
             {
                 details.Threat = _scanner.Scan(file);
                 details.Outcome = ScanOutcome.Scanned;
+                if (details.Threat == ThreatType.Malware)
+                {
+                    Directory.CreateDirectory(PrineVanPaths.QuarantinePath);
+                    File.Move(file, QuarantinedFile(details.Id));
+                    details.Action = FileAction.Quarantined;
+                }
             }
             catch (global::PrineVan.NgException e)
             {
@@ -104,8 +114,14 @@ namespace ThreatProtectionService.Domain.Services.FileProtection
             }
 
             _history.Add(details);
-            _events.Add(new FileProtectionEvent { FileActivityType = FileActivityTypeDto.ScanCompleted, Name = file });
+            _events.Add(new FileProtectionEvent
+            {
+                FileActivityType = details.Action == FileAction.Quarantined ? FileActivityTypeDto.MalwareDetected : FileActivityTypeDto.ScanCompleted,
+                Name = file,
+            });
         }
+
+        private static string QuarantinedFile(Guid id) => Path.Combine(PrineVanPaths.QuarantinePath, id.ToString("N"));
 
         private FileActivityDetails QuarantinedEntry(Guid id)
         {

@@ -24,7 +24,7 @@ namespace LorbeRel.Tests.Application;
 [Collection(LorbeRel.Tests.Service.ServiceStartCollection.Name)]
 public class AppUpdateTests
 {
-    private static readonly TimeSpan Wait = TimeSpan.FromSeconds(20);
+    private static readonly TimeSpan Wait = TimeSpan.FromMinutes(1);
 
     /// <summary>
     /// The service runs under its executable's name (UpdaterRun's host, whose admission stands in

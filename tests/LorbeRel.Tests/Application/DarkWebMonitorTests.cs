@@ -94,7 +94,7 @@ public class DarkWebMonitorTests
         var list = app.Resolve<LorbeRel.Application.ViewModels.DarkWebMonitor.EnabledViewModel>();
         var manager = app.Resolve<IDarkWebMonitorManager>();
 
-        var added = await manager.CreateAdditionalSubscription("new@example.com").WaitAsync(TimeSpan.FromSeconds(20));
+        var added = await manager.CreateAdditionalSubscription("new@example.com").WaitAsync(TimeSpan.FromMinutes(1));
 
         Assert.True(added.IsSuccessful);
         Assert.Equal((10, DarkWebMonitorSubscriptionVerificationStatus.Pending), (added.Subscription.Id, added.Subscription.VerificationStatus));

@@ -214,7 +214,7 @@ public class MeshnetTests
     /// that peer (file sharing started, as the turn-on starts it) shows in the transfer history, refreshed by
     /// FileShareRequested/FileShareFinished. Meshnet turned off in the service (as its shutdown's deinitializer does), the
     /// service calls the app back with its state, which the server list's Meshnet group (on, as the controller's
-    /// MeshnetStateEvent reported it) then shows.
+    /// MeshnetStateEvent reported it) and the tab's switch then show.
     /// </summary>
     [Fact]
     public async Task APeerStatusCallbackFromTheServiceUpdatesTheSidePanelAndAFileSentToThePeerShowsInTheHistory()
@@ -260,7 +260,7 @@ public class MeshnetTests
             var meshnetGroup = app.Resolve<LorbeRel.Application.ViewModels.Servers.ServerList.Interfaces.IMeshnetContext>();
             await app.Resolve<IEventFacade>().PublishAsync(new MeshnetStateEvent(MeshnetState.Enabled));
             await serviceContainer.ResolveWithoutLifeTimeScope<LorbeRel.Service.Meshnet.MeshnetManagerTunnel>().DisableMeshnet();
-            await IpcTestWait.For(() => meshnetGroup.State == MeshnetState.Disabled);
+            await IpcTestWait.For(() => meshnetGroup.State == MeshnetState.Disabled && meshnet.Status == MeshnetToggleState.Disabled);
         }
         finally
         {

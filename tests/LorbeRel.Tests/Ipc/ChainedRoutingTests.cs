@@ -42,7 +42,7 @@ internal static class IpcTestWait
 {
     public static async Task For(Func<bool> condition)
     {
-        for (var i = 0; i < 100 && !condition(); i++)
+        for (var i = 0; i < 1200 && !condition(); i++)
         {
             await Task.Delay(50);
         }

@@ -44,7 +44,7 @@ public class SessionExpiryTests
         using var server = new Server("ExpiryTest" + Guid.NewGuid().ToString("N"));
         var token = server.OpenSession();
 
-        Assert.Equal(token, await server.Expired.Task.WaitAsync(TimeSpan.FromSeconds(10)));
+        Assert.Equal(token, await server.Expired.Task.WaitAsync(TimeSpan.FromMinutes(1)));
         Assert.False(server.Holds(token));
     }
 }

@@ -11,7 +11,7 @@ using ThreatProtection.Contracts.Ipc;
 using ThreatProtection.Contracts.Ipc.Models;
 using ThreatProtectionService.Configuration;
 using ThreatProtectionService.Core.Interfaces.Settings;
-using ThreatProtectionService.Core.Interfaces.FileActivity;
+using LorbeRel.Application.ViewModels.ThreatProtection.Files;
 using LorbeRel.Application.ViewModels.ThreatProtection.Features.Files;
 using LorbeRel.Tests.Application;
 
@@ -55,15 +55,20 @@ public class ServiceIpcTests(ServiceContainerFixture service) : IClassFixture<Se
         Assert.Equal(("/tmp/tp", "http://127.0.0.1:1/", true), (applied.ThreatProtectionFolderPath, applied.UrlMonitoringEndpoint, applied.IsProd));
     }
 
+    /// <summary>
+    /// A system scan (the service's pipe command, sent over the app's pipe hub) finds the standard anti-malware test
+    /// file: the service moves it into its quarantine and reports it (MalwareDetected) to the app, whose activity list
+    /// reloads and shows it as malware; the restore command moves it back into the folder it names.
+    /// </summary>
     [Fact]
-    public async Task A_scanned_files_event_reaches_the_apps_activity_list()
+    public async Task A_scanned_test_file_is_quarantined_shown_in_the_apps_activity_list_and_restored()
     {
         var folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "tp-scan-" + Guid.NewGuid().ToString("N"))).FullName;
-        File.WriteAllText(Path.Combine(folder, "eicar.com"), "x");
-        await (await Client<ISettingsIpc>()).SetThreatProtectionSettings(new ThreatProtectionSettingsDto { ThreatProtectionFolderPath = folder });
-        // Malware found earlier: what the list shows once it reloads.
-        var found = new FileActivityDetails { Id = Guid.NewGuid(), FilePath = Path.Combine(folder, "found.exe"), Threat = ThreatType.Malware, ScanDate = DateTime.UtcNow };
-        service.Container.Resolve<IFileActivityRepository>().Add(found);
+        var eicar = Path.Combine(folder, "eicar.com");
+        // The EICAR test file, made from its Base64 form.
+        var testFile = Convert.FromBase64String("WDVPIVAlQEFQWzRcUFpYNTQoUF4pN0NDKTd9JEVJQ0FSLVNUQU5EQVJELUFOVElWSVJVUy1URVNULUZJTEUhJEgrSCo=");
+        File.WriteAllBytes(eicar, testFile);
+        await (await Client<ISettingsIpc>()).SetThreatProtectionSettings(new ThreatProtectionSettingsDto { ThreatProtectionFolderPath = Directory.CreateTempSubdirectory("tp-").FullName });
 
         // The app as its start builds it (its IPC server hosts FileActivityEventsIpcServer); both sides' discovery looks
         // at this run's DraviRel pipes, the app's default pattern.
@@ -71,8 +76,14 @@ public class ServiceIpcTests(ServiceContainerFixture service) : IClassFixture<Se
         using var app = ClientContainer.Build();
         var appServer = app.Resolve<MelranexGrpcServerRouter>();
         var list = app.Resolve<ThreatProtectionFilesScreenEnabledViewModel>();
-        var reloaded = new TaskCompletionSource();
-        list.History.CollectionChanged += (_, _) => { if (list.History.Count > 0) reloaded.TrySetResult(); };
+        var shown = new TaskCompletionSource<FileHistoryItemModel>();
+        list.History.CollectionChanged += (_, _) =>
+        {
+            if (list.History.FirstOrDefault(item => item.Model.FilePath == eicar) is { } row)
+            {
+                shown.TrySetResult(row);
+            }
+        };
 
         IpcOptions.Instance.PipesPattern = "DraviRel*";
         await IpcTestWait.For(() => ChannelUtilities.Exists($"V2\\{appServer.Channel}"));
@@ -81,12 +92,15 @@ public class ServiceIpcTests(ServiceContainerFixture service) : IClassFixture<Se
         await IpcTestWait.For(() => discovery.GetCaller<IFileProtectionEventsIpc>().ChannelsImplementing.Contains(appServer.Channel));
         await app.Resolve<IPipeDiscovery>().InitialSetup();
 
-        // A system scan command over the app's pipe hub: the scanner finds nothing, the file is recorded and its
-        // event goes to the app, whose list reloads from the service.
         await app.Resolve<ICommandSource>().Command(new FileProtectionCommands.StartSystemScan { ScanPath = folder });
 
-        await reloaded.Task.WaitAsync(TimeSpan.FromSeconds(20));
-        service.Container.Resolve<IFileActivityRepository>().DeleteById(found.Id);
-        Assert.Contains(list.History, item => item.Model.Id == found.Id);
+        var found = await shown.Task.WaitAsync(TimeSpan.FromMinutes(1));
+        Assert.Equal(LorbeRel.Application.Core.ViewModels.ThreatProtection.Files.FileHistoryItemStatusTypes.Malware, found.Status);
+        Assert.False(File.Exists(eicar));
+
+        await app.Resolve<ICommandSource>().Command(new FileProtectionCommands.UnquarantineFile { Id = found.Id, RestoreFolderPath = folder });
+
+        Assert.Equal(testFile, File.ReadAllBytes(eicar));
+        Directory.Delete(folder, true);
     }
 }

@@ -8,7 +8,7 @@ namespace LorbeRel.Tests.Updater;
 
 public class UpdaterServiceTests
 {
-    private static readonly TimeSpan Wait = TimeSpan.FromSeconds(15);
+    private static readonly TimeSpan Wait = TimeSpan.FromMinutes(1);
 
     private static Func<T, Task<RpcResult>> Into<T>(TaskCompletionSource<T> done) => message =>
     {

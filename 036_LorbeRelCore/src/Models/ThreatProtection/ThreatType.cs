@@ -6,8 +6,9 @@ namespace LorbeRel.Core.Models.ThreatProtection
         NotDetected,
         Malwares,
 
-        // Members the application's callers use
-        Malware,
+        // Members the application's callers use; Malware is the service's name for Malwares (its
+        // history maps by name).
+        Malware = Malwares,
         Threat
     }
 }

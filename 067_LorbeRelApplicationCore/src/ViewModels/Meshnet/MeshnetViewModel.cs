@@ -37,6 +37,7 @@ namespace LorbeRel.Application.Core.ViewModels.Meshnet
         IHandle<MeshnetMagicDnsPriorityChangedMessage>,
         IHandle<ShowMeshnetAcceptInviteModalAfterEnablingMeshnetMessage>,
         LorbeRel.Core.Interfaces.Messaging.IEventHandler<MeshnetStateChanged>,
+        LorbeRel.Core.Interfaces.Messaging.IEventHandler<MeshnetStateEvent>,
         IHandle<EnableMeshnetMessage>,
         LorbeRel.Core.Interfaces.Messaging.IEventHandler<MeshnetPeersUpdated>,
         IDisposable
@@ -328,6 +329,9 @@ namespace LorbeRel.Application.Core.ViewModels.Meshnet
 
             SetShowInvitationPendingSection();
         }
+
+        // The service's own state reports (MeshnetStatusChangedGrpc, a turn-off at its shutdown) come as MeshnetStateEvent.
+        public Task Handle(MeshnetStateEvent message, CancellationToken cancellationToken) => Handle(new MeshnetStateChanged(message.State, false), cancellationToken);
 
         public Task LaunchDebug()
         {

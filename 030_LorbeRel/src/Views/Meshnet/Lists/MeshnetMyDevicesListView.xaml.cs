@@ -1,5 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Data;
 using LorbeRel.Application.ViewModels.Meshnet.Lists;
 using LorbeRel.Application.ViewModels.Meshnet.Models;
 
@@ -17,6 +18,8 @@ namespace LorbeRel.Views.Meshnet.Lists
         {
             InitializeComponent();
         }
+
+        private void ShownDevice(object sender, FilterEventArgs e) => e.Accepted = ((DeviceListViewModel)DataContext).UntypedFilter(e.Item);
 
         /// <summary>
         /// A device's row opens its details.

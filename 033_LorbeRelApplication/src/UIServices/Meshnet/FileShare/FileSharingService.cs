@@ -79,7 +79,9 @@ namespace LorbeRel.Application.UIServices.Meshnet.FileShare
         /// <inheritdoc/>
         public async Task Handle(SendFileMessage message, CancellationToken ct)
         {
-            // An unknown device IP ends the send without any message to the user.
+            // The devices are read first (on a cold start the repository is filled from the mesh map
+            // here); an unknown device IP ends the send without any message to the user.
+            await _deviceRepository.GetDevices();
             var device = _deviceRepository.GetDeviceByIp(message.DeviceIp);
 
             if (device == null)

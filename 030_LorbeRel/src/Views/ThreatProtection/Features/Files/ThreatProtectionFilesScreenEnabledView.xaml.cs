@@ -1,4 +1,7 @@
+using System.Windows;
 using System.Windows.Controls;
+using LorbeRel.Application.ViewModels.ThreatProtection.Features.Files;
+using LorbeRel.Application.ViewModels.ThreatProtection.Files;
 
 namespace LorbeRel.Views.ThreatProtection.Features.Files
 {
@@ -14,5 +17,11 @@ namespace LorbeRel.Views.ThreatProtection.Features.Files
         {
             InitializeComponent();
         }
+
+        /// <summary>
+        /// A file's row in the now-scanning list cancels its scan.
+        /// </summary>
+        private async void CancelScan_Click(object sender, RoutedEventArgs e) =>
+            await ((ThreatProtectionFilesScreenEnabledViewModel)DataContext).CancelScan((FileNowScanningItemModel)((FrameworkElement)sender).DataContext);
     }
 }
