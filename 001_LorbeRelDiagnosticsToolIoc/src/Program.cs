@@ -21,10 +21,13 @@ namespace LorbeRel.DiagnosticsTool.Ioc
     /// </summary>
     public static class Program
     {
+        /// <summary>The tool's log file, one a day.</summary>
+        public static readonly string LogFile = Path.Combine(ApplicationPaths.LocalAppDataLogs, "diagnostics-${shortdate}.log");
+
         [STAThread]
         public static void Main()
         {
-            LorbeRelLogConfiguration.Configure(Path.Combine(ApplicationPaths.LocalAppDataLogs, "diagnostics-${shortdate}.log"));
+            LorbeRelLogConfiguration.Configure(LogFile);
             var app = new System.Windows.Application();
             using var container = CreateContainerBuilder().Build();
             new Bootstrapper(container).Initialize();

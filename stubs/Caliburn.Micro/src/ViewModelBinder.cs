@@ -68,11 +68,14 @@ namespace Caliburn.Micro
                 .FirstOrDefault(m => m.Name == element.Name && !m.IsSpecialName && m.GetParameters().All(p => p.IsOptional));
             if (method != null && element is ButtonBase button)
             {
-                button.Click += async (_, _) =>
+                button.Click += (_, _) =>
                 {
+                    // As Caliburn's actions do, a returned task runs as a coroutine: its failure or cancellation
+                    // is reported to Coroutine.Completed, which logs it.
                     if (method.Invoke(viewModel, method.GetParameters().Select(p => p.DefaultValue).ToArray()) is Task task)
                     {
-                        await task;
+                        Coroutine.BeginExecute(new[] { task.AsResult() }.AsEnumerable().GetEnumerator(),
+                            new CoroutineExecutionContext { Source = button, Target = viewModel });
                     }
                 };
                 if (type.GetProperty("Can" + element.Name) != null)

@@ -11,6 +11,7 @@ using LorbeRel.DiagnosticsTool.Ioc;
 using LorbeRel.DiagnosticsTool.Logic.Diagnostics;
 using Caliburn.Micro;
 using LorbeRel.DiagnosticsTool.ViewModels;
+using LorbeRel.Logging.NLog;
 
 namespace LorbeRel.Tests.Diagnostics;
 
@@ -18,8 +19,9 @@ namespace LorbeRel.Tests.Diagnostics;
 /// The tool's screens from Program's container: the diagnostics tab's send flow (what
 /// DiagnosticsViewModel runs after its warning dialog; its report-sent popup's model holds a WPF
 /// timer, so the flow is run from the strategy here) with a loopback HttpListener as the help
-/// desk, and a dump tab's start.
+/// desk, a dump tab's start, and the audit policy and log tabs (the log configured as Program's start does).
 /// </summary>
+[Collection("NLog configuration")]
 public class DiagnosticsToolTests
 {
     private readonly string _root = Directory.CreateTempSubdirectory("diagnostics-tool").FullName;
@@ -92,6 +94,37 @@ public class DiagnosticsToolTests
         var noRegistry = await Assert.ThrowsAnyAsync<Exception>(container.Resolve<AppDumpViewModel>().CreateDump);
         Assert.Contains(nameof(LorbeRel.DiagnosticsTool.Logic.Dumps.DumpRegistry.IsDumpsEnabled), noRegistry.StackTrace);
         Assert.All(typeof(ShellViewModel).GetConstructors()[0].GetParameters(), p => Assert.NotNull(ViewLocator.LocateTypeForModelType(p.ParameterType)));
+    }
+
+    /// <summary>
+    /// The audit policy tabs' buttons run auditpol to switch the filtering platform's auditing on and off; off Windows the
+    /// process doesn't start, and that failure is what the tool logs. The log tab's Read log then shows those lines.
+    /// </summary>
+    [Fact]
+    public void TheAuditPolicyButtonsRunTheirCommandAndTheLogTabShowsWhatTheToolLogged()
+    {
+        using var container = Container();
+        LorbeRelLogConfiguration.Configure(Program.LogFile);
+        try
+        {
+            var log = container.Resolve<LogViewModel>();
+            log.ReadLog();
+            var before = log.Text.Length;
+
+            container.Resolve<EnableAuditPolicyViewModel>().EnableAuditPolicy();
+            container.Resolve<DisableAuditPolicyViewModel>().DisableAuditPolicy();
+            NLog.LogManager.Flush();
+            log.ReadLog();
+
+            var logged = log.Text[before..];
+            Assert.Contains("auditpol /set /subcategory:\"Filtering Platform Packet Drop\",\"Filtering Platform Connection\" /success:enable /failure:enable", logged);
+            Assert.Contains("/success:disable /failure:disable", logged);
+            Assert.Equal(2, logged.Split('\n').Count(line => line.Contains("ERROR") && line.Contains("trying to start process 'auditpol.exe'")));
+        }
+        finally
+        {
+            NLog.LogManager.Configuration = null;
+        }
     }
 
     private async Task<int> Send()

@@ -1,10 +1,12 @@
 using Caliburn.Micro;
+using Microsoft.Extensions.Logging;
 
 namespace LorbeRel.DiagnosticsTool.ViewModels;
 
 /// <summary>
-/// Nothing in the tree says what this screen does; only its registration names it.
+/// Turns off Windows' auditing of the filtering platform (inferred from its name and its neighbours: see AuditPolicy).
 /// </summary>
-public class DisableAuditPolicyViewModel : Screen
+public class DisableAuditPolicyViewModel(ILogger<DisableAuditPolicyViewModel> logger) : Screen
 {
+    public void DisableAuditPolicy() => AuditPolicy.Set(false, logger);
 }

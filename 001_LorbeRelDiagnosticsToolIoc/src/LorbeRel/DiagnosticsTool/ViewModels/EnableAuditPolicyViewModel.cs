@@ -1,10 +1,12 @@
 using Caliburn.Micro;
+using Microsoft.Extensions.Logging;
 
 namespace LorbeRel.DiagnosticsTool.ViewModels;
 
 /// <summary>
-/// Nothing in the tree says what this screen does; only its registration names it.
+/// Turns on Windows' auditing of the filtering platform (inferred from its name and its neighbours: see AuditPolicy).
 /// </summary>
-public class EnableAuditPolicyViewModel : Screen
+public class EnableAuditPolicyViewModel(ILogger<EnableAuditPolicyViewModel> logger) : Screen
 {
+    public void EnableAuditPolicy() => AuditPolicy.Set(true, logger);
 }

@@ -6,6 +6,6 @@ public class DisableAuditPolicyView : UserControl
 {
     public DisableAuditPolicyView()
     {
-        // Nothing in the tree names this view's controls.
+        Content = ButtonsView.Of("DisableAuditPolicy");
     }
 }

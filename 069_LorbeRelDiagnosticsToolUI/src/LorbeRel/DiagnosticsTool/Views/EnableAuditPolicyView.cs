@@ -6,6 +6,6 @@ public class EnableAuditPolicyView : UserControl
 {
     public EnableAuditPolicyView()
     {
-        // Nothing in the tree names this view's controls.
+        Content = ButtonsView.Of("EnableAuditPolicy");
     }
 }

@@ -6,6 +6,8 @@ public class LogView : UserControl
 {
     public LogView()
     {
-        // Nothing in the tree names this view's controls.
+        var panel = ButtonsView.Of("ReadLog");
+        panel.Children.Add(new ScrollViewer { MaxHeight = 400, Content = new TextBlock { Name = "Text", TextWrapping = System.Windows.TextWrapping.Wrap } });
+        Content = panel;
     }
 }
