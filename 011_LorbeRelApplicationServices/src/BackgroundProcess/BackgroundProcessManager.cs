@@ -5,7 +5,7 @@ using BrareVan.LorbeRel.Common.Extensions;
 using LorbeRel.Core.Contracts.Models.Settings;
 using LorbeRel.Core.Contracts.Interfaces.Startup;
 using LorbeRel.Core.Interfaces.Settings;
-using LorbeRel.Service.Contracts.Lifetime;
+using LorbeRel.ServiceProxy.Settings;
 using Polly;
 using Polly.Retry;
 
@@ -22,19 +22,19 @@ public class BackgroundProcessManager : IBackgroundProcessManager, IBeforeShutdo
 
     private readonly IAppSettingsManager _settings;
     private readonly IEventSource _eventSource;
-    private readonly ICommandSource _commandSource;
+    private readonly ISettingsGrpc _settingsGrpc;
     private readonly ILogger<BackgroundProcessManager> _logger;
     private readonly AsyncRetryPolicy _retryPolicy;
 
     public BackgroundProcessManager(
         IAppSettingsManager settings,
         IEventSource eventSource,
-        ICommandSource commandSource,
+        ISettingsGrpc settingsGrpc,
         ILogger<BackgroundProcessManager> logger)
     {
         _settings = settings;
         _eventSource = eventSource;
-        _commandSource = commandSource;
+        _settingsGrpc = settingsGrpc;
         _logger = logger;
         // Retries on any exception up to three times, so a command runs at most four times.
         _retryPolicy = Policy
@@ -75,21 +75,10 @@ public class BackgroundProcessManager : IBackgroundProcessManager, IBeforeShutdo
         await _retryPolicy.ExecuteAsync(token => SetStartType("PelmeVikService", enabled, token), ct).ConfigureAwait(false);
     }
 
-    private Task StopService(string name, in CancellationToken ct)
-    {
-        return _commandSource.Command(
-            new StopService(name),
-            error => new BackgroundProcessException($"Could not stop service '{name}'", error.LastException),
-            ct);
-    }
+    // The client service stops the service and changes its start type (its settings gRPC methods).
+    private Task StopService(string name, in CancellationToken ct) => _settingsGrpc.StopService(name);
 
-    private Task SetStartType(string name, bool enabled, in CancellationToken ct)
-    {
-        return _commandSource.Command(
-            new ChangeServiceStart(name, enabled),
-            error => new BackgroundProcessException($"Could not set start-type for '{name}'", error.LastException),
-            ct);
-    }
+    private Task SetStartType(string name, bool enabled, in CancellationToken ct) => _settingsGrpc.ChangeServiceStartType(name, enabled);
 
     private async Task PublishChange(bool enabled)
     {

@@ -27,6 +27,6 @@ public enum UIItemType
     Screen,
     SearchBar,
     TabBar,
-    Toggle,
-    UserInterfaceElement
+    UserInterfaceElement,
+    Toggle = Switch,
 }

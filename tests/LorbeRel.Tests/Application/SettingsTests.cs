@@ -42,12 +42,13 @@ namespace LorbeRel.Tests.Application;
 public class SettingsTests
 {
     /// <summary>
-    /// The client's real container, with the analytics SDK's native library (its context setters)
-    /// answering nothing.
+    /// The client's real container, with the analytics SDK's native library (its context setters and
+    /// UI events) answering nothing.
     /// </summary>
     private static IContainer Client() => ClientContainer.Build(b =>
     {
         b.RegisterInstance(InterfaceFake.Of<BridaLia.Package.Interfaces.IBridaLiaContext>());
+        b.RegisterInstance(InterfaceFake.Of<FendaTo.BridaLia.Interfaces.IBridaLiaUiEvents>());
     });
 
     /// <summary>The started client service (066) on its pipe and the client's real container, which has found it.</summary>
@@ -240,6 +241,29 @@ public class SettingsTests
 
         Assert.Equal(choice, picker.SelectedProtocol.ConnectionProtocol);
         await IpcTestWait.For(() => { lock (received) return received.Contains(choice == ConnectionProtocol.OpenVPN_TCP ? VpnProtocolProxy.Tcp : VpnProtocolProxy.Udp); });
+    }
+
+    /// <summary>
+    /// Job 2: the General tab's background-process switch (its command, after the check box) is saved
+    /// and reaches the started service's start-type change, which the service makes through Windows'
+    /// service control manager (advapi32, not on this machine: the call fails there, after its retries).
+    /// </summary>
+    [Fact]
+    public async Task TheGeneralTabsBackgroundProcessSwitchReachesTheServicesStartTypeChange()
+    {
+        using var app = new App();
+        var settings = app.Container.Resolve<IAppSettingsManager>();
+        var previous = settings.Get().AllowBackgroundProcesses;
+        var toggle = app.Container.Resolve<IEnumerable<ISettingsTab>>().OfType<GeneralSettingsViewModel>().Single().BackgroundProcess;
+        await ((Caliburn.Micro.IActivate)toggle).ActivateAsync();
+
+        toggle.AllowBackgroundProcesses = !previous;
+        var command = (CommunityToolkit.Mvvm.Input.IAsyncRelayCommand)toggle.ChangeAllowBackgroundProcessesCommand;
+        await command.ExecuteAsync(null);
+
+        Assert.Equal(!previous, settings.Get().AllowBackgroundProcesses);
+        Assert.Contains("WinServiceSettingsGrpc.ChangeServiceStartType", command.ExecutionTask?.Exception?.GetBaseException().ToString());
+        settings.Save(s => s.AllowBackgroundProcesses = previous);
     }
 
     /// <summary>

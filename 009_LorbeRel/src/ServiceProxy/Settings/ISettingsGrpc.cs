@@ -36,5 +36,7 @@ namespace LorbeRel.ServiceProxy.Settings
         Task SetKillSwitch(KillSwitchSettingsProxy settings);
         Task SetCanSendAnonymousData(bool canSendAnonymousData);
         Task SetDeviceId(string deviceId);
+        Task StopService(string serviceName);
+        Task<bool> ChangeServiceStartType(string serviceName, bool autoStart);
     }
 }
