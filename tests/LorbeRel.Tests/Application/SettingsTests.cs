@@ -268,7 +268,8 @@ public class SettingsTests
 
     /// <summary>
     /// Job 2: a trusted Wi-Fi network is read back into the Connection tab's list after the start's
-    /// connection settings migration, and the list item's untrust removes it. The network is trusted
+    /// connection settings migration, and its row's untrust button (the tab view's command, with the
+    /// row) removes it while not connected to it. The network is trusted
     /// through the manager the tab's "trust this Wi-Fi" calls: the Wi-Fi API stand-in reports no
     /// network to trust, and the confirmation is a WPF dialog.
     /// </summary>
@@ -282,6 +283,7 @@ public class SettingsTests
 
         var tab = app.Resolve<ConnectionSettingsViewModel>().TrustedWifiSettings;
         await ((Caliburn.Micro.IActivate)tab).ActivateAsync();
+        Assert.Contains("DataContext.UntrustSelectedWifiCommand", CompiledView("src/views/settings/connection/trustedwifiview.baml"));
         await tab.UntrustSelectedWifiCommand.ExecuteAsync(Assert.Single(tab.TrustedNetworks, n => n.SSID == ssid));
 
         Assert.DoesNotContain(await app.Resolve<ITrustedWifiManager>().GetTrustedWifiNetworks(), w => w.SSID == ssid);
@@ -323,5 +325,16 @@ public class SettingsTests
 
         using var restarted = Client();
         Assert.Equal(minimized, restarted.Resolve<IWriteableOptions<AppSettings>>().CurrentValue.StartMinimized);
+    }
+
+    /// <summary>
+    /// The text of a view compiled into the app (its BAML in LorbeRel.g.resources: bindings' paths
+    /// are stored as UTF-8 strings); WPF can't load the view here.
+    /// </summary>
+    private static string CompiledView(string name)
+    {
+        using var resources = new System.Resources.ResourceReader(typeof(LorbeRel.App).Assembly.GetManifestResourceStream("LorbeRel.g.resources")!);
+        resources.GetResourceData(name, out _, out var data);
+        return System.Text.Encoding.UTF8.GetString(data);
     }
 }
