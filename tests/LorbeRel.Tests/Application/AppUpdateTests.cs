@@ -30,7 +30,7 @@ public class AppUpdateTests
     /// The service runs under its executable's name (UpdaterRun's host, whose admission stands in
     /// for Windows code signing); the app accepts the updater's pipe only from that process.
     /// </summary>
-    private sealed class UpdaterProcess : IDisposable
+    internal sealed class UpdaterProcess : IDisposable
     {
         private readonly Process _process;
 
@@ -61,7 +61,7 @@ public class AppUpdateTests
     /// The app's container, started as LorbeRel.exe --update-url &lt;feed&gt; (AppModule reads the feed from
     /// the command line, which a test host can't be given).
     /// </summary>
-    private static IContainer App(string feedUrl, Caliburn.Micro.IWindowManager? windows = null)
+    internal static IContainer App(string feedUrl, Caliburn.Micro.IWindowManager? windows = null, Action<ContainerBuilder>? register = null)
     {
         Environment.SetEnvironmentVariable("XDG_DATA_HOME", Directory.CreateTempSubdirectory("lorberel-update-").FullName);
         return ClientContainer.Build(b =>
@@ -72,6 +72,7 @@ public class AppUpdateTests
             {
                 b.RegisterInstance(windows);
             }
+            register?.Invoke(b);
         });
     }
 

@@ -6,6 +6,7 @@ using System.Text;
 using Autofac;
 using Autofac.Core;
 using Autofac.Core.Resolving;
+using LorbeRel.Application.Services.InAppNotifications;
 using LorbeRel.Application.Services.NotificationCenter;
 using LorbeRel.Application.ViewModels.InAppNotifications;
 using LorbeRel.Application.ViewModels.Shell.Enums;
@@ -153,5 +154,35 @@ public class NotificationsTests
         await container.Resolve<LorbeRel.Application.Services.ToastNotifications.ToastArgsInitializeStrategy>().Execute($"{protocol}:{action}");
 
         Assert.Equal(new[] { "https://example.com/offer" }, opened);
+    }
+
+    /// <summary>
+    /// An in-app notification's action that is one of the app's own links (lorberel://checkforupdates),
+    /// clicked in the list the bell opens (its row's button, as the list view's code-behind clicks it),
+    /// reaches the link's action: the update check, which finds the feed's newer version through the
+    /// updater service (as Settings -> General's check does, AppUpdateTests).
+    /// </summary>
+    [Fact]
+    public async Task AnInAppNotificationsAppLinkEndsAtItsAction()
+    {
+        using var updater = new AppUpdateTests.UpdaterProcess("2.0.0");
+        var testHost = Assembly.GetEntryAssembly();
+        Assembly.SetEntryAssembly(typeof(LorbeRel.App).Assembly);
+        using var app = AppUpdateTests.App(updater.FeedUrl, register: b => b.RegisterInstance(InterfaceFake.Of<LorbeRel.Core.Interfaces.Analytics.IBridaLiaAnalytics>())); // over the native analytics library (moosebridalia)
+        var found = new TaskCompletionSource();
+        app.Resolve<BrareVan.Communication.InProcess.IEventFacade>().Subscribe<LorbeRel.Core.Models.Updates.UpdateWasFound>((_, _) => Task.FromResult(found.TrySetResult()));
+        var notification = InAppNotificationBuilder.New(LorbeRel.Core.Common.NotificationOrigin.App)
+            .OfType(LorbeRel.Core.Models.InAppNotifications.InAppNotificationType.Action)
+            .WithTitle("Update").WithBody("Check for updates").WithCustomAction("Check", "lorberel://checkforupdates").WithExpiry(DateTime.UtcNow.AddDays(1));
+        app.Resolve<IInAppNotificationService>().AddNotification(notification);
+
+        var bell = app.Resolve<InAppNotificationsContainerViewModel>();
+        await bell.NotificationsCommand.ExecuteAsync(null);
+        var row = (LorbeRel.Application.ViewModels.InAppNotifications.Models.InteractiveInAppNotification)Assert.Single(
+            app.Resolve<InAppNotificationListViewModel>().Notifications, n => n.NotificationData.Id == notification.Id);
+        await row.ExecuteNotificationAction(LorbeRel.Core.Models.InAppNotifications.InAppInteractiveNotificationClickedSource.Header);
+
+        await found.Task.WaitAsync(TimeSpan.FromSeconds(20));
+        Assembly.SetEntryAssembly(testHost);
     }
 }
