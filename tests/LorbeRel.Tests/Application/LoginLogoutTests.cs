@@ -26,14 +26,20 @@ namespace LorbeRel.Tests.Application;
 [Collection(LorbeRel.Tests.Service.ServiceStartCollection.Name)]
 public class LoginLogoutTests
 {
-    /// <summary>The account API server on 127.0.0.1: one account (id 7) whose VPN subscription ended yesterday.</summary>
+    /// <summary>The account API server on 127.0.0.1: one account (id 7) whose VPN subscription ended yesterday
+    /// (unless the test's own call makes it run for another month).</summary>
     public sealed class AccountServer : IDisposable
     {
         private readonly ApiStandIn _server;
         private readonly HashSet<string> _validTokens = new();
+        private readonly bool _vpnActive;
         public Uri Address => _server.Address;
 
-        public AccountServer() => _server = new ApiStandIn(Answer);
+        public AccountServer(bool vpnActive = false)
+        {
+            _vpnActive = vpnActive;
+            _server = new ApiStandIn(Answer);
+        }
 
         private (int, object?) Answer(HttpListenerRequest request, string form)
         {
@@ -56,7 +62,7 @@ public class LoginLogoutTests
                 case "/v1/users/current":
                     return _validTokens.Contains(bearer!) ? (200, new User { Id = 7, Username = "user7" }) : (401, null);
                 case "/v1/users/services":
-                    return (200, new List<UserService> { new() { CreatedAt = DateTime.UtcNow.AddDays(-30), ExpiresAt = DateTime.UtcNow.AddDays(-1), Service = new LorbeRel.Core.Models.Users.Contracts.Service { Name = "VPN", Type = ServiceType.Vpn } } });
+                    return (200, new List<UserService> { new() { CreatedAt = DateTime.UtcNow.AddDays(-30), ExpiresAt = DateTime.UtcNow.AddDays(_vpnActive ? 30 : -1), Service = new LorbeRel.Core.Models.Users.Contracts.Service { Name = "VPN", Type = ServiceType.Vpn } } });
                 case "/v1/users/services/credentials":
                     return (200, new ServicesCredentials("u7", "p7", ""));
                 default:

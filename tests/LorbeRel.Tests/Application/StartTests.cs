@@ -107,6 +107,62 @@ public class StartTests
         Assert.Empty(missing);
     }
 
+    /// <summary>
+    /// A first start with the remote config's leap onboarding on and an active VPN subscription (the
+    /// account API stand-in, the test's own call) shows the onboarding: the start's visibility check
+    /// finds it not done, and the onboarding handler, once it has navigated to /Onboarding, waits for
+    /// its completion. The screen that route names, its steps from the container, runs to its last step
+    /// (Next), whose connect button (the finish) completes it: the wait ends and the start goes on to its
+    /// main-screen handlers. The shell (its map tab reads user32's double-click time) can't be built
+    /// here, so the test resolves the route's screen as the navigation does and activates it as the
+    /// shell does; the connect dialog's window manager (WPF) is a stand-in.
+    /// </summary>
+    [Fact]
+    public async Task AFirstStartWithLeapOnboardingReachesTheMainScreenAfterTheOnboardingsFinish()
+    {
+        var remoteConfig = LorbeRel.Core.Common.ApplicationPaths.RemoteConfigFilePath;
+        Directory.CreateDirectory(Path.GetDirectoryName(remoteConfig)!);
+        File.WriteAllText(remoteConfig, """{"IsLeapOnboardingEnabled": true}""");
+        try
+        {
+            using var server = new LoginLogoutTests.AccountServer(vpnActive: true);
+            System.Reflection.Assembly.SetEntryAssembly(typeof(LorbeRel.App).Assembly);
+            using var app = LoginLogoutTests.StartApp(server, b =>
+            {
+                b.RegisterInstance(InterfaceFake.Of<Caliburn.Micro.IWindowManager>());
+                b.RegisterInstance(InterfaceFake.Of<BridaLia.Package.Interfaces.IBridaLiaContext>()); // the analytics SDK's native library
+            });
+            await app.Resolve<LorbeRel.Core.Interfaces.Authentication.IUserTokenProvider>().OverrideTokenAsync(
+                new LorbeRel.Core.Models.Authentication.Contracts.AccessToken { Token = "access-1", RenewToken = "renew-1", ExpiresAt = DateTime.UtcNow.AddHours(-1) });
+            Assert.Equal(LorbeRel.Application.UIServices.Login.LoginAttemptResult.Success, await app.Resolve<LorbeRel.Application.UIServices.Login.IUserLoginService>().AttemptUserLogin());
+            var settings = app.Resolve<IAppSettingsManager>();
+            settings.Save(s => s.OnboardingCompleted = false);
+
+            Assert.False(await app.Resolve<LorbeRel.Application.UIServices.LeapOnboarding.OnboardingVisibilityHandler>().Execute(default));
+            var onboardingDone = app.Resolve<LorbeRel.Application.UIServices.LeapOnboarding.OnboardingCompletionState>().WaitForOnboardingCompletionAsync(default);
+            var route = ((IDictionary<string, string>)typeof(LorbeRel.Application.UIServices.Navigation.NavigationService)
+                .GetField("ShellScreens", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static)!.GetValue(null)!)["Onboarding"];
+            var onboarding = Assert.IsType<LorbeRel.Application.ViewModels.LeapOnboarding.MainViewModel>(
+                app.Resolve<LorbeRel.Application.UIServices.Navigation.Resolver.IViewModelResolver>().ResolveByName(route).ViewModel);
+            await ((Caliburn.Micro.IActivate)onboarding).ActivateAsync();
+            for (var step = 0; step < onboarding.Items.Count && onboarding.ActiveItem is not LorbeRel.Application.ViewModels.LeapOnboarding.Steps.ReadyToConnectViewModel; step++)
+            {
+                await onboarding.ProceedToNextCommand.ExecuteAsync(null);
+            }
+            Assert.IsType<LorbeRel.Application.ViewModels.LeapOnboarding.Steps.ReadyToConnectViewModel>(onboarding.ActiveItem);
+
+            // The finish: the connect button stays busy until the screen is left, so it is not awaited.
+            ((LorbeRel.Application.ViewModels.LeapOnboarding.Steps.ReadyToConnectViewModel)onboarding.ActiveItem).ConnectButtonClickedCommand.Execute(null);
+
+            Assert.True(await onboardingDone.WaitAsync(TimeSpan.FromSeconds(30)));
+            Assert.True(settings.Get().OnboardingCompleted);
+        }
+        finally
+        {
+            File.Delete(remoteConfig);
+        }
+    }
+
     private static IContainer Start()
     {
         // The app's compiled WPF resources are read from the entry assembly, App.Main's.

@@ -36,7 +36,9 @@ internal class NavigationService : INavigationService, INavigator
         ["NoNetLogin"] = "LoginViewModel",
         ["Loading"] = "LoadingViewModel",
         ["Closing"] = "ClosingViewModel",
-        ["Onboarding"] = "OnboardingConductorViewModel",
+        // The leap onboarding screens the start's onboarding handler waits on (their finish
+        // announces LeapOnboardingCompleted).
+        ["Onboarding"] = "LorbeRel.Application.ViewModels.LeapOnboarding.MainViewModel",
     };
 
     private readonly IViewModelResolver _viewModelResolver;
@@ -127,7 +129,7 @@ internal class NavigationService : INavigationService, INavigator
             if (string.Equals(segments[0], "Onboarding", StringComparison.OrdinalIgnoreCase)
                 && uri.Query.Contains("promotional=true", StringComparison.OrdinalIgnoreCase))
             {
-                viewName = "OnboardingPromotionalViewModel";
+                viewName = "LorbeRel.Application.ViewModels.OnboardingPromotional.MainViewModel";
             }
 
             await NavigateTo(viewName);
