@@ -42,12 +42,13 @@ namespace LorbeRel.Tests.Application;
 public class SettingsTests
 {
     /// <summary>
-    /// The client's real container, with the analytics SDK's native library (its context setters)
-    /// answering nothing.
+    /// The client's real container, with the analytics SDK's native library (its context setters and
+    /// UI events) answering nothing.
     /// </summary>
     private static IContainer Client() => ClientContainer.Build(b =>
     {
         b.RegisterInstance(InterfaceFake.Of<BridaLia.Package.Interfaces.IBridaLiaContext>());
+        b.RegisterInstance(InterfaceFake.Of<FendaTo.BridaLia.Interfaces.IBridaLiaUiEvents>());
     });
 
     /// <summary>The started client service (066) on its pipe and the client's real container, which has found it.</summary>
@@ -243,8 +244,32 @@ public class SettingsTests
     }
 
     /// <summary>
+    /// Job 2: the General tab's background-process switch (its command, after the check box) is saved
+    /// and reaches the started service's start-type change, which the service makes through Windows'
+    /// service control manager (advapi32, not on this machine: the call fails there, after its retries).
+    /// </summary>
+    [Fact]
+    public async Task TheGeneralTabsBackgroundProcessSwitchReachesTheServicesStartTypeChange()
+    {
+        using var app = new App();
+        var settings = app.Container.Resolve<IAppSettingsManager>();
+        var previous = settings.Get().AllowBackgroundProcesses;
+        var toggle = app.Container.Resolve<IEnumerable<ISettingsTab>>().OfType<GeneralSettingsViewModel>().Single().BackgroundProcess;
+        await ((Caliburn.Micro.IActivate)toggle).ActivateAsync();
+
+        toggle.AllowBackgroundProcesses = !previous;
+        var command = (CommunityToolkit.Mvvm.Input.IAsyncRelayCommand)toggle.ChangeAllowBackgroundProcessesCommand;
+        await command.ExecuteAsync(null);
+
+        Assert.Equal(!previous, settings.Get().AllowBackgroundProcesses);
+        Assert.Contains("WinServiceSettingsGrpc.ChangeServiceStartType", command.ExecutionTask?.Exception?.GetBaseException().ToString());
+        settings.Save(s => s.AllowBackgroundProcesses = previous);
+    }
+
+    /// <summary>
     /// Job 2: a trusted Wi-Fi network is read back into the Connection tab's list after the start's
-    /// connection settings migration, and the list item's untrust removes it. The network is trusted
+    /// connection settings migration, and its row's untrust button (the tab view's command, with the
+    /// row) removes it while not connected to it. The network is trusted
     /// through the manager the tab's "trust this Wi-Fi" calls: the Wi-Fi API stand-in reports no
     /// network to trust, and the confirmation is a WPF dialog.
     /// </summary>
@@ -258,6 +283,7 @@ public class SettingsTests
 
         var tab = app.Resolve<ConnectionSettingsViewModel>().TrustedWifiSettings;
         await ((Caliburn.Micro.IActivate)tab).ActivateAsync();
+        Assert.Contains("DataContext.UntrustSelectedWifiCommand", CompiledView("src/views/settings/connection/trustedwifiview.baml"));
         await tab.UntrustSelectedWifiCommand.ExecuteAsync(Assert.Single(tab.TrustedNetworks, n => n.SSID == ssid));
 
         Assert.DoesNotContain(await app.Resolve<ITrustedWifiManager>().GetTrustedWifiNetworks(), w => w.SSID == ssid);
@@ -299,5 +325,16 @@ public class SettingsTests
 
         using var restarted = Client();
         Assert.Equal(minimized, restarted.Resolve<IWriteableOptions<AppSettings>>().CurrentValue.StartMinimized);
+    }
+
+    /// <summary>
+    /// The text of a view compiled into the app (its BAML in LorbeRel.g.resources: bindings' paths
+    /// are stored as UTF-8 strings); WPF can't load the view here.
+    /// </summary>
+    private static string CompiledView(string name)
+    {
+        using var resources = new System.Resources.ResourceReader(typeof(LorbeRel.App).Assembly.GetManifestResourceStream("LorbeRel.g.resources")!);
+        resources.GetResourceData(name, out _, out var data);
+        return System.Text.Encoding.UTF8.GetString(data);
     }
 }
