@@ -26,16 +26,16 @@ namespace LorbeRel.Application.Services.RecentsServers
                 global::LorbeRel.Core.Models.UiStates.ConnectionType.Double => global::LorbeRel.Core.Models.RecentsServers.RecentType.Double,
                 global::LorbeRel.Core.Models.UiStates.ConnectionType.Peer2Peer => global::LorbeRel.Core.Models.RecentsServers.RecentType.Peer2Peer,
                 global::LorbeRel.Core.Models.UiStates.ConnectionType.Onion => global::LorbeRel.Core.Models.RecentsServers.RecentType.Onion,
-                // t2: the map lacked the country/city/quick-connect arms, so storing any ordinary connection as a recent threw
-                global::LorbeRel.Core.Models.UiStates.ConnectionType.Country or global::LorbeRel.Core.Models.UiStates.ConnectionType.CountryBased => global::LorbeRel.Core.Models.RecentsServers.RecentType.Country,
-                global::LorbeRel.Core.Models.UiStates.ConnectionType.City or global::LorbeRel.Core.Models.UiStates.ConnectionType.CityBased => global::LorbeRel.Core.Models.RecentsServers.RecentType.City,
-                global::LorbeRel.Core.Models.UiStates.ConnectionType.QuickConnect => global::LorbeRel.Core.Models.RecentsServers.RecentType.QuickConnect,
-                // h35: the server and group arms (list server rows, specialty groups) threw as well
-                global::LorbeRel.Core.Models.UiStates.ConnectionType.Server => global::LorbeRel.Core.Models.RecentsServers.RecentType.Server,
-                global::LorbeRel.Core.Models.UiStates.ConnectionType.Category => global::LorbeRel.Core.Models.RecentsServers.RecentType.Category,
-                global::LorbeRel.Core.Models.UiStates.ConnectionType.CategoryCountry => global::LorbeRel.Core.Models.RecentsServers.RecentType.CategoryCountry,
-                global::LorbeRel.Core.Models.UiStates.ConnectionType.CategoryCity => global::LorbeRel.Core.Models.RecentsServers.RecentType.CategoryCity,
-                global::LorbeRel.Core.Models.UiStates.ConnectionType.CategoryServer => global::LorbeRel.Core.Models.RecentsServers.RecentType.CategoryServer,
+                // The app's connect types map to the recent types RecentsManager's own switch takes
+                // (a group's location becomes a specialty recent there); a name appended to
+                // ConnectionType maps as the member it means.
+                global::LorbeRel.Core.Models.UiStates.ConnectionType.Country or global::LorbeRel.Core.Models.UiStates.ConnectionType.CountryBased or global::LorbeRel.Core.Models.UiStates.ConnectionType.TechnologyTriggeredCountryBased or global::LorbeRel.Core.Models.UiStates.ConnectionType.CategoryCountry => global::LorbeRel.Core.Models.RecentsServers.RecentType.Country,
+                global::LorbeRel.Core.Models.UiStates.ConnectionType.City or global::LorbeRel.Core.Models.UiStates.ConnectionType.CityBased or global::LorbeRel.Core.Models.UiStates.ConnectionType.TechnologyTriggeredCityBased or global::LorbeRel.Core.Models.UiStates.ConnectionType.CategoryCity => global::LorbeRel.Core.Models.RecentsServers.RecentType.City,
+                global::LorbeRel.Core.Models.UiStates.ConnectionType.QuickConnect or global::LorbeRel.Core.Models.UiStates.ConnectionType.Quick => global::LorbeRel.Core.Models.RecentsServers.RecentType.QuickConnect,
+                global::LorbeRel.Core.Models.UiStates.ConnectionType.Server or global::LorbeRel.Core.Models.UiStates.ConnectionType.CategoryServer or global::LorbeRel.Core.Models.UiStates.ConnectionType.CountryBasedSpecific or global::LorbeRel.Core.Models.UiStates.ConnectionType.TechnologyTriggeredCountryBasedSpecific or global::LorbeRel.Core.Models.UiStates.ConnectionType.NoRecommendation => global::LorbeRel.Core.Models.RecentsServers.RecentType.Standard,
+                global::LorbeRel.Core.Models.UiStates.ConnectionType.Category or global::LorbeRel.Core.Models.UiStates.ConnectionType.TechnologyTriggeredRecommendedBased => global::LorbeRel.Core.Models.RecentsServers.RecentType.Specific,
+                global::LorbeRel.Core.Models.UiStates.ConnectionType.DedicatedServer => global::LorbeRel.Core.Models.RecentsServers.RecentType.DedicatedIp,
+                global::LorbeRel.Core.Models.UiStates.ConnectionType.MeshnetItem or global::LorbeRel.Core.Models.UiStates.ConnectionType.MeshnetIp or global::LorbeRel.Core.Models.UiStates.ConnectionType.Exit => global::LorbeRel.Core.Models.RecentsServers.RecentType.ExitNode,
                 _ => throw new global::System.ArgumentOutOfRangeException(nameof(connectionType), connectionType, "The value of enum ConnectionType is not supported")
             };
         }
@@ -54,11 +54,15 @@ namespace LorbeRel.Application.Services.RecentsServers
                 global::LorbeRel.Core.Models.RecentsServers.RecentType.Meshnet => global::LorbeRel.Core.Models.UiStates.ConnectionType.Meshnet,
                 global::LorbeRel.Core.Models.RecentsServers.RecentType.MeshnetExit => global::LorbeRel.Core.Models.UiStates.ConnectionType.MeshnetExit,
                 global::LorbeRel.Core.Models.RecentsServers.RecentType.Recent => global::LorbeRel.Core.Models.UiStates.ConnectionType.Recent,
-                // t2: same gap the other way: every country recent (the popular countries too) threw when the recents were read
+                // Every type RecentsManager stores maps back to a connect type it records as that
+                // recent type again; the group types of earlier recents map by name.
                 global::LorbeRel.Core.Models.RecentsServers.RecentType.Country => global::LorbeRel.Core.Models.UiStates.ConnectionType.Country,
                 global::LorbeRel.Core.Models.RecentsServers.RecentType.City => global::LorbeRel.Core.Models.UiStates.ConnectionType.City,
                 global::LorbeRel.Core.Models.RecentsServers.RecentType.QuickConnect => global::LorbeRel.Core.Models.UiStates.ConnectionType.QuickConnect,
-                // h35: and back
+                global::LorbeRel.Core.Models.RecentsServers.RecentType.Specialty => global::LorbeRel.Core.Models.UiStates.ConnectionType.CategoryCountry,
+                global::LorbeRel.Core.Models.RecentsServers.RecentType.SpecialtyCity => global::LorbeRel.Core.Models.UiStates.ConnectionType.CategoryCity,
+                global::LorbeRel.Core.Models.RecentsServers.RecentType.DedicatedIp or global::LorbeRel.Core.Models.RecentsServers.RecentType.DedicatedIpCity => global::LorbeRel.Core.Models.UiStates.ConnectionType.DedicatedServer,
+                global::LorbeRel.Core.Models.RecentsServers.RecentType.ExitNode => global::LorbeRel.Core.Models.UiStates.ConnectionType.Exit,
                 global::LorbeRel.Core.Models.RecentsServers.RecentType.Server => global::LorbeRel.Core.Models.UiStates.ConnectionType.Server,
                 global::LorbeRel.Core.Models.RecentsServers.RecentType.Category => global::LorbeRel.Core.Models.UiStates.ConnectionType.Category,
                 global::LorbeRel.Core.Models.RecentsServers.RecentType.CategoryCountry => global::LorbeRel.Core.Models.UiStates.ConnectionType.CategoryCountry,

@@ -160,9 +160,8 @@ namespace LorbeRel.Infrastructure.Vpn
                 return;
             }
 
-            // Re-resolved so that a technology change in settings since the last connection takes
-            // effect.
-            _vpnService = _serviceResolver(_settings.Get().VpnTechnology);
+            // The technology follows the protocol this connect uses (the one the protocol list chose).
+            _vpnService = _serviceResolver(VpnTechnologyExtensions.VpnTechnologyFromProtocol(vpnConnectionSettings.VpnProtocol)!.Value);
 
             // Only core exceptions become an error event; any other exception reaches the caller.
             try
@@ -190,11 +189,8 @@ namespace LorbeRel.Infrastructure.Vpn
         {
             try
             {
-                // If this throws, the resolver below is skipped and the previous technology's
-                // service stays in use.
+                // The technology of the last connect stays in use until the next connect picks one.
                 await _vpnService.Disconnect(_vpnWcfService, _connectionManager, await _grpcFeatureFlag.GetIsBidirectionalGrpcEnabled());
-
-                _vpnService = _serviceResolver(_settings.Get().VpnTechnology);
             }
             catch (LorbeRelCoreException lorbeRelCoreException)
             {

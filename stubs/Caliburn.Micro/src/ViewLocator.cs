@@ -47,8 +47,9 @@ namespace Caliburn.Micro
         }
 
         /// <summary>
-        /// Reuses a view the model already holds (except windows, which are made anew), else takes
-        /// the located view from IoC or creates it; a model without a view gets a TextBlock saying so.
+        /// Reuses the view the model already holds for this context (except windows, which are made
+        /// anew), else takes the located view from IoC or creates it (the same view type for every
+        /// context); a model without a view gets a TextBlock saying so.
         /// </summary>
         public static UIElement LocateForModel(object model, DependencyObject? displayLocation, object? context)
         {

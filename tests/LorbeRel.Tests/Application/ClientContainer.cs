@@ -37,8 +37,34 @@ internal static class ClientContainer
         // and the bus runs its UI-thread handlers on the publishing thread.
         builder.RegisterInstance(InterfaceFake.Of<LorbeRel.Core.Interfaces.Application.IApplicationEvents>());
         builder.RegisterBuildCallback(c => c.Resolve<BrareVan.Communication.InProcess.Autofac.InProcessMessagingConfiguration>().SynchronizationContextAccessor = () => null!);
+        builder.RegisterModule(new PauseTimerWithoutApplication());
         outsideHosts?.Invoke(builder);
         return builder.Build(ContainerBuildOptions.IgnoreStartableComponents);
+    }
+
+    /// <summary>
+    /// The connection pause timer's constructor binds its WPF timer to the running application's
+    /// dispatcher (Application.Current, none here): the timer is built without it and, as WPF's timers
+    /// here, never ticks; the rest of the class runs as written.
+    /// </summary>
+    private sealed class PauseTimerWithoutApplication : Autofac.Module
+    {
+        protected override void AttachToComponentRegistration(IComponentRegistryBuilder registry, IComponentRegistration registration)
+        {
+            var type = registration.Activator.LimitType;
+            if (type != typeof(LorbeRel.Application.UIServices.Connection.ConnectionPauseTimerService))
+                return;
+            registration.PipelineBuilding += (_, pipeline) => pipeline.Use(PipelinePhase.Activation, MiddlewareInsertionMode.StartOfPhase, (context, _) =>
+            {
+                var fields = BindingFlags.Instance | BindingFlags.NonPublic;
+                var timer = RuntimeHelpers.GetUninitializedObject(type);
+                type.GetField("_eventFacade", fields)!.SetValue(timer, context.Resolve<BrareVan.Communication.InProcess.IEventFacade>());
+                type.GetField("_refreshInterval", fields)!.SetValue(timer, TimeSpan.FromSeconds(15));
+                var wpfTimer = type.GetField("_timer", fields)!;
+                wpfTimer.SetValue(timer, Activator.CreateInstance(wpfTimer.FieldType));
+                context.Instance = timer;
+            });
+        }
     }
 
     /// <summary>

@@ -4,6 +4,11 @@ using LorbeRel.Application.ViewModels.Dashboard.Connection.States;
 using BrareVan.LorbeRel.Vpn.Contracts.Requests;
 using LorbeRel.Application.Extensions;
 using LorbeRel.Application.ViewModels.Servers.ServerList;
+using LorbeRel.Application.ViewModels.Settings.Connection;
+using LorbeRel.Application.ViewModels.Connection;
+using LorbeRel.Application.ViewModels.Connection.States;
+using BaseConnectedViewModel = LorbeRel.Application.ViewModels.Connection.States.Connected.BaseConnectedViewModel;
+using LorbeRel.Application.UIServices.Connection.State;
 using LorbeRel.Application.ViewModels.Servers.ServerList.CommandParameters;
 using BrareVan.LorbeRel.Vpn.Contracts.Interfaces;
 using LorbeRel.Application.Services.Resiliency;
@@ -133,15 +138,16 @@ public class ConnectionTests
             // TranslationProvider): the user is handed to its two holders as the manager and its sink step do.
             ((BrareVan.LorbeRel.Security.Contracts.Models.Users.SignedInUser)container.Resolve<BrareVan.LorbeRel.Security.Contracts.Models.Users.ICurrentUser>()).SetUser(user);
             await container.Resolve<CurrentUser>().OnUserChangedAsync(user);
-            // The ValsaLia technology and protocol, as the user may choose them in the settings, and Meshnet
-            // off (the settings file is this machine's, which other runs share).
+            // Meshnet off (the settings file is this machine's, which other runs share), and ValsaLia picked in
+            // the Connection settings' protocol list (its row's button, with the row).
             container.Resolve<LorbeRel.Core.Interfaces.Settings.IAppSettingsManager>().Save(s =>
             {
-                s.VpnTechnology = VpnTechnology.ValsaLia;
                 s.VpnProtocol = VpnProtocol.ValsaLiaUdp;
                 s.IsMeshnetEnabled = false;
             });
-            await container.Resolve<LorbeRel.Core.Models.Settings.IConnectionConfigFacade>().SetVpnProtocol(VpnProtocol.ValsaLiaUdp);
+            var protocols = container.Resolve<ProtocolSelectionViewModel>();
+            await ((Caliburn.Micro.IActivate)protocols).ActivateAsync();
+            await protocols.ChangeProtocolCommand.ExecuteAsync(protocols.AvailableProtocols.First(p => p.ConnectionProtocol == LorbeRel.Core.Models.Settings.ConnectionProtocol.ValsaLia));
         }
 
         private static async Task Found(Func<bool> condition)
@@ -212,6 +218,55 @@ public class ConnectionTests
             DisconnectAnalyticsData = new DisconnectAnalyticsData { Origin = LorbeRel.Core.Models.UiStates.DisconnectOrigin.Reconnect, AnalyticsItemName = ConnectionSource.SidePanel.ConnectionSourceToString() },
         }));
         await app.Until(() => app.ServiceConnects.Count(s => s == "France #42") == 2);
+    }
+
+    /// <summary>
+    /// The side panel's connection screen once connected (the service's report that the tunnel is up,
+    /// given as its callback brings it: off Windows the service refuses the tunnel): the Connected
+    /// screen's buttons, with the parameters its view passes. Pause (5 minutes) leaves the connection
+    /// state Paused, Reconnect connects again through the service, Disconnect leaves it Disconnected.
+    /// </summary>
+    [Fact]
+    public async Task TheConnectedScreensPauseReconnectAndDisconnectReachTheConnectionState()
+    {
+        await using var app = await App.Start(register: NoAnalyticsLibrary);
+        var state = app.Container.Resolve<IConnectionStateService>();
+        var card = app.Container.Resolve<ConnectionStateContainerViewModel>();
+        var states = new List<ConnectionState>();
+        app.Container.Resolve<BrareVan.Communication.InProcess.IEventFacade>().Subscribe<ConnectionStateChanged>((_, _) => { lock (states) states.Add(state.State.State); return Task.CompletedTask; });
+        await app.Container.Resolve<DisconnectedViewModel>().Connect();
+        await app.Until(() => app.ServiceConnects.Count == 1 && app.Errors.Count == 1);
+        var germany = (await app.Container.Resolve<ICachedServers>().Servers()).Single(s => s.ServerConnectRelatedInfo.Name == "Germany #7");
+
+        // The service's reports of the tunnel down and then up again.
+        var bus = app.Container.Resolve<BrareVan.Communication.InProcess.IEventFacade>();
+        async Task<BaseConnectedViewModel> Connected()
+        {
+            await bus.Publish(new VpnConnectionServiceStatusChanged(germany, VpnState.Disconnected, TimeSpan.Zero, Guid.Empty));
+            await bus.Publish(new VpnConnectionServiceStatusChanged(germany, VpnState.Connected, TimeSpan.Zero, Guid.Empty));
+            await app.Until(() => state.State.State == ConnectionState.Connected);
+            return (BaseConnectedViewModel)card.ActiveItem;
+        }
+
+        await (await Connected()).PauseCommand.ExecuteAsync(new PauseCommandParameter(ConnectionSource.SidePanel, 5));
+        await app.Until(() => state.State.State == ConnectionState.Paused);
+
+        var reconnect = (await Connected()).ReconnectCommand;
+        lock (states) states.Clear();
+        await reconnect.ExecuteAsync(ConnectionSource.SidePanel);
+        await bus.Publish(new VpnConnectionServiceStatusChanged(germany, VpnState.Disconnected, TimeSpan.Zero, Guid.Empty));
+        await app.Until(() => app.ServiceConnects.Count == 2);
+        await app.Until(() => { lock (states) return states.Contains(ConnectionState.Connecting); });
+
+        await (await Connected()).DisconnectCommand.ExecuteAsync(ConnectionSource.SidePanel);
+        await app.Until(() => state.State.State == ConnectionState.Disconnected);
+    }
+
+    /// <summary>The analytics SDK over its native library (moosebridalia), which is not built here.</summary>
+    internal static void NoAnalyticsLibrary(ContainerBuilder b)
+    {
+        b.RegisterInstance(InterfaceFake.Of<BridaLia.Package.Interfaces.IBridaLiaContext>());
+        b.RegisterInstance(InterfaceFake.Of<LorbeRel.Core.Interfaces.Analytics.IBridaLiaAnalytics>());
     }
 
     /// <summary>The action center (Windows' toasts): the notices' text.</summary>

@@ -11,8 +11,8 @@ namespace LorbeRel.Tests.Application;
 /// are served instead, with their reference-only marker removed, in a load context of their own
 /// (the runtime's own WindowsBase facade holds that name in the default one): WPF's types then
 /// load, so the client's real container can be built, and any call into WPF throws, but for
-/// Application.Current (null: no WPF application runs here), the weak event managers and Windows'
-/// system events (inert).
+/// Application.Current (null: no WPF application runs here), the weak event managers, Windows'
+/// system events and the dispatcher timers (inert).
 /// </summary>
 internal sealed class WpfReferenceTypes(string folder) : AssemblyLoadContext("wpf-reference")
 {
@@ -47,8 +47,8 @@ internal sealed class WpfReferenceTypes(string folder) : AssemblyLoadContext("wp
             assembly.CustomAttributes.Remove(marker);
         // No WPF application runs in the tests: Application.Current answers null, as WPF's does before
         // one starts. WPF's weak events (the translation provider listens through them) and Windows'
-        // system events register nothing.
-        foreach (var method in assembly.MainModule.Types.Where(t => t.FullName is "System.Windows.WeakEventManager" or "System.Windows.WeakEventManager`2" or "Microsoft.Win32.SystemEvents").SelectMany(t => t.Methods)
+        // system events register nothing, and WPF's dispatcher timers (the pause countdown) never tick.
+        foreach (var method in assembly.MainModule.Types.Where(t => t.FullName is "System.Windows.WeakEventManager" or "System.Windows.WeakEventManager`2" or "Microsoft.Win32.SystemEvents" or "System.Windows.Threading.DispatcherTimer").SelectMany(t => t.Methods)
             .Concat(assembly.MainModule.GetType("System.Windows.Application")?.Methods.Where(m => m.Name == "get_Current") ?? []).Where(m => m.HasBody))
             ReturnDefault(method);
         var image = new MemoryStream();

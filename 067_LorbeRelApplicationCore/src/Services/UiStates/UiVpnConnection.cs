@@ -246,7 +246,7 @@ namespace LorbeRel.Application.Core.Services.UiStates
                 // Cancelling first stops a connect that is still in progress before the disconnect
                 // is requested.
                 _cancellationTokenSource.Cancel();
-                _eventFacade.PublishOnUIThreadAsync(new DisconnectAttemptMessage()).SafeIgnore();
+                _eventFacade.PublishOnUIThreadAsync(new DisconnectAttempt()).SafeIgnore();
                 await _vpnConnection.Disconnect();
             }
             catch (LorbeRelCoreException ex)
@@ -415,6 +415,7 @@ namespace LorbeRel.Application.Core.Services.UiStates
             // call and not from when the disconnect finished.
             await Disconnect();
             _eventFacade.Publish(new SnoozeStateChanged(true, reconnectPause)).SafeIgnore();
+            _eventFacade.PublishOnUIThreadAsync(new PauseConnection(duration, reconnectPause)).SafeIgnore();
         }
 
         public void Resume()
@@ -440,7 +441,7 @@ namespace LorbeRel.Application.Core.Services.UiStates
             _resumeTask?.Abort();
             _eventFacade.Publish(new PauseTimerStopRequested()).SafeIgnore();
             _eventFacade.Publish(new SnoozeStateChanged(false, false)).SafeIgnore();
-            _eventFacade.PublishOnUIThreadAsync(new AbortPauseMessage()).SafeIgnore();
+            _eventFacade.PublishOnUIThreadAsync(new PauseAborted()).SafeIgnore();
             if (raiseStateChange)
             {
                 // The state is reported as disconnected with no parameters, because aborting a

@@ -616,7 +616,7 @@ namespace LorbeRel.Configuration.Ioc
             builder.Singletons()
                 .Add<ThreatProtectionTrayViewModel>()
                 .Add<RecentsViewModel>()
-                // h35: the popup's recents and dedicated IP sections, one instance each (the message scan would build a new one per message)
+                // The popup's recents and dedicated IP sections, one instance each (the message scan would build a new one per message)
                 .Add<TrayRecentsViewModel>()
                 .Add<TrayDedicatedIPViewModel>()
                 .Add<TrayPopupSubHeaderBarViewModel>();
