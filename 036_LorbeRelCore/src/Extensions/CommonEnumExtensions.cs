@@ -12,10 +12,11 @@ namespace LorbeRel.Core.Extensions;
 public static class CommonEnumExtensions
 {
     /// <summary>
-    /// The member's Description attribute text, or the member name when it has none.
+    /// The member's Description attribute text (a plain Description before one derived from it, such
+    /// as a protocol's ProtocolMeta beside it), or the member name when it has none.
     /// </summary>
     public static string GetDescription(this Enum value) =>
-        GetAttribute<DescriptionAttribute>(value)?.Description ?? value.ToString();
+        GetAttributes(value).OrderBy(a => a.GetType() != typeof(DescriptionAttribute)).FirstOrDefault()?.Description ?? value.ToString();
 
     /// <summary>
     /// The member's analytics label (either copy of the AnalyticsDescription attribute), or the

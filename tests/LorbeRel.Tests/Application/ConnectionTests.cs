@@ -46,7 +46,7 @@ public class ConnectionTests
         private readonly LorbeRel.Startup.MelranexContainer _serviceContainer;
         private readonly LorbeRel.Service.Service _service;
         public readonly IContainer Container;
-        public readonly ServersTests.ServersApi Api = new();
+        public readonly ServersTests.ServersApi Api;
         /// <summary>
         /// The servers the service's VPN connection manager was asked to connect to (other runs on this
         /// machine may find its pipe and ask too).
@@ -66,8 +66,9 @@ public class ConnectionTests
                 name.StartsWith(nameof(LorbeRel.Resources.Properties.ConstResources.TalbeZoHosts1)[..^1]) ? "127.0.0.1" : shipped.GetString(name, culture);
         }
 
-        private App(string dataRoot, Action<ContainerBuilder>? register)
+        private App(string dataRoot, Action<ContainerBuilder>? register, bool specialtyServers)
         {
+            Api = new(specialtyServers);
             Resources.SetValue(null, new DnsOnThisMachine(_shippedResources));
             global::Liberation.Configuration.SandboxAssembliesCache.Initialize(typeof(LorbeRel.Service.Service).Assembly, Environment.ProcessPath);
             _serviceContainer = LorbeRel.Service.Configuration.ServiceContainerBuilder.Build(LorbeRel.Service.Logging.ServiceLoggingConfigurator.CreateConfiguration(isQa: false));
@@ -82,11 +83,11 @@ public class ConnectionTests
 
         /// <summary>
         /// Starts the service and the app over the given data folder (a new one unless given), with a
-        /// signed-in user; register stands in for outside hosts.
+        /// signed-in user; register stands in for outside hosts; specialtyServers adds the API's specialty servers.
         /// </summary>
-        public static async Task<App> Start(bool paid = true, string? dataRoot = null, Action<ContainerBuilder>? register = null)
+        public static async Task<App> Start(bool paid = true, string? dataRoot = null, Action<ContainerBuilder>? register = null, bool specialtyServers = false)
         {
-            var app = new App(dataRoot ?? Directory.CreateTempSubdirectory("lorberel-connect-").FullName, register);
+            var app = new App(dataRoot ?? Directory.CreateTempSubdirectory("lorberel-connect-").FullName, register, specialtyServers);
             try
             {
                 await app.Join(paid);
@@ -138,8 +139,9 @@ public class ConnectionTests
             // TranslationProvider): the user is handed to its two holders as the manager and its sink step do.
             ((BrareVan.LorbeRel.Security.Contracts.Models.Users.SignedInUser)container.Resolve<BrareVan.LorbeRel.Security.Contracts.Models.Users.ICurrentUser>()).SetUser(user);
             await container.Resolve<CurrentUser>().OnUserChangedAsync(user);
-            // Meshnet off (the settings file is this machine's, which other runs share), and ValsaLia picked in
-            // the Connection settings' protocol list (its row's button, with the row).
+            // The ValsaLia protocol and Meshnet off in the settings (the settings file is this machine's, which
+            // other runs share), and ValsaLia picked in the Connection settings' protocol list (its row's button,
+            // with the row): the technology a connect takes follows its protocol.
             container.Resolve<LorbeRel.Core.Interfaces.Settings.IAppSettingsManager>().Save(s =>
             {
                 s.VpnProtocol = VpnProtocol.ValsaLiaUdp;
@@ -162,6 +164,16 @@ public class ConnectionTests
 
         public Task Until(Func<bool> condition) => IpcTestWait.For(() => { lock (ServiceConnects) lock (Errors) return condition(); });
 
+        /// <summary>
+        /// The service's report of the tunnel's state on a server, as its callback brings it to the app (off
+        /// Windows the service refuses the tunnel itself).
+        /// </summary>
+        public async Task Reports(string server, VpnState state)
+        {
+            var description = (await Container.Resolve<ICachedServers>().Servers()).Single(s => s.ServerConnectRelatedInfo.Name == server);
+            await Container.Resolve<BrareVan.Communication.InProcess.IEventFacade>().Publish(new VpnConnectionServiceStatusChanged(description, state, TimeSpan.Zero, Guid.Empty));
+        }
+
         public bool Recommended() { lock (Api.Requests) return Api.Requests.Any(r => r.StartsWith("/v1/servers/recommendations")); }
 
         public async ValueTask DisposeAsync()
@@ -176,11 +188,10 @@ public class ConnectionTests
     }
 
     /// <summary>
-    /// The side panel's connection screen (ConnectionStateContainerViewModel, whose Connected screens take
-    /// the pause timer, WPF's Application): its Disconnected screen's Connect quick-connects to the API's
-    /// recommendation through the started service, whose refusal (the ValsaLia library is missing off
-    /// Windows) comes back as an error notice. The states the service reports stop on the bus at the map
-    /// tab (MapContainerViewModel: its map reads Windows' double-click time, its side panel takes the pause timer).
+    /// The side panel's connection screen (ConnectionStateContainerViewModel): its Disconnected screen's
+    /// Connect quick-connects to the API's recommendation through the started service as a ValsaLia
+    /// connect (the protocol the start picks in the protocol list), whose refusal (the ValsaLia library is
+    /// missing off Windows) comes back as an error notice.
     /// </summary>
     [Fact]
     public async Task DisconnectedScreensConnectReachesTheServiceWhoseRefusalShowsAnErrorNotice()
@@ -197,11 +208,10 @@ public class ConnectionTests
 
     /// <summary>
     /// A country row of the side panel's server list (its ConnectCommand, with the parameter its view
-    /// passes) connects to that country through the service; the Connected screen's Reconnect (what its
-    /// command publishes: the screen takes the pause timer, WPF) connects there again.
+    /// passes) connects to that country through the service.
     /// </summary>
     [Fact]
-    public async Task ACountryRowConnectsToItsCountryAndReconnectConnectsThereAgain()
+    public async Task ACountryRowConnectsToItsCountry()
     {
         await using var app = await App.Start();
         var list = app.Container.Resolve<ServerListViewModel>();
@@ -212,12 +222,6 @@ public class ConnectionTests
 
         await list.ConnectCommand.ExecuteAsync(new ConnectCommandParameters(france, ConnectionSource.SidePanel));
         await app.Until(() => app.ServiceConnects.Contains("France #42"));
-
-        await app.Container.Resolve<BrareVan.Communication.InProcess.IEventFacade>().PublishAsync(new LegacyReconnectRequested(new VpnReconnectRequested
-        {
-            DisconnectAnalyticsData = new DisconnectAnalyticsData { Origin = LorbeRel.Core.Models.UiStates.DisconnectOrigin.Reconnect, AnalyticsItemName = ConnectionSource.SidePanel.ConnectionSourceToString() },
-        }));
-        await app.Until(() => app.ServiceConnects.Count(s => s == "France #42") == 2);
     }
 
     /// <summary>
@@ -236,14 +240,12 @@ public class ConnectionTests
         app.Container.Resolve<BrareVan.Communication.InProcess.IEventFacade>().Subscribe<ConnectionStateChanged>((_, _) => { lock (states) states.Add(state.State.State); return Task.CompletedTask; });
         await app.Container.Resolve<DisconnectedViewModel>().Connect();
         await app.Until(() => app.ServiceConnects.Count == 1 && app.Errors.Count == 1);
-        var germany = (await app.Container.Resolve<ICachedServers>().Servers()).Single(s => s.ServerConnectRelatedInfo.Name == "Germany #7");
 
         // The service's reports of the tunnel down and then up again.
-        var bus = app.Container.Resolve<BrareVan.Communication.InProcess.IEventFacade>();
         async Task<BaseConnectedViewModel> Connected()
         {
-            await bus.Publish(new VpnConnectionServiceStatusChanged(germany, VpnState.Disconnected, TimeSpan.Zero, Guid.Empty));
-            await bus.Publish(new VpnConnectionServiceStatusChanged(germany, VpnState.Connected, TimeSpan.Zero, Guid.Empty));
+            await app.Reports("Germany #7", VpnState.Disconnected);
+            await app.Reports("Germany #7", VpnState.Connected);
             await app.Until(() => state.State.State == ConnectionState.Connected);
             return (BaseConnectedViewModel)card.ActiveItem;
         }
@@ -254,7 +256,7 @@ public class ConnectionTests
         var reconnect = (await Connected()).ReconnectCommand;
         lock (states) states.Clear();
         await reconnect.ExecuteAsync(ConnectionSource.SidePanel);
-        await bus.Publish(new VpnConnectionServiceStatusChanged(germany, VpnState.Disconnected, TimeSpan.Zero, Guid.Empty));
+        await app.Reports("Germany #7", VpnState.Disconnected);
         await app.Until(() => app.ServiceConnects.Count == 2);
         await app.Until(() => { lock (states) return states.Contains(ConnectionState.Connecting); });
 

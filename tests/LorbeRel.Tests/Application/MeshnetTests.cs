@@ -61,7 +61,7 @@ public class MeshnetTests
     /// WPF's windows (Caliburn's window manager, which shows the dialogs) on this machine: each dialog shown is recorded
     /// and activated as the window manager activates it; a message box is answered with its first button, as the user's click.
     /// </summary>
-    private sealed class Windows : IWindowManager
+    internal sealed class Windows : IWindowManager
     {
         public List<object> Shown { get; } = [];
 
@@ -122,7 +122,7 @@ public class MeshnetTests
     public void TheMainScreenHasTheMeshnetTabOnTheMeshnetRoute()
     {
         using var app = ClientContainer.Build(_ => { });
-        // All the tabs can't be resolved here (the map tab's map reads Windows' double-click time, user32).
+        // All the tabs can't be resolved here (the security score tab's wizard builds a WPF Point).
         Assert.Contains(app.ComponentRegistry.RegistrationsFor(new Autofac.Core.TypedService(typeof(LorbeRel.Application.Core.ViewModels.Shell.IMainScreenTab))),
             r => r.Activator.LimitType == typeof(LorbeRel.Application.Core.ViewModels.Meshnet.MeshnetMainWindowContainerViewModel));
         var tab = app.Resolve<LorbeRel.Application.Core.ViewModels.Meshnet.MeshnetMainWindowContainerViewModel>();
@@ -251,7 +251,7 @@ public class MeshnetTests
             var file = Path.Combine(Directory.CreateTempSubdirectory("lorberel-send-").FullName, "notes.txt");
             await File.WriteAllTextAsync(file, "hello");
             // As FileSharingService sends a SendFileMessage once it has opened the history (the main window's shell,
-            // its map tab reads Windows' double-click time, user32).
+            // whose security score tab's wizard builds a WPF Point).
             Assert.NotNull(await app.Resolve<IDalroFenServiceApp>().SendFiles("100.64.0.2", [file]));
 
             var sent = Assert.Single(history.Data);

@@ -31,12 +31,17 @@ public class ServersTests
     public sealed class ServersApi : IDisposable
     {
         private readonly ApiStandIn _server;
-        private readonly ServerListPayload _list = List();
+        private readonly ServerListPayload _list;
         public readonly List<string> Requests = new();
         public TaskCompletionSource? Answer;
         public Uri Address => _server.Address;
 
-        public ServersApi() => _server = new ApiStandIn(Serve);
+        /// <param name="specialty">The list also holds an obfuscated server in Berlin and a dedicated IP server in Amsterdam.</param>
+        public ServersApi(bool specialty = false)
+        {
+            _list = List(specialty);
+            _server = new ApiStandIn(Serve);
+        }
 
         /// <summary>
         /// The app's API client, as ApiModule registers it, on this server's address (the code names no
@@ -48,7 +53,7 @@ public class ServersTests
                 .As<IHttpRequestProcessor>().SingleInstance();
         }
 
-        private static ServerListPayload List()
+        private static ServerListPayload List(bool specialty)
         {
             ServerLocation Location(int id, int countryId, string country, string city) =>
                 new() { Id = id, Country = new ServerCountry { Id = countryId, Name = country, Code = country[..2], Region = new ServerRegion { Id = id, City = city } } };
@@ -58,7 +63,7 @@ public class ServersTests
                 Technologies = [new() { Id = 35, Status = Status.Online, Metadata = [new() { Name = "public_key", Value = "p" + id }] },
                     new() { Id = 3, Status = Status.Online }, new() { Id = 5, Status = Status.Online }],
             };
-            return new ServerListPayload
+            var list = new ServerListPayload
             {
                 Groups = [new() { Id = (int)ServerGroup.Standard, Title = "Standard VPN servers" }],
                 Technologies = [new() { Id = 35, Type = ServerTechnologyType.ValsaLiaUdp }, new() { Id = 3, Type = ServerTechnologyType.OpenvpnUdp },
@@ -66,6 +71,20 @@ public class ServersTests
                 Locations = [Location(1, 81, "Germany", "Berlin"), Location(2, 81, "Germany", "Frankfurt"), Location(3, 74, "France", "Paris")],
                 Servers = [Server(7, "Germany #7", 1), Server(12, "Germany #12", 1), Server(120, "Germany #120", 2), Server(42, "France #42", 3)],
             };
+            if (specialty)
+            {
+                var obfuscated = Server(55, "Germany #55", 1);
+                obfuscated.GroupIDs = [(int)ServerGroup.Obfuscated];
+                obfuscated.Technologies = [new() { Id = 15, Status = Status.Online }];
+                var dedicatedIp = Server(77, "Netherlands #77", 4);
+                dedicatedIp.GroupIDs = [(int)ServerGroup.DedicatedIp];
+                list.Groups = [.. list.Groups, new() { Id = (int)ServerGroup.Obfuscated, Title = "Obfuscated Servers" }, new() { Id = (int)ServerGroup.DedicatedIp, Title = "Dedicated IP" }];
+                list.Technologies = [.. list.Technologies, new() { Id = 15, Type = ServerTechnologyType.OpenvpnXorUdp }];
+                list.Locations = [.. list.Locations, Location(4, 153, "Netherlands", "Amsterdam")];
+                list.Servers = [.. list.Servers, obfuscated, dedicatedIp];
+            }
+
+            return list;
         }
 
         private async Task<(int, object?)> Serve(HttpListenerRequest request, string _)
@@ -108,7 +127,7 @@ public class ServersTests
     }
 
     /// <summary>
-    /// The side panel's server list (ServerListViewModel; its panel's connection box's pause timer needs WPF's Application)
+    /// The side panel's server list (ServerListViewModel)
     /// fills on UpdateServers from the server cache as the start's modules register it, which downloads the
     /// list from the API address (a stand-in), and the panel's search bar (SearchBarViewModel) narrows it.
     /// </summary>
@@ -159,8 +178,8 @@ public class ServersTests
         var changed = new List<string>();
         pins.PinStateChanged += (_, e) => changed.Add(e.Pin.OriginalName + " " + e.Pin.State);
 
-        // On the bus UpdateServers first reaches the search overlay's list (WPF's Dispatcher) and the VPN state the
-        // map's view model (Windows' double-click time): the pins' own handlers run.
+        // On the bus UpdateServers first reaches the search overlay's list (WPF's Dispatcher): the pins' own
+        // handlers run.
         await ((BrareVan.Communication.InProcess.IUiEventHandler<UpdateServers>)pins).Handle(new UpdateServers(), CancellationToken.None);
         var berlin = (await container.Resolve<LorbeRel.Core.Interfaces.Servers.ICachedServers>().Servers()).First(s => s.MetaData.CityName == "Berlin");
         await ((BrareVan.Communication.InProcess.IEventHandler<VpnConnectionStateChanged>)pins).Handle(

@@ -83,7 +83,7 @@ public class SettingsTests
     /// Job 2: Settings opens on the tab an OpenSettings names: the settings navigator hands its key to
     /// the settings screen (the activator, queued while the screen is shut), and the main screen,
     /// handling the same message, activates the settings screen, which shows the container's tabs in
-    /// order with the named one open. The main screen's map tab reads Windows' double-click time here, so
+    /// order with the named one open. The main screen's security score tab builds a WPF Point here, so
     /// the test activates the settings screen (a registered main-screen tab) as the main screen does.
     /// </summary>
     [Fact]

@@ -5,6 +5,14 @@ using BrareVan.LorbeRel.Security.Contracts.Models.Users;
 using BrareVan.LorbeRel.Vpn.Contracts.Interfaces;
 using LorbeRel.Application.Services.RecentsServers;
 using LorbeRel.Application.ViewModels.Tray;
+using LorbeRel.Application.UIServices.Connection.State;
+using ConnectionState = LorbeRel.Application.ViewModels.Connection.States.ConnectionState;
+using LorbeRel.Application.ViewModels.Servers.DedicatedIP;
+using LorbeRel.Application.ViewModels.Servers.ServerList;
+using LorbeRel.Application.ViewModels.Servers.ServerList.Models;
+using Country = LorbeRel.Application.ViewModels.Servers.ServerList.Models.Country;
+using LorbeRel.Application.ViewModels.Servers.ServerList.Popups;
+using LorbeRel.Core.Messages.Servers;
 using IEventFacade = LorbeRel.Core.Interfaces.IEventFacade;
 using LorbeRel.Core.Models.Analytics;
 using LorbeRel.Core.Contracts.Interfaces.Startup;
@@ -50,5 +58,72 @@ public class TrayRecentsTests
         await row.Connect();
         await app.Until(() => app.ServiceConnects.Contains("France #42"));
         lock (app.Api.Requests) Assert.Contains(app.Api.Requests, r => r.StartsWith("/v1/servers/recommendations") && r.Contains("filters[country_id]=74"));
+    }
+
+    /// <summary>
+    /// A connect from the side panel's dedicated IP row (its button, with the row) and one through the
+    /// obfuscated group (its popup in the side panel's list: a country, then Connect; the protocol prompt
+    /// answered as the user does) each reach Connected on the service's report that the tunnel is up (off
+    /// Windows it refuses the tunnel) and come back from the recents. The server cache takes the API's
+    /// specialty servers through the app's server refresh. The dedicated IP panel lists no rows here (the
+    /// server list it reads leaves dedicated IP servers out), so the test makes the row as the list makes
+    /// its servers.
+    /// </summary>
+    [Fact]
+    public async Task ADedicatedIpConnectAndAnObfuscatedGroupConnectComeBackAsRecents()
+    {
+        await using var app = await ConnectionTests.App.Start(specialtyServers: true, register: b =>
+        {
+            ConnectionTests.NoAnalyticsLibrary(b);
+            b.RegisterInstance<Caliburn.Micro.IWindowManager>(new MeshnetTests.Windows());
+        });
+        // The refresh also writes the servers file, which other runs on this machine read: it is put back.
+        var serversFile = Path.Combine(LorbeRel.Core.Common.ApplicationPaths.LocalAppData, "servers_v2.json");
+        var shipped = File.Exists(serversFile) ? await File.ReadAllBytesAsync(serversFile) : null;
+        try
+        {
+            await app.Container.Resolve<LorbeRel.Application.Services.Servers.ServersUpdateService>().GetServersTask();
+        }
+        finally
+        {
+            if (shipped != null) await File.WriteAllBytesAsync(serversFile, shipped); else File.Delete(serversFile);
+        }
+
+        var state = app.Container.Resolve<IConnectionStateService>();
+        // The recents the side panel and the tray read (the bus's handler of the connection state).
+        var recents = app.Container.Resolve<LorbeRel.Core.Interfaces.RecentsServers.IRecentsManager>();
+        var list = app.Container.Resolve<ServerListViewModel>();
+        await ((Caliburn.Micro.IActivate)list).ActivateAsync();
+        // As in ServersTests: UpdateServers stops on the bus at the search overlay's list (WPF's Dispatcher).
+        await app.Container.Resolve<ServerListProvider>().Handle(new UpdateServers(), CancellationToken.None);
+
+        async Task ConnectedTo(string server)
+        {
+            await app.Reports(server, VpnState.Disconnected);
+            await app.Reports(server, VpnState.Connected);
+            await app.Until(() => state.State.State == ConnectionState.Connected);
+        }
+
+        var amsterdam = (await app.Container.Resolve<ICachedServers>().Servers()).Single(s => s.ServerConnectRelatedInfo.Name == "Netherlands #77");
+        var row = new LorbeRel.Application.ViewModels.Servers.ServerList.Models.Server
+        {
+            Description = amsterdam, Name = amsterdam.ServerConnectRelatedInfo.Name, Types = amsterdam.MetaData.Categories,
+            CountryName = amsterdam.MetaData.CountryName, CityName = amsterdam.MetaData.CityName, CountryCode = amsterdam.MetaData.CountryCode,
+        };
+        await app.Container.Resolve<SidePanelDedicatedIPViewModel>().ConnectCommand.ExecuteAsync(new ConnectToDedicatedIPParameters(row, ConnectionSource.SidePanel));
+        await app.Until(() => app.ServiceConnects.Contains("Netherlands #77") && app.Errors.Count == 1 && state.State.State == ConnectionState.Disconnected);
+        await ConnectedTo("Netherlands #77");
+        Assert.Contains(await recents.GetRecents(), r => r.UiConnectParameters.Query.CountryId == 153);
+        await app.Reports("Netherlands #77", VpnState.Disconnected);
+        await app.Until(() => state.State.State == ConnectionState.Disconnected);
+
+        var obfuscated = list.Data.SelectMany(g => g).OfType<SpecialtyGroup>().Single(g => g.Type == ServerGroup.Obfuscated);
+        await list.ShowPopupCommand.ExecuteAsync(new ServerListViewModel.ShowConnectionPopupCommandParameters(obfuscated, ConnectionSource.SidePanel, null!));
+        var popup = (SpecialtyServerPopupViewModel)list.ActiveItem;
+        popup.SelectedCountry = (Country)popup.Countries.Single();
+        popup.Connect();
+        await app.Until(() => app.Errors.Count == 2);
+        await ConnectedTo("Germany #55");
+        Assert.Contains(await recents.GetRecents(), r => r.Type == LorbeRel.Core.Models.RecentsServers.RecentType.Specialty && r.CountryCode == "Ge");
     }
 }

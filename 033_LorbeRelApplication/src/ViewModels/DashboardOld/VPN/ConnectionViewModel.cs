@@ -392,11 +392,11 @@ public class ConnectionViewModel
     {
         return vpnConnectionEntry switch
         {
-            VPNConnectionEntry.Pause5Min => 5,
-            VPNConnectionEntry.Pause15 => 15,
-            VPNConnectionEntry.Pause1Hour => 60,
-            VPNConnectionEntry.Disconnect => DisconnectDuration,
-            VPNConnectionEntry.Reconnect => 0,
+            VPNConnectionEntry.Pause5Min or VPNConnectionEntry.PauseFor5Mins => 5,
+            VPNConnectionEntry.Pause15 or VPNConnectionEntry.PauseFor15Minutes => 15,
+            VPNConnectionEntry.Pause1Hour or VPNConnectionEntry.PauseFor1Hour => 60,
+            VPNConnectionEntry.Disconnect or VPNConnectionEntry.DisconnectText => DisconnectDuration,
+            VPNConnectionEntry.Reconnect or VPNConnectionEntry.DashboardVpnReconnect => 0,
             _ => throw new ArgumentOutOfRangeException(nameof(vpnConnectionEntry), vpnConnectionEntry, null)
         };
     }

@@ -138,6 +138,11 @@ public class VpnUiConnectionParametersBuilder : IUiConnectionParametersBuilder<I
                 parameters.AnalyticsData = GetAnalyticsData(vpnConnectionSource, source);
                 FillParametersForSpecialtyGroup(parameters, parametersBuilder, specialServerTarget.Group, null, null, specialServerTarget.Server.Description);
                 break;
+            case SpecialtyGroupSpecification specification:
+                // A specialty group popup's choice: the group, narrowed to its country, city or server.
+                parameters.AnalyticsData = GetAnalyticsData(vpnConnectionSource, source);
+                FillParametersForSpecialtyGroup(parameters, parametersBuilder, specification.Group.Type, specification.Country, specification.City, specification.Server?.Description);
+                break;
             default:
                 // Any target type not listed here, such as VpnServerConnectionTarget, throws.
                 throw new ArgumentOutOfRangeException(nameof(target));
