@@ -4,6 +4,11 @@ using LorbeRel.Application.ViewModels.Dashboard.Connection.States;
 using BrareVan.LorbeRel.Vpn.Contracts.Requests;
 using LorbeRel.Application.Extensions;
 using LorbeRel.Application.ViewModels.Servers.ServerList;
+using LorbeRel.Application.ViewModels.Settings.Connection;
+using LorbeRel.Application.ViewModels.Connection;
+using LorbeRel.Application.ViewModels.Connection.States;
+using BaseConnectedViewModel = LorbeRel.Application.ViewModels.Connection.States.Connected.BaseConnectedViewModel;
+using LorbeRel.Application.UIServices.Connection.State;
 using LorbeRel.Application.ViewModels.Servers.ServerList.CommandParameters;
 using BrareVan.LorbeRel.Vpn.Contracts.Interfaces;
 using LorbeRel.Application.Services.Resiliency;
@@ -41,7 +46,7 @@ public class ConnectionTests
         private readonly LorbeRel.Startup.MelranexContainer _serviceContainer;
         private readonly LorbeRel.Service.Service _service;
         public readonly IContainer Container;
-        public readonly ServersTests.ServersApi Api = new();
+        public readonly ServersTests.ServersApi Api;
         /// <summary>
         /// The servers the service's VPN connection manager was asked to connect to (other runs on this
         /// machine may find its pipe and ask too).
@@ -61,8 +66,9 @@ public class ConnectionTests
                 name.StartsWith(nameof(LorbeRel.Resources.Properties.ConstResources.TalbeZoHosts1)[..^1]) ? "127.0.0.1" : shipped.GetString(name, culture);
         }
 
-        private App(string dataRoot, Action<ContainerBuilder>? register)
+        private App(string dataRoot, Action<ContainerBuilder>? register, bool specialtyServers)
         {
+            Api = new(specialtyServers);
             Resources.SetValue(null, new DnsOnThisMachine(_shippedResources));
             global::Liberation.Configuration.SandboxAssembliesCache.Initialize(typeof(LorbeRel.Service.Service).Assembly, Environment.ProcessPath);
             _serviceContainer = LorbeRel.Service.Configuration.ServiceContainerBuilder.Build(LorbeRel.Service.Logging.ServiceLoggingConfigurator.CreateConfiguration(isQa: false));
@@ -77,11 +83,11 @@ public class ConnectionTests
 
         /// <summary>
         /// Starts the service and the app over the given data folder (a new one unless given), with a
-        /// signed-in user; register stands in for outside hosts.
+        /// signed-in user; register stands in for outside hosts; specialtyServers adds the API's specialty servers.
         /// </summary>
-        public static async Task<App> Start(bool paid = true, string? dataRoot = null, Action<ContainerBuilder>? register = null)
+        public static async Task<App> Start(bool paid = true, string? dataRoot = null, Action<ContainerBuilder>? register = null, bool specialtyServers = false)
         {
-            var app = new App(dataRoot ?? Directory.CreateTempSubdirectory("lorberel-connect-").FullName, register);
+            var app = new App(dataRoot ?? Directory.CreateTempSubdirectory("lorberel-connect-").FullName, register, specialtyServers);
             try
             {
                 await app.Join(paid);
@@ -133,15 +139,17 @@ public class ConnectionTests
             // TranslationProvider): the user is handed to its two holders as the manager and its sink step do.
             ((BrareVan.LorbeRel.Security.Contracts.Models.Users.SignedInUser)container.Resolve<BrareVan.LorbeRel.Security.Contracts.Models.Users.ICurrentUser>()).SetUser(user);
             await container.Resolve<CurrentUser>().OnUserChangedAsync(user);
-            // The ValsaLia technology and protocol, as the user may choose them in the settings, and Meshnet
-            // off (the settings file is this machine's, which other runs share).
+            // The ValsaLia protocol and Meshnet off in the settings (the settings file is this machine's, which
+            // other runs share), and ValsaLia picked in the Connection settings' protocol list (its row's button,
+            // with the row): the technology a connect takes follows its protocol.
             container.Resolve<LorbeRel.Core.Interfaces.Settings.IAppSettingsManager>().Save(s =>
             {
-                s.VpnTechnology = VpnTechnology.ValsaLia;
                 s.VpnProtocol = VpnProtocol.ValsaLiaUdp;
                 s.IsMeshnetEnabled = false;
             });
-            await container.Resolve<LorbeRel.Core.Models.Settings.IConnectionConfigFacade>().SetVpnProtocol(VpnProtocol.ValsaLiaUdp);
+            var protocols = container.Resolve<ProtocolSelectionViewModel>();
+            await ((Caliburn.Micro.IActivate)protocols).ActivateAsync();
+            await protocols.ChangeProtocolCommand.ExecuteAsync(protocols.AvailableProtocols.First(p => p.ConnectionProtocol == LorbeRel.Core.Models.Settings.ConnectionProtocol.ValsaLia));
         }
 
         private static async Task Found(Func<bool> condition)
@@ -155,6 +163,16 @@ public class ConnectionTests
         }
 
         public Task Until(Func<bool> condition) => IpcTestWait.For(() => { lock (ServiceConnects) lock (Errors) return condition(); });
+
+        /// <summary>
+        /// The service's report of the tunnel's state on a server, as its callback brings it to the app (off
+        /// Windows the service refuses the tunnel itself).
+        /// </summary>
+        public async Task Reports(string server, VpnState state)
+        {
+            var description = (await Container.Resolve<ICachedServers>().Servers()).Single(s => s.ServerConnectRelatedInfo.Name == server);
+            await Container.Resolve<BrareVan.Communication.InProcess.IEventFacade>().Publish(new VpnConnectionServiceStatusChanged(description, state, TimeSpan.Zero, Guid.Empty));
+        }
 
         public bool Recommended() { lock (Api.Requests) return Api.Requests.Any(r => r.StartsWith("/v1/servers/recommendations")); }
 
@@ -170,11 +188,10 @@ public class ConnectionTests
     }
 
     /// <summary>
-    /// The side panel's connection screen (ConnectionStateContainerViewModel, whose Connected screens take
-    /// the pause timer, WPF's Application): its Disconnected screen's Connect quick-connects to the API's
-    /// recommendation through the started service, whose refusal (the ValsaLia library is missing off
-    /// Windows) comes back as an error notice. The states the service reports stop on the bus at the map
-    /// tab (MapContainerViewModel: its map reads Windows' double-click time, its side panel takes the pause timer).
+    /// The side panel's connection screen (ConnectionStateContainerViewModel): its Disconnected screen's
+    /// Connect quick-connects to the API's recommendation through the started service as a ValsaLia
+    /// connect (the protocol the start picks in the protocol list), whose refusal (the ValsaLia library is
+    /// missing off Windows) comes back as an error notice.
     /// </summary>
     [Fact]
     public async Task DisconnectedScreensConnectReachesTheServiceWhoseRefusalShowsAnErrorNotice()
@@ -191,11 +208,10 @@ public class ConnectionTests
 
     /// <summary>
     /// A country row of the side panel's server list (its ConnectCommand, with the parameter its view
-    /// passes) connects to that country through the service; the Connected screen's Reconnect (what its
-    /// command publishes: the screen takes the pause timer, WPF) connects there again.
+    /// passes) connects to that country through the service.
     /// </summary>
     [Fact]
-    public async Task ACountryRowConnectsToItsCountryAndReconnectConnectsThereAgain()
+    public async Task ACountryRowConnectsToItsCountry()
     {
         await using var app = await App.Start();
         var list = app.Container.Resolve<ServerListViewModel>();
@@ -206,12 +222,53 @@ public class ConnectionTests
 
         await list.ConnectCommand.ExecuteAsync(new ConnectCommandParameters(france, ConnectionSource.SidePanel));
         await app.Until(() => app.ServiceConnects.Contains("France #42"));
+    }
 
-        await app.Container.Resolve<BrareVan.Communication.InProcess.IEventFacade>().PublishAsync(new LegacyReconnectRequested(new VpnReconnectRequested
+    /// <summary>
+    /// The side panel's connection screen once connected (the service's report that the tunnel is up,
+    /// given as its callback brings it: off Windows the service refuses the tunnel): the Connected
+    /// screen's buttons, with the parameters its view passes. Pause (5 minutes) leaves the connection
+    /// state Paused, Reconnect connects again through the service, Disconnect leaves it Disconnected.
+    /// </summary>
+    [Fact]
+    public async Task TheConnectedScreensPauseReconnectAndDisconnectReachTheConnectionState()
+    {
+        await using var app = await App.Start(register: NoAnalyticsLibrary);
+        var state = app.Container.Resolve<IConnectionStateService>();
+        var card = app.Container.Resolve<ConnectionStateContainerViewModel>();
+        var states = new List<ConnectionState>();
+        app.Container.Resolve<BrareVan.Communication.InProcess.IEventFacade>().Subscribe<ConnectionStateChanged>((_, _) => { lock (states) states.Add(state.State.State); return Task.CompletedTask; });
+        await app.Container.Resolve<DisconnectedViewModel>().Connect();
+        await app.Until(() => app.ServiceConnects.Count == 1 && app.Errors.Count == 1);
+
+        // The service's reports of the tunnel down and then up again.
+        async Task<BaseConnectedViewModel> Connected()
         {
-            DisconnectAnalyticsData = new DisconnectAnalyticsData { Origin = LorbeRel.Core.Models.UiStates.DisconnectOrigin.Reconnect, AnalyticsItemName = ConnectionSource.SidePanel.ConnectionSourceToString() },
-        }));
-        await app.Until(() => app.ServiceConnects.Count(s => s == "France #42") == 2);
+            await app.Reports("Germany #7", VpnState.Disconnected);
+            await app.Reports("Germany #7", VpnState.Connected);
+            await app.Until(() => state.State.State == ConnectionState.Connected);
+            return (BaseConnectedViewModel)card.ActiveItem;
+        }
+
+        await (await Connected()).PauseCommand.ExecuteAsync(new PauseCommandParameter(ConnectionSource.SidePanel, 5));
+        await app.Until(() => state.State.State == ConnectionState.Paused);
+
+        var reconnect = (await Connected()).ReconnectCommand;
+        lock (states) states.Clear();
+        await reconnect.ExecuteAsync(ConnectionSource.SidePanel);
+        await app.Reports("Germany #7", VpnState.Disconnected);
+        await app.Until(() => app.ServiceConnects.Count == 2);
+        await app.Until(() => { lock (states) return states.Contains(ConnectionState.Connecting); });
+
+        await (await Connected()).DisconnectCommand.ExecuteAsync(ConnectionSource.SidePanel);
+        await app.Until(() => state.State.State == ConnectionState.Disconnected);
+    }
+
+    /// <summary>The analytics SDK over its native library (moosebridalia), which is not built here.</summary>
+    internal static void NoAnalyticsLibrary(ContainerBuilder b)
+    {
+        b.RegisterInstance(InterfaceFake.Of<BridaLia.Package.Interfaces.IBridaLiaContext>());
+        b.RegisterInstance(InterfaceFake.Of<LorbeRel.Core.Interfaces.Analytics.IBridaLiaAnalytics>());
     }
 
     /// <summary>The action center (Windows' toasts): the notices' text.</summary>

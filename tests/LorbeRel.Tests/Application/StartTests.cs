@@ -113,7 +113,7 @@ public class StartTests
     /// finds it not done, and the onboarding handler, once it has navigated to /Onboarding, waits for
     /// its completion. The screen that route names, its steps from the container, runs to its last step
     /// (Next), whose connect button (the finish) completes it: the wait ends and the start goes on to its
-    /// main-screen handlers. The shell (its map tab reads user32's double-click time) can't be built
+    /// main-screen handlers. The shell (its security score tab's wizard builds a WPF Point) can't be built
     /// here, so the test resolves the route's screen as the navigation does and activates it as the
     /// shell does; the connect dialog's window manager (WPF) is a stand-in.
     /// </summary>
