@@ -22,16 +22,18 @@ public class FeedbackTests
     }
 
     /// <summary>
-    /// Report a problem: the dialog (BugReportContainerViewModel, as UserFeedbackService shows it) refuses a
-    /// blank description and sends the form's described problem
+    /// Report a problem: the main screen's entry (FeedbackMainScreenButton, run as the main screen runs a button
+    /// entry) opens the dialog (BugReportContainerViewModel, as UserFeedbackService shows it); the form refuses a
+    /// blank description and a topic's unanswered questions, the view's answer boxes fill them, and the accent
+    /// button (the action the dialog's Message names, its caption Text) sends the form
     /// through BugReportManager, HelpDeskService and the app's help desk client (042's HelpDeskRepository),
     /// from the app's container, to the started service, which files the ticket with the help desk (a
     /// stand-in on 127.0.0.1, its address the HelpDeskUrl setting) and calls the app back: the dialog shows
-    /// the sent screen (the ticket carries the diagnostics archive); a second report within the hour shows the already-sent screen. The dialog's window
-    /// is WPF's, so it isn't shown here.
+    /// the sent screen (the ticket carries the diagnostics archive), whose accent button closes it; a second
+    /// report within the hour shows the already-sent screen. The dialog's window is WPF's, so it isn't shown here.
     /// </summary>
     [Fact]
-    public async Task AReportedProblemIsFiledWithTheHelpDeskAndTheDialogShowsItWasSent()
+    public async Task AReportFromTheMainScreenEntryIsFiledWithTheHelpDeskAndTheDialogShowsItWasSent()
     {
         var tickets = new List<string>();
         var uploads = new List<string>();
@@ -82,32 +84,53 @@ public class FeedbackTests
 
             app.Resolve<BrareVan.LorbeRel.Security.Contracts.Models.Users.ICurrentUser>().SetUser(
                 new LorbeRel.Core.Models.Authentication.User(7, new LorbeRel.Core.Models.Authentication.Credentials("user7", new System.Security.SecureString(), []), "user7"));
-            // Report a problem (UserFeedbackService.Show, as the main screen's entry and the Threat Protection
-            // screen open it): the dialog gets the form; its popup window is WPF's, so Show stops there and the
-            // dialog is activated here as the popup does.
-            var feedback = app.Resolve<LorbeRel.Application.UIServices.UserFeedback.UserFeedbackService>();
+            // Report a problem from the main screen's entry, a button the main screen runs instead of showing it: the
+            // dialog gets the form; its popup window is WPF's, so the dialog is activated here as the popup does.
+            var tabs = new Autofac.Core.TypedService(typeof(LorbeRel.Application.Core.ViewModels.Shell.IMainScreenTab));
+            var button = app.ComponentRegistry.RegistrationsFor(tabs).Single(r => r.Activator.LimitType == typeof(LorbeRel.Application.Core.ViewModels.UserFeedback.Form.Modal.FeedbackMainScreenButton));
+            var entry = (LorbeRel.Application.Core.ViewModels.Shell.IMainScreenTab)app.ResolveComponent(
+                new Autofac.ResolveRequest(tabs, new Autofac.Core.ServiceRegistration(button.ResolvePipeline, button), []));
+            var feedback = app.Resolve<LorbeRel.Application.UIServices.UserFeedback.UserFeedbackService>(); // built with the app's container
             var dialog = app.Resolve<LorbeRel.Application.ViewModels.BugReport.BugReportContainerViewModel>();
-            await Assert.ThrowsAnyAsync<Exception>(() => feedback.Show(new BrareVan.LorbeRel.Infrastructure.UI.Abstractions.Dialog.Common.BugReportDialogOptions()));
-            var form = Assert.IsType<LorbeRel.Application.ViewModels.BugReport.BugReportFormViewModel>(dialog.ActiveItem);
-            await ((Caliburn.Micro.IActivate)dialog).ActivateAsync();
+            Assert.True(entry.IsButton);
+            await entry.OnNavigationRequested();
+            await IpcTestWait.For(() => dialog.ActiveItem is LorbeRel.Application.ViewModels.BugReport.BugReportFormViewModel);
+            var form = (LorbeRel.Application.ViewModels.BugReport.BugReportFormViewModel)dialog.ActiveItem;
             var changed = new List<string?>();
             dialog.PropertyChanged += (_, e) => { lock (changed) changed.Add(e.PropertyName); };
-            form.CurrentIssueType = form.IssueTypes.Single(t => t.IssueType == BugReportIssueTypes.Other);
+            await ((Caliburn.Micro.IActivate)dialog).ActivateAsync();
+            Assert.True(dialog.IsDiagnosticsChecked);
+            lock (changed) Assert.Contains(nameof(dialog.IsDiagnosticsChecked), changed); // the check box follows
+            form.CurrentIssueType = form.IssueTypes.Single(t => t.IssueType == BugReportIssueTypes.UnableToConnect);
             form.IssueDescription = " ";
             Assert.False(dialog.AccentButtonEnabled); // a blank description isn't sent
-            form.IssueDescription = "The map never loads";
+            form.IssueDescription = "The VPN never connects";
+            Assert.Equal(2, form.CurrentQuestions.Count); // the provider and the location
+            Assert.False(dialog.AccentButtonEnabled); // nor unanswered questions
+            foreach (var (question, answer) in form.CurrentQuestions.Zip(new[] { "Example ISP", "Lithuania" }))
+            {
+                question.Answer = answer; // each question's text box, as the form's view hands it
+                form.OnAnswerChanged();
+            }
+
             await IpcTestWait.For(() => dialog.AccentButtonEnabled);
             lock (changed) Assert.Contains(nameof(dialog.AccentButtonEnabled), changed); // the Send button follows
 
-            await dialog.Send();
+            await AccentButton(dialog);
 
             await IpcTestWait.For(() => dialog.ActiveItem is LorbeRel.Application.ViewModels.BugReport.ReportSentSuccessfullyViewModel);
             Assert.Single(tickets);
-            Assert.Contains("The map never loads", tickets[0]);
+            Assert.Contains("The VPN never connects", tickets[0]);
+            Assert.Contains("Example ISP", tickets[0]);
+            Assert.Contains("Lithuania", tickets[0]);
             Assert.Contains("Report a problem", tickets[0]);
             Assert.Contains(uploads, u => u.EndsWith("-logs.zip")); // include diagnostics (on by default): the archive
+            Assert.Equal("Close", dialog.Message);
+            lock (changed) Assert.Contains(nameof(dialog.Text), changed); // the button's caption follows
 
-            // The popup closed, a second report within the hour opens on the already-sent screen.
+            // The sent screen's accent button closes the popup (WPF's, so its closing deactivates the dialog here);
+            // a second report within the hour opens on the already-sent screen.
+            await AccentButton(dialog);
             await ((Caliburn.Micro.IDeactivate)dialog).DeactivateAsync(true);
             await Assert.ThrowsAnyAsync<Exception>(() => feedback.Show(new BrareVan.LorbeRel.Infrastructure.UI.Abstractions.Dialog.Common.BugReportDialogOptions()));
             Assert.IsType<LorbeRel.Application.ViewModels.BugReport.AlreadySentWarningViewModel>(dialog.ActiveItem);
@@ -118,4 +141,8 @@ public class FeedbackTests
             resourceManager.SetValue(null, shipped);
         }
     }
+
+    /// <summary>The dialog's accent button, as its view runs it: the action the dialog's Message names.</summary>
+    private static Task AccentButton(LorbeRel.Application.ViewModels.BugReport.BugReportContainerViewModel dialog) =>
+        (Task)dialog.GetType().GetMethod(dialog.Message)!.Invoke(dialog, null)!;
 }

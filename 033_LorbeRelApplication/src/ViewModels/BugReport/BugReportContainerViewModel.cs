@@ -61,10 +61,15 @@ public class BugReportContainerViewModel
     /// <summary>
     /// Determines if diagnostics checkbox should be checked in Bug report form.
     /// </summary>
-    public bool IsDiagnosticsChecked { get; set; }
+    public bool IsDiagnosticsChecked { get => _isDiagnosticsChecked; set => Set(ref _isDiagnosticsChecked, value); }
     public bool IsSecondaryButtonVisible { get; set; } = true;
-    public bool IsSending { get; set; }
+    public bool IsSending { get => _isSending; set => Set(ref _isSending, value); }
     private bool _accentButtonEnabled = true;
+    private bool _isDiagnosticsChecked;
+    private bool _isSending;
+    private string? _text;
+    private bool _showErrorInfoBar;
+    private string _message = "Send";
     /// <summary>
     /// The Send button's state: raises its change, so the view refuses a blank description.
     /// </summary>
@@ -74,11 +79,15 @@ public class BugReportContainerViewModel
     /// throwing.
     /// </summary>
     public bool IsValid => ActiveItem?.IsValid ?? false; //ActiveItem = current screen
-    public string? Text { get; set; }
-    public bool ShowErrorInfoBar { get; set; }
+    public string? Text { get => _text; set => Set(ref _text, value); }
+    public bool ShowErrorInfoBar { get => _showErrorInfoBar; set => Set(ref _showErrorInfoBar, value); }
     public SizeToContent SizeToContent { get; set; }
     public BugReportIssueTypes? PreselectedType { get; set; }
-    public string Message { get; set; } = "Send";
+    /// <summary>
+    /// The name of the action the accent button runs (Send on the form, Close on the sent and already-sent
+    /// screens); Text is its caption.
+    /// </summary>
+    public string Message { get => _message; set => Set(ref _message, value); }
 
     public async Task Close()
     {
@@ -223,7 +232,7 @@ public class BugReportContainerViewModel
         }
 
         _bugReportFormViewModel.PreselectedType = PreselectedType;
-        // Order matters here. If setting IsDiagnosticsChecked raises PropertyChanged,
+        // Order matters here. Setting IsDiagnosticsChecked raises PropertyChanged, and
         // OnPropertyChanged sets AccentButtonEnabled from IsValid. The next line then forces it
         // back to false, so it must stay after this one.
         IsDiagnosticsChecked = true;

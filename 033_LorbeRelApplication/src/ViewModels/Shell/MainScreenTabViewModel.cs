@@ -104,7 +104,8 @@ public class
     /// <summary>
     /// FocusApp is published before every tab switch, including the default tab and navigation, so
     /// the window comes forward whenever a tab is opened. A button entry (report a problem) is not
-    /// shown as a tab: its navigation runs and the current tab stays.
+    /// shown as a tab: its navigation runs and the current tab stays (announced again, so the tab list's
+    /// selection returns to it).
     /// </summary>
     public override async Task ActivateItemAsync(IMainScreenTab item, CancellationToken ct = default)
     {
@@ -112,6 +113,7 @@ public class
         if (item is { IsButton: true })
         {
             await item.OnNavigationRequested();
+            NotifyOfPropertyChange(nameof(ActiveItem));
             return;
         }
 
