@@ -23,13 +23,14 @@ public class SecurityScoreTests
 {
     /// <summary>
     /// The account API on 127.0.0.1: user 7 (user7@example.com) with a running VPN service, a breach scanner
-    /// subscription of that email (id 3, off) and one of another email (id 9), and breaches of both; it keeps
-    /// each subscription change and records the requests.
+    /// subscription of that email (id 3, off) and one of another email (id 9), and breaches of both (12 of id 3
+    /// acknowledged); it keeps each subscription change and acknowledgement and records the requests.
     /// </summary>
     private sealed class AccountApi : IDisposable
     {
         private readonly ApiStandIn _server;
         private bool _enabled;
+        private readonly HashSet<int> _acknowledged = new() { 12 };
         public Uri Address => _server.Address;
 
         public AccountApi() => _server = new ApiStandIn(Answer);
@@ -43,7 +44,8 @@ public class SecurityScoreTests
                     Service = new LorbeRel.Core.Models.Users.Contracts.Service { Name = "VPN", Type = ServiceType.Vpn } } },
                 ("GET", "/v1/breach-scanner/subscriptions") => new[] { Subscription(3, "user7@example.com", _enabled), Subscription(9, "other@example.com", true) },
                 ("PATCH", "/v1/breach-scanner/subscriptions/3") => Subscription(3, "user7@example.com", _enabled = body.Contains("\"enabled\":true")),
-                ("GET", "/v1/breach-scanner/breaches") => new[] { Breach(11, 3, false), Breach(12, 3, true), Breach(13, 9, false) },
+                ("GET", "/v1/breach-scanner/breaches") => new[] { Breach(11, 3), Breach(12, 3), Breach(13, 9) },
+                ("POST", "/v1/breach-scanner/breaches/11/acknowledge") => _acknowledged.Add(11),
                 _ => null,
             };
             return (answer == null ? 404 : 200, answer);
@@ -52,8 +54,8 @@ public class SecurityScoreTests
         private static BreachScannerSubscriptions Subscription(int id, string email, bool enabled) =>
             new() { ID = id, UserID = 7, Email = email, Enabled = enabled, CreatedDate = DateTime.UtcNow, UpdateDate = DateTime.UtcNow };
 
-        private static BreachScannerBreaches Breach(int source, int subscription, bool acknowledged) =>
-            new() { SourceID = source, SubscriptionID = subscription, Name = "shop" + source, Description = "", Acknowledged = acknowledged, Leaks = new[] { "password" } };
+        private BreachScannerBreaches Breach(int source, int subscription) =>
+            new() { SourceID = source, SubscriptionID = subscription, Name = "shop" + source, Description = "", Acknowledged = _acknowledged.Contains(source), Leaks = new[] { "password" } };
 
         public (string Method, string Path, string Body, string? Authorization)[] Sent(string path) => _server.Sent(path);
 
@@ -67,11 +69,14 @@ public class SecurityScoreTests
         b.Register(c => new HttpRequestProcessor(c.Resolve<Lazy<IUserTokenProvider>>(), new HttpClient { BaseAddress = address })).As<IHttpRequestProcessor>().SingleInstance();
     }
 
-    /// <summary>Signs user 7 in as the sign-in leaves it: the token stored, the account API's user current.</summary>
+    /// <summary>
+    /// Signs user 7 in as the sign-in leaves it: the token stored, the account API's user made current through
+    /// the user manager, which runs the user-change steps.
+    /// </summary>
     internal static async Task SignIn(IContainer app)
     {
         await app.Resolve<IUserTokenProvider>().OverrideTokenAsync(new AccessToken { UserId = 7, Token = "token-7", RenewToken = "renew-7", ExpiresAt = DateTime.UtcNow.AddHours(1) });
-        app.Resolve<ICurrentUser>().SetUser((await app.Resolve<IAuthenticatedLorbeRelApiClient>().GetCurrentUser()).Value);
+        await app.Resolve<LorbeRel.Core.Interfaces.UserSession.ICurrentUserManager>().SetUser((await app.Resolve<IAuthenticatedLorbeRelApiClient>().GetCurrentUser()).Value);
     }
 
     /// <summary>
@@ -79,9 +84,10 @@ public class SecurityScoreTests
     /// DarkWebMonitorSecurityFeature, from the app's container) reads the breach scanner subscription of the signed-in user from the account API through
     /// the breach scanner manager; turning it on enables that subscription there and the score
     /// (SecurityScoreCalculation) sums the rows again, the Threat Protection rows asking the started
-    /// service. The breach scanner screen (which the row's More options opens in the tab's dashboard, built
-    /// with the tab's wizard and so stopping at WPF here) lists that subscription's unacknowledged
-    /// breaches. The
+    /// service. The row's More options opens the breach scanner screen in the tab's dashboard, which conducts it
+    /// (the dashboard is built with the tab's wizard and so stops at WPF here: the screen is activated as it
+    /// activates it); the screen, told of the signed-in user by the breach scanner's user-change step, shows that
+    /// subscription's open leaks, and clearing one through its row moves it to the cleared tab. The
     /// score's announce to the tab fails here (its wizard's progress ring builds a WPF Point). The breach
     /// scanner flag is the remote config's.
     /// </summary>
@@ -92,40 +98,71 @@ public class SecurityScoreTests
         using var threatProtection = ThreatProtectionService.Configuration.ContainerProvider.BuildContainer();
         threatProtection.Resolve<ThreatProtectionService.Service>();
         await IpcTestWait.For(() => ChannelUtilities.Exists($"V2\\{ThreatProtectionService.Configuration.ContainerProvider.Channel}"));
-        Environment.SetEnvironmentVariable("XDG_DATA_HOME", Directory.CreateTempSubdirectory("lorberel-score-").FullName);
-        using var app = ClientContainer.Build(b =>
+        // The app runs as LorbeRel.exe: the sign-in's user-change steps reach the in-app notification bell, whose
+        // icon fallback reads its WPF resources.
+        var testHost = System.Reflection.Assembly.GetEntryAssembly();
+        System.Reflection.Assembly.SetEntryAssembly(typeof(LorbeRel.App).Assembly);
+        try
         {
-            AccountApiAt(b, api.Address);
-            b.RegisterInstance(InterfaceFake.Of<BridaLia.Package.Interfaces.IBridaLiaContext>()); // over the native analytics library (moosebridalia)
-            b.RegisterInstance(InterfaceFake.Of<LorbeRel.Core.Interfaces.Analytics.IBridaLiaAnalytics>()); // the row's clicks, over the same library
-        });
-        app.Resolve<Microsoft.Extensions.Configuration.IConfiguration>()["BreachScannerEnabled"] = "true";
-        IpcOptions.Instance.PipesPattern = ThreatProtectionService.Configuration.ContainerProvider.Channel + "*";
-        await app.Resolve<Melranex.Communication.Ipc.Discovery.IPipeDiscovery>().InitialSetup();
-        await SignIn(app);
+            Environment.SetEnvironmentVariable("XDG_DATA_HOME", Directory.CreateTempSubdirectory("lorberel-score-").FullName);
+            using var app = ClientContainer.Build(b =>
+            {
+                AccountApiAt(b, api.Address);
+                b.RegisterInstance(InterfaceFake.Of<BridaLia.Package.Interfaces.IBridaLiaContext>()); // over the native analytics library (moosebridalia)
+                b.RegisterInstance(InterfaceFake.Of<LorbeRel.Core.Interfaces.Analytics.IBridaLiaAnalytics>()); // the row's clicks, over the same library
+                b.RegisterInstance(InterfaceFake.Of<LorbeRel.Core.Interfaces.WindowsRegistry.IRegistryFacade>()); // Windows' registry (the breach scanner's password-manager check)
+            });
+            app.Resolve<Microsoft.Extensions.Configuration.IConfiguration>()["BreachScannerEnabled"] = "true";
+            IpcOptions.Instance.PipesPattern = ThreatProtectionService.Configuration.ContainerProvider.Channel + "*";
+            await app.Resolve<Melranex.Communication.Ipc.Discovery.IPipeDiscovery>().InitialSetup();
+            // The breach scanner screen, built with the score tab before anyone signs in.
+            var screen = app.Resolve<LorbeRel.Application.ViewModels.BreachScanner.BreachScannerViewModel>();
+            await SignIn(app);
 
-        // The security score tab's dark web monitor row, as its score page lists the rows.
-        var row = app.Resolve<IEnumerable<LorbeRel.Application.Core.ViewModels.SecurityScore.ISecurityFeatureViewModel>>()
-            .OfType<LorbeRel.Application.Core.ViewModels.SecurityScore.Features.DarkWebMonitorViewModel>().Single();
-        var score = app.Resolve<ISecurityScore>();
-        await ((Caliburn.Micro.IActivate)row).ActivateAsync();
-        Assert.True(row.FeatureIsAvailable);
-        await IpcTestWait.For(() => row.DarkWebMonitorThreeState == false);
+            // The security score tab's dark web monitor row, as its score page lists the rows.
+            var row = app.Resolve<IEnumerable<LorbeRel.Application.Core.ViewModels.SecurityScore.ISecurityFeatureViewModel>>()
+                .OfType<LorbeRel.Application.Core.ViewModels.SecurityScore.Features.DarkWebMonitorViewModel>().Single();
+            var score = app.Resolve<ISecurityScore>();
+            await ((Caliburn.Micro.IActivate)row).ActivateAsync();
+            Assert.True(row.FeatureIsAvailable);
+            await IpcTestWait.For(() => row.DarkWebMonitorThreeState == false);
 
-        await row.ToggleFeature();
+            await row.ToggleFeature();
 
-        var patch = Assert.Single(api.Sent("/v1/breach-scanner/subscriptions/3"));
-        Assert.Equal(("PATCH", "Bearer token-7"), (patch.Method, patch.Authorization));
-        Assert.Contains("\"enabled\":true", patch.Body);
-        Assert.True(await app.Resolve<IDarkWebMonitorSecurityFeature>().IsEnabled());
-        Assert.True(app.Resolve<IAppSettingsManager>().Get().BreachScannerEnabled);
-        // The toggle's FeatureScoreChanged: of the available rows (VPN 8, kill switch 2, dark web monitor 2,
-        // auto-connect 1) only the dark web monitor is on: 100 * 2 / 13.
-        await IpcTestWait.For(() => score.Score == 15);
+            var patch = Assert.Single(api.Sent("/v1/breach-scanner/subscriptions/3"));
+            Assert.Equal(("PATCH", "Bearer token-7"), (patch.Method, patch.Authorization));
+            Assert.Contains("\"enabled\":true", patch.Body);
+            Assert.True(await app.Resolve<IDarkWebMonitorSecurityFeature>().IsEnabled());
+            Assert.True(app.Resolve<IAppSettingsManager>().Get().BreachScannerEnabled);
+            // The toggle's FeatureScoreChanged: of the available rows (VPN 8, kill switch 2, dark web monitor 2,
+            // auto-connect 1) only the dark web monitor is on: 100 * 2 / 13.
+            await IpcTestWait.For(() => score.Score == 15);
 
-        var scanner = app.Resolve<IBreachScannerManager>();
-        var breaches = await scanner.GetBreaches();
-        Assert.Equal(new[] { 11, 12 }, breaches!.Select(b => b.SourceID));
-        Assert.Equal(1, scanner.ActiveBreachesCount);
+            row.MoreOptions();
+            // The sign-in's user-change steps run on the thread pool: the breach scanner's tells the screen of the user.
+            for (var waited = 0; waited < 300 && !screen.UserSubscriptionActive; waited++)
+            {
+                await Task.Delay(100);
+            }
+
+            Assert.True(screen.UserSubscriptionActive);
+            await ((Caliburn.Micro.IActivate)screen).ActivateAsync();
+            var tabs = screen.BreachScannerTabViewModel;
+            var leaks = Assert.IsType<LorbeRel.Application.Core.ViewModels.BreachScanner.BreachScannerTabs.LeaksViewModel>(tabs.ActiveItem);
+            await IpcTestWait.For(() => leaks.Breaches.Count == 1);
+            Assert.Equal(11, leaks.Breaches[0].SourceID);
+
+            ((LorbeRel.Application.Core.ViewModels.BreachScanner.BreachScannerBreachInteractive)leaks.Breaches[0]).ClearBreach();
+
+            var cleared = Assert.IsType<LorbeRel.Application.Core.ViewModels.BreachScanner.BreachScannerTabs.ClearedBreachesViewModel>(tabs.Items[1]);
+            await IpcTestWait.For(() => cleared.Breaches.Count == 2);
+            Assert.Empty(leaks.Breaches);
+            tabs.ActiveItem = cleared; // the tab list's selection
+            Assert.Equal(new[] { 11, 12 }, ((LorbeRel.Application.Core.ViewModels.BreachScanner.BreachScannerTabs.ClearedBreachesViewModel)tabs.ActiveItem).Breaches.Select(b => b.SourceID).Order());
+        }
+        finally
+        {
+            System.Reflection.Assembly.SetEntryAssembly(testHost);
+        }
     }
 }

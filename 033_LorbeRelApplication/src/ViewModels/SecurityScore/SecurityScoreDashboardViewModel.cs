@@ -173,9 +173,10 @@ public class SecurityScoreDashboardViewModel : Screen,
         HistoryManager = historyManager;
         _securityScoreViewModel = securityScoreViewModel;
         ActiveCrumb = _securityScoreViewModel;
-        // Makes this tab the conductor of the inner score view model, so it shares this screen's
-        // activation.
+        // Makes this tab the conductor of the inner score view model and of the breach scanner
+        // screen, so they share this screen's activation.
         _securityScoreViewModel.ConductWith(this);
+        _breachScannerViewModel.ConductWith(this);
         _eventFacade = eventFacade;
     }
 

@@ -2,7 +2,7 @@ namespace LorbeRel.Application.Core.ViewModels.BreachScanner;
 
 using LorbeRel.Core.Interfaces;
 using LorbeRel.Core.Models.BreachScanner;
-using LorbeRel.Core.Models.Notifications.Other;
+using LorbeRel.Core.Models.Notifications.BreachScanner;
 using LorbeRel.Shared;
 
 /// <summary>

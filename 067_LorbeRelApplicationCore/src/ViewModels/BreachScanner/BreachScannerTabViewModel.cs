@@ -40,8 +40,10 @@ namespace LorbeRel.Application.Core.ViewModels.BreachScanner
 
         protected override async Task OnActivateAsync(CancellationToken cancellationToken)
         {
-            // Selecting the leaks tab before base activation means every visit opens on that tab.
+            // Selecting the leaks tab before base activation means every visit opens on that tab;
+            // the selected tab is the one shown.
             SetDefaultTabSelectedIndex();
+            await ActivateItemAsync(Items[SelectedIndex], cancellationToken);
             await base.OnActivateAsync(cancellationToken);
         }
 

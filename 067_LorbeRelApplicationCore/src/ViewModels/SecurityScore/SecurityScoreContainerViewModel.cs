@@ -113,9 +113,12 @@ namespace LorbeRel.Application.Core.ViewModels.SecurityScore
             Available = isAvailable && _currentUser.User().IsVpnSubscriptionActive();
         }
 
+        /// <summary>
+        /// The dashboard's navigation: back to the score page, the root of its breadcrumbs.
+        /// </summary>
         public Task OnNavigationRequested()
         {
-            return Task.CompletedTask;
+            return ((IMainScreenTab)Conductor).OnNavigationRequested();
         }
 
         private void SecurityScoreSetup(int score)
