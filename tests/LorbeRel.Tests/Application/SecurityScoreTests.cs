@@ -118,6 +118,15 @@ public class SecurityScoreTests
             // The breach scanner screen, built with the score tab before anyone signs in.
             var screen = app.Resolve<LorbeRel.Application.ViewModels.BreachScanner.BreachScannerViewModel>();
             await SignIn(app);
+            // The sign-in's user-change steps run on the thread pool: the breach scanner's tells the screen of the
+            // user, which checks the subscription (off).
+            for (var waited = 0; waited < 300 && screen.BreachScannerEnabled != false; waited++)
+            {
+                await Task.Delay(100);
+            }
+
+            Assert.True(screen.UserSubscriptionActive);
+            Assert.False(screen.BreachScannerEnabled);
 
             // The security score tab's dark web monitor row, as its score page lists the rows.
             var row = app.Resolve<IEnumerable<LorbeRel.Application.Core.ViewModels.SecurityScore.ISecurityFeatureViewModel>>()
@@ -139,13 +148,6 @@ public class SecurityScoreTests
             await IpcTestWait.For(() => score.Score == 15);
 
             row.MoreOptions();
-            // The sign-in's user-change steps run on the thread pool: the breach scanner's tells the screen of the user.
-            for (var waited = 0; waited < 300 && !screen.UserSubscriptionActive; waited++)
-            {
-                await Task.Delay(100);
-            }
-
-            Assert.True(screen.UserSubscriptionActive);
             await ((Caliburn.Micro.IActivate)screen).ActivateAsync();
             var tabs = screen.BreachScannerTabViewModel;
             var leaks = Assert.IsType<LorbeRel.Application.Core.ViewModels.BreachScanner.BreachScannerTabs.LeaksViewModel>(tabs.ActiveItem);
