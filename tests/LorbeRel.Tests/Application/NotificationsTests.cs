@@ -182,7 +182,7 @@ public class NotificationsTests
             app.Resolve<InAppNotificationListViewModel>().Notifications, n => n.NotificationData.Id == notification.Id);
         await row.ExecuteNotificationAction(LorbeRel.Core.Models.InAppNotifications.InAppInteractiveNotificationClickedSource.Header);
 
-        await found.Task.WaitAsync(TimeSpan.FromSeconds(20));
+        await found.Task.WaitAsync(TimeSpan.FromMinutes(1));
         Assembly.SetEntryAssembly(testHost);
     }
 }

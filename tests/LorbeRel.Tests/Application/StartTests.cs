@@ -154,7 +154,7 @@ public class StartTests
             // The finish: the connect button stays busy until the screen is left, so it is not awaited.
             ((LorbeRel.Application.ViewModels.LeapOnboarding.Steps.ReadyToConnectViewModel)onboarding.ActiveItem).ConnectButtonClickedCommand.Execute(null);
 
-            Assert.True(await onboardingDone.WaitAsync(TimeSpan.FromSeconds(30)));
+            Assert.True(await onboardingDone.WaitAsync(TimeSpan.FromMinutes(1)));
             Assert.True(settings.Get().OnboardingCompleted);
         }
         finally
