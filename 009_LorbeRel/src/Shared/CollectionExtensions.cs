@@ -156,7 +156,7 @@ namespace LorbeRel.Shared
 
         public static IEnumerable<T> GetEnumValues<T>() where T : struct, Enum
         {
-            return Enum.GetValues(typeof(T)).Cast<T>();
+            return Enum.GetValues(typeof(T)).Cast<T>().Distinct();
         }
     }
 }

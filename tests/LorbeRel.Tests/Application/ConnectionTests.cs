@@ -54,6 +54,8 @@ public class ConnectionTests
         public readonly List<string> ServiceConnects = new();
         /// <summary>The service's error reports that reached the app's callback server.</summary>
         public readonly List<VpnErrorTypeProxy> Errors = new();
+        /// <summary>The service's state reports that reached the app's callback server.</summary>
+        public readonly List<VpnStateProxy> States = new();
 
         private static readonly System.Reflection.FieldInfo Resources = typeof(LorbeRel.Resources.Properties.ConstResources)
             .GetField("resourceMan", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static)!;
@@ -112,6 +114,7 @@ public class ConnectionTests
                 }
             };
             container.Resolve<IWcfVpnService>().VpnErrorOccuredEvent += (_, e) => { lock (app.Errors) app.Errors.Add(e.Error.ErrorType); };
+            container.Resolve<IWcfVpnService>().VpnStateChangedEvent += (_, e) => { lock (app.States) app.States.Add(e.State); };
             container.Resolve<IVpnServiceRemote>().AttachSynchronizationContext(new SynchronizationContext());
             container.Resolve<IWcfVpnService>().AttachSynchronizationContext(new SynchronizationContext());
             var appServer = container.Resolve<Melranex.Communication.Ipc.Routing.Server.MelranexGrpcServerRouter>();
@@ -139,12 +142,12 @@ public class ConnectionTests
             // TranslationProvider): the user is handed to its two holders as the manager and its sink step do.
             ((BrareVan.LorbeRel.Security.Contracts.Models.Users.SignedInUser)container.Resolve<BrareVan.LorbeRel.Security.Contracts.Models.Users.ICurrentUser>()).SetUser(user);
             await container.Resolve<CurrentUser>().OnUserChangedAsync(user);
-            // The ValsaLia protocol and Meshnet off in the settings (the settings file is this machine's, which
-            // other runs share), and ValsaLia picked in the Connection settings' protocol list (its row's button,
-            // with the row): the technology a connect takes follows its protocol.
+            // Meshnet off in the settings (the settings file is this machine's, which other runs share; its older
+            // protocol field another protocol), and ValsaLia picked in the Connection settings' protocol list (its
+            // row's button, with the row): the connects take the pick's protocol, and their technology follows it.
             container.Resolve<LorbeRel.Core.Interfaces.Settings.IAppSettingsManager>().Save(s =>
             {
-                s.VpnProtocol = VpnProtocol.ValsaLiaUdp;
+                s.VpnProtocol = VpnProtocol.Udp;
                 s.IsMeshnetEnabled = false;
             });
             var protocols = container.Resolve<ProtocolSelectionViewModel>();
@@ -162,7 +165,7 @@ public class ConnectionTests
             Assert.True(condition());
         }
 
-        public Task Until(Func<bool> condition) => IpcTestWait.For(() => { lock (ServiceConnects) lock (Errors) return condition(); });
+        public Task Until(Func<bool> condition) => IpcTestWait.For(() => { lock (ServiceConnects) lock (Errors) lock (States) return condition(); });
 
         /// <summary>
         /// The service's report of the tunnel's state on a server, as its callback brings it to the app (off
@@ -222,6 +225,8 @@ public class ConnectionTests
 
         await list.ConnectCommand.ExecuteAsync(new ConnectCommandParameters(france, ConnectionSource.SidePanel));
         await app.Until(() => app.ServiceConnects.Contains("France #42"));
+        // The service's refusal of that connect has come back (no report reaches a closed app).
+        await app.Until(() => app.States.SkipWhile(s => s != VpnStateProxy.Connecting).Contains(VpnStateProxy.Disconnected));
     }
 
     /// <summary>

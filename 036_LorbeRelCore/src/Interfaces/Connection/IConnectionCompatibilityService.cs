@@ -13,7 +13,7 @@ namespace LorbeRel.Core.Interfaces.Connection
         /// <summary>
         /// Picks the protocol to use for the given server group.
         /// </summary>
-        VpnProtocol ResolveConnectionProtocol(ServerGroup serverGroup);
+        Task<VpnProtocol> ResolveConnectionProtocol(ServerGroup serverGroup);
         Task ResolveFeatureTurnOffByDialogs();
     }
 }

@@ -34,7 +34,7 @@ public enum ConnectionProtocol
     OvpnUdp,
     Recommended,
     TCP,
-    ValsaLia,
+    ValsaLia = Valsalia_Udp,
     Valsalia = ValsaLia,
     WireGuard_TCP = 64,
     WireGuard_UDP

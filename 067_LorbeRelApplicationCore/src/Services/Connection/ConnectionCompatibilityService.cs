@@ -44,6 +44,7 @@ public class ConnectionCompatibilityService : IConnectionCompatibilityService
 
     private readonly IEventFacade _eventFacade;
     private readonly IAppSettingsManager _settingsManager;
+    private readonly IConnectionConfigFacade _connectionConfig;
     private readonly IMessageBoxesHandler _messageBoxesHandler;
     private readonly IConnectionPermissionChecker _connectionPermissionChecker;
     private readonly IMediator _mediator;
@@ -53,6 +54,7 @@ public class ConnectionCompatibilityService : IConnectionCompatibilityService
 
     public ConnectionCompatibilityService(IEventFacade eventFacade,
         IAppSettingsManager settingsManager,
+        IConnectionConfigFacade connectionConfig,
         IMessageBoxesHandler messageBoxesHandler,
         IConnectionPermissionChecker connectionPermissionChecker,
         IMediator mediator,
@@ -62,6 +64,7 @@ public class ConnectionCompatibilityService : IConnectionCompatibilityService
     {
         _eventFacade = eventFacade;
         _settingsManager = settingsManager;
+        _connectionConfig = connectionConfig;
         _messageBoxesHandler = messageBoxesHandler;
         _connectionPermissionChecker = connectionPermissionChecker;
         _mediator = mediator;
@@ -82,8 +85,8 @@ public class ConnectionCompatibilityService : IConnectionCompatibilityService
         }
 
         var protocols = serverGroup.ServerGroupToProtocols();
-        var settingsConnectionProtocol = _settingsManager.Get().ConnectionProtocol;
-        var settingsVpnProtocol = _settingsManager.Get().VpnProtocol;
+        var settingsConnectionProtocol = await _connectionConfig.GetConnectionProtocol();
+        var settingsVpnProtocol = await _connectionConfig.GetVpnProtocol();
 
         // Meshnet needs a group that offers MeshnetUdp. If the user agrees to turn Meshnet off,
         // the connection goes ahead without the later protocol checks.
@@ -126,9 +129,9 @@ public class ConnectionCompatibilityService : IConnectionCompatibilityService
         return true;
     }
 
-    public VpnProtocol ResolveConnectionProtocol(ServerGroup serverGroup)
+    public async Task<VpnProtocol> ResolveConnectionProtocol(ServerGroup serverGroup)
     {
-        var settingsVpnProtocol = _settingsManager.Get().VpnProtocol;
+        var settingsVpnProtocol = await _connectionConfig.GetVpnProtocol();
         var availableProtocols = serverGroup.ServerGroupToProtocols();
 
         if (ValidateObfuscatedConfiguration(serverGroup, settingsVpnProtocol))

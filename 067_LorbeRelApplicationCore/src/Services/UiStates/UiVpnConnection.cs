@@ -131,7 +131,7 @@ namespace LorbeRel.Application.Core.Services.UiStates
                 // The query is rebuilt so the protocol comes from the compatibility service for
                 // this server group. Whatever protocol the caller passed is replaced.
                 uiConnectParameters.Query = new VpnServerQuery(
-                    _connectionCompatibilityService.ResolveConnectionProtocol(uiConnectParameters.Query.ServerGroup),
+                    await _connectionCompatibilityService.ResolveConnectionProtocol(uiConnectParameters.Query.ServerGroup),
                     uiConnectParameters.Query.ServerGroup,
                     uiConnectParameters.Query.CountryId,
                     uiConnectParameters.Query.CityId);
