@@ -16,6 +16,8 @@ namespace LorbeRel.Views.Meshnet.Lists.FileSharing
             InitializeComponent();
         }
 
+        private void ShownDevice(object sender, System.Windows.Data.FilterEventArgs e) => e.Accepted = ((MeshnetMyFileSharingListViewModel)DataContext).UntypedFilter(e.Item);
+
         private async void UnlinkDevice_Click(object sender, RoutedEventArgs e)
         {
             await ((MeshnetMyFileSharingListViewModel)DataContext).UnlinkDevice((MeshnetDeviceModel)((FrameworkElement)sender).DataContext);

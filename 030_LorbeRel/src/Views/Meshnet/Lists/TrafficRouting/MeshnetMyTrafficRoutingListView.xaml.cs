@@ -16,6 +16,8 @@ namespace LorbeRel.Views.Meshnet.Lists.TrafficRouting
             InitializeComponent();
         }
 
+        private void ShownDevice(object sender, System.Windows.Data.FilterEventArgs e) => e.Accepted = ((MeshnetMyTrafficRoutingListViewModel)DataContext).UntypedFilter(e.Item);
+
         private async void UnlinkDevice_Click(object sender, RoutedEventArgs e)
         {
             await ((MeshnetMyTrafficRoutingListViewModel)DataContext).UnlinkDevice((MeshnetDeviceModel)((FrameworkElement)sender).DataContext);
