@@ -67,22 +67,6 @@ public class DarkWebMonitorTests
         public void Dispose() => _server.Dispose();
     }
 
-    /// <summary>Caliburn's window manager, whose windows are WPF's: takes each dialog shown.</summary>
-    private sealed class WindowsStandIn : Caliburn.Micro.IWindowManager
-    {
-        public List<object> Dialogs { get; } = new();
-
-        public Task<bool?> ShowDialogAsync(object rootModel, object? context = null, IDictionary<string, object>? settings = null)
-        {
-            lock (Dialogs) Dialogs.Add(rootModel);
-            return Task.FromResult<bool?>(true);
-        }
-
-        public Task ShowWindowAsync(object rootModel, object? context = null, IDictionary<string, object>? settings = null) => Task.CompletedTask;
-
-        public Task ShowPopupAsync(object rootModel, object? context = null, IDictionary<string, object>? settings = null) => Task.CompletedTask;
-    }
-
     /// <summary>
     /// Job: the main screen's dark web monitor tab (HostViewModel) opens on its main page; the email list's Add
     /// email opens its popup (AddEmailViewModel, through DarkWebMonitorPopupHandler), whose Continue sends the
@@ -100,7 +84,7 @@ public class DarkWebMonitorTests
     {
         using var api = new AccountApi();
         Environment.SetEnvironmentVariable("XDG_DATA_HOME", Directory.CreateTempSubdirectory("lorberel-dwm-").FullName);
-        var windows = new WindowsStandIn();
+        var windows = new MeshnetTests.Windows();
         // The app runs as LorbeRel.exe: the sign-in's user-change steps reach the in-app notification bell, whose
         // icon fallback reads its WPF resources.
         var testHost = System.Reflection.Assembly.GetEntryAssembly();
@@ -139,12 +123,12 @@ public class DarkWebMonitorTests
             var list = app.Resolve<LorbeRel.Application.ViewModels.DarkWebMonitor.EnabledViewModel>();
 
             await list.OnAddEmailClick();
-            var add = Assert.IsType<LorbeRel.Application.ViewModels.DarkWebMonitor.Popups.AddEmailViewModel>(Assert.Single(windows.Dialogs));
+            var add = Assert.IsType<LorbeRel.Application.ViewModels.DarkWebMonitor.Popups.AddEmailViewModel>(Assert.Single(windows.Shown));
             add.Email = "new@example.com";
             await add.ContinueButtonClick();
 
             Assert.Equal(string.Empty, add.EmailValidationError);
-            Assert.IsType<LorbeRel.Application.ViewModels.DarkWebMonitor.Popups.VerifyEmailViewModel>(windows.Dialogs[1]);
+            Assert.IsType<LorbeRel.Application.ViewModels.DarkWebMonitor.Popups.VerifyEmailViewModel>(windows.Shown[1]);
             var post = Assert.Single(api.Sent("POST", "/v1/breach-scanner/subscriptions"));
             Assert.Equal("Bearer token-7", post.Authorization);
             Assert.Contains("\"email\":\"new@example.com\"", post.Body);
@@ -155,7 +139,7 @@ public class DarkWebMonitorTests
 
             Assert.Equal(2, api.Sent("POST", "/v1/breach-scanner/subscriptions").Length);
             Assert.NotEqual(string.Empty, add.EmailValidationError); // the API's conflict, shown in the popup
-            Assert.Equal(2, windows.Dialogs.Count); // and no verify popup
+            Assert.Equal(2, windows.Shown.Count); // and no verify popup
 
             // The account's row opens its tabs screen on the leaks tab; the leak's row moves it to the archive.
             await list.NavigateToBreachesTabs(list.Emails.Single(e => e.EmailAddress == "user7@example.com"));
