@@ -80,7 +80,7 @@ public class LorbeRelServiceFeatureConfig : ILorbeRelServiceFeatureConfig
         return await _featureConfig.GetValue(FeatureConfigConsts.MeshnetIsUsingIpcCommChannel, ct, false);
     }
 
-    // snet: the service's tunnel and meshnet switches, by the keys and defaults of the
+    // the service's tunnel and meshnet switches, by the keys and defaults of the
     // FeatureConfig/Configs generation of this class.
     public async Task<bool> UseTelioFallbackFromAssembly(CancellationToken ct = default)
     {

@@ -7,7 +7,7 @@ using Microsoft.Extensions.Logging;
 namespace LorbeRel.Infrastructure.gRPC;
 
 /// <summary>
-/// ipc: the start's before-init step that sets up pipe discovery, so the service's pipe
+/// the start's before-init step that sets up pipe discovery, so the service's pipe
 /// (its name carries a new guid each start) and the other IPC servers are found before the
 /// initializers call them. Discovery goes on watching the pipes in the background; the start
 /// does not wait for the first look-up (every pipe found is asked for its capability).

@@ -77,7 +77,7 @@ public class ShellViewModelModule : Module
             .Add<UntrustedCertificateWarningService>(null, true, true, false)
             .Add<IntroductionPopupHandler, IIntroductionPopupHandler>(null, true, true, false);
 
-        // tpmisc: scopes over the app's container and its modules' providers (the feature
+        // scopes over the app's container and its modules' providers (the feature
         // disclaimers are looked up through it).
         builder.Singletons()
             .Add<AppServiceProvider, IAppServiceProvider>(null, false, false, false);

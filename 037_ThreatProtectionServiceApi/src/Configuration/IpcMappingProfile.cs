@@ -12,7 +12,7 @@ public class IpcMappingProfile : Profile
     public IpcMappingProfile()
     {
         CreateMap<ThreatProtectionSettingsDto, ThreatProtectionSettings>();
-        // tp: the URL protection pipe's answers (UrlProtectionIpc) and the filter it is given.
+        // the URL protection pipe's answers (UrlProtectionIpc) and the filter it is given.
         CreateMap<Core.Models.UrlMonitor.Referrer, ReferrerDto>();
         CreateMap<Core.Models.UrlMonitor.ReferrerInfo, ReferrerInfoDto>();
         CreateMap<Core.Models.UrlMonitor.UrlInfo, UrlInfoDto>();

@@ -107,7 +107,7 @@ internal static class ServiceContainerBuilder
         builder.Register(context =>
         {
             IComponentContext componentContext = context.Resolve<IComponentContext>();
-            // sapp: MediatR 12 resolves through IServiceProvider (its ServiceFactory delegate is gone)
+            // MediatR 12 resolves through IServiceProvider (its ServiceFactory delegate is gone)
             return (System.IServiceProvider)new AutofacServiceProvider(componentContext.Resolve<ILifetimeScope>());
         });
 

@@ -16,7 +16,7 @@ namespace LorbeRel.Service.Vpn
                 .ConvertUsingEnumMapping(opt => opt
                     .MapByName() // requires using AutoMapper.Extensions.EnumMapping;
                     .MapValue(VPN.VpnErrorType.AuthenticationFailure, VpnErrorTypeProxy.AuthorizationError)
-                    // svpn: the library's names the proxy has no member for (mapping by name threw)
+                    // the library's names the proxy has no member for (mapping by name threw)
                     .MapValue(VPN.VpnErrorType.NotFound, VpnErrorTypeProxy.Unknown)
                     .MapValue(VPN.VpnErrorType.UnexpectedlyDroppedConnection, VpnErrorTypeProxy.Unknown));
         }

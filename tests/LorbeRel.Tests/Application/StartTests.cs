@@ -112,7 +112,8 @@ public class StartTests
     /// account API stand-in, the test's own call) shows the onboarding: the start's visibility check
     /// finds it not done, and the onboarding handler, once it has navigated to /Onboarding, waits for
     /// its completion. The screen that route names, its steps from the container, runs to its last step
-    /// (Next), whose connect button (the finish) completes it: the wait ends and the start goes on to its
+    /// (Next, which the questionnaire shows once an option is picked); that step shows neither Skip nor
+    /// Next, and its connect button (the finish) completes it: the wait ends and the start goes on to its
     /// main-screen handlers. The shell (its security score tab's wizard builds a WPF Point) can't be built
     /// here, so the test resolves the route's screen as the navigation does and activates it as the
     /// shell does; the connect dialog's window manager (WPF) is a stand-in.
@@ -147,9 +148,20 @@ public class StartTests
             await ((Caliburn.Micro.IActivate)onboarding).ActivateAsync();
             for (var step = 0; step < onboarding.Items.Count && onboarding.ActiveItem is not LorbeRel.Application.ViewModels.LeapOnboarding.Steps.ReadyToConnectViewModel; step++)
             {
+                if (onboarding.ActiveItem is LorbeRel.Application.ViewModels.LeapOnboarding.Steps.QuestionnaireViewModel questionnaire)
+                {
+                    await questionnaire.OnSurveyItemSelectedCommand.ExecuteAsync(questionnaire.Options[0]); // an option's button
+                }
+
+                Assert.True(onboarding.IsNextButtonVisible);
                 await onboarding.ProceedToNextCommand.ExecuteAsync(null);
             }
             Assert.IsType<LorbeRel.Application.ViewModels.LeapOnboarding.Steps.ReadyToConnectViewModel>(onboarding.ActiveItem);
+            // The last step hides Skip and Next (Skip there would step past the last step), as the screen's view binds them.
+            Assert.False(onboarding.IsSkipButtonVisible || onboarding.IsNextButtonVisible);
+            var view = SettingsTests.CompiledView("src/views/leaponboarding/mainview.baml");
+            Assert.Contains("IsSkipButtonVisible", view);
+            Assert.Contains("IsNextButtonVisible", view);
 
             // The finish: the connect button stays busy until the screen is left, so it is not awaited.
             ((LorbeRel.Application.ViewModels.LeapOnboarding.Steps.ReadyToConnectViewModel)onboarding.ActiveItem).ConnectButtonClickedCommand.Execute(null);

@@ -97,8 +97,9 @@ public class DiagnosticsToolTests
     }
 
     /// <summary>
-    /// The audit policy tabs' buttons run auditpol to switch the filtering platform's auditing on and off; off Windows the
-    /// process doesn't start, and that failure is what the tool logs. The log tab's Read log then shows those lines.
+    /// The audit policy tabs' buttons run auditpol elevated (the shell's runas) to switch the filtering platform's auditing
+    /// on and off; off Windows the shell finds nothing to open it with (error 1155, no association), and that failure is
+    /// what the tool logs. The log tab's Read log then shows those lines.
     /// </summary>
     [Fact]
     public void TheAuditPolicyButtonsRunTheirCommandAndTheLogTabShowsWhatTheToolLogged()
@@ -119,7 +120,7 @@ public class DiagnosticsToolTests
             var logged = log.Text[before..];
             Assert.Contains("auditpol /set /subcategory:\"Filtering Platform Packet Drop\",\"Filtering Platform Connection\" /success:enable /failure:enable", logged);
             Assert.Contains("/success:disable /failure:disable", logged);
-            Assert.Equal(2, logged.Split('\n').Count(line => line.Contains("ERROR") && line.Contains("trying to start process 'auditpol.exe'")));
+            Assert.Equal(2, logged.Split('\n').Count(line => line.Contains("ERROR") && line.Contains("auditpol ended") && line.Contains("1155")));
         }
         finally
         {

@@ -58,6 +58,6 @@ public enum ServiceStatus
     UpdatingInProgress,
     VersionMismatch,
 
-    // sapp: the service's updater health check starts from it
+    // the service's updater health check starts from it
     Uninitialized
 }

@@ -11,6 +11,7 @@ using LorbeRel.Application.UIServices.Settings;
 using LorbeRel.Application.ViewModels.Shell;
 using LorbeRel.Core.Common;
 using LorbeRel.Core.Interfaces.Application;
+using LorbeRel.Core.Messages.BreachScanner;
 using LorbeRel.Core.Messages.DarkWebMonitor;
 using LorbeRel.Core.Messages.DedicatedIp;
 using LorbeRel.Core.Messages.DeepLink;
@@ -78,6 +79,7 @@ public class DeepLinkCommandHandler : IEventHandler<DeepLinkCalled>
             DeepLinksConsts.ThreatProtection => ShowTab(typeof(ViewModels.ThreatProtection.StartScreen.ThreatProtectionContainerViewModel)),
             DeepLinksConsts.MeshnetConst.Meshnet => _navigator.Value.NavigateToMeshnet(ct),
             DeepLinksConsts.MeshnetConst.MeshnetShowFileTransferHistory => _navigator.Value.NavigateToFileSharingHistory(ct),
+            DeepLinksConsts.BreachScannerSettings => _eventFacade.PublishAsync(new DisplayBreachScannerTabMessage(), ct),
             BreachesCommand => ShowBreaches(HttpUtility.ParseQueryString(deepLink.DeepLinkUri!.Query)[EmailParameter], ct),
             DeepLinksConsts.CheckForUpdates => _eventFacade.PublishAsync(new CheckForUpdates(), ct),
             DeepLinksConsts.RestartApp => _lifeCycleManager.Value.Restart(),

@@ -109,12 +109,12 @@ namespace LorbeRel.Configuration
             builder.RegisterModule(new AutoMapperModule());
             builder.RegisterModule(new UpdaterModule());
             builder.RegisterModule(new Startup.StartupModule());
-            // notify: onboarding's screens (the V2 conductor and its pages, express onboarding) and
+            // onboarding's screens (the V2 conductor and its pages, express onboarding) and
             // its features and services (the startup's onboarding step takes IOnboardingInitializer)
             builder.RegisterModule(new Ioc.UI.ViewModels.OnboardingV2Module());
             builder.RegisterModule(new Ioc.UI.ViewModels.ExpressOnboardingModule());
             builder.RegisterModule(new Ioc.Services.OnboardingFeatureModule());
-            // tpmisc: the Threat Protection screens, cards and dialogs, one instance each (the
+            // the Threat Protection screens, cards and dialogs, one instance each (the
             // message scan would build a new one per message).
             builder.RegisterModule(new Ioc.UI.ViewModels.ThreatProtectionModule());
         }
@@ -146,7 +146,7 @@ namespace LorbeRel.Configuration
             // service callbacks can be posted back to the UI context.
             Resolve<IVpnServiceRemote>().AttachSynchronizationContext(SynchronizationContext.Current);
             Resolve<IMeshnetServiceClient>().AttachSynchronizationContext(SynchronizationContext.Current);
-            // callback: the connection's state arrives on WcfVpnService, which the app's IPC server
+            // the connection's state arrives on WcfVpnService, which the app's IPC server
             // (started here, once callbacks can be posted) serves to the service
             Resolve<IWcfVpnService>().AttachSynchronizationContext(SynchronizationContext.Current);
             Resolve<Melranex.Communication.Ipc.Routing.Server.MelranexGrpcServerRouter>();

@@ -27,7 +27,7 @@ namespace LorbeRel.Infrastructure.Windows.Vpn.WCFService
         IWcfVpnService,
         IVpnEventsCallback,
         IVpnServiceCallbackGrpc,
-        // callback: the app's IPC server serves it, so the service's state callbacks reach VpnConnectionService
+        // the app's IPC server serves it, so the service's state callbacks reach VpnConnectionService
         IGrpcService<IVpnServiceCallbackGrpc>
     {
         private readonly IVpnConnectionManagerGrpc _connectionManager;

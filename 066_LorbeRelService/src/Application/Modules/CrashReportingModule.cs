@@ -37,7 +37,7 @@ internal class CrashReportingModule : Module
             .Add<BugsnagCrashReportingLimiter, ICrashReportingLimiter>()
             .Add<BugsnagCrashCounter, ICrashCounter>()
             .Add<BugsnagCrashReporting, ICrashReportingClient>(lazy: true)
-            // sapp: the hub's collector of additional info and feature lookup, as the app's crash reporting module registers them
+            // the hub's collector of additional info and feature lookup, as the app's crash reporting module registers them
             .Add<AdditionalInfoCollector, IAdditionalInfoCollector>()
             .Add<ConnectionContextProvider, IConnectionContextProvider>()
             .Add<UnconnectedQuerySource, IQuerySource>()

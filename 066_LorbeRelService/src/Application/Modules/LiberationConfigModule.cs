@@ -26,7 +26,7 @@ internal class LiberationConfigModule : Module
 
         // TelioBase is built by hand so its four dependencies are resolved from the component
         // context, including the concrete TelioConfigProvider.
-        // snet: in the form 052's TelioBase takes them (no switch for adapter status by LUID exists, so off)
+        // in the form 052's TelioBase takes them (no switch for adapter status by LUID exists, so off)
         builder.Singletons()
             .AddContext<ITelioBase>(c =>
             {
@@ -46,7 +46,7 @@ internal class LiberationConfigModule : Module
             .Add<TelioAnalytics, ITelioAnalytics>()
             .Add<RouteManager, IRouteManager>()
             .Add<HandleNetworkManagementErrors, IHandleNetworkManagementErrors>()
-            // snet: stand-in for the run here: the Windows Filtering Platform backend only where Windows is
+            // stand-in for the run here: the Windows Filtering Platform backend only where Windows is
             .AddContext<IFirewallManagement>(_ => new FirewallManagement(useWfpFirewall: OperatingSystem.IsWindows()))
             .Add<TelioConfigProvider>();
     }

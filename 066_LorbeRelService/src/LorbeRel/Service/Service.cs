@@ -36,7 +36,7 @@ public class Service
     {
         // The router starts listening when it is created.
         _ = _ipcServer.Value;
-        // callback: discovery watches the pipes in the background (as the threat protection service
+        // discovery watches the pipes in the background (as the threat protection service
         // starts it), so the callers of the app's pipes find them
         _pipeDiscovery.InitialSetup().SafeIgnore();
         await _afterInit.Execute();

@@ -160,7 +160,7 @@ public class ConnectionCompatibilityService : IConnectionCompatibilityService
         return settingsVpnProtocol;
     }
 
-    // user: left commented: nothing calls it, and no part holds the ShowUntrustCurrentWifi request
+    // left commented: nothing calls it, and no part holds the ShowUntrustCurrentWifi request
     // or the UntrustCurrentWifi message of that older untrusted Wi-Fi prompt.
     // /// <summary>
     // /// Returns false when the user chooses to untrust the current Wi-Fi, which stops this

@@ -6,9 +6,9 @@ using Microsoft.Extensions.Logging;
 namespace LorbeRel.DiagnosticsTool.ViewModels;
 
 /// <summary>
-/// Switches Windows' auditing of the filtering platform's dropped packets and connections through auditpol (with the
-/// administrator rights the tool runs with, as its crash-dump settings need), so that the Security event log records
-/// what Windows' firewall blocked or let through; the command's result goes to the tool's log.
+/// Switches Windows' auditing of the filtering platform's dropped packets and connections through auditpol, run elevated
+/// (as the network flush runs its administrator commands), so that the Security event log records what Windows' firewall
+/// blocked or let through; the command's result goes to the tool's log.
 /// </summary>
 internal static class AuditPolicy
 {
@@ -19,7 +19,7 @@ internal static class AuditPolicy
         logger.LogInformation("Running auditpol {Arguments}", arguments);
         try
         {
-            var result = new ProcessStarter().Cmd(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.System), "auditpol.exe"), false, arguments);
+            var result = new ProcessStarter().Cmd(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.System), "auditpol.exe"), true, arguments);
             logger.Log(result.Succeeded ? LogLevel.Information : LogLevel.Error, "auditpol ended with exit code {ExitCode}: {Output} {Error}",
                 result.ExitCode, result.Output, result.ErrorOutput);
         }

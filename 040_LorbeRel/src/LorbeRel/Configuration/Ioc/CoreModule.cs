@@ -73,7 +73,7 @@ public class CoreModule : Autofac.Module
         RegisterUserSession(builder);
         RegisterSignIn(builder);
 
-        // security: the password manager's install check and links the breach scanner and the dark web
+        // the password manager's install check and links the breach scanner and the dark web
         // monitor screens take (one manager each generation), and the UCP dark web monitor's state
         // (its manager, the indicator it drives)
         builder.Singletons(c => c
@@ -83,11 +83,11 @@ public class CoreModule : Autofac.Module
             .Add<global::LorbeRel.Application.Services.UcpDarkWebMonitor.DarkWebMonitorIndicatorResolver, global::LorbeRel.Core.Interfaces.UcpDarkWebMonitor.IDarkWebMonitorIndicatorResolver>()
         );
 
-        // account: the multi-email dark web monitor's manager (its subscriptions cache, and a
+        // the multi-email dark web monitor's manager (its subscriptions cache, and a
         // user-change step that tells its screens of the user's subscription)
         builder.Singletons(c => c
             .Add<global::LorbeRel.Application.Services.DarkWebMonitor.DarkWebMonitorManager>(asImplementedInterfaces: true)
-            // account: the periodic product status check while a user is signed in (a user-change
+            // the periodic product status check while a user is signed in (a user-change
             // step, and the handler of the statuses its checker announces)
             .Add<global::LorbeRel.Application.Services.UserProducts.UserProductStatusChecker, global::LorbeRel.Application.Services.UserProducts.IUserProductStatusChecker>()
             .Add<global::LorbeRel.Application.Services.UserProducts.UserProductStatusInitiator>(asImplementedInterfaces: true)
@@ -140,7 +140,7 @@ public class CoreModule : Autofac.Module
             .Add<global::LorbeRel.Application.Core.Services.Expiration.ExpiredMembershipObserver, global::LorbeRel.Core.Interfaces.Startup.IOnUserChange>(asSelf: true)
             .Add<global::BrareVan.LorbeRel.Vpn.Contracts.Interfaces.StayConnectedToVpnManager, global::BrareVan.LorbeRel.Vpn.Contracts.Interfaces.IStayConnectedToVpnManager>()
             .Add<global::LorbeRel.Application.UIServices.MessageBoxes.StayConnectedToVpnPromptService, global::BrareVan.LorbeRel.Infrastructure.UI.Abstractions.Interfaces.IStayConnectedToVpnPromptService>()
-            // r3: the VPN pause over the UI connection, and the transport of the UDP flavour of the WireGuard-based protocol
+            // the VPN pause over the UI connection, and the transport of the UDP flavour of the WireGuard-based protocol
             .Add<global::BrareVan.LorbeRel.Vpn.Contracts.Interfaces.VpnConnectionPauseService, global::BrareVan.LorbeRel.Vpn.Contracts.Interfaces.IVpnConnectionPauseService>()
             .Add<global::BrareVan.LorbeRel.Vpn.Services.CalroRio.CalroRioTransportRotator, global::BrareVan.LorbeRel.Vpn.Services.CalroRio.ICalroRioTransportRotator>()
             .Add<global::BrareVan.LorbeRel.Security.Contracts.Authentication.LorbeRelAuthorizer, global::BrareVan.LorbeRel.Security.Contracts.Authentication.ILorbeRelAuthorizer>()

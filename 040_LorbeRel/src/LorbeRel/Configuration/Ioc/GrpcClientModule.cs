@@ -50,20 +50,20 @@ public class GrpcClientModule : Module
             .Add<ServiceChannelIpcClient, IServiceChannelIpcClient>()
             .Add<ServiceChannelClient, IServiceChannelClient>()
 
-            // ipc: the channel factory of the older service endpoints and the gRPC switch
+            // the channel factory of the older service endpoints and the gRPC switch
             .Add<InprocChannelFactory>()
             .Add<GrpcFeatureFlag, IGrpcFeatureFlag>();
 
-        // ipc: the VPN service's gRPC clients, on the service's named pipe
+        // the VPN service's gRPC clients, on the service's named pipe
         builder.RegisterNamedClient<IVpnConnectionManagerGrpc>(IpcServerNames.ServiceGrpc);
         builder.RegisterNamedClient<ISettingsGrpc>(IpcServerNames.ServiceGrpc);
         builder.RegisterNamedClient<IClientCommunicationProtocol>(IpcServerNames.ServiceGrpc);
         builder.RegisterNamedClient<LorbeRel.ServiceProxy.ServiceChannelStatus.IServiceChannelStatusGrpc>(IpcServerNames.ServiceGrpc);
         builder.RegisterNamedClient<LorbeRel.ServiceProxy.SplitTunneling.ISplitTunnelingGrpc>(IpcServerNames.ServiceGrpc);
         builder.RegisterNamedClient<LorbeRel.ServiceProxy.NetworkAdapter.INetworkAdapterTypeInformationGrpc>(IpcServerNames.ServiceGrpc);
-        // dns: the service's version, which the app/service version check reads
+        // the service's version, which the app/service version check reads
         builder.RegisterNamedClient<LorbeRel.ServiceProxy.ServiceInfo.IServiceVersionInformationGrpc>(IpcServerNames.ServiceGrpc);
-        // meshnet: the service's Meshnet debug stats, which the Meshnet screen's debug popup shows
+        // the service's Meshnet debug stats, which the Meshnet screen's debug popup shows
         builder.RegisterNamedClient<LorbeRel.Core.Interfaces.Meshnet.IMeshnetGetDebugStatsGrpc>(IpcServerNames.ServiceGrpc);
 
         // Registered as single instances, so these values are fixed for the process lifetime.

@@ -108,13 +108,13 @@ public class InfrastructureModule : Module
             .Add<ServersInfrastructureModule>()
             .Add<SecurityModule>()
             .Add<IpcDiscoveryModule>()
-            .Add<LorbeRel.Configuration.Ioc.Infrastructure.ResiliencyModule>() // r3: the URL rotator the Threat Protection URL provider takes
+            .Add<LorbeRel.Configuration.Ioc.Infrastructure.ResiliencyModule>() // the URL rotator the Threat Protection URL provider takes
             .Add<NotificationsInfrastructureModule>()
             .Add<VpnConnectionInfrastructureModule>()
             .Add<Core.VpnConnectionModule>()
             .Add<MediatorModule>();
 
-        // callback: the app's own IPC server (a new name each start, as the service's), hosting every
+        // the app's own IPC server (a new name each start, as the service's), hosting every
         // registered IGrpcServiceBuilder; the service's discovery finds it by the types it serves
         builder.BuildIpcServer("DraviRel\\LorbeRel\\LorbeRelApp_" + System.Guid.NewGuid(), "", "LorbeRelApp");
 
@@ -188,19 +188,19 @@ public class InfrastructureModule : Module
             .Add<LockScreenDetector, ILockScreenDetector>()
             .Add<BlockedDnsRequestTracingService>(eagerStart: true)
             .Add<VpnServerQueryHelper, IVpnServerQueryHelper>(asSelf: true, eagerStart: true)
-            // r2: the trusted-certificate register, loaded from the Certificates folder beside the app
+            // the trusted-certificate register, loaded from the Certificates folder beside the app
             .Add<LorbeRel.Infrastructure.Certificates.CertificatesRepository, LorbeRel.Core.Interfaces.Repositories.ICertificatesRepository>(
                 r => r.WithParameter("certificatesDir", System.IO.Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "Certificates")))
             .Add<LorbeRel.Infrastructure.Settings.DedicatedIpUpsellBannerSetting, LorbeRel.Core.Interfaces.Settings.IDedicatedIpUpsellBannerSetting>()
             .Add<AppStartup, IAppStartup>()
-            // ipc: the pipe commands/events/queries hub, process states, the service clients
+            // the pipe commands/events/queries hub, process states, the service clients
             .Add<InProcessPipeHub>(asImplementedInterfaces: true)
             .Add<PidStateMonitoring, IPidStateMonitoring>()
-            // ipc: the before-init step that starts pipe discovery (the service's pipe, found by it)
+            // the before-init step that starts pipe discovery (the service's pipe, found by it)
             .Add<LorbeRel.Infrastructure.gRPC.PipeDiscoveryInitializer, LorbeRel.Core.Interfaces.Startup.IBeforeInit>()
-            // meshnet: also one of the services the app's IPC server hosts (the service's Meshnet callbacks)
+            // also one of the services the app's IPC server hosts (the service's Meshnet callbacks)
             .Add<MeshnetServiceClient, IMeshnetServiceClient, Melranex.Communication.Ipc.Annotations.IGrpcServiceBuilder>()
-            // r3: the Meshnet devices and manager over the API and the service client, and the tunnel adapter state
+            // the Meshnet devices and manager over the API and the service client, and the tunnel adapter state
             .Add<LorbeRel.Infrastructure.Meshnet.MeshnetApiClient, IMeshnetApiClient>()
             .Add<LorbeRel.Infrastructure.Meshnet.PersistentMeshnetKeysProvider, IPersistentMeshnetKeysProvider>()
             .Add<LorbeRel.Infrastructure.Meshnet.MeshnetDeviceRepository, IMeshnetDeviceRepository>()
@@ -213,18 +213,18 @@ public class InfrastructureModule : Module
             .Add<TrustPassUrlProvider, ITrustPassUrlProvider>()
             .Add<UrlWithTrustPassLauncher, IUrlWithTrustPassLauncher>()
             .Add<LorbeRel.Application.Core.Services.Connection.ConnectionSuccessCounter, LorbeRel.Core.Interfaces.Connection.IConnectionSuccessCounter>()
-            // notify: the service's help desk, and the app's IPC server hosts its send-result callback
+            // the service's help desk, and the app's IPC server hosts its send-result callback
             .Add<LorbeRel.Infrastructure.Windows.HelpDesk.HelpDeskRepository, LorbeRel.Core.Interfaces.HelpDesk.IHelpDeskRepository, Melranex.Communication.Ipc.Annotations.IGrpcServiceBuilder>()
-            // meshnet: the leak guard the post-quantum demander turns on (MeshnetInfrastructureModule's line; the module's other lines are above) and the reconnect demander's temporary leak block
+            // the leak guard the post-quantum demander turns on (MeshnetInfrastructureModule's line; the module's other lines are above) and the reconnect demander's temporary leak block
             .Add<LorbeRel.Infrastructure.Meshnet.MeshnetLeakGuardManager, IMeshnetLeakGuardManager, ITemporaryLeakProtectionManager>();
 
-        // ipc: each consumer gets its own delayed task (VpnConnectionTimeoutHandler's timer)
+        // each consumer gets its own delayed task (VpnConnectionTimeoutHandler's timer)
         builder.Transients()
             .Add<LorbeRel.Application.Core.Extensions.DispatcherTimerDelayedTask, LorbeRel.Core.DelayedTasks.IDelayedTask>();
 
         RegisterVpnServices(builder);
 
-        // security: the breach scanner's subscriptions and breaches from the account API, the antivirus
+        // the breach scanner's subscriptions and breaches from the account API, the antivirus
         // detector the Threat Protection warning asks (Windows Security Center), and the UCP dark web
         // monitor's API client and adapter
         builder.Singletons()
@@ -234,15 +234,15 @@ public class InfrastructureModule : Module
             .Add<LorbeRel.Infrastructure.Api.UcpDarkWebMonitorApiClient, LorbeRel.Core.Interfaces.UcpDarkWebMonitor.IUcpDarkWebMonitorApiClient>()
             .Add<LorbeRel.Infrastructure.UcpDarkWebMonitor.DarkWebMonitorApiAdapter, LorbeRel.Core.Interfaces.UcpDarkWebMonitor.IDarkWebMonitorApiAdapter>();
 
-        // account: the multi-email dark web monitor's subscriptions and breaches from the account API
+        // the multi-email dark web monitor's subscriptions and breaches from the account API
         builder.Singletons()
             .Add<LorbeRel.Infrastructure.DarkWebMonitor.DarkWebMonitorInfoProvider, LorbeRel.Core.Interfaces.DarkWebMonitor.IDarkWebMonitorInfoProvider>()
-            // account: refer-a-friend's link from the account API and its share addresses
+            // refer-a-friend's link from the account API and its share addresses
             .Add<LorbeRel.Infrastructure.Referrals.ReferralInfoProvider, LorbeRel.Core.Interfaces.Referrals.IReferralInfoProvider>()
             .Add<LorbeRel.Infrastructure.Referrals.SocialMediaLinkProvider, LorbeRel.Core.Interfaces.SocialMedia.ISocialMediaLinkProvider>()
-            // account: my account's billing alert from the account API's user alerts
+            // my account's billing alert from the account API's user alerts
             .Add<LorbeRel.Infrastructure.BillingAlert.BillingAlertProvider, LorbeRel.Core.Interfaces.BillingAlert.IBillingAlertProvider>()
-            // account: the user's product statuses the periodic product check reads
+            // the user's product statuses the periodic product check reads
             .Add<LorbeRel.Infrastructure.UserProducts.UserProductsStatusProvider, BrareVan.LorbeRel.Security.Contracts.UserProduct.IUserProductsStatusProvider>();
     }
 

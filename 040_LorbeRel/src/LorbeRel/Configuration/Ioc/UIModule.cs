@@ -232,7 +232,7 @@ namespace LorbeRel.Configuration.Ioc
                 // checks for it), one instance, so the update events reach the screen shown.
                 .Add<LorbeRel.Application.ViewModels.Deprecation.AppDeprecatedViewModel>();
 
-            // notify: the report-a-problem dialog (CommonDialogProvider -> UserFeedbackService) with
+            // the report-a-problem dialog (CommonDialogProvider -> UserFeedbackService) with
             // the screens it conducts, and the bug report manager and help desk service that send it;
             // the service is built with the container, so the main screen's report-a-problem entry
             // (FeedbackMainScreenButton's ShowFeedbackModalMessage) finds it subscribed
@@ -377,7 +377,7 @@ namespace LorbeRel.Configuration.Ioc
             builder.Transients()
                 .Add<LorbeRel.Application.ViewModels.Settings.VpnConnection.PreferredLocationDedicatedIpUpsellViewModel>()
                 .Add<LorbeRel.Application.ViewModels.Settings.Connection.PreferredLocationDedicatedIpUpsellViewModel>();
-            // status: the side panel's server list (an IOnUserChange step) maps list elements back
+            // the side panel's server list (an IOnUserChange step) maps list elements back
             // to their rows through this.
             builder.Singletons()
                 .Add<LorbeRel.Application.ViewModels.Common.Lists.DataContextService, LorbeRel.Application.ViewModels.Common.Lists.IDataContextService>();
@@ -548,7 +548,7 @@ namespace LorbeRel.Configuration.Ioc
                 .AsSelf()
                 .SingleInstance();
 
-            // tpmisc: starting all Threat Protection features at once (the info bar's turn-on), the
+            // starting all Threat Protection features at once (the info bar's turn-on), the
             // Firefox restart that waits for web protection to come up, and the older dashboard's
             // Threat Protection and Meshnet cards with their states.
             builder.Singletons()
@@ -748,10 +748,10 @@ namespace LorbeRel.Configuration.Ioc
             builder.RegisterType<LorbeRel.Application.ViewModels.Meshnet.InviteModals.MeshnetLearnMoreModalViewModel>()
                 .AsSelf();
 
-            // meshnet: the Meshnet screens' view models (device details, linked devices, invite lists, toggles)
+            // the Meshnet screens' view models (device details, linked devices, invite lists, toggles)
             builder.RegisterModule<LorbeRel.Configuration.Ioc.UI.ViewModels.MeshnetModule>();
 
-            // security: the UCP dark web monitor's screens (its host and pages, and the dashboard card
+            // the UCP dark web monitor's screens (its host and pages, and the dashboard card
             // the older dashboard hosts), one instance each so the one shown gets the monitor's
             // messages; as themselves only (no main-screen tab joins)
             builder.Singletons()
@@ -768,7 +768,7 @@ namespace LorbeRel.Configuration.Ioc
                 .Add<LorbeRel.Application.ViewModels.UcpDarkWebMonitor.Dashboard.LeaksFoundViewModel>()
                 .Add<LorbeRel.Application.ViewModels.UcpDarkWebMonitor.Dashboard.NoLeaksFoundViewModel>();
 
-            // security: the security score tab's dashboard and header, as 040's UI SecurityScoreModule
+            // the security score tab's dashboard and header, as 040's UI SecurityScoreModule
             // registers them (its other entries are registered above), and the MFA row of Settings' my
             // account: one instance each, so the one shown gets the score and MFA status messages
             builder.Singletons()
@@ -779,7 +779,7 @@ namespace LorbeRel.Configuration.Ioc
             // file sharing: its tab container, transfer, history and review screens (registered by nothing before)
             builder.RegisterModule<LorbeRel.Configuration.Ioc.UI.ViewModels.FileSharingModule>();
 
-            // account: the multi-email dark web monitor's screens and popup handler, as
+            // the multi-email dark web monitor's screens and popup handler, as
             // DarkWebMonitorModule lists them, one instance each so the one shown gets the manager's
             // messages; its host is also a main-screen tab (DarkWebMonitorModule registers it under
             // its interfaces), the others are themselves only
@@ -795,7 +795,7 @@ namespace LorbeRel.Configuration.Ioc
                 .Add<LorbeRel.Application.ViewModels.DarkWebMonitor.Tabs.LeaksViewModel>()
                 .Add<LorbeRel.Application.ViewModels.DarkWebMonitor.Tabs.ArchiveViewModel>();
 
-            // account: my account's cross-sell panel and its QR code dialog (the copies its
+            // my account's cross-sell panel and its QR code dialog (the copies its
             // MyAccountViewModel takes)
             builder.Singletons()
                 .Add<LorbeRel.Application.ViewModels.Settings.CrossSellVpnApplication.CrossSellVpnApplicationViewModel>()

@@ -62,7 +62,7 @@ public class UpdaterModule : Module
             .Add<DeprecatedUpdateStateProvider, IDeprecatedUpdateStateProvider>(null, false, false, false)
             .Add<UpdateInfoDialogManager>(null, true, false, false)
 
-            // h-updates: General settings' update info, one instance for the page and the update
+            // General settings' update info, one instance for the page and the update
             // events it handles, and the icons it marks
             .Add<LorbeRel.Application.ViewModels.Settings.General.UpdateInfoViewModel>()
             .Add<LorbeRel.Application.ViewModels.Settings.General.SettingsIcon, BrareVan.LorbeRel.Shell.Abstractions.Settings.ISettingsIcon>()
@@ -84,7 +84,7 @@ public class UpdaterModule : Module
 
             .Add<UiNotifier>(null, true, false, false);
 
-        // tpmisc: the older sandbox updater, kept for the installer the deprecated-app screen runs
+        // the older sandbox updater, kept for the installer the deprecated-app screen runs
         // (InstallUpdate); one instance, since it subscribes to its communicator's events once.
         builder.Singletons()
             .Add<SandboxUpdatedCommunicator, LorbeRel.Core.Interfaces.Application.ISandboxUpdaterCommunicator<LorbeRel.Application.Services.Updates.Models.SandboxUpdateEventArgs>>(null, false, false, false)

@@ -13,7 +13,7 @@ namespace LorbeRel.Application.Core.Services.ThreatProtection.UrlProtection
     // Found before 067's same-named TranslationKeysExtensions, so GetValue and GetTranslation bind to 036's.
     using LorbeRel.Core.Extensions;
 
-    // tp: the current IWebProtectionService is served by this class (the registrations' web
+    // the current IWebProtectionService is served by this class (the registrations' web
     // protection client is the IUrlProtectionClient it calls).
     public class UrlProtectionService : IUrlProtectionService, IWebProtectionService
     {
@@ -129,7 +129,7 @@ namespace LorbeRel.Application.Core.Services.ThreatProtection.UrlProtection
             await _urlProtectionClient.RemoveFromHistory(referrer.Id);
         }
 
-        // tp: the members of the current IWebProtectionService this older service lacked.
+        // the members of the current IWebProtectionService this older service lacked.
         private (int Id, FilterState State, int Blocked, int Allowed, int StatsBlocked, DateTimeOffset Time)[]? _lastReferrersState;
 
         public Task SetCategoryEnabled(int categoryId, bool enabled) => SetUrlCategoryEnabled(categoryId, enabled);

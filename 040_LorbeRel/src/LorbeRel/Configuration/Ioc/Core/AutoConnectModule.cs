@@ -42,7 +42,7 @@ internal class AutoConnectModule : Module
         builder.Singletons()
             .Add<AutoConnectOnUntrustedWifiMessageBoxes, IAutoConnectOnUntrustedWifiMessageBoxes>();
 
-        // security: connect on startup (the security score's auto-connect feature, the startup setting)
+        // connect on startup (the security score's auto-connect feature, the startup setting)
         builder.Singletons()
             .Add<LorbeRel.Application.Core.Services.Settings.AutoConnectOnStartupSettingsManager, LorbeRel.Core.Interfaces.Settings.IAutoConnectOnStartupManager>();
     }

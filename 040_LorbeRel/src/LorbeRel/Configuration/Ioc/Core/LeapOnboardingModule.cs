@@ -1,7 +1,6 @@
 using Autofac;
 using BrareVan.LorbeRel.Infrastructure.UI.Abstractions.LeapOnboarding;
 using LorbeRel.Application.UIServices.LeapOnboarding;
-using LorbeRel.Application.ViewModels.Shell.ModularZones.LeapOnboarding;
 using LorbeRel.Core.Interfaces.LeapOnboarding;
 using LorbeRel.Shared.Extensions.Autofac;
 
@@ -21,7 +20,6 @@ internal class LeapOnboardingModule : Module
             .Add<PromotionOnboardingAvailabilityProvider, IPromotionOnboardingAvailabilityProvider>()
             .Add<OnboardingCompletionState>()
             .Add<global::LorbeRel.Application.Services.Onboarding.BestServerProvider, global::LorbeRel.Application.Services.Onboarding.IBestServerProvider>()
-            .Add<LeapOnboardingZone, ILeapOnboardingZone, ILeapOnboardingZoneItems>()
             .Add<global::LorbeRel.Application.ViewModels.LeapOnboarding.Steps.QuestionnaireViewModel, ILeapOnboardingStep>(asSelf: true)
             .Add<global::LorbeRel.Application.ViewModels.LeapOnboarding.Steps.DarkWebMonitorViewModel, ILeapOnboardingStep>(asSelf: true)
             .Add<global::LorbeRel.Application.ViewModels.LeapOnboarding.Steps.ConnectionViewModel, ILeapOnboardingStep>(asSelf: true)

@@ -42,7 +42,7 @@ internal class ServersModule : Module
             .AsSelf()
             .SingleInstance();
 
-        // status: the P2P reroute dialog (P2PModalViewModel) lists the P2P group's servers.
+        // the P2P reroute dialog (P2PModalViewModel) lists the P2P group's servers.
         builder.Singletons()
             .Add<LorbeRel.Application.Core.Services.Servers.P2PServers>()
             .Add<Current<LorbeRel.Application.Core.Services.Servers.P2PServers>>();

@@ -60,10 +60,10 @@ internal class AnalyticsModule : Module
             .Add<CalroRioProtocolRotationPriorityAbInitializer>()
             .Add<RouteReapplyAbInitializer>()
             .Add<AutomationDataContextProvider>(null, true, true)
-            // notify: the A/B test groups the onboarding (and the A/B initializers above) put the user in
+            // the A/B test groups the onboarding (and the A/B initializers above) put the user in
             .Add<LorbeRel.Core.Interfaces.Analytics.AbGroupTesting.AnalyticsTestingManager, LorbeRel.Core.Interfaces.Analytics.AbGroupTesting.IAnalyticsTestingManager>()
             .Add<LorbeRel.Core.Interfaces.Analytics.AbGroupTesting.TestingGroupCalculator, LorbeRel.Core.Interfaces.Analytics.AbGroupTesting.ITestingGroupCalculator>()
-            // tpmisc: the service-quality events (app start, heartbeat) the start and heartbeat send
+            // the service-quality events (app start, heartbeat) the start and heartbeat send
             .Add<ServiceQualityEvents, IBridaLiaServiceQualityEvents>();
 
         // The settings screen's anonymous data toggle.

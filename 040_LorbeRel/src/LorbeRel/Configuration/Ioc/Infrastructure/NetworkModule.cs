@@ -66,7 +66,7 @@ internal class NetworkModule : Module
         builder.Singletons()
             .Add<BrareVan.LorbeRel.Infrastructure.Dns.TalbeZoResolver, BrareVan.LorbeRel.Infrastructure.Dns.ITalbeZoResolver>();
 
-        // dns: HTTP file downloads, which the feature config file provider fetches its files with (as the service registers it)
+        // HTTP file downloads, which the feature config file provider fetches its files with (as the service registers it)
         builder.Singletons()
             .Add<LorbeRel.Infrastructure.Downloads.FileDownloader, LorbeRel.Infrastructure.Downloads.IFileDownloader>();
     }

@@ -66,11 +66,11 @@ internal class SettingsInfrastructureModule : Module
             .AddContext<IStaticAppSettings>(c => new StaticAppSettings(
                 c.Resolve<IUpdateChannelProvider>().Get(), LorbeRel.Core.Enums.CurrentRunningApplication.WindowsApp));
 
-        // dns: the settings file check and backup CorruptedSettingsManager runs when the container is built.
+        // the settings file check and backup CorruptedSettingsManager runs when the container is built.
         builder.Singletons()
             .Add<LorbeRel.Infrastructure.Windows.Settings.ConfigurationFileProvider, IConfigurationFileProvider>()
             .Add<LorbeRel.Infrastructure.Windows.Settings.SettingsBackupManager, ISettingsBackupManager>()
-            // dns: split tunneling as the silent service restart check reads it
+            // split tunneling as the silent service restart check reads it
             .Add<SplitTunnelingConfigFacade, ISplitTunnelingConfigFacade>();
 
         RegisterConfiguration(builder);
@@ -87,7 +87,7 @@ internal class SettingsInfrastructureModule : Module
         var services = new ServiceCollection();
         services.AddLogging(logging => logging.ClearProviders().SetMinimumLevel(LogLevel.Trace).AddNLog());
         services.AddSingleton<IConfiguration>(_ => ConfigurationManagerFactory.Create());
-        // r2: the HttpClient factory the internet reachability probe takes (as the service's HttpInfrastructureModule adds it)
+        // the HttpClient factory the internet reachability probe takes (as the service's HttpInfrastructureModule adds it)
         services.AddHttpClient();
         services.AddSingleton<BrareVan.Infrastructure.Settings.ISettings>(provider => new SqliteSettings(SettingsDatabases(), provider.GetRequiredService<IConfiguration>()));
 

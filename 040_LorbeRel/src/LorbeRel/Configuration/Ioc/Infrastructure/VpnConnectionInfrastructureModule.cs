@@ -19,8 +19,8 @@ namespace LorbeRel.Configuration.Ioc.Infrastructure
                 .Add<VpnConnectionCommunicationManager, IVpnConnectionCommunicationManager>()
                 // VpnService/IVpnService dropped: VpnService is the abstract base of OpenVpnService/ValsaLiaService, and no IVpnService exists in any generation.
                 .Add<VpnConnectionService, IVpnConnectionService>(null, true)
-                // ipc: the service's VPN endpoint and the VPN technology's service VpnConnectionService picks
-                // callback: also one of the services the app's IPC server hosts (the service calls its state back on it)
+                // the service's VPN endpoint and the VPN technology's service VpnConnectionService picks
+                // also one of the services the app's IPC server hosts (the service calls its state back on it)
                 .Add<WcfVpnService, IWcfVpnService, Melranex.Communication.Ipc.Annotations.IGrpcServiceBuilder>()
                 .Add<OpenVpnService>()
                 .Add<ValsaLiaService>();

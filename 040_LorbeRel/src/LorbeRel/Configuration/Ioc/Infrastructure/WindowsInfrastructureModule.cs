@@ -54,7 +54,7 @@ internal class WindowsInfrastructureModule : Module
         builder.Singletons()
             .Add<OsInfoRetriever, IOsInfoRetriever>();
 
-        // tpmisc: Authenticode checks of a file against the expected certificate (refused where
+        // Authenticode checks of a file against the expected certificate (refused where
         // Windows can't check them) and a file's signer and checksum, for the Firefox relaunch and
         // the interactive update's installer.
         builder.Singletons()

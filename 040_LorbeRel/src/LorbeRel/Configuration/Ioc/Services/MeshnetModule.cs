@@ -49,7 +49,7 @@ internal class MeshnetModule : Module
             .Add<MeshnetPopupHandler>(null, true, false, false)
             .Add<MeshnetTrafficRoutingConnector>(null, true, true, false)
             .Add<DeepLinkOriginValidator, IDeepLinkOriginValidator>(null, false, false, false)
-            // meshnet: the side panel's exit-node items (its [RegisterService(Singleton)] has no
+            // the side panel's exit-node items (its [RegisterService(Singleton)] has no
             // reader), the dashboard's favourite peers, and the two handlers that count routing
             // peers and unfinished transfers across messages
             .Add<MeshnetSidePanelItemsBuilder, IMeshnetSidePanelItemsBuilder>()
@@ -57,7 +57,7 @@ internal class MeshnetModule : Module
             .Add<LorbeRel.Application.UIServices.Dashboards.FavoriteMeshnetPeersManger, LorbeRel.Application.UIServices.Dashboards.IFavoriteMeshnetPeersManger>()
             .Add<LorbeRel.Application.UIServices.Meshnet.TrafficRouting.TrafficRoutingStatuses>()
             .Add<FileSharingTabBadgeHandler>()
-            // meshnet: the first start demand (reconnect a ValsaLia connection), also marked
+            // the first start demand (reconnect a ValsaLia connection), also marked
             // [RegisterService(Singleton)]
             .Add<MeshnetReconnectToVpnAndValsaLiaProtocolDemander, IMeshnetStartDemander>();
     }

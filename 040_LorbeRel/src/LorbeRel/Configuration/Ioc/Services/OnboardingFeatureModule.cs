@@ -29,7 +29,7 @@ namespace LorbeRel.Configuration.Ioc.Services
                 .Add<OnboardingVisibilityConfigurator, IOnboardingVisibilityConfigurator>(null, false, false, false)
                 .Add<UserOnboardingStateProvider, IUserOnboardingStateProvider>(null, true, false, false)
                 .Add<OnboardingFeatureConfigurator>(null, true, false, false)
-                // notify: the feature saver the express onboarding takes (marked RegisterSingleton
+                // the feature saver the express onboarding takes (marked RegisterSingleton
                 // for IOnboardingFeatureEnabler), and the older express onboarding's saver and kill switch
                 .Add<OnboardingFeatureEnabler, IOnboardingFeatureEnabler>()
                 .Add<LorbeRel.Application.UIServices.OldOnboardingSetup.OldOnboardingFeatureEnabler, LorbeRel.Core.Interfaces.OldOnboarding.IOldOnboardingFeatureEnabler>()

@@ -12,7 +12,7 @@ namespace LorbeRel.Shared.Net48.Ipc
     {
         /// <summary>
         /// Registers one shared client of T bound to the named pipe of baseName, created on first resolve.
-        /// ipc: a server under a base name serves on "baseName_&lt;guid&gt;" (a new guid each start), so each
+        /// a server under a base name serves on "baseName_&lt;guid&gt;" (a new guid each start), so each
         /// call goes to the pipe discovery found serving T under the base name; none found yet, to
         /// baseName itself.
         /// </summary>

@@ -25,7 +25,7 @@ namespace LorbeRel.Shared.Net48.Ipc
         }
 
         /// <summary>
-        /// ipc: the client of each call is asked for at the call (a named client's pipe can change).
+        /// the client of each call is asked for at the call (a named client's pipe can change).
         /// </summary>
         public WrappedIpcClient(Func<T> clientOfCall, bool bubbleServerException)
         {

@@ -23,10 +23,10 @@ namespace LorbeRel.Configuration.Ioc.UI.ViewModels
                 .Add<ExpressOnboardingFinishedViewModel>(null, false, false, false)
                 .Add<OnboardingPromotionalViewModel>(null, false, false, false)
                 .Add<LanguageButtonViewModel>(null, false, true, false)
-                // notify: the older express onboarding's auto-connect page
+                // the older express onboarding's auto-connect page
                 .Add<LorbeRel.Application.ViewModels.OldOnboarding.OldAutoConnectOnboardingFeatureViewModel>(null, false, false, false);
 
-            // notify: the older express onboarding, one instance as the current one
+            // the older express onboarding, one instance as the current one
             builder.Singletons()
                 .Add<LorbeRel.Application.ViewModels.OldOnboarding.OldExpressOnboardingViewModel>(null, true, true, false);
         }

@@ -54,7 +54,7 @@ internal class MeshnetModule : Module
             .Add<DeviceNicknameValidator, IDeviceNicknameValidator>(null, false, false, false)
             .Add<MeshnetSecuritySuiteCardViewModel>()
             .Add<MeshnetDashboardSecuritySuiteCardViewModel>()
-            // meshnet: the file sharing and traffic routing screens, the dashboard's favourite
+            // the file sharing and traffic routing screens, the dashboard's favourite
             // peers and the onboarding steps; one instance each, so the handlers that update
             // them reach the instance on screen
             .Add<LorbeRel.Application.ViewModels.Meshnet.FileSharing.MeshnetFileSharingMainViewModel>()

@@ -19,7 +19,7 @@ namespace LorbeRel.Configuration.Ioc.UI.ViewModels
                 .Add<VpnViewModel>(null, true, true, false)
                 .Add<MeshnetOnboardingViewModel>(null, true, true, false)
                 .Add<DarkWebMonitorViewModel>(null, true, true, false)
-                // notify: the loading screen the conductor shows between pages
+                // the loading screen the conductor shows between pages
                 .Add<LorbeRel.Application.ViewModels.Loading.LoadingViewModel>();
         }
     }
