@@ -8,6 +8,7 @@ using LorbeRel.Configuration;
 using LorbeRel.Core.Interfaces.NotificationCenter;
 using LorbeRel.Core.Interfaces.Settings;
 using LorbeRel.Launch;
+using LorbeRel.Startup.Executors.Shutdown;
 using LorbeRel.Views.Launch;
 
 namespace LorbeRel
@@ -94,12 +95,13 @@ namespace LorbeRel
         }
 
         /// <summary>
-        /// Shutdown runs only after the disconnect completes. If DisconnectAsync throws, Shutdown
-        /// is never reached.
+        /// The shutdown steps (IBeforeShutdown) and Shutdown run only after the disconnect completes.
+        /// If DisconnectMqtt throws, neither is reached.
         /// </summary>
         private async void ShutdownApp()
         {
             await Resolve<INotificationCenterClient>().DisconnectMqtt();
+            await Resolve<BeforeShutdownExecutor>().Execute();
             Application.Shutdown();
         }
     }

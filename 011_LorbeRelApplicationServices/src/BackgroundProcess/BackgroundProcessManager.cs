@@ -78,7 +78,13 @@ public class BackgroundProcessManager : IBackgroundProcessManager, IBeforeShutdo
     // The client service stops the service and changes its start type (its settings gRPC methods).
     private Task StopService(string name, in CancellationToken ct) => _settingsGrpc.StopService(name);
 
-    private Task SetStartType(string name, bool enabled, in CancellationToken ct) => _settingsGrpc.ChangeServiceStartType(name, enabled);
+    private async Task SetStartType(string name, bool enabled, CancellationToken ct)
+    {
+        if (!await _settingsGrpc.ChangeServiceStartType(name, enabled).ConfigureAwait(false))
+        {
+            throw new BackgroundProcessException($"Could not set start-type for '{name}'");
+        }
+    }
 
     private async Task PublishChange(bool enabled)
     {

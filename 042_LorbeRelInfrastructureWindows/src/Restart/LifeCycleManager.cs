@@ -32,9 +32,17 @@ public class LifeCycleManager : ILifeCycleManager
 
     public event EventHandler<EventArgs>? ApplicationShutdownRequested;
 
+    /// <summary>
+    /// A listener (the app's bootstrapper) ends the app itself once its shutdown steps have run;
+    /// with none, the app ends here.
+    /// </summary>
     public void ShutdownApp()
     {
-        ApplicationShutdownRequested?.Invoke(this, EventArgs.Empty);
+        if (ApplicationShutdownRequested is { } shutdownRequested)
+        {
+            shutdownRequested(this, EventArgs.Empty);
+            return;
+        }
 
         var application = global::System.Windows.Application.Current;
         if (application != null)

@@ -45,10 +45,11 @@ public class SettingsTests
     /// The client's real container, with the analytics SDK's native library (its context setters and
     /// UI events) answering nothing.
     /// </summary>
-    private static IContainer Client() => ClientContainer.Build(b =>
+    private static IContainer Client(Action<ContainerBuilder>? outsideHosts = null) => ClientContainer.Build(b =>
     {
         b.RegisterInstance(InterfaceFake.Of<BridaLia.Package.Interfaces.IBridaLiaContext>());
         b.RegisterInstance(InterfaceFake.Of<FendaTo.BridaLia.Interfaces.IBridaLiaUiEvents>());
+        outsideHosts?.Invoke(b);
     });
 
     /// <summary>The started client service (066) on its pipe and the client's real container, which has found it.</summary>
@@ -58,7 +59,7 @@ public class SettingsTests
         public readonly LorbeRel.Service.Service Service;
         public readonly IContainer Container;
 
-        public App()
+        public App(Action<ContainerBuilder>? outsideHosts = null)
         {
             SandboxAssembliesCache.Initialize(typeof(LorbeRel.Service.Service).Assembly, Environment.ProcessPath);
             ServiceContainer = ServiceContainerBuilder.Build(ServiceLoggingConfigurator.CreateConfiguration(isQa: false));
@@ -66,7 +67,7 @@ public class SettingsTests
             Service.Start().GetAwaiter().GetResult();
             // As in the other pipe tests, discovery looks at this test's service pipe only.
             IpcOptions.Instance.PipesPattern = Service.Channel + "*";
-            Container = Client();
+            Container = Client(outsideHosts);
             Container.Resolve<IEnumerable<IBeforeInit>>().OfType<PipeDiscoveryInitializer>().Single().OnBeforeInit().GetAwaiter().GetResult();
             IpcTestWait.For(() => Container.Resolve<IPipeDiscovery>().ChannelsOfCapability(IpcServerNames.LorbeRelServiceCapabilities).Contains(Service.Channel))
                 .GetAwaiter().GetResult();
@@ -264,6 +265,85 @@ public class SettingsTests
         Assert.Equal(!previous, settings.Get().AllowBackgroundProcesses);
         Assert.Contains("WinServiceSettingsGrpc.ChangeServiceStartType", command.ExecutionTask?.Exception?.GetBaseException().ToString());
         settings.Save(s => s.AllowBackgroundProcesses = previous);
+    }
+
+    /// <summary>
+    /// Job 2: with background processes not allowed (the General tab's switch off), the tray's Quit ends
+    /// the app through the bootstrapper's quit, hooked as its start hooks it: the MQTT disconnect, the
+    /// shutdown steps, then WPF's Application.Shutdown (no WPF application here: the quit fails there, on
+    /// the stand-in for WPF's UI thread). The background-process step's stop reaches the started
+    /// service's StopService, which stops the services through Windows' service control manager (advapi32,
+    /// not on this machine: the call fails there, and the app logs the failure).
+    /// </summary>
+    [Fact]
+    public async Task QuittingFromTheTrayStopsTheServicesWhenBackgroundProcessesAreNotAllowed()
+    {
+        var log = new LorbeRel.Tests.Service.LogRecorder();
+        using var app = new App(b => b.RegisterInstance<Microsoft.Extensions.Logging.ILoggerProvider>(log));
+        var settings = app.Container.Resolve<IAppSettingsManager>();
+        var previous = settings.Get().AllowBackgroundProcesses;
+        settings.Save(s => s.AllowBackgroundProcesses = false);
+        try
+        {
+            var fields = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
+            var bootstrapper = System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(typeof(LorbeRel.AppBootstrapper));
+            typeof(LorbeRel.Configuration.Ioc.AutofacBootstrapping.AutofacBootstrapper).GetField("_melranexContainer", fields)!
+                .SetValue(bootstrapper, new LorbeRel.Startup.MelranexContainer(app.Container));
+            typeof(LorbeRel.AppBootstrapper).GetField("_applicationProxy", fields)!.SetValue(bootstrapper, new LorbeRel.Views.Launch.ApplicationProxy());
+            typeof(LorbeRel.AppBootstrapper).GetMethod("HookEvents", fields)!.Invoke(bootstrapper, null);
+            var quit = app.Container.Resolve<LorbeRel.Application.ViewModels.Tray.TrayPopupAppControlsViewModel>().ShutdownAppCommand;
+            var uiThread = new UiThread();
+
+            await uiThread.Run(() => quit.ExecuteAsync(null));
+
+            Assert.IsType<NullReferenceException>(await uiThread.Thrown.Task.WaitAsync(TimeSpan.FromMinutes(1)));
+            await IpcTestWait.For(() => log.Contains("WinServiceSettingsGrpc.StopService"));
+        }
+        finally
+        {
+            settings.Save(s => s.AllowBackgroundProcesses = previous);
+        }
+    }
+
+    /// <summary>
+    /// WPF's UI thread, to which the app's awaits post their continuations: here what is posted runs at
+    /// once, and what it throws is kept.
+    /// </summary>
+    private sealed class UiThread : SynchronizationContext
+    {
+        public readonly TaskCompletionSource<Exception> Thrown = new(TaskCreationOptions.RunContinuationsAsynchronously);
+
+        public Task Run(Func<Task> action)
+        {
+            var previous = Current;
+            SetSynchronizationContext(this);
+            try
+            {
+                return action();
+            }
+            finally
+            {
+                SetSynchronizationContext(previous);
+            }
+        }
+
+        public override void Post(SendOrPostCallback d, object? state)
+        {
+            var previous = Current;
+            SetSynchronizationContext(this);
+            try
+            {
+                d(state);
+            }
+            catch (Exception e)
+            {
+                Thrown.TrySetResult(e);
+            }
+            finally
+            {
+                SetSynchronizationContext(previous);
+            }
+        }
     }
 
     /// <summary>

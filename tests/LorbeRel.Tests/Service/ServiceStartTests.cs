@@ -6,6 +6,8 @@ using Melranex.Communication.Ipc.Annotations.Utilities;
 using Melranex.Communication.Ipc.Routing.Utils;
 using LorbeRel.Service.Logging;
 using LorbeRel.Tests.Ipc;
+using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.Logging;
 
 namespace LorbeRel.Tests.Service;
 
@@ -34,5 +36,51 @@ public class ServiceStartTests
         {
             service.Stop();
         }
+    }
+
+    /// <summary>
+    /// Job 1: the service's stop runs the shutdown steps its container registers (the leak guard's
+    /// clean-up, the temporary leak block's lift, the Threat Protection firewall rules' removal, the VPN
+    /// connection's deinitializer) before its IPC server closes. The packet-divert driver and Windows'
+    /// firewall they change are not on this machine, so each step is seen in the log its executor writes.
+    /// </summary>
+    [Fact]
+    public async Task StoppingTheServiceRunsItsShutdownSteps()
+    {
+        SandboxAssembliesCache.Initialize(typeof(LorbeRel.Service.Service).Assembly, Environment.ProcessPath);
+        var log = new LogRecorder();
+        var logging = ServiceLoggingConfigurator.CreateConfiguration(isQa: false);
+        logging.AddSingleton<ILoggerProvider>(log);
+        using var container = ServiceContainerBuilder.Build(logging);
+        var service = container.ResolveWithoutLifeTimeScope<LorbeRel.Service.Service>();
+        await service.Start();
+
+        service.Stop();
+
+        Assert.All(new[] { "LeakGuard", "TemporaryLeakProtectionService", "ThreatProtectionWFPControl", "VpnConnectionManagerDeinitializer" },
+            step => Assert.True(log.Contains("Finished IBeforeShutdown." + step + "."), step));
+    }
+}
+
+/// <summary>
+/// A log output the test reads: every entry the container's loggers write, with its exception.
+/// </summary>
+internal sealed class LogRecorder : ILoggerProvider, ILogger
+{
+    private readonly System.Collections.Concurrent.ConcurrentQueue<string> _entries = new();
+
+    public bool Contains(string text) => _entries.Any(entry => entry.Contains(text));
+
+    public ILogger CreateLogger(string categoryName) => this;
+
+    public IDisposable? BeginScope<TState>(TState state) where TState : notnull => null;
+
+    public bool IsEnabled(LogLevel logLevel) => true;
+
+    public void Log<TState>(LogLevel logLevel, EventId eventId, TState state, Exception? exception, Func<TState, Exception?, string> formatter) =>
+        _entries.Enqueue(formatter(state, exception) + " " + exception);
+
+    public void Dispose()
+    {
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Threading;
 using Autofac;
 using BrareVan.LorbeRel.Startup.Autofac;
 using LorbeRel.Core.Contracts.Interfaces.Startup;
@@ -34,6 +35,9 @@ public class StartupModule : Module
         builder.AddStep<IBeforeStartup>(step => step.OnBeforeStartup());
         builder.AddStep<IBeforeDisplayRootView>(step => step.OnBeforeDisplayRootView());
         builder.AddStep<IAfterStartup>(step => step.OnAfterStartup());
+        // The shutdown steps of the contracts and of the core (the client service's Stop runs both).
+        builder.AddStep<IBeforeShutdown>(step => step.OnBeforeShutdown(CancellationToken.None));
+        builder.AddStep<LorbeRel.Core.Interfaces.Startup.IBeforeShutdown>(step => step.OnBeforeShutdown());
         builder.AddStep<IOnInvokeWithArgs, IStartupArgumentsAccessor>((step, arguments) =>
             step.OnInvoke(arguments));
         // These steps receive a payload and a cancellation token, unlike the parameterless startup
@@ -46,13 +50,15 @@ public class StartupModule : Module
             (step, arguments, token) => step.OnServiceStatusChanged(arguments, token));
         // Processor and handlers are transient, so each resolution gets fresh instances.
         builder.Transients().Add<UnhandledExceptionProcessor>();
-        // The stage executors the start (BaseAppBootstrapper) runs by class, once per stage.
+        // The stage executors the start (BaseAppBootstrapper) runs by class, once per stage, and the
+        // one the app's quit (AppBootstrapper) runs.
         builder.Transients()
             .Add<BeforeInitExecutor>()
             .Add<AfterInitExecutor>()
             .Add<BeforeStartupExecutor>()
             .Add<BeforeDisplayRootViewExecutor>()
-            .Add<AfterStartupExecutor>();
+            .Add<AfterStartupExecutor>()
+            .Add<Executors.Shutdown.BeforeShutdownExecutor>();
         AddBaseExceptionHandlers(builder);
     }
 

@@ -9,24 +9,32 @@ namespace LorbeRel.Service;
 /// <summary>
 /// What the service runs once its container is built: the IPC server with every service
 /// GrpcServicesModule registers, then the initializers (IAfterInit) and the steps that start the
-/// periodic tasks (IAfterStartup).
+/// periodic tasks (IAfterStartup); on stop, the shutdown steps (IBeforeShutdown: the leak guard, the
+/// temporary leak block, the Threat Protection firewall rules, the VPN connection) before the IPC
+/// server closes.
 /// </summary>
 public class Service
 {
     private readonly System.Lazy<MelranexGrpcServerRouter> _ipcServer;
     private readonly IStepExecutor<IAfterInit> _afterInit;
     private readonly IStepExecutor<IAfterStartup> _afterStartup;
+    private readonly IStepExecutor<IBeforeShutdown> _beforeShutdown;
+    private readonly IStepExecutor<LorbeRel.Core.Interfaces.Startup.IBeforeShutdown> _vpnBeforeShutdown;
     private readonly IPipeDiscovery _pipeDiscovery;
 
     public Service(
         System.Lazy<MelranexGrpcServerRouter> ipcServer,
         IStepExecutor<IAfterInit> afterInit,
         IStepExecutor<IAfterStartup> afterStartup,
+        IStepExecutor<IBeforeShutdown> beforeShutdown,
+        IStepExecutor<LorbeRel.Core.Interfaces.Startup.IBeforeShutdown> vpnBeforeShutdown,
         IPipeDiscovery pipeDiscovery)
     {
         _ipcServer = ipcServer;
         _afterInit = afterInit;
         _afterStartup = afterStartup;
+        _beforeShutdown = beforeShutdown;
+        _vpnBeforeShutdown = vpnBeforeShutdown;
         _pipeDiscovery = pipeDiscovery;
     }
 
@@ -45,6 +53,8 @@ public class Service
 
     public void Stop()
     {
+        _beforeShutdown.Execute().GetAwaiter().GetResult();
+        _vpnBeforeShutdown.Execute().GetAwaiter().GetResult();
         if (_ipcServer.IsValueCreated)
         {
             _ipcServer.Value.Dispose();
