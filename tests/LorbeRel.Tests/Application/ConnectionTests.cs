@@ -269,6 +269,48 @@ public class ConnectionTests
         await app.Until(() => state.State.State == ConnectionState.Disconnected);
     }
 
+    /// <summary>
+    /// The leap onboarding's last step: its connect button (as its view binds it) finishes the onboarding,
+    /// whose connect (a quick connect to the best server, which the onboarding handler fetches as it shows
+    /// the onboarding) reaches the service; once the service reports the tunnel connecting (as its
+    /// callback brings it: off Windows the service refuses the tunnel), the side panel's connection
+    /// card shows Connecting.
+    /// </summary>
+    [Fact]
+    public async Task TheOnboardingsConnectShowsConnectingOnTheCard()
+    {
+        await using var app = await App.Start(register: NoAnalyticsLibrary);
+        var settings = app.Container.Resolve<LorbeRel.Core.Interfaces.Settings.IAppSettingsManager>();
+        var completed = settings.Get().OnboardingCompleted;
+        try
+        {
+            var card = app.Container.Resolve<ConnectionStateContainerViewModel>();
+            await LorbeRel.Application.Services.Onboarding.BestServerProviderExtensions.InitializeBestServerFetch(
+                app.Container.Resolve<LorbeRel.Application.Services.Onboarding.IBestServerProvider>(), default);
+            // The onboarding's route, resolved as the navigation resolves it (StartTests).
+            var route = ((IDictionary<string, string>)typeof(LorbeRel.Application.UIServices.Navigation.NavigationService)
+                .GetField("ShellScreens", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static)!.GetValue(null)!)["Onboarding"];
+            var onboarding = Assert.IsType<LorbeRel.Application.ViewModels.LeapOnboarding.MainViewModel>(
+                app.Container.Resolve<LorbeRel.Application.UIServices.Navigation.Resolver.IViewModelResolver>().ResolveByName(route).ViewModel);
+            await ((Caliburn.Micro.IActivate)onboarding).ActivateAsync();
+            for (var step = 0; step < onboarding.Items.Count && onboarding.ActiveItem is not LorbeRel.Application.ViewModels.LeapOnboarding.Steps.ReadyToConnectViewModel; step++)
+            {
+                await onboarding.ProceedToNextCommand.ExecuteAsync(null);
+            }
+
+            // The button stays busy until the step is left, so it is not awaited.
+            Assert.IsType<LorbeRel.Application.ViewModels.LeapOnboarding.Steps.ReadyToConnectViewModel>(onboarding.ActiveItem).ConnectButtonClickedCommand.Execute(null);
+            await app.Until(() => app.ServiceConnects.Count == 1 && app.Errors.Count == 1);
+            await app.Reports(app.ServiceConnects[0], VpnState.Connecting);
+
+            await app.Until(() => card.ActiveItem is LorbeRel.Application.ViewModels.Connection.States.Connecting.ConnectingToStandardViewModel);
+        }
+        finally
+        {
+            settings.Save(s => s.OnboardingCompleted = completed);
+        }
+    }
+
     /// <summary>The analytics SDK over its native library (moosebridalia), which is not built here.</summary>
     internal static void NoAnalyticsLibrary(ContainerBuilder b)
     {
