@@ -68,7 +68,8 @@ public class DarkWebMonitorTests
     }
 
     /// <summary>
-    /// Job: the main screen's dark web monitor tab (HostViewModel) opens on its main page; the email list's Add
+    /// Job: the main screen's dark web monitor tab (HostViewModel) opens on its main page, whose check box runs
+    /// its toggle; the email list's Add
     /// email opens its popup (AddEmailViewModel, through DarkWebMonitorPopupHandler), whose Continue sends the
     /// address through DarkWebMonitorManager and the info provider to the account API with the user's token as a
     /// pending subscription and opens the verify popup; the manager reloads the subscriptions and the email list
@@ -120,6 +121,9 @@ public class DarkWebMonitorTests
             }
 
             Assert.True(tab.MainViewModel.ToggleState);
+            // The page's check box shows the monitor's state and runs its toggle.
+            Assert.Matches("(?s)OnDarkWebMonitorToggled.{1,80}IsChecked.{1,30}ToggleState.{1,30}OneWay",
+                SettingsTests.CompiledView("src/views/darkwebmonitor/mainview.baml"));
             var list = app.Resolve<LorbeRel.Application.ViewModels.DarkWebMonitor.EnabledViewModel>();
 
             await list.OnAddEmailClick();

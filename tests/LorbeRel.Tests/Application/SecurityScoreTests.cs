@@ -84,10 +84,11 @@ public class SecurityScoreTests
     /// DarkWebMonitorSecurityFeature, from the app's container) reads the breach scanner subscription of the signed-in user from the account API through
     /// the breach scanner manager; turning it on enables that subscription there and the score
     /// (SecurityScoreCalculation) sums the rows again, the Threat Protection rows asking the started
-    /// service. The row's More options opens the breach scanner screen in the tab's dashboard, which conducts it
-    /// (the dashboard is built with the tab's wizard and so stops at WPF here: the screen is activated as it
-    /// activates it); the screen, told of the signed-in user by the breach scanner's user-change step, shows that
-    /// subscription's open leaks, and clearing one through its row moves it to the cleared tab. The
+    /// service. The row's More options then opens the breach scanner screen in the tab's dashboard, which activates
+    /// it as it shows it (the dashboard is built with the tab's wizard and so stops at WPF here: the screen is
+    /// activated as it activates it); the screen, told of the signed-in user by the breach scanner's user-change
+    /// step, reads the monitor's current state, shows it on and that subscription's open leaks, and clearing one
+    /// through its row moves it to the cleared tab. The
     /// score's announce to the tab fails here (its wizard's progress ring builds a WPF Point). The breach
     /// scanner flag is the remote config's.
     /// </summary>
@@ -151,7 +152,7 @@ public class SecurityScoreTests
             await ((Caliburn.Micro.IActivate)screen).ActivateAsync();
             var tabs = screen.BreachScannerTabViewModel;
             var leaks = Assert.IsType<LorbeRel.Application.Core.ViewModels.BreachScanner.BreachScannerTabs.LeaksViewModel>(tabs.ActiveItem);
-            await IpcTestWait.For(() => leaks.Breaches.Count == 1);
+            await IpcTestWait.For(() => leaks.Breaches.Count == 1 && screen.BreachScannerEnabled == true);
             Assert.Equal(11, leaks.Breaches[0].SourceID);
 
             ((LorbeRel.Application.Core.ViewModels.BreachScanner.BreachScannerBreachInteractive)leaks.Breaches[0]).ClearBreach();

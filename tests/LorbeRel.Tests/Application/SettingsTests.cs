@@ -331,7 +331,7 @@ public class SettingsTests
     /// The text of a view compiled into the app (its BAML in LorbeRel.g.resources: bindings' paths
     /// are stored as UTF-8 strings); WPF can't load the view here.
     /// </summary>
-    private static string CompiledView(string name)
+    internal static string CompiledView(string name)
     {
         using var resources = new System.Resources.ResourceReader(typeof(LorbeRel.App).Assembly.GetManifestResourceStream("LorbeRel.g.resources")!);
         resources.GetResourceData(name, out _, out var data);

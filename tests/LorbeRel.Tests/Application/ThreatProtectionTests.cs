@@ -4,6 +4,7 @@ using LorbeRel.Application.ViewModels.ThreatProtection.Features.Web;
 using LorbeRel.Core.Interfaces.ThreatProtection;
 using LorbeRel.Core.Models.ThreatProtection;
 using LorbeRel.Core.Models.Settings;
+using LorbeRel.Core.Interfaces.Settings;
 using LorbeRel.Infrastructure.ThreatProtection.Interfaces;
 using LorbeRel.Tests.Ipc;
 using Melranex.Communication.Ipc.Annotations;
@@ -85,6 +86,47 @@ public class ThreatProtectionTests
         Assert.False(page.SettingsScreen.ThreatCategories.Single(c => c.Category == BlockableCategory.Ads).Enabled);
         Assert.False(service.Resolve<IUrlProtection>().GetCategories().Single(c => c.Category == "adblock").Enabled);
         await web.Stop();
+    }
+
+    /// <summary>
+    /// The security score's Threat Protection row (from the score page's rows): its check box shows the row's state
+    /// and runs its toggle, which turns Threat Protection on; a user who has not seen Threat Protection's intro is
+    /// sent to its tab to switch it there (the intro first), and the row shows off meanwhile. The intro flag is the
+    /// machine-wide app settings'.
+    /// </summary>
+    [Fact]
+    public async Task TheScoreRowsCheckBoxSwitchesThreatProtection()
+    {
+        Environment.SetEnvironmentVariable("XDG_DATA_HOME", Directory.CreateTempSubdirectory("lorberel-tp-").FullName);
+        using var app = ClientContainer.Build(b =>
+            b.RegisterInstance(InterfaceFake.Of<LorbeRel.Core.Interfaces.Analytics.IBridaLiaAnalytics>())); // the row's clicks, over the native analytics library
+        var settings = app.Resolve<IAppSettingsManager>();
+        var introShowed = settings.Get().ThreatProtectionIntroShowed;
+        try
+        {
+            settings.Save(s => s.ThreatProtectionIntroShowed = false);
+            var asked = new List<object>();
+            var events = app.Resolve<LorbeRel.Core.Interfaces.IEventFacade>();
+            events.Subscribe<LorbeRel.Core.Messages.ThreatProtection.DisplayThreatProtectionTabMessage>((m, _) => { asked.Add(m); return Task.CompletedTask; });
+            events.Subscribe<LorbeRel.Core.Messages.ThreatProtection.ToggleThreatProtectionMessage>((m, _) => { asked.Add(m); return Task.CompletedTask; });
+            var row = app.Resolve<IEnumerable<LorbeRel.Application.Core.ViewModels.SecurityScore.ISecurityFeatureViewModel>>()
+                .OfType<LorbeRel.Application.Core.ViewModels.SecurityScore.Features.ThreatProtectionScoreViewModel>().Single();
+            await ((Caliburn.Micro.IActivate)row).ActivateAsync();
+            await IpcTestWait.For(() => row.ThreatProtectionThreeState == false);
+            Assert.Matches("(?s)ToggleFeature.{1,80}IsChecked.{1,30}ThreatProtectionThreeState.{1,30}OneWay",
+                SettingsTests.CompiledView("src/views/securityscore/features/threatprotectionscoreview.baml"));
+
+            await row.ToggleFeature(); // the check box's click
+
+            await IpcTestWait.For(() => asked.Count == 2);
+            Assert.IsType<LorbeRel.Core.Messages.ThreatProtection.DisplayThreatProtectionTabMessage>(asked[0]);
+            Assert.IsType<LorbeRel.Core.Messages.ThreatProtection.ToggleThreatProtectionMessage>(asked[1]);
+            Assert.False(row.ThreatProtectionThreeState);
+        }
+        finally
+        {
+            settings.Save(s => s.ThreatProtectionIntroShowed = introShowed);
+        }
     }
 }
 

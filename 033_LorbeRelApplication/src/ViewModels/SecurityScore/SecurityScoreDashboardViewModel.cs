@@ -173,11 +173,13 @@ public class SecurityScoreDashboardViewModel : Screen,
         HistoryManager = historyManager;
         _securityScoreViewModel = securityScoreViewModel;
         ActiveCrumb = _securityScoreViewModel;
-        // Makes this tab the conductor of the inner score view model and of the breach scanner
-        // screen, so they share this screen's activation.
+        // Makes this tab the conductor of the inner score view model, so it shares this screen's
+        // activation.
         _securityScoreViewModel.ConductWith(this);
-        _breachScannerViewModel.ConductWith(this);
         _eventFacade = eventFacade;
+        // The breach scanner screen is active while it is the page shown: opened, it reads its
+        // current state and leaks.
+        PropertyChanged += OnPropertyChanged;
     }
 
     public void SetReady()
@@ -209,6 +211,18 @@ public class SecurityScoreDashboardViewModel : Screen,
         NavigationRequested?.Invoke(this, _securityScoreViewModel);
     }
 
+    /// <summary>
+    /// Leaving the tab goes back to the score page, the root of the breadcrumbs, so the next visit
+    /// opens there; a page opened while the tab is hidden shows when it opens.
+    /// </summary>
+    protected override async Task OnDeactivateAsync(bool close, System.Threading.CancellationToken cancellationToken)
+    {
+        HistoryManager?.Clear();
+        NavigationRequested?.Invoke(this, _securityScoreViewModel);
+        ActiveCrumb = _securityScoreViewModel;
+        await base.OnDeactivateAsync(close, cancellationToken);
+    }
+
     public Task Handle(SecurityScoreChanged message, System.Threading.CancellationToken cancellationToken)
     {
         SecurityScoreSetup(message.SecurityScore);
@@ -226,6 +240,16 @@ public class SecurityScoreDashboardViewModel : Screen,
         NavigationRequested?.Invoke(this, _breachScannerViewModel);
         ActiveCrumb = _breachScannerViewModel;
         return Task.CompletedTask;
+    }
+
+    private void OnPropertyChanged(object? sender, System.ComponentModel.PropertyChangedEventArgs e)
+    {
+        if (e.PropertyName == nameof(ActiveCrumb))
+        {
+            (ActiveCrumb == _breachScannerViewModel
+                ? ScreenExtensions.TryActivateAsync(_breachScannerViewModel)
+                : ScreenExtensions.TryDeactivateAsync(_breachScannerViewModel, false)).SafeIgnore();
+        }
     }
 
     private void SecurityScoreSetup(int score)
