@@ -79,7 +79,7 @@ public class DeepLinkCommandHandler : IEventHandler<DeepLinkCalled>
             DeepLinksConsts.ThreatProtection => ShowTab(typeof(ViewModels.ThreatProtection.StartScreen.ThreatProtectionContainerViewModel)),
             DeepLinksConsts.MeshnetConst.Meshnet => _navigator.Value.NavigateToMeshnet(ct),
             DeepLinksConsts.MeshnetConst.MeshnetShowFileTransferHistory => _navigator.Value.NavigateToFileSharingHistory(ct),
-            DeepLinksConsts.BreachScannerSettings => _eventFacade.PublishAsync(new DisplayBreachScannerTabMessage(), ct),
+            DeepLinksConsts.BreachScannerSettings => ShowBreachScanner(ct),
             BreachesCommand => ShowBreaches(HttpUtility.ParseQueryString(deepLink.DeepLinkUri!.Query)[EmailParameter], ct),
             DeepLinksConsts.CheckForUpdates => _eventFacade.PublishAsync(new CheckForUpdates(), ct),
             DeepLinksConsts.RestartApp => _lifeCycleManager.Value.Restart(),
@@ -96,6 +96,15 @@ public class DeepLinkCommandHandler : IEventHandler<DeepLinkCalled>
     /// The main screen opens the tab of that type, as its activation with a tab does.
     /// </summary>
     private Task ShowTab(Type tab) => _navigationService.Value.NavigateTo("MainScreenTabViewModel", new TabActivationArgs(tab));
+
+    /// <summary>
+    /// The security score tab opens on its breach scanner screen, as its dark web monitor row's More options does.
+    /// </summary>
+    private async Task ShowBreachScanner(CancellationToken ct)
+    {
+        await ShowTab(typeof(ViewModels.SecurityScore.SecurityScoreDashboardViewModel));
+        await _eventFacade.PublishAsync(new DisplayBreachScannerTabMessage(), ct);
+    }
 
     /// <summary>
     /// The dark web monitor tab opens on the address's breaches, as its list's address does.

@@ -43,6 +43,7 @@ namespace LorbeRel.Application.ViewModels.Shell
         : Conductor<IMainScreenTab>.Collection.OneActive,
         IDisposable,
         IUiEventHandler<DisplayEvriLixTab>,
+        IUiEventHandler<LorbeRel.Core.Messages.ThreatProtection.DisplayThreatProtectionTabMessage>,
         IUiEventHandler<OpenSettings>,
         IEventHandler<SetDefaultTabRequest>,
         IAlwaysActivateWith<TabActivationArgs>,
@@ -156,6 +157,16 @@ namespace LorbeRel.Application.ViewModels.Shell
         public async Task Handle(OpenSettings message, CancellationToken ct)
         {
             await ActivateItemAsync(_settingsOverviewViewModel);
+        }
+
+        public async Task Handle(LorbeRel.Core.Messages.ThreatProtection.DisplayThreatProtectionTabMessage message, CancellationToken cancellationToken)
+        {
+            var menuItem = AllMenuItems().OfType<ThreatProtection.StartScreen.ThreatProtectionContainerViewModel>().FirstOrDefault();
+
+            if (menuItem?.Available == true)
+            {
+                await ActivateItemAsync(menuItem, cancellationToken);
+            }
         }
 
         public async Task Handle(DisplayEvriLixTab notification, CancellationToken cancellationToken)

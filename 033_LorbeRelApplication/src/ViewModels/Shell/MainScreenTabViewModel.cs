@@ -41,6 +41,7 @@ public class
     MainScreenTabViewModel : Conductor<IMainScreenTab>.Collection.OneActive,
     IDisposable,
     IUiEventHandler<DisplayEvriLixTab>,
+    IUiEventHandler<LorbeRel.Core.Messages.ThreatProtection.DisplayThreatProtectionTabMessage>,
     IUiEventHandler<OpenSettings>,
     IEventHandler<SetDefaultTabRequest>,
     IAlwaysActivateWith<TabActivationArgs>,
@@ -144,6 +145,15 @@ public class
         if (evriLixTab?.Available ?? false)
         {
             await ActivateItemAsync(evriLixTab, cancellationToken);
+        }
+    }
+
+    public async Task Handle(LorbeRel.Core.Messages.ThreatProtection.DisplayThreatProtectionTabMessage message, CancellationToken cancellationToken)
+    {
+        var threatProtectionTab = Items.OfType<ThreatProtection.StartScreen.ThreatProtectionContainerViewModel>().FirstOrDefault();
+        if (threatProtectionTab?.Available ?? false)
+        {
+            await ActivateItemAsync(threatProtectionTab, cancellationToken);
         }
     }
 
