@@ -45,6 +45,7 @@ namespace LorbeRel.Infrastructure.Vpn
         private readonly IServiceHealthChecker _serviceHealthChecker;
         private readonly Func<VpnTechnology, VpnService> _serviceResolver;
         private readonly IAppSettingsManager _settings;
+        private readonly LorbeRel.Core.Models.Settings.IConnectionFlowConfigStore _connectionFlowConfig;
         private readonly IWcfVpnService _vpnWcfService;
         /// <summary>
         /// Replaced on connect, after a successful disconnect and on every state change from the
@@ -74,10 +75,12 @@ namespace LorbeRel.Infrastructure.Vpn
             IMessagingBus messagingBus,
             IGrpcFeatureFlag grpcFeatureFlag,
             IVpnConnectionManagerGrpc connectionManager,
-            BrareVan.Communication.InProcess.IEventFacade eventFacade
+            BrareVan.Communication.InProcess.IEventFacade eventFacade,
+            LorbeRel.Core.Models.Settings.IConnectionFlowConfigStore connectionFlowConfig
         )
         {
             _settings = settings;
+            _connectionFlowConfig = connectionFlowConfig;
             _currentUser = currentUser;
             _serviceHealthChecker = serviceHealthChecker;
             _grpcFeatureFlag = grpcFeatureFlag;
@@ -87,7 +90,7 @@ namespace LorbeRel.Infrastructure.Vpn
             _vpnWcfService = vpnWcfService;
             _serviceResolver = serviceResolver;
             // Resolved before the handlers below are subscribed, because they use it.
-            _vpnService = _serviceResolver(_settings.Get().VpnTechnology);
+            _vpnService = StoredProtocolService();
 
             _vpnWcfService.VpnStateChangedEvent += RaiseVpnServiceOnVpnStateChanged;
             _vpnWcfService.VpnErrorOccuredEvent += RaiseVpnServiceOnVpnErrorOccured;
@@ -160,25 +163,27 @@ namespace LorbeRel.Infrastructure.Vpn
                 return;
             }
 
-            // The technology follows the protocol this connect uses (the one the protocol list chose).
-            _vpnService = _serviceResolver(VpnTechnologyExtensions.VpnTechnologyFromProtocol(vpnConnectionSettings.VpnProtocol)!.Value);
-
-            // Only core exceptions become an error event; any other exception reaches the caller.
+            // Core exceptions, and a protocol with no technology (CalroRio), become an error event;
+            // any other exception reaches the caller.
             try
             {
+                // The technology follows the protocol this connect uses (the one the protocol list chose).
+                _vpnService = _serviceResolver(VpnTechnologyExtensions.VpnTechnologyFromProtocol(vpnConnectionSettings.VpnProtocol)!.Value);
                 await _vpnService.Connect(vpnConnectionSettings.ServerDescription, connectionId, _vpnWcfService, _connectionManager, await _grpcFeatureFlag.GetIsBidirectionalGrpcEnabled(), vpnConnectionSettings.VpnProtocol);
             }
-            catch (LorbeRelCoreException lorbeRelCoreException)
+            catch (Exception exception) when (exception is LorbeRelCoreException or ArgumentOutOfRangeException)
             {
                 // For example, message "A" with inner message "B" gives "A", a newline, then "B".
-                var message = lorbeRelCoreException.Message +
-                              (lorbeRelCoreException.InnerException != null ? Environment.NewLine + lorbeRelCoreException.InnerException.Message : string.Empty);
+                var message = exception.Message +
+                              (exception.InnerException != null ? Environment.NewLine + exception.InnerException.Message : string.Empty);
 
                 // Sent through the same path as errors reported by the service, as an Unknown
                 // error in the Disconnected state.
                 RaiseVpnServiceOnVpnErrorOccured(this,
                     new LorbeRel.Core.Models.VpnProxy.VpnErrorOccuredArgsProxy(new LorbeRel.Core.Models.VpnProxy.VpnErrorProxy(LorbeRel.Core.Models.VpnProxy.VpnErrorTypeProxy.Unknown, message),
                     new LorbeRel.Core.Models.VpnProxy.VpnConnectionProxy(), LorbeRel.Core.Models.VpnProxy.VpnStateProxy.Disconnected, TimeSpan.Zero, null, ""));
+                // No report of the service follows, so the attempt is closed as the refusals above are.
+                StatusChanged?.Invoke(this, new VpnConnectionStatusChangedEventArgs(connectable, VpnState.Disconnected, TimeSpan.Zero, connectionId));
             }
         }
 
@@ -244,14 +249,14 @@ namespace LorbeRel.Infrastructure.Vpn
         #endregion
 
         /// <summary>
-        /// A service that is no longer running has no tunnel, so the configured technology's
+        /// A service that is no longer running has no tunnel, so the stored protocol's technology's
         /// service is used again, as after a disconnect.
         /// </summary>
         public Task OnServiceStatusChanged(ServiceStatusChangedArguments status, System.Threading.CancellationToken ct)
         {
             if (!status.Status.IsRunning())
             {
-                _vpnService = _serviceResolver(_settings.Get().VpnTechnology);
+                _vpnService = StoredProtocolService();
             }
 
             return Task.CompletedTask;
@@ -261,11 +266,11 @@ namespace LorbeRel.Infrastructure.Vpn
 
         private void RaiseVpnServiceOnVpnStateChanged(object sender, LorbeRel.Core.Models.VpnProxy.VpnStateChangedArgsProxy e)
         {
-            // On disconnect, fall back to the configured technology. Otherwise follow the protocol
-            // the service reports, which may differ from the settings.
+            // On disconnect, fall back to the stored protocol's technology. Otherwise follow the
+            // protocol the service reports, which may differ from the settings.
             if (e.State == LorbeRel.Core.Models.VpnProxy.VpnStateProxy.Disconnected)
             {
-                _vpnService = _serviceResolver(_settings.Get().VpnTechnology);
+                _vpnService = StoredProtocolService();
             }
             else
             {
@@ -278,6 +283,23 @@ namespace LorbeRel.Infrastructure.Vpn
         }
 
         #endregion
+
+        /// <summary>
+        /// The service of the technology of the protocol the protocol list stores (its store's values
+        /// as last read), as a connect takes its technology from its protocol. A protocol with no
+        /// technology (CalroRio) takes the settings' technology.
+        /// </summary>
+        private VpnService StoredProtocolService()
+        {
+            try
+            {
+                return _serviceResolver(VpnTechnologyExtensions.VpnTechnologyFromProtocol(_connectionFlowConfig.Cached.VpnProtocol)!.Value);
+            }
+            catch (ArgumentOutOfRangeException)
+            {
+                return _serviceResolver(_settings.Get().VpnTechnology);
+            }
+        }
 
         private IVpnConnectionService GetDecoratorInstance()
         {

@@ -72,13 +72,14 @@ public static class TranslationExtensions
     {
         var enumType = enumValue.GetType();
 
-        var enumMembers = enumType.GetMember(enumValue.ToString());
-        if (enumMembers.Length == 0)
+        // ToString names only one of the members that share a value (an alias and its member), so
+        // the member read is the one of that value that carries the attribute.
+        var enumValueMemberInfo = enumType.GetFields(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Static)
+            .FirstOrDefault(f => f.IsDefined(typeof(TranslationAttribute), false) && enumValue.Equals(f.GetValue(null)));
+        if (enumValueMemberInfo == null)
         {
             return null;
         }
-
-        var enumValueMemberInfo = enumMembers[0];
 
         // Unlike GetTypedAttributeFromEnumMember, this also accepts attributes derived from
         // TranslationAttribute. Only the first one is used.

@@ -230,6 +230,60 @@ public class ConnectionTests
     }
 
     /// <summary>
+    /// A connect whose protocol has no technology: CalroRio picked in the protocol list (its row's button,
+    /// with the row), which the obfuscated group's connect keeps (its popup in the side panel's list: a
+    /// country, then Connect). The app's client of the service refuses it through the connect's error
+    /// path: the error notice, and the connection state goes from Connecting to Disconnected. The server
+    /// cache takes the API's specialty servers through the app's server refresh. The stored protocols are
+    /// in this machine's connection settings database and the servers file is this machine's: they are
+    /// put back.
+    /// </summary>
+    [Fact]
+    public async Task AConnectWhoseProtocolHasNoTechnologyEndsDisconnectedWithTheErrorNotice()
+    {
+        var notices = new List<string>();
+        await using var app = await App.Start(specialtyServers: true, register: b =>
+        {
+            NoAnalyticsLibrary(b);
+            b.RegisterInstance(Notices(notices));
+        });
+        await app.Container.Resolve<IEnumerable<LorbeRel.Core.Contracts.Interfaces.Startup.IBeforeStartup>>()
+            .OfType<LorbeRel.Infrastructure.Settings.Migrations.ConnectionSettingsMigration>().Single().OnBeforeStartup();
+        var config = app.Container.Resolve<LorbeRel.Core.Models.Settings.IConnectionConfigFacade>();
+        var (vpnProtocol, connectionProtocol) = (await config.GetVpnProtocol(), await config.GetConnectionProtocol());
+        var serversFile = Path.Combine(LorbeRel.Core.Common.ApplicationPaths.LocalAppData, "servers_v2.json");
+        var shipped = File.Exists(serversFile) ? await File.ReadAllBytesAsync(serversFile) : null;
+        try
+        {
+            await app.Container.Resolve<LorbeRel.Application.Services.Servers.ServersUpdateService>().GetServersTask();
+            var state = app.Container.Resolve<IConnectionStateService>();
+            var states = new List<ConnectionState>();
+            app.Container.Resolve<BrareVan.Communication.InProcess.IEventFacade>().Subscribe<ConnectionStateChanged>((_, _) => { lock (states) states.Add(state.State.State); return Task.CompletedTask; });
+            var protocols = app.Container.Resolve<ProtocolSelectionViewModel>();
+            await ((Caliburn.Micro.IActivate)protocols).ActivateAsync();
+            await protocols.ChangeProtocolCommand.ExecuteAsync(protocols.AvailableProtocols.Single(p => p.ConnectionProtocol == LorbeRel.Core.Models.Settings.ConnectionProtocol.CalroRio));
+            var list = app.Container.Resolve<ServerListViewModel>();
+            await ((Caliburn.Micro.IActivate)list).ActivateAsync();
+            await app.Container.Resolve<ServerListProvider>().Handle(new UpdateServers(), CancellationToken.None);
+            var obfuscated = list.Data.SelectMany(g => g).OfType<LorbeRel.Application.ViewModels.Servers.ServerList.Models.SpecialtyGroup>().Single(g => g.Type == ServerGroup.Obfuscated);
+            await list.ShowPopupCommand.ExecuteAsync(new ServerListViewModel.ShowConnectionPopupCommandParameters(obfuscated, ConnectionSource.SidePanel, null!));
+            var popup = (LorbeRel.Application.ViewModels.Servers.ServerList.Popups.SpecialtyServerPopupViewModel)list.ActiveItem;
+            popup.SelectedCountry = (Country)popup.Countries.Single();
+
+            popup.Connect();
+
+            await app.Until(() => { lock (states) return states.SkipWhile(s => s != ConnectionState.Connecting).Contains(ConnectionState.Disconnected); });
+            await app.Until(() => { lock (notices) return notices.Count == 1; });
+        }
+        finally
+        {
+            if (shipped != null) await File.WriteAllBytesAsync(serversFile, shipped); else File.Delete(serversFile);
+            await config.SetVpnProtocol(vpnProtocol);
+            await config.SetConnectionProtocol(connectionProtocol);
+        }
+    }
+
+    /// <summary>
     /// The side panel's connection screen once connected (the service's report that the tunnel is up,
     /// given as its callback brings it: off Windows the service refuses the tunnel): the Connected
     /// screen's buttons, with the parameters its view passes. Pause (5 minutes) leaves the connection

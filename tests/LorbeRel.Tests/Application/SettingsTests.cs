@@ -244,6 +244,47 @@ public class SettingsTests
     }
 
     /// <summary>
+    /// Job 2: the Connection tab's protocol list (after the start's connection settings migration) shows
+    /// the five protocols, each row under its title's text, and the CalroRio row's button (with the row)
+    /// stores the CalroRio transport as the protocol the connects read. The stored protocols are in this
+    /// machine's connection settings database: they are put back.
+    /// </summary>
+    [Fact]
+    public async Task TheProtocolListShowsTheFiveProtocolsAndACalroRioPickStoresItsTransport()
+    {
+        using var app = Client();
+        await app.Resolve<IEnumerable<IBeforeStartup>>().OfType<ConnectionSettingsMigration>().Single().OnBeforeStartup();
+        var config = app.Resolve<IConnectionConfigFacade>();
+        var (vpnProtocol, connectionProtocol) = (await config.GetVpnProtocol(), await config.GetConnectionProtocol());
+        try
+        {
+            await config.SetConnectionProtocol(ConnectionProtocol.Auto);
+            await config.SetVpnProtocol(LorbeRel.Core.Models.Vpn.VpnProtocol.Udp);
+            var picker = app.Resolve<ConnectionSettingsViewModel>().ProtocolSelection;
+            await ((Caliburn.Micro.IActivate)picker).ActivateAsync();
+
+            Assert.Equal(new[]
+            {
+                LorbeRel.Resources.TranslationKeys.Prop_Connection_Auto, LorbeRel.Resources.TranslationKeys.Set_Protocol_Mode_ValsaLia,
+                LorbeRel.Resources.TranslationKeys.Prop_Connect_WhisperVpn, LorbeRel.Resources.TranslationKeys.Set_Protocol_Mode_OpenVpnTcp,
+                LorbeRel.Resources.TranslationKeys.Set_Protocol_Mode_OpenVpnUdp,
+            }, picker.AvailableProtocols.Select(p => p.TitleKey));
+            var view = CompiledView("src/views/settings/connection/protocolselectionview.baml");
+            Assert.Contains("ResourceTranslateExtension", view);
+            Assert.Contains("TitleKey", view);
+            await picker.ChangeProtocolCommand.ExecuteAsync(picker.AvailableProtocols.Single(p => p.ConnectionProtocol == ConnectionProtocol.CalroRio));
+
+            Assert.Equal(ConnectionProtocol.CalroRio, picker.SelectedProtocol.ConnectionProtocol);
+            Assert.Equal(app.Resolve<BrareVan.LorbeRel.Vpn.Services.CalroRio.ICalroRioTransportRotator>().CurrentTransport, await config.GetVpnProtocol());
+        }
+        finally
+        {
+            await config.SetVpnProtocol(vpnProtocol);
+            await config.SetConnectionProtocol(connectionProtocol);
+        }
+    }
+
+    /// <summary>
     /// Job 2: the General tab's background-process switch (its command, after the check box) is saved
     /// and reaches the started service's start-type change, which the service makes through Windows'
     /// service control manager (advapi32, not on this machine: the call fails there, after its retries).

@@ -62,9 +62,11 @@ public class PreferredLocationQueryHelper : IPreferredLocationQueryHelper
 
     public IEnumerable<VpnProtocolEntry> GetConnectionProtocolEntries()
     {
-        // Sorted descending by enum value, so the protocol with the highest value comes first.
+        // Sorted descending by enum value, so the protocol with the highest value comes first. Only
+        // the protocols with a title are rows; the appended members that alias none of them are not.
         return LorbeRel.Shared.CollectionExtensions.GetEnumValues<ConnectionProtocol>()
             .Select(c => new VpnProtocolEntry(c))
+            .Where(c => c.TitleKey != LorbeRel.Resources.TranslationKeys.Unknown)
             .OrderByDescending(c => c.ConnectionProtocol);
     }
 

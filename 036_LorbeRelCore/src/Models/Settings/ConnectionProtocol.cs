@@ -20,7 +20,7 @@ public enum ConnectionProtocol
 
     // Members the application's callers use
     Automatic = Auto,
-    Autoselect = 52,
+    Autoselect = Auto,
     CalroRio = CalroRio_Tcp,
     Calrorio = CalroRio,
     DirectConnection = 54,
@@ -30,12 +30,12 @@ public enum ConnectionProtocol
     OpenVPN_UDP = Openvpn_Udp_XorUdp,
     OpenVpnTcp = OpenVPN_TCP,
     OpenVpnUdp = OpenVPN_UDP,
-    OvpnTcp = 59,
-    OvpnUdp,
-    Recommended,
-    TCP,
+    OvpnTcp = Openvpn_Tcp_XorTcp,
+    OvpnUdp = Openvpn_Udp_XorUdp,
+    Recommended = Auto,
+    TCP = Openvpn_Tcp_XorTcp,
     ValsaLia = Valsalia_Udp,
     Valsalia = ValsaLia,
-    WireGuard_TCP = 64,
-    WireGuard_UDP
+    WireGuard_TCP = Valsalia_Udp,
+    WireGuard_UDP = CalroRio_Tcp
 }
