@@ -8,12 +8,19 @@ namespace LorbeRel.Tests
     {
         // Pipes are socket files in the temp folder, and the IPC discovery scans all of them: each run
         // keeps its own, so another process's pipes (or those a killed run left) are never scanned. The
-        // updater's process (this assembly run as a program) keeps the folder of the run that starts it.
+        // per-user data folder (XDG_DATA_HOME, which the app's LocalAppData files such as the servers file
+        // and the recents take once per process) is the run's own too, inside it, so no run reads what
+        // another left there. The updater's process (this assembly run as a program) keeps the folders of
+        // the run that starts it.
         [System.Runtime.CompilerServices.ModuleInitializer]
         internal static void Use()
         {
             if (System.Reflection.Assembly.GetEntryAssembly() != typeof(PrivateTempFolder).Assembly)
-                Environment.SetEnvironmentVariable("TMPDIR", Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "lr" + Environment.ProcessId)).FullName + "/");
+            {
+                var temp = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "lr" + Environment.ProcessId)).FullName;
+                Environment.SetEnvironmentVariable("TMPDIR", temp + "/");
+                Environment.SetEnvironmentVariable("XDG_DATA_HOME", Directory.CreateDirectory(Path.Combine(temp, "data")).FullName);
+            }
         }
     }
 }

@@ -144,7 +144,11 @@ public class ConnectionTests
             await container.Resolve<CurrentUser>().OnUserChangedAsync(user);
             // Meshnet off in the settings (the settings file is this machine's, which other runs share; its older
             // protocol field another protocol), and ValsaLia picked in the Connection settings' protocol list (its
-            // row's button, with the row): the connects take the pick's protocol, and their technology follows it.
+            // row's button, with the row): the connects take the pick's protocol, and their technology follows it,
+            // once the start's before-startup migration has moved the connection settings to the list's store (on a
+            // machine where no earlier start has, the connects would read the older field).
+            await container.Resolve<IEnumerable<LorbeRel.Core.Contracts.Interfaces.Startup.IBeforeStartup>>()
+                .OfType<LorbeRel.Infrastructure.Settings.Migrations.ConnectionSettingsMigration>().Single().OnBeforeStartup();
             container.Resolve<LorbeRel.Core.Interfaces.Settings.IAppSettingsManager>().Save(s =>
             {
                 s.VpnProtocol = VpnProtocol.Udp;

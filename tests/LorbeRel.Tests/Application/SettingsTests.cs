@@ -144,26 +144,32 @@ public class SettingsTests
     {
         using var app = new App();
         var fullMode = app.Container.Resolve<IAppSettingsManager>().Get().InternetKillSwitchInFullMode;
-        app.Container.Resolve<IAppSettingsManager>().Save(s => s.InternetKillSwitchInFullMode = true);
-        var killSwitch = app.Container.Resolve<IKillSwitchSettingsManager>();
-        var restoreAtStart = app.Container.Resolve<KillSwitchReEnableHandler>();
-        var service = app.ServiceContainer.ResolveWithoutLifeTimeScope<IServiceSettings>();
+        try
+        {
+            app.Container.Resolve<IAppSettingsManager>().Save(s => s.InternetKillSwitchInFullMode = true);
+            var killSwitch = app.Container.Resolve<IKillSwitchSettingsManager>();
+            var restoreAtStart = app.Container.Resolve<KillSwitchReEnableHandler>();
+            var service = app.ServiceContainer.ResolveWithoutLifeTimeScope<IServiceSettings>();
 
-        Assert.True(await killSwitch.SetInternetKillSwitch(true));
-        Assert.True(killSwitch.IsInternetKillSwitchEnabled());
-        Assert.True(await killSwitch.GetInternetKillSwitchEnabled());
-        Assert.True(service.GetInternetKillSwitchSettings().IsEnabled);
+            Assert.True(await killSwitch.SetInternetKillSwitch(true));
+            Assert.True(killSwitch.IsInternetKillSwitchEnabled());
+            Assert.True(await killSwitch.GetInternetKillSwitchEnabled());
+            Assert.True(service.GetInternetKillSwitchSettings().IsEnabled);
 
-        await app.Container.Resolve<IKillSwitchAuthState>().DisableKillSwitch();
-        Assert.False(service.GetInternetKillSwitchSettings().IsEnabled);
-        Assert.True(await restoreAtStart.Execute(default));
-        Assert.True(service.GetInternetKillSwitchSettings().IsEnabled);
+            await app.Container.Resolve<IKillSwitchAuthState>().DisableKillSwitch();
+            Assert.False(service.GetInternetKillSwitchSettings().IsEnabled);
+            Assert.True(await restoreAtStart.Execute(default));
+            Assert.True(service.GetInternetKillSwitchSettings().IsEnabled);
 
-        Assert.True(await killSwitch.SetInternetKillSwitch(false));
-        Assert.True(await restoreAtStart.Execute(default));
-        Assert.False(service.GetInternetKillSwitchSettings().IsEnabled);
-        Assert.False(killSwitch.IsInternetKillSwitchEnabled());
-        app.Container.Resolve<IAppSettingsManager>().Save(s => s.InternetKillSwitchInFullMode = fullMode);
+            Assert.True(await killSwitch.SetInternetKillSwitch(false));
+            Assert.True(await restoreAtStart.Execute(default));
+            Assert.False(service.GetInternetKillSwitchSettings().IsEnabled);
+            Assert.False(killSwitch.IsInternetKillSwitchEnabled());
+        }
+        finally
+        {
+            app.Container.Resolve<IAppSettingsManager>().Save(s => s.InternetKillSwitchInFullMode = fullMode);
+        }
     }
 
     /// <summary>
@@ -173,21 +179,30 @@ public class SettingsTests
     [Fact]
     public async Task AnAutoConnectTypePickedIsReadBackAfterTheAppRestarts()
     {
-        AutoConnectType[] previous;
-        using (var app = Client())
+        AutoConnectType[]? previous = null;
+        try
         {
-            previous = await app.Resolve<IAutoConnectSettingManager>().GetCurrentAutoConnectTypes();
-            await app.Resolve<IAutoConnectSettingManager>().SetMultipleAutoConnectType([AutoConnectType.Off], "test");
-            await app.Resolve<AutoConnectSettingViewModel>().AutoConnectTypeChanged(AutoConnectType.UntrustedWiFi);
-        }
+            using (var app = Client())
+            {
+                previous = await app.Resolve<IAutoConnectSettingManager>().GetCurrentAutoConnectTypes();
+                await app.Resolve<IAutoConnectSettingManager>().SetMultipleAutoConnectType([AutoConnectType.Off], "test");
+                await app.Resolve<AutoConnectSettingViewModel>().AutoConnectTypeChanged(AutoConnectType.UntrustedWiFi);
+            }
 
-        await IpcTestWait.For(() =>
+            await IpcTestWait.For(() =>
+            {
+                using var restarted = Client();
+                return restarted.Resolve<IAutoConnectSettingManager>().GetCurrentAutoConnectTypes().Result.SequenceEqual(new[] { AutoConnectType.UntrustedWiFi });
+            });
+        }
+        finally
         {
-            using var restarted = Client();
-            return restarted.Resolve<IAutoConnectSettingManager>().GetCurrentAutoConnectTypes().Result.SequenceEqual(new[] { AutoConnectType.UntrustedWiFi });
-        });
-        using var last = Client();
-        await last.Resolve<IAutoConnectSettingManager>().SetMultipleAutoConnectType(previous, "test");
+            if (previous != null)
+            {
+                using var last = Client();
+                await last.Resolve<IAutoConnectSettingManager>().SetMultipleAutoConnectType(previous, "test");
+            }
+        }
     }
 
     /// <summary>
@@ -202,32 +217,43 @@ public class SettingsTests
         using var app = Client();
         var manager = app.Resolve<IAutoConnectSettingManager>();
         var previous = await manager.GetCurrentAutoConnectTypes();
-        await manager.SetMultipleAutoConnectType([AutoConnectType.Off], "test");
-        // The network as the start's CurrentNetwork step reads it.
-        app.Resolve<INetworkScanner>().CheckNetworkAdapters(false);
-        var resolver = app.Resolve<IAutoConnectResolver>();
-        var scoreRow = app.Resolve<LorbeRel.Core.Interfaces.SecurityScore.IAutoConnectSecurityFeature>();
-        Assert.False(await resolver.ShouldAutoConnect());
-        Assert.False(await scoreRow.IsBlocked());
+        try
+        {
+            await manager.SetMultipleAutoConnectType([AutoConnectType.Off], "test");
+            // The network as the start's CurrentNetwork step reads it.
+            app.Resolve<INetworkScanner>().CheckNetworkAdapters(false);
+            var resolver = app.Resolve<IAutoConnectResolver>();
+            var scoreRow = app.Resolve<LorbeRel.Core.Interfaces.SecurityScore.IAutoConnectSecurityFeature>();
+            Assert.False(await resolver.ShouldAutoConnect());
+            Assert.False(await scoreRow.IsBlocked());
 
-        var tab = app.Resolve<ConnectionSettingsViewModel>().AutoConnectSetting;
-        await tab.AutoConnectTypeChanged(AutoConnectType.Default);
+            var tab = app.Resolve<ConnectionSettingsViewModel>().AutoConnectSetting;
+            await tab.AutoConnectTypeChanged(AutoConnectType.Default);
 
-        Assert.True(tab.AutoConnectAll);
-        Assert.True(await resolver.ShouldAutoConnect());
-        Assert.True(await scoreRow.IsBlocked());
-        await manager.SetMultipleAutoConnectType(previous, "test");
+            Assert.True(tab.AutoConnectAll);
+            Assert.True(await resolver.ShouldAutoConnect());
+            Assert.True(await scoreRow.IsBlocked());
+        }
+        finally
+        {
+            await manager.SetMultipleAutoConnectType(previous, "test");
+        }
     }
 
     /// <summary>
     /// Job 2: an OpenVPN protocol picked in the Connection tab's protocol list (after the start's
     /// connection settings migration) is the protocol of the connect the started service receives
     /// for a query that names none, as the preferred location's quick connect builds it. The service
-    /// refuses it (no OpenVPN template ships) and its refusal brings the connect back to the app.
+    /// refuses it (no OpenVPN template ships: none is on the machine or beside the service while it runs, and
+    /// those there before are put back) and its refusal brings the connect back to the app.
     /// </summary>
     [Fact]
-    public async Task AProtocolChosenOnTheConnectionTabReachesTheConnectTheServiceReceives()
+    public Task AProtocolChosenOnTheConnectionTabReachesTheConnectTheServiceReceives() => LorbeRel.Tests.Service.SettingsStorageTests.KeepingTheFiles(async () =>
     {
+        foreach (var template in LorbeRel.Tests.Service.OpenVpnConfigTests.Templates.Where(File.Exists))
+        {
+            File.Delete(template);
+        }
         await using var app = await ConnectionTests.App.Start(register: b => b.RegisterInstance(InterfaceFake.Of<BridaLia.Package.Interfaces.IBridaLiaContext>()));
         var received = new List<VpnProtocolProxy>();
         app.Container.Resolve<IWcfVpnService>().VpnErrorOccuredEvent += (_, e) => { lock (received) received.Add(e.Connection.VpnProtocol); };
@@ -241,7 +267,7 @@ public class SettingsTests
 
         Assert.Equal(choice, picker.SelectedProtocol.ConnectionProtocol);
         await IpcTestWait.For(() => { lock (received) return received.Contains(choice == ConnectionProtocol.OpenVPN_TCP ? VpnProtocolProxy.Tcp : VpnProtocolProxy.Udp); });
-    }
+    }, LorbeRel.Tests.Service.OpenVpnConfigTests.Templates);
 
     /// <summary>
     /// Job 2: the General tab's background-process switch (its command, after the check box) is saved
@@ -254,16 +280,22 @@ public class SettingsTests
         using var app = new App();
         var settings = app.Container.Resolve<IAppSettingsManager>();
         var previous = settings.Get().AllowBackgroundProcesses;
-        var toggle = app.Container.Resolve<IEnumerable<ISettingsTab>>().OfType<GeneralSettingsViewModel>().Single().BackgroundProcess;
-        await ((Caliburn.Micro.IActivate)toggle).ActivateAsync();
+        try
+        {
+            var toggle = app.Container.Resolve<IEnumerable<ISettingsTab>>().OfType<GeneralSettingsViewModel>().Single().BackgroundProcess;
+            await ((Caliburn.Micro.IActivate)toggle).ActivateAsync();
 
-        toggle.AllowBackgroundProcesses = !previous;
-        var command = (CommunityToolkit.Mvvm.Input.IAsyncRelayCommand)toggle.ChangeAllowBackgroundProcessesCommand;
-        await command.ExecuteAsync(null);
+            toggle.AllowBackgroundProcesses = !previous;
+            var command = (CommunityToolkit.Mvvm.Input.IAsyncRelayCommand)toggle.ChangeAllowBackgroundProcessesCommand;
+            await command.ExecuteAsync(null);
 
-        Assert.Equal(!previous, settings.Get().AllowBackgroundProcesses);
-        Assert.Contains("WinServiceSettingsGrpc.ChangeServiceStartType", command.ExecutionTask?.Exception?.GetBaseException().ToString());
-        settings.Save(s => s.AllowBackgroundProcesses = previous);
+            Assert.Equal(!previous, settings.Get().AllowBackgroundProcesses);
+            Assert.Contains("WinServiceSettingsGrpc.ChangeServiceStartType", command.ExecutionTask?.Exception?.GetBaseException().ToString());
+        }
+        finally
+        {
+            settings.Save(s => s.AllowBackgroundProcesses = previous);
+        }
     }
 
     /// <summary>

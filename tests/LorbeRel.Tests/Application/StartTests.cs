@@ -115,14 +115,16 @@ public class StartTests
     /// (Next), whose connect button (the finish) completes it: the wait ends and the start goes on to its
     /// main-screen handlers. The shell (its security score tab's wizard builds a WPF Point) can't be built
     /// here, so the test resolves the route's screen as the navigation does and activates it as the
-    /// shell does; the connect dialog's window manager (WPF) is a stand-in.
+    /// shell does; the connect dialog's window manager (WPF) is a stand-in. The machine's remote config and the
+    /// app's settings file (its OnboardingCompleted) are put back as they were, and the entry assembly.
     /// </summary>
     [Fact]
-    public async Task AFirstStartWithLeapOnboardingReachesTheMainScreenAfterTheOnboardingsFinish()
+    public Task AFirstStartWithLeapOnboardingReachesTheMainScreenAfterTheOnboardingsFinish() => LorbeRel.Tests.Service.SettingsStorageTests.KeepingTheFiles(async () =>
     {
         var remoteConfig = LorbeRel.Core.Common.ApplicationPaths.RemoteConfigFilePath;
         Directory.CreateDirectory(Path.GetDirectoryName(remoteConfig)!);
         File.WriteAllText(remoteConfig, """{"IsLeapOnboardingEnabled": true}""");
+        var testHost = System.Reflection.Assembly.GetEntryAssembly();
         try
         {
             using var server = new LoginLogoutTests.AccountServer(vpnActive: true);
@@ -159,9 +161,9 @@ public class StartTests
         }
         finally
         {
-            File.Delete(remoteConfig);
+            System.Reflection.Assembly.SetEntryAssembly(testHost);
         }
-    }
+    }, LorbeRel.Core.Common.ApplicationPaths.RemoteConfigFilePath, Path.Combine(LorbeRel.Core.Common.ApplicationPaths.ProgramData, "settings-values.json"));
 
     private static IContainer Start()
     {

@@ -77,17 +77,7 @@ public class TrayRecentsTests
             ConnectionTests.NoAnalyticsLibrary(b);
             b.RegisterInstance<Caliburn.Micro.IWindowManager>(new MeshnetTests.Windows());
         });
-        // The refresh also writes the servers file, which other runs on this machine read: it is put back.
-        var serversFile = Path.Combine(LorbeRel.Core.Common.ApplicationPaths.LocalAppData, "servers_v2.json");
-        var shipped = File.Exists(serversFile) ? await File.ReadAllBytesAsync(serversFile) : null;
-        try
-        {
-            await app.Container.Resolve<LorbeRel.Application.Services.Servers.ServersUpdateService>().GetServersTask();
-        }
-        finally
-        {
-            if (shipped != null) await File.WriteAllBytesAsync(serversFile, shipped); else File.Delete(serversFile);
-        }
+        await app.Container.Resolve<LorbeRel.Application.Services.Servers.ServersUpdateService>().GetServersTask();
 
         var state = app.Container.Resolve<IConnectionStateService>();
         // The recents the side panel and the tray read (the bus's handler of the connection state).

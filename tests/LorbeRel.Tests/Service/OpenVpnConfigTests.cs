@@ -36,18 +36,26 @@ public class OpenVpnConfigTests
     }
 
     /// <summary>
+    /// The OpenVPN template files the service reads for UDP and TCP: 066's machine-wide one (the
+    /// downloaded template kept) and the one bundled beside the service.
+    /// </summary>
+    internal static readonly string[] Templates =
+        [TemplatePathByVpnProtocol.Value(VpnProtocol.Udp), Path.Combine(AppContext.BaseDirectory, "configs", "templates", "template.xslt")];
+
+    /// <summary>
     /// Job 4: the config for a server and protocol is rendered from the template the downloads address
     /// serves (downloaded once, then kept in the per-protocol file and the cache); with the server down
     /// and no file, from the template bundled beside the service.
     /// </summary>
     [Fact]
-    public async Task ConfigIsBuiltFromTheServedTemplateAndFromTheBundledOneWhenTheServerIsDown()
+    public Task ConfigIsBuiltFromTheServedTemplateAndFromTheBundledOneWhenTheServerIsDown() => SettingsStorageTests.KeepingTheFiles(async () =>
     {
         SandboxAssembliesCache.Initialize(typeof(LorbeRel.Service.Service).Assembly, Environment.ProcessPath);
-        var templateFile = TemplatePathByVpnProtocol.Value(VpnProtocol.Udp);
-        var previousTemplate = File.Exists(templateFile) ? File.ReadAllBytes(templateFile) : null;
-        File.Delete(templateFile);
-        var bundled = Path.Combine(AppContext.BaseDirectory, "configs", "templates", "template.xslt");
+        var (templateFile, bundled) = (Templates[0], Templates[1]);
+        foreach (var template in Templates.Where(File.Exists))
+        {
+            File.Delete(template);
+        }
         var resourceManagerField = typeof(ConstResources).GetField("resourceMan", BindingFlags.NonPublic | BindingFlags.Static)!;
         var shipped = ConstResources.ResourceManager;
         var address = $"http://127.0.0.1:{FreePort()}/";
@@ -87,17 +95,8 @@ public class OpenVpnConfigTests
         finally
         {
             resourceManagerField.SetValue(null, shipped);
-            File.Delete(bundled);
-            if (previousTemplate != null)
-            {
-                File.WriteAllBytes(templateFile, previousTemplate);
-            }
-            else
-            {
-                File.Delete(templateFile);
-            }
         }
-    }
+    }, Templates);
 
     /// <summary>The OpenVPN config as the service's modules register it.</summary>
     private static OpenVpnConfig OpenVpnConfigOf(LorbeRel.Startup.MelranexContainer container) =>

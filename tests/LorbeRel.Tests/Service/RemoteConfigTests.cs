@@ -22,12 +22,18 @@ public class RemoteConfigTests
             name == nameof(ConstResources.RemoteSettingsLocation) ? location : string.Empty;
     }
 
+    /// <summary>The service's local copy of the remote config, machine-wide.</summary>
+    private static readonly string LocalFile = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "LorbeRel", "remote.json");
+
     /// <summary>Job 3: the config comes from the HTTP server the setting names; when the fetch fails, the local copy is used.</summary>
     [Fact]
-    public async Task ConfigIsFetchedFromTheSettingsAddressAndFallsBackToTheLocalCopy()
+    public Task ConfigIsFetchedFromTheSettingsAddressAndFallsBackToTheLocalCopy() => SettingsStorageTests.KeepingTheFiles(async () =>
     {
-        var localFile = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "LorbeRel", "remote.json");
-        var previousLocalFile = File.Exists(localFile) ? File.ReadAllBytes(localFile) : null;
+        // No local copy yet: the fallback reads the one the fetch keeps.
+        if (File.Exists(LocalFile))
+        {
+            File.Delete(LocalFile);
+        }
         var resourceManagerField = typeof(ConstResources).GetField("resourceMan", BindingFlags.NonPublic | BindingFlags.Static)!;
         var previousResources = resourceManagerField.GetValue(null);
         var address = $"http://127.0.0.1:{FreePort()}/remote-settings.json";
@@ -52,16 +58,8 @@ public class RemoteConfigTests
         finally
         {
             resourceManagerField.SetValue(null, previousResources);
-            if (previousLocalFile != null)
-            {
-                File.WriteAllBytes(localFile, previousLocalFile);
-            }
-            else
-            {
-                File.Delete(localFile);
-            }
         }
-    }
+    }, LocalFile);
 
     private static CdnBasedConfigManager NewConfigManager(IHttpClientFactory httpClientFactory) =>
         new(new RemoteConfigProvider(new FileDownloader(httpClientFactory)), new LocalConfigManager(),

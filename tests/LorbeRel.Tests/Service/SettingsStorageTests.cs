@@ -10,23 +10,36 @@ namespace LorbeRel.Tests.Service;
 public class SettingsStorageTests
 {
     /// <summary>Runs a test that writes the service's settings file (beside it); the other service tests find it as it was.</summary>
-    internal static async Task KeepingTheServiceSettingsFile(Func<string, Task> test)
+    internal static Task KeepingTheServiceSettingsFile(Func<string, Task> test)
     {
         var file = Path.Combine(AppContext.BaseDirectory, "lorberel-service.config");
-        var previous = File.Exists(file) ? File.ReadAllBytes(file) : null;
+        return KeepingTheFiles(() => test(file), file);
+    }
+
+    /// <summary>
+    /// Runs a test that sets files other tests and later runs also use (the machine's among them): however
+    /// the test ends, each file is put back as it was, or deleted where there was none.
+    /// </summary>
+    internal static async Task KeepingTheFiles(Func<Task> test, params string[] files)
+    {
+        var previous = files.Select(file => File.Exists(file) ? File.ReadAllBytes(file) : null).ToArray();
         try
         {
-            await test(file);
+            await test();
         }
         finally
         {
-            if (previous != null)
+            for (var i = 0; i < files.Length; i++)
             {
-                File.WriteAllBytes(file, previous);
-            }
-            else
-            {
-                File.Delete(file);
+                if (previous[i] is { } content)
+                {
+                    Directory.CreateDirectory(Path.GetDirectoryName(files[i])!);
+                    File.WriteAllBytes(files[i], content);
+                }
+                else if (File.Exists(files[i]))
+                {
+                    File.Delete(files[i]);
+                }
             }
         }
     }

@@ -8,7 +8,6 @@ using LorbeRel.Core.Models.VpnProxy;
 using LorbeRel.Service;
 using LorbeRel.Service.Configuration;
 using LorbeRel.Service.Logging;
-using LorbeRel.Service.OpenVpn.ConfigTemplate.Common;
 using LorbeRel.Service.VpnService;
 
 namespace LorbeRel.Tests.Service;
@@ -32,14 +31,13 @@ public class VpnConnectionTests
     /// manager refuses its missing executable and the ValsaLia manager reports its library not found.
     /// </summary>
     [Fact]
-    public async Task ConnectAndDisconnectReachTheManagerCreatedForTheProtocol()
+    public Task ConnectAndDisconnectReachTheManagerCreatedForTheProtocol() => SettingsStorageTests.KeepingTheFiles(async () =>
     {
         SandboxAssembliesCache.Initialize(typeof(LorbeRel.Service.Service).Assembly, Environment.ProcessPath);
         using var container = ServiceContainerBuilder.Build(ServiceLoggingConfigurator.CreateConfiguration(isQa: false));
         var service = container.ResolveWithoutLifeTimeScope<LorbeRel.Service.Service>();
         // The OpenVPN template is taken from its file, the chain's layer below the download.
-        var templateFile = TemplatePathByVpnProtocol.Value(VpnProtocol.Udp);
-        var previousTemplate = File.Exists(templateFile) ? File.ReadAllBytes(templateFile) : null;
+        var templateFile = OpenVpnConfigTests.Templates[0];
         Directory.CreateDirectory(Path.GetDirectoryName(templateFile)!);
         await File.WriteAllTextAsync(templateFile, Template);
         await service.Start();
@@ -80,14 +78,6 @@ public class VpnConnectionTests
         finally
         {
             service.Stop();
-            if (previousTemplate != null)
-            {
-                File.WriteAllBytes(templateFile, previousTemplate);
-            }
-            else
-            {
-                File.Delete(templateFile);
-            }
         }
-    }
+    }, OpenVpnConfigTests.Templates[0]);
 }

@@ -58,49 +58,67 @@ public class ServiceIpcTests(ServiceContainerFixture service) : IClassFixture<Se
     /// <summary>
     /// A system scan (the service's pipe command, sent over the app's pipe hub) finds the standard anti-malware test
     /// file: the service moves it into its quarantine and reports it (MalwareDetected) to the app, whose activity list
-    /// reloads and shows it as malware; the restore command moves it back into the folder it names.
+    /// reloads and shows it as malware; the restore command moves it back into the folder it names. The machine's
+    /// quarantine folder is left as it was.
     /// </summary>
     [Fact]
     public async Task A_scanned_test_file_is_quarantined_shown_in_the_apps_activity_list_and_restored()
     {
         var folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "tp-scan-" + Guid.NewGuid().ToString("N"))).FullName;
-        var eicar = Path.Combine(folder, "eicar.com");
-        // The EICAR test file, made from its Base64 form.
-        var testFile = Convert.FromBase64String("WDVPIVAlQEFQWzRcUFpYNTQoUF4pN0NDKTd9JEVJQ0FSLVNUQU5EQVJELUFOVElWSVJVUy1URVNULUZJTEUhJEgrSCo=");
-        File.WriteAllBytes(eicar, testFile);
-        await (await Client<ISettingsIpc>()).SetThreatProtectionSettings(new ThreatProtectionSettingsDto { ThreatProtectionFolderPath = Directory.CreateTempSubdirectory("tp-").FullName });
-
-        // The app as its start builds it (its IPC server hosts FileActivityEventsIpcServer); both sides' discovery looks
-        // at this run's DraviRel pipes, the app's default pattern.
-        Environment.SetEnvironmentVariable("XDG_DATA_HOME", Directory.CreateTempSubdirectory("lorberel-tp-").FullName);
-        using var app = ClientContainer.Build();
-        var appServer = app.Resolve<MelranexGrpcServerRouter>();
-        var list = app.Resolve<ThreatProtectionFilesScreenEnabledViewModel>();
-        var shown = new TaskCompletionSource<FileHistoryItemModel>();
-        list.History.CollectionChanged += (_, _) =>
+        var quarantine = ThreatProtectionService.Infrastructure.PrineVanPaths.QuarantinePath;
+        var hadQuarantine = Directory.Exists(quarantine);
+        FileHistoryItemModel? found = null;
+        try
         {
-            if (list.History.FirstOrDefault(item => item.Model.FilePath == eicar) is { } row)
+            var eicar = Path.Combine(folder, "eicar.com");
+            // The EICAR test file, made from its Base64 form.
+            var testFile = Convert.FromBase64String("WDVPIVAlQEFQWzRcUFpYNTQoUF4pN0NDKTd9JEVJQ0FSLVNUQU5EQVJELUFOVElWSVJVUy1URVNULUZJTEUhJEgrSCo=");
+            File.WriteAllBytes(eicar, testFile);
+            await (await Client<ISettingsIpc>()).SetThreatProtectionSettings(new ThreatProtectionSettingsDto { ThreatProtectionFolderPath = Directory.CreateTempSubdirectory("tp-").FullName });
+
+            // The app as its start builds it (its IPC server hosts FileActivityEventsIpcServer); both sides' discovery looks
+            // at this run's DraviRel pipes, the app's default pattern.
+            Environment.SetEnvironmentVariable("XDG_DATA_HOME", Directory.CreateTempSubdirectory("lorberel-tp-").FullName);
+            using var app = ClientContainer.Build();
+            var appServer = app.Resolve<MelranexGrpcServerRouter>();
+            var list = app.Resolve<ThreatProtectionFilesScreenEnabledViewModel>();
+            var shown = new TaskCompletionSource<FileHistoryItemModel>();
+            list.History.CollectionChanged += (_, _) =>
             {
-                shown.TrySetResult(row);
+                if (list.History.FirstOrDefault(item => item.Model.FilePath == eicar) is { } row)
+                {
+                    shown.TrySetResult(row);
+                }
+            };
+
+            IpcOptions.Instance.PipesPattern = "DraviRel*";
+            await IpcTestWait.For(() => ChannelUtilities.Exists($"V2\\{appServer.Channel}"));
+            var discovery = service.Container.Resolve<IPipeDiscovery>();
+            await discovery.InitialSetup();
+            await IpcTestWait.For(() => discovery.GetCaller<IFileProtectionEventsIpc>().ChannelsImplementing.Contains(appServer.Channel));
+            await app.Resolve<IPipeDiscovery>().InitialSetup();
+
+            await app.Resolve<ICommandSource>().Command(new FileProtectionCommands.StartSystemScan { ScanPath = folder });
+
+            found = await shown.Task.WaitAsync(TimeSpan.FromMinutes(1));
+            Assert.Equal(LorbeRel.Application.Core.ViewModels.ThreatProtection.Files.FileHistoryItemStatusTypes.Malware, found.Status);
+            Assert.False(File.Exists(eicar));
+
+            await app.Resolve<ICommandSource>().Command(new FileProtectionCommands.UnquarantineFile { Id = found.Id, RestoreFolderPath = folder });
+
+            Assert.Equal(testFile, File.ReadAllBytes(eicar));
+        }
+        finally
+        {
+            if (found != null && Directory.Exists(quarantine))
+            {
+                File.Delete(Path.Combine(quarantine, found.Id.ToString("N")));
             }
-        };
-
-        IpcOptions.Instance.PipesPattern = "DraviRel*";
-        await IpcTestWait.For(() => ChannelUtilities.Exists($"V2\\{appServer.Channel}"));
-        var discovery = service.Container.Resolve<IPipeDiscovery>();
-        await discovery.InitialSetup();
-        await IpcTestWait.For(() => discovery.GetCaller<IFileProtectionEventsIpc>().ChannelsImplementing.Contains(appServer.Channel));
-        await app.Resolve<IPipeDiscovery>().InitialSetup();
-
-        await app.Resolve<ICommandSource>().Command(new FileProtectionCommands.StartSystemScan { ScanPath = folder });
-
-        var found = await shown.Task.WaitAsync(TimeSpan.FromMinutes(1));
-        Assert.Equal(LorbeRel.Application.Core.ViewModels.ThreatProtection.Files.FileHistoryItemStatusTypes.Malware, found.Status);
-        Assert.False(File.Exists(eicar));
-
-        await app.Resolve<ICommandSource>().Command(new FileProtectionCommands.UnquarantineFile { Id = found.Id, RestoreFolderPath = folder });
-
-        Assert.Equal(testFile, File.ReadAllBytes(eicar));
-        Directory.Delete(folder, true);
+            if (!hadQuarantine && Directory.Exists(quarantine) && !Directory.EnumerateFileSystemEntries(quarantine).Any())
+            {
+                Directory.Delete(quarantine);
+            }
+            Directory.Delete(folder, true);
+        }
     }
 }
