@@ -185,8 +185,11 @@ public class ConnectionTests
 
         public async ValueTask DisposeAsync()
         {
-            await Container.DisposeAsync();
+            // The service stops first, as the machine's services outlive the app: its shutdown steps' state reports
+            // reach the app while its container still serves them.
             _service.Stop();
+            await Task.Delay(TimeSpan.FromSeconds(1));
+            await Container.DisposeAsync();
             _serviceContainer.Dispose();
             Api.Dispose();
             Resources.SetValue(null, _shippedResources);
