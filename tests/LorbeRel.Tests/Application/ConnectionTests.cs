@@ -56,10 +56,39 @@ public class ConnectionTests
         public readonly List<VpnErrorTypeProxy> Errors = new();
         /// <summary>The service's state reports that reached the app's callback server.</summary>
         public readonly List<VpnStateProxy> States = new();
+        private readonly UiThread _uiThread = new();
 
         private static readonly System.Reflection.FieldInfo Resources = typeof(LorbeRel.Resources.Properties.ConstResources)
             .GetField("resourceMan", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static)!;
         private readonly System.Resources.ResourceManager _shippedResources = LorbeRel.Resources.Properties.ConstResources.ResourceManager;
+
+        /// <summary>
+        /// The app's UI thread, to which the start posts the service's callbacks (WPF's dispatcher): it runs
+        /// them one at a time in the order they came, and none once the app has closed.
+        /// </summary>
+        private sealed class UiThread : SynchronizationContext
+        {
+            private readonly System.Collections.Concurrent.BlockingCollection<Action> _callbacks = new();
+            private readonly Thread _thread;
+
+            public UiThread()
+            {
+                _thread = new Thread(() => { foreach (var callback in _callbacks.GetConsumingEnumerable()) callback(); }) { IsBackground = true };
+                _thread.Start();
+            }
+
+            public override void Post(SendOrPostCallback d, object? state)
+            {
+                lock (_callbacks) if (!_callbacks.IsAddingCompleted) _callbacks.Add(() => d(state));
+            }
+
+            /// <summary>Runs the callbacks already posted, then closes.</summary>
+            public void Close()
+            {
+                lock (_callbacks) _callbacks.CompleteAdding();
+                if (Thread.CurrentThread != _thread) _thread.Join(TimeSpan.FromMinutes(1));
+            }
+        }
 
         /// <summary>The provider's DNS servers, which the shipped resources do not hold, on this machine.</summary>
         private sealed class DnsOnThisMachine(System.Resources.ResourceManager shipped) : System.Resources.ResourceManager
@@ -115,8 +144,8 @@ public class ConnectionTests
             };
             container.Resolve<IWcfVpnService>().VpnErrorOccuredEvent += (_, e) => { lock (app.Errors) app.Errors.Add(e.Error.ErrorType); };
             container.Resolve<IWcfVpnService>().VpnStateChangedEvent += (_, e) => { lock (app.States) app.States.Add(e.State); };
-            container.Resolve<IVpnServiceRemote>().AttachSynchronizationContext(new SynchronizationContext());
-            container.Resolve<IWcfVpnService>().AttachSynchronizationContext(new SynchronizationContext());
+            container.Resolve<IVpnServiceRemote>().AttachSynchronizationContext(_uiThread);
+            container.Resolve<IWcfVpnService>().AttachSynchronizationContext(_uiThread);
             var appServer = container.Resolve<Melranex.Communication.Ipc.Routing.Server.MelranexGrpcServerRouter>();
             // Discovery looks at this run's two pipes (other runs on this machine serve the same names with
             // other ids): the longest run of characters both ids hold picks them out.
@@ -169,7 +198,14 @@ public class ConnectionTests
             Assert.True(condition());
         }
 
-        public Task Until(Func<bool> condition) => IpcTestWait.For(() => { lock (ServiceConnects) lock (Errors) lock (States) return condition(); });
+        /// <summary>Waits for the condition, then for the app to have run the service's callbacks that came by then.</summary>
+        public async Task Until(Func<bool> condition)
+        {
+            await IpcTestWait.For(() => { lock (ServiceConnects) lock (Errors) lock (States) return condition(); });
+            var ran = new TaskCompletionSource(TaskCreationOptions.RunContinuationsAsynchronously);
+            _uiThread.Post(_ => ran.SetResult(), null);
+            await ran.Task.WaitAsync(TimeSpan.FromMinutes(1));
+        }
 
         /// <summary>
         /// The service's report of the tunnel's state on a server, as its callback brings it to the app (off
@@ -185,6 +221,7 @@ public class ConnectionTests
 
         public async ValueTask DisposeAsync()
         {
+            _uiThread.Close();
             await Container.DisposeAsync();
             _service.Stop();
             _serviceContainer.Dispose();
@@ -281,7 +318,7 @@ public class ConnectionTests
         }
         finally
         {
-            if (shipped != null) await File.WriteAllBytesAsync(serversFile, shipped); else File.Delete(serversFile);
+            if (shipped != null) await File.WriteAllBytesAsync(serversFile, shipped); else if (File.Exists(serversFile)) File.Delete(serversFile);
             await config.SetVpnProtocol(vpnProtocol);
             await config.SetConnectionProtocol(connectionProtocol);
         }
@@ -302,14 +339,15 @@ public class ConnectionTests
         var states = new List<ConnectionState>();
         app.Container.Resolve<BrareVan.Communication.InProcess.IEventFacade>().Subscribe<ConnectionStateChanged>((_, _) => { lock (states) states.Add(state.State.State); return Task.CompletedTask; });
         await app.Container.Resolve<DisconnectedViewModel>().Connect();
-        await app.Until(() => app.ServiceConnects.Count == 1 && app.Errors.Count == 1);
+        // The service's refusal has come back: its error and its Disconnected state, which it sends after its leak fix.
+        await app.Until(() => app.ServiceConnects.Count == 1 && app.Errors.Count == 1 && app.States.Contains(VpnStateProxy.Disconnected));
 
         // The service's reports of the tunnel down and then up again.
         async Task<BaseConnectedViewModel> Connected()
         {
             await app.Reports("Germany #7", VpnState.Disconnected);
             await app.Reports("Germany #7", VpnState.Connected);
-            await app.Until(() => state.State.State == ConnectionState.Connected);
+            await app.Until(() => state.State.State == ConnectionState.Connected && card.ActiveItem is BaseConnectedViewModel);
             return (BaseConnectedViewModel)card.ActiveItem;
         }
 
@@ -320,7 +358,7 @@ public class ConnectionTests
         lock (states) states.Clear();
         await reconnect.ExecuteAsync(ConnectionSource.SidePanel);
         await app.Reports("Germany #7", VpnState.Disconnected);
-        await app.Until(() => app.ServiceConnects.Count == 2);
+        await app.Until(() => app.ServiceConnects.Count == 2 && app.States.Count(s => s == VpnStateProxy.Disconnected) == 2);
         await app.Until(() => { lock (states) return states.Contains(ConnectionState.Connecting); });
 
         await (await Connected()).DisconnectCommand.ExecuteAsync(ConnectionSource.SidePanel);
@@ -358,7 +396,7 @@ public class ConnectionTests
 
             // The button stays busy until the step is left, so it is not awaited.
             Assert.IsType<LorbeRel.Application.ViewModels.LeapOnboarding.Steps.ReadyToConnectViewModel>(onboarding.ActiveItem).ConnectButtonClickedCommand.Execute(null);
-            await app.Until(() => app.ServiceConnects.Count == 1 && app.Errors.Count == 1);
+            await app.Until(() => app.ServiceConnects.Count == 1 && app.Errors.Count == 1 && app.States.Contains(VpnStateProxy.Disconnected));
             await app.Reports(app.ServiceConnects[0], VpnState.Connecting);
 
             await app.Until(() => card.ActiveItem is LorbeRel.Application.ViewModels.Connection.States.Connecting.ConnectingToStandardViewModel);
@@ -416,7 +454,7 @@ public class ConnectionTests
         // Meshnet on asks (a WPF dialog) before a standard server's connect.
         app.Container.Resolve<LorbeRel.Core.Interfaces.Settings.IAppSettingsManager>().Save(s => s.IsMeshnetEnabled = false);
         await app.Container.Resolve<IVpnConnectionController>().Connect(new UiConnectParameters { Query = new VpnServerQuery(VpnProtocol.ValsaLiaUdp, ServerGroup.Standard) });
-        await app.Until(() => app.ServiceConnects.Count == 1 && app.Errors.Count == 1);
+        await app.Until(() => app.ServiceConnects.Count == 1 && app.Errors.Count == 1 && app.States.Contains(VpnStateProxy.Disconnected));
         var germany = (await app.Container.Resolve<ICachedServers>().Servers()).Single(s => s.ServerConnectRelatedInfo.Name == "Germany #7");
         await app.Container.Resolve<BrareVan.Communication.InProcess.IEventFacade>().Publish(new VpnConnectionServiceStatusChanged(germany, VpnState.Connected, TimeSpan.Zero, Guid.Empty));
 

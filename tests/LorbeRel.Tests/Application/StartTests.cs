@@ -29,49 +29,57 @@ public class StartTests
     public async Task FreshStartRunsItsStepsAndReadsTheBundledServerSnapshot()
     {
         Environment.SetEnvironmentVariable("XDG_DATA_HOME", Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString())).FullName);
-        using var c = Start();
-        var serversFile = c.Resolve<IServersFile>();
-        var storeFile = await serversFile.GetStoreFileName();
-        Directory.CreateDirectory(Path.GetDirectoryName(storeFile)!);
-        File.Delete(storeFile);
-
-        // Each stage's steps, as its executor runs them.
-        c.Resolve<BeforeInitExecutor>();
-        await RunHere(c.Resolve<IEnumerable<LorbeRel.Core.Interfaces.Startup.IBeforeInit>>(), step => step.OnBeforeInit());
-        c.Resolve<BeforeStartupExecutor>();
-        await RunHere(c.Resolve<IEnumerable<IBeforeStartup>>(), step => step.OnBeforeStartup());
-        await RunHere(c.Resolve<IEnumerable<IRequireInitAfterCreate>>(), service => service.Start(CancellationToken.None));
-        c.Resolve<AfterInitExecutor>();
-        await RunHere(c.Resolve<IEnumerable<IAfterInit>>(), step => step.OnAfterInit());
-        var servers = await new FileBackedServers(null, serversFile, c.Resolve<IMessagingBus>()).ReadServers();
-        await c.Resolve<CachedServers>().OverrideCacheAsync(servers.Select(c.Resolve<VpnServers>().Map).ToArray());
-        await c.Resolve<ToastArgsInitializeStrategy>().Execute(null!);
-        await c.Resolve<ExternalArgsInitializeStrategy>().Execute([]);
-        c.Resolve<ISettingsRepository>().Load();
-
-        Assert.True(File.Exists(storeFile));
-        Assert.Empty(servers);
-        Assert.Empty(new[]
+        var testHost = System.Reflection.Assembly.GetEntryAssembly();
+        try
         {
-            typeof(LorbeRel.Startup.Exceptions.UnhandledExceptionProcessor), typeof(LorbeRel.Infrastructure.CrashReporting.IBareBugsnagReporter),
-            typeof(LorbeRel.Core.Interfaces.NotificationCenter.IDesktopNotificationHelper), typeof(LorbeRel.Core.Interfaces.Vpn.IVpnServiceRemote),
-            typeof(LorbeRel.Core.Interfaces.Meshnet.IMeshnetServiceClient), typeof(LorbeRel.Core.Interfaces.Vpn.IWcfVpnService),
-            typeof(Melranex.Communication.Ipc.Routing.Server.MelranexGrpcServerRouter), typeof(LorbeRel.Application.Core.Errors.ErrorsObserver),
-            typeof(LorbeRel.Application.Core.Services.Expiration.ExpiredMembershipObserver), typeof(LorbeRel.Core.Interfaces.Shell.IJumpListManager),
-            typeof(LorbeRel.Application.Core.ViewModels.Tray.TrayPopupSubHeaderBarViewModel), typeof(LorbeRel.Application.ViewModels.Tray.TrayIconViewModel),
-            typeof(LorbeRel.Infrastructure.P2PTrafficStatusObserver), typeof(LorbeRel.Core.Interfaces.IP.IIspInformationProvider),
-            typeof(LorbeRel.Application.Core.ViewModels.Status.VpnStatesStatusViewModel), typeof(LorbeRel.Application.Core.Services.UserSession.UserChangedEventsSink),
-            typeof(LorbeRel.Application.Core.Services.Shell.Onboarding), typeof(LorbeRel.Application.Core.Services.UserSession.UserDataSynchronizer),
-            typeof(LorbeRel.Application.Handlers.ConnectionErrors), typeof(LorbeRel.Core.Interfaces.Resiliency.IServiceController),
-            typeof(Caliburn.Micro.IWindowManager), typeof(LorbeRel.Application.Core.ViewModels.P2P.P2PModalViewModel),
-            typeof(BeforeDisplayRootViewExecutor), typeof(LorbeRel.Application.ViewModels.Shell.ShellViewModel),
-            typeof(IEnumerable<LorbeRel.Application.Core.ViewModels.Shell.IMainScreenTab>), typeof(LorbeRel.Configuration.AppStartStrategy),
-            typeof(IServiceSettingsManager), typeof(LorbeRel.Core.Interfaces.ErrorHandling.ICrashReporting), typeof(AfterStartupExecutor),
-            typeof(ILifeCycleManager), typeof(LorbeRel.Core.Interfaces.NotificationCenter.INotificationCenterClient),
-            typeof(IStepExecutor<LorbeRel.Core.Interfaces.Startup.IOnUserChange, User>),
-            typeof(IStepExecutor<BrareVan.LorbeRel.Security.Contracts.Startup.IOnUserStatusChange, User>),
-            typeof(IStepExecutor<IOnServiceStatusChange, LorbeRel.Core.Contracts.Models.Resiliency.ServiceStatusChangedArguments>),
-        }.Select(type => Failure(() => c.Resolve(type))).OfType<string>());
+            using var c = Start();
+            var serversFile = c.Resolve<IServersFile>();
+            var storeFile = await serversFile.GetStoreFileName();
+            Directory.CreateDirectory(Path.GetDirectoryName(storeFile)!);
+            File.Delete(storeFile);
+
+            // Each stage's steps, as its executor runs them.
+            c.Resolve<BeforeInitExecutor>();
+            await RunHere(c.Resolve<IEnumerable<LorbeRel.Core.Interfaces.Startup.IBeforeInit>>(), step => step.OnBeforeInit());
+            c.Resolve<BeforeStartupExecutor>();
+            await RunHere(c.Resolve<IEnumerable<IBeforeStartup>>(), step => step.OnBeforeStartup());
+            await RunHere(c.Resolve<IEnumerable<IRequireInitAfterCreate>>(), service => service.Start(CancellationToken.None));
+            c.Resolve<AfterInitExecutor>();
+            await RunHere(c.Resolve<IEnumerable<IAfterInit>>(), step => step.OnAfterInit());
+            var servers = await new FileBackedServers(null, serversFile, c.Resolve<IMessagingBus>()).ReadServers();
+            await c.Resolve<CachedServers>().OverrideCacheAsync(servers.Select(c.Resolve<VpnServers>().Map).ToArray());
+            await c.Resolve<ToastArgsInitializeStrategy>().Execute(null!);
+            await c.Resolve<ExternalArgsInitializeStrategy>().Execute([]);
+            c.Resolve<ISettingsRepository>().Load();
+
+            Assert.True(File.Exists(storeFile));
+            Assert.Empty(servers);
+            Assert.Empty(new[]
+            {
+                typeof(LorbeRel.Startup.Exceptions.UnhandledExceptionProcessor), typeof(LorbeRel.Infrastructure.CrashReporting.IBareBugsnagReporter),
+                typeof(LorbeRel.Core.Interfaces.NotificationCenter.IDesktopNotificationHelper), typeof(LorbeRel.Core.Interfaces.Vpn.IVpnServiceRemote),
+                typeof(LorbeRel.Core.Interfaces.Meshnet.IMeshnetServiceClient), typeof(LorbeRel.Core.Interfaces.Vpn.IWcfVpnService),
+                typeof(Melranex.Communication.Ipc.Routing.Server.MelranexGrpcServerRouter), typeof(LorbeRel.Application.Core.Errors.ErrorsObserver),
+                typeof(LorbeRel.Application.Core.Services.Expiration.ExpiredMembershipObserver), typeof(LorbeRel.Core.Interfaces.Shell.IJumpListManager),
+                typeof(LorbeRel.Application.Core.ViewModels.Tray.TrayPopupSubHeaderBarViewModel), typeof(LorbeRel.Application.ViewModels.Tray.TrayIconViewModel),
+                typeof(LorbeRel.Infrastructure.P2PTrafficStatusObserver), typeof(LorbeRel.Core.Interfaces.IP.IIspInformationProvider),
+                typeof(LorbeRel.Application.Core.ViewModels.Status.VpnStatesStatusViewModel), typeof(LorbeRel.Application.Core.Services.UserSession.UserChangedEventsSink),
+                typeof(LorbeRel.Application.Core.Services.Shell.Onboarding), typeof(LorbeRel.Application.Core.Services.UserSession.UserDataSynchronizer),
+                typeof(LorbeRel.Application.Handlers.ConnectionErrors), typeof(LorbeRel.Core.Interfaces.Resiliency.IServiceController),
+                typeof(Caliburn.Micro.IWindowManager), typeof(LorbeRel.Application.Core.ViewModels.P2P.P2PModalViewModel),
+                typeof(BeforeDisplayRootViewExecutor), typeof(LorbeRel.Application.ViewModels.Shell.ShellViewModel),
+                typeof(IEnumerable<LorbeRel.Application.Core.ViewModels.Shell.IMainScreenTab>), typeof(LorbeRel.Configuration.AppStartStrategy),
+                typeof(IServiceSettingsManager), typeof(LorbeRel.Core.Interfaces.ErrorHandling.ICrashReporting), typeof(AfterStartupExecutor),
+                typeof(ILifeCycleManager), typeof(LorbeRel.Core.Interfaces.NotificationCenter.INotificationCenterClient),
+                typeof(IStepExecutor<LorbeRel.Core.Interfaces.Startup.IOnUserChange, User>),
+                typeof(IStepExecutor<BrareVan.LorbeRel.Security.Contracts.Startup.IOnUserStatusChange, User>),
+                typeof(IStepExecutor<IOnServiceStatusChange, LorbeRel.Core.Contracts.Models.Resiliency.ServiceStatusChangedArguments>),
+            }.Select(type => Failure(() => c.Resolve(type))).OfType<string>());
+        }
+        finally
+        {
+            System.Reflection.Assembly.SetEntryAssembly(testHost);
+        }
     }
 
     /// <summary>
@@ -82,14 +90,22 @@ public class StartTests
     [Fact]
     public void EveryScannedMessageHandlerBuilds()
     {
-        using var c = Start();
-        var registrations = c.ComponentRegistry.Registrations.ToArray();
-        var failures = registrations.Where(r => r.Metadata.ContainsKey(HandlerTypes.ScannedMetadataKey)).DistinctBy(r => r.Activator.LimitType)
-            .Select(scanned => registrations.FirstOrDefault(r => r.Activator.LimitType == scanned.Activator.LimitType && !r.Metadata.ContainsKey(HandlerTypes.ScannedMetadataKey)) ?? scanned)
-            .Select(r => Failure(() => c.ResolveService((Autofac.Core.Service)r.Services.OfType<IServiceWithType>().First())))
-            .OfType<string>();
+        var testHost = System.Reflection.Assembly.GetEntryAssembly();
+        try
+        {
+            using var c = Start();
+            var registrations = c.ComponentRegistry.Registrations.ToArray();
+            var failures = registrations.Where(r => r.Metadata.ContainsKey(HandlerTypes.ScannedMetadataKey)).DistinctBy(r => r.Activator.LimitType)
+                .Select(scanned => registrations.FirstOrDefault(r => r.Activator.LimitType == scanned.Activator.LimitType && !r.Metadata.ContainsKey(HandlerTypes.ScannedMetadataKey)) ?? scanned)
+                .Select(r => Failure(() => c.ResolveService((Autofac.Core.Service)r.Services.OfType<IServiceWithType>().First())))
+                .OfType<string>();
 
-        Assert.Empty(failures);
+            Assert.Empty(failures);
+        }
+        finally
+        {
+            System.Reflection.Assembly.SetEntryAssembly(testHost);
+        }
     }
 
     /// <summary>
@@ -99,12 +115,20 @@ public class StartTests
     [Fact]
     public void EveryRegisteredScreenHasAView()
     {
-        using var c = Start();
-        typeof(LorbeRel.App).GetMethod("ConfigureViewLocator", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic)!.Invoke(null, null);
-        var missing = c.ComponentRegistry.Registrations.Select(r => r.Activator.LimitType).Distinct()
-            .Where(type => typeof(Caliburn.Micro.IViewAware).IsAssignableFrom(type) && Caliburn.Micro.ViewLocator.LocateTypeForModelType(type) == null);
+        var testHost = System.Reflection.Assembly.GetEntryAssembly();
+        try
+        {
+            using var c = Start();
+            typeof(LorbeRel.App).GetMethod("ConfigureViewLocator", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic)!.Invoke(null, null);
+            var missing = c.ComponentRegistry.Registrations.Select(r => r.Activator.LimitType).Distinct()
+                .Where(type => typeof(Caliburn.Micro.IViewAware).IsAssignableFrom(type) && Caliburn.Micro.ViewLocator.LocateTypeForModelType(type) == null);
 
-        Assert.Empty(missing);
+            Assert.Empty(missing);
+        }
+        finally
+        {
+            System.Reflection.Assembly.SetEntryAssembly(testHost);
+        }
     }
 
     /// <summary>
@@ -179,7 +203,7 @@ public class StartTests
 
     private static IContainer Start()
     {
-        // The app's compiled WPF resources are read from the entry assembly, App.Main's.
+        // The app's compiled WPF resources are read from the entry assembly, App.Main's; each test puts the test host's back.
         System.Reflection.Assembly.SetEntryAssembly(typeof(LorbeRel.App).Assembly);
         return ClientContainer.Build();
     }

@@ -128,18 +128,18 @@ namespace LorbeRel.Application.ViewModels.Meshnet.Lists
         /// </summary>
         private async Task Refresh(params MeshnetDevice[] devices)
         {
-            // The write lock is held across the await. ReaderWriterLockSlim is thread-affine, so
-            // this needs a continuation that returns to the thread that took the lock.
+            var isPath = devices.Length > 0;
+            if (!isPath)
+            {
+                UpdateCurrentDevice();
+                devices = await _meshnetServiceDevices.Devices();
+            }
+
+            // The write lock is taken after the await: ReaderWriterLockSlim is thread-affine, and
+            // the await may continue on another thread.
             SourceItemsLocker.EnterWriteLock();
             try
             {
-                var isPath = devices.Length > 0;
-                if (!isPath)
-                {
-                    UpdateCurrentDevice();
-                    devices = await _meshnetServiceDevices.Devices();
-                }
-
                 this.MergeFrom(
                     devices,
                     new MergeSettings<MeshnetDeviceModel, MeshnetDevice, string>(
