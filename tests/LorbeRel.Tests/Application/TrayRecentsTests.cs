@@ -101,7 +101,7 @@ public class TrayRecentsTests
             CountryName = amsterdam.MetaData.CountryName, CityName = amsterdam.MetaData.CityName, CountryCode = amsterdam.MetaData.CountryCode,
         };
         await app.Container.Resolve<SidePanelDedicatedIPViewModel>().ConnectCommand.ExecuteAsync(new ConnectToDedicatedIPParameters(row, ConnectionSource.SidePanel));
-        await app.Until(() => app.ServiceConnects.Contains("Netherlands #77") && app.Errors.Count == 1 && state.State.State == ConnectionState.Disconnected);
+        await app.Until(() => app.ServiceConnects.Contains("Netherlands #77") && app.Errors.Count == 1 && app.States.Contains(LorbeRel.Core.Models.VpnProxy.VpnStateProxy.Disconnected) && state.State.State == ConnectionState.Disconnected);
         await ConnectedTo("Netherlands #77");
         Assert.Contains(await recents.GetRecents(), r => r.UiConnectParameters.Query.CountryId == 153);
         await app.Reports("Netherlands #77", VpnState.Disconnected);
