@@ -153,22 +153,14 @@ public class AppUpdateTests
         using var server = new LoginLogoutTests.AccountServer();
         var windows = new WindowsStandIn();
         // The app runs as LorbeRel.exe: the Meshnet step of the user change reaches the bell, whose icon fallback reads its WPF resources.
-        var testHost = System.Reflection.Assembly.GetEntryAssembly();
-        System.Reflection.Assembly.SetEntryAssembly(typeof(LorbeRel.App).Assembly);
-        try
-        {
-            using var app = LoginLogoutTests.StartApp(server, b => b.RegisterInstance(windows).As<Caliburn.Micro.IWindowManager>());
-            await app.Resolve<IUserTokenProvider>().OverrideTokenAsync(new AccessToken { Token = "access-1", RenewToken = "renew-1", ExpiresAt = DateTime.UtcNow.AddHours(-1) });
+        using var appEntryAssembly = new AppEntryAssembly();
+        using var app = LoginLogoutTests.StartApp(server, b => b.RegisterInstance(windows).As<Caliburn.Micro.IWindowManager>());
+        await app.Resolve<IUserTokenProvider>().OverrideTokenAsync(new AccessToken { Token = "access-1", RenewToken = "renew-1", ExpiresAt = DateTime.UtcNow.AddHours(-1) });
 
-            await app.Resolve<LorbeRel.Application.UIServices.Login.IUserLoginService>().AttemptUserLogin();
+        await app.Resolve<LorbeRel.Application.UIServices.Login.IUserLoginService>().AttemptUserLogin();
 
-            // The observer is a user-change step after the ordered ones; MeshnetAutoConnectSynchronizer's may wait its
-            // 30 s on the client service, which this test does not start.
-            Assert.IsType<NotSubscribedUserViewModel>(await windows.Dialog.Task.WaitAsync(Wait));
-        }
-        finally
-        {
-            System.Reflection.Assembly.SetEntryAssembly(testHost);
-        }
+        // The observer is a user-change step after the ordered ones; MeshnetAutoConnectSynchronizer's may wait its
+        // 30 s on the client service, which this test does not start.
+        Assert.IsType<NotSubscribedUserViewModel>(await windows.Dialog.Task.WaitAsync(Wait));
     }
 }

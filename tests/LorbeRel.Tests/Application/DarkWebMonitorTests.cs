@@ -88,80 +88,72 @@ public class DarkWebMonitorTests
         var windows = new MeshnetTests.Windows();
         // The app runs as LorbeRel.exe: the sign-in's user-change steps reach the in-app notification bell, whose
         // icon fallback reads its WPF resources.
-        var testHost = System.Reflection.Assembly.GetEntryAssembly();
-        System.Reflection.Assembly.SetEntryAssembly(typeof(LorbeRel.App).Assembly);
-        try
+        using var appEntryAssembly = new AppEntryAssembly();
+        using var app = ClientContainer.Build(b =>
         {
-            using var app = ClientContainer.Build(b =>
-            {
-                SecurityScoreTests.AccountApiAt(b, api.Address);
-                b.RegisterInstance(windows).As<Caliburn.Micro.IWindowManager>();
-                b.RegisterInstance(InterfaceFake.Of<BridaLia.Package.Interfaces.IBridaLiaContext>()); // over the native analytics library (moosebridalia)
-                b.RegisterInstance(InterfaceFake.Of<LorbeRel.Core.Interfaces.Analytics.IBridaLiaAnalytics>()); // over the same library
-                b.RegisterInstance(InterfaceFake.Of<LorbeRel.Core.Interfaces.WindowsRegistry.IRegistryFacade>()); // Windows' registry (the password-manager check)
-            });
-            app.Resolve<Microsoft.Extensions.Configuration.IConfiguration>()["DarkWebMonitorEnabled"] = "true";
-            // The main screen's dark web monitor tab (one of its tabs, a single instance, which the bus's messages
-            // reach too; the map tab's need WPF), built with the main screen before anyone signs in; shown, it
-            // opens its main page (the breadcrumbs ready, as its view makes them).
-            var tabs = new Autofac.Core.TypedService(typeof(LorbeRel.Application.Core.ViewModels.Shell.IMainScreenTab));
-            Assert.Contains(app.ComponentRegistry.RegistrationsFor(tabs), r => r.Activator.LimitType == typeof(LorbeRel.Application.ViewModels.DarkWebMonitor.HostViewModel));
-            var tab = app.Resolve<LorbeRel.Application.ViewModels.DarkWebMonitor.HostViewModel>();
-            await SecurityScoreTests.SignIn(app);
-            await tab.OnTabInitializingAsync();
-            Assert.True(tab.Available);
-            tab.SetReady();
-            await ((Caliburn.Micro.IActivate)tab).ActivateAsync();
-            await tab.OnNavigationRequested();
-            Assert.Same(tab.MainViewModel, tab.ActiveCrumb);
-            // The sign-in's user-change steps run on the thread pool: the dark web monitor's turns the page's toggle on.
-            for (var waited = 0; waited < 600 && tab.MainViewModel.ToggleState != true; waited++)
-            {
-                await Task.Delay(100);
-            }
-
-            Assert.True(tab.MainViewModel.ToggleState);
-            // The page's check box shows the monitor's state and runs its toggle.
-            Assert.Matches("(?s)OnDarkWebMonitorToggled.{1,80}IsChecked.{1,30}ToggleState.{1,30}OneWay",
-                SettingsTests.CompiledView("src/views/darkwebmonitor/mainview.baml"));
-            var list = app.Resolve<LorbeRel.Application.ViewModels.DarkWebMonitor.EnabledViewModel>();
-
-            await list.OnAddEmailClick();
-            var add = Assert.IsType<LorbeRel.Application.ViewModels.DarkWebMonitor.Popups.AddEmailViewModel>(Assert.Single(windows.Shown));
-            add.Email = "new@example.com";
-            await add.ContinueButtonClick();
-
-            Assert.Equal(string.Empty, add.EmailValidationError);
-            Assert.IsType<LorbeRel.Application.ViewModels.DarkWebMonitor.Popups.VerifyEmailViewModel>(windows.Shown[1]);
-            var post = Assert.Single(api.Sent("POST", "/v1/breach-scanner/subscriptions"));
-            Assert.Equal("Bearer token-7", post.Authorization);
-            Assert.Contains("\"email\":\"new@example.com\"", post.Body);
-            Assert.Contains("\"enabled\":false", post.Body);
-            Assert.Equal(new[] { ("user7@example.com", 1, false), ("new@example.com", 0, true) }, list.Emails.Select(e => (e.EmailAddress, e.NumberOfLeaks, e.IsUnVerified)));
-
-            await add.ContinueButtonClick();
-
-            Assert.Equal(2, api.Sent("POST", "/v1/breach-scanner/subscriptions").Length);
-            Assert.NotEqual(string.Empty, add.EmailValidationError); // the API's conflict, shown in the popup
-            Assert.Equal(2, windows.Shown.Count); // and no verify popup
-
-            // The account's row opens its tabs screen on the leaks tab; the leak's row moves it to the archive.
-            await list.NavigateToBreachesTabs(list.Emails.Single(e => e.EmailAddress == "user7@example.com"));
-            var screen = Assert.IsType<LorbeRel.Application.ViewModels.DarkWebMonitor.TabViewModel>(tab.ActiveCrumb);
-            var leaks = Assert.IsType<LorbeRel.Application.ViewModels.DarkWebMonitor.Tabs.LeaksViewModel>(screen.ActiveItem);
-            var leak = Assert.Single(leaks.ActiveBreaches);
-
-            await ((LorbeRel.Application.ViewModels.DarkWebMonitor.TabViewModel)leaks.Parent).OnMoveToArchiveClick(leak);
-
-            Assert.Single(api.Sent("POST", "/v1/breach-scanner/breaches/11/acknowledge"));
-            await IpcTestWait.For(() => leaks.ActiveBreaches.Length == 0);
-            screen.ActiveItem = screen.Items[1]; // the tab list's Archive
-            var archive = Assert.IsType<LorbeRel.Application.ViewModels.DarkWebMonitor.Tabs.ArchiveViewModel>(screen.ActiveItem);
-            Assert.Equal(11, Assert.Single(archive.ArchivedBreaches).SourceID);
-        }
-        finally
+            SecurityScoreTests.AccountApiAt(b, api.Address);
+            b.RegisterInstance(windows).As<Caliburn.Micro.IWindowManager>();
+            b.RegisterInstance(InterfaceFake.Of<BridaLia.Package.Interfaces.IBridaLiaContext>()); // over the native analytics library (moosebridalia)
+            b.RegisterInstance(InterfaceFake.Of<LorbeRel.Core.Interfaces.Analytics.IBridaLiaAnalytics>()); // over the same library
+            b.RegisterInstance(InterfaceFake.Of<LorbeRel.Core.Interfaces.WindowsRegistry.IRegistryFacade>()); // Windows' registry (the password-manager check)
+        });
+        app.Resolve<Microsoft.Extensions.Configuration.IConfiguration>()["DarkWebMonitorEnabled"] = "true";
+        // The main screen's dark web monitor tab (one of its tabs, a single instance, which the bus's messages
+        // reach too; the map tab's need WPF), built with the main screen before anyone signs in; shown, it
+        // opens its main page (the breadcrumbs ready, as its view makes them).
+        var tabs = new Autofac.Core.TypedService(typeof(LorbeRel.Application.Core.ViewModels.Shell.IMainScreenTab));
+        Assert.Contains(app.ComponentRegistry.RegistrationsFor(tabs), r => r.Activator.LimitType == typeof(LorbeRel.Application.ViewModels.DarkWebMonitor.HostViewModel));
+        var tab = app.Resolve<LorbeRel.Application.ViewModels.DarkWebMonitor.HostViewModel>();
+        await SecurityScoreTests.SignIn(app);
+        await tab.OnTabInitializingAsync();
+        Assert.True(tab.Available);
+        tab.SetReady();
+        await ((Caliburn.Micro.IActivate)tab).ActivateAsync();
+        await tab.OnNavigationRequested();
+        Assert.Same(tab.MainViewModel, tab.ActiveCrumb);
+        // The sign-in's user-change steps run on the thread pool: the dark web monitor's turns the page's toggle on.
+        for (var waited = 0; waited < 600 && tab.MainViewModel.ToggleState != true; waited++)
         {
-            System.Reflection.Assembly.SetEntryAssembly(testHost);
+            await Task.Delay(100);
         }
+
+        Assert.True(tab.MainViewModel.ToggleState);
+        // The page's check box shows the monitor's state and runs its toggle.
+        Assert.Matches("(?s)OnDarkWebMonitorToggled.{1,80}IsChecked.{1,30}ToggleState.{1,30}OneWay",
+            SettingsTests.CompiledView("src/views/darkwebmonitor/mainview.baml"));
+        var list = app.Resolve<LorbeRel.Application.ViewModels.DarkWebMonitor.EnabledViewModel>();
+
+        await list.OnAddEmailClick();
+        var add = Assert.IsType<LorbeRel.Application.ViewModels.DarkWebMonitor.Popups.AddEmailViewModel>(Assert.Single(windows.Shown));
+        add.Email = "new@example.com";
+        await add.ContinueButtonClick();
+
+        Assert.Equal(string.Empty, add.EmailValidationError);
+        Assert.IsType<LorbeRel.Application.ViewModels.DarkWebMonitor.Popups.VerifyEmailViewModel>(windows.Shown[1]);
+        var post = Assert.Single(api.Sent("POST", "/v1/breach-scanner/subscriptions"));
+        Assert.Equal("Bearer token-7", post.Authorization);
+        Assert.Contains("\"email\":\"new@example.com\"", post.Body);
+        Assert.Contains("\"enabled\":false", post.Body);
+        Assert.Equal(new[] { ("user7@example.com", 1, false), ("new@example.com", 0, true) }, list.Emails.Select(e => (e.EmailAddress, e.NumberOfLeaks, e.IsUnVerified)));
+
+        await add.ContinueButtonClick();
+
+        Assert.Equal(2, api.Sent("POST", "/v1/breach-scanner/subscriptions").Length);
+        Assert.NotEqual(string.Empty, add.EmailValidationError); // the API's conflict, shown in the popup
+        Assert.Equal(2, windows.Shown.Count); // and no verify popup
+
+        // The account's row opens its tabs screen on the leaks tab; the leak's row moves it to the archive.
+        await list.NavigateToBreachesTabs(list.Emails.Single(e => e.EmailAddress == "user7@example.com"));
+        var screen = Assert.IsType<LorbeRel.Application.ViewModels.DarkWebMonitor.TabViewModel>(tab.ActiveCrumb);
+        var leaks = Assert.IsType<LorbeRel.Application.ViewModels.DarkWebMonitor.Tabs.LeaksViewModel>(screen.ActiveItem);
+        var leak = Assert.Single(leaks.ActiveBreaches);
+
+        await ((LorbeRel.Application.ViewModels.DarkWebMonitor.TabViewModel)leaks.Parent).OnMoveToArchiveClick(leak);
+
+        Assert.Single(api.Sent("POST", "/v1/breach-scanner/breaches/11/acknowledge"));
+        await IpcTestWait.For(() => leaks.ActiveBreaches.Length == 0);
+        screen.ActiveItem = screen.Items[1]; // the tab list's Archive
+        var archive = Assert.IsType<LorbeRel.Application.ViewModels.DarkWebMonitor.Tabs.ArchiveViewModel>(screen.ActiveItem);
+        Assert.Equal(11, Assert.Single(archive.ArchivedBreaches).SourceID);
     }
 }

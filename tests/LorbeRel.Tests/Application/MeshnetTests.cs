@@ -226,7 +226,6 @@ public class MeshnetTests
         var devices = Assert.IsAssignableFrom<DeviceListViewModel>(meshnet.MeshnetTabContainerViewModel.ActiveItem).Devices;
         var appServer = app.Resolve<Melranex.Communication.Ipc.Routing.Server.MelranexGrpcServerRouter>();
         var (serviceContainer, service) = await StartService(_ => appServer.Channel);
-        var testHost = System.Reflection.Assembly.GetEntryAssembly();
         try
         {
             await app.Resolve<IEventFacade>().PublishAsync(new MeshnetStateChanged(MeshnetState.Enabled, false));
@@ -244,7 +243,7 @@ public class MeshnetTests
             await IpcTestWait.For(() => devices.FirstWithIp("100.64.0.2") is { IsOnline: true });
 
             // The app runs as LorbeRel.exe: the in-app notifications (a DalroFenStarted handler) read its WPF resources.
-            System.Reflection.Assembly.SetEntryAssembly(typeof(LorbeRel.App).Assembly);
+            using var appEntryAssembly = new AppEntryAssembly();
             await app.Resolve<IMeshnetService>().SetAndTurnOnDalroFen(true);
             var history = app.Resolve<FileSharingHistoryViewModel>();
             await ((IActivate)history).ActivateAsync();
@@ -264,7 +263,6 @@ public class MeshnetTests
         }
         finally
         {
-            System.Reflection.Assembly.SetEntryAssembly(testHost);
             service.Stop();
             serviceContainer.Dispose();
         }
@@ -280,11 +278,10 @@ public class MeshnetTests
     public async Task TheTabsToggleAsksTheServiceAndItsRefusalComesBackToTheToggle()
     {
         var (serviceContainer, service) = await StartService(s => s.Channel);
-        var testHost = System.Reflection.Assembly.GetEntryAssembly();
         try
         {
             // The app runs as LorbeRel.exe: the in-app notifications (a MeshnetStateEvent handler) read its WPF resources.
-            System.Reflection.Assembly.SetEntryAssembly(typeof(LorbeRel.App).Assembly);
+            using var appEntryAssembly = new AppEntryAssembly();
             using var api = new MeshnetApi();
             await using var app = await App(api);
             var discovery = app.Resolve<Melranex.Communication.Ipc.Discovery.IPipeDiscovery>();
@@ -304,7 +301,6 @@ public class MeshnetTests
         }
         finally
         {
-            System.Reflection.Assembly.SetEntryAssembly(testHost);
             service.Stop();
             serviceContainer.Dispose();
         }

@@ -85,56 +85,48 @@ public class NotificationsTests
         });
 
         // The app runs as LorbeRel.exe: the bell's icon fallback reads its WPF resources.
-        var testHost = Assembly.GetEntryAssembly();
-        Assembly.SetEntryAssembly(typeof(LorbeRel.App).Assembly);
-        try
+        using var appEntryAssembly = new AppEntryAssembly();
+        using var container = ClientContainer.Build(b =>
         {
-            using var container = ClientContainer.Build(b =>
-            {
-                SecurityScoreTests.AccountApiAt(b, new Uri(apiAddress));
-                b.RegisterInstance(InterfaceFake.Of<LorbeRel.Core.Interfaces.Analytics.IBridaLiaAnalytics>()); // over the native analytics library (moosebridalia)
-            });
+            SecurityScoreTests.AccountApiAt(b, new Uri(apiAddress));
+            b.RegisterInstance(InterfaceFake.Of<LorbeRel.Core.Interfaces.Analytics.IBridaLiaAnalytics>()); // over the native analytics library (moosebridalia)
+        });
 
-            // The start's after-startup step (the other steps, theming's among them, need Windows), before
-            // anyone is signed in (the start restores the user in a task of its own).
-            var step = container.ComponentRegistry.RegistrationsFor(new TypedService(typeof(IAfterStartup))).Single(r => r.Activator.LimitType == typeof(NotificationCenterMessageHandler));
-            await ((IAfterStartup)container.ResolveComponent(new ResolveRequest(new TypedService(typeof(IAfterStartup)), new ServiceRegistration(step.ResolvePipeline, step), []))).OnAfterStartup();
-            // Then the user signs in (the sign-in's user change).
-            var user = new User(7, new Credentials("user", new SecureString(), new List<LorbeRel.Core.Models.Vpn.VpnCredentials>()), "user");
-            await container.Resolve<LorbeRel.Core.Interfaces.UserSession.ICurrentUserManager>().SetUser(user);
-            var userTopic = container.Resolve<IUniqueMachineUserIdGenerator>().GetUniqueAppUserId(user);
-            await IpcTestWait.For(() => { lock (subscribed) return subscribed.Contains(userTopic); });
+        // The start's after-startup step (the other steps, theming's among them, need Windows), before
+        // anyone is signed in (the start restores the user in a task of its own).
+        var step = container.ComponentRegistry.RegistrationsFor(new TypedService(typeof(IAfterStartup))).Single(r => r.Activator.LimitType == typeof(NotificationCenterMessageHandler));
+        await ((IAfterStartup)container.ResolveComponent(new ResolveRequest(new TypedService(typeof(IAfterStartup)), new ServiceRegistration(step.ResolvePipeline, step), []))).OnAfterStartup();
+        // Then the user signs in (the sign-in's user change).
+        var user = new User(7, new Credentials("user", new SecureString(), new List<LorbeRel.Core.Models.Vpn.VpnCredentials>()), "user");
+        await container.Resolve<LorbeRel.Core.Interfaces.UserSession.ICurrentUserManager>().SetUser(user);
+        var userTopic = container.Resolve<IUniqueMachineUserIdGenerator>().GetUniqueAppUserId(user);
+        await IpcTestWait.For(() => { lock (subscribed) return subscribed.Contains(userTopic); });
 
-            var messageId = Guid.NewGuid().ToString();
-            var payload = new NotificationCenterPayload { Message = new Message { Data = new Data
-            {
-                Metadata = new Metadata { MessageId = messageId },
-                Event = new Event { Type = InAppNotificationEventType.PROMO, Attributes = new Attributes
-                {
-                    Icon = "sale", Title = "Spring sale " + messageId, Body = "Two years for one", CtaExtendedUrl = "https://example.com/offer",
-                } },
-            } } };
-            await broker.InjectApplicationMessage(new InjectedMqttApplicationMessage(new MqttApplicationMessageBuilder()
-                .WithTopic(userTopic).WithPayload(System.Text.Json.JsonSerializer.Serialize(payload)).Build()) { SenderClientId = "notification-center" });
-            var service = container.Resolve<IInAppNotificationService>();
-            await IpcTestWait.For(() => service.GetNotification(messageId) != null);
-
-            // The bell lights for it; opening the list from the bell lists it and turns the bell to the open panel.
-            var bell = container.Resolve<InAppNotificationsContainerViewModel>();
-            await IpcTestWait.For(() => bell.NotificationsState == NotificationButtonState.NewNotificationsAvailable);
-            await bell.NotificationsCommand.ExecuteAsync(null);
-
-            var list = container.Resolve<InAppNotificationListViewModel>();
-            Assert.Same(list, bell.InAppNotifications);
-            Assert.Contains(list.Notifications, n => n.NotificationData.MessageId == messageId);
-            Assert.Equal(NotificationButtonState.NotificationsPanelOpen, bell.NotificationsState);
-            await container.Resolve<INotificationCenterClient>().DisconnectMqtt();
-            await broker.StopAsync();
-        }
-        finally
+        var messageId = Guid.NewGuid().ToString();
+        var payload = new NotificationCenterPayload { Message = new Message { Data = new Data
         {
-            Assembly.SetEntryAssembly(testHost);
-        }
+            Metadata = new Metadata { MessageId = messageId },
+            Event = new Event { Type = InAppNotificationEventType.PROMO, Attributes = new Attributes
+            {
+                Icon = "sale", Title = "Spring sale " + messageId, Body = "Two years for one", CtaExtendedUrl = "https://example.com/offer",
+            } },
+        } } };
+        await broker.InjectApplicationMessage(new InjectedMqttApplicationMessage(new MqttApplicationMessageBuilder()
+            .WithTopic(userTopic).WithPayload(System.Text.Json.JsonSerializer.Serialize(payload)).Build()) { SenderClientId = "notification-center" });
+        var service = container.Resolve<IInAppNotificationService>();
+        await IpcTestWait.For(() => service.GetNotification(messageId) != null);
+
+        // The bell lights for it; opening the list from the bell lists it and turns the bell to the open panel.
+        var bell = container.Resolve<InAppNotificationsContainerViewModel>();
+        await IpcTestWait.For(() => bell.NotificationsState == NotificationButtonState.NewNotificationsAvailable);
+        await bell.NotificationsCommand.ExecuteAsync(null);
+
+        var list = container.Resolve<InAppNotificationListViewModel>();
+        Assert.Same(list, bell.InAppNotifications);
+        Assert.Contains(list.Notifications, n => n.NotificationData.MessageId == messageId);
+        Assert.Equal(NotificationButtonState.NotificationsPanelOpen, bell.NotificationsState);
+        await container.Resolve<INotificationCenterClient>().DisconnectMqtt();
+        await broker.StopAsync();
     }
 
     /// <summary>
@@ -172,29 +164,21 @@ public class NotificationsTests
     public async Task AnInAppNotificationsAppLinkEndsAtItsAction()
     {
         using var updater = new AppUpdateTests.UpdaterProcess("2.0.0");
-        var testHost = Assembly.GetEntryAssembly();
-        Assembly.SetEntryAssembly(typeof(LorbeRel.App).Assembly);
-        try
-        {
-            using var app = AppUpdateTests.App(updater.FeedUrl, register: b => b.RegisterInstance(InterfaceFake.Of<LorbeRel.Core.Interfaces.Analytics.IBridaLiaAnalytics>())); // over the native analytics library (moosebridalia)
-            var found = new TaskCompletionSource();
-            app.Resolve<BrareVan.Communication.InProcess.IEventFacade>().Subscribe<LorbeRel.Core.Models.Updates.UpdateWasFound>((_, _) => Task.FromResult(found.TrySetResult()));
-            var notification = InAppNotificationBuilder.New(LorbeRel.Core.Common.NotificationOrigin.App)
-                .OfType(LorbeRel.Core.Models.InAppNotifications.InAppNotificationType.Action)
-                .WithTitle("Update").WithBody("Check for updates").WithCustomAction("Check", "lorberel://checkforupdates").WithExpiry(DateTime.UtcNow.AddDays(1));
-            app.Resolve<IInAppNotificationService>().AddNotification(notification);
+        using var appEntryAssembly = new AppEntryAssembly();
+        using var app = AppUpdateTests.App(updater.FeedUrl, register: b => b.RegisterInstance(InterfaceFake.Of<LorbeRel.Core.Interfaces.Analytics.IBridaLiaAnalytics>())); // over the native analytics library (moosebridalia)
+        var found = new TaskCompletionSource();
+        app.Resolve<BrareVan.Communication.InProcess.IEventFacade>().Subscribe<LorbeRel.Core.Models.Updates.UpdateWasFound>((_, _) => Task.FromResult(found.TrySetResult()));
+        var notification = InAppNotificationBuilder.New(LorbeRel.Core.Common.NotificationOrigin.App)
+            .OfType(LorbeRel.Core.Models.InAppNotifications.InAppNotificationType.Action)
+            .WithTitle("Update").WithBody("Check for updates").WithCustomAction("Check", "lorberel://checkforupdates").WithExpiry(DateTime.UtcNow.AddDays(1));
+        app.Resolve<IInAppNotificationService>().AddNotification(notification);
 
-            var bell = app.Resolve<InAppNotificationsContainerViewModel>();
-            await bell.NotificationsCommand.ExecuteAsync(null);
-            var row = (LorbeRel.Application.ViewModels.InAppNotifications.Models.InteractiveInAppNotification)Assert.Single(
-                app.Resolve<InAppNotificationListViewModel>().Notifications, n => n.NotificationData.Id == notification.Id);
-            await row.ExecuteNotificationAction(LorbeRel.Core.Models.InAppNotifications.InAppInteractiveNotificationClickedSource.Header);
+        var bell = app.Resolve<InAppNotificationsContainerViewModel>();
+        await bell.NotificationsCommand.ExecuteAsync(null);
+        var row = (LorbeRel.Application.ViewModels.InAppNotifications.Models.InteractiveInAppNotification)Assert.Single(
+            app.Resolve<InAppNotificationListViewModel>().Notifications, n => n.NotificationData.Id == notification.Id);
+        await row.ExecuteNotificationAction(LorbeRel.Core.Models.InAppNotifications.InAppInteractiveNotificationClickedSource.Header);
 
-            await found.Task.WaitAsync(TimeSpan.FromMinutes(1));
-        }
-        finally
-        {
-            Assembly.SetEntryAssembly(testHost);
-        }
+        await found.Task.WaitAsync(TimeSpan.FromMinutes(1));
     }
 }

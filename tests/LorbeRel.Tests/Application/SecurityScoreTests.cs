@@ -101,71 +101,63 @@ public class SecurityScoreTests
         await IpcTestWait.For(() => ChannelUtilities.Exists($"V2\\{ThreatProtectionService.Configuration.ContainerProvider.Channel}"));
         // The app runs as LorbeRel.exe: the sign-in's user-change steps reach the in-app notification bell, whose
         // icon fallback reads its WPF resources.
-        var testHost = System.Reflection.Assembly.GetEntryAssembly();
-        System.Reflection.Assembly.SetEntryAssembly(typeof(LorbeRel.App).Assembly);
-        try
+        using var appEntryAssembly = new AppEntryAssembly();
+        Environment.SetEnvironmentVariable("XDG_DATA_HOME", Directory.CreateTempSubdirectory("lorberel-score-").FullName);
+        using var app = ClientContainer.Build(b =>
         {
-            Environment.SetEnvironmentVariable("XDG_DATA_HOME", Directory.CreateTempSubdirectory("lorberel-score-").FullName);
-            using var app = ClientContainer.Build(b =>
-            {
-                AccountApiAt(b, api.Address);
-                b.RegisterInstance(InterfaceFake.Of<BridaLia.Package.Interfaces.IBridaLiaContext>()); // over the native analytics library (moosebridalia)
-                b.RegisterInstance(InterfaceFake.Of<LorbeRel.Core.Interfaces.Analytics.IBridaLiaAnalytics>()); // the row's clicks, over the same library
-                b.RegisterInstance(InterfaceFake.Of<LorbeRel.Core.Interfaces.WindowsRegistry.IRegistryFacade>()); // Windows' registry (the breach scanner's password-manager check)
-            });
-            app.Resolve<Microsoft.Extensions.Configuration.IConfiguration>()["BreachScannerEnabled"] = "true";
-            IpcOptions.Instance.PipesPattern = ThreatProtectionService.Configuration.ContainerProvider.Channel + "*";
-            await app.Resolve<Melranex.Communication.Ipc.Discovery.IPipeDiscovery>().InitialSetup();
-            // The breach scanner screen, built with the score tab before anyone signs in.
-            var screen = app.Resolve<LorbeRel.Application.ViewModels.BreachScanner.BreachScannerViewModel>();
-            await SignIn(app);
-            // The sign-in's user-change steps run on the thread pool: the breach scanner's tells the screen of the
-            // user, which checks the subscription (off).
-            for (var waited = 0; waited < 600 && screen.BreachScannerEnabled != false; waited++)
-            {
-                await Task.Delay(100);
-            }
-
-            Assert.True(screen.UserSubscriptionActive);
-            Assert.False(screen.BreachScannerEnabled);
-
-            // The security score tab's dark web monitor row, as its score page lists the rows.
-            var row = app.Resolve<IEnumerable<LorbeRel.Application.Core.ViewModels.SecurityScore.ISecurityFeatureViewModel>>()
-                .OfType<LorbeRel.Application.Core.ViewModels.SecurityScore.Features.DarkWebMonitorViewModel>().Single();
-            var score = app.Resolve<ISecurityScore>();
-            await ((Caliburn.Micro.IActivate)row).ActivateAsync();
-            Assert.True(row.FeatureIsAvailable);
-            await IpcTestWait.For(() => row.DarkWebMonitorThreeState == false);
-
-            await row.ToggleFeature();
-
-            var patch = Assert.Single(api.Sent("/v1/breach-scanner/subscriptions/3"));
-            Assert.Equal(("PATCH", "Bearer token-7"), (patch.Method, patch.Authorization));
-            Assert.Contains("\"enabled\":true", patch.Body);
-            Assert.True(await app.Resolve<IDarkWebMonitorSecurityFeature>().IsEnabled());
-            Assert.True(app.Resolve<IAppSettingsManager>().Get().BreachScannerEnabled);
-            // The toggle's FeatureScoreChanged: of the available rows (VPN 8, kill switch 2, dark web monitor 2,
-            // auto-connect 1) only the dark web monitor is on: 100 * 2 / 13.
-            await IpcTestWait.For(() => score.Score == 15);
-
-            row.MoreOptions();
-            await ((Caliburn.Micro.IActivate)screen).ActivateAsync();
-            var tabs = screen.BreachScannerTabViewModel;
-            var leaks = Assert.IsType<LorbeRel.Application.Core.ViewModels.BreachScanner.BreachScannerTabs.LeaksViewModel>(tabs.ActiveItem);
-            await IpcTestWait.For(() => leaks.Breaches.Count == 1 && screen.BreachScannerEnabled == true);
-            Assert.Equal(11, leaks.Breaches[0].SourceID);
-
-            ((LorbeRel.Application.Core.ViewModels.BreachScanner.BreachScannerBreachInteractive)leaks.Breaches[0]).ClearBreach();
-
-            var cleared = Assert.IsType<LorbeRel.Application.Core.ViewModels.BreachScanner.BreachScannerTabs.ClearedBreachesViewModel>(tabs.Items[1]);
-            await IpcTestWait.For(() => cleared.Breaches.Count == 2);
-            Assert.Empty(leaks.Breaches);
-            tabs.ActiveItem = cleared; // the tab list's selection
-            Assert.Equal(new[] { 11, 12 }, ((LorbeRel.Application.Core.ViewModels.BreachScanner.BreachScannerTabs.ClearedBreachesViewModel)tabs.ActiveItem).Breaches.Select(b => b.SourceID).Order());
-        }
-        finally
+            AccountApiAt(b, api.Address);
+            b.RegisterInstance(InterfaceFake.Of<BridaLia.Package.Interfaces.IBridaLiaContext>()); // over the native analytics library (moosebridalia)
+            b.RegisterInstance(InterfaceFake.Of<LorbeRel.Core.Interfaces.Analytics.IBridaLiaAnalytics>()); // the row's clicks, over the same library
+            b.RegisterInstance(InterfaceFake.Of<LorbeRel.Core.Interfaces.WindowsRegistry.IRegistryFacade>()); // Windows' registry (the breach scanner's password-manager check)
+        });
+        app.Resolve<Microsoft.Extensions.Configuration.IConfiguration>()["BreachScannerEnabled"] = "true";
+        IpcOptions.Instance.PipesPattern = ThreatProtectionService.Configuration.ContainerProvider.Channel + "*";
+        await app.Resolve<Melranex.Communication.Ipc.Discovery.IPipeDiscovery>().InitialSetup();
+        // The breach scanner screen, built with the score tab before anyone signs in.
+        var screen = app.Resolve<LorbeRel.Application.ViewModels.BreachScanner.BreachScannerViewModel>();
+        await SignIn(app);
+        // The sign-in's user-change steps run on the thread pool: the breach scanner's tells the screen of the
+        // user, which checks the subscription (off).
+        for (var waited = 0; waited < 600 && screen.BreachScannerEnabled != false; waited++)
         {
-            System.Reflection.Assembly.SetEntryAssembly(testHost);
+            await Task.Delay(100);
         }
+
+        Assert.True(screen.UserSubscriptionActive);
+        Assert.False(screen.BreachScannerEnabled);
+
+        // The security score tab's dark web monitor row, as its score page lists the rows.
+        var row = app.Resolve<IEnumerable<LorbeRel.Application.Core.ViewModels.SecurityScore.ISecurityFeatureViewModel>>()
+            .OfType<LorbeRel.Application.Core.ViewModels.SecurityScore.Features.DarkWebMonitorViewModel>().Single();
+        var score = app.Resolve<ISecurityScore>();
+        await ((Caliburn.Micro.IActivate)row).ActivateAsync();
+        Assert.True(row.FeatureIsAvailable);
+        await IpcTestWait.For(() => row.DarkWebMonitorThreeState == false);
+
+        await row.ToggleFeature();
+
+        var patch = Assert.Single(api.Sent("/v1/breach-scanner/subscriptions/3"));
+        Assert.Equal(("PATCH", "Bearer token-7"), (patch.Method, patch.Authorization));
+        Assert.Contains("\"enabled\":true", patch.Body);
+        Assert.True(await app.Resolve<IDarkWebMonitorSecurityFeature>().IsEnabled());
+        Assert.True(app.Resolve<IAppSettingsManager>().Get().BreachScannerEnabled);
+        // The toggle's FeatureScoreChanged: of the available rows (VPN 8, kill switch 2, dark web monitor 2,
+        // auto-connect 1) only the dark web monitor is on: 100 * 2 / 13.
+        await IpcTestWait.For(() => score.Score == 15);
+
+        row.MoreOptions();
+        await ((Caliburn.Micro.IActivate)screen).ActivateAsync();
+        var tabs = screen.BreachScannerTabViewModel;
+        var leaks = Assert.IsType<LorbeRel.Application.Core.ViewModels.BreachScanner.BreachScannerTabs.LeaksViewModel>(tabs.ActiveItem);
+        await IpcTestWait.For(() => leaks.Breaches.Count == 1 && screen.BreachScannerEnabled == true);
+        Assert.Equal(11, leaks.Breaches[0].SourceID);
+
+        ((LorbeRel.Application.Core.ViewModels.BreachScanner.BreachScannerBreachInteractive)leaks.Breaches[0]).ClearBreach();
+
+        var cleared = Assert.IsType<LorbeRel.Application.Core.ViewModels.BreachScanner.BreachScannerTabs.ClearedBreachesViewModel>(tabs.Items[1]);
+        await IpcTestWait.For(() => cleared.Breaches.Count == 2);
+        Assert.Empty(leaks.Breaches);
+        tabs.ActiveItem = cleared; // the tab list's selection
+        Assert.Equal(new[] { 11, 12 }, ((LorbeRel.Application.Core.ViewModels.BreachScanner.BreachScannerTabs.ClearedBreachesViewModel)tabs.ActiveItem).Breaches.Select(b => b.SourceID).Order());
     }
 }

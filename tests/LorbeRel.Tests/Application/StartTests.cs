@@ -29,57 +29,50 @@ public class StartTests
     public async Task FreshStartRunsItsStepsAndReadsTheBundledServerSnapshot()
     {
         Environment.SetEnvironmentVariable("XDG_DATA_HOME", Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString())).FullName);
-        var testHost = System.Reflection.Assembly.GetEntryAssembly();
-        try
-        {
-            using var c = Start();
-            var serversFile = c.Resolve<IServersFile>();
-            var storeFile = await serversFile.GetStoreFileName();
-            Directory.CreateDirectory(Path.GetDirectoryName(storeFile)!);
-            File.Delete(storeFile);
+        using var appEntryAssembly = new AppEntryAssembly();
+        using var c = ClientContainer.Build();
+        var serversFile = c.Resolve<IServersFile>();
+        var storeFile = await serversFile.GetStoreFileName();
+        Directory.CreateDirectory(Path.GetDirectoryName(storeFile)!);
+        File.Delete(storeFile);
 
-            // Each stage's steps, as its executor runs them.
-            c.Resolve<BeforeInitExecutor>();
-            await RunHere(c.Resolve<IEnumerable<LorbeRel.Core.Interfaces.Startup.IBeforeInit>>(), step => step.OnBeforeInit());
-            c.Resolve<BeforeStartupExecutor>();
-            await RunHere(c.Resolve<IEnumerable<IBeforeStartup>>(), step => step.OnBeforeStartup());
-            await RunHere(c.Resolve<IEnumerable<IRequireInitAfterCreate>>(), service => service.Start(CancellationToken.None));
-            c.Resolve<AfterInitExecutor>();
-            await RunHere(c.Resolve<IEnumerable<IAfterInit>>(), step => step.OnAfterInit());
-            var servers = await new FileBackedServers(null, serversFile, c.Resolve<IMessagingBus>()).ReadServers();
-            await c.Resolve<CachedServers>().OverrideCacheAsync(servers.Select(c.Resolve<VpnServers>().Map).ToArray());
-            await c.Resolve<ToastArgsInitializeStrategy>().Execute(null!);
-            await c.Resolve<ExternalArgsInitializeStrategy>().Execute([]);
-            c.Resolve<ISettingsRepository>().Load();
+        // Each stage's steps, as its executor runs them.
+        c.Resolve<BeforeInitExecutor>();
+        await RunHere(c.Resolve<IEnumerable<LorbeRel.Core.Interfaces.Startup.IBeforeInit>>(), step => step.OnBeforeInit());
+        c.Resolve<BeforeStartupExecutor>();
+        await RunHere(c.Resolve<IEnumerable<IBeforeStartup>>(), step => step.OnBeforeStartup());
+        await RunHere(c.Resolve<IEnumerable<IRequireInitAfterCreate>>(), service => service.Start(CancellationToken.None));
+        c.Resolve<AfterInitExecutor>();
+        await RunHere(c.Resolve<IEnumerable<IAfterInit>>(), step => step.OnAfterInit());
+        var servers = await new FileBackedServers(null, serversFile, c.Resolve<IMessagingBus>()).ReadServers();
+        await c.Resolve<CachedServers>().OverrideCacheAsync(servers.Select(c.Resolve<VpnServers>().Map).ToArray());
+        await c.Resolve<ToastArgsInitializeStrategy>().Execute(null!);
+        await c.Resolve<ExternalArgsInitializeStrategy>().Execute([]);
+        c.Resolve<ISettingsRepository>().Load();
 
-            Assert.True(File.Exists(storeFile));
-            Assert.Empty(servers);
-            Assert.Empty(new[]
-            {
-                typeof(LorbeRel.Startup.Exceptions.UnhandledExceptionProcessor), typeof(LorbeRel.Infrastructure.CrashReporting.IBareBugsnagReporter),
-                typeof(LorbeRel.Core.Interfaces.NotificationCenter.IDesktopNotificationHelper), typeof(LorbeRel.Core.Interfaces.Vpn.IVpnServiceRemote),
-                typeof(LorbeRel.Core.Interfaces.Meshnet.IMeshnetServiceClient), typeof(LorbeRel.Core.Interfaces.Vpn.IWcfVpnService),
-                typeof(Melranex.Communication.Ipc.Routing.Server.MelranexGrpcServerRouter), typeof(LorbeRel.Application.Core.Errors.ErrorsObserver),
-                typeof(LorbeRel.Application.Core.Services.Expiration.ExpiredMembershipObserver), typeof(LorbeRel.Core.Interfaces.Shell.IJumpListManager),
-                typeof(LorbeRel.Application.Core.ViewModels.Tray.TrayPopupSubHeaderBarViewModel), typeof(LorbeRel.Application.ViewModels.Tray.TrayIconViewModel),
-                typeof(LorbeRel.Infrastructure.P2PTrafficStatusObserver), typeof(LorbeRel.Core.Interfaces.IP.IIspInformationProvider),
-                typeof(LorbeRel.Application.Core.ViewModels.Status.VpnStatesStatusViewModel), typeof(LorbeRel.Application.Core.Services.UserSession.UserChangedEventsSink),
-                typeof(LorbeRel.Application.Core.Services.Shell.Onboarding), typeof(LorbeRel.Application.Core.Services.UserSession.UserDataSynchronizer),
-                typeof(LorbeRel.Application.Handlers.ConnectionErrors), typeof(LorbeRel.Core.Interfaces.Resiliency.IServiceController),
-                typeof(Caliburn.Micro.IWindowManager), typeof(LorbeRel.Application.Core.ViewModels.P2P.P2PModalViewModel),
-                typeof(BeforeDisplayRootViewExecutor), typeof(LorbeRel.Application.ViewModels.Shell.ShellViewModel),
-                typeof(IEnumerable<LorbeRel.Application.Core.ViewModels.Shell.IMainScreenTab>), typeof(LorbeRel.Configuration.AppStartStrategy),
-                typeof(IServiceSettingsManager), typeof(LorbeRel.Core.Interfaces.ErrorHandling.ICrashReporting), typeof(AfterStartupExecutor),
-                typeof(ILifeCycleManager), typeof(LorbeRel.Core.Interfaces.NotificationCenter.INotificationCenterClient),
-                typeof(IStepExecutor<LorbeRel.Core.Interfaces.Startup.IOnUserChange, User>),
-                typeof(IStepExecutor<BrareVan.LorbeRel.Security.Contracts.Startup.IOnUserStatusChange, User>),
-                typeof(IStepExecutor<IOnServiceStatusChange, LorbeRel.Core.Contracts.Models.Resiliency.ServiceStatusChangedArguments>),
-            }.Select(type => Failure(() => c.Resolve(type))).OfType<string>());
-        }
-        finally
+        Assert.True(File.Exists(storeFile));
+        Assert.Empty(servers);
+        Assert.Empty(new[]
         {
-            System.Reflection.Assembly.SetEntryAssembly(testHost);
-        }
+            typeof(LorbeRel.Startup.Exceptions.UnhandledExceptionProcessor), typeof(LorbeRel.Infrastructure.CrashReporting.IBareBugsnagReporter),
+            typeof(LorbeRel.Core.Interfaces.NotificationCenter.IDesktopNotificationHelper), typeof(LorbeRel.Core.Interfaces.Vpn.IVpnServiceRemote),
+            typeof(LorbeRel.Core.Interfaces.Meshnet.IMeshnetServiceClient), typeof(LorbeRel.Core.Interfaces.Vpn.IWcfVpnService),
+            typeof(Melranex.Communication.Ipc.Routing.Server.MelranexGrpcServerRouter), typeof(LorbeRel.Application.Core.Errors.ErrorsObserver),
+            typeof(LorbeRel.Application.Core.Services.Expiration.ExpiredMembershipObserver), typeof(LorbeRel.Core.Interfaces.Shell.IJumpListManager),
+            typeof(LorbeRel.Application.Core.ViewModels.Tray.TrayPopupSubHeaderBarViewModel), typeof(LorbeRel.Application.ViewModels.Tray.TrayIconViewModel),
+            typeof(LorbeRel.Infrastructure.P2PTrafficStatusObserver), typeof(LorbeRel.Core.Interfaces.IP.IIspInformationProvider),
+            typeof(LorbeRel.Application.Core.ViewModels.Status.VpnStatesStatusViewModel), typeof(LorbeRel.Application.Core.Services.UserSession.UserChangedEventsSink),
+            typeof(LorbeRel.Application.Core.Services.Shell.Onboarding), typeof(LorbeRel.Application.Core.Services.UserSession.UserDataSynchronizer),
+            typeof(LorbeRel.Application.Handlers.ConnectionErrors), typeof(LorbeRel.Core.Interfaces.Resiliency.IServiceController),
+            typeof(Caliburn.Micro.IWindowManager), typeof(LorbeRel.Application.Core.ViewModels.P2P.P2PModalViewModel),
+            typeof(BeforeDisplayRootViewExecutor), typeof(LorbeRel.Application.ViewModels.Shell.ShellViewModel),
+            typeof(IEnumerable<LorbeRel.Application.Core.ViewModels.Shell.IMainScreenTab>), typeof(LorbeRel.Configuration.AppStartStrategy),
+            typeof(IServiceSettingsManager), typeof(LorbeRel.Core.Interfaces.ErrorHandling.ICrashReporting), typeof(AfterStartupExecutor),
+            typeof(ILifeCycleManager), typeof(LorbeRel.Core.Interfaces.NotificationCenter.INotificationCenterClient),
+            typeof(IStepExecutor<LorbeRel.Core.Interfaces.Startup.IOnUserChange, User>),
+            typeof(IStepExecutor<BrareVan.LorbeRel.Security.Contracts.Startup.IOnUserStatusChange, User>),
+            typeof(IStepExecutor<IOnServiceStatusChange, LorbeRel.Core.Contracts.Models.Resiliency.ServiceStatusChangedArguments>),
+        }.Select(type => Failure(() => c.Resolve(type))).OfType<string>());
     }
 
     /// <summary>
@@ -90,22 +83,15 @@ public class StartTests
     [Fact]
     public void EveryScannedMessageHandlerBuilds()
     {
-        var testHost = System.Reflection.Assembly.GetEntryAssembly();
-        try
-        {
-            using var c = Start();
-            var registrations = c.ComponentRegistry.Registrations.ToArray();
-            var failures = registrations.Where(r => r.Metadata.ContainsKey(HandlerTypes.ScannedMetadataKey)).DistinctBy(r => r.Activator.LimitType)
-                .Select(scanned => registrations.FirstOrDefault(r => r.Activator.LimitType == scanned.Activator.LimitType && !r.Metadata.ContainsKey(HandlerTypes.ScannedMetadataKey)) ?? scanned)
-                .Select(r => Failure(() => c.ResolveService((Autofac.Core.Service)r.Services.OfType<IServiceWithType>().First())))
-                .OfType<string>();
+        using var appEntryAssembly = new AppEntryAssembly();
+        using var c = ClientContainer.Build();
+        var registrations = c.ComponentRegistry.Registrations.ToArray();
+        var failures = registrations.Where(r => r.Metadata.ContainsKey(HandlerTypes.ScannedMetadataKey)).DistinctBy(r => r.Activator.LimitType)
+            .Select(scanned => registrations.FirstOrDefault(r => r.Activator.LimitType == scanned.Activator.LimitType && !r.Metadata.ContainsKey(HandlerTypes.ScannedMetadataKey)) ?? scanned)
+            .Select(r => Failure(() => c.ResolveService((Autofac.Core.Service)r.Services.OfType<IServiceWithType>().First())))
+            .OfType<string>();
 
-            Assert.Empty(failures);
-        }
-        finally
-        {
-            System.Reflection.Assembly.SetEntryAssembly(testHost);
-        }
+        Assert.Empty(failures);
     }
 
     /// <summary>
@@ -115,20 +101,13 @@ public class StartTests
     [Fact]
     public void EveryRegisteredScreenHasAView()
     {
-        var testHost = System.Reflection.Assembly.GetEntryAssembly();
-        try
-        {
-            using var c = Start();
-            typeof(LorbeRel.App).GetMethod("ConfigureViewLocator", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic)!.Invoke(null, null);
-            var missing = c.ComponentRegistry.Registrations.Select(r => r.Activator.LimitType).Distinct()
-                .Where(type => typeof(Caliburn.Micro.IViewAware).IsAssignableFrom(type) && Caliburn.Micro.ViewLocator.LocateTypeForModelType(type) == null);
+        using var appEntryAssembly = new AppEntryAssembly();
+        using var c = ClientContainer.Build();
+        typeof(LorbeRel.App).GetMethod("ConfigureViewLocator", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic)!.Invoke(null, null);
+        var missing = c.ComponentRegistry.Registrations.Select(r => r.Activator.LimitType).Distinct()
+            .Where(type => typeof(Caliburn.Micro.IViewAware).IsAssignableFrom(type) && Caliburn.Micro.ViewLocator.LocateTypeForModelType(type) == null);
 
-            Assert.Empty(missing);
-        }
-        finally
-        {
-            System.Reflection.Assembly.SetEntryAssembly(testHost);
-        }
+        Assert.Empty(missing);
     }
 
     /// <summary>
@@ -149,64 +128,49 @@ public class StartTests
         var remoteConfig = LorbeRel.Core.Common.ApplicationPaths.RemoteConfigFilePath;
         Directory.CreateDirectory(Path.GetDirectoryName(remoteConfig)!);
         File.WriteAllText(remoteConfig, """{"IsLeapOnboardingEnabled": true}""");
-        var testHost = System.Reflection.Assembly.GetEntryAssembly();
-        try
+        using var appEntryAssembly = new AppEntryAssembly();
+        using var server = new LoginLogoutTests.AccountServer(vpnActive: true);
+        using var app = LoginLogoutTests.StartApp(server, b =>
         {
-            using var server = new LoginLogoutTests.AccountServer(vpnActive: true);
-            System.Reflection.Assembly.SetEntryAssembly(typeof(LorbeRel.App).Assembly);
-            using var app = LoginLogoutTests.StartApp(server, b =>
-            {
-                b.RegisterInstance(InterfaceFake.Of<Caliburn.Micro.IWindowManager>());
-                b.RegisterInstance(InterfaceFake.Of<BridaLia.Package.Interfaces.IBridaLiaContext>()); // the analytics SDK's native library
-            });
-            await app.Resolve<LorbeRel.Core.Interfaces.Authentication.IUserTokenProvider>().OverrideTokenAsync(
-                new LorbeRel.Core.Models.Authentication.Contracts.AccessToken { Token = "access-1", RenewToken = "renew-1", ExpiresAt = DateTime.UtcNow.AddHours(-1) });
-            Assert.Equal(LorbeRel.Application.UIServices.Login.LoginAttemptResult.Success, await app.Resolve<LorbeRel.Application.UIServices.Login.IUserLoginService>().AttemptUserLogin());
-            var settings = app.Resolve<IAppSettingsManager>();
-            settings.Save(s => s.OnboardingCompleted = false);
+            b.RegisterInstance(InterfaceFake.Of<Caliburn.Micro.IWindowManager>());
+            b.RegisterInstance(InterfaceFake.Of<BridaLia.Package.Interfaces.IBridaLiaContext>()); // the analytics SDK's native library
+        });
+        await app.Resolve<LorbeRel.Core.Interfaces.Authentication.IUserTokenProvider>().OverrideTokenAsync(
+            new LorbeRel.Core.Models.Authentication.Contracts.AccessToken { Token = "access-1", RenewToken = "renew-1", ExpiresAt = DateTime.UtcNow.AddHours(-1) });
+        Assert.Equal(LorbeRel.Application.UIServices.Login.LoginAttemptResult.Success, await app.Resolve<LorbeRel.Application.UIServices.Login.IUserLoginService>().AttemptUserLogin());
+        var settings = app.Resolve<IAppSettingsManager>();
+        settings.Save(s => s.OnboardingCompleted = false);
 
-            Assert.False(await app.Resolve<LorbeRel.Application.UIServices.LeapOnboarding.OnboardingVisibilityHandler>().Execute(default));
-            var onboardingDone = app.Resolve<LorbeRel.Application.UIServices.LeapOnboarding.OnboardingCompletionState>().WaitForOnboardingCompletionAsync(default);
-            var route = ((IDictionary<string, string>)typeof(LorbeRel.Application.UIServices.Navigation.NavigationService)
-                .GetField("ShellScreens", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static)!.GetValue(null)!)["Onboarding"];
-            var onboarding = Assert.IsType<LorbeRel.Application.ViewModels.LeapOnboarding.MainViewModel>(
-                app.Resolve<LorbeRel.Application.UIServices.Navigation.Resolver.IViewModelResolver>().ResolveByName(route).ViewModel);
-            await ((Caliburn.Micro.IActivate)onboarding).ActivateAsync();
-            for (var step = 0; step < onboarding.Items.Count && onboarding.ActiveItem is not LorbeRel.Application.ViewModels.LeapOnboarding.Steps.ReadyToConnectViewModel; step++)
+        Assert.False(await app.Resolve<LorbeRel.Application.UIServices.LeapOnboarding.OnboardingVisibilityHandler>().Execute(default));
+        var onboardingDone = app.Resolve<LorbeRel.Application.UIServices.LeapOnboarding.OnboardingCompletionState>().WaitForOnboardingCompletionAsync(default);
+        var route = ((IDictionary<string, string>)typeof(LorbeRel.Application.UIServices.Navigation.NavigationService)
+            .GetField("ShellScreens", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static)!.GetValue(null)!)["Onboarding"];
+        var onboarding = Assert.IsType<LorbeRel.Application.ViewModels.LeapOnboarding.MainViewModel>(
+            app.Resolve<LorbeRel.Application.UIServices.Navigation.Resolver.IViewModelResolver>().ResolveByName(route).ViewModel);
+        await ((Caliburn.Micro.IActivate)onboarding).ActivateAsync();
+        for (var step = 0; step < onboarding.Items.Count && onboarding.ActiveItem is not LorbeRel.Application.ViewModels.LeapOnboarding.Steps.ReadyToConnectViewModel; step++)
+        {
+            if (onboarding.ActiveItem is LorbeRel.Application.ViewModels.LeapOnboarding.Steps.QuestionnaireViewModel questionnaire)
             {
-                if (onboarding.ActiveItem is LorbeRel.Application.ViewModels.LeapOnboarding.Steps.QuestionnaireViewModel questionnaire)
-                {
-                    await questionnaire.OnSurveyItemSelectedCommand.ExecuteAsync(questionnaire.Options[0]); // an option's button
-                }
-
-                Assert.True(onboarding.IsNextButtonVisible);
-                await onboarding.ProceedToNextCommand.ExecuteAsync(null);
+                await questionnaire.OnSurveyItemSelectedCommand.ExecuteAsync(questionnaire.Options[0]); // an option's button
             }
-            Assert.IsType<LorbeRel.Application.ViewModels.LeapOnboarding.Steps.ReadyToConnectViewModel>(onboarding.ActiveItem);
-            // The last step hides Skip and Next (Skip there would step past the last step), as the screen's view binds them.
-            Assert.False(onboarding.IsSkipButtonVisible || onboarding.IsNextButtonVisible);
-            var view = SettingsTests.CompiledView("src/views/leaponboarding/mainview.baml");
-            Assert.Contains("IsSkipButtonVisible", view);
-            Assert.Contains("IsNextButtonVisible", view);
 
-            // The finish: the connect button stays busy until the screen is left, so it is not awaited.
-            ((LorbeRel.Application.ViewModels.LeapOnboarding.Steps.ReadyToConnectViewModel)onboarding.ActiveItem).ConnectButtonClickedCommand.Execute(null);
+            Assert.True(onboarding.IsNextButtonVisible);
+            await onboarding.ProceedToNextCommand.ExecuteAsync(null);
+        }
+        Assert.IsType<LorbeRel.Application.ViewModels.LeapOnboarding.Steps.ReadyToConnectViewModel>(onboarding.ActiveItem);
+        // The last step hides Skip and Next (Skip there would step past the last step), as the screen's view binds them.
+        Assert.False(onboarding.IsSkipButtonVisible || onboarding.IsNextButtonVisible);
+        var view = SettingsTests.CompiledView("src/views/leaponboarding/mainview.baml");
+        Assert.Contains("IsSkipButtonVisible", view);
+        Assert.Contains("IsNextButtonVisible", view);
 
-            Assert.True(await onboardingDone.WaitAsync(TimeSpan.FromMinutes(1)));
-            Assert.True(settings.Get().OnboardingCompleted);
-        }
-        finally
-        {
-            System.Reflection.Assembly.SetEntryAssembly(testHost);
-        }
+        // The finish: the connect button stays busy until the screen is left, so it is not awaited.
+        ((LorbeRel.Application.ViewModels.LeapOnboarding.Steps.ReadyToConnectViewModel)onboarding.ActiveItem).ConnectButtonClickedCommand.Execute(null);
+
+        Assert.True(await onboardingDone.WaitAsync(TimeSpan.FromMinutes(1)));
+        Assert.True(settings.Get().OnboardingCompleted);
     }, LorbeRel.Core.Common.ApplicationPaths.RemoteConfigFilePath, Path.Combine(LorbeRel.Core.Common.ApplicationPaths.ProgramData, "settings-values.json"));
-
-    private static IContainer Start()
-    {
-        // The app's compiled WPF resources are read from the entry assembly, App.Main's; each test puts the test host's back.
-        System.Reflection.Assembly.SetEntryAssembly(typeof(LorbeRel.App).Assembly);
-        return ClientContainer.Build();
-    }
 
     /// <summary>
     /// Null when it builds, or when it fails only where Windows would run it.
@@ -271,4 +235,17 @@ public class StartTests
         }
         return false;
     }
+}
+
+/// <summary>
+/// The app runs as LorbeRel.exe while this lives (its compiled WPF resources are read from the entry assembly,
+/// App.Main's); disposed, the test host's entry assembly is back.
+/// </summary>
+internal sealed class AppEntryAssembly : IDisposable
+{
+    private readonly System.Reflection.Assembly? _testHost = System.Reflection.Assembly.GetEntryAssembly();
+
+    public AppEntryAssembly() => System.Reflection.Assembly.SetEntryAssembly(typeof(LorbeRel.App).Assembly);
+
+    public void Dispose() => System.Reflection.Assembly.SetEntryAssembly(_testHost);
 }
