@@ -275,12 +275,11 @@ public class ConnectionTests
     /// with the row), which the obfuscated group's connect keeps (its popup in the side panel's list: a
     /// country, then Connect). The app's client of the service refuses it through the connect's error
     /// path: the error notice, and the connection state goes from Connecting to Disconnected. The server
-    /// cache takes the API's specialty servers through the app's server refresh. The stored protocols are
-    /// in this machine's connection settings database and the servers file is this machine's: they are
-    /// put back.
+    /// cache takes the API's specialty servers through the app's server refresh. The stored protocols (in
+    /// this machine's connection settings database) and the servers file are put back.
     /// </summary>
     [Fact]
-    public async Task AConnectWhoseProtocolHasNoTechnologyEndsDisconnectedWithTheErrorNotice()
+    public Task AConnectWhoseProtocolHasNoTechnologyEndsDisconnectedWithTheErrorNotice() => LorbeRel.Tests.Service.SettingsStorageTests.KeepingTheFiles(async () =>
     {
         var notices = new List<string>();
         await using var app = await App.Start(specialtyServers: true, register: b =>
@@ -288,12 +287,8 @@ public class ConnectionTests
             NoAnalyticsLibrary(b);
             b.RegisterInstance(Notices(notices));
         });
-        await app.Container.Resolve<IEnumerable<LorbeRel.Core.Contracts.Interfaces.Startup.IBeforeStartup>>()
-            .OfType<LorbeRel.Infrastructure.Settings.Migrations.ConnectionSettingsMigration>().Single().OnBeforeStartup();
         var config = app.Container.Resolve<LorbeRel.Core.Models.Settings.IConnectionConfigFacade>();
         var (vpnProtocol, connectionProtocol) = (await config.GetVpnProtocol(), await config.GetConnectionProtocol());
-        var serversFile = Path.Combine(LorbeRel.Core.Common.ApplicationPaths.LocalAppData, "servers_v2.json");
-        var shipped = File.Exists(serversFile) ? await File.ReadAllBytesAsync(serversFile) : null;
         try
         {
             await app.Container.Resolve<LorbeRel.Application.Services.Servers.ServersUpdateService>().GetServersTask();
@@ -318,11 +313,10 @@ public class ConnectionTests
         }
         finally
         {
-            if (shipped != null) await File.WriteAllBytesAsync(serversFile, shipped); else if (File.Exists(serversFile)) File.Delete(serversFile);
             await config.SetVpnProtocol(vpnProtocol);
             await config.SetConnectionProtocol(connectionProtocol);
         }
-    }
+    }, Path.Combine(LorbeRel.Core.Common.ApplicationPaths.LocalAppData, "servers_v2.json"));
 
     /// <summary>
     /// The side panel's connection screen once connected (the service's report that the tunnel is up,

@@ -258,7 +258,6 @@ public class SettingsTests
         await using var app = await ConnectionTests.App.Start(register: b => b.RegisterInstance(InterfaceFake.Of<BridaLia.Package.Interfaces.IBridaLiaContext>()));
         var received = new List<VpnProtocolProxy>();
         app.Container.Resolve<IWcfVpnService>().VpnErrorOccuredEvent += (_, e) => { lock (received) received.Add(e.Connection.VpnProtocol); };
-        await app.Container.Resolve<IEnumerable<IBeforeStartup>>().OfType<ConnectionSettingsMigration>().Single().OnBeforeStartup();
         var picker = app.Container.Resolve<ConnectionSettingsViewModel>().ProtocolSelection;
         await ((Caliburn.Micro.IActivate)picker).ActivateAsync();
         var choice = picker.SelectedProtocol.ConnectionProtocol == ConnectionProtocol.OpenVPN_TCP ? ConnectionProtocol.OpenVPN_UDP : ConnectionProtocol.OpenVPN_TCP;
