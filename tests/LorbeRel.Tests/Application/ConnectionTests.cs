@@ -377,11 +377,7 @@ public class ConnectionTests
             var card = app.Container.Resolve<ConnectionStateContainerViewModel>();
             await LorbeRel.Application.Services.Onboarding.BestServerProviderExtensions.InitializeBestServerFetch(
                 app.Container.Resolve<LorbeRel.Application.Services.Onboarding.IBestServerProvider>(), default);
-            // The onboarding's route, resolved as the navigation resolves it (StartTests).
-            var route = ((IDictionary<string, string>)typeof(LorbeRel.Application.UIServices.Navigation.NavigationService)
-                .GetField("ShellScreens", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static)!.GetValue(null)!)["Onboarding"];
-            var onboarding = Assert.IsType<LorbeRel.Application.ViewModels.LeapOnboarding.MainViewModel>(
-                app.Container.Resolve<LorbeRel.Application.UIServices.Navigation.Resolver.IViewModelResolver>().ResolveByName(route).ViewModel);
+            var onboarding = StartTests.OnboardingScreen(app.Container);
             await ((Caliburn.Micro.IActivate)onboarding).ActivateAsync();
             for (var step = 0; step < onboarding.Items.Count && onboarding.ActiveItem is not LorbeRel.Application.ViewModels.LeapOnboarding.Steps.ReadyToConnectViewModel; step++)
             {

@@ -143,10 +143,7 @@ public class StartTests
 
         Assert.False(await app.Resolve<LorbeRel.Application.UIServices.LeapOnboarding.OnboardingVisibilityHandler>().Execute(default));
         var onboardingDone = app.Resolve<LorbeRel.Application.UIServices.LeapOnboarding.OnboardingCompletionState>().WaitForOnboardingCompletionAsync(default);
-        var route = ((IDictionary<string, string>)typeof(LorbeRel.Application.UIServices.Navigation.NavigationService)
-            .GetField("ShellScreens", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static)!.GetValue(null)!)["Onboarding"];
-        var onboarding = Assert.IsType<LorbeRel.Application.ViewModels.LeapOnboarding.MainViewModel>(
-            app.Resolve<LorbeRel.Application.UIServices.Navigation.Resolver.IViewModelResolver>().ResolveByName(route).ViewModel);
+        var onboarding = OnboardingScreen(app);
         await ((Caliburn.Micro.IActivate)onboarding).ActivateAsync();
         for (var step = 0; step < onboarding.Items.Count && onboarding.ActiveItem is not LorbeRel.Application.ViewModels.LeapOnboarding.Steps.ReadyToConnectViewModel; step++)
         {
@@ -171,6 +168,17 @@ public class StartTests
         Assert.True(await onboardingDone.WaitAsync(TimeSpan.FromMinutes(1)));
         Assert.True(settings.Get().OnboardingCompleted);
     }, LorbeRel.Core.Common.ApplicationPaths.RemoteConfigFilePath, Path.Combine(LorbeRel.Core.Common.ApplicationPaths.ProgramData, "settings-values.json"));
+
+    /// <summary>
+    /// The screen of the onboarding's route (/Onboarding), resolved as the navigation resolves it.
+    /// </summary>
+    internal static LorbeRel.Application.ViewModels.LeapOnboarding.MainViewModel OnboardingScreen(IComponentContext app)
+    {
+        var route = ((IDictionary<string, string>)typeof(LorbeRel.Application.UIServices.Navigation.NavigationService)
+            .GetField("ShellScreens", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static)!.GetValue(null)!)["Onboarding"];
+        return Assert.IsType<LorbeRel.Application.ViewModels.LeapOnboarding.MainViewModel>(
+            app.Resolve<LorbeRel.Application.UIServices.Navigation.Resolver.IViewModelResolver>().ResolveByName(route).ViewModel);
+    }
 
     /// <summary>
     /// Null when it builds, or when it fails only where Windows would run it.
