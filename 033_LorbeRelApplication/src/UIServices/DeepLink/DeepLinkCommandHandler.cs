@@ -102,7 +102,7 @@ public class DeepLinkCommandHandler : IEventHandler<DeepLinkCalled>
     /// </summary>
     private async Task ShowBreachScanner(CancellationToken ct)
     {
-        await ShowTab(typeof(ViewModels.SecurityScore.SecurityScoreDashboardViewModel));
+        await ShowTab(typeof(Core.ViewModels.SecurityScore.SecurityScoreContainerViewModel));
         await _eventFacade.PublishAsync(new DisplayBreachScannerTabMessage(), ct);
     }
 
