@@ -156,4 +156,40 @@ public class DarkWebMonitorTests
         var archive = Assert.IsType<LorbeRel.Application.ViewModels.DarkWebMonitor.Tabs.ArchiveViewModel>(screen.ActiveItem);
         Assert.Equal(11, Assert.Single(archive.ArchivedBreaches).SourceID);
     }
+
+    /// <summary>
+    /// Job: the dark web monitor tab's breadcrumb link (its view's OnNavigationRequested, shown while the active
+    /// page has a parent) leads from an address's tabs screen back to the main page, on the tab it is on.
+    /// </summary>
+    [Fact]
+    public async Task TheBreadcrumbLinkLeadsFromAnAddressesTabsBackToTheMainPage()
+    {
+        using var api = new AccountApi();
+        Environment.SetEnvironmentVariable("XDG_DATA_HOME", Directory.CreateTempSubdirectory("lorberel-dwm-").FullName);
+        using var appEntryAssembly = new AppEntryAssembly(); // the sign-in's user-change steps, as above
+        using var app = ClientContainer.Build(b =>
+        {
+            SecurityScoreTests.AccountApiAt(b, api.Address);
+            b.RegisterInstance(InterfaceFake.Of<BridaLia.Package.Interfaces.IBridaLiaContext>()); // over the native analytics library (moosebridalia)
+            b.RegisterInstance(InterfaceFake.Of<LorbeRel.Core.Interfaces.Analytics.IBridaLiaAnalytics>()); // over the same library
+            b.RegisterInstance(InterfaceFake.Of<LorbeRel.Core.Interfaces.WindowsRegistry.IRegistryFacade>()); // Windows' registry (the password-manager check)
+        });
+        app.Resolve<Microsoft.Extensions.Configuration.IConfiguration>()["DarkWebMonitorEnabled"] = "true";
+        var tab = app.Resolve<LorbeRel.Application.ViewModels.DarkWebMonitor.HostViewModel>();
+        await SecurityScoreTests.SignIn(app);
+        await tab.OnTabInitializingAsync();
+        tab.SetReady();
+        await ((Caliburn.Micro.IActivate)tab).ActivateAsync();
+        await IpcTestWait.For(() => tab.MainViewModel.ToggleState == true);
+        var list = app.Resolve<LorbeRel.Application.ViewModels.DarkWebMonitor.EnabledViewModel>();
+        await IpcTestWait.For(() => list.Emails.Count == 1);
+        await list.NavigateToBreachesTabs(list.Emails.Single()); // the account's row
+        Assert.Same(tab.MainViewModel, Assert.IsType<LorbeRel.Application.ViewModels.DarkWebMonitor.TabViewModel>(tab.ActiveCrumb).ParentCrumb);
+        Assert.Matches("OnNavigationRequested.{1,80}ActiveCrumb.ParentCrumb.Title", SettingsTests.CompiledView("src/views/darkwebmonitor/hostview.baml"));
+
+        await tab.OnNavigationRequested(); // the link's click
+
+        Assert.Same(tab.MainViewModel, tab.ActiveCrumb);
+        Assert.Same(tab.MainViewModel, tab.ActiveItem);
+    }
 }
