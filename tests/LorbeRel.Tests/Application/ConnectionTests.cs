@@ -271,6 +271,39 @@ public class ConnectionTests
     }
 
     /// <summary>
+    /// A specialty group's row of the side panel's server list (its name button's ShowPopupCommand, with the
+    /// parameter its view passes) opens the group's popup with the group's servers; the popup's Connect, with
+    /// a country picked in its list and the protocol prompt answered as the user does, reaches the service,
+    /// whose refusal comes back (the machine's XOR template missing). The server cache takes the API's
+    /// specialty servers through the app's server refresh. The XOR template (made absent) and the servers
+    /// file are put back.
+    /// </summary>
+    [Fact]
+    public Task ASpecialtyGroupRowOpensItsPopupWhoseConnectReachesTheService() => LorbeRel.Tests.Service.SettingsStorageTests.KeepingTheFiles(async () =>
+    {
+        File.Delete(LorbeRel.Service.OpenVpn.ConfigTemplate.Common.TemplatePathByVpnProtocol.Value(VpnProtocol.OpenVpnXorUdp));
+        await using var app = await App.Start(specialtyServers: true, register: b =>
+        {
+            NoAnalyticsLibrary(b);
+            b.RegisterInstance<Caliburn.Micro.IWindowManager>(new MeshnetTests.Windows());
+        });
+        await app.Container.Resolve<LorbeRel.Application.Services.Servers.ServersUpdateService>().GetServersTask();
+        var list = app.Container.Resolve<ServerListViewModel>();
+        await ((Caliburn.Micro.IActivate)list).ActivateAsync();
+        await app.Container.Resolve<ServerListProvider>().Handle(new UpdateServers(), CancellationToken.None);
+        var obfuscated = list.Data.SelectMany(g => g).OfType<LorbeRel.Application.ViewModels.Servers.ServerList.Models.SpecialtyGroup>().Single(g => g.Type == ServerGroup.Obfuscated);
+
+        await list.ShowPopupCommand.ExecuteAsync(new ServerListViewModel.ShowConnectionPopupCommandParameters(obfuscated, ConnectionSource.SidePanel, null!));
+        var popup = (LorbeRel.Application.ViewModels.Servers.ServerList.Popups.SpecialtyServerPopupViewModel)list.ActiveItem;
+        Assert.Equal("Germany #55", popup.SpecialtyGroup.Servers.Single().Name);
+        popup.SelectedCountry = (Country)popup.Countries.Single();
+        popup.Connect();
+
+        await app.Until(() => app.Errors.Count == 1);
+    }, LorbeRel.Service.OpenVpn.ConfigTemplate.Common.TemplatePathByVpnProtocol.Value(VpnProtocol.OpenVpnXorUdp),
+        Path.Combine(LorbeRel.Core.Common.ApplicationPaths.LocalAppData, "servers_v2.json"));
+
+    /// <summary>
     /// A connect whose protocol has no technology: CalroRio picked in the protocol list (its row's button,
     /// with the row), which the obfuscated group's connect keeps (its popup in the side panel's list: a
     /// country, then Connect). The app's client of the service refuses it through the connect's error
