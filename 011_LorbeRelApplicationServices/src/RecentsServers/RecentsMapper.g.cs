@@ -35,7 +35,6 @@ namespace LorbeRel.Application.Services.RecentsServers
                 global::LorbeRel.Core.Models.UiStates.ConnectionType.Server or global::LorbeRel.Core.Models.UiStates.ConnectionType.CategoryServer or global::LorbeRel.Core.Models.UiStates.ConnectionType.CountryBasedSpecific or global::LorbeRel.Core.Models.UiStates.ConnectionType.TechnologyTriggeredCountryBasedSpecific or global::LorbeRel.Core.Models.UiStates.ConnectionType.NoRecommendation => global::LorbeRel.Core.Models.RecentsServers.RecentType.Standard,
                 global::LorbeRel.Core.Models.UiStates.ConnectionType.Category or global::LorbeRel.Core.Models.UiStates.ConnectionType.TechnologyTriggeredRecommendedBased => global::LorbeRel.Core.Models.RecentsServers.RecentType.Specific,
                 global::LorbeRel.Core.Models.UiStates.ConnectionType.DedicatedServer => global::LorbeRel.Core.Models.RecentsServers.RecentType.DedicatedIp,
-                global::LorbeRel.Core.Models.UiStates.ConnectionType.MeshnetItem or global::LorbeRel.Core.Models.UiStates.ConnectionType.MeshnetIp or global::LorbeRel.Core.Models.UiStates.ConnectionType.Exit => global::LorbeRel.Core.Models.RecentsServers.RecentType.ExitNode,
                 _ => throw new global::System.ArgumentOutOfRangeException(nameof(connectionType), connectionType, "The value of enum ConnectionType is not supported")
             };
         }
@@ -62,7 +61,6 @@ namespace LorbeRel.Application.Services.RecentsServers
                 global::LorbeRel.Core.Models.RecentsServers.RecentType.Specialty => global::LorbeRel.Core.Models.UiStates.ConnectionType.CategoryCountry,
                 global::LorbeRel.Core.Models.RecentsServers.RecentType.SpecialtyCity => global::LorbeRel.Core.Models.UiStates.ConnectionType.CategoryCity,
                 global::LorbeRel.Core.Models.RecentsServers.RecentType.DedicatedIp or global::LorbeRel.Core.Models.RecentsServers.RecentType.DedicatedIpCity => global::LorbeRel.Core.Models.UiStates.ConnectionType.DedicatedServer,
-                global::LorbeRel.Core.Models.RecentsServers.RecentType.ExitNode => global::LorbeRel.Core.Models.UiStates.ConnectionType.Exit,
                 global::LorbeRel.Core.Models.RecentsServers.RecentType.Server => global::LorbeRel.Core.Models.UiStates.ConnectionType.Server,
                 global::LorbeRel.Core.Models.RecentsServers.RecentType.Category => global::LorbeRel.Core.Models.UiStates.ConnectionType.Category,
                 global::LorbeRel.Core.Models.RecentsServers.RecentType.CategoryCountry => global::LorbeRel.Core.Models.UiStates.ConnectionType.CategoryCountry,

@@ -307,6 +307,46 @@ public class MeshnetTests
     }
 
     /// <summary>
+    /// The traffic routing page's external devices tab (the API's peer, listed once the controller's MeshnetStateEvent
+    /// reports Meshnet on; the routing disclaimer accepted before): a device's Start routing (its row's button) connects
+    /// through that device, and the side panel's connection card shows its Connecting to Meshnet screen.
+    /// </summary>
+    [Fact]
+    public async Task RoutingThroughAMeshnetDeviceShowsTheCardsMeshnetScreen()
+    {
+        using var api = new MeshnetApi();
+        await using var app = await ConnectionTests.App.Start(register: b =>
+        {
+            ConnectionTests.NoAnalyticsLibrary(b);
+            b.Register(c => new MeshnetApiClient(c.Resolve<Lazy<IUserTokenProvider>>(), new HttpClient { BaseAddress = api.Address })).As<IMeshnetApiClient>().SingleInstance();
+        });
+        var settings = app.Container.Resolve<IAppSettingsManager>();
+        var disclaimerShown = settings.Get().MeshnetTrafficRoutingDisclaimerShown;
+        try
+        {
+            settings.Save(s => s.MeshnetTrafficRoutingDisclaimerShown = true);
+            var card = app.Container.Resolve<LorbeRel.Application.ViewModels.Connection.ConnectionStateContainerViewModel>();
+            var page = app.Container.Resolve<LorbeRel.Application.ViewModels.Meshnet.TrafficRouting.MeshnetTrafficRoutingMainViewModel>();
+            await ((IActivate)page).ActivateAsync();
+            var tabs = page.TrafficRoutingTabContainer;
+            await tabs.ActivateItemAsync(tabs.Items[1]); // the view's tab choice
+            var external = Assert.IsType<LorbeRel.Application.ViewModels.Meshnet.Lists.TrafficRouting.MeshnetExternalTrafficRoutingListViewModel>(tabs.ActiveItem);
+            // The app runs as LorbeRel.exe: the in-app notifications (a MeshnetStateEvent handler) read its WPF resources.
+            using var appEntryAssembly = new AppEntryAssembly();
+            await app.Container.Resolve<IEventFacade>().PublishAsync(new MeshnetStateEvent(MeshnetState.Enabled));
+            var phone = Assert.Single(external.Devices, d => external.UntypedFilter(d)); // the rows its view shows
+
+            await external.StartRouting(phone);
+
+            await app.Until(() => card.ActiveItem is LorbeRel.Application.ViewModels.Connection.States.Connecting.ConnectingToMeshnetViewModel);
+        }
+        finally
+        {
+            settings.Save(s => s.MeshnetTrafficRoutingDisclaimerShown = disclaimerShown);
+        }
+    }
+
+    /// <summary>
     /// The client service started; discovery looks only at the pipe given (another process's pipe that does not answer
     /// holds each look for the client's connect timeout).
     /// </summary>
