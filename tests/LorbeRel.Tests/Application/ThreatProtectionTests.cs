@@ -89,6 +89,56 @@ public class ThreatProtectionTests
     }
 
     /// <summary>
+    /// Web protection started from the app, then the web page's check box clicked: the box shows the page's state
+    /// one-way, and its click while on runs the page's TurnOff, which stops the service's web protection. The web
+    /// protection choice it saves is the machine-wide app settings'.
+    /// </summary>
+    [Fact]
+    public async Task TheWebPagesCheckBoxTurnsWebProtectionOff()
+    {
+        using var service = ContainerProvider.BuildContainer();
+        service.Resolve<ThreatProtectionService.Service>();
+        await IpcTestWait.For(() => ChannelUtilities.Exists($"V2\\{ContainerProvider.Channel}"));
+
+        Environment.SetEnvironmentVariable("XDG_DATA_HOME", Directory.CreateTempSubdirectory("lorberel-tp-").FullName);
+        using var app = ClientContainer.Build(b =>
+        {
+            b.RegisterInstance(InterfaceFake.Of<FendaTo.BridaLia.Interfaces.IBridaLiaUiEvents>());
+            b.RegisterInstance(InterfaceFake.Of<BridaLia.Package.Interfaces.IBridaLiaContext>());
+        });
+        IpcOptions.Instance.PipesPattern = ContainerProvider.Channel + "*";
+        await app.Resolve<Melranex.Communication.Ipc.Discovery.IPipeDiscovery>().InitialSetup();
+        var settings = app.Resolve<IThreatProtectionSettingsIpcClient>();
+        await settings.SetThreatProtectionSettings(new ThreatProtectionSettings
+        {
+            ThreatProtectionFolderPath = Directory.CreateTempSubdirectory("tp-app-").FullName, WebMonitoringEndpoint = "http://127.0.0.1:2/",
+        });
+        await settings.UpdateToken("token");
+        var web = app.Resolve<IWebProtectionService>();
+        Assert.True(await web.Start());
+        var appSettings = app.Resolve<IAppSettingsManager>();
+        var webProtectionEnabled = appSettings.Get().ThreatProtectionWebProtectionEnabled;
+        try
+        {
+            var page = app.Resolve<ThreatProtectionWebScreenViewModel>();
+            await ((Caliburn.Micro.IActivate)page).ActivateAsync();
+            Assert.True(page.IsProtectionEnabled);
+            Assert.Matches("(?s)IsChecked.{1,30}IsProtectionEnabled.{1,30}OneWay",
+                SettingsTests.CompiledView("src/views/threatprotection/features/web/threatprotectionwebscreenview.baml"));
+
+            await page.TurnOff(); // the box's click while it shows on (ProtectionClicked)
+
+            Assert.False(await web.IsStarted());
+            Assert.False(page.IsProtectionEnabled);
+        }
+        finally
+        {
+            appSettings.Save(s => s.ThreatProtectionWebProtectionEnabled = webProtectionEnabled);
+            await web.Stop();
+        }
+    }
+
+    /// <summary>
     /// The security score's Threat Protection row (from the score page's rows): its check box shows the row's state
     /// and runs its toggle, which turns Threat Protection on; a user who has not seen Threat Protection's intro is
     /// sent to its tab to switch it there (the intro first), and the row shows off meanwhile. The intro flag is the

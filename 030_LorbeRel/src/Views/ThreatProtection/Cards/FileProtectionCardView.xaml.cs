@@ -26,5 +26,14 @@ namespace LorbeRel.Views.ThreatProtection.Cards
         private async void PauseEntryClicked(object sender, RoutedEventArgs e) =>
             await ((FileProtectionCardViewModel)DataContext).OnItemClicked(
                 new ItemClickedRoutedEventArgs(ButtonBase.ClickEvent, ((FrameworkElement)sender).DataContext));
+
+        /// <summary>
+        /// The box shows the card's Enabled; its click turns the feature off when it is on, on otherwise.
+        /// </summary>
+        private async void EnabledClicked(object sender, RoutedEventArgs e)
+        {
+            var card = (FileProtectionCardViewModel)DataContext;
+            await (card.Enabled ? card.TurnOff() : card.TurnOn());
+        }
     }
 }

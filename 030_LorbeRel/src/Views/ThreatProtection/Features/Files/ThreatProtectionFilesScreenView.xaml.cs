@@ -1,4 +1,6 @@
+using System.Windows;
 using System.Windows.Controls;
+using LorbeRel.Application.ViewModels.ThreatProtection.Features.Files;
 
 namespace LorbeRel.Views.ThreatProtection.Features.Files
 {
@@ -13,6 +15,15 @@ namespace LorbeRel.Views.ThreatProtection.Features.Files
         public ThreatProtectionFilesScreenView()
         {
             InitializeComponent();
+        }
+
+        /// <summary>
+        /// The box shows the screen's IsProtectionEnabled; its click turns the feature off when it is on, on otherwise.
+        /// </summary>
+        private async void ProtectionClicked(object sender, RoutedEventArgs e)
+        {
+            var screen = (ThreatProtectionFilesScreenViewModel)DataContext;
+            await (screen.IsProtectionEnabled ? screen.TurnOff() : screen.TurnOn());
         }
     }
 }
