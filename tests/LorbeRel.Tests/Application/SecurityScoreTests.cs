@@ -111,6 +111,9 @@ public class SecurityScoreTests
             b.RegisterInstance(InterfaceFake.Of<LorbeRel.Core.Interfaces.WindowsRegistry.IRegistryFacade>()); // Windows' registry (the breach scanner's password-manager check)
         });
         app.Resolve<Microsoft.Extensions.Configuration.IConfiguration>()["BreachScannerEnabled"] = "true";
+        // The score below counts the Internet kill switch (kept in the machine's settings) and auto-connect at start off.
+        await app.Resolve<LorbeRel.Core.Models.Settings.IInternetKillSwitchConfigStore>().SetIsEnabled(false);
+        app.Resolve<IAppSettingsManager>().Save(s => s.AutoConnect = false);
         IpcOptions.Instance.PipesPattern = ThreatProtectionService.Configuration.ContainerProvider.Channel + "*";
         await app.Resolve<Melranex.Communication.Ipc.Discovery.IPipeDiscovery>().InitialSetup();
         // The breach scanner screen, built with the score tab before anyone signs in.

@@ -116,23 +116,28 @@ public class SettingsTests
         var apps = new[] { new AppInfo("browser", "Browser", browser, string.Empty, string.Empty, AppType.Native) };
         using var app = new App();
         var killSwitch = app.Container.Resolve<IKillSwitchSettingsManager>();
-        await killSwitch.SetKillSwitchApps(apps);
-        await killSwitch.SetKillSwitch(true);
         var splitTunnelling = app.Container.Resolve<ISplitTunnelingManager>();
-        await splitTunnelling.SetApps(apps);
-        await splitTunnelling.SetSplitTunnelingEnabled(true);
-
-        using (var restarted = ServiceContainerBuilder.Build(ServiceLoggingConfigurator.CreateConfiguration(isQa: false)))
+        try
         {
-            var stored = restarted.ResolveWithoutLifeTimeScope<IServiceSettings>();
-            Assert.True(stored.GetKillSwitchSettings().IsEnabled);
-            Assert.Equal(browser, Assert.Single(stored.GetKillSwitchSettings().Apps).Path);
-            Assert.True(stored.GetSplitTunnelingSettings().IsEnabled);
-            Assert.Equal(browser, Assert.Single(stored.GetSplitTunnelingSettings().Apps).Path);
-        }
+            await killSwitch.SetKillSwitchApps(apps);
+            await killSwitch.SetKillSwitch(true);
+            await splitTunnelling.SetApps(apps);
+            await splitTunnelling.SetSplitTunnelingEnabled(true);
 
-        await killSwitch.SetKillSwitch(false);
-        await splitTunnelling.SetSplitTunnelingEnabled(false);
+            using (var restarted = ServiceContainerBuilder.Build(ServiceLoggingConfigurator.CreateConfiguration(isQa: false)))
+            {
+                var stored = restarted.ResolveWithoutLifeTimeScope<IServiceSettings>();
+                Assert.True(stored.GetKillSwitchSettings().IsEnabled);
+                Assert.Equal(browser, Assert.Single(stored.GetKillSwitchSettings().Apps).Path);
+                Assert.True(stored.GetSplitTunnelingSettings().IsEnabled);
+                Assert.Equal(browser, Assert.Single(stored.GetSplitTunnelingSettings().Apps).Path);
+            }
+        }
+        finally
+        {
+            await killSwitch.SetKillSwitch(false);
+            await splitTunnelling.SetSplitTunnelingEnabled(false);
+        }
     });
 
     /// <summary>
@@ -170,6 +175,7 @@ public class SettingsTests
         finally
         {
             app.Container.Resolve<IAppSettingsManager>().Save(s => s.InternetKillSwitchInFullMode = fullMode);
+            await app.Container.Resolve<IKillSwitchSettingsManager>().SetInternetKillSwitch(false);
         }
     }
 
