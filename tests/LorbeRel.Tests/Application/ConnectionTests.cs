@@ -293,6 +293,8 @@ public class ConnectionTests
         await app.Container.Resolve<ServerListProvider>().Handle(new UpdateServers(), CancellationToken.None);
         var obfuscated = list.Data.SelectMany(g => g).OfType<LorbeRel.Application.ViewModels.Servers.ServerList.Models.SpecialtyGroup>().Single(g => g.Type == ServerGroup.Obfuscated);
 
+        // The list's view gives a specialty group's row its own template, whose button runs ShowPopupCommand.
+        Assert.Matches("(?s)Models.SpecialtyGroup.{1,300}DataContext.ShowPopupCommand.{1,300}DataContext.ConnectCommand", SettingsTests.CompiledView("src/views/servers/serverlist/serverlistview.baml"));
         await list.ShowPopupCommand.ExecuteAsync(new ServerListViewModel.ShowConnectionPopupCommandParameters(obfuscated, ConnectionSource.SidePanel, null!));
         var popup = (LorbeRel.Application.ViewModels.Servers.ServerList.Popups.SpecialtyServerPopupViewModel)list.ActiveItem;
         Assert.Equal("Germany #55", popup.SpecialtyGroup.Servers.Single().Name);

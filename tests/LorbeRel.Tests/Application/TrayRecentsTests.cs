@@ -67,11 +67,13 @@ public class TrayRecentsTests
     /// Windows it refuses the tunnel) and come back from the recents. The server cache takes the API's
     /// specialty servers through the app's server refresh. The dedicated IP panel lists no rows here (the
     /// server list it reads leaves dedicated IP servers out), so the test makes the row as the list makes
-    /// its servers.
+    /// its servers. The machine's XOR template is made absent, so an obfuscated connect over OpenVPN is
+    /// refused too, and put back.
     /// </summary>
     [Fact]
-    public async Task ADedicatedIpConnectAndAnObfuscatedGroupConnectComeBackAsRecents()
+    public Task ADedicatedIpConnectAndAnObfuscatedGroupConnectComeBackAsRecents() => LorbeRel.Tests.Service.SettingsStorageTests.KeepingTheFiles(async () =>
     {
+        File.Delete(LorbeRel.Service.OpenVpn.ConfigTemplate.Common.TemplatePathByVpnProtocol.Value(VpnProtocol.OpenVpnXorUdp));
         await using var app = await ConnectionTests.App.Start(specialtyServers: true, register: b =>
         {
             ConnectionTests.NoAnalyticsLibrary(b);
@@ -115,5 +117,5 @@ public class TrayRecentsTests
         await app.Until(() => app.Errors.Count == 2);
         await ConnectedTo("Germany #55");
         Assert.Contains(await recents.GetRecents(), r => r.Type == LorbeRel.Core.Models.RecentsServers.RecentType.Specialty && r.CountryCode == "Ge");
-    }
+    }, LorbeRel.Service.OpenVpn.ConfigTemplate.Common.TemplatePathByVpnProtocol.Value(VpnProtocol.OpenVpnXorUdp));
 }
