@@ -89,12 +89,12 @@ public class ThreatProtectionTests
     }
 
     /// <summary>
-    /// Web protection started from the app, then the web page's check box clicked: the box shows the page's state
-    /// one-way, and its click while on runs the page's TurnOff, which stops the service's web protection. The web
-    /// protection choice it saves is the machine-wide app settings'.
+    /// Web protection started from the app, then the Threat Protection tab's web protection card's check box clicked:
+    /// the box shows the card's Enabled one-way, which is on while web protection runs, and its click while on runs
+    /// the card's TurnOff, which stops the service's web protection.
     /// </summary>
     [Fact]
-    public async Task TheWebPagesCheckBoxTurnsWebProtectionOff()
+    public async Task TheWebProtectionCardsCheckBoxTurnsWebProtectionOff()
     {
         using var service = ContainerProvider.BuildContainer();
         service.Resolve<ThreatProtectionService.Service>();
@@ -116,26 +116,18 @@ public class ThreatProtectionTests
         await settings.UpdateToken("token");
         var web = app.Resolve<IWebProtectionService>();
         Assert.True(await web.Start());
-        var appSettings = app.Resolve<IAppSettingsManager>();
-        var webProtectionEnabled = appSettings.Get().ThreatProtectionWebProtectionEnabled;
-        try
-        {
-            var page = app.Resolve<ThreatProtectionWebScreenViewModel>();
-            await ((Caliburn.Micro.IActivate)page).ActivateAsync();
-            Assert.True(page.IsProtectionEnabled);
-            Assert.Matches("(?s)IsChecked.{1,30}IsProtectionEnabled.{1,30}OneWay",
-                SettingsTests.CompiledView("src/views/threatprotection/features/web/threatprotectionwebscreenview.baml"));
+        var start = app.Resolve<LorbeRel.Application.ViewModels.ThreatProtection.StartScreen.ThreatProtectionStartScreenViewModel>();
+        await ((Caliburn.Micro.IActivate)start).ActivateAsync();
+        var card = start.ThreatProtectionCards.WebProtectionCard;
+        Assert.True(await app.Resolve<IWebProtectionManager>().Start(false, BrareVan.LorbeRel.ThreatProtection.Abstractions.Models.ThreatProtectionFeatureCallerOrigin.Application));
+        Assert.True(card.Enabled);
+        Assert.Matches("(?s)IsChecked.{1,30}Enabled.{1,30}OneWay",
+            SettingsTests.CompiledView("src/views/threatprotection/cards/webprotectioncardview.baml"));
 
-            await page.TurnOff(); // the box's click while it shows on (ProtectionClicked)
+        await card.TurnOff(); // the box's click while it shows on (EnabledClicked)
 
-            Assert.False(await web.IsStarted());
-            Assert.False(page.IsProtectionEnabled);
-        }
-        finally
-        {
-            appSettings.Save(s => s.ThreatProtectionWebProtectionEnabled = webProtectionEnabled);
-            await web.Stop();
-        }
+        Assert.False(await web.IsStarted());
+        Assert.False(card.Enabled);
     }
 
     /// <summary>

@@ -109,7 +109,6 @@ public class ThreatProtectionFilesScreenViewModel : Screen, IBreadcrumb, IDispos
                 await ApplyProtectionState(true);
                 break;
             case ThreatProtectionFeatureState.Disabled:
-            case ThreatProtectionFeatureState.Stopped:
                 await ApplyProtectionState(false);
                 break;
         }

@@ -109,7 +109,6 @@ public class ThreatProtectionWebScreenViewModel : Screen, IBreadcrumb, IDisposab
                 ApplyProtectionState(true);
                 break;
             case ThreatProtectionFeatureState.Disabled:
-            case ThreatProtectionFeatureState.Stopped:
                 ApplyProtectionState(false);
                 break;
         }

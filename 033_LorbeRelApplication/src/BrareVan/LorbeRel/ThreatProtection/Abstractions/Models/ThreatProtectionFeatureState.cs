@@ -16,33 +16,33 @@ public enum ThreatProtectionFeatureState
     Pending,
     PendingDeepScan,
     Resuming,
-    Running,
-    Started,
-    Starting,
-    Stopped,
-    Stopping,
-    Suspended,
+    Running = Enabled,
+    Started = Enabled,
+    Starting = Enabling,
+    Stopped = Disabled,
+    Stopping = Disabling,
+    Suspended = 17,
     SuspendedDeepScan,
-    TemporarilyDisabled,
-    TemporarilyDisabling,
+    TemporarilyDisabled = Paused,
+    TemporarilyDisabling = Pausing,
 
     // Members the application's callers use
-    DisableFailed,
-    DisableInProgress,
-    EnableFailed,
-    EnableInProgress,
-    On,
-    ServiceFailure,
-    TurningOff,
-    TurningOn,
+    DisableFailed = 21,
+    DisableInProgress = Disabling,
+    EnableFailed = 23,
+    EnableInProgress = Enabling,
+    On = Enabled,
+    ServiceFailure = 26,
+    TurningOff = Disabling,
+    TurningOn = Enabling,
 
     // Members 011's security score features use
-    IncompatibleFilter,
+    IncompatibleFilter = 29,
     ManuallyPaused,
     NotSupportedDeviceFilter,
     PermissionNotGranted,
     Updating,
 
     // Member the tray view model uses
-    CommandCompleted
+    CommandCompleted = Enabled
 }
