@@ -134,7 +134,9 @@ namespace LorbeRel.Infrastructure.Vpn
                     ServerName = describedServer.ServerConnectRelatedInfo.Name,
                     UserName = _currentUser.User().VpnCredentials.Username,
                     Password = _currentUser.User().VpnCredentials.Password.ToUnsecureString(),
-                    VpnProtocol = MapVpnProtocol(ChooseVpnProtocol(server, protocol ?? userSettings.VpnProtocol)),
+                    // The protocol the connect settings chose is sent as is (an exit node's description lists
+                    // no protocols to choose from); without one, the server's choice for the stored setting.
+                    VpnProtocol = MapVpnProtocol(protocol ?? ChooseVpnProtocol(server, userSettings.VpnProtocol)),
                     ConnectionId = connectionId,
                     VpnCredentials = credentials.ToArray(),
                     ExitNode = server.ServerConnectRelatedInfo.IsExitNode

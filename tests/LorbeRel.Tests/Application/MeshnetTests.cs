@@ -308,8 +308,9 @@ public class MeshnetTests
 
     /// <summary>
     /// The traffic routing page's external devices tab (the API's peer, listed once the controller's MeshnetStateEvent
-    /// reports Meshnet on; the routing disclaimer accepted before): a device's Start routing (its row's button) connects
-    /// through that device, and the side panel's connection card shows its Connecting to Meshnet screen.
+    /// reports Meshnet on, as the settings say; the routing disclaimer accepted before): a device's Start routing (its
+    /// row's button) connects through that device, the side panel's connection card shows its Connecting to Meshnet
+    /// screen, and the connect reaches the service, whose refusal comes back. The two settings are put back.
     /// </summary>
     [Fact]
     public async Task RoutingThroughAMeshnetDeviceShowsTheCardsMeshnetScreen()
@@ -321,10 +322,10 @@ public class MeshnetTests
             b.Register(c => new MeshnetApiClient(c.Resolve<Lazy<IUserTokenProvider>>(), new HttpClient { BaseAddress = api.Address })).As<IMeshnetApiClient>().SingleInstance();
         });
         var settings = app.Container.Resolve<IAppSettingsManager>();
-        var disclaimerShown = settings.Get().MeshnetTrafficRoutingDisclaimerShown;
+        var (disclaimerShown, meshnetEnabled) = (settings.Get().MeshnetTrafficRoutingDisclaimerShown, settings.Get().IsMeshnetEnabled);
         try
         {
-            settings.Save(s => s.MeshnetTrafficRoutingDisclaimerShown = true);
+            settings.Save(s => { s.MeshnetTrafficRoutingDisclaimerShown = true; s.IsMeshnetEnabled = true; });
             var card = app.Container.Resolve<LorbeRel.Application.ViewModels.Connection.ConnectionStateContainerViewModel>();
             var page = app.Container.Resolve<LorbeRel.Application.ViewModels.Meshnet.TrafficRouting.MeshnetTrafficRoutingMainViewModel>();
             await ((IActivate)page).ActivateAsync();
@@ -339,10 +340,12 @@ public class MeshnetTests
             await external.StartRouting(phone);
 
             await app.Until(() => card.ActiveItem is LorbeRel.Application.ViewModels.Connection.States.Connecting.ConnectingToMeshnetViewModel);
+            await app.Until(() => app.ServiceConnects.Contains("phone"));
+            await app.Until(() => app.States.SkipWhile(s => s != LorbeRel.Core.Models.VpnProxy.VpnStateProxy.Connecting).Contains(LorbeRel.Core.Models.VpnProxy.VpnStateProxy.Disconnected));
         }
         finally
         {
-            settings.Save(s => s.MeshnetTrafficRoutingDisclaimerShown = disclaimerShown);
+            settings.Save(s => { s.MeshnetTrafficRoutingDisclaimerShown = disclaimerShown; s.IsMeshnetEnabled = meshnetEnabled; });
         }
     }
 

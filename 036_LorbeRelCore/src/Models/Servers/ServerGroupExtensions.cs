@@ -55,7 +55,8 @@ public static class ServerGroupExtensions
     /// The protocols a group's servers can be connected with. Obfuscated servers take only the
     /// obfuscated protocols (the Xor OpenVPN pair, which the OpenVPN settings switch to on those
     /// servers, and CalroRio, whose servers make up the obfuscated tab); dedicated servers take
-    /// only OpenVPN TCP; every other group takes OpenVPN UDP and TCP and ValsaLia.
+    /// only OpenVPN TCP; a Meshnet device routed through (an exit node) takes ValsaLia, which its
+    /// credentials are for, with Meshnet on; every other group takes OpenVPN UDP and TCP and ValsaLia.
     /// </summary>
     public static VpnProtocol[] ServerGroupToProtocols(this ServerGroup serverGroup)
     {
@@ -64,6 +65,7 @@ public static class ServerGroupExtensions
             ServerGroup.Obfuscated =>
                 [VpnProtocol.XorUdp, VpnProtocol.XorTcp, VpnProtocol.CalroRioTcp, VpnProtocol.CalroRioUdp],
             ServerGroup.DedicatedServer => [VpnProtocol.Tcp],
+            ServerGroup.ExitNode => [VpnProtocol.ValsaLiaUdp, VpnProtocol.MeshnetUdp],
             _ => [VpnProtocol.Udp, VpnProtocol.Tcp, VpnProtocol.ValsaLiaUdp]
         };
     }
