@@ -4,6 +4,7 @@ using LorbeRel.Application.ViewModels.Dashboard.Connection.States;
 using BrareVan.LorbeRel.Vpn.Contracts.Requests;
 using LorbeRel.Application.Extensions;
 using LorbeRel.Application.ViewModels.Servers.ServerList;
+using LorbeRel.Application.ViewModels.Servers.ServerList.Popups;
 using LorbeRel.Application.ViewModels.Settings.Connection;
 using LorbeRel.Application.ViewModels.Connection;
 using LorbeRel.Application.ViewModels.Connection.States;
@@ -219,6 +220,23 @@ public class ConnectionTests
 
         public bool Recommended() { lock (Api.Requests) return Api.Requests.Any(r => r.StartsWith("/v1/servers/recommendations")); }
 
+        /// <summary>
+        /// The side panel's server list with its servers shown, and the obfuscated group's popup its row opens
+        /// (ShowPopupCommand, with the parameter its view passes), the group's one country picked in its list.
+        /// </summary>
+        public async Task<SpecialtyServerPopupViewModel> ObfuscatedGroupPopup()
+        {
+            var list = Container.Resolve<ServerListViewModel>();
+            await ((Caliburn.Micro.IActivate)list).ActivateAsync();
+            // As in ServersTests: UpdateServers stops on the bus at the search overlay's list (WPF's Dispatcher).
+            await Container.Resolve<ServerListProvider>().Handle(new UpdateServers(), CancellationToken.None);
+            var obfuscated = list.Data.SelectMany(g => g).OfType<LorbeRel.Application.ViewModels.Servers.ServerList.Models.SpecialtyGroup>().Single(g => g.Type == ServerGroup.Obfuscated);
+            await list.ShowPopupCommand.ExecuteAsync(new ServerListViewModel.ShowConnectionPopupCommandParameters(obfuscated, ConnectionSource.SidePanel, null!));
+            var popup = (SpecialtyServerPopupViewModel)list.ActiveItem;
+            popup.SelectedCountry = (Country)popup.Countries.Single();
+            return popup;
+        }
+
         public async ValueTask DisposeAsync()
         {
             _uiThread.Close();
@@ -288,17 +306,11 @@ public class ConnectionTests
             b.RegisterInstance<Caliburn.Micro.IWindowManager>(new MeshnetTests.Windows());
         });
         await app.Container.Resolve<LorbeRel.Application.Services.Servers.ServersUpdateService>().GetServersTask();
-        var list = app.Container.Resolve<ServerListViewModel>();
-        await ((Caliburn.Micro.IActivate)list).ActivateAsync();
-        await app.Container.Resolve<ServerListProvider>().Handle(new UpdateServers(), CancellationToken.None);
-        var obfuscated = list.Data.SelectMany(g => g).OfType<LorbeRel.Application.ViewModels.Servers.ServerList.Models.SpecialtyGroup>().Single(g => g.Type == ServerGroup.Obfuscated);
 
         // The list's view gives a specialty group's row its own template, whose button runs ShowPopupCommand.
         Assert.Matches("(?s)Models.SpecialtyGroup.{1,300}DataContext.ShowPopupCommand.{1,300}DataContext.ConnectCommand", SettingsTests.CompiledView("src/views/servers/serverlist/serverlistview.baml"));
-        await list.ShowPopupCommand.ExecuteAsync(new ServerListViewModel.ShowConnectionPopupCommandParameters(obfuscated, ConnectionSource.SidePanel, null!));
-        var popup = (LorbeRel.Application.ViewModels.Servers.ServerList.Popups.SpecialtyServerPopupViewModel)list.ActiveItem;
+        var popup = await app.ObfuscatedGroupPopup();
         Assert.Equal("Germany #55", popup.SpecialtyGroup.Servers.Single().Name);
-        popup.SelectedCountry = (Country)popup.Countries.Single();
         popup.Connect();
 
         await app.Until(() => app.Errors.Count == 1);
@@ -333,13 +345,7 @@ public class ConnectionTests
             var protocols = app.Container.Resolve<ProtocolSelectionViewModel>();
             await ((Caliburn.Micro.IActivate)protocols).ActivateAsync();
             await protocols.ChangeProtocolCommand.ExecuteAsync(protocols.AvailableProtocols.Single(p => p.ConnectionProtocol == LorbeRel.Core.Models.Settings.ConnectionProtocol.CalroRio));
-            var list = app.Container.Resolve<ServerListViewModel>();
-            await ((Caliburn.Micro.IActivate)list).ActivateAsync();
-            await app.Container.Resolve<ServerListProvider>().Handle(new UpdateServers(), CancellationToken.None);
-            var obfuscated = list.Data.SelectMany(g => g).OfType<LorbeRel.Application.ViewModels.Servers.ServerList.Models.SpecialtyGroup>().Single(g => g.Type == ServerGroup.Obfuscated);
-            await list.ShowPopupCommand.ExecuteAsync(new ServerListViewModel.ShowConnectionPopupCommandParameters(obfuscated, ConnectionSource.SidePanel, null!));
-            var popup = (LorbeRel.Application.ViewModels.Servers.ServerList.Popups.SpecialtyServerPopupViewModel)list.ActiveItem;
-            popup.SelectedCountry = (Country)popup.Countries.Single();
+            var popup = await app.ObfuscatedGroupPopup();
 
             popup.Connect();
 

@@ -76,7 +76,7 @@ public class DarkWebMonitorTests
     /// (EnabledViewModel) shows it beside the account's own (the tab, HostViewModel, reloads them again on the
     /// breach count, which publishes nothing when unchanged); the same address again comes back as an error in the
     /// popup. The account's row opens its tabs screen (TabViewModel): a leak's row moves it to the archive there,
-    /// and the tab list's Archive shows it. The manager and the screens from the app's container, the user signed in
+    /// and the tab list's Archive shows it; the tab's breadcrumb link leads back to the main page. The manager and the screens from the app's container, the user signed in
     /// through the user manager (its user-change step tells the tab of the user); the popups' windows are WPF's,
     /// so a stand-in takes them.
     /// </summary>
@@ -155,40 +155,11 @@ public class DarkWebMonitorTests
         screen.ActiveItem = screen.Items[1]; // the tab list's Archive
         var archive = Assert.IsType<LorbeRel.Application.ViewModels.DarkWebMonitor.Tabs.ArchiveViewModel>(screen.ActiveItem);
         Assert.Equal(11, Assert.Single(archive.ArchivedBreaches).SourceID);
-    }
 
-    /// <summary>
-    /// Job: the dark web monitor tab's breadcrumb link (its view's OnNavigationRequested, shown while the active
-    /// page has a parent) leads from an address's tabs screen back to the main page, on the tab it is on.
-    /// </summary>
-    [Fact]
-    public async Task TheBreadcrumbLinkLeadsFromAnAddressesTabsBackToTheMainPage()
-    {
-        using var api = new AccountApi();
-        Environment.SetEnvironmentVariable("XDG_DATA_HOME", Directory.CreateTempSubdirectory("lorberel-dwm-").FullName);
-        using var appEntryAssembly = new AppEntryAssembly(); // the sign-in's user-change steps, as above
-        using var app = ClientContainer.Build(b =>
-        {
-            SecurityScoreTests.AccountApiAt(b, api.Address);
-            b.RegisterInstance(InterfaceFake.Of<BridaLia.Package.Interfaces.IBridaLiaContext>()); // over the native analytics library (moosebridalia)
-            b.RegisterInstance(InterfaceFake.Of<LorbeRel.Core.Interfaces.Analytics.IBridaLiaAnalytics>()); // over the same library
-            b.RegisterInstance(InterfaceFake.Of<LorbeRel.Core.Interfaces.WindowsRegistry.IRegistryFacade>()); // Windows' registry (the password-manager check)
-        });
-        app.Resolve<Microsoft.Extensions.Configuration.IConfiguration>()["DarkWebMonitorEnabled"] = "true";
-        var tab = app.Resolve<LorbeRel.Application.ViewModels.DarkWebMonitor.HostViewModel>();
-        await SecurityScoreTests.SignIn(app);
-        await tab.OnTabInitializingAsync();
-        tab.SetReady();
-        await ((Caliburn.Micro.IActivate)tab).ActivateAsync();
-        await IpcTestWait.For(() => tab.MainViewModel.ToggleState == true);
-        var list = app.Resolve<LorbeRel.Application.ViewModels.DarkWebMonitor.EnabledViewModel>();
-        await IpcTestWait.For(() => list.Emails.Count == 1);
-        await list.NavigateToBreachesTabs(list.Emails.Single()); // the account's row
-        Assert.Same(tab.MainViewModel, Assert.IsType<LorbeRel.Application.ViewModels.DarkWebMonitor.TabViewModel>(tab.ActiveCrumb).ParentCrumb);
+        // The tab's breadcrumb link above the tabs screen (shown while the active page has a parent) leads back to the main page.
+        Assert.Same(tab.MainViewModel, screen.ParentCrumb);
         Assert.Matches("OnNavigationRequested.{1,80}ActiveCrumb.ParentCrumb.Title", SettingsTests.CompiledView("src/views/darkwebmonitor/hostview.baml"));
-
         await tab.OnNavigationRequested(); // the link's click
-
         Assert.Same(tab.MainViewModel, tab.ActiveCrumb);
         Assert.Same(tab.MainViewModel, tab.ActiveItem);
     }

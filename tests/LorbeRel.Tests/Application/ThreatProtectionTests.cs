@@ -51,10 +51,12 @@ public class ThreatProtectionTests
 
     /// <summary>
     /// Web protection started from the app (token and settings sent, the service's web filter library a stand-in), then a
-    /// category switched off on the web page's settings, as its row's check box does.
+    /// category switched off on the web page's settings, as its row's check box does; then the Threat Protection tab's
+    /// web protection card's check box, clicked while it shows on, runs the card's TurnOff, which stops the service's
+    /// web protection.
     /// </summary>
     [Fact]
-    public async Task ACategorySwitchedOffOnTheWebPageReachesTheServicesWebFilter()
+    public async Task ACategorySwitchedOffOnTheWebPageReachesTheServicesWebFilterAndTheWebCardsBoxTurnsItOff()
     {
         using var service = ContainerProvider.BuildContainer();
         service.Resolve<ThreatProtectionService.Service>();
@@ -85,37 +87,12 @@ public class ThreatProtectionTests
 
         Assert.False(page.SettingsScreen.ThreatCategories.Single(c => c.Category == BlockableCategory.Ads).Enabled);
         Assert.False(service.Resolve<IUrlProtection>().GetCategories().Single(c => c.Category == "adblock").Enabled);
-        await web.Stop();
-    }
 
-    /// <summary>
-    /// Web protection started from the app, then the Threat Protection tab's web protection card's check box clicked:
-    /// the box shows the card's Enabled one-way, which is on while web protection runs, and its click while on runs
-    /// the card's TurnOff, which stops the service's web protection.
-    /// </summary>
-    [Fact]
-    public async Task TheWebProtectionCardsCheckBoxTurnsWebProtectionOff()
-    {
-        using var service = ContainerProvider.BuildContainer();
-        service.Resolve<ThreatProtectionService.Service>();
-        await IpcTestWait.For(() => ChannelUtilities.Exists($"V2\\{ContainerProvider.Channel}"));
-
-        Environment.SetEnvironmentVariable("XDG_DATA_HOME", Directory.CreateTempSubdirectory("lorberel-tp-").FullName);
-        using var app = ClientContainer.Build(b =>
-        {
-            b.RegisterInstance(InterfaceFake.Of<FendaTo.BridaLia.Interfaces.IBridaLiaUiEvents>());
-            b.RegisterInstance(InterfaceFake.Of<BridaLia.Package.Interfaces.IBridaLiaContext>());
-        });
+        // The Threat Protection tab's web protection card: its box shows the card's Enabled one-way, on while web
+        // protection runs (the manager's start of a running service publishes Started).
+        // The manager asks the service's state through the service's pipes, which discovery finds.
         IpcOptions.Instance.PipesPattern = ContainerProvider.Channel + "*";
         await app.Resolve<Melranex.Communication.Ipc.Discovery.IPipeDiscovery>().InitialSetup();
-        var settings = app.Resolve<IThreatProtectionSettingsIpcClient>();
-        await settings.SetThreatProtectionSettings(new ThreatProtectionSettings
-        {
-            ThreatProtectionFolderPath = Directory.CreateTempSubdirectory("tp-app-").FullName, WebMonitoringEndpoint = "http://127.0.0.1:2/",
-        });
-        await settings.UpdateToken("token");
-        var web = app.Resolve<IWebProtectionService>();
-        Assert.True(await web.Start());
         var start = app.Resolve<LorbeRel.Application.ViewModels.ThreatProtection.StartScreen.ThreatProtectionStartScreenViewModel>();
         await ((Caliburn.Micro.IActivate)start).ActivateAsync();
         var card = start.ThreatProtectionCards.WebProtectionCard;

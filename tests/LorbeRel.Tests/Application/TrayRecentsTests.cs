@@ -8,11 +8,6 @@ using LorbeRel.Application.ViewModels.Tray;
 using LorbeRel.Application.UIServices.Connection.State;
 using ConnectionState = LorbeRel.Application.ViewModels.Connection.States.ConnectionState;
 using LorbeRel.Application.ViewModels.Servers.DedicatedIP;
-using LorbeRel.Application.ViewModels.Servers.ServerList;
-using LorbeRel.Application.ViewModels.Servers.ServerList.Models;
-using Country = LorbeRel.Application.ViewModels.Servers.ServerList.Models.Country;
-using LorbeRel.Application.ViewModels.Servers.ServerList.Popups;
-using LorbeRel.Core.Messages.Servers;
 using IEventFacade = LorbeRel.Core.Interfaces.IEventFacade;
 using LorbeRel.Core.Models.Analytics;
 using LorbeRel.Core.Contracts.Interfaces.Startup;
@@ -84,10 +79,6 @@ public class TrayRecentsTests
         var state = app.Container.Resolve<IConnectionStateService>();
         // The recents the side panel and the tray read (the bus's handler of the connection state).
         var recents = app.Container.Resolve<LorbeRel.Core.Interfaces.RecentsServers.IRecentsManager>();
-        var list = app.Container.Resolve<ServerListViewModel>();
-        await ((Caliburn.Micro.IActivate)list).ActivateAsync();
-        // As in ServersTests: UpdateServers stops on the bus at the search overlay's list (WPF's Dispatcher).
-        await app.Container.Resolve<ServerListProvider>().Handle(new UpdateServers(), CancellationToken.None);
 
         async Task ConnectedTo(string server)
         {
@@ -109,11 +100,7 @@ public class TrayRecentsTests
         await app.Reports("Netherlands #77", VpnState.Disconnected);
         await app.Until(() => state.State.State == ConnectionState.Disconnected);
 
-        var obfuscated = list.Data.SelectMany(g => g).OfType<SpecialtyGroup>().Single(g => g.Type == ServerGroup.Obfuscated);
-        await list.ShowPopupCommand.ExecuteAsync(new ServerListViewModel.ShowConnectionPopupCommandParameters(obfuscated, ConnectionSource.SidePanel, null!));
-        var popup = (SpecialtyServerPopupViewModel)list.ActiveItem;
-        popup.SelectedCountry = (Country)popup.Countries.Single();
-        popup.Connect();
+        (await app.ObfuscatedGroupPopup()).Connect();
         await app.Until(() => app.Errors.Count == 2);
         await ConnectedTo("Germany #55");
         Assert.Contains(await recents.GetRecents(), r => r.Type == LorbeRel.Core.Models.RecentsServers.RecentType.Specialty && r.CountryCode == "Ge");
