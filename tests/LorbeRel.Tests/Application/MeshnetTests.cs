@@ -310,7 +310,8 @@ public class MeshnetTests
     /// The traffic routing page's external devices tab (the API's peer, listed once the controller's MeshnetStateEvent
     /// reports Meshnet on, as the settings say; the routing disclaimer accepted before): a device's Start routing (its
     /// row's button) connects through that device, the side panel's connection card shows its Connecting to Meshnet
-    /// screen, and the connect reaches the service, whose refusal comes back. The two settings are put back.
+    /// screen, and the connect reaches the service, whose refusal comes back; routing through it twice leaves one recent
+    /// of it. The two settings are put back.
     /// </summary>
     [Fact]
     public async Task RoutingThroughAMeshnetDeviceShowsTheCardsMeshnetScreen()
@@ -342,6 +343,20 @@ public class MeshnetTests
             await app.Until(() => card.ActiveItem is LorbeRel.Application.ViewModels.Connection.States.Connecting.ConnectingToMeshnetViewModel);
             await app.Until(() => app.ServiceConnects.Contains("phone"));
             await app.Until(() => app.States.SkipWhile(s => s != LorbeRel.Core.Models.VpnProxy.VpnStateProxy.Connecting).Contains(LorbeRel.Core.Models.VpnProxy.VpnStateProxy.Disconnected));
+
+            // The service's reports of the tunnel through the phone (as its callback brings them): each Connected is recorded
+            // by the recents (a handler of the state, run before this subscription); routing again keeps one recent of it.
+            var (bus, node, connected) = (app.Container.Resolve<IEventFacade>(), (await app.Container.Resolve<IExitNodesServers>().Servers()).Single(), 0);
+            bus.Subscribe<BrareVan.LorbeRel.Vpn.Contracts.Notifications.VpnConnectionStateChanged>((e, _) => Task.FromResult(e.State.State == LorbeRel.Core.Models.Vpn.VpnState.Connected ? ++connected : 0));
+            Task Reports(LorbeRel.Core.Models.Vpn.VpnState state) => bus.Publish(new LorbeRel.Core.Messages.Connection.VpnConnectionServiceStatusChanged(node, state, TimeSpan.Zero, Guid.Empty));
+            await Reports(LorbeRel.Core.Models.Vpn.VpnState.Connected);
+            await app.Until(() => connected == 1);
+            await Reports(LorbeRel.Core.Models.Vpn.VpnState.Disconnected);
+            await external.StartRouting(phone);
+            await app.Until(() => app.ServiceConnects.Count == 2 && app.States.Count(s => s == LorbeRel.Core.Models.VpnProxy.VpnStateProxy.Disconnected) == 2);
+            await Reports(LorbeRel.Core.Models.Vpn.VpnState.Connected);
+            await app.Until(() => connected == 2);
+            Assert.Single(await app.Container.Resolve<LorbeRel.Core.Interfaces.RecentsServers.IRecentsManager>().GetRecents(), r => r.Name == "phone");
         }
         finally
         {
