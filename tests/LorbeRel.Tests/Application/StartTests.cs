@@ -5,6 +5,7 @@ using BrareVan.LorbeRel.Startup.Executors;
 using LorbeRel.Application.Services.Servers;
 using LorbeRel.Application.Services.ToastNotifications;
 using LorbeRel.Core.Contracts.Interfaces.Startup;
+using LorbeRel.Core.Contracts.Models.Resiliency;
 using LorbeRel.Core.Interfaces.Application;
 using LorbeRel.Core.Interfaces.Bus;
 using LorbeRel.Core.Interfaces.Settings;
@@ -23,7 +24,8 @@ public class StartTests
     /// its real container: the steps that need no WPF run as the start runs them (the before-startup
     /// step copies the bundled server snapshot into the servers file, which fills the server cache),
     /// then the launch arguments and the settings load; every other class and step the start resolves
-    /// builds, or fails only where WPF or Windows' desktop runtime would run.
+    /// builds, or fails only where WPF or Windows' desktop runtime would run. A stopped service, as the
+    /// health checker finds it, reaches the step that starts it.
     /// </summary>
     [Fact]
     public async Task FreshStartRunsItsStepsAndReadsTheBundledServerSnapshot()
@@ -71,8 +73,18 @@ public class StartTests
             typeof(ILifeCycleManager), typeof(LorbeRel.Core.Interfaces.NotificationCenter.INotificationCenterClient),
             typeof(IStepExecutor<LorbeRel.Core.Interfaces.Startup.IOnUserChange, User>),
             typeof(IStepExecutor<BrareVan.LorbeRel.Security.Contracts.Startup.IOnUserStatusChange, User>),
-            typeof(IStepExecutor<IOnServiceStatusChange, LorbeRel.Core.Contracts.Models.Resiliency.ServiceStatusChangedArguments>),
+            typeof(IStepExecutor<IOnServiceStatusChange, ServiceStatusChangedArguments>),
         }.Select(type => Failure(() => c.Resolve(type))).OfType<string>());
+        Assert.Contains(c.Resolve<IEnumerable<IAfterStartup>>(), step => step is LorbeRel.Application.Services.LogCleanUp.LogCleanUpService);
+        Assert.Contains(c.Resolve<IEnumerable<IUnhandledExceptionHandler>>(), handler => handler is LorbeRel.Startup.Exceptions.Reporting.ExceptionLogger);
+
+        // The health checker finds the service stopped: SilentServiceStarter, a service status step, publishes
+        // the status, then asks Windows (not here) whether it may start the service.
+        var stopped = new TaskCompletionSource();
+        c.Resolve<BrareVan.Communication.InProcess.IEventFacade>().Subscribe<LorbeRel.Core.Models.Notifications.Service.ServiceStatusChanged>((e, _) =>
+            Task.FromResult(e.Status == ServiceStatus.Stopped && stopped.TrySetResult()));
+        await c.Resolve<LorbeRel.Core.Interfaces.Resiliency.IServiceHealthChecker>().UpdateServiceStatus(ServiceStatus.Stopped, ServiceStatusTrigger.StatusProbe);
+        await stopped.Task.WaitAsync(TimeSpan.FromSeconds(30));
     }
 
     /// <summary>

@@ -66,7 +66,7 @@ public class StartupModule : Module
     {
         // Registered as self as well, so each handler can also be resolved directly by its
         // concrete type.
-        builder.Transients().Add<ExceptionLogger>(asSelf: true)
+        builder.Transients().Add<ExceptionLogger>(asImplementedInterfaces: true, asSelf: true)
             .Add<ExceptionReporter>(asSelf: true);
     }
 }

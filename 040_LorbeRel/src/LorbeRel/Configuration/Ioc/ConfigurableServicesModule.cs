@@ -38,7 +38,7 @@ public class ConfigurableServicesModule : Autofac.Module
         // uses.
         builder.Transients(c => c
             .Add<SilentServiceRestartChecker, ISilentServiceRestartChecker>()
-            .Add<SilentServiceStarter>()
+            .Add<SilentServiceStarter>(asImplementedInterfaces: true)
             .Add<ServiceStatusModalHandler>()
             .Add<ServiceUserChangedHandler>()
             .Add<EducationalMessageAbTestFirstLaunchedHandler>()
@@ -105,7 +105,7 @@ public class ConfigurableServicesModule : Autofac.Module
             .Add<UserLocationProvider>(asImplementedInterfaces: true)
             .Add<IpInfoAnalytics>(asImplementedInterfaces: true)
             .Add<MessageBoxesHandler, IMessageBoxesHandler>()
-            .Add<LogCleanUpService>(lazy: true)
+            .Add<LogCleanUpService>(asImplementedInterfaces: true, lazy: true)
             .Add<UserDedicatedServerFacade, IUserDedicatedServerFacade>()
             .Add<DedicatedServerRegistrationClient, IDedicatedServerRegistrationClient>()
             .Add<DeviceIdentityProvider, IDeviceIdentityProvider>()
