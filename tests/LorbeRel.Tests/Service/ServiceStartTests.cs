@@ -40,9 +40,11 @@ public class ServiceStartTests
 
     /// <summary>
     /// Job 1: the service's stop runs the shutdown steps its container registers (the leak guard's
-    /// clean-up, the temporary leak block's lift, the Threat Protection firewall rules' removal, the VPN
-    /// connection's deinitializer) before its IPC server closes. The packet-divert driver and Windows'
-    /// firewall they change are not on this machine, so each step is seen in the log its executor writes.
+    /// clean-up, the temporary leak block's lift, the Threat Protection firewall rules' removal, Meshnet's
+    /// tunnel and rules turned off, the VPN connection's deinitializer) before its IPC server closes; its
+    /// start runs the OpenVPN adapters' before-startup steps and starts the updater service's watch. The
+    /// packet-divert driver, Windows' firewall, adapter installers and service manager they use are not on
+    /// this machine, so each step is seen in the log its executor writes.
     /// </summary>
     [Fact]
     public async Task StoppingTheServiceRunsItsShutdownSteps()
@@ -57,8 +59,9 @@ public class ServiceStartTests
 
         service.Stop();
 
-        Assert.All(new[] { "LeakGuard", "TemporaryLeakProtectionService", "ThreatProtectionWFPControl", "VpnConnectionManagerDeinitializer" },
+        Assert.All(new[] { "LeakGuard", "TemporaryLeakProtectionService", "ThreatProtectionWFPControl", "MeshnetManagerTunnelDeinitializer", "VpnConnectionManagerDeinitializer" },
             step => Assert.True(log.Contains("Finished IBeforeShutdown." + step + "."), step));
+        Assert.All(new[] { "Executing IBeforeStartup.DcoAdapterInstaller", "Finished IAfterStartup.UpdaterServiceHealthChecker." }, step => Assert.True(log.Contains(step), step));
     }
 }
 

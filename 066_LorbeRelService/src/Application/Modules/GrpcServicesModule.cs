@@ -18,6 +18,7 @@ using LorbeRel.Service.Session;
 using LorbeRel.Service.SettingsService;
 using LorbeRel.Service.SplitTunneling;
 using LorbeRel.Service.Testing;
+using LorbeRel.ServiceProxy.Meshnet;
 using LorbeRel.Shared.Extensions.Autofac;
 using System;
 
@@ -57,6 +58,8 @@ internal class GrpcServicesModule : Module
         // builder, but the effect is the same.
         builder.RegisterGrpcServiceType<MeshnetGetDebugStatsGrpc>();
         builder.RegisterGrpcServiceType<MeshnetManagerTunnel>();
+        // The shutdown's MeshnetManagerTunnelDeinitializer turns Meshnet off through the served tunnel.
+        builder.Register(c => c.Resolve<MeshnetManagerTunnel>()).As<IMeshnetManagerTunnelGrpc>();
         // A new GUID on every load gives each service start its own pipe name, so the client must
         // find the name some other way than hardcoding it.
         string uuid = Guid.NewGuid().ToString();

@@ -1,6 +1,7 @@
 using Autofac;
 using Liberation.Vpn.Meshnet;
 using Liberation.OS.Devices;
+using LorbeRel.Core.Contracts.Interfaces.Startup;
 using LorbeRel.Core.Interfaces.Meshnet;
 using LorbeRel.Service.Contracts.Interfaces.Meshnet;
 using LorbeRel.Service.Meshnet;
@@ -30,9 +31,9 @@ internal class MeshnetModule : Module
             .Add<WhitelistAdaptersProvider, IWhitelistAdaptersProvider>()
             .Add<VpnAdapterInformationProvider>(null, false, true);
 
-        // The deinitializer is transient and lazy, so a new one is created only when a tunnel is
-        // torn down.
+        // The deinitializer is the shutdown step that turns Meshnet and its rules off; it is
+        // transient, so each shutdown executor gets its own.
         builder.Transients()
-            .Add<MeshnetManagerTunnelDeinitializer>(lazy: true);
+            .Add<MeshnetManagerTunnelDeinitializer, IBeforeShutdown>(lazy: true);
     }
 }

@@ -1,10 +1,14 @@
 using System.Diagnostics.CodeAnalysis;
 using System.Runtime.Versioning;
 using Autofac;
+using BrareVan.LorbeRel.NetworkConfiguration.InterfaceManagement;
 using Liberation.Vpn.OpenVpn.Management;
 using Liberation.Vpn.OpenVpn.Management.Interfaces;
 using Liberation.OS.Devices;
+using Melranex.Utils.Drivers.DcoDriver;
 using Melranex.Utils.Drivers.Extensions.Autofac;
+using Melranex.Utils.Drivers.TapDriver;
+using LorbeRel.Core.Contracts.Interfaces.Startup;
 using LorbeRel.Infrastructure.DcoAdapter;
 using LorbeRel.Shared.Extensions.Autofac;
 using LorbeRel.Infrastructure.OpenVpnAdapters;
@@ -19,14 +23,21 @@ namespace LorbeRel.Service.Application.Modules
         protected override void Load(ContainerBuilder builder)
         {
             base.Load(builder);
-            // These are transient, so each resolve gets a new adapter or installer instance with
+            // The adapters' before-startup steps (TapInitializer, DcoAdapterInstaller) and what they
+            // use. These are transient, so each resolve gets a new adapter or installer instance with
             // no shared state.
             builder.Transients()
                 .Add<VpnAdapterInformationProvider>(autoActivate: false)
-                .Add<TapInitializer>()
-                .Add<TapAdapterInstaller>()
-                .Add<TapDriverInstaller>()
-                .Add<DcoAdapterInstaller>();
+                .Add<TapInitializer, IBeforeStartup>()
+                .Add<TapAdapterInstaller, ITapAdapterInstaller>()
+                .Add<TapDriverInstaller, ITapDriverInstaller>()
+                .Add<DcoAdapterInstaller, IBeforeStartup>()
+                .Add<TapDevices, ITapDevices>()
+                .Add<TapDriverInterfaceManager, ITapDriverInterfaceManager>()
+                .Add<DcoDriverInterfaceManager, IDcoDriverInterfaceManager>()
+                .Add<DcoDriverPathProvider, LorbeRel.Infrastructure.OpenVpnAdapters.IDcoDriverPathProvider>()
+                .Add<AdapterDuplicateAddressDetectionDisabler, IAdapterDuplicateAddressDetectionDisabler>()
+                .Add<InterfaceManager, IInterfaceManager>();
 
             // These are one shared instance each, so the management client and driver keep a
             // single connection state for the whole container.

@@ -1,5 +1,6 @@
 using System.Diagnostics.CodeAnalysis;
 using Autofac;
+using LorbeRel.Core.Contracts.Interfaces.Startup;
 using LorbeRel.Core.Interfaces.Updates;
 using LorbeRel.Service.HealthCheck;
 using LorbeRel.Service.Updater;
@@ -12,10 +13,10 @@ internal class UpdaterModule : Module
 {
     protected override void Load(ContainerBuilder builder)
     {
-        // UpdaterServiceHealthChecker is auto-activated, so it is built at container startup. The
+        // UpdaterServiceHealthChecker is the after-startup step that starts the hourly watch. The
         // others are built only when first resolved.
         builder.Singletons()
-            .Add<UpdaterServiceHealthChecker>()
+            .Add<UpdaterServiceHealthChecker, IAfterStartup>()
             .Add<UpdaterServiceRegistrationChecker>(autoActivate: false)
             .Add<UpdaterServiceInstaller, IUpdaterServiceInstaller>(autoActivate: false)
             .Add<DefaultUpdaterUrlResolver, IUpdateUrlResolver>(autoActivate: false);

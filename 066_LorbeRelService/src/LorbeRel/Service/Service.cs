@@ -7,15 +7,17 @@ using LorbeRel.Core.Contracts.Interfaces.Startup;
 namespace LorbeRel.Service;
 
 /// <summary>
-/// What the service runs once its container is built: the IPC server with every service
+/// What the service runs once its container is built: the before-startup steps (IBeforeStartup: the
+/// OpenVPN adapters; a failing one is logged and the start goes on), the IPC server with every service
 /// GrpcServicesModule registers, then the initializers (IAfterInit) and the steps that start the
 /// periodic tasks (IAfterStartup); on stop, the shutdown steps (IBeforeShutdown: the leak guard, the
-/// temporary leak block, the Threat Protection firewall rules, the VPN connection) before the IPC
-/// server closes.
+/// temporary leak block, the Threat Protection firewall rules, Meshnet's tunnel, the VPN connection)
+/// before the IPC server closes.
 /// </summary>
 public class Service
 {
     private readonly System.Lazy<MelranexGrpcServerRouter> _ipcServer;
+    private readonly IStepExecutor<IBeforeStartup> _beforeStartup;
     private readonly IStepExecutor<IAfterInit> _afterInit;
     private readonly IStepExecutor<IAfterStartup> _afterStartup;
     private readonly IStepExecutor<IBeforeShutdown> _beforeShutdown;
@@ -24,6 +26,7 @@ public class Service
 
     public Service(
         System.Lazy<MelranexGrpcServerRouter> ipcServer,
+        IStepExecutor<IBeforeStartup> beforeStartup,
         IStepExecutor<IAfterInit> afterInit,
         IStepExecutor<IAfterStartup> afterStartup,
         IStepExecutor<IBeforeShutdown> beforeShutdown,
@@ -31,6 +34,7 @@ public class Service
         IPipeDiscovery pipeDiscovery)
     {
         _ipcServer = ipcServer;
+        _beforeStartup = beforeStartup;
         _afterInit = afterInit;
         _afterStartup = afterStartup;
         _beforeShutdown = beforeShutdown;
@@ -42,6 +46,7 @@ public class Service
 
     public async Task Start()
     {
+        await _beforeStartup.Execute().SafeIgnore();
         // The router starts listening when it is created.
         _ = _ipcServer.Value;
         // discovery watches the pipes in the background (as the threat protection service
