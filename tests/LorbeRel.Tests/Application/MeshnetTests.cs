@@ -310,14 +310,18 @@ public class MeshnetTests
     /// The traffic routing page's external devices tab (the API's peer, listed once the controller's MeshnetStateEvent
     /// reports Meshnet on, as the settings say; the routing disclaimer accepted before): a device's Start routing (its
     /// row's button) connects through that device, the side panel's connection card shows its Connecting to Meshnet
-    /// screen, and the connect reaches the service, whose refusal comes back. The two settings are put back.
+    /// screen, and the connect reaches the service, whose refusal comes back. The side panel's row of that device (listed
+    /// once the user has a Meshnet subscription and the controller reports Meshnet on, online as the service reports
+    /// it) routes through it again (its Connect button) with no prompt to turn Meshnet off. The two settings are put back.
     /// </summary>
     [Fact]
     public async Task RoutingThroughAMeshnetDeviceShowsTheCardsMeshnetScreen()
     {
         using var api = new MeshnetApi();
+        var windows = new Windows();
         await using var app = await ConnectionTests.App.Start(register: b =>
         {
+            b.RegisterInstance<IWindowManager>(windows);
             ConnectionTests.NoAnalyticsLibrary(b);
             b.Register(c => new MeshnetApiClient(c.Resolve<Lazy<IUserTokenProvider>>(), new HttpClient { BaseAddress = api.Address })).As<IMeshnetApiClient>().SingleInstance();
         });
@@ -342,6 +346,21 @@ public class MeshnetTests
             await app.Until(() => card.ActiveItem is LorbeRel.Application.ViewModels.Connection.States.Connecting.ConnectingToMeshnetViewModel);
             await app.Until(() => app.ServiceConnects.Contains("phone"));
             await app.Until(() => app.States.SkipWhile(s => s != LorbeRel.Core.Models.VpnProxy.VpnStateProxy.Connecting).Contains(LorbeRel.Core.Models.VpnProxy.VpnStateProxy.Disconnected));
+
+            var user = app.Container.Resolve<CurrentUser>().User();
+            await app.Container.Resolve<CurrentUser>().OnUserChangedAsync(new User(user.Id, user.VpnCredentials, user.Name,
+                [.. user.Subscriptions, new Subscription(DateTime.UtcNow.AddYears(-1), DateTime.UtcNow.AddDays(30), ServiceType.Meshnet)]));
+            await app.Container.Resolve<IEventFacade>().PublishAsync(new MeshnetPeerStatusChangedEvent(new(LorbeRel.Core.Models.Vpn.VpnState.Connected, "phone")));
+            var sidePanel = app.Container.Resolve<SidePanelServersViewModel>();
+            await app.Container.Resolve<IEventFacade>().PublishAsync(new MeshnetStateChanged(MeshnetState.Enabled, false));
+            await IpcTestWait.For(() => sidePanel.Elements.OfType<MeshnetDeviceSidePanelItemViewModel>().Any(d => d.IsTrafficRoutingPossible));
+
+            await sidePanel.Elements.OfType<MeshnetDeviceSidePanelItemViewModel>().First().Connect();
+
+            await app.Until(() => app.ServiceConnects.Count(s => s == "phone") == 2);
+            // The dialogs shown are the service's refusals (the exit node's connection failed), not the prompt to turn Meshnet off.
+            Assert.DoesNotContain(windows.Shown, w => ((LorbeRel.Application.ViewModels.MessageBoxes.Dialogs.ConfirmationDialogViewModel)w).Title
+                == LorbeRel.Core.Extensions.TranslationKeysExtensions.GetValue(LorbeRel.Resources.TranslationKeys.TranslationKeyMeshnetDisableMeshnetNow));
         }
         finally
         {

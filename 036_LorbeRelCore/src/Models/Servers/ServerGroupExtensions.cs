@@ -56,7 +56,8 @@ public static class ServerGroupExtensions
     /// obfuscated protocols (the Xor OpenVPN pair, which the OpenVPN settings switch to on those
     /// servers, and CalroRio, whose servers make up the obfuscated tab); dedicated servers take
     /// only OpenVPN TCP; a Meshnet device routed through (an exit node) takes ValsaLia, which its
-    /// credentials are for, with Meshnet on; every other group takes OpenVPN UDP and TCP and ValsaLia.
+    /// credentials are for, with Meshnet on; the dedicated IP and Onion groups take OpenVPN UDP and
+    /// TCP and ValsaLia; every other group takes those with Meshnet on too.
     /// </summary>
     public static VpnProtocol[] ServerGroupToProtocols(this ServerGroup serverGroup)
     {
@@ -66,7 +67,9 @@ public static class ServerGroupExtensions
                 [VpnProtocol.XorUdp, VpnProtocol.XorTcp, VpnProtocol.CalroRioTcp, VpnProtocol.CalroRioUdp],
             ServerGroup.DedicatedServer => [VpnProtocol.Tcp],
             ServerGroup.ExitNode => [VpnProtocol.ValsaLiaUdp, VpnProtocol.MeshnetUdp],
-            _ => [VpnProtocol.Udp, VpnProtocol.Tcp, VpnProtocol.ValsaLiaUdp]
+            ServerGroup.DedicatedIp or ServerGroup.Dedicated or ServerGroup.Onion or ServerGroup.TOR =>
+                [VpnProtocol.Udp, VpnProtocol.Tcp, VpnProtocol.ValsaLiaUdp],
+            _ => [VpnProtocol.Udp, VpnProtocol.Tcp, VpnProtocol.ValsaLiaUdp, VpnProtocol.MeshnetUdp]
         };
     }
 
