@@ -32,12 +32,12 @@ public class LoginLogoutTests
     {
         private readonly ApiStandIn _server;
         private readonly HashSet<string> _validTokens = new();
-        private readonly bool _vpnActive;
+        private readonly bool _vpnActive, _threatProtection;
         public Uri Address => _server.Address;
 
-        public AccountServer(bool vpnActive = false)
+        public AccountServer(bool vpnActive = false, bool threatProtection = false)
         {
-            _vpnActive = vpnActive;
+            (_vpnActive, _threatProtection) = (vpnActive, threatProtection);
             _server = new ApiStandIn(Answer);
         }
 
@@ -62,7 +62,8 @@ public class LoginLogoutTests
                 case "/v1/users/current":
                     return _validTokens.Contains(bearer!) ? (200, new User { Id = 7, Username = "user7" }) : (401, null);
                 case "/v1/users/services":
-                    return (200, new List<UserService> { new() { CreatedAt = DateTime.UtcNow.AddDays(-30), ExpiresAt = DateTime.UtcNow.AddDays(_vpnActive ? 30 : -1), Service = new LorbeRel.Core.Models.Users.Contracts.Service { Name = "VPN", Type = ServiceType.Vpn } } });
+                    return (200, new List<UserService> { new() { CreatedAt = DateTime.UtcNow.AddDays(-30), ExpiresAt = DateTime.UtcNow.AddDays(_vpnActive ? 30 : -1), Service = new LorbeRel.Core.Models.Users.Contracts.Service { Name = "VPN", Type = ServiceType.Vpn } } }
+                        .Concat(_threatProtection ? [new() { CreatedAt = DateTime.UtcNow.AddDays(-30), ExpiresAt = DateTime.UtcNow.AddDays(30), Service = new LorbeRel.Core.Models.Users.Contracts.Service { Name = "Threat Protection", Type = ServiceType.ThreatProtection } }] : []).ToList());
                 case "/v1/users/services/credentials":
                     return (200, new ServicesCredentials("u7", "p7", ""));
                 default:

@@ -50,6 +50,47 @@ public class ThreatProtectionTests
     }
 
     /// <summary>
+    /// A sign-in from the stored session (as LoginLogoutTests' one), with the entry assembly App.Main sets, of an
+    /// account with Threat Protection, while the remote config has Threat Protection on and the app settings file
+    /// protection: the user change's steps synchronize Threat Protection, which asks its features to start (their
+    /// handlers ask the started service for their state). The start goes on through Windows' service control
+    /// manager (not here) and the warm-up's ThreatProtectionServiceOptions, which no module configures.
+    /// </summary>
+    [Fact]
+    public async Task SignInWithThreatProtectionOnInTheSettingsAsksItsFeaturesToStart()
+    {
+        using var service = ContainerProvider.BuildContainer();
+        service.Resolve<ThreatProtectionService.Service>();
+        await IpcTestWait.For(() => ChannelUtilities.Exists($"V2\\{ContainerProvider.Channel}"));
+        var root = Directory.CreateTempSubdirectory("lorberel-tp-").FullName;
+        Environment.SetEnvironmentVariable("XDG_DATA_HOME", root);
+        File.WriteAllText(Path.Combine(Directory.CreateDirectory(Path.Combine(root, "LorbeRel", "FeatureConfig")).FullName, "lorberel-threat-protection.json"),
+            """{"Version":1,"Configs":[{"Feature":"ThreatProtectionEnabled","Type":"bool","Settings":[{"Value":true,"Weight":1}]}]}""");
+        using var appEntryAssembly = new AppEntryAssembly();
+        using var server = new LoginLogoutTests.AccountServer(threatProtection: true);
+        using var app = LoginLogoutTests.StartApp(server);
+        IpcOptions.Instance.PipesPattern = ContainerProvider.Channel + "*";
+        await app.Resolve<Melranex.Communication.Ipc.Discovery.IPipeDiscovery>().InitialSetup();
+        var settings = app.Resolve<IAppSettingsManager>();
+        var fileProtection = settings.Get().ThreatProtectionFileProtectionEnabled;
+        try
+        {
+            settings.Save(s => s.ThreatProtectionFileProtectionEnabled = true);
+            var asked = new List<object>();
+            app.Resolve<LorbeRel.Core.Interfaces.IEventFacade>().Subscribe<LorbeRel.Core.Messages.ThreatProtection.ThreatProtectionSyncFeatureStates>((m, _) => { asked.Add(m); return Task.CompletedTask; });
+            await app.Resolve<LorbeRel.Core.Interfaces.Authentication.IUserTokenProvider>().OverrideTokenAsync(new LorbeRel.Core.Models.Authentication.Contracts.AccessToken { Token = "access-1", RenewToken = "renew-1", ExpiresAt = DateTime.UtcNow.AddHours(-1) });
+
+            Assert.Equal(LorbeRel.Application.UIServices.Login.LoginAttemptResult.Success, await app.Resolve<LorbeRel.Application.UIServices.Login.IUserLoginService>().AttemptUserLogin());
+
+            await IpcTestWait.For(() => asked.Count > 0);
+        }
+        finally
+        {
+            settings.Save(s => s.ThreatProtectionFileProtectionEnabled = fileProtection);
+        }
+    }
+
+    /// <summary>
     /// Web protection started from the app (token and settings sent, the service's web filter library a stand-in), then a
     /// category switched off on the web page's settings, as its row's check box does; then the Threat Protection tab's
     /// web protection card's check box, clicked while it shows on, runs the card's TurnOff, which stops the service's

@@ -482,6 +482,7 @@ namespace LorbeRel.Configuration.Ioc
                 .Add<LorbeRel.Application.UIServices.ThreatProtection.ThreatProtectionAvailabilityCheck, IThreatProtectionAvailabilityCheck>()
                 .Add<LorbeRel.Application.UIServices.ThreatProtection.ThreatProtectionPrelauncher, IThreatProtectionPrelauncher>()
                 .Add<LorbeRel.Application.UIServices.ThreatProtection.ThreatProtectionStateController, IThreatProtectionInitiator, IThreatProtectionStateSynchronizer>()
+                .Add<LorbeRel.Application.UIServices.ThreatProtection.ThreatProtectionResiliency, IOnUserChange, IThreatProtectionResiliency>(null, false, true, false)
                 .Add<LorbeRel.Application.UIServices.ThreatProtection.Pause.ThreatProtectionPauseHelper, LorbeRel.Application.UIServices.ThreatProtection.Pause.IThreatProtectionPauseHelper>()
                 .Add<LorbeRel.Application.UIServices.ThreatProtection.FileProtection.FileProtectionManager, IFileProtectionManager>(null, false, true, false)
                 .Add<LorbeRel.Application.UIServices.ThreatProtection.Web.WebProtectionManager, IWebProtectionManager>(null, false, true, false)
