@@ -18,7 +18,7 @@ namespace LorbeRel.Infrastructure.ThreatProtection
 
         public async Task<string> GetMonitoringUrl()
         {
-            return $"https://tp.{_resilencyUrls.Url}";
+            return $"https://tp.{await _resilencyUrls.Url}";
         }
     }
 }

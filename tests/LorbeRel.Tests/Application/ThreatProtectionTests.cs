@@ -52,12 +52,15 @@ public class ThreatProtectionTests
     /// <summary>
     /// A sign-in from the stored session (as LoginLogoutTests' one), with the entry assembly App.Main sets, of an
     /// account with Threat Protection, while the remote config has Threat Protection on and the app settings file
-    /// protection: the user change's steps synchronize Threat Protection, which asks its features to start (their
-    /// handlers ask the started service for their state). The start goes on through Windows' service control
-    /// manager (not here) and the warm-up's ThreatProtectionServiceOptions, which no module configures.
+    /// protection: the user change's steps synchronize Threat Protection, whose file protection starts the Threat
+    /// Protection service: its warm-up finds the started service ready, and the app's settings and token reach it.
+    /// Windows' service list is not here: the provider over it answers as for a service it doesn't list (Stopped), so
+    /// the prelaunch asks the client service (not started here) to start it and goes on. File protection's own start
+    /// ends at its first state message, which for a signed-in user reaches the security score: its analytics context
+    /// (the native analytics library) and its view models (their progress ring builds a WPF Point) fail here.
     /// </summary>
     [Fact]
-    public async Task SignInWithThreatProtectionOnInTheSettingsAsksItsFeaturesToStart()
+    public async Task SignInWithThreatProtectionOnInTheSettingsStartsItOnTheService()
     {
         using var service = ContainerProvider.BuildContainer();
         service.Resolve<ThreatProtectionService.Service>();
@@ -68,21 +71,26 @@ public class ThreatProtectionTests
             """{"Version":1,"Configs":[{"Feature":"ThreatProtectionEnabled","Type":"bool","Settings":[{"Value":true,"Weight":1}]}]}""");
         using var appEntryAssembly = new AppEntryAssembly();
         using var server = new LoginLogoutTests.AccountServer(threatProtection: true);
-        using var app = LoginLogoutTests.StartApp(server);
+        using var app = LoginLogoutTests.StartApp(server, b => b.RegisterInstance(InterfaceFake.Of<LorbeRel.Core.Interfaces.Resiliency.IServiceInformationProvider>(
+            (name, _) => name == "GetServiceControllerStatus" ? System.ServiceProcess.ServiceControllerStatus.Stopped : null)));
         IpcOptions.Instance.PipesPattern = ContainerProvider.Channel + "*";
         await app.Resolve<Melranex.Communication.Ipc.Discovery.IPipeDiscovery>().InitialSetup();
+        // The app's start builds Threat Protection's feature (a startable view model takes it), which keeps each token
+        // the provider announces; the test's container starts no startables.
+        var feature = app.Resolve<IThreatProtectionFeature>();
         var settings = app.Resolve<IAppSettingsManager>();
         var fileProtection = settings.Get().ThreatProtectionFileProtectionEnabled;
         try
         {
             settings.Save(s => s.ThreatProtectionFileProtectionEnabled = true);
-            var asked = new List<object>();
-            app.Resolve<LorbeRel.Core.Interfaces.IEventFacade>().Subscribe<LorbeRel.Core.Messages.ThreatProtection.ThreatProtectionSyncFeatureStates>((m, _) => { asked.Add(m); return Task.CompletedTask; });
             await app.Resolve<LorbeRel.Core.Interfaces.Authentication.IUserTokenProvider>().OverrideTokenAsync(new LorbeRel.Core.Models.Authentication.Contracts.AccessToken { Token = "access-1", RenewToken = "renew-1", ExpiresAt = DateTime.UtcNow.AddHours(-1) });
 
             Assert.Equal(LorbeRel.Application.UIServices.Login.LoginAttemptResult.Success, await app.Resolve<LorbeRel.Application.UIServices.Login.IUserLoginService>().AttemptUserLogin());
 
-            await IpcTestWait.For(() => asked.Count > 0);
+            await IpcTestWait.For(() => feature.ServiceState == ThreatProtectionServiceState.Enabled);
+            var applied = service.Resolve<IThreatProtectionSettings>().Get();
+            Assert.Equal("https://tp." + await app.Resolve<LorbeRel.Core.Interfaces.Resiliency.IResiliencyUrlGeneric>().Url, applied.UrlMonitoringEndpoint);
+            Assert.Equal((await app.Resolve<LorbeRel.Core.Interfaces.Settings.ThreatProtection.IThreatProtectionSettingsProvider>().Get()).ThreatProtectionFolderPath, applied.ThreatProtectionFolderPath);
         }
         finally
         {

@@ -96,6 +96,7 @@ internal class SettingsInfrastructureModule : Module
         services.AddOptions<CustomDnsConfig>().BindConfiguration(CustomDnsConfig.SectionKey);
         services.AddOptions<LorbeRel.Core.Meshnet.MeshnetSettings>().BindConfiguration(LorbeRel.Core.Meshnet.MeshnetSettings.SectionName);
         services.AddOptions<LorbeRel.Core.Contracts.Models.Config.CertificatesConfig>().BindConfiguration(LorbeRel.Core.Contracts.Models.Config.CertificatesConfig.SectionName);
+        services.AddOptions<LorbeRel.Application.UIServices.ThreatProtection.ThreatProtectionServiceOptions>().BindConfiguration("ThreatProtectionService");
         services.AddOptions<LorbeRelFeatureConfig>().BindConfiguration("");
         services.AddOptions<RemoteConfigDto>().BindConfiguration("");
         services.AddOptions<ConnectionFeatureConfig>().BindConfiguration("");
