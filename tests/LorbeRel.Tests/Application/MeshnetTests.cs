@@ -348,12 +348,13 @@ public class MeshnetTests
             await app.Until(() => app.ServiceConnects.Contains("phone"));
             await app.Until(() => app.States.SkipWhile(s => s != LorbeRel.Core.Models.VpnProxy.VpnStateProxy.Connecting).Contains(LorbeRel.Core.Models.VpnProxy.VpnStateProxy.Disconnected));
 
+            var bus = app.Container.Resolve<IEventFacade>();
             var user = app.Container.Resolve<CurrentUser>().User();
             await app.Container.Resolve<CurrentUser>().OnUserChangedAsync(new User(user.Id, user.VpnCredentials, user.Name,
                 [.. user.Subscriptions, new Subscription(DateTime.UtcNow.AddYears(-1), DateTime.UtcNow.AddDays(30), ServiceType.Meshnet)]));
-            await app.Container.Resolve<IEventFacade>().PublishAsync(new MeshnetPeerStatusChangedEvent(new(LorbeRel.Core.Models.Vpn.VpnState.Connected, "phone")));
+            await bus.PublishAsync(new MeshnetPeerStatusChangedEvent(new(LorbeRel.Core.Models.Vpn.VpnState.Connected, "phone")));
             var sidePanel = app.Container.Resolve<SidePanelServersViewModel>();
-            await app.Container.Resolve<IEventFacade>().PublishAsync(new MeshnetStateChanged(MeshnetState.Enabled, false));
+            await bus.PublishAsync(new MeshnetStateChanged(MeshnetState.Enabled, false));
             await IpcTestWait.For(() => sidePanel.Elements.OfType<MeshnetDeviceSidePanelItemViewModel>().Any(d => d.IsTrafficRoutingPossible));
 
             await sidePanel.Elements.OfType<MeshnetDeviceSidePanelItemViewModel>().First().Connect();
@@ -365,7 +366,7 @@ public class MeshnetTests
 
             // The service's reports of the tunnel through the phone (as its callback brings them): each Connected is recorded
             // by the recents (a handler of the state, run before this subscription); routing again keeps one recent of it.
-            var (bus, node, connected) = (app.Container.Resolve<IEventFacade>(), (await app.Container.Resolve<IExitNodesServers>().Servers()).Single(), 0);
+            var (node, connected) = ((await app.Container.Resolve<IExitNodesServers>().Servers()).Single(), 0);
             bus.Subscribe<BrareVan.LorbeRel.Vpn.Contracts.Notifications.VpnConnectionStateChanged>((e, _) => Task.FromResult(e.State.State == LorbeRel.Core.Models.Vpn.VpnState.Connected ? ++connected : 0));
             Task Reports(LorbeRel.Core.Models.Vpn.VpnState state) => bus.Publish(new LorbeRel.Core.Messages.Connection.VpnConnectionServiceStatusChanged(node, state, TimeSpan.Zero, Guid.Empty));
             await Reports(LorbeRel.Core.Models.Vpn.VpnState.Connected);
