@@ -115,8 +115,9 @@ public class OpenVpnConfigTests
                 context.Response.Close();
             }
         }
-        catch (Exception) when (!listener.IsListening)
+        catch (Exception e) when (e is ObjectDisposedException or HttpListenerException)
         {
+            // the stop fails the pending wait, before or after IsListening turns false
         }
     }
 
