@@ -8,7 +8,9 @@ namespace LorbeRel.Tests.Application;
 /// <summary>
 /// An outside API server on 127.0.0.1 (a free port) for the client's tests: it records each request
 /// (method, path, body, authorization) and answers with the status and body its test's answer gives,
-/// a body in the API's JSON unless it is already text (none is empty).
+/// a body in the API's JSON unless it is already text (none is empty), sent with its length: without
+/// one, HttpListener sends an empty body as an end chunk followed by a second one, which a client
+/// reusing the connection reads as its next answer's status line.
 /// </summary>
 internal sealed class ApiStandIn : IDisposable
 {
@@ -45,7 +47,9 @@ internal sealed class ApiStandIn : IDisposable
             var (status, answer) = await _answer(request, body);
             context.Response.StatusCode = status;
             context.Response.ContentType = "application/json";
-            await context.Response.OutputStream.WriteAsync(Encoding.UTF8.GetBytes(answer switch { null => "", string text => text, _ => ApiJson.Serialize(answer) }));
+            var bytes = Encoding.UTF8.GetBytes(answer switch { null => "", string text => text, _ => ApiJson.Serialize(answer) });
+            context.Response.ContentLength64 = bytes.Length;
+            await context.Response.OutputStream.WriteAsync(bytes);
             context.Response.Close();
         }
     }
