@@ -469,8 +469,8 @@ namespace Liberation.SplitTunneling.Wrapper
                 AcquireDriver();
 
                 var exceptionResult = Environment.Is64BitProcess
-                    ? NDivertGroupDelExecutable_x64(_driverHandle, groupHandleId, Marshal.StringToHGlobalAnsi(pathToExecutable))
-                    : NDivertGroupDelExecutable_x86(_driverHandle, groupHandleId, Marshal.StringToHGlobalAnsi(pathToExecutable));
+                    ? NDivertGroupDelExecutable_x64(_driverHandle, groupHandleId, Marshal.StringToHGlobalAuto(pathToExecutable))
+                    : NDivertGroupDelExecutable_x86(_driverHandle, groupHandleId, Marshal.StringToHGlobalAuto(pathToExecutable));
 
                 ValidateDriverResponseCode(exceptionResult);
             }
@@ -719,6 +719,7 @@ namespace Liberation.SplitTunneling.Wrapper
                             _driverHandle = IntPtr.Zero;
 
                             ndivertService.Stop();
+                            ndivertService.WaitForStatus(ServiceControllerStatus.Stopped);
                         }
                         else
                         {

@@ -643,8 +643,8 @@ namespace Liberation.PacketDivert.Wrapper
             try
             {
                 AcquireDriver();
-                // StringToHGlobalAuto gives a Unicode copy on current Windows runtimes, unlike the
-                // ANSI copy used when deleting an executable.
+                // StringToHGlobalAuto gives a Unicode copy on current Windows runtimes, as on the
+                // delete path.
                 var resultCode = NDivertControlWrapper.NDivertGroupAddExecutable(_driverHandle, groupHandleId, Marshal.StringToHGlobalAuto(pathToExecutable));
                 ValidateDriverResponseCode(resultCode);
             }
@@ -673,9 +673,7 @@ namespace Liberation.PacketDivert.Wrapper
             try
             {
                 AcquireDriver();
-                // The delete path uses an ANSI copy of the path, a different encoding from the add
-                // paths.
-                var resultCode = NDivertControlWrapper.NDivertGroupDelExecutable(_driverHandle, groupHandleId, Marshal.StringToHGlobalAnsi(pathToExecutable));
+                var resultCode = NDivertControlWrapper.NDivertGroupDelExecutable(_driverHandle, groupHandleId, Marshal.StringToHGlobalAuto(pathToExecutable));
                 ValidateDriverResponseCode(resultCode);
             }
             catch (Exception exception) when (exception is not NDivertException)
