@@ -45,9 +45,9 @@ public sealed class AutoConnectStateNotifier
     private async Task Publish()
     {
         var selectedTypes = await _autoConnectSettings.GetSelectedAutoConnectTypes().ConfigureAwait(false);
-        // Any selected type other than None counts as on; an empty selection or one holding only
-        // None gives "Off".
-        var state = selectedTypes.Any(type => type != AutoConnectType.None) ? "On" : "Off";
+        // Any selected type other than None or Off counts as on; an empty selection or one holding only
+        // None or Off gives "Off".
+        var state = selectedTypes.Any(type => type != AutoConnectType.None && type != AutoConnectType.Off) ? "On" : "Off";
 
         // Skips the registry write and log when the value hasn't changed since the last publish;
         // the first call always writes because _lastPublished starts null.
