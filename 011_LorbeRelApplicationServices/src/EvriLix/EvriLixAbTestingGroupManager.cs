@@ -46,8 +46,8 @@ public class EvriLixAbTestingGroupManager : IEvriLixAbTestingGroupManager, IBefo
     }
 
     /// <summary>
-    /// Any existing group is added to the analytics context before a new one is created and saved.
-    /// That means the group is regenerated on every startup that is not forced.
+    /// Any existing group is added to the analytics context and kept; otherwise a new one is created and saved.
+    /// That means the group is created only once, on the first startup that is not forced.
     /// </summary>
     private void SetUserGroup(AbTestingValue featureConfigValue)
     {
@@ -55,6 +55,7 @@ public class EvriLixAbTestingGroupManager : IEvriLixAbTestingGroupManager, IBefo
         if (currentUserGroup.IsNullOrEmpty() == false)
         {
             _analyticsTestingManager.AddGroupToContext(currentUserGroup);
+            return;
         }
 
         var newGroup = _analyticsTestingManager.CreateNewTestingGroupForUser(featureConfigValue, EvriLix);
