@@ -120,14 +120,18 @@ public class InAppNotificationManager :
                 await ExecuteNotificationDetailsAction(message.NotificationActionRequested, notification);
                 break;
             case InAppInteractiveNotificationClickedSource.Preview:
-                // A preview click with no notification does nothing here, yet the shared steps
-                // below still dereference the notification.
+                // A preview click with no notification does nothing here and skips the shared
+                // steps below.
                 if (notification != null)
                 {
                     // The preview is cleared and awaited before the action runs, so it is gone
                     // before any navigation or browser opens.
                     await _eventFacade.PublishAsync(new InAppNotificationPreviewClearMessage(notification.MessageId), token);
                     await ExecuteNotificationAction(notification, message.NotificationSource);
+                }
+                else
+                {
+                    return;
                 }
                 break;
             case InAppInteractiveNotificationClickedSource.NotificationCenter:
