@@ -103,7 +103,7 @@ namespace LorbeRel.Application.Services.NotificationCenter
         
         private string GetParam(string param, string data)
         {
-            return data == null ? string.Empty : HttpUtility.ParseQueryString(data)[param] ?? string.Empty;
+            return data == null ? string.Empty : HttpUtility.ParseQueryString(data.Substring(data.IndexOf('?') + 1))[param] ?? string.Empty;
         }
         
         /// <summary>
