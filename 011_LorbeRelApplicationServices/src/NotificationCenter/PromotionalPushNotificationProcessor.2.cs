@@ -43,7 +43,7 @@ public class PromotionalPushNotificationProcessor : INotificationProcessor
 
         // A missing expiry falls back to DateTime.MinValue, which is never later than now, so a
         // message without an expiry is always rejected as expired.
-        var expirationDate = payload?.Message?.Data?.Event?.Attributes.Expiry ?? DateTime.MinValue;
+        var expirationDate = payload?.Message?.Data?.Event?.Attributes?.Expiry ?? DateTime.MinValue;
 
         // Expiry is compared against UTC now; an expiry exactly equal to now counts as expired.
         if (expirationDate > _dateTime.UtcNow)
