@@ -301,9 +301,9 @@ namespace LorbeRel.Application.Services.NotificationCenter
 		}
 
 		/// <summary>
-		/// Parameters are appended with '&amp;', so a URL with no query string gets no '?' here.
+		/// Parameters are appended with '&amp;' after an existing query string, or start one with '?' when there is none.
 		/// </summary>
-		private static string FormatNotificationUrl(string url) => $"{url}&utm_medium=push&utm_source=windows";
+		private static string FormatNotificationUrl(string url) => $"{url}{(url.Contains('?') ? "&" : "?")}utm_medium=push&utm_source=windows";
 
 		private async Task CheckClearedToastNotifications(CancellationToken ct)
 		{

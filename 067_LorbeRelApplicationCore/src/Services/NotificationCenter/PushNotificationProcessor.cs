@@ -216,9 +216,8 @@ public class PushNotificationProcessor : INotificationProcessor, IDisposable
 
     private string FormatNotificationUrl(string url)
     {
-        // Assumes the URL already has a query string, since the parameters are joined with an
-        // ampersand and not a question mark.
-        return url + "&utm_medium=push&utm_source=windows";
+        // The parameters join an existing query string, or start one.
+        return url + (url.Contains('?') ? "&" : "?") + "utm_medium=push&utm_source=windows";
     }
 
     /// <summary>
