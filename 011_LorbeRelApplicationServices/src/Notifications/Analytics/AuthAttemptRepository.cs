@@ -83,16 +83,19 @@ public sealed class AuthAttemptRepository : IAuthAttemptRepository
     /// <inheritdoc />
     public LoginAttempted? TakeLoginAttempt()
     {
-        // The field is read without the lock; the removal below clears it only if _lastSet still
-        // names a login attempt, so a newer sign-up attempt keeps the login attempt stored.
-        var lastLoginAttempt = _lastLoginAttempt;
-        if (lastLoginAttempt is null)
+        // The field is read and cleared under the lock; clearing it leaves any newer sign-up
+        // attempt stored.
+        lock (_lock)
         {
-            return null;
-        }
+            var lastLoginAttempt = _lastLoginAttempt;
+            if (lastLoginAttempt is null)
+            {
+                return null;
+            }
 
-        TryRemoveLastLoginAttempt();
-        return lastLoginAttempt;
+            SetLoginAttempt(null);
+            return lastLoginAttempt;
+        }
     }
 
     /// <inheritdoc />
@@ -107,14 +110,17 @@ public sealed class AuthAttemptRepository : IAuthAttemptRepository
     /// <inheritdoc />
     public SignUpAttempted? TakeSignUpAttempt()
     {
-        var lastSignUpAttempt = _lastSignUpAttempt;
-        if (lastSignUpAttempt is null)
+        lock (_lock)
         {
-            return null;
-        }
+            var lastSignUpAttempt = _lastSignUpAttempt;
+            if (lastSignUpAttempt is null)
+            {
+                return null;
+            }
 
-        TryRemoveLastSignUpAttempt();
-        return lastSignUpAttempt;
+            SetSignUpAttempt(null);
+            return lastSignUpAttempt;
+        }
     }
 
     private object? GetLastAttempt()
