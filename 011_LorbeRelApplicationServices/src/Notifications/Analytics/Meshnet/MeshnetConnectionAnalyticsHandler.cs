@@ -89,7 +89,7 @@ public class MeshnetConnectionAnalyticsHandler : IHandleMessage<MeshnetConnectio
         int connectionDuration =
             (connectingFailureNotification.Timestamp - connectionAttemptNotification.ConnectionIntentTime)
             .TotalMilisecondsRounded();
-        _bridaLiaAnalytics.ConnectToMeshnetDeviceRunTimeException(connectionDuration, EventTrigger.Retried);
+        _bridaLiaAnalytics.ConnectToMeshnetDeviceRunTimeException(connectionDuration, EventTrigger.Manual);
     }
 
     public async Task Handle(MeshnetConnectionToDeviceCancelNotification arg)
