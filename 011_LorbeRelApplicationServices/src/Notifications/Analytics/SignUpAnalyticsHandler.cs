@@ -367,7 +367,7 @@ public class SignUpAnalyticsHandler
         _logger.LogInformation("SignUpPageOpenFailedDevEvent notification received");
         await Handle(() =>
             {
-                _melranexAnalytics.LogInfo("signup_page_opened");
+                _melranexAnalytics.LogInfo("signup_page_failed_to_open");
             },
             cancellationToken
         );
