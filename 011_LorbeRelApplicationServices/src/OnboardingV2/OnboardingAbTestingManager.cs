@@ -55,9 +55,10 @@
        if (!currentValue.IsNullOrEmpty())
        {
          this._analyticsTestingManager.AddGroupToContext(currentValue);
+         return;
        }
  
-       // A new group is created and saved on every call, replacing any earlier one.
+       // Otherwise a new group is created and saved.
        string newGroup = this._analyticsTestingManager.CreateNewTestingGroupForUser(featureConfigValue, OnboardingV2);
  
        this._appSettings.Save(s => s.OnboardingV2TestGroup = newGroup);
