@@ -116,7 +116,7 @@ internal sealed class ServicePopupReasonRecorder
                     break;
 
                 case ServiceStatus.Ready:
-                    EndIncident(now);
+                    RecordServiceReady(status, trigger, now, servicePid);
                     break;
 
                 // NeedsRestart and VersionMismatch both mean a service process answered, so they
