@@ -52,11 +52,9 @@ public sealed class ServicePreferencesHandler : IOnServiceStatusChange, IOrdered
     {
         if (e.Status == ServiceStatus.AllChannelsReady && !_preferencesSendToServer)
         {
-            // The flag is set even if sending failed with a swallowed error. Settings are
-            // therefore not resent until the status leaves AllChannelsReady.
+            // The flag is set only after every setting was sent. A failed attempt is
+            // retried on the next AllChannelsReady notification.
             await SendStartupPreferences();
-
-            _preferencesSendToServer = true;
         }
         else if (e.Status != ServiceStatus.AllChannelsReady)
         {
@@ -79,10 +77,12 @@ public sealed class ServicePreferencesHandler : IOnServiceStatusChange, IOrdered
             await _incomingConnectionsSettingsManager.ApplyAllowIncomingConnectionBlockSettingsState();
             // Reached only if every step succeeded. Auto-connect checks this flag before starting.
             _serviceHealthChecker.IsServiceConfigured = true;
+            _preferencesSendToServer = true;
             _logger.LogInformation("Service is configured");
         }
         catch (Exception ex) when (ex is LorbeRelCoreException or OperationCanceledException)
         {
+            _logger.LogError(ex, "Failed to send configuration to service");
         }
     }
 }
