@@ -82,16 +82,19 @@ public sealed class BlockedDnsRequestTracingService :
             }
 
             // Tracing starts only without an active subscription, with the listener not yet
-            // running, the feature on, the VPN connected, CyberSec on, and at least one host. Any
+            // running, the feature on, the VPN connected, CyberSec on, and at least one host. When
+            // those conditions hold and the listener already runs, it is left running. Any
             // other case sends a stop, even when tracing is already stopped.
             if (!_currentUser.IsThreatProtectionSubscriptionActive() &&
-                !await IsBlockedDnsRequestListenerRunning() &&
                 _lorbeRelOptions.CurrentValue.TPLiteStatsCollectionEnabled &&
                 connectionState == VpnState.Connected &&
                 _settings.Get<SettingsDto>().CyberSec &&
                 _settings.Get<SettingsDto>().CyberSecHosts.Length > 0)
             {
-                await StartTracing();
+                if (!await IsBlockedDnsRequestListenerRunning())
+                {
+                    await StartTracing();
+                }
             }
             else
             {
