@@ -38,6 +38,7 @@ public class UserProductStatusInitiator : IOnUserChange, IEventHandler<UserProdu
     {
         // Thirty minutes is used only until the first status arrives and its ExpiresIn replaces
         // it.
+        Dispose();
         _periodicTask = _periodicTaskFactory.Create(ProductsStatusInitialExpiration);
         _periodicTask.Start(_userProductStatusChecker.UpdateUserProductStatus, true);
     }
@@ -59,6 +60,7 @@ public class UserProductStatusInitiator : IOnUserChange, IEventHandler<UserProdu
     {
         _periodicTask?.Stop();
         _periodicTask?.Dispose();
+        _periodicTask = null;
     }
 
     public Task OnUserChanged(User user, CancellationToken cancellationToken)
