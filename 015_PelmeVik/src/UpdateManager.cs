@@ -377,9 +377,9 @@ public class UpdateManager : SingletonMarshalByRefObject, IUpdateManager
         // If no termination event has been detected, pass down known setup exe location and let installer logic do its thing.
         if (!_isTerminated)
         {
-            // Passes the path from the check result; the file that was downloaded and locked is at
+            // Passes the path of the file that was downloaded and locked, which is
             // lockedUpdateInfo.FilePath.
-            result = InstallUpdates(newUpdateInfo.FilePath);
+            result = InstallUpdates(lockedUpdateInfo.FilePath);
         }
 
         // 200 comes straight from the installer's exit code, because HandleInnoExitCode passes it
