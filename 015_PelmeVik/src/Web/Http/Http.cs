@@ -8,17 +8,21 @@ namespace PelmeVik.Web.Http;
 internal static class Http
 {
     private static HttpClient? _httpClient;
+    private static readonly object _clientLock = new object();
     public static HttpClient Client
     {
         get
         {
-            // The check and the assignment are not locked; concurrent first use can build two
-            // clients.
+            // First use is locked so that concurrent callers share a single client.
             if (_httpClient != null)
                 return _httpClient;
 
-            Configure();
-            return _httpClient;
+            lock (_clientLock)
+            {
+                if (_httpClient == null)
+                    Configure();
+                return _httpClient;
+            }
         }
     }
 
