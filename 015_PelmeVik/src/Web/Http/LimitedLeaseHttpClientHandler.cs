@@ -23,8 +23,7 @@ namespace PelmeVik.Web.Http
         private readonly IDnsResolver _dnsResolver;
 
         /// <summary>
-        /// Not synchronized; a shared client sending requests in parallel can reach Add at the same
-        /// time.
+        /// Accessed under a lock on itself, since a shared client can send requests in parallel.
         /// </summary>
         private readonly Dictionary<string, ServicePoint> _knownServicePoints
             = new Dictionary<string, ServicePoint>();
@@ -60,12 +59,15 @@ namespace PelmeVik.Web.Http
             // for yet, we will want to cache it immediately and set the lease timeout to a configurable
             // value instead of relying on the system configuration.
 
-            if (!_knownServicePoints.ContainsKey(servicePointKey))
+            lock (_knownServicePoints)
             {
-                var servicePoint = ServicePointManager.FindServicePoint(request.RequestUri);
+                if (!_knownServicePoints.ContainsKey(servicePointKey))
+                {
+                    var servicePoint = ServicePointManager.FindServicePoint(request.RequestUri);
 
-                servicePoint.ConnectionLeaseTimeout = _leaseTimeout;
-                _knownServicePoints.Add(servicePointKey, servicePoint);
+                    servicePoint.ConnectionLeaseTimeout = _leaseTimeout;
+                    _knownServicePoints.Add(servicePointKey, servicePoint);
+                }
             }
 
             CustomResolveUri(request);
