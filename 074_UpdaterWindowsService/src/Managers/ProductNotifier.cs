@@ -58,7 +58,7 @@ namespace UpdaterWindowsService.Managers
                 var result = await client.NoUpdatesFound(cts.Token).ConfigureAwait(false);
                 // A reply that is not successful resets the session and is not reported as a
                 // crash. Only exceptions reach the crash reporter.
-                if (!result.IsSuccess)
+                if (result is null || !result.IsSuccess)
                 {
                     _sessionManager.ResetSession();
                 }
@@ -84,7 +84,7 @@ namespace UpdaterWindowsService.Managers
                         MessageFactory.GetUpdateInstalledMessage(updateInfo, success: false, 200, _sessionManager),
                         cts.Token)
                     .ConfigureAwait(false);
-                if (!result.IsSuccess)
+                if (result is null || !result.IsSuccess)
                 {
                     _sessionManager.ResetSession();
                 }
@@ -110,7 +110,7 @@ namespace UpdaterWindowsService.Managers
                             _sessionManager),
                         cts.Token)
                     .ConfigureAwait(false);
-                if (!result.IsSuccess)
+                if (result is null || !result.IsSuccess)
                 {
                     _sessionManager.ResetSession();
                 }
@@ -135,7 +135,7 @@ namespace UpdaterWindowsService.Managers
                         MessageFactory.GetUpdateInstalledMessage(updateInfo, exitCode == 0, exitCode, _sessionManager),
                         cts.Token)
                     .ConfigureAwait(false);
-                if (!result.IsSuccess)
+                if (result is null || !result.IsSuccess)
                 {
                     _sessionManager.ResetSession();
                 }
@@ -159,7 +159,7 @@ namespace UpdaterWindowsService.Managers
                 // rebootRequired here. Unlike the calls above, this call passes a timeout token
                 // but does not use ConfigureAwait(false).
                 var result = await client.UpdatesFailedToInstall(MessageFactory.GetUpdateInstalledMessage(updateInfo, exitCode == 0, exitCode, _sessionManager), cts.Token);
-                if (!result.IsSuccess)
+                if (result is null || !result.IsSuccess)
                 {
                     _sessionManager.ResetSession();
                 }

@@ -14,28 +14,28 @@ namespace Melranex.Communication.UpdateService.Product
     public class NullProductIpcClient : IProductIpcClient
     {
         /// <summary>
-        /// Every member returns a null Task rather than a completed one, so callers must check for
-        /// null before awaiting or reading a result, or awaiting will throw NullReferenceException.
+        /// Every member returns a completed Task holding the default result, so callers must check
+        /// the result for null before reading it.
         /// </summary>
         public Task<RpcResult<UpdateFoundMessage>> UpdatesFound(UpdateFoundMessage message, CancellationToken cancellationToken = default) =>
-            null;
+            Task.FromResult<RpcResult<UpdateFoundMessage>>(default);
 
         public Task<RpcResult<UpdateDownloadedMessage>> UpdatesDownloaded(UpdateDownloadedMessage message, CancellationToken cancellationToken = default) =>
-            null;
+            Task.FromResult<RpcResult<UpdateDownloadedMessage>>(default);
 
         public Task<RpcResult> NoUpdatesFound(CancellationToken cancellationToken = default) =>
-            null;
+            Task.FromResult<RpcResult>(default);
 
         public Task<RpcResult> UpdatesInstalled(UpdateInstallResultMessage message, CancellationToken cancellationToken = default) =>
-            null;
+            Task.FromResult<RpcResult>(default);
 
         public Task<RpcResult> AppShutdownRequired(UpdateInstallResultMessage message, CancellationToken cancellationToken = default) =>
-            null;
+            Task.FromResult<RpcResult>(default);
 
         public Task<RpcResult> SystemRebootRequired(UpdateInstallResultMessage message, CancellationToken cancellationToken = default) =>
-            null;
+            Task.FromResult<RpcResult>(default);
 
         public Task<RpcResult> UpdatesFailedToInstall(UpdateInstallResultMessage message, CancellationToken cancellationToken = default) =>
-            null;
+            Task.FromResult<RpcResult>(default);
     }
 }
