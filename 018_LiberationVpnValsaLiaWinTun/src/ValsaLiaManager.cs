@@ -31,7 +31,7 @@ public class ValsaLiaManager : IVpnManager
     private object _lock = new object();
     private ConnectionKeeper _connectionKeeper;
     /// <summary>
-    /// Set when a reconnect request is forwarded and cleared after SendReconnectCommand returns.
+    /// Set when a reconnect request is forwarded and cleared after the reconnect attempt returns or fails.
     /// Errors arriving in between are not forwarded again.
     /// </summary>
     private bool _reconnectStarted;
@@ -114,6 +114,7 @@ public class ValsaLiaManager : IVpnManager
         catch (Exception e)
         {
             _log.ErrorException("ValsaLiaManager: Failed to reconnect " + e.Message, e);
+            _reconnectStarted = false;
             RaiseVpnManagerError(new VpnManagerError((e as ValsaLiaFailedException)?.VpnErrorType ?? VpnErrorType.AuthenticationFailure, e.Message, _valsaLiaConnector.MessagesQueue.GetElements().Join(Environment.NewLine)), connection, _valsaLiaConnector.ValsaLiaVersion);
             ChangeStatus(new VpnStatus(VpnState.Disconnected, connection));
         }
