@@ -8,9 +8,9 @@ public static class ServiceSettingsRegistrationExtension
 {
     public static IServiceCollection AddConfigForServiceSettings(this IServiceCollection services)
     {
-        // Binds from the root so the ConfigDto key on ServiceSettings chooses the section.
+        // Binds from the "service" section, matching the ConfigDto key on ServiceSettings.
         services.AddOptions<ServiceSettings>()
-            .BindConfiguration("");
+            .BindConfiguration("service");
 
         services.AddSingleton<IServiceSettingsStore>(provider =>
         {
