@@ -116,7 +116,10 @@ namespace LorbeRel.Infrastructure.Analytics
         public void DisconnectToVpnAttempt(int eventDuration, EventTrigger trigger, ServerInfo? serverInfo,
             Guid recommendationUuid)
         {
-            SanitizeIdentifiableData(serverInfo, ref recommendationUuid);
+            if (serverInfo != null)
+            {
+                SanitizeIdentifiableData(serverInfo, ref recommendationUuid);
+            }
             _inner.DisconnectToVpnAttempt(eventDuration, trigger, serverInfo, recommendationUuid);
         }
 
