@@ -182,11 +182,11 @@ namespace LorbeRel.Infrastructure.Api
                     throw new HttpRequestException("Service credentials does not exist");
                 }
 
-                // Runs even when the result failed (only Unauthorized gives a failed result here),
-                // so result.Value is then the type's default. When the credentials are present but
+                // Runs only when the result succeeded (only Unauthorized gives a failed result here).
+                // When the credentials are present but
                 // the private key is blank, it is reported to crash reporting and the credentials
                 // are still returned.
-                if (String.IsNullOrWhiteSpace(result.Value.ValsaLiaPrivateKey))
+                if (result.Success && String.IsNullOrWhiteSpace(result.Value.ValsaLiaPrivateKey))
                 {
                     LorbeRelApiException exception =
                         await HttpClientExtensions.WrapLorbeRelApiException(
