@@ -24,6 +24,9 @@ namespace LorbeRel.Infrastructure.CrashReporting
             response.Headers.Remove("X-Authorization");
             response.Headers.Remove("X-Signature");
             response.Headers.Remove("X-Host-Signature");
+            response.RequestMessage.Headers.Remove("X-Authorization");
+            response.RequestMessage.Headers.Remove("X-Signature");
+            response.RequestMessage.Headers.Remove("X-Host-Signature");
 
             var content = await response.Content.ReadAsStringAsync();
             // Only whether the private key is present is recorded, never its value.
