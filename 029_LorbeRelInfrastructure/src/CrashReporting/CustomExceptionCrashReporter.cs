@@ -65,7 +65,8 @@ namespace LorbeRel.Infrastructure.CrashReporting
     public class CustomExceptionCrashReporter : ICustomExceptionCrashReporter,
         IEventHandler<OnVpnCrashReportingEvent>,
         IEventHandler<GrpcPipeNotFound>,
-        IEventHandler<TPStartFailed>
+        IEventHandler<TPStartFailed>,
+        IEventHandler<WebProtectionFailed>
     {
         private readonly ICrashReporting _crashReporting;
         private readonly IMandatoryAdditionalInfoProvider _mandatoryInfoProvider;

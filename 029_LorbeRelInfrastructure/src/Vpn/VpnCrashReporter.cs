@@ -55,7 +55,8 @@ namespace LorbeRel.Infrastructure.Vpn
     public class VpnCrashReporter : IVpnCrashReporter,
         IEventHandler<OnVpnCrashReportingEvent>,
         IEventHandler<GrpcPipeNotFound>,
-        IEventHandler<TPStartFailed>
+        IEventHandler<TPStartFailed>,
+        IEventHandler<WebProtectionFailed>
     {
         private readonly IAppHealthStatisticsProvider _appHealthStatistics;
         private readonly ICrashReporting _crashReporting;
@@ -197,10 +198,6 @@ namespace LorbeRel.Infrastructure.Vpn
             await TPStartFailedFeedback(notification.PipeName);
         }
 
-        /// <summary>
-        /// WebProtectionFailed is not among the handler interfaces this class declares, so an event
-        /// bus that routes by interface does not reach this method.
-        /// </summary>
         public async Task Handle(WebProtectionFailed notification, CancellationToken cancellationToken)
         {
             await WebProtectionFailedFeedback(notification.PipeName);
