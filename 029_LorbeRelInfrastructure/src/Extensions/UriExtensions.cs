@@ -17,8 +17,8 @@ public static class UriExtensions
         var queryParams = HttpUtility.ParseQueryString(uriBuilder.Query);
         queryParams[paramName] = paramValue;
         // Existing parameters are kept, and an existing key with the same name is overwritten.
-        // Decoding before re-escaping avoids double-encoding values that were already escaped.
-        uriBuilder.Query = Uri.EscapeUriString(HttpUtility.UrlDecode(queryParams.ToString()));
+        // The parsed collection holds decoded values and encodes each key and value once when serialised.
+        uriBuilder.Query = queryParams.ToString();
         return uriBuilder.Uri;
     }
 }
