@@ -9,7 +9,7 @@ namespace LorbeRel.Infrastructure.Network
         {
             // Matches on the IPv4 interface index and returns null when none matches.
             // GetIPv4Properties can throw for an adapter without IPv4 support.
-            return NetworkInterface.GetAllNetworkInterfaces().FirstOrDefault(x => x.GetIPProperties().GetIPv4Properties().Index == index);
+            return NetworkInterface.GetAllNetworkInterfaces().FirstOrDefault(x => x.Supports(NetworkInterfaceComponent.IPv4) && x.GetIPProperties().GetIPv4Properties().Index == index);
         }
 
         public NetworkInterface[] GetAllNetworkInterfaces()
