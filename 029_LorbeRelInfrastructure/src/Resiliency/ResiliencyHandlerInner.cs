@@ -89,6 +89,7 @@ namespace LorbeRel.Infrastructure.Resiliency
                     }
                     catch (OperationCanceledException)
                     {
+                        cancellationToken.ThrowIfCancellationRequested();
                         _log.InfoFormat("Domain {resiliencyUrl} timed out.", resiliencyUrl);
                         if (!_parentHttpHandler.VpnChangingConnection && !vpnChangingConnectionBeforeRequest)
                         {
