@@ -38,13 +38,13 @@ namespace LorbeRel.Infrastructure.ThreatProtection
         }
 
         /// <summary>
-        /// Idle and Ready channels are reused; any other state replaces the channel. Clients
+        /// Idle, Connecting and Ready channels are reused; any other state replaces the channel. Clients
         /// already handed out keep the invoker they were built with.
         /// </summary>
         private CallInvoker GetInvoker()
         {
-            // check if underlying channel is connecting, failed or shut down. If yes, create a new channel
-            if (_channel.State == ChannelState.Connecting || _channel.State == ChannelState.TransientFailure || _channel.State == ChannelState.Shutdown)
+            // check if underlying channel is failed or shut down. If yes, create a new channel
+            if (_channel.State == ChannelState.TransientFailure || _channel.State == ChannelState.Shutdown)
             {
                 // An already shut channel is not shut again; the old channel's shutdown is not
                 // awaited.
