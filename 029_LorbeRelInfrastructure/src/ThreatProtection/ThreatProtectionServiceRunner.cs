@@ -165,7 +165,7 @@ namespace LorbeRel.Infrastructure.ThreatProtection
                     // requested through the threat-protection client instead.
                     if (!await StopServiceDirectly(true))
                     {
-                        StopServiceViaController();
+                        await StopServiceViaController();
                     }
                 }
                 else
