@@ -186,12 +186,16 @@ public class FileScanningAdapter : IFileScanningAdapter,
             _locks.TryAdd(scanId, new SemaphoreSlim(0, 1));
         }
 
-        // All retries failed: store a failed result now. The semaphore is still at 0, so the
-        // caller waits until cancelled.
+        // All retries failed: store a failed result now and release the semaphore so the caller
+        // receives it.
         if (scanId == Guid.Empty)
         {
             var fakeScanResultFailed = GenerateScanResultFailed(filePath);
             _scansWaitingForResult[scanId] = fakeScanResultFailed;
+            if (_locks[scanId].CurrentCount == 0)
+            {
+                _locks[scanId].Release();
+            }
         }
 
         return scanId;
@@ -248,7 +252,7 @@ public class FileScanningAdapter : IFileScanningAdapter,
 
     /// <summary>
     /// Stores the result before releasing the waiter so GetResultAsync finds it. A result arriving
-    /// for an id with no semaphore is stored but never removed.
+    /// for an id with no semaphore creates one already released; if never awaited, both stay.
     /// </summary>
     public Task Handle(ScanAsyncResultMessage notification, CancellationToken cancellationToken)
     {
@@ -257,12 +261,9 @@ public class FileScanningAdapter : IFileScanningAdapter,
             if (!cancellationToken.IsCancellationRequested)
             {
                 _scansWaitingForResult[notification.Id] = notification.ScanResult;
-                if (_locks.ContainsKey(notification.Id))
-                {
-                    // Release throws if the semaphore is already at its maximum of 1; that is
-                    // caught and logged below.
-                    _locks[notification.Id].Release();
-                }
+                // Release throws if the semaphore is already at its maximum of 1; that is
+                // caught and logged below.
+                _locks.GetOrAdd(notification.Id, _ => new SemaphoreSlim(0, 1)).Release();
             }
         }
         catch (Exception e)
