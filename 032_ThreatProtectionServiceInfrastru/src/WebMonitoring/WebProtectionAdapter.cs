@@ -148,7 +148,7 @@ public class WebProtectionAdapter : IWebProtectionAdapter
         if (_libMangler.IsInitialized())
         {
             return _hourlyStatsAggregator.Aggregate(
-                _libMangler.GetHourlyStats(from, to),
+                _libMangler.GetHourlyStats(ValidateDateTime(from), to),
                 _libMangler.GetCategories()
                 );
         }
