@@ -29,7 +29,7 @@ public class WinServiceInteractor : IWinServiceInteractor
             }
 
             // A pending transition must settle before the service can be started or continued.
-            // Every other state is treated as stopped and needs no wait.
+            // A stop in progress is waited on until stopped; every other state needs no wait.
             var newState = service.Status switch
             {
                 ServiceControllerStatus.PausePending => ServiceControllerStatus.Paused,
@@ -37,7 +37,7 @@ public class WinServiceInteractor : IWinServiceInteractor
                     => ServiceControllerStatus.Running,
                 _ => ServiceControllerStatus.Stopped,
             };
-            if (newState != ServiceControllerStatus.Stopped)
+            if (newState != ServiceControllerStatus.Stopped || service.Status == ServiceControllerStatus.StopPending)
             {
                 _logger.LogInformation(
                     "Service '{ServiceName}' state is {Status}. Waiting for transition to {NewState}",
