@@ -21,6 +21,8 @@ public class EnhancedObservableCollection<T> : SortableObservableCollection<T>, 
     public EnhancedObservableCollection()
         : base(GetSynchronizationContext())
     {
+        ((INotifyCollectionChanged)this).CollectionChanged += OnCollectionChanged;
+        ((INotifyPropertyChanged)this).PropertyChanged += IncrementOnVersionChanged;
     }
 
     public int Version
