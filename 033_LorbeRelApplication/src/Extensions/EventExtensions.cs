@@ -8,8 +8,7 @@ namespace LorbeRel.Application.Extensions;
 public static class EventExtensions
 {
     /// <summary>
-    /// Throws when the event has no subscribers, since the invocation list is read on a null
-    /// delegate; callers must check first.
+    /// Does nothing when the event has no subscribers.
     /// </summary>
     public static void ThreadAwareRaise<TEventArgs>(
         this EventHandler<TEventArgs>? customEvent,
@@ -17,6 +16,11 @@ public static class EventExtensions
         TEventArgs e)
         where TEventArgs : EventArgs
     {
+        if (customEvent == null)
+        {
+            return;
+        }
+
         // ReSharper disable once PossibleNullReferenceException
         foreach (var handler in customEvent.GetInvocationList().OfType<EventHandler<TEventArgs>>())
         {
@@ -43,12 +47,17 @@ public static class EventExtensions
     }
 
     /// <summary>
-    /// Same routing as the generic overload, passing EventArgs.Empty; also throws on a null event.
+    /// Same routing as the generic overload, passing EventArgs.Empty; also does nothing on a null event.
     /// </summary>
     public static void ThreadAwareRaise(
         this EventHandler? customEvent,
         object? sender)
     {
+        if (customEvent == null)
+        {
+            return;
+        }
+
         // ReSharper disable once PossibleNullReferenceException
         foreach (var handler in customEvent.GetInvocationList().OfType<EventHandler>())
         {
