@@ -36,10 +36,10 @@ public class ConnectionStateResolver : IConnectionStateResolver
 
     public ConnectionInformation ResolveDisconnected(ConnectionStateParameters parameters)
     {
-        // A trusted Wi-Fi network that allows auto-connect is shown as a failed auto-connect.
+        // A trusted Wi-Fi network that allows auto-connect is shown as on a trusted network.
         // Other conditions are not checked here.
         var state = parameters.IsWifiTrusted && parameters.IsNetworkAutoConnectable
-            ? ConnectionState.AutoConnectFailed
+            ? ConnectionState.OnTrustedNetwork
             : ConnectionState.Disconnected;
         return new ConnectionInformation()
         {
