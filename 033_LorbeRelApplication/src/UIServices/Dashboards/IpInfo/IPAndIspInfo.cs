@@ -140,8 +140,8 @@ namespace LorbeRel.Application.UIServices.Dashboards.IpInfo
                     IsWaitingForIpData = true;
                 }
                 IsIpLoadingFailure = false;
-                // The remote value goes to the int overload of Task.Delay, so it is treated as
-                // milliseconds despite its name. A cancelled wait ends in the cancellation branch.
+                // The remote value is a TimeSpan, so the TimeSpan overload of Task.Delay waits
+                // for it. A cancelled wait ends in the cancellation branch.
                 await Task.Delay(_remoteConfig.CurrentValue.IpAndIspInformationDelayLengthSeconds, cancellationToken);
 
                 var ipInfo = await _ipProvider.GetIpInsightsInformation(cancellationToken)
