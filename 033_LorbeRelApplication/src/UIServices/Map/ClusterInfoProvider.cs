@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Threading;
 using System.Threading.Tasks;
 using LorbeRel.Application.UIServices.Map.Abstractions;
 using LorbeRel.Application.ViewModels.Map;
@@ -13,6 +14,7 @@ public class ClusterInfoProvider : IClusterInfoProvider
     private readonly IClustersConfigurationRemoteRepository _clustersConfigurationRepository;
     private readonly IMapConfigurationProvider _mapConfigurationProvider;
     private readonly Dictionary<int, Cluster[]> _clustersForZoomLevels = new();
+    private readonly SemaphoreSlim _fillLock = new(1, 1);
 
     public ClusterInfoProvider(
         IClustersConfigurationRemoteRepository clustersConfigurationRepository,
@@ -26,9 +28,17 @@ public class ClusterInfoProvider : IClusterInfoProvider
     {
         // An empty dictionary means nothing has been loaded yet; if the configuration yields no
         // entries, loading is tried again on the next call.
-        if (_clustersForZoomLevels.Count == 0)
+        await _fillLock.WaitAsync();
+        try
         {
-            await FillClusters();
+            if (_clustersForZoomLevels.Count == 0)
+            {
+                await FillClusters();
+            }
+        }
+        finally
+        {
+            _fillLock.Release();
         }
 
         if (_clustersForZoomLevels.TryGetValue(zoomLevel, out var clusters))
