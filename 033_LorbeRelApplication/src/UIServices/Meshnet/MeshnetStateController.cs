@@ -120,12 +120,13 @@ public class MeshnetStateController : IMeshnetStateController,
             {
                 _logger.LogInformation("User requested Meshnet start");
                 // The setting is saved before the demands are checked. If the user then declines
-                // them, the setting still stays enabled.
+                // them, the setting is turned off again.
                 ChangeMeshnetEnableSetting(true);
 
                 if (!await _demandResolver.UserAcceptedAllDemands(analyticFromReference))
                 {
                     _logger.LogInformation("Meshnet demanders not accepted. Returning");
+                    ChangeMeshnetEnableSetting(false);
                     return;
                 }
 
