@@ -27,8 +27,8 @@ public class OnboardingFeatureEnabler : IOnboardingFeatureEnabler
     private async Task SaveFeaturesByWeight(IEnumerable<IOnboardingFeature> onboardingFeatures)
     {
         // Features sharing a Weight are saved together, and each group waits for the one before
-        // it. Groups keep the order of first appearance in the input, so the sequence is set by
-        // input order rather than by weight value.
+        // it. Groups are taken in ascending order of weight, so the sequence is set by weight
+        // value rather than by input order.
         List<IOrderedEnumerable<IOnboardingFeature>> grouped = GetFeaturesGroupedByWeight(onboardingFeatures);
 
         foreach (var group in grouped)
@@ -47,6 +47,7 @@ public class OnboardingFeatureEnabler : IOnboardingFeatureEnabler
         // Every item in a group has the same Weight, so the OrderByDescending does not change
         // order within a group.
         return onboardingFeatures.GroupBy(f => f.Weight)
+            .OrderBy(grp => grp.Key)
             .Select(grp => grp.ToList().OrderByDescending(f => f.Weight))
             .ToList();
     }

@@ -89,6 +89,7 @@ namespace LorbeRel.Application.UIServices.OnboardingSetup
         {
             return onboardingFeatures
                 .GroupBy(f => f.Weight)
+                .OrderBy(grp => grp.Key)
                 .Select(grp => grp.ToList().OrderByDescending(f => f.Weight))
                 .ToList();
         }
