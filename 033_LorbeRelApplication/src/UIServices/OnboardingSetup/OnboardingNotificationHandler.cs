@@ -127,7 +127,7 @@ public class OnboardingNotificationHandler :
             return false;
         }
 
-        return !IsExpired(notification) && notification.MessageId == _lastNotification.MessageId;
+        return notification is not null && !IsExpired(notification) && notification.MessageId == _lastNotification.MessageId;
     }
 
     private static bool IsExpired(InAppNotificationData? notification)
