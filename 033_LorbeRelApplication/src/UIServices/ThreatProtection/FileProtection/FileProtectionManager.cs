@@ -89,6 +89,8 @@ public class FileProtectionManager : IFileProtectionManager,
 
     public async Task<bool> Start(ThreatProtectionFeatureCallerOrigin caller, bool pauseInProgress = false)
     {
+        var serviceStarted = false;
+        var clientStarted = false;
         try
         {
             if (await _threatProtectionFeatureManagerHelper.IsUserUnsubscribed(caller))
@@ -120,7 +122,7 @@ public class FileProtectionManager : IFileProtectionManager,
 
             // The service has to be up before the client is started; if it fails, the state goes
             // back to Disabled without an exception.
-            var serviceStarted = await StartTPService();
+            serviceStarted = await StartTPService();
 
             if (!serviceStarted)
             {
@@ -137,6 +139,7 @@ public class FileProtectionManager : IFileProtectionManager,
 
             await _fileProtectionClient.Start(deepScanEnabled);
             var isStarted = await _fileProtectionClient.IsStarted();
+            clientStarted = isStarted;
 
             if (!isStarted)
             {
@@ -175,6 +178,13 @@ public class FileProtectionManager : IFileProtectionManager,
             // Cleans up a half-finished start; the Startup origin is passed here, which changes
             // whether Stop saves the setting.
             await Stop(ThreatProtectionFeatureCallerOrigin.Startup);
+            if (serviceStarted && !clientStarted)
+            {
+                // Stop returns early when the client never started, so the service and state
+                // are cleaned up here.
+                await _tpStateController.Stop();
+                await PublishFeatureStateMessages(ThreatProtectionFeatureState.Disabled);
+            }
             return false;
         }
     }

@@ -177,6 +177,14 @@ namespace LorbeRel.Application.UIServices.ThreatProtection.Web
                 // and service are not left half-enabled.
                 _log.LogError(ex, "ThreatProtection WebStart - Start FAILED. Stopping...");
                 await Stop(ThreatProtectionFeatureCallerOrigin.Application, skipSync: false);
+                // Stop returns early when the client never started, so the rule, the service and
+                // the state are cleaned up here.
+                if (_state == ThreatProtectionFeatureState.Starting)
+                {
+                    await _threatProtectionWFPProxyManager.DisableThreatProtectionWFPRule();
+                    await _tpStateController.Stop();
+                    await PublishFeatureStateMessages(ThreatProtectionFeatureState.Stopped);
+                }
                 return false;
             }
         }
