@@ -161,10 +161,9 @@ namespace LorbeRel.Application.UIServices.ThreatProtection
 
         private bool IsFileSigned(string filename)
         {
-            // Every path in _firefoxProcesses also has an entry here, because both are filled
-            // together in KillProcessAndUpdateData.
-            var certificate = _certificates[filename];
-            if (certificate == null)
+            // A path whose certificate or checksum could not be recorded in
+            // KillProcessAndUpdateData has no entry here and is not relaunched.
+            if (!_certificates.TryGetValue(filename, out var certificate) || certificate == null)
             {
                 return false;
             }
@@ -174,7 +173,11 @@ namespace LorbeRel.Application.UIServices.ThreatProtection
                 return false;
             }
 
-            var checksum = _checksums[filename];
+            if (!_checksums.TryGetValue(filename, out var checksum))
+            {
+                return false;
+            }
+
             var currentChecksum = _fileSigningManager.GetChecksum(filename);
 
             // The relaunch goes ahead only if the executable's checksum is the same as when it was
