@@ -115,6 +115,13 @@ namespace LorbeRel.Application.UIServices.ThreatProtection
 
         private async Task UpdateThreatProtectionState()
         {
+            // A deprecated feature is always shown as NotProtected.
+            if (await _availabilityCheck.IsDeprecated(CancellationToken.None))
+            {
+                await UpdateState(ThreatProtectionUiState.NotProtected);
+                return;
+            }
+
             var webEnabled = await _webProtectionManager.IsStarted();
             var fileEnabled = await _fileProtectionManager.IsStarted();
             
