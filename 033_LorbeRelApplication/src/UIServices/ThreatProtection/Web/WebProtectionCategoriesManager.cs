@@ -56,8 +56,7 @@ namespace LorbeRel.Application.UIServices.ThreatProtection.Web
 
             await SyncCategoriesAvailability(categoriesList);
 
-            // Categories marked Invalid by the sync steps are still in the array for counting but
-            // are filtered out of what callers receive.
+            // Categories marked Invalid by the sync steps are filtered out of what callers receive.
             return categoriesList.Where(category => category.Category != BlockableCategory.Invalid).ToArray();
         }
 
@@ -73,11 +72,12 @@ namespace LorbeRel.Application.UIServices.ThreatProtection.Web
 
             DisableUnsupportedCategories(categoriesList);
 
-            // The count is taken before filtering, so it changes only when the service returns a
-            // different number of categories; Invalid relabelling alone publishes no event.
-            if (categoriesList.Length != _availableCategoriesCount)
+            // The count covers only visible categories, so Invalid relabelling also changes it and
+            // publishes an event.
+            var visibleCategoriesCount = categoriesList.Count(category => category.Category != BlockableCategory.Invalid);
+            if (visibleCategoriesCount != _availableCategoriesCount)
             {
-                _availableCategoriesCount = categoriesList.Length;
+                _availableCategoriesCount = visibleCategoriesCount;
 
                 await _eventFacade.PublishOnUIThreadAsync(new WebProtectionSettingsChanged());
             }
