@@ -133,6 +133,7 @@ namespace LorbeRel.Application.UIServices.ThreatProtection.Web
                 {
                     _log.LogInformation("ThreatProtection WebStart - Meshnet blocking, Start CANCELLED");
                     _isWaiting = true;
+                    await PublishFeatureStateMessages(ThreatProtectionFeatureState.Stopped);
                     return false;
                 }
 
