@@ -368,44 +368,50 @@ public class BreachScannerViewModel : Screen, IDisposable, IBreadcrumb, IUiEvent
     /// </summary>
     private async Task UpdateLeaks()
     {
-        if (Subscription?.Enabled ?? false)
+        try
         {
-            // On the first load the snapshot starts as an empty list, so the Count check below has
-            // a list to read.
-            if (Breaches == null)
+            if (Subscription?.Enabled ?? false)
             {
-                BreachesUpdateCheck = new List<BreachScannerBreaches>();
-            }
-            Breaches = await _breachScannerManager.GetBreaches();
-            // The fetch counts as unchanged only when it is non-empty and matches the snapshot
-            // element by element. An empty or null fetch always pushes an update, for example to
-            // clear the tabs.
-            bool unchanged = Breaches != null && Breaches.Length != 0 && BreachesUpdateCheck.Count == Breaches.Length && BreachesUpdateCheck.SequenceEqual(Breaches);
-            if (!unchanged)
-            {
-                if (Breaches != null)
-                {
-                    BreachesUpdateCheck = Breaches.ToList();
-                }
+                // On the first load the snapshot starts as an empty list, so the Count check below has
+                // a list to read.
                 if (Breaches == null)
                 {
-                    // A null fetch is replaced by an empty array, so the tab view model never
-                    // receives null.
-                    Breaches = Array.Empty<BreachScannerBreaches>();
+                    BreachesUpdateCheck = new List<BreachScannerBreaches>();
                 }
-                string email = Subscription?.Email ?? string.Empty;
-                DateTime? lastSyncDate = Subscription?.LastSyncDate;
-                // With no sync date, the last-check text is empty.
-                string lastCheck = lastSyncDate?.ToShortDateStringLocalised() ?? string.Empty;
-                BreachScannerTabViewModel.UpdateBreaches(Breaches, email, lastCheck);
+                Breaches = await _breachScannerManager.GetBreaches();
+                // The fetch counts as unchanged only when it is non-empty and matches the snapshot
+                // element by element. An empty or null fetch always pushes an update, for example to
+                // clear the tabs.
+                bool unchanged = Breaches != null && Breaches.Length != 0 && BreachesUpdateCheck.Count == Breaches.Length && BreachesUpdateCheck.SequenceEqual(Breaches);
+                if (!unchanged)
+                {
+                    if (Breaches != null)
+                    {
+                        BreachesUpdateCheck = Breaches.ToList();
+                    }
+                    if (Breaches == null)
+                    {
+                        // A null fetch is replaced by an empty array, so the tab view model never
+                        // receives null.
+                        Breaches = Array.Empty<BreachScannerBreaches>();
+                    }
+                    string email = Subscription?.Email ?? string.Empty;
+                    DateTime? lastSyncDate = Subscription?.LastSyncDate;
+                    // With no sync date, the last-check text is empty.
+                    string lastCheck = lastSyncDate?.ToShortDateStringLocalised() ?? string.Empty;
+                    BreachScannerTabViewModel.UpdateBreaches(Breaches, email, lastCheck);
+                }
             }
         }
-        // This runs even when the subscription is disabled or null, which ends any toggle in
-        // flight with false.
-        bool enabled = Subscription?.Enabled ?? false;
-        BreachScannerEnabledSoftCache = enabled;
-        BreachScannerEnabled = enabled;
-        _breachScannerManager.UpdateAnalyticsContext(BreachScannerEnabled.Value).SafeIgnore();
+        finally
+        {
+            // This runs even when the subscription is disabled or null, or the fetch fails, which
+            // ends any toggle in flight with a concrete value.
+            bool enabled = Subscription?.Enabled ?? false;
+            BreachScannerEnabledSoftCache = enabled;
+            BreachScannerEnabled = enabled;
+            _breachScannerManager.UpdateAnalyticsContext(BreachScannerEnabled.Value).SafeIgnore();
+        }
     }
 
     public void Dispose()
