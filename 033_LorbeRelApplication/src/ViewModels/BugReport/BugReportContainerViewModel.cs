@@ -96,7 +96,7 @@ public class BugReportContainerViewModel
 
         if (feedbackFormIsVisible)
         {
-            feedbackFormIsVisible = await DiscardFormConfirmed();
+            feedbackFormIsVisible = !await DiscardFormConfirmed();
         }
 
         if (feedbackFormIsVisible)
