@@ -11,6 +11,8 @@ public static class ConnectionStateExtensions
     public static bool IsConnectedState(this ConnectionState connectionState)
     {
         return connectionState is ConnectionState.Connected
+            or ConnectionState.AutoConnected
+            or ConnectionState.MeshnetConnected
             or ConnectionState.MfaWaitingForAuth
             or ConnectionState.MfaReconnecting;
     }
