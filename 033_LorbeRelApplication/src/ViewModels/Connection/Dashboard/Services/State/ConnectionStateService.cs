@@ -214,9 +214,9 @@ namespace LorbeRel.Application.ViewModels.Connection.Dashboard.Services.State
             {
                 if (State.State != value)
                 {
-                    // Mutates the current record in place, so the State setter and PropertyChanged
-                    // are not triggered, unlike the other overload.
-                    State.State = value;
+                    // Builds a new record through the State setter, so PropertyChanged is raised
+                    // as in the other overload.
+                    State = State with { State = value };
                     _eventFacade.PublishAndForget(new ConnectionStateChanged());
                 }
             }
