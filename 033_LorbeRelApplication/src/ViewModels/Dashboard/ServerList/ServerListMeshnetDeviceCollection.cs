@@ -21,6 +21,7 @@ public class ServerListMeshnetDeviceCollection : ObservableRangeCollection<IConn
     public ServerListMeshnetDeviceCollection(MeshnetDeviceModelList source)
     {
         Source = source;
+        AddRange(Source.Where(x => !x.IsEmpty).Select(x => new MeshnetDevice(x)));
         // The weak event manager keeps the source from holding this collection alive through its
         // handler.
         CollectionChangedEventManager.AddHandler(Source, OnMeshnetDevicesChanged);

@@ -111,12 +111,13 @@ public class MeshnetDeviceListProvider : IConnectionTargetProvider,
     }
 
     /// <summary>
-    /// Only meshnet devices that support traffic routing pass, and the name match ignores case.
+    /// Only meshnet devices that support traffic routing pass, and the name match ignores case; a filter not yet set
+    /// matches every name.
     /// </summary>
     private bool OnItemFilter(IConnectionTarget item, string filter)
     {
         return item is MeshnetDeviceModel device
-                   && device.DeviceDisplayName.ContainsIgnoringCase(filter)
+                   && device.DeviceDisplayName.ContainsIgnoringCase(filter ?? string.Empty)
                    && device.IsTrafficRoutingSupported;
     }
 

@@ -169,7 +169,7 @@ public class SearchMeshnetDeviceListProvider
         // A device matches only if its name contains the filter, ignoring case, and it supports
         // traffic routing. Devices that cannot route are hidden even when the name matches.
         return item is MeshnetDeviceModel meshnetDeviceModel
-            && meshnetDeviceModel.DeviceDisplayName.ContainsIgnoringCase(filter)
+            && meshnetDeviceModel.DeviceDisplayName.ContainsIgnoringCase(filter ?? string.Empty)
             && meshnetDeviceModel.IsTrafficRoutingSupported;
     }
 
