@@ -189,6 +189,11 @@ public class ServerListProvider :
                         GetConnectionTargetIdentifier, GetConnectionTargetIdentifier,
                         x => new[] { x },
                         (_, _) => { }));
+                targetSpecialtyGroup.Servers.MergeFrom([.. sourceSpecialtyGroup.Servers],
+                    new MergeExtensions.MergeSettings<Server, Server, string>(
+                        GetConnectionTargetIdentifier, GetConnectionTargetIdentifier,
+                        x => new[] { x },
+                        (_, _) => { }));
                 // The caption is copied because the Dedicated caption depends on the user's
                 // dedicated-IP state, which can change between updates.
                 targetSpecialtyGroup.Caption = sourceSpecialtyGroup.Caption;
