@@ -23,7 +23,7 @@ namespace LorbeRel.Application.ViewModels.Dashboard.ServerList
     /// Holds at most one popup screen at a time; activating a new popup replaces the previous one,
     /// and a CloseServersPopup event deactivates it.
     /// </summary>
-    public class ServerListViewModel : Conductor<Screen>.Collection.OneActive,
+    public class ServerListViewModel : Conductor<Screen>,
         IUiEventHandler<CloseServersPopup>
     {
         private readonly IConnectionTargetProvider[] _providers;

@@ -33,9 +33,9 @@ namespace LorbeRel.Application.ViewModels.Servers.ServerList
 {
     /// <summary>
     /// Server list conductor. At most one popup (country, specialty or dedicated IP) is active at a
-    /// time, because activating a new item deactivates the current one.
+    /// time, because activating a new item closes the current one.
     /// </summary>
-    public class ServerListViewModel : Conductor<Screen>.Collection.OneActive
+    public class ServerListViewModel : Conductor<Screen>
     {
         private readonly IConnectionTargetProvider[] _providers;
         private readonly IEventFacade _eventFacade;
