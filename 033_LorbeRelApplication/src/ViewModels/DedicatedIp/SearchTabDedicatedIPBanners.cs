@@ -12,13 +12,13 @@ namespace LorbeRel.Application.ViewModels.DedicatedIp;
 public class SearchTabDedicatedIPBannerContainer : Control
 {
     /// <summary>
-    /// Defaults to null, so the template must cope with no state before the binding delivers one.
+    /// Defaults to the enum's default value, so the template must cope with that state before the binding delivers one.
     /// </summary>
     public static readonly DependencyProperty StateProperty = DependencyProperty.Register(
         nameof(State),
         typeof(DedicatedIPBannersState),
         typeof(SearchTabDedicatedIPBannerContainer),
-        new PropertyMetadata(null)
+        new PropertyMetadata(default(DedicatedIPBannersState))
     );
 
     /// <summary>
