@@ -19,6 +19,7 @@ public class FileSharingDeviceCollection : EnhancedObservableCollection<MeshnetD
     public FileSharingDeviceCollection(MeshnetDeviceModelList source)
     {
         Source = source;
+        AddRange(source.Where(x => !x.IsEmpty).ToArray());
         source.CollectionChanged += OnCollectionChanged;
     }
 

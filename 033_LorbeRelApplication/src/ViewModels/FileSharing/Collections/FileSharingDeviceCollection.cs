@@ -17,6 +17,7 @@ namespace LorbeRel.Application.ViewModels.FileSharing.Collections
         public FileSharingDeviceCollection(MeshnetDeviceModelList source)
         {
             Source = source;
+            AddRange(source.Where(x => !x.IsEmpty).ToArray());
 
             // Subscribed for the collection's lifetime; the handler is never detached here.
             source.CollectionChanged += OnCollectionChanged;
