@@ -306,9 +306,10 @@ namespace LorbeRel.Application.ViewModels.FileSharing
         private Task SetDownloadsLocationBannerShownValueAndSendAnalytics(CancellationToken ct)
         {
             // This persists the dismissal first so the next MeshnetStateEvent leaves the banner
-            // hidden. It does not clear IsDownloadsLocationBannerVisible here, so the banner stays
-            // visible until the next state event recomputes it.
+            // hidden. It also clears IsDownloadsLocationBannerVisible here, so the banner hides
+            // at once.
             _appSettingsManager.Save(settings => settings.FileSharingDownloadsLocationBannerShown = true);
+            IsDownloadsLocationBannerVisible = false;
             _eventFacade.PublishAndForget(
                 new AnalyticsEvent(
                     UIAnalyticItemType.Button,
