@@ -92,7 +92,7 @@ public class MainViewModel : Conductor<ILeapOnboardingStep>.Collection.OneActive
         _logger.LogInformation("Activating the Onboarding with {stepsCount} steps.", Items.Count);
 
         await ActivateItemAsync(Items[0], cancellationToken);
-        WeakEventManager<INotifyPropertyChanged, System.ComponentModel.PropertyChangedEventArgs>.AddHandler(ActiveItem, nameof(INotifyPropertyChanged.PropertyChanged), StepPropertyChanged);
+
         NotifyOfStepPropertiesChanged();
         NotifyOfPropertyChange(() => ValidItemsForStepProgressBar);
         await base.OnActivateAsync(cancellationToken);
@@ -100,10 +100,18 @@ public class MainViewModel : Conductor<ILeapOnboardingStep>.Collection.OneActive
 
     public override async Task ActivateItemAsync(ILeapOnboardingStep item, CancellationToken cancellationToken = default)
     {
-        // The subscription is added before activation. The OneActive conductor deactivates the
-        // previous step through the override below, which removes its handler, so only the active
+        // The subscription is added before activation and moved off the previous step here, since
+        // the OneActive conductor deactivates it without the override below, so only the active
         // step can request navigation.
+        if (ActiveItem != null)
+        {
+            ActiveItem.NavigateNextRequested -= ActiveItemOnNavigateNextRequested;
+        }
+
+        item.NavigateNextRequested -= ActiveItemOnNavigateNextRequested;
         item.NavigateNextRequested += ActiveItemOnNavigateNextRequested;
+        WeakEventManager<INotifyPropertyChanged, System.ComponentModel.PropertyChangedEventArgs>.RemoveHandler(item, nameof(INotifyPropertyChanged.PropertyChanged), StepPropertyChanged);
+        WeakEventManager<INotifyPropertyChanged, System.ComponentModel.PropertyChangedEventArgs>.AddHandler(item, nameof(INotifyPropertyChanged.PropertyChanged), StepPropertyChanged);
         await base.ActivateItemAsync(item, cancellationToken);
     }
 
@@ -173,6 +181,12 @@ public class MainViewModel : Conductor<ILeapOnboardingStep>.Collection.OneActive
     {
         _analytics.ButtonClicked(ActiveItem.AnalyticsScreenName, "skip", null);
         var nextIndex = Items.IndexOf(ActiveItem) + 1;
+        if (nextIndex >= Items.Count)
+        {
+            await ProceedToNext(false, cancellationToken);
+            return;
+        }
+
         await ActivateItemAsync(Items[nextIndex]);
         NotifyOfStepPropertiesChanged();
     }
