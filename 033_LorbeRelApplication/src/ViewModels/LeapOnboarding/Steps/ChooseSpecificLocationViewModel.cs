@@ -209,7 +209,6 @@ public partial class ChooseSpecificLocationViewModel(
         var city = Countries?.FirstOrDefault(country => country.Cities?.Any(city => city.Id == selectedCityCard?.Id) == true);
 
         var isOnlyCountrySelected = selectedCountryCard != null;
-        UpdateSpecificLocationSubHeading(isOnlyCountrySelected);
 
         // Exactly one card ends up checked. A country pick leaves every city unchecked, and a city
         // pick leaves every country unchecked because a null CountryId matches no card with an id.
@@ -220,6 +219,8 @@ public partial class ChooseSpecificLocationViewModel(
             x.IsChecked = x.CountryId == selectedCountryCard?.CountryId;
             x.Cities?.ForEach(cityCard => cityCard.IsChecked = cityCard.Id == (selectedCityCard?.Id));
         }
+
+        UpdateSpecificLocationSubHeading(isOnlyCountrySelected);
 
         await SaveChosenCountryAndCityInSettings(selectedCountryCard?.CountryId, selectedCityCard?.Id);
 
