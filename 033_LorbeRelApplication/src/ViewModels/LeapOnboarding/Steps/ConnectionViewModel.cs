@@ -378,7 +378,8 @@ public class ConnectionViewModel : Screen,
         ManualSelectionChoiceCards.Add(SpecificLocationCard);
 
         // uncheck manually chosen server(s)
-        if (!ManualSelectionChoiceCards.Any(x => IsLocationChoiceSelected(x, serverToConnect)))
+        if (!ManualSelectionChoiceCards.Any(x => IsLocationChoiceSelected(x, serverToConnect))
+            && !(SpecificLocationCard.IsSelected && _chooseSpecificLocationViewModel.IsLocationSelected))
         {
             UISelectFastestServer();
             await SaveFastestServerChoiceInSettings();
