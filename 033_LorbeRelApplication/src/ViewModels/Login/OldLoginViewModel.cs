@@ -277,6 +277,10 @@ namespace LorbeRel.Application.ViewModels.Login
                     // user ticks KsDisabledForLogin (see ToggleDisableKillSwitch).
                     LoginFlowEnabled = false;
                 }
+                else
+                {
+                    LoginFlowEnabled = true;
+                }
 
                 // SetResult throws if it is called twice on one source. That is safe here only
                 // because OnDeactivateAsync always swaps in a fresh source before the next
@@ -399,11 +403,16 @@ namespace LorbeRel.Application.ViewModels.Login
             // The action is kept until SendLoginFinishedEvents resets it, so later success and
             // error notifications carry it.
             _loginAction = message.LoginAction;
-            // No try/finally here, so an exception in LoginUser leaves the spinner on and Login()
-            // then ignores clicks.
+            // The spinner is cleared even if LoginUser throws, so Login() keeps accepting clicks.
             ShowLoginButtonSpinner = true;
-            await LoginUser();
-            ShowLoginButtonSpinner = false;
+            try
+            {
+                await LoginUser();
+            }
+            finally
+            {
+                ShowLoginButtonSpinner = false;
+            }
         }
 
         public async Task Handle(DeepLinkLoginErrorOccurred message, CancellationToken cancellationToken = default)
