@@ -39,6 +39,8 @@ namespace LorbeRel.Application.ViewModels.Meshnet.FileSharing.FileSharingTransfe
 
         private readonly HashSet<Guid> _existingSessions = new();
 
+        private int _fillGeneration;
+
         public TransferableItemModel Root
         {
             // Root is the first transferable item, or null when the tree is empty.
@@ -74,6 +76,7 @@ namespace LorbeRel.Application.ViewModels.Meshnet.FileSharing.FileSharingTransfe
         public void FillTree()
         {
             Items.Clear();
+            _fillGeneration++;
             var sessions = _transfersEntities.GetDownloadsSessions(DeviceIp);
             if (sessions.Count == 0)
             {
@@ -171,7 +174,13 @@ namespace LorbeRel.Application.ViewModels.Meshnet.FileSharing.FileSharingTransfe
                 return;
             }
 
+            var generation = _fillGeneration;
             var device = await _serviceDevices.GetDeviceByIp(session.Peer);
+            // A later FillTree has cleared the tree meanwhile; it adds its own rows.
+            if (generation != _fillGeneration)
+            {
+                return;
+            }
             // Nodes with State 0 are left out here and in every nested level, so they never show
             // in the tree.
             foreach (var sessionNodes in session.Root.Children.Where((x) => x.State != 0))
