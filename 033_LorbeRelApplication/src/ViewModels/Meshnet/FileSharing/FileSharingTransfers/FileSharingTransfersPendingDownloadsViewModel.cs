@@ -326,6 +326,7 @@ namespace LorbeRel.Application.ViewModels.Meshnet.FileSharing.FileSharingTransfe
 
                 foreach (var child in newItem.Children)
                 {
+                    child.PropertyChanged += OnItemPropertyChanged;
                     SubscribeOnPropertyChangedForItemChildren(child);
                 }
             }
