@@ -229,16 +229,15 @@ public class MeshnetAcceptInviteModalViewModel : Screen
         await base.OnActivateAsync(cancellationToken);
         // Defaults are reset on every activation: incoming connections, local network access and
         // file sharing on, traffic routing off.
+        // The visibility is resolved before the defaults, so local access follows the feature
+        // state on every activation.
+        ShowAllowNetworkAccess = await _sharedFeatureConfig.IsLocalNetworkAccessEnabled(cancellationToken);
         AllowIncomingConnection = true;
         AllowTrafficRouting = false;
         // Because routing is already false, the routing rule in OnPropertyChanged does not fire
-        // here; local access stays true until the feature check below runs.
-        AllowLocalNetworkAccess = true;
+        // here; local access is on only when the feature is shown.
+        AllowLocalNetworkAccess = ShowAllowNetworkAccess;
         AllowFileSharing = true;
-        // Setting the visibility after the defaults means a disabled feature leaves
-        // AllowLocalNetworkAccess true until it next changes, since the clamp only runs on that
-        // property's own change.
-        ShowAllowNetworkAccess = await _sharedFeatureConfig.IsLocalNetworkAccessEnabled(cancellationToken);
         // CancellationToken.None so the open event is still published even if activation is
         // cancelled.
         await _eventFacade.PublishAsync(new AnalyticsEvent(UIAnalyticItemType.Dialog, "join_meshnet", "", default), CancellationToken.None);
