@@ -50,9 +50,14 @@ public class HostViewModel : Conductor<Conductor<IOnboardingStep>.Collection.One
 
     public Task OnCloseClicked()
     {
-        // The close is reported against the current step's screen name, so main must have an
-        // active step when the user closes.
-        _analytics.ButtonClicked(_main.ActiveItem.AnalyticsScreenName, "close");
+        // The close is reported against the current step's screen name, when main has an
+        // active step.
+        var activeStep = _main.ActiveItem;
+        if (activeStep != null)
+        {
+            _analytics.ButtonClicked(activeStep.AnalyticsScreenName, "close");
+        }
+
         return TryCloseAsync();
     }
 
