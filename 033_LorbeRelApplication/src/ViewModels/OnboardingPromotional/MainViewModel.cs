@@ -118,8 +118,16 @@ namespace LorbeRel.Application.ViewModels.OnboardingPromotional
 
         public override async Task ActivateItemAsync(ILeapOnboardingStep item, CancellationToken cancellationToken = default)
         {
-            // Handlers are attached before base activation and removed after base deactivation, so
-            // an item is subscribed for the whole time it is active.
+            // Handlers are attached before base activation and removed when another item is activated
+            // or after base deactivation, so only the active item is subscribed.
+            if (ActiveItem != null)
+            {
+                ActiveItem.NavigateNextRequested -= ActiveItemOnNavigateNextRequested;
+                ActiveItem.PropertyChanged -= ActiveItemOnPropertyChanged;
+            }
+
+            item.NavigateNextRequested -= ActiveItemOnNavigateNextRequested;
+            item.PropertyChanged -= ActiveItemOnPropertyChanged;
             item.NavigateNextRequested += ActiveItemOnNavigateNextRequested;
             item.PropertyChanged += ActiveItemOnPropertyChanged;
             await base.ActivateItemAsync(item, cancellationToken);
