@@ -98,8 +98,7 @@ namespace LorbeRel.Application.ViewModels.OnboardingV2
         protected override async Task OnInitializeAsync(CancellationToken cancellationToken)
         {
             // The loading screen is shown while the ordered pages load, then the first page
-            // replaces it. An empty list gives a null First, which ActivateOnboardingPage does not
-            // guard against.
+            // replaces it. An empty list gives a null First, which ActivateOnboardingPage skips.
             await ActivateItemAsync(_loadingViewModel, cancellationToken);
             await GetWizardPages();
             await ActivateOnboardingPage(_onboardingPages.First);
@@ -158,7 +157,7 @@ namespace LorbeRel.Application.ViewModels.OnboardingV2
             // CurrentPage is set before the null check, so the button label updates even when no
             // screen is activated.
             CurrentPage = pageToActivate;
-            if (CurrentPage.Value == null)
+            if (CurrentPage?.Value == null)
             {
                 return;
             }
