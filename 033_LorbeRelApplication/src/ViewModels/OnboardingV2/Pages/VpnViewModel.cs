@@ -55,6 +55,11 @@ public class VpnViewModel : Screen, IOnboardingPage, IAcceptAware
     /// <inheritdoc />
     public async Task ApplyFeaturePreferences()
     {
+        if (!IsEnabled)
+        {
+            return;
+        }
+
         // Auto-connect is awaited before the kill switch, so a failure here leaves the kill switch
         // untouched.
         await _autoConnectSettings.SetSelectedAutoConnectTypes([AutoConnectType.All], "Onboarding");
