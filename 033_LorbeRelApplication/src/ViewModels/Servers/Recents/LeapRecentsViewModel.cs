@@ -118,12 +118,12 @@ public class LeapRecentsViewModel : Screen,
 
     public async Task Handle(DedicatedIpServerListUpdateRequested notification, CancellationToken cancellationToken)
     {
-        RefreshItems(await _recentsManager.GetRecents());
+        await RefreshItems(await _recentsManager.GetRecents());
     }
 
     public async Task Handle(DedicatedServerListUpdated notification, CancellationToken cancellationToken)
     {
-        RefreshItems(await _recentsManager.GetRecents());
+        await RefreshItems(await _recentsManager.GetRecents());
     }
 
     protected override async Task OnActivateAsync(CancellationToken cancellationToken)
