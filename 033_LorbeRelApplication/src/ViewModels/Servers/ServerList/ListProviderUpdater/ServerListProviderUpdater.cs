@@ -188,9 +188,14 @@ namespace LorbeRel.Application.ViewModels.Servers.ServerList.ListProviderUpdater
             Country[] countries,
             ServerGroup group)
         {
-            // Indexes countries[0], so an empty server store throws here; the clone gets Order -1
+            // An empty server store yields no entries; the clone gets Order -1
             // so the "fastest" entry sorts ahead of real countries without changing the original
             // country's order.
+            if (countries.Length == 0)
+            {
+                return Array.Empty<SpecialityCountry>();
+            }
+
             Country fastestClone = countries[0].Clone();
             fastestClone.Order = -1;
 
