@@ -100,7 +100,7 @@ public class City : PropertyChangedBase, IVpnTarget, IConnectionTarget
             SubdivisionName = SubdivisionName,
             SubdivisionCode = SubdivisionCode,
             Servers = new ObservableRangeCollection<Server>(from server in Servers
-                where server.Types.Contains(@group)
+                where server.Types?.Contains(@group) == true
                 select server.Clone())
         };
     }
