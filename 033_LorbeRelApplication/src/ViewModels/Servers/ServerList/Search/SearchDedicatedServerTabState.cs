@@ -42,7 +42,7 @@ public class SearchDedicatedServerTabState : INotifyPropertyChanged, IEventHandl
 
     /// <summary>
     /// Has no change notification of its own; anything bound to it depends on PropertyChanged
-    /// raised from outside this class.
+    /// raised when Refresh runs.
     /// </summary>
     public DedicatedServerBannerState BannersState { get; set; }
 
@@ -150,5 +150,6 @@ public class SearchDedicatedServerTabState : INotifyPropertyChanged, IEventHandl
     private void Refresh()
     {
         BannersState = _dedicatedServerViewModelHelper.GetBannerState();
+        PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(BannersState)));
     }
 }
