@@ -20,6 +20,7 @@ public class ServerListMeshnetDeviceCollection : ObservableRangeCollection<IConn
     public ServerListMeshnetDeviceCollection(MeshnetDeviceModelList source)
     {
         Source = source;
+        AddRange(Source.Where(x => !x.IsEmpty).ToArray());
         // A weak event subscription, so the source list does not keep this collection alive.
         CollectionChangedEventManager.AddHandler(Source, OnMeshnetDevicesChanged);
     }
