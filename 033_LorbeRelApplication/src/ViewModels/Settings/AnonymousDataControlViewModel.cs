@@ -51,14 +51,14 @@ public class AnonymousDataControlViewModel : Screen
     }
 
     /// <summary>
-    /// The toggled-on/off event reflects the stored value read before the new one is saved. Both
+    /// The toggled-on/off event reflects the new value of CanSendData. Both
     /// the publish and the save are fire-and-forget, so their order is not guaranteed.
     /// </summary>
     private void OnPropertyChanged(object? sender, PropertyChangedEventArgs e)
     {
         if (e.PropertyName == nameof(CanSendData))
         {
-            if (_userDataPermissionController.GetUserCanSendAnonymousData())
+            if (CanSendData)
             {
                 _eventFacade.Publish(new SendStatisticsToggledOn()).SafeIgnore();
             }
