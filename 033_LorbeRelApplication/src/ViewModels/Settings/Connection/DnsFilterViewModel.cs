@@ -73,7 +73,8 @@ namespace LorbeRel.Application.ViewModels.Settings.Connection
         
         private void UpdateCyberSecStatus(object sender, EventArgs e)
         {
-            // Only raises a change notification; _cyberSec keeps the value the user last set.
+            // Takes the manager's current status, then raises a change notification.
+            _cyberSec = _cyberSecManager.IsEnabled;
             NotifyOfPropertyChange(nameof(CyberSec));
         }
 
