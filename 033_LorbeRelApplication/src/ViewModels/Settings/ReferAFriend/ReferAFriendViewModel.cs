@@ -93,6 +93,7 @@ public sealed class ReferAFriendViewModel : Screen, IOnUserChange, IOnUserStatus
 
             _referralLink = value;
             NotifyOfPropertyChange();
+            (CopyLinkCommand as IRelayCommand)?.NotifyCanExecuteChanged();
         }
     }
 
