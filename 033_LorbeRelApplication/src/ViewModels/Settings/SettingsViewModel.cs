@@ -657,9 +657,10 @@ public sealed class SettingsViewModel
         // of this method then turns any repeated click into a no-op until a final value is written
         // back.
         IsMeshnetWindowsMultiUserTurnOffEnabled = null;
-        // The confirmation dialog is shown only when the private device network is on and several
-        // operating system users are active; otherwise the new value is saved with no prompt.
-        if ((_settings.Get().IsMeshnetEnabled) && (await _meshnetSettingsManager.IsMultiOsUsersActive()))
+        // The confirmation dialog is shown only when the restriction is being turned on, the private
+        // device network is on and several operating system users are active; otherwise the new
+        // value is saved with no prompt.
+        if (isEnabling && (_settings.Get().IsMeshnetEnabled) && (await _meshnetSettingsManager.IsMultiOsUsersActive()))
         {
             _eventFacade.PublishAndForget(
                 new AnalyticsEvent(UIAnalyticItemType.DIALOG_SHOWN, "meshnet_multi_user_setting_change"), ct);

@@ -267,9 +267,9 @@ public class MeshnetSettingsViewModel : Screen
         // Cleared before any await so that concurrent clicks see the in-progress state.
         IsMeshnetWindowsMultiUserTurnOffEnabled = null;
 
-        // Asks for confirmation only when the network is on and other OS users are active; in
-        // every other case the new value is applied directly.
-        if (_settings.Get().IsMeshnetEnabled && await _meshnetSettingsManager.IsMultiOsUsersActive())
+        // Asks for confirmation only when the block is being turned on, the network is on and other
+        // OS users are active; in every other case the new value is applied directly.
+        if (isEnabling && _settings.Get().IsMeshnetEnabled && await _meshnetSettingsManager.IsMultiOsUsersActive())
         {
             _eventFacade.PublishAndForget(new AnalyticsEvent(
                     UIAnalyticItemType.DisplayUI,

@@ -295,9 +295,9 @@ public class MeshnetSettingsViewModel : Screen
 
         // Setting null blocks further toggles until the flow ends, whichever branch it ends on.
         IsMeshnetWindowsMultiUserTurnOffEnabled = null;
-        // The confirmation is shown only when meshnet is enabled and other OS users are active;
-        // otherwise the value is applied directly.
-        var isActive = _settings.Get().IsMeshnetEnabled;
+        // The confirmation is shown only when the block is being turned on, meshnet is enabled and
+        // other OS users are active; otherwise the value is applied directly.
+        var isActive = isEnabling && _settings.Get().IsMeshnetEnabled;
         if (isActive)
         {
             isActive = await _meshnetSettingsManager.IsMultiOsUsersActive();
