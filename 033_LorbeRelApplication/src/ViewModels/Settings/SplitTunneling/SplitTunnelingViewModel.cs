@@ -178,8 +178,8 @@ public sealed class SplitTunnelingViewModel : Screen
 
         UpdateSplitTunnelingModes(await _splitTunnelingManager.GetSplitTunnelingMode());
 
-        // Reads ShowGenericTroubleshooter as it was left by an earlier CheckIfSplitTunnelingFaulty
-        // call, since activation does not refresh it.
+        // Refreshes ShowGenericTroubleshooter before the analytics read it.
+        await CheckIfSplitTunnelingFaulty();
         SendTroubleshooterAnalytics();
 
         await base.OnActivateAsync(cancellationToken);
