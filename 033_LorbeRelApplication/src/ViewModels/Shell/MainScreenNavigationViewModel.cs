@@ -63,6 +63,7 @@ namespace LorbeRel.Application.ViewModels.Shell
         /// event handlers.
         /// </summary>
         private readonly SemaphoreSlim _semaphore = new(1, 1);
+        private readonly Dictionary<IMainScreenTab, EventHandler> _languageChangedHandlers = new();
 
         private IPeriodicTask _periodicMainTabsAvailabilityCheck;
         /// <summary>
@@ -341,15 +342,23 @@ namespace LorbeRel.Application.ViewModels.Shell
 
             // All tabs initialize concurrently and must finish before Available is read below.
             // Otherwise the menu could be built from stale availability.
-            var tasks = tabItems.Select(async tab => await tab.OnTabInitializingAsync());
-            await Task.WhenAll(tasks);
-
-            foreach (var tabItem in tabItems)
+            try
             {
-                if (tabItem is IZoneActivateAware zoneLifecycleAware)
+                var tasks = tabItems.Select(async tab => await tab.OnTabInitializingAsync());
+                await Task.WhenAll(tasks);
+
+                foreach (var tabItem in tabItems)
                 {
-                    await zoneLifecycleAware.OnZoneActivate(CancellationToken.None);
+                    if (tabItem is IZoneActivateAware zoneLifecycleAware)
+                    {
+                        await zoneLifecycleAware.OnZoneActivate(CancellationToken.None);
+                    }
                 }
+            }
+            catch
+            {
+                _semaphore.Release();
+                throw;
             }
 
             // The main menu is sorted by ascending Weight and the footer by descending Weight.
@@ -387,7 +396,15 @@ namespace LorbeRel.Application.ViewModels.Shell
                 // Availability is read before and after re-initializing. Items are inserted or
                 // removed only on a change, so a tab is never added twice or removed when absent.
                 var oldMainScreenAvailable = mainScreenTab.Available;
-                await mainScreenTab.OnTabInitializingAsync();
+                try
+                {
+                    await mainScreenTab.OnTabInitializingAsync();
+                }
+                catch
+                {
+                    _semaphore.Release();
+                    throw;
+                }
                 if (mainScreenTab.Available && !oldMainScreenAvailable)
                 {
                     InsertMenuItem(mainScreenTab);
@@ -397,7 +414,10 @@ namespace LorbeRel.Application.ViewModels.Shell
                     RemoveMenuItem(mainScreenTab);
                 }
 
-                _translationProvider.ExecuteOnLanguageChanged(HandleLanguageChanged(mainScreenTab));
+                if (!_languageChangedHandlers.ContainsKey(mainScreenTab))
+                {
+                    _translationProvider.ExecuteOnLanguageChanged(HandleLanguageChanged(mainScreenTab));
+                }
             }
 
             _semaphore.Release();
@@ -427,8 +447,16 @@ namespace LorbeRel.Application.ViewModels.Shell
             }
         }
 
-        private EventHandler HandleLanguageChanged(IMainScreenTab mainScreenTab) =>
-            (o, e) => NotifyOfPropertyChange(mainScreenTab.ToolTipText);
+        private EventHandler HandleLanguageChanged(IMainScreenTab mainScreenTab)
+        {
+            if (!_languageChangedHandlers.TryGetValue(mainScreenTab, out var handler))
+            {
+                handler = (o, e) => NotifyOfPropertyChange(mainScreenTab.ToolTipText);
+                _languageChangedHandlers[mainScreenTab] = handler;
+            }
+
+            return handler;
+        }
 
         private void InsertFooterMenuItem(IMainScreenTab tabToInsert)
         {
