@@ -51,6 +51,7 @@ public class
     IUiEventHandler<LorbeRel.Core.Messages.Map.MapRequestMessage>
 {
     private readonly SemaphoreSlim _semaphore = new(1, 1);
+    private readonly Dictionary<IMainScreenTab, EventHandler> _languageChangedHandlers = new();
 
     private readonly IEventFacade _eventFacade;
     private readonly SettingsOverviewViewModel _settingsOverviewViewModel;
@@ -299,6 +300,8 @@ public class
     private async Task InitTabs()
     {
         await _semaphore.WaitAsync();
+        try
+        {
         // Filling the tabs happens only once, while Items is empty. Later calls through UpdateTabs
         // just take and release the lock.
         if (Items.Count == 0)
@@ -335,8 +338,11 @@ public class
             // order, which InsertTabByWeight relies on later.
             Items.AddRange(tabItems.Where(l => l.Available).OrderBy(l => l.Weight));
         }
-
-        _semaphore.Release();
+        }
+        finally
+        {
+            _semaphore.Release();
+        }
     }
 
     private async Task UpdateTabs()
@@ -351,6 +357,8 @@ public class
         // never change Items at the same time. SemaphoreSlim is not reentrant, so UpdateTabs must
         // run InitTabs and this method one after the other, never nested.
         await _semaphore.WaitAsync(ct);
+        try
+        {
         foreach (var mainScreenTab in _mainScreenTabs)
         {
             // Take the snapshot before OnTabInitializingAsync, because that call may change
@@ -370,13 +378,22 @@ public class
                 Items.Remove(mainScreenTab);
             }
 
-            _translationProvider.ExecuteOnLanguageChanged(HandleLanguageChanged(mainScreenTab));
+            if (!_languageChangedHandlers.ContainsKey(mainScreenTab))
+            {
+                _translationProvider.ExecuteOnLanguageChanged(HandleLanguageChanged(mainScreenTab));
+            }
         }
-        _semaphore.Release();
+        }
+        finally
+        {
+            _semaphore.Release();
+        }
     }
 
     private EventHandler HandleLanguageChanged(IMainScreenTab mainScreenTab) =>
-        (o, e) => NotifyOfPropertyChange(mainScreenTab.ToolTipText);
+        _languageChangedHandlers.TryGetValue(mainScreenTab, out var handler)
+            ? handler
+            : _languageChangedHandlers[mainScreenTab] = (o, e) => NotifyOfPropertyChange(mainScreenTab.ToolTipText);
 
     /// <summary>
     /// Keeps Items sorted by Weight. A new tab goes before the first tab that is strictly heavier,
