@@ -51,9 +51,9 @@ public sealed class LeapOnboardingZoneContentViewModel
         // Hooked on activation and unhooked on deactivation, so only the active step relays view
         // changes and navigation requests.
         _view.PropertyChanged += OnViewPropertyChanged;
-        // This adds the delegate list present at the time of the call; handlers subscribed to
-        // NavigateNextRequested later are not forwarded.
-        _view.NavigateNextRequested += NavigateNextRequested;
+        // Requests are relayed through a handler, so handlers subscribed to NavigateNextRequested
+        // later are forwarded as well.
+        _view.NavigateNextRequested += OnViewNavigateNextRequested;
         await base.OnActivateAsync(ct);
 
         // The view's own view model is activated after the base, and only if it is not already
@@ -75,7 +75,7 @@ public sealed class LeapOnboardingZoneContentViewModel
 
         await base.OnDeactivateAsync(close, ct);
         _view.PropertyChanged -= OnViewPropertyChanged;
-        _view.NavigateNextRequested -= NavigateNextRequested;
+        _view.NavigateNextRequested -= OnViewNavigateNextRequested;
     }
 
     /// <summary>
@@ -85,5 +85,10 @@ public sealed class LeapOnboardingZoneContentViewModel
     private void OnViewPropertyChanged(object? sender, PropertyChangedEventArgs e)
     {
         NotifyOfPropertyChange(e.PropertyName);
+    }
+
+    private void OnViewNavigateNextRequested(object? sender, EventArgs e)
+    {
+        NavigateNextRequested?.Invoke(this, e);
     }
 }
