@@ -35,13 +35,15 @@ public sealed class OldOnboardingZoneContentViewModel : BaseZoneContentViewModel
         await base.OnInitializeAsync(ct);
         // Weak event subscription, so the view state does not keep this model alive; an empty name
         // listens to all properties.
-        System.ComponentModel.PropertyChangedEventManager.AddHandler(_view.ViewState, OnStatePropertyChanged, string.Empty);
+        if (_view.ViewState != null)
+            System.ComponentModel.PropertyChangedEventManager.AddHandler(_view.ViewState, OnStatePropertyChanged, string.Empty);
     }
 
     protected override void Dispose(bool disposing)
     {
         // Removed with the same arguments used in AddHandler.
-        System.ComponentModel.PropertyChangedEventManager.RemoveHandler(_view.ViewState, OnStatePropertyChanged, string.Empty);
+        if (_view.ViewState != null)
+            System.ComponentModel.PropertyChangedEventManager.RemoveHandler(_view.ViewState, OnStatePropertyChanged, string.Empty);
         base.Dispose(disposing);
     }
 }
