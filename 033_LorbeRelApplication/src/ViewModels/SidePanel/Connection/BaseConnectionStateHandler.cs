@@ -207,6 +207,10 @@ namespace LorbeRel.Application.ViewModels.SidePanel.Connection
         public Task Handle(NetworkTrustStatusChangedMessage message, CancellationToken cancellationToken)
         {
             AutoConnectingTrustActionInProgress = message.IsStatusCurrentlyChanging;
+            if (VpnState == ConnectionState.OnTrustedNetwork)
+            {
+                UpdateIsBusyState();
+            }
             return Task.CompletedTask;
         }
 
