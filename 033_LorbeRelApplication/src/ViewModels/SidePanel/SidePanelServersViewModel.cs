@@ -489,6 +489,16 @@ namespace LorbeRel.Application.ViewModels.SidePanel
                 var meshnetItems = _elements.OfType<MeshnetSidePanelItemViewModel>().OrderBy((x) => x.Text);
                 var countries = await BuildCountries(newGroups);
                 UpdateElements(categories, meshnetItems, countries);
+
+                // The rebuilt country view models start Disconnected, so the current state is
+                // applied to them again, as in the default branch of the state handling.
+                var state = _vpnConnectionStateService.CurrentState;
+                var connectionType = state.ConnectionParameters?.ConnectionType;
+                if (connectionType is not (ConnectionType.City or ConnectionType.Country or ConnectionType.OnBoarding
+                    or ConnectionType.Dedicated or ConnectionType.PeerIp))
+                {
+                    UpdateCountriesStates(state.ServerCountryCode(), state.State);
+                }
             }
             catch (Exception ex)
             {
