@@ -211,7 +211,7 @@ namespace LorbeRel.Application.ViewModels.ThreatProtection.Features.Web
 
             // Calls run one at a time. If one throws, the loop stops, and the entries already
             // blocked stay blocked while the list is left as it was.
-            foreach (var referrer in Websites)
+            foreach (var referrer in Websites.ToArray())
             {
                 await _webProtectionService.BlockReferrer(referrer.Id);
             }
