@@ -41,6 +41,8 @@ namespace LorbeRel.Application.ViewModels.ThreatProtection.ReferrerDetails
 
         private Referrer _referrerModel;
 
+        private int _filterVersion;
+
         public bool IsWhitelisted
         {
             get => _isWhitelisted;
@@ -246,6 +248,7 @@ namespace LorbeRel.Application.ViewModels.ThreatProtection.ReferrerDetails
         /// </summary>
         private async Task FilterByCategory()
         {
+            var version = ++_filterVersion;
             var allItems = AllItems.ToList();
 
             var expandedStates = ItemsGroups.ToDictionary(x => x.GroupKey, y => y.GroupExpanded);
@@ -292,6 +295,10 @@ namespace LorbeRel.Application.ViewModels.ThreatProtection.ReferrerDetails
                 {
                     groupRef.Trackers.Add(trackerItem);
                     await Task.Delay(1);
+                    if (version != _filterVersion)
+                    {
+                        return;
+                    }
                 }
             }
         }
