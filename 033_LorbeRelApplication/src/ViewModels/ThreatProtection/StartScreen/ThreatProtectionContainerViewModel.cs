@@ -137,6 +137,7 @@ public class ThreatProtectionContainerViewModel : Conductor<IBreadcrumb>.Collect
 
     protected override async Task OnActivateAsync(CancellationToken cancellationToken)
     {
+        await base.OnActivateAsync(cancellationToken);
         // Fire-and-forget so a slow or failing analytics publish never delays tab activation.
         _eventFacade.Publish(new AnalyticsEvent(UIAnalyticItemType.TabPageShown, "threat_protection_dashboard", "", null), cancellationToken)
             .SafeIgnore();
