@@ -21,7 +21,8 @@ public class AppDumpStrategy(DumpManager dumpManager, DumpCompressionManager com
 
         logger.LogInformation("Waiting until app dump is written");
         // The watcher is started before the app so that a dump created early is not missed.
-        var appDump = dumpManager.GetDumpFileAsync(_appExeName, dumpsFolder, canceler.Token);
+        var token = canceler.Token;
+        var appDump = dumpManager.GetDumpFileAsync(_appExeName, dumpsFolder, token);
 
         logger.LogInformation("Starting app");
         // Exit codes that mean no dump will come cancel the wait; ActivatedAndExited keeps waiting
@@ -53,15 +54,15 @@ public class AppDumpStrategy(DumpManager dumpManager, DumpCompressionManager com
 
         logger.LogInformation("Waiting for action, that invokes app crash, then app dump will be created");
 
-        // The Canceller token is read once here, so a wait begun before Cancel ends when Cancel is
-        // called.
+        // The Canceller token is read once before the app starts, so a wait begun before Cancel ends
+        // when Cancel is called.
         await Task.WhenAny(
             Task.WhenAll(appDump, appStarterTask),
-            canceler.Token.AsTask()
+            token.AsTask()
         );
 
         // Turns a cancelled wait into OperationCanceledException so no compression runs.
-        canceler.Token.ThrowIfCancellationRequested();
+        token.ThrowIfCancellationRequested();
 
         logger.LogInformation("Successfully written dump file");
 
