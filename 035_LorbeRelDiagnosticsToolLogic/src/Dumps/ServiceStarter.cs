@@ -39,11 +39,12 @@ public class ServiceStarter
         {
             using var serviceController = new ServiceController(_serviceName);
 
-            // A running service is not restarted; the state checks below do not match it, so the
-            // task never completes.
+            // A running service is not restarted; its process exit is watched instead.
             if (serviceController.Status == ServiceControllerStatus.Running)
             {
                 _logger.LogInformation("Service is running");
+                TryHookToServiceProcessExitOrSetResult(taskCompletionSource);
+                return;
             }
 
             if (serviceController.Status == ServiceControllerStatus.StartPending)
