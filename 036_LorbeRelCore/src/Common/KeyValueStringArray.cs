@@ -26,7 +26,7 @@ public class KeyValueStringArray
     }
 
     /// <summary>
-    /// Shared instance returned by Build for empty input; callers that mutate it change it for
+    /// Shared empty instance; callers that mutate it change it for
     /// everyone.
     /// </summary>
     public static KeyValueStringArray Empty { get; } =
@@ -39,7 +39,7 @@ public class KeyValueStringArray
     {
         if (metaDictionary.Count == 0)
         {
-            return Empty;
+            return new KeyValueStringArray();
         }
 
         return new KeyValueStringArray
