@@ -18,7 +18,7 @@ public class NcExpiryTimeConverter : JsonConverter<DateTime>
     public override void Write(Utf8JsonWriter writer, DateTime value, JsonSerializerOptions options)
     {
         // Writes the same pattern Read expects, so fractions of a second are dropped.
-        var stringValue = value.ToString(FormatPattern);
+        var stringValue = value.ToString(FormatPattern, CultureInfo.InvariantCulture);
         writer.WriteStringValue(stringValue);
     }
 }
