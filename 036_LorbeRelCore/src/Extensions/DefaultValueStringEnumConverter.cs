@@ -175,7 +175,7 @@ public class DefaultValueStringEnumConverter : JsonConverter
             // Parsing by name recovers the boxed member value for this field.
             var enumValue = Enum.Parse(enumType, defaultValue);
             var attribute = enumMember.GetCustomAttribute<EnumMemberAttribute>();
-            if (attribute is not null)
+            if (attribute?.Value is not null)
             {
                 var enumMemberValue = attribute.Value;
 
