@@ -22,7 +22,7 @@ public static class UriExtensions
         queryParameters[paramName] = paramValue;
 
         // Encode the query parameters
-        uriBuilder.Query = Uri.EscapeUriString(HttpUtility.UrlDecode(queryParameters.ToString()));
+        uriBuilder.Query = queryParameters.ToString();
         return uriBuilder.Uri;
     }
 }
