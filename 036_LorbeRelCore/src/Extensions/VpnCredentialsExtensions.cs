@@ -18,10 +18,10 @@ namespace LorbeRel.Core.Extensions
 
             // SingleOrDefault throws if the list holds two credentials for the same protocol.
             KeyValueStringArray currentCredentialsMetadata = credentials?.SingleOrDefault(x => x.Protocol == protocol)?.Metadata;
-            // An empty existing entry is not reused; a new empty entry is appended beside it
-            // instead.
+            // An empty existing entry is replaced by a new empty entry for the same protocol.
             if (currentCredentialsMetadata == null || !currentCredentialsMetadata.Any())
             {
+                credentials.RemoveAll(x => x.Protocol == protocol);
                 currentCredentialsMetadata = KeyValueStringArray.Build(new Dictionary<string, string>());
                 credentials.Add(new VpnCredentials(protocol, currentCredentialsMetadata));
             }
