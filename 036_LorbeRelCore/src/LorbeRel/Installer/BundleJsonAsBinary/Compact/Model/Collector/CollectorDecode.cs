@@ -9,6 +9,7 @@ using LorbeRel.Core.Models.Servers.Compact.Model.Collector;
 
 namespace LorbeRel.Installer.BundleJsonAsBinary.Compact.Model.Collector
 {
+    using System.Globalization;
     using System.Linq;
     using System.Net;
     using ContentV2DataCollector = LorbeRel.Core.Models.Servers.Compact.Model.Collector.ContentV2DataCollector;
@@ -110,10 +111,10 @@ namespace LorbeRel.Installer.BundleJsonAsBinary.Compact.Model.Collector
             var locationIds = locations.LocationIds.DecodeRsvInts(rsvIntReader, false);
             var counrtyIds = locations.CountryIds.DecodeRsvInts(rsvIntReader, false);
 
-            // double.Parse uses the current culture, so the coordinates must be written with the
-            // same decimal separator.
-            var lats = locations.Lats.Split('|').SelectToArray(double.Parse);
-            var longs = locations.Longs.Split('|').SelectToArray(double.Parse);
+            // Coordinates are parsed with the invariant culture, so they must be written with a dot
+            // as the decimal separator.
+            var lats = locations.Lats.Split('|').SelectToArray(s => double.Parse(s, CultureInfo.InvariantCulture));
+            var longs = locations.Longs.Split('|').SelectToArray(s => double.Parse(s, CultureInfo.InvariantCulture));
 
             var serverLocations = new ServerLocation[cityIds.Length];
 

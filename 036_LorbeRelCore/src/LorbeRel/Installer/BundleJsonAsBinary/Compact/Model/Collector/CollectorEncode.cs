@@ -1,3 +1,4 @@
+using System.Globalization;
 using LorbeRel.Core.Models.Servers;
 using LorbeRel.Core.Models.Servers.Compact.Common;
 using LorbeRel.Core.Models.Servers.Compact.Model.Collector;
@@ -95,8 +96,8 @@ public static class CollectorEncode
 		CompactLocation compactLocation = new CompactLocation
 		{
 			LocationIds = collectorLocations.SelectToArray((ServerLocation loc) => loc.Id).EncodeRsv(false),
-			Lats = collectorLocations.Select((ServerLocation loc) => loc.Lat).JoinStrings('|'),
-			Longs = collectorLocations.Select((ServerLocation loc) => loc.Long).JoinStrings('|'),
+			Lats = collectorLocations.Select((ServerLocation loc) => loc.Lat.ToString(CultureInfo.InvariantCulture)).JoinStrings('|'),
+			Longs = collectorLocations.Select((ServerLocation loc) => loc.Long.ToString(CultureInfo.InvariantCulture)).JoinStrings('|'),
 			CountryIds = collectorLocations.SelectToArray((ServerLocation loc) => loc.Country.Id).EncodeRsv(false),
 			CountryNames = collectorLocations.SelectToArray((ServerLocation loc) => stringTable[loc.Country.Name]).EncodeRsv(true),
 			CountryCodes = collectorLocations.SelectToArray((ServerLocation loc) => loc.Country.Code).JoinStrings('|'),
