@@ -44,11 +44,11 @@ public class NotificationCenterHistoryItem
     }
 
     /// <summary>
-    /// DeliveryDate is included here, so equal items can give different hashes; this affects
+    /// DeliveryDate is left out here as in Equals, so equal items give the same hash for
     /// dictionary and set lookups.
     /// </summary>
     public override int GetHashCode()
     {
-        return (DeliveryDate, Id, Topic, Tracked, NotificationCenterPayload).GetHashCode();
+        return (Id, Topic, Tracked, NotificationCenterPayload).GetHashCode();
     }
 }
