@@ -83,17 +83,24 @@ namespace LorbeRel.Core.Models.RecentsServers
         }
 
         /// <summary>
-        /// Hashes every field, but Equals ignores some of them by type. Two equal recents can then
-        /// hash differently, e.g. Country recents with different ServerId values.
+        /// Hashes only the fields that Equals compares for the recent's Type, so equal recents
+        /// hash alike.
         /// </summary>
         public override int GetHashCode()
         {
             var hash = (int)Type;
-            hash = (hash * 397) ^ (int)Group;
-            hash = (hash * 397) ^ CountryId.GetHashCode();
-            hash = (hash * 397) ^ CityId.GetHashCode();
-            hash = (hash * 397) ^ ServerId.GetHashCode();
-            return hash;
+            return Type switch
+            {
+                RecentType.Server => (hash * 397) ^ ServerId.GetHashCode(),
+                RecentType.MeshnetItem => (hash * 397) ^ ServerId.GetHashCode(),
+                RecentType.Category => (hash * 397) ^ (int)Group,
+                RecentType.CategoryCountry => (((hash * 397) ^ (int)Group) * 397) ^ CountryId.GetHashCode(),
+                RecentType.CategoryCity => (((hash * 397) ^ (int)Group) * 397) ^ CityId.GetHashCode(),
+                RecentType.CategoryServer => (((hash * 397) ^ (int)Group) * 397) ^ ServerId.GetHashCode(),
+                RecentType.Country => (hash * 397) ^ CountryId.GetHashCode(),
+                RecentType.City => (hash * 397) ^ CityId.GetHashCode(),
+                _ => hash
+            };
         }
     }
 }
