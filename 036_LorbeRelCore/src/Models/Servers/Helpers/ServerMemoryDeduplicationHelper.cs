@@ -21,9 +21,9 @@ namespace LorbeRel.Core.Models.Servers.Helpers
         /// </summary>
         public static void Deduplicate(IEnumerable<Server> servers)
         {
-            // Locations are folded by region id, so two locations in the same region collapse to
-            // one instance.
-            var locations = new ValuesDeduplicationById<ServerLocation>(loc => loc.Country.Region.Id);
+            // Locations are folded by their own id, so only servers sharing a location share one
+            // instance.
+            var locations = new ValuesDeduplicationById<ServerLocation>(loc => loc.Id);
             var groups = new ValuesDeduplicationById<ServerGroup>(group => group.Id);
             var specificationValues = new ValuesDeduplicationById<Value>(serverSpecValue => serverSpecValue.Id);
             var texts = new StringDeduplication();
