@@ -149,12 +149,12 @@ public class PeriodicTask : BasePeriodicTask
     {
         if (_wrappedAction is not null)
         {
-            // Assumes the delegate has a target instance; a static method here would throw.
-            return $"{_wrappedAction.Target!.GetType().Name}:{_wrappedAction.Method.Name}";
+            // A static method has no target instance, so its declaring type is reported instead.
+            return $"{(_wrappedAction.Target?.GetType() ?? _wrappedAction.Method.DeclaringType)?.Name}:{_wrappedAction.Method.Name}";
         }
         if (_action is not null)
         {
-            return $"{_action.Target!.GetType().Name}:{_action.Method.Name}";
+            return $"{(_action.Target?.GetType() ?? _action.Method.DeclaringType)?.Name}:{_action.Method.Name}";
         }
         return "[Unknown Task]";
     }
