@@ -97,7 +97,7 @@ public class PersistedPeriodicTask : IPeriodicTask
         // keeps frequent jobs out of the log.
         if (_interval >= TimeSpan.FromMinutes(10))
         {
-            var className = del.Target.GetType().Name;
+            var className = del.Target?.GetType().Name ?? del.Method.DeclaringType?.Name;
             var methodName = del.Method.Name;
             _logger.LogInformation("Executing persisted periodic task {OwningClassName}:{MethodName}", className, methodName);
         }

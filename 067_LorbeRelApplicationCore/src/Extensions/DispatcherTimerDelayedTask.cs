@@ -89,8 +89,7 @@ namespace LorbeRel.Application.Core.Extensions
 
         private void LogTarget(Delegate del)
         {
-            // Throws for static delegates, whose Target is null.
-            var typeName = del.Target!.GetType().Name;
+            var typeName = del.Target?.GetType().Name ?? del.Method.DeclaringType?.Name;
             var typeMethod = del.Method.Name;
             _log.Info("Executing delayed task " + typeName + ":" + typeMethod);
         }

@@ -100,7 +100,7 @@ namespace LorbeRel.Application.Core.Extensions
             // Only logs timers of 10 minutes or more, to keep frequent timers out of the log.
             if (_timer.Interval >= TimeSpan.FromMinutes(10))
             {
-                var typeName = del.Target!.GetType().Name;
+                var typeName = del.Target?.GetType().Name ?? del.Method.DeclaringType?.Name;
                 var typeMethod = del.Method.Name;
                 _log.Info("Executing periodic task " + typeName + ":" + typeMethod);
             }

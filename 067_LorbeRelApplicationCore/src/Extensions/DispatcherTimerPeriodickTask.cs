@@ -74,7 +74,7 @@ namespace LorbeRel.Application.Core.Extensions
             // timers out of the log.
             if (_timer.Interval >= TimeSpan.FromMinutes(10))
             {
-                var type = del.Target.GetType().Name;
+                var type = del.Target?.GetType().Name ?? del.Method.DeclaringType?.Name;
                 var methodName = del.Method.Name;
                 _log.Info($"Executing periodic task {type}:{methodName}");
             }
