@@ -15,7 +15,7 @@ public class DynamicValidationRule : ValidationRule
     private readonly string _message;
 
     public DynamicValidationRule(Expression<Func<object>> propertySelector, Func<bool> predicate, string message)
-        : base(GetPropertyName(propertySelector))
+        : base(GetSelectorPropertyName(propertySelector))
     {
         _predicate = predicate;
         _message = message;
@@ -24,5 +24,12 @@ public class DynamicValidationRule : ValidationRule
     public override Result Validate()
     {
         return !_predicate() ? Result.Fail(_message) : Result.Ok();
+    }
+
+    private static string GetSelectorPropertyName(Expression<Func<object>> propertySelector)
+    {
+        if (propertySelector.Body is UnaryExpression { NodeType: ExpressionType.Convert, Operand: MemberExpression member })
+            return member.Member.Name;
+        return GetPropertyName(propertySelector);
     }
 }
