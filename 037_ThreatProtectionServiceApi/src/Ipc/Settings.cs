@@ -41,9 +41,11 @@ public class Settings : IDisposable
             // Reads the entry assembly file, preferring ProductVersion over FileVersion.
             var versionInfo = System.Diagnostics.FileVersionInfo.GetVersionInfo(SandboxAssembliesCache.EntryAssemblyLocation());
             var version = versionInfo.ProductVersion ?? versionInfo.FileVersion ?? string.Empty;
-            // Version parsing throws when the string is empty or has extra text after the numbers,
+            // Text after the numeric part is dropped; version parsing throws when nothing numeric remains,
             // so an assembly without version info fails this query.
-            return new Version(version);
+            var end = 0;
+            while (end < version.Length && (char.IsDigit(version[end]) || version[end] == '.')) end++;
+            return new Version(version.Substring(0, end).TrimEnd('.'));
         });
     }
 
