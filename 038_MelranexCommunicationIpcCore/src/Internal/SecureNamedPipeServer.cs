@@ -68,10 +68,10 @@ namespace Melranex.Communication.Ipc.Core.Internal
             null);
             var guestsId = new SecurityIdentifier(WellKnownSidType.BuiltinGuestsSid, null);
             options.PipeSecurity.AddAccessRule(new PipeAccessRule(allowedAuthenticatedSid,
-                PipeAccessRights.ReadWrite | PipeAccessRights.CreateNewInstance, AccessControlType.Allow));
+                PipeAccessRights.ReadWrite, AccessControlType.Allow));
 
             options.PipeSecurity.AddAccessRule(new PipeAccessRule(guestsId,
-                PipeAccessRights.ReadWrite | PipeAccessRights.CreateNewInstance, AccessControlType.Allow));
+                PipeAccessRights.ReadWrite, AccessControlType.Allow));
 
             // Allow the current owner full control over the named pipe.
             var currentIdentity = WindowsIdentity.GetCurrent();
