@@ -37,8 +37,8 @@ namespace Melranex.Communication.Ipc.Core.Utils
                 case Melranex.Grpc.NamedPipes.Logging.LogLevel.Information:
                     Melranex.Communication.Ipc.Annotations.Logging.IpcLogger.IpcLog.Info(message, ex);
                     break;
-                // Critical has no case in this switch, so critical transport messages pass the
-                // ShouldLog check and are then not written.
+                // Critical messages are written through Error, together with error messages.
+                case Melranex.Grpc.NamedPipes.Logging.LogLevel.Critical:
                 case Melranex.Grpc.NamedPipes.Logging.LogLevel.Error:
                     Melranex.Communication.Ipc.Annotations.Logging.IpcLogger.IpcLog.Error(message, ex);
                     break;
