@@ -121,7 +121,7 @@ namespace Liberation.Vpn.ValsaLia.Management
                     // Rethrow remaining exception on ValsaLia manager thread for proper error handling
                     if (t.IsFaulted)
                         throw t.Exception.InnerException == null ? t.Exception : t.Exception.InnerException;
-                }, token);
+                }, CancellationToken.None);
             }
             catch (OperationCanceledException)
             {
