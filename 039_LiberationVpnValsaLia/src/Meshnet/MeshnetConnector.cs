@@ -67,7 +67,7 @@ internal class MeshnetConnector : IMeshnetConnector
                     // the allocation.
                     Marshal.FreeHGlobal(rentedPointer);
                     _log.Info($"Meshnet private key failed generation response: {response}");
-                    throw new MeshnetException("Meshnet failed to generate private key");
+                    throw new MeshnetException("Meshnet failed to generate private key", new Exception($"Return code: {response}"));
                 }
 
                 // The public key is derived from the private key bytes just written. This must run
@@ -120,7 +120,7 @@ internal class MeshnetConnector : IMeshnetConnector
 
                 // A false result goes back to Off so a later enable can retry.
                 _meshnetState = MeshnetState.Off;
-                throw new MeshnetException($"Meshnet failed on enable");
+                throw new MeshnetException($"Meshnet failed on enable", new Exception("Meshnet enable returned false"));
             }
         }
         catch (Exception exception)
@@ -167,7 +167,7 @@ internal class MeshnetConnector : IMeshnetConnector
                 if (response < 0 && response != -2)
                 {
                     _log.Info($"Failed to setup meshnet code: {response}");
-                    throw new MeshnetException($"Meshnet failed with setup. Return code: {response}");
+                    throw new MeshnetException($"Meshnet failed with setup. Return code: {response}", new Exception($"Return code: {response}"));
                 }
 
                 _log.Info("Meshnet setup success");
@@ -189,7 +189,7 @@ internal class MeshnetConnector : IMeshnetConnector
             if (response < 0)
             {
                 _log.Info($"Meshnet failed to delete device: {response}");
-                throw new MeshnetException($"Meshnet failed to delete device");
+                throw new MeshnetException($"Meshnet failed to delete device", new Exception($"Return code: {response}"));
             }
             
             return Task.CompletedTask;            
@@ -210,7 +210,7 @@ internal class MeshnetConnector : IMeshnetConnector
             if (response < 0)
             {
                 _log.Info($"Meshnet failed to {meshnetAction} device: {response}");
-                throw new MeshnetException($"Meshnet failed to {meshnetAction} device");
+                throw new MeshnetException($"Meshnet failed to {meshnetAction} device", new Exception($"Return code: {response}"));
             }
             
             return Task.CompletedTask;   
