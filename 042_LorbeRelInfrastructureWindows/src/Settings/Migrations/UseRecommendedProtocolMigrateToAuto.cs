@@ -24,17 +24,17 @@ public static class UseRecommendedProtocolMigrateToAuto
     }
     
     /// <summary>
-    /// Mixed fallbacks keep their first protocol, for example UdpTcp becomes TCP and TcpUdp becomes
-    /// UDP; any unlisted value falls back to Auto.
+    /// Mixed fallbacks keep their first protocol, for example UdpTcp becomes UDP and TcpUdp becomes
+    /// TCP; any unlisted value falls back to Auto.
     /// </summary>
     private static ConnectionProtocol VpnProtocolToConnectionProtocol(VpnProtocol protocol)
     {
         return protocol switch
         {
             VpnProtocol.Tcp => ConnectionProtocol.OpenVpnTcpLegacy,
-            VpnProtocol.UdpTcp => ConnectionProtocol.OpenVpnTcpLegacy,
+            VpnProtocol.UdpTcp => ConnectionProtocol.OpenVpnUdpLegacy,
             VpnProtocol.Udp => ConnectionProtocol.OpenVpnUdpLegacy,
-            VpnProtocol.TcpUdp => ConnectionProtocol.OpenVpnUdpLegacy,
+            VpnProtocol.TcpUdp => ConnectionProtocol.OpenVpnTcpLegacy,
             VpnProtocol.ValsaLia => ConnectionProtocol.ValsaLia,
             _ => ConnectionProtocol.Auto
         };
