@@ -52,7 +52,8 @@ public class UpdateServiceClientSessionManager : IUpdateServiceClientSessionMana
     /// </summary>
     private async void OnHeartbeatFailed(object? sender, EventArgs e)
     {
-        // Runs without taking _lock, so it can overlap a concurrent GetUpdaterServiceIpcClient.
+        // Takes _lock, so it cannot overlap a concurrent GetUpdaterServiceIpcClient.
+        using var _ = await _lock.LockAsync();
         await Reinitialize();
     }
 
