@@ -108,9 +108,14 @@ namespace Liberation.Diagnostics.Diagnostics
         /// </summary>
         private string GetConfigPath()
         {
-            // GetDirectories throws if the LorbeRel folder is missing, and that happens during
-            // enumeration in GetSettings.
-            var company = Directory.GetDirectories(Path.Combine(_basePath, "LorbeRel")).Where(f => f.Contains("LorbeRel.exe_")).ToList();
+            // A missing LorbeRel folder means no config was found.
+            var root = Path.Combine(_basePath, "LorbeRel");
+            if (!Directory.Exists(root))
+            {
+                return string.Empty;
+            }
+
+            var company = Directory.GetDirectories(root).Where(f => f.Contains("LorbeRel.exe_")).ToList();
             var version = SandboxAssembliesCache.EntryAssemblyVersion();
             foreach (var path in company)
             {
