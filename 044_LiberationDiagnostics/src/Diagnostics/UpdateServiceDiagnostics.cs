@@ -87,9 +87,8 @@ namespace Liberation.Diagnostics.Diagnostics
                 foreach (var subKeyName in subKeys)
                 {
                     var subKey = registryKey.OpenSubKey(subKeyName);
-                    // A product subkey with no child keys is reported as "Not found" even if it
-                    // has a Name value.
-                    var productName = subKey == null || subKey.SubKeyCount == 0 ? DefaultValue : subKey.GetValue("Name").ToString();
+                    // A product subkey with no Name value is reported as "Not found".
+                    var productName = subKey?.GetValue("Name")?.ToString() ?? DefaultValue;
                     // Entries are space-separated with a trailing space, e.g. "A (name: X) B
                     // (name: Y) "; an empty key gives an empty string.
                     productsInfo += $"{subKeyName} (name: {productName}) ";
