@@ -59,7 +59,7 @@ namespace Liberation.Network.Firewall
             }
 
             // Values of bits above 32 are rejected by the check above.
-            return ~((uint)0) << (32 - bits);
+            return bits == 0 ? 0 : ~((uint)0) << (32 - bits);
         }
 
         public static uint ConvertIPv4ToUint(IPAddress ipAddr)
@@ -146,9 +146,10 @@ namespace Liberation.Network.Firewall
                 beginning = hole + 1;
             }
 
+            if (holesOrdered.Count == 0 || holesOrdered.Max < ConvertIPv4ToUint(end))
             {
-                // The tail range after the last hole is always added; with no holes it is
-                // start..end.
+                // The tail range after the last hole is added unless that hole is at or past end;
+                // with no holes it is start..end.
                 var addressRange = new IPv4RawAddressRange() { Start = beginning, End = ConvertIPv4ToUint(end) };
                 addressRanges.Add(addressRange);
             }
@@ -186,6 +187,7 @@ namespace Liberation.Network.Firewall
                 beginning = hole + (BigInteger)1;
             }
 
+            if (holesOrdered.Count == 0 || holesOrdered.Max < ConvertIPv6ToBigInteger(end))
             {
                 var addressRange = new IPv6RawAddressRange() { Start = beginning, End = ConvertIPv6ToBigInteger(end) };
                 addressRanges.Add(addressRange);
@@ -219,6 +221,7 @@ namespace Liberation.Network.Firewall
                 beginning = (ushort)(hole + 1);
             }
 
+            if (holesOrdered.Count == 0 || holesOrdered.Max < end)
             {
                 var portRange = new PortRange() { Start = beginning, End = end };
                 portRanges.Add(portRange);
@@ -362,14 +365,6 @@ namespace Liberation.Network.Firewall
                     }
                 }
 
-                foreach (string addr in inList2)
-                {
-                    if (inList1.Contains(addr))
-                    {
-                        IPAddress ipaddr = IPAddress.Parse(addr);
-                        intersection.Add(ipaddr);
-                    }
-                }
             }
 
             if (inside1Only != null)
