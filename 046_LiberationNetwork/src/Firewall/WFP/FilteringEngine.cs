@@ -920,7 +920,7 @@ namespace Liberation.Network.Firewall.WFP
             /// <summary>
             /// Shared function manages disposing of the transaction object and committing or aborting the final state after being setup.
             /// </summary>
-            /// <param name="disposing">unsued</param>
+            /// <param name="disposing">false on the finalizer thread, where a failure is not thrown</param>
             /// <exception cref="WFPException">throws exception if the abort or commit fails.</exception>
             protected virtual void Dispose(bool disposing)
             {
@@ -931,7 +931,7 @@ namespace Liberation.Network.Firewall.WFP
                     if (_transactionSuccessful)
                     {
                         var hr = FwpUClnt.FwpmTransactionCommit0(_engineHandle);
-                        if (HRESULT.S_OK != hr)
+                        if (HRESULT.S_OK != hr && disposing)
                         {
                             throw new WFPException("FwpmTransactionCommit0",hr);
                         }
@@ -939,7 +939,7 @@ namespace Liberation.Network.Firewall.WFP
                     else
                     {
                         var hr = FwpUClnt.FwpmTransactionAbort0(_engineHandle);
-                        if (HRESULT.S_OK != hr)
+                        if (HRESULT.S_OK != hr && disposing)
                         {
                             throw new WFPException("FwpmTransactionAbort0", hr);
                         }
