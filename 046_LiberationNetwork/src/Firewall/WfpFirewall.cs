@@ -167,8 +167,8 @@ namespace Liberation.Network.Firewall
 
                 foreach (var blockServer in blockServers)
                 {
-                    // Entries equal to desiredServer under == get no filter pair from this loop.
-                    if (blockServer == desiredServer) continue;
+                    // Entries equal to desiredServer by address and port get no filter pair from this loop.
+                    if (Equals(blockServer, desiredServer)) continue;
 
                     var allow0 = new WFPRuleIdentifier(ruleName);
                     // The flag is false here, as in MeshnetDefaultBlock, while the pass pair below
