@@ -528,9 +528,9 @@ namespace Liberation.Network.Firewall
             AddressHelpers.GetAddressIntersectionAndDifference(_peersMeshnetRemoteAccess, _peersMeshnetDalroFen, union: null, intersection: commonListenerAndDalroFenPeers, inside1Only: null, inside2Only: dalroFenPeersExclusiveMeshnet);
             if (installBlockingRules)
             {
-                // Only peers that are in both the remote-access and the drop lists are left out of
-                // this default block. The block at 363 excludes the union of both lists instead.
-                MeshnetDefaultBlockExceptPeers(fwPolicy!, _ruleNameMeshnetBlock, groupName, commonListenerAndDalroFenPeers);
+                // Peers in either the remote-access or the drop list are left out of this default
+                // block, the same union the block at 363 excludes.
+                MeshnetDefaultBlockExceptPeers(fwPolicy!, _ruleNameMeshnetBlock, groupName, _peersMeshnetRemoteAccess.Concat(_peersMeshnetDalroFen));
                 _ruleNamesForCleanup.Add(_ruleNameMeshnetBlock);
             }
             if (installBlockingRules && 0 < dalroFenPeersExclusiveMeshnet.Count)
