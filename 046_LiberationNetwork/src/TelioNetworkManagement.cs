@@ -17,7 +17,7 @@ namespace Liberation.Network
         public IPAddress GetInterfaceIp(string interfaceName)
         {
             // Returns the first manually configured unicast address, or null if there is none.
-            return GetTelioNetworkInterface(interfaceName).GetIPProperties().UnicastAddresses
+            return GetTelioNetworkInterface(interfaceName)?.GetIPProperties().UnicastAddresses
                 .FirstOrDefault(x => x.PrefixOrigin == PrefixOrigin.Manual)?.Address;
         }
     }
