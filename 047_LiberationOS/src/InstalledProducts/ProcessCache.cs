@@ -37,8 +37,8 @@ namespace Liberation.OS.InstalledProducts
         }
 
         /// <summary>
-        /// Reads the registry again on each cache miss; products without an install location add an
-        /// empty path.
+        /// Reads the registry again on each cache miss; products without an install location add no
+        /// path.
         /// </summary>
         private void RefreshPath()
         {
@@ -50,7 +50,9 @@ namespace Liberation.OS.InstalledProducts
             _installedPaths.Clear();
             foreach (var supportedProduct in _supportedProducts) {
                 var installPath = _productFolderFromRegistry.GetProductInstallPath(supportedProduct);
-                _installedPaths.Add(installPath);
+                if (!string.IsNullOrEmpty(installPath)) {
+                    _installedPaths.Add(installPath);
+                }
             }
         }
 
@@ -67,8 +69,7 @@ namespace Liberation.OS.InstalledProducts
             RefreshPath();
 
             foreach (var installedPath in _installedPaths) {
-                // Prefix match is ordinal-insensitive only if StartsWith culture rules say so; an
-                // empty install path matches every process name.
+                // Prefix match is ordinal-insensitive only if StartsWith culture rules say so.
                 if (processName.StartsWith(installedPath)) {
                     _cache[pid] =  new ProcessCacheState(pid, processName, true, DateTime.UtcNow);
                     return true;
