@@ -9,7 +9,7 @@ namespace Liberation.OS.Routing
     public static class NetMask
     {
         //Return 255.255.0.0 for 16 bitsMask
-        public static IPAddress ByBits(int bitsMask) => new IPAddress(SwapEndianness((int)(PowOfTwoMinusOne(32) - PowOfTwoMinusOne(bitsMask))));
+        public static IPAddress ByBits(int bitsMask) => new IPAddress(SwapEndianness((int)(PowOfTwoMinusOne(32) - PowOfTwoMinusOne(32 - bitsMask))));
 
         // Like 2^24-1
         static long PowOfTwoMinusOne(int bits) => (1L << bits) - 1;
