@@ -28,7 +28,8 @@ namespace Liberation.OS.Routing
         public void AddRoute(IPAddress destinationIpAddress, IPAddress ipv4Address, int netMaskBits, uint forwardMetric = uint.MaxValue)
         {
             var ipForwardRow = FormNewRoutingTable(destinationIpAddress, ipv4Address, netMaskBits, forwardMetric);
-            CreateIpForwardEntry(ref ipForwardRow);
+            var error = CreateIpForwardEntry(ref ipForwardRow);
+            if (error != 0) throw new System.ComponentModel.Win32Exception((int)error);
         }
 
         /// <summary>
