@@ -72,7 +72,7 @@ namespace Liberation.PacketDivert.Wrapper
         [MarshalAs(UnmanagedType.ByValArray, SizeConst = 4, ArraySubType = UnmanagedType.U1)]
         public byte[] Ipv4;
 
-        [MarshalAsAttribute(UnmanagedType.ByValArray, SizeConst = 8, ArraySubType = UnmanagedType.I2)]
+        [MarshalAsAttribute(UnmanagedType.ByValArray, SizeConst = 16, ArraySubType = UnmanagedType.U1)]
         public byte[] Ipv6;
 
         public static NDivertGroupRule CreateModifyBindAddressRule(IpAddressConfiguration ipAddressConfiguration)
