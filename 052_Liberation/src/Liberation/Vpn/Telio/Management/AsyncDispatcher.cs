@@ -80,7 +80,16 @@ namespace Liberation.Vpn.Telio.Management
             _taskQueue.CompleteAdding();
             // With the infinite timeout from Stop(), this waits for every queued job. With a
             // finite timeout, a worker that has not finished by then is aborted.
-            if (_workerThread?.Join(timeout) == false) _workerThread.Abort();
+            if (_workerThread?.Join(timeout) == false)
+            {
+                _workerThread.Abort();
+                _isRunning = false;
+                // Jobs still queued after the abort complete their tasks as canceled without running.
+                while (_taskQueue.TryTake(out var pending))
+                {
+                    pending();
+                }
+            }
             _isRunning = false;
         }
 
@@ -117,11 +126,18 @@ namespace Liberation.Vpn.Telio.Management
             {
                 try
                 {
+                    if (!_isRunning)
+                    {
+                        tcs.TrySetCanceled();
+                        return;
+                    }
+
                     var result = await task();
                     tcs.SetResult(result);
                 }
                 catch (ThreadAbortException)
                 {
+                    tcs.TrySetCanceled();
                     OnLog("Dispatcher is stopped. Task can't be invoked anymore.");
                 }
                 catch (Exception e)
