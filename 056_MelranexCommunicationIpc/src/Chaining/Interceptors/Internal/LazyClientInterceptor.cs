@@ -14,7 +14,8 @@ namespace Melranex.Communication.Ipc.Chaining.Interceptors.Internal
     private readonly Func<IClientInterceptor> _factory;
     
     private IClientInterceptor _interceptor;
-    private IClientInterceptor _node;
+    private volatile IClientInterceptor _node;
+    private readonly object _nodeLock = new object();
     private ITransportClient _terminal;
 
     public LazyClientInterceptor(Func<IClientInterceptor> interceptorFactory)
@@ -32,25 +33,35 @@ namespace Melranex.Communication.Ipc.Chaining.Interceptors.Internal
 
     protected ITerminal GetNode()
     {
-      if (_node is not null)
+      var existing = _node;
+      if (existing is not null)
       {
-        return _node;
+        return existing;
       }
       
-      // The node is created only once, on first use. Its terminal is set before its next
-      // interceptor.
-      _node = _factory();
-      if (_terminal is not null)
+      lock (_nodeLock)
       {
-        _node.Terminate(_terminal);
-      }
+        if (_node is not null)
+        {
+          return _node;
+        }
 
-      if (_interceptor is not null)
-      {
-        _node.Chain(_interceptor);
-      }
+        // The node is created only once, on first use. Its terminal is set before its next
+        // interceptor.
+        var node = _factory();
+        if (_terminal is not null)
+        {
+          node.Terminate(_terminal);
+        }
 
-      return _node;
+        if (_interceptor is not null)
+        {
+          node.Chain(_interceptor);
+        }
+
+        _node = node;
+        return node;
+      }
     }
   }
 }
