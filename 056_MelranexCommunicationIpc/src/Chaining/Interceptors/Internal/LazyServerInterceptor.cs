@@ -14,7 +14,8 @@ namespace Melranex.Communication.Ipc.Chaining.Interceptors.Internal
     private readonly Func<IServerInterceptor> _factory;
     
     private IServerInterceptor _interceptor;
-    private IServerInterceptor _node;
+    private readonly object _nodeLock = new object();
+    private volatile IServerInterceptor _node;
     private IServer _terminal;
 
     public LazyServerInterceptor(Func<IServerInterceptor> interceptorFactory)
@@ -39,18 +40,27 @@ namespace Melranex.Communication.Ipc.Chaining.Interceptors.Internal
 
       // The node is created only once, on first use. Its terminal is set before its next
       // interceptor.
-      _node = _factory();
-      if (_terminal is not null)
+      lock (_nodeLock)
       {
-        _node.Terminate(_terminal);
-      }
+        if (_node is not null)
+        {
+          return _node;
+        }
 
-      if (_interceptor is not null)
-      {
-        _node.Chain(_interceptor);
+        var node = _factory();
+        if (_terminal is not null)
+        {
+          node.Terminate(_terminal);
+        }
+
+        if (_interceptor is not null)
+        {
+          node.Chain(_interceptor);
+        }
+
+        _node = node;
+        return _node;
       }
-      
-      return _node;
     }
   }
 }
