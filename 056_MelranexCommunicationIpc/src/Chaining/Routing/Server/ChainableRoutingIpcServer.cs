@@ -73,6 +73,11 @@ namespace Melranex.Communication.Ipc.Chaining.Routing.Server
             }
             catch (System.Reflection.TargetInvocationException ex)
             {
+                if (ex.InnerException is MelranexClientGrpcException clientEx)
+                {
+                    return WrapException(clientEx);
+                }
+
                 return WrapException(ex.InnerException ?? ex);
             }
             catch (MelranexClientGrpcException ex)
