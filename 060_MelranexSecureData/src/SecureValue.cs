@@ -110,13 +110,18 @@ namespace Melranex.SecureData
         private static byte[] SecureStringToBytes(SecureString value)
         {
             IntPtr str = IntPtr.Zero;
+            char[] chars = null;
             try
             {
                 str = Marshal.SecureStringToGlobalAllocUnicode(value);
-                return Encoding.UTF8.GetBytes(Marshal.PtrToStringUni(str));
+                chars = new char[value.Length];
+                Marshal.Copy(str, chars, 0, chars.Length);
+                return Encoding.UTF8.GetBytes(chars);
             }
             finally
             {
+                if (chars != null)
+                    Array.Clear(chars, 0, chars.Length);
                 Marshal.ZeroFreeGlobalAllocUnicode(str);
             }
         }
