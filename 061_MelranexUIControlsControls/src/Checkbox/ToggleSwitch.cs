@@ -218,6 +218,8 @@ public class ToggleSwitch : System.Windows.Controls.CheckBox
             OnClick();
 
             e.Handled = true;
+
+            return;
         }
 
         base.OnKeyDown(e);
