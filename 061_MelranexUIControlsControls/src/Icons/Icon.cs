@@ -68,7 +68,16 @@ public class Icon : Control, IDisposable
         get => (Brush?)GetValue(IconBrushProperty);
     }
 
-    public Icon() => Unloaded += OnUnloaded;
+    public Icon()
+    {
+        Unloaded += OnUnloaded;
+        Loaded += OnLoaded;
+    }
+
+    private void OnLoaded(object sender, RoutedEventArgs e)
+    {
+        if (_image != null) AttachEvents();
+    }
 
     private void OnUnloaded(object sender, RoutedEventArgs e) => DetachEvents();
 
@@ -234,8 +243,8 @@ public class Icon : Control, IDisposable
         {
             _image.Width = _image.Source.Width;
             _image.Height = _image.Source.Height;
-            // The backup is refreshed here so a later re-enable restores the current drawing.
-            _drawingBackup = GetDrawingImage();
+            // The backup is refreshed here while enabled so a later re-enable restores the current drawing.
+            if (IsEnabled) _drawingBackup = GetDrawingImage();
         }
     }
 
