@@ -201,7 +201,7 @@ namespace Melranex.UI.Controls.Controls.InputFields
             textBox.KeyDown += (sender, args) =>
             {
                 // While focus is on a template button, key handling here is skipped.
-                if (_searchButton != null && _searchButton.IsFocused || _clearButton!.IsFocused)
+                if ((_searchButton != null && _searchButton.IsFocused) || (_clearButton != null && _clearButton.IsFocused))
                 {
                     return;
                 }
