@@ -295,6 +295,7 @@ namespace Melranex.UI.Controls.Controls.Lists
             {
                 IsOpen = true;
                 _searchBox?.Focus();
+                e.Handled = true;
 
                 return;
             }
@@ -304,9 +305,9 @@ namespace Melranex.UI.Controls.Controls.Lists
 
         protected override void OnSelectionChanged(SelectionChangedEventArgs e)
         {
-            // The flag is set by PreserveSelectedItem while typing restores the selection. That
-            // change is a restore, not a user pick, so the list stays open and the filter stays
-            // applied.
+            // The flag is set by PreserveSelectedItem while typing restores the selection, and by
+            // ApplyFilter while the filter drops it. That change is not a user pick, so the list
+            // stays open and the filter stays applied.
             if (!_selectionSavingHappened)
             {
                 IsOpen = false;
@@ -317,14 +318,14 @@ namespace Melranex.UI.Controls.Controls.Lists
             // selection.
             if (e.AddedItems.Count > 0)
             {
-                IsPinnedItemSelected = _pinnedItem.IsSelected = false;
+                IsPinnedItemSelected = false;
             }
 
             // The flag is one-shot. It is cleared on every selection change, whatever caused it.
             _selectionSavingHappened = false;
             // The selection box shows the pinned item's container while that is selected,
             // otherwise the list selection.
-            CustomSelectionBoxItem = _pinnedItem.IsSelected ? _pinnedItem : SelectedItem;
+            CustomSelectionBoxItem = _pinnedItem?.IsSelected == true ? _pinnedItem : SelectedItem;
 
             base.OnSelectionChanged(e);
         }
@@ -341,6 +342,7 @@ namespace Melranex.UI.Controls.Controls.Lists
                 // pinned item selected and shows it in the selection box.
                 IsPinnedItemSelected = _pinnedItem.IsSelected = true;
                 SelectedItem = null;
+                CustomSelectionBoxItem = _pinnedItem;
                 IsOpen = false;
                 Items.Filter = null;                
             }
@@ -409,7 +411,7 @@ namespace Melranex.UI.Controls.Controls.Lists
                 // list open.
                 _selectionSavingHappened = true;
                 
-                if (_selectedPinnedItem)
+                if (_selectedPinnedItem || IsPinnedItemSelected)
                 {
                     _pinnedItem.IsSelected = true;
                 }
@@ -417,6 +419,8 @@ namespace Melranex.UI.Controls.Controls.Lists
                 {
                     SelectedItem = _savedSelectedItem;
                 }
+
+                _selectionSavingHappened = false;
             }
         }
 
@@ -464,7 +468,10 @@ namespace Melranex.UI.Controls.Controls.Lists
         private void ApplyFilter()
         {
             // Items.Count below reflects the filtered view, so zero means nothing matched.
+            // A selected item the filter drops changes the selection; the flag keeps the list open.
+            _selectionSavingHappened = true;
             Items.Filter = o => FilterPredicate.Invoke(o, _searchBox.Text);
+            _selectionSavingHappened = false;
 
             if (Items.Count == 0)
             {
