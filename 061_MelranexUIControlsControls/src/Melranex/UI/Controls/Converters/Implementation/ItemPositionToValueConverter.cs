@@ -52,8 +52,8 @@ namespace Melranex.UI.Controls.Converters.Implementation
                     // An item not found gives -1, which matches neither the first nor the last
                     // check.
                     int index = ItemIsUIContainer
-                        ? itemsControl.ItemContainerGenerator.IndexFromContainer(dependencyObject)
-                        : itemsControl.Items.IndexOf(dependencyObject);
+                        ? itemsControl.Items.IndexOf(dependencyObject)
+                        : itemsControl.ItemContainerGenerator.IndexFromContainer(dependencyObject);
 
                     if (index == 0)
                     {
