@@ -242,6 +242,7 @@ namespace Melranex.UI.Controls.Controls.Navigation
     {
 
       RegisterToTitleBarEvents(_titleBar);
+      UnregisterFromContentControlEvents(_contentControl);
       RegisterToContentControlEvents(_contentControl);
 
       Unloaded += OnUnloaded;
