@@ -88,7 +88,8 @@ namespace Melranex.UI.Controls.Controls.Window
             // subclasses run this first and then set their own style on top.
             var styleDictionary = new ResourceDictionary { Source = new Uri(PathToWindowStyle) };
 
-            if (styleDictionary[WindowStyleKey] is Style defaultStyle)
+            if (ReadLocalValue(StyleProperty) == DependencyProperty.UnsetValue &&
+                styleDictionary[WindowStyleKey] is Style defaultStyle)
             {
                 Style = defaultStyle;
             }

@@ -67,12 +67,14 @@ namespace Melranex.UI.Controls.Controls.Window.Dialog
         /// <inheritdoc />
         protected override void OnInitialized(EventArgs e)
         {
+            // A style the caller set in markup is kept, as in the base window.
+            var styleSet = ReadLocalValue(StyleProperty) != DependencyProperty.UnsetValue;
             base.OnInitialized(e);
 
             var styleDictionary = new ResourceDictionary { Source = new Uri(PathToDialog) };
 
             // Set after the base call, so the dialog style overrides the base window style.
-            if (styleDictionary[DialogStyleName] is Style defaultStyle)
+            if (!styleSet && styleDictionary[DialogStyleName] is Style defaultStyle)
             {
                 Style = defaultStyle;
             }

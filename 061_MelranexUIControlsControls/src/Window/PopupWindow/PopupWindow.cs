@@ -330,13 +330,15 @@ namespace Melranex.UI.Controls.Controls.Window.PopupWindow
         /// <inheritdoc />
         protected override void OnInitialized(EventArgs e)
         {
+            // A style the caller set in markup is kept, as in the base window.
+            var styleSet = ReadLocalValue(StyleProperty) != DependencyProperty.UnsetValue;
             base.OnInitialized(e);
 
             // Runs after the base OnInitialized, so this style replaces the base window style that
             // was just set.
             var styleDictionary = new ResourceDictionary { Source = new Uri(PathToPopupWindow) };
 
-            if (styleDictionary[PopupWindowStyleName] is Style defaultStyle)
+            if (!styleSet && styleDictionary[PopupWindowStyleName] is Style defaultStyle)
             {
                 Style = defaultStyle;
             }
