@@ -26,11 +26,14 @@ namespace Melranex.Utils.Drivers
             using (var scm = GetServiceManager())
             using (var service = AdvApi32.OpenService(scm, serviceName, AdvApi32.ServiceAccessTypes.SERVICE_ALL_ACCESS))
             {
-                AdvApi32.DeleteService(service);
+                if (!AdvApi32.DeleteService(service))
+                {
+                    Win32Error.ThrowLastError();
+                }
             }
 
-            // Runs after both handles are disposed, so a failure from any step surfaces here as an
-            // exception.
+            // Runs after both handles are disposed; a delete failure is raised inside the block
+            // above, and any other error still set surfaces here as an exception.
             Win32Error.ThrowLastError();
         }
 
