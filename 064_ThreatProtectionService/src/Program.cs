@@ -319,11 +319,15 @@ public class ThreatProtectionServiceApp : SingletonMarshalByRefObject, IApplicat
     {
         var fileVersion = System.Diagnostics.FileVersionInfo.GetVersionInfo(Liberation.Configuration.SandboxAssembliesCache.EntryAssemblyLocation());
         var version = fileVersion.ProductVersion ?? fileVersion.FileVersion;
-        // Pre-release suffixes are dropped before parsing. For example "2.4.1-beta" becomes
-        // "2.4.1". A version that is not numeric still throws from the Version constructor.
-        return string.IsNullOrEmpty(version)
-            ? null
-            : new Version((version.Split('-').FirstOrDefault() ?? version));
+        // Pre-release, build and trailing text suffixes are dropped before parsing. For example "2.4.1-beta" becomes
+        // "2.4.1". A version that still cannot be parsed yields null.
+        if (string.IsNullOrEmpty(version))
+        {
+            return null;
+        }
+        return Version.TryParse(version.Split('-', '+', ' ').FirstOrDefault() ?? version, out var parsed)
+            ? parsed
+            : null;
     }
 
     /// <inheritdoc />
