@@ -70,7 +70,7 @@ namespace DraviRel.Telio
                 return;
             }
 
-            ClearRoutes();
+            Task.Run(() => ClearRoutes()).GetAwaiter().GetResult();
             _isDisposed = true;
         }
     }
