@@ -155,6 +155,42 @@ public class NotificationsTests
     }
 
     /// <summary>
+    /// A push from the notification center whose button links a web page with no query string: the toast the push
+    /// presenter shows, clicked (its button's arguments handed to the app's start, as Windows does), opens the page with
+    /// the push's tracking parameters as its query string.
+    /// </summary>
+    [Fact]
+    public async Task APushsButtonOpensItsPageWithTheTrackingParametersAsTheQuery()
+    {
+        Environment.SetEnvironmentVariable("XDG_DATA_HOME", Directory.CreateTempSubdirectory("lorberel-push-").FullName);
+        var opened = new List<string>();
+        var shown = new List<LorbeRel.Core.Models.ToastNotifications.Notifications.Notification>();
+        using var container = ClientContainer.Build(b =>
+        {
+            b.RegisterInstance(InterfaceFake.Of<LorbeRel.Core.Interfaces.Application.IBrowser>((_, args) => { lock (opened) opened.Add((string)args[0]!); return Task.FromResult(true); }));
+            b.RegisterInstance(InterfaceFake.Of<LorbeRel.Core.Interfaces.ToastNotifications.IActionCenterNotificationManager>((name, args) =>
+            {
+                if (name == "ShowNotificationAsync") lock (shown) shown.Add((LorbeRel.Core.Models.ToastNotifications.Notifications.Notification)args[0]!);
+                return null;
+            }));
+            b.RegisterInstance(InterfaceFake.Of<LorbeRel.Core.Interfaces.Analytics.IBridaLiaAnalytics>()); // over the native analytics library (moosebridalia)
+        });
+        var payload = new NotificationCenterPayload { Message = new Message
+        {
+            UserNotification = new UserNotification { Title = "Spring sale", Body = "Two years for one", Actions = [new LorbeRel.Core.Models.NotificationCenter.Contracts.Action { Name = "Buy", Url = "https://example.com/offer" }] },
+            Data = new Data { Metadata = new Metadata { MessageId = Guid.NewGuid().ToString() }, Event = new Event { Type = InAppNotificationEventType.PROMO, Attributes = new Attributes() } },
+        } };
+
+        await container.Resolve<IPushNotificationPresenter>().ProcessNotification(payload);
+        var button = Assert.Single(Assert.Single(shown).Actions);
+        var toasts = container.Resolve<IEnumerable<LorbeRel.Core.Interfaces.ToastNotifications.IActionCenterNotificationManager>>().OfType<LorbeRel.Application.ActionCenterNotificationManager>().Single();
+        var protocol = (string)typeof(LorbeRel.Application.ActionCenterNotificationManager).GetField("_protocolAction", BindingFlags.NonPublic | BindingFlags.Instance)!.GetValue(toasts)!;
+        await container.Resolve<LorbeRel.Application.Services.ToastNotifications.ToastArgsInitializeStrategy>().Execute($"{protocol}:{button.Arguments}");
+
+        Assert.Equal(new[] { "https://example.com/offer?utm_medium=push&utm_source=windows" }, opened);
+    }
+
+    /// <summary>
     /// An in-app notification's action that is one of the app's own links (lorberel://checkforupdates),
     /// clicked in the list the bell opens (its row's button, as the list view's code-behind clicks it),
     /// reaches the link's action: the update check, which finds the feed's newer version through the
