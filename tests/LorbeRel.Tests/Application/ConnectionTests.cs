@@ -401,6 +401,34 @@ public class ConnectionTests
     }
 
     /// <summary>
+    /// On a trusted Wi-Fi network that allows auto-connect (as the auto-connect manager announces it), the
+    /// Connected screen's Disconnect leaves the connection state on the trusted network.
+    /// </summary>
+    [Fact]
+    public async Task TheConnectedScreensDisconnectOnATrustedWifiShowsTheTrustedNetwork()
+    {
+        await using var app = await App.Start(register: NoAnalyticsLibrary);
+        var state = app.Container.Resolve<IConnectionStateService>();
+        var card = app.Container.Resolve<ConnectionStateContainerViewModel>();
+        var facade = app.Container.Resolve<BrareVan.Communication.InProcess.IEventFacade>();
+        var states = new List<ConnectionState>();
+        facade.Subscribe<ConnectionStateChanged>((_, _) => { lock (states) states.Add(state.State.State); return Task.CompletedTask; });
+        await app.Container.Resolve<DisconnectedViewModel>().Connect();
+        await app.Until(() => app.ServiceConnects.Count == 1 && app.States.Contains(VpnStateProxy.Disconnected));
+        await app.Reports("Germany #7", VpnState.Disconnected);
+        await app.Reports("Germany #7", VpnState.Connected);
+        await app.Until(() => state.State.State == ConnectionState.Connected && card.ActiveItem is BaseConnectedViewModel);
+        var connected = (BaseConnectedViewModel)card.ActiveItem;
+        await facade.Publish(new LorbeRel.Core.Messages.AutoConnect.AutoConnectChanged(true, true, false));
+        await app.Until(() => state.State.State == ConnectionState.AutoConnected);
+
+        lock (states) states.Clear();
+        await connected.DisconnectCommand.ExecuteAsync(ConnectionSource.SidePanel);
+        await app.Until(() => { lock (states) return states.Count > 0; });
+        lock (states) Assert.Equal(ConnectionState.OnTrustedNetwork, states[0]);
+    }
+
+    /// <summary>
     /// The leap onboarding's last step: its connect button (as its view binds it) finishes the onboarding,
     /// whose connect (a quick connect to the best server, which the onboarding handler fetches as it shows
     /// the onboarding) reaches the service; once the service reports the tunnel connecting (as its
