@@ -164,6 +164,31 @@ public class ServersTests
     }
 
     /// <summary>
+    /// The side panel's server list shows one popup at a time: a country's popup opened over another's
+    /// replaces it, and closing it (its Close, as its button does) leaves no popup behind.
+    /// </summary>
+    [Fact]
+    public async Task ClosingACountryPopupOpenedOverAnotherLeavesNoPopup()
+    {
+        Environment.SetEnvironmentVariable("XDG_DATA_HOME", Directory.CreateTempSubdirectory("lorberel-servers-").FullName);
+        using var api = new ServersApi();
+        await using var container = ClientContainer.Build(api.Register);
+        var list = container.Resolve<ServerListViewModel>();
+        await ((Caliburn.Micro.IActivate)list).ActivateAsync();
+        // As above: the list's own provider gets UpdateServers here.
+        await container.Resolve<ServerListProvider>().Handle(new UpdateServers(), CancellationToken.None);
+        var countries = list.Data.SelectMany(g => g).OfType<Country>().ToArray();
+
+        await list.ShowPopupCommand.ExecuteAsync(new ServerListViewModel.ShowConnectionPopupCommandParameters(countries.Single(c => c.Name == "France"), LorbeRel.Core.Models.Analytics.ConnectionSource.SidePanel, null!));
+        await list.ShowPopupCommand.ExecuteAsync(new ServerListViewModel.ShowConnectionPopupCommandParameters(countries.Single(c => c.Name == "Germany"), LorbeRel.Core.Models.Analytics.ConnectionSource.SidePanel, null!));
+        var germany = (LorbeRel.Application.ViewModels.Servers.ServerList.Popups.CountryServerPopupViewModel)list.ActiveItem;
+        germany.Close();
+
+        await LorbeRel.Tests.Ipc.IpcTestWait.For(() => list.ActiveItem != germany);
+        Assert.Null(list.ActiveItem);
+    }
+
+    /// <summary>
     /// The map tab's pins: the one PinsService that UIModule registers and the map's item provider reads
     /// takes the server list (downloaded from the API stand-in) and the VPN state; the connected city's
     /// pin turns Connected.
