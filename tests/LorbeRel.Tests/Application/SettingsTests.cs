@@ -180,6 +180,36 @@ public class SettingsTests
     }
 
     /// <summary>
+    /// Job 2: the onboarding's VPN page, switched off by the user, turns on neither auto-connect nor the
+    /// app kill switch when the onboarding applies its preferences.
+    /// </summary>
+    [Fact]
+    public Task TheOnboardingsVpnPageSwitchedOffLeavesAutoConnectAndTheKillSwitchOff() => LorbeRel.Tests.Service.SettingsStorageTests.KeepingTheServiceSettingsFile(async _ =>
+    {
+        using var app = new App();
+        var autoConnect = app.Container.Resolve<IAutoConnectSettingManager>();
+        var killSwitch = app.Container.Resolve<IKillSwitchSettingsManager>();
+        var previous = await autoConnect.GetCurrentAutoConnectTypes();
+        try
+        {
+            await autoConnect.SetMultipleAutoConnectType([AutoConnectType.Off], "test");
+            await killSwitch.SetKillSwitch(false);
+            var page = app.Container.Resolve<LorbeRel.Application.ViewModels.OnboardingV2.Pages.VpnViewModel>();
+
+            page.IsEnabled = false;
+            await page.ApplyFeaturePreferences();
+
+            Assert.Equal(new[] { AutoConnectType.Off }, await autoConnect.GetCurrentAutoConnectTypes());
+            Assert.False(await killSwitch.IsAppKillSwitchEnabled());
+        }
+        finally
+        {
+            await autoConnect.SetMultipleAutoConnectType(previous, "test");
+            await killSwitch.SetKillSwitch(false);
+        }
+    });
+
+    /// <summary>
     /// Job 2: an auto-connect type picked on the Connection tab is kept in the app's settings file
     /// and read back after the app restarts (auto-connect does not go to the service).
     /// </summary>
