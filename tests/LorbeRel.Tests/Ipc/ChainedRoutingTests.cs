@@ -36,6 +36,24 @@ public class ChainedRoutingTests
         var client = ClientUtilities.ChainedIpcClient<IGreeterIpc>(channel);
         Assert.Equal("Hello pipe", await client.Greet("pipe"));
     }
+
+    private class Refuser : IGreeterIpc
+    {
+        public Task<string> Greet(string name) => throw new MelranexClientGrpcException("refused", ErrorCode.InvalidSessionInfo);
+    }
+
+    [Fact]
+    public async Task ServerErrorCodeReachesChainedClient()
+    {
+        var channel = "MelranexTest" + Guid.NewGuid().ToString("N");
+        using var router = new MelranexGrpcServerRouter(channel, "greeting", Array.Empty<IGrpcServiceBuilder>())
+            .RegisterService<IGreeterIpc>(new Refuser());
+        await IpcTestWait.For(() => ChannelUtilities.Exists(channel) && ChannelUtilities.Exists($"V2\\{channel}"));
+
+        var client = ClientUtilities.ChainedIpcClient<IGreeterIpc>(channel);
+        var error = await Assert.ThrowsAsync<MelranexClientGrpcException>(() => client.Greet("pipe"));
+        Assert.Equal(ErrorCode.InvalidSessionInfo, error.Code);
+    }
 }
 
 internal static class IpcTestWait
