@@ -303,7 +303,8 @@ namespace LorbeRel.Application.Services.NotificationCenter
 		/// <summary>
 		/// Parameters are appended with '&amp;' after an existing query string, or start one with '?' when there is none.
 		/// </summary>
-		private static string FormatNotificationUrl(string url) => $"{url}{(url.Contains('?') ? "&" : "?")}utm_medium=push&utm_source=windows";
+		private static string FormatNotificationUrl(string url) =>
+			url.AddNonEmptyParameterToLink("utm_medium", "push").AddNonEmptyParameterToLink("utm_source", "windows");
 
 		private async Task CheckClearedToastNotifications(CancellationToken ct)
 		{

@@ -50,7 +50,7 @@
      {
        string currentValue = this._appSettings.Get().OnboardingV2TestGroup;
  
-       // An existing group is added to the analytics context first; a null or empty value is
+       // An existing group is added to the analytics context and kept; a null or empty value is
        // skipped.
        if (!currentValue.IsNullOrEmpty())
        {

@@ -36,9 +36,9 @@ public class UserProductStatusInitiator : IOnUserChange, IEventHandler<UserProdu
 
     private void StartPeriodicJob()
     {
+        Dispose();
         // Thirty minutes is used only until the first status arrives and its ExpiresIn replaces
         // it.
-        Dispose();
         _periodicTask = _periodicTaskFactory.Create(ProductsStatusInitialExpiration);
         _periodicTask.Start(_userProductStatusChecker.UpdateUserProductStatus, true);
     }

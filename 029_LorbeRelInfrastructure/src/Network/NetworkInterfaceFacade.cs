@@ -7,8 +7,8 @@ namespace LorbeRel.Infrastructure.Network
     {
         public NetworkInterface GetNetworkInterface(int index)
         {
-            // Matches on the IPv4 interface index and returns null when none matches.
-            // GetIPv4Properties can throw for an adapter without IPv4 support.
+            // Matches on the IPv4 interface index and returns null when none matches. Adapters
+            // without IPv4 support are skipped, since GetIPv4Properties can throw for them.
             return NetworkInterface.GetAllNetworkInterfaces().FirstOrDefault(x => x.Supports(NetworkInterfaceComponent.IPv4) && x.GetIPProperties().GetIPv4Properties().Index == index);
         }
 

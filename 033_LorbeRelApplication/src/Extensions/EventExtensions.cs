@@ -21,7 +21,6 @@ public static class EventExtensions
             return;
         }
 
-        // ReSharper disable once PossibleNullReferenceException
         foreach (var handler in customEvent.GetInvocationList().OfType<EventHandler<TEventArgs>>())
         {
             switch (handler.Target)
@@ -58,7 +57,6 @@ public static class EventExtensions
             return;
         }
 
-        // ReSharper disable once PossibleNullReferenceException
         foreach (var handler in customEvent.GetInvocationList().OfType<EventHandler>())
         {
             switch (handler.Target)

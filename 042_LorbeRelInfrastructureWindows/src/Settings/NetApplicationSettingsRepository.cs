@@ -384,9 +384,6 @@ namespace LorbeRel.Infrastructure.Windows.Settings
             settingsDto.SplitTunnelingMode = settings.SplitTunnelingMode.GetEnumValueByValueName<SplitTunnelingMode>();
             settingsDto.SplitTunnelingApps = DeserializeApps(settings.SplitTunnelingApps);
             settingsDto.LastFocusedMapItemPosition = DeserializeSavedMapPosition(settings.LastFocusedMapItemPosition);
-            // This repeats the null-guarded value from above, so PeriodicTasksTimes does not end up
-            // null.
-            settingsDto.PeriodicTasksTimes = settings.PeriodicTasksTimes ?? new PeriodicTasksTimesCollection();
             settingsDto.BreachScannerEnabled = settings.BreachScannerEnabled;
         }
 

@@ -115,13 +115,9 @@ internal sealed class ServicePopupReasonRecorder
                     // separates a service that never came up from one that died.
                     break;
 
-                case ServiceStatus.Ready:
-                    RecordServiceReady(status, trigger, now, servicePid);
-                    break;
-
-                // NeedsRestart and VersionMismatch both mean a service process answered, so they
-                // close the incident and count as readiness.
-                case ServiceStatus.NeedsRestart or ServiceStatus.VersionMismatch:
+                // Ready, and NeedsRestart and VersionMismatch too, mean a service process answered,
+                // so they close the incident and count as readiness.
+                case ServiceStatus.Ready or ServiceStatus.NeedsRestart or ServiceStatus.VersionMismatch:
                     RecordServiceReady(status, trigger, now, servicePid);
                     break;
             }

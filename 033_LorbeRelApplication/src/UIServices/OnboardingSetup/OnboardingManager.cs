@@ -82,8 +82,8 @@ namespace LorbeRel.Application.UIServices.OnboardingSetup
         }
 
         /// <summary>
-        /// Group order follows the first appearance of each weight, not its size. Inside a group
-        /// every weight is equal, so the sort leaves the group's order unchanged.
+        /// Groups are taken in ascending weight order. Inside a group every weight is equal, so the
+        /// sort leaves the group's order unchanged.
         /// </summary>
         private List<IOrderedEnumerable<IOnboardingFeature>> GetFeaturesGroupedByWeight(IEnumerable<IOnboardingFeature> onboardingFeatures)
         {

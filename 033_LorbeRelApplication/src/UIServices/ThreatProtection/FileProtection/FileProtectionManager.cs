@@ -138,10 +138,9 @@ public class FileProtectionManager : IFileProtectionManager,
             _log.LogInformation("ThreatProtection FileStart - Starting client, deepScanEnabled: {deepScanEnabled}", deepScanEnabled);
 
             await _fileProtectionClient.Start(deepScanEnabled);
-            var isStarted = await _fileProtectionClient.IsStarted();
-            clientStarted = isStarted;
+            clientStarted = await _fileProtectionClient.IsStarted();
 
-            if (!isStarted)
+            if (!clientStarted)
             {
                 _log.LogInformation("ThreatProtection FileStart - Starting client failed");
                 // Thrown so the catch block stops the service that was already started.

@@ -323,12 +323,7 @@ namespace LorbeRel.Application.ViewModels.Meshnet.FileSharing.FileSharingTransfe
                 // Only the first SelectableItemModel in NewItems is subscribed. This is enough
                 // here because PopulateSessionNode adds rows one at a time.
                 newItem!.PropertyChanged += OnItemPropertyChanged;
-
-                foreach (var child in newItem.Children)
-                {
-                    child.PropertyChanged += OnItemPropertyChanged;
-                    SubscribeOnPropertyChangedForItemChildren(child);
-                }
+                SubscribeOnPropertyChangedForItemChildren(newItem);
             }
         }
 

@@ -227,8 +227,8 @@ public class MeshnetAcceptInviteModalViewModel : Screen
     protected override async Task OnActivateAsync(CancellationToken cancellationToken)
     {
         await base.OnActivateAsync(cancellationToken);
-        // Defaults are reset on every activation: incoming connections, local network access and
-        // file sharing on, traffic routing off.
+        // Defaults are reset on every activation: incoming connections and file sharing on, local
+        // network access on only when the feature is shown, traffic routing off.
         // The visibility is resolved before the defaults, so local access follows the feature
         // state on every activation.
         ShowAllowNetworkAccess = await _sharedFeatureConfig.IsLocalNetworkAccessEnabled(cancellationToken);
