@@ -76,8 +76,7 @@ namespace DraviRel.Telio.Utilities
             }
             catch (Exception e)
             {
-                Result<bool>.Error(e.Message, ErrorCode.SettingAdapterIpFailed);
-                throw;
+                return Result<bool>.Error(e.Message, ErrorCode.SettingAdapterIpFailed);
             }
 
 
