@@ -56,7 +56,7 @@ namespace LorbeRel.Service.InternetKillSwitch
                     appsToWhitelist,
                     whitelistedInterfaces,
                     _derpServersRepository.Get(20),
-                    _settings.GetAllowIncomingConnection());
+                    !disableAllowIncomingConnection && _settings.GetAllowIncomingConnection());
             }
             catch (Exception ex)
             {
