@@ -102,7 +102,7 @@ namespace LorbeRel.Service.SettingsService
         /// <inheritdoc/>
         public async Task SetLocalNetworkBlock(bool enable)
         {
-            _localNetworkBlockSettingsManager.SetLocalNetworkBlock(enable);
+            await _localNetworkBlockSettingsManager.SetLocalNetworkBlock(enable);
             await Task.CompletedTask;
         }
 
