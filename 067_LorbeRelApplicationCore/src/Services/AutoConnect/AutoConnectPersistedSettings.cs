@@ -53,11 +53,12 @@ namespace LorbeRel.Application.Core.Services.AutoConnect
         {
             // The old value is read before saving, so the change event fires only on a real
             // toggle.
-            if (IsAutoConnectOnStartupEnabled() != status)
+            bool changed = IsAutoConnectOnStartupEnabled() != status;
+            _settingsManager.Save(x => x.AutoConnect = status);
+            if (changed)
             {
                 _eventFacade.Publish(new AutoConnectStateChanged()).SafeIgnore();
             }
-            _settingsManager.Save(x => x.AutoConnect = status);
         }
 
         public VpnProtocol GetVpnProtocol()

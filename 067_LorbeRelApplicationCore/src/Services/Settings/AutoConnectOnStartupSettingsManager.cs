@@ -46,12 +46,14 @@ namespace LorbeRel.Application.Core.Services.Settings
         {
             try
             {
-                // The state-changed event (the security score's) only on a real toggle.
-                if (QuickConnectEnabledOnStartup() != value)
+                // The state-changed event (the security score's) only on a real toggle, after the
+                // new value is saved.
+                bool changed = QuickConnectEnabledOnStartup() != value;
+                _settingsManager.Save(x => x.AutoConnect = value);
+                if (changed)
                 {
                     _eventFacade.Publish(new AutoConnectStateChanged());
                 }
-                _settingsManager.Save(x => x.AutoConnect = value);
                 _messagingBus.RaiseEvent(new AutoConnectSettingsChangedNotification("452xamh658", value)).SafeIgnore();
                 return true;
             }
