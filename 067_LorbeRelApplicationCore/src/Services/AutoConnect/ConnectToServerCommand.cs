@@ -175,9 +175,11 @@ namespace LorbeRel.Application.Core.Services.AutoConnect
                 await _uiVpnConnection.ConnectToQuickConnect(_standardServers.Value().Connect);
                 _settings.Save(s => s.ConnectionIntentType = ConnectionIntentType.QuickConnect);
             }
-            // This event is raised on every call, including auto-connect and non-jump-list
-            // attempts.
-            _messagingBus.RaiseEvent(new UiConnectionClickedNotification("jump_list", "quick_connect"));
+            // This event is raised only for jump-list attempts.
+            if (isJumplistAttempt)
+            {
+                _messagingBus.RaiseEvent(new UiConnectionClickedNotification("jump_list", "quick_connect"));
+            }
         }
 
         public async Task ConnectToRecent(string serverName, bool isJumplistAttempt)
