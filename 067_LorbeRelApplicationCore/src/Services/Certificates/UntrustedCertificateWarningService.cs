@@ -50,33 +50,39 @@ namespace LorbeRel.Application.Core.Services.Certificates
                 // Set before the first await, so a notification arriving while this dialog is open
                 // is skipped instead of opening a second dialog.
                 _isPopupShowing = true;
-                // Listeners receive Closed before the dialog opens, then Accepted or Rejected once
-                // it is answered.
-                await _eventFacade.Publish(new CertificateWarningResulted(CertificateWarningResult.Closed), CancellationToken.None);
-
-                var result = await _confirmationDialogHandler.ShowCertificateConfirmationDialog(ParseCertificateOwnersName(message.Cert.IssuerName.Name),
-                                                                                                ParseCertificateOwnersName(message.Cert.SubjectName.Name),
-                                                                                                message.Cert.NotBefore.ToShortDateString(),
-                                                                                                message.Cert.NotAfter.ToShortDateString(),
-                                                                                                message.Cert.Thumbprint);
-
-                // Null, meaning no answer, counts as a rejection just like false.
-                if (result == true)
+                try
                 {
-                    // Trust is stored locally and with the certificates manager before Accepted is
-                    // published.
-                    _certificatesRepository.TrustCertificate(message.Cert);
-                    await _certificatesManagerClient.AddTrustedCertificate(message.Cert);
-                    await _eventFacade.Publish(new CertificateWarningResulted(CertificateWarningResult.Accepted), CancellationToken.None);
-                }
-                else
-                {
-                    await _eventFacade.Publish(new CertificateWarningResulted(CertificateWarningResult.Rejected), CancellationToken.None);
-                }
+                    // Listeners receive Closed before the dialog opens, then Accepted or Rejected
+                    // once it is answered.
+                    await _eventFacade.Publish(new CertificateWarningResulted(CertificateWarningResult.Closed), CancellationToken.None);
 
-                // Marked shown after either answer, so this thumbprint never prompts again.
-                _certificatesRepository.Certificates[message.Cert.Thumbprint].Shown = true;
-                _isPopupShowing = false;
+                    var result = await _confirmationDialogHandler.ShowCertificateConfirmationDialog(ParseCertificateOwnersName(message.Cert.IssuerName.Name),
+                                                                                                    ParseCertificateOwnersName(message.Cert.SubjectName.Name),
+                                                                                                    message.Cert.NotBefore.ToShortDateString(),
+                                                                                                    message.Cert.NotAfter.ToShortDateString(),
+                                                                                                    message.Cert.Thumbprint);
+
+                    // Null, meaning no answer, counts as a rejection just like false.
+                    if (result == true)
+                    {
+                        // Trust is stored locally and with the certificates manager before Accepted
+                        // is published.
+                        _certificatesRepository.TrustCertificate(message.Cert);
+                        await _certificatesManagerClient.AddTrustedCertificate(message.Cert);
+                        await _eventFacade.Publish(new CertificateWarningResulted(CertificateWarningResult.Accepted), CancellationToken.None);
+                    }
+                    else
+                    {
+                        await _eventFacade.Publish(new CertificateWarningResulted(CertificateWarningResult.Rejected), CancellationToken.None);
+                    }
+
+                    // Marked shown after either answer, so this thumbprint never prompts again.
+                    _certificatesRepository.Certificates[message.Cert.Thumbprint].Shown = true;
+                }
+                finally
+                {
+                    _isPopupShowing = false;
+                }
             }
         }
 
