@@ -41,10 +41,15 @@ internal static class ContentParser
 
     /// <summary>
     /// Names without an extension get the PNG extension, e.g. "star" becomes "star" plus that
-    /// extension, then the name is placed under the CDN image directory.
+    /// extension, then the name is placed under the CDN image directory. No name gives an empty path.
     /// </summary>
     public static string ResolveNcImage(string fileName)
     {
+        if (fileName.IsNullOrWhiteSpace())
+        {
+            return string.Empty;
+        }
+
         var fileInfo = new FileInfo(fileName);
         if (fileInfo.Extension.IsNullOrWhiteSpace())
         {

@@ -123,6 +123,8 @@ namespace LorbeRel.Application.Core.Services.InAppNotifications
 
                 case InAppNotificationEventType.ThreatProtectionBlocked:
                 case InAppNotificationEventType.Meshnet:
+                case InAppNotificationEventType.Support:
+                case InAppNotificationEventType.Operational:
                     notification.Type = InAppNotificationType.Operational;
                     break;
 
@@ -184,6 +186,11 @@ namespace LorbeRel.Application.Core.Services.InAppNotifications
 
         private string ResolveNcImage(string fileName)
         {
+            if (fileName.IsNullOrWhiteSpace())
+            {
+                return null;
+            }
+
             // in case file is without extension
             var fi = new FileInfo(fileName);
 
