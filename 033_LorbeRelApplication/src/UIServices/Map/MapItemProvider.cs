@@ -121,10 +121,11 @@ public class MapItemProvider : IMapItemProvider, IAfterStartup, IDisposable
 
     private async Task PinsServiceOnPinStateChangedInternal(PinStateChangedEventArgs args)
     {
+        // Single-pin updates wait for the initial load before taking the lock, which the load
+        // needs to finish.
+        await _initializationGuard.Task;
         await _pinUpdateLock.RunLocked(async () =>
         {
-            // Single-pin updates wait for the initial load while already holding the lock.
-            await _initializationGuard.Task;
             var updatedItem = UpdateMapItemByPin(args.Pin);
             if (updatedItem is null)
             {

@@ -115,11 +115,11 @@ namespace LorbeRel.Application.Core.Services.Map
             // Every model change runs under _pinUpdateLock and waits for initialization. A pin
             // event that arrives before OnAfterStartup finishes is applied to the loaded list, not
             // lost or overwritten.
+            // Initialization completes this only after the first cache build, so later
+            // handlers never see an empty cache.
+            await _initializationGuard.Task;
             await _pinUpdateLock.RunLocked(async () =>
             {
-                // Initialization completes this only after the first cache build, so later
-                // handlers never see an empty cache.
-                await _initializationGuard.Task;
                 // A bulk change replaces the whole set. Pins that are null or have no location are
                 // dropped by CreatePinModel.
                 _mapItemModels.Clear();
@@ -128,7 +128,7 @@ namespace LorbeRel.Application.Core.Services.Map
                     AddPinToMapItemsModel(pin);
                 }
 
-                await RenewZoomLevelCache();
+                await RenewZoomLevelCacheLogic();
                 MapItemsUpdated?.Invoke(this, EventArgs.Empty);
             });
         }
@@ -161,9 +161,9 @@ namespace LorbeRel.Application.Core.Services.Map
 
         private async Task PinsServiceOnPinStateChangedInternal(object sender, PinStateChangedEventArgs args)
         {
+            await _initializationGuard.Task;
             await _pinUpdateLock.RunLocked(async () =>
             {
-                await _initializationGuard.Task;
                 var updatedPinModel = UpdateMapItemByPin(args.Pin);
                 if (updatedPinModel is null)
                 {
@@ -491,16 +491,21 @@ namespace LorbeRel.Application.Core.Services.Map
         {
             using (await _pinUpdateLock.LockAsync())
             {
-                // The whole cache is rebuilt for every zoom level from MinZoomLevel to
-                // MaxZoomLevel inclusive.
-                _mapItemModelsByZoomLevel.Clear();
-                await ForeachZoomLevel(async (zoomLevel) =>
-                {
-                    // Items are sorted by TopOffset within each zoom level.
-                    var mapItemModels = (await BuildClustersForZoomLevel(zoomLevel, _mapItemModels)).OrderBy(p => p.TopOffset);
-                    _mapItemModelsByZoomLevel.Add(zoomLevel, mapItemModels.ToList());
-                });
+                await RenewZoomLevelCacheLogic();
             }
+        }
+
+        private async Task RenewZoomLevelCacheLogic()
+        {
+            // The whole cache is rebuilt for every zoom level from MinZoomLevel to
+            // MaxZoomLevel inclusive.
+            _mapItemModelsByZoomLevel.Clear();
+            await ForeachZoomLevel(async (zoomLevel) =>
+            {
+                // Items are sorted by TopOffset within each zoom level.
+                var mapItemModels = (await BuildClustersForZoomLevel(zoomLevel, _mapItemModels)).OrderBy(p => p.TopOffset);
+                _mapItemModelsByZoomLevel.Add(zoomLevel, mapItemModels.ToList());
+            });
         }
 
         private async Task RenewZoomLevelCacheStatesForUpdatedItemClusters(MapItem updatedItem)
