@@ -177,10 +177,16 @@ public class MeshnetStateController : IMeshnetStateController,
         {
             // This runs on every path, including early returns and failures, so a pending
             // reconnect request is used up after any Start attempt. It runs while the semaphore is
-            // still held.
-            await ConnectToVpnIfNeeded();
-            await PublishState();
-            _semaphore.Release();
+            // still held, and a failing reconnect still releases it.
+            try
+            {
+                await ConnectToVpnIfNeeded();
+            }
+            finally
+            {
+                await PublishState();
+                _semaphore.Release();
+            }
         }
     }
 

@@ -163,13 +163,19 @@ namespace LorbeRel.Application.Core.Services.MeshNet
             {
                 // Always reports the actual final state, so the UI leaves TurningOn even on
                 // failure or an early return.
-                await _eventFacade.PublishOnUIThreadAsync(
-                    new MeshnetStateChangedMessage
-                    {
-                        State = await GetMeshnetState()
-                    });
-                await ConnectToVpnIfNeeded();
-                _semaphore.Release();
+                try
+                {
+                    await _eventFacade.PublishOnUIThreadAsync(
+                        new MeshnetStateChangedMessage
+                        {
+                            State = await GetMeshnetState()
+                        });
+                    await ConnectToVpnIfNeeded();
+                }
+                finally
+                {
+                    _semaphore.Release();
+                }
             }
         }
         
@@ -208,12 +214,18 @@ namespace LorbeRel.Application.Core.Services.MeshNet
             }
             finally
             {
-                await _eventFacade.PublishOnUIThreadAsync(
-                    new MeshnetStateChangedMessage
-                    {
-                        State = await GetMeshnetState()
-                    });
-                _semaphore.Release();
+                try
+                {
+                    await _eventFacade.PublishOnUIThreadAsync(
+                        new MeshnetStateChangedMessage
+                        {
+                            State = await GetMeshnetState()
+                        });
+                }
+                finally
+                {
+                    _semaphore.Release();
+                }
             }
         }
 
