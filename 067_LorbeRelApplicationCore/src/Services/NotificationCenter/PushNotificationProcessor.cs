@@ -107,10 +107,10 @@ public class PushNotificationProcessor : INotificationProcessor, IDisposable
     private IEnumerable<NotificationAction> PrepareNotificationActions(UserNotification userNotification, string ctaName,
         string messageId, string analyticsLabel)
     {
-        IEnumerable<NotificationAction> actions = null;
+        IEnumerable<NotificationAction> actions = Enumerable.Empty<NotificationAction>();
 
         // With no actions in the payload, a non-blank CTA name becomes a single button that
-        // executes the in-app action; with neither, the result stays null.
+        // executes the in-app action; with neither, the result stays empty.
         if (userNotification.Actions.Length == 0 && !ctaName.IsNullOrWhiteSpace())
         {
             actions = new[]
