@@ -222,7 +222,7 @@ public class MeshnetConnectionAnalyticsHandler : IHandleMessage<MeshnetConnectio
         int continuedDisconnectForMiliseconds = (disconnectFailureNotification.Timestamp -
                                                  (disconnectSuccessNotification?.Timestamp ??
                                                   disconnectFailureNotification.Timestamp)).TotalMilisecondsRounded();
-        _bridaLiaAnalytics.DisconnectToMeshnetDeviceUserInterrupt(continuedDisconnectForMiliseconds,
+        _bridaLiaAnalytics.DisconnectToMeshnetDeviceRunTimeException(continuedDisconnectForMiliseconds,
             EventTrigger.Manual);
     }
 

@@ -241,7 +241,7 @@ namespace LorbeRel.Application.Core.Services.Notifications.Analytics.Meshnet
                     .Get<UiDisconnectIntentNotification>(arg.SessionId)
                     ?? throw new NotificationActionNotHandledException();
 
-                _bridaLiaAnalytics.DisconnectToMeshnetDeviceUserInterrupt(
+                _bridaLiaAnalytics.DisconnectToMeshnetDeviceRunTimeException(
                     (disconnectFailureNotification.Timestamp
                     - (disconnectAttemptNotification?.Timestamp ?? disconnectFailureNotification.Timestamp))
                     .TotalMilisecondsRounded(),
