@@ -52,12 +52,12 @@ public class OnboardingInitializer : IOnUserChange, IAppEvent,
     }
 
     /// <summary>
-    /// IsOnboardingEnabled is checked first. User is dereferenced without a null check, so a null
-    /// user throws once onboarding is enabled.
+    /// IsOnboardingEnabled is checked first. A null user never shows onboarding.
     /// </summary>
     private async Task<bool> ShouldShowOnboarding(User user)
     {
         return await _featureConfigFacade.IsOnboardingEnabled() 
+               && user is not null
                && user.IsVpnSubscriptionActive() 
                && !IsOnboardingCompleted();
     }
