@@ -59,9 +59,13 @@ public class RecentsManager : IRecentsManager, IBeforeStartup, IAppEvent, IEvent
         _serverStore = serverStore;
         _settings = settings;
         _lock = new AsyncLock();
-        // This handler runs without taking the lock, so it may read the queue while Handle or
+        // This handler takes the lock, so it never reads the queue while Handle or
         // OnBeforeStartup is changing it.
-        meshnetService.ServiceEvents.MeshPeersUpdated += async (s, e) => await NotifyOfRecentsUpdate();
+        meshnetService.ServiceEvents.MeshPeersUpdated += async (s, e) =>
+        {
+            using var _ = await _lock.LockAsync();
+            await NotifyOfRecentsUpdate();
+        };
     }
     
     public async Task OnBeforeStartup()
