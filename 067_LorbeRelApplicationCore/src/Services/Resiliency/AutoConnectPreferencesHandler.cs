@@ -64,8 +64,18 @@ public class AutoConnectPreferencesHandler : IAutoConnectPreferencesHandler, IEv
         _affiliatesRepository = affiliatesRepository;
         _vpnConnectionService = vpnConnectionService;
         // Handler errors are not awaited by the event source, since the subscription is an async
-        // lambda.
-        wiFiMonitor.Connected += async (s, e) => await OnWifiConnected(s, e);
+        // lambda, so they are caught and logged here.
+        wiFiMonitor.Connected += async (s, e) =>
+        {
+            try
+            {
+                await OnWifiConnected(s, e);
+            }
+            catch (Exception ex)
+            {
+                _log.Error("Handling Wi-Fi connected event failed", ex);
+            }
+        };
     }
 
     public async Task Handle(UiConnectionStateChanged notification, CancellationToken token)
