@@ -76,7 +76,10 @@ namespace LorbeRel.Application.Core.Services.Servers
                 {
                     _settingsManager.Save(s => s.WasSnoozeResumePreferenceValid = false);
                 }
-                await Connect(foundServer);
+                if (foundServer != null || !fallback)
+                {
+                    await Connect(foundServer);
+                }
             }
             catch (LorbeRelCoreException) { }
         }
@@ -112,8 +115,8 @@ namespace LorbeRel.Application.Core.Services.Servers
             else
             {
                 _settingsManager.Save(s => s.WasSnoozeResumePreferenceValid = false);
-                // If the fallback query also returns null, this recurses again, and it stops only
-                // when a server is found or a core exception ends the chain.
+                // If the fallback query also returns null, the fallback pass stops there without
+                // retrying again.
                 await Connect(true);
             }
         }
