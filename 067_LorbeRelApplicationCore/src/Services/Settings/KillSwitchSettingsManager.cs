@@ -124,9 +124,9 @@ namespace LorbeRel.Application.Core.Services.Settings
 
         public async Task DisableInternetKillSwitchTemporary()
         {
-            // The flag is set even if the disable fails, because SetInternetKillSwitch reports
-            // failure through its return value, which is ignored here.
-            _temporaryDisabledForAuthentification = true;
+            // When the switch is on, the flag is set even if the disable fails, because
+            // SetInternetKillSwitch reports failure through its return value, which is ignored here.
+            _temporaryDisabledForAuthentification = _temporaryDisabledForAuthentification || IsInternetKillSwitchEnabled();
             await SetInternetKillSwitch(false);
         }
 
