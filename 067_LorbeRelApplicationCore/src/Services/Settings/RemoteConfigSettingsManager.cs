@@ -142,10 +142,21 @@ namespace LorbeRel.Application.Core.Services.Settings
         /// <returns>List of suppressed low level network errors that should be re-categorized into Network error or not.</returns>
         public async Task<IEnumerable<KnownExceptions>> GetFendaToIgnoredExceptions()
         {
-            // A missing or blank key gives SocketException alone. A non-blank string goes through
-            // TypeDescriptor, and if it cannot be converted to this array type the same default is
+            // A missing or blank key gives SocketException alone. A non-blank string is parsed as
+            // JSON, and if it cannot be converted to this array type the same default is
             // returned.
-            return await GetValue("ErrorsToIgnoreFendaTo", new[] { KnownExceptions.SocketException });
+            var defaultValue = new[] { KnownExceptions.SocketException };
+            try
+            {
+                var valueString = await _remoteConfigClient.GetValue("ErrorsToIgnoreFendaTo", string.Empty);
+                return string.IsNullOrWhiteSpace(valueString)
+                           ? defaultValue
+                           : JsonConvert.DeserializeObject<KnownExceptions[]>(valueString) ?? defaultValue;
+            }
+            catch
+            {
+                return defaultValue;
+            }
         }
 
         public async Task<string> GetApplyticsAddress()
