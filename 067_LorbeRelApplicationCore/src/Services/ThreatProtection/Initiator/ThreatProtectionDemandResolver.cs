@@ -52,7 +52,7 @@ namespace LorbeRel.Application.Core.Services.ThreatProtection.Initiator
 					var results = await Task.WhenAll(_demanders.Select(async l => await l.AgreeWithDemand()).ToArray());
 					// A demander can still report a demand after agreeing, so the dialogs are
 					// shown again instead of returning true.
-					if (results.All(l => l == DemandType.None))
+					if (results.All(l => l == DemandType.None || l == DemandType.Ignore))
 					{
 						return true;
 					}
@@ -94,7 +94,7 @@ namespace LorbeRel.Application.Core.Services.ThreatProtection.Initiator
         private async Task<bool> UserAcceptedDemandToBeFixed(IThreatProtectionStartDemander demander)
         {
             var demand = await demander.QueryDemandApplies();
-            if (demand == DemandType.None)
+            if (demand == DemandType.None || demand == DemandType.Ignore)
             {
                 return true;
             }
