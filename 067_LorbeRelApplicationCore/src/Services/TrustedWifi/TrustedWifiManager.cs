@@ -149,17 +149,26 @@ namespace LorbeRel.Application.Core.Services.TrustedWifi
                 return;
             }
 
-            // Throws if wifi is null, for example when TrustCurrentWifi runs with no connected
-            // network.
+            // Throws if wifi is null.
             _appSettingsManager.AddTrustedWifi(wifi.SSID);
             // Subscribers run on a thread-pool thread and may finish after this method returns.
             Task.Run(() => TrustedWifiAdded?.Invoke(this, EventArgs.Empty));
             UpdateWifiStatus();
         }
 
-        public void TrustCurrentWifi() => TrustWifi((GetConnectedWifiNetwork()));
+        public void TrustCurrentWifi()
+        {
+            var wifi = GetConnectedWifiNetwork();
+            if (wifi != null)
+                TrustWifi(wifi);
+        }
 
-        public void UntrustCurrentWifi() => UntrustWifi(GetConnectedWifiNetwork());
+        public void UntrustCurrentWifi()
+        {
+            var wifi = GetConnectedWifiNetwork();
+            if (wifi != null)
+                UntrustWifi(wifi);
+        }
 
         public void UntrustWifi(Wifi wifi)
         {
