@@ -81,7 +81,7 @@ namespace LorbeRel.Application.Core.Services.Updates.Handlers.Notifications
         [System.Obsolete("Remove when updater service is fully operational and we no longer need sandbox fallback \\o/")]
         public Task HandleAsync(StartInteractiveUpdateFromSandboxMessage message, CancellationToken cancellationToken)
         {
-            HandleAsync(new StartInteractiveUpdateMessage(), CancellationToken.None).SafeIgnore();
+            Task.Run(() => HandleAsync(new StartInteractiveUpdateMessage(), CancellationToken.None)).SafeIgnore();
             return _eventFacade.Publish(new UpdaterPopupInstallButtonClicked(UpdateNotificationSource.Widget), cancellationToken);
         }
 
