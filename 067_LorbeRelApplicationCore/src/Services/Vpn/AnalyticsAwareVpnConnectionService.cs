@@ -295,6 +295,7 @@ namespace LorbeRel.Application.Core.Services.Vpn
                         AnalyticsParameters.FormatServerName(description.DomainName), description,
                         vpnProviderVersion: e.VPNProviderVersion), e.ConnectionId);
                     _connectionInitializationStarted = false;
+                    _connectionSessionCloseRequested = false;
                     _connectIntentId = Guid.Empty;
                 }
                 else
