@@ -44,6 +44,7 @@ namespace LorbeRel.Application.Core.Services.Vpn
         private readonly IAppSettingsManager _settingsManager;
         private readonly IAutoConnectResolver _autoConnectResolver;
         private ServerDescription _lastServer;
+        private Func<Guid, Task> _lastConnectAction;
         private ServerDescription _lastAttemptServer;
         private ServiceStatus _lastServiceStatus;
         private readonly ICrashReporting _crashReporting;
@@ -64,8 +65,18 @@ namespace LorbeRel.Application.Core.Services.Vpn
             _decorated.StatusChanged += DecoratedOnStatusChanged;
             _decorated.ErrorOccurred += DecoratedOnErrorOccurred;
             // The async lambda turns the awaited handler into a fire-and-forget call, so
-            // exceptions from the reconnect logic are not seen by the wrapped service.
-            _decorated.VpnReconnectOnErrorOccurred += async (s, e) => await DecoratedOnVpnReconnectOnErrorOccurred(s, e);
+            // exceptions from the reconnect logic are logged here, not seen by the wrapped service.
+            _decorated.VpnReconnectOnErrorOccurred += async (s, e) =>
+            {
+                try
+                {
+                    await DecoratedOnVpnReconnectOnErrorOccurred(s, e);
+                }
+                catch (Exception ex)
+                {
+                    _log.Error("Reconnect on error failed. ", ex);
+                }
+            };
            _serviceHealthChecker = serviceHealthChecker;
            _localSessionManager = localSessionManager;
            _userDataSynchronizer = userDataSynchronizer;
@@ -100,7 +111,7 @@ namespace LorbeRel.Application.Core.Services.Vpn
         public async Task Connect(VpnConnectionSettings vpnConnectionSettings, Guid connectionId)
         {
             _loggerQueue.Enqueue("Executing connect using GRPC RapidStatedVpnConnectionService");
-            await Connect(lastActiveConnectionId =>  _decorated.Connect(vpnConnectionSettings.ServerDescription, lastActiveConnectionId), vpnConnectionSettings.ServerDescription);
+            await Connect(lastActiveConnectionId =>  _decorated.Connect(vpnConnectionSettings, lastActiveConnectionId), vpnConnectionSettings.ServerDescription);
         }
 
         /// <summary>
@@ -116,7 +127,7 @@ namespace LorbeRel.Application.Core.Services.Vpn
                 new ConnectionDescription(server, _settingsManager.Get().VpnProtocol), VpnState.Connecting,
                 TimeSpan.Zero, _lastActiveConnectionId));
 
-            // If the service is not ready, the server is parked in _lastServer and
+            // If the service is not ready, the server and its connect call are parked and
             // OnServiceStatusChanged starts the connection once the service reports Started.
             if (_serviceHealthChecker.IsServiceReady)
             {
@@ -125,6 +136,7 @@ namespace LorbeRel.Application.Core.Services.Vpn
             else
             {
                 _lastServer = server;
+                _lastConnectAction = connectAction;
                 _log.Info($"Rapid states. Raising: waiting for service to connect - {server.DomainName}");
             }
         }
@@ -304,7 +316,7 @@ namespace LorbeRel.Application.Core.Services.Vpn
             {
                 _lastServiceStatus = e.Status;
                 _lastActiveConnectionId = Guid.NewGuid();
-                await _decorated.Connect(_lastServer, _lastActiveConnectionId);
+                await _lastConnectAction.Invoke(_lastActiveConnectionId);
                 _lastServer = null;
             }
 
