@@ -156,6 +156,7 @@ public class VpnConnectionAnalyticsHandler : IEventHandler<VpnManagerErrorOccurr
         // A reconnect after an error counts as a new connect intent, so its Connected is reported
         // as a success, not as a reset.
         _connectIntentId = notification.ConnectionId;
+        _lastConnectionIntentTime = DateTime.UtcNow;
         _connectionInitializationStarted = true;
 
         _log.Info($"Error occurred while connected, reconnecting. Error: {notification.ErrorText}");
