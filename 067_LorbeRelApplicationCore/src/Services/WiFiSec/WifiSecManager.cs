@@ -242,7 +242,7 @@ public class WifiSecManager : IWifiSecManager, IHandle<EnableAutoConnectMessage>
     {
         _eventFacade.Publish(new WifiSecShown()).SafeIgnore();
 
-        _eventFacade.PublishOnUIThreadAsync(new Notification()
+        _eventFacade.PublishOnUIThreadAsync(new ShowNotificationMessage { Notification = new Notification()
         {
             Actions = new List<NotificationAction>
             {
@@ -261,7 +261,7 @@ public class WifiSecManager : IWifiSecManager, IHandle<EnableAutoConnectMessage>
             MessageId = "WifiSecNotification",
             NotificationAnalyticsData =
                 new NotificationAnalyticsData("471asck346", "wifisec", "detected_insecure_wifi")
-        });
+        } });
     }
 
     /// <summary>
