@@ -140,7 +140,11 @@ public class BreachScannerViewModel : ThemeAwareScreen,
     /// </summary>
     protected override async Task OnActivateAsync(CancellationToken cancellationToken)
     {
-        StartDwmCheck(true);
+        StartDwmCheck(true).ContinueWith(t =>
+        {
+            _ = t.Exception;
+            BreachScannerEnabled = BreachScannerEnabledSoftCache;
+        }, TaskContinuationOptions.OnlyOnFaulted);
     }
 
     public async Task ToggleBreachScanner()
@@ -207,7 +211,11 @@ public class BreachScannerViewModel : ThemeAwareScreen,
 
     private void UpdateBreachValues(bool sendBreachScannerStateMessagingBusEvent = true)
     {
-        UpdateLeaks(sendBreachScannerStateMessagingBusEvent);
+        UpdateLeaks(sendBreachScannerStateMessagingBusEvent).ContinueWith(t =>
+        {
+            _ = t.Exception;
+            BreachScannerEnabled = BreachScannerEnabledSoftCache;
+        }, TaskContinuationOptions.OnlyOnFaulted);
     }
 
     /// <summary>
