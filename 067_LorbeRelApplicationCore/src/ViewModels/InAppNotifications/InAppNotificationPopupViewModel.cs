@@ -190,6 +190,8 @@ public class InAppNotificationPopupViewModel :
     {
         // New arrivals are added without being marked Shown and without a Shown event.
         AddNotification(message.InAppNotification);
+        NotifyOfPropertyChange(nameof(NotificationCount));
+        NotifyOfPropertyChange(nameof(NotificationsExists));
         await Task.CompletedTask;
     }
 }
