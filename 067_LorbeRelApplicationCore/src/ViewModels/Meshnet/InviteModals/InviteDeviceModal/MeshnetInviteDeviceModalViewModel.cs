@@ -172,7 +172,7 @@ namespace LorbeRel.Application.Core.ViewModels.Meshnet.InviteModals.InviteDevice
 
         /// <summary>
         /// Stops before any service call if the e-mail fails validation. IsLoading is reset only
-        /// for Undefined and Success results, so any other status leaves it set.
+        /// for Undefined, Failure, Failed and Success results, so any other status leaves it set.
         /// </summary>
         public async Task InviteDevice()
         {
@@ -189,6 +189,8 @@ namespace LorbeRel.Application.Core.ViewModels.Meshnet.InviteModals.InviteDevice
             switch (result.Status)
             {
                 case MeshnetReturnStatus.Undefined:
+                case MeshnetReturnStatus.Failure:
+                case MeshnetReturnStatus.Failed:
                     // Any error code without its own case is shown with the
                     // device-already-registered message.
                     switch (result.ErrorCode)
