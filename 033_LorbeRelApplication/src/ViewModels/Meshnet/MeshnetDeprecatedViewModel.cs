@@ -75,12 +75,12 @@ namespace LorbeRel.Application.ViewModels.Meshnet
         }
 
         /// <summary>
-        /// Base activation is not called here. Synchronization runs only while the screen is
-        /// active.
+        /// Base activation is not called here. Synchronization runs only while the activation is
+        /// not cancelled.
         /// </summary>
         protected override async Task OnActivateAsync(CancellationToken cancellationToken)
         {
-            if (IsActive)
+            if (!cancellationToken.IsCancellationRequested)
             {
                 await _meshnetStateController.Synchronize(false);
             }

@@ -36,9 +36,9 @@ namespace LorbeRel.Application.Core.ViewModels.Meshnet
         /// </summary>
         protected override async Task OnActivateAsync(CancellationToken cancellationToken)
         {
-            // The sync runs only while the screen is active, so a cancelled or stale activation
+            // The sync runs only while the activation is not cancelled, so a cancelled activation
             // triggers no state change.
-            if (IsActive)
+            if (!cancellationToken.IsCancellationRequested)
             {
                 await _meshnetStateController.Synchronize(false);
             }
