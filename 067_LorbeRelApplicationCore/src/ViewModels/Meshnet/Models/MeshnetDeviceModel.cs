@@ -238,7 +238,7 @@ namespace LorbeRel.Application.Core.ViewModels.Meshnet.Models
             set
             {
                 _allowPeerLocalNetworkAccess = value;
-                LocalNetworkAccessType = MeshnetDeviceHelper.LocalNetworkAccessType(_device.IsLocalNetworkAccessSupported, PeerAllowsLocalNetworkAccess, AllowPeerLocalNetworkAccess, IsLocalNetworkAccessSupported);
+                LocalNetworkAccessType = MeshnetDeviceHelper.LocalNetworkAccessType(_device.IsLocalNetworkAccessSupported, PeerAllowsLocalNetworkAccess, AllowPeerLocalNetworkAccess, IsFcLocalNetworkAccessSupported);
             }
         }
 
@@ -248,7 +248,7 @@ namespace LorbeRel.Application.Core.ViewModels.Meshnet.Models
             set
             {
                 _peerAllowsLocalNetworkAccess = value;
-                LocalNetworkAccessType = MeshnetDeviceHelper.LocalNetworkAccessType(_device.IsLocalNetworkAccessSupported, PeerAllowsLocalNetworkAccess, AllowPeerLocalNetworkAccess, IsLocalNetworkAccessSupported);
+                LocalNetworkAccessType = MeshnetDeviceHelper.LocalNetworkAccessType(_device.IsLocalNetworkAccessSupported, PeerAllowsLocalNetworkAccess, AllowPeerLocalNetworkAccess, IsFcLocalNetworkAccessSupported);
             }
         }
 
