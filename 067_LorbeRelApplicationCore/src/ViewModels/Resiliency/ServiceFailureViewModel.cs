@@ -88,7 +88,7 @@ namespace LorbeRel.Application.Core.ViewModels.Resiliency
                 await Task.Run(() =>
                 {
                     var serviceStatus = _serviceController.GetServiceStatus();
-                    if (serviceStatus != ServiceStatus.Stopped)
+                    if (serviceStatus == ServiceStatus.Stopped)
                     {
                         _serviceController.StartService();
                     }
