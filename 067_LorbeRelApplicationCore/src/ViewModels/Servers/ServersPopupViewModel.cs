@@ -330,8 +330,7 @@ namespace LorbeRel.Application.Core.ViewModels.Servers
 
         private async Task<IList<ServersPopupRegionRowViewModel>> CreateRegions()
         {
-            // 0 is kept when the group has no country. It is passed to Fastest as a country filter
-            // value, not as null.
+            // 0 is kept when the group has no country. Fastest then gets no country filter.
             int countryId = 0;
             var usedGroup = _appSettingsManager.IsObfuscationVpnProtocolEnabled()
                 ? ServerGroup.Obfuscated
@@ -360,7 +359,7 @@ namespace LorbeRel.Application.Core.ViewModels.Servers
                     await CreateServersForGroup(
                         await _serverPicker.CachedServersOrdered(_serverGroup.Query()),
                         usedGroup,
-                        countryId,
+                        _serverGroup is ICountryServerGroup ? (int?)countryId : null,
                         null)));
 
             list.Add(new ServersPopupRegionSeparatorViewModel());
@@ -380,9 +379,9 @@ namespace LorbeRel.Application.Core.ViewModels.Servers
             int countryId,
             ServerGroup @group)
         {
-            // Only a City sets cityId. For countries cityId stays 0, which the Fastest query still
-            // applies as a city filter, since it is not null.
-            int cityId = 0;
+            // Only a City sets cityId. For countries cityId stays null, so the Fastest query
+            // applies no city filter.
+            int? cityId = null;
             switch (serverGroup)
             {
                 case CategoryCountry categoryCountry:
