@@ -131,14 +131,17 @@ namespace LorbeRel.Application.Core.ViewModels.Settings.Connection
             set
             {
                 var currentGroup = _autoConnectSettingManager.GetCurrentServerGroup();
-                // The returned task is not awaited, so Countries may be rebuilt after this setter
-                // has already returned.
-                SetCountries(currentGroup);
                 // Re-selecting the current group only refreshes countries; the stored group and
                 // the dependent lists change only on a real switch.
                 if (value.ServerGroup != currentGroup)
                 {
                     SelectedGroupSetter(value);
+                }
+                else
+                {
+                    // The returned task is not awaited, so Countries may be rebuilt after this setter
+                    // has already returned.
+                    SetCountries(currentGroup);
                 }
             }
         } 
@@ -215,10 +218,10 @@ namespace LorbeRel.Application.Core.ViewModels.Settings.Connection
             ShowCity = false;
             // Chained assignment: both pinned flags end up true.
             IsPinnedItemCityIpSelected = IsPinnedItemCountrySelected = true;
-            // Storing the Fastest name in both settings makes the country and city fall back to
-            // fastest within the chosen group.
+            // Storing the Fastest name as secondary selection and the group as target makes the
+            // country and city fall back to fastest within the chosen group.
             _autoConnectSettingManager.SetAutoConnectSecondarySelection(_quickConnectTargetName);
-            _autoConnectSettingManager.ChangeAutoConnectGroupTarget(_quickConnectTargetName);
+            _autoConnectSettingManager.ChangeAutoConnectGroupTarget(SelectedGroup.ServerGroup.ToString());
         }
         public void CityPinnedAutoConnectSelected()
         {
@@ -418,6 +421,7 @@ namespace LorbeRel.Application.Core.ViewModels.Settings.Connection
                 // changing the protocol or refreshing the automatic flag.
                 if(!await _autoConnectSettingManager.ResolveThreatProtectionCompatability(newSelectedProtocol))
                 {
+                    NotifyOfPropertyChange(nameof(SelectedConnectionProtocol));
                     return;
                 }
                 // The old protocol is read from the still-stored setting, so this call must come
