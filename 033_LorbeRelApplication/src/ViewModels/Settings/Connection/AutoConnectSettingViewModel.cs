@@ -157,12 +157,11 @@ public sealed class AutoConnectSettingViewModel : Screen,
 
     public async Task Handle(AutoConnectSettingsWereChanged message, CancellationToken cancellationToken)
     {
-        await SetAutoConnectionValues();
         // Forcing every flag to true and then to false makes each setter raise a change
-        // notification, whatever values SetAutoConnectionValues just left. The flags always end up
-        // false, including after an all-selected state.
+        // notification; SetAutoConnectionValues then sets the flags from the stored types.
         AutoConnectAll = AutoConnectOnUntrustedWifi = AutoConnectOnEthernet = AutoConnectOnMobileNetworks = true;
         AutoConnectAll = AutoConnectOnUntrustedWifi = AutoConnectOnEthernet = AutoConnectOnMobileNetworks = false;
+        await SetAutoConnectionValues();
     }
 
     /// <summary>

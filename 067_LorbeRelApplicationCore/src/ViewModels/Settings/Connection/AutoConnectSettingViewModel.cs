@@ -673,7 +673,7 @@ namespace LorbeRel.Application.Core.ViewModels.Settings.Connection
             }
             else
             {
-                var list = allAutoConnectTypes;
+                var list = allAutoConnectTypes.ToList();
                 if (allAutoConnectTypes.Contains(autoConnectType))
                 {
                     list.Remove(autoConnectType);
@@ -737,9 +737,9 @@ namespace LorbeRel.Application.Core.ViewModels.Settings.Connection
 
         public Task HandleAsync(AutoConnectSettingsChangedMessage message, CancellationToken cancellationToken)
         {
-            SetAutoConnectionValues();
             AutoConnectAll = AutoConnectOnInsecureWifi = AutoConnectOnUntrustedWifi = AutoConnectOnEthernet = AutoConnectOnMobileNetworks = true;
             AutoConnectAll = AutoConnectOnInsecureWifi = AutoConnectOnUntrustedWifi = AutoConnectOnEthernet = AutoConnectOnMobileNetworks = false;
+            SetAutoConnectionValues();
             return Task.CompletedTask;
         }
     }
