@@ -94,10 +94,9 @@ public class SettingsTabViewModel : SettingsNavigator
 
     public async Task Logout()
     {
-        // Both logout notifications go out before any dialog, so they are sent even if the user
-        // later cancels.
+        // The logout attempt notification goes out before any dialog, so it is sent even if the
+        // user later cancels.
         await _messagingBus.RaiseEvent(new LogoutAttemptNotification(LogoutSource.MyAccount));
-        await _messagingBus.RaiseEvent(new LogoutNotification(LogoutSource.MyAccount));
 
         // With the internet kill switch on, the user must confirm first; cancel or closing the
         // dialog (a result other than true) stops the logout.
@@ -144,6 +143,7 @@ public class SettingsTabViewModel : SettingsNavigator
 
     private async Task ExecuteLogout()
     {
+        await _messagingBus.RaiseEvent(new LogoutNotification(LogoutSource.MyAccount));
         await _eventFacade.PublishOnUIThreadAsync(new LogoutClickedMessage());
     }
 

@@ -119,14 +119,13 @@ public class LogoutViewModel : Screen, IOnUserChange, IOnUserStatusChange
     }
 
     /// <summary>
-    /// Both logout notifications are raised before any dialog, so they go out even if the user then
-    /// cancels.
+    /// The logout attempt notification is raised before any dialog, so it goes out even if the user
+    /// then cancels.
     /// </summary>
     private async Task Logout(CancellationToken ct)
     {
         _logger.LogUserJourneyEvent(LogoutUserJourneyEventName);
         await _messagingBus.RaiseEvent(new LogoutAttemptNotification(LogoutSource.Ui));
-        await _messagingBus.RaiseEvent(new LogoutNotification(LogoutSource.Ui));
 
         // The full-mode prompt comes first and only blocks on cancel. After confirming, the flow
         // still goes on to the VPN check and may ask a second time.
@@ -223,6 +222,7 @@ public class LogoutViewModel : Screen, IOnUserChange, IOnUserStatusChange
 
     private async Task ExecuteLogout()
     {
+        await _messagingBus.RaiseEvent(new LogoutNotification(LogoutSource.Ui));
         await _eventFacade.PublishAsync(new LogoutRequested(LogoutOrigin.LoggedOutUser));
     }
 

@@ -122,11 +122,10 @@ public class LogoutViewModel : Screen,
         // The analytics publish is discarded on purpose, so its failure cannot stop the logout.
         _ = _eventFacade.Publish(new SettingsLogoutClicked()).SafeIgnore();
         await _messagingBus.RaiseEvent(new LogoutAttemptNotification(LogoutSource.User));
-        await _messagingBus.RaiseEvent(new LogoutNotification(LogoutSource.User));
 
         // When the internet kill switch is on in full mode, anything other than an explicit yes,
-        // including a dismissed dialog returning null, cancels the logout. The two logout
-        // notifications above have already been raised by then.
+        // including a dismissed dialog returning null, cancels the logout. The logout
+        // attempt notification above has already been raised by then.
         if (_killSwitchSettingsManager.IsInternetKillSwitchEnabled() &&
             _killSwitchSettingsManager.IsInternetKillSwitchInFullMode() && await _messageBoxesHandler.ShowYesCancelDialog(
                 TranslationKeys.Notice.GetValue(),
@@ -225,9 +224,10 @@ public class LogoutViewModel : Screen,
         }
     }
 
-    private Task ExecuteLogout()
+    private async Task ExecuteLogout()
     {
-        return ((BrareVan.Communication.InProcess.IEventFacade)_eventFacade).PublishAsync(new LogoutRequested(LogoutOrigin.AppSettingsLogout));
+        await _messagingBus.RaiseEvent(new LogoutNotification(LogoutSource.User));
+        await ((BrareVan.Communication.InProcess.IEventFacade)_eventFacade).PublishAsync(new LogoutRequested(LogoutOrigin.AppSettingsLogout));
     }
 
     public async Task OnUserChanged(User user, CancellationToken token)

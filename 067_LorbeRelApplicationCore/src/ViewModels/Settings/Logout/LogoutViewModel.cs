@@ -54,13 +54,12 @@ namespace LorbeRel.Application.Core.ViewModels.Settings.Logout
         }
 
         /// <summary>
-        /// Logout notifications are raised before any confirmation, so they go out even if the user
-        /// cancels.
+        /// The logout attempt notification is raised before any confirmation, so it goes out even if
+        /// the user cancels.
         /// </summary>
         public async Task Logout()
         {
             await _messagingBus.RaiseEvent(new LogoutAttemptNotification(LogoutSource.Ui));
-            await _messagingBus.RaiseEvent(new LogoutNotification(LogoutSource.Ui));
 
             // With the kill switch on, the user must confirm first; any answer other than yes,
             // including closing the dialog, cancels logout.
@@ -105,7 +104,10 @@ namespace LorbeRel.Application.Core.ViewModels.Settings.Logout
             }
         }
 
-        private async Task ExecuteLogout() =>
+        private async Task ExecuteLogout()
+        {
+            await _messagingBus.RaiseEvent(new LogoutNotification(LogoutSource.Ui));
             await _eventFacade.PublishOnUIThreadAsync(new LogoutClickedMessage());
+        }
     }
 }
