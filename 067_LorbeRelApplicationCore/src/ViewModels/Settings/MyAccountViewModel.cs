@@ -230,12 +230,12 @@ public class MyAccountViewModel : Screen, IOnUserChange, IAppEvent, ISettingsBre
 
     public async Task ToggleMFA()
     {
-        // Only the Failed and Saving states act; any other status makes the toggle do nothing.
-        if (MultifactorAuthenticationStatus is MultifactorAuthenticationStatus.Failed
-            or MultifactorAuthenticationStatus.Saving)
+        // Only the Saving state makes the toggle do nothing; any other status acts, including a
+        // retry after Failed.
+        if (MultifactorAuthenticationStatus is not MultifactorAuthenticationStatus.Saving)
         {
             // The event flag is true only for Failed, which tells a retry after a failure apart
-            // from a Saving state.
+            // from a first try.
             _messagingBus.RaiseEvent(new MfaActionExecutedMessagingBusEvent(MultifactorAuthenticationStatus ==
                                                                             MultifactorAuthenticationStatus.Failed));
             var url = await _mfaUrlProvider.GetMFAUrl();
