@@ -211,14 +211,13 @@ namespace LorbeRel.Application.Core.ViewModels.Settings.ReferAFriend
 
             var urlResult = await _referralInfoProvider.GetReferAFriendUrl();
 
-            // On failure only the troubleshooter event is sent; the error message and availability
-            // flag keep their previous values here.
+            // On failure the troubleshooter event is sent; either way the result then sets the error
+            // message and availability flag.
             if (!urlResult.Success)
             {
                 _eventFacade
                     .Publish(new ReferAFriendTroubleshooterShown(urlResult.Error))
                     .SafeIgnore();
-                return;
             }
 
             SetReferralInfo(urlResult);
