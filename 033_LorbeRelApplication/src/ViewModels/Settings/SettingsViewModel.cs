@@ -2,6 +2,7 @@ using System;
 using System.ComponentModel;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Threading;
 using System.Threading.Tasks;
@@ -133,6 +134,7 @@ public sealed class SettingsViewModel
         _messageBoxesHandler = messageBoxesHandler;
         _meshnetService = meshnetService;
         _logger = logger;
+        _appVersion = (Assembly.GetEntryAssembly() ?? Assembly.GetExecutingAssembly()).GetName().Version?.ToString() ?? string.Empty;
 
         AppTheme.ConductWith(this);
 

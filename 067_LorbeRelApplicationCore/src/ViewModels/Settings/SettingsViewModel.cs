@@ -2,6 +2,7 @@ using DiagnosticsViewModel = LorbeRel.Application.ViewModels.Settings.Diagnostic
 using System;
 using System.Collections.ObjectModel;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using System.Threading.Tasks;
 using Caliburn.Micro;
@@ -81,6 +82,7 @@ namespace LorbeRel.Application.Core.ViewModels.Settings
             _localizationManager = localizationManager;
             _lifeCycleManager = lifeCycleManager;
             _translationProvider = translationProvider;
+            _appVersion = (Assembly.GetEntryAssembly() ?? Assembly.GetExecutingAssembly()).GetName().Version?.ToString() ?? string.Empty;
             
             Languages = new ObservableCollection<LanguageEnumListEntry>(Enum
                 .GetValues(typeof(LocalizationLanguage))
