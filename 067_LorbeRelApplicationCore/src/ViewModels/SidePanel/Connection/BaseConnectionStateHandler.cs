@@ -139,6 +139,7 @@ namespace LorbeRel.Application.Core.ViewModels.SidePanel.Connection
         public Task HandleAsync(NetworkTrustStatusChangedMessage message, CancellationToken cancellationToken)
         {
             AutoConnectingTrustActionInProgress = message.IsStatusCurrentlyChanging;
+            UpdateIsBusyState();
             return Task.CompletedTask;
         }
 
