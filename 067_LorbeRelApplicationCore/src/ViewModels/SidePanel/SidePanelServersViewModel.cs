@@ -164,11 +164,11 @@ namespace LorbeRel.Application.Core.ViewModels.SidePanel
         }
 
         /// <summary>
-        /// This runs without taking _lock, unlike the other refresh paths.
+        /// This takes _lock, like the other refresh paths.
         /// </summary>
         public async Task OnUserChanged(User user, CancellationToken token)
         {
-            await UpdateMeshnetItems();
+            await _lock.RunLocked(UpdateMeshnetItems);
         }
 
         public async Task HandleAsync(UpdateServersMessage message, CancellationToken cancellationToken)
@@ -310,12 +310,12 @@ namespace LorbeRel.Application.Core.ViewModels.SidePanel
                 // present yields null for that entry.
                 if (Elements.Count(e => e is CountryViewModel) == groups.Length)
                 {
-                    // The async lambdas passed to ForEach are not awaited, so in-place refreshes
-                    // may finish after this method returns, and their exceptions are not caught by
-                    // the catch below.
-                    Elements
-                        .Where(e => e is CountryViewModel)
-                        .ForEach(async sidePanelItemViewModel => await ((CountryViewModel)sidePanelItemViewModel).OnServerGroupChanged(groups.FirstOrDefault(group => group.CountryCode == ((CountryViewModel)sidePanelItemViewModel).Id)));
+                    // Each in-place refresh is awaited, so it finishes before this method returns,
+                    // and its exceptions are caught by the catch below.
+                    foreach (var sidePanelItemViewModel in Elements.Where(e => e is CountryViewModel).ToList())
+                    {
+                        await ((CountryViewModel)sidePanelItemViewModel).OnServerGroupChanged(groups.FirstOrDefault(group => group.CountryCode == ((CountryViewModel)sidePanelItemViewModel).Id));
+                    }
                     return;
                 }
 
@@ -345,9 +345,10 @@ namespace LorbeRel.Application.Core.ViewModels.SidePanel
                 // passes null to the unmatched entries.
                 if (Elements.Count(e => e is CategoryViewModel) == groups.Length)
                 {
-                    Elements
-                        .Where(e => e is CategoryViewModel)
-                        .ForEach(async e => await ((CategoryViewModel)e).OnServerGroupChanged(groups.FirstOrDefault(g => g.Name == ((CategoryViewModel)e).Name)));
+                    foreach (var e in Elements.Where(el => el is CategoryViewModel).ToList())
+                    {
+                        await ((CategoryViewModel)e).OnServerGroupChanged(groups.FirstOrDefault(g => g.Name == ((CategoryViewModel)e).Name));
+                    }
                     return;
                 }
 
