@@ -54,7 +54,7 @@ namespace LorbeRel.Application.Core.ViewModels.Header
             _messagingBus = messagingBus;
             // Subscription and population happen in the constructor, so the notice is chosen once;
             // later additions are not shown until a new popup is built.
-            Set(ref _isActive, true);
+            Set(ref _isActive, true, nameof(IsActive));
             eventAggregator.SubscribeOnPublishedThread(this);
             PopulateNotificationStack();
             ActivateNotification();
@@ -65,7 +65,7 @@ namespace LorbeRel.Application.Core.ViewModels.Header
             // Close is announced before unsubscribing, so listeners can react while this instance
             // is still subscribed.
             await _eventAggregator.PublishOnUIThreadAsync(new CloseInAppNotificationPopupMessage());
-            Set(ref _isActive, false);
+            Set(ref _isActive, false, nameof(IsActive));
             _eventAggregator.Unsubscribe(this);
             await TryCloseAsync();
         }

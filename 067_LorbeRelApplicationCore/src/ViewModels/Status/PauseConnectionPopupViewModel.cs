@@ -54,7 +54,7 @@ namespace LorbeRel.Application.Core.ViewModels.Status
             _autoConnectResolver = autoConnectResolver;
             _autoConnectOnUntrustedWifiMessageBoxes = autoConnectOnUntrustedWifiMessageBoxes;
             _trustedWifiManager = trustedWifiManager;
-            Set(ref _isActive, true);
+            Set(ref _isActive, true, nameof(IsActive));
             IsPauseVisible = isPauseVisible;
         }
 
@@ -63,7 +63,7 @@ namespace LorbeRel.Application.Core.ViewModels.Status
             // The close task is not awaited, so the flag below is cleared before the close
             // completes.
             TryCloseAsync();
-            Set(ref _isActive, false);
+            Set(ref _isActive, false, nameof(IsActive));
         }
 
         /// <summary>

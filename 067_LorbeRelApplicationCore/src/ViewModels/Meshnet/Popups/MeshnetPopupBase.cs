@@ -31,7 +31,7 @@ namespace LorbeRel.Application.Core.ViewModels.Meshnet.Popups
 
         public void SetIsActive(bool value)
         {
-            Set(ref _isActive, value);
+            Set(ref _isActive, value, nameof(IsActive));
         }
 
         /// <summary>

@@ -37,7 +37,7 @@ namespace LorbeRel.Application.Core.ViewModels.UserFeedback.Form
             _popupPlacementTarget = target;
             _eventFacade = eventFacade;
             _helpDeskService = helpDeskService;
-            Set(ref _isActive, true);
+            Set(ref _isActive, true, nameof(IsActive));
         }
 
         public void Close()
@@ -45,7 +45,7 @@ namespace LorbeRel.Application.Core.ViewModels.UserFeedback.Form
             // The owning button closes the popup on this message; the local IsActive is cleared
             // right after.
             _eventFacade.PublishOnUIThreadAsync(new CloseFeedbackPopupMessage());
-            Set(ref _isActive, false);
+            Set(ref _isActive, false, nameof(IsActive));
         }
 
         public async void OpenModal(FeedbackFormTypes type)
