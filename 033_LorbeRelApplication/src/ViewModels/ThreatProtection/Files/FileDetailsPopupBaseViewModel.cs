@@ -67,7 +67,10 @@ namespace LorbeRel.Application.ViewModels.ThreatProtection.Files
 
         protected override Task OnDeactivateAsync(bool close, CancellationToken cancellationToken)
         {
-            _ = _eventFacade.PublishOnUIThreadAsync(new FileDetailsPopupClose { Id = Details.Id });
+            if (Details != null)
+            {
+                _ = _eventFacade.PublishOnUIThreadAsync(new FileDetailsPopupClose { Id = Details.Id });
+            }
             return base.OnDeactivateAsync(close, cancellationToken);
         }
 

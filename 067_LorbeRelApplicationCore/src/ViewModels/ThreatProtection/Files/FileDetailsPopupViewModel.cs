@@ -56,17 +56,20 @@ public class FileDetailsPopupViewModel : Screen
     }
 
     /// <summary>
-    /// Tells listeners which popup closed by its Id on every deactivation, so Details must be set
-    /// before the popup closes.
+    /// Tells listeners which popup closed by its Id on every deactivation where Details is set; a
+    /// popup without Details closes without telling listeners.
     /// </summary>
     protected override Task OnDeactivateAsync(bool close, CancellationToken cancellationToken)
     {
         // The publish is not awaited, so closing goes on without waiting for listeners.
-        _eventFacade.PublishOnUIThreadAsync(
-            new FileDetailsPopupCloseMessage
-            {
-                Id = Details.Id,
-            });
+        if (Details != null)
+        {
+            _eventFacade.PublishOnUIThreadAsync(
+                new FileDetailsPopupCloseMessage
+                {
+                    Id = Details.Id,
+                });
+        }
         return base.OnDeactivateAsync(close, cancellationToken);
     }
 

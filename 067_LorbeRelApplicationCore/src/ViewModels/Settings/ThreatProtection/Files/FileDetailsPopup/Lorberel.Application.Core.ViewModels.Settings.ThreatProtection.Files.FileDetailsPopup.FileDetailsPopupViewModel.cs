@@ -53,11 +53,14 @@ namespace LorbeRel.Application.Core.ViewModels.Settings.ThreatProtection.Files.F
 
         protected override Task OnDeactivateAsync(bool close, System.Threading.CancellationToken cancellationToken)
         {
-            // Tells others which file's popup closed, by Id; this throws if Details is null.
-            _eventFacade.PublishOnUIThreadAsync(new FileDetailsPopupCloseMessage
+            // Tells others which file's popup closed, by Id; a popup without Details tells no one.
+            if (Details != null)
             {
-                Id = Details.Id
-            });
+                _eventFacade.PublishOnUIThreadAsync(new FileDetailsPopupCloseMessage
+                {
+                    Id = Details.Id
+                });
+            }
             
             return base.OnDeactivateAsync(close, cancellationToken);
         }
