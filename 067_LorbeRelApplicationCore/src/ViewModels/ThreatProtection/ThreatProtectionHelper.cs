@@ -146,7 +146,7 @@ namespace LorbeRel.Application.Core.ViewModels.ThreatProtection
             {
                 ScanOutcome.Deferred =>
                     (FileStatusType.CouldNotScan,
-                        TranslationKeys.ThreatProtectionFilesStatusInfectionDeleted.GetValue()),
+                        TranslationKeys.CouldNotBeScanned.GetValue()),
                 ScanOutcome.Ok or ScanOutcome.Interrupted =>
                     (FileStatusType.Cancelled,
                         TranslationKeys.ThreatProtectionFilesStatusCanceled.GetValue()),
