@@ -169,7 +169,7 @@ namespace LorbeRel.Application.Core.ViewModels.Tray
                     },
                     Title = TranslationKeys.TrayServerUnavailableTitle.GetValue(),
                     Content = TranslationKeys.TrayServerUnavailableContent.GetValue(),
-                    MessageId = Guid.NewGuid().ToString(),
+                    MessageId = (_lastNotificationMessageId = Guid.NewGuid().ToString()),
                     KeepOnScreen = true
                 }, dispatcherPriority: (int)LorbeRel.Core.Common.DispatcherPriority.ContextIdle);
                 // Published without awaiting; only runs if the notification was shown without
