@@ -97,7 +97,7 @@ namespace LorbeRel.Application.Core.ViewModels.Tray
         }
 
         /// <summary>
-        /// Null means cancel, and the app keeps running. True means quit without disconnecting the
+        /// Null means cancel, and the app keeps running. False means quit without disconnecting the
         /// VPN, with meshnet disabled first. Any other value disconnects the VPN and then disables
         /// meshnet before shutting down.
         /// </summary>
@@ -107,7 +107,7 @@ namespace LorbeRel.Application.Core.ViewModels.Tray
             {
                 case null:
                     return;
-                case true:
+                case false:
                 {
                     // Unlike the no-VPN path in ShutdownApp, meshnet disabling is awaited here
                     // before shutdown.
