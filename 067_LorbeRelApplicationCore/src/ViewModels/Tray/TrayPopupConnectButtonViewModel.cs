@@ -87,9 +87,9 @@ namespace LorbeRel.Application.Core.ViewModels.Tray
                     break;
             }
 
-            // Connecting and Connected disconnect. Every other state, including Reconnecting after
-            // its cancel notification, starts a quick connect.
-            await (VpnState == VpnState.Connecting || VpnState == VpnState.Connected ? _uiVpnConnection.Disconnect() : _uiVpnConnection.QuickConnectAsync("tray"));
+            // Connecting, Reconnecting and Connected disconnect. Every other state
+            // starts a quick connect.
+            await (VpnState == VpnState.Connecting || VpnState == VpnState.Reconnecting || VpnState == VpnState.Connected ? _uiVpnConnection.Disconnect() : _uiVpnConnection.QuickConnectAsync("tray"));
         }
     }
 }
