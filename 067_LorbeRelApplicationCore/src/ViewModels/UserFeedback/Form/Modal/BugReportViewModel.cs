@@ -152,12 +152,18 @@ namespace LorbeRel.Application.Core.ViewModels.UserFeedback.Form.Modal
                 // validated yet.
                 if (!ValidateInputs())
                 {
+                    IsSending = false;
+                    ScreenShotControl.IsSending = false;
+                    IsAddAppListEnabled = SendDiagnosticsLogs;
                     return;
                 }
 
                 // Any screenshot over the size limit stops the send.
                 if (!ValidateScreenshots())
                 {
+                    IsSending = false;
+                    ScreenShotControl.IsSending = false;
+                    IsAddAppListEnabled = SendDiagnosticsLogs;
                     return;
                 }
 
