@@ -111,8 +111,9 @@ namespace LorbeRel.Application.Core.ViewModels.UserFeedback
         public void RequestFeedback(string serverDomainName)
         {
             // A request while the popup is shown is dropped, and the first server name is kept.
-            // IsVisible is never reset here.
-            if (IsVisible)
+            // IsVisible is never reset, so a closed popup is told apart by FadeToVisible, which
+            // closing clears.
+            if (IsVisible && FadeToVisible)
             {
                 return;
             }
