@@ -25,7 +25,9 @@ public static class TranslationExtensions
     /// <returns>The value by key.</returns>
     public static string GetEnumValue(this Enum translationKey, int index = 0)
     {
-        return Translate(translationKey, index).GetValue();
+        return translationKey.ToTranslationAttribute() != null
+            ? Translate(translationKey, index)
+            : translationKey.ToString().GetValue();
     }
 
     /// <summary>
