@@ -60,10 +60,10 @@ namespace LorbeRel.DiagnosticsTool.UI
         {
             try
             {
-                // Setting only FileName to a URL relies on the shell opening it with the default
-                // browser.
+                // The URL is started through the shell, which opens it with the default browser.
                 using var process = new Process();
                 process.StartInfo.FileName = url;
+                process.StartInfo.UseShellExecute = true;
                 process.Start();
             }
             catch (Exception ex)
