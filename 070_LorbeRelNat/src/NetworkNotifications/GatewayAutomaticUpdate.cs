@@ -58,7 +58,7 @@ namespace LorbeRel.Nat.NetworkNotifications
                 {
                     var ipAddressInformation = GetFirstIpAddress(networkInterface.GetIPProperties());
                     var index = GetNetworkInterfaceByFilter(networkInterface);
-                    return (networkInterface.Description, ipAddressInformation, index);
+                    return ((string, IPAddress, uint)?)(networkInterface.Description, ipAddressInformation, index);
                 })
                 .ToArray()
                 .FirstOrDefault();
@@ -74,7 +74,7 @@ namespace LorbeRel.Nat.NetworkNotifications
                 {
                     var ipAddressInformation = GetFirstIpAddress(networkInterface.GetIPProperties());
                     var index = GetNetworkInterfaceByFilter(networkInterface);
-                    return (networkInterface.Description, ipAddressInformation, index);
+                    return ((string, IPAddress, uint)?)(networkInterface.Description, ipAddressInformation, index);
                 })
                 .ToArray()
                 .FirstOrDefault();
