@@ -64,9 +64,12 @@ namespace LorbeRel.Nat.Utilities
             // back on its own at the next boot.
             ServiceHelper.ChangeStartMode(service, ServiceStartMode.Manual);
 
-            service.Stop();
-            // Blocks with no timeout until the service reports Stopped.
-            service.WaitForStatus(ServiceControllerStatus.Stopped);
+            if (service.Status != ServiceControllerStatus.Stopped)
+            {
+                service.Stop();
+                // Blocks with no timeout until the service reports Stopped.
+                service.WaitForStatus(ServiceControllerStatus.Stopped);
+            }
         }
 
         /// <summary>
