@@ -22,7 +22,7 @@ namespace LorbeRel.Nat.Utilities
 		private static extern int GetLastError();
 
 		[DllImport("kernel32.dll")]
-		private static extern int FormatMessage(FORMAT_MESSAGE dwFlags, IntPtr lpSource, int dwMessageId, uint dwLanguageId, out StringBuilder msgOut, int nSize, IntPtr Arguments);
+		private static extern int FormatMessage(FORMAT_MESSAGE dwFlags, IntPtr lpSource, int dwMessageId, uint dwLanguageId, StringBuilder msgOut, int nSize, IntPtr Arguments);
 
 		/// <summary>
 		/// Throws the mapped message for listed codes and the system text for any other nonzero
@@ -51,7 +51,7 @@ namespace LorbeRel.Nat.Utilities
 			if (winLastAppError == 0) return "";
 
 			var msg = new StringBuilder(256);
-			FormatMessage(FORMAT_MESSAGE.ALLOCATE_BUFFER | FORMAT_MESSAGE.IGNORE_INSERTS | FORMAT_MESSAGE.FROM_SYSTEM, IntPtr.Zero, winLastAppError, 0, out msg, msg.Capacity, IntPtr.Zero);
+			FormatMessage(FORMAT_MESSAGE.IGNORE_INSERTS | FORMAT_MESSAGE.FROM_SYSTEM, IntPtr.Zero, winLastAppError, 0, msg, msg.Capacity, IntPtr.Zero);
 			return msg.ToString().Trim();
 		}
 	}
