@@ -53,11 +53,17 @@ namespace LorbeRel.WinDivert.Utils
 						System.Threading.Thread.Sleep(100);
 					}
 
-					// If act throws, PostExecute is skipped, so the lock value and new ImagePath
-					// stay; other instances proceed once the lock is 10 seconds old.
+					// If act throws, PostExecute still runs, so the previous ImagePath is written
+					// back and the lock value is removed.
 					PreExecute(driverLocation);
-					act.Invoke();
-					PostExecute();
+					try
+					{
+						act.Invoke();
+					}
+					finally
+					{
+						PostExecute();
+					}
 				}
 			}
 			catch (Exception e)
@@ -74,8 +80,8 @@ namespace LorbeRel.WinDivert.Utils
 
 		private void PostExecute()
 		{
-			UnlockForOtherInstances();
 			_divertLocator.RestoreLocation(_originalLocation);
+			UnlockForOtherInstances();
 		}
 
 		private void LockForOtherInstances()

@@ -55,10 +55,15 @@ namespace LorbeRel.WinDivert.Utils
 					}
 
 					PreExecute(driverLocation);
-					// If act throws, the lock value is not deleted and other instances wait until
-					// it is 10 seconds old.
-					act.Invoke();
-					PostExecute();
+					// If act throws, the lock value is still deleted.
+					try
+					{
+						act.Invoke();
+					}
+					finally
+					{
+						PostExecute();
+					}
 				}
 			}
 			catch (Exception e)
