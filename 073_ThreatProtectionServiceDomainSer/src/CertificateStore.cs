@@ -35,7 +35,7 @@ namespace ThreatProtectionService.Domain.Services.UrlProtection
         /// </summary>
         public bool StoredCertIsValid()
         {
-            CertificateWithExpiration currentCertificateWithExpiration = _rootCertificateStore.GetInstalled("LorbeRel S.A. -ThreatProtection");
+            CertificateWithExpiration currentCertificateWithExpiration = _rootCertificateStore.GetInstalled("LorbeRel S.A. ThreatProtection");
 
             return CertificateIsValid(currentCertificateWithExpiration);
         }
