@@ -159,17 +159,19 @@ namespace UpdaterWindowsService.Internals
                     return (int)InstallerExitCode.InstallLaunchFailed;
                 }
 
-                // Both streams are read only after exit; output large enough to fill a redirected
-                // pipe could stall the installer before it exits.
+                // Both streams are drained while the installer runs, so a full redirected pipe
+                // cannot stall it before it exits.
+                var errorTask = processInfo.StandardError.ReadToEndAsync();
+                var output = processInfo.StandardOutput.ReadToEnd();
                 processInfo.WaitForExit();
 
                 _logger.Debug("{productName} installer exit code: {exitCode}", productName, processInfo.ExitCode);
 
                 _logger.Debug("Process output:");
-                _logger.Debug(processInfo.StandardOutput.ReadToEnd());
+                _logger.Debug(output);
 
                 _logger.Debug("Process error:");
-                _logger.Debug(processInfo.StandardError.ReadToEnd());
+                _logger.Debug(errorTask.Result);
 
                 return processInfo.ExitCode;
             }
