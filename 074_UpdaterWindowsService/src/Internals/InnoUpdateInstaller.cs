@@ -127,17 +127,20 @@ namespace UpdaterWindowsService.Internals
                         return -2;
                     }
 
-                    // Waiting before reading both redirected streams can stall if the installer
-                    // fills an output pipe buffer.
+                    // Both redirected streams are drained before waiting, so the installer cannot
+                    // stall on a full output pipe buffer.
+                    var stdErrTask = proc.StandardError.ReadToEndAsync();
+                    var stdOut = proc.StandardOutput.ReadToEnd();
+                    var stdErr = stdErrTask.Result;
                     proc.WaitForExit();
 
                     _log.Debug($"{productName} installer exit code: {proc.ExitCode}");
 
                     _log.Debug("Process output:");
-                    _log.Debug(proc.StandardOutput.ReadToEnd());
+                    _log.Debug(stdOut);
 
                     _log.Debug("Process error:");
-                    _log.Debug(proc.StandardError.ReadToEnd());
+                    _log.Debug(stdErr);
 
                     return proc.ExitCode;
                 }
@@ -187,12 +190,12 @@ namespace UpdaterWindowsService.Internals
         {
             var sourceFileName = Path.GetFileName(sourceFile) ?? sourceFile;
 
-            // The copy keeps the original file name in the temp folder; File.Copy throws if that
-            // file already exists.
+            // The copy keeps the original file name in the temp folder; an existing file with that
+            // name is overwritten.
             var tempFile = Path.Combine(Path.GetTempPath(), sourceFileName);
             _log.Debug($"Creating a temp copy of the update package: {tempFile}");
 
-            File.Copy(sourceFile, tempFile);
+            File.Copy(sourceFile, tempFile, true);
             return tempFile;
         }
 
