@@ -36,10 +36,9 @@ namespace UpdaterWindowsService.Internals
         {
             try
             {
-                // The bool returned by LaunchSetup is not checked; true here only means no
-                // exception was thrown, even when every attempt failed.
-                await _setupLauncher.LaunchSetup(product);
-                return true;
+                // The bool returned by LaunchSetup is passed on; false means every attempt
+                // failed.
+                return await _setupLauncher.LaunchSetup(product);
             }
             catch (Exception e)
             {
