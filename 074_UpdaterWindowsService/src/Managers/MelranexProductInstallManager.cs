@@ -58,14 +58,22 @@ namespace UpdaterWindowsService.Managers
 
             // GetAll reads the queue lazily, so entries added during the pass may be picked up in
             // the same loop.
-            foreach (var product in _productsToInstallManager.GetAll())
+            try
             {
-                await ProcessProduct(product);
+                foreach (var product in _productsToInstallManager.GetAll())
+                {
+                    await ProcessProduct(product);
+                }
             }
-
-            // Reached only when every ProcessProduct call returns; it catches its own exceptions,
-            // so the semaphore is released after each pass.
-            _semaphoreSlim.Release();
+            catch (Exception ex)
+            {
+                _logger.Error(ex, "Could not process products to install");
+            }
+            finally
+            {
+                // The semaphore is released after each pass, even when the pass throws.
+                _semaphoreSlim.Release();
+            }
         }
 
         private async Task ProcessProduct(ProductToInstall product)
