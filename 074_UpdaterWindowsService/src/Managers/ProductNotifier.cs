@@ -129,8 +129,8 @@ namespace UpdaterWindowsService.Managers
             {
                 var client = GetProductClient();
                 using var cts = new CancellationTokenSource(Constants.IpcTimeout);
-                // rebootRequired is derived from the exit code. For example, exit code 0 gives
-                // false, and any other value such as 3010 gives true.
+                // The success flag is derived from the exit code: exit code 0, the only code this
+                // is called with, gives true.
                 var result = await client.UpdatesInstalled(
                         MessageFactory.GetUpdateInstalledMessage(updateInfo, exitCode == 0, exitCode, _sessionManager),
                         cts.Token)
@@ -155,9 +155,9 @@ namespace UpdaterWindowsService.Managers
             {
                 var client = GetProductClient();
                 using var cts = new CancellationTokenSource(Constants.IpcTimeout);
-                // This is the same message as UpdatesInstalled, so a nonzero exit code also sets
-                // rebootRequired here. Unlike the calls above, this call passes a timeout token
-                // but does not use ConfigureAwait(false).
+                // This is the same message as UpdatesInstalled, so a nonzero exit code gives a
+                // success flag of false here. Unlike the calls above, this call passes a timeout
+                // token but does not use ConfigureAwait(false).
                 var result = await client.UpdatesFailedToInstall(MessageFactory.GetUpdateInstalledMessage(updateInfo, exitCode == 0, exitCode, _sessionManager), cts.Token);
                 if (result is null || !result.IsSuccess)
                 {
