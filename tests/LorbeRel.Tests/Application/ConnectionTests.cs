@@ -429,6 +429,30 @@ public class ConnectionTests
     }
 
     /// <summary>
+    /// The tray popup's connect button while the connection reconnects (the service's reports, as its
+    /// callback brings them): the click cancels the reconnect, so the connection ends Disconnected and
+    /// no new connect reaches the service.
+    /// </summary>
+    [Fact]
+    public async Task TheTrayButtonWhileReconnectingDisconnects()
+    {
+        await using var app = await App.Start(register: NoAnalyticsLibrary);
+        var state = app.Container.Resolve<IConnectionStateService>();
+        var button = app.Container.Resolve<LorbeRel.Application.Core.ViewModels.Tray.TrayPopupConnectButtonViewModel>();
+        await app.Container.Resolve<DisconnectedViewModel>().Connect();
+        await app.Until(() => app.ServiceConnects.Count == 1 && app.States.Contains(VpnStateProxy.Disconnected));
+        await app.Reports("Germany #7", VpnState.Disconnected);
+        await app.Reports("Germany #7", VpnState.Connected);
+        await app.Reports("Germany #7", VpnState.Reconnecting);
+        await app.Until(() => button.VpnState == VpnState.Reconnecting);
+
+        await button.Connect();
+
+        await app.Until(() => state.State.State == ConnectionState.Disconnected);
+        Assert.Single(app.ServiceConnects);
+    }
+
+    /// <summary>
     /// The leap onboarding's last step: its connect button (as its view binds it) finishes the onboarding,
     /// whose connect (a quick connect to the best server, which the onboarding handler fetches as it shows
     /// the onboarding) reaches the service; once the service reports the tunnel connecting (as its
