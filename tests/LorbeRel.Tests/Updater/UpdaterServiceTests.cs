@@ -84,4 +84,25 @@ public class UpdaterServiceTests
         Assert.False(File.Exists(older));
         File.Delete(argsFile);
     }
+
+    [Fact]
+    public async Task InstallFinishesWhenTheSetupWritesMoreOutputThanAPipeHolds()
+    {
+        using var run = new UpdaterRun(new DummyCertificateVerificator(),
+            "#!/bin/sh\nhead -c 300000 /dev/zero | tr '\\0' x\nhead -c 300000 /dev/zero | tr '\\0' y >&2\n"u8.ToArray());
+        await run.Register();
+        run.Product.OnUpdatesFound = _ => Task.FromResult(RpcResult.Success());
+        run.Product.OnUpdatesDownloaded = message =>
+        {
+            File.SetUnixFileMode(message.Path, UnixFileMode.UserRead | UnixFileMode.UserWrite | UnixFileMode.UserExecute);
+            return Task.FromResult(RpcResult.Success());
+        };
+        var installed = new TaskCompletionSource<UpdateInstallResultMessage>();
+        run.Product.OnUpdatesInstalled = Into(installed);
+
+        await run.CheckForUpdates();
+
+        var result = await installed.Task.WaitAsync(Wait);
+        Assert.Equal((true, 0), (result.InstallSuccess, result.ExitCode));
+    }
 }
