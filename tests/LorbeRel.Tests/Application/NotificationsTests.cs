@@ -217,4 +217,28 @@ public class NotificationsTests
 
         await found.Task.WaitAsync(TimeSpan.FromMinutes(1));
     }
+
+    /// <summary>
+    /// A promotion from the notification center that names no icon, given to the in-app notification presenter
+    /// (the app's container's), is kept for the in-app notification list like one with an icon.
+    /// </summary>
+    [Fact]
+    public async Task APromotionWithoutAnIconIsKeptForTheInAppNotificationList()
+    {
+        Environment.SetEnvironmentVariable("XDG_DATA_HOME", Directory.CreateTempSubdirectory("lorberel-no-icon-").FullName);
+        using var container = ClientContainer.Build(b => b.RegisterInstance(InterfaceFake.Of<LorbeRel.Core.Interfaces.Analytics.IBridaLiaAnalytics>())); // over the native analytics library (moosebridalia)
+        var messageId = Guid.NewGuid().ToString();
+        var payload = new NotificationCenterPayload { Message = new Message { Data = new Data
+        {
+            Metadata = new Metadata { MessageId = messageId },
+            Event = new Event { Type = InAppNotificationEventType.PROMO, Attributes = new Attributes
+            {
+                Title = "Spring sale", Body = "Two years for one", CtaExtendedUrl = "https://example.com/offer",
+            } },
+        } } };
+
+        await container.Resolve<IInAppNotificationPresenter>().ProcessNotification(payload);
+
+        Assert.NotNull(container.Resolve<IInAppNotificationService>().GetNotification(messageId));
+    }
 }
