@@ -16,6 +16,17 @@ public class UpdaterServiceTests
         return Task.FromResult(RpcResult.Success());
     };
 
+    /// <summary>The product takes the update and the stored setup is made executable, as on Windows the .exe is.</summary>
+    private static void TakeTheUpdate(UpdaterRun run)
+    {
+        run.Product.OnUpdatesFound = _ => Task.FromResult(RpcResult.Success());
+        run.Product.OnUpdatesDownloaded = message =>
+        {
+            File.SetUnixFileMode(message.Path, UnixFileMode.UserRead | UnixFileMode.UserWrite | UnixFileMode.UserExecute);
+            return Task.FromResult(RpcResult.Success());
+        };
+    }
+
     [Fact]
     public async Task CheckReadsTheFeedAndTellsTheProductAnUpdateWasFound()
     {
@@ -61,13 +72,7 @@ public class UpdaterServiceTests
         using var run = new UpdaterRun(new DummyCertificateVerificator(),
             Encoding.UTF8.GetBytes($"#!/bin/sh\necho \"$@\" > {argsFile}\n"));
         await run.Register();
-        run.Product.OnUpdatesFound = _ => Task.FromResult(RpcResult.Success());
-        run.Product.OnUpdatesDownloaded = message =>
-        {
-            // A setup program here must be executable; on Windows the .exe is.
-            File.SetUnixFileMode(message.Path, UnixFileMode.UserRead | UnixFileMode.UserWrite | UnixFileMode.UserExecute);
-            return Task.FromResult(RpcResult.Success());
-        };
+        TakeTheUpdate(run);
         var installed = new TaskCompletionSource<UpdateInstallResultMessage>();
         run.Product.OnUpdatesInstalled = Into(installed);
         // An older setup in the product's folder: the cleanup after the download removes it.
@@ -91,12 +96,7 @@ public class UpdaterServiceTests
         using var run = new UpdaterRun(new DummyCertificateVerificator(),
             "#!/bin/sh\nhead -c 300000 /dev/zero | tr '\\0' x\nhead -c 300000 /dev/zero | tr '\\0' y >&2\n"u8.ToArray());
         await run.Register();
-        run.Product.OnUpdatesFound = _ => Task.FromResult(RpcResult.Success());
-        run.Product.OnUpdatesDownloaded = message =>
-        {
-            File.SetUnixFileMode(message.Path, UnixFileMode.UserRead | UnixFileMode.UserWrite | UnixFileMode.UserExecute);
-            return Task.FromResult(RpcResult.Success());
-        };
+        TakeTheUpdate(run);
         var installed = new TaskCompletionSource<UpdateInstallResultMessage>();
         run.Product.OnUpdatesInstalled = Into(installed);
 
