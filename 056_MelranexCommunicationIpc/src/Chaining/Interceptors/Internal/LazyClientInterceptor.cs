@@ -1,4 +1,5 @@
 using System;
+using System.Threading;
 using System.Threading.Tasks;
 using Melranex.Communication.Ipc.Chaining.Interfaces;
 using Melranex.Communication.Ipc.Core.Data;
@@ -14,8 +15,8 @@ namespace Melranex.Communication.Ipc.Chaining.Interceptors.Internal
     private readonly Func<IClientInterceptor> _factory;
     
     private IClientInterceptor _interceptor;
-    private volatile IClientInterceptor _node;
-    private readonly object _nodeLock = new object();
+    private IClientInterceptor _node;
+    private object _nodeLock = new object();
     private ITransportClient _terminal;
 
     public LazyClientInterceptor(Func<IClientInterceptor> interceptorFactory)
@@ -31,37 +32,24 @@ namespace Melranex.Communication.Ipc.Chaining.Interceptors.Internal
 
     public void Terminate(ITransportClient terminal) => _terminal = terminal;
 
-    protected ITerminal GetNode()
+    protected ITerminal GetNode() => LazyInitializer.EnsureInitialized(ref _node, ref _nodeLock, CreateNode);
+
+    private IClientInterceptor CreateNode()
     {
-      var existing = _node;
-      if (existing is not null)
+      // The node is created only once, on first use. Its terminal is set before its next
+      // interceptor.
+      var node = _factory();
+      if (_terminal is not null)
       {
-        return existing;
+        node.Terminate(_terminal);
       }
-      
-      lock (_nodeLock)
+
+      if (_interceptor is not null)
       {
-        if (_node is not null)
-        {
-          return _node;
-        }
-
-        // The node is created only once, on first use. Its terminal is set before its next
-        // interceptor.
-        var node = _factory();
-        if (_terminal is not null)
-        {
-          node.Terminate(_terminal);
-        }
-
-        if (_interceptor is not null)
-        {
-          node.Chain(_interceptor);
-        }
-
-        _node = node;
-        return node;
+        node.Chain(_interceptor);
       }
+
+      return node;
     }
   }
 }

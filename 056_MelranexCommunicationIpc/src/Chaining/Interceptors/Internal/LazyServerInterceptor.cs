@@ -1,4 +1,5 @@
 using System;
+using System.Threading;
 using System.Threading.Tasks;
 using Melranex.Communication.Ipc.Chaining.Interfaces;
 using Melranex.Communication.Ipc.Core.Data;
@@ -14,8 +15,8 @@ namespace Melranex.Communication.Ipc.Chaining.Interceptors.Internal
     private readonly Func<IServerInterceptor> _factory;
     
     private IServerInterceptor _interceptor;
-    private readonly object _nodeLock = new object();
-    private volatile IServerInterceptor _node;
+    private IServerInterceptor _node;
+    private object _nodeLock = new object();
     private IServer _terminal;
 
     public LazyServerInterceptor(Func<IServerInterceptor> interceptorFactory)
@@ -31,36 +32,24 @@ namespace Melranex.Communication.Ipc.Chaining.Interceptors.Internal
 
     public void Terminate(IServer terminal) => _terminal = terminal;
 
-    protected ITerminal GetNode()
-    {
-      if (_node is not null)
-      {
-        return _node;
-      }
+    protected ITerminal GetNode() => LazyInitializer.EnsureInitialized(ref _node, ref _nodeLock, CreateNode);
 
+    private IServerInterceptor CreateNode()
+    {
       // The node is created only once, on first use. Its terminal is set before its next
       // interceptor.
-      lock (_nodeLock)
+      var node = _factory();
+      if (_terminal is not null)
       {
-        if (_node is not null)
-        {
-          return _node;
-        }
-
-        var node = _factory();
-        if (_terminal is not null)
-        {
-          node.Terminate(_terminal);
-        }
-
-        if (_interceptor is not null)
-        {
-          node.Chain(_interceptor);
-        }
-
-        _node = node;
-        return _node;
+        node.Terminate(_terminal);
       }
+
+      if (_interceptor is not null)
+      {
+        node.Chain(_interceptor);
+      }
+
+      return node;
     }
   }
 }
