@@ -27,8 +27,8 @@ public class PromotionalInAppNotificationProcessor : INotificationProcessor
         InAppNotificationEventType.Popup,
         InAppNotificationEventType.DeepLink,
         InAppNotificationEventType.DeepLinkWithCustomData,
-        // Fault mended: the in-app presenter this processor hands to accepts only the types below, none of
-        // the ones above, so no promotion ever reached the in-app notification list.
+        // The in-app presenter this processor hands to accepts only the types below, none of the ones
+        // above, so these are the types by which a promotion reaches the in-app notification list.
         InAppNotificationEventType.PROMO, InAppNotificationEventType.PROMO_MODAL, InAppNotificationEventType.RECOMMENDATION,
         InAppNotificationEventType.ONBOARDING, InAppNotificationEventType.INTENT,
     };

@@ -232,8 +232,8 @@ public class MeshnetDeviceRepository : IMeshnetDeviceRepository
         return result.Success ? MeshnetReturnStatus.Success : MeshnetReturnStatus.UnspecifiedFailure;
     }
 
-    // Fault mended: a refusal with an error code went out as Failure, which the invite dialogs do not
-    // handle (they show the error for Error, by its code), so a refused or expired invite left them loading.
+    // A refusal goes out as Error with its error code: the invite dialogs show the error for Error, by
+    // its code, and do not handle Failure, which would leave them loading on a refused or expired invite.
     private MeshnetReturnStatusWithError WithError(Result result)
     {
         LogFailure(result.Success, result.Error, "Meshnet request");

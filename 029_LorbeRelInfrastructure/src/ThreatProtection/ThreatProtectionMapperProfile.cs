@@ -26,8 +26,8 @@ namespace LorbeRel.Infrastructure.ThreatProtection
         public ThreatProtectionMapperProfile()
         {
             // Settings only go outward: core settings to the gRPC request and to the pipe DTO.
-            // Fault mended: the app's WebMonitoring* values were never mapped (the service's fields are
-            // named UrlMonitoring*), so the service got no URL monitoring endpoint or refresh interval.
+            // The app's WebMonitoring* values are mapped by hand onto the service's UrlMonitoring* fields,
+            // whose names differ, so the service gets the URL monitoring endpoint and refresh interval.
             CreateMap<ThreatProtectionSettings, ThreatProtectionSettingsRequest>()
                 .ForMember(d => d.UrlMonitoringEndpoint, o => o.MapFrom(s => s.WebMonitoringEndpoint))
                 .ForMember(d => d.UrlMonitoringRefreshInterval, o => o.MapFrom(s => s.WebMonitoringRefreshInterval));

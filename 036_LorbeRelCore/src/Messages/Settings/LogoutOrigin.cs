@@ -12,10 +12,10 @@ namespace LorbeRel.Core.Messages.Settings
         Startup,
 
         // Members the application's callers use
-        // Fault: the settings screens sent AppSettingsLogout/LoggedOutUser and the startup sent
-        // TokenValidationFailed as values of their own, while LogoutHandler and the logout analytics
-        // only know User and TokenValidator, so a user's logout showed the login error screen and
-        // was reported as automatic. They now name the same values.
+        // The settings screens send AppSettingsLogout/LoggedOutUser and the startup sends
+        // TokenValidationFailed, while LogoutHandler and the logout analytics only know User and
+        // TokenValidator, so these names share those values; otherwise a user's logout would show
+        // the login error screen and be reported as automatic.
         AppSettingsLogout = User,
         LoggedOutUser = User,
         StartupFlowRejected = Startup + 1,
