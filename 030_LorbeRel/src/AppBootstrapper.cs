@@ -65,7 +65,7 @@ namespace LorbeRel
             void HookAppShutdownRequestsListening()
             {
                 // The current tray controls quit through ILifeCycleManager.ShutdownApp, which raises
-                // this event; they no longer have a ShutdownAppRequested event of their own. Updates
+                // this event; they have no ShutdownAppRequested event of their own. Updates
                 // go through the update service (UpdaterModule), whose restarts also come through
                 // ILifeCycleManager, so the older in-app ApplicationUpdateManager is not hooked.
                 Resolve<Core.Interfaces.Application.ILifeCycleManager>().ApplicationShutdownRequested += (s, e) =>

@@ -244,7 +244,7 @@ public class ThreatProtectionServiceApp : SingletonMarshalByRefObject, IApplicat
     /// <summary>
     /// The call is compiled in only when NET48_OR_GREATER is defined. .NET has no AppDomainManager,
     /// so no CustomAppDomainManager hosts the service and the entry assembly is already this one:
-    /// the file no longer defines it, and the call and body compile to nothing.
+    /// the file does not define it, and the call and body compile to nothing.
     /// </summary>
     [System.Diagnostics.Conditional("NET48_OR_GREATER")]
     private void SetEntryAssembly(Assembly assembly)

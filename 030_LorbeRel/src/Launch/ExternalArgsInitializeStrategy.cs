@@ -21,7 +21,7 @@ namespace LorbeRel.Launch
 {
     /// <summary>
     /// Runs for each set of launch arguments; the two flags carry state between calls.
-    /// Of the two, only _initialized is left: update checks and the after-update notice moved to
+    /// Of the two, only _initialized is kept: update checks and the after-update notice run through
     /// the update service's startup steps (UpdaterModule).
     /// </summary>
     public class ExternalArgsInitializeStrategy
@@ -84,7 +84,7 @@ namespace LorbeRel.Launch
                 await Connect(startupArgs);
             }
 
-            // The older in-app ApplicationUpdateManager is no longer started here (see above).
+            // The older in-app ApplicationUpdateManager is not started here (see above).
         }
 
         /// <summary>
