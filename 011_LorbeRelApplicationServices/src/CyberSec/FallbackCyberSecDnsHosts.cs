@@ -54,10 +54,10 @@ public class FallbackCyberSecDnsHosts : ICyberSecDnsHostsWithFallback
                 _settingsManager.Save(d => d.CyberSecHosts = hosts);
                 return hosts;
             }
-            catch (OperationCanceledException ex2)
+            catch (OperationCanceledException fallbackEx)
             {
-                _log.LogError(ex2, "Failed to update cybersec hosts");
-                throw new LorbeRelCoreException(Translations.TimeoutOccurredGettingFallbackDnsHosts, ex2);
+                _log.LogError(fallbackEx, "Failed to update cybersec hosts");
+                throw new LorbeRelCoreException(Translations.TimeoutOccurredGettingFallbackDnsHosts, fallbackEx);
             }
         }
     }

@@ -49,7 +49,7 @@ public class WiFiObserver : IWiFiObserver, IEventHandler<WiFiCapabilitiesAccessC
     /// <summary>
     /// Event handler, hence async void; an exception escaping here is not observed by any caller.
     /// </summary>
-    private async void NotifyWifiConnected(object sender, EventArgs c)
+    private async void NotifyWifiConnected(object sender, EventArgs e)
     {
         // Evaluation must finish before WifiSecurityStatus is read below, or the snapshot would
         // carry the previous network's rating.

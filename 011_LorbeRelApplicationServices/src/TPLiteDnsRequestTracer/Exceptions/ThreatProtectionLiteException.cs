@@ -22,14 +22,14 @@ public abstract class ThreatProtectionLiteException : Exception
                 return new ThreatProtectionLiteTimeoutException($"Timed out waiting, {symptom}", ex);
             // This guard must stay above the plain PipeOperationException case; a cancelled read
             // or write is reported as a timeout, not as a broken operation.
-            case PipeOperationException ex4 when ex4.IsCancelled:
-                return new ThreatProtectionLiteTimeoutException("Timed out on pipe read-write, " + symptom, ex4);
-            case PipeOperationException ex3:
-                return new ThreatProtectionLiteOperationException($"Operation disrupted, pipe broken: {ex3.IsPipeBroken}, {symptom}", ex3);
+            case PipeOperationException cancelledEx when cancelledEx.IsCancelled:
+                return new ThreatProtectionLiteTimeoutException("Timed out on pipe read-write, " + symptom, cancelledEx);
+            case PipeOperationException operationEx:
+                return new ThreatProtectionLiteOperationException($"Operation disrupted, pipe broken: {operationEx.IsPipeBroken}, {symptom}", operationEx);
             case PipeInvalidOperationException inner:
                 return new ThreatProtectionLiteOperationException("Operation handler missing, " + symptom, inner);
-            case PipeConnectRefusedException inner2:
-                return new ThreatProtectionLiteOperationException($"Pipe '{error.PipeName?.BaseName}' not connected, and was '{error.WasPipeAvailable}', {symptom}", inner2);
+            case PipeConnectRefusedException refusedEx:
+                return new ThreatProtectionLiteOperationException($"Pipe '{error.PipeName?.BaseName}' not connected, and was '{error.WasPipeAvailable}', {symptom}", refusedEx);
             // Any other or null last exception becomes the unknown type, so this never returns
             // null.
             default:
