@@ -88,10 +88,10 @@ namespace LorbeRel.Infrastructure.CrashReporting.AppCenterCrashReporting
 
         private static void PrintEachObject(StringBuilder stringBuilder, IEnumerable enumerable)
         {
-            foreach (var obj in enumerable)
+            foreach (var item in enumerable)
             {
                 // Each item prints through its ToString(), so a null item prints as a lone tab.
-                stringBuilder.AppendLine($"\t{obj}");
+                stringBuilder.AppendLine($"\t{item}");
             }
         }
 
