@@ -556,7 +556,7 @@ namespace LorbeRel.Application.UIServices.ThreatProtection.Web
         /// async void is required by the event handler signature; exceptions thrown here are not
         /// observed by any caller.
         /// </summary>
-        private async void SetLanguageFromEvent(object obj, EventArgs a)
+        private async void SetLanguageFromEvent(object sender, EventArgs e)
         {
             await SetLanguage();
         }

@@ -183,9 +183,9 @@ namespace LorbeRel.Application.ViewModels.DashboardOld.VPN
 
             // Adds today minus six through today, oldest first, which is the ascending order
             // InsertEmptyDataPoint relies on.
-            for (var num = 6; num >= 0; num--)
+            for (var daysAgo = 6; daysAgo >= 0; daysAgo--)
             {
-                Bars.Add(new ProtectionUsageData { Day = _dateTimeProvider.Today.AddDays(-num) });
+                Bars.Add(new ProtectionUsageData { Day = _dateTimeProvider.Today.AddDays(-daysAgo) });
             }
         }
 

@@ -77,8 +77,8 @@ public static class MergeExtensions
 
         foreach (var vm in viewModelsToUpdate)
         {
-            var t = sourceDictionary[sourceKey(vm)];
-            onUpdate(t, vm);
+            var sourceItem = sourceDictionary[sourceKey(vm)];
+            onUpdate(sourceItem, vm);
         }
     }
 

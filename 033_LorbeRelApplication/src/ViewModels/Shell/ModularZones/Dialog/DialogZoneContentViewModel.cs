@@ -91,7 +91,7 @@ namespace LorbeRel.Application.ViewModels.Shell.ModularZones.Dialog
             _view.RequestClose -= Close;
         }
 
-        private Task Close(object a, EventArgs e)
+        private Task Close(object sender, EventArgs e)
         {
             return TryCloseAsync();
         }
