@@ -17,9 +17,9 @@ public static class StringToHexConverter
         var result = new char[bytes.Length * 2];
         for (var i = 0; i < bytes.Length; i++)
         {
-            var val = lookup32[bytes[i]];
-            result[2 * i] = (char)val;
-            result[2 * i + 1] = (char)(val >> 16);
+            var packedChars = lookup32[bytes[i]];
+            result[2 * i] = (char)packedChars;
+            result[2 * i + 1] = (char)(packedChars >> 16);
         }
         return new string(result);
     }
@@ -29,9 +29,9 @@ public static class StringToHexConverter
         var result = new uint[256];
         for (var i = 0; i < 256; i++)
         {
-            string s = i.ToString("x2");
+            string hex = i.ToString("x2");
             // E.g. 171 gives "ab": 'a' in the low half, 'b' shifted into the high half.
-            result[i] = (uint)(s[0]) + ((uint)s[1] << 16);
+            result[i] = (uint)(hex[0]) + ((uint)hex[1] << 16);
         }
         return result;
     }

@@ -27,10 +27,10 @@ namespace LorbeRel.Core.Errors
                     break;
 
                 // Matched by stack trace text, so renamed framework frames would stop this match.
-                case Win32Exception exception2 when exception2.StackTrace != null
-                    && (exception2.StackTrace.Contains(
+                case Win32Exception win32Exception when win32Exception.StackTrace != null
+                    && (win32Exception.StackTrace.Contains(
                             "MS.Win32.UnsafeNativeMethods.PostMessage(HandleRef hwnd, WindowMessage msg, IntPtr wparam, IntPtr lparam)")
-                        || exception2.StackTrace.Contains(
+                        || win32Exception.StackTrace.Contains(
                             "System.Windows.Interop.HwndTarget.UpdateWindowSettings(bool enableRenderTarget, Nullable<T> channelSet)")):
                     // Enabling/disabling the WPF desktop composition fails sometimes. The reason and the fix are not clear yet,
                     // so just ignoring this exception for now.

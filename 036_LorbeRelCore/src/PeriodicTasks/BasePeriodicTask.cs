@@ -45,7 +45,7 @@ public abstract class BasePeriodicTask : IPeriodicTask, IDisposable
     
     public bool IsRunning => Timer.IsRunning;
 
-    private void OnTimerTick(object a, EventArgs e) =>
+    private void OnTimerTick(object sender, EventArgs e) =>
         RunTask(new PeriodicTaskTriggeredEventArgs(false, false, e));
 
     /// <summary>

@@ -28,9 +28,9 @@ public static class StringPrefixExtensions
         // below from running on that form.
         if (string.IsNullOrEmpty(namesJoined)) return Array.Empty<string>();
 
-        var str = rleLengths.Split('|');
-        var diffs = RsvDecode.DecodeRsvInts(str[0], rsvIntReader, true);
-        var counts = RsvDecode.DecodeRsvInts(str[1], rsvIntReader, true);
+        var parts = rleLengths.Split('|');
+        var diffs = RsvDecode.DecodeRsvInts(parts[0], rsvIntReader, true);
+        var counts = RsvDecode.DecodeRsvInts(parts[1], rsvIntReader, true);
 
         var length = counts.Length;
         var result = new string[length];

@@ -29,8 +29,8 @@ public static class Rsv64Long
         var lookup = new int[256];
         for (var i = 0; i < 64; i++)
         {
-            var num = Remainders[i];
-            lookup[num] = (byte)i;
+            var digit = Remainders[i];
+            lookup[digit] = (byte)i;
         }
 
         return lookup;
