@@ -45,8 +45,8 @@ namespace Melranex.Communication.Ipc.Core.Utils
             string[] arr = new string[count];
             for (int i = 0; i < count; ++i)
             {
-                var o = instances[i];
-                arr[i] = o.ToJsonStr();
+                var instance = instances[i];
+                arr[i] = instance.ToJsonStr();
             }
 
             return arr;
