@@ -244,17 +244,17 @@ namespace Liberation.Network.Firewall.WFP
                 // address parsers. Anything else must parse as an address or subnet of the family
                 // chosen by v6, or the whole rule fails, so an IPv4 subnet given to a v6 rule
                 // throws.
-                if (ushort.TryParse(v, out var p))
+                if (ushort.TryParse(v, out var port))
                 {
-                    yield return CreateConditionPort(remote, p);
+                    yield return CreateConditionPort(remote, port);
                 }
                 else if (!v6 && Utils.TryParseAddressOrSubnetV4(v, out var addr, out var mask))
                 {
                     yield return CreateConditionSubnetV4(remote, addr, mask);
                 }
-                else if (v6 && Utils.TryParseAddressOrSubnetV6(v, out var addr2, out var prefix2))
+                else if (v6 && Utils.TryParseAddressOrSubnetV6(v, out var addrV6, out var prefix))
                 {
-                    yield return CreateConditionSubnetV6(remote, addr2, prefix2);
+                    yield return CreateConditionSubnetV6(remote, addrV6, prefix);
                 }
 
                 else

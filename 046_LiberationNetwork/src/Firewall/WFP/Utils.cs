@@ -16,10 +16,10 @@ namespace Liberation.Network.Firewall.WFP
             addr = 0;
             mask = 0;
             // Both '/' and U+0001 act as separators.
-            var a = subnet.Split('/', '\u0001');
-            if (1 <= a.Length)
+            var parts = subnet.Split('/', '\u0001');
+            if (1 <= parts.Length)
             {
-                var ip = IPAddress.Parse(a[0]);
+                var ip = IPAddress.Parse(parts[0]);
                 if (ip.AddressFamily != AddressFamily.InterNetwork)
                     throw new ArgumentOutOfRangeException(nameof(subnet));
 
@@ -27,9 +27,9 @@ namespace Liberation.Network.Firewall.WFP
                 // A bare address gets an all-ones mask, which matches a single host.
                 mask = uint.MaxValue;
             }
-            if (2 == a.Length)
-                mask = AddressHelpers.GetIpMaskV4(byte.Parse(a[1]));
-            if (1 > a.Length || 2 < a.Length)
+            if (2 == parts.Length)
+                mask = AddressHelpers.GetIpMaskV4(byte.Parse(parts[1]));
+            if (1 > parts.Length || 2 < parts.Length)
                 throw new ArgumentOutOfRangeException(nameof(subnet));
         }
 
@@ -54,10 +54,10 @@ namespace Liberation.Network.Firewall.WFP
         {
             addr = new byte[0];
             prefix = 0;
-            var a = subnet.Split('/', '\u0001');
-            if (1 <= a.Length)
+            var parts = subnet.Split('/', '\u0001');
+            if (1 <= parts.Length)
             {
-                var ip = IPAddress.Parse(a[0]);
+                var ip = IPAddress.Parse(parts[0]);
                 if (ip.AddressFamily != AddressFamily.InterNetworkV6)
                     throw new ArgumentOutOfRangeException(nameof(subnet));
 
@@ -65,9 +65,9 @@ namespace Liberation.Network.Firewall.WFP
             }
             // There is no default prefix: a bare address leaves it 0, and any byte value is
             // accepted.
-            if (2 == a.Length)
-                prefix = byte.Parse(a[1]);
-            if (1 > a.Length || 2 < a.Length)
+            if (2 == parts.Length)
+                prefix = byte.Parse(parts[1]);
+            if (1 > parts.Length || 2 < parts.Length)
                 throw new ArgumentOutOfRangeException(nameof(subnet));
         }
 
