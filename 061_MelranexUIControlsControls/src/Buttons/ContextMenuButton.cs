@@ -82,8 +82,8 @@ namespace Melranex.UI.Controls.Controls.Buttons
 
     public override void OnApplyTemplate()
     {
-      object obj = this.Template.FindName(ContextMenuButton.IconButtonName, (FrameworkElement) this);
-      if (obj is IconButton iconButton)
+      object iconButtonPart = this.Template.FindName(ContextMenuButton.IconButtonName, (FrameworkElement) this);
+      if (iconButtonPart is IconButton iconButton)
       {
         // When the menu opens, the placement is left to PanelPlacementCalculator.
         iconButton.ContextMenuOpening += new ContextMenuEventHandler(PanelPlacementCalculator.OnContextMenuOpening);
@@ -116,8 +116,8 @@ namespace Melranex.UI.Controls.Controls.Buttons
     /// </summary>
     private bool TryRaiseOpeningEvent(IconButton iconButton)
     {
-      object[] objArray = new object[2]{ (object) iconButton, (object) true };
-      RoutedEventArgs routedEventArgs = (RoutedEventArgs) Activator.CreateInstance(typeof (ContextMenuEventArgs), BindingFlags.Instance | BindingFlags.NonPublic, (Binder) null, objArray, (CultureInfo) null);
+      object[] constructorArgs = new object[2]{ (object) iconButton, (object) true };
+      RoutedEventArgs routedEventArgs = (RoutedEventArgs) Activator.CreateInstance(typeof (ContextMenuEventArgs), BindingFlags.Instance | BindingFlags.NonPublic, (Binder) null, constructorArgs, (CultureInfo) null);
       routedEventArgs.RoutedEvent = FrameworkElement.ContextMenuOpeningEvent;
       iconButton.RaiseEvent(routedEventArgs);
       if (routedEventArgs.Handled)
