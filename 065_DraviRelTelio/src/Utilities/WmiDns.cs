@@ -60,8 +60,8 @@ namespace DraviRel.Telio.Utilities
                     if (index == actualAdapterIndex)
                     {
                         // DNSDomainSuffixSearchOrder, DNSDomain etc.
-                        var r = SetDnsOnNetworkConfiguration(nicConfig.ManagementObj, dnsServers);
-                        if (r != 0)
+                        var returnValue = SetDnsOnNetworkConfiguration(nicConfig.ManagementObj, dnsServers);
+                        if (returnValue != 0)
                         {
                             // https://www.codeproject.com/Articles/37273/Setting-TCP-IP-Network-Parameters-via-WMI
                             return Result<bool>.Error(
@@ -107,14 +107,14 @@ namespace DraviRel.Telio.Utilities
             var allObjects = WmiUtil.GetObjects("Win32_NetworkAdapter");
 
             // 1- find interface index in interface index 
-            foreach (var (ifIndex, obj) in indexedObjects)
+            foreach (var (ifIndex, adapter) in indexedObjects)
             {
                 if (ifIndex != adapterIndex)
                 {
                     continue;
                 }
 
-                var networkLuid = obj.StringKey("GUID");
+                var networkLuid = adapter.StringKey("GUID");
                 return networkLuid.ToLowerInvariant();
             }
 
@@ -152,16 +152,16 @@ namespace DraviRel.Telio.Utilities
         {
             try
             {
-                var objs = WmiUtil.GetObjects("Win32_NetworkAdapter");
-                foreach (var obj in objs)
+                var adapters = WmiUtil.GetObjects("Win32_NetworkAdapter");
+                foreach (var adapter in adapters)
                 {
-                    var obtainedIndex = obj.Uint32Key("InterfaceIndex");
+                    var obtainedIndex = adapter.Uint32Key("InterfaceIndex");
                     if (obtainedIndex != index)
                     {
                         continue;
                     }
 
-                    return obj.StringKey("NetConnectionID");
+                    return adapter.StringKey("NetConnectionID");
                 }
             }
             catch (Exception)
