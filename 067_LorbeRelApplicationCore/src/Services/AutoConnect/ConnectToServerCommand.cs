@@ -116,8 +116,8 @@ namespace LorbeRel.Application.Core.Services.AutoConnect
             {
                 // Groups are fetched a second time for the fallback search. The city comparison is
                 // exact and case-sensitive.
-                var serverGroups2 = await _groups.Groups();
-                group = serverGroups2.OfType<City>().FirstOrDefault(g => g.ToRegionDisplayName() == groupName);
+                var refetchedServerGroups = await _groups.Groups();
+                group = refetchedServerGroups.OfType<City>().FirstOrDefault(g => g.ToRegionDisplayName() == groupName);
             }
 
             if (group != null)
