@@ -36,10 +36,10 @@ namespace LorbeRel.Nat.NetworkNotifications
                 return 0;
             }
 
-            var indexField2 = indexField.GetValue(networkInterface);
-            if (indexField2 is uint indexField3)
+            var indexValue = indexField.GetValue(networkInterface);
+            if (indexValue is uint index)
             {
-                return indexField3;
+                return index;
             }
 
             return 0;
