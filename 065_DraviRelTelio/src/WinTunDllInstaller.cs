@@ -68,8 +68,7 @@ namespace DraviRel.Telio
         {
             // Plain concatenation, so a trailing backslash on the folder gives a doubled
             // separator.
-            var windw = directoryName + "\\wintun.dll";
-            return windw;
+            return directoryName + "\\wintun.dll";
         }
 
         public Result<bool> InstallWinTun(string dirName)

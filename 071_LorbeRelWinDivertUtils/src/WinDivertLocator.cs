@@ -80,8 +80,7 @@ namespace LorbeRel.WinDivert.Utils
 			{
 				return filteredDirectory;
 			}
-			var filter = Path.GetDirectoryName(filteredDirectory);
-			return filter;
+			return Path.GetDirectoryName(filteredDirectory);
 		}
 
 		public ServiceDescriptor GetAsService() => _serviceInteractor.GetMachineDevice(

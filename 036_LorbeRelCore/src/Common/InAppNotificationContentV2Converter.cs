@@ -59,9 +59,7 @@ public class InAppNotificationContentV2Converter : JsonConverter<BaseContent>
         }
 
         // This should never happen.
-        var baseContentType = new BaseContent();
-
-        return baseContentType;
+        return new BaseContent();
     }
 
     private static BaseContent? GetDeserializedContent(ref Utf8JsonReader reader, ContentType contentType)

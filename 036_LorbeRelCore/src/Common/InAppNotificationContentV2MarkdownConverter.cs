@@ -61,9 +61,7 @@ public class InAppNotificationContentV2MarkdownConverter : JsonConverter<Markdow
         }
 
         // This should never happen.
-        var baseContentType = new MarkdownItem();
-
-        return baseContentType;
+        return new MarkdownItem();
     }
 
     /// <summary>

@@ -82,8 +82,7 @@ namespace Melranex.UI.Controls.Controls.Buttons
 
     public override void OnApplyTemplate()
     {
-      object iconButtonPart = this.Template.FindName(ContextMenuButton.IconButtonName, (FrameworkElement) this);
-      if (iconButtonPart is IconButton iconButton)
+      if (this.Template.FindName(ContextMenuButton.IconButtonName, (FrameworkElement) this) is IconButton iconButton)
       {
         // When the menu opens, the placement is left to PanelPlacementCalculator.
         iconButton.ContextMenuOpening += new ContextMenuEventHandler(PanelPlacementCalculator.OnContextMenuOpening);
@@ -116,8 +115,7 @@ namespace Melranex.UI.Controls.Controls.Buttons
     /// </summary>
     private bool TryRaiseOpeningEvent(IconButton iconButton)
     {
-      object[] constructorArgs = new object[2]{ (object) iconButton, (object) true };
-      RoutedEventArgs routedEventArgs = (RoutedEventArgs) Activator.CreateInstance(typeof (ContextMenuEventArgs), BindingFlags.Instance | BindingFlags.NonPublic, (Binder) null, constructorArgs, (CultureInfo) null);
+      RoutedEventArgs routedEventArgs = (RoutedEventArgs) Activator.CreateInstance(typeof (ContextMenuEventArgs), BindingFlags.Instance | BindingFlags.NonPublic, (Binder) null, new object[2]{ (object) iconButton, (object) true }, (CultureInfo) null);
       routedEventArgs.RoutedEvent = FrameworkElement.ContextMenuOpeningEvent;
       iconButton.RaiseEvent(routedEventArgs);
       if (routedEventArgs.Handled)

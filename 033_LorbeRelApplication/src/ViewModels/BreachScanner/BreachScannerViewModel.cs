@@ -225,8 +225,7 @@ public class BreachScannerViewModel : Screen, IDisposable, IBreadcrumb, IUiEvent
 
     protected override Task OnActivateAsync(CancellationToken cancellationToken)
     {
-        Task task = StartDwmCheck(isFromOnActivateAsync: true);
-        return task;
+        return StartDwmCheck(isFromOnActivateAsync: true);
     }
 
     /// <summary>
@@ -292,8 +291,7 @@ public class BreachScannerViewModel : Screen, IDisposable, IBreadcrumb, IUiEvent
     public Task Handle(BreachScannerLeakChanged message, CancellationToken cancellationToken)
     {
         UpdateBreachValues();
-        Task completedTask = Task.CompletedTask;
-        return completedTask;
+        return Task.CompletedTask;
     }
 
     public async Task Handle(BreachScannerUserChanged message, CancellationToken cancellationToken)

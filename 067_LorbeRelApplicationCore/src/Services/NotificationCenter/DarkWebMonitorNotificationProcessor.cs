@@ -84,8 +84,7 @@ namespace LorbeRel.Application.Core.Services.NotificationCenter
         {
             var currentTheme = _themeManager.GetCurrentTheme();
             // Any theme other than Light, including a system or unknown value, gets the dark icon.
-            var appTheme = currentTheme != AppTheme.Light ? UnSafeBreachScannerIconSmallDark : UnSafeBreachScannerIconSmallLight;
-            return appTheme;
+            return currentTheme != AppTheme.Light ? UnSafeBreachScannerIconSmallDark : UnSafeBreachScannerIconSmallLight;
         }
     }
 }

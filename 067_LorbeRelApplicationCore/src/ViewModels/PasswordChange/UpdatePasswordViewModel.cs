@@ -74,8 +74,7 @@ public class UpdatePasswordViewModel : ThemeAwareScreen, IPasswordChangeScreen
       }
       else
       {
-        var value = loginAttemptResult.Value;
-        await this._eventFacade.PublishOnUIThreadAsync((object) new PasswordResetEmailSentMessage(value));
+        await this._eventFacade.PublishOnUIThreadAsync((object) new PasswordResetEmailSentMessage(loginAttemptResult.Value));
       }
     }
   }

@@ -258,8 +258,7 @@ public class ConnectionViewModel
 
     public async Task OnConnectionComboButtonItemClicked(Melranex.UI.Controls.Controls.Buttons.ItemClickedRoutedEventArgs args)
     {
-        object item = args.Item;
-        if (item is not ComboButtonEntry entry)
+        if (args.Item is not ComboButtonEntry entry)
         {
             return;
         }

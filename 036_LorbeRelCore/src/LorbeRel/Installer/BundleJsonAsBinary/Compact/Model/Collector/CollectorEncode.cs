@@ -44,10 +44,9 @@ public static class CollectorEncode
 	private static IEnumerable<int> SpecificationArrayId(ContentV2DataCollector dataCollector, ServerSpecification[] specs)
 	{
 		InstanceTable<ServerSpecification> specsTable = dataCollector.SpecificationValuesTable;
-		ServerSpecification[] array = specs;
-		for (int i = 0; i < array.Length; i++)
+		for (int i = 0; i < specs.Length; i++)
 		{
-			ServerSpecification serverSpecification = array[i];
+			ServerSpecification serverSpecification = specs[i];
 			yield return specsTable[serverSpecification];
 		}
 	}

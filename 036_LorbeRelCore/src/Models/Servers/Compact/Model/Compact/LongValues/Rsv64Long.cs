@@ -29,8 +29,7 @@ public static class Rsv64Long
         var lookup = new int[256];
         for (var i = 0; i < 64; i++)
         {
-            var digit = Remainders[i];
-            lookup[digit] = (byte)i;
+            lookup[Remainders[i]] = (byte)i;
         }
 
         return lookup;
