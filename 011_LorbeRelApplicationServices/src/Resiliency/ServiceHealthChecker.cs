@@ -56,7 +56,7 @@ public sealed partial class ServiceHealthChecker : IServiceHealthChecker, IDispo
     /// <summary>
     /// Ordering weight among startup steps. ServicePreferencesHandler uses 120.
     /// </summary>
-    public int Weight => 60;
+    public int Weight => SequentialAppEventWeight.ServiceHealthChecker;
 
     /// <summary>
     /// Poll period until registry events are proven to arrive: one status probe every 5 s.

@@ -46,7 +46,7 @@ public sealed class ServicePreferencesHandler : IOnServiceStatusChange, IOrdered
         _logger = logger;
     }
 
-    public int Weight => 120;
+    public int Weight => SequentialAppEventWeight.ServicePreferencesHandler;
 
     public async Task OnServiceStatusChanged(ServiceStatusChangedArguments e, CancellationToken cancellationToken)
     {

@@ -18,7 +18,7 @@ public class UpdateChannelInitializer : IUpdateChannelInitializer, IAfterInit, I
     private readonly IAppSettingsManager _settings;
     private readonly IUpdateChannelWeighted _randomChannel;
 
-    public int Weight => 80;
+    public int Weight => SequentialAppEventWeight.UpdateChannelInitializer;
 
     public UpdateChannelInitializer(
         IAppSettingsManager settings,

@@ -29,7 +29,7 @@ public class NetworkProbingStarter : LorbeRel.Core.Contracts.Interfaces.Startup.
     /// </summary>
     private VpnState _lastVpnState = VpnState.Connected;
 
-    public int Weight => 90;
+    public int Weight => SequentialAppEventWeight.NetworkProbingStarter;
 
     public NetworkProbingStarter(INetworkProbing networkProbing, INetworkScanner networkScanner)
     {

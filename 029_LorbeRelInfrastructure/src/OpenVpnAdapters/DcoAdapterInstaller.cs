@@ -55,7 +55,7 @@ public class DcoAdapterInstaller : IBeforeStartup, IOrderedStep
         _logger = logger;
     }
 
-    public int Weight => 160;
+    public int Weight => SequentialAppEventWeight.DcoAdapterInstaller;
 
     private bool ShouldDisableDuplicateAddressDetection => _connectionFeatureConfig.CurrentValue.IsDuplicateAddressDetectionDisabled;
 

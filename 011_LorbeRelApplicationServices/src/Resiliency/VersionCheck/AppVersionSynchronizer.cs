@@ -56,7 +56,7 @@ public class AppVersionSynchronizer : IOnServiceStatusChange, IOrderedStep
     /// <summary>
     /// Order position among startup steps.
     /// </summary>
-    public int Weight => 130;
+    public int Weight => SequentialAppEventWeight.AppVersionSynchronizer;
 
     public async Task OnServiceStatusChanged(ServiceStatusChangedArguments status, CancellationToken cancellationToken)
     {
