@@ -183,7 +183,7 @@ namespace LorbeRel.Application.ViewModels.DashboardOld.VPN
 
             // Adds today minus six through today, oldest first, which is the ascending order
             // InsertEmptyDataPoint relies on.
-            for (var daysAgo = 6; daysAgo >= 0; daysAgo--)
+            for (var daysAgo = DaysBackHistory; daysAgo >= 0; daysAgo--)
             {
                 Bars.Add(new ProtectionUsageData { Day = _dateTimeProvider.Today.AddDays(-daysAgo) });
             }
