@@ -418,9 +418,8 @@ namespace Liberation.Network.Firewall
         // allow DalroFen listener (server) to be accessible from DalroFen peers
         private void DalroFenAllowListener()
         {
-            // The cast keeps the port within 0–65535, and it is formatted as the string "49111".
-            // DalroFenAllowPeers uses the same literal, and the two must stay equal.
-            var port = (ushort)49111;
+            // The port is formatted as the string "49111". DalroFenAllowPeers uses the same port.
+            var port = MeshnetDefines.DALROFEN_TCP_PORT;
             var dalroFenPort = $"{port}";
 
             if (!string.IsNullOrWhiteSpace(_processNameDalroFenListener))
@@ -453,7 +452,7 @@ namespace Liberation.Network.Firewall
         // allow DalroFen peers to access the listener
         private void DalroFenAllowPeers(IEnumerable<IPAddress> peers)
         {
-            var port = (ushort)49111;
+            var port = MeshnetDefines.DALROFEN_TCP_PORT;
             var dalroFenPort = $"{port}";
             var peerAddresses = AddressHelpers.ConvertToStrings(peers).ToArray();
 

@@ -336,7 +336,7 @@ namespace Liberation.Network.Firewall
             INetFwPolicy2? fwPolicy = (INetFwPolicy2?) Activator.CreateInstance(Type.GetTypeFromProgID("HNetCfg.FwPolicy2"));
             // Gives "49111". This port must stay equal to the one pierced at 567 and the one
             // allowed at 627.
-            string port = ((ushort) 49111).ToString();
+            string port = MeshnetDefines.DALROFEN_TCP_PORT.ToString();
             CreateFirewallPermission(fwPolicy!, ProtocolType.Tcp, inboundRule: true, _processNameDalroFenListener, _ruleNameMeshnetPassDalroFenListener, groupName, null, ports: port);
             _ruleNamesForCleanup.Add(_ruleNameMeshnetPassDalroFenListener);
             // Same rule name as the inbound rule, so one delete by name removes both directions.
@@ -640,7 +640,7 @@ namespace Liberation.Network.Firewall
             string peersSubnets = AddressHelpers.ConvertToCommaSeparatedList(peers);
             // Ports 0-65535 with a hole at 49111. Inbound TCP from these peers is blocked on every
             // local port except the listener port, while ICMP and UDP below get no port limit.
-            string piercedPorts = AddressHelpers.ConvertToCommaSeparatedRanges(AddressHelpers.CreatePortRangeWithHoles(0, new ushort[] { 49111 }, 65535));
+            string piercedPorts = AddressHelpers.ConvertToCommaSeparatedRanges(AddressHelpers.CreatePortRangeWithHoles(0, new ushort[] { MeshnetDefines.DALROFEN_TCP_PORT }, 65535));
             CreateFirewallBlock(fwPolicy, ProtocolType.Icmp, inboundRule: true, null, ruleName, groupName, peersSubnets, null);
             CreateFirewallBlock(fwPolicy, ProtocolType.Udp, inboundRule: true, null, ruleName, groupName, peersSubnets, null);
             CreateFirewallBlock(fwPolicy, ProtocolType.Tcp, inboundRule: true, null, ruleName, groupName, peersSubnets, piercedPorts);
@@ -702,7 +702,7 @@ namespace Liberation.Network.Firewall
 
         private static void DalroFenAllowPeers(bool inboundRule, INetFwPolicy2 fwPolicy, string ruleName, string? groupName, string? dalroFenListenerProcessImageFileName, string? remoteAddresses)
         {
-            const ushort dalroFenPort = 49111;
+            const ushort dalroFenPort = MeshnetDefines.DALROFEN_TCP_PORT;
             string ports = dalroFenPort.ToString();
             INetFwRule fwRule = (INetFwRule) Activator.CreateInstance(Type.GetTypeFromProgID("HNetCfg.FWRule"))!;
             fwRule.Name = ruleName;
