@@ -135,7 +135,7 @@ public sealed class HttpRequestProcessor : IHttpRequestProcessor
     private static ErrorType ToErrorType(HttpStatusCode statusCode) => statusCode switch
     {
         HttpStatusCode.Unauthorized => ErrorType.InvalidCredential,
-        (HttpStatusCode)429 => ErrorType.RateLimit,
+        HttpStatusCode.TooManyRequests => ErrorType.RateLimit,
         _ when (int)statusCode >= 500 => ErrorType.ServerError,
         _ => ErrorType.Unknown
     };
