@@ -382,7 +382,7 @@ namespace Liberation.Network.Firewall
             _wfpEngine.AddFilterInV4(
                 block0,
                 false,
-                remoteAddresses: new[] { "100.64.0.0/10" }
+                remoteAddresses: new[] { MeshnetDefines.MESHNET_IPV4_SUBNET_WITH_MASK }
             );
 
             _ruleIdsMeshnetBlock.Add(block0);

@@ -615,8 +615,8 @@ namespace Liberation.Network.Firewall
 
         private static void MeshnetDefaultBlockExceptPeers(INetFwPolicy2 fwPolicy, string ruleName, string? groupName, IEnumerable<IPAddress> peers)
         {
-            IPAddress defaultFirstIp = IPAddress.Parse("100.64.0.0");
-            IPAddress defaultLastIp = IPAddress.Parse("100.127.255.255");
+            IPAddress defaultFirstIp = IPAddress.Parse(MeshnetDefines.MESHNET_IPV4_SUBNET_START);
+            IPAddress defaultLastIp = IPAddress.Parse(MeshnetDefines.MESHNET_IPV4_SUBNET_END);
             string piercedSubnets = AddressHelpers.ConvertToCommaSeparatedRanges(AddressHelpers.CreateIPv4AddressRangeWithHoles(defaultFirstIp, peers, defaultLastIp));
             MeshnetDefaultBlockExceptPeers(inboundRule: true, fwPolicy, ruleName, groupName, piercedSubnets);
         }
