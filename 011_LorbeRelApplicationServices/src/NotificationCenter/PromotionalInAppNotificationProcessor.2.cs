@@ -18,7 +18,7 @@ public class PromotionalInAppNotificationProcessor : INotificationProcessor
     private readonly ILogger<PromotionalInAppNotificationProcessor> _logger;
 
     /// <summary>
-    /// Covers Banner, FullScreen, Popup and both deep link types.
+    /// Covers Banner, FullScreen, Popup, both deep link types and the promotion types.
     /// </summary>
     private readonly InAppNotificationEventType[] _notificationEventTypes =
     {
