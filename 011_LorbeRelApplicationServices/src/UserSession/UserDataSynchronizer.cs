@@ -99,6 +99,6 @@ public sealed class UserDataSynchronizer : IUserDataSynchronizer, IOnUserChange,
         return authResult.Success;
     }
 
-    public void Dispose() => ((IDisposable)_periodicTask).Dispose();
+    public void Dispose() => _periodicTask.Dispose();
 }
 #nullable restore

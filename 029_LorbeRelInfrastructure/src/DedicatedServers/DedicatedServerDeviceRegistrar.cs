@@ -232,7 +232,7 @@ public sealed class DedicatedServerDeviceRegistrar(
             ct).ConfigureAwait(false);
         // The query yields Guid.Empty when nothing is stored; map it to null so callers fall
         // through to registration instead of caching an empty id.
-        return uuid == Guid.Empty ? (Guid?)null : uuid;
+        return uuid == Guid.Empty ? null : uuid;
     }
 
     private async Task TrySavePersisted(Guid deviceUuid, int userId, CancellationToken ct)

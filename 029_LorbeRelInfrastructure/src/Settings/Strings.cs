@@ -62,11 +62,11 @@ public class Strings
         // discarded.
         DecryptSecureString<int>(
             secureString,
-            (Func<string, int>)(s =>
+            s =>
             {
                 action.Invoke(s);
 
                 return 0;
-            }));
+            });
     }
 }

@@ -34,7 +34,7 @@ internal class CommandFactory : ICommandFactory
     }
 
     public IAsyncRelayCommand Create(string name, Func<CancellationToken, Task> func, Func<bool> canExecute)
-        => (IAsyncRelayCommand)Create<object>(name, (_, token) => func(token), _ => canExecute());
+        => Create<object>(name, (_, token) => func(token), _ => canExecute());
 
     private static AsyncRelayCommand<T> CreateCommandToDecorate<T>(Func<T?, CancellationToken, Task> func, Predicate<T?>? canExecute) =>
         canExecute == null ? new AsyncRelayCommand<T>(func) : new AsyncRelayCommand<T>(func, canExecute);

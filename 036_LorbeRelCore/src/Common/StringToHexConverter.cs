@@ -31,7 +31,7 @@ public static class StringToHexConverter
         {
             string hex = i.ToString("x2");
             // E.g. 171 gives "ab": 'a' in the low half, 'b' shifted into the high half.
-            result[i] = (uint)(hex[0]) + ((uint)hex[1] << 16);
+            result[i] = hex[0] + ((uint)hex[1] << 16);
         }
         return result;
     }

@@ -523,7 +523,7 @@ namespace LorbeRel.Infrastructure.Windows.Settings
 
             for (int i = 0; i < bytesDecrypted.Length; i++)
             {
-                bytesDecrypted[i] = (byte)0;
+                bytesDecrypted[i] = 0;
             }
 
             secureString.MakeReadOnly();
@@ -564,7 +564,7 @@ namespace LorbeRel.Infrastructure.Windows.Settings
                         // The finally block clears the plaintext even when encryption throws.
                         for (int i = 0; i < unsecuredBytes.Length; i++)
                         {
-                            unsecuredBytes[i] = (byte)0;
+                            unsecuredBytes[i] = 0;
                         }
                         unsecuredHandle.Free();
                     }

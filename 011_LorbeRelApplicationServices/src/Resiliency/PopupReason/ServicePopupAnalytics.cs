@@ -148,7 +148,7 @@ internal sealed class ServicePopupAnalytics : IServicePopupAnalytics
         payload["show_delay_ms"] = ElapsedMilliseconds(requestedAt, now);
         // "none" in the trigger_* fields means no incident was found, unlike "unknown", which
         // means the value could not be read.
-        payload["service_seen_ready_before"] = publication is null ? None : (object)publication.ServiceSeenReadyBefore;
+        payload["service_seen_ready_before"] = publication is null ? None : publication.ServiceSeenReadyBefore;
         payload["trigger_scm_status"] = publication is null ? None : NameOrUnknown(publication.ScmStatus);
         payload["trigger_pid_alive"] = publication is null ? None : OrUnknown(publication.PidAlive);
         // A publication without a raw lifetime reports as "missing" rather than "unknown".

@@ -90,7 +90,7 @@ public class ServerAnalyticsSender : IServerAnalyticsSender
     private static ServerAnalyticsEventDto GetAnalyticsEventDtoFromHttpResponse<T>(HttpRequestResult<T[]> result) =>
         new(result.Properties.DnsResolveData.ResolveTime.TotalMilisecondsRounded(),
             result.Properties.HttpRequestDuration.TotalMilisecondsRounded(),
-            (int)(result.StatusCode ?? (HttpStatusCode)0),
+            (int)(result.StatusCode ?? 0),
             result.Properties.TransferProtocol ?? new Version(),
             result.Properties.UsedUrl != null ? new Uri(result.Properties.UsedUrl) : new Uri("http://undefined"));
 }

@@ -453,7 +453,7 @@ public class MapItemProvider : IMapItemProvider, IAfterStartup, IDisposable
             // Built from the group Name rather than the current DisplayName, so applying this
             // again does not stack the suffix.
             pinModel.DisplayName = pinModel.Country.IsVirtualServer
-                ? ((IServerGroup)pinModel.Country).Name + " - " + TranslationKeys.Recommended.GetEnumValue()
+                ? pinModel.Country.Name + " - " + TranslationKeys.Recommended.GetEnumValue()
                 : pinModel.DisplayName;
         }
     }

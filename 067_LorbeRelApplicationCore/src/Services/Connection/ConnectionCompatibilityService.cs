@@ -99,7 +99,7 @@ public class ConnectionCompatibilityService : IConnectionCompatibilityService
 
             // Refusing any prompt also turns off auto-connect, so it does not retry into the same
             // dialog.
-            ((BrareVan.Communication.InProcess.IEventFacade)_eventFacade).PublishAndForget(new AutoConnectTurnOffRequested("Meshnet temporary disable declined"));
+            _eventFacade.PublishAndForget(new AutoConnectTurnOffRequested("Meshnet temporary disable declined"));
             return false;
         }
 
@@ -121,7 +121,7 @@ public class ConnectionCompatibilityService : IConnectionCompatibilityService
         {
             if (!await ChangeProtocolForConnection())
             {
-                ((BrareVan.Communication.InProcess.IEventFacade)_eventFacade).PublishAndForget(new AutoConnectTurnOffRequested("Connection protocol change declined"));
+                _eventFacade.PublishAndForget(new AutoConnectTurnOffRequested("Connection protocol change declined"));
                 return false;
             }
         }

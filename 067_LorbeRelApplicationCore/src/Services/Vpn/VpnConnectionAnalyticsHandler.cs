@@ -268,7 +268,7 @@ public class VpnConnectionAnalyticsHandler : IEventHandler<VpnManagerErrorOccurr
         }
         else if (_connectionSessionCloseRequested)
         {
-            _messagingBus.RaiseEvent(new ConnectingCancelledNotification((int)(DateTime.UtcNow - _lastConnectionIntentTime).TotalSecondsRounded(), AnalyticsParameters.FormatServerName(domainName), notification.VPNProviderVersion),
+            _messagingBus.RaiseEvent(new ConnectingCancelledNotification((DateTime.UtcNow - _lastConnectionIntentTime).TotalSecondsRounded(), AnalyticsParameters.FormatServerName(domainName), notification.VPNProviderVersion),
                 notification.ConnectionId);
 
             _connectionSessionCloseRequested = false;
@@ -299,7 +299,7 @@ public class VpnConnectionAnalyticsHandler : IEventHandler<VpnManagerErrorOccurr
 
     private void SendConnectionSuccessNotification(ServerDescription description, VpnConnectionServiceStatusChanged notification)
     {
-        _messagingBus.RaiseEvent(new ConnectedSuccessNotification((int?)(DateTime.UtcNow - _lastConnectionIntentTime).TotalSecondsRounded(),
+        _messagingBus.RaiseEvent(new ConnectedSuccessNotification((DateTime.UtcNow - _lastConnectionIntentTime).TotalSecondsRounded(),
                 AnalyticsParameters.FormatServerName(description.ServerConnectRelatedInfo.PublicKey),
                 description,
                 notification.VPNProviderVersion),
@@ -321,7 +321,7 @@ public class VpnConnectionAnalyticsHandler : IEventHandler<VpnManagerErrorOccurr
                 _connectionResetInitiateTime = DateTime.UtcNow;
                 break;
             case VpnState.Connected:
-                resetDuration = (int)(DateTime.UtcNow - _connectionResetInitiateTime).TotalSecondsRounded();
+                resetDuration = (DateTime.UtcNow - _connectionResetInitiateTime).TotalSecondsRounded();
                 break;
         }
 

@@ -105,7 +105,7 @@ namespace LorbeRel.Application.Core.ViewModels.Header
         protected virtual string GetConnectedStateMessage(ServerDescription server)
         {
             // Expects server and its connect info to be non-null in the connected state.
-            return string.Format(Translations.YouAreConnectedToServerText, (object)server.ServerConnectRelatedInfo.Name);
+            return string.Format(Translations.YouAreConnectedToServerText, server.ServerConnectRelatedInfo.Name);
         }
 
         [Obsolete]
@@ -133,7 +133,7 @@ namespace LorbeRel.Application.Core.ViewModels.Header
             LabelForeground = "#8ba6bd";
             StateBubbleColor = "#e6d057";
             // Expects a non-null server while connecting; FindingServer needs no server.
-            StateMessage = string.Format(Translations.ConnectingToServerText, (object)server.ServerConnectRelatedInfo.Name);
+            StateMessage = string.Format(Translations.ConnectingToServerText, server.ServerConnectRelatedInfo.Name);
         }
 
         private void ShowFindingServer()

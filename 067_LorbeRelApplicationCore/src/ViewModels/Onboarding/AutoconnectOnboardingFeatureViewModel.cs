@@ -31,13 +31,13 @@ public class AutoconnectOnboardingFeatureViewModel :
   public bool AutoConnectAll
   {
     get => this._autoConnectAll;
-    set => ((PropertyChangedBase) this).Set<bool>(ref this._autoConnectAll, value, "AutoConnectAll");
+    set => this.Set<bool>(ref this._autoConnectAll, value, "AutoConnectAll");
   }
 
   public bool AutoConnectOnWifi
   {
     get => this._autoConnectWifi;
-    set => ((PropertyChangedBase) this).Set<bool>(ref this._autoConnectWifi, value, "AutoConnectOnWifi");
+    set => this.Set<bool>(ref this._autoConnectWifi, value, "AutoConnectOnWifi");
   }
 
   public bool AutoConnectOnEthernet
@@ -45,7 +45,7 @@ public class AutoconnectOnboardingFeatureViewModel :
     get => this._autoConnectEthernet;
     set
     {
-      ((PropertyChangedBase) this).Set<bool>(ref this._autoConnectEthernet, value, "AutoConnectOnEthernet");
+      this.Set<bool>(ref this._autoConnectEthernet, value, "AutoConnectOnEthernet");
     }
   }
 
@@ -54,7 +54,7 @@ public class AutoconnectOnboardingFeatureViewModel :
     get => this._autoConnectMobile;
     set
     {
-      ((PropertyChangedBase) this).Set<bool>(ref this._autoConnectMobile, value, "AutoConnectOnMobileNetworks");
+      this.Set<bool>(ref this._autoConnectMobile, value, "AutoConnectOnMobileNetworks");
     }
   }
 

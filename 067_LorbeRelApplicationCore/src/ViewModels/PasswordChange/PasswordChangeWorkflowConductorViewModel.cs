@@ -45,10 +45,10 @@ public class PasswordChangeWorkflowConductorViewModel : Conductor<Screen>.Collec
     this._eventFacade = eventFacade;
     // Both screens are registered up front so ActivateItemAsync only switches between them; the
     // update screen must come first because activation always starts there.
-    this.Items.AddRange((System.Collections.Generic.IEnumerable<Screen>) new Screen[2]
+    this.Items.AddRange(new Screen[2]
     {
-      (Screen) updatePasswordViewModel,
-      (Screen) passwordResetLinkSentViewModel
+      updatePasswordViewModel,
+      passwordResetLinkSentViewModel
     });
   }
 
@@ -57,20 +57,20 @@ public class PasswordChangeWorkflowConductorViewModel : Conductor<Screen>.Collec
     get => this._headerLayout;
     set
     {
-      ((PropertyChangedBase) this).Set<TitleBarButtonsLayout>(ref this._headerLayout, value, "HeaderLayout");
+      this.Set<TitleBarButtonsLayout>(ref this._headerLayout, value, "HeaderLayout");
     }
   }
 
   public bool IsLarge
   {
     get => this._isLarge;
-    set => ((PropertyChangedBase) this).Set<bool>(ref this._isLarge, value, "IsLarge");
+    set => this.Set<bool>(ref this._isLarge, value, "IsLarge");
   }
 
   public bool IsBusy
   {
     get => this._isBusy;
-    set => ((PropertyChangedBase) this).Set<bool>(ref this._isBusy, value, "IsBusy");
+    set => this.Set<bool>(ref this._isBusy, value, "IsBusy");
   }
 
   public bool SecondaryButtonVisible
@@ -78,7 +78,7 @@ public class PasswordChangeWorkflowConductorViewModel : Conductor<Screen>.Collec
     get => this._secondaryButtonVisible;
     set
     {
-      ((PropertyChangedBase) this).Set<bool>(ref this._secondaryButtonVisible, value, "SecondaryButtonVisible");
+      this.Set<bool>(ref this._secondaryButtonVisible, value, "SecondaryButtonVisible");
     }
   }
 
@@ -87,7 +87,7 @@ public class PasswordChangeWorkflowConductorViewModel : Conductor<Screen>.Collec
     get => this._primaryButtonText;
     set
     {
-      ((PropertyChangedBase) this).Set<string>(ref this._primaryButtonText, value, "PrimaryButtonText");
+      this.Set<string>(ref this._primaryButtonText, value, "PrimaryButtonText");
     }
   }
 
@@ -96,20 +96,20 @@ public class PasswordChangeWorkflowConductorViewModel : Conductor<Screen>.Collec
     get => this._showErrorInfoBar;
     set
     {
-      ((PropertyChangedBase) this).Set<bool>(ref this._showErrorInfoBar, value, "ShowErrorInfoBar");
+      this.Set<bool>(ref this._showErrorInfoBar, value, "ShowErrorInfoBar");
     }
   }
 
   public string ErrorTitle
   {
     get => this._errorTitle;
-    set => ((PropertyChangedBase) this).Set<string>(ref this._errorTitle, value, "ErrorTitle");
+    set => this.Set<string>(ref this._errorTitle, value, "ErrorTitle");
   }
 
   public string ErrorBody
   {
     get => this._errorBody;
-    set => ((PropertyChangedBase) this).Set<string>(ref this._errorBody, value, "ErrorBody");
+    set => this.Set<string>(ref this._errorBody, value, "ErrorBody");
   }
 
   /// <summary>
@@ -122,7 +122,7 @@ public class PasswordChangeWorkflowConductorViewModel : Conductor<Screen>.Collec
     this.IsLarge = true;
     this.SecondaryButtonVisible = true;
     this.HeaderLayout = TitleBarButtonsLayout.MinimizeAndClose;
-    await ((ConductorBase<Screen>) this).ActivateItemAsync((Screen) this._updatePasswordViewModel, cancellationToken);
+    await this.ActivateItemAsync(this._updatePasswordViewModel, cancellationToken);
     // Must run after ActivateItemAsync, because the label is read from whichever screen is active
     // at that moment.
     this.UpdateButtonLabel();
@@ -133,13 +133,13 @@ public class PasswordChangeWorkflowConductorViewModel : Conductor<Screen>.Collec
   {
     // The event is fire-and-forget so closing never waits on the publish.
     this._eventFacade.Publish<ExpiredPasswordIgnored>(new ExpiredPasswordIgnored()).SafeIgnore();
-    await ((Screen) this).TryCloseAsync(new bool?());
+    await this.TryCloseAsync(new bool?());
   }
 
   public async Task PrimaryScreenAction()
   {
     // If the active screen does not implement IPasswordChangeScreen, the click does nothing.
-    IPasswordChangeScreen item = ((ConductorBaseWithActiveItem<Screen>) this).ActiveItem as IPasswordChangeScreen;
+    IPasswordChangeScreen item = this.ActiveItem as IPasswordChangeScreen;
     if (item != null)
       await item.PrimaryScreenAction();
   }
@@ -161,7 +161,7 @@ public class PasswordChangeWorkflowConductorViewModel : Conductor<Screen>.Collec
     this.IsLarge = false;
     this.HeaderLayout = TitleBarButtonsLayout.Close;
     this.SecondaryButtonVisible = false;
-    await ((ConductorBase<Screen>) this).ActivateItemAsync((Screen) this._passwordResetLinkSentViewModel, cancellationToken);
+    await this.ActivateItemAsync(this._passwordResetLinkSentViewModel, cancellationToken);
     this.UpdateButtonLabel();
   }
 
@@ -183,7 +183,7 @@ public class PasswordChangeWorkflowConductorViewModel : Conductor<Screen>.Collec
   private void UpdateButtonLabel()
   {
     // Leaves the previous label in place when the active screen has no label to offer.
-    if (!(((ConductorBaseWithActiveItem<Screen>) this).ActiveItem is IPasswordChangeScreen activeItem))
+    if (!(this.ActiveItem is IPasswordChangeScreen activeItem))
       return;
     this.PrimaryButtonText = activeItem.PrimaryActionLabel;
   }

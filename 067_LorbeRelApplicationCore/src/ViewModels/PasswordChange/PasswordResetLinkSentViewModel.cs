@@ -27,7 +27,7 @@ public class PasswordResetLinkSentViewModel : ThemeAwareScreen, IPasswordChangeS
     get => this._email;
     set
     {
-      ((PropertyChangedBase) this).Set<string>(ref this._email, value, "Email");
+      this.Set<string>(ref this._email, value, "Email");
     }
   }
 
@@ -36,7 +36,7 @@ public class PasswordResetLinkSentViewModel : ThemeAwareScreen, IPasswordChangeS
     get => this._user;
     set
     {
-      ((PropertyChangedBase) this).Set<User>(ref this._user, value, "User");
+      this.Set<User>(ref this._user, value, "User");
       // value must not be null: Email is read straight from it.
       this.Email = value.Email;
     }
@@ -82,7 +82,7 @@ public class PasswordResetLinkSentViewModel : ThemeAwareScreen, IPasswordChangeS
   public async Task PrimaryScreenAction()
   {
     // With no active VPN connection, relogging goes ahead without asking.
-    bool? showAlert = ((bool?) true);
+    bool? showAlert = true;
     if (this._vpnConnection.IsActive())
       showAlert =await this._messageBoxesHandler.ShowYesCancelDialog(TranslationKeys.LogoutComfirmTitle.GetValue(), TranslationKeys.LogoutComfirmBody.GetValue(), TranslationKeys.LogoutComfirmOkButtonLabel.GetValue(), TranslationKeys.GenericCancel.GetValue(), false);
     // A cancelled or dismissed dialog (false or null) stops the logout.

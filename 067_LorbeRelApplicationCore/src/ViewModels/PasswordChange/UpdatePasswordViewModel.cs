@@ -33,7 +33,7 @@ public class UpdatePasswordViewModel : ThemeAwareScreen, IPasswordChangeScreen
     await this._eventFacade.Publish<ExpiredPasswordProceeded>(new ExpiredPasswordProceeded());
     // Busy is always cleared in the finally block below, even when sending fails or an unexpected
     // exception escapes.
-    await this._eventFacade.PublishOnUIThreadAsync((object) new PasswordResetBusy(true));
+    await this._eventFacade.PublishOnUIThreadAsync(new PasswordResetBusy(true));
     try
     {
       try
@@ -44,18 +44,18 @@ public class UpdatePasswordViewModel : ThemeAwareScreen, IPasswordChangeScreen
       {
         // Only core and cancellation exceptions are turned into a user-visible error; any other
         // exception propagates after Busy is cleared.
-        this.ReportError(ex.InnerException?.Message, (Exception) ex);
+        this.ReportError(ex.InnerException?.Message, ex);
       }
       catch (OperationCanceledException ex)
       {
         // Also catches the 60 second timeout from SendPasswordResetLink, since the token source's
         // cancellation surfaces as OperationCanceledException.
-        this.ReportError(TranslationKeys.GenericErrorWithAppRestart.GetValue(), (Exception) ex);
+        this.ReportError(TranslationKeys.GenericErrorWithAppRestart.GetValue(), ex);
       }
     }
     finally
     {
-      await this._eventFacade.PublishOnUIThreadAsync((object) new PasswordResetBusy(false));
+      await this._eventFacade.PublishOnUIThreadAsync(new PasswordResetBusy(false));
     }
   }
 
@@ -74,7 +74,7 @@ public class UpdatePasswordViewModel : ThemeAwareScreen, IPasswordChangeScreen
       }
       else
       {
-        await this._eventFacade.PublishOnUIThreadAsync((object) new PasswordResetEmailSentMessage(loginAttemptResult.Value));
+        await this._eventFacade.PublishOnUIThreadAsync(new PasswordResetEmailSentMessage(loginAttemptResult.Value));
       }
     }
   }

@@ -31,7 +31,7 @@ namespace LorbeRel.Application.Core.ViewModels.Promos
         {
             // Asks the shell to open the restricted-version downloads page in the browser; the
             // publish task is not awaited.
-            _eventFacade.PublishOnUIThreadAsync((object)new ShowBrowserMessage(ConstResources.RestrictedVersionDownloadsPageUrl), "OpenOfficialAppWebPage", 33);
+            _eventFacade.PublishOnUIThreadAsync(new ShowBrowserMessage(ConstResources.RestrictedVersionDownloadsPageUrl), "OpenOfficialAppWebPage", 33);
         }
     }
 }

@@ -42,7 +42,7 @@ internal static class SystemMemory
     {
         // Created with ownsHandle false, so disposing it never frees the process heap, which is
         // owned by the process.
-        var returnValue = new SafeFileHandle((nint)0, false);
+        var returnValue = new SafeFileHandle(0, false);
         System.Runtime.InteropServices.Marshal.InitHandle(returnValue, (global::System.IntPtr)GetProcessHeap());
         return returnValue;
     }

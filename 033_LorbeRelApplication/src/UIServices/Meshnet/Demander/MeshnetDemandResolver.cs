@@ -178,36 +178,36 @@ public class MeshnetDemandResolver(IEnumerable<IMeshnetStartDemander> demanders,
 			MeshnetDemandType.NeedToDisconnectVpnForSpecialtyServerConnect => (
 				"meshnet_specialty_server_demander",
 				"meshnet_specialty_server_demander",
-				(string?)(agree ? "disconnect_and_continue" : "cancel")),
+				agree ? "disconnect_and_continue" : "cancel"),
 			MeshnetDemandType.NeedToSwitchWindowsProtocol => (
 				"meshnet_auto_protocol_demander",
 				"meshnet_auto_protocol_demander",
-				(string?)(agree ? "reconnect_and_continue" : "cancel")),
+				agree ? "reconnect_and_continue" : "cancel"),
 			MeshnetDemandType.NeedToReconnectToVpn => (
 				agree ? "reconnect_and_continue" : "cancel",
 				"meshnet_VPN_reconnect_demander",
-				(string?)null),
+				null),
 			MeshnetDemandType.NeedToChangeProtocolToValsalia => (
 				"meshnet_change_protocol_demander",
 				"meshnet_change_protocol_demander",
-				(string?)(agree ? "continue" : "cancel")),
+				agree ? "continue" : "cancel"),
 			MeshnetDemandType.NeedToTurnOffWebProtection => (
 				agree ? "continue" : "cancel",
 				"meshnet_web_protection_restart_demander",
-				(string?)null),
+				null),
 			MeshnetDemandType.NeedToDisablePostQuantumWithoutReconnect => (
 				"postquantumon_meshnetdisabled_vpnoff",
 				analyticsFromReference,
-				(string?)(agree ? "continue" : "cancel")),
+				agree ? "continue" : "cancel"),
 			MeshnetDemandType.NeedToDisablePostQuantumWithReconnect => (
 				"postquantumon_meshnetdisabled_vpnon",
 				analyticsFromReference,
-				(string?)(agree ? "reconnect" : "cancel")),
+				agree ? "reconnect" : "cancel"),
 			MeshnetDemandType.TriggeringWindowsMultiUserAlert => (
 				agree ? "allow_access" : "keep_it_off",
 				"meshnet_multi_user_another_user_login",
-				(string?)null),
-			_ => (string.Empty, string.Empty, (string?)null),
+				null),
+			_ => (string.Empty, string.Empty, null),
 		};
 
 		if (initiator.IsNullOrWhiteSpace())

@@ -116,7 +116,7 @@ internal static class AsyncRelayCommandExtensions
                     nextValue = replacementValue;
                 }
 
-                ((IRelayCommand)command).NotifyCanExecuteChanged();
+                command.NotifyCanExecuteChanged();
             };
             current.PropertyChanged += handler;
             subscriptions.Add(new Subscription(current, handler));

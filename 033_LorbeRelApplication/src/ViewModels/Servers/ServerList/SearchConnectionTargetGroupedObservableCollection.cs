@@ -70,9 +70,9 @@ public class SearchConnectionTargetGroupedObservableCollection
         // mirrored list starts out matching the source.
         foreach (var provider in providers)
         {
-            ((SynchronizedObservableCollection<IConnectionTarget>)provider.Source).CollectionChanged += OnSourceCollectionChanged;
+            provider.Source.CollectionChanged += OnSourceCollectionChanged;
             _mappings.Add(provider.Source, provider.Source.ToList());
-            ((IRangeCollection<IConnectionTarget>)Source).AddRange(provider.Source);
+            Source.AddRange(provider.Source);
         }
         
         Refresh();
@@ -107,7 +107,7 @@ public class SearchConnectionTargetGroupedObservableCollection
                     // Null NewItems counts as nothing added.
                     var adding = e.NewItems?.Cast<IConnectionTarget>().ToArray() ?? [];
                     items!.AddRange(adding);
-                    ((IRangeCollection<IConnectionTarget>)Source).AddRange(adding);
+                    Source.AddRange(adding);
 
                     break;
                 }
@@ -118,7 +118,7 @@ public class SearchConnectionTargetGroupedObservableCollection
                     // Removed items are disposed after they leave the combined list, because this
                     // collection is what ends their lifetime.
                     items!.RemoveRange(removing);
-                    ((IRangeCollection<IConnectionTarget>)Source).RemoveRange(removing);
+                    Source.RemoveRange(removing);
                     foreach (var item in removing)
                     {
                         (item as IDisposable)?.Dispose();
@@ -132,7 +132,7 @@ public class SearchConnectionTargetGroupedObservableCollection
             // and B are removed and disposed, and C is added.
             case NotifyCollectionChangedAction.Reset:
                 {
-                    ((IRangeCollection<IConnectionTarget>)Source).RemoveRange(items);
+                    Source.RemoveRange(items);
                     foreach (var item in items)
                     {
                         (item as IDisposable)?.Dispose();
@@ -141,7 +141,7 @@ public class SearchConnectionTargetGroupedObservableCollection
                     items!.Clear();
                     var resetting = ((IEnumerable<IConnectionTarget>)sender).ToArray();
                     items!.AddRange(resetting);
-                    ((IRangeCollection<IConnectionTarget>)Source).AddRange(resetting);
+                    Source.AddRange(resetting);
 
                     break;
                 }

@@ -131,7 +131,7 @@ public sealed class MeshnetMyFileSharingListViewModel : DeviceListViewModel, ITa
         ShowOnlyDevicesYouCanSendFile = !ShowOnlyDevicesYouCanSendFile;
         IEvent deviceFilterEvent = ShowOnlyDevicesYouCanSendFile
             ? new ShowOnlyMyDevicesYouCanSendFileToggledOn()
-            : ((IEvent)new ShowOnlyMyDevicesYouCanSendFileToggledOff());
+            : new ShowOnlyMyDevicesYouCanSendFileToggledOff();
         await _eventFacade.Publish(deviceFilterEvent);
     }
     

@@ -399,7 +399,7 @@ public sealed class SpecificLocationModalViewModel : Caliburn.Micro.Screen, ISea
         {
             ServerListSortType.Popularity => AnalyticsPopularityValue,
             ServerListSortType.AToZ => AnalyticsAToZValue,
-            _ => (string?)null
+            _ => null
         };
 
     /// <summary>

@@ -14,7 +14,7 @@ public static class SqliteConfigurationExtensions
     /// </summary>
     public static IConfigurationManager AddSqlite(this IConfigurationManager manager, string databasePath)
     {
-        ((IConfigurationBuilder)manager).Add(new SqliteConfigurationSource(databasePath));
+        manager.Add(new SqliteConfigurationSource(databasePath));
         return manager;
     }
 
