@@ -108,7 +108,7 @@ namespace LorbeRel.Service.VpnService
                     _lastMainAdapterInfo = _networkAdapterInformationService.GetMainNetworkAdapterInformation();
                     // The adapter may be null. A null adapter is logged here and reported as a
                     // split tunnelling failure once connected.
-                    _logger.Info($"Local adapter name: {(object)_lastMainAdapterInfo?.Name} with IP {(object)_lastMainAdapterInfo?.Ipv4Address}");
+                    _logger.Info($"Local adapter name: {_lastMainAdapterInfo?.Name} with IP {_lastMainAdapterInfo?.Ipv4Address}");
                 }
 
                 IVpnConfig vpnConfig = _vpnConfigResolver(connection.VpnProtocol);

@@ -18,7 +18,7 @@ namespace LorbeRel.Application.Common
 
             V result = CoreConvert((T)value, targetType, parameter, culture);
             // A null result is also reported as UnsetValue rather than being passed to the target.
-            return result == null ? DependencyProperty.UnsetValue : (object)result;
+            return result == null ? DependencyProperty.UnsetValue : result;
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
@@ -26,7 +26,7 @@ namespace LorbeRel.Application.Common
             if (!(value is V)) return DependencyProperty.UnsetValue;
 
             T result = CoreConvertBack((V)value, targetType, parameter, culture);
-            return result == null ? DependencyProperty.UnsetValue : (object)result;
+            return result == null ? DependencyProperty.UnsetValue : result;
         }
 
         /// <summary>
