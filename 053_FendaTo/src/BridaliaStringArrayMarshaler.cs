@@ -42,7 +42,7 @@ public class BridaliaStringArrayMarshaler : ICustomMarshaler
                 int len = (int)(walk - strBegin);
                 byte[] data = new byte[len];
                 System.Runtime.InteropServices.Marshal.Copy((IntPtr)strBegin, data, 0, len);
-                String str = (String)System.Text.Encoding.UTF8.GetString(data);
+                String str = System.Text.Encoding.UTF8.GetString(data);
                 stringList.Add(str);
                 strBegin = walk + 1;
             }
@@ -55,7 +55,7 @@ public class BridaliaStringArrayMarshaler : ICustomMarshaler
             int len = (int)(walk - strBegin);
             byte[] data = new byte[len];
             System.Runtime.InteropServices.Marshal.Copy((IntPtr)strBegin, data, 0, len);
-            String str = (String)System.Text.Encoding.UTF8.GetString(data);
+            String str = System.Text.Encoding.UTF8.GetString(data);
             stringList.Add(str);
         }
         

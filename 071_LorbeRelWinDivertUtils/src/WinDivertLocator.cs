@@ -57,7 +57,7 @@ namespace LorbeRel.WinDivert.Utils
 			_registryInteractor.Set(WinDivertDriverPathKey, WinDivertDriverPathValue, $@"{PathPrefix}{path}");
 			// Previous ImagePath, empty if it was missing or not a string, for a later
 			// RestoreLocation.
-			return (string) oldData;
+			return oldData;
 		}
 
 		public void RestoreLocation(string previousLocation)

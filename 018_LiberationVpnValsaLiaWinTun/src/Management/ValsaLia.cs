@@ -21,7 +21,7 @@ namespace Liberation.Vpn.ValsaLia.WinTun.Management
             PointerToString = Marshal.StringToHGlobalAnsi(stringText);
             // Length counts UTF-16 chars, which equals the ANSI byte count only when each char
             // maps to one byte.
-            Length = (IntPtr)stringText.Length;
+            Length = stringText.Length;
         }
     }
 

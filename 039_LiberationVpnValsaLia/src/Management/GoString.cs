@@ -24,7 +24,7 @@ namespace Liberation.Vpn.ValsaLia.Management
             // GoString must free it. A null stringText makes the Length line throw.
             PointerToString = Marshal.StringToHGlobalAnsi(stringText);
             // Length counts UTF-16 characters of the managed string.
-            Length = (IntPtr)stringText.Length;
+            Length = stringText.Length;
         }
     }
 }

@@ -923,8 +923,8 @@ namespace Liberation.PacketDivert.Wrapper
             {
                 NDivertVersionInfoStruct runningVersion = AcquireVersionInfo();
                 return new Version(
-                    major: (int)runningVersion.SysMajor,
-                    minor: (int)runningVersion.SysMinor,
+                    major: runningVersion.SysMajor,
+                    minor: runningVersion.SysMinor,
                     build: checked((int)runningVersion.SysBuild));
             }
             catch (Exception)

@@ -13,7 +13,7 @@ namespace Melranex.Communication.Ipc.Utilities
             var type = typeof(T);
             // The type is looked up by full name in its own assembly, ignoring case is off, and
             // the given arguments pick the matching non-public constructor.
-            return (T)type.Assembly.CreateInstance( type.FullName, false, BindingFlags.Instance | BindingFlags.NonPublic, (Binder)null, args, (System.Globalization.CultureInfo)null, (object[])null );
+            return (T)type.Assembly.CreateInstance( type.FullName, false, BindingFlags.Instance | BindingFlags.NonPublic, null, args, null, null );
         }
     }
 }

@@ -19,21 +19,21 @@ namespace Melranex.UI.Controls.Controls.Bars
     private const string ContextMenuButtonName = "ContextMenuButton";
     private const string TitleBarName = "TitleBar";
     public static readonly DependencyProperty ContextMenuItemsProperty = DependencyProperty.Register(nameof (ContextMenuItems), typeof (ObservableCollection<Melranex.UI.Controls.Controls.ContextMenu.MenuItem>), typeof (ActionBar), new PropertyMetadata());
-    public static readonly DependencyProperty IsCroppedProperty = DependencyProperty.Register(nameof (IsCropped), typeof (bool), typeof (ActionBar), new PropertyMetadata((object) false));
+    public static readonly DependencyProperty IsCroppedProperty = DependencyProperty.Register(nameof (IsCropped), typeof (bool), typeof (ActionBar), new PropertyMetadata(false));
     public static readonly DependencyProperty EndIconProperty = DependencyProperty.Register(nameof (EndIcon), typeof (Icon), typeof (ActionBar), new PropertyMetadata((object) null));
 
-    static ActionBar() => FrameworkElement.DefaultStyleKeyProperty.OverrideMetadata(typeof (ActionBar), (PropertyMetadata) new FrameworkPropertyMetadata((object) typeof (ActionBar)));
+    static ActionBar() => FrameworkElement.DefaultStyleKeyProperty.OverrideMetadata(typeof (ActionBar), new FrameworkPropertyMetadata(typeof (ActionBar)));
 
     public bool IsCropped
     {
       get => (bool) this.GetValue(ActionBar.IsCroppedProperty);
-      set => this.SetValue(ActionBar.IsCroppedProperty, (object) value);
+      set => this.SetValue(ActionBar.IsCroppedProperty, value);
     }
 
     public ObservableCollection<Melranex.UI.Controls.Controls.ContextMenu.MenuItem> ContextMenuItems
     {
       get => (ObservableCollection<Melranex.UI.Controls.Controls.ContextMenu.MenuItem>) this.GetValue(ActionBar.ContextMenuItemsProperty);
-      set => this.SetValue(ActionBar.ContextMenuItemsProperty, (object) value);
+      set => this.SetValue(ActionBar.ContextMenuItemsProperty, value);
     }
 
     /// <summary>
@@ -45,16 +45,16 @@ namespace Melranex.UI.Controls.Controls.Bars
     public Icon EndIcon
     {
       get => (Icon) this.GetValue(ActionBar.EndIconProperty);
-      set => this.SetValue(ActionBar.EndIconProperty, (object) value);
+      set => this.SetValue(ActionBar.EndIconProperty, value);
     }
 
     public override void OnApplyTemplate()
     {
       // Shares the collection by reference, not a copy. Replacing ContextMenuItems after the
       // template is applied does not reach the button until the template is applied again.
-      if (this.Template.FindName(ActionBar.ContextMenuButtonName, (FrameworkElement) this) is ContextMenuButton contextMenuButton)
+      if (this.Template.FindName(ActionBar.ContextMenuButtonName, this) is ContextMenuButton contextMenuButton)
         contextMenuButton.ContextMenuItems = this.ContextMenuItems;
-      if (this.Template.FindName(ActionBar.TitleBarName, (FrameworkElement) this) is BaseBar baseBar)
+      if (this.Template.FindName(ActionBar.TitleBarName, this) is BaseBar baseBar)
       {
         // CanvasContent is copied once, and the title bar's template is applied at once so it can
         // pick the content up before this bar finishes its own template.

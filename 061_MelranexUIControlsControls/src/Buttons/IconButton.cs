@@ -10,34 +10,34 @@ namespace Melranex.UI.Controls.Controls.Buttons
   /// </summary>
   public class IconButton : StandardButton
   {
-    public static readonly DependencyProperty IconTypeProperty = DependencyProperty.Register(nameof (IconType), typeof (IconTypes), typeof (IconButton), new PropertyMetadata((object) IconTypes.Custom));
+    public static readonly DependencyProperty IconTypeProperty = DependencyProperty.Register(nameof (IconType), typeof (IconTypes), typeof (IconButton), new PropertyMetadata(IconTypes.Custom));
     /// <summary>
     /// Transparent by default, so the icon is invisible unless a style or caller supplies a brush.
     /// </summary>
-    public static readonly DependencyProperty IconForegroundColorProperty = DependencyProperty.Register(nameof (IconForegroundColor), typeof (Brush), typeof (IconButton), new PropertyMetadata((object) Brushes.Transparent));
+    public static readonly DependencyProperty IconForegroundColorProperty = DependencyProperty.Register(nameof (IconForegroundColor), typeof (Brush), typeof (IconButton), new PropertyMetadata(Brushes.Transparent));
     /// <summary>
     /// Defaults to Info when State is not set.
     /// </summary>
-    public static readonly DependencyProperty StateProperty = DependencyProperty.Register(nameof (State), typeof (State), typeof (IconButton), new PropertyMetadata((object) Controls.State.Info));
+    public static readonly DependencyProperty StateProperty = DependencyProperty.Register(nameof (State), typeof (State), typeof (IconButton), new PropertyMetadata(Controls.State.Info));
 
-    static IconButton() => FrameworkElement.DefaultStyleKeyProperty.OverrideMetadata(typeof (IconButton), (PropertyMetadata) new FrameworkPropertyMetadata((object) typeof (IconButton)));
+    static IconButton() => FrameworkElement.DefaultStyleKeyProperty.OverrideMetadata(typeof (IconButton), new FrameworkPropertyMetadata(typeof (IconButton)));
 
     public State State
     {
       get => (State) this.GetValue(IconButton.StateProperty);
-      set => this.SetValue(IconButton.StateProperty, (object) value);
+      set => this.SetValue(IconButton.StateProperty, value);
     }
 
     public IconTypes IconType
     {
       get => (IconTypes) this.GetValue(IconButton.IconTypeProperty);
-      set => this.SetValue(IconButton.IconTypeProperty, (object) value);
+      set => this.SetValue(IconButton.IconTypeProperty, value);
     }
 
     public Brush IconForegroundColor
     {
       get => (Brush) this.GetValue(IconButton.IconForegroundColorProperty);
-      set => this.SetValue(IconButton.IconForegroundColorProperty, (object) value);
+      set => this.SetValue(IconButton.IconForegroundColorProperty, value);
     }
   }
 }

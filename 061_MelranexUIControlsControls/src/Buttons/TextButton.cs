@@ -13,6 +13,6 @@ namespace Melranex.UI.Controls.Controls.Buttons
     /// <summary>
     /// Gives TextButton its own default style key, so it can look different from StandardButton.
     /// </summary>
-    static TextButton() => FrameworkElement.DefaultStyleKeyProperty.OverrideMetadata(typeof (TextButton), (PropertyMetadata) new FrameworkPropertyMetadata((object) typeof (TextButton)));
+    static TextButton() => FrameworkElement.DefaultStyleKeyProperty.OverrideMetadata(typeof (TextButton), new FrameworkPropertyMetadata(typeof (TextButton)));
   }
 }

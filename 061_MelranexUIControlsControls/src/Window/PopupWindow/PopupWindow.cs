@@ -158,7 +158,7 @@ namespace Melranex.UI.Controls.Controls.Window.PopupWindow
         /// </summary>
         public Object PopupWindowContent
         {
-            get { return (Object)GetValue(PopupWindowContentProperty); }
+            get { return GetValue(PopupWindowContentProperty); }
             set { SetValue(PopupWindowContentProperty, value); }
         }
 

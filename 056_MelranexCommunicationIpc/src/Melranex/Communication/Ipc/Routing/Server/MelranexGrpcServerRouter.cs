@@ -38,7 +38,7 @@ namespace Melranex.Communication.Ipc.Routing.Server
             _server.RegisterService<IMelranexGrpcServerInfo>(new RoutingIpcServerInfo(_server) { Capabilities = _server.Capabilities });
             if (serverType.HasFlag(MelranexGrpcServerType.Chained))
             {
-                _chainedServer = (GrpcTransportServer)new ChainableRoutingIpcServerBuilder($"V2\\{channel}")
+                _chainedServer = new ChainableRoutingIpcServerBuilder($"V2\\{channel}")
                     .Add(new AesCbcEncryptionServerInterceptor(new ServerSessionManager()))
                     .Add(new GzipServerInterceptor())
                     .Terminate(_server)

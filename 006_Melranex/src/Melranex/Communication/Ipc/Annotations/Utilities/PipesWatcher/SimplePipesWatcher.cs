@@ -240,7 +240,7 @@ namespace Melranex.Communication.Ipc.Annotations.Utilities.PipesWatcher
 
         private void StopThread()
         {
-            IpcLogger.GetLogger((object)this).Debug("start.");
+            IpcLogger.GetLogger(this).Debug("start.");
             IsRunning = false;
             // Waits at most 300 ms, a little over one 250 ms sleep, before falling back to Abort.
             if (!_thread.Join(ThreadJoinTimeout))
@@ -253,11 +253,11 @@ namespace Melranex.Communication.Ipc.Annotations.Utilities.PipesWatcher
                 }
                 catch (Exception e)
                 {
-                    IpcLogger.GetLogger((object)this).Error($@"failed with: '{e.Message}'.");
+                    IpcLogger.GetLogger(this).Error($@"failed with: '{e.Message}'.");
                 }
             }
 
-            IpcLogger.GetLogger((object)this).Debug("finish.");
+            IpcLogger.GetLogger(this).Debug("finish.");
         }
 
         public void Dispose()
