@@ -121,7 +121,7 @@ namespace GuerrillaNtp
         {
             var seconds = BinaryPrimitives.ReadUInt32BigEndian(buffer.AsSpan(offset));
             var fraction = BinaryPrimitives.ReadUInt32BigEndian(buffer.AsSpan(offset + 4));
-            var ticks = seconds * TimeSpan.TicksPerSecond + (long)fraction * TimeSpan.TicksPerSecond / 0x100000000L;
+            var ticks = seconds * TimeSpan.TicksPerSecond + fraction * TimeSpan.TicksPerSecond / 0x100000000L;
             return new DateTimeOffset(Epoch.AddTicks(ticks));
         }
     }
