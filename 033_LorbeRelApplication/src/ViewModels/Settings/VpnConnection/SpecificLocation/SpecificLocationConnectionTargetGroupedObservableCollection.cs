@@ -28,11 +28,9 @@ public sealed class SpecificLocationConnectionTargetGroupedObservableCollection
 
 	public void SortItems()
 	{
-		// Each group's source is cast to ISortableCollection; a group whose source doesn't
-		// implement it makes this throw InvalidCastException.
 		foreach (var group in this)
 		{
-			((ISortableCollection<IConnectionTarget>)group.Source).Sort(Options.Item.Sort.Selector, Options.Item.Sort.Direction);
+			group.Source.Sort(Options.Item.Sort.Selector, Options.Item.Sort.Direction);
 		}
 	}
 
