@@ -38,9 +38,8 @@ public sealed class DnsResolvingProbe : IDnsResolvingProbe, IProbe
             return;
         }
 
-        ProbingResult probingResult = input;
         IReadOnlyCollection<IPAddress> source = await _talbeZoResolver.Resolve(_lorbeRelFeatureConfig.CurrentValue.WellKnownProbingHostname, CancellationToken.None).ConfigureAwait(continueOnCapturedContext: false);
-        probingResult.MicrosoftDomainOnTalbeZoResolveSuccessful = source.Count != 0;
+        input.MicrosoftDomainOnTalbeZoResolveSuccessful = source.Count != 0;
         // Value is safe here because the line above always sets it.
         if (!input.MicrosoftDomainOnTalbeZoResolveSuccessful.Value)
         {
@@ -54,11 +53,10 @@ public sealed class DnsResolvingProbe : IDnsResolvingProbe, IProbe
             return;
         }
 
-        ProbingResult probingResult2 = input;
         // Resolver exceptions are not caught here, so they propagate to ProbesExecutor and stop
         // the later probes.
         source = await _dnsResolver.Resolve(input.RecommendedServer.HostName, token: CancellationToken.None).ConfigureAwait(continueOnCapturedContext: false);
-        probingResult2.MelranexDomainResolveSuccessful = source.Count != 0;
+        input.MelranexDomainResolveSuccessful = source.Count != 0;
         if (!input.MelranexDomainResolveSuccessful.Value)
         {
             _logger.LogInformation("Failed to resolve Melranex server domain");

@@ -39,8 +39,7 @@ public class Categories : ICategoriesServerGroups, IServerGroups
             // wins.
             if (!categories.Exists((ICategoryServerGroup x) => x.Name == category.GetTranslation()))
             {
-                var category2 = category;
-                categories.Add(new Category(category2, new CategoryCountries(_serverPicker, _groups, category2), _serverPicker));
+                categories.Add(new Category(category, new CategoryCountries(_serverPicker, _groups, category), _serverPicker));
             }
         }
         return categories.ToArray();

@@ -21,11 +21,9 @@ namespace LorbeRel.Application.ViewModels.SecurityScore.Controls.ProgressRing
             }
 
             // The first parameter sent must be the canvas size, in order to allow for proper geometric calculations.
-            var size1 = values[0];
-            if (size1 is Size size)
+            if (values[0] is Size size)
             {
-                var angle1 = values[1];
-                if (angle1 is double angle)
+                if (values[1] is double angle)
                 {
                     // The radius is the canvas Height only. Width is not used.
                     var radius = size.Height;
