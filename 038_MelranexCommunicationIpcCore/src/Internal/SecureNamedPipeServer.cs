@@ -63,7 +63,7 @@ namespace Melranex.Communication.Ipc.Core.Internal
             options.PipeSecurity.AddAccessRule(new PipeAccessRule(networkSid, PipeAccessRights.FullControl,
             AccessControlType.Deny));
 
-            // Allow authenticated users and built-in guests to read and write to the pipe.
+            // Allow authenticated users to read and write to the pipe; deny built-in guests any access.
             var allowedAuthenticatedSid = new SecurityIdentifier(WellKnownSidType.AuthenticatedUserSid,
             null);
             var guestsId = new SecurityIdentifier(WellKnownSidType.BuiltinGuestsSid, null);
@@ -71,7 +71,7 @@ namespace Melranex.Communication.Ipc.Core.Internal
                 PipeAccessRights.ReadWrite, AccessControlType.Allow));
 
             options.PipeSecurity.AddAccessRule(new PipeAccessRule(guestsId,
-                PipeAccessRights.ReadWrite, AccessControlType.Allow));
+                PipeAccessRights.FullControl, AccessControlType.Deny));
 
             // Allow the current owner full control over the named pipe.
             var currentIdentity = WindowsIdentity.GetCurrent();
