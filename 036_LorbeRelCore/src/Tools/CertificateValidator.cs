@@ -16,7 +16,8 @@ namespace LorbeRel.Core.Tools
     {
         private static readonly ILog Log = LogProvider.GetCurrentClassLogger();
         private static readonly object Lock = new object();
-        private static Lazy<List<X509Certificate2>> _certificatesInDisk = new Lazy<List<X509Certificate2>>();
+        private static Lazy<List<X509Certificate2>> _certificatesInDisk = new Lazy<List<X509Certificate2>>(
+            () => LoadCertificatesFromDir(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Certificates")).ToList());
 
         public static bool ValidateRootCertificate(X509Chain chain, SslPolicyErrors errors)
         {

@@ -1,3 +1,6 @@
+using System.Net.Security;
+using System.Security.Cryptography;
+using System.Security.Cryptography.X509Certificates;
 using Liberation.Configuration;
 using LorbeRel.Service.Configuration;
 using LorbeRel.ServiceProxy.ServiceChannelStatus;
@@ -62,6 +65,36 @@ public class ServiceStartTests
         Assert.All(new[] { "LeakGuard", "TemporaryLeakProtectionService", "ThreatProtectionWFPControl", "MeshnetManagerTunnelDeinitializer", "VpnConnectionManagerDeinitializer" },
             step => Assert.True(log.Contains("Finished IBeforeShutdown." + step + "."), step));
         Assert.All(new[] { "Executing IBeforeStartup.DcoAdapterInstaller", "Finished IAfterStartup.UpdaterServiceHealthChecker." }, step => Assert.True(log.Contains(step), step));
+    }
+
+    /// <summary>
+    /// The service's server-certificate check pins the roots shipped in its Certificates folder: a chain
+    /// ending in a shipped root passes, one ending in another root fails even with no policy errors.
+    /// </summary>
+    [Fact]
+    public void CertificateCheckPinsTheShippedRoots()
+    {
+        X509Chain ChainOf(string name)
+        {
+            using var key = ECDsa.Create();
+            var chain = new X509Chain { ChainPolicy = { RevocationMode = X509RevocationMode.NoCheck } };
+            chain.Build(new CertificateRequest(name, key, HashAlgorithmName.SHA256).CreateSelfSigned(DateTimeOffset.Now, DateTimeOffset.Now.AddDays(1)));
+            return chain;
+        }
+        var shipped = ChainOf("CN=Shipped root");
+        var folder = Path.Combine(AppContext.BaseDirectory, "Certificates");
+        Directory.CreateDirectory(folder);
+        File.WriteAllBytes(Path.Combine(folder, "root.cer"), shipped.ChainElements[0].Certificate.Export(X509ContentType.Cert));
+        try
+        {
+            var validator = new LorbeRel.Infrastructure.Certificates.CertificateValidator();
+            Assert.True(validator.ValidateRootCertificate(shipped, SslPolicyErrors.RemoteCertificateChainErrors));
+            Assert.False(validator.ValidateRootCertificate(ChainOf("CN=Other root"), SslPolicyErrors.None));
+        }
+        finally
+        {
+            Directory.Delete(folder, true);
+        }
     }
 }
 
