@@ -7,12 +7,9 @@ namespace LorbeRel.Infrastructure.Windows.Settings.Migrations
     {
         public static void Migrate(ISettings settings, SettingsDto currentSettingsDto)
         {
-            // A missing list becomes a one-entry array holding the default enum value.
+            // A missing list becomes a one-entry array holding the old single SelectedAutoConnectType;
+            // an existing list is kept.
             if (currentSettingsDto.SelectedAutoConnectTypes == null)
-            {
-                currentSettingsDto.SelectedAutoConnectTypes = new AutoConnectType[1];
-            }
-            else
             {
 #pragma warning disable CS0618 // Type or member is obsolete
                 currentSettingsDto.SelectedAutoConnectTypes = new AutoConnectType[] { currentSettingsDto.SelectedAutoConnectType };
