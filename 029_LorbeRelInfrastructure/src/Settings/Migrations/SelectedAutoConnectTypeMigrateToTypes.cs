@@ -7,16 +7,10 @@ public static class SelectedAutoConnectTypeMigrateToTypes
 {
     public static void Migrate(ISettings settings, SettingsDto currentSettingsDto)
     {
-        // A missing list becomes just None. Otherwise the old single SelectedAutoConnectType
-        // replaces any existing list.
+        // A missing list becomes the old single SelectedAutoConnectType; an existing list is kept.
         if (currentSettingsDto.SelectedAutoConnectTypes == null)
         {
-            currentSettingsDto.SelectedAutoConnectTypes = new[]
-            {
-                AutoConnectType.None
-            };
-            return;
+            currentSettingsDto.SelectedAutoConnectTypes = new[] { currentSettingsDto.SelectedAutoConnectType };
         }
-        currentSettingsDto.SelectedAutoConnectTypes = new[] { currentSettingsDto.SelectedAutoConnectType };
     }
 }
