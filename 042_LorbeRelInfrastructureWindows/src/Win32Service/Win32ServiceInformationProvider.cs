@@ -27,9 +27,9 @@ namespace LorbeRel.Infrastructure.Windows.Win32Service
 
         public ServiceStatus GetServiceStatus(string serviceName)
         {
-            // Takes the first service whose name matches by ContainsIgnoringCase on the name
-            // string. If no service matches, service is null and the switch falls to NotRunning.
-            var service = ServiceController.GetServices().FirstOrDefault(s => s.ServiceName.ContainsIgnoringCase(serviceName));
+            // Takes the service whose name equals the given one, ignoring case. If no service
+            // matches, service is null and the switch falls to NotRunning.
+            var service = ServiceController.GetServices().FirstOrDefault(s => s.ServiceName.EqualsIgnoringCase(serviceName));
 
             switch (service?.Status)
             {
@@ -50,13 +50,13 @@ namespace LorbeRel.Infrastructure.Windows.Win32Service
         /// </summary>
         public ServiceControllerStatus GetServiceControllerStatus(string serviceName)
         {
-            var service = ServiceController.GetServices().FirstOrDefault(s => s.ServiceName.ContainsIgnoringCase(serviceName));
+            var service = ServiceController.GetServices().FirstOrDefault(s => s.ServiceName.EqualsIgnoringCase(serviceName));
             return service?.Status ?? ServiceControllerStatus.Stopped;
         }
 
         public ServiceStartMode? GetServiceStartMode(string serviceName)
         {
-            var service = ServiceController.GetServices().FirstOrDefault(s => s.ServiceName.ContainsIgnoringCase(serviceName));
+            var service = ServiceController.GetServices().FirstOrDefault(s => s.ServiceName.EqualsIgnoringCase(serviceName));
             return service?.StartType;
         }
 
