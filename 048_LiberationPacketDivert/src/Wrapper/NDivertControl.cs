@@ -778,13 +778,13 @@ namespace Liberation.PacketDivert.Wrapper
             {
                 AcquireDriver();
                 byte weight = 0;
-                var resultCode = NDivertControlWrapper.NDivertGroupSetWeight(_driverHandle, groupHandleId, weight);
+                var resultCode = NDivertControlWrapper.NDivertGroupGetWeight(_driverHandle, groupHandleId, ref weight);
                 ValidateDriverResponseCode(resultCode);
                 return weight;
             }
             catch (Exception exception) when (exception is not NDivertException)
             {
-                throw new NDivertException("Unhandled driver exception on GroupSetWeight action", exception, NDivertExceptionTypes.GeneralMessage);
+                throw new NDivertException("Unhandled driver exception on GroupGetWeight action", exception, NDivertExceptionTypes.GeneralMessage);
             }
         }
 
