@@ -9,8 +9,9 @@ using System.Security.Cryptography.X509Certificates;
 namespace LorbeRel.Core.Tools
 {
     /// <summary>
-    /// Accepts a server chain only if its last element matches a stored root certificate, or if no
-    /// roots are stored and the platform reported no policy errors.
+    /// Accepts a server chain only if its last element matches a stored root certificate and the
+    /// platform reported no policy error but chain errors, or if no roots are stored and the
+    /// platform reported no policy errors.
     /// </summary>
     public static class CertificateValidator
     {
@@ -30,6 +31,13 @@ namespace LorbeRel.Core.Tools
                 if (!_certificatesInDisk.Value.Any())
                 {
                     return errors == SslPolicyErrors.None;
+                }
+
+                // A stored root stands in only for the platform's trust in the chain; a name
+                // mismatch or a missing certificate still fails.
+                if ((errors & ~SslPolicyErrors.RemoteCertificateChainErrors) != SslPolicyErrors.None)
+                {
+                    return false;
                 }
 
                 try

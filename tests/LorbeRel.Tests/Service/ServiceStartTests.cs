@@ -69,7 +69,8 @@ public class ServiceStartTests
 
     /// <summary>
     /// The service's server-certificate check pins the roots shipped in its Certificates folder: a chain
-    /// ending in a shipped root passes, one ending in another root fails even with no policy errors.
+    /// ending in a shipped root passes, one ending in another root fails even with no policy errors, and
+    /// a certificate for another host name fails even under a shipped root.
     /// </summary>
     [Fact]
     public void CertificateCheckPinsTheShippedRoots()
@@ -90,6 +91,7 @@ public class ServiceStartTests
             var validator = new LorbeRel.Infrastructure.Certificates.CertificateValidator();
             Assert.True(validator.ValidateRootCertificate(shipped, SslPolicyErrors.RemoteCertificateChainErrors));
             Assert.False(validator.ValidateRootCertificate(ChainOf("CN=Other root"), SslPolicyErrors.None));
+            Assert.False(validator.ValidateRootCertificate(shipped, SslPolicyErrors.RemoteCertificateNameMismatch));
         }
         finally
         {
