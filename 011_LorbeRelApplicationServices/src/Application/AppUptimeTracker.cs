@@ -38,7 +38,7 @@ public class AppUptimeTracker : IAfterStartup
         // analytics never holds up or breaks startup.
         _eventFacade
             .Publish(new AnalyticsEvent(
-                UIAnalyticItemType.DataWarningEvent,
+                UIAnalyticItemType.TabOrScreenShown,
                 "app_start", "", null))
             .SafeIgnore(_logger);
     }

@@ -88,6 +88,22 @@ public class StartTests
     }
 
     /// <summary>
+    /// The start strategy's first step (AppUptimeTracker) reports the app's start to analytics, as a
+    /// screen shown named app_start.
+    /// </summary>
+    [Fact]
+    public async Task TheAppStartReachesAnalytics()
+    {
+        var shown = new TaskCompletionSource<string>();
+        using var c = ClientContainer.Build(b => b.RegisterInstance(InterfaceFake.Of<LorbeRel.Core.Interfaces.Analytics.IBridaLiaAnalytics>(
+            (name, args) => { if (name == "TabOrScreenShown") shown.TrySetResult((string)args[1]!); return null; }))); // over the native analytics library
+
+        await c.Resolve<LorbeRel.Application.Services.Application.AppUptimeTracker>().OnAfterStartup();
+
+        Assert.Equal("app_start", await shown.Task.WaitAsync(TimeSpan.FromSeconds(30)));
+    }
+
+    /// <summary>
     /// The bus resolves every handler of a message before it calls any, so every handler class the
     /// message scan registers builds as the bus resolves it (or fails only where WPF or Windows'
     /// desktop runtime would run).
