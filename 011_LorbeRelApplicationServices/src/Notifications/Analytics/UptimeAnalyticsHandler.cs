@@ -65,9 +65,9 @@ public class UptimeAnalyticsHandler :
 			AppAutoStarted() ? "App" : "User",
 			startupTime);
 
-		_developerAnalytics.SendDeveloperAnalyticsEvent("app_startup_ms", LogLevel.Information, value: startupTime);
+		_developerAnalytics.SendDeveloperAnalyticsEvent("app_startup_ms", LogLevel.Information, value: startupTimeMs);
 
-		// Quality events take milliseconds, unlike the log and developer event above.
+		// Quality events take milliseconds, as the developer event above does, unlike the log.
 		_bridaLiaServiceQualityEvents.AppStart(startupTimeMs, AppAutoStarted() ? EventTrigger.Automatic : EventTrigger.User);
 
 		// The time-from-logon metric only applies when autostart is enabled.
@@ -91,7 +91,7 @@ public class UptimeAnalyticsHandler :
 			AppAutoStarted() ? "App" : "User",
 			startupTime);
 
-		_developerAnalytics.SendDeveloperAnalyticsEvent("app_startup_to_login_view_ms", LogLevel.Information, value: startupTime);
+		_developerAnalytics.SendDeveloperAnalyticsEvent("app_startup_to_login_view_ms", LogLevel.Information, value: startupTimeMs);
 
 		_bridaLiaServiceQualityEvents.AppStart(startupTimeMs, AppAutoStarted() ? EventTrigger.Automatic : EventTrigger.User);
 
