@@ -38,8 +38,6 @@ public class GroupedByCountries : IServerGroups
                 _serverTypeGroups.GroupCountryCities(_snapshot, _group, country),
                 _group);
 
-            // CountryId is passed twice, once as the identifier and once in a later argument
-            // position.
             countries.Add(new Country(
                 country.CountryName,
                 country.CountryCode,
@@ -47,7 +45,7 @@ public class GroupedByCountries : IServerGroups
                 cities,
                 country.IsVirtualServer,
                 country.CityName,
-                country.CountryId,
+                country.CityCount,
                 _group));
         }
         return Task.FromResult(countries.ToArray());

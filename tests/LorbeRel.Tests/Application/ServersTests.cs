@@ -189,6 +189,25 @@ public class ServersTests
     }
 
     /// <summary>
+    /// The server groups by category (Categories, as ServersModule registers it) over the downloaded list:
+    /// each country of a category counts its cities (Germany's Berlin and Frankfurt, France's Paris).
+    /// </summary>
+    [Fact]
+    public async Task ACategorysCountriesCountTheirCities()
+    {
+        Environment.SetEnvironmentVariable("XDG_DATA_HOME", Directory.CreateTempSubdirectory("lorberel-servers-").FullName);
+        using var api = new ServersApi();
+        await using var container = ClientContainer.Build(api.Register);
+        await container.Resolve<LorbeRel.Core.Interfaces.Servers.ICachedServers>().Servers();
+
+        var categories = await container.Resolve<LorbeRel.Core.Interfaces.Servers.ICategoriesServerGroups>().Groups();
+        var standard = Assert.Single(categories, c => ((LorbeRel.Application.Services.Servers.Category)c).ServerGroup == ServerGroup.Standard);
+        var countries = (await standard.Groups()).Cast<LorbeRel.Core.Interfaces.Servers.ICategoryCountryGroup>();
+
+        Assert.Equal(new[] { "France 1", "Germany 2" }, countries.Select(c => c.Name + " " + c.CityCount).Order());
+    }
+
+    /// <summary>
     /// The map tab's pins: the one PinsService that UIModule registers and the map's item provider reads
     /// takes the server list (downloaded from the API stand-in) and the VPN state; the connected city's
     /// pin turns Connected.
