@@ -98,10 +98,10 @@ namespace LorbeRel.Application.Services.TrustedWifi
 
             if (state == NetworkState.Connected)
             {
-                // The status is published before _currentWifi is refreshed, so it may still carry
-                // the name from the cached previous network.
-                await UpdateWifiStatus();
+                // _currentWifi is refreshed before the status is published, so the status names the
+                // network just joined, not the cached previous one.
                 _currentWifi = await GetConnectedWifiNetwork(isWifiUpdating: true);
+                await UpdateWifiStatus();
             }
             else
             {

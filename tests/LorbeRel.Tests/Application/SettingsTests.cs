@@ -478,6 +478,54 @@ public class SettingsTests
     }
 
     /// <summary>
+    /// The machine moves straight from one Wi-Fi network to another (the network scanner reports each
+    /// connect; the adapter and Windows' Wi-Fi API stand in): the trust status the manager announces
+    /// names the network it is now on.
+    /// </summary>
+    [Fact]
+    public async Task TheTrustStatusNamesTheWifiNetworkJustJoined()
+    {
+        EventHandler<LorbeRel.Core.Models.CurrentNetwork.NetworkChangedEventArgs>? networkChanged = null;
+        var ssid = "home";
+        using var app = Client(b =>
+        {
+            b.RegisterInstance(InterfaceFake.Of<INetworkScanner>((name, args) =>
+            {
+                if (name == "add_NetworkChanged") networkChanged += (EventHandler<LorbeRel.Core.Models.CurrentNetwork.NetworkChangedEventArgs>)args[0]!;
+                return null;
+            }));
+            b.RegisterInstance(InterfaceFake.Of<LorbeRel.Core.Interfaces.CurrentNetwork.ICurrentNetwork>((name, _) => name == "get_IsConnectedToWifi" ? true : null));
+            b.RegisterInstance(InterfaceFake.Of<global::Liberation.OS.Devices.Interfaces.INetworkInterfaceRepository>((name, _) =>
+                name == "get_NetworkInterfaces" ? new System.Net.NetworkInformation.NetworkInterface[] { new WirelessAdapter() } : null));
+            b.RegisterInstance(InterfaceFake.Of<LorbeRel.Infrastructure.WifiScanner.IWiFiScanner>((name, _) => name == "QueryInterfaceSsidCurrentConnection" ? ssid : null));
+        });
+        var announced = new List<string>();
+        app.Resolve<BrareVan.Communication.InProcess.IEventFacade>().Subscribe<LorbeRel.Core.Messages.TrustedWifi.TrustWifiChanged>((e, _) =>
+        {
+            lock (announced) announced.Add(e.SSID);
+            return Task.CompletedTask;
+        });
+        app.Resolve<ITrustedWifiManager>();
+
+        foreach (var (joined, count) in new[] { ("home", 1), ("office", 2) })
+        {
+            ssid = joined;
+            networkChanged!(null, new(LorbeRel.Core.Models.CurrentNetwork.NetworkType.WiFi, LorbeRel.Core.Models.CurrentNetwork.NetworkState.Connected));
+            await IpcTestWait.For(() => { lock (announced) return announced.Count == count; });
+        }
+
+        lock (announced) Assert.Equal(new[] { "home", "office" }, announced);
+    }
+
+    /// <summary>A wireless adapter that is up, as Windows lists it.</summary>
+    private sealed class WirelessAdapter : System.Net.NetworkInformation.NetworkInterface
+    {
+        public override string Id => "{6b29fc40-ca47-1067-b31d-00dd010662da}";
+        public override System.Net.NetworkInformation.NetworkInterfaceType NetworkInterfaceType => System.Net.NetworkInformation.NetworkInterfaceType.Wireless80211;
+        public override System.Net.NetworkInformation.OperationalStatus OperationalStatus => System.Net.NetworkInformation.OperationalStatus.Up;
+    }
+
+    /// <summary>
     /// Job 2: a custom DNS entry is stored from its slot's save only when it is an IPv4 address.
     /// </summary>
     [Fact]
