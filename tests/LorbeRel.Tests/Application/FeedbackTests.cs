@@ -6,7 +6,9 @@ using System.Resources;
 using System.Text;
 using Autofac;
 using Liberation.Configuration;
+using LorbeRel.Application.Localization.Extensions;
 using LorbeRel.Core.Models.HelpDesk;
+using LorbeRel.Resources;
 using LorbeRel.Resources.Properties;
 using LorbeRel.Tests.Ipc;
 
@@ -96,6 +98,7 @@ public class FeedbackTests
             await entry.OnNavigationRequested();
             await IpcTestWait.For(() => dialog.ActiveItem is LorbeRel.Application.ViewModels.BugReport.BugReportFormViewModel);
             var form = (LorbeRel.Application.ViewModels.BugReport.BugReportFormViewModel)dialog.ActiveItem;
+            Assert.Equal(TranslationKeys.BusyFeedbackReport.GetEnumValue(), dialog.Text); // the form's text, not the already-sent one
             var changed = new List<string?>();
             dialog.PropertyChanged += (_, e) => { lock (changed) changed.Add(e.PropertyName); };
             await ((Caliburn.Micro.IActivate)dialog).ActivateAsync();
@@ -134,6 +137,7 @@ public class FeedbackTests
             await ((Caliburn.Micro.IDeactivate)dialog).DeactivateAsync(true);
             await Assert.ThrowsAnyAsync<Exception>(() => feedback.Show(new BrareVan.LorbeRel.Infrastructure.UI.Abstractions.Dialog.Common.BugReportDialogOptions()));
             Assert.IsType<LorbeRel.Application.ViewModels.BugReport.AlreadySentWarningViewModel>(dialog.ActiveItem);
+            Assert.Equal(TranslationKeys.AlreadySentWarning.GetEnumValue(), dialog.Text);
             service.Stop();
         }
         finally

@@ -103,7 +103,7 @@ public class UserFeedbackService : IUserFeedbackService, IUiEventHandler<ShowFee
         _feedbackModalViewModel.IsLarge = false;
         _feedbackModalViewModel.ShowErrorInfoBar = false;
         _feedbackModalViewModel.Message = "Close";
-        _feedbackModalViewModel.Text = TranslationKeys.BusyFeedbackReport.GetEnumValue();
+        _feedbackModalViewModel.Text = TranslationKeys.AlreadySentWarning.GetEnumValue();
         _feedbackModalViewModel.IsSecondaryButtonVisible = false;
     }
 
@@ -112,6 +112,6 @@ public class UserFeedbackService : IUserFeedbackService, IUiEventHandler<ShowFee
         _feedbackModalViewModel.ShowErrorInfoBar = false;
         _feedbackModalViewModel.Message = "Send";
         _feedbackModalViewModel.IsSecondaryButtonVisible = true;
-        _feedbackModalViewModel.Text = TranslationKeys.AlreadySentWarning.GetEnumValue();
+        _feedbackModalViewModel.Text = TranslationKeys.BusyFeedbackReport.GetEnumValue();
     }
 }
