@@ -33,7 +33,14 @@ public class SecurityScoreTests
         private readonly HashSet<int> _acknowledged = new() { 12 };
         public Uri Address => _server.Address;
 
-        public AccountApi() => _server = new ApiStandIn(Answer);
+        /// <summary>While an enabled subscription's leaks are asked for, the answer waits for this.</summary>
+        public Task Held = Task.CompletedTask;
+
+        public AccountApi() => _server = new ApiStandIn(async (request, body) =>
+        {
+            if (request.Url!.AbsolutePath == "/v1/breach-scanner/breaches" && _enabled) await Held;
+            return Answer(request, body);
+        });
 
         private (int, object?) Answer(HttpListenerRequest request, string body)
         {
@@ -162,5 +169,18 @@ public class SecurityScoreTests
         Assert.Empty(leaks.Breaches);
         tabs.ActiveItem = cleared; // the tab list's selection
         Assert.Equal(new[] { 11, 12 }, ((LorbeRel.Application.Core.ViewModels.BreachScanner.BreachScannerTabs.ClearedBreachesViewModel)tabs.ActiveItem).Breaches.Select(b => b.SourceID).Order());
+
+        // The screen's switch off and on again; a click while the last one's refresh still loads the leaks is ignored.
+        var toggle = screen.ToggleBreachScannerCommand;
+        await toggle.ExecuteAsync(null);
+        Assert.False(screen.BreachScannerEnabled);
+        var held = new TaskCompletionSource();
+        api.Held = held.Task;
+        await toggle.ExecuteAsync(null);
+        Assert.Null(screen.BreachScannerEnabled);
+        await toggle.ExecuteAsync(null);
+        Assert.True(toggle.ExecutionTask!.IsCompletedSuccessfully);
+        held.SetResult();
+        await IpcTestWait.For(() => screen.BreachScannerEnabled == true);
     }
 }

@@ -229,11 +229,16 @@ public class BreachScannerViewModel : Screen, IDisposable, IBreadcrumb, IUiEvent
     }
 
     /// <summary>
-    /// Reading .Value throws if a previous toggle has left the state null. UpdateLeaks sets it back
+    /// A click while a previous toggle has left the state null is ignored. UpdateLeaks sets it back
     /// to a concrete value when it finishes.
     /// </summary>
     private async Task ToggleBreachScanner(CancellationToken ct)
     {
+        if (BreachScannerEnabled == null)
+        {
+            return;
+        }
+
         // The state is captured before it is cleared to null. Reversing these two lines would
         // throw on .Value.
         bool enabled = !BreachScannerEnabled.Value;
