@@ -332,9 +332,9 @@ public class ConnectionStateContainerViewModel : Conductor<Screen>.Collection.On
             UiConnectionType.Quick when _featureConfig.CurrentValue.IsQuickConnectDependentOnPreferredLocation =>
                 MapToConnectionType(connectionParameters.Query.ServerGroup),
             UiConnectionType.Quick or UiConnectionType.Reconnect or UiConnectionType.ConnectToCountry or UiConnectionType.AutoConnect
-                or UiConnectionType.ConnectToRecent
+                or UiConnectionType.ConnectToRecent or UiConnectionType.ConnectToCity
                 => ConnectionType.Standard,
-            UiConnectionType.ConnectToCity or UiConnectionType.P2P or UiConnectionType.ConnectToGroup
+            UiConnectionType.P2P or UiConnectionType.ConnectToGroup
                 or UiConnectionType.ConnectToServer or UiConnectionType.MediaStreamingRouting
                 => ConnectionType.Specialty,
             UiConnectionType.Meshnet => ConnectionType.Meshnet,
