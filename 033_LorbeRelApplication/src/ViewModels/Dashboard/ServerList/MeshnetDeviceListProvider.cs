@@ -66,11 +66,13 @@ public class MeshnetDeviceListProvider : IConnectionTargetProvider
 
     public MeshnetDeviceListProvider(
         IUiConnectionParametersBuilder<IMeshnetTarget> uiConnectionParametersBuilder,
-        MeshnetDeviceModelList meshnetDevices)
+        MeshnetDeviceModelList meshnetDevices,
+        IVpnConnectionController vpnConnectionController)
     {
         // Replaces the empty default Source with a collection that mirrors the device list.
         Source = new ServerListMeshnetDeviceCollection(meshnetDevices);
         _uiConnectionParametersBuilder = uiConnectionParametersBuilder;
+        _vpnConnectionController = vpnConnectionController;
         Options = new GroupedCollectionOptions<IConnectionTargetGroupKey, IConnectionTarget>
         {
             Group = new GroupOptions<IConnectionTargetGroupKey, IConnectionTarget>()
