@@ -241,4 +241,33 @@ public class NotificationsTests
 
         Assert.NotNull(container.Resolve<IInAppNotificationService>().GetNotification(messageId));
     }
+
+    /// <summary>
+    /// A dynamic notification's details in the details popup (the app's container conductor), deactivated
+    /// without closing and shown again, still handle their dynamic buttons: a click is reported as the
+    /// notification's CTA click, which reaches the in-app notification manager.
+    /// </summary>
+    [Fact]
+    public async Task ADynamicNotificationShownAgainStillHandlesItsButtons()
+    {
+        Environment.SetEnvironmentVariable("XDG_DATA_HOME", Directory.CreateTempSubdirectory("lorberel-dynamic-").FullName);
+        var log = new LorbeRel.Tests.Service.LogRecorder();
+        using var container = ClientContainer.Build(b =>
+        {
+            b.RegisterInstance<Microsoft.Extensions.Logging.ILoggerProvider>(log);
+            b.RegisterInstance(InterfaceFake.Of<LorbeRel.Core.Interfaces.Analytics.IBridaLiaAnalytics>()); // over the native analytics library (moosebridalia)
+        });
+        var events = container.Resolve<LorbeRel.Core.Interfaces.IEventFacade>();
+        var popup = container.Resolve<InAppNotificationDetailsContainerViewModel>();
+        await popup.SetNotificationDetailsVm(new InAppDynamicNotificationDetailsViewModel(new LorbeRel.Core.Models.InAppNotifications.InAppNotificationData { AppNotification = new() { Title = "Spring sale" } },
+            events, container.Resolve<LorbeRel.Core.Interfaces.DateTimeProvider.IDateTimeProvider>()));
+        await ((Caliburn.Micro.IActivate)popup).ActivateAsync();
+        await ((Caliburn.Micro.IDeactivate)popup).DeactivateAsync(false);
+        await ((Caliburn.Micro.IActivate)popup).ActivateAsync();
+
+        // The manager then refuses the click's CTA source (none of its cases names it).
+        await Record.ExceptionAsync(() => events.PublishAsync(new InAppNotificationsDynamicButtonClicked("https://example.com/offer", "Buy", "buy", closeWindowAfterExecution: false)));
+
+        Assert.True(log.Contains("Notification interaction received"));
+    }
 }

@@ -85,11 +85,15 @@ namespace LorbeRel.Application.ViewModels.InAppNotifications;
         protected override Task OnInitializeAsync(CancellationToken cancellationToken)
         {
             DynamicContent = DynamicTypesMapper.MapDynamicContent(NotificationData.AppNotification?.DynamicMainBodyContent, _eventFacade);
-            // The subscription starts on initialize but ends on every deactivate. If the screen is
-            // deactivated and then reactivated without a fresh initialize, dynamic buttons stop
-            // being handled.
-            _eventFacade.Subscribe<InAppNotificationsDynamicButtonClicked>(Handle);
             return base.OnInitializeAsync(cancellationToken);
+        }
+
+        protected override Task OnActivateAsync(CancellationToken cancellationToken)
+        {
+            // The subscription starts on every activate and ends on every deactivate, so a screen
+            // activated again handles dynamic buttons again.
+            _eventFacade.Subscribe<InAppNotificationsDynamicButtonClicked>(Handle);
+            return base.OnActivateAsync(cancellationToken);
         }
 
         protected async override Task OnDeactivateAsync(bool close, CancellationToken cancellationToken)
