@@ -1,3 +1,4 @@
+using LorbeRel.Application.Localization.Extensions;
 using LorbeRel.Application.ViewModels.Settings.Account;
 using Autofac;
 using Autofac.Core;
@@ -208,6 +209,31 @@ public class SettingsTests
             await killSwitch.SetKillSwitch(false);
         }
     });
+
+    /// <summary>
+    /// Job 2: the express onboarding's promotional page, after an onboarding whose auto-connect feature is
+    /// enabled, hides its close button and labels its primary button Next; after one where it is not, it
+    /// shows the close button and the failed label.
+    /// </summary>
+    [Fact]
+    public async Task TheOnboardingsPromotionalPageLabelsItsButtonByTheAutoConnectChoice()
+    {
+        // No part holds an IOpenThreatProtectionUrl, which the page's onboarding manager takes.
+        using var app = Client(b => b.RegisterInstance(InterfaceFake.Of<BrareVan.LorbeRel.ThreatProtection.UI.Services.OnboardingV2.IOpenThreatProtectionUrl>()));
+        var autoConnect = app.Resolve<LorbeRel.Application.UIServices.OnboardingSetup.Features.AutoConnectOnboardingFeature>();
+        foreach (var (chosen, failed) in new[] { (AutoConnectType.Default, false), (AutoConnectType.Ethernet, true) })
+        {
+            autoConnect.Items = [chosen];
+            var page = app.Resolve<LorbeRel.Application.ViewModels.Onboarding.OnboardingPromotionalViewModel>();
+            await page.Handle(new LorbeRel.Application.UIServices.OnboardingSetup.ExpressOnboardingCompleted([autoConnect]), default);
+
+            await ((Caliburn.Micro.IActivate)page).ActivateAsync();
+
+            Assert.Equal(failed, page.IsCloseButtonVisible);
+            Assert.Equal((failed ? nameof(LorbeRel.Resources.TranslationKeys.PromotionalOnboardingPageFailedNextButton) : nameof(LorbeRel.Resources.TranslationKeys.PromotionalOnboardingPageNextButton)).GetValue(),
+                page.PrimaryButtonText);
+        }
+    }
 
     /// <summary>
     /// Job 2: an auto-connect type picked on the Connection tab is kept in the app's settings file

@@ -96,13 +96,13 @@ namespace LorbeRel.Application.ViewModels.Onboarding
 
         protected override Task OnActivateAsync(CancellationToken cancellationToken)
         {
-            // The close button shows when auto-connect is not enabled among the received features.
-            // The label choice depends on that flag.
+            // The close button shows when auto-connect is not enabled among the received features,
+            // and the primary label is then the failed one.
             IsCloseButtonVisible = !_onboardingManager.IsAutoConnectEnabled(_features);
 
             PrimaryButtonText = IsCloseButtonVisible
-                ? nameof(TranslationKeys.PromotionalOnboardingPageNextButton).GetValue()
-                : nameof(TranslationKeys.PromotionalOnboardingPageFailedNextButton).GetValue();
+                ? nameof(TranslationKeys.PromotionalOnboardingPageFailedNextButton).GetValue()
+                : nameof(TranslationKeys.PromotionalOnboardingPageNextButton).GetValue();
             // Names the public Save method, which the view calls as the primary action.
             PrimaryButtonAction = nameof(Save);
 
