@@ -157,6 +157,8 @@ namespace LorbeRel.Application.ViewModels.SecurityScore.Wizard
 
         public async Task Handle(AutoConnectFeatureChanged message, CancellationToken cancellationToken)
         {
+            AutoConnectIsEnabled = message.Enabled;
+            AutoConnectIsBlocked = message.Blocked;
             await UpdateUI();
         }
 
@@ -167,8 +169,7 @@ namespace LorbeRel.Application.ViewModels.SecurityScore.Wizard
         private async Task UpdateUI()
         {
             FeatureIsEnabled = await _securityFeature.IsEnabled();
-            // AutoConnectIsEnabled is never set in this class, so IsHidden stays false unless
-            // something else sets that property.
+            // AutoConnectIsEnabled is the one the last auto-connect change carried.
             IsHidden = FeatureIsEnabled && AutoConnectIsEnabled;
             // Not awaited: the conductor refresh is queued on the UI thread, and this method does
             // not wait for it.
