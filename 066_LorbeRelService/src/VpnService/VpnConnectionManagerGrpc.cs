@@ -155,6 +155,14 @@ namespace LorbeRel.Service.VpnService
         private async void CallbackStatusChanged(object sender, VpnStatusChangedEventArgs e)
         {
             ApplySplitTunneling(e.Status, _lastMainAdapterInfo);
+            // The state is recorded before the first await, so a repeat event with the same
+            // state arriving meanwhile is filtered out by this check.
+            var isStateChange = (VpnEventsCallback.IsStateSupported(e.Status.State) && e.Status.State != _currentSupportedState) || e.ForceFixLeaks;
+            if (isStateChange)
+            {
+                _currentSupportedState = e.Status.State;
+            }
+
             if (e.Status.State == VpnState.Connected)
             {
                 DateTime connectionEstablished = DateTime.UtcNow;
@@ -166,12 +174,10 @@ namespace LorbeRel.Service.VpnService
                 await Task.Factory.StartNew(() => _messagingBus.RaiseEvent(new ConnectingTimeTrackNotification((connectionEstablished - _vpnConnectionManager.ConnectionStartDate).TotalMilisecondsRounded(), ConnectionTimeTrackType.VpnConnect, AnalyticsParameters.FormatServerName(((VpnConnectionProxy)e.Status.Connection.Tag).DomainName), e.LibraryVersion)));
             }
 
-            if ((VpnEventsCallback.IsStateSupported(e.Status.State) && e.Status.State != _currentSupportedState) || e.ForceFixLeaks)
+            // A newer state recorded while the Connected reports were awaited makes this event
+            // stale, so it neither fixes leaks nor reaches the client.
+            if (isStateChange && e.Status.State == _currentSupportedState)
             {
-                // The state is recorded before the first await, so a repeat event with the same
-                // state arriving meanwhile is filtered out by the check above.
-                _currentSupportedState = e.Status.State;
-
                 _leakFixInProgress = true;
 
                 var watch = Stopwatch.StartNew();

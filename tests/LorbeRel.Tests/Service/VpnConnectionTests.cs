@@ -9,6 +9,7 @@ using LorbeRel.Service;
 using LorbeRel.Service.Configuration;
 using LorbeRel.Service.Logging;
 using LorbeRel.Service.VpnService;
+using LorbeRel.Tests.Ipc;
 
 namespace LorbeRel.Tests.Service;
 
@@ -80,4 +81,71 @@ public class VpnConnectionTests
             service.Stop();
         }
     }, OpenVpnConfigTests.Templates[0]);
+
+    /// <summary>
+    /// A Disconnecting status that arrives while a Connected one still reports its connecting times
+    /// makes that Connected status stale: the client is told Disconnecting and not Connected after it.
+    /// </summary>
+    [Fact]
+    public async Task AConnectedStatusOvertakenByDisconnectingIsNotPassedOn()
+    {
+        SandboxAssembliesCache.Initialize(typeof(LorbeRel.Service.Service).Assembly, Environment.ProcessPath);
+        using var container = ServiceContainerBuilder.Build(ServiceLoggingConfigurator.CreateConfiguration(isQa: false));
+        var vpnConnectionManager = container.ResolveWithoutLifeTimeScope<VpnConnectionManager>();
+        container.ResolveWithoutLifeTimeScope<VpnConnectionManagerGrpc>();
+        var told = new List<VpnStateProxy>();
+        container.ResolveWithoutLifeTimeScope<VpnEventsCallback>().StatusChanged += (_, e) => { lock (told) told.Add(e.State); };
+        var tunnel = new StatusSource();
+        vpnConnectionManager.RegisterVpnConnectionManager("source", tunnel);
+        await vpnConnectionManager.UpdateActiveVpnConnectionManager("source");
+        var connection = new VpnConnection("config") { Tag = new VpnConnectionProxy { ServerIp = "192.0.2.10", VpnProtocol = VpnProtocolProxy.Udp } };
+
+        tunnel.RaisedWhileConnectedIsReported = new VpnStatus(VpnState.Disconnecting, connection);
+        tunnel.Raise(new VpnStatus(VpnState.Connected, connection));
+        await IpcTestWait.For(() => { lock (told) return told.Count > 0; });
+        await Task.Delay(TimeSpan.FromSeconds(2));
+
+        lock (told)
+        {
+            Assert.Equal([VpnStateProxy.Disconnecting], told);
+        }
+    }
+
+    /// <summary>
+    /// A tunnel whose status events the test raises; the Connected status's report reads its cancel
+    /// duration, and that raises the status set to arrive meanwhile.
+    /// </summary>
+    private sealed class StatusSource : IVpnManager
+    {
+        public VpnStatus? RaisedWhileConnectedIsReported;
+        public VpnStatus Status { get; set; } = new();
+        public Bandwidth Bandwidth { get; set; } = new();
+        public bool SupportReconnect => false;
+        public DateTime ConnectionInitiationTime => default;
+        public long ConnectionCancelDuration
+        {
+            get
+            {
+                if (RaisedWhileConnectedIsReported is { } status)
+                {
+                    Raise(status);
+                }
+
+                return 0;
+            }
+            set { }
+        }
+        public event EventHandler<VpnStatusChangedEventArgs>? StatusChanged;
+        public event EventHandler<VpnErrorOccuredEventArgs> ErrorOccured { add { } remove { } }
+        public event EventHandler<VpnBandwidthReceivedEventArgs> BandwidthReceived { add { } remove { } }
+        public event EventHandler<VpnAnalyticsEventArgs> AnalyticsEventRaised { add { } remove { } }
+        public event EventHandler<global::Liberation.Vpn.VPN.VpnReconnectOnErrorOccurredEventArgs> VpnReconnectOnErrorOccurred { add { } remove { } }
+        public void Raise(VpnStatus status) => StatusChanged?.Invoke(this, new VpnStatusChangedEventArgs(Status = status, "1", false, 0));
+        public Task Initialize() => Task.CompletedTask;
+        public Task Connect(VpnConnection connection, CancellationToken cancellationToken) => Task.CompletedTask;
+        public Task Reconnect(VpnConnection connection, CancellationToken cancellationToken) => Task.CompletedTask;
+        public Task Disconnect() => Task.CompletedTask;
+        public Task Deinitialize() => Task.CompletedTask;
+        public void AttachConnectionKeeper(ConnectionKeeper keeper) { }
+    }
 }
