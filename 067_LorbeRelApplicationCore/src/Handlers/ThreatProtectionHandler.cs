@@ -44,13 +44,13 @@ namespace LorbeRel.Application.Core.Handlers
                 case FileActivityType.Modified:
                     await _eventFacade.PublishOnUIThreadAsync(new ThreatProtectionUpdateFileNowScanningMessage());
                     break;
-                case FileActivityType.Clean:
-                    // Clean here means the malware was removed, so the toast reports removal;
+                case FileActivityType.Infected:
+                    // An infected file's malware is removed, so the toast reports removal;
                     // FileName is assumed to be set for this state.
                     ShowNotification(message.FileName!);
                     break;
-                // Infected files only refresh the history view; no toast is shown.
-                case FileActivityType.Infected:
+                // Clean files only refresh the history view; no toast is shown.
+                case FileActivityType.Clean:
                     await _eventFacade.PublishOnUIThreadAsync(new ThreatProtectionUpdateFileHistoryMessage());
                     break;
             }
