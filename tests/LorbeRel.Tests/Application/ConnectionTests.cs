@@ -360,6 +360,26 @@ public class ConnectionTests
     }, Path.Combine(LorbeRel.Core.Common.ApplicationPaths.LocalAppData, "servers_v2.json"));
 
     /// <summary>
+    /// The security score wizard's VPN connection page (033's copy, which no module registers, so built here) over the
+    /// app's VPN security feature, once the service reports the tunnel up: it hides itself once auto-connect
+    /// is turned on.
+    /// </summary>
+    [Fact]
+    public async Task TheWizardsVpnPageHidesOnceAutoConnectIsTurnedOnWhileConnected()
+    {
+        await using var app = await App.Start(register: NoAnalyticsLibrary);
+        var feature = app.Container.Resolve<LorbeRel.Core.Interfaces.SecurityScore.IConnectToVPNSecurityFeature>();
+        await app.Reports("Germany #7", VpnState.Connected);
+        await app.Until(() => feature.IsEnabled().Result);
+        var page = new LorbeRel.Application.ViewModels.SecurityScore.Wizard.VpnConnectionWizardViewModel(app.Container.Resolve<LorbeRel.Core.Interfaces.IEventFacade>(),
+            feature, app.Container.Resolve<LorbeRel.Core.Interfaces.SecurityScore.ISecurityScoreWizard>());
+
+        await page.Handle(new LorbeRel.Core.Messages.SecurityScore.AutoConnectFeatureChanged(enabled: true, blocked: false), default);
+
+        Assert.True(page.IsHidden);
+    }
+
+    /// <summary>
     /// The side panel's connection screen once connected (the service's report that the tunnel is up,
     /// given as its callback brings it: off Windows the service refuses the tunnel): the Connected
     /// screen's buttons, with the parameters its view passes. Pause (5 minutes) leaves the connection

@@ -243,8 +243,8 @@ public class NotificationsTests
     }
 
     /// <summary>
-    /// A dynamic notification's details in the details popup (the app's container conductor), deactivated
-    /// without closing and shown again, still handle their dynamic buttons: a click is reported as the
+    /// A dynamic notification's details, as the details resolver puts them in the popup (the app's container
+    /// conductor) on a details request, deactivated without closing and shown again, still handle their dynamic buttons: a click is reported as the
     /// notification's CTA click, which reaches the in-app notification manager.
     /// </summary>
     [Fact]
@@ -259,8 +259,9 @@ public class NotificationsTests
         });
         var events = container.Resolve<LorbeRel.Core.Interfaces.IEventFacade>();
         var popup = container.Resolve<InAppNotificationDetailsContainerViewModel>();
-        await popup.SetNotificationDetailsVm(new InAppDynamicNotificationDetailsViewModel(new LorbeRel.Core.Models.InAppNotifications.InAppNotificationData { AppNotification = new() { Title = "Spring sale" } },
-            events, container.Resolve<LorbeRel.Core.Interfaces.DateTimeProvider.IDateTimeProvider>()));
+        await container.Resolve<BrareVan.Communication.InProcess.IEventFacade>().PublishAsync(new LorbeRel.Core.Messages.InAppNotifications.InAppNotificationDetailsRequested(new LorbeRel.Core.Models.InAppNotifications.InAppNotificationData
+            { AppNotification = new() { Title = "Spring sale", DynamicMainBodyContent = new() } }));
+        await IpcTestWait.For(() => popup.Details is InAppDynamicNotificationDetailsViewModel);
         await ((Caliburn.Micro.IActivate)popup).ActivateAsync();
         await ((Caliburn.Micro.IDeactivate)popup).DeactivateAsync(false);
         await ((Caliburn.Micro.IActivate)popup).ActivateAsync();

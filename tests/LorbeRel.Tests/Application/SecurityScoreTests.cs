@@ -183,21 +183,4 @@ public class SecurityScoreTests
         held.SetResult();
         await IpcTestWait.For(() => screen.BreachScannerEnabled == true);
     }
-
-    /// <summary>
-    /// The security score wizard's VPN connection page, with the VPN feature on (a stand-in reports the VPN
-    /// connected), hides itself once auto-connect is turned on.
-    /// </summary>
-    [Fact]
-    public async Task TheWizardsVpnPageHidesOnceAutoConnectIsTurnedOnWhileConnected()
-    {
-        Environment.SetEnvironmentVariable("XDG_DATA_HOME", Directory.CreateTempSubdirectory("lorberel-wizard-").FullName);
-        using var app = ClientContainer.Build(b => b.RegisterInstance(InterfaceFake.Of<LorbeRel.Core.Interfaces.Analytics.IBridaLiaAnalytics>())); // over the native analytics library (moosebridalia)
-        var page = new LorbeRel.Application.ViewModels.SecurityScore.Wizard.VpnConnectionWizardViewModel(app.Resolve<LorbeRel.Core.Interfaces.IEventFacade>(),
-            InterfaceFake.Of<IConnectToVPNSecurityFeature>((name, _) => name == nameof(IConnectToVPNSecurityFeature.IsEnabled) ? true : null), app.Resolve<ISecurityScoreWizard>());
-
-        await page.Handle(new LorbeRel.Core.Messages.SecurityScore.AutoConnectFeatureChanged(enabled: true, blocked: false), default);
-
-        Assert.True(page.IsHidden);
-    }
 }
