@@ -41,15 +41,15 @@ public class MeshnetTurnOnPrerequisiteDemander : IMeshnetStartDemander
     }
 
     /// <summary>
-    /// On agreement this only saves IsMeshnetEnabled as false; no threat protection setting is
-    /// written here. It always returns Nothing.
+    /// On agreement this stops threat protection as a user request, so its enabled setting is
+    /// saved as false. It always returns Nothing.
     /// </summary>
     public async Task<MeshnetDemandType> AgreeWithDemand()
     {
         var answer = await QueryDemandApplies();
         if (answer == MeshnetDemandType.TurnOffThreatProtection)
         {
-            _appSettingsManager.Save(s => s.IsMeshnetEnabled = false);
+            await _threatProtectionInitiator.Stop(true);
         }
 
         return MeshnetDemandType.Nothing;
