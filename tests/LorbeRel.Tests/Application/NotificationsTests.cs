@@ -219,6 +219,29 @@ public class NotificationsTests
     }
 
     /// <summary>
+    /// A row of the in-app notification list the bell opens whose state is changed (as its preview's close
+    /// changes it to shown) shows the new state.
+    /// </summary>
+    [Fact]
+    public async Task AListedNotificationShowsItsChangedState()
+    {
+        Environment.SetEnvironmentVariable("XDG_DATA_HOME", Directory.CreateTempSubdirectory("lorberel-state-").FullName);
+        using var appEntryAssembly = new AppEntryAssembly();
+        using var container = ClientContainer.Build(b => b.RegisterInstance(InterfaceFake.Of<LorbeRel.Core.Interfaces.Analytics.IBridaLiaAnalytics>())); // over the native analytics library (moosebridalia)
+        var notification = InAppNotificationBuilder.New(LorbeRel.Core.Common.NotificationOrigin.App)
+            .OfType(LorbeRel.Core.Models.InAppNotifications.InAppNotificationType.Action)
+            .WithTitle("Update").WithBody("Check for updates").WithExpiry(DateTime.UtcNow.AddDays(1));
+        container.Resolve<IInAppNotificationService>().AddNotification(notification);
+
+        await container.Resolve<InAppNotificationsContainerViewModel>().NotificationsCommand.ExecuteAsync(null);
+        var row = (LorbeRel.Application.ViewModels.InAppNotifications.Models.InteractiveInAppNotification)Assert.Single(
+            container.Resolve<InAppNotificationListViewModel>().Notifications, n => n.NotificationData.Id == notification.Id);
+        await row.ChangeNotificationState(LorbeRel.Core.Models.InAppNotifications.InAppNotificationState.Shown);
+
+        Assert.Equal(LorbeRel.Core.Models.InAppNotifications.InAppNotificationState.Shown, row.State);
+    }
+
+    /// <summary>
     /// A promotion from the notification center that names no icon, given to the in-app notification presenter
     /// (the app's container's), is kept for the in-app notification list like one with an icon.
     /// </summary>

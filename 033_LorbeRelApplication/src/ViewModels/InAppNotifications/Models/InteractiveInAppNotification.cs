@@ -98,9 +98,10 @@ public class InteractiveInAppNotification : InAppNotification
 
     public async Task ChangeNotificationState(InAppNotificationState newState)
     {
-        // The shared data object is changed in place before the event is published, so handlers
-        // see the new state.
+        // The shared data object and the bound State are changed before the event is published,
+        // so handlers see the new state and the view shows it.
         NotificationData.State = newState;
+        State = newState;
         await _eventFacade.PublishAsync(new InAppSingleNotificationStateChanged(NotificationData));
     }
 

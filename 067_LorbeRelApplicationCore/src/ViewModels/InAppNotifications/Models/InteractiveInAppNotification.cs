@@ -57,9 +57,10 @@ namespace LorbeRel.Application.Core.ViewModels.InAppNotifications.Models
 
         public async Task ChangeNotificationState(InAppNotificationState newState)
         {
-            // The state is changed on the shared data object before publishing, so handlers read
-            // the new state.
+            // The state is changed on the shared data object and on the bound State before
+            // publishing, so handlers read the new state and the view shows it.
             NotificationData.State = newState;
+            State = newState;
             await _eventFacade.Publish(new InAppSingleNotificationStateChanged(NotificationData));
         }
 
