@@ -101,7 +101,7 @@ public class SecurityScoreWizardConductorViewModel :
         else
         {
             PrimaryButtonText = _currentPage?.PrimaryButtonTextLabel;
-            SecondaryButtonText = TranslationKeys.Close.GetValue();
+            SecondaryButtonText = TranslationKeys.ButtonSkip.GetValue();
         }
     }
 
