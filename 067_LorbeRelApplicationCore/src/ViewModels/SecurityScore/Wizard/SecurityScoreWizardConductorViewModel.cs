@@ -188,6 +188,12 @@ public class SecurityScoreWizardConductorViewModel :
 
         if (currentPage == null)
         {
+            // Every page may be hidden, which leaves no page to start at.
+            if (_wizardPages.Count == 0)
+            {
+                return null;
+            }
+
             nextPage = _wizardPages[0];
         }
         else
