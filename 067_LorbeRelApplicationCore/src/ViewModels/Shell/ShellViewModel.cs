@@ -430,8 +430,8 @@ namespace LorbeRel.Application.Core.ViewModels.Shell
         }
 
         /// <summary>
-        /// The settings-button step sets ShowBackButton and the back-button step then sets it
-        /// again, so only the second value remains after this method.
+        /// The settings-button step sets ShowSettingsOption and the back-button step sets
+        /// ShowBackButton, each from the new screen.
         /// </summary>
         private async Task SetTitleBarElementVisibilityForDisplay(Screen item)
         {
@@ -449,8 +449,8 @@ namespace LorbeRel.Application.Core.ViewModels.Shell
 
         private async Task SetSettingsButtonVisibilityForDisplay(Screen item)
         {
-            HeaderBar.ShowBackButton = item is MapContainerViewModel ||
-                                       (item is SettingsTabViewModel && _mainScreen.Instance() is MapContainerViewModel);
+            HeaderBar.ShowSettingsOption = item is MapContainerViewModel ||
+                                           (item is SettingsTabViewModel && _mainScreen.Instance() is MapContainerViewModel);
         }
 
         private void SetBackButtonVisibilityForDisplay(Screen item)
