@@ -473,6 +473,31 @@ public class ConnectionTests
     }
 
     /// <summary>
+    /// The service's reports of a session that was up for a while ending: a Disconnected with no
+    /// Disconnecting before it (the tunnel dropped) goes to the event store as a reset, one after a
+    /// Disconnecting (a disconnect asked for) as a disconnect.
+    /// </summary>
+    [Fact]
+    public async Task ADroppedSessionIsReportedAsAResetAndADisconnectAskedForAsADisconnect()
+    {
+        await using var app = await App.Start(register: NoAnalyticsLibrary);
+        var facade = app.Container.Resolve<BrareVan.Communication.InProcess.IEventFacade>();
+        var store = app.Container.Resolve<LorbeRel.Core.Models.Notifications.IEventStoreRepository>();
+        var germany = (await app.Container.Resolve<ICachedServers>().Servers()).Single(s => s.ServerConnectRelatedInfo.Name == "Germany #7");
+        var (dropped, asked) = (Guid.NewGuid(), Guid.NewGuid());
+        bool Stored<T>(Guid session) where T : LorbeRel.Core.Models.Notifications.Event => store.Get<T>(session).Result != null;
+
+        await facade.Publish(new VpnConnectionServiceStatusChanged(germany, VpnState.Disconnected, TimeSpan.FromMinutes(5), dropped));
+        await facade.Publish(new VpnConnectionServiceStatusChanged(germany, VpnState.Disconnecting, TimeSpan.FromMinutes(5), asked));
+        await facade.Publish(new VpnConnectionServiceStatusChanged(germany, VpnState.Disconnected, TimeSpan.FromMinutes(5), asked));
+
+        await app.Until(() => Stored<LorbeRel.Core.Models.Notifications.DisconnectedNotification>(asked)
+            && (Stored<LorbeRel.Core.Models.Notifications.ConnectionResetNotification>(dropped) || Stored<LorbeRel.Core.Models.Notifications.DisconnectedNotification>(dropped)));
+        Assert.True(Stored<LorbeRel.Core.Models.Notifications.ConnectionResetNotification>(dropped));
+        Assert.False(Stored<LorbeRel.Core.Models.Notifications.DisconnectedNotification>(dropped));
+    }
+
+    /// <summary>
     /// The leap onboarding's last step: its connect button (as its view binds it) finishes the onboarding,
     /// whose connect (a quick connect to the best server, which the onboarding handler fetches as it shows
     /// the onboarding) reaches the service; once the service reports the tunnel connecting (as its

@@ -132,8 +132,10 @@ public class VpnConnectionAnalyticsHandler : IEventHandler<VpnManagerErrorOccurr
 
         switch (notification.State)
         {
-            case VpnState.Disconnected:
+            case VpnState.Disconnecting:
                 InitializeDisconnectIntentData(notification.ConnectionId);
+                break;
+            case VpnState.Disconnected:
                 SendDisconnectedStateAnalytics(description.ServerConnectRelatedInfo.PublicKey, notification);
                 _previousConnectionDescription = null;
                 break;
