@@ -40,10 +40,9 @@ namespace LorbeRel.Application.Core.Services.Notifications.Analytics
             await base.Handle(() => _analytics.TabOrScreenShown(string.Empty, "app_is_running_24"));
 
         /// <summary>
-        /// The metric is named in milliseconds but its value is uptime in seconds from the
-        /// statistics provider.
+        /// The metric is the startup time in milliseconds from the statistics provider.
         /// </summary>
         public new async Task Handle(ApplicationSuccessfullyStarted message, CancellationToken cancellationToken) => 
-            await base.Handle(() => _analytics.LogInfo("app_startup_ms", _appHealthStatistics.AppUptimeInSeconds()));
+            await base.Handle(() => _analytics.LogInfo("app_startup_ms", _appHealthStatistics.AppStartupTimeInMilliSeconds()));
     }
 }
