@@ -18,15 +18,18 @@ public class UpdateWithFallbackHandler : IUiEventHandler<CheckForUpdates>
     private readonly ILogger<UpdateWithFallbackHandler> _logger;
     private readonly ISandboxUpdater _sandboxUpdater;
     private readonly IUpdateServiceClientFacade _updateServiceClientFacade;
+    private readonly IUpdateServiceStatusNotifier _updateServiceStatusNotifier;
 
     public UpdateWithFallbackHandler(
         ISandboxUpdater sandboxUpdater,
         IUpdateServiceClientFacade updateServiceClientFacade,
-        ILogger<UpdateWithFallbackHandler> logger)
+        ILogger<UpdateWithFallbackHandler> logger,
+        IUpdateServiceStatusNotifier updateServiceStatusNotifier)
     {
         _sandboxUpdater = sandboxUpdater;
         _updateServiceClientFacade = updateServiceClientFacade;
         _logger = logger;
+        _updateServiceStatusNotifier = updateServiceStatusNotifier;
     }
 
     /// <summary>
@@ -50,6 +53,7 @@ public class UpdateWithFallbackHandler : IUiEventHandler<CheckForUpdates>
 
         _logger.LogInformation(
             "Checking for updates with background updater service failed. Falling back to legacy sandbox updater");
+        _updateServiceStatusNotifier.ServiceNotResponding();
         _sandboxUpdater.CheckForUpdates(message.ChannelToCheck);
     }
 }

@@ -65,6 +65,7 @@ namespace LorbeRel.Application.Core.Services.Updates
                 }
 
                 _logger.Info("Checking for updates with background updater service failed. Falling back to legacy sandbox updater");
+                _updateServiceStatusNotifier.ServiceNotResponding();
             }
 
             _logger.Info("Checking for updates through legacy sandbox updater");
