@@ -17,7 +17,7 @@ namespace LorbeRel.Infrastructure.Settings
 		/// is randomized per process in .NET. Even indexes feed hashCode and odd indexes feed
 		/// hashCode2.
 		/// </summary>
-		private static int GetDeterministicHashCode(string str)
+		public static int GetDeterministicHashCode(string str)
 		{
 			var hashCode = 352654597;
 			var hashCode2 = hashCode;

@@ -7,6 +7,7 @@ using LorbeRel.Core.Interfaces.RecentsServers;
 using LorbeRel.Core.Interfaces.Servers;
 using LorbeRel.Core.Interfaces.Settings;
 using LorbeRel.Core.Models.RecentsServers;
+using LorbeRel.Infrastructure.Settings;
 
 namespace LorbeRel.Application.Core.Services.RecentsServers
 {
@@ -32,10 +33,10 @@ namespace LorbeRel.Application.Core.Services.RecentsServers
         public string Name => _group is City city ? city.ToRegionDisplayName() : _group.Name;
 
         /// <summary>
-        /// Id comes from the group name, not the display name, and string hashes are not stable
-        /// across processes, so stored ids may differ between runs.
+        /// Id comes from the group name, not the display name, hashed the same way in every process
+        /// so stored ids still match after a restart.
         /// </summary>
-        public int Id => _group.Name.GetHashCode();
+        public int Id => UserNameProvider.GetDeterministicHashCode(_group.Name);
 
         public IServerGroup ServerGroup => _group;
 

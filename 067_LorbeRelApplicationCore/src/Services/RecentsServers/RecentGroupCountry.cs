@@ -7,6 +7,7 @@ using LorbeRel.Core.Interfaces.RecentsServers;
 using LorbeRel.Core.Interfaces.Servers;
 using LorbeRel.Core.Interfaces.Settings;
 using LorbeRel.Core.Models.RecentsServers;
+using LorbeRel.Infrastructure.Settings;
 
 namespace LorbeRel.Application.Core.Services.RecentsServers
 {
@@ -27,7 +28,7 @@ namespace LorbeRel.Application.Core.Services.RecentsServers
 
         public string Name => _group is CategoryCountry city ? city.ToRegionDisplayName() : _group.Name;
 
-        public int Id => Name.GetHashCode();
+        public int Id => UserNameProvider.GetDeterministicHashCode(Name);
 
         public IServerGroup ServerGroup => _group;
 

@@ -8,6 +8,7 @@ using LorbeRel.Core.Interfaces.Servers;
 using LorbeRel.Core.Interfaces.Settings;
 using LorbeRel.Core.Models.RecentsServers;
 using LorbeRel.Core.Models.Servers;
+using LorbeRel.Infrastructure.Settings;
 using Category = LorbeRel.Application.Core.Services.Servers.Category;
 using CategoryCountry = LorbeRel.Application.Core.Services.Servers.CategoryCountry;
 using LorbeRel.Shared;
@@ -85,7 +86,7 @@ namespace LorbeRel.Application.Core.Services.RecentsServers
                         // GroupCountry ids are stored as the hash of the region display name. If
                         // the name or its hash changes, nothing matches and the entry is skipped.
                         var rGroup = groupCountries.FirstOrDefaultOfType<CategoryCountry>(s =>
-                            s?.ToRegionDisplayName()?.GetHashCode() == recent.Id);
+                            UserNameProvider.GetDeterministicHashCode(s.ToRegionDisplayName()) == recent.Id);
 
                         if (rGroup == null)
                         {
@@ -107,7 +108,7 @@ namespace LorbeRel.Application.Core.Services.RecentsServers
                     default:
                         // Any other type is matched by the hash of a top-level group name. An
                         // unmatched group is skipped.
-                        var group = groups.FirstOrDefault(g => g.Name.GetHashCode() == recent.Id);
+                        var group = groups.FirstOrDefault(g => UserNameProvider.GetDeterministicHashCode(g.Name) == recent.Id);
                         if (group != null)
                         {
                             recents.Add(new RecentGroup(_settings, group));
