@@ -25,12 +25,12 @@ namespace Melranex.UI.Controls.Controls.Lists
             typeof(bool), typeof(ComboBox), new PropertyMetadata(false));
 
         /// <summary>
-        /// With the default of 0, any non-empty list counts as over the limit, so the popup is
-        /// height-limited and centred on the scroll viewer.
+        /// With the default of 5, a list of more than five entries is height-limited to five rows
+        /// and centred on the scroll viewer.
         /// </summary>
         public static readonly DependencyProperty MaxDropDownItemsBeforeScrollbarProperty =
             DependencyProperty.Register("MaxDropDownItemsBeforeScrollbar", typeof(int), typeof(ComboBox),
-                new PropertyMetadata(0));
+                new PropertyMetadata(5));
 
         public static readonly DependencyProperty ComboBoxSizeProperty = DependencyProperty.Register("ComboBoxSize",
             typeof(ContentSize), typeof(ComboBox), new PropertyMetadata(ContentSize.Custom));
