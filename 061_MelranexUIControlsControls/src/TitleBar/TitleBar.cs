@@ -198,14 +198,14 @@ namespace Melranex.UI.Controls.Controls.TitleBar
             MouseDoubleClick += DoubleClick;
 
             // The steps below use Owner, so the title bar expects to be hosted in a
-            // MelranexWindow.
+            // MelranexWindow; elsewhere (a plain window, the designer) Owner is not set.
             if (System.Windows.Window.GetWindow(this) is MelranexWindow owner)
             {
                 Owner = owner;
             }
 
             // Keeps WindowState in step when the window state changes without these buttons.
-            Owner.StateChanged += OwnerOnStateChanged;
+            Owner?.StateChanged += OwnerOnStateChanged;
             // Each button is optional in the template; a missing part just gets no click handler.
             if (Template.FindName(CloseButton, this) is IconButton close)
             {
