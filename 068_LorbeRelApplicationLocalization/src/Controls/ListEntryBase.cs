@@ -24,10 +24,10 @@ public class ListEntryBase : PropertyChangedBase, Melranex.UI.Controls.Controls.
 
     public IconTypes RightIconType { get; set; }
 
-    public string Text { get; set; } = string.Empty;
+    public string Text { get; set => SetField(ref field, value); } = string.Empty;
 
     /// <summary>
-    /// Setting Text raises no PropertyChanged.
+    /// Setting Text to a new value raises PropertyChanged.
     /// </summary>
     public override string ToString()
     {
