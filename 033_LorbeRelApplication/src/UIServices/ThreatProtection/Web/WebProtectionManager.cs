@@ -300,9 +300,9 @@ namespace LorbeRel.Application.UIServices.ThreatProtection.Web
 
             _log.LogInformation("TP Restart (2) - Pending for restart");
 
-            // The restart runs only on the InProgress status; any other status keeps
+            // The restart runs only on the AllChannelsReady status; any other status keeps
             // _pendingRestart set for the next change.
-            if (e.Status == ServiceStatus.InProgress)
+            if (e.Status == ServiceStatus.AllChannelsReady)
             {
                 _log.LogInformation("TP Restart (3.1) - All channels ready, trying to restart");
                 await Restart(false);
