@@ -47,10 +47,15 @@ namespace DraviRel.Telio
             toRemove.Remove(client);
 
             // Add returns false for a client already routed, including a duplicate in the same
-            // array, so SetRoute runs once per client.
+            // array, so SetRoute runs once per routed client. A client whose route fails is struck
+            // out again, so a later call retries it.
             if (_connectedClients.Add(client))
             {
-                await _networkManagement.SetRoute(client, _gatewayIp, _netMask);
+                var result = await _networkManagement.SetRoute(client, _gatewayIp, _netMask);
+                if (!result.IsSuccess)
+                {
+                    _connectedClients.Remove(client);
+                }
             }
         }
 

@@ -34,4 +34,18 @@ public class TelioManagerTests
 
         Assert.Equal(VpnErrorType.AuthenticationFailure, new HandleTelioErrors().Handle(rejected, "").ErrorType);
     }
+
+    [Fact]
+    public async Task ClientWhoseRouteFailedIsAddedAgainOnTheNextCall()
+    {
+        // The route command here rejects the Windows syntax, so each add fails.
+        var commands = new List<string>();
+        var routes = new AutoCleanupRouteManager(new NetworkManagement(new CommandRunner(
+            new DraviRel.Telio.Common.TelioLogging { LogAction = (_, m) => commands.Add(m) })), "10.5.0.1", "255.255.255.255");
+
+        await routes.SetClientRoutes(new[] { "10.5.0.2" });
+        await routes.SetClientRoutes(new[] { "10.5.0.2" });
+
+        Assert.Equal(2, commands.Count(c => c.Contains("route ADD 10.5.0.2 ")));
+    }
 }
