@@ -34,8 +34,13 @@ public static class SelectedAutoConnectTypesMigrateRemovalOnInsecureWifiCheckBox
             mergedList.Add(AutoConnectType.SecureWiFi);
         }
 
-        // Only the pair and SecureWiFi survive. For example, [Ethernet, PublicWiFi] becomes
-        // [Untrusted, PublicWiFi], and [Ethernet] alone becomes an empty array.
+        if (currentSettingsDto.SelectedAutoConnectTypes.Contains(AutoConnectType.Ethernet))
+        {
+            mergedList.Add(AutoConnectType.Ethernet);
+        }
+
+        // Only the pair, SecureWiFi and Ethernet survive. For example, [Ethernet, PublicWiFi]
+        // becomes [Untrusted, PublicWiFi, Ethernet].
         currentSettingsDto.SelectedAutoConnectTypes = mergedList.ToArray();
     }
 }

@@ -29,6 +29,9 @@ namespace LorbeRel.Infrastructure.Windows.Settings.Migrations
             if (currentSettingsDto.SelectedAutoConnectTypes.Contains(AutoConnectType.PublicWiFi))
                 selectedAutoConnectTypesNew.Add(AutoConnectType.PublicWiFi);
 
+            if (currentSettingsDto.SelectedAutoConnectTypes.Contains(AutoConnectType.Ethernet))
+                selectedAutoConnectTypesNew.Add(AutoConnectType.Ethernet);
+
             // Types not handled above are not carried over; an input of only other types leaves an
             // empty array.
             currentSettingsDto.SelectedAutoConnectTypes = selectedAutoConnectTypesNew.ToArray();
