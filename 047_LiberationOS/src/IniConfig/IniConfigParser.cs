@@ -5,7 +5,7 @@ using Liberation.Shared;
 namespace Liberation.OS.IniConfig
 {
     /// <summary>
-    /// Minimal INI reader: bracket lines start sections, other lines are key=value pairs.
+    /// Minimal INI reader: bracket lines start sections, other lines with '=' are key=value pairs.
     /// </summary>
     public static class IniConfigParser
     {
@@ -42,8 +42,9 @@ namespace Liberation.OS.IniConfig
                     currSection = new Dictionary<string, string>();
                     allSections[newKey] = currSection;
                 }
-                else {
-                    // Key lines need a preceding section header and an '=' present.
+                else if (trimmedLine.Contains('=')) {
+                    // Key lines need a preceding section header; a line without '=', such as a
+                    // comment, is skipped.
                     var (key, val) = SplitEquals(trimmedLine);
                     currSection[key] = val;
                 }

@@ -3,6 +3,7 @@ using DraviRel.Telio.Entities;
 using DraviRel.Telio.Entities.Errors;
 using DraviRel.Telio.Results;
 using DraviRel.Telio.TelioResults;
+using global::Liberation.OS.IniConfig;
 
 namespace LorbeRel.Tests.Liberation;
 
@@ -38,5 +39,13 @@ public class TelioJsonTests
         Assert.Equal("connected", telioEvent.Body.State);
         Assert.Equal("127.0.0.1:51820", Assert.Single(telioEvent.Body.Endpoints).Address);
         Assert.Equal(json.Replace("\n", "").Replace(" ", "").Replace("\r", ""), telioEvent.ToString());
+    }
+
+    [Fact]
+    public void TunnelConfigWithACommentLineIsParsed()
+    {
+        var config = IniConfigParser.Parse("[Interface]\n# this device\nPrivateKey = k\nAddress = 10.5.0.2/32\n");
+
+        Assert.Equal("10.5.0.2/32", config["Interface", "Address"]);
     }
 }
