@@ -40,7 +40,7 @@ namespace LorbeRel.Infrastructure.CrashReporting
             UpdateMooseIgnoredExceptions();
         }
 
-        public async Task SendException(Exception exceptionToSend, string additionalInfoCategory,
+        public async Task SendException(Exception exceptionToSend,
             Dictionary<string, object> additionalInfo, bool updateIgnoredErrors = true,
             bool markExceptionAsHandled = true)
         {

@@ -45,7 +45,6 @@ namespace LorbeRel.Infrastructure.CrashReporting
 
         public async Task SendException(
             Exception exceptionToSend,
-            string additionalInfoCategory,
             Dictionary<string, object> additionalInfo,
             bool updateIgnoredErrors = true,
             bool markExceptionAsHandled = true)
