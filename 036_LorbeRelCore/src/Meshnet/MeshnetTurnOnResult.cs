@@ -23,7 +23,7 @@ public class MeshnetTurnOnResult
     }
 
     /// <summary>
-    /// Every error maps to Disconnected; the code and extra info carry the detail and default to 0
+    /// Every error has the Error status; the code and extra info carry the detail and default to 0
     /// and "".
     /// </summary>
     public static MeshnetTurnOnResult Error(string errorMessage, int errorCode = 0, string additionalErrorInfo = "")
