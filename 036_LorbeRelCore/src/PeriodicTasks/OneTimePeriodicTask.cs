@@ -1,6 +1,7 @@
 using System;
 using System.Threading.Tasks;
-using LorbeRel.Core.Interfaces.Parallel;
+using LorbeRel.Core.Contracts.Interfaces.Parallel;
+using Microsoft.Extensions.Logging;
 
 namespace LorbeRel.Core.PeriodicTasks
 {
@@ -9,8 +10,8 @@ namespace LorbeRel.Core.PeriodicTasks
     /// </summary>
     public class OneTimePeriodicTask : PeriodicTask
     {
-        public OneTimePeriodicTask(TimeSpan interval, ITaskFactory taskFactory)
-            : base(interval, taskFactory)
+        public OneTimePeriodicTask(TimeSpan interval, ITaskFactory taskFactory, ILogger logger, CancellationToken stoppingToken)
+            : base(interval, taskFactory, logger, stoppingToken)
         {
         }
 
