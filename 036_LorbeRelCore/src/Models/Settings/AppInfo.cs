@@ -29,7 +29,7 @@ public class AppInfo : IEquatable<AppInfo>
     public string IconPath { get; }
 
     /// <summary>
-    /// Paths compare with PathEquals; StartupArgs count only for non-Process apps, so Process
+    /// Paths compare with PathEquals; StartupArgs count only for non-Native apps, so Native
     /// entries differing only in arguments are equal.
     /// </summary>
     public bool Equals(AppInfo other)
