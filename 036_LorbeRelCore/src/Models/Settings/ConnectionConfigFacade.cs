@@ -106,7 +106,7 @@ public sealed class ConnectionConfigFacade : IConnectionConfigFacade
     {
         if (await IsConnectionPreferencesMigrated())
         {
-            // A migrated store with nothing saved falls back to AnyNetwork, matching the other
+            // A migrated store with nothing saved falls back to Off, matching the other
             // defaults in this class.
             return await _connectionPreferencesStore.GetSelectedAutoConnectTypes() ?? new[] { AutoConnectType.Off };
         }
