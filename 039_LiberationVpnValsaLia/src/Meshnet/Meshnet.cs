@@ -75,7 +75,7 @@ internal class Meshnet
         }
         
         _log.Info($"Meshnet already disabled. Handle not found");
-        throw new Exceptions.MeshnetAlreadyDisabledException("Meshnet failed to disable. Not found handle");
+        throw new Exceptions.MeshnetAlreadyDisabledException("Meshnet failed to disable. Not found handle", null);
     }
 
     public int MeshnetSetup(string privateKey, string settings)
