@@ -20,7 +20,7 @@ namespace LorbeRel.Application.Core.Services.Servers
             _appSettingsManager = appSettingsManager;
         }
 
-        public Task<IServer[]> Servers()
+        public Task<ServerDescription[]> Servers()
         {
             var query = new VpnServerQuery(_appSettingsManager.Get().VpnProtocol);
             return _servers.CachedServersOrdered(query);
