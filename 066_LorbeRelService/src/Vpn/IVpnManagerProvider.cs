@@ -11,8 +11,8 @@ public interface IVpnManagerProvider
     /// </summary>
     Task<IVpnManager> GetOpenVpnManager();
     /// <summary>
-    /// Besides the manager, returns the interface name and implementation type that callers need
-    /// for the lynx tunnel.
+    /// Besides the manager, returns the tunnel library's version and implementation type that
+    /// callers need for the lynx tunnel.
     /// </summary>
     Task<(IVpnManager vpnManager, string version, ValsaLiaImplementationType implementationType)> GetValsaliaManager();
 }
