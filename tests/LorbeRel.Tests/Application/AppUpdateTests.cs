@@ -11,6 +11,7 @@ using LorbeRel.Launch;
 using LorbeRel.Application.ViewModels.Deprecation;
 using LorbeRel.Core.Messages.Dialog;
 using LorbeRel.Application.ViewModels.Dialog;
+using LorbeRel.Application.ViewModels.MessageBoxes.Dialogs;
 using LorbeRel.Core.Interfaces.Authentication;
 using LorbeRel.Core.Interfaces.Deprecation;
 using LorbeRel.Core.Models.Authentication.Contracts;
@@ -124,6 +125,22 @@ public class AppUpdateTests
 
         await done.Task.WaitAsync(Wait);
         Assert.True(app.Resolve<IDeprecatedUpdateStateProvider>().IsUpdateInitiatedFromDeprecation());
+    }
+
+    /// <summary>
+    /// The updater asks for a reboot with an exit code other than 3010 (what its session manager
+    /// publishes): the update bar opens the reboot dialog.
+    /// </summary>
+    [Fact]
+    public async Task TheUpdateBarAfterARebootRequestOpensTheRebootDialog()
+    {
+        var windows = new WindowsStandIn();
+        using var app = App("http://127.0.0.1:1/", windows);
+        await app.Resolve<IEventFacade>().PublishAsync(new SystemRebootRequiredByUpdater(true, 1641));
+
+        app.Resolve<UpdateInfoViewModel>().UpdateClickedCommand.Execute(null);
+
+        Assert.IsType<ConfirmationDialogViewModel>(await windows.Dialog.Task.WaitAsync(Wait));
     }
 
     /// <summary>Caliburn's window manager, whose windows are WPF's: takes the first dialog shown.</summary>

@@ -74,7 +74,8 @@ public class UpdateInfoDialogManager : IUpdateInfoDialogManager
         {
             UpdateInfoType.NoInfo => null,
             UpdateInfoType.UpdateInstalled => CreateDialogContentForUpdateInstalled(),
-            UpdateInfoType.SystemRebootRequired => CreateDialogContentForSystemRebootRequired(),
+            UpdateInfoType.SystemRebootRequired or UpdateInfoType.SystemRebootRequiredByUpdater
+                or UpdateInfoType.SystemRebootRequiredByUpdaterNoForce => CreateDialogContentForSystemRebootRequired(),
             UpdateInfoType.AppShutdownRequested => CreateDialogContentForAppShutdownRequested(),
             _ => throw new ArgumentOutOfRangeException(nameof(type), type, null),
         };
