@@ -21,7 +21,7 @@ namespace LorbeRel.Application.Services.Resiliency.PopupReason;
 internal sealed class ServiceStateSnapshotReader : IServiceStateSnapshotReader
 {
     // The threat protection service, separate from the main service and the updater service.
-    // Used to populate the snapshot's `ThreatProtectionInstalled` and `ThreatProtectionServiceStatus`.
+    // Used to populate the snapshot's `TpInstalled` and `TpScmStatus`.
     private const string ThreatProtectionServiceName = "dravirel-threatprotection-service";
 
     private readonly IServiceInformationProvider _serviceInformationProvider;

@@ -63,9 +63,8 @@ namespace LorbeRel.Core.Models.Vpn
             };
 
         /// <summary>
-        /// When isPqEnabled is true, ValsaLia maps to the post-quantum technology instead of
-        /// Wireguard. The guarded arm must stay above the plain ValsaLia arm, because the first
-        /// match wins.
+        /// Technology has no post-quantum member, so ValsaLia maps to Technology.ValsaLia whether or
+        /// not isPqEnabled is true.
         /// </summary>
         public static Technology ToTechnology(this VpnProtocol? protocol, bool isPqEnabled)
             => protocol switch
